@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// How stored file names are chosen.
+/// </summary>
+public enum FileNaming
+{
+    Random,
+    Time,
+    Original,
+    Unique
+}

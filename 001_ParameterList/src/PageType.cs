@@ -1,0 +1,13 @@
+/// <summary>
+/// Page layout variants.
+/// </summary>
+public enum PageType
+{
+    None = 0,
+    FullPage = 1, // سر تا پای صفحه
+    Page = 2, // هدر و متن
+    Frame = 3, // نوار کناری و متن
+    Section = 4, // هدر و متن
+    Text = 5
+    // در جای فعلی - بدون هدر
+}

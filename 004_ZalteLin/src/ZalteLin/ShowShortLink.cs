@@ -1,0 +1,53 @@
+using System;
+using SmartFrameware;
+using SmartPlatform;
+
+namespace ZalteLin;
+
+static class ShowShortLink
+{
+  private static string BaseUrl = "/platform/shortlink/";
+
+  public static ActionResult Shortlink(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+  {
+    string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
+
+    if(BaseDetail.ContainsKey("LinkCode")) ActionType = BaseDetail["LinkCode"].ToString();
+
+    if(!string.IsNullOrEmpty(ActionType))
+    {
+      using(AdvShortLink ShortLink = ShortLinkHandler.LoadByCode(User, RunOption, ActionType))
+      {
+        if(ShortLink != null && !string.IsNullOrEmpty(ShortLink.LinkUrl))
+        {
+          if(ShortLink.LinkUrl.StartsWith("http://", StringComparison.OrdinalIgnoreCase)
+            || ShortLink.LinkUrl.StartsWith("https://", StringComparison.OrdinalIgnoreCase)
+            || ShortLink.LinkUrl.StartsWith("/"))
+          {
+            return UltraPage.ShowRedirect(User, RunOption, Titles.Redirected, Messages.RedirectedToLink,
+            ShortLink.LinkUrl, BaseDetail);
+          }
+          else
+          {
+            using(ActionMessage Message2 = new ActionMessage(ResultType.Unknown, Messages.PageReDirected))
+            {
+              return UltraPage.ShowWarning(User, RunOption, Message2);
+            }
+          }
+        }
+        else
+        {
+          using(ActionMessage Message2 = new ActionMessage(ResultType.Unknown, Messages.PageReDirected))
+          {
+            return UltraPage.ShowWarning(User, RunOption, Message2);
+          }
+        }
+      }
+    }
+
+    using(ActionMessage Message = new ActionMessage(ResultType.Unknown, Messages.PageReDirected))
+    {
+      return UltraPage.ShowWarning(User, RunOption, Message);
+    }
+  }
+}

@@ -1,0 +1,4 @@
+class DataBaseWizard
+{
+	
+}

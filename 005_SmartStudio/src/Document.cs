@@ -1,0 +1,6 @@
+/// <summary>
+/// Not partial, so every member of this public form is inherited from AdvForm.
+/// </summary>
+public class Document : AdvForm
+{
+}

@@ -1,0 +1,144 @@
+using System;
+using System.Text;
+using Adv;
+using Ultra;
+
+/// <summary>
+/// Builds the low-code page that lists one object's options in a grid, with an add button above it
+/// and edit and delete buttons on each row.
+/// </summary>
+class FormLowCodeOptions
+{
+    private static string BaseUrl = "/admin/object/option/";
+
+    /// <summary>
+    /// ProgramId is used only in the add link. ObjectId both picks the rows and is baked into every
+    /// action link, so the grid and its buttons always refer to the same object.
+    /// </summary>
+    internal static ActionResult Show(AdvUser User, RunOption RunOption, int ProgramId, int ObjectId, JsonList BaseDetail)
+    {
+        // The page tree is disposed when the block ends, so Compile must finish with it inside the
+        // using block.
+        using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.AdvPage))
+        {
+            Page.Items = new AdvObjectItems();
+
+            // The header section is created with an empty child list and nothing added to it. The
+            // button and grid are added to Page after it, so they render below it.
+            AdvObjectItem tmp__2 = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
+
+            tmp__2.Items = new AdvObjectItems();
+
+            tmp__2.Class.Append(PlatformClass.ColumnNext);
+
+            tmp__2.Class.Append(PlatformClass.PaddingLeft);
+
+            AdvObjectItem Insert = Page.Items.Add("Insert", ComponentType.AdvButton, HtmlButtonType.Form);
+
+            Insert.Title = new AdvObjectPart(User.Title(Titles.Add));
+
+            // The add link carries the ids as literal numbers. StudioType=LowCode is on every link
+            // in this file, so the target pages can tell this studio apart from others.
+            Insert.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/Insert/?ProgramId=" + ProgramId.ToString() + "&ObjectId=" + ObjectId.ToString() + "&StudioType=LowCode"));
+
+            Insert.Class.Append(PlatformClass.Right);
+
+            (Insert.Class).Append("sp-btn-new");
+
+            // Every button here sets the same display attribute and a dialog of 0.8 by 0.8 of the
+            // screen. A button without these settings would open in a different way from its
+            // neighbours.
+            Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+
+            (Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+
+            (Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+
+            AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
+
+            Grid.Items = new AdvObjectItems();
+
+            // The rows are loaded from ObjectId alone. Whatever Loads returns for an object with
+            // no options becomes the grid's data as it is.
+            Grid.Data = ObjectOptionHandler.Loads(User, RunOption, ObjectId);
+
+            AdvObjectItem tmp__22 = Grid.Items.Add("Row", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Title(Titles.Serial));
+
+            // The serial column has no data field and shows a running row number. This file spells
+            // the token _Index, while the other pages use _index.
+            tmp__22.Value = new ActionResult("[inc(_Index)]");
+
+            (tmp__22.ItemWidth) = (decimal)(35);
+
+            (tmp__22.Class).Append("sp-center");
+
+            tmp__22 = Grid.Items.Add("OptionType", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Type"));
+
+            (tmp__22.ItemWidth) = (decimal)(100);
+
+            tmp__22 = Grid.Items.Add("OptionName", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Name"));
+
+            (tmp__22.ItemWidth) = (decimal)(150);
+
+            tmp__22 = Grid.Items.Add("OptionDebug", ComponentType.AdvCheckBoxColumn, HtmlCheckBoxType.Readonly);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Debug"));
+
+            (tmp__22.ItemWidth) = (decimal)(35);
+
+            tmp__22 = Grid.Items.Add("OptionSecure", ComponentType.AdvCheckBoxColumn, HtmlCheckBoxType.Readonly);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Secure"));
+
+            (tmp__22.ItemWidth) = (decimal)(35);
+
+            tmp__22 = Grid.Items.Add("OptionNote", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Note"));
+
+            (tmp__22.ItemWidth) = (decimal)(150);
+
+            tmp__22 = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
+
+            (tmp__22.ItemWidth) = (decimal)(35);
+
+            (tmp__22.Action) = (User.CreateUrl(RunOption, BaseUrl, "/edit/?ObjectId=" + ObjectId.ToString() + "&ObjectOptionId=[ObjectOptionId]&StudioType=LowCode"));
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Edit"));
+
+            (tmp__22.Image) = (new AdvObjectImage(User.GetIcon(RunOption, "/object/edit.png")));
+
+            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+
+            tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
+
+            (tmp__22.ItemWidth) = (decimal)(35);
+
+            (tmp__22.Action) = (User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectId=" + ObjectId.ToString() + "&ObjectOptionId=[ObjectOptionId]&StudioType=LowCode"));
+
+            tmp__22.Title = new AdvObjectPart(User.Title(Titles.Delete));
+
+            (tmp__22.Image) = (new AdvObjectImage(User.GetIcon(RunOption, "/object/Delete.png")));
+
+            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+
+            // The compiled result is returned from inside the using block, so the page is still
+            // alive while it is drawn.
+            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);
+        }
+    }
+}

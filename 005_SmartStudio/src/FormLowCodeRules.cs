@@ -1,0 +1,108 @@
+using System;
+using System.Text;
+using Adv;
+using Ultra;
+
+/// <summary>
+/// Builds the rule grid for one object. It has name, title and note columns, plus edit and delete
+/// buttons on each row.
+/// </summary>
+class FormLowCodeRules
+{
+    private static string BaseUrl = "/admin/object/rule/";
+
+    internal static ActionResult Show(AdvUser User, RunOption RunOption, int ProgramId, int ObjectId, JsonList BaseDetail)
+    {
+        using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.AdvPage))
+        {
+            Page.Items = new AdvObjectItems();
+
+            AdvObjectItem tmp__2 = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
+
+            tmp__2.Items = new AdvObjectItems();
+
+            tmp__2.Class.Append(PlatformClass.ColumnNext);
+
+            tmp__2.Class.Append(PlatformClass.PaddingLeft);
+
+            AdvObjectItem Insert = Page.Items.Add("Insert", ComponentType.AdvButton, HtmlButtonType.Form);
+
+            Insert.Title = new AdvObjectPart(User.Title(Titles.Add));
+
+            // Only the add link takes ProgramId and ObjectId from the arguments. The row links
+            // read both ids from each row.
+            Insert.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/Insert/?ProgramId=" + ProgramId.ToString() + "&ObjectId=" + ObjectId.ToString() + "&StudioType=LowCode"));
+
+            Insert.Class.Append(PlatformClass.Right);
+
+            (Insert.Class).Append("sp-btn-new");
+
+            Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+
+            (Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+
+            (Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+
+            AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
+
+            Grid.Items = new AdvObjectItems();
+
+            // The rule handler is given ObjectId as a string, not an int.
+            Grid.Data = ObjectRuleHandler.Loads(User, RunOption, ObjectId.ToString());
+
+            // This grid has no row-number column, so the name is its first column.
+            AdvObjectItem tmp__22 = Grid.Items.Add("RuleName", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Name"));
+
+            (tmp__22.ItemWidth) = (decimal)(120);
+
+            tmp__22 = Grid.Items.Add("RuleTitle", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("title"));
+
+            (tmp__22.ItemWidth) = (decimal)(120);
+
+            tmp__22 = Grid.Items.Add("RuleNote", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Note"));
+
+            (tmp__22.ItemWidth) = (decimal)(240);
+
+            tmp__22 = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
+
+            (tmp__22.ItemWidth) = (decimal)(35);
+
+            (tmp__22.Action) = (User.CreateUrl(RunOption, BaseUrl, "/edit/?ObjectId=[ObjectId]&ObjectRuleId=[ObjectRuleId]&StudioType=LowCode"));
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Edit"));
+
+            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/edit.png");
+
+            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+
+            tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
+
+            (tmp__22.ItemWidth) = (decimal)(35);
+
+            (tmp__22.Action) = User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectId=[ObjectId]&ObjectRuleId=[ObjectRuleId]&StudioType=LowCode");
+
+            tmp__22.Title = new AdvObjectPart(User.Title(Titles.Delete));
+
+            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/Delete.png");
+
+            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+
+            // Compile must run inside the using block, while the page tree still exists.
+            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Text;
+using Adv;
+using Ultra;
+
+/// <summary>
+/// Builds the settings grid for one object. Its columns and buttons match the rule page, but the
+/// ids in the row links are built differently.
+/// </summary>
+static class FormLowCodeSettings
+{
+    private static string BaseUrl = "/admin/object/setting/";
+
+    internal static ActionResult Show(AdvUser User, RunOption RunOption, int ProgramId, int ObjectId, JsonList BaseDetail)
+    {
+        using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.AdvPage))
+        {
+            Page.Items = new AdvObjectItems();
+
+            AdvObjectItem tmp__2 = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
+
+            tmp__2.Items = new AdvObjectItems();
+
+            tmp__2.Class.Append(PlatformClass.ColumnNext);
+            tmp__2.Class.Append(PlatformClass.PaddingLeft);
+
+            AdvObjectItem Insert = Page.Items.Add("Insert", ComponentType.AdvButton, HtmlButtonType.Form);
+
+            Insert.Title = new AdvObjectPart(User.Title(Titles.Add));
+
+            // The add link is joined from BaseUrl. The edit and delete links below repeat the base
+            // path as a literal string, so changing BaseUrl does not change them.
+            Insert.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/Insert/?ProgramId=" + ProgramId.ToString() + "&ObjectId=" + ObjectId.ToString() + "&StudioType=LowCode"));
+
+            Insert.Class.Append(PlatformClass.Right);
+
+            (Insert.Class).Append("sp-btn-new");
+
+            Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+
+            (Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+
+            (Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+
+            AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
+
+            Grid.Items = new AdvObjectItems();
+
+            // The rows are loaded by the numeric ObjectId. The edit and delete links need each row
+            // to have an ObjectSettingId field.
+            Grid.Data = ObjectSettingHandler.Loads(User, RunOption, ObjectId);
+
+            AdvObjectItem tmp__22 = Grid.Items.Add("SettingName", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Name"));
+
+            (tmp__22.ItemWidth) = (decimal)(120);
+
+            tmp__22 = Grid.Items.Add("SettingTitle", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("title"));
+
+            (tmp__22.ItemWidth) = (decimal)(120);
+
+            tmp__22 = Grid.Items.Add("SettingNote", ComponentType.AdvGridColumn);
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Note"));
+
+            (tmp__22.ItemWidth) = (decimal)(240);
+
+            tmp__22 = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
+
+            (tmp__22.ItemWidth) = (decimal)(35);
+
+            (tmp__22.Action) = (User.CreateUrl(RunOption, "/admin/object/setting/edit/?ObjectId=" + ObjectId.ToString() + "&ObjectSettingId=[ObjectSettingId]&StudioType=LowCode"));
+
+            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Edit"));
+
+            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/Edit.png");
+
+            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+
+            tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
+
+            (tmp__22.ItemWidth) = (decimal)(35);
+
+            (tmp__22.Action) = (User.CreateUrl(RunOption, "/admin/object/setting/delete/?ObjectId=" + ObjectId.ToString() + "&ObjectSettingId=[ObjectSettingId]&StudioType=LowCode"));
+
+            tmp__22.Title = new AdvObjectPart(User.Title(Titles.Delete));
+
+            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/Delete.png");
+
+            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+
+            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+
+            // The page is compiled before it is disposed.
+            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);
+        }
+    }
+}

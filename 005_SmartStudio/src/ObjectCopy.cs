@@ -1,0 +1,6 @@
+/// <summary>
+/// Not partial; this internal form relies entirely on AdvForm's members.
+/// </summary>
+internal class ObjectCopy : AdvForm
+{
+}

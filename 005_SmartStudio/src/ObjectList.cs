@@ -1,0 +1,6 @@
+public partial class AppObject : AdvForm, IWebApp
+{
+}
+public partial class WebObject : AdvForm, IWebApp
+{
+}

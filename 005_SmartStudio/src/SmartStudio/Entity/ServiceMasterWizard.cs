@@ -1,0 +1,18 @@
+using SmartPlatform.Entity;
+using SmartPlatform.Services;
+
+namespace SmartStudio.Entity
+{
+    /// <summary>
+    /// Always reports success, whatever the request holds.
+    /// </summary>
+    static class ServiceMasterWizard
+    {
+        public static ActionResult Draw(AdvUser User,
+                                        RunOption RunOption,
+                                        Parameters BaseDetail)
+        {
+            return new ActionResult(ResultType.Successful);
+        }
+    }
+}

@@ -1,0 +1,259 @@
+using System;
+using System.IO;
+using System.Linq;
+
+using Zenmerio.Common;
+
+public static partial class ZenmerioBackup
+{
+    private static string BaseUrl = "/admin/zenmerio/backup/";
+
+    internal static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
+        {
+            case "list":
+                return List(User, RunOption, BaseDetail);
+            case "send": 
+                return Send(User, RunOption, BaseDetail);
+            case "status":
+                return Status(User, RunOption, BaseDetail);
+            case "recive":
+                return Recive(User, RunOption, BaseDetail);
+            case "delete":
+                return Delete(User, RunOption, BaseDetail);
+            default:
+            {
+                using var Panel = new AdvObjectItem("Panel", ComponentType.Page)
+                {
+                    Items = new AdvObjectItems()
+                };
+
+                var Split = Panel.Items.Add("Split", LayoutElementType.Columns);
+                Split.Items = new AdvObjectItems();
+
+                var Title = Split.Items.Add("Title");
+                Title.Title = new AdvObjectPart(User.Title(Titles.History));
+                Title.Value = new ActionResult("Security Application Control");
+
+                var Buttons = Split.Items.Add("Buttons", ComponentType.PanelButtons);
+                if (User.Language.IsRightToLeft) { Buttons.Class.Append("sp-rtl"); };
+                Buttons.Items = new AdvObjectItems();
+
+                var list = Buttons.Items.Add("list", SystemElementType.Button);
+                list.Title = new AdvObjectPart(User.Title(Consts.List));
+                list.Action = User.CreateUrl(RunOption, BaseUrl, "/list/");
+
+                var Status = Buttons.Items.Add("Status", SystemElementType.Button);
+                Status.Title = new AdvObjectPart(User.Title(Consts.Status));
+                Status.Action = User.CreateUrl(RunOption, BaseUrl, "/Status/");
+
+                using var PageLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks)
+                {
+                    Items = new AdvObjectItems()
+                };
+
+                var Back = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.BackForm);
+
+                Back.Action = User.CreateUrl(RunOption,  "/admin/");
+                Back.Title = new AdvObjectPart(User.Title(Consts.Back));
+                Back.Image = new AdvObjectImage("Back.png");
+
+
+                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Consts.FileTitle), ElementCompiler.Compile(User, RunOption, Panel, RunOption.DrawOption, BaseDetail.GetList()),
+                                             "ManageSecurity", "/admin/security/option/", "", PageLinks, BaseDetail);
+            }
+        }
+    }
+    private static ActionResult List(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        using AdvFiles files = Application.Files.Files(User, RunOption, "/files/backup/", "*.*", System.IO.SearchOption.AllDirectories);
+
+        using var Panel = new AdvObjectItem("Panel", ComponentType.Page)
+        {
+            Items = new AdvObjectItems()
+        };
+
+        var Grid = Panel.Items.Add("Grid", ComponentType.ExplorerControl);
+        Grid.Items = new AdvObjectItems();
+        Grid.Data = BusinessFileHandler.ToData(User, RunOption, files);
+
+        var Row = Grid.Items.Add("Row");
+        Row.Title = new AdvObjectPart(User.Title(Consts.RowNumber));
+        Row.Value = new ActionResult("[inc(_Index)]");
+
+        var FileCode = Grid.Items.Add("FileCode");
+        FileCode.Title = new AdvObjectPart(User.Title(Titles.File));
+
+        var FileName = Grid.Items.Add("FileName");
+        FileName.Title = new AdvObjectPart(User.Title(Consts.Name));
+
+        var FileSize = Grid.Items.Add("FileSize");
+        FileSize.Title = new AdvObjectPart(User.Title(Consts.Size));
+
+        var FileDate = Grid.Items.Add("FileDate");
+        FileDate.Title = new AdvObjectPart(User.Title(Consts.Date));
+
+        var Send = Grid.Items.Add("Send", ComponentType.Button);
+        Send.Title = new AdvObjectPart(User.Title(Consts.Send));
+        Send.Action = User.CreateUrl(RunOption, BaseUrl, "/send/?FilePath=/files/backup/[FileName]");
+
+        var Delete = Grid.Items.Add("Delete", ComponentType.Button);
+        Delete.Title = new AdvObjectPart(User.Title(Consts.Delete));
+        Delete.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?FilePath=/files/backup/[FileName]");
+
+        using var PageLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks)
+        {
+            Items = new AdvObjectItems()
+        };
+
+        var Back = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.BackForm);
+
+        Back.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
+        Back.Title = new AdvObjectPart(User.Title(Consts.Back));
+        Back.Image = new AdvObjectImage("Back.png");
+
+        return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Consts.FileTitle),
+                                     ElementCompiler.Compile(User, RunOption, Panel, RunOption.DrawOption, BaseDetail.GetList()),
+                                     "ManageSecurity", "/admin/security/option/", "", PageLinks, BaseDetail);
+
+    }
+    internal static ActionResult DrawDownloadPage(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        using var DownloadPanel = new AdvObjectItem("DownloadPanel", ComponentType.Page)
+        {
+            Items = new AdvObjectItems()
+        };
+
+        var FileInput = DownloadPanel.Items.Add("FileInput", ComponentType.TextBox);
+        FileInput.Title = new AdvObjectPart(User.Title(Consts.Name));
+
+        var RangeInput = DownloadPanel.Items.Add("RangeInput", ComponentType.TextBox);
+        RangeInput.Title = new AdvObjectPart(User.Title(Consts.Range));
+
+        var DownloadButton = DownloadPanel.Items.Add("DownloadButton", ComponentType.Button);
+        DownloadButton.Action = User.CreateUrl(RunOption, BaseUrl, "/recive/");
+        DownloadButton.Title = new AdvObjectPart(User.Title(Consts.Download));
+        return ElementCompiler.Compile(User, RunOption, DownloadPanel, RunOption.DrawOption, BaseDetail.GetList());
+    }
+    private static ActionResult Send(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        try
+        {
+            string filePath = BaseDetail.Get("FilePath");
+            int chunkSize = 1024 * 1024;
+            var fileInfo = User.Business(RunOption).Files.FileInfo(User, RunOption, filePath);
+            long totalBytes = fileInfo.Length;
+
+            if (!User.Business(RunOption).Files.Exists(User, RunOption, filePath))
+            {
+                return new ActionResult(User.Message(Messages.NoRow));
+            }
+
+
+            long uploadedBytes = 0;
+            if (!BaseDetail.IsNullOrEmpty("UploadedBytes") && long.TryParse(BaseDetail.Get("UploadedBytes"), out long parsed))
+                uploadedBytes = parsed;
+
+
+            using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+            {
+                fs.Seek(uploadedBytes, SeekOrigin.Begin);
+                byte[] buffer = new byte[chunkSize];
+                int read;
+
+                while ((read = fs.Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    var res = User.Business(RunOption).Files.Upload(User, RunOption, buffer.Take(read).ToArray(), out string r, BaseDetail.GetList());
+
+                    if (res.ResultType != ResultType.OK)
+                    {
+                        return new ActionResult(User.Message(Messages.CommunicationError));
+                    }
+
+                    uploadedBytes += read;
+                    BaseDetail.Add("UploadedBytes", uploadedBytes, FieldType.Int);
+                    BaseDetail.Add("Progress", (100 * uploadedBytes / totalBytes), FieldType.Int);
+                }
+            }
+            return new ActionResult(User.Message(Messages.Successful));
+        }
+        catch (Exception e)
+        {
+            return new ActionResult(ResultType.Exception, e.Message);
+        }
+    }
+    private static ActionResult Status(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        using var DownloadPanel = new AdvObjectItem("DownloadPanel", ComponentType.Page)
+        {
+            Items = new AdvObjectItems()
+        };
+
+        using var PageLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks)
+        {
+            Items = new AdvObjectItems()
+        };
+
+        var Back = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.BackForm);
+
+        Back.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
+        Back.Title = new AdvObjectPart(User.Title(Consts.Back));
+        Back.Image = new AdvObjectImage("Back.png");
+
+        return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Consts.FileTitle),
+                                    ElementCompiler.Compile(User, RunOption, DownloadPanel, RunOption.DrawOption, BaseDetail.GetList()),
+                                    "ManageSecurity", "/admin/security/option/", "", PageLinks, BaseDetail);
+    }
+
+    private static ActionResult Recive(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        try
+        {
+            string filePath = BaseDetail.Get("FilePath");
+            var fileInfo = User.Business(RunOption).Files.FileInfo(User, RunOption, filePath);
+            long fileSize = fileInfo.Length;
+
+            if (!User.Business(RunOption).Files.Exists(User, RunOption, filePath))
+            {
+                return new ActionResult(User.Message(Messages.NoRow));
+            }
+
+
+            // Parse range header (e.g. "bytes=0-1023")
+            string rangeHeader = BaseDetail.Get("Range");
+            long start = 0, end = fileSize - 1;
+
+            if (!string.IsNullOrEmpty(rangeHeader))
+            {
+                var range = rangeHeader.Replace("bytes=", "").Split('-');
+                start = long.Parse(range[0]);
+                if (range.Length > 1 && !string.IsNullOrEmpty(range[1]))
+                {
+                    end = long.Parse(range[1]);
+                }
+            }
+
+            if (start < 0 || end >= fileSize || start > end)
+            {
+                return new ActionResult(User.Message(Messages.InvalidRange));
+            }
+
+            byte[] fileChunk = new byte[end - start + 1];
+            using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+            {
+                fs.Seek(start, SeekOrigin.Begin);
+                fs.Read(fileChunk, 0, fileChunk.Length);
+            }
+
+            var result = new ActionResult(User.Message(Messages.Successful));
+
+            return result;
+        }
+        catch (Exception e)
+        {
+            return new ActionResult(ResultType.Exception, e.Message);
+        }
+    }
+
+}

@@ -1,0 +1,78 @@
+public static class ZenmerioManage
+{
+    private static string BaseUrl = "/admin/zenmerio/";
+    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        ActionResult Result;
+        // Backup, desk and files each draw their own section; any other action type falls through
+        // to the default panel.
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
+        {
+            case "backup":
+                Result = ZenmerioBackup.Draw(User, RunOption, BaseDetail);
+                break;
+            case "desk":
+                Result = ZenmerioDesk.Draw(User, RunOption, BaseDetail);
+                break;
+            case "files":
+                Result = ZenmerioFile.Draw(User, RunOption, BaseDetail);
+                break;
+            default:
+                // The default branch builds a header with a title and three links, and a footer
+                // with a Back button to /admin/.
+                using (AdvObjectItem main = new AdvObjectItem("Panel", ComponentType.ContentPanel))
+                {
+                    main.Items = new AdvObjectItems();
+                    #region Page Header
+                    AdvObjectItem h = main.Items.Add("Split", LayoutElementType.Split);
+                    h.Items = new AdvObjectItems();
+                    AdvObjectItem title = h.Items.Add("Title", ComponentType.Title);
+                    title.Title = new AdvObjectPart(User.Title(Titles.ApplicationController));
+                    title.Value = new ActionResult("Security Application Control");
+                    AdvObjectItem hf = h.Items.Add("Buttons", ComponentType.ButtonList);
+                    // For right-to-left languages the button list gets the sp-rtl class so the
+                    // links sit on the mirrored side.
+                    if (User.Language.IsRightToLeft) hf.Class.Append("sp-rtl");
+                    hf.Items = new AdvObjectItems();
+                    AdvObjectItem link = hf.Items.Add("Backup", SystemElementType.Link);
+                    link.Title = new AdvObjectPart(User.Title(Titles.Backup));
+                    // Each link is built from BaseUrl plus a section path, so the targets match
+                    // the backup, desk and files cases the switch dispatches on.
+                    link.Action = User.CreateUrl(RunOption, BaseUrl, "/Backup/");
+                    link = hf.Items.Add("Desk", SystemElementType.Link);
+                    link.Title = new AdvObjectPart(User.Title(Titles.Desk));
+                    link.Action = User.CreateUrl(RunOption, BaseUrl, "/Desk/");
+                    link = hf.Items.Add("Files", SystemElementType.Link);
+                    link.Title = new AdvObjectPart(User.Title(Titles.Files));
+                    link.Action = User.CreateUrl(RunOption, BaseUrl, "/Files/");
+                    #endregion
+                    #region Page Footer
+                    using (AdvObjectItem formFooter = new AdvObjectItem("PageLinks", ComponentType.LinkList))
+                    {
+                        formFooter.Items = new AdvObjectItems();
+                        AdvObjectItem back = formFooter.Items.Add("Back", ComponentType.Html, HtmlButtonType.Button);
+                        back.Action = User.CreateUrl(RunOption, "/admin/");
+                        back.Title = new AdvObjectPart(User.Title(Titles.Back));
+                        back.Image = new AdvObjectImage("Back.png");
+                        // Result is assigned here inside the nested using blocks; every switch
+                        // branch must set it before the return below.
+                        Result = UltraPage
+                            .ShowPage(
+                                User,
+                                RunOption,
+                                BaseUrl,
+                                User.Title(Titles.ApplicationController),
+                                ElementCompiler.Compile(User, RunOption, main, RunOption.DrawOption, BaseDetail.GetList()),
+                                "Zenmerio",
+                                "", "",
+                                formFooter,
+                                BaseDetail
+                            );
+                    }
+                    #endregion
+                }
+                break;
+        }
+        return Result;
+    }
+}

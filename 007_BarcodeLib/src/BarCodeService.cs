@@ -1,0 +1,400 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using Ultra;
+using QRCoder;
+using static QRCoder.QRCodeGenerator;
+using BarcodeLib;
+
+public class BarCodeService
+{
+    string BaseUrl = "/platform/barcode/";
+    public BarCodeService()
+    {
+        Application.Add("BarCode", new BaseOnPage(Barcode), new ActionType[] { ActionType.Default }, SecurityType.PageOpen, reourceobjective: BaseUrl);
+    }
+
+    public ActionResult Barcode(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
+        {
+            case "help":
+                return ShowHelp(User, RunOption, BaseDetail);
+
+            default:
+
+                if (BaseDetail["d"] != null)
+                {
+                    string Data = BaseDetail["d"].ToString();
+                    int Height = BaseDetail["h"] != null ? Convert.ToInt32(BaseDetail["h"].ToString()) : 75;
+                    int Width = BaseDetail["w"] != null ? Convert.ToInt32(BaseDetail["w"].ToString()) : 250;
+                    String ForeColor = BaseDetail["fc"] != null ? BaseDetail["fc"].ToString() : "";
+                    String BackColor = BaseDetail["bc"] != null ? BaseDetail["bc"].ToString() : "";
+                    Boolean IncludeLabel = BaseDetail["il"] != null ? BaseDetail["il"].ToString().ToLower().Trim() == "true" : true;
+                    string ImageFormat = BaseDetail["if"] != null ? BaseDetail["if"].ToString().ToLower().Trim() : "png";
+                    String Alignment = BaseDetail["align"] != null ? BaseDetail["align"].ToString().ToLower().Trim() : "c";
+                    
+                    // Get Encoding
+                    TYPE encode = TYPE.UNSPECIFIED;
+                    if (BaseDetail["t"] != null)
+                        switch (BaseDetail["t"].ToString().Trim())
+                        {
+                            case "UPC-A":
+                                encode = TYPE.UPCA;
+                                break;
+                            case "UPC-E":
+                                encode = TYPE.UPCE;
+                                break;
+                            case "UPC 2 Digit Ext":
+                                encode = TYPE.UPC_SUPPLEMENTAL_2DIGIT;
+                                break;
+                            case "UPC 5 Digit Ext":
+                                encode = TYPE.UPC_SUPPLEMENTAL_5DIGIT;
+                                break;
+                            case "EAN-13":
+                                encode = TYPE.EAN13;
+                                break;
+                            case "JAN-13":
+                                encode = TYPE.JAN13;
+                                break;
+                            case "EAN-8":
+                                encode = TYPE.EAN8;
+                                break;
+                            case "ITF-14":
+                                encode = TYPE.ITF14;
+                                break;
+                            case "Codabar":
+                                encode = TYPE.Codabar;
+                                break;
+                            case "PostNet":
+                                encode = TYPE.PostNet;
+                                break;
+                            case "Bookland-ISBN":
+                                encode = TYPE.BOOKLAND;
+                                break;
+                            case "Code 11":
+                                encode = TYPE.CODE11;
+                                break;
+                            case "Code 39":
+                                encode = TYPE.CODE39;
+                                break;
+                            case "Code 39 Extended":
+                                encode = TYPE.CODE39Extended;
+                                break;
+                            case "Code 93":
+                                encode = TYPE.CODE93;
+                                break;
+                            case "LOGMARS":
+                                encode = TYPE.LOGMARS;
+                                break;
+                            case "MSI":
+                                encode = TYPE.MSI_Mod10;
+                                break;
+                            case "Interleaved 2 of 5":
+                                encode = TYPE.Interleaved2of5;
+                                break;
+                            case "Standard 2 of 5":
+                                encode = TYPE.Standard2of5;
+                                break;
+                            case "Code 128":
+                            case "Code128":
+                                encode = TYPE.CODE128;
+                                break;
+                            case "Code128-A":
+                            case "Code 128-A":
+                                encode = TYPE.CODE128A;
+                                break;
+                            case "Code128-B":
+                            case "Code 128-B":
+                                encode = TYPE.CODE128B;
+                                break;
+                            case "Code128-C":
+                            case "Code 128-C":
+                                encode = TYPE.CODE128C;
+                                break;
+                            case "Telepen":
+                                encode = TYPE.TELEPEN;
+                                break;
+                            case "FIM (Facing Identification Mark)":
+                                encode = TYPE.FIM;
+                                break;
+                            case "Pharmacode":
+                                encode = TYPE.PHARMACODE;
+                                break;
+                            default:
+                                encode = TYPE.CODE128;
+                                break;
+                        }
+
+
+                    Image img = null;
+
+                    try
+                    {
+                        // Create Barcode
+                        BarcodeLib.Barcode b = new BarcodeLib.Barcode();
+                        
+                        b.IncludeLabel = IncludeLabel;
+
+                        switch (Alignment.ToLower().Trim())
+                        {
+                            case "c":
+                                b.Alignment = AlignmentPositions.CENTER;
+                                break;
+                            case "r":
+                                b.Alignment = AlignmentPositions.RIGHT;
+                                    break;
+                            case "l":
+                                b.Alignment = AlignmentPositions.LEFT;
+                                break;
+                            default:
+                                b.Alignment = AlignmentPositions.CENTER;
+                                break;
+                        }
+
+                        if (ForeColor.Trim() == "" && ForeColor.Trim().Length != 6) ForeColor = "000000";
+                        if (BackColor.Trim() == "" && BackColor.Trim().Length != 6) BackColor = "FFFFFF";
+
+                        
+                        img = b.Encode(encode, Data.Trim(), System.Drawing.ColorTranslator.FromHtml("#" + ForeColor), System.Drawing.ColorTranslator.FromHtml("#" + BackColor), Width, Height);
+
+                        if (User.Canvas != null && User.Canvas.CanvasMode) //*** Canvas Mode
+                        {
+                            User.Canvas.PublicImage = new Bitmap(img);
+                            return new ActionResult(string.Empty);
+                        }
+                        else //*** Non-Canvas Mode
+                        {
+                            using (MemoryStream ms = new MemoryStream())
+                            {
+
+                                // set image format
+                                switch (ImageFormat)
+                                {
+                                    case "gif":
+                                        img.Save(ms, System.Drawing.Imaging.ImageFormat.Gif);
+                                        break;
+                                    case "jpeg":
+                                        img.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                        break;
+                                    case "png":
+                                        img.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                                        break;
+                                    case "bmp":
+                                        img.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
+                                        break;
+                                    case "tiff":
+                                        img.Save(ms, System.Drawing.Imaging.ImageFormat.Tiff);
+                                        break;
+                                }
+
+                                // Convert memory Stream into Binary Data
+                                RunOption.Page.Context.Response.ContentType = "image/" + ImageFormat;
+                                RunOption.Page.Context.Response.Body.WriteAsync(ms.ToArray(), 0, Convert.ToInt32(ms.Length));
+
+                            }
+                            return new ActionResult(string.Empty);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Application.Savelog(User, RunOption, LogType.Error, ResultType.Failed, "Barcode", "Can not Build Barcode", ex.Message);
+                        return new ActionResult(User.Message(Messages.DatabaseError));
+                    }
+                    finally
+                    {
+                        if (img != null) img.Dispose();
+                    }
+                }
+                else
+                    return ShowHelp(User, RunOption, BaseDetail);
+        }
+    }
+
+    public ActionResult ShowHelp(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        using (AdvObjectItem ShowElement = new AdvObjectItem("Page", ComponentType.List))
+        {
+            ShowElement.Items = new AdvObjectItems();
+            AdvObjectItem Form1 = ShowElement.Items.Add("Form", ComponentType.FormBuilder);
+            Form1.Items = new AdvObjectItems();
+            Form1.Action = new ActionResult(BaseUrl);
+
+            AdvObjectItem ItemA = Form1.Items.Add("Data", ComponentType.TextBox);
+            ItemA.Title = new AdvObjectPart("Data");
+            ItemA.FieldName = "d";
+
+            AdvObjectItem ItemF = Form1.Items.Add("Height", ComponentType.TextBox);
+            ItemF.Title = new AdvObjectPart("Height");
+            ItemF.FieldName = "h";
+
+            AdvObjectItem ItemE = Form1.Items.Add("Width", ComponentType.TextBox);
+            ItemE.Title = new AdvObjectPart("Width");
+            ItemE.FieldName = "w";
+
+            AdvObjectItem ItemB = Form1.Items.Add("Forecolor", ComponentType.TextBox);
+            ItemB.Title = new AdvObjectPart("Forecolor");
+            ItemB.FieldName = "fc";
+
+            AdvObjectItem ItemC = Form1.Items.Add("Backcolor", ComponentType.TextBox);
+            ItemC.Title = new AdvObjectPart("Backcolor");
+            ItemC.FieldName = "bc";
+
+            AdvObjectItem ItemH = Form1.Items.Add("IncludeLabel", ComponentType.CheckBox);
+            ItemH.Title = new AdvObjectPart("Include Label");
+            ItemH.FieldName = "il";
+
+            AdvObjectItem ItemD = Form1.Items.Add("ImageFormat", ComponentType.DropDown);
+            ItemD.Title = new AdvObjectPart("Image Format");
+            ItemD.FieldName = "if";
+
+            AdvObjectItem ItemG = Form1.Items.Add("Alignment", ComponentType.DropDown);
+            ItemG.Title = new AdvObjectPart("Alignment");
+            ItemG.FieldName = "align";
+
+            AdvObjectItem AddButton = Form1.Items.Add("Draw", ComponentType.Button);
+            AddButton.Title = new AdvObjectPart("Draw");
+            AddButton.Action = new ActionResult("/");
+            AddButton.AddAttribute(ItemAttribute.Type, ButtonType.Submit);
+            AddButton.AddAttribute(ItemAttribute.FormId, "ResultImage");
+
+
+            AdvObjectItem Image = ShowElement.Items.Add("ResultImage", ComponentType.Image);
+
+            return ElementCompiler.Compile(User, RunOption, ShowElement, RunOption.DrawOption, BaseDetail.GetList());
+        }
+    }
+
+}
+
+public class BarCodeService2
+{
+    public BarCodeService2()
+    {
+        Application.Add("BarCode2D", new BaseOnPage(BarCode2D), new ActionType[] { ActionType.Help }, SecurityType.PageOpen, reourceobjective: "/admin/barcode2d/");
+    }
+
+    public ActionResult BarCode2D(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), "/platform/barcode2d/"))
+        {
+            case "help":
+                return ShowHelp(User, RunOption, BaseDetail);
+            default:
+
+                ECCLevel Level = QRCodeGenerator.ECCLevel.Q;
+
+                switch (Level)
+                {
+                    case QRCodeGenerator.ECCLevel.L:
+                    default:
+                        //*** Generate Smallest Image ***//
+                        Level = QRCodeGenerator.ECCLevel.L;
+                        break;
+                    case QRCodeGenerator.ECCLevel.M:
+                        Level = QRCodeGenerator.ECCLevel.M;
+                        break;
+                    case QRCodeGenerator.ECCLevel.Q:
+                        Level = QRCodeGenerator.ECCLevel.Q;
+                        break;
+                    case QRCodeGenerator.ECCLevel.H:
+                        //*** Generate Biggest Image ***//
+                        Level = QRCodeGenerator.ECCLevel.H;
+                        break;            
+                }
+
+          
+                string Data = "test";
+                
+                    if (BaseDetail["Text"] != null)
+                        Data = BaseDetail["Text"].ToString();
+             
+                
+                int Pixel = 10;
+                
+                    if (BaseDetail["Pixel"] != null)
+                        Pixel = Convert.ToInt32(BaseDetail["Pixel"].ToString());
+
+                string Format = "png";
+                if (BaseDetail["Format"] != null)
+                    Format = BaseDetail["Format"].ToString();
+
+                using (QRCodeGenerator qrGenerator = new QRCodeGenerator())
+                {
+                    using (QRCodeData qrCodeData = qrGenerator.CreateQrCode(Data.ToString(), Level))
+                    {
+                        using (QRCode qrCode = new QRCode(qrCodeData))
+                        {
+                            if (User.Canvas != null && User.Canvas.CanvasMode) //*** Canvas Mode
+                            {
+                                User.Canvas.PublicImage = qrCode.GetGraphic(Pixel, System.Drawing.Color.Black, System.Drawing.Color.White, null, 32, 6, true);
+                            }
+                            else //*** Non-Canvas Mode
+                            {
+                                Bitmap b1 = qrCode.GetGraphic(Pixel, System.Drawing.Color.Black, System.Drawing.Color.White, null, 32, 6, true);
+
+                                using (MemoryStream ms = new MemoryStream())
+                                {
+                                    switch (Format)
+                                    {
+                                        case "gif":
+                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Gif);
+                                            break;
+                                        case "jpeg":
+                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                            break;
+                                        case "png":
+                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                                            break;
+                                        case "bmp":
+                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
+                                            break;
+                                        case "tiff":
+                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Tiff);
+                                            break;
+                                    }
+
+
+                                    RunOption.Page.Context.Response.ContentType = "image/" + Format;
+                                    RunOption.Page.Context.Response.Body.WriteAsync(ms.ToArray(), 0, Convert.ToInt32(ms.Length));
+                                }
+                            }
+                        }
+                    }
+                }
+
+                return new ActionResult(ResultType.Success);
+        }
+    }
+
+    public ActionResult ShowHelp(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        using (AdvObjectItem ShowElement = new AdvObjectItem("Page", ComponentType.Action))
+        {
+            ShowElement.Items = new AdvObjectItems();
+            AdvObjectItem Form1 = ShowElement.Items.Add("Form", ComponentType.FormBuilder);
+            Form1.Items = new AdvObjectItems();
+
+            AdvObjectItem ItemA = Form1.Items.Add("Level", ComponentType.TextBox);
+            ItemA.Title = new AdvObjectPart("Level");
+
+            AdvObjectItem ItemB = Form1.Items.Add("Text", ComponentType.TextBox);
+            ItemB.Title = new AdvObjectPart("Text");
+
+            AdvObjectItem ItemC = Form1.Items.Add("Pixel", ComponentType.TextBox);
+            ItemC.Title = new AdvObjectPart("Pixel");
+            ItemC.Value = new ActionResult("10");
+
+            AdvObjectItem ItemD = Form1.Items.Add("Format", ComponentType.TextBox);
+            ItemD.Title = new AdvObjectPart("Format");
+            ItemD.Value = new ActionResult("png");
+
+            string[] Imgformat = new string[] { "gif", "jpeg", "png", "bmp", "tiff" };
+
+            return ElementCompiler.Compile(User, RunOption, ShowElement, RunOption.DrawOption, BaseDetail.GetList());
+        }
+    }
+
+}

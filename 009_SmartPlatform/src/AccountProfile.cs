@@ -1,0 +1,13 @@
+//==============================================================
+using SmartFrameware.Kernel;
+using SmartFrameware.Utility;
+using SmartFrameware.Advance;
+using SmartFrameware.Business;
+using SmartPlatform.Plugin;
+//==============================================================
+internal static class AccountProfile {
+
+    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail) {
+        return PlatformTemplate.Draw(User, RunOption, PageName.Profile, BaseDetail);
+    }
+}

@@ -1,0 +1,30 @@
+public static class BusinessBackupHandler
+{
+	/// <summary>
+	/// BusinessId is not used, so backups for every business are returned.
+	/// </summary>
+	public static AdvData Loads(
+
+			AdvUser User,
+			RunOption RunOption,
+			int BusinessId)
+	{
+		using (var container = new SqlOption(SqlSource.Platform))
+		{
+			string sql = @"Select * From BusinessBackups where (Deleted=0)";
+			return Application.Query.ExecSQL(User, RunOption, container, sql);
+		}
+	}
+
+	public static AdvData Loads(
+
+			AdvUser User,
+			RunOption RunOption)
+	{
+		using (var container = new SqlOption(SqlSource.Platform))
+		{
+			string sql = @"Select * From BusinessBackups where (Deleted=0)";
+			return Application.Query.ExecSQL(User, RunOption, container, sql);
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+
+public class BusinessNotification : BaseNotification
+{
+    #region Span Properties"
+    
+    [JsonIgnore]
+    public int BusinessNotificationUserId { get; set; }
+    
+    [JsonIgnore]
+    public int BusinessNotificationServerId { get; set; }
+    
+    [Equal]
+    public DateTime SaveDate { get; set; }
+
+    #endregion
+
+    #region Span Constructor"
+
+    /// <summary>
+    /// The JsonObject is cast to JsonList, so any other runtime type throws here.
+    /// </summary>
+    public BusinessNotification(JsonObject Base)
+    {
+        if (Base != null)
+        {
+            Load((JsonList)Base);
+        }
+    }
+
+    #endregion
+}

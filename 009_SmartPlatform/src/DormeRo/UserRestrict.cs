@@ -1,0 +1,9 @@
+namespace DormeRo
+{
+    [ClassProperty(Name = "UserRestricts")]
+    [LoadItems(typeof(UserRestrict))]
+    public class UserRestrict
+    {
+        public UserRestrict() { }
+    }
+}

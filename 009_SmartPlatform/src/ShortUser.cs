@@ -1,0 +1,8 @@
+using SmartPlatform;
+
+/// <summary>
+/// کدهای کوتاه کاربر
+/// </summary>
+public class ShortUser
+{
+}

@@ -1,0 +1,11 @@
+namespace Smart;
+
+/// <summary>
+/// Script = 0, Item = 1, Frame = 2. Values depend on declaration order.
+/// </summary>
+public enum ObjectOptionStructure
+{
+    Script,
+    Item,
+    Frame
+}

@@ -1,0 +1,10 @@
+namespace Smart;
+
+/// <summary>
+/// ReleaseNote = 0 and TipsAndTrikes = 1.
+/// </summary>
+public enum ProgramContentType
+{
+    ReleaseNote,
+    TipsAndTrikes
+}

@@ -1,0 +1,11 @@
+namespace Smart;
+
+/// <summary>
+/// All = 0 is the default, so an unset filter covers both visible and hidden programs.
+/// </summary>
+public enum ProgramVisible
+{
+    All,
+    Visible,
+    Hidden
+}

@@ -1,0 +1,9 @@
+namespace Smart;
+
+public enum RunStatus
+{
+    /// <summary>
+    /// The explicit values 0, 1 and 2 rise with severity, so OK is the default.
+    /// </summary>
+    OK = 0, Warning = 1, Error = 2
+}

@@ -1,0 +1,55 @@
+using System;
+
+using SmartFramework.Engine.Core;
+using SmartFramework.Storage;
+using SmartFramework.Engine.Data;
+using SmartFramework.Engine.Managers.Application;
+using SmartFramework.System.Collections;
+using SmartFramework.System.Configuration;
+using SmartFramework.System.IO;
+
+namespace SmartPlatform
+{
+    /// <summary>
+    /// Help page. The default action shows an empty framed page; detail returns success with no
+    /// content.
+    /// </summary>
+    internal class AccountHelp
+    {
+        public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+        {
+            string Type = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(Application.DefaultUserUrl, "/help/"));
+            switch (Type)
+            {
+                case "detail":
+                    return ShowDetail(User, RunOption, BaseDetail);
+                default:
+                    using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.Division, HtmlDivisionType.NoContainer))
+                    {
+
+                        using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
+                        {
+                            PageLinks.Items = new AdvObjectItems();
+                            AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
+                            Back.Action = new ActionResult(UltraUrl.Combine(Application.DefaultUserUrl, "/profile/"));
+                            Back.Title = new AdvObjectPart(User.Title(Titles.Back));
+                            Back.Image = User.CreateIcon(RunOption, "/object/back.png");
+
+                            RunOption.ThemesType = ThemesType.AdminThemes;
+                            ActionResult Body = ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
+                            // The URL, title and page key are the same ones the favourites page
+                            // uses.
+                            return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/Favorite/"), User.Title(Titles.Blog), Body, "Favorite", "", "", "", PageLinks, BaseDetail);
+                        }
+                    }
+            }
+
+        }
+
+        public static ActionResult ShowDetail(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+        {
+
+            return new ActionResult(ResultType.Success);
+        }
+    }
+}

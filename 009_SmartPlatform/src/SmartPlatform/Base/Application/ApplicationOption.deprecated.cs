@@ -1,0 +1,9 @@
+namespace SmartPlatform.Base.Application
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    class ApplicationOption
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// None is 0 and therefore the default mode.
+    /// </summary>
+    public enum DevelopMode
+    {
+        None,
+        Develop,
+        Debug,
+        Design
+    }
+}

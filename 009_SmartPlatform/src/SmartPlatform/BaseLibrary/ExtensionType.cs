@@ -1,0 +1,17 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Other is not last; WebPage follows it with value 7.
+    /// </summary>
+    public enum ExtensionType
+    {
+        Image,
+        Video,
+        Audio,
+        Document,
+        Data,
+        Font,
+        Other,
+        WebPage
+    }
+}

@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Buttons is 0 and the default variant.
+    /// </summary>
+    public enum HtmlButtonsType
+    {
+        Buttons,
+
+        NoContainer
+    }
+}

@@ -1,0 +1,16 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Card is 0; the Custom variants follow at 2 and 3.
+    /// </summary>
+    public enum HtmlCardType
+    {
+        Card,
+
+        NoContainer,
+
+        Custom,
+
+        CustomNoContainer
+    }
+}

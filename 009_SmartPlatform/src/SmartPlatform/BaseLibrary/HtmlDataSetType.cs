@@ -1,0 +1,14 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// NoTag is 0, so the default renders no wrapping tag.
+    /// </summary>
+    public enum HtmlDataSetType
+    {
+        NoTag,
+
+        DataSet,
+
+        NoContainer
+    }
+}

@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// DateTime is 0, so time is shown by default.
+    /// </summary>
+    public enum HtmlDateLabelType
+    {
+        DateTime,
+
+        Date
+    }
+}

@@ -1,0 +1,10 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Platform is the only member and the default.
+    /// </summary>
+    public enum HtmlDirectoryType
+    {
+        Platform
+    }
+}

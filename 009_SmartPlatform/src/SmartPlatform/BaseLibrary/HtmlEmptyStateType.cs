@@ -1,0 +1,10 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Normal is the only member and the default.
+    /// </summary>
+    public enum HtmlEmptyStateType
+    {
+        Normal
+    }
+}

@@ -1,0 +1,16 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Form is 0 and the default variant.
+    /// </summary>
+    public enum HtmlFormType
+    {
+        Form,
+
+        NoContainer,
+
+        Ultra_Form,
+
+        Division
+    }
+}

@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Gauge is 0 and the default variant.
+    /// </summary>
+    public enum HtmlGaugeType
+    {
+        Gauge,
+
+        NoContainer
+    }
+}

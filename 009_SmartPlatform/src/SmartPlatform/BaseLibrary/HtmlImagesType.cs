@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Normal is 0; Upload adds file upload.
+    /// </summary>
+    public enum HtmlImagesType
+    {
+        Normal,
+
+        Upload
+    }
+}

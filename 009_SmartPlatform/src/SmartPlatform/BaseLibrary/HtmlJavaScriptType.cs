@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Header is 0, so scripts go in the header by default.
+    /// </summary>
+    public enum HtmlJavaScriptType
+    {
+        Header,
+
+        Footer
+    }
+}

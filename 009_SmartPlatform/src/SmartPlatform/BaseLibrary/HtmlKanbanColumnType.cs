@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Platform is 0 and the default variant.
+    /// </summary>
+    public enum HtmlKanbanColumnType
+    {
+        Platform,
+
+        NoContainer
+    }
+}

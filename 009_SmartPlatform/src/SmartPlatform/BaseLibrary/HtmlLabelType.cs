@@ -1,0 +1,30 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Mixed-case names are kept as they are; Label is 0.
+    /// </summary>
+    public enum HtmlLabelType
+    {
+        Label,
+
+        H1,
+
+        h2,
+
+        h3,
+
+        h4,
+
+        h5,
+
+        h6,
+
+        p,
+
+        Strong,
+
+        Span,
+
+        i
+    }
+}

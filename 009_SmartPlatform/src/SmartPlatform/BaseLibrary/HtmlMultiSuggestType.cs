@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Platform is 0 and the default suggest source.
+    /// </summary>
+    public enum HtmlMultiSuggestType
+    {
+        Platform,
+
+        Suggestion
+    }
+}

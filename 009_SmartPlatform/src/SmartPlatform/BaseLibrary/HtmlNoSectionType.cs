@@ -1,0 +1,9 @@
+namespace SmartPlatform.BaseLibrary
+{
+    public enum HtmlNoSectionType
+    {
+        NoSection,
+
+        NoTag
+    }
+}

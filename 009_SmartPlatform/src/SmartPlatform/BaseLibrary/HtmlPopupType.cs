@@ -1,0 +1,14 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Label is 0 and the default popup kind.
+    /// </summary>
+    public enum HtmlPopupType
+    {
+        Label,
+
+        IconLabel,
+
+        Icon
+    }
+}

@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// WithOutPicture is 0 and the default.
+    /// </summary>
+    public enum HtmlProfileType
+    {
+        WithOutPicture,
+
+        WithInPicture
+    }
+}

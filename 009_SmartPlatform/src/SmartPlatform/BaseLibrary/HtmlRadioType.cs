@@ -1,0 +1,14 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Normal is 0 and the default radio kind.
+    /// </summary>
+    public enum HtmlRadioType
+    {
+        Normal,
+
+        NoTitle,
+
+        Icon
+    }
+}

@@ -1,0 +1,14 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Ultra is 0 and the default search box kind.
+    /// </summary>
+    public enum HtmlSearchBoxType
+    {
+        Ultra,
+
+        Form,
+
+        Submit
+    }
+}

@@ -1,0 +1,30 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Normal is 0; the others combine dropdown, multi and tree options.
+    /// </summary>
+    public enum HtmlSelectType
+    {
+        Normal,
+
+        NormalTree,
+
+        NormalMulti,
+
+        DropDown,
+
+        DropMulti,
+
+        DropMultiTree,
+
+        DropTree,
+
+        Select,
+
+        SelectMulti,
+
+        SelectMultiTree,
+
+        SelectTree
+    }
+}

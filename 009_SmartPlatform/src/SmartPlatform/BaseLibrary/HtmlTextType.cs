@@ -1,0 +1,22 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Text is 0 and the default input kind.
+    /// </summary>
+    public enum HtmlTextType
+    {
+        Text,
+
+        Password,
+
+        Number,
+
+        Email,
+
+        Url,
+
+        Tel,
+
+        Color
+    }
+}

@@ -1,0 +1,14 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Picker is 0 and the default picker kind.
+    /// </summary>
+    public enum HtmlTimePickerType
+    {
+        Picker,
+
+        Range,
+
+        Board
+    }
+}

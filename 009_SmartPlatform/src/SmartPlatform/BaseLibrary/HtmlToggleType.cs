@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Normal is 0 and the default variant.
+    /// </summary>
+    public enum HtmlToggleType
+    {
+        Normal,
+
+        NoContainer
+    }
+}

@@ -1,0 +1,16 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// None is 0, meaning no status recorded yet.
+    /// </summary>
+    public enum InitialStatus
+    {
+        None,
+
+        Success,
+
+        Warning,
+
+        Error
+    }
+}

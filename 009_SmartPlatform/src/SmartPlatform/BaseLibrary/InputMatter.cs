@@ -1,0 +1,12 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// Values start at 1, so 0 matches no member.
+    /// </summary>
+    public enum InputMatter
+    {
+        Data = 1,
+
+        Calculator = 2
+    }
+}

@@ -1,0 +1,14 @@
+namespace SmartPlatform.BaseLibrary
+{
+    /// <summary>
+    /// MainPage is 0 and the default login page.
+    /// </summary>
+    public enum LoginPageType
+    {
+        MainPage,
+
+        InnerPage,
+
+        NonePage
+    }
+}

@@ -1,0 +1,30 @@
+namespace SmartPlatform.BaseScript
+{
+	public enum AdvObjectActionType
+	{
+		/// <summary>
+		/// Explicit values are kept; stored numbers must stay stable if members are added.
+		/// </summary>
+		Query = 10, Script = 11
+	}
+	public enum AdvObjectHelpType
+	{
+		/// <summary>
+		/// Values are not contiguous, so code must not treat them as a dense range or array index.
+		/// </summary>
+		Help = 1, Link = 2, Video = 3, Boarding = 11
+	}
+	public enum AdvObjectMenuKind
+	{
+		Button = 1, Custom = 5
+	}
+	public enum AdvObjectMenuType
+	{
+		TopButton = 1, TopDialog = 2, MainButton = 3, MainDialog = 4
+	}
+
+	public enum AdvObjectRuleType
+	{
+		Access = 1, Condition = 2
+	}
+}

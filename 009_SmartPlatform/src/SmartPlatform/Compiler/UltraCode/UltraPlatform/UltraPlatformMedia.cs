@@ -1,0 +1,28 @@
+using SmartPlatform;
+using SmartPlatform.Segment;
+using SmartPlatform.Form;
+using SmartPlatform.Model;
+
+using SmartFrameware;
+using SmartFrameware.Information;
+
+using SmartPlatform.Platform.Option;
+
+namespace SmartPlatform.Compiler.UltraCode.UltraPlatform
+{
+    /// <summary>
+    /// Has no members beyond an empty constructor, so creating it has no effect.
+    /// </summary>
+    class UltraPLatformMedia
+    {
+        #region Constructor
+
+        public UltraPLatformMedia()
+        {
+            
+                        
+        }
+        #endregion
+
+    }
+}

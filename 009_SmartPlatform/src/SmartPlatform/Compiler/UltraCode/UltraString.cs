@@ -1,0 +1,18 @@
+using SmartPlatform.Compiler;
+using SmartPlatform.Model;
+
+using SmartFrameware;
+
+namespace SmartPlatform.Compiler.UltraCode
+{
+    /// <summary>
+    /// Holds no members and only a parameterless constructor.
+    /// </summary>
+    class UltraString
+    {
+        public UltraString()
+        {
+             
+        }    
+    }
+}

@@ -1,0 +1,5 @@
+using SmartFrameware;
+
+namespace SmartPlatform
+{
+}

@@ -1,0 +1,11 @@
+namespace SmartPlatform.Objects.Element.Collection;
+
+/// <summary>
+/// Holds no state or behavior; the constructor takes no arguments.
+/// </summary>
+internal class HtmlChat
+{
+    public HtmlChat()
+    {
+    }
+}

@@ -1,0 +1,41 @@
+using SmartPlatform.Infrastructure.Ultra;
+
+namespace SmartPlatform.Objects.UltraApp
+{
+    internal class AppProfile : UltraApp
+    {
+
+        #region PreviewProfile
+
+        /// <summary>
+        /// Loads the page template and appends the drawn items to it, then returns the compiled but
+        /// empty page container.
+        /// </summary>
+        public static ActionResult PreviewProfile(AdvUser User, RunOption RunOption, DetailList BaseDetail)
+        {
+            using (AdvObjectItem objPageItems = new AdvObjectItem("Page", ComponentType.Division))
+            {
+                objPageItems.Items = new AdvObjectItems();
+                //Page - Data
+                ActionResult objPage;
+
+                objPage = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Page.htmll", ActionCache.None, out ActionMessage objMessage);
+                using (objPage)
+                {
+                    if (BaseDetail["Items"] != null)
+                    {
+                        // The drawn HTML goes into objPage, which is not part of the returned
+                        // result.
+                        objPage.Append(Draw(User, RunOption, BaseDetail["Items"].Detail));
+                    }
+
+                    //Render Container
+                    return ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail);
+                }
+            }
+        }
+
+        #endregion
+    }
+
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Linq;
+
+/// <summary>
+/// Checks whether a user is blocked from a program on a device type. When the procedure returns no
+/// rows, no restriction applies.
+/// </summary>
+public class SpCheckRestrictModel : PlatformModel {
+    public SpCheckRestrictModel() {
+        ModelType = DataModelType.StoreProcedure;
+        ModelSchema = "dbo";
+        ModelName = "SpCheckRestrict";
+        ModelHash = "2138E493850111723355FF09E687A246"; 
+        // Rules of the user and of the user's parent count alike. Global rules (ProgramId 0) are
+        // read only when the program itself has no active rule. A rule matches when every window
+        // with both bounds set holds: date, IP range, then hour of day. An unset pair never rules
+        // out a match. The first matching rule whose Status is 0 ends the loop and returns its
+        // full UserRestricts row.
+        ModelScript = "-- =============================================\r\n-- Author:\t\t<Author,,Name>\r\n-- Create date: <Create Date,,>\r\n-- Description:\t<Description,,>\r\n-- =============================================\r\nCREATE OR ALTER PROCEDURE [dbo].[SpCheckRestrict]\r\n\t@UserId int,\r\n\t@ProgramId int,\r\n\t@DeviceType int,\r\n\t@IpAddress nvarchar(15)\r\nAS\r\nBEGIN\r\n\tSET NOCOUNT ON;\r\n\r\n\tdeclare @ParentId int\r\n\r\n\tSelect @ParentId = ParentId from Users\r\n\twhere UserId = @UserId and Deleted = 0\r\n\r\n\tdeclare @Restrict table([Index] int IDENTITY(1,1),UserRestrictId int,StartDate date,EndDate date,StartIp nvarchar(15),EndIp nvarchar(15),\r\n\t                        StartHour time,EndHour time,[Status] bit)\r\n\r\n    --Restrict Program\r\n    insert into @Restrict\r\n    select UserRestrictId,RestrictStartDate,RestrictEndDate,RestrictStartIp,RestrictEndIp,RestrictStartHour,RestrictEndHour,RestrictStatus from UserRestricts \r\n    where ((UserId=@UserId)or(UserId=@ParentId))and(RestrictDevice=@DeviceType)and(RestrictActive=1)and(deleted=0)and(ProgramId=@ProgramId)\r\n\r\n\tdeclare @Count int\r\n\tselect @Count = Count(*) from @Restrict\r\n\r\n\t--Restrict Global\r\n\tif(@Count=0)and(@ProgramId!=0)\r\n\tbegin\r\n\t   insert into @Restrict\r\n       select UserRestrictId,RestrictStartDate,RestrictEndDate,RestrictStartIp,RestrictEndIp,RestrictStartHour,RestrictEndHour,RestrictStatus from UserRestricts \r\n       where ((UserId=@UserId)or(UserId=@ParentId))and(RestrictDevice=@DeviceType)and(RestrictActive=1)and(deleted=0)and(ProgramId=0)\r\n\r\n\t   select @Count = Count(*) from @Restrict\r\n    end\r\n\r\n    declare @Index int = 1\r\n\tdeclare @Active bit \r\n\r\n    while(@Index<=@Count)\r\n\tbegin\r\n\t  declare @StartDate datetime,@EndDate datetime,\r\n\t          @StartIp nvarchar(15),@EndIp nvarchar(15),\r\n\t          @StartHour time,@EndHour time,@Status bit\r\n      Select @StartDate=StartDate,@EndDate=EndDate,@StartIp=StartIp,@EndIp=EndIp,\r\n\t          @StartHour=StartHour,@EndHour=EndHour,@Status = [Status] from @Restrict\r\n\t  where [Index] = @Index\r\n\r\n\t  select @Active = 1\r\n\r\n\t  --Restrict Date\r\n \t  if((@StartDate is not null)and(@EndDate is not null))\r\n      begin\r\n\t      if((@StartDate <= cast(getdate() as date))and(@EndDate>=cast(getdate() as date)))\r\n\t        select @Active = 1\r\n          else\r\n\t        select @Active = 0\r\n      end\r\n\r\n\t  --Restrict Date\r\n\t  if((@Active=1)and(@StartIp is not null)and(@EndIp is not null))\r\n      begin\r\n\t      if((@StartIp <= @IpAddress)and(@EndIp>=@IpAddress))\r\n\t        select @Active = 1\r\n          else\r\n\t        select @Active = 0\r\n\t  end\r\n\t  \t  \r\n\t  --Restrict hour\r\n\t   if((@Active=1)and(@StartHour is not null)and(@EndHour is not null))\r\n      begin\r\n\t      if((@StartHour <= cast(getdate() as time))and(@EndHour >= cast(getdate() as time)))\r\n\t        select @Active = 1\r\n          else\r\n\t        select @Active = 0\r\n\t  end\r\n\r\n\t  if((@Active=1)and(@Status=0))\r\n\t   begin\r\n\t     select * from UserRestricts\r\n\t \t where UserRestrictId = (Select UserRestrictId from @Restrict  where [Index] = @Index)\r\n\t\t --exit\r\n\t     return\r\n\t   end \r\n\r\n\t  select @Index = @Index + 1\r\n\tend\r\nEND\r\n";
+    }
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// Table linking users to application roles.
+/// </summary>
+class UserRoleModel : PlatformModel
+{
+    public UserRoleModel() 
+    { 
+        ModelName = "UserRoles";
+        ModelSchema = "dbo";
+        ModelType = DataModelType.Table;
+        Add("UserRoleId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserId", FieldType.Integer, true);
+        Add("ApplicationRoleId", FieldType.Integer, true);
+        Add("Deleted", FieldType.Bool, true);
+    }
+}

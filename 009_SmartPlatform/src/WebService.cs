@@ -1,0 +1,584 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Xml;
+
+#nullable disable
+/// <summary>
+/// Calls one remote endpoint and turns the reply into a WebServiceResult. Type picks the transport
+/// and OutPut picks the parser for the reply body.
+/// </summary>
+public class WebService : WebBase
+{
+	public long gziplen { get; set; }
+
+	public WebServiceType Type { get; set; } = WebServiceType.SOAP;
+
+	public WebServiceOutput OutPut { get; set; } = WebServiceOutput.XML;
+
+	public string WebSite { get; set; } = "";
+
+	public string Action { get; set; } = "";
+
+	public bool IsCompile { get; set; } = true;
+
+	public string Data { get; set; } = "";
+
+	public string ResultTag { get; set; } = "";
+
+	/// <summary>
+	/// The setter is private and this class never reads the value, so changing it has no effect on
+	/// how many attempts are made.
+	/// </summary>
+	private int TryOpen { get; set; } = 2;
+
+	public int TimeOut { get; set; } = 120000;
+
+	/// <summary>
+	/// A JSON service forces the JSON content type, UTF-8 and JSON output. Every other type is sent
+	/// as text/xml and keeps the XML output default. The method always starts as POST.
+	/// </summary>
+	public WebService(WebServiceType Type, string WebSite, string Action, string Data)
+	{
+		this.Type = Type;
+		if (Type == WebServiceType.JSON)
+		{
+			this.ContentType = "application/json";
+			this.Encoding = Encoding.UTF8;
+			this.OutPut = WebServiceOutput.JSON;
+		}
+		else
+		{
+			this.ContentType = "text/xml";
+		}
+		this.WebSite = WebSite;
+		this.Action = Action;
+		this.Data = Data;
+		this.Method = HttpMethod.Post;
+	}
+
+	/// <summary>
+	/// Builds the HttpClient request for the XML and JSON2 paths. The body and Content-Type are set
+	/// by the caller, not here.
+	/// </summary>
+	private HttpRequestMessage CreateWebRequest(Uri WebSite, string Action, string ContentType, string SecurityProtocol)
+	{
+		HttpRequestMessage httpRequestMessage = new HttpRequestMessage(Method, WebSite);
+		httpRequestMessage.Method = Method;
+		// SOAPAction is sent only for XML content types and only when Action is non-empty.
+		if (ContentType.Contains("xml") && !string.IsNullOrEmpty(Action))
+		{
+			httpRequestMessage.Headers.Add("SOAPAction", Action);
+		}
+		httpRequestMessage.Headers.Add("Accept-Encoding", "gzip,deflate");
+		// Every entry in Header is added here. RunJson2 adds them a second time, so a JSON2
+		// request carries each custom header twice.
+		for (int i = 0; i < ((JsonList)base.Header).Count; i++)
+		{
+			httpRequestMessage.Headers.Add(((JsonList)base.Header)[i].Name, ((object)((JsonList)base.Header)[i]).ToString());
+		}
+		// Sets the process-wide ServicePointManager settings, so every later request in the
+		// process is affected.
+		httpRequestMessage.Headers.Add("To", WebSite.ToString());
+		ServicePointManager.Expect100Continue = true;
+		ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+		if (string.Equals(WebSite.Scheme, "https", StringComparison.OrdinalIgnoreCase))
+		{
+			// TLS settings for HTTPS are handed to ConfigHttps. SecurityProtocol comes from
+			// BaseDetail and may be empty.
+			base.ConfigHttps(WebSite, SecurityProtocol, false);
+		}
+		return httpRequestMessage;
+	}
+
+	/// <summary>
+	/// Builds the HttpWebRequest used only by RunSoap. Length is the byte count of the UTF-8 body.
+	/// Zero leaves ContentLength unset.
+	/// </summary>
+	private HttpWebRequest CreateWebRequest(Uri WebSite, string Action, string ContentType, long Length = 0L)
+	{
+		HttpWebRequest httpWebRequest = WebRequest.CreateHttp(WebSite);
+		httpWebRequest.Method = Method.ToString();
+		httpWebRequest.KeepAlive = true;
+		if (Length != 0L)
+		{
+			httpWebRequest.ContentLength = Length;
+		}
+		httpWebRequest.ContentType = ContentType;
+		if (ContentType.Contains("text/xml"))
+		{
+			httpWebRequest.Accept = "text/xml;";
+		}
+		if (ContentType.Contains("xml") && !string.IsNullOrEmpty(Action))
+		{
+			httpWebRequest.Headers.Add("SOAPAction", Action);
+		}
+		httpWebRequest.Headers.Add("Accept-Encoding", "gzip,deflate");
+		for (int i = 0; i < ((JsonList)base.Header).Count; i++)
+		{
+			httpWebRequest.Headers.Add(((JsonList)base.Header)[i].Name, ((object)((JsonList)base.Header)[i]).ToString());
+		}
+		// The reply is decompressed here because the gzip and deflate encodings are requested
+		// above.
+		httpWebRequest.AutomaticDecompression = (DecompressionMethods.GZip | DecompressionMethods.Deflate);
+		httpWebRequest.Headers.Add("To", WebSite.ToString());
+		ServicePointManager.Expect100Continue = true;
+		ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+		return httpWebRequest;
+	}
+
+	/// <summary>
+	/// Entry point. Order matters: debug trace, then the address check, then placeholder expansion,
+	/// then the transport call.
+	/// </summary>
+	public WebServiceResult Run(AdvUser User, RunOption RunOption, JsonList BaseDetail)
+	{
+		AdvConsoleItem advConsoleItem = null;
+		if (RunOption.IsDebugMode())
+		{
+			WebServiceType webServiceType = this.Type;
+			advConsoleItem = Application.CreateConsole(User, RunOption, (DebugType)3, "Run" + webServiceType.ToString(), RunOption.SaveToJson(User, BaseDetail), " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
+		}
+		Uri URL;
+		ActionMessage Message;
+		// The address check runs before the try, so a rejected address returns the check's own
+		// result and is not logged as a service error.
+		if (!AntiSsrf.Check(WebSite, out URL, out Message))
+		{
+			return new WebServiceResult(Message.ResultType, null as JsonList, Message.Note.ToString());
+		}
+		try
+		{
+			// Shortcodes are expanded only when both brackets are present. The expanded text
+			// replaces Data, so calling Run again on the same object will not compile it a second
+			// time.
+			if (IsCompile && Data.Contains('[') && Data.Contains(']'))
+			{
+				Data = ShortCodes.Compile(User, RunOption, Data, null, BaseDetail);
+			}
+			WebServiceResult webServiceResult;
+			WebServiceType webServiceType = this.Type;
+			switch (webServiceType)
+			{
+			case WebServiceType.XML:
+				webServiceResult = RunXml(User, RunOption, URL, BaseDetail);
+				break;
+			case WebServiceType.SOAP:
+				webServiceResult = RunSoap(User, RunOption, URL, BaseDetail);
+				break;
+			// SOAP2 shares RunSoap. RunSoap2 is not reached from this switch.
+			case WebServiceType.SOAP2:
+				webServiceResult = RunSoap(User, RunOption, URL, BaseDetail);
+				break;
+			case WebServiceType.JSON:
+				webServiceResult = RunJson(User, RunOption, URL, BaseDetail);
+				break;
+			case WebServiceType.JSON2:
+				webServiceResult = RunJson2(User, RunOption, URL, BaseDetail);
+				break;
+			// Any unlisted type falls back to RunJson.
+			default:
+				webServiceResult = RunJson(User, RunOption, URL, BaseDetail);
+				break;
+			}
+			if (advConsoleItem != null)
+			{
+				Application.SaveConsole(User, RunOption, advConsoleItem, (ResultType)200, RunOption.SaveToJson(User, BaseDetail), webServiceResult.Note);
+			}
+			return webServiceResult;
+		}
+		catch (Exception ex)
+		{
+			Exception ex2 = ex;
+			AdvUser User2 = User;
+			RunOption RunOption2 = RunOption;
+			LogType LogType = (LogType)1;
+			ResultType resultType = (ResultType)5010;
+			string LogTitle = "Error ";
+			WebServiceType webServiceType = this.Type;
+			Application.Savelog(User2, RunOption2, LogType, resultType, LogTitle + webServiceType.ToString(), "Error->" + ex2.Message, " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
+			if (advConsoleItem != null)
+			{
+				Application.SaveConsole(User, RunOption, advConsoleItem, (ResultType)5001, RunOption.SaveToJson(User, BaseDetail), ex2.Message);
+			}
+			ResultType resultType2 = (ResultType)5001;
+			string text = "ERROR:Web Service ";
+			webServiceType = this.Type;
+			return new WebServiceResult(resultType2, null as JsonList, text + webServiceType);
+		}
+	}
+
+	/// <summary>
+	/// Parses the reply body as JSON. Without ResultTag the whole document is returned. With
+	/// ResultTag only that member's children are returned.
+	/// </summary>
+	private WebServiceResult ParserJson(AdvUser User, RunOption RunOption, WebResult ResultData, JsonList BaseDetail)
+	{
+		WebServiceResult webServiceResult;
+		if (!ResultData.IsNullOrEmpty())
+		{
+			using JsonList jsonList = JsonParser.Parser(ResultData.Content.ToString(), User.NumberFormat(RunOption), out var _);
+			if (jsonList != null)
+			{
+				if (!string.IsNullOrEmpty(this.ResultTag))
+				{
+					JsonItem jsonItem = jsonList[this.ResultTag];
+					if (jsonItem != null)
+					{
+						// If the tag exists but holds a scalar, the result is 4041 with a warning,
+						// not an error.
+						if (jsonItem.Items != null)
+						{
+							webServiceResult = new WebServiceResult((ResultType)200, jsonItem.Items);
+							webServiceResult.DetailType = jsonItem.Type;
+						}
+						else
+						{
+							Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
+							webServiceResult = new WebServiceResult((ResultType)4041, null as JsonList, "WARNING:" + User.Message(Messages.ErrorEmptyData));
+						}
+					}
+					else
+					{
+						Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
+						webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:FINDRESULT:" + this.ResultTag);
+					}
+				}
+				else
+				{
+					webServiceResult = new WebServiceResult((ResultType)200, jsonList);
+				}
+			}
+			else
+			{
+				Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
+				webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:PARSER:" + this.Type.ToString().ToUpper());
+			}
+		}
+		else
+		{
+			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Error PARSER JSON", "Result Is empty");
+			webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:EMPTY:" + this.Type.ToString().ToUpper());
+		}
+		// Content and headers are copied on every path, so callers can inspect the raw reply even
+		// when parsing failed.
+		webServiceResult.Content = ResultData.Content;
+		webServiceResult.Headers = new JsonObject((JsonList)ResultData.Headers);
+		return webServiceResult;
+	}
+
+	/// <summary>
+	/// Sends the request through AdvWeb using TimeOut in milliseconds, default 120000 (two
+	/// minutes). Then it parses according to OutPut.
+	/// </summary>
+	private WebServiceResult RunJson(AdvUser User, RunOption RunOption, Uri URL, JsonList BaseDetail)
+	{
+		using (AdvWeb advWeb = new AdvWeb())
+		{
+			advWeb.ContentType = this.ContentType;
+			advWeb.Accept = this.ContentType;
+			advWeb.Header = base.Header;
+			advWeb.Method = Method;
+			WebResult webResult = advWeb.Load(User, RunOption, URL, Data, TimeSpan.FromMilliseconds(TimeOut), BaseDetail);
+			Application.Savelog(User, RunOption, (LogType)3, (ResultType)0, "", "RunJson", webResult.ToString());
+			if (this.OutPut == WebServiceOutput.JSON)
+			{
+				return ParserJson(User, RunOption, webResult, BaseDetail);
+			}
+			if (this.OutPut == WebServiceOutput.XML)
+			{
+				return ParserSoap(User, RunOption, webResult, BaseDetail);
+			}
+			// Any other output type returns the raw content with status 200 and an empty Note.
+			return new WebServiceResult((ResultType)200, null as JsonList, string.Empty)
+			{
+				Content = webResult.Content,
+				Headers = new JsonObject((JsonList)webResult.Headers)
+			};
+		}
+	}
+
+	/// <summary>
+	/// Sends the request with HttpClient and a fixed 120 second limit, so TimeOut is ignored on
+	/// this path.
+	/// </summary>
+	private WebServiceResult RunJson2(AdvUser User, RunOption RunOption, Uri WebSite, JsonList BaseDetail)
+	{
+		WebResult webResult = null;
+		try
+		{
+			string SecurityProtocol = string.Empty;
+			if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
+			{
+				SecurityProtocol = ((object)BaseDetail["SecurityProtocol"]).ToString();
+			}
+			byte[] bytes = Encoding.UTF8.GetBytes(Data);
+			using HttpClient httpClient = CreateClient(TimeSpan.FromSeconds(120.0));
+			using HttpRequestMessage httpRequestMessage = CreateWebRequest(WebSite, Action, ContentType, SecurityProtocol);
+			httpRequestMessage.Method = Method;
+			for (int i = 0; i < ((JsonList)base.Header).Count; i++)
+			{
+				httpRequestMessage.Headers.Add(((JsonList)base.Header)[i].Name, ((object)((JsonList)base.Header)[i]).ToString());
+			}
+			httpRequestMessage.Content = new ByteArrayContent(bytes, 0, bytes.Length);
+			using HttpResponseMessage httpResponseMessage = httpClient.SendAsync(httpRequestMessage).Result;
+			// Only 200 counts as success. Any other status returns early with a status mapped from
+			// the HTTP code, and is never parsed.
+			if (httpResponseMessage.StatusCode == HttpStatusCode.OK)
+			{
+				using Stream stream = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
+				using StreamReader streamReader = new StreamReader(Decompression(httpResponseMessage.Content.Headers.ContentEncoding.ToString(), stream));
+				webResult = new WebResult((ResultType)200, streamReader.ReadToEnd(), "");
+				webResult.StatusCode = httpResponseMessage.StatusCode;
+			}
+			else
+			{
+				WebServiceType webServiceType = Type;
+				Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite);
+				webServiceType = Type;
+				return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + webServiceType);
+			}
+		}
+		catch (WebException ex)
+		{
+			WebException ex2 = ex;
+			string message = ex2.Message;
+			if (ex2.Response != null)
+			{
+				WebResponse response = ex2.Response;
+				using Stream stream2 = response.GetResponseStream();
+				StreamReader streamReader2 = new StreamReader(stream2);
+				webResult = new WebResult((ResultType)5001, streamReader2.ReadToEnd(), response.Headers);
+			}
+			WebServiceType webServiceType = Type;
+			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), message);
+		}
+		if (OutPut == WebServiceOutput.JSON)
+		{
+			return ParserJson(User, RunOption, webResult, BaseDetail);
+		}
+		if (OutPut == WebServiceOutput.XML)
+		{
+			return ParserSoap(User, RunOption, webResult, BaseDetail);
+		}
+		return new WebServiceResult((ResultType)200, null as JsonList, string.Empty)
+		{
+			Content = webResult.Content,
+			Headers = new JsonObject((JsonList)webResult.Headers)
+		};
+	}
+
+	/// <summary>
+	/// Parses the reply as XML. Names are matched without regard to case, so either the soap:Body
+	/// or the soap-env:Body prefix is found.
+	/// </summary>
+	private WebServiceResult ParserSoap(AdvUser User, RunOption RunOption, WebResult ResultData, JsonList BaseDetail)
+	{
+		WebServiceResult webServiceResult;
+		if (!ResultData.IsNullOrEmpty())
+		{
+			using JsonObject jsonObject = DetailCompiler.LoadFromXml(ResultData.ToString(), IgnoreCase: true, IgnoreMarkSigh: true);
+			JsonItem jsonItem = jsonObject.Lookup("soap:body");
+			if (jsonItem is null)
+			{
+				jsonItem = jsonObject.Lookup("soap-env:body");
+			}
+			if (jsonItem != null && jsonItem.Items != null)
+			{
+				if (!string.IsNullOrEmpty(this.ResultTag))
+				{
+					// ResultTag is looked up directly under Body, so a tag nested deeper is not
+					// found.
+					JsonItem jsonItem2 = jsonItem.Items[this.ResultTag];
+					if (jsonItem2 != null)
+					{
+						if (jsonItem2.Items != null)
+						{
+							webServiceResult = new WebServiceResult((ResultType)200, jsonItem2.Items);
+							webServiceResult.DetailType = jsonItem2.Type;
+						}
+						else
+						{
+							Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
+							webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "WARNING:EmptyResult");
+						}
+					}
+					else
+					{
+						Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString() + "Error " + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
+						webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
+					}
+				}
+				else
+				{
+					webServiceResult = new WebServiceResult((ResultType)200, jsonItem.Items);
+				}
+			}
+			else
+			{
+				Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
+				webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
+			}
+		}
+		else
+		{
+			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
+			webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:EMPTY " + this.Type.ToString().ToUpper());
+		}
+		webServiceResult.Content = ResultData.Content;
+		webServiceResult.Headers = new JsonObject((JsonList)ResultData.Headers);
+		return webServiceResult;
+	}
+
+	private string toString(XmlDocument xmlDoc)
+	{
+		using StringWriter w = new StringWriter();
+		using XmlWriter xmlWriter = XmlWriter.Create(w);
+		xmlDoc.WriteTo(xmlWriter);
+		xmlWriter.Flush();
+		return w.GetStringBuilder().ToString();
+	}
+
+	/// <summary>
+	/// Posts Data as UTF-8 with HttpClient and a fixed 120 second limit. The reply is always parsed
+	/// as SOAP, whatever OutPut is set to.
+	/// </summary>
+	private WebServiceResult RunXml(AdvUser User, RunOption RunOption, Uri URL, JsonList BaseDetail)
+	{
+		try
+		{
+			string SecurityProtocol = string.Empty;
+			if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
+			{
+				SecurityProtocol = ((object)BaseDetail["SecurityProtocol"]).ToString();
+			}
+			using HttpClient httpClient = CreateClient(TimeSpan.FromSeconds(120.0));
+			using HttpRequestMessage httpRequestMessage = CreateWebRequest(URL, Action, ContentType, SecurityProtocol);
+			httpRequestMessage.Method = Method;
+			httpRequestMessage.Content = new ByteArrayContent(Encoding.UTF8.GetBytes(Data));
+			using HttpResponseMessage httpResponseMessage = httpClient.SendAsync(httpRequestMessage).Result;
+			if (httpResponseMessage.StatusCode == HttpStatusCode.OK)
+			{
+				using Stream stream = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
+				using StreamReader streamReader = new StreamReader(Decompression(httpResponseMessage.Content.Headers.ContentEncoding.ToString(), stream));
+				using WebResult ResultData = new WebResult((ResultType)200, streamReader.ReadToEnd(), httpResponseMessage.Headers);
+				return ParserSoap(User, RunOption, ResultData, BaseDetail);
+			}
+			WebServiceType webServiceType = Type;
+			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpResponseMessage.StatusCode);
+			webServiceType = Type;
+			return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + webServiceType);
+		}
+		catch (WebException ex)
+		{
+			WebException ex2 = ex;
+			string text = ex2.Message;
+			if (ex2.Response != null)
+			{
+				using Stream stream2 = ex2.Response.GetResponseStream();
+				text = new StreamReader(stream2).ReadToEnd();
+			}
+			WebServiceType webServiceType = Type;
+			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), text);
+			webServiceType = Type;
+			return new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
+		}
+	}
+
+	/// <summary>
+	/// Sends the request with HttpWebRequest. A non-2xx status normally surfaces as a WebException,
+	/// and the error body is then put in the Note.
+	/// </summary>
+	private WebServiceResult RunSoap(AdvUser User, RunOption RunOption, Uri URL, JsonList BaseDetail)
+	{
+		try
+		{
+			byte[] bytes = Encoding.UTF8.GetBytes(Data);
+			// The request is created with Length set to the byte count, not the character count.
+			// The two differ for non-ASCII text: "é" is 2 bytes but 1 char.
+			WebRequest webRequest = CreateWebRequest(URL, Action, ContentType, bytes.Length);
+			using Stream stream = webRequest.GetRequestStream();
+			// This line runs after GetRequestStream, so the method was already fixed by
+			// CreateWebRequest.
+			webRequest.Method = Method.ToString();
+			stream.Write(bytes, 0, bytes.Length);
+			stream.Close();
+			using HttpWebResponse httpWebResponse = (HttpWebResponse)webRequest.GetResponse();
+			if (httpWebResponse.StatusCode == HttpStatusCode.OK)
+			{
+				using StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
+				using WebResult ResultData = new WebResult((ResultType)200, streamReader.ReadToEnd(), httpWebResponse.Headers);
+				ResultData.StatusCode = httpWebResponse.StatusCode;
+				return ParserSoap(User, RunOption, ResultData, BaseDetail);
+			}
+			WebServiceType webServiceType = Type;
+			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpWebResponse.StatusCode);
+			webServiceType = Type;
+			return new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:Web Service " + webServiceType);
+		}
+		catch (WebException ex)
+		{
+			WebException ex2 = ex;
+			string text = ex2.Message;
+			if (ex2.Response != null)
+			{
+				using Stream stream2 = ex2.Response.GetResponseStream();
+				text = new StreamReader(stream2).ReadToEnd();
+			}
+			WebServiceType webServiceType = Type;
+			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), text);
+			webServiceType = Type;
+			return new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
+		}
+	}
+
+	/// <summary>
+	/// Sends through AdvWeb in the same way as RunJson. The SecurityProtocol value read here is not
+	/// passed on.
+	/// </summary>
+	private WebServiceResult RunSoap2(AdvUser User, RunOption RunOption, Uri URL, JsonList BaseDetail)
+	{
+		string SecurityProtocol = string.Empty;
+		if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
+		{
+			SecurityProtocol = ((object)BaseDetail["SecurityProtocol"]).ToString();
+		}
+		using AdvWeb advWeb = new AdvWeb();
+		advWeb.ContentType = ContentType;
+		advWeb.Accept = ContentType;
+		advWeb.Header = base.Header;
+		advWeb.Method = Method;
+		WebResult webResult = advWeb.Load(User, RunOption, URL, Data, TimeSpan.FromMilliseconds(TimeOut), BaseDetail);
+		Application.Savelog(User, RunOption, (LogType)3, (ResultType)0, "", "RunJson", webResult.ToString());
+		if (OutPut == WebServiceOutput.JSON)
+		{
+			return ParserJson(User, RunOption, webResult, BaseDetail);
+		}
+		if (OutPut == WebServiceOutput.XML)
+		{
+			return ParserSoap(User, RunOption, webResult, BaseDetail);
+		}
+		return new WebServiceResult((ResultType)200, null as JsonList, string.Empty)
+		{
+			Content = webResult.Content,
+			Headers = new JsonObject((JsonList)webResult.Headers)
+		};
+	}
+
+	/// <summary>
+	/// Clears and drops Header only on the first dispose. Base disposal always runs with disposing
+	/// set to true.
+	/// </summary>
+	protected override void Dispose(bool disposing)
+	{
+		if (!base.disposed && disposing && base.Header is not null)
+		{
+			((JsonList)base.Header).Clear();
+			base.Header = null;
+		}
+		base.disposed = true;
+		base.Dispose(disposing: true);
+	}
+}

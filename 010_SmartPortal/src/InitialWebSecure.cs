@@ -1,0 +1,10 @@
+/// <summary>
+/// Returns success without drawing anything.
+/// </summary>
+public static class InitialWebSecure
+{
+    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        return new ActionResult(ResultType.Successful);
+    }
+}

@@ -1,0 +1,149 @@
+using System;
+using Origin.Kernels;
+using Origin.Elements;
+using Origin.Languages;
+using Origin.Applications;
+using Origin.Businesses;
+using SAP.Objects;
+
+/// <summary>
+/// Admin pages for the tasks of one business, all routed under BaseUrl and drawn through the shared
+/// page and element builders.
+/// </summary>
+public static class ManageBusinessTask
+{
+  private static string BaseUrl = "/admin/business/Task/";
+
+  internal static ActionResult Draw(
+    AdvUser User,
+    RunOption RunOption,
+    Parameters BaseDetail,
+    int BusinessId)
+  {
+    // The action type is worked out from the request path relative to BaseUrl; an empty string
+    // means the bare page with no sub-action.
+    switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
+    {
+      case "":
+        // The bare URL draws the full page with links, which itself embeds the grid built by
+        // Search.
+        return ManageBusinessTask.Show(User, RunOption, BaseDetail, BusinessId);
+      case "show":
+        // "show" returns only the grid, without the surrounding page and links.
+        return ManageBusinessTask.Search(User, RunOption, BaseDetail, BusinessId);
+      case "import":
+        return ManageBusinessTask.Import(User, RunOption, BaseDetail);
+      default:
+        int result;
+        // Every action not matched above needs a numeric BusinessTaskId; a missing or non-integer
+        // value stops here with a note, before any action-specific code runs.
+        if (BaseDetail.IsNull("BusinessTaskId") || !int.TryParse(BaseDetail["BusinessTaskId"].ToString() , out result))
+          return UltraPage.ShowNote(User, RunOption, (ResultType)4001, (Titles)19, (Enum)(Origin.Kernels.Messages)267, new Enum[] { (Enum)(Suggestions)10 }, "", "");
+        // The action type is read a second time so that further id-based actions can be added
+        // beside "export" after the single id check.
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
+        {
+          case "export":
+            return ManageBusinessTask.Export(User, RunOption, BaseDetail, result);
+        }
+        break;
+    }
+    // Reached only by an id-based action that is not "export", since every matched case returns
+    // earlier.
+    return new ActionResult(User.Message((Origin.Kernels.Messages)65));
+  }
+
+  private static ActionResult Show(
+    AdvUser User,
+    RunOption RunOption,
+    Parameters BaseDetail,
+    int BusinessId)
+  {
+    using (AdvObjectItem advObjectItem1 = new AdvObjectItem("PageLinks", (ComponentType)63))
+    {
+      advObjectItem1.Items = new AdvObjectItems();
+      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Back", (ComponentType)7, (Enum)(HtmlButtonType)0);
+      // The Back link returns to the business detail page only when _Source is "detail", compared
+      // without regard to case; any other value, or none, goes to the parent page.
+      advObjectItem2.Action = !string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase) ? User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "?BusinessId=" + BusinessId.ToString()) : User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "/detail/?BusinessId=" + BusinessId.ToString());
+      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Language.GetString("Back"));
+      advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
+      AdvObjectItem advObjectItem3 = advObjectItem1.Items.Add("Insert", (ComponentType)7, (Enum)(HtmlButtonType)0);
+      advObjectItem3.Action = User.CreateUrl(RunOption, ManageBusinessTask.BaseUrl, "/insert/?BusinessId=" + BusinessId.ToString());
+      advObjectItem3.Title = (ObjectPart) new AdvObjectPart(User.Language.GetString("Insert"));
+      advObjectItem3.Image = User.CreateIcon(RunOption, "/object/Insert.png");
+      // These attributes open the insert target in a window sized by the two fractions, 0.8 and
+      // 0.6.
+      advObjectItem3.AddAttribute((ItemAttribute)29, ((Enum)((Ultra_Type)6)).ToString());
+      advObjectItem3.AddAttribute((ItemAttribute)31, "0.8");
+      advObjectItem3.AddAttribute((ItemAttribute)32, "0.6");
+      // The Insert link is kept or hidden according to the user's access for this role.
+      advObjectItem3.SetAccess(User, RunOption, (AccessRole)1);
+      string title = User.Title((Enum)(Titles)17) + ":" + Code.GetBusinessTitle(BusinessId);
+      return UltraPage.ShowPage(User, RunOption, ManageBusinessTask.BaseUrl, title, ManageBusinessTask.Search(User, RunOption, BaseDetail, BusinessId), "Start", "", "", advObjectItem1, BaseDetail);
+    }
+  }
+
+  internal static ActionResult Search(
+    AdvUser User,
+    RunOption RunOption,
+    Parameters BaseDetail,
+    int BusinessId)
+  {
+    using (AdvObjectItem advObjectItem1 = new AdvObjectItem("Grid", (ComponentType)25))
+    {
+      advObjectItem1.Items = new AdvObjectItems();
+      // Rows are loaded for the given BusinessId only, so the grid never lists another business's
+      // tasks.
+      advObjectItem1.Data = BusinessTaskHandler.Loads(User, RunOption, BusinessId);
+      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Row", (ComponentType)0);
+      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)29));
+      // Each row shows its running index rather than a stored value.
+      advObjectItem2.Value = (ActionResult) new ActionResult("[inc(_index)]");
+      advObjectItem2.Class.Append("sp-center");
+      advObjectItem2.ItemWidth = new Decimal(35);
+      advObjectItem2 = advObjectItem1.Items.Add("BusinessId", (ComponentType)0);
+      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)226));
+      advObjectItem2 = advObjectItem1.Items.Add("LanguageId", (ComponentType)0);
+      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)215));
+      return ElementCompiler.Compile(User, RunOption, (ObjectItem) advObjectItem1, RunOption.DrawOption, (JsonList) BaseDetail.GetList());
+    }
+  }
+
+  private static ActionResult Export(
+    AdvUser User,
+    RunOption RunOption,
+    Parameters BaseDetail,
+    int BusinessTaskId)
+  {
+    // The task, its JSON and the wrapper are all disposed when the method returns, after the page
+    // text has been built from them.
+    using (BusinessTask task = BusinessTaskHandler.LoadById(User, RunOption, BusinessTaskId.ToString()))
+    {
+      ActionMessage Message;
+      using (Json jsontask = BusinessTaskHandler.SaveToJson(User, RunOption, task, out Message))
+      {
+        using (Json json = new Json())
+        {
+          // The result has the shape {"businessTask": [ {...task fields...} ]}: an array holding
+          // one object, which keeps the same shape if more tasks are exported together.
+          JsonItem jsonItem1 = ((JsonList) json).Add("businessTask", (object) "");
+          jsonItem1.Type = (DataType)2;
+          jsonItem1.Items = (JsonList) new JsonArray();
+          JsonItem jsonItem2 = jsonItem1.Items.Add("", (object) "");
+          jsonItem2.Type = (DataType)1;
+          jsonItem2.Items = jsontask.ToArray();
+          return PortalPage.ShowJson(User, RunOption, json.ToString(), (Titles)226, ManageBusinessTask.BaseUrl, ManageBusinessTask.BaseUrl, BaseDetail);
+        }
+      }
+    }
+  }
+
+  private static ActionResult Import(
+    AdvUser User,
+    RunOption RunOption,
+    Parameters BaseDetail)
+  {
+    return new ActionResult(User.Message((Origin.Kernels.Messages)245));
+  }
+}

@@ -1,0 +1,47 @@
+using Business;
+using Data;
+using Database;
+
+public static class ManageLogs
+{
+    public static ActionResult NotificationLog(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        string Action = BaseDetail["ActionType"] == null ? "" : BaseDetail["ActionType"].ToString().ToLower();
+        using Parameters Result = [];
+        if (Action == "setting")
+        {
+            JsonList Image = new JsonArray();
+            Result.Add("ProLog", "").Items = Image;
+            JsonList Range = new JsonArray();
+            Image.Add("NormalRange", "").Items = Range;
+            Range.Add("min", "0");
+            Range.Add("max", "0");
+            Range.Add("title", "");
+            Range.Add("img", "");
+            Range = new JsonArray();
+            Image.Add("WarningRange", "").Items = Range;
+            Range.Add("min", "0");
+            Range.Add("max", "0");
+            Range.Add("title", "");
+            Range.Add("img", "");
+            Range = new JsonArray();
+            Image.Add("ErrorRange", "").Items = Range;
+            Range.Add("min", "1");
+            Range.Add("max", "*");
+            Range.Add("title", "");
+            Range.Add("img", "");
+        }
+        else
+        {
+            string LogCount = ProgramLogHandler.Count(User, RunOption, User.Program(RunOption).ProgramId);
+            Result.Add("Name", "ProLog");
+            Result.Add("Title", "Program Log");
+            Result.Add("Count", LogCount);
+            Result.Add("Image", User.GetIcon(RunOption, "/Images/Notification/prolog.png"));
+            Result.Add("Privity", "0");
+            Result.Add("Link", "/admin/prolog/");
+            Result.Add("Detail", "/platform/Notification/ProLog/Detail/");
+        }
+        return new(DetailCompiler.SaveToJson(Result, DataType.Json, '"'));
+    }
+}

@@ -1,0 +1,100 @@
+using SmartFrameware;
+using SmartFrameware.Ultra;
+using SmartFrameware.Ultra.Html;
+using SmartPlatform;
+using static Account;
+/// <summary>
+/// Admin page for report settings. Code.GetActionType reads the request against BaseUrl, and the
+/// result picks one of the handlers below.
+/// </summary>
+public class ManageReport
+{
+    private static string BaseUrl = "/admin/report/setting/";
+    public static ActionResult _Manage(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        // An empty action type stands for the base page itself. Any value not listed in the switch
+        // falls to the default message.
+        string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
+        switch (ActionType)
+        {
+            case "insert":
+                return Insert(User, RunOption, BaseDetail);
+            case "refresh":
+                return Refresh(User, RunOption, BaseDetail);
+            case "delete":
+                return Delete(User, RunOption, BaseDetail);
+            case "save":
+                return Save(User, RunOption, BaseDetail);
+            case "":
+                {
+                    using AdvObjectItem DataItem = new AdvObjectItem("PageLinks", ComponentType.PageCommandButton);
+                    DataItem.Items = new AdvObjectItems();
+                    AdvObjectItem BackButton = DataItem.Items.Add("Back", ComponentType.Button, HtmlButtonType.page);
+                    // ProgramId 0 sends Back to the platform settings page. Any other program
+                    // returns to the application page.
+                    if (User.Program(RunOption).ProgramId == 0)
+                    {
+                        BackButton.Action = User.CreateUrl(RunOption, "/admin/platform/setting/");
+                    }
+                    else
+                    {
+                        BackButton.Action = User.CreateUrl(RunOption, "/admin/application/");
+                    }
+                    BackButton.Title = new AdvObjectPart(User.Title(Titles.Back));
+                    BackButton.Image = User.CreateIcon(RunOption, "/object/back.png");
+                    // The top object is a bare success result, so the page body holds only the
+                    // page chrome and the Back link.
+                    return UltraPage.ShowPage(User: User, RunOption: RunOption, ActionBaseUrl: BaseUrl, Title: User.Title(Titles.Report), TopObject: new ActionResult(ResultType.Success), ImageUrl: "WebApp.png", LogoUrl: "", BackgroundImage: "", TopLeft: "", TopRight: DataItem, BaseDetail: BaseDetail);
+                }
+            default:
+                {
+                    return new ActionResult(User.Message(Messages.NoDefaultActionSetFoundOnSelectedObject));
+                }
+        }
+    }
+    public static ActionResult Insert(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        return new ActionResult(ResultType.Success);
+    }
+    public static ActionResult Refresh(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        return new ActionResult(ResultType.Success);
+    }
+    /// <summary>
+    /// Without Delete access the attempt is logged as an error and an error page is returned. The
+    /// confirmation items are never built in that case.
+    /// </summary>
+    public static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        if (RunOption.CheckAccess(User, AccessRole.Delete) == false)
+        {
+            Application.Savelog(User, RunOption, LogType.Error, ResultType.NotAccess, Titles.Businesses, Messages.NotAccessToFeature, User.Message(Messages.NotAccessToFeature));
+            return UltraPage.ShowError(User, RunOption, Messages.NotAccessToFeature, User.Message(Messages.NotAccessToFeature), Suggestions.AskSupport);
+        }
+        else
+        {
+            using AdvObjectItem DeleteItem = new AdvObjectItem("Page", ComponentType.DeleteConfirmButton);
+            {
+                AdvObjectItem ConfirmButton = DeleteItem.Items.Add("Delete", ComponentType.Button, HtmlButtonType.page);
+                ConfirmButton.Title = new AdvObjectPart(User.Title(Titles.Delete));
+                ConfirmButton.Class.Append(PlatformClass.PopupDelete);
+                // Confirm=True marks the follow-up request as the confirmed delete. The bracketed
+                // BusinessId token is passed to CreateUrl exactly as written.
+                ConfirmButton.Action = User.CreateUrl(RunOption, "/admin/report/setting/delete/?Confirm=True&BusinessId=[BusinessId]");
+                ConfirmButton.AddAttribute(ItemAttribute.PopupMethod, Ultra_Type.Ajax);
+                // The PopupTarget value must match the name of the division added next, because
+                // the Ajax popup result is placed there.
+                ConfirmButton.AddAttribute(ItemAttribute.PopupTarget, "divDeleteBusiness");
+                AdvObjectItem divMain = DeleteItem.Items.Add("divDeleteBusiness", ComponentType.Division);
+                // The confirm items are built inside a using block and are not part of the
+                // returned result. Only a plain success reaches the caller.
+                ActionResult result = new ActionResult(ResultType.Success);
+                return result;
+            }
+        }
+    }
+    public static ActionResult Save(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        return new ActionResult(ResultType.Success);
+    }
+}

@@ -1,0 +1,6 @@
+public static class ManageStart
+{
+    public static void Initial(AdvUser User, RunOption RunOption)
+    {
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using Microsoft.Extensions.Configuration;
+using TwoFactorAuthNet;
+using SP.Common;
+using SmartPortal.Model;
+using SmartPortal.Data;
+using SmartPortal.Constant;
+using SmartFrameware.Utilities.Extensions;
+using SmartFrameware.Constant;
+using SmartFrameware.Utilities;
+using SmartFrameware.Security;
+using Microsoft.AspNetCore.Http;
+using SmartFrameware.Setting;
+using SmartFrameware.Utilities.Object;
+using SmartFrameware.Utilities.Database;
+using SmartFrameware.Utilities.Web;
+using System.Web;
+using Microsoft.AspNetCore.Http.Features;
+using SmartFrameware.Data;
+
+namespace SmartPortal.Admin.Operation.Application
+{
+    internal static class ManageUserReport
+    {
+        private static string BaseUrl = "/admin/user/report/";
+        public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+        {
+            switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
+            {
+                case "show":
+                    return new ActionResult("Show");
+
+                case "summary":
+                    return Summary(User, RunOption, BaseDetail);
+
+                case "":
+                    break;
+
+                default:
+                    return new ActionResult(User.Message(Messages.InvalidAction));
+            }
+            using (AdvObjectItem advPageLink = new AdvObjectItem("Toggle", SystemElementType.LaunchList))
+            {
+                advPageLink.Items = new AdvObjectItems();
+                AdvObjectItem advToggle = advPageLink.Items.Add("LeftToggle", ComponentType.UltraDivision, HtmlDivisionType.Vertical);
+                advToggle.Items = new AdvObjectItems();
+                advToggle.Class.Append("sp-c-12 sp-panel sp-bg-white");
+                AdvObjectItem advLeftTab = advToggle.Items.Add("LeftTab", ComponentType.PageTab);
+                advLeftTab.Items = new AdvObjectItems();
+
+                AdvObjectItem advActionTab = advLeftTab.Items.Add("ActionTab", ComponentType.Tab);
+                advActionTab.Title = new AdvObjectPart(User.Title(Titles.Action));
+                advActionTab.Items = new AdvObjectItems();
+
+                AdvObjectItem advLayoutTab = advLeftTab.Items.Add("LayoutTab", ComponentType.Tab);
+                advLayoutTab.Title = new AdvObjectPart(User.Title(Titles.Layout));
+                advLayoutTab.Items = new AdvObjectItems();
+
+                AdvObjectItem advRightTab = advToggle.Items.AddByDivision("RightTab", ComponentType.UltraDivision, "sp-c-12 sp-panel sp-bg-white");
+                advRightTab.Items = new AdvObjectItems();
+                advRightTab.Class.Append("sp-hp-12");
+                AdvObjectItem advPreview = advRightTab.Items.Add("Preview", ComponentType.UltraDivision);
+                advPreview.Value = Summary(User, RunOption, BaseDetail);
+
+                using (DrawOption drawOption = new DrawOption(DrawType.HTRAuto))
+                {
+                    using (AdvObjectItem advPage = new AdvObjectItem("PageLinks", ComponentType.Document))
+                    {
+
+                        advPage.Items = new AdvObjectItems();
+                        AdvObjectItem Back = advPage.Items.Add("Back", ComponentType.Link, HtmlButtonType.Url);
+                        Back.Action = User.CreateUrl(RunOption, "/admin/report/");
+                        Back.Title = new AdvObjectPart(User.Title(Titles.Back));
+                        Back.Image = User.CreateIcon(RunOption, "/object/back.png");
+                        return UltraPage.ShowPage(User, RunOption, "/admin/user/report/", User.Title(Titles.Report), ElementCompiler.Compile(User, RunOption, advPageLink, drawOption, BaseDetail.GetList()), "report.png", "", "", "", advPage, BaseDetail);
+                    }
+                }
+
+            }
+        }
+
+        public static ActionResult Summary(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+        {
+            return new ActionResult(ResultType.Successful);
+        }
+    }
+}

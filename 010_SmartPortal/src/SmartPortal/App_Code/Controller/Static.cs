@@ -1,0 +1,41 @@
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
+using SmartPlatform.Application.Tools;
+using System;
+using System.Threading.Tasks;
+using System.Web;
+using SmartPlatform.Controllers;
+
+namespace SmartPortal.App_Code.Controller
+{
+    public class StaticController
+    {
+
+        private readonly RequestDelegate _next;
+
+        public StaticController(RequestDelegate next)
+        {
+            _next = next;
+        }
+
+        public async Task Invoke(HttpContext context)
+        {
+             context.Response.OnStarting(state =>
+            {
+                var httpContext = (HttpContext)state;
+
+                return Task.CompletedTask;
+            }, context);
+            await _next(context); // بعداً اجرا میشه
+        }
+    }
+
+    public static class StaticExtensions
+    {
+        public static IApplicationBuilder StaticRequest(this IApplicationBuilder builder)
+        {
+            return builder.UseMiddleware<StaticController>();
+        }
+    }
+}

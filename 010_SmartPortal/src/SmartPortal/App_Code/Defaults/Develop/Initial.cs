@@ -1,0 +1,90 @@
+using System;
+
+using SmartPlatform.Application.Tools;
+using SmartPlatform.Data;
+using SmartPlatform.DataControl;
+
+using SmartFrameware.Utils;
+using SmartFrameware.Utils.CustomAttributes;
+using System.Reflection.Metadata;
+using SmartFrameware.Config;
+using SmartPlatform.Controllers;
+using System.IO.Compression;
+using SmartFrameware.Utils.Protection;
+using SmartFrameware.Utils.Cookie;
+using Microsoft.AspNetCore.Http;
+using System.Numerics;
+using Microsoft.AspNetCore.Http.Features;
+using SmartFrameware.Web.Get;
+using Microsoft.Extensions.Logging.Abstractions;
+
+
+using SmartFrameware.WebClient;
+
+namespace SmartPortal.App_Code.Defaults.Develop
+{
+    public class Initial
+    {
+        public static InitialResult InitialPortal(AdvUser User, RunOption RunOption)
+        {
+            try
+            {
+                if (Application.ApplicationSource == ApplicationSource.Local)
+                {
+                    ManageApplication.Initial();
+                    AccountBusiness.Initial();
+                    ManageBusiness.Initial();
+                    AccountProgram.Initial();
+                    ManageProgram.Initial();
+                    ShowReport.Initial();
+                    ManageReport.Initial();
+                    ManagePlatform.Initial(User, RunOption);
+                    ManagePlugin.Initial();
+                    ManageMonitor.Initial();
+                    ManageAccess.Initial();
+                    ManagePolicy.Initial();
+                    ManageRole.Initial();
+                    ShowHelp.Initial();
+                    ManageLanguage.Initial();
+                    ManageLogs.Initial();
+                    ManageObjectLogs.Initial();
+                    ManageProgramLog.Initial();
+                    ManageUserLog.Initial();
+                    ManageWebLog.Initial();
+                    ManageSetting.Initial();
+                    ManageSecurity.Initial();
+                    ManageSend.Initial();
+                    ManageTask.Initial();
+                    ManageTrash.Initial();
+                    ManageSeo.Initial();
+                    ManageBackup.Initial();
+                    ManageAdvance.Initial();
+                    ManageWebApi.Initial();
+                    WebAppManage.Initial();
+                    ManageWorker.Initial();
+                    ManageUpgrade.Initial();
+                    ManageRepository.Initial();
+                }
+
+                ManageStart.Initial(User, RunOption);
+
+                ManageActions.Initial();
+
+                ManageThemes.Initial();
+                ManageMedia.Initial();
+                ManageCache.Initial();
+                ManageUser.Initial(User, RunOption);
+                ManageGroup.Initial();
+                ManageUserReport.Initial();
+
+                return new InitialResult(InitialStatus.True);
+
+            }
+            catch (Exception ex)
+            {
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.Error, Titles.Setting, Messages.SystemError, RunOption.SaveToJson(User, ex.Message));
+                return new InitialResult(InitialStatus.False, ex.Message);
+            }
+        }
+    }
+}

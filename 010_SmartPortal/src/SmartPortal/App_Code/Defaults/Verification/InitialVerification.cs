@@ -1,0 +1,47 @@
+using SmartPlatform.Data;
+using System.Web;
+
+namespace SmartPortal.App_Code.Defaults.Verification
+{
+    public class InitialVerification
+    {
+        public static InitialResult InitialPortal(AdvUser User, RunOption RunOption)
+        {
+            if (Application.Tasks == null)
+            {
+                Application.Tasks = new ApplicationTasks();
+
+                var Task = new ApplicationTask();
+                Task.TaskName = "Start";
+                Task.TaskTitle = "Language.Start";
+                Task.TaskType = TaskType.ActionButton;
+                Task.TaskAction = "Start";
+                Application.Tasks.Add(Task);
+
+                Task = new ApplicationTask();
+                Task.TaskName = "Verification";
+                Task.TaskTitle = "Language.Verification";
+                Task.TaskType = TaskType.ActionButton;
+                Task.TaskAction = "Verification";
+                Application.Tasks.Add(Task);
+
+                Task = new ApplicationTask();
+                Task.TaskName = "Save";
+                Task.TaskTitle = "Language.Save";
+                Task.TaskType = TaskType.ActionButton;
+                Task.TaskAction = "Save";
+                Application.Tasks.Add(Task);
+
+                Task = new ApplicationTask();
+                Task.TaskName = "Restart";
+                Task.TaskTitle = "Language.Restart";
+                Task.TaskType = TaskType.ActionButton;
+                Task.TaskAction = "Restart";
+                Application.Tasks.Add(Task);
+
+                return new InitialResult(InitialStatus.True);
+            }
+            return new InitialResult(InitialStatus.True);
+        }
+    }
+}
