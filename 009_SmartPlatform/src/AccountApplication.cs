@@ -1,9 +1,6 @@
 using System;
 
-using SmartFrameware;
 
-using SmartFrameware.Components.Button;
-using SmartFrameware.Components.Toolbar.Base;
 
 /// <summary>
 /// Builds the user's applications dashboard: notifications, program categories, module output,

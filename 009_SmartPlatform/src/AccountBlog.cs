@@ -1,6 +1,3 @@
-using SmartFrameware;
-using SmartFrameware.Components.Button;
-using SmartFrameware.Components.Toolbar.Base;
 
 static class AccountBlog
 {

@@ -1,15 +1,7 @@
 using System;
 using System.Linq;
 
-using SmartFrameware;
-using SmartFrameware.Components.Button;
-using SmartFrameware.Components.Toolbar.Base;
-using SmartFrameware.Components.Portlet;
 
-using SmartFrameware.Components.Form;
-using SmartFrameware.Office;
-using SmartFrameware.Components.ListView;
-using SmartFrameware.Web;
 
 public static class AccountBusiness
 {

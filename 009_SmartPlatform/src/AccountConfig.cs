@@ -1,7 +1,4 @@
-using SmartFrameware;
 
-using SmartFrameware.Components.Button;
-using SmartFrameware.Web;
 
 static class AccountConfig
 {

@@ -5,13 +5,7 @@ using Grapevine;
 using System.Collections.Generic;
 using System.Net.Mail;
 using System.Transactions;
-using SmartPlatform.Threads.Jobs;
-using SmartPlatform.Module.StructuredData;
 using SmartPlatform.Security;
-using SmartPlatform.Module.SendNotification;
-using SmartPlatform.StructuredData;
-using SmartPlatform.StructuredData.Worksheets;
-using SmartPlatform.Handlers;
 
 internal static class AccountContent
 {

@@ -1,12 +1,6 @@
 using System;
 using System.Text;
 using System.Web;
-using SmartFrameware;
-using SmartFrameware.Code;
-using SmartFrameware.Drawing;
-using SmartFrameware.Web;
-using SmartFrameware.Web.Code;
-using SmartFrameware.Web.Object;
 
 /// <summary>
 /// Provides functionality for user account login, authentication, and related account operations.

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Web;
-using AdvantageFramework;
 
 /// <summary>
 /// Account Otp Login

@@ -1,9 +1,4 @@
 //==============================================================
-using SmartFrameware.Kernel;
-using SmartFrameware.Utility;
-using SmartFrameware.Advance;
-using SmartFrameware.Business;
-using SmartPlatform.Plugin;
 //==============================================================
 internal static class AccountProfile {
 

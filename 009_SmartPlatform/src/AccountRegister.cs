@@ -1,4 +1,3 @@
-using Smart.Frameware;
 using System;
 using System.Linq;
 using System.Text;

@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using AdvantageFramework;
 
 /// <summary>
 /// Account Verify Process

@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using AdvantageFramework;
 
 /// <summary>
 /// Verifies a signed-in user with an app code and marks the session verified when the code matches.

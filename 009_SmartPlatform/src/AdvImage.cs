@@ -2,7 +2,6 @@ using System;
 using System.Net.Sockets;
 using System.Linq;
 using System.Web;
-using SmartFrameware;
 using System.Net.Http;
 using System.Security.Principal;
 using System.Text.Encodings.Web;

@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 
 /// <summary>
 /// Base shape of an event. Members marked Equal take part in comparison, and UltraItems and Sync

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SmartFrameware;
 
 /// <summary>
 /// Events are looked up by name.

@@ -1,8 +1,6 @@
 using System;
 using System.Web;
-using ezDLL_v60;
 using System.Text.Json.Serialization;
-using ezDLL_v60.JSON;
 using System.Security.Cryptography;
 
 

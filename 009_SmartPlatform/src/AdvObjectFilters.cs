@@ -1,15 +1,9 @@
 using System;
-using SmartLib;
 using System.Linq;
 using System.Reflection;
-using System.Web.Check;
-using System.Web.Source;
-using System.Web.Action;
-using System.Web.Resource;
 using System.Collections;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
-using System.Web.Script.Serialization;
 
 using static System.String;      //* need explicit using statement for C# compiler
 

@@ -1,7 +1,4 @@
 using System;
-using SmartLib;
-using System.Web.Check;
-using System.Web.Source;
 
 using static System.String;     //* need explicit using statement for C# compiler
 

@@ -1,7 +1,5 @@
 using System;
-using SmartLib;
 using System.Linq;
-using System.Web.Check;
 using System.Collections.Generic;
 
 using static System.String;     //* need explicit using statement for C# compiler

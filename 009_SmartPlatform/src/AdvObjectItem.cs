@@ -1,9 +1,5 @@
 using System;
-using SmartLib;
 using System.Linq;
-using System.Web.Check;
-using System.Web.Source;
-using System.Web.Script.Serialization;
 
 using static System.String;     //* need explicit using statement for C# compiler
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SmartWorkflow.Data;
 
 /// <summary>
 /// Option events keyed by EventName without regard to case; the casts reach the Dictionary members

@@ -2,13 +2,7 @@ using System.Buffers;
 
 using Microsoft.Extensions.Primitives;
 
-using ID;
-using ID.Reports;
 
-using Intelligence;
-using Intelligence.Ultra;
-using Intelligence.Web;
-using Intelligence.Web.Interfaces;
 
 
 /// <summary>

@@ -4,12 +4,6 @@ using System.Linq;
 
 using Microsoft.Extensions.Primitives;
 
-using ID;
-using ID.Reports;
-using Intelligence;
-using Intelligence.Ultra;
-using Intelligence.Web;
-using Intelligence.Web.Interfaces;
 
 /// <summary>
 /// Renders the business picker for the web app and, when the route names a business, switches the

@@ -4,13 +4,7 @@ using System.Linq;
 
 using Microsoft.Extensions.Primitives;
 
-using ID;
-using ID.Reports;
 
-using Intelligence;
-using Intelligence.Ultra;
-using Intelligence.Web;
-using Intelligence.Web.Interfaces;
 
 
 /// <summary>

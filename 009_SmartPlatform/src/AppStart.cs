@@ -4,12 +4,6 @@ using System.Linq;
 
 using Microsoft.Extensions.Primitives;
 
-using ID;
-using ID.Reports;
-using Intelligence;
-using Intelligence.Ultra;
-using Intelligence.Web;
-using Intelligence.Web.Interfaces;
 
 /// <summary>
 /// Start page that fetches branding from the service, shows it, and then moves on to login.

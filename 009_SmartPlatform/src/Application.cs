@@ -5,14 +5,6 @@ using System.Drawing;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Http;
 
-using SmartFramework.Http;
-using SmartFramework.Models;
-using SmartFramework.Models.Administration;
-using SmartFramework.Models.Administration.Objects;
-using SmartFramework.Applications;
-using SmartPlatform.Managers;
-using SmartPlatform.Programs;
-using SmartPlatform.Policies.Languages;
 #if Backend
 using SmartPlatform.Models;
 using SmartPlatform.Communicator.HttpApi;

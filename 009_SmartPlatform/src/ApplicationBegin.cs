@@ -1,7 +1,4 @@
 using System;
-using SmartFramework.Models;
-using SmartFramework.Http;
-using SmartPlatform.Managers;
 
 public class ApplicationBegin: BaseBegin {
   [JsonIgnore]

@@ -1,7 +1,4 @@
 using System;
-using SmartFramework.Models;
-using SmartFramework.Http;
-using SmartPlatform.Managers;
 
 /// <summary>
 /// Compared only on the [Equal] members; the id is excluded from JSON and must be matched from

@@ -1,8 +1,3 @@
-using SmartFramework.Models;
-using SmartFramework.Models.Administration;
-using SmartFramework.Models.Administration.Objects;
-using SmartFramework.Http;
-using SmartPlatform.Managers;
 
 #if Backend
 using SmartPlatform.Programs;

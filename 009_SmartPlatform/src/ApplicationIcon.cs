@@ -1,4 +1,3 @@
-using SmartFrameware;
 using System;
 
 #pragma warning disable IDE0079

@@ -1,7 +1,3 @@
-using SmartDataBase;
-using SmartPlatform.Core.ADV.Base;
-using SmartPlatform.Core.ADV.Objects.Category;
-using SmartPlatform.Core.ADV.Objects.Tags;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using Smart.Framework.ObjectManager;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

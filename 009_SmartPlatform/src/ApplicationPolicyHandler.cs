@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware.Data;
 
 /// <summary>
 /// Static helpers for ApplicationPolicies, which link a role to a permission with a CanUse flag.

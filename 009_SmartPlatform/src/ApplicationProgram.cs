@@ -1,8 +1,5 @@
 using System;
-using SmartFramework.Http;
-using SmartPlatform.Programs;
 using SmartPlatform.Models;
-using SmartPlatform.Managers;
 
 public class ApplicationProgram: ProgramBase {
   public override AdvQueryBase Query(AdvUser User, RunOption RunOption) {

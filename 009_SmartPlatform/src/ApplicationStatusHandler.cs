@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware.Data;
 
 /// <summary>
 /// Static helpers for the ApplicationStatus table of daily status records.

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime;
 using System.Web;
-using SmartText;
 
 /// <summary>
 /// Landing page linking to the media manager and reports under the default admin URL.

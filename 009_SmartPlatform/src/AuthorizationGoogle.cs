@@ -1,7 +1,4 @@
 using System;
-using AdvanceTools.Web;
-using AdvanceTools.JSON2;
-using AdvanceTools.LOG;
 
 /// <summary>
 /// Builds the authorization-code sign-in flow against the Google endpoints set in the constructor.

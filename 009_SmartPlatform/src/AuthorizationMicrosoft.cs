@@ -1,6 +1,4 @@
 using System;
-using AdvanceTools.Web;
-using AdvanceTools.JSON2;
 
 /// <summary>
 /// Registered under no key in Authorizations.Initial, so Authorizations.Get never returns it unless

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AdvanceTools.JSON2;
-using AdvanceTools.LOG;
 
 /// <summary>
 /// Base for one outside sign-in service. Subclasses set Name, Icon and the three endpoint URLs in

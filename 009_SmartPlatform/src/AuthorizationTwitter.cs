@@ -1,6 +1,4 @@
 using System;
-using AdvanceTools.Web;
-using AdvanceTools.JSON2;
 
 /// <summary>
 /// Not registered in Authorizations.Initial, so it is reachable only if added elsewhere.

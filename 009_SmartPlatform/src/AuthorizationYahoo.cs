@@ -1,7 +1,4 @@
 using System;
-using AdvanceTools.Web;
-using AdvanceTools.JSON2;
-using AdvanceTools.LOG;
 /// <summary>
 /// Registered under "yahoo" in Authorizations.Initial.
 /// </summary>

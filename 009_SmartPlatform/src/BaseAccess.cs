@@ -1,4 +1,3 @@
-using Smart.Results;
 
 /// <summary>
 /// Access rights for one object; the nullable flags start as false rather than null.

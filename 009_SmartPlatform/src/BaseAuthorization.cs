@@ -1,4 +1,3 @@
-using Smart.Results;
 
 /// <summary>
 /// Client credentials; secret and redirect can only be set inside this assembly.

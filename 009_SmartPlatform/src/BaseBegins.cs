@@ -1,5 +1,3 @@
-using Smart.Localization;
-using Smart.Results;
 using System;
 using System.Collections.Generic;
 using System.Text;

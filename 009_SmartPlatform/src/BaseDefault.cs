@@ -1,4 +1,3 @@
-using Smart.Results;
 
 /// <summary>
 /// Site defaults compared field by field on every Equal member.

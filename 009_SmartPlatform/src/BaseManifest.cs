@@ -1,5 +1,3 @@
-using Smart.Data.Json;
-using Smart.Results;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

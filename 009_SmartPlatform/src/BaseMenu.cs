@@ -1,4 +1,3 @@
-using Smart.Data.Json;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using AdvanceConnector;
-using SmartFrameware;
 using System.Collections;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using AdvanceControls;
-using SmartFrameware;
 
 /// <summary>
 /// One permission entry linking a program permission id to whether it may be used.

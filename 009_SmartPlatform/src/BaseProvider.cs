@@ -1,4 +1,3 @@
-using SmartFrameware;
 
 /// <summary>
 /// Names a provider and holds the action run for it.

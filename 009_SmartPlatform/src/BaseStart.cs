@@ -1,5 +1,3 @@
-using AdvanceControls;
-using AdvanceDrawing;
 
 /// <summary>
 /// Start settings; every property marked Equal takes part in the AdvCompare built by Equals.

@@ -1,5 +1,3 @@
-using AdvanceControls;
-using SmartFrameware;
 
 /// <summary>
 /// A named watermark whose value is an object part.

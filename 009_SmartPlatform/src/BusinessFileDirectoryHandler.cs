@@ -1,12 +1,8 @@
-using ErrorHandler;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using PlatformController.BusinessHandler;
-using PlatformController;
 using SmartFramework;
-using SmartFramework.Handler;
 
 
 /// <summary>

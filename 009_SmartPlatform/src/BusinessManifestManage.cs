@@ -1,8 +1,3 @@
-using AdvanceControl.Base;
-using AdvanceControl.Connection;
-using AdvanceControl.Constants;
-using Advance_Hotel.Categories;
-using SmartPlatform.Code.Business;
 
 internal static class BusinessManifestManage
 {

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.AspNetCore.Http;
-using AdvantechPlatform;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;

@@ -1,12 +1,4 @@
-using ASPNETPlatform.Tools;
-using BaseContracts.EnumModel;
-using PlatformController.BusinessHandler;
-using PlatformController;
 using SmartFramework;
-using SmartFramework.Handler;
-using SmartFramework.Models.Commons;
-using SmartFramework.Models.JsonModel;
-using SmartFramework.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,8 +1,4 @@
-using ErrorHandler;
-using PlatformController.LogHandler;
-using PlatformController;
 using SmartFramework;
-using SmartFramework.Handler;
 using System;
 
 /// <summary>

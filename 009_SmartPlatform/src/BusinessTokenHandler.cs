@@ -6,12 +6,7 @@ using System.Security.Claims;
 using Microsoft.IdentityModel.Tokens;
 using SmartFramework;
 using System.IdentityModel.Tokens.Jwt;
-using ASPNETPlatform.Tools;
-using PlatformController.BusinessHandler;
-using PlatformController;
 using System.IO;
-using SmartPlatform.BShared.Models.Models;
-using SmartPlatform.BShared.Enums;
 
 /// <summary>
 /// Checks RS256-style licence tokens against the public key stored in the platform settings.

@@ -1,8 +1,5 @@
 using KellermanSoftware.CompareNetObjects;
 using Microsoft.Extensions.Primitives;
-using SmartDeveloper.Models;
-using SmartFramework.Controllers;
-using SmartFrameware.Platform.Class.Application.ApplicationCompare;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 
 public static class ComparePage
 {

@@ -4,9 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Web;
-using SmartPlatform.Modules;
-using SmartPlatform.Options;
-using SmartPlatform.Actions;
 
 internal static class DesignDashboard
 {

@@ -1,8 +1,6 @@
-using Smart.Data.JsonClient;
 using System;
 using System.Web;
 
-using SmartFrameware;
 
 /// <summary>
 /// Named data lists that describe one platform object: help, settings, permissions and policies.

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 
-using Smart.Data.JsonClient;
 
-using SmartFrameware;
 
 /// <summary>
 /// Registers platform-wide data lists. Singular and plural names map to the same builder so either

@@ -1,5 +1,4 @@
 using System;
-using Company.Module;
 /// <summary>
 /// Provides methods to create data tables for various user-related data lists, such as notes, clipboards, sessions, logs, and more.
 /// </summary>

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using SmartPortal;
-using SmartRadioCode;
 
 /// <summary>
 /// Page container. It renders an element named "page" around its child items.

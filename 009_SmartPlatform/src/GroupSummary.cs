@@ -17,7 +17,6 @@ using System.Security.Claims;
 using System.Net.Mail;
 using Microsoft.IdentityModel.Tokens;
 using Google.Authenticator;
-using WebAppClient;
 
 internal static class GroupSummary
 {

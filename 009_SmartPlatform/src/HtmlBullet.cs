@@ -1,16 +1,6 @@
 using System.Web;
-using SmartFrameware;
 using TaldeVio.Core;
-using SmartFrameware.Main;
-using SmartFrameware.Servers;
-using SmartFrameware.Tools;
-using SmartFrameware.Tools.Building;
-using SmartFrameware.Tools.Mutuals;
-using SmartFrameware.Tools.Security;
-using SmartFrameware.Tools.Serves;
-using SmartFrameware.Tools.Smarts;
 using SmartPlatform;
-using SmartPlatform.Tools;
 using PTN = SmartFrameware.Tools.Names;
 using static SmartFrameware.ObjectDelegate;
 

@@ -1,15 +1,6 @@
 using System;
 using System.Linq;
 using System.Resources;
-using SmartFrameware; 
-using SmartFrameware.Controls;
-using SmartFrameware.Drawing;
-using SmartFrameware.Records;
-using SmartFrameware.Internalize;
-using SmartFrameware.IO;
-using SmartFrameware.Security;
-using SmartFrameware.Service;
-using SmartFrameware.Web;
 
 
 /// <summary>

@@ -1,13 +1,5 @@
 using System;
-using SmartFrameware;
-using SmartFrameware.Main;
-using SmartFrameware.Servers;
-using SmartFrameware.Tools;
-using SmartFrameware.Tools.Building;
-using SmartFrameware.Tools.Mutuals;
-using SmartFrameware.Tools.Serves;
 using SmartPlatform;
-using SmartPlatform.Tools;
 using static SmartFrameware.ObjectDelegate;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using SmartFrameware;
 public class HtmlFile : ComponentElement
 {
     public HtmlFile()

@@ -14,8 +14,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Web;
 using System.Xml.Serialization;
-using SmartFrameware;
-using SmartFrameware.Configuration;
 using Microsoft.AspNetCore.Http;
 
 internal static class HtmlGridTree

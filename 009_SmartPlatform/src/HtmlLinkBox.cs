@@ -1,7 +1,4 @@
 using Microsoft.AspNetCore.Http;
-using SmartPlatform.Drawing;
-using SmartPlatform.Enums;
-using SmartPlatform.Interfaces;
 using System.Reflection.Emit;
 
 /// <summary>

@@ -1,7 +1,6 @@
 #pragma warning disable CS0219
 
 using System;
-using SmartFrameware.Utilities;
 /// <summary>
 /// Menu
 /// </summary>

@@ -1,6 +1,3 @@
-using SmartPlatform.Drawing;
-using SmartPlatform.Enums;
-using SmartPlatform.Interfaces;
 using System;
 using System.Drawing;
 using System.Reflection.Emit;

@@ -1,8 +1,4 @@
 using System;
-using SmartFramework.Components;
-using SmartFramework.Database;
-using SmartFramework.Object;
-using SmartFramework.HtmlRender;
 
 /// <summary>
 /// Smart Platform-HtmlSearchBox (B960T93)

@@ -8,9 +8,6 @@ using System.Reflection;
 using System.Security.Cryptography;
 
 // Infrastructure
-using SmartFrameware.Database;
-using SmartFrameware.Utils;
-using SmartFrameware.Utils.Web;
 
 
 

@@ -1,9 +1,7 @@
-using SmartFrameware;
 using System;
 using System.Linq;
 using System.Net;
 using System.Text;
-using ELNENIX.Global;
 
 public abstract class HtmlSelectBase : ComponentElement
 {

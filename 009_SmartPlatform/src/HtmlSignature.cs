@@ -1,7 +1,3 @@
-using SmartFramework.Components;
-using SmartFramework.Database;
-using SmartFramework.HtmlRender;
-using SmartFramework.Object;
 
 /// <summary>
 /// Smart Platform-HtmlSignature (P2020T01)

@@ -1,6 +1,3 @@
-using SmartFrameware;
-using SmartFrameware.Data;
-using SmartFrameware.Note;
 using System;
 using System.Data;
 using System.Linq;

@@ -1,5 +1,3 @@
-using SmartPlatform.Enums;
-using SmartPlatform.Interfaces;
 using System;
 /// <summary>
 /// html输入框控件

@@ -1,6 +1,3 @@
-using SmartPlatform.Drawing;
-using SmartPlatform.Enums;
-using SmartPlatform.Interfaces;
 using System;
 using System.CodeDom;
 /// <summary>

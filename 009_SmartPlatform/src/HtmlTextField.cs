@@ -1,6 +1,3 @@
-using SmartPlatform.Drawing;
-using SmartPlatform.Enums;
-using SmartPlatform.Interfaces;
 using System.Text.Json.Serialization;
 /// <summary>
 /// html输入框带边框控件

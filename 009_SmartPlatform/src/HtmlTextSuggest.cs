@@ -1,18 +1,8 @@
 using System;
 using System.Text;
 using System.Web;
-using SmartFrameware;
 using TaldeVio.Core;
-using SmartFrameware.Main;
-using SmartFrameware.Servers;
-using SmartFrameware.Tools;
-using SmartFrameware.Tools.Building;
-using SmartFrameware.Tools.Mutuals;
-using SmartFrameware.Tools.Security;
-using SmartFrameware.Tools.Serves;
 using SmartPlatform;
-using SmartPlatform.Tools;
-using SmartPlatform.Tools.Security;
 using PTN = SmartFrameware.Tools.Names;
 using static SmartPlatform.ObjectHelper;
 using static SmartFrameware.ObjectDelegate;

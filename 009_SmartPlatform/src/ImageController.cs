@@ -4,7 +4,6 @@ using System.Net.Security;
 using System.Net.Sockets;
 using System.Linq;
 using System.Web;
-using SmartFrameware;
 using System.Net.Http;
 using System.Security.Principal;
 using System.Text.Encodings.Web;

@@ -4,8 +4,6 @@ using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Text;
 using Microsoft.IdentityModel.Tokens;
-using Smph.Routing;
-using SmartFrameware.Data.Json;
 
 public static class JWT_Token
 {

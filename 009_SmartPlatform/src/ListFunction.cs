@@ -6,16 +6,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
-using SmartFrameware.Enums;
-using SmartFrameware.FileService;
-using SmartFrameware.Functions;
-using SmartFrameware.Users;
-using SmartFrameware.Codes;
-using SmartFrameware.Settings;
-using SmartFrameware.Webs;
-using SmartFrameware.Reports;
-using SmartFrameware.UserService.Token;
-using SmartFrameware.Webs.UI;
 #endregion
 
 

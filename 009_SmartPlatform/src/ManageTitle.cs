@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Dp2SmartPhone;
 
 
 /// <summary>

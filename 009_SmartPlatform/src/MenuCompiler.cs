@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.IO;
-using SmartFramework.Base;
 
 public static class MenuCompiler
 {

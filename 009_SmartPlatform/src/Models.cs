@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.DataAnnotations.Schema;
-using Smart.Data.JsonClient;
 
-using SmartFrameware;
 
 /// <summary>
 /// Describes one table by its columns, indexes, triggers and field migrations. ToString gives

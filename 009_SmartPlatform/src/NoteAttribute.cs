@@ -1,6 +1,3 @@
-using AdvanceControls;
-using AdvanceDrawing;
-using SmartFrameware;
 
 /// <summary>
 /// Marker attribute holding a single string; the value is stored but never read here.

@@ -1,8 +1,3 @@
-using AdvanceBase;
-using AdvanceConnector;
-using AdvanceControls;
-using AdvanceDrawing;
-using SmartFrameware;
 
 /// <summary>
 /// Runs the scripts, elements and frames configured on an object's options and events, applying

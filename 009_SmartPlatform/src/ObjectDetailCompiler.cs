@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Data;
-using Adv;
 using System.Collections.Concurrent;
 using System.Management;
 using System.Net.Mail;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using SmartFrameware;
 
 /// <summary>
 /// Holds the element items of a layout and keeps them in one flat list until ToTree nests children

@@ -1,14 +1,7 @@
-using AdvantShape;
 using System;
 using System.Linq;
 using System.Text;
 
-using SmartFramework4v2;
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Data.Sql;
-using SmartFramework4v2.Json;
-using SmartFramework4v2.Json.Linq;
-using SmartFramework4v2.Data.Compiler;
 
 /// <summary>
 /// Event definitions attached to object items, stored in ObjectItemEvents, with older definitions

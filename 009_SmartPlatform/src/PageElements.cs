@@ -1,9 +1,6 @@
 using System;
 using Smart;
-using Smart.Data;
 using System.Text;
-using Smart.Web.UI;
-using Smart.IO.Utilities;
 
 /// <summary>
 /// 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Net;
-using SmartPlatform.Access;
 using System;
 
 public static class PermissionManage

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Web;
-using EllaRio.DataControl.Platform;
 
 /// <summary>
 /// Static entry point for the platform: page routing in Draw, the selection pages, version details

@@ -4,13 +4,7 @@ using System.IO;
 using System.Security.Principal;
 using System.Runtime.InteropServices;
 //==============================================================
-using SmartFrameware.Advance;
-using SmartFrameware.Business;
-using SmartFrameware.Kernel;
-using SmartFrameware.Security;
-using SmartFrameware.Utility;
 //==============================================================
-using SmartPlatform.Plugin;
 //==============================================================
 using UltraUrl = SmartFrameware.Kernel.UrlHandler;
 using Leash = SmartFrameware.Kernel.BaseOption;

@@ -2,15 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.Loader;
 using System.Data.SqlClient;
-using SmartPlatform.Encryptions;
-using SmartPlatform.Events;
-using SmartPlatform.Html;
-using SmartPlatform.Biz;
-using SmartPlatform.Items;
-using SmartPlatform.Options;
-using SmartPlatform.Sessions;
-using SmartPlatform.Caching;
-using SmartPlatform.Configuration;
 
 public class PlatformAdvance
 {

@@ -3,18 +3,10 @@ using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using SmartPlatform;
-using SmartPlatform.Access;
-using SmartPlatform.Details;
-using SmartPlatform.Rows;
-using SmartPlatform.Accounts;
 using SmartPlatform.Objects;
 using SmartPlatform.Web;
 using SmartPlatform.Languages;
-using SmartPlatform.Actions;
-using SmartPlatform.FileSystems;
 using SmartPlatform.Ultra;
-using SmartPlatform.Components;
-using SmartPlatform.Databases;
 internal static class PlatformManage
 {
     public static void Initial(AdvUser User, RunOption RunOption)

@@ -1,8 +1,3 @@
-using Smart.Data;
-using Smart.Data.Json;
-using Smart.Drawing;
-using Smart.Localization;
-using Smart.Results;
 using System.Collections.Generic;
 using System;
 using System.Security.Cryptography;

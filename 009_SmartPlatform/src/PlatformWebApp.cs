@@ -1,6 +1,3 @@
-using SmartFrameware;
-using SmartFrameware.data;
-using SmartFrameware.model;
 using System;
 
 public static class PlatformWebApp {

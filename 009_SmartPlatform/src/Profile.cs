@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using SmartFrameware;
-using SmartFrameware.Security;
 
 internal class UltraObjectProfile : UltraObject
 {

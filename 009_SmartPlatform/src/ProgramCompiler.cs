@@ -1,7 +1,4 @@
-using SmartFrameware.Data.Objects;
 using SmartFramework;
-using SmartFramework.Models;
-using SmartFramework.Models.SmartPlatform;
 
 public static class ProgramCompiler
 {

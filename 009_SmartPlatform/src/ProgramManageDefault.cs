@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
-using AdvantageFramework;
-using AdvantageFramework.AdvObject;
-using AdvantageFramework.AdvData;
-using AdvantageFramework.Sql;
 
 // Default Values
 internal static class ProgramManageDefault

@@ -1,11 +1,6 @@
 using System.Data;
 using System.Xml.Serialization;
 using Microsoft.AspNetCore.Http.Features;
-using SmartFrameware;
-using SmartFrameware.Binary;
-using SmartFrameware.Binary.Common;
-using SmartFrameware.Exceptions;
-using SmartFrameware.Threading;
 
 public static class ProgramModelHandler
 {

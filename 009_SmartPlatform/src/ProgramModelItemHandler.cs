@@ -1,8 +1,3 @@
-using SmartFrameware;
-using SmartFrameware.Binary;
-using SmartFrameware.Binary.Common;
-using SmartFrameware.Exceptions;
-using SmartFrameware.Threading;
 
 public static class ProgramModelItemHandler
 {

@@ -1,6 +1,3 @@
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Data.SQLClient;
-using SmartFramework4v2.Web.Json;
 using System;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Security.Cryptography;
 using Microsoft.Data.SqlClient;
-using SmartFramework4v2.Data.MSSQL;
 
 public static class ProgramPolicyHandler
 {

@@ -3,9 +3,6 @@ using System;
 using System.IO;
 
 
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Data.SQLClient;
-using SmartFramework4v2.Web.Json;
 
 /// <summary>
 /// Static helpers for the ProgramSettings table that also keep the user's in-memory program

@@ -1,9 +1,4 @@
 using System;
-using SmartFramework4v2.Data.SQLClient;
-using SmartFramework4v2.Windows;
-using SmartFramework4v2.Web.AppServer;
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Web.Json;
 
 
 

@@ -1,5 +1,4 @@
 using System;
-using SmartFramework4v2.Data.SQLClient;
 
 public static class ProgramShortcutHandler
 {

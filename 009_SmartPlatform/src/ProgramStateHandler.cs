@@ -1,7 +1,4 @@
 using System;
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Data.SQLClient;
-using SmartFramework4v2.Web.Json;
 
 /// <summary>
 /// Static helpers for ProgramStates; deletion is soft, setting Deleted rather than removing the

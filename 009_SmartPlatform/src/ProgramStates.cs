@@ -1,4 +1,3 @@
-using Company.Module;
 
 /// <summary>
 /// Holds named program settings in memory; each one added gets a fresh code and is active from the

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Control;
-using Elements;
 
 /// <summary>
 /// A collection of programs keyed by ProgramId. Entries are unique per id.

@@ -1,5 +1,3 @@
-using AdvanceControls;
-using SmartFrameware;
 
 /// <summary>
 /// Marker attribute with no data; it matters only where code checks for its presence.

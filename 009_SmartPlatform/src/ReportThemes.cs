@@ -1,4 +1,3 @@
-using SmartFrameware;
 using System;
 
 public class ReportThemes : Disposable

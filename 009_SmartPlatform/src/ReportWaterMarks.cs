@@ -1,4 +1,3 @@
-using SmartFrameware;
 using System.Collections.Generic;
     using System.Linq;
 

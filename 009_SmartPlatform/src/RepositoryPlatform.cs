@@ -1,21 +1,6 @@
 using AdvFile = SmartFramework.Kernel.Files.File;
 using System;
 using System.Linq;
-using SmartFramework.Kernel.Actions;
-using SmartFramework.Kernel.DataBase;
-using SmartFramework.Kernel.Extensions;
-using SmartFramework.Kernel.Languages;
-using SmartFramework.Kernel.Enumerations;
-using SmartFramework.Kernel.Providers;
-using SmartFramework.Kernel.CryptoGraphy;
-using SmartFramework.Kernel.Plugins;
-using SmartFramework.Kernel.Actives;
-using SmartFramework.Kernel.Users;
-using SmartFramework.Kernel.Engines;
-using SmartFramework.Engines.DataBases;
-using SmartFramework.Engines.Syncs;
-using SmartFramework.Engines.WebPages;
-using SmartFramework.Engines.Files;
 
 /// <summary>
 /// Client for the repository service's platform endpoints. Every call posts a PureJson body and

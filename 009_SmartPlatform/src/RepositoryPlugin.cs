@@ -1,14 +1,5 @@
 using System;
 using System.Linq;
-using SmartFramework.Kernel.Actions;
-using SmartFramework.Kernel.DataBase;
-using SmartFramework.Kernel.Extensions;
-using SmartFramework.Kernel.Languages;
-using SmartFramework.Kernel.Enumerations;
-using SmartFramework.Kernel.Providers;
-using SmartFramework.Kernel.CryptoGraphy;
-using SmartFramework.Engines.Files;
-using SmartFramework.Engines.WebPages;
 
 /// <summary>
 /// Client for the repository service's plugin list endpoint. Plugins can be listed either for this

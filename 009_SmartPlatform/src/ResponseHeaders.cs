@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Linq;
 using System.Collections.Generic;
 using System.Web;
-using SmartFrameware;
 using System.Net.Http;
 using System.Security.Principal;
 using System.Text.Encodings.Web;

@@ -1,5 +1,4 @@
 using System.Linq;
-using SmartPlatform.Access;
 using System;
 
 /// <summary>

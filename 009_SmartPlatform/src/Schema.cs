@@ -2,21 +2,6 @@ using System;
 using System.Drawing;
 using System.Data.SqlClient;
 using System.IO;
-using SmartPlatform.Website.Layout;
-using SmartPlatform.Website;
-using SmartPlatform.Website.Settings;
-using SmartPlatform.Website.Html;
-using SmartPlatform.Website.Controls;
-using SmartPlatform.Website.Controls.Html;
-using SmartPlatform.Website.Authorization;
-using SmartPlatform.Website.Elements;
-using SmartPlatform.Website.Elements.Html;
-using SmartPlatform.Website.Provider;
-using SmartPlatform.Website.Pages;
-using SmartPlatform.Website.Global;
-using SmartPlatform.Website.Global.Web;
-using SmartPlatform.Website.Web.Auth;
-using SmartPlatform.Website.Server.Fastcall;
 
 internal static class Schema
 {

@@ -3,13 +3,8 @@ using System.Text;
 using System.Web;
 using System.Data.SqlClient;
 
-using PlatformFoundation;
-using PlatformFoundation.Ultra;
-using PlatformFoundation.Atra;
-using PlatformFoundation.Script;
 using static PlatformFoundation.Standard.Properties.PropertyEnums;
 
-using AdventureBuilder;
 /// <summary>
 /// Admin action for outgoing e-mail, mounted at BaseUrl. A sub-path picks the operation, and each
 /// operation checks its own access rights.

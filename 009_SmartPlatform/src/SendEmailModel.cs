@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SmartFrameware;
 
 /// <summary>
 /// Describes the logs.EmailLogs table, one row per e-mail stored for sending, with dates for when

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SmartFrameware;
 
 /// <summary>
 /// Describes the logs.SmsLogs table, one row per text message with its phone number, text and send

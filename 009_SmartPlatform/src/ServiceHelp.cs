@@ -1,4 +1,3 @@
-using SmartPlatform.BaseClasses;
 using System;
 
 internal static class ServiceHelp

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SmartFrameware;
 
 /// <summary>
 /// Describes the logs.ServiceLogs table, one row per service call, linked to a program, a web log

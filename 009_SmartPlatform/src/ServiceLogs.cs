@@ -1,4 +1,3 @@
-using SmartPlatform.BaseClasses;
 
 internal static class ServiceLogs
 {

@@ -2,7 +2,6 @@ using System.Data;
 using System.Text;
 using SmartPlatform.Logs;
 using System.Security.Principal;
-using SmartPlatform.Misc.Script;
 using System.Runtime.CompilerServices;
 using System.Data.SqlClient;
 

@@ -1,7 +1,4 @@
-using SmartPlatform.Api;
-using SmartPlatform.BaseClasses;
 using SmartPlatform.Security;
-using SmartPlatform.WorkingProcess;
 using System;
 using System.Data;
 using System.DirectoryServices.ActiveDirectory;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using Microsoft.AspNetCore.Http;
 
-using SmartText;
 
 
 

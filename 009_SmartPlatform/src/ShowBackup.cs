@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SmartText;
 
 /// <summary>
 /// Registers the backup admin action and serves its pages: insert form, create, delete, file list,

@@ -2,10 +2,6 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
-using AppActions;
-using AppObjects;
-using UltraSmart;
-using UltraWidgets;
 
 internal static class ShowCalendar {
     public static void Initial()

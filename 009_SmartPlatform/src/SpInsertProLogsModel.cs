@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Text;
 
-using SmartFramework4v2.Data.SqlClient.Structure;
 
 /// <summary>
 /// Writes one program log row and returns its new id.

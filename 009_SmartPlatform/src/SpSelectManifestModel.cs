@@ -1,6 +1,5 @@
 using System.Linq;
 
-using SmartFramework4v2.Data.SqlClient.Structure;
 
 /// <summary>
 /// Lists all application manifests that are not marked deleted.

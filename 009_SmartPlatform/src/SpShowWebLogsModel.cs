@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using SmartFrameware;
 
 /// <summary>
 /// Builds the script for the procedure that returns one summary row of visit totals counted back

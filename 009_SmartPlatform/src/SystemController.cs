@@ -1,4 +1,3 @@
-using SmartFrameware;
 using SmartPlatform;
 using System;
 using System.Management;

@@ -1,4 +1,3 @@
-using AdvanceControl;
 using System.Text;
 
 /// <summary>

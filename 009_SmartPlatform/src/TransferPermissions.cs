@@ -1,5 +1,3 @@
-using Smart.Data.Json;
-using Smart.Results;
 
 internal static class TransferPermissions
 {

@@ -1,4 +1,3 @@
-using SmartPlatform.CodeAdv.JsonType;
 using System;
 using System.Text;
 

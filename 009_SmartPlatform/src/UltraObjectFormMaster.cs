@@ -1,11 +1,4 @@
 using Microsoft.Data.SqlClient;
-using SmartFramework.Base;
-using SmartFramework.DataBase;
-using SmartFramework.Security;
-using SmartFramework.UI;
-using SmartFramework.UI.Attribute;
-using SmartFramework.UI.Type;
-using SmartFramework.UI.Web;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.CompilerServices;

@@ -1,10 +1,5 @@
 using System;
 using System.Web;
-using SmartFrameware;
-using SmartFrameware.Paging;
-using SmartFrameware.Sql;
-using SmartFrameware.Ultra;
-using SmartFrameware.Web;
 
 /// <summary>
 /// An ultra object repository is a manager of objects. Administrators can use the following actions to create objects evrywhere.<br />

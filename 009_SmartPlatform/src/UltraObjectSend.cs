@@ -1,7 +1,6 @@
 using System;
 using System.DirectoryServices;
 using System.Configuration;
-using SmartFrameware.SmartApi;
 
 public class UltraObjectSend : UltraObject
 {

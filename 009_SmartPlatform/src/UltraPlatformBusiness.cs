@@ -1,4 +1,3 @@
-using SmartIO;
 using System;
 using System.Net.Mail;
 using System.Data;

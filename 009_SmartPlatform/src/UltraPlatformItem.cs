@@ -1,4 +1,3 @@
-using SmartIO;
 using System;
 using System.Linq;
 using System.Data;

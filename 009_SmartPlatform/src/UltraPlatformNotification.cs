@@ -1,14 +1,5 @@
 using AdvSms;
-using MTNotif;
-using SmartFramework4v2.WebApp;
-using SmartFramework4v2.WebApp.Data;
-using SmartFramework4v2.WebApp.Handlers;
-using SmartFramework4v2.WebApp.Services.Web.Client;
-using SmartFramework4v2.WebApp.Services.Web.Security;
-using SmartPlatform.Handlers;
-using SmartPlatform.Repositories;
 using SmartPlatform.Ultra;
-using SmartPlatform.Variable;
 using System.Data.Common;
 
 #pragma warning disable 0219

@@ -1,8 +1,4 @@
-using SmartFramework4v2.WebApp;
-using SmartFramework4v2.WebApp.Data;
-using SmartFramework4v2.WebApp.Services.Web.Security;
 using SmartPlatform.Ultra;
-using SmartPlatform.Variable;
 
 #pragma warning disable 0219
 

@@ -1,9 +1,3 @@
-using TorreVo;
-using TorreVo.Data;
-using TorreVo.Manager;
-using TorreVo.Property;
-using TorreVo.Script;
-using TorreVo.Utility;
 
 using System;
 

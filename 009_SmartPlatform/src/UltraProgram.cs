@@ -1,13 +1,4 @@
-using SmartFramework4v2.WebApp;
-using SmartFramework4v2.WebApp.Data;
-using SmartFramework4v2.WebApp.Handlers;
-using SmartFramework4v2.WebApp.Handlers.Plugins;
-using SmartFramework4v2.WebApp.Programs.Exchange;
-using SmartFramework4v2.WebApp.Services.Web.Client;
-using SmartFramework4v2.WebApp.Services.Web.Security;
-using SmartPlatform.Handlers;
 using SmartPlatform.Ultra;
-using SmartPlatform.Variable;
 using System.Data.Common;
 
 #pragma warning disable 0219

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using SmartFrameware;
 
 /// <summary>
 /// Registers every object handler with the platform. Each constructor is expected to register

@@ -1,4 +1,3 @@
-using Company.Module;
 
 /// <summary>
 /// Represents a user's dashboard, containing items and layout information.

@@ -1,4 +1,3 @@
-using Company.Module;
 /// <summary>
 /// Represents an item in a user dashboard.
 /// </summary>

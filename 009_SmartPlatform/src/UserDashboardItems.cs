@@ -1,4 +1,3 @@
-using Company.Module;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;

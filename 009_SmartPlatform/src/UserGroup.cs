@@ -1,4 +1,3 @@
-using Company.Module;
 
 /// <summary>
 /// Represents a user group with properties and methods to manage group information, roles, and start group based on class.

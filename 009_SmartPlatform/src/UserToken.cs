@@ -1,4 +1,3 @@
-using SmartPlatform.Widget;
 
 public class UserToken
 {

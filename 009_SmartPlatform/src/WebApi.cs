@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Net;
-using SmartPlatform.Classes.Base;
-using SmartPlatform.Classes.Item;
-using SmartPlatform.Classes.Structur;
-using SmartPlatform.Classes.Services;
 
 internal static class WebApi
 {

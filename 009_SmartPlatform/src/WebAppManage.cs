@@ -3,12 +3,6 @@ using System.Drawing;
 
 using Microsoft.Extensions.Primitives;
 
-using ID;
-using ID.Reports;
-using Intelligence;
-using Intelligence.Ultra;
-using Intelligence.Web;
-using Intelligence.Web.Interfaces;
 
 /// <summary>
 /// Enables the web app from settings and registers the admin management page together with the

@@ -3,15 +3,6 @@ using System.Web;
 
 using SmartPlatform;
 using SmartPlatform.Compiler;
-using SmartPlatform.Definition;
-using SmartPlatform.Entities;
-using SmartPlatform.Entities.Data;
-using SmartPlatform.Entities.Elements;
-using SmartPlatform.Entities.Handler;
-using SmartPlatform.Interactive;
-using SmartPlatform.RunTime;
-using SmartPlatform.Statements;
-using SmartPlatform.Systems;
 
 static class AppAccount {
 

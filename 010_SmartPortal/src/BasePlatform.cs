@@ -4,31 +4,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
-using SmartFramework.Kernel.Objects;
-using SmartFramework.Kernel.Types;
-using SmartFramework.Kernel.DataBase;
-using SmartFramework.Kernel.Html;
-using SmartFramework.Kernel.Compilations;
-using SmartPlatform.Accounts;
-using SmartPlatform.Applications;
-using SmartPlatform.Businesses;
-using SmartPlatform.Dates;
-using SmartPlatform.Designs;
-using SmartPlatform.Items;
 using SmartPlatform.Logs;
-using SmartPlatform.Managers;
-using SmartPlatform.Platforms;
-using SmartPlatform.Policys;
-using SmartPlatform.Projects;
-using SmartPlatform.Reports;
-using SmartPlatform.Roles;
-using SmartPlatform.Sites;
-using SmartPlatform.Starts;
-using SmartPlatform.Users;
-using SmartPlatform.WebApis;
-using SmartPlatform.Webs;
-using SmartPlatform.Services.Works;
-using SmartPlatform.Datas.Data;
 
 /// <summary>
 /// Builds the admin pages for importing JSON text: a form with the text, Save and Preview buttons,

@@ -4,32 +4,8 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
-using SmartFramework.Kernel.Objects;
-using SmartFramework.Kernel.Types;
-using SmartFramework.Kernel.DataBase;
-using SmartFramework.Kernel.Html;
-using SmartPlatform.Accounts;
-using SmartPlatform.Actions;
-using SmartPlatform.Applications;
-using SmartPlatform.Archives;
-using SmartPlatform.Businesses;
-using SmartPlatform.Caches;
-using SmartPlatform.Data;
-using SmartPlatform.Dates;
-using SmartPlatform.Designs;
 using SmartPlatform.Elements;
-using SmartPlatform.Items;
 using SmartPlatform.Logs;
-using SmartPlatform.Managers;
-using SmartPlatform.Medias;
-using SmartPlatform.Monitors;
-using SmartPlatform.Platforms;
-using SmartPlatform.Policys;
-using SmartPlatform.Projects;
-using SmartPlatform.Roles;
-using SmartPlatform.Sites;
-using SmartPlatform.Starts;
-using SmartPlatform.Users;
 
 /// <summary>
 /// Portal-side versions of the management pages. They share the same form layout and the

@@ -1,6 +1,4 @@
 using System;
-using SmartFrameware;
-using SmartFrameware.Tools;
 using SmartPlatform;
 using SmartPortal.Business;
 using static SmartPlatform.Business.Engine;

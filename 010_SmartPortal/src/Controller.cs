@@ -1,11 +1,6 @@
 using System;
 using System.Text;
-using SmartPortal.Common;
-using SmartPortal.Constant;
-using SmartPortal.Extend;
 using SmartPortal.Model;
-using SmartPortal.SEData;
-using SmartPortal.SiteManager;
 
 /// <summary>
 /// Admin page for the interface messages: one listing of every Messages entry with an edit form per

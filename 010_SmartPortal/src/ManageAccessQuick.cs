@@ -1,6 +1,5 @@
 using System;
 using SmartPlatform;
-using SmartFrameware;
 
 public static class ManageAccessQuick
 {

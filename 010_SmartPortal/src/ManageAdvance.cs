@@ -1,4 +1,3 @@
-using SmartFramework.Kernel;
 using System;
 using System.Linq;
 using System.Web;
@@ -22,14 +21,9 @@ using Microsoft.AspNetCore.HttpOverrides;
 using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Primitives;
 using Microsoft.Extensions.Configuration.Json;
-using SmartFramework.Kernel.WebHandler;
 using Smart;
 using System.Data.Common;
 using System.Net.Http.Headers;
-using SmartPortal.SystemTables;
-using SmartPlatform.Generator.ObjectBuilder;
-using SmartFramework.Kernel.Builder;
-using SmartPlatform.Setting;
 using System.IO.Compression;
 
 

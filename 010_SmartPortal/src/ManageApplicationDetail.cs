@@ -1,7 +1,5 @@
-using AdvanceControl;
 using DormeRo;
 using SmartPlatform;
-using SmartFrameware;
 using SmartPortal;
 using static SmartPlatform.Applications;
 using static SmartPlatform.Ultimates;

@@ -1,8 +1,6 @@
 using System;
-using AdvanceControl;
 using DormeRo;
 using SmartPlatform;
-using SmartFrameware;
 using SmartPortal;
 using static SmartPlatform.Applications;
 using static SmartPlatform.Ultimates;

@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 
 /// <summary>
 /// Admin pages for application manifests. Draw routes every request under BaseUrl to one action.

@@ -1,16 +1,6 @@
 using System;
 using SmartPlatform;
 using SmartPlatform.Objects;
-using SmartPlatform.Utils;
-using SmartPlatform.SqlData;
-using SmartPlatform.Components;
-using SmartFrameware;
-using SmartPlatform.Database;
-using SmartPlatform.SqlData.Base;
-using SmartPlatform.SqlData.Handles;
-using SmartPlatform.SqlData.Enums;
-using SmartPlatform.SqlData.Items;
-using SmartPlatform.Html;
 
 public class ManageApplicationPolicy
 {

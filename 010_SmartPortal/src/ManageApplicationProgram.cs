@@ -1,8 +1,6 @@
 using System;
 using SmartPlatform;
 using SmartPlatform.Objects;
-using SmartPlatform.Components;
-using SmartFrameware;
 
 /// <summary>
 /// Program section page: a back link plus an initially empty compiled page body.

@@ -1,16 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using SmartFrameware.Components.Java;
-using SmartFrameware.Components.Web;
-using SmartFrameware.Components.Display;
-using SmartFrameware.Framework;
-using SmartFrameware.Security;
-using SmartFrameware.Communications;
-using SmartFrameware.Compiler;
-using SmartFrameware.DataAccessLayer;
-using SmartFrameware.Component;
-using SmartFrameware.Application;
 
 /// <summary>
 /// Admin page handler for application roles, reached under BaseUrl; every public entry point takes

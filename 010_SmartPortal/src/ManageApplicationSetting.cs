@@ -1,14 +1,5 @@
 using System;
 using System.Linq;
-using SmartFrameware.Components.Java;
-using SmartFrameware.Components.Web;
-using SmartFrameware.Components.Display;
-using SmartFrameware.Framework;
-using SmartFrameware.Security;
-using SmartFrameware.Communications;
-using SmartFrameware.Compiler;
-using SmartFrameware.Component;
-using SmartFrameware.Application;
 
 /// <summary>
 /// Application settings hub: a summary card of the application's title, name and slogan, then

@@ -1,8 +1,6 @@
 using System;
-using SmartFrameware;
 using SmartPlatform;
 using SmartPortal;
-using Ultra.Platform.Admin.Application;
 
 /// <summary>
 /// Admin page for per-user-class start-up settings, reached under BaseUrl. Every action returns an

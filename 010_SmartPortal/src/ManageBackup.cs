@@ -1,11 +1,5 @@
 using Business;
-using Data;
-using Data.DataAccessLayer.Manager;
-using Database;
 using Platform;
-using Frameware;
-using Frameware.Pages;
-using Frameware.Elements;
 using System.IO.Compression;
 using UP = Frameware.Pages.UltraPage;
 

@@ -5,25 +5,11 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 
-using SmartPlatform.Converter;
 using SmartPlatform.Ultra;
-using SmartPlatform.Quality;
-using SmartPlatform.Data;
-using SmartPlatform.Document;
-using SmartPlatform.Net;
-using SmartPlatform.Json;
 using SmartPlatform.Security;
 using SmartPlatform.Web;
-using SmartPlatform.Multimedia;
-using SmartPlatform.Manager;
 using SmartPlatform.Compiler;
 
-using SmartFrameware.Control;
-using SmartFrameware.Data;
-using SmartFrameware.Json;
-using SmartFrameware.Rule;
-using SmartFrameware.Text;
-using SmartFrameware.Web;
 
 using System.Net.WebSockets;
 using System.Security.Policy;

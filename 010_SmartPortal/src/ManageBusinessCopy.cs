@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using SmartPlatform;
-using SmartFrameware;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
 using System.Web;

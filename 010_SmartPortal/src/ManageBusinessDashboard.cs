@@ -1,21 +1,7 @@
 using System;
 using System.Text;
 using System.Data.SqlTypes;
-using SmartFrameware.DataBase;
-using SmartPlatform.Applications;
-using SmartPlatform.Process;
-using SmartPlatform.Connections;
-using SmartFrameware.Engines;
-using SmartPlatform.Manager;
-using SmartPlatform.Generic;
 using SmartPlatform.Objects;
-using SmartPlatform.Handler;
-using SmartPlatform.Draws;
-using SmartPlatform.Items;
-using SmartPlatform.Compiles;
-using SmartPlatform.CrossData;
-using SmartPlatform.Attributes;
-using SmartPlatform.Layouts.Themes;
 
 public static class ManageBusinessDashboard
 {

@@ -1,11 +1,8 @@
-using SmartFrameware;
 using System;
 
-using SmartFrameware.Utility;
 using SmartPlatform.Element;
 using SmartPlatform.Element.Content;
 using SmartPlatform.Element.Management;
-using SmartPlatform.Utility;
 using SmartPlatform.Web;
 
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.Encodings.Web;
 
 using SmartPlatform;
-using SmartFrameware;
 
 public static class ManageBusinessRewriting
 {

@@ -4,7 +4,6 @@ using System.Text;
 using System.Text.Encodings.Web;
 
 using SmartPlatform;
-using SmartFrameware;
 
 public static class ManageBusinessRule
 {

@@ -1,13 +1,6 @@
 using System;
 using System.Linq;
-using SmartPortal.Application;
-using SmartPortal.Data;
-using SmartPortal.Data.Schema;
-using SmartPortal.Handler;
 using SmartPortal.Model;
-using SmartPortal.Model.Constant;
-using SmartFramework.Model;
-using SmartPortal.Model.Interface;
 
 public class ManageBusinessStart
 {

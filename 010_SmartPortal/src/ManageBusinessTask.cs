@@ -1,10 +1,4 @@
 using System;
-using Origin.Kernels;
-using Origin.Elements;
-using Origin.Languages;
-using Origin.Applications;
-using Origin.Businesses;
-using SAP.Objects;
 
 /// <summary>
 /// Admin pages for the tasks of one business, all routed under BaseUrl and drawn through the shared

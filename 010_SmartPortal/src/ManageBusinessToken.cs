@@ -1,13 +1,4 @@
 using System;
-using SAP.Parameters;
-using Origin.Kernels;
-using Origin.Frameworks;
-using SAP.Utilities;
-using Origin.Elements;
-using Origin.Applications;
-using Origin.Languages;
-using Origin.Businesses;
-using SAP.Objects;
 
 /// <summary>
 /// Admin page for the licence token of one business: show it in a form, save it, or check it and

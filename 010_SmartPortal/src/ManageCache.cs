@@ -1,9 +1,5 @@
 using Business;
-using Data;
 using System.Web;
-using Frameware;
-using Frameware.Pages;
-using Frameware.Data;
 
 public static class ManageCache
 {

@@ -1,6 +1,4 @@
 using Business;
-using Data;
-using Database;
 
 public static class ManageLogs
 {

@@ -1,5 +1,3 @@
-using SmartFramewarePlatform;
-using BriveFen.Aide;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,11 +1,7 @@
 using System;
 using System.Linq;
-using SmartFrameware.UI;
 using SmartPlatform;
-using SmartFrameware.UI.Components;
-using SmartFrameware.Utility;
 
-using SmartFrameware;
 
 /// <summary>
 /// Builds the advanced platform admin page; every method returns a rendered ActionResult and keeps

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SmartFrameware.UI;
 using SmartPlatform;
-using SmartFrameware.UI.Components;
-using SmartFrameware.Utility;
 
 
 /// <summary>

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Cms;
-using BriveFen.Application;
-using BriveFen.Model;
-using BriveFen.NodeController;
-using BriveFen.SysPlatform;
 using SD = BriveFen.Model.SystemDesign;
 using SE = BriveFen.Model.SystemElement;
 

@@ -8,56 +8,11 @@ using System.Data;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Hosting;
 
-using SmartPortal.SystemEnum;
-using SmartPortal.Constant;
-using SmartPortal.Constant.Basic;
 
-using SmartPortal.Constant.Subs;
-using SmartFramework.v10.Data;
-using SmartFramework.v10.Database;
-using SmartFramework.v10.Multilanguage;
-using SmartFramework.v10.Security;
-using SmartFramework.v10.Application;
-using SmartFramework.v10.Services;
-using SmartFramework.v10.Packets;
-using SmartFramework.v10.Packets.Directory;
-using SmartFramework.v10.Json;
-using SmartFramework.v10.Data.Parameters;
-using SmartFramework.v10.Data.Binary;
 
-using SmartPlatform.v8.Handlers;
-using SmartPlatform.v8.Interface.Editor;
-using SmartPlatform.v10.Bases;
-using SmartPlatform.v10.Compiler;
-using SmartPlatform.v10.Interface.Page;
-using SmartPlatform.v10.Interface.Objects;
-using SmartPlatform.v10.Data.Binary;
-using SmartPlatform.v10.Data;
-using SmartPlatform.v10.Handlers;
-using SmartPlatform.v10.Activation;
-using SmartPlatform.v10.Objects;
-using SmartPlatform.v10.Applications;
-using SmartPlatform.v10.Services;
-using SmartPlatform.Settings;
-using SmartPlatform.v10.Handlers.Program;
 
-using SmartFramework.Packet;
-using SmartFramework.Packet.Files;
-using SmartFramework.Packet.Security;
-using SmartFramework.Objects;
-using SmartFramework.Objects.Programs;
-using SmartFramework.Platforms.Bases;
-using SmartFramework.Platforms.Compiler;
-using SmartFramework.Platforms.Executer;
-using SmartFramework.Platforms.Interface.Page;
-using SmartFramework.Platforms.Objects;
 
-using SmartPortal.SqlClient;
-using SmartPortal.Base;
 using SmartPortal.Model;
-using SmartfTable.Model;
-using SmartPortalProject.Base;
-using SmartPortal.Objects;
 
 internal static class ManageProgram
 {

@@ -4,9 +4,6 @@ using System.Linq;
 using System.Data;
 using SmartPlatform;
 using Microsoft.AspNetCore.Http;
-using SmartFrameware.Data;
-using SmartFrameware.Utility;
-using SmartFrameware.Platform;
 using Microsoft.Extensions.Configuration;
 
 

@@ -1,5 +1,3 @@
-using SmartFrameware;
-using SmartDeveloperPlatform;
 using SmartPlatform;
 
 

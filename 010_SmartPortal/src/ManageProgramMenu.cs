@@ -1,6 +1,5 @@
 using System;
 using SmartPlatform;
-using SmartFrameware;
 
 /// <summary>
 /// Admin pages for a program's menus: the per-platform overview, each menu type's list, and the

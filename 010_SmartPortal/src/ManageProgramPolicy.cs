@@ -1,6 +1,5 @@
 using System;
 using Portal;
-using SmartPortal.SEO;
 using System.Security.Cryptography;
 using UltraPlatform.Security.Cryptography;
 

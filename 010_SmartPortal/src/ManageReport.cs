@@ -1,6 +1,3 @@
-using SmartFrameware;
-using SmartFrameware.Ultra;
-using SmartFrameware.Ultra.Html;
 using SmartPlatform;
 using static Account;
 /// <summary>

@@ -1,7 +1,5 @@
-using SmartFrameware;
 using static Account;
 using SmartPlatform;
-using SmartFrameware.Ultra.Html;
 
 /// <summary>
 /// Repository overview. The base path shows the summary page, and the other action types hand off

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Primitives;
-using SmartPlatform.Util;
 using System;
 using System.Net.Http.Headers;
 using System.Runtime.Intrinsics.X86;

@@ -1,5 +1,4 @@
 using SmartPlatform;
-using SmartFrameware;
 using System;
 using System.Linq;
 

@@ -1,8 +1,5 @@
 using System;
 using System.Data;
-using SmartData;
-using SmartFrameware;
-using SmartPlatform.Repository;
 
 static class ManageRepositoryProgram
 {

@@ -1,8 +1,4 @@
 using System;
-using Smart.Portal.Actions;
-using Smart.Portal.Data;
-using Smart.Portal.Objects;
-using Smart.Portal.Repository;
 
 internal static class ManageRepositorySummary {
 

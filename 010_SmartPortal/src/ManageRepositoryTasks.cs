@@ -1,6 +1,4 @@
 using SmartPlatform;
-using SmartFrameware.Models;
-using SmartFrameware;
 
 /// <summary>
 /// Admin pages for repository update tasks: lists pending tasks, runs one or all of them, and shows

@@ -1,7 +1,5 @@
 using System.Linq;
 using SmartPlatform;
-using SmartFrameware.Models;
-using SmartFrameware;
 
 /// <summary>
 /// Admin security pages: checks stored object queries for quote characters, lists server script

@@ -1,11 +1,6 @@
 using System;
 using System.IO;
 
-using SmartFrameware.Data;
-using SmartFrameware.Web;
-using SmartFrameware.Utility;
-using SmartFrameware.Platform;
-using SmartPlatform.Manage;
 
 /// <summary>
 /// Management of the seo project files

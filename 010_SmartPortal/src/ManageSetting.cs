@@ -1,14 +1,4 @@
 using System;
-using Smart.AdminAddons.AdminObject;
-using Smart.Application;
-using Smart.Data;
-using Smart.Data.Accessories;
-using Smart.Data.Utility;
-using Smart.Platforms.Handlers;
-using Smart.Platforms.Initials;
-using Smart.Platforms.Objects;
-using Smart.Web;
-using Smart.Web.Ultra;
 
 static public class ManageSetting
 {

@@ -1,8 +1,5 @@
-using SmartFrameware.Web.Messaging;
 using SmartPlatform;
 using SmartPlatform.ShortCode;
-using SmartPlatform.Web.Design;
-using SmartPlatform.Web.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,8 +1,6 @@
 using System;
-using SmartPlatform.Enums;
 using System.Text;
 using SmartPlatform.DataControl.Trash;
-using SmartPlatform.Interface;
 
 public static class ManageTrash
 {

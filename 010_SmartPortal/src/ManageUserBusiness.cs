@@ -1,9 +1,3 @@
-using Peldevio.Domains;
-using Peldevio.Execution;
-using Peldevio.Handlers;
-using Peldevio.Objects;
-using Peldevio.Pages;
-using Peldevio.Structures;
 
 static class ManageUserBusiness
 {

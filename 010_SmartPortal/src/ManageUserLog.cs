@@ -6,15 +6,8 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using SmartPlatform;
-using SmartPlatform.Content;
-using SmartPlatform.Users;
 using SmartPlatform.ShortCodes;
-using SmartPlatform.Controller;
 using SmartPlatform.Security;
-using SmartPlatform.Layout.Element;
-using SmartPlatform.Layout.Attributes;
-using SmartPlatform.Results;
-using SmartPlatform.Settings;
 
 /// <summary>
 /// Admin pages for the user activity log under /admin/userlog/: the menu, search and summary, a

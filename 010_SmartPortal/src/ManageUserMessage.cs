@@ -2,15 +2,10 @@ using System;
 using System.Web;
 
 #region  Platform
-using Atlas.Core;
-using Atlas.Object;
-using Atlas.Sql;
-using Atlas.System;
 #endregion
 
 #region  Application
 using Portal;
-using User;
 #endregion
 
 /// <summary>

@@ -2,14 +2,10 @@ using System;
 using System.Web;
 
 #region  Platform
-using Atlas.Core;
-using Atlas.Object;
-using Atlas.Sql;
 #endregion
 
 #region  Application
 using Portal;
-using User;
 #endregion
 /// <summary>
 /// UserNote operation methods

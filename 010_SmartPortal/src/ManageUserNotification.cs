@@ -1,4 +1,3 @@
-using HtmlTools;
 using SmartFramework;
 using System;
 

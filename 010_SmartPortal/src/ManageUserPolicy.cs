@@ -1,4 +1,3 @@
-using HtmlTools;
 using Microsoft.AspNetCore.Http.Features;
 using SmartFramework;
 using System;

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Ultra.Core;
-using Ultra.Core.Library;
 using static Community.Data;
 using static Community.Database;
 using static Community.Library;
@@ -9,7 +7,6 @@ using static Community.Platform;
 using static Community.Software;
 using static Community.Ultra;
 using static Community.UserBase;
-using Ultra.Library;
 using Ultra;
 
 /// <summary>

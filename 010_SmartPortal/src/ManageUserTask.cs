@@ -1,12 +1,8 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using SmartFrameware.DataType;
 using SmartPortal.Model;
 using SmartPlatform;
-using SmartPlatform.Utility;
 using SmartPortal.Model;
-using SmartPortal.SDK;
-using SmartPortal.SystemEvents;
 
 
 /// <summary>

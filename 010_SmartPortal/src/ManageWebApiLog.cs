@@ -3,12 +3,8 @@ using System.Linq;
 using System.Data;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Mvc;
-using SmartFramework.Kernel;
 using SmartPlatform;
-using SmartPlatform.Calendar;
 using SmartPlatform.Compiler;
-using SmartPlatform.Model;
-using SmartPlatform.Objects.Html;
 
 /// <summary>
 /// Admin pages for the web service call log, served under one base address and split by the action

@@ -1,10 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using SmartPlatform;
-using SmartPlatform.Objects.Html;
-using SmartFramework.Kernel;
 using SmartPlatform.Compiler;
-using SmartPlatform.Model;
-using SmartPlatform.Objects.Property;
 
 /// <summary>
 /// Admin pages for the background worker, served under its own base address.

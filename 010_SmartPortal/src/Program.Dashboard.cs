@@ -1,13 +1,11 @@
 using System;
 using System.Text;
 
-using SmartFrameware;
 using SmartPlatform;
 
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Primitives;
 
-using SmartPortal.Application;
 
 public static class ManageProgramDashboard
 {

@@ -1,17 +1,6 @@
 using System;
 
-using SmartFrameware.Utility;
 
-using SmartPlatform.Collaborate;
-using SmartPlatform.Interface;
-using SmartPlatform.Message;
-using SmartPlatform.Process;
-using SmartPlatform.Process.Compiler;
-using SmartPlatform.RelatedData;
-using SmartPlatform.UltraDesigner;
-using SmartPlatform.UltraDesigner.Data;
-using SmartPlatform.UltraDesigner.Process;
-using SmartPlatform.UltraDesigner.Process.Compiler;
 
 /// <summary> 
 ///  Manage ProgramPrograms 

@@ -1,5 +1,4 @@
 using System.Web;
-using SmartFrameware;
 using SmartPlatform;
 
 internal static class ProgramDashboardDesign

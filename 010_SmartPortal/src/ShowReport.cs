@@ -1,5 +1,3 @@
-using SmartFrameware;
-using SmartFrameware.Ultra.Html;
 using SmartPlatform;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using SmartPlatform;
-using SmartFrameware;
 
 /// <summary>
 /// Business Restrict Management for ManageRestrictBusiness

@@ -1,10 +1,3 @@
-using SmartPlatform.Displays;
-using SmartFrameware.Configs;
-using SmartFrameware.Databases;
-using SmartFrameware.Pages;
-using SmartFrameware.Programs;
-using SmartFrameware.Programs.Apps;
-using SmartFrameware.Codes;
 
 /// <summary>
 /// advwebsite manage

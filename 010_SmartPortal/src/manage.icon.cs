@@ -1,16 +1,7 @@
 using System;
 using System.Text;
 using Microsoft.AspNetCore.Http;
-using SmartPortal.Common;
-using SmartPortal.Constant;
-using SmartFrameware.DataAccess;
-using SmartFrameware.Utility;
-using SmartPortal.Constant.IntegrateSql;
 using SmartPortal.Model;
-using SmartPortal.Newbing;
-using SmartPortal.SMP;
-using SmartPortal.Data;
-using SmartPortal.Component.MetaData;
 using static SmartPortal.Constant.Platform;
 using static SmartPortal.Constant.EnvironmentVariable;
 

@@ -1,12 +1,5 @@
 using System;
 using Microsoft.AspNetCore.Http;
-using Infinity.Core;
-using Infinity.Core.Collection;
-using Infinity.Core.Constant;
-using Infinity.Core.Data;
-using Infinity.Core.Management;
-using Infinity.Core.Platform;
-using Infinity.Core.UI;
 
 internal static class ManageWebLog
 {

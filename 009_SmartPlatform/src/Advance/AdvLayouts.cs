@@ -1,4 +1,3 @@
-using Advance.Item;
 using System.Collections.Generic;
 
 namespace Advance

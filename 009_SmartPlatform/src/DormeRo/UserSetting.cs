@@ -1,4 +1,3 @@
-using DormeRoLibrary.Environtment;
 using System;
 using System.Security.Cryptography;
 

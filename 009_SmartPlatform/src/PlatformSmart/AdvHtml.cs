@@ -1,6 +1,4 @@
-using ADV;
 using System;
-using Boilerplate;
 
 
 namespace PlatformSmart

@@ -1,4 +1,3 @@
-using ADV;
 using System;
 using System.Linq;
 using System.Collections.Generic;

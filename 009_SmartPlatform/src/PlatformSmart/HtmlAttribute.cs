@@ -1,4 +1,3 @@
-using Boilerplate;
 
 namespace PlatformSmart
 {

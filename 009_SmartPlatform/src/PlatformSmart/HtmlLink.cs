@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using Boilerplate;
 using System.Collections.Generic;
 
 namespace PlatformSmart

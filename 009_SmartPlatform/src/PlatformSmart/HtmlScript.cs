@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Boilerplate;
 using System.Collections.Generic;
 
 namespace PlatformSmart

@@ -1,27 +1,5 @@
 using System;
 
-using SmartFramework.Storage;
-using SmartFramework.Engine.Core;
-using SmartFramework.Engine.Data;
-using SmartFramework.Engine.Managers;
-using SmartFramework.Engine.Managers.Application;
-using SmartFramework.Engine.Managers.Configs;
-using SmartFramework.Engine.Managers.User;
-using SmartFramework.System;
-using SmartFramework.System.Browser;
-using SmartFramework.System.Browser.Ajax;
-using SmartFramework.System.Computer;
-using SmartFramework.System.IO;
-using SmartFramework.System.IO.Compression;
-using SmartFramework.System.IO.Resources;
-using SmartFramework.System.Logs;
-using SmartFramework.System.Security;
-using SmartFramework.System.Security.Cryptography;
-using SmartFramework.System.IO.Watcher;
-using SmartFramework.System.IO.Upload;
-using SmartFramework.System.Uploader;
-using SmartFramework.System.Caching;
-using SmartFramework.System.Security.Cryptography.Tokens;
 namespace SmartPlatform
 {
     /// <summary>

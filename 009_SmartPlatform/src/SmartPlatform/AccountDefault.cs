@@ -1,28 +1,3 @@
-using SmartFramework.Engine.Core;
-using SmartFramework.Engine.Data;
-using SmartFramework.Engine.Managers;
-using SmartFramework.Engine.Managers.Application;
-using SmartFramework.Engine.Managers.Configs;
-using SmartFramework.Engine.Managers.User;
-using SmartFramework.Storage;
-using SmartFramework.System;
-using SmartFramework.System.Collections;
-using SmartFramework.System.Computer;
-using SmartFramework.System.Configuration;
-using SmartFramework.System.Configuration.Storage;
-using SmartFramework.System.Enterprise;
-using SmartFramework.System.IO.Compression;
-using SmartFramework.System.IO.Upload;
-using SmartFramework.System.IO.Resources;
-using SmartFramework.System.Logs;
-using SmartFramework.System.Uploader;
-using SmartFramework.System.Security.Cryptography;
-using SmartFramework.System.Caching;
-using SmartFramework.System.Security;
-using SmartFramework.System.Security.Cryptography.Text;
-using SmartFramework.System.Net.Mail;
-using SmartFramework.System.Uploader.Data;
-using SmartFramework.System.IO;
 
 namespace SmartPlatform
 {

@@ -1,15 +1,5 @@
 using System;
 
-using SmartFramework.Engine.Core;
-using SmartFramework.Storage;
-using SmartFramework.Engine.Data;
-using SmartFramework.Engine.Managers;
-using SmartFramework.System.Collections;
-using SmartFramework.System.Configuration;
-using SmartFramework.System.IO;
-using SmartFramework.Engine.Managers.Application;
-using SmartFramework.System.Logs;
-using SmartFramework.Engine.Managers.Configs;
 
 
 namespace SmartPlatform

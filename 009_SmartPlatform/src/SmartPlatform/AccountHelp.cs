@@ -1,12 +1,5 @@
 using System;
 
-using SmartFramework.Engine.Core;
-using SmartFramework.Storage;
-using SmartFramework.Engine.Data;
-using SmartFramework.Engine.Managers.Application;
-using SmartFramework.System.Collections;
-using SmartFramework.System.Configuration;
-using SmartFramework.System.IO;
 
 namespace SmartPlatform
 {

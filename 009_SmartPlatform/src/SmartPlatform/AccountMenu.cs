@@ -2,31 +2,7 @@ using System;
 using System.Data;
 
 
-using SmartFramework.Storage;
 using SmartFramework.Engine;
-using SmartFramework.Engine.Core;
-using SmartFramework.Engine.Controllers;
-using SmartFramework.Engine.Data;
-using SmartFramework.Engine.Managers;
-using SmartFramework.Engine.Managers.Application;
-using SmartFramework.Engine.Managers.Configs;
-using SmartFramework.Engine.Managers.User;
-using SmartFramework.System;
-using SmartFramework.System.Collections;
-using SmartFramework.System.Computer;
-using SmartFramework.System.Configuration;
-using SmartFramework.System.Enterprise;
-using SmartFramework.System.IO.Compression;
-using SmartFramework.System.IO.Resources;
-using SmartFramework.System.IO;
-using SmartFramework.System.IO.Upload;
-using SmartFramework.System.Logs;
-using SmartFramework.System.Net.Mail;
-using SmartFramework.System.Uploader;
-using SmartFramework.System.Security.Cryptography;
-using SmartFramework.System.Caching;
-using SmartFramework.System.Security;
-using SmartFramework.System.Security.Cryptography.Tokens;
 
 
 namespace SmartPlatform

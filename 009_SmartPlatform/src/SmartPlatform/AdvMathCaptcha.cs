@@ -8,17 +8,8 @@ using System.IO;
 using System.Data;
 using System.Drawing.Drawing2D;
 using System.Xml.Serialization;
-using SmartFrameware.Data;
-using SmartFrameware.Configuration;
 using System.Data.Odbc;
-using SmartFrameware.Net;
-using SmartFrameware.Mail;
-using SmartFrameware.Web;
-using SmartFrameware.IO;
-using SmartFrameware.Compiler;
 using System.Text.Json;
-using SmartFrameware.Security;
-using SmartFrameware.Setting;
 using Microsoft.AspNetCore.Http;
 
 namespace SmartPlatform

@@ -3,10 +3,6 @@ using System.Text;
 using System.Drawing;
 using System.Drawing.Imaging;
 using Microsoft.AspNetCore.Http;
-using SmartFrameware.Data;
-using SmartFrameware.IO;
-using SmartFrameware.Compiler;
-using SmartFrameware.Security;
 using System;
 
 namespace SmartPlatform

@@ -1,5 +1,3 @@
-using SmartFrameware;
-using SmartPlatform.Fata;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography.X509Certificates;

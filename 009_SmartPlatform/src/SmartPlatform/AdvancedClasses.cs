@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using PlatformModel;
-using PlatformIO;
 namespace SmartPlatform
 {
     /// <summary>

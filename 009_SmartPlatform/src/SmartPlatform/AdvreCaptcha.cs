@@ -2,12 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
-using SmartFrameware.Data;
-using SmartFrameware.IO;
-using SmartPlatform.Tables.Users;
 using System.Numerics;
-using SmartFrameware.Compiler;
-using SmartFrameware.Mail;
 using System.Net.Http;
 using System.Security.Cryptography;
 using Microsoft.AspNetCore.Http;
@@ -17,8 +12,6 @@ using System.Data.Common;
 using System.Linq.Expressions;
 using System.Web;
 using System.Drawing.Drawing2D;
-using SmartPlatform.Permissions;
-using SmartFrameware.Configuration;
 namespace SmartPlatform
 {
     public static class AdvreCaptcha

@@ -1,4 +1,3 @@
-using SmartFrameware;
 
 namespace SmartPlatform
 {

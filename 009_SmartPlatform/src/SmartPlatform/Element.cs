@@ -1,8 +1,6 @@
 using System;
 using System.Data.Common;
 
-using SmartFrameware.Utility;
-using SmartFrameware.Application;
 
 using static System.Net.Mime.MediaTypeNames;
 

@@ -1,11 +1,6 @@
 using System.Text;
 using System.Web;
 
-using SmartFrameware;
-using SmartPlatform.Classes;
-using SmartPlatform.Classes.DataRows;
-using SmartPlatform.Editor.Classes;
-using SmartPlatform.Manager;
 
 namespace SmartPlatform
 {

@@ -1,8 +1,5 @@
 using System.Text;
 using System.Web;
-using SmartFrameware;
-using SmartPlatform.Classes;
-using SmartPlatform.Classes.DataRows;
 
 namespace SmartPlatform
 {

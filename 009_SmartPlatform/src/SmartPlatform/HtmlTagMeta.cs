@@ -1,7 +1,4 @@
 using System.Text;
-using SmartFrameware;
-using SmartPlatform.Classes;
-using SmartPlatform.Classes.DataRows;
 
 namespace SmartPlatform
 {

@@ -1,9 +1,6 @@
 using System.Text;
 using System.Web;
 
-using SmartFrameware;
-using SmartPlatform.Classes;
-using SmartPlatform.Classes.DataRows;
 
 namespace SmartPlatform
 {

@@ -1,11 +1,6 @@
 using System.Net.Mail;
 using System.Text;
 
-using SmartFrameware;
-using SmartPlatform.Classes;
-using SmartPlatform.Classes.DataRows;
-using SmartPlatform.Editor.Classes.Components;
-using SmartPlatform.Manager;
 
 namespace SmartPlatform
 {

@@ -1,10 +1,6 @@
-using SmartFramework.v16.Data;
-using SmartFramework.v16.Security;
 using System;
 
 
-using SmartFramework.v16.Data;
-using SmartFramework.v16.Tag;
 namespace SmartPlatform
 {
     public static class JsonCompiler

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using SmartPlatform.DataAccess;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.IO.Compression;
@@ -17,7 +16,6 @@ using System.IO;
 using System.Web;
 using System.Formats.Asn1;
 using QRCoder;
-using SmartPlatform.DataAccess.DataProviders;
 
 namespace SmartPlatform
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Text.Json.Serialization;
-using SmartFrameware;
 
 namespace SmartPlatform
 {

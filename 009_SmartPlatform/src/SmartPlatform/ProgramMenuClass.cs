@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text.Json.Serialization;
-using SmartFrameware;
 
 namespace SmartPlatform
 {

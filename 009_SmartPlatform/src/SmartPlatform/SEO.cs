@@ -1,12 +1,4 @@
-using SmartPlatform.Basic;
-using SmartPlatform.Caching;
-using SmartPlatform.Collections;
 using SmartPlatform.Controls;
-using SmartPlatform.Data;
-using SmartPlatform.Enums;
-using SmartPlatform.IO;
-using SmartPlatform.Reflection;
-using SmartPlatform.Resources;
 using SmartPlatform.Web;
 using System;
 using System.ComponentModel;

@@ -2,23 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 
-using TaldeVio.Core.Security;
-using TaldeVio.Core.Drawing;
-using TaldeVio.Core.UltraObject;
-using TaldeVio.Core.Security.Authority;
-using TaldeVio.Core.Application;
-using TaldeVio.Core.Sql.Message;
-using TaldeVio.Core.Comptuers;
-using TaldeVio.Core.Structure;
-using TaldeVio.Core.Structure.Event;
-using TaldeVio.Core.Web.Url;
-using TaldeVio.Core.Structure.Message;
-using TaldeVio.Core.Office.Message;
-using TaldeVio.Core.Sql.Code;
-using TaldeVio.Core.Sql.Structure;
-using TaldeVio.Core.Compile;
-using TaldeVio.Core.Payment.Message;
-using TaldeVio.Core.Structure.Message.Structure;
 
 namespace SmartPlatform;
 

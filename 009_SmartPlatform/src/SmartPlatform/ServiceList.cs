@@ -1,26 +1,6 @@
 using System;
 using System.Web;
 
-using TaldeVio.Core.Security;
-using TaldeVio.Core.Drawing;
-using TaldeVio.Core.UltraObject;
-using TaldeVio.Core.Security.Authority;
-using TaldeVio.Core.Application;
-using TaldeVio.Core.Structure;
-using TaldeVio.Core.Comptuers;
-using TaldeVio.Core.Web.Url;
-using TaldeVio.Core.Sql.Structure;
-using TaldeVio.Core.Drawing.Controls;
-using TaldeVio.Core.Sql.Handler;
-using TaldeVio.Core.Office.Message;
-using TaldeVio.Core.Sql.Code;
-using TaldeVio.Core.Structure.Message;
-using TaldeVio.Core.Payment.Message;
-using TaldeVio.Core.Compile;
-using TaldeVio.Core.Account.Handler;
-using TaldeVio.Core.Drawing.Handler;
-using TaldeVio.Core.Structure.Message.Structure;
-using TaldeVio.Core.UltraObject.Script;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace SmartPlatform;

@@ -1,5 +1,4 @@
 using System.Text;
-using SmartFrameware;
 
 namespace SmartPlatform
 {

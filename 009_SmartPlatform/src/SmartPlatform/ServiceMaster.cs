@@ -1,22 +1,6 @@
 using System;
 using System.Web;
 
-using TaldeVio.Core.Security;
-using TaldeVio.Core.Drawing;
-using TaldeVio.Core.UltraObject;
-using TaldeVio.Core.Security.Authority;
-using TaldeVio.Core.Comptuers;
-using TaldeVio.Core.Application;
-using TaldeVio.Core.Structure;
-using TaldeVio.Core.Web.Url;
-using TaldeVio.Core.Structure.Event;
-using TaldeVio.Core.Sql.Structure;
-using TaldeVio.Core.Office.Message;
-using TaldeVio.Core.Account.Method;
-using TaldeVio.Core.Structure.Message;
-using TaldeVio.Core.Payment.Message;
-using TaldeVio.Core.Structure.Message.Structure;
-using TaldeVio.Core.Account.Handler;
 
 namespace SmartPlatform;
 

@@ -1,23 +1,6 @@
 using System;
 using System.Web;
 
-using TaldeVio.Core.Security;
-using TaldeVio.Core.Drawing;
-using TaldeVio.Core.UltraObject;
-using TaldeVio.Core.Security.Authority;
-using TaldeVio.Core.Application;
-using TaldeVio.Core.Structure;
-using TaldeVio.Core.Drawing.Controls;
-using TaldeVio.Core.Comptuers;
-using TaldeVio.Core.Web.Url;
-using TaldeVio.Core.Account.Method;
-using TaldeVio.Core.Structure.Message.Structure;
-using TaldeVio.Core.Sql.Structure;
-using TaldeVio.Core.Structure.Message;
-using TaldeVio.Core.Office.Message;
-using TaldeVio.Core.Account.Handler;
-using TaldeVio.Core.Drawing.Handler;
-using TaldeVio.Core.Payment.Message;
 
 namespace SmartPlatform;
 

@@ -1,13 +1,7 @@
-using SmartPlatform.Accounting;
-using SmartPlatform.ContentData;
-using SmartPlatform.Devices;
-using SmartPlatform.Econimic;
 using SmartPlatform.Ultra;
-using SmartPlatform.Pages;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ralretor;
 
 namespace SmartPlatform;
 

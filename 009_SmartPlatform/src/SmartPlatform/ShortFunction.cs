@@ -1,13 +1,8 @@
 using System;
 using System.Text;
-using SmartFramework.v16.Security;
 using System.IO;
-using SmartFramework.v16.Data;
 using System.Timers;
-using SmartFramework.v16.File;
-using SmartFramework.v16.Database;
 using System.Runtime.InteropServices;
-using SmartFramework.v16.Tag;
 
 namespace SmartPlatform
 {

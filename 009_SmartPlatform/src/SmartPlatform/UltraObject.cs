@@ -1,5 +1,3 @@
-using SmartFrameware;
-using SmartFrameware.Types;
 
 namespace SmartPlatform;
 

@@ -1,22 +1,6 @@
 using System;
 using System.Web;
 
-using TaldeVio.Core.Security;
-using TaldeVio.Core.Drawing;
-using TaldeVio.Core.UltraObject;
-using TaldeVio.Core.Security.Authority;
-using TaldeVio.Core.Application;
-using TaldeVio.Core.Structure;
-using TaldeVio.Core.Structure.Message;
-using TaldeVio.Core.Sql.Handler;
-using TaldeVio.Core.Office.Message;
-using TaldeVio.Core.Sql.Code;
-using TaldeVio.Core.Account.Message;
-using TaldeVio.Core.Payment.Message;
-using TaldeVio.Core.Structure.Message.Structure;
-using TaldeVio.Core.Sql.Structure;
-using TaldeVio.Core.Sql.Message;
-using TaldeVio.Core.Compile;
 
 namespace SmartPlatform;
 

@@ -1,4 +1,3 @@
-using SmartFrameware;
 using System;
 using System.Linq;
 

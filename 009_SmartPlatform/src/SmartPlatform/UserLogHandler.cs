@@ -1,7 +1,4 @@
 using Smart;
-using Smart.Data.Json;
-using Smart.Data.Accessor.Enums;
-using SmartPlatform.Access;
 
 namespace SmartPlatform
 {

@@ -1,9 +1,6 @@
 using System;
 
 using Smart;
-using Smart.Data.Json;
-using Smart.Data.Accessor.Enums;
-using SmartPlatform.Access;
 
 namespace SmartPlatform
 {

@@ -1,10 +1,6 @@
 using System;
 using System.Net.Sockets;
 using Smart;
-using Smart.Data.Json;
-using Smart.Data.Accessor.Enums;
-using SmartPlatform.Access;
-using SmartPlatform.Results;
 
 namespace SmartPlatform
 {

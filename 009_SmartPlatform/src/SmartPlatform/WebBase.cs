@@ -1,5 +1,3 @@
-using SmartFrameware;
-using SmartPlatform.Fata;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Http.Headers;

@@ -1,4 +1,3 @@
-using SmartFrameware;
 using System.Net;
 using System.Net.Http.Headers;
 

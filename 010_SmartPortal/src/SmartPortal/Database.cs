@@ -4,9 +4,6 @@ using System.ComponentModel;
 
 using SmartPlatform;
 
-using SmartFrameware;
-using SmartFrameware.DataAccess;
-using SmartFrameware.Utils;
 
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;

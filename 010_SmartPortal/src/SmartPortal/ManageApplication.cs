@@ -1,7 +1,4 @@
 using System;
-using SmartFrameware;
-using SmartFrameware.Distributing;
-using SmartFrameware.Security;
 using SmartPlatform;
 using System.Text.Json;
 

@@ -1,9 +1,4 @@
 using System;
-using SmartFramework.Engines.DataAccess;
-using SmartFramework.Engines.Compiler;
-using SmartPlatform.Handlers;
-using SmartPortal.Handlers;
-using SmartPortal.Models;
 using SmartPortal;
 namespace SmartPortal
 {

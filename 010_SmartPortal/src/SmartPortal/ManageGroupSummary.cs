@@ -1,13 +1,4 @@
 using System;
-using SmartFrameware.Platform;
-using SmartFrameware.Platform.Advantage;
-using SmartFrameware.Platform.Data;
-using SmartFrameware.Platform.Drawing;
-using SmartFrameware.Platform.IO;
-using SmartFrameware.Platform.Xml;
-using SmartFrameware.Platform.Http;
-using SmartFrameware.Platform.Web;
-using SmartFrameware.Framework.UltraObject;
 namespace SmartPortal
 {
     /// <summary>

@@ -8,10 +8,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.Extensions.Configuration;
 using TwoFactorAuthNet;
-using SmartFrameware;
-using SmartPlatform.Data;
-using SmartPlatform.Platforms;
-using SmartPlatform.Applications;
 using SmartPlatform.Business;
 
 namespace SmartPortal

@@ -1,4 +1,3 @@
-using Advance.Item;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Text;

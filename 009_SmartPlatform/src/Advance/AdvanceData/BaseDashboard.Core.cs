@@ -1,4 +1,3 @@
-using Advance.Item;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;

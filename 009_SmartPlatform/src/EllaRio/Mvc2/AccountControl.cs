@@ -7,13 +7,7 @@ using System.Data.Odbc;
 using System.Security.Cryptography;
 using Microsoft.AspNetCore.Http;
 
-using EllaRio.Module;
 
-using SmartFrameware;
-using EllaRio.Constants;
-using EllaRio.Model;
-using EllaRio.Render;
-using EllaRio.Admin;
 
 namespace EllaRio.Mvc2;
 #region MainClass

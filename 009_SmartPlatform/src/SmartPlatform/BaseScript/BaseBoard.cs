@@ -1,8 +1,4 @@
 using Microsoft.AspNetCore.Http;
-using SmartFrameware.References.Json;
-using SmartFrameware.References.String;
-using SmartFrameware.References.System;
-using SmartPlatform.Models.Database;
 using System.Text.RegularExpressions;
 
 namespace SmartPlatform.BaseScript

@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 
-using SmartFrameware.Utility;
-using SmartFrameware.Application;
 
 namespace SmartPlatform.Controllers
 {

@@ -4,7 +4,6 @@ using System.Text.Json;
 
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Mvc;
-using SmartFrameware.Utility;
 
 namespace SmartPlatform.Controllers
 {

@@ -11,7 +11,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using SmartPlatform.Ultras;
 using SmartPlatform.Objects;
-using SmartPlatform.Modules;
 
 namespace SmartPlatform.Elements
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Web;
 using S=SmartPlatform.Base;
-using Routines;
 
 namespace SmartPlatform.Elements {
 	public class HtmlFrame: ComponentElement {

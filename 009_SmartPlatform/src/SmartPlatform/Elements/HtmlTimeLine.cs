@@ -1,7 +1,5 @@
 using System;
 using System.Dynamic;
-using SmartFrameware.Utility;
-using SmartFrameware.Localization;
 
 namespace SmartPlatform.Elements
 {

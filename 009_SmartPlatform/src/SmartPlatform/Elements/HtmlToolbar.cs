@@ -1,6 +1,4 @@
 using System;
-using SmartFrameware.Utility;
-using SmartFrameware.Localization;
 
 namespace SmartPlatform.Elements
 {

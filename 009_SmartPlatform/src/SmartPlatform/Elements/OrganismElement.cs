@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using SmartPlatform.Objects;
 using SmartPlatform.Ultras;
-using SmartPlatform.Modules;
 
 namespace SmartPlatform.Elements
 {

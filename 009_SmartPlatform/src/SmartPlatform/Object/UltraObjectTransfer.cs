@@ -1,15 +1,5 @@
 using System;
-using SmartFrameware.Compiler;
 using TaldeVio.Core;
-using SmartFrameware.Define;
-using SmartFrameware.Objects;
-using SmartFrameware.Utils;
-using SmartFrameware.Utils.Export;
-using SmartFrameware.Utils.Executer;
-using SmartFrameware.Utils.Format;
-using SmartFrameware.Utils.Html;
-using SmartFrameware.Utils.Result;
-using SmartFrameware.Utils.Sql;
 
 namespace SmartPlatform.Object
 {

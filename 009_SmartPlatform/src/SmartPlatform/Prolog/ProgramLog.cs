@@ -3,10 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
-using SmartPlatform.Net.WebSockets;
-using SmartPlatform.SqlScript;
-using SmartPlatform.Smart;
-using SmartPlatform.Smart.Secure;
 
 namespace SmartPlatform.Prolog
 {

@@ -1,5 +1,4 @@
 using System.Data.Common;
-using SmartFrameware.Utility;
 
 namespace SmartPlatform.Schema
 {

@@ -1,4 +1,3 @@
-using SmartFramework.Engine.Base;
 
 namespace SmartPlatform.TransferManager;
 

@@ -1,7 +1,5 @@
 using System;
 using SmartPlatform.Object;
-using SmartFrameware.Actions;
-using SmartFrameware.RunTime;
 
 namespace SmartPlatform.Ultras
 {

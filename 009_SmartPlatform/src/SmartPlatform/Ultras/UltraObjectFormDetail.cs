@@ -1,4 +1,3 @@
-using SmartFrameware.RunTime;
 using SmartPlatform.Object;
 using System;
 

@@ -7,12 +7,7 @@ using System.Web;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Data.SqlClient;
 using SmartPlatform.Controls;
-using SmartPlatform.Data;
-using SmartPlatform.Data.SqlControl;
-using SmartPlatform.DataControl.SystemData;
 using SmartPlatform.DataControl.User;
-using SmartPlatform.Framework;
-using SmartPlatform.User.TwoFactor;
 using TwoFactorAuth.Net;
 
 namespace SmartPlatform.User

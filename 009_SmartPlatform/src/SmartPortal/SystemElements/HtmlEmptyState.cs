@@ -1,25 +1,9 @@
 using System;
 
 using Smart;
-using Smart.Data;
-using Smart.Data.Accessors;
-using Smart.Data.Mapper;
-using Smart.Results;
-using Smart.Security.Membership;
-using Smart.Security.Permissions;
-using Smart.Security.Principal;
-using Smart.Web;
-using Smart.Web.Http;
-using Smart.Web.Mail;
-using Smart.Web.UI;
-using Smart.Web.UI.Application;
 
-using SmartPortal.Constants;
-using SmartPortal.SystemItems;
-using Smart.Web.UI.HTMLControls;
 using System.Data;
 using SmartPortal.Model;
-using Smart.Web.UI.ScriptControls;
 
 namespace SmartPortal.SystemElements
 {

@@ -1,5 +1,3 @@
-using Smart.Platform;
-using Smart.SmartPortal;
 using System.Data;
 
 namespace Smart.WebPlus;

@@ -1,5 +1,3 @@
-using Smart.Platform;
-using Smart.SmartPortal;
 namespace Smart.WebPlus;
 
 /// <summary>

@@ -1,29 +1,6 @@
 using System;
-using SmartFramework.Kernel.Types;
-using SmartPlatform.Accounts;
-using SmartPlatform.Applications;
-using SmartPlatform.Archives;
-using SmartPlatform.Backups;
-using SmartPlatform.Businesses;
-using SmartPlatform.Caches;
-using SmartPlatform.Designs;
 using SmartPlatform.Logs;
-using SmartPlatform.Managers;
-using SmartPlatform.Medias;
-using SmartPlatform.Monitors;
-using SmartPlatform.Plugins;
-using SmartPlatform.Policys;
-using SmartPlatform.Projects;
-using SmartPlatform.Reports;
-using SmartPlatform.Roles;
 using SmartPlatform.Security;
-using SmartPlatform.Sites;
-using SmartPlatform.Starts;
-using SmartPlatform.Users;
-using SmartPlatform.Upgrades;
-using SmartPlatform.Platforms;
-using SmartPlatform.WebApis;
-using SmartPlatform.Services.Works;
 
 namespace SmartPortal.App_Code
 {

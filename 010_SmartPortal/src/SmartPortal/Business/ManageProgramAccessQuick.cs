@@ -3,53 +3,6 @@ using System.Data;
 using System.Text;
 namespace SmartPortal.Business
 {
-    using Hosting;
-    using Data.Bson;
-    using Data.Json;
-    using Data.Json.Models;
-    using SmartPortal.Data;
-    using SmartPortal.Constant;
-    using VPL.Callback;
-    using VPL.Code;
-    using VPL.CWE.Data;
-    using VPL.CWE.Upload;
-    using VPL.Custom;
-    using VPL.Data.Models;
-    using VPL.Data.Source;
-    using VPL.Data.Sql;
-    using VPL.Extension.AI;
-    using VPL.Extension.Blockchain;
-    using VPL.Extension.Carousel;
-    using VPL.Extension.Facebook;
-    using VPL.Extension.Graph;
-    using VPL.Extension.Line;
-    using VPL.Extension.Map;
-    using VPL.Extension.Media;
-    using VPL.Extension.Node;
-    using VPL.Extension.Pivot;
-    using VPL.Extension.QRCode;
-    using VPL.Extension.Rating;
-    using VPL.Extension.YouTube;
-    using VPL.File;
-    using VPL.FlowChart;
-    using VPL.JQuery.Elements;
-    using VPL.Message;
-    using VPL.Reference;
-    using VPL.Tool.Calendar;
-    using VPL.Tool.ContextMenu;
-    using VPL.Tool.Graph;
-    using VPL.Tool.List;
-    using VPL.Tool.Login;
-    using VPL.Tool.Map;
-    using VPL.Tool.Notification;
-    using VPL.Tool.PhotoGallery;
-    using VPL.Tool.ScreenControl;
-    using VPL.Tool.Swipper;
-    using VPL.Tool.TimeLine;
-    using VPL.Tool.Uploader;
-    using VPL.Web.Control;
-    using VPL.Web.Theme;
-    using VPL.Web.UI;
 
     public static class ManageProgramAccessQuick
     {

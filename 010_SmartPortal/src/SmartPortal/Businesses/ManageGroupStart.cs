@@ -1,11 +1,3 @@
-using SmartFramework4v2.Specific.Pilot;
-using SmartFramework4v2.Web.Engine;
-using SmartPlatform.Accesses;
-using SmartPlatform.Applications;
-using SmartPlatform.Compilers;
-using SmartPlatform.Components;
-using SmartPlatform.Handlers;
-using SmartPlatform.Results;
 
 namespace SmartPortal.Businesses
 {

@@ -1,10 +1,5 @@
 using SmartPlatform;
-using SmartPlatform.Constants;
-using SmartPlatform.Documents;
-using SmartPlatform.Enumeration;
-using SmartPlatform.Messages;
 using SmartPlatform.Objects;
-using SmartPlatform.Results;
 using System;
 using System.Linq;
 

@@ -1,8 +1,5 @@
 using SmartPlatform;
-using SmartPlatform.Documents;
-using SmartPlatform.Enumeration;
 using SmartPlatform.Objects;
-using SmartPlatform.Results;
 using System;
 using System.Collections.Generic;
 using System.Linq;

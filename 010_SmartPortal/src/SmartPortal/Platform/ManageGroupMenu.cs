@@ -5,8 +5,6 @@ using System.Text;
 using SmartPlatform;
 
 using System.Data;
-using SmartFramework.Kernel.Engine;
-using SmartFramework.Kernel.Actions;
 
 
 namespace SmartPortal.Platform

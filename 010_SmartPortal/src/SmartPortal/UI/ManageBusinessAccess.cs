@@ -1,14 +1,8 @@
 using SmartPortal.Model;
-using SmartPortal.Data;
-using UltraLibrary.Model;
-using UltraLibrary.UI;
 using static SmartFramework.Component.Items.Items;
 using static SmartPlatform.Web.WebViewPage;
 using File = UltraLibrary.File;
-using UltraLibrary.Model.Web;
 using System;
-using UltraLibrary.Data;
-using UltraLibrary.Data.SqlServer;
 using static SmartPortal.GlobalMessageKeys;
 using static UltraLibrary.Web.WebViewPage;
 

@@ -1,4 +1,3 @@
-using SmartFramework.Sys.Pages;
 
 namespace SmartFramework.Main.Model
 {

@@ -1,4 +1,3 @@
-using SmartFramework.Net.SmartData;
 using System;
 
 namespace SmartFramework.Net.SmartPlatform

@@ -2,9 +2,7 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Http;
-using SmartFramework.v16.Data;
 using System.Text;
-using SmartFramework.v16.Data.Messages;
 
 namespace SmartFramework.v16.Platform
 {

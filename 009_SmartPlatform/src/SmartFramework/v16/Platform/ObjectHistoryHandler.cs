@@ -1,4 +1,3 @@
-using SmartFramework.v16.Data;
 using System;
 using System.Security.Cryptography;
 

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;
-using SmartFramework.v16.Data;
 namespace SmartFramework.v16.Platform
 {
     /// <summary>

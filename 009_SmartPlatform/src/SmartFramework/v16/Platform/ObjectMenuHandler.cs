@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Http;
-using SmartFramework.v16.Data;
 
 namespace SmartFramework.v16.Platform
 {

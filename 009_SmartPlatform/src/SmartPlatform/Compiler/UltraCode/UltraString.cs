@@ -1,7 +1,5 @@
 using SmartPlatform.Compiler;
-using SmartPlatform.Model;
 
-using SmartFrameware;
 
 namespace SmartPlatform.Compiler.UltraCode
 {

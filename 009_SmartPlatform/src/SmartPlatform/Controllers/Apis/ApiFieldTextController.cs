@@ -4,8 +4,6 @@ using System.Data.Common;
 
 using Microsoft.AspNetCore.Mvc;
 
-using SmartFrameware.Utility;
-using SmartFrameware.Application;
 
 namespace SmartPlatform.Controllers.Apis
 {

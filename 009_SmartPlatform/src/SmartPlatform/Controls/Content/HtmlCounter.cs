@@ -2,11 +2,6 @@ using System.Linq;
 #if !NETCOREAPP3_0_OR_GREATER
 using System.Web.UI.HtmlControls;
 #endif
-using SmartFrameware.Compiler;
-using SmartFrameware.IO;
-using SmartFrameware.Security;
-using SmartFrameware.Configuration;
-using SmartFrameware.Data;
 
 namespace SmartPlatform.Controls.Content
 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using SmartFrameware.Data;
 
 namespace SmartPlatform.Controls.Content
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SmartFrameware.Data;
 namespace SmartPlatform.Controls.Content
 {
     public class HtmlEditor : ComponentElement

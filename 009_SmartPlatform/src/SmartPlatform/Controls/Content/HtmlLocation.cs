@@ -1,4 +1,3 @@
-using SmartFrameware.Data;
 
 namespace SmartPlatform.Controls.Content
 {

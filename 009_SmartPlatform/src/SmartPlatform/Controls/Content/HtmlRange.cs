@@ -3,11 +3,6 @@ using System.Linq;
 #if !NETCOREAPP3_0_OR_GREATER
 using System.Web.UI.HtmlControls;
 #endif
-using SmartFrameware.Compiler;
-using SmartFrameware.Configuration;
-using SmartFrameware.Data;
-using SmartFrameware.IO;
-using SmartFrameware.Security;
 
 namespace SmartPlatform.Controls.Content
 {

@@ -4,14 +4,7 @@ using System.IO;
 
 using SmartPlatform.Compiler;
 using SmartPlatform.DataModel.SmartPlatform.Platform;
-using SmartPlatform.Model;
-using SmartPlatform.Platform.Option;
 
-using SmartFrameware;
-using SmartFrameware.DataConnection;
-using SmartFrameware.Information;
-using SmartFrameware.Fundamental;
-using SmartFrameware.Security;
 
 namespace SmartPlatform.DataControl.Platform
 {

@@ -1,11 +1,6 @@
 using System;
 
-using SmartPlatform.Model;
-using SmartFrameware;
-using SmartFrameware.DataConnection;
 using SmartPlatform.DataControl.Platform;
-using SmartPlatform.Platform.Option;
-using SmartFrameware.Information;
 namespace SmartPlatform.DataControl.Program
 {
     public static class ProgramRuleHandler

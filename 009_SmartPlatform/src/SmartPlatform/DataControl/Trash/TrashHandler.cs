@@ -4,13 +4,7 @@ using Microsoft.Data.SqlClient;
 using System.Linq;
 
 using SmartPlatform.Compiler;
-using SmartFrameware;
-using SmartFrameware.DataConnection;
-using SmartPlatform.Platform.Option;
 
-using SmartFrameware.Security;
-using SmartFrameware.Information;
-using SmartPlatform.DataControl.Guardian;
 using SmartPlatform;
 
 namespace SmartPlatform.DataControl.Trash

@@ -1,13 +1,6 @@
 using System;
 using Microsoft.Data.SqlClient;
-using SmartPlatform.Model;
-using SmartFrameware;
-using SmartPlatform.Platform.Option;
-using SmartFrameware.DataConnection;
-using SmartFrameware.Security;
-using SmartFrameware.Information;
 
-using SmartPlatform.User.TwoFactor;
 
 using TwoFactorAuthNet;
 

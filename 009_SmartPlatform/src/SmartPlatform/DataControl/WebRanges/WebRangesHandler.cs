@@ -1,9 +1,3 @@
-using SmartFrameware;
-using SmartFrameware.DataConnection;
-using SmartPlatform.Model;
-using SmartFrameware.Information;
-using SmartFrameware.Security;
-using SmartPlatform.Platform.Option;
 
 namespace SmartPlatform.DataControl.WebRanges
 {

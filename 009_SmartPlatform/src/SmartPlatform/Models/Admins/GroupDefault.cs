@@ -7,12 +7,7 @@ using System.Web;
 using System.Security.Cryptography;
 using System.Security;
 
-using SmartPlatform.Collections;
-using SmartPlatform.DataTypes;
-using SmartPlatform.Database;
-using SmartPlatform.Compilation;
 using SmartPlatform.Base;
-using SmartPlatform.Networks;
 
 namespace SmartPlatform.Models.Admins
 {

@@ -1,4 +1,3 @@
-using SmartPlatform.Infrastructure.Ultra;
 
 namespace SmartPlatform.Objects.UltraApp
 {

@@ -1,4 +1,3 @@
-using SmartPlatform.Infrastructure.Ultra;
 using System;
 
 namespace SmartPlatform.Objects.UltraApp

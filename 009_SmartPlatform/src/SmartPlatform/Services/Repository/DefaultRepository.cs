@@ -1,15 +1,6 @@
 using System;
 using System.Collections.Generic;
 #region UsingList
-using SmartFrameware;
-using SmartFrameware.BaseClasses;
-using SmartFrameware.Actions;
-using SmartFrameware.Users;
-using SmartFrameware.Business;
-using SmartFrameware.Data;
-using SmartFrameware.Resources;
-using SmartFrameware.Log;
-using SmartFrameware.WebApplication;
 #endregion
 namespace SmartPlatform.Services.Repository;
 #region Web Service Start

@@ -1,31 +1,6 @@
 using System;
 using System.Drawing;
 using System.Net;
-using TaldeVio.Core.Collection;
-using TaldeVio.Core.Collection.JsonType;
-using TaldeVio.Core.Collection.Parameter;
-using TaldeVio.Core.Data;
-using TaldeVio.Core.File;
-using TaldeVio.Core.IO;
-using TaldeVio.Core.Json;
-using TaldeVio.Core.Platform.AdvConnect;
-using TaldeVio.Core.Platform.AdvReport;
-using TaldeVio.Core.Platform.AdvReport.Element;
-using TaldeVio.Core.Platform.Connect;
-using TaldeVio.Core.Platform.Control;
-using TaldeVio.Core.Platform.Data;
-using TaldeVio.Core.Platform.Element;
-using TaldeVio.Core.Platform.Object;
-using TaldeVio.Core.Platform.Object.Complier;
-using TaldeVio.Core.Platform.Object.List;
-using TaldeVio.Core.Platform.Object.List.Item;
-using TaldeVio.Core.Platform.Object.Result;
-using TaldeVio.Core.Platform.Object.Result.Item;
-using TaldeVio.Core.Platform.Security;
-using TaldeVio.Core.String;
-using TaldeVio.Core.Windows;
-using SmartPlatform.Library.Data;
-using SmartPlatform.Library.Object;
 
 namespace TaldeVio.Abstract.Object;
 

@@ -1,4 +1,3 @@
-using TaldeVio.SmartPlatform.Dispositions;
 
 namespace TaldeVio.SmartPlatform.Classes
 {

@@ -1,4 +1,3 @@
-using TaldeVio.SmartPlatform.Dispositions;
 using System;
 
 namespace TaldeVio.SmartPlatform.Classes

@@ -1,8 +1,4 @@
-using SmartFrameware.Common.Resources;
 using TaldeVio.SmartPlatform.Classes;
-using TaldeVio.SmartPlatform.Common;
-using TaldeVio.SmartPlatform.Dispositions;
-using TaldeVio.SmartPlatform.Engine;
 using System;
 using System.Collections.Generic;
 using System.Linq;

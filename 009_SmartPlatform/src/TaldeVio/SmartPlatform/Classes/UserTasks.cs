@@ -1,7 +1,3 @@
-using SmartFrameware.Common.Resources;
-using TaldeVio.SmartPlatform.Common;
-using TaldeVio.SmartPlatform.Dispositions;
-using TaldeVio.SmartPlatform.Engine;
 using System;
 using System.Collections.Generic;
 using System.Linq;

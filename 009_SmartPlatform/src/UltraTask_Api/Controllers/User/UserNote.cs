@@ -1,28 +1,9 @@
 using System;
 
-using DalraVik;
-using DalraVik.Items;
-using DalraVik.Model;
-using DalraVik.Model.Data;
-using DalraVik.Tools;
-using DalraVik.Model.RunTime;
-using DalraVik.Model.Enumeration;
-using DalraVik.Tools.Convert;
-using DalraVik.Model.Validate;
-using DalraVik.Services;
 
 using UltraTask_Api.Controllers;
 using UltraTask_Api.Controllers.User;
 
-using UltraTask.Controllers;
-using UltraTask.Controllers.App;
-using UltraTask.Controllers.Data;
-using UltraTask.Controllers.User;
-using UltraTask.Controllers.Logs;
-using UltraTask.Controllers.App.Object;
-using UltraTask.Controllers.User.Object;
-using UltraTask.Controllers.Object;
-using UltraTask.Controllers.Object.Control;
 
 namespace UltraTask_Api.Controllers.User
 {

@@ -1,11 +1,7 @@
 #pragma warning disable CS0105
 using System;
 using System.IO;
-using SmartFrameware;
-using SmartFrameware.Utility;
 using SmartPlatform;
-using BriveFen.Model;
-using BriveFen.Controllers;
 using System.Security.Policy;
 using System.Linq.Expressions;
 using System.Diagnostics.Metrics;

@@ -1,4 +1,3 @@
-using Literary.Traditional;
 
 namespace Smart.Platforms.Helps
 {

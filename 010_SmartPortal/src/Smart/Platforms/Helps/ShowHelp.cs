@@ -1,4 +1,3 @@
-using Literary.Traditional;
 using System.Web;
 
 namespace Smart.Platforms.Helps

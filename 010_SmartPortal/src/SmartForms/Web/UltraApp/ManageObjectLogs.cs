@@ -15,9 +15,6 @@ using System.Net.NetworkInformation;
 using System.Diagnostics;
 using Microsoft.Win32;
 
-using SmartFramework4v2.Data.Logic;
-using SmartFramework4v2.Model.WebControls;
-using Ultraboard.Web.UltraControls;
 
 namespace SmartForms.Web.UltraApp
 {

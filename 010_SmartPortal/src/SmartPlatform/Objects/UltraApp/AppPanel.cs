@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using SmartPlatform;
 using Microsoft.AspNetCore.Mvc;
-using SmartFramework.Kernel;
 using SmartPlatform.Compiler;
-using SmartPlatform.Objects.Html;
-using SmartPlatform.Model;
 
 namespace SmartPlatform.Objects.UltraApp
 {

@@ -11,10 +11,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 
 using SmartPlatform;
-using SmartPortal.Admin.Application;
 
-using SmartFrameware;
-using SmartFrameware.Database;
 
 namespace SmartPortal.Admin.Platform
 {

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Configuration;
-using SmartPlatform.Application.Tools;
 using System;
 using System.Buffers.Text;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System.Linq;
 using System.Reflection.Metadata;
 using System.Threading.Tasks;
 using System.Web;
-using SmartFrameware.Utils.Protection;
 using SmartPlatform.Controllers;
 
 namespace SmartPortal.App_Code.Controller

@@ -1,11 +1,9 @@
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
-using SmartPlatform.Application.Tools;
 using System;
 using System.Web;
 using SmartPlatform.Controllers;
-using SmartFrameware.Web.Get;
 using Microsoft.Extensions.DependencyInjection;
 using System.Threading.Tasks;
 

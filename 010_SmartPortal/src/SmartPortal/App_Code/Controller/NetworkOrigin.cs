@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Primitives;
-using SmartPlatform.Application.Tools;
 using System;
 using System.IO.Compression;
 using System.Linq;

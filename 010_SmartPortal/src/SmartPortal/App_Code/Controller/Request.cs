@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
-using SmartPlatform.Application.Tools;
 using System;
 using System.Threading.Tasks;
 using System.Web;

@@ -1,4 +1,3 @@
-using SmartPlatform.Data;
 using SmartPlatform.DataControl;
 using System;
 using System.Web;

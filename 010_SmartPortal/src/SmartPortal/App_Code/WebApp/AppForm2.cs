@@ -1,8 +1,4 @@
-using SmartFrameware.Utils;
-using SmartPlatform.Application.Tools;
-using SmartPlatform.Data;
 using SmartPlatform.DataControl;
-using SmartPlatform.DataControl.ComponentModel;
 using System;
 using System.Linq;
 

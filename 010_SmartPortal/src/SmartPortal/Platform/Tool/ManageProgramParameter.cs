@@ -2,18 +2,7 @@ using System;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Net.Http.Headers;
 using System.Text;
-using SmartPortal.Portal;
-using SmartPortal.SmartFrameware;
-using SmartPortal.Constant;
-using SmartPortal.Control;
-using SmartPortal.Ultra;
-using SmartPortal.IO;
 using SmartPortal.Model;
-using SmartPortal.Data;
-using SmartPortal.DataAccess;
-using SmartPortal.Management;
-using SmartPortal.Communication;
-using SmartPortal.Tool;
 
 
 namespace SmartPortal.Platform.Tool

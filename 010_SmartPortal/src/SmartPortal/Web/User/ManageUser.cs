@@ -1,10 +1,5 @@
-using SmartPlatform.Data;
 using SmartPlatform.Element;
-using SmartPlatform.Planes;
-using SmartPlatform.Structure;
 using SmartPlatform.Web;
-using SmartWeb.Manage.Group;
-using SmartWeb.Manage.User;
 using System;
 using System.Text;
 

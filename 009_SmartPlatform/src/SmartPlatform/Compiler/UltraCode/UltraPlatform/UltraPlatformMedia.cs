@@ -1,12 +1,6 @@
 using SmartPlatform;
-using SmartPlatform.Segment;
-using SmartPlatform.Form;
-using SmartPlatform.Model;
 
-using SmartFrameware;
-using SmartFrameware.Information;
 
-using SmartPlatform.Platform.Option;
 
 namespace SmartPlatform.Compiler.UltraCode.UltraPlatform
 {

@@ -1,5 +1,4 @@
 using System.Text;
-using SmartPlatform.Model;
 
 namespace SmartPlatform.DataModel.User.Procdure
 {

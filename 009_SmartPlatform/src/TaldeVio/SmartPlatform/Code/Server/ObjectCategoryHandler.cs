@@ -1,6 +1,3 @@
-using TaldeVio.SmartPlatform.Items;
-using TaldeVio.SmartPlatform.Types;
-using TaldeVio.SmartPlatform.SqlRepository;
 
 namespace TaldeVio.SmartPlatform.Code.Server
 {

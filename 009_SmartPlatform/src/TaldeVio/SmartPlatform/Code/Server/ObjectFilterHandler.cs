@@ -1,6 +1,3 @@
-using TaldeVio.SmartPlatform.Items;
-using TaldeVio.SmartPlatform.Types;
-using TaldeVio.SmartPlatform.SqlRepository;
 using System.Collections.Generic;
 
 namespace TaldeVio.SmartPlatform.Code.Server

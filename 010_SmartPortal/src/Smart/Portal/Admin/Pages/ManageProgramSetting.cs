@@ -1,7 +1,3 @@
-using Smart.Data.Accessor.Engine;
-using Smart.Portal.Object;
-using Smart.Platform.Info;
-using Smart.Web;
 namespace Smart.Portal.Admin.Pages
 {
     public static class ManageProgramSetting

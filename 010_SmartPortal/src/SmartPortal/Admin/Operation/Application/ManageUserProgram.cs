@@ -1,24 +1,11 @@
-using SmartPortal.Install;
 using System;
 using System.Linq;
 using Microsoft.Extensions.Configuration;
 using TwoFactorAuthNet;
-using SP.Common;
 using SmartPortal.Model;
-using SmartPortal.Data;
-using SmartPortal.Constant;
-using SmartFrameware.Utilities.Extensions;
-using SmartFrameware.Constant;
-using SmartFrameware.Utilities;
-using SmartFrameware.Security;
 using Microsoft.AspNetCore.Http;
-using SmartFrameware.Setting;
-using SmartFrameware.Utilities.Object;
-using SmartFrameware.Utilities.Database;
-using SmartFrameware.Utilities.Web;
 using System.Web;
 using Microsoft.AspNetCore.Http.Features;
-using SmartFrameware.Data;
 
 
 namespace SmartPortal.Admin.Operation.Application

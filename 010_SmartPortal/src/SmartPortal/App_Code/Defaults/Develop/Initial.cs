@@ -1,25 +1,16 @@
 using System;
 
-using SmartPlatform.Application.Tools;
-using SmartPlatform.Data;
 using SmartPlatform.DataControl;
 
-using SmartFrameware.Utils;
-using SmartFrameware.Utils.CustomAttributes;
 using System.Reflection.Metadata;
-using SmartFrameware.Config;
 using SmartPlatform.Controllers;
 using System.IO.Compression;
-using SmartFrameware.Utils.Protection;
-using SmartFrameware.Utils.Cookie;
 using Microsoft.AspNetCore.Http;
 using System.Numerics;
 using Microsoft.AspNetCore.Http.Features;
-using SmartFrameware.Web.Get;
 using Microsoft.Extensions.Logging.Abstractions;
 
 
-using SmartFrameware.WebClient;
 
 namespace SmartPortal.App_Code.Defaults.Develop
 {

@@ -1,4 +1,3 @@
-using SmartPlatform.Data;
 using System.Web;
 
 namespace SmartPortal.App_Code.Defaults.Verification

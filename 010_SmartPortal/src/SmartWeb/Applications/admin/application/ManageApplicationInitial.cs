@@ -5,11 +5,6 @@ using System.Web;
 using Microsoft.AspNetCore;
 using Microsoft.AspNetCore.Routing;
 using SmartPlatform;
-using SmartWeb.Applications.admin.customer;
-using SmartWeb.Applications.admin.manage.Custom;
-using SmartWeb.Codes;
-using SmartWeb.objecttype;
-using SmartWeb.Objects;
 
 namespace SmartWeb.Applications.admin.application
 {

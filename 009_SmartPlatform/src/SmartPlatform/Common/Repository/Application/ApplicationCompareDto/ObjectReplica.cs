@@ -1,6 +1,5 @@
 using System;
 using KellermanSoftware.CompareNetObjects;
-using SmartFrameware.Library;
 
 namespace SmartPlatform.Common.Repository.Application.ApplicationCompareDto
 {

@@ -1,13 +1,3 @@
-using SmartFrameware.framework.Files;
-using SmartFrameware.framework.Language;
-using SmartFrameware.framework.Operations.Items.Program.Boards;
-using SmartFrameware.framework.Operations.Items.Program.Logins;
-using SmartFrameware.framework.Operations.Items.Program.Platforms;
-using SmartFrameware.framework.Query.Database;
-using SmartFrameware.framework.Query.Database.Utilities;
-using SmartFrameware.framework.Security;
-using SmartFrameware.framework.Translations;
-using SmartFrameware.framework.Types;
 using System;
 using System.Linq;
 

@@ -1,9 +1,3 @@
-using SmartFrameware.framework.Operations.Items.Program.DashboardItems;
-using SmartFrameware.framework.Query.Database;
-using SmartFrameware.framework.Query.Database.Utilities;
-using SmartFrameware.framework.Security;
-using SmartFrameware.framework.Translations;
-using SmartFrameware.framework.Types;
 using System;
 using System.Linq;
 

@@ -1,13 +1,4 @@
 #region "References"
-using SmartFrameware.framework.Operations.Items.Program;
-using SmartFrameware.framework.Query;
-using SmartFrameware.framework.Query.Database;
-using SmartFrameware.framework.Query.Database.Utilities;
-using SmartFrameware.framework.Query.Sql;
-using SmartFrameware.framework.Security;
-using SmartFrameware.framework.Translations;
-using SmartFrameware.framework.Types;
-using SmartFrameware.framework.Types.IO;
 using System;
 using System.Linq;
 #endregion

@@ -1,18 +1,7 @@
-using SmartFrameware.framework.Types;
-using SmartFrameware.framework.Query.Database;
-using SmartFrameware.framework.Query.Database.Utilities;
-using SmartFrameware.framework.Translations;
-using SmartFrameware.framework.Operations.Items.Program;
-using SmartFrameware.framework.Query.Sql;
-using SmartFrameware.framework.Security;
 using System;
 using System.Linq;
 using System.Text;
-using SmartFrameware.framework.Query;
 using SmartPlatform.framework.Operations.Items.Program;
-using SmartFrameware.framework.Extensions.Programs.Workspaces;
-using SmartFrameware.framework.Operations.Items.Program.Boards;
-using SmartFrameware.framework.Operations.Items.Program.Platforms;
 
 namespace SmartPlatform.framework.Operations.Items.Program
 {

@@ -1,5 +1,3 @@
-using TaldeVio.Core.Base;
-using SmartFrameware.Utility;
 using System.Linq;
 
 namespace TaldeVio.Core.App.Platform.Ultra;
