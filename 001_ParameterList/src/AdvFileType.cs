@@ -6,5 +6,7 @@ public enum AdvFileType
     Platform = 1,
     Themes = 2,
     JavaScript = 3,
-    User = 4
+    User = 4,
+    File = 5,
+    Javascript = 6
 }

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 /// <summary>
 /// Result code plus an optional note describing the outcome of an operation.
 /// </summary>
-public class AdvResult : Disposable
+public partial class AdvResult : Disposable
 {
     public ResultType ResultType { get; set; }
     public string Note { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// A single name/value setting; names are stored lower-cased so lookups ignore case.

@@ -167,6 +167,10 @@ public abstract class BaseTaskItem : BaseTaskInfo
             TaskValue = value;
         }
     }
+    public string ItemParam { get; set; }
+    public int ItemStatus { get; set; }
+    public DateTime? ItemStart { get; set; }
+    public DateTime? ItemEnd { get; set; }
 }
 public abstract class BaseTaskItems : Disposable
 {

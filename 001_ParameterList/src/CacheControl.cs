@@ -7,5 +7,6 @@ public enum CacheControl
     Public = 1,
     Private = 2,
     No_cache = 3,
-    No_Store = 4
+    No_Store = 4,
+    NotSet = 5
 }

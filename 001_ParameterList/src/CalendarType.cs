@@ -18,6 +18,24 @@ public enum CalendarType
     // کره ای
     Taiwan = 7,
     // تایوانی
-    HebrewDate = 8
+    HebrewDate = 8,
+    Christian = 9,
+    DateTime = 10,
+    Default = 11,
+    DotNet = 12,
+    Hijry = 13,
+    Jalali = 14,
+    Miladi = 15,
+    MiladyMongmery = 16,
+    Now = 17,
+    Persia = 18,
+    PersianSolar = 19,
+    ShortDate = 20,
+    Smart = 21,
+    Solar = 22,
+    SolarCalendar = 23,
+    Standard = 24,
+    YMD_hms = 25,
+    en = 26
     // تقویم عبری
 }

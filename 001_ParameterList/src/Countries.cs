@@ -77,4 +77,12 @@ public class Countries
             return Enumerable.Empty<Country>().GetEnumerator();
     }
 
+    /// <summary>
+    /// The static export of the application's country list, as CountryHandler writes it.
+    /// </summary>
+    public static AdvData ToData(AdvUser User, RunOption RunOption)
+    {
+        return CountryHandler.ToData(User, RunOption, Application.Countries);
+    }
+
 }

@@ -62,6 +62,14 @@ public class Currencies
         return (Items != null) ? Items.Values.GetEnumerator() : System.Linq.Enumerable.Empty<Currency>().GetEnumerator();
     }
 
+    /// <summary>
+    /// The static export of the application's currency list, as CurrencyHandler writes it.
+    /// </summary>
+    public static AdvData ToData(AdvUser User, RunOption RunOption)
+    {
+        return CurrencyHandler.ToData(User, RunOption, Application.Currencies);
+    }
+
 }
 
 public class Currency : Disposable

@@ -17,7 +17,8 @@ public enum DetailType
     Object,
     Array,
     Boolean,
-    Null
+    Null,
+    List
 }
 
 public class DetailItem : Disposable
@@ -77,7 +78,7 @@ public class DetailItem : Disposable
     public DetailItem AddAttribute(string Name, string Value)
     {
         if (Attributes == null) Attributes = new Dictionary();
-        if (Attributes.Contains(Name))
+        if (Attributes.ContainsKey(Name))
             Attributes[Name] = Value;
         else
             Attributes.Add(Name, Value);

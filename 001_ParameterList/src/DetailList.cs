@@ -78,7 +78,7 @@ public class DetailList : Disposable
     {
         get
         {
-            if (string.IsNullOrEmpty(name) || !Framework.CheckName(name))
+            if (string.IsNullOrEmpty(name) || !Framework.CheckName(name, false))
                 return null;
             else if (Count > 0)
             {
@@ -117,7 +117,7 @@ public class DetailList : Disposable
     {
         get
         {
-            if (string.IsNullOrEmpty(name) || !Framework.CheckName(name))
+            if (string.IsNullOrEmpty(name) || !Framework.CheckName(name, false))
                 return null;
             else if (Items != null && Items.Count > 0)
             {

@@ -8,5 +8,6 @@ public enum FileNaming
     Random,
     Time,
     Original,
-    Unique
+    Unique,
+    CreateFunction
 }

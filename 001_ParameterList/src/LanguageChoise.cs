@@ -5,5 +5,6 @@ public enum LanguageChoise
 {
     All = 0,
     Active = 1,
-    DisActive = 2
+    DisActive = 2,
+    Language = 3
 }

@@ -6,5 +6,7 @@ public enum NotificationType
     Alert = 1,
     Push = 2,
     Toast = 3,
-    FullScreen = 4
+    FullScreen = 4,
+    Error = 5,
+    Information = 6
 }

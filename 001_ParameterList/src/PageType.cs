@@ -8,6 +8,14 @@ public enum PageType
     Page = 2, // هدر و متن
     Frame = 3, // نوار کناری و متن
     Section = 4, // هدر و متن
-    Text = 5
+    Text = 5,
+    Alert = 6,
+    AspPage = 7,
+    Error = 8,
+    FramePage = 9,
+    HtmlPage = 10,
+    Main = 11,
+    TextPage = 12,
+    UltraPage = 13
     // در جای فعلی - بدون هدر
 }

@@ -3,5 +3,6 @@
 /// </summary>
 public enum SettingSource
 {
-    Systemic = 0, Platform = 1, User = 2
+    Systemic = 0, Platform = 1, User = 2,
+    Mandatory = 3
 }

@@ -11,5 +11,7 @@ public enum TaskType
     Static = 5,
     DataBase = 6,
     Object = 7,
-    Program = 8
+    Program = 8,
+    ActionButton = 9,
+    Command = 10
 }

@@ -37,6 +37,34 @@ public static class UltraUrl
         return StartKey + url.ToString();
     }
 
+    public static string Create(AdvUser User, RunOption RunOption, string Url)
+    {
+        if (!string.IsNullOrEmpty(Url))
+        {
+            if (Url.Length > 256)
+            {
+                string newRunKey = Code.GetGuid(32);
+                SqlResult Result = UserHandler.SaveNote(User, RunOption, UserNoteType.Unknown, string.Empty, newRunKey, Url.Replace("//", "/"), string.Empty);
+                if (Result.ResultType == ResultType.Success)
+                {
+                    return @"/user/run/" + newRunKey + "/";
+                }
+                else
+                {
+                    return @"/user/error/";
+                }
+            }
+            else
+            {
+                return Url.Replace("//", "/");
+            }
+        }
+        else
+        {
+            return Url;
+        }
+    }
+
     public static string Combine(string BaseUrl, string Url)
     {
         if (!string.IsNullOrEmpty(BaseUrl) && !string.IsNullOrEmpty(Url))

@@ -1,3 +1,4 @@
+using System.Text.Json.Serialization;
 /// <summary>
 /// Ids start at -1. Language, Zone, Country, Currency and Calendar are marked LoadIgnore and
 /// JsonIgnore, so Load, Copy and JSON output skip them and code must set them.

@@ -106,4 +106,12 @@ public class Zones
         return (Items != null) ? Items.Values.GetEnumerator() : System.Linq.Enumerable.Empty<Zone>().GetEnumerator();
     }
 
+    /// <summary>
+    /// The static export of the application's zone list, as ZoneHandler writes it.
+    /// </summary>
+    public static AdvData ToData(AdvUser User, RunOption RunOption)
+    {
+        return ZoneHandler.ToData(User, RunOption, Application.Zones);
+    }
+
 }

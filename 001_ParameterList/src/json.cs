@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 public class JsonArray : JsonList
 {
@@ -1004,7 +1005,7 @@ public class JsonObject : JsonList
         {
             // ">" is stripped the same way as in the array Lookup.
             Name = Name.Replace(">", "");
-            foreach (var item in this.Items)
+            foreach (var item in (Dictionary<string, JsonItem>)this.Items)
             {
                 if (item.Value != null)
                 {

@@ -2,6 +2,11 @@ using System;
 
 public static class AnalyzeData
 {
+    public static void Initial()
+    {
+        Application.Add("studio.AnalyzeData", "AnalyzeData", ShowAnalyzeData, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "analyze.png");
+    }
+    private static string BaseUrl = "/admin/object/Analyze/";
 
     private static ActionResult ShowAnalyzeData(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {

@@ -252,7 +252,7 @@ static class ComponentItem
                         ObjectItem.Data = Data;
                         ObjectItem.AddAttribute(ItemAttribute.DrawTitle, true);
                         ObjectItem.AddEvent(ItemEvent.OnClick, BaseUrl + "/show/?ParentId=" + ParentId);
-                        ObjectItem.AddAttribute(ItemAttribute.Limit, SmartFrameware.Application.MaxRowCount);
+                        ObjectItem.AddAttribute(ItemAttribute.Limit, Application.MaxRowCount);
                         ObjectItem.ItemName = "DetailObject";
                         ObjectItem.AddEvent(ItemEvent.OnDrawRow, OnDrawRow);
                         return ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList());
@@ -310,9 +310,9 @@ static class ComponentItem
             BaseValue.Add("ObjectElementId", ObjectElementId);
             if (BaseDetail["ParentId"] != null && BaseDetail["ParentId"].ToString() != "")
                 BaseValue.Add("ParentId", BaseDetail["ParentId"].ToString(),
-                                    SmartFrameware.FieldType.String);
+                                    FieldType.String);
             else
-                BaseValue.Add("ParentId", "0", SmartFrameware.FieldType.String);
+                BaseValue.Add("ParentId", "0", FieldType.String);
             BaseValue.Add("ItemIsHidden", "false");
             BaseValue.Add("ItemReadOnly", "false");
             BaseValue.Add("ItemIsRequired", "false");
@@ -439,7 +439,7 @@ static class ComponentItem
                             using (JsonList Items = new JsonArray())
                             {
                                 Items.Add("ObjectElementId", BaseDetail["ObjectElementId"],
-                                                        SmartFrameware.FieldType.Integer);
+                                                        FieldType.Integer);
                                 Items.Add("ItemOrder", ItemOrder);
                                 SqlResult ProResult = Application.Query.ProUpdate(User, RunOption, Option, "ObjectElements",
                                                         Items, "ObjectElementId");
@@ -460,8 +460,8 @@ static class ComponentItem
                             String DetailIsHidden = "1";
                             if (BaseDetail["ItemIsHidden"].ToString().ToLower() == "true")
                                 DetailIsHidden = "0";
-                            Items.Add("ObjectElementId", ObjectElementId, SmartFrameware.FieldType.Integer);
-                            Items.Add("ItemIsHidden", DetailIsHidden, SmartFrameware.FieldType.Boolean);
+                            Items.Add("ObjectElementId", ObjectElementId, FieldType.Integer);
+                            Items.Add("ItemIsHidden", DetailIsHidden, FieldType.Boolean);
                             SqlResult ProResult = Application.Query.ProUpdate(User, RunOption, Option, "ObjectElements",
                                                     Items, "ObjectElementId");
                             if (ProResult.ResultType == ResultType.Successful)

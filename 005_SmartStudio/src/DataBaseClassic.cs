@@ -31,42 +31,42 @@ internal static class DataBaseClassic
             default:
                 {
                     AdvObjectItem Page = new AdvObjectItem("Page");
-                    Page.ObjectType = SmartPlatform.Collaboration.Platform.ComponentType.Block;
+                    Page.ObjectType = ComponentType.Block;
                     Page.Items = new AdvObjectItems();
                     Page.Class.Append("sp-page");
                     #region Form
                     AdvObjectItem Form = Page.Items.Add("Form");
-                    Form.ObjectType = SmartPlatform.Collaboration.Platform.ComponentType.Form;
+                    Form.ObjectType = ComponentType.Form;
                     Form.Items = new AdvObjectItems();
                     // The form posts back to the page root, so choosing a different ProgramId and
                     // submitting redraws the whole page for that program.
                     Form.Action = User.CreateUrl(RunOption, BaseUrl);
                     Form.Class.Append(PlatformClass.Card);
-                    AdvObjectItem ProgramId = Form.Items.Add("ProgramId", SmartPlatform.Collaboration.Platform.ComponentType.Types);
-                    ProgramId.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Programs));
+                    AdvObjectItem ProgramId = Form.Items.Add("ProgramId", ComponentType.Types);
+                    ProgramId.Title = new AdvObjectPart(User.Title(Titles.Programs));
                     // Everything and Everything are passed for choice and visibility, so the
                     // picker lists every program that User.Programs returns for this run option,
                     // with no further filtering here.
-                    ProgramId.Data = User.Programs(RunOption).ToData(User, RunOption, SmartPlatform.ClientServer.ProgramChoice.Everything, SmartPlatform.ClientServer.ProgramVisible.Everything);
-                    ProgramId.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.FlexWidth, 6);
+                    ProgramId.Data = User.Programs(RunOption).ToData(User, RunOption, ProgramChoice.Everything, ProgramVisible.Everything);
+                    ProgramId.AddAttribute(ItemAttribute.FlexWidth, 6);
                     // Submit-type button, so the chosen ProgramId travels with the form when the
                     // refresh action fires.
-                    AdvObjectItem RefreshButton = Form.Items.Add("Refresh", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.submit);
-                    RefreshButton.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Refresh));
+                    AdvObjectItem RefreshButton = Form.Items.Add("Refresh", ComponentType.Button, HtmlButtonType.submit);
+                    RefreshButton.Title = new AdvObjectPart(User.Title(Titles.Refresh));
                     RefreshButton.Class.Append(PlatformClass.Right);
                     RefreshButton.Class.Append("sp-btn-refresh");
                     // Relative action. Together with LoadType Update and LoadingId "Result" below,
                     // it reloads only the Result block through the "refresh" case in Draw, not the
                     // whole page.
                     RefreshButton.Action = new ActionResult("/classic/refresh/");
-                    RefreshButton.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.FlexWidth, 6);
-                    RefreshButton.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Update);
+                    RefreshButton.AddAttribute(ItemAttribute.FlexWidth, 6);
+                    RefreshButton.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Update);
                     // Must match the name of the Result block added further down, or the loading
                     // indicator and update target miss it.
-                    RefreshButton.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadingId, "Result");
+                    RefreshButton.AddAttribute(ItemAttribute.LoadingId, "Result");
                     #endregion
                     #region Result
-                    AdvObjectItem Result = Page.Items.Add("Result", SmartPlatform.Collaboration.Platform.ComponentType.Block);
+                    AdvObjectItem Result = Page.Items.Add("Result", ComponentType.Block);
                     // The first page load renders the tab strip inline by calling Refresh
                     // directly, so the first view needs no second request.
                     Result.Value = Refresh(User, RunOption, BaseDetail, SelectProgram);
@@ -75,21 +75,21 @@ internal static class DataBaseClassic
                     // PageLinks is not added under Page. It goes to ShowPage as its own argument,
                     // so it has to be disposed separately below.
                     AdvObjectItem PageLinks = new AdvObjectItem("PageLinks");
-                    PageLinks.ObjectType = SmartPlatform.Collaboration.Platform.ComponentType.PageLinks;
+                    PageLinks.ObjectType = ComponentType.PageLinks;
                     PageLinks.Items = new AdvObjectItems();
-                    AdvObjectItem Back = PageLinks.Items.Add("Back", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+                    AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.button);
                     // The Back link keeps the current ProgramId, so returning to the root page
                     // shows the same program.
                     Back.Action = User.CreateUrl(RunOption, BaseUrl, "/?ProgramId=" + SelectProgram.ProgramId.ToString());
-                    Back.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Back));
+                    Back.Title = new AdvObjectPart(User.Title(Titles.Back));
                     Back.Image = User.CreateIcon(RunOption, "/object/back.png");
-                    AdvObjectItem Query = PageLinks.Items.Add("Query", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+                    AdvObjectItem Query = PageLinks.Items.Add("Query", ComponentType.Button, HtmlButtonType.button);
                     Query.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/query/?ProgramId=" + SelectProgram.ProgramId.ToString());
                     Query.Title = new AdvObjectPart(User.Language.GetString("Query"));
                     Query.Image = User.CreateIcon(RunOption, "/object/Query.png");
                     // LoadType Show opens the query page through the platform's show loader and
                     // not as a plain page link.
-                    Query.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Show);
+                    Query.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Show);
                     // Page is compiled to markup before ShowPage is called. The compiled result is
                     // captured in Return first, so the item tree can be disposed afterwards.
                     ActionResult Return = UltraPage.ShowPage(User, RunOption, BaseUrl + "/Classic/", User.Language.GetString("ManageDataBase").ToString(), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "DataBase.png", "", "", PageLinks, BaseDetail);
@@ -110,33 +110,33 @@ internal static class DataBaseClassic
     private static ActionResult Refresh(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramBase SelectProgram)
     {
         AdvObjectItem TabList = new AdvObjectItem("Page");
-        TabList.ObjectType = SmartPlatform.Collaboration.Platform.ComponentType.Block;
+        TabList.ObjectType = ComponentType.Block;
         TabList.Items = new AdvObjectItems();
         #region TabList
         // Each Tab's Action must resolve to a case in Draw. The segments differ only in case from
         // the case labels ("Views" against "views"), so they depend on Code.GetActionType
         // returning the segment in lowercase.
-        AdvObjectItem TablesTab = TabList.Items.Add("TabList", SmartPlatform.Collaboration.Platform.ComponentType.Tabs);
+        AdvObjectItem TablesTab = TabList.Items.Add("TabList", ComponentType.Tabs);
         TablesTab.Items = new AdvObjectItems();
-        AdvObjectItem TablesItem = TablesTab.Items.Add("Tables", SmartPlatform.Collaboration.Platform.ComponentType.Tab);
-        TablesItem.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Tables));
+        AdvObjectItem TablesItem = TablesTab.Items.Add("Tables", ComponentType.Tab);
+        TablesItem.Title = new AdvObjectPart(User.Title(Titles.Tables));
         TablesItem.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/classic/tables/"));
         // Rendering the Tables grid here is the reason every Refresh, including the first page
         // load, runs the tables query at once.
         TablesItem.Value = Tables(User, RunOption, BaseDetail, SelectProgram);
-        AdvObjectItem Views = TablesTab.Items.Add("Views", SmartPlatform.Collaboration.Platform.ComponentType.Tab);
-        Views.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Views));
+        AdvObjectItem Views = TablesTab.Items.Add("Views", ComponentType.Tab);
+        Views.Title = new AdvObjectPart(User.Title(Titles.Views));
         Views.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/classic/Views/"));
         // The procedures tab is named "products" to match its route, while its title comes from
         // the Stores title.
-        AdvObjectItem Stores = TablesTab.Items.Add("products", SmartPlatform.Collaboration.Platform.ComponentType.Tab);
-        Stores.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Stores));
+        AdvObjectItem Stores = TablesTab.Items.Add("products", ComponentType.Tab);
+        Stores.Title = new AdvObjectPart(User.Title(Titles.Stores));
         Stores.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/classic/products/"));
-        AdvObjectItem Functions = TablesTab.Items.Add("Functions", SmartPlatform.Collaboration.Platform.ComponentType.Tab);
-        Functions.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Functions));
+        AdvObjectItem Functions = TablesTab.Items.Add("Functions", ComponentType.Tab);
+        Functions.Title = new AdvObjectPart(User.Title(Titles.Functions));
         Functions.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/classic/Functions/"));
-        AdvObjectItem Triggers = TablesTab.Items.Add("Triggers", SmartPlatform.Collaboration.Platform.ComponentType.Tab);
-        Triggers.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Triggers));
+        AdvObjectItem Triggers = TablesTab.Items.Add("Triggers", ComponentType.Tab);
+        Triggers.Title = new AdvObjectPart(User.Title(Titles.Triggers));
         Triggers.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/classic/Triggers/"));
         #endregion
         // Compile runs before Dispose, and the compiled result outlives the item tree.
@@ -159,28 +159,28 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = SmartPlatform.Collaboration.Platform.ComponentType.Block;
+        Page.ObjectType = ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region TablesHeader
-        AdvObjectItem TablesHeader = Page.Items.Add("TablesHeader", SmartPlatform.Collaboration.Platform.ComponentType.Block);
+        AdvObjectItem TablesHeader = Page.Items.Add("TablesHeader", ComponentType.Block);
         TablesHeader.Items = new AdvObjectItems();
         TablesHeader.Class.Append("sp-header");
 
         #region TablesInsert
-        AdvObjectItem TablesInsert = TablesHeader.Items.Add("TablesInsert", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
-        TablesInsert.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Insert));
+        AdvObjectItem TablesInsert = TablesHeader.Items.Add("TablesInsert", ComponentType.Button, HtmlButtonType.button);
+        TablesInsert.Title = new AdvObjectPart(User.Title(Titles.Insert));
         TablesInsert.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/inserttable/"));
         TablesInsert.Class.Append(PlatformClass.Right);
         TablesInsert.Class.Append("sp-btn-new");
         #endregion
         #endregion
         #region Grid
-        AdvObjectItem Grid = Page.Items.Add("Grid", SmartPlatform.Collaboration.Platform.ComponentType.Grid);
+        AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.Grid);
         Grid.Items = new AdvObjectItems();
         // SqlOption is disposed when the block ends. ToData is called inside the block, so the
         // rows are taken into Grid.Data before the option goes away.
-        using (SqlOption SqlOption = new SqlOption(SmartPlatform.Prograing.SqlSource.Table))
+        using (SqlOption SqlOption = new SqlOption(SqlSource.Table))
         {
             // Scopes the query to the selected program. The same id is also passed to
             // User.Program, so both must refer to one program.
@@ -190,20 +190,20 @@ internal static class DataBaseClassic
             Grid.Data = User.Program(RunOption, SelectProgram.ProgramId).Query(User, RunOption).Tables(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, TabId).ToData(User, RunOption);
         }
         // Double-clicking a row returns to this program's classic page.
-        Grid.AddEvent(SmartPlatform.Collaboration.Platform.ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.ClassicStyle, true);
+        Grid.AddEvent(ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
+        Grid.AddAttribute(ItemAttribute.ClassicStyle, true);
         // SelectRow is set one past the row count. With 12 rows it is 13, an index that matches no
         // existing row. Grid.Data must already be filled here, so this line has to stay after the
         // query.
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.SelectRow, Grid.Data.Count + 1);
+        Grid.AddAttribute(ItemAttribute.SelectRow, Grid.Data.Count + 1);
         // Index
-        AdvObjectItem Index = Grid.Items.Add("Row", SmartPlatform.Collaboration.Platform.ComponentType.Link);
-        Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.RowNumber));
+        AdvObjectItem Index = Grid.Items.Add("Row", ComponentType.Link);
+        Index.Title = new AdvObjectPart(User.Title(Titles.RowNumber));
         Index.Value = new ActionResult("[inc(_Index)]");
         Index.ItemWidth = 35;
         Index.Class.Append("sp-center");
         // Show
-        Index = Grid.Items.Add("Show", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Show", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // "[Modelschema].[ModelName]" is left as literal text in the URL, to be filled in per row
         // from the grid data. Renaming those data fields would break every row action that uses
@@ -214,14 +214,14 @@ internal static class DataBaseClassic
         // Edit
         if (RunOption.Access.CanEdit == true)
         {
-            Index = Grid.Items.Add("Edit", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+            Index = Grid.Items.Add("Edit", ComponentType.Button, HtmlButtonType.button);
             Index.ItemWidth = 35;
             Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/edit/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]&Back=Classic");
             Index.Title = new AdvObjectPart(User.Language.GetString("Edit"));
             Index.Image = User.CreateIcon(RunOption, "/object/Edit.png");
         }
         // DataModel
-        Index = Grid.Items.Add("DataModel", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("DataModel", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // The data model page lives outside BaseUrl, so this call gives the full path with no base
         // argument.
@@ -229,44 +229,44 @@ internal static class DataBaseClassic
         Index.Title = new AdvObjectPart(User.Language.GetString("DataModel"));
         Index.Image = User.CreateIcon(RunOption, "/object/Info.png");
         // Name
-        Index = Grid.Items.Add("Name", SmartPlatform.Collaboration.Platform.ComponentType.Link);
+        Index = Grid.Items.Add("Name", ComponentType.Link);
         Index.ItemWidth = 300;
         // The name link goes to the same show page as the Show button. LoadType PageLink below
         // sets how the platform opens it.
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/show/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]&Back=Classic");
         Index.Title = new AdvObjectPart(User.Language.GetString("Name"));
         Index.Value = new ActionResult("[Modelschema].[ModelName]");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.PageLink);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.PageLink);
         // Design
         if (RunOption.Access.CanEdit == true)
         {
-            Index = Grid.Items.Add("Design", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+            Index = Grid.Items.Add("Design", ComponentType.Button, HtmlButtonType.button);
             Index.ItemWidth = 35;
             Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/design/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]&Back=Classic");
             Index.Title = new AdvObjectPart(User.Language.GetString("design"));
             Index.Image = User.CreateIcon(RunOption, "/object/design.png");
         }
         // Templates
-        Index = Grid.Items.Add("Template", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Template", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // The template, rename, delete, depends and index actions open in a box at 0.6 for both
         // width and height. LoadType Box is set twice on this column with the same value.
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/template/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]&Back=Classic");
         Index.Title = new AdvObjectPart(User.Language.GetString("Template"));
         Index.Image = User.CreateIcon(RunOption, "/object/Template.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Export
-        Index = Grid.Items.Add("Export", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Export", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // Export links carry no Back parameter, unlike show, edit, design and data model.
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/exporttable/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Export"));
         Index.Image = User.CreateIcon(RunOption, "/object/Export.png");
         // Document
-        Index = Grid.Items.Add("Document", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Document", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // Document editing is outside BaseUrl and, like the data model link, is passed as a full
         // path.
@@ -276,45 +276,45 @@ internal static class DataBaseClassic
         // Rename
         if (RunOption.Access.CanEdit == true)
         {
-            Index = Grid.Items.Add("Rename", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+            Index = Grid.Items.Add("Rename", ComponentType.Button, HtmlButtonType.button);
             Index.ItemWidth = 35;
             Index.Action = User.CreateUrl(RunOption, BaseUrl, "/rename/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
             Index.Title = new AdvObjectPart(User.Language.GetString("Rename"));
             Index.Image = User.CreateIcon(RunOption, "/object/Rename.png");
-            Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-            Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-            Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+            Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+            Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+            Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         }
         // Delete
         if (RunOption.Access.CanDelete == true)
         {
-            Index = Grid.Items.Add("Delete", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+            Index = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.button);
             Index.ItemWidth = 35;
             Index.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
-            Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Delete));
+            Index.Title = new AdvObjectPart(User.Title(Titles.Delete));
             Index.Image = User.CreateIcon(RunOption, "/object/Delete.png");
-            Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-            Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-            Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+            Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+            Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+            Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         }
         // Depends
-        Index = Grid.Items.Add("Depends", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Depends", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/depends/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Depends"));
         Index.Image = User.CreateIcon(RunOption, "/object/Depends.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Index
-        Index = Grid.Items.Add("Index", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Index", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/index/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Index"));
         Index.Image = User.CreateIcon(RunOption, "/object/Index.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         #endregion
         // Compile runs before disposal, and the returned result is used after Page is disposed.
         ActionResult Return = ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
@@ -333,25 +333,25 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = SmartPlatform.Collaboration.Platform.ComponentType.Block;
+        Page.ObjectType = ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region TablesHeader
-        AdvObjectItem TablesHeader = Page.Items.Add("ViewsHeader", SmartPlatform.Collaboration.Platform.ComponentType.Block);
+        AdvObjectItem TablesHeader = Page.Items.Add("ViewsHeader", ComponentType.Block);
         TablesHeader.Items = new AdvObjectItems();
         TablesHeader.Class.Append("sp-header");
 
         #region ViewsInsert
-        AdvObjectItem TablesInsert = TablesHeader.Items.Add("ViewsInsert", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
-        TablesInsert.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Insert));
+        AdvObjectItem TablesInsert = TablesHeader.Items.Add("ViewsInsert", ComponentType.Button, HtmlButtonType.button);
+        TablesInsert.Title = new AdvObjectPart(User.Title(Titles.Insert));
         TablesInsert.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/insertview/"));
         TablesInsert.Class.Append(PlatformClass.Right);
         TablesInsert.Class.Append("sp-btn-new");
         #endregion
         #endregion
         #region Grid
-        AdvObjectItem Grid = Page.Items.Add("Grid", SmartPlatform.Collaboration.Platform.ComponentType.Grid);
-        using (SqlOption SqlOption = new SqlOption(SmartPlatform.Prograing.SqlSource.Table))
+        AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.Grid);
+        using (SqlOption SqlOption = new SqlOption(SqlSource.Table))
         {
             SqlOption.ProgramId = SelectProgram.ProgramId;
             // Views come from the same Query object as tables, with the same program id, schema
@@ -360,44 +360,44 @@ internal static class DataBaseClassic
         }
         // One past the row count. For 5 views it is 5 + 1 = 6. Grid.Data must be filled before
         // this line.
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.SelectRow, Grid.Data.Count + 1);
+        Grid.AddAttribute(ItemAttribute.SelectRow, Grid.Data.Count + 1);
 
-        Grid.AddEvent(SmartPlatform.Collaboration.Platform.ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.ClassicStyle, true);
-        Grid.AddEvent(SmartPlatform.Collaboration.Platform.ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.ClassicStyle, true);
+        Grid.AddEvent(ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
+        Grid.AddAttribute(ItemAttribute.ClassicStyle, true);
+        Grid.AddEvent(ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
+        Grid.AddAttribute(ItemAttribute.ClassicStyle, true);
 
         // Grid.Items is created here, after the attributes and events. It must still come before
         // the first column Add below, which writes into it.
         Grid.Items = new AdvObjectItems();
         // Index
-        AdvObjectItem Index = Grid.Items.Add("Row", SmartPlatform.Collaboration.Platform.ComponentType.Link);
-        Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.RowNumber));
+        AdvObjectItem Index = Grid.Items.Add("Row", ComponentType.Link);
+        Index.Title = new AdvObjectPart(User.Title(Titles.RowNumber));
         Index.Value = new ActionResult("[inc(_Index)]");
         Index.ItemWidth = 35;
         Index.Class.Append("sp-center");
         // Show
-        Index = Grid.Items.Add("Show", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Show", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // Show links for views carry no Back parameter, unlike the tables grid.
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/show/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Show"));
         Index.Image = User.CreateIcon(RunOption, "/object/Show.png");
         // DataModel
-        Index = Grid.Items.Add("DataModel", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("DataModel", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, "/admin/studio/datamodel/table/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]&Back=Classic");
         Index.Title = new AdvObjectPart(User.Language.GetString("DataModel"));
         Index.Image = User.CreateIcon(RunOption, "/object/Info.png");
         // Name
-        Index = Grid.Items.Add("Name", SmartPlatform.Collaboration.Platform.ComponentType.Link);
+        Index = Grid.Items.Add("Name", ComponentType.Link);
         Index.ItemWidth = 300;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/show/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Name"));
         Index.Value = new ActionResult("[Modelschema].[ModelName]");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.PageLink);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.PageLink);
         // structure
-        Index = Grid.Items.Add("structure", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("structure", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // Views get a structure action in place of design, pointing at the "/tab/structure/"
         // route.
@@ -405,46 +405,46 @@ internal static class DataBaseClassic
         Index.Title = new AdvObjectPart(User.Language.GetString("Structure"));
         Index.Image = User.CreateIcon(RunOption, "/object/Structure.png");
         // export
-        Index = Grid.Items.Add("export", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("export", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/exporttable/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("export"));
         Index.Image = User.CreateIcon(RunOption, "/object/export.png");
         // Document
-        Index = Grid.Items.Add("Document", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Document", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, "/admin/studio/document/edit/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("document"));
         Index.Image = User.CreateIcon(RunOption, "/object/document.png");
         // Rename
-        Index = Grid.Items.Add("Rename", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Rename", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/rename/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Rename"));
         Index.Image = User.CreateIcon(RunOption, "/object/Rename.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Delete
-        Index = Grid.Items.Add("Delete", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
-        Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Delete));
+        Index.Title = new AdvObjectPart(User.Title(Titles.Delete));
         Index.Image = User.CreateIcon(RunOption, "/object/delete.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Depends
-        Index = Grid.Items.Add("Depends", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Depends", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // The path segment is "/Depends/" here but "/depends/" in the tables grid, so routing must
         // treat them alike.
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/Depends/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Depends"));
         Index.Image = User.CreateIcon(RunOption, "/object/Depends.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         #endregion
         ActionResult Return = ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
         Page.Dispose();
@@ -462,16 +462,16 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = SmartPlatform.Collaboration.Platform.ComponentType.Block;
+        Page.ObjectType = ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region StoresHeader
-        AdvObjectItem StoresHeader = Page.Items.Add("StoresHeader", SmartPlatform.Collaboration.Platform.ComponentType.Block);
+        AdvObjectItem StoresHeader = Page.Items.Add("StoresHeader", ComponentType.Block);
         StoresHeader.Items = new AdvObjectItems();
         StoresHeader.Class.Append("sp-header");
         #region StoresInsert
-        AdvObjectItem StoresInsert = StoresHeader.Items.Add("StoresInsert", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
-        StoresInsert.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Insert));
+        AdvObjectItem StoresInsert = StoresHeader.Items.Add("StoresInsert", ComponentType.Button, HtmlButtonType.button);
+        StoresInsert.Title = new AdvObjectPart(User.Title(Titles.Insert));
         // The insert button posts to "/insertproduct/".
         StoresInsert.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/insertproduct/"));
         StoresInsert.Class.Append(PlatformClass.Right);
@@ -479,36 +479,36 @@ internal static class DataBaseClassic
         #endregion
         #endregion
         #region Grid
-        AdvObjectItem Grid = Page.Items.Add("Grid", SmartPlatform.Collaboration.Platform.ComponentType.Grid);
-        using (SqlOption SqlOption = new SqlOption(SmartPlatform.Prograing.SqlSource.Table))
+        AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.Grid);
+        using (SqlOption SqlOption = new SqlOption(SqlSource.Table))
         {
             SqlOption.ProgramId = SelectProgram.ProgramId;
             // Procedures are listed through the Procedures query, scoped by program id, default
             // schema and the filter text.
             Grid.Data = User.Program(RunOption, SelectProgram.ProgramId).Query(User, RunOption).Procedures(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, TabId).ToData(User, RunOption);
         }
-        Grid.AddEvent(SmartPlatform.Collaboration.Platform.ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.ClassicStyle, true);
+        Grid.AddEvent(ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
+        Grid.AddAttribute(ItemAttribute.ClassicStyle, true);
         // SelectRow is one past the count. With 0 procedures it is 1. Grid.Data must be loaded
         // first.
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.SelectRow, Grid.Data.Count + 1);
+        Grid.AddAttribute(ItemAttribute.SelectRow, Grid.Data.Count + 1);
 
         Grid.Items = new AdvObjectItems();
         // Index
-        AdvObjectItem Index = Grid.Items.Add("Row", SmartPlatform.Collaboration.Platform.ComponentType.Link);
-        Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.RowNumber));
+        AdvObjectItem Index = Grid.Items.Add("Row", ComponentType.Link);
+        Index.Title = new AdvObjectPart(User.Title(Titles.RowNumber));
         Index.Value = new ActionResult("[inc(_Index)]");
         Index.ItemWidth = 35;
         Index.Class.Append("sp-center");
         // Name
-        Index = Grid.Items.Add("Name", SmartPlatform.Collaboration.Platform.ComponentType.Link);
+        Index = Grid.Items.Add("Name", ComponentType.Link);
         Index.Title = new AdvObjectPart(User.Language.GetString("Name"));
         Index.ItemWidth = 300;
         // The name column here has no Action, so the procedure name is shown as text built from
         // the same per-row placeholders.
         Index.Value = new ActionResult("[Modelschema].[ModelName]");
         // Design
-        Index = Grid.Items.Add("Design", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Design", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // The Design button opens the "/tab/structure/" route, the same one the views grid calls
         // structure.
@@ -516,20 +516,20 @@ internal static class DataBaseClassic
         Index.Title = new AdvObjectPart(User.Language.GetString("Design"));
         Index.Image = User.CreateIcon(RunOption, "/object/Design.png");
         // DataModel
-        Index = Grid.Items.Add("DataModel", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("DataModel", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, "/admin/studio/datamodel/table/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]&Back=Classic");
         Index.Title = new AdvObjectPart(User.Language.GetString("DataModel"));
         Index.Image = User.CreateIcon(RunOption, "/object/Info.png");
         // Parameters
-        Index = Grid.Items.Add("Parameters", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Parameters", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // The parameters action opens "/tab/parameter/" for the procedure named in the row.
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/parameter/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Parameters"));
         Index.Image = User.CreateIcon(RunOption, "/object/Parameters.png");
         // Export
-        Index = Grid.Items.Add("Export", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Export", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // Export here uses "/exporttable/" directly under BaseUrl, not "/tab/exporttable/" as in
         // the tables and views grids.
@@ -537,41 +537,41 @@ internal static class DataBaseClassic
         Index.Title = new AdvObjectPart(User.Language.GetString("Export"));
         Index.Image = User.CreateIcon(RunOption, "/object/Export.png");
         // Document
-        Index = Grid.Items.Add("Document", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Document", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, "/admin/studio/document/edit/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Document"));
         Index.Image = User.CreateIcon(RunOption, "/object/Document.png");
         // Rename
-        Index = Grid.Items.Add("Rename", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Rename", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // LoadType Box is set before Action and set again below with the same value.
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/rename/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Rename"));
         Index.Image = User.CreateIcon(RunOption, "/object/Rename.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Delete
-        Index = Grid.Items.Add("Delete", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
-        Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Delete));
+        Index.Title = new AdvObjectPart(User.Title(Titles.Delete));
         Index.Image = User.CreateIcon(RunOption, "/object/Delete.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Depends
-        Index = Grid.Items.Add("Depends", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Depends", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/Depends/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Depends"));
         Index.Image = User.CreateIcon(RunOption, "/object/Depends.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         #endregion
         ActionResult Return = ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
         Page.Dispose();
@@ -588,16 +588,16 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = SmartPlatform.Collaboration.Platform.ComponentType.Block;
+        Page.ObjectType = ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region FunctionsHeader
-        AdvObjectItem FunctionsHeader = Page.Items.Add("FunctionsHeader", SmartPlatform.Collaboration.Platform.ComponentType.Block);
+        AdvObjectItem FunctionsHeader = Page.Items.Add("FunctionsHeader", ComponentType.Block);
         FunctionsHeader.Items = new AdvObjectItems();
         FunctionsHeader.Class.Append("sp-header");
         #region FunctionsInsert
-        AdvObjectItem FunctionsInsert = FunctionsHeader.Items.Add("FunctionsInsert", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
-        FunctionsInsert.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Insert));
+        AdvObjectItem FunctionsInsert = FunctionsHeader.Items.Add("FunctionsInsert", ComponentType.Button, HtmlButtonType.button);
+        FunctionsInsert.Title = new AdvObjectPart(User.Title(Titles.Insert));
         // The insert button posts to "/insertproduct/", the same route as the procedures header.
         FunctionsInsert.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/insertproduct/"));
         FunctionsInsert.Class.Append(PlatformClass.Right);
@@ -605,8 +605,8 @@ internal static class DataBaseClassic
         #endregion
         #endregion
         #region Grid
-        AdvObjectItem Grid = Page.Items.Add("Grid", SmartPlatform.Collaboration.Platform.ComponentType.Grid);
-        using (SqlOption SqlOption = new SqlOption(SmartPlatform.Prograing.SqlSource.Table))
+        AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.Grid);
+        using (SqlOption SqlOption = new SqlOption(SqlSource.Table))
         {
             SqlOption.ProgramId = SelectProgram.ProgramId;
             // Functions are queried with the same program id, default schema and filter text as
@@ -617,35 +617,35 @@ internal static class DataBaseClassic
         // procedures grids. The only order that matters is that it exists before the first column
         // Add.
         Grid.Items = new AdvObjectItems();
-        Grid.AddEvent(SmartPlatform.Collaboration.Platform.ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.ClassicStyle, true);
+        Grid.AddEvent(ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
+        Grid.AddAttribute(ItemAttribute.ClassicStyle, true);
         // One past the function count. For 3 functions it is 4.
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.SelectRow, Grid.Data.Count + 1);
+        Grid.AddAttribute(ItemAttribute.SelectRow, Grid.Data.Count + 1);
         // Index
-        AdvObjectItem Index = Grid.Items.Add("Row", SmartPlatform.Collaboration.Platform.ComponentType.Link);
-        Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.RowNumber));
+        AdvObjectItem Index = Grid.Items.Add("Row", ComponentType.Link);
+        Index.Title = new AdvObjectPart(User.Title(Titles.RowNumber));
         Index.Value = new ActionResult("[inc(_Index)]");
         Index.ItemWidth = 35;
         Index.Class.Append("sp-center");
         // Name
-        Index = Grid.Items.Add("Name", SmartPlatform.Collaboration.Platform.ComponentType.Link);
+        Index = Grid.Items.Add("Name", ComponentType.Link);
         Index.Title = new AdvObjectPart(User.Language.GetString("Name"));
         Index.ItemWidth = 300;
         Index.Value = new ActionResult("[Modelschema].[ModelName]");
         // Design
-        Index = Grid.Items.Add("Design", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Design", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/structure/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Design"));
         Index.Image = User.CreateIcon(RunOption, "/object/Design.png");
         // DataModel
-        Index = Grid.Items.Add("DataModel", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("DataModel", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, "/admin/studio/datamodel/table/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]&Back=Classic");
         Index.Title = new AdvObjectPart(User.Language.GetString("DataModel"));
         Index.Image = User.CreateIcon(RunOption, "/object/Info.png");
         // Parameters
-        Index = Grid.Items.Add("Parameters", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Parameters", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/parameter/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         // This column is titled from the "Parameter" language key and uses the Parameter icon. The
@@ -653,45 +653,45 @@ internal static class DataBaseClassic
         Index.Title = new AdvObjectPart(User.Language.GetString("Parameter"));
         Index.Image = User.CreateIcon(RunOption, "/object/Parameter.png");
         // export
-        Index = Grid.Items.Add("export", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("export", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // Export uses "/exporttable/" directly under BaseUrl, the same as procedures and triggers.
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/exporttable/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("export"));
         Index.Image = User.CreateIcon(RunOption, "/object/export.png");
         // Document
-        Index = Grid.Items.Add("Document", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Document", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, "/admin/studio/document/edit/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Document"));
         Index.Image = User.CreateIcon(RunOption, "/object/Document.png");
         // Rename
-        Index = Grid.Items.Add("Rename", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Rename", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/rename/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Rename"));
         Index.Image = User.CreateIcon(RunOption, "/object/Rename.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Delete
-        Index = Grid.Items.Add("Delete", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
-        Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Delete));
+        Index.Title = new AdvObjectPart(User.Title(Titles.Delete));
         Index.Image = User.CreateIcon(RunOption, "/object/delete.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Depends
-        Index = Grid.Items.Add("Depends", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Depends", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/Depends/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Depends"));
         Index.Image = User.CreateIcon(RunOption, "/object/Depends.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         #endregion
         ActionResult Return = ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
         Page.Dispose();
@@ -708,16 +708,16 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = SmartPlatform.Collaboration.Platform.ComponentType.Block;
+        Page.ObjectType = ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region TriggersHeader
-        AdvObjectItem TriggersHeader = Page.Items.Add("TriggersHeader", SmartPlatform.Collaboration.Platform.ComponentType.Block);
+        AdvObjectItem TriggersHeader = Page.Items.Add("TriggersHeader", ComponentType.Block);
         TriggersHeader.Items = new AdvObjectItems();
         TriggersHeader.Class.Append("sp-header");
         #region TriggersInsert
-        AdvObjectItem TriggersInsert = TriggersHeader.Items.Add("TriggersInsert", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
-        TriggersInsert.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Insert));
+        AdvObjectItem TriggersInsert = TriggersHeader.Items.Add("TriggersInsert", ComponentType.Button, HtmlButtonType.button);
+        TriggersInsert.Title = new AdvObjectPart(User.Title(Titles.Insert));
         // The insert button posts to "/insertproduct/", the same route as the procedures and
         // functions headers.
         TriggersInsert.Action = new ActionResult(UltraUrl.Combine(BaseUrl, "/insertproduct/"));
@@ -726,92 +726,92 @@ internal static class DataBaseClassic
         #endregion
         #endregion
         #region Grid
-        AdvObjectItem Grid = Page.Items.Add("Grid", SmartPlatform.Collaboration.Platform.ComponentType.Grid);
-        using (SqlOption SqlOption = new SqlOption(SmartPlatform.Prograing.SqlSource.Table))
+        AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.Grid);
+        using (SqlOption SqlOption = new SqlOption(SqlSource.Table))
         {
             SqlOption.ProgramId = SelectProgram.ProgramId;
             // Triggers are queried with the same program id, default schema and filter text as the
             // other grids.
             Grid.Data = User.Program(RunOption, SelectProgram.ProgramId).Query(User, RunOption).Triggers(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, TabId).ToData(User, RunOption);
         }
-        Grid.AddEvent(SmartPlatform.Collaboration.Platform.ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.ClassicStyle, true);
+        Grid.AddEvent(ItemEvent.DoubleClick, BaseUrl + "/Classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
+        Grid.AddAttribute(ItemAttribute.ClassicStyle, true);
         // One past the trigger count. For 8 triggers it is 9. This must follow the query.
-        Grid.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.SelectRow, Grid.Data.Count + 1);
+        Grid.AddAttribute(ItemAttribute.SelectRow, Grid.Data.Count + 1);
 
         // Items is created after the grid-level settings and before the first column Add.
         Grid.Items = new AdvObjectItems();
         // Index
-        AdvObjectItem Index = Grid.Items.Add("Row", SmartPlatform.Collaboration.Platform.ComponentType.Link);
-        Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.RowNumber));
+        AdvObjectItem Index = Grid.Items.Add("Row", ComponentType.Link);
+        Index.Title = new AdvObjectPart(User.Title(Titles.RowNumber));
         Index.Value = new ActionResult("[inc(_Index)]");
         Index.ItemWidth = 35;
         Index.Class.Append("sp-center");
         // Name
-        Index = Grid.Items.Add("Name", SmartPlatform.Collaboration.Platform.ComponentType.Link);
+        Index = Grid.Items.Add("Name", ComponentType.Link);
         Index.Title = new AdvObjectPart(User.Language.GetString("Name"));
         Index.ItemWidth = 300;
         Index.Value = new ActionResult("[Modelschema].[ModelName]");
         // Design
-        Index = Grid.Items.Add("Design", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Design", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/structure/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Design"));
         Index.Image = User.CreateIcon(RunOption, "/object/Design.png");
         // DataModel
-        Index = Grid.Items.Add("DataModel", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("DataModel", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, "/admin/studio/datamodel/table/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]&Back=Classic");
         Index.Title = new AdvObjectPart(User.Language.GetString("DataModel"));
         Index.Image = User.CreateIcon(RunOption, "/object/Info.png");
         // Parameters
-        Index = Grid.Items.Add("Parameters", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Parameters", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/tab/parameter/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Parameters"));
         Index.Image = User.CreateIcon(RunOption, "/object/Parameters.png");
         // Export
-        Index = Grid.Items.Add("Export", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Export", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/exporttable/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Export"));
         Index.Image = User.CreateIcon(RunOption, "/object/Export.png");
         // Document
-        Index = Grid.Items.Add("Document", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Document", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, "/admin/studio/document/edit/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Document"));
         Index.Image = User.CreateIcon(RunOption, "/object/Document.png");
         // Rename
-        Index = Grid.Items.Add("Rename", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Rename", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         // LoadType Box is set twice on the rename column, once before Action and once after the
         // icon, with the same value.
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/rename/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Rename"));
         Index.Image = User.CreateIcon(RunOption, "/object/Rename.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Delete
-        Index = Grid.Items.Add("Delete", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
-        Index.Title = new AdvObjectPart(User.Title(SmartPlatform.Object.Titles.Delete));
+        Index.Title = new AdvObjectPart(User.Title(Titles.Delete));
         Index.Image = User.CreateIcon(RunOption, "/object/delete.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         // Depends
-        Index = Grid.Items.Add("Depends", SmartPlatform.Collaboration.Platform.ComponentType.Button, SmartPlatform.Collaboration.Platform.HtmlButtonType.button);
+        Index = Grid.Items.Add("Depends", ComponentType.Button, HtmlButtonType.button);
         Index.ItemWidth = 35;
         Index.Action = User.CreateUrl(RunOption, BaseUrl, "/Depends/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&Table=[Modelschema].[ModelName]");
         Index.Title = new AdvObjectPart(User.Language.GetString("Depends"));
         Index.Image = User.CreateIcon(RunOption, "/object/Depends.png");
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.LoadType, Ultra_Type.Box);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxWidth, 0.6);
-        Index.AddAttribute(SmartPlatform.Collaboration.Platform.ItemAttribute.BoxHeight, 0.6);
+        Index.AddAttribute(ItemAttribute.LoadType, Ultra_Type.Box);
+        Index.AddAttribute(ItemAttribute.BoxWidth, 0.6);
+        Index.AddAttribute(ItemAttribute.BoxHeight, 0.6);
         #endregion
         // Compile runs before Dispose, and the result is returned after Page is disposed.
         ActionResult Return = ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());

@@ -1,15 +1,4 @@
 using Microsoft.SqlServer.TransactSql.ScriptDom;
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Data.Database;
-using SmartFramework4v2.Data.Jsons;
-using SmartFramework4v2.Data.SQL;
-using SmartFramework4v2.Data.SQL.SQLServer;
-using SmartFramework4v2.Exceptions;
-using SmartFramework4v2.Web.Items.Elements;
-using SmartFramework4v2.Web.Items.Properties;
-using SmartFramework4v2.Web.Objects;
-using SmartFramework4v2.Web.Pages;
-using SmartFramework4v2.Web.Security;
 using System;
 using System.Collections.Generic;
 using System.Text.Json;

@@ -5,9 +5,6 @@ using System.IO;
 using System.Linq;
 using ScriptDom = Microsoft.SqlServer.TransactSql.ScriptDom;
 
-using SmartFramework4v2.Specialized.UltraMessage;
-using SmartPlatform.UltraDev.Data;
-using SmartPlatform.UltraDev.Data.Attributes;
 using SmartSql.Framework.Data.SqlClient;
 
 internal static class DataBaseSearch

@@ -1,7 +1,4 @@
 using SmartFramework;
-using SmartFramework.Admin;
-using SmartFramework.Global;
-using SmartFramework.UltraObject;
 using System;
 
 /// <summary>

@@ -1,10 +1,5 @@
 using SmartPlatform;
 using SmartFramework;
-using SmartFramework.Rules;
-using SmartFramework.Admin;
-using SmartFramework.UltraObject;
-using SmartFramework.Global;
-using SmartFramework.Matrix;
 using System;
 using System.IO;
 

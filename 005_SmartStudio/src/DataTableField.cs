@@ -1,7 +1,3 @@
-using Monsoon.Sql;
-using Resources;
-using SmartStudio;
-using SmartStudio.Model;
 static class DataTableField
 {
     static string BaseUrl = "/admin/studio/datamodel/table/field/";
@@ -18,7 +14,7 @@ static class DataTableField
         // ProgramModelId stops the request here with a not-found note instead of reaching a
         // handler.
         if (BaseDetail.IsNullOrEmpty("ProgramModelId")||!int.TryParse(BaseDetail["ProgramModelId"].ToString(), out ProgramModelId))
-            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.ProgramModel, Messages.NotFound,new Suggestions[] { Suggestions.TryAgain}, "", "");
+            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.ProgramModel, Messages.NotFound,new Enum[] { Suggestions.TryAgain}, "", "");
         // The action name comes from the request and the base URL; anything other than the five
         // listed verbs falls through to the full page with toolbar and grid.
         switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
@@ -34,7 +30,7 @@ static class DataTableField
             case "save":
                 return SaveField(User, RunOption, BaseDetail, ProgramModelId);
             default:
-                using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.UltraPage.Toolbar))
+                using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
                 {
                     Items.Items = new AdvObjectItems();
                     AdvObjectItem Back = Items.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);
@@ -70,19 +66,19 @@ static class DataTableField
     /// </summary>
     public static ActionResult SearchField(AdvUser User, RunOption RunOption, Parameters BaseDetail,int ProgramModelId)
     {
-        using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.UltraPage.Content))
+        using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.Content))
         {
             Page.Items = new AdvObjectItems();
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.Grid);
             Grid.Items = new AdvObjectItems();
             Grid.Data =ProgramModelItemHandler.Loads(User, RunOption, ProgramModelId);
-            AdvObjectItem Row= Grid.Items.Add("ProgramModelId", ComponentType.Row.Hidden);
+            AdvObjectItem Row= Grid.Items.Add("ProgramModelId", ComponentType.Hidden);
             Row.Title = new AdvObjectPart("ProgramModelId");
-            Row= Grid.Items.Add("ItemPrimary", ComponentType.Row.CheckBox);
+            Row= Grid.Items.Add("ItemPrimary", ComponentType.CheckBox);
             Row.Title = new AdvObjectPart("Primary");
-            Row= Grid.Items.Add("ItemActive", ComponentType.Row.CheckBox);
+            Row= Grid.Items.Add("ItemActive", ComponentType.CheckBox);
             Row.Title = new AdvObjectPart("Active");
-            Row= Grid.Items.Add("ItemName", ComponentType.Row.TextBox);
+            Row= Grid.Items.Add("ItemName", ComponentType.TextBox);
             Row.Title = new AdvObjectPart("Name");
 
             AdvObjectItem Action = Grid.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Button);
@@ -103,7 +99,7 @@ static class DataTableField
             Action.AddAttribute(ItemAttribute.IgnoreRowSelect, Ultra_Type.True);
             Action.AddAttribute(ItemAttribute.AdvanceWidth,0.6);
             Action.AddAttribute(ItemAttribute.PrimaryWidth,0.6);
-            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, new Monsoon.Sql.JsonArray());
+            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, new JsonArray());
         }
     }
     /// <summary>
@@ -113,7 +109,7 @@ static class DataTableField
     public static ActionResult InsertField(AdvUser User, RunOption RunOption, Parameters BaseDetail,int ProgramModelId)
     {
 
-        using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.UltraPage.Toolbar))
+        using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
         {
             Items.Items = new AdvObjectItems();
             AdvObjectItem Back = Items.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);
@@ -147,10 +143,10 @@ static class DataTableField
         }
         else
         {
-            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.ProgramModel, Messages.NotFound, new Suggestions[] { Suggestions.TryAgain }, "", "");
+            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.ProgramModel, Messages.NotFound, new Enum[] { Suggestions.TryAgain }, "", "");
         }
 
-        using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.UltraPage.Toolbar))
+        using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
         {
             Items.Items = new AdvObjectItems();
             AdvObjectItem Back = Items.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);

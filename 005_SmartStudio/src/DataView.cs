@@ -1,7 +1,3 @@
-using Monsoon.Sql;
-using Resources;
-using SmartStudio;
-using SmartStudio.Model;
 /// <summary>
 /// Administration pages for the data views of a program: list, insert, edit and save, dispatched
 /// from one entry point.
@@ -29,7 +25,7 @@ static class DataView
             case "save":
                 return SaveView(User, RunOption, BaseDetail);
             default:
-                using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.UltraPage.Toolbar))
+                using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
                 {
                     Items.Items = new AdvObjectItems();
                     // The program defaults to the user's own program; a numeric ProgramId in the
@@ -95,15 +91,15 @@ static class DataView
             if (Datas != null)
                 Table.Data = Datas.ToData(User, RunOption);
 
-            AdvObjectItem Row = Table.Items.Add("Row", ComponentType.Row.Text);
+            AdvObjectItem Row = Table.Items.Add("Row", ComponentType.Text);
             Row.ItemWidth = 35;
             Row.Title = new AdvObjectPart("Row");
             // The Row column shows a running index computed by the grid, not a stored value.
             Row.Value = new ActionResult("[inc(_Index)]");
-            Row = Table.Items.Add("ModelName", ComponentType.Row.Text);
+            Row = Table.Items.Add("ModelName", ComponentType.Text);
             Row.ItemWidth = 150;
             Row.Title = new AdvObjectPart("Name");
-            Row = Table.Items.Add("ModelTitle", ComponentType.Row.Text);
+            Row = Table.Items.Add("ModelTitle", ComponentType.Text);
             Row.ItemWidth = 120;
             Row.Title = new AdvObjectPart("Title");
 
@@ -147,7 +143,7 @@ static class DataView
     /// </summary>
     public static ActionResult InsertView(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.UltraPage.Toolbar))
+        using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
         {
             int ProgramId = User.ProgramId;
             if (BaseDetail["ProgramId"] != null && int.TryParse(BaseDetail["ProgramId"].ToString(), out int TempProgramId))
@@ -179,7 +175,7 @@ static class DataView
                 result = FormModel.Show(User, RunOption, BaseUrl, Block);
             }
         }
-        using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.UltraPage.Toolbar))
+        using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
         {
             Items.Items = new AdvObjectItems();
             AdvObjectItem Back = Items.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);

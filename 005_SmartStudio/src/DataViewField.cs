@@ -1,7 +1,3 @@
-using Monsoon.Sql;
-using Resources;
-using SmartStudio;
-using SmartStudio.Model;
 
 /// <summary>
 /// Entry point for the fields of one data view; all actions need a numeric ProgramModelId.
@@ -24,7 +20,7 @@ static class DataViewField
         }
         else
         {
-            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.ProgramModel, Messages.NotFound, new Suggestions[] { Suggestions.TryAgain }, "", "");
+            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.ProgramModel, Messages.NotFound, new Enum[] { Suggestions.TryAgain }, "", "");
         }
         switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
         {
@@ -42,7 +38,7 @@ static class DataViewField
                 // The default page requires a "table" parameter; it is read before the toolbar is
                 // built.
                 string table = BaseDetail["table"].ToString();
-                using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.UltraPage.Toolbar))
+                using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
                 {
                     Items.Items = new AdvObjectItems();
                     AdvObjectItem Back = Items.Items.Add("Back", ComponentType.Button);

@@ -1,14 +1,7 @@
 using System;
 
-using Mongoose.IO;
-using Mongoose.Business;
-using Mongoose.Page;
-using Mongoose.Ultra;
 
-using Legend.Base;
-using Legend.Controls;
 using Smart;
-using Legend;
 using System.Security.Principal;
 using System.Net.Http.Headers;
 

@@ -1,22 +1,16 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
-using SmartFrameware.General;
-using SmartFrameware.Drawing;
-using SmartFrameware.Web;
 using SmartPlatform;
 using SmartPlatform.Models;
 using SmartPlatform.Objects;
-using SmartPlatform.UI;
-using SmartPlatform.Access;
-using SmartPlatform.RunTime;
-using SmartPlatform.Databases;
-using SmartDataBase = SmartPlatform.DataBase;
-using SmartStudio.Objects;
-using SmartStudio.Pages;
 
 public static class Database
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageDataBase", "ManageDataBase", ManageDataBase, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Database.png");
+    }
     #region "Private"
     private static string BaseUrl = "/admin/studio/database/";
 

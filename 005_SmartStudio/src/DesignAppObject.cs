@@ -1,4 +1,3 @@
-using SmartFrameware;
 
 public static partial class DesignAppObject
 {
@@ -81,6 +80,7 @@ public static partial class DesignAppObject
                 return Refresh(User, RunOption, BaseDetail);
 
             default:
+            {
                 ActionResult newres = Application.Files.OpenFile(User, RunOption, Application.DefaultPluginUrl+"/SmartStudio/Files/Pages/webservice/EnterWizard.htm", ActionCache.Auto, out _);
                 newres = ShortCodes.Compile(User, RunOption, newres, null, BaseDetail.GetList());
                 
@@ -118,6 +118,7 @@ public static partial class DesignAppObject
 				}
 
                 return UltraPage.ShowPage(User, RunOption, "/admin/studio/wizard/", "AppWizard", newres, "Studio", "", "", PageLinks, BaseDetail).Append(formName).Append(script);
+            }
         }
         
     }
@@ -406,6 +407,7 @@ public static partial class DesignAppObject
             case "refreshcontainer":
                 return RefreshContainer(User, RunOption, BaseDetail);
             default:
+            {
                 ActionResult newres = Application.Files.OpenFile(User, RunOption, Application.DefaultPluginUrl+"/SmartStudio/Files/Pages/webservice/Page/Wizard.htm", ActionCache.Auto, out _);
                 newres = ShortCodes.Compile(User, RunOption, newres, null, BaseDetail.GetList());
                 
@@ -442,6 +444,7 @@ public static partial class DesignAppObject
                 }
 
                 return UltraPage.ShowPage(User, RunOption, "/admin/studio/wizard/", "AppWizard", newres, "Studio", "", "", PageLinks, BaseDetail).Append(formName).Append(script);
+            }
         }
         
     }

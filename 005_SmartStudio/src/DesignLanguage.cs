@@ -1,12 +1,3 @@
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Data.ClientObject;
-using SmartFramework4v2.Data.Structure;
-using SmartFramework4v2.Services.Web.UIFramework;
-using SmartPlatform.DataObject.Functions;
-using SmartPlatform.DataObject.Items;
-using SmartPlatform.Functions.Web.Action;
-using SmartPlatform.Services.Web.Action;
-using SmartPlatform.Services.Web.Action.Components;
 using System;
 using System.Collections.Generic;
 

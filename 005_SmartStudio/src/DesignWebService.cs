@@ -1,7 +1,7 @@
 internal static class DesignWebService 
 {
 
-	private static ActionResult ServiceStudio(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+	internal static ActionResult ServiceStudio(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
        using (AdvObjectItem item = new AdvObjectItem("Buttons", ComponentType.Div))
         {     item.Items = new AdvObjectItems();

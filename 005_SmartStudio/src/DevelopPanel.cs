@@ -1,4 +1,3 @@
-using SmartPlatform.Element;
 using SmartPlatform;
 
 /// <summary>
@@ -326,7 +325,7 @@ public static class DevelopPanel
             // Themes are switched off after Compile here, in the opposite order from Draw, and
             // before ShowHtml wraps the result.
             RunOption.ThemesType = ThemesType.None;
-            return Studio.UltraPage.ShowHtml(User, RunOption, "Develop Panel", Result);
+            return UltraPage.ShowHtml(User, RunOption, "Develop Panel", Result);
         }
     }
 }

@@ -1,4 +1,3 @@
-using SmartPlatform.Element;
 using SmartPlatform;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using SmartPlatform;
-using static SmartPlatform.Platform;
 
 /// <summary>
 /// Draws the development wizard as a tab list whose sections are divisions sharing the

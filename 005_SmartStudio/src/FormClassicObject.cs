@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 
 /// <summary>
 /// Builds the whole create/edit form for one page object and compiles it into the response. The

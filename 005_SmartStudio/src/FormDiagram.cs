@@ -1,9 +1,3 @@
-using Mongoose.IO;
-using Mongoose.Business;
-using Mongoose.Page;
-using Mongoose.Ultra;
-using Legend.Base;
-using Legend.Controls;
 
 internal class FormDiagram
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Adv;
 using Ultra;
 
 /// <summary>
@@ -38,9 +37,9 @@ static class FormLowCodeItems
 
             Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
 
@@ -105,9 +104,9 @@ static class FormLowCodeItems
 
             (tmp__22.Data) = (Elements.ToData(User, RunOption));
 
-            (tmp__22.AddAttribute(ItemAttribute.ValueMember, "Id"));
+            tmp__22.AddAttribute(ItemAttribute.ValueMember, "Id");
 
-            (tmp__22.AddAttribute(ItemAttribute.DisplayMember, "Name"));
+            tmp__22.AddAttribute(ItemAttribute.DisplayMember, "Name");
 
             (tmp__22.ItemWidth) = (decimal)(50);
 
@@ -129,9 +128,9 @@ static class FormLowCodeItems
 
             (tmp__22.Data) = (Code.ToData(User, RunOption, typeof(InputMatter)));
 
-            (tmp__22.AddAttribute(ItemAttribute.ValueMember, "Id"));
+            tmp__22.AddAttribute(ItemAttribute.ValueMember, "Id");
 
-            (tmp__22.AddAttribute(ItemAttribute.DisplayMember, "Name"));
+            tmp__22.AddAttribute(ItemAttribute.DisplayMember, "Name");
 
             (tmp__22.ItemWidth) = (decimal)(50);
 
@@ -141,9 +140,9 @@ static class FormLowCodeItems
 
             (tmp__22.Data) = (Code.ToData(User, RunOption, typeof(DrawPosition)));
 
-            (tmp__22.AddAttribute(ItemAttribute.ValueMember, "Id"));
+            tmp__22.AddAttribute(ItemAttribute.ValueMember, "Id");
 
-            (tmp__22.AddAttribute(ItemAttribute.DisplayMember, "Name"));
+            tmp__22.AddAttribute(ItemAttribute.DisplayMember, "Name");
  
             (tmp__22.ItemWidth) = (decimal)(50);
 
@@ -169,9 +168,9 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7);
 
             tmp__22 = Grid.Items.Add("transfer", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -185,9 +184,9 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7);
 
             tmp__22 = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -201,9 +200,9 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7);
 
             tmp__22 = Grid.Items.Add("Event", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -217,9 +216,9 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7);
 
             tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -232,9 +231,9 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.6  ));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.6  );
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.6));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.6);
 
             // Compile runs while the page tree is still alive, before the using block disposes it.
             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Adv;
 using Ultra;
 
 /// <summary>
@@ -50,9 +49,9 @@ class FormLowCodeOptions
             // neighbours.
             Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
 
@@ -116,9 +115,9 @@ class FormLowCodeOptions
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -132,9 +131,9 @@ class FormLowCodeOptions
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             // The compiled result is returned from inside the using block, so the page is still
             // alive while it is drawn.

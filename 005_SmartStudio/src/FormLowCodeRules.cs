@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Adv;
 using Ultra;
 
 /// <summary>
@@ -39,9 +38,9 @@ class FormLowCodeRules
 
             Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
 
@@ -81,9 +80,9 @@ class FormLowCodeRules
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -97,9 +96,9 @@ class FormLowCodeRules
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             // Compile must run inside the using block, while the page tree still exists.
             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);

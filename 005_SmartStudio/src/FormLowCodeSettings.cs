@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Adv;
 using Ultra;
 
 /// <summary>
@@ -38,9 +37,9 @@ static class FormLowCodeSettings
 
             Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
 
@@ -80,9 +79,9 @@ static class FormLowCodeSettings
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -96,9 +95,9 @@ static class FormLowCodeSettings
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
 
-            (tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8));
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
 
             // The page is compiled before it is disposed.
             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);

@@ -1,6 +1,4 @@
 using System;
-using SmartFormApp;
-using SmartFormApp.Query;
 
 public static class FormObjectItem
 {

@@ -1,12 +1,7 @@
 using System;
-using SmartFrameware.Actions;
-using SmartPlatform.Accounts;
 using SmartPlatform.Objects;
-using SmartPlatform.RunPlatform;
-using SmartPlatform.RunTimes;
 using SmartPlatform.Ultras;
 using SmartPlatform.Models;
-using SmartFrameware.SQLUI;
 
 /// <summary>
 /// 物件項目事件編輯

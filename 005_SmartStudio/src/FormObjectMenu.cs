@@ -1,4 +1,3 @@
-using Security;
 
 internal static class FormObjectMenu
 {

@@ -1,5 +1,4 @@
 using System;
-using Security;
 
 internal static class FormObjectOption
 {

@@ -1,9 +1,5 @@
 using System;
-using SmartFrameware.Actions;
-using SmartPlatform.Accounts;
 using SmartPlatform.Objects;
-using SmartPlatform.RunPlatform;
-using SmartPlatform.RunTimes;
 using System.Text;
 using SmartPlatform.Ultras;
 using SmartPlatform.Models;

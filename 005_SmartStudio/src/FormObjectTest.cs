@@ -1,16 +1,3 @@
-using Smart.Data.Accessors;
-using Smart.Platform.Constants;
-using Smart.Platform.Controls;
-using Smart.Platform.Controls.Enums;
-using Smart.Platform.Dom;
-using Smart.Platform.Enums;
-using Smart.Platform.Entities;
-using Smart.Platform.Helper;
-using Smart.Platform.Instance;
-using Smart.Platform.Json;
-using Smart.Platform.Units;
-using Smart.Platform.Users;
-using SmartStudio.Metadata;
 using System;
 
 /// <summary>

@@ -1,5 +1,4 @@
 // Source Version E4D5EEABD4078FD07284E037FA06F21F
-using SmartPlatform.Attributes;
 
 [OwnerAttribute("POLAR")]
 [CompanyAttribute("Example Author")]

@@ -1,11 +1,3 @@
-using SmartFramework4v2.Data.Structure;
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Data.ClientObject;
-using SmartPlatform.Services.Web.Action.Components;
-using SmartFramework4v2.Services.Web.UIFramework;
-using SmartPlatform.Services.Web.Action.Components.System.ActionResults;
-using SmartPlatform.Services.Web.Action;
-using SmartPlatform.DataObject.Elements;
 using System;
 
 /// <summary>

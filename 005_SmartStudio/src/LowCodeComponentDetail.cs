@@ -1,11 +1,3 @@
-using SmartFramework4v2.Data.ClientObject;
-using SmartFramework4v2.Services.Web.UIFramework;
-using SmartFramework4v2.Data.Structure;
-using SmartPlatform.Services.Web.Action.Components;
-using SmartPlatform.Services.Web.Action;
-using SmartPlatform.Services.Web.Action.Components.System.ActionResults;
-using SmartPlatform.DataObject.Elements;
-using SmartFramework4v2.Data;
 using System;
 
 /// <summary>

@@ -1,11 +1,3 @@
-using SmartFramework4v2.Data.Structure;
-using SmartFramework4v2.Services.Web.UIFramework;
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Data.ClientObject;
-using SmartPlatform.Services.Web.Action.Components;
-using SmartPlatform.Services.Web.Action.Components.System.ActionResults;
-using SmartPlatform.Services.Web.Action;
-using SmartPlatform.DataObject.Elements;
 
 /// <summary>
 /// Dispatches item actions for one component and otherwise draws the item tree grid with per-row

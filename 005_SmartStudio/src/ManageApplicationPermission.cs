@@ -1,14 +1,3 @@
-using SmartFramework4v2.Data.Helper;
-using SmartFramework4v2.Data.SmartAccess;
-using SmartFramework4v2.Data.SmartQuery.Display.Base;
-using SmartFramework4v2.Data.SmartQuery.Display.Data;
-using SmartFramework4v2.Data.SmartQuery.Parser.Base.Function;
-using SmartFramework4v2.Data.SmartQuery.Parser.Base.Script;
-using SmartFramework4v2.Modules.SmartInt;
-using SmartFramework4v2.Web.WebControl.Base.Ultimate.Script.Option;
-using SmartPlatform.License.Core;
-using SmartStudio.Permission.ApplicationPermission;
-using SmartStudio.Permission.ProgramPermission;
 
 /// <summary>
 /// Summary description for ManageApplicationPermission
@@ -55,7 +44,7 @@ internal static class ManageApplicationPermission
                 default:return new ActionResult(User.Message(Messages.PageIsNotExist));
             }
         }
-        return UltraPage.ShowNote(User, RunOption, ResultType.NotEnter, Titles.Summary, Messages.Summary, Suggestions.Summary, "", "");
+        return UltraPage.ShowNote(User, RunOption, ResultType.NotEnter, Titles.Summary, Messages.Summary, new Enum[] { Suggestions.Summary }, "", "");
     }
     #endregion
 

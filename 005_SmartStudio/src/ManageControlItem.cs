@@ -1,7 +1,6 @@
 using System.Text;
 using System.Text.RegularExpressions;
 using SmartPlatform;
-using SmartStudio.Grid;
 
 internal static class ManageControlItem
 {

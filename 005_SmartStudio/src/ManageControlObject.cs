@@ -1,6 +1,5 @@
 using System.Text;
 using SmartPlatform;
-using SmartStudio.Grid;
 
 internal static class ManageControlObject
 {

@@ -1,6 +1,3 @@
-using SmartFrameware.Object;
-using SmartFrameware.Data;
-using SmartFrameware.Base;
 
 /// <summary>
 /// Draws the permission page of one object with two tabs: program permissions and application

@@ -41,7 +41,7 @@ internal static class ManageObjectBoarding
                             return new ActionResult(User.Message(Messages.ActionNotFound));
                     }
                 }
-                return UltraPage.ShowNote(User, RunOption, ResultType.Administrator,Titles.Notice, Messages.CannotAccess,Suggestions.Details);                                                                                                           //Bad request : Cannot access this object or action
+                return UltraPage.ShowNote(User, RunOption, ResultType.Administrator,Titles.Notice, Messages.CannotAccess,new Enum[] { Suggestions.Details });                                                                                                           //Bad request : Cannot access this object or action
                 
         }
     }

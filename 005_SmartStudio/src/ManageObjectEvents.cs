@@ -1,14 +1,4 @@
 using System;
-using SmartFrameware;
-using SmartFrameware.Object;
-
-using SmartPlatform.Item;
-using SmartPlatform.Draw;
-
-using SmartStudio.Logic;
-using SmartStudio.Classic;
-using SmartStudio.Message;
-using SmartStudio.URL;
 
 internal static class ManageObjectEvents
 {
@@ -202,7 +192,7 @@ internal static class ManageObjectEvents
                     {
                         return new("1");
                     }
-                    return BaseStudio.RenewNotice(User, RunOption, ObjectId)
+                    return BaseStudio.RenewNotice(User, RunOption, ObjectId, User.Message(Messages.DeletedSuccessfully))
                         .Append(JavaScript.ShowPage(BaseUrl, "/?ObjectId=" + ObjectId));
                 }
                 else

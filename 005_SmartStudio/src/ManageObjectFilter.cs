@@ -1,14 +1,4 @@
 using System;
-using SmartFrameware;
-using SmartFrameware.Object;
-
-using SmartPlatform.Item;
-using SmartPlatform.Draw;
-
-using SmartStudio.Logic;
-using SmartStudio.Classic;
-using SmartStudio.Message;
-using SmartStudio.URL;
 
 internal static class ManageObjectFilter
 {

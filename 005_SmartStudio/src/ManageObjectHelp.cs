@@ -1,8 +1,6 @@
 using System;
 using Smart;
 
-using Studio.Admin;
-
 /// <summary>
 /// Entry points and page builders for the help entries of one object. Every route is rooted at
 /// BaseUrl, so moving that string moves every link built here.
@@ -55,7 +53,7 @@ public static class ManageObjectHelp
         }
         else
         {
-            return UltraPage.ShowNote(User, RunOption, ResultType.InvalidUrl, Titles.Invalid, Messages.ChooseMenuItem, new Suggestions[] { Suggestions.ChooseMenu }, "", "");
+            return UltraPage.ShowNote(User, RunOption, ResultType.InvalidUrl, Titles.Invalid, Messages.ChooseMenuItem, new Enum[] { Suggestions.ChooseMenu }, "", "");
         }
     }
     /// <summary>

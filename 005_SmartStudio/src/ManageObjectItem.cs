@@ -1,9 +1,4 @@
 using System;
-using Ultra.Platform;
-using Ultra.Platform.Custom;
-using Ultra.Platform.Custom.Studio;
-using static Ultra.Platform.Custom.Studio.Studio;
-using Ultra.Platform.Custom.Studio.Reports;
 
 
 public static class ManageObjectItem {
@@ -75,7 +70,7 @@ public static class ManageObjectItem {
             // A detail id was given but the action is not known.
             return new ActionResult(User.Message(Messages.InvalidData));
 
-        } else return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.Object, Messages.BaseObjectNotFound, new Suggestions[] { Suggestions.EnterData }, "", "");
+        } else return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.Object, Messages.BaseObjectNotFound, new Enum[] { Suggestions.EnterData }, "", "");
 
     }
 
@@ -480,7 +475,7 @@ public static class ManageObjectItem {
                 if (MainItem.Data.SqlResult.ResultType != ResultType.Success) {
                     long LogId = Application.Savelog(User, RunOption, LogType.Alert, ResultType.Error, Titles.DetailObject, Messages.ErrorDraw, RunOption.SaveToJson(User, BaseDetail.GetList()));
                     return UltraPage.ShowError(User, RunOption, LogId, Titles.DetailObject, Messages.ErrorDraw, new Suggestions[] { Suggestions.EnterData });
-                } else return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.DesignObject, Messages.NotFoundRecord, new Suggestions[] { Suggestions.AddData }, "", "");
+                } else return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.DesignObject, Messages.NotFoundRecord, new Enum[] { Suggestions.AddData }, "", "");
             }
 
         }

@@ -1,7 +1,4 @@
 using Microsoft.SqlServer.TransactSql.ScriptDom;
-using SmartFrameware.Base;
-using SmartFrameware.Object;
-using SmartFrameware.Data;
 
 /// <summary>
 /// Entry point for copying a form detail through the user's saved notes: a copy stores the detail

@@ -1,7 +1,4 @@
 using Microsoft.SqlServer.TransactSql.ScriptDom;
-using SmartFrameware.Base;
-using SmartFrameware.Object;
-using SmartFrameware.Data;
 using System.Linq;
 
 /// <summary>
@@ -44,7 +41,7 @@ internal static class ManageObjectItemEvent
             }
         }
         // Reached when the action is unknown and no valid event id was sent.
-        return UltraPage.ShowNote(User, RunOption, ResultType.ObjectNotFound, Titles.Warning, Messages.CanNotConnect, Suggestions.RenewCacheAndTryAgain);
+        return UltraPage.ShowNote(User, RunOption, ResultType.ObjectNotFound, Titles.Warning, Messages.CanNotConnect, new Enum[] { Suggestions.RenewCacheAndTryAgain });
     }
     public static ActionResult Show(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ObjectId, int ObjectDetailId)
     {

@@ -1,7 +1,4 @@
 using Microsoft.SqlServer.TransactSql.ScriptDom;
-using SmartFrameware.Object;
-using SmartFrameware.Base;
-using SmartFrameware.Data;
 
 /// <summary>
 /// Exports a form detail as JSON and imports JSON back as a new detail of the target object.

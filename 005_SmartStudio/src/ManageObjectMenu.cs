@@ -48,7 +48,7 @@ internal static class ManageObjectMenu
             // A valid menu id with an unknown action returns a no-access message.
             return new ActionResult(User.Message(Messages.NoAccess));
         }
-        return UltraPage.ShowNote(User, RunOption, ResultType.Error401, Titles.Warning, Messages.InvalidData, Suggestions.CheckInputs, "", "");
+        return UltraPage.ShowNote(User, RunOption, ResultType.Error401, Titles.Warning, Messages.InvalidData, new Enum[] { Suggestions.CheckInputs }, "", "");
     }
 
     /// <summary>

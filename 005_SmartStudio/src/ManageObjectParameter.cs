@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 
-using SmartFrameware;
-using SmartFrameware.Component.Controller;
 
 /// <summary>
 /// Routes the parameter pages of one program object: listing, insert form, save, edit form and a
@@ -48,7 +46,7 @@ internal static class ManageObjectParameter
             }
         }
 
-        return UltraPage.ShowNote(User, RunOption, ResultType.Invalid, Titles.Object, Messages.MessageRequestInvalid, Suggestions.Denied, "", "");
+        return UltraPage.ShowNote(User, RunOption, ResultType.Invalid, Titles.Object, Messages.MessageRequestInvalid, new Enum[] { Suggestions.Denied }, "", "");
     }
 
     /// <summary>
@@ -199,7 +197,7 @@ internal static class ManageObjectParameter
             else
             {
                 using (var Items = new AdvObjectItem("PageLinks", ComponentType.List_Navigator))
-                    return UltraPage.ShowWarning(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/edit/"), "", Titles.Parameter, Messages.MessageDataNotFound, Suggestions.TryAgain, "", "", Items, BaseDetail);
+                    return UltraPage.ShowWarning(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/edit/"), "", Titles.Parameter, Messages.MessageDataNotFound, new Enum[] { Suggestions.TryAgain }, "", "", Items, BaseDetail);
             }
         }
     }

@@ -1,7 +1,5 @@
 using System;
 
-using SmartFrameware;
-using SmartFrameware.Component.Controller;
 
 /// <summary>
 /// Routes the validation-rule pages of one program object. The flow is the same as for parameters,
@@ -39,7 +37,7 @@ internal static class ManageObjectRule
             }
         }
 
-        return UltraPage.ShowNote(User, RunOption, ResultType.Invalid, Titles.Object, Messages.MessageRequestInvalid, Suggestions.Denied, "", "");
+        return UltraPage.ShowNote(User, RunOption, ResultType.Invalid, Titles.Object, Messages.MessageRequestInvalid, new Enum[] { Suggestions.Denied }, "", "");
     }
 
     /// <summary>

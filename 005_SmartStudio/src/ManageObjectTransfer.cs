@@ -1,19 +1,5 @@
 using Smart;
-using Smart.Security;
-using Smart.Data;
-using Smart.Data.Accesses;
-using Smart.Data.Caches;
-using Smart.Data.Clusters;
-using Smart.Xml;
-using Smart.Platform.Accesses;
-using Smart.Platform.Smart;
-using Smart.Resources.Localities;
-using Smart.Web.Accesses;
-using Smart.Web.Handlers;
-using Smart.Web.Navigations;
-using Smart.IO.Json;
 using System;
-using Smart.Web;
 static class ManageObjectTransfer
 {
     static string BaseUrl="/admin/object/transfer/";

@@ -1,5 +1,3 @@
-using Smartstudio.Classic;
-using Smartstudio.Types;
 using System;
 
 static class ObjectBase

@@ -1,7 +1,5 @@
-using SmartData;
 using SmartFramework;
 using SmartPlatform;
-using SmartStudio;
 using System.Collections.Generic;
 using System.IO;
 

@@ -1,5 +1,3 @@
-using SmartPlatform.Actions;
-using SmartFramework4v2.Frameware.WebPackage;
 using System;
 
 internal static class ObjectFormWizard

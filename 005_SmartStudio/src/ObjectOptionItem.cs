@@ -1,22 +1,6 @@
 using System;
 using System.Text;
 
-using SmartFramework.Configurations;
-using SmartFramework.Classes.Base;
-using SmartFramework.Classes.Json;
-using SmartFramework.Classes.Protocols.Ultra3;
-using SmartFramework.Classes.Sql;
-using SmartFramework.Classes.Class;
-using SmartFramework.Classes.Items;
-using SmartFramework.Classes.File;
-
-using SmartPlatform.Classes.AdvObjects;
-using SmartPlatform.Classes.Users;
-using SmartPlatform.Configurations;
-using SmartPlatform.Classes.Data;
-
-using SmartStudio.Base;
-
 using ScriptDom = Microsoft.SqlServer.TransactSql.ScriptDom;
 
 internal static class ObjectOptionItem

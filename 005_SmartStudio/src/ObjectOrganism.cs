@@ -1,23 +1,4 @@
 using Smart;
-using Smart.Data;
-using Smart.Data.Accesses;
-using Smart.Data.Caches;
-using Smart.Data.Clusters;
-using Smart.Data.Databases;
-using Smart.Data.Mappers;
-using Smart.Data.Queries;
-using Smart.Data.Utilities;
-using Smart.Data.Validates;
-using Smart.Exporters;
-using Smart.IO.Json;
-using Smart.Platform.Accesses;
-using Smart.Platform.Smart;
-using Smart.Resources.Localities;
-using Smart.Web;
-using Smart.Web.Caches;
-using Smart.Web.Controls;
-using Smart.Web.Handlers;
-using Smart.Web.Navigations;
 public static class ObjectOrganism
 {
     //display object view in admin mode

@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SmartPlatform;
-using SmartFrameware;
 
 public static class ObjectWizard
 {
+	public static void Initial()
+	{
+		Application.Add("studio.ObjectWizard", "ObjectWizard", _ObjectWizard, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "wizard.png");
+	}
 	private static string BaseUrl = "/admin/object/wizard/";
 
-	public static SmartFrameware.ActionResult _ObjectWizard(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail)
+	public static ActionResult _ObjectWizard(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
 		int ProgramId = User.Program(RunOption).ProgramId;
 		if (BaseDetail["ProgramId"] != null)
@@ -73,9 +76,9 @@ public static class ObjectWizard
 						nObjectItem.Action = User.CreateUrl(RunOption, "/admin/object/");
 						nObjectItem.Title = new AdvObjectPart(User.Title(Titles.Back));
 						nObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-						mResult = UltraPage.ShowPage((UserBase)User, RunOption, "/admin/objlog/wizard/"
+						mResult = UltraPage.ShowPage(User, RunOption, "/admin/objlog/wizard/"
 							, User.Language.GetString("Wizard")
-							, ElementCompiler.Compile((UserBase)User, RunOption, mObjectItem, RunOption.DrawOption, BaseDetail.GetList())
+							, ElementCompiler.Compile(User, RunOption, mObjectItem, RunOption.DrawOption, BaseDetail.GetList())
 							, ""
 							, "Wizard", ""
 							, mPageLinks, BaseDetail);
@@ -106,7 +109,7 @@ public static class ObjectWizard
 		}
 	}
 
-	private static SmartFrameware.ActionResult WizardObject(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail)
+	private static ActionResult WizardObject(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
 		int ObjectId;
 		ActionResult mResult;
@@ -139,14 +142,14 @@ public static class ObjectWizard
 					{
 						mObjectItem.Items = new AdvObjectItems();
 						ActionResult mPage = Application.Files.OpenFile(User, RunOption, Application.DefaultPluginUrl + "/SmartStudio/Files/Pages/ObjectWizard/Object.htm", ActionCache.ProgramFile, out ActionMessage mMessage);
-						mResult = ShortCodes.Compile((UserBase)User, RunOption, mPage, null, BaseDetail.GetList(), 0, false);
+						mResult = ShortCodes.Compile(User, RunOption, mPage, null, BaseDetail.GetList(), 0, false);
 					}
 				}
 				return mResult;
 		}
 	}
 
-	private static SmartFrameware.ActionResult FieldWizard(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail, int ObjectId)
+	private static ActionResult FieldWizard(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ObjectId)
 	{
 		using (SqlOption mSqlOption = new SqlOption())
 		{
@@ -166,7 +169,7 @@ public static class ObjectWizard
 					{
 						case "form":
 						case "serviceenter":
-							using (BaseModelItems mBaseFields = ((AdvBaseProgram)User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
+							using (BaseModelItems mBaseFields = (User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
 								, mSqlOption, "", TableName))
 
 								if (mBaseFields != null)
@@ -219,7 +222,7 @@ public static class ObjectWizard
 							break;
 						case "list":
 						case "servicelist":
-							using (BaseModelItems mBaseFields = ((AdvBaseProgram)User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
+							using (BaseModelItems mBaseFields = (User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
 								, mSqlOption, "", TableName))
 								if (mBaseFields != null)
 								{
@@ -300,7 +303,7 @@ public static class ObjectWizard
 							break;
 						case "page":
 							StringBuilder mSB = new StringBuilder("<div class='object'>\n");
-							using (BaseModelItems mBaseFields = ((AdvBaseProgram)User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
+							using (BaseModelItems mBaseFields = (User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
 								, mSqlOption, "", TableName))
 							{
 								if (mBaseFields != null)
@@ -331,7 +334,7 @@ public static class ObjectWizard
 							break;
 						case "servicebase":
 							StringBuilder mSB2 = new StringBuilder("{\n");
-							using (BaseModelItems mBaseFields = ((AdvBaseProgram)User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
+							using (BaseModelItems mBaseFields = (User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
 								, mSqlOption, "", TableName))
 							{
 								if (mBaseFields != null)
@@ -398,10 +401,10 @@ public static class ObjectWizard
 		return "language." + FieldName;
 	}
 
-	private static SmartFrameware.ActionResult BackWizard(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail, int ObjectId)
+	private static ActionResult BackWizard(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ObjectId)
 	{
 		using (AdvObjectMenu mObjectMenu = new AdvObjectMenu(0, BaseDetail["MenuName"].ToString()
-		, ((UserBase)User).Language.GetString(BaseDetail["MenuName"].ToString())
+		, (User).Language.GetString(BaseDetail["MenuName"].ToString())
 		, BaseDetail["MenuValue"].ToString()))
 		{
 			mObjectMenu.ObjectId = ObjectId;
@@ -412,7 +415,7 @@ public static class ObjectWizard
 				return new ActionResult("Error");
 		}
 	}
-    private static SmartFrameware.ActionResult CancelWizard(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail, int ObjectId)
+    private static ActionResult CancelWizard(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ObjectId)
 	{
 		string Script = "[FUNCTION]javascript[DATA]\nShowPage('" + BaseDetail["MenuValue"].ToString() + "','');\n[/DATA][/FUNCTION]";
 		SqlResult mSqlResult = ObjectOptionHandler.Save(User, RunOption, new AdvObjectOption(0, "OnCancel", Script, 1, 0, ObjectId));
@@ -422,7 +425,7 @@ public static class ObjectWizard
 			return new ActionResult(ResultType.Error, User.Message(Code.Message(mSqlResult.ResultType)));
 	}
 
-    private static SmartFrameware.ActionResult TablesToJson(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail)
+    private static ActionResult TablesToJson(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
 		int ProgramId = User.Program(RunOption).ProgramId;
 		if (BaseDetail["ProgramId"] != null)
@@ -437,7 +440,7 @@ public static class ObjectWizard
 			using (SqlOption mSqlOption = new SqlOption())
 			{
 				mSqlOption.ProgramId = ProgramId;
-				using (BaseModels mTables = ((AdvBaseProgram)User.Program(RunOption, ProgramId)).Query(User, RunOption)
+				using (BaseModels mTables = (User.Program(RunOption, ProgramId)).Query(User, RunOption)
 					.Tables(User, RunOption, mSqlOption, "", ""))
 				{
 					if (mTables != null)
@@ -446,7 +449,7 @@ public static class ObjectWizard
 						foreach (BaseModel mBaseModel in mTables)
 						{
 							mResult.Append("\"" + mBaseModel.ModelSchema + "." + mBaseModel.ModelName + "\":[");
-							using (BaseModelItems mBaseFields = ((AdvBaseProgram)User.Program(RunOption, ProgramId)).Query(User, RunOption).Fields(User, RunOption
+							using (BaseModelItems mBaseFields = (User.Program(RunOption, ProgramId)).Query(User, RunOption).Fields(User, RunOption
 								, mSqlOption, mBaseModel.ModelSchema, mBaseModel.ModelName))
 							{
 								if (mBaseFields != null)
@@ -470,7 +473,7 @@ public static class ObjectWizard
 		}
 	}
 
-    private static SmartFrameware.ActionResult WizardDatabase(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail)
+    private static ActionResult WizardDatabase(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
 		switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), "/admin/object/wizard/database/"))
 		{
@@ -488,7 +491,7 @@ public static class ObjectWizard
 				DatabaseSetting mDatabaseSetting = User.Program(RunOption).DatabaseSetting;
 				using (SqlOption mSqlOption = new SqlOption())
 				{
-					using (BaseModels mBaseModels = ((AdvBaseProgram)User.Program(RunOption)).Query(User, RunOption)
+					using (BaseModels mBaseModels = (User.Program(RunOption)).Query(User, RunOption)
 						.Tables(User, RunOption, mSqlOption, "", ""))
 					{
 						string mObjectWizard = "";
@@ -519,7 +522,7 @@ public static class ObjectWizard
 					nObjectItem.Action = User.CreateUrl(RunOption, "/admin/Object/");
 					nObjectItem.Title = new AdvObjectPart(User.Title(Titles.Back));
 					nObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-					return UltraPage.ShowPage((UserBase)User, RunOption, "/admin/Object/wizard/", "ObjectWizard", mResult, "ObjectWizard", ""
+					return UltraPage.ShowPage(User, RunOption, "/admin/Object/wizard/", "ObjectWizard", mResult, "ObjectWizard", ""
 						, "", mPageLinks, BaseDetail);
 				}
 		}
@@ -561,15 +564,15 @@ public static class ObjectWizard
 		}
 	}
 
-	private static SmartFrameware.ActionResult SaveObject(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, string BaseObject, string BaseName, string TableName, string BeforeUrl, string AfterUrl, int ObjectType)
+	private static ActionResult SaveObject(AdvUser User, RunOption RunOption, string BaseObject, string BaseName, string TableName, string BeforeUrl, string AfterUrl, int ObjectType)
 	{
 		using (AdvObject mObject = new AdvObject())
 		{
-			mObject.ObjectCode = SmartFrameware.Code.GetGuid(0, "");
+			mObject.ObjectCode = Code.GetGuid(0, "");
 			mObject.ObjectParent = 0;
 			mObject.ObjectName = BaseObject + BaseName;
 			mObject.ObjectTitle = new AdvObjectPart(BaseObject + BaseName);
-			mObject.ProgramId = ((AdvBaseProgram)User.Program(RunOption)).ProgramId;
+			mObject.ProgramId = (User.Program(RunOption)).ProgramId;
 			mObject.ObjectPlatform = ObjectPlatform.All;
 			mObject.ObjectType = ObjectType;
 			mObject.ObjectModel = 0;
@@ -582,7 +585,7 @@ public static class ObjectWizard
 				TableName = "Select * From " + TableName + " where UserId = [User.UserId]";
 			mObject.ObjectQuery = TableName;
 			if (!string.IsNullOrEmpty(BeforeUrl))
-				mObject.ObjectUrl = ("/" + ((AdvBaseProgram)User.Program(RunOption)).ProgramName + BeforeUrl + BaseName + AfterUrl).Replace("//", "/");
+				mObject.ObjectUrl = ("/" + (User.Program(RunOption)).ProgramName + BeforeUrl + BaseName + AfterUrl).Replace("//", "/");
 			mObject.ObjectNormal = true;
 			mObject.ObjectBase = false;
 			mObject.ObjectDevelop = false;
@@ -628,7 +631,7 @@ public static class ObjectWizard
         }
     }
 	
-    private static SmartFrameware.ActionResult SaveObjectWizard(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    private static ActionResult SaveObjectWizard(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
 		string ObjectQuery = BaseDetail["ObjectQuery"].ToString();
 		string BaseName = BaseDetail["BaseName"].ToString();
@@ -699,7 +702,7 @@ public static class ObjectWizard
 		return mResult;
 	}
 
-    private static SmartFrameware.ActionResult TablesToHtml(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail)
+    private static ActionResult TablesToHtml(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
 		try
 		{
@@ -713,7 +716,7 @@ public static class ObjectWizard
 			mResult.Append("<div><h2>Tables</h2></div>");
 			using (SqlOption mSqlOption = new SqlOption())
 			{
-				using (BaseModels mTables = ((AdvBaseProgram)User.Program(RunOption, ProgramId)).Query(User, RunOption)
+				using (BaseModels mTables = (User.Program(RunOption, ProgramId)).Query(User, RunOption)
 					.Tables(User, RunOption, mSqlOption, "", ""))
 				{
 					foreach (BaseModel mBaseModel in mTables)
@@ -723,7 +726,7 @@ public static class ObjectWizard
 				}
 
 				mResult.Append("<div><h2>Views</h2></div>");
-				using (BaseModels mViews = ((AdvBaseProgram)User.Program(RunOption, ProgramId)).Query(User, RunOption)
+				using (BaseModels mViews = (User.Program(RunOption, ProgramId)).Query(User, RunOption)
 					.Views(User, RunOption, mSqlOption, "", ""))
 				{
 					foreach (BaseModel mBaseModel in mViews)
@@ -734,7 +737,7 @@ public static class ObjectWizard
 
 				mResult.Append("</div>");
 				mResult.Append("<div><h2>Store Procedure</h2></div>");
-				using (BaseModels mStoreProcedures = ((AdvBaseProgram)User.Program(RunOption, ProgramId)).Query(User, RunOption).Procedures(User, RunOption
+				using (BaseModels mStoreProcedures = (User.Program(RunOption, ProgramId)).Query(User, RunOption).Procedures(User, RunOption
 					, mSqlOption, "", ""))
 				{
 					foreach (BaseModel mBaseModel in mStoreProcedures)
@@ -744,7 +747,7 @@ public static class ObjectWizard
 				}
 
 				mResult.Append("<div><h2>Table Function</h2></div>");
-				using (BaseModels mFunctions = ((AdvBaseProgram)User.Program(RunOption, ProgramId)).Query(User, RunOption).Functions(User, RunOption
+				using (BaseModels mFunctions = (User.Program(RunOption, ProgramId)).Query(User, RunOption).Functions(User, RunOption
 					, mSqlOption, "", ""))
 				{
 					foreach (BaseModel mBaseModel in mFunctions)
@@ -762,7 +765,7 @@ public static class ObjectWizard
 		}
 	}
 
-    private static SmartFrameware.ActionResult ShowActions(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail)
+    private static ActionResult ShowActions(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
 		string Result = "<div class=\"sp-left\">";
 
@@ -778,7 +781,7 @@ public static class ObjectWizard
 		return new ActionResult(Result);
 	}
 
-    private static SmartFrameware.ActionResult FieldsToJson(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail, int ProgramId)
+    private static ActionResult FieldsToJson(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramId)
 	{
 		RunOption.Page.ShowThemes = false;
 
@@ -793,7 +796,7 @@ public static class ObjectWizard
 				string Pattern = "[SECTION][DATA]{\"id\":\"[FieldName]\",\"value\":\"[FieldName]\",\"label\":\"[FieldName]\"}[IF]not(end())[THEN],[/IF][/DATA][/SECTION]]";
 				using (SqlOption mSqlOption = new SqlOption())
 				{
-					using (BaseModelItems mBaseFields = ((AdvBaseProgram)User.Program(RunOption, ProgramId)).Query(User, RunOption).Fields(User, RunOption
+					using (BaseModelItems mBaseFields = (User.Program(RunOption, ProgramId)).Query(User, RunOption).Fields(User, RunOption
 						, mSqlOption, "", TableName))
 					{
 						if (mBaseFields != null)
@@ -802,7 +805,7 @@ public static class ObjectWizard
 								, UltraStyle.Block, 0, 0))
 							using (AdvData mData = mBaseFields.ToData(User, RunOption))
 							{
-								return new ActionResult(UltraCompiler.CompileUltra((UserBase)User
+								return new ActionResult(UltraCompiler.CompileUltra(User
 									, RunOption, mUltra, mData, null, BaseDetail.GetList()));
 							}
 						}
@@ -815,7 +818,7 @@ public static class ObjectWizard
 		return new ActionResult("{\"Message\":\"Can not find TableName\"}");
 	}
 
-    private static SmartFrameware.ActionResult FieldName(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail, int ProgramId)
+    private static ActionResult FieldName(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramId)
 	{
 		RunOption.Page.ShowThemes = false;
 		if (BaseDetail["ObjectId"] != null
@@ -836,7 +839,7 @@ public static class ObjectWizard
 				using (SqlOption mSqlOption = new SqlOption())
 				{
 					mSqlOption.LogSave = false;
-					using (BaseModelItems mBaseFields = ((AdvBaseProgram)User.Program(RunOption, ProgramId)).Query(User, RunOption).Fields(User, RunOption
+					using (BaseModelItems mBaseFields = (User.Program(RunOption, ProgramId)).Query(User, RunOption).Fields(User, RunOption
 						, mSqlOption, "", TableName))
 					{
 						if (mBaseFields != null)
@@ -845,7 +848,7 @@ public static class ObjectWizard
 								, UltraStyle.Block, 0, 0))
 							using (AdvData mData = mBaseFields.ToData(User, RunOption))
 							{
-								return new ActionResult(UltraCompiler.CompileUltra((UserBase)User
+								return new ActionResult(UltraCompiler.CompileUltra(User
 									, RunOption, mUltra, mData, null, BaseDetail.GetList()));
 							}
 						}
@@ -859,7 +862,7 @@ public static class ObjectWizard
 
 	}
 
-    private static SmartFrameware.ActionResult WizardOption(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail, int ProgramId)
+    private static ActionResult WizardOption(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramId)
 	{
 		RunOption.Page.ShowThemes = false;
 		using (Json mJson = new Json())
@@ -908,7 +911,7 @@ public static class ObjectWizard
 		}
 	}
 
-    private static SmartFrameware.ActionResult FieldsToHtml(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail, int ProgramId)
+    private static ActionResult FieldsToHtml(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramId)
 	{
 		RunOption.Page.ShowThemes = false;
 		try
@@ -921,7 +924,7 @@ public static class ObjectWizard
 
 			using (SqlOption mSqlOption = new SqlOption())
 			{
-				using (BaseModelItems mBaseFields = ((AdvBaseProgram)User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
+				using (BaseModelItems mBaseFields = (User.Program(RunOption)).Query(User, RunOption).Fields(User, RunOption
 					, mSqlOption, "", TableName))
 				{
 					if (mBaseFields != null)
@@ -942,7 +945,7 @@ public static class ObjectWizard
 		}
 	}
 
-	private static SmartFrameware.ActionResult ShowObject(SmartPlatform.AdvUser User, SmartFrameware.RunOption RunOption, SmartFrameware.Parameters BaseDetail)
+	private static ActionResult ShowObject(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
 		return new ActionResult(ResultType.Ok);
 	}

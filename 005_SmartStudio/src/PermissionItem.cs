@@ -1,16 +1,4 @@
 using System;
-using SmartFramework.Enums;
-using SmartFramework.Applications;
-using SmartFramework.DetailStructure;
-using SmartFramework.Users;
-using SmartFramework.SqlStructure;
-using SmartFramework.Elements;
-using SmartFramework.Elements.Objects;
-using SmartFramework.Elements.Applications;
-using SmartFramework.Web;
-using SmartFramework.Data;
-using SmartFramework.Handlers;
-using SmartFramework.Actions;
 
 static class PermissionItem
 {

@@ -26,7 +26,7 @@ internal static class PermissionSet
                 default: return new ActionResult(User.Message(Messages.InvalidAction));
             }
 
-        return UltraPage.ShowNote(User, RunOption, ResultType.BadRequest, Titles.Error, Messages.DataInvalidate, Suggestions.PageReLoad);
+        return UltraPage.ShowNote(User, RunOption, ResultType.BadRequest, Titles.Error, Messages.DataInvalidate, new Enum[] { Suggestions.PageReLoad });
     }
 
     private static ActionResult Show(AdvUser User, RunOption RunOption, DetailList BaseDetail)

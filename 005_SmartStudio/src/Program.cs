@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using SmartStudio.Design;
-using SmartFrameware;
 using SmartPlatform;
-using SmartFrameware.Studio;
-using SmartPlatform.Studio.Security;
-using SmartPlatform.Studio.Design;
 using SmartPlatform.Studio;
-using SmartStudio.Code;
-using SmartStudio.Human;
 
 /// <summary>
 /// Handles the admin pages for a program's permission sets. Each action is chosen from the URL
@@ -234,7 +227,7 @@ static class ManageProgramPermissionSet
                                 Grid_Item.AddEvent(ItemEvent.ChangePage, UltraUrl.Combine(UltraUrl.ParentUrl(BaseUrl), "/Detail/?ProgramPermissionSetId=[ProgramPermissionSetId]"));
                                 Grid_Item.Items = Items;
                                 Grid_Item.Data = Item_Data;
-                                Result.Append(SmartStudio.Code.ElementCompiler.Compile(User, RunOption, Grid_Item, RunOption.DrawOption, BaseDetail.GetList()));
+                                Result.Append(ElementCompiler.Compile(User, RunOption, Grid_Item, RunOption.DrawOption, BaseDetail.GetList()));
                             }
                         }
                         else
@@ -421,7 +414,7 @@ static class ManageProgramPermissionSet
 
             Item = Form_Item.Items.Add("divMessage", ComponentType.Division);
 
-            return SmartStudio.Code.ElementCompiler.Compile(User, RunOption, Form_Item, RunOption.DrawOption, BaseDetail);
+            return ElementCompiler.Compile(User, RunOption, Form_Item, RunOption.DrawOption, BaseDetail);
         }
     }   
     /// <summary>
@@ -579,7 +572,7 @@ static class ManageProgramPermissionSet
                             Item.Image = User.CreateIcon(RunOption, "/object/Back.png");
 
                             return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(BaseUrl, "/delete/"), User.Title(Titles.Delete) + " " + Permission_Data["SetName"].ToString(),
-                                SmartStudio.Code.ElementCompiler.Compile(User, RunOption, Form_Item, RunOption.DrawOption, BaseDetail.GetList()),
+                                ElementCompiler.Compile(User, RunOption, Form_Item, RunOption.DrawOption, BaseDetail.GetList()),
                             "Program", "", "", Links_Item, BaseDetail);
                         }
                     }

@@ -1,7 +1,3 @@
-using SP.Data;
-using SP.Script;
-using static Sp.Platform.Application;
-using Sp.Platform;
 static class ProgramObjectRule
 {
     public static string BaseUrl = "/admin/studio/setting/rules/";
@@ -42,7 +38,7 @@ static class ProgramObjectRule
                 default: return new ActionResult(User.Message(Messages.NotFound));
             }
         }
-        return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.Rules, Messages.NotFound, Suggestions.SystemIssue);
+        return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.Rules, Messages.NotFound, new Enum[] { Suggestions.SystemIssue });
     }
     static ActionResult Show(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramId)
     {
@@ -321,7 +317,7 @@ static class ProgramObjectRule
         {
             // The form is prefilled from the loaded row, not from the request.
             ActionResult Action = Data.Read() ?
-                FormObjectRule(User, RunOption, new Parameters(Data.RowToDetail()), ProgramId) : UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.Error, Messages.NoItemToShow, Suggestions.SystemIssue);
+                FormObjectRule(User, RunOption, new Parameters(Data.RowToDetail()), ProgramId) : UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.Error, Messages.NoItemToShow, new Enum[] { Suggestions.SystemIssue });
             using (AdvObjectItem Item = new AdvObjectItem("PageLinks"))
             {
                 Item.Items = new AdvObjectItems();

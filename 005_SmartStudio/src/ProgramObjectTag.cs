@@ -39,7 +39,7 @@ internal static class ProgramObjectTag
           default:         return new ActionResult(User.Message(Messages.NoPermission));
         }
       }
-      return UltraPage.ShowNote(User,RunOption,ResultType.NotFound,Titles.Tag,Messages.NoRecordFound,new Suggestions[]{Suggestions.Back},"","");
+      return UltraPage.ShowNote(User,RunOption,ResultType.NotFound,Titles.Tag,Messages.NoRecordFound,new Enum[]{Suggestions.Back},"","");
 
     }
    #endregion
@@ -261,7 +261,7 @@ internal static class ProgramObjectTag
       {
         ActionResult Result;
         if(Data.Read()) Result=FromObjectTag(User,RunOption,Data.RowToDetail(),ProgramId);
-        else Result=UltraPage.ShowNote(User,RunOption,ResultType.NotFound,Titles.Error,Messages.RecordNotFound,new Suggestions[]{Suggestions.Back},"","");
+        else Result=UltraPage.ShowNote(User,RunOption,ResultType.NotFound,Titles.Error,Messages.RecordNotFound,new Enum[]{Suggestions.Back},"","");
         using (AdvObjectItem PageLinks=new AdvObjectItem("PageLinks",ComponentType.Div))
         {
           PageLinks.Items=new AdvObjectItems();

@@ -2,7 +2,6 @@ using SmartPlatform;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using static SmartPlatform.Platform;
 /// <summary>
 /// Admin handler for object types under BaseUrl. Draw routes each request by action type to
 /// listing, insert, edit, save, delete and wizard handlers.
@@ -61,7 +60,7 @@ static class ProgramObjectType
         return UltraPage.ShowNote
             (User, RunOption,
             ResultType.Incorrect, Titles.Type,
-            Messages.WrongManageAction, Suggestions.Back, "", "");
+            Messages.WrongManageAction, new Enum[] { Suggestions.Back }, "", "");
 
     }
 
@@ -287,7 +286,7 @@ static class ProgramObjectType
             else
                 Content = UltraPage.ShowNote(User, RunOption,
                     ResultType.Incorrect, Titles.ErrorOccurred,
-                    Messages.NotFoundRecord, Suggestions.Back, "", "");
+                    Messages.NotFoundRecord, new Enum[] { Suggestions.Back }, "", "");
             using (var LinkBar = new AdvObjectItem("PageLinks", ComponentType.LinkBar))
             {
 

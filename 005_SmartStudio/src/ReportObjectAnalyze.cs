@@ -1,14 +1,7 @@
 using System;
 using System.Text;
 
-using Mongoose.IO;
-using Mongoose.Page;
-using Mongoose.Business;
-using Mongoose.Ultra;
 
-using Legend.Base;
-using Legend.Controls;
-using Smart.Business;
 
 internal class ReportObjectAnalyze
 {

@@ -7,6 +7,10 @@ using System;
 /// </summary>
 public static class Studio
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageStudio", "ManageStudio", ManageStudio, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Studio.png");
+    }
     /// <summary>
     /// This prefix goes to GetActionType for dispatch and to every three-argument CreateUrl call,
     /// so changing it moves both at once. Links built from absolute paths such as

@@ -1,22 +1,11 @@
 using System;
-using GalveVex.SmartFrameware;
-using GalveVex.SmartFrameware.Data;
-using GalveVex.SmartFrameware.Security;
-using GalveVex.SmartFrameware.Paths;
-using GalveVex.SmartFrameware.Files;
-using GalveVex.SmartFrameware.Html;
-using GalveVex.SmartFrameware.Controls;
-using GalveVex.SmartFrameware.Objects;
-using GalveVex.SmartFrameware.Structure;
-using GalveVex.SmartFrameware.Ultra;
-using GalveVex.SmartPlatform.Base;
-using GalveVex.SmartPlatform.BaseObject;
-using GalveVex.SmartPlatform.SmartStudio.Control;
-using GalveVex.SmartPlatform.SmartAccess;
-using GalveVex.SmartPlatform.SmartUsers;
 
 public static class StudioClassicObject
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageObject", "ManageObject", Draw, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Object.png");
+    }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         int ProgramId = User.Program(RunOption).ProgramId;

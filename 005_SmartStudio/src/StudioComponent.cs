@@ -3,23 +3,14 @@ using System.Collections.Generic;
 using System.Text;
 
 using SmartPlatform;
-using BriveFen.Component;
-using BriveFen.Data;
-using BriveFen.Service;
-using BriveFen.Studio;
-using BriveFen.Ultra;
-using SmartView;
-using SmartView.Data;
-using SmartView.Handler;
 using Smart;
-using Smart.Attributes;
-using Smart.Communication;
-using Smart.Compiler;
-using Smart.Data;
-using Smart.Languages;
 
 internal static class StudioComponent
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageComponent", "ManageComponent", _ManageComponent, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Component.png");
+    }
     #region constants
     /// <summary>
     /// Base Url

@@ -4,6 +4,10 @@ using System.Collections.Generic;
 #nullable disable
 public static class StudioCopy
 {
+    public static void Initial()
+    {
+        Application.Add("studio.StudioCopy", "StudioCopy", _StudioCopy, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "copy.png");
+    }
     private static string BaseUrl = "/admin/studio/Copy/";
     private static string ConnectionText = null;
     private static string ConnectType = null;

@@ -1,7 +1,8 @@
-using SmartFramework.v14.Standard;
-using SmartPlatform.v14.Business;
 
 internal static class StudioDataModel {
+  public static void Initial() {
+    Application.Add("studio.ManageDataModel", "ManageDataModel", _DataModel, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Model.png");
+  }
   static string BaseUrl = "/admin/studio/datamodel/";
 
   /// <summary>

@@ -6,7 +6,34 @@ using System;
 /// </summary>
 internal static class StudioDebug
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageDebug", "ManageDebug", Draw, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Debug.png");
+    }
     private readonly static string BaseUrl = "/admin/studio/debug/";
+
+    /// <summary>
+    /// Routes the addresses that List and the grids link to under BaseUrl; any other action draws
+    /// the tab page.
+    /// </summary>
+    private static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
+        {
+            case "all":
+                return All(User, RunOption, BaseDetail);
+            case "action":
+                return Query(User, RunOption, BaseDetail, new DebugType[] { DebugType.Action });
+            case "function":
+                return Query(User, RunOption, BaseDetail, new DebugType[] { DebugType.Function });
+            case "detail":
+                return Detail(User, RunOption, BaseDetail);
+            case "clear":
+                return Clear(User, RunOption, BaseDetail);
+            default:
+                return List(User, RunOption, BaseDetail);
+        }
+    }
 
     #region ==== Advance Tools ====
     /// <summary>

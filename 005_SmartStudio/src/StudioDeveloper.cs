@@ -1,5 +1,9 @@
 internal class StudioDeveloper
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageDeveloper", "ManageDeveloper", ManageDeveloper, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Developer.png");
+    }
     static string BaseUrl = "/admin/studio/developer/";
 
     public static ActionResult ManageDeveloper(AdvUser User, RunOption RunOption, Parameters BaseDetail)

@@ -1,5 +1,9 @@
 public static class StudioFunction
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageFunction", "ManageFunction", ManageFunction, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Function.png");
+    }
     private static ActionResult ManageFunction(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))

@@ -1,20 +1,12 @@
-using SmartPlatform.Access;
 using SmartPlatform.Ultras;
-using SmartPlatform.BaseObjects;
 
-using SmartInterface.Studios;
-using SmartPlatform.Notices;
-using SmartFramework.Models.Tabels;
-using SmartPlatform.Programming.Studios;
-using SmartPlatform.Programming.Scripts;
-using SmartPlatform.Instances;
-using SmartFramework.Models.SqlResult;
-using SmartPlatform.Ultras.Items;
-using SmartPlatform.Sql.Databases;
-using SmartPlatform.Setting;
 
 public static class StudioInitialPage
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageInitial", "ManageInitial", _ManageInitial, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Initial.png");
+    }
     static BaseOnPage BasePage = null;
     static string BaseUrl = "/admin/studio/Initialpage/";
 

@@ -1,9 +1,11 @@
-using SmartFramework.Models.Tabels;
 using SmartPlatform.Ultras;
-using SmartPlatform.Ultras.Items;
 
 public static class StudioJavaScript
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageJavaScript", "ManageJavaScript", ManageJavascript, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Develop.png");
+    }
     #region BasePage
 
     static BaseOnPage BasePage = null;

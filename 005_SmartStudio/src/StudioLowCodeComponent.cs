@@ -1,20 +1,5 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
-using SmartFramework4v2.Data;
-using SmartFramework4v2.Data.ClientObject;
-using SmartFramework4v2.Data.SqlClient;
-using SmartFramework4v2.Data.Structure;
-using SmartFramework4v2.Services.Web.UIFramework;
-using SmartPlatform.DataObject.Elements;
-using SmartPlatform.DataObject.Functions;
-using SmartPlatform.DataObject.Items;
-using SmartPlatform.Functions.System;
-using SmartPlatform.Functions.Web.Action;
-using SmartPlatform.Services.Web.Action;
-using SmartPlatform.Services.Web.Action.Components;
-using SmartPlatform.Services.Web.Action.Components.System.ActionResults;
-using SmartPlatform.Services.Web.Action.Components.System.AttachedFiles;
-using SystemElement;
 using System.IO.Compression;
 using System;
 

@@ -15,6 +15,7 @@ internal static class StudioNoCodeObject
 			case "item":
 				return StudioNoCodeItem.Draw(User, RunOption, ProgramId, Params);
 			default:
+			{
 				// Both a missing ObjectId and one that is not an int fall through to the same
 				// NotFound warning as an object that cannot be opened.
 				if (Params.ContainsKey("ObjectId") && int.TryParse(Params["ObjectId"].ToString(), out var ObjectId))
@@ -31,6 +32,7 @@ internal static class StudioNoCodeObject
 
 				using ActionMessage ActionMessage2 = new ActionMessage(ResultType.NotFound);
 				return UltraPage.ShowWarning(User, RunOption, ActionMessage2);
+			}
 		}
 	}
 

@@ -4,6 +4,10 @@
 /// </summary>
 internal static class StudioObjectControl
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ObjectControl", "ObjectControl", ManageObjectControl, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Setting.png");
+    }
     private static string BaseUrl = "/admin/object/control/";
     /// <summary>
     /// Entry point for every request under BaseUrl. A recognised action type goes to its page.

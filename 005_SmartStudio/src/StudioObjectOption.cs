@@ -1,8 +1,6 @@
 using System;
 using Smart;
 
-using Studio.Admin;
-
 /// <summary>
 /// Entry points for an object's options. Every action here first needs the Save access right;
 /// delete also needs the Delete right.
@@ -83,7 +81,7 @@ public static class StudioObjectOption
         }
         else
         {
-            return UltraPage.ShowNote(User, RunOption, ResultType.InvalidUrl, Titles.Invalid, Messages.ChooseMenuItem, new Suggestions[] { Suggestions.ChooseMenu }, "", "");
+            return UltraPage.ShowNote(User, RunOption, ResultType.InvalidUrl, Titles.Invalid, Messages.ChooseMenuItem, new Enum[] { Suggestions.ChooseMenu }, "", "");
         }
     }
     /// <summary>

@@ -1,14 +1,4 @@
-using SmartPlatform.Database;
-using SmartPlatform.Record;
-using SmartPlatform.Actions;
-using SmartPlatform.GraphQL;
-using SmartPlatform.Generate;
-using SmartPlatform.DataServer;
-using SmartPlatform.WebService;
-using SmartPlatform.SqlStatement;
-using SmartPlatform.Comm;
 using System.Security.Cryptography.X509Certificates;
-using SmartFramework4v2.Frameware.WebPackage;
 
 /// <summary>
 /// Returns an OK result and draws nothing, whatever the user, options or parameters.

@@ -1,15 +1,14 @@
 using System.Linq;
 
-using SmartFramework4v2.Data.SmartSql.Framework;
-using SmartFramework4v2.Specialized.UltraMessage;
-using SmartFramework4v2.Data.SmartSql.Ultra;
-using SmartPlatform.UltraDev;
-using SmartPlatform.UltraDev.Data;
 using SmartSql.Framework;
 
 
 internal static class StudioPermission
 {
+    public static void Initial()
+    {
+        Application.Add("studio.StudioPermission", "StudioPermission", ManagePermission, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Permission.png");
+    }
     #region Internal
 
     public static ActionResult ManagePermission(AdvUser User, RunOption RunOption, Parameters BaseDetail)

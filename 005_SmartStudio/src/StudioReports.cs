@@ -2,12 +2,15 @@ using System.Data;
 using System.Text;
 using System.Data.Common;
 using Smart;
-using SmartObject;
 using Microsoft.Data.SqlClient;
 using System.ComponentModel.Design;
 
 internal static class StudioReports
 {
+  public static void Initial()
+  {
+    Application.Add("studio.StudioReports", "StudioReports", ManageObjectReport, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "analyze.png");
+  }
   static string BaseUrl = "/admin/studio/report/";
 
 

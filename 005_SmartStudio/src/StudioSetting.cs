@@ -1,5 +1,9 @@
 internal static class StudioSetting
 {
+    public static void Initial()
+    {
+        Application.Add("studio.StudioSetting", "StudioSetting", Show, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "setting.png");
+    }
     private static string BaseUrl = "/admin/studio/setting/";
     public static ActionResult Show(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {

@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
-using SmartFrameware;
 
 public static class StudioSettingPage
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageSettingPage", "ManageSettingPage", _SettingPage, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Setting.png");
+    }
     static string BaseUrl = Application.DefaultAdminUrl + "/studio/settingpage/";
 
     #region Action
@@ -37,7 +40,7 @@ public static class StudioSettingPage
                 default: return new ActionResult(User.Message(Messages.BadAccess));
             }
         }
-        return UltraPage.ShowNote(User, RunOption, ResultType.BadRequest, Titles.SettingPage, Messages.PageNotFount, Suggestions.ReloadAddres, "", "");
+        return UltraPage.ShowNote(User, RunOption, ResultType.BadRequest, Titles.SettingPage, Messages.PageNotFount, new Enum[] { Suggestions.ReloadAddres }, "", "");
     }
 
     /// <summary>

@@ -1,9 +1,12 @@
 using SmartPlatform;
-using SmartFrameware;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 internal static class StudioShortcut
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageShortcut", "ManageShortcut", ManageShortcut, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Setting.png");
+    }
     public static ActionResult ManageShortcut(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         int Int32Id;

@@ -2,6 +2,10 @@ using System;
 
 internal static class StudioDesign
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageDesign", "ManageDesign", ManageDesign, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "design.png");
+    }
     static string BaseUrl = "/admin/studio/design/";
 
     /// <summary>
@@ -21,7 +25,7 @@ internal static class StudioDesign
         switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
         {
             case "web": return DesignWebObject.BaseRoute(User, RunOption, StudioType, BaseDetail);
-            case "webservice": return DesignWebService.Draw(User, RunOption, BaseDetail);
+            case "webservice": return DesignWebService.ServiceStudio(User, RunOption, BaseDetail);
             case "app": return DesignAppObject.BaseRoute(User, RunOption, BaseDetail);
             case "frame": return DesignFrameObject.Draw(User, RunOption, BaseDetail);
             case "wizard": return DesignWizard.Show(User, RunOption, BaseDetail);

@@ -1,16 +1,6 @@
 using Google.Authenticator;
 using System;
 
-class Parameters
-{
-    public string? Name { get; set; }
-    public string? Description { get; set; }
-    public string? Type { get; set; }
-    public override String ToString()
-    {
-        return Name; // Only Property name;
-    }
-}
 public class TwoFactor
 {
     public bool Enable(AdvUser User, RunOption RunOption, out string SetupCode, out string BarcodeImageUrl)

@@ -64,7 +64,7 @@ public static class AccountApplication
             #region BrowseSearch
             PageLinks.Items = new AdvObjectItems();
 
-            AdvObjectItem Edit = PageLinks.Items.Add("Search", SmartFrameware.ComponentType.Button, HtmlButtonType.Ultra);
+            AdvObjectItem Edit = PageLinks.Items.Add("Search", ComponentType.Button, HtmlButtonType.Ultra);
             Edit.Action = User.CreateUrl(RunOption, "/admin/search/");
             Edit.Title = new AdvObjectPart(User.Title(Titles.Search));
             Edit.Image = User.CreateIcon(RunOption, "/object/search.png");
@@ -98,7 +98,7 @@ public static class AccountApplication
                 Board.Items = new AdvObjectItems();
                 foreach (BaseNotification Item in Application.Notifications)
                 {
-                    AdvObjectItem Card = Board.Items.Add("Card", SmartFrameware.ComponentType.Card, HtmlCardType.Custom);
+                    AdvObjectItem Card = Board.Items.Add("Card", ComponentType.Card, HtmlCardType.Custom);
                     Card.Items = new AdvObjectItems();
                     Card.Items.Add("Title", ComponentType.Division, HtmlDivisionType.NoContainer).Value = new ActionResult(Item.NotificationTitle);
                     Card.Items.Add("Text", ComponentType.Division, HtmlDivisionType.NoContainer).Value = new ActionResult(Item.NotificationText);
@@ -117,7 +117,7 @@ public static class AccountApplication
                     Board.Items = new AdvObjectItems();
                     foreach (BaseNotification Item in BusineMenu.Notifications)
                     {
-                        AdvObjectItem Card = Board.Items.Add("Card", SmartFrameware.ComponentType.Card, SmartFrameware.HtmlCardType.Custom);
+                        AdvObjectItem Card = Board.Items.Add("Card", ComponentType.Card, HtmlCardType.Custom);
                         Card.Items = new AdvObjectItems();
                         Card.Items.Add("Title", ComponentType.Division, HtmlDivisionType.NoContainer).Value = new ActionResult(Item.NotificationTitle);
                         Card.Items.Add("Text", ComponentType.Division, HtmlDivisionType.NoContainer).Value = new ActionResult(Item.NotificationText);
@@ -354,7 +354,7 @@ public static class AccountApplication
                 }
             }
         }
-        using (AdvObjectItem Buttons = new AdvObjectItem("Buttons", SmartFrameware.ComponentType.Buttons))
+        using (AdvObjectItem Buttons = new AdvObjectItem("Buttons", ComponentType.Buttons))
         {
             if (User.Language.IsRightToLeft)
             {
@@ -377,7 +377,7 @@ public static class AccountApplication
             // No buttons means no card: an empty success is returned.
             if (Buttons.Items.Count > 0)
             {
-                using (AdvObjectItem Card = new AdvObjectItem("Card", SmartFrameware.ComponentType.Card))
+                using (AdvObjectItem Card = new AdvObjectItem("Card", ComponentType.Card))
                 {
                     Card.Title = new AdvObjectPart(CategoryTitle);
                     Card.Value = ElementCompiler.Compile(User, RunOption, Buttons, RunOption.DrawOption, BaseDetail);

@@ -32,7 +32,7 @@ static class AccountAuthorazation
                         // attempted.
                         if (UserHandler.RegisterUser(User, RunOption, UserAtorazation, "", out ActionMessage MessageReg) <= 0)
                         {
-                            long Log_ID = Application.Savelog(User, RunOption, SmartFrameware.LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
+                            long Log_ID = Application.Savelog(User, RunOption, LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
                             return LorlaTor.LorlaTor.Platform.UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
                         }
                     }
@@ -45,19 +45,19 @@ static class AccountAuthorazation
                 }
                 else
                 {
-                    long Log_ID = Application.Savelog(User, RunOption, SmartFrameware.LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
+                    long Log_ID = Application.Savelog(User, RunOption, LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
                     return LorlaTor.LorlaTor.Platform.UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
                 }
             }
             else
             {
-                long Log_ID = Application.Savelog(User, RunOption, SmartFrameware.LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
+                long Log_ID = Application.Savelog(User, RunOption, LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
                 return LorlaTor.LorlaTor.Platform.UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
             }
         }
         else
         {
-            long Log_ID = Application.Savelog(User, RunOption, SmartFrameware.LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
+            long Log_ID = Application.Savelog(User, RunOption, LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
             return LorlaTor.LorlaTor.Platform.UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
         }
     }

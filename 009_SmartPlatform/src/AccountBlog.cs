@@ -14,15 +14,15 @@ static class AccountBlog
         // The release-note query and page build run against the platform SQL source.
         using (new SqlOption(SqlSource.Platform))
         {
-            using (AdvObjectItem Page = new AdvObjectItem("Page", SmartFrameware.ComponentType.Division, HtmlDivisionType.NoContainer))
+            using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.Division, HtmlDivisionType.NoContainer))
             {
                 Page.Items = new AdvObjectItems();
 
-                AdvObjectItem Section = Page.Items.Add("Section", SmartFrameware.ComponentType.Section);
+                AdvObjectItem Section = Page.Items.Add("Section", ComponentType.Section);
                 Section.Data = ProgramContentHandler.Select(User, RunOption, ProgramContentType.ReleaseNote);
 
                 Section.Items = new AdvObjectItems();
-                AdvObjectItem ItemSection = Section.Items.Add("List", SmartFrameware.ComponentType.ListView, SmartFrameware.HtmlListViewType.Image_Text);
+                AdvObjectItem ItemSection = Section.Items.Add("List", ComponentType.ListView, HtmlListViewType.Image_Text);
                 // Bracketed names are placeholders filled per row from the release-note data bound
                 // to the section.
                 ItemSection.Title = new AdvObjectPart("[ContentTitle]");
@@ -31,7 +31,7 @@ static class AccountBlog
 
 
 
-                using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", SmartFrameware.ComponentType.Toolbar))
+                using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
                 {
                     PageLinks.Items = new AdvObjectItems();
 
@@ -39,14 +39,14 @@ static class AccountBlog
                     // Close button that closes the hosting view.
                     if (RunOption.ActType == ActType.sys)
                     {
-                        AdvObjectItem Button3 = PageLinks.Items.Add("Back", SmartFrameware.ComponentType.Button, HtmlButtonType.Ultra);
+                        AdvObjectItem Button3 = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
                         Button3.Action = new ActionResult(UltraUrl.Combine(LorlaTor.LorlaTor.Platform.Application.DefaultUserUrl, "/profile/"));
                         Button3.Title = new AdvObjectPart(User.Title(Titles.Back));
                         Button3.Image = User.CreateIcon(RunOption, "/object/back.png");
                     }
                     else
                     {
-                        AdvObjectItem Button2 = PageLinks.Items.Add("Close", SmartFrameware.ComponentType.Button, HtmlButtonType.Ultra);
+                        AdvObjectItem Button2 = PageLinks.Items.Add("Close", ComponentType.Button, HtmlButtonType.Ultra);
                         Button2.Title = new AdvObjectPart(User.Title(Titles.Close));
                         Button2.Image = User.CreateIcon(RunOption, "/object/Close.png");
                         Button2.AddAttribute(ItemAttribute.Ultra_Role, Ultra_Role.close);

@@ -13,7 +13,7 @@ public static class AccountBusiness
     public static void Initial()
     {
         LorlaTor.LorlaTor.Platform.Application.Add("Platform.Business", "Business", AccountBusiness.Draw,
-            new SmartFrameware.ActionType[] { SmartFrameware.ActionType.Systemic, SmartFrameware.ActionType.Base, SmartFrameware.ActionType.Platform, SmartFrameware.ActionType.Hidden },
+            new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Platform, ActionType.Hidden },
             SecurityType.High, ThemesType.PlatformThemes, AccountBusiness.BaseUrl, "Business.png").ActTitle = new AdvObjectPart("language.Business");
     }
 
@@ -49,11 +49,11 @@ public static class AccountBusiness
                 }
                 else
                 {
-                    using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", SmartFrameware.ComponentType.Toolbar))
+                    using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
                     {
                         PageLinks.Items = new AdvObjectItems();
 
-                        AdvObjectItem Button3 = PageLinks.Items.Add("Back", SmartFrameware.ComponentType.Button, HtmlButtonType.Ultra);
+                        AdvObjectItem Button3 = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
                         Button3.Action = new ActionResult(UltraUrl.Combine(LorlaTor.LorlaTor.Platform.Application.DefaultUserUrl, "/business/"));
                         Button3.Title = new AdvObjectPart(User.Title(Titles.Back));
                         Button3.Image = User.CreateIcon(RunOption, "/object/back.png");
@@ -92,7 +92,7 @@ public static class AccountBusiness
             }
            
 
-            using (AdvObjectItem Page = new AdvObjectItem("Page", SmartFrameware.ComponentType.Division))
+            using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.Division))
             {
                 Page.Items = new AdvObjectItems();
                 Page.Class.Append("sp-r");
@@ -100,23 +100,23 @@ public static class AccountBusiness
                 {
                     Page.Class.Append("sp-rtl");
                 }
-                AdvObjectItem Division = Page.Items.Add("Cover", SmartFrameware.ComponentType.Division, HtmlDivisionType.NoContainer);
+                AdvObjectItem Division = Page.Items.Add("Cover", ComponentType.Division, HtmlDivisionType.NoContainer);
                 Division.Items = new AdvObjectItems();
                 Division.Class.Append("sp-c-12");
                 Division.Class.Append("sp-py-12");
                 Division.Style = new HtmlStyle("background:url('/themes/base/images/cover.png');");
 
-                AdvObjectItem Banner = Division.Items.Add("Banner", SmartFrameware.ComponentType.Banner, HtmlBannerType.NoContainer);
+                AdvObjectItem Banner = Division.Items.Add("Banner", ComponentType.Banner, HtmlBannerType.NoContainer);
                 Banner.Items = new AdvObjectItems();
                 Banner.AddAttribute(ItemAttribute.ColCount, "12");
 
                 #region Profile
-                AdvObjectItem Profile = Banner.Items.Add("Profile", SmartFrameware.SystemElementType.Profile, HtmlProfileType.WithInPicture);
+                AdvObjectItem Profile = Banner.Items.Add("Profile", SystemElementType.Profile, HtmlProfileType.WithInPicture);
                 Profile.AddAttribute(ItemAttribute.ColCount, "6");
                 #endregion
 
                 #region Clock
-                AdvObjectItem Clock = Banner.Items.Add("Clock", SmartFrameware.ComponentType.Clock);
+                AdvObjectItem Clock = Banner.Items.Add("Clock", ComponentType.Clock);
                 Clock.AddAttribute(ItemAttribute.ColCount, "6");
                 #endregion
 
@@ -125,13 +125,13 @@ public static class AccountBusiness
                 if (User.IsAdminGroup)
                 {
                     #region Header
-                    AdvObjectItem DivHeader = Page.Items.Add("Advance", SmartFrameware.ComponentType.Division, HtmlDivisionType.NoContainer);
+                    AdvObjectItem DivHeader = Page.Items.Add("Advance", ComponentType.Division, HtmlDivisionType.NoContainer);
                     DivHeader.Items = new AdvObjectItems();
                     DivHeader.Class.Append("sp-header");
-                    AdvObjectItem DivWrapper = DivHeader.Items.Add("Wrapper", SmartFrameware.ComponentType.Division, HtmlDivisionType.NoContainer);
+                    AdvObjectItem DivWrapper = DivHeader.Items.Add("Wrapper", ComponentType.Division, HtmlDivisionType.NoContainer);
                     DivWrapper.Items = new AdvObjectItems();
                     DivWrapper.Class.Append("sp-wrapper");
-                    AdvObjectItem DivR = DivWrapper.Items.Add("Division", SmartFrameware.ComponentType.Division, HtmlDivisionType.NoContainer);
+                    AdvObjectItem DivR = DivWrapper.Items.Add("Division", ComponentType.Division, HtmlDivisionType.NoContainer);
                     DivR.Items = new AdvObjectItems();
                     DivR.Class.Append("sp-r");
 
@@ -144,14 +144,14 @@ public static class AccountBusiness
                     DefaultPage.Action = User.CreateUrl(RunOption, "/admin/business/");
                     DefaultPage.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/setting.png"));
 
-                    AdvObjectItem DivSearch = DivR.Items.AddByDivision("Search", SmartFrameware.ComponentType.Division, "sp-c-6");
+                    AdvObjectItem DivSearch = DivR.Items.AddByDivision("Search", ComponentType.Division, "sp-c-6");
                     DivSearch.Items = new AdvObjectItems();
-                    AdvObjectItem MyForm = DivSearch.Items.Add("HeaderForm", SmartFrameware.ComponentType.Form);
+                    AdvObjectItem MyForm = DivSearch.Items.Add("HeaderForm", ComponentType.Form);
                     MyForm.Items = new AdvObjectItems();
                     MyForm.Action = new ActionResult(AccountBusiness.BaseUrl);
                     MyForm.Class.Append("sp-f-simple");
 
-                    AdvObjectItem MySearch = MyForm.Items.Add("Text", SmartFrameware.ComponentType.SearchBox);
+                    AdvObjectItem MySearch = MyForm.Items.Add("Text", ComponentType.SearchBox);
                     MySearch.Title = new AdvObjectPart(User.Title(Titles.Text));
                     MySearch.Action = new ActionResult("/");
                     #endregion
@@ -159,7 +159,7 @@ public static class AccountBusiness
                 #endregion
 
                 #region menu
-                AdvObjectItem Footer = Page.Items.Add("Footer", SmartFrameware.ComponentType.Banner);
+                AdvObjectItem Footer = Page.Items.Add("Footer", ComponentType.Banner);
                 Footer.Items = new AdvObjectItems();
                 Footer.AddAttribute(ItemAttribute.ColCount, "12");
                 Footer.AddAttribute(ItemAttribute.ClassContainer, "sp-px-12 sp-auto");
@@ -177,9 +177,9 @@ public static class AccountBusiness
                 // Choosing an item requests /business/{name}/, which switches to that business at
                 // the top of Draw.
                 Menu.Action = User.CreateUrl(RunOption, AccountBusiness.BaseUrl, "/[BusinessName]/");
-                Menu.AddAttribute(ItemAttribute.Type, SmartFrameware.HtmlDivisionType.NoContainer.ToString());
+                Menu.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer.ToString());
 
-                AdvObjectItem DivIcon = Menu.Items.AddByDivision("Icon", SmartFrameware.ComponentType.Icon, "sp-smart-menu-detail");
+                AdvObjectItem DivIcon = Menu.Items.AddByDivision("Icon", ComponentType.Icon, "sp-smart-menu-detail");
                 DivIcon.Image = new AdvObjectImage("[image(BusinessLogo)]");
                 DivIcon.Title = new AdvObjectPart("[BusinessTitle]");
                 DivIcon.Action = User.CreateUrl(RunOption, AccountBusiness.BaseUrl, "/[BusinessName]/");

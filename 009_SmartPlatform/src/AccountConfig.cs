@@ -4,7 +4,7 @@ static class AccountConfig
 {
     internal static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        using (AdvObjectItem Page = new AdvObjectItem("Page", SmartFrameware.ComponentType.Division))
+        using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.Division))
         {
             Page.Items = new AdvObjectItems();
             AdvObjectItem DivButtons = Page.Items.Add("DefaultPage", ComponentType.Button, HtmlButtonType.Ultra);

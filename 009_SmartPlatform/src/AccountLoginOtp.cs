@@ -19,8 +19,8 @@ internal static class AccountLoginOtp
     /// <param name="RunOption">The run option.</param>
     /// <param name="BaseDetail">The base detail.</param>
     /// <param name="RedirectUrl">The redirect URL.</param>
-    /// <returns>The AdvantageFramework.ActionResult.</returns>
-    public static ActionResult Draw(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, Parameters BaseDetail, string RedirectUrl, bool IsShowCaptcha, ActionMessage Message)
+    /// <returns>The ActionResult.</returns>
+    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, string RedirectUrl, bool IsShowCaptcha, ActionMessage Message)
     {
         // Chooses the step from the action segment after the base URL; "send" and "confirm" match
         // in any case, and anything else, including an empty segment, draws the empty phone form
@@ -53,7 +53,7 @@ internal static class AccountLoginOtp
     /// <param name="RedirectUrl">The redirect URL.</param>
     /// <param name="IsShowCaptcha">if set to <c>true</c> [is show captcha].</param>
     /// <param name="Message">The message.</param>
-    public static ActionResult Send(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, Parameters BaseDetail, string RedirectUrl, bool IsShowCaptcha, ActionMessage Message)
+    public static ActionResult Send(AdvUser User, RunOption RunOption, Parameters BaseDetail, string RedirectUrl, bool IsShowCaptcha, ActionMessage Message)
     {
         // With no posted fields there is nothing to check, so the phone form is drawn again with a
         // success message rather than an error.
@@ -143,7 +143,7 @@ internal static class AccountLoginOtp
     /// <param name="IsShowCaptcha">if set to <c>true</c> [is show captcha].</param>
     /// <param name="Message">The message.</param>
     /// <returns>ActionResult.</returns>
-    public static ActionResult Confirm(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, Parameters BaseDetail, string RedirectUrl, bool IsShowCaptcha, ActionMessage Message)
+    public static ActionResult Confirm(AdvUser User, RunOption RunOption, Parameters BaseDetail, string RedirectUrl, bool IsShowCaptcha, ActionMessage Message)
     {
         // Confirm answers with a bare result plus a notice rather than a full page, because it
         // fills the result area of the confirm form.
@@ -257,8 +257,8 @@ internal static class AccountLoginOtp
     /// <param name="RunOption">The run option.</param>
     /// <param name="BaseDetail">The base detail.</param>
     /// <param name="RedirectUrl">The redirect URL.</param>
-    /// <returns>The AdvantageFramework.ActionResult.</returns>
-    public static ActionResult LoginOtpPage(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, Parameters BaseDetail, string RedirectUrl, bool IsShowCaptcha, ActionMessage Message)
+    /// <returns>The ActionResult.</returns>
+    public static ActionResult LoginOtpPage(AdvUser User, RunOption RunOption, Parameters BaseDetail, string RedirectUrl, bool IsShowCaptcha, ActionMessage Message)
     {
         ActionResult ResultOut;
         string Title = User.Title(Titles.Login);
@@ -287,7 +287,7 @@ internal static class AccountLoginOtp
                 DivLogo.Class.Append("sp-c-12");
                 DivLogo.Class.Append("sp-center");
                 AdvObjectItem ImageLogo = DivLogo.Items.Add("App", ComponentType.Picture, HtmlPictureType.Image);
-                ImageLogo.Title = new AdvantageFramework.AdvObjectPart(User.Title(Titles.Application));
+                ImageLogo.Title = new AdvObjectPart(User.Title(Titles.Application));
                 ImageLogo.Image = User.CreateIcon(RunOption, "/images/verifySms.png");
                 ImageLogo.Class.Append("sp-logo");
 
@@ -327,7 +327,7 @@ internal static class AccountLoginOtp
 
                 // user
                 AdvObjectItem ItemUserName = ItemForm.Items.Add("UserPhone", ComponentType.TextBox);
-                ItemUserName.Title = new AdvantageFramework.AdvObjectPart(User.Title(Titles.PhoneNumber));
+                ItemUserName.Title = new AdvObjectPart(User.Title(Titles.PhoneNumber));
                 ItemUserName.ItemIsRequired = true;
                 ItemUserName.AddHint(ItemHint.IsRequired, User.Message(Messages.ErrorSetUser));
                 // The placeholder lists the user-name title, followed by email and mobile when the
@@ -355,7 +355,7 @@ internal static class AccountLoginOtp
                 if (IsShowCaptcha)
                 {
                     AdvObjectItem ItemCaptcha = ItemForm.Items.Add("Captcha", ComponentType.Captcha);
-                    ItemCaptcha.Title = new AdvantageFramework.AdvObjectPart(User.Title(Titles.Captcha));
+                    ItemCaptcha.Title = new AdvObjectPart(User.Title(Titles.Captcha));
                     ItemCaptcha.ItemIsRequired = true;
                     ItemCaptcha.AddAttribute(ItemAttribute.Type, Application.GetSetting(PlatformSettingBase.AppCaptchaPattern));
                     ItemCaptcha.ItemTabIndex = ItemTabIndex;
@@ -405,8 +405,8 @@ internal static class AccountLoginOtp
     /// <param name="Request">The request.</param>
     /// <param name="RedirectUrl">The redirect URL.</param>
     /// <param name="IsShowCaptcha">if set to <c>true</c> [is show captcha].</param>
-    /// <returns>The AdvantageFramework.ActionResult.</returns>
-    public static ActionResult LoginOtpConfirm(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, UserInfo SelectUser, UserRequest Request, string RedirectUrl, bool IsShowCaptcha)
+    /// <returns>The ActionResult.</returns>
+    public static ActionResult LoginOtpConfirm(AdvUser User, RunOption RunOption, UserInfo SelectUser, UserRequest Request, string RedirectUrl, bool IsShowCaptcha)
     {
         ActionResult ResultOut;
 
@@ -426,7 +426,7 @@ internal static class AccountLoginOtp
         }
         else
         {
-            using (AdvantageFramework.AdvObjectItem DefaultObject = new AdvantageFramework.AdvObjectItem("Page", AdvantageFramework.ComponentType.Division))
+            using (AdvObjectItem DefaultObject = new AdvObjectItem("Page", ComponentType.Division))
             {
                 DefaultObject.Items = new AdvObjectItems();
 
@@ -483,7 +483,7 @@ internal static class AccountLoginOtp
                 if (IsShowCaptcha)
                 {
                     AdvObjectItem ItemCaptcha = ItemForm.Items.Add("Captcha", ComponentType.Captcha);
-                    ItemCaptcha.Title = new AdvantageFramework.AdvObjectPart(User.Title(Titles.Captcha));
+                    ItemCaptcha.Title = new AdvObjectPart(User.Title(Titles.Captcha));
                     ItemCaptcha.ItemIsRequired = true;
                     ItemCaptcha.AddAttribute(ItemAttribute.Type, Application.GetSetting(PlatformSettingBase.AppCaptchaPattern));
                     ItemCaptcha.ItemTabIndex = ItemTabIndex;

@@ -123,7 +123,7 @@ public static class AccountSecure
         if (UserHandler.CheckCode(User, RunOption, BaseDetail.GetList(), BaseDetail["UserCode"].ToString()))
         {
             User.IsSecure = true;
-            if (RunOption.DebugMode != DebugModeType.No)
+            if (RunOption.DebugMode != DebugMode.None)
             {
                 return new ActionResult("OK" + Redirect(User, RunOption, BaseDetail));
             }

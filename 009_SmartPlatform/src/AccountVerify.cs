@@ -45,7 +45,7 @@ internal static class AccountVerify
     /// <param name="RunOption">The run option.</param>
     /// <param name="BaseDetail">The base detail.</param>
     /// <returns>ActionResult.</returns>
-    public static ActionResult Draw(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, Parameters BaseDetail)
+    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         // check
         if (!User.CheckUser())
@@ -144,7 +144,7 @@ internal static class AccountVerify
     /// <param name="BaseDetail"></param>
     /// <param name="SelectUser"></param>
     /// <returns></returns>
-    private static ActionResult Selection(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, Parameters BaseDetail, UserInfo SelectUser)
+    private static ActionResult Selection(AdvUser User, RunOption RunOption, Parameters BaseDetail, UserInfo SelectUser)
     {
         // check object
         if (Application.CheckObject(User, RunOption, PlatformObject.VerifySelection))
@@ -154,7 +154,7 @@ internal static class AccountVerify
         else
         {
             // start
-            using (AdvantageFramework.AdvObjectItem DefaultObject = new AdvantageFramework.AdvObjectItem("Page", AdvantageFramework.ComponentType.Division))
+            using (AdvObjectItem DefaultObject = new AdvObjectItem("Page", ComponentType.Division))
             {
                 // generate request hash
                 string security = Code.GetGuid(0, "");
@@ -168,64 +168,64 @@ internal static class AccountVerify
                 }
 
                 // division Auth
-                AdvObjectItem AuthDiv = DefaultObject.Items.Add("AuthDiv", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem AuthDiv = DefaultObject.Items.Add("AuthDiv", ComponentType.Division);
                 AuthDiv.Items = new AdvObjectItems();
                 AdvObjectItem AuthKey = AuthDiv.Items.Add("AuthKey", ComponentType.Label, HtmlLabelType.Span);
-                AuthKey.Title = new AdvantageFramework.AdvObjectPart(User.Title(Titles.Authenticator));
+                AuthKey.Title = new AdvObjectPart(User.Title(Titles.Authenticator));
                 AuthKey.Value = new ActionResult(User.Title(Titles.Authenticator));
                 AuthKey.Action = User.CreateUrl(RunOption, UltraUrl.Combine(BaseUrl, "/authkey/?security=" + security));
                 AuthKey.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page);
-                AdvObjectItem AuthNote = AuthDiv.Items.Add("AuthNote", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem AuthNote = AuthDiv.Items.Add("AuthNote", ComponentType.Division);
                 AuthNote.Value = new ActionResult(User.Message(Messages.AuthenticatorNote));
                 AuthNote.Class.Append("sp-p-note");
 
                 // division sms
-                AdvObjectItem SmsDiv = DefaultObject.Items.Add("SmsDiv", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem SmsDiv = DefaultObject.Items.Add("SmsDiv", ComponentType.Division);
                 SmsDiv.Items = new AdvObjectItems();
                 AdvObjectItem SmsKey = SmsDiv.Items.Add("SmsKey", ComponentType.Label, HtmlLabelType.Span);
-                SmsKey.Title = new AdvantageFramework.AdvObjectPart(User.Title(Titles.SmsVerification));
+                SmsKey.Title = new AdvObjectPart(User.Title(Titles.SmsVerification));
                 SmsKey.Value = new ActionResult(User.Title(Titles.SmsVerification));
                 SmsKey.Action = User.CreateUrl(RunOption, UltraUrl.Combine(BaseUrl, "/smskey/?security=" + security));
                 SmsKey.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page);
-                AdvObjectItem SmsNote = SmsDiv.Items.Add("SmsNote", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem SmsNote = SmsDiv.Items.Add("SmsNote", ComponentType.Division);
                 SmsNote.Value = new ActionResult(User.Message(Messages.SmsVerificationNote));
                 SmsNote.Class.Append("sp-p-note");
 
                 // division app
-                AdvObjectItem AppDiv = DefaultObject.Items.Add("AppDiv", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem AppDiv = DefaultObject.Items.Add("AppDiv", ComponentType.Division);
                 AppDiv.Items = new AdvObjectItems();
                 AdvObjectItem AppKey = AppDiv.Items.Add("AppKey", ComponentType.Label, HtmlLabelType.Span);
-                AppKey.Title = new AdvantageFramework.AdvObjectPart(User.Title(Titles.AppVerification));
+                AppKey.Title = new AdvObjectPart(User.Title(Titles.AppVerification));
                 AppKey.Value = new ActionResult(User.Title(Titles.AppVerification));
                 AppKey.Action = User.CreateUrl(RunOption, UltraUrl.Combine(BaseUrl, "/appkey/?security=" + security));
                 AppKey.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page);
-                AdvObjectItem AppNote = AppDiv.Items.Add("AppNote", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem AppNote = AppDiv.Items.Add("AppNote", ComponentType.Division);
                 AppNote.Value = new ActionResult(User.Message(Messages.AppVerificationNote));
                 AppNote.Class.Append("sp-p-note");
 
                 // division hardware
-                AdvObjectItem HardDiv = DefaultObject.Items.Add("HardDiv", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem HardDiv = DefaultObject.Items.Add("HardDiv", ComponentType.Division);
                 HardDiv.Items = new AdvObjectItems();
                 AdvObjectItem HardKey = HardDiv.Items.Add("HardKey", ComponentType.Label, HtmlLabelType.Span);
-                HardKey.Title = new AdvantageFramework.AdvObjectPart(User.Title(Titles.HardwareVerification));
+                HardKey.Title = new AdvObjectPart(User.Title(Titles.HardwareVerification));
                 HardKey.Value = new ActionResult(User.Title(Titles.HardwareVerification));
                 // The hardware and biometric entries are read-only and have no action, so they are
                 // listed but cannot be chosen.
                 HardKey.ItemIsReadOnly = true;
                 HardKey.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page);
-                AdvObjectItem HardNote = HardDiv.Items.Add("HardNote", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem HardNote = HardDiv.Items.Add("HardNote", ComponentType.Division);
                 HardNote.Value = new ActionResult(User.Message(Messages.HardwareVerificationNote));
                 HardNote.Class.Append("sp-p-note");
 
                 // division bio
-                AdvObjectItem BioDiv = DefaultObject.Items.Add("BioDiv", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem BioDiv = DefaultObject.Items.Add("BioDiv", ComponentType.Division);
                 BioDiv.Items = new AdvObjectItems();
                 AdvObjectItem BioKey = BioDiv.Items.Add("BioKey", ComponentType.Label, HtmlLabelType.Span);
-                BioKey.Title = new AdvantageFramework.AdvObjectPart(User.Title(Titles.BiometricVerification));
+                BioKey.Title = new AdvObjectPart(User.Title(Titles.BiometricVerification));
                 BioKey.Value = new ActionResult(User.Title(Titles.BiometricVerification));
                 BioKey.ItemIsReadOnly = true;
                 BioKey.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page);
-                AdvObjectItem BioNote = BioDiv.Items.Add("BioNote", AdvantageFramework.ComponentType.Division);
+                AdvObjectItem BioNote = BioDiv.Items.Add("BioNote", ComponentType.Division);
                 BioNote.Value = new ActionResult(User.Message(Messages.BiometricVerificationNote));
                 BioNote.Class.Append("sp-p-note");
 

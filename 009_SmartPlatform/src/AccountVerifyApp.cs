@@ -42,7 +42,7 @@ internal static class AccountVerifyApp
     /// <param name="RunOption">The run option.</param>
     /// <param name="BaseDetail">The base detail.</param>
     /// <returns>ActionResult.</returns>
-    public static ActionResult Draw(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, Parameters BaseDetail, UserInfo SelectUser)
+    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, UserInfo SelectUser)
     {
         string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
         // Unlike the verify page, "confirm" is matched here with case.
@@ -64,7 +64,7 @@ internal static class AccountVerifyApp
     /// <param name="BaseDetail"></param>
     /// <param name="SelectUser"></param>
     /// <returns></returns>
-    public static ActionResult Confirm(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, Parameters BaseDetail, UserInfo SelectUser)
+    public static ActionResult Confirm(AdvUser User, RunOption RunOption, Parameters BaseDetail, UserInfo SelectUser)
     {
         // A missing code field gets a not-enough-parameters message; an empty code still goes on
         // to CheckCode.
@@ -106,8 +106,8 @@ internal static class AccountVerifyApp
     /// <param name="RunOption">The run option.</param>
     /// <param name="BaseDetail">The base detail.</param>
     /// <param name="SelectUser">The select user.</param>
-    /// <returns>The AdvantageFramework.ActionResult.</returns>
-    public static ActionResult Show(AdvantageFramework.AdvUser User, AdvantageFramework.RunOption RunOption, Parameters BaseDetail, UserInfo SelectUser)
+    /// <returns>The ActionResult.</returns>
+    public static ActionResult Show(AdvUser User, RunOption RunOption, Parameters BaseDetail, UserInfo SelectUser)
     {
         // check object
         if (Application.CheckObject(User, RunOption, PlatformObject.VerifyApp))
@@ -117,7 +117,7 @@ internal static class AccountVerifyApp
         else
         {
             // start
-            using (AdvantageFramework.AdvObjectItem DefaultObject = new AdvantageFramework.AdvObjectItem("Page", AdvantageFramework.ComponentType.Division))
+            using (AdvObjectItem DefaultObject = new AdvObjectItem("Page", ComponentType.Division))
             {
                 DefaultObject.Items = new AdvObjectItems();
 

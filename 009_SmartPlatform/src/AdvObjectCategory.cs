@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// 報表項目(Advanced Object)

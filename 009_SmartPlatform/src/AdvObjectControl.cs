@@ -1221,10 +1221,10 @@ public static class AdvObjectControl
                 }
                 // Each kind of part is deleted before saving, so an import with an empty or
                 // missing list leaves the object with none of that kind.
-                ObjectItemControl.DeleteObjectItems(User, RunOption, Object.ObjectId);
+                ObjectItemHandler.DeleteObjectItems(User, RunOption, Object.ObjectId);
                 if (Object.Items != null && Object.Items.Count > 0)
                 {
-                    ObjectItemControl.SaveObjectItems(User, RunOption, Object.Items, Object.ObjectId, 0, Replace);
+                    ObjectItemHandler.SaveObjectItems(User, RunOption, Object.Items, Object.ObjectId, 0, Replace);
                 }
                 ObjectMenuControl.DeleteObjectMenus(User, RunOption, Object.ObjectId);
                 if (Object.Menus != null && Object.Menus.Count > 0)
@@ -1295,7 +1295,7 @@ public static class AdvObjectControl
                 {
                     return new SqlResult(-1, ResultType.Error, "Error Add Object");
                 }
-                ObjectItemControl.DeleteObjectItems(User, RunOption, DescObject.ObjectId);
+                ObjectItemHandler.DeleteObjectItems(User, RunOption, DescObject.ObjectId);
                 if (DescObject.Items != null && DescObject.Items.Count > 0)
                 {
                     // The comparison result is only tested for null. The items saved are always
@@ -1303,7 +1303,7 @@ public static class AdvObjectControl
                     var CompareItems = new ObjectCompareItems(BaseObject.Items, DescObject.Items);
                     if (CompareItems != null)
                     {
-                        ObjectItemControl.SaveObjectItems(User, RunOption, DescObject.Items, DescObject.ObjectId, 0, false);
+                        ObjectItemHandler.SaveObjectItems(User, RunOption, DescObject.Items, DescObject.ObjectId, 0, false);
                     }
                 }
                 ObjectMenuControl.DeleteObjectMenus(User, RunOption, DescObject.ObjectId);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// ObjectElement Class Advanced

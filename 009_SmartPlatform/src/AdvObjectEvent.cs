@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Base shape of an event. Members marked Equal take part in comparison, and UltraItems and Sync

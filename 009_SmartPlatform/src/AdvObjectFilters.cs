@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Collections;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 using static System.String;      //* need explicit using statement for C# compiler
 

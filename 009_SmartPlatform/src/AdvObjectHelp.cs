@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 
 using static System.String;     //* need explicit using statement for C# compiler
 

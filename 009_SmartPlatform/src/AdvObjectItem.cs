@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.Json.Serialization;
 
 using static System.String;     //* need explicit using statement for C# compiler
 

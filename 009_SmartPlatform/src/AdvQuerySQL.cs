@@ -159,6 +159,7 @@ public class AdvQuerySQL : AdvQueryBase
                     {
 
                         Command.CommandTimeout = SqlOption.TimeOut;
+                        SqlOption.SetParameters(Command);
                         AdvData Data = ExecuteReader(User, RunOption, SqlOption, null, Command);
                         Connection.Close();
                         if (Console != null)
@@ -362,6 +363,7 @@ public class AdvQuerySQL : AdvQueryBase
                         using (SqlCommand Command = new SqlCommand(SqlString, Connection))
                         {
                             Command.CommandTimeout = SqlOption.TimeOut;
+                            SqlOption.SetParameters(Command);
                             AdvData Data = ExecuteReader(User, RunOption, SqlOption, SqlPaging, Command);
 
                             Connection.Close();
@@ -924,6 +926,7 @@ public class AdvQuerySQL : AdvQueryBase
                     using (SqlCommand sqlCommand = new SqlCommand(SqlString, Connection))
                     {
                         sqlCommand.CommandTimeout = SqlOption.TimeOut;
+                        SqlOption.SetParameters(sqlCommand);
                         num = sqlCommand.ExecuteNonQuery();
                     }
                     Connection.Close();
@@ -995,6 +998,7 @@ public class AdvQuerySQL : AdvQueryBase
                         using (SqlCommand Command = new SqlCommand(Sql, Connection))
                         {
                             Command.CommandTimeout = SqlOption.TimeOut;
+                            SqlOption.SetParameters(Command);
                             Int32 Data = Command.ExecuteNonQuery();
                             if (Data == -1)
                             {
@@ -1064,6 +1068,7 @@ public class AdvQuerySQL : AdvQueryBase
                 using (SqlCommand sqlCommand = new SqlCommand(SqlString, Connection))
                 {
                     sqlCommand.CommandTimeout = SqlOption.TimeOut;
+                    SqlOption.SetParameters(sqlCommand);
                     num = sqlCommand.ExecuteNonQuery();
                 }
                 if (num == -1)

@@ -1,4 +1,5 @@
 using System.Xml.XPath;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// One permission rule: whether the user or group with UserId may use the rule named RuleCode.

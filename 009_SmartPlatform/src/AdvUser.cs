@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.Json.Serialization;
 
 ///<summary>
 ///AdvUser: get, set program user
@@ -1278,7 +1279,7 @@ public class AdvUser : UserInfo
             Path = Code.Trim(Path);
             // In develop mode, page paths are placed under "/admin/studio/{mode}/show/". File URLs
             // and paths that already carry the prefix are not prefixed again.
-            if ((RunOption.DevelopMode != AdminMode.None) && !(Code.IsFileUrl(Path))) //Admin
+            if ((RunOption.DevelopMode != DevelopMode.None) && !(Code.IsFileUrl(Path))) //Admin
             {
                 string Admin = String.Concat("/admin/studio/", RunOption.DevelopMode.ToString(), "/show/");
                 // A virtual host other than "/" is put before every result.

@@ -54,7 +54,7 @@ public class InitialSteps : Disposable
     // step has been added.
     Items.Add(InitialStep.Construct, new InitialResult(InitialStatus.None));
   }
-  public void Add(InitialStep[] steps)
+  public void Add(params InitialStep[] steps)
   {
     // Dictionary.Add throws on a duplicate key, so passing Construct or any step that is already
     // present throws.

@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Compared only on the [Equal] members; the id is excluded from JSON and must be matched from

@@ -18,9 +18,9 @@ public static class ApplicationInitial
     public static InitialSteps GetSteps(ApplicationMode Mode)
     {
         InitialSteps vInitialSteps = new InitialSteps();
-        // Setup, Upgrade and Verification get the same three steps. They skip the database-backed
+        // Install, Upgrade and Verification get the same three steps. They skip the database-backed
         // steps such as Application, Setting, Program and Business.
-        if (Mode == ApplicationMode.Setup)
+        if (Mode == ApplicationMode.Install)
         {
             vInitialSteps.Add(InitialStep.Language, InitialStep.Plugin, InitialStep.Platform);
         }
@@ -332,13 +332,13 @@ public static class ApplicationInitial
         }
     }
     /// <summary>
-    /// In Setup mode this step returns Success without touching Application.Programs.
+    /// In Install mode this step returns Success without touching Application.Programs.
     /// </summary>
     public static InitialResult InitialProgram(AdvUser User, RunOption RunOption)
     {
         try
         {
-            if (Application.ApplicationMode == ApplicationMode.Setup)
+            if (Application.ApplicationMode == ApplicationMode.Install)
             {
                 return new InitialResult(InitialStatus.Success);
             }
@@ -714,15 +714,25 @@ public static class ApplicationInitial
     {
         UltraWeb.Initial(User, RunOption);
         Country_Zone.Initial();
-        PlatformCalendar.Initial();
-        PlatformLanguage.Initial();
-        PlatformSEO.Initial();
+        ShowCalendar.Initial();
+        ShowLanguage.Initial();
+        SEO.Initial();
         PlatformTools.Initial();
-        PlatformThemes.Initial();
+        ThemesManage.Initial();
         PlatformUpdate.Initial();
         BaseWebService.Initial();
         PlatformWebApp.Initial();
         PlatformAccount.Initial();
+        ShortCodes.Initial();
+        UltraCodes.Initial();
+        UltraPlatform.Initial();
+        ShortFunction.Initial();
+        ListFunction.Initial();
+        GraphicFunction.Initial();
+        UltraFormula.Initial();
+        Colors.Initial();
+        Elements.Initial();
+        DataList.Initial();
         return new InitialResult(InitialStatus.Success);
     }
     /// <summary>
@@ -903,14 +913,14 @@ public static class ApplicationInitial
         }
     }
     /// <summary>
-    /// In Setup mode this step returns Success without touching Businesses. Otherwise, an empty
+    /// In Install mode this step returns Success without touching Businesses. Otherwise, an empty
     /// result is an Error, because at least one business is required.
     /// </summary>
     public static InitialResult InitialBusiness(AdvUser User, RunOption RunOption)
     {
         try
         {
-            if (Application.ApplicationMode == ApplicationMode.Setup)
+            if (Application.ApplicationMode == ApplicationMode.Install)
             {
                 return new InitialResult(InitialStatus.Success);
             }

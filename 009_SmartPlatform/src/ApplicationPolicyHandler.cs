@@ -75,7 +75,7 @@ public static class ApplicationPolicyHandler
                     Sql.Append("ApplicationPermissionId", Permission.ApplicationPermissionId, FieldType.Numeric, "=");
                     Sql.Append("Deleted", false, FieldType.Bool);
 
-                    SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, SqlOption, Sql.Create(), "ApplicationPolicyId");
+                    SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, Sql.SqlOption, Sql.Create(), "ApplicationPolicyId");
 
                     // An empty scalar result means no live pair exists yet, so a new row is
                     // inserted.

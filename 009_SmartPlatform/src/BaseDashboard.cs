@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Dashboard header; the ids are left out of JSON so imported boards get ids of the target system.

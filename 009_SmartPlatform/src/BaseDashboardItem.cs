@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Dashboard entry that may hold child entries through its enumerator; ids and parent link are

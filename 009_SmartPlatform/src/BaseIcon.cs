@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// One manifest icon; source, size and type become an entry in the manifest icons list.

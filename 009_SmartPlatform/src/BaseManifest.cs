@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Web-app manifest settings written out as manifest JSON by Create.

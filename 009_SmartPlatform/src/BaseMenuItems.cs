@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 
 /// <summary>
 /// Keeps its menu items in a disposable list; Count and enumeration read straight from Items.

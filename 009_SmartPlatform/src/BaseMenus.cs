@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Base for a program's menu collection; the item count is excluded from JSON and from loading.

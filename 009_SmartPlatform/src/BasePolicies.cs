@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Base for policy collections; the count is excluded from JSON and from loading.

@@ -1,3 +1,4 @@
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Start settings; every property marked Equal takes part in the AdvCompare built by Equals.

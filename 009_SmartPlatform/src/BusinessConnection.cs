@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Xml.Serialization;
 using System.Data.Common;
+using System.Text.Json.Serialization;
 
 public class BusinessConnection : Disposable
 {

@@ -1,3 +1,4 @@
+using System.Text.Json.Serialization;
 public class BusinessDefault : BaseDefault
 {
     #region Span Properties"

@@ -1,3 +1,4 @@
+using System.Text.Json.Serialization;
 public class BusinessIcon : BaseIcon
 {
     #region Span Properties"

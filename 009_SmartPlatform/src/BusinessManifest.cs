@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 
 public class BusinessManifest : BaseManifest
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using System.Xml.Serialization;
+using System.Text.Json.Serialization;
 
 public class BusinessObject : Disposable
 {

@@ -59,7 +59,7 @@ public static class BusinessProgramHandler
             SqlQuery.AddField("ProgramConnection", Application.GetEncryptConnection(ProgramConnection), FieldType.VarChar);
 
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
-                return Application.Query.RunSQL(User, RunOption, SqlOption, SqlQuery.CreateUpdate());
+                return Application.Query.RunSQL(User, RunOption, SqlQuery.SqlOption, SqlQuery.CreateUpdate());
         }
     }
 

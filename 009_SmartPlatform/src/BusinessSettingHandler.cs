@@ -15,7 +15,7 @@ public static class BusinessSettingHandler
                 AdvSql.Append("BusinessId", BusinessId, FieldType.Integer, "=");
                 AdvSql.Append("Deleted", false, FieldType.Boolean);
                 using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
-                    return Application.Query.ExecSQL(User, RunOption, SqlOption, AdvSql.Create());
+                    return Application.Query.ExecSQL(User, RunOption, AdvSql.SqlOption, AdvSql.Create());
             }
         }
         else

@@ -459,7 +459,7 @@ public static class Code
         return Enum.TryParse(Type, EnumValue, true, out Result);
     }
 
-    public static TEnum ToEnum<TEnum>(this string strEnumValue, TEnum defaultValue)
+    public static TEnum ToEnum<TEnum>(string strEnumValue, TEnum defaultValue)
     {
         // Lower-casing here has no effect on the result, because TryParse below already ignores
         // case; a null input throws at this line.
@@ -472,7 +472,7 @@ public static class Code
         return defaultValue;
     }
 
-    public static TEnum ToEnum<TEnum>(this int EnumValue, TEnum defaultValue)
+    public static TEnum ToEnum<TEnum>(int EnumValue, TEnum defaultValue)
     {
         // Enum.TryParse also accepts numbers that are not defined members, so an undefined integer
         // still casts and the default is not returned.

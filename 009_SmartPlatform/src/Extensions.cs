@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Holds the handlers registered for one file extension; the extension is stored as given in the

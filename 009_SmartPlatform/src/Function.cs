@@ -3,6 +3,7 @@ using System.Text;
 using System;
 using System.Collections;
 using System.Linq;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Describes one script function; it runs either through FunctionRun or, for loop-style functions,

@@ -1,8 +1,6 @@
 using System.Web;
 using TaldeVio.Core;
 using SmartPlatform;
-using PTN = SmartFrameware.Tools.Names;
-using static SmartFrameware.ObjectDelegate;
 
 /// <summary>
 /// Container for a bullet chart, drawn at a fixed size of 598 by 80 pixels.

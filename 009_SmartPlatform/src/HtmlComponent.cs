@@ -1,6 +1,5 @@
 using System;
 using SmartPlatform;
-using static SmartFrameware.ObjectDelegate;
 
 /// <summary>
 /// Widget defined by a stored element. It draws that element's child items inside one div and

@@ -15,14 +15,14 @@ public abstract class HtmlDateBase : ComponentElement {
 					if (Code.IsDateTime(Item.FieldType)) {
 						if (!string.IsNullOrEmpty(Option.Attribute("_CalendarType"))) {
 							DateTime ParseDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), Option.ToString(), out ActionMessage Message);
-							if (Message.ResultType == ActionResultType.Successful) {
+							if (Message.ResultType == ResultType.Successful) {
 								Value = AdvDate.ToString(User.Zone, User.CalendarType(RunOption), ParseDate, Item.FieldType == FieldType.DateTime);
 							} else {
 								Value = string.Empty;
 							}
 						} else {
 							DateTime ParseDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), Option.ToString(), out ActionMessage Message);
-							if (Message.ResultType == ActionResultType.Successful) {
+							if (Message.ResultType == ResultType.Successful) {
 								Value = AdvDate.ToString(User.Zone, CalendarType.Gregorian, ParseDate, Item.FieldType == FieldType.DateTime);
 							} else {
 								Value = Option.ToString();

@@ -1,3 +1,4 @@
+using System.IO;
 /// <summary>
 /// Emits a single resource tag chosen by file extension: stylesheet link, script tag, or image
 /// prefetch for anything else.

@@ -3,9 +3,7 @@ using System.Text;
 using System.Web;
 using TaldeVio.Core;
 using SmartPlatform;
-using PTN = SmartFrameware.Tools.Names;
 using static SmartPlatform.ObjectHelper;
-using static SmartFrameware.ObjectDelegate;
 
 /// <summary>
 /// Text input widget that offers suggestions. It draws in one of two layouts chosen by the item's

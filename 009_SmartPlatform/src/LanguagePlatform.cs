@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static Constants;
 
 /// <summary>
 /// Interface languages keyed and sorted by id. Lookups by code or name fall back to Default, but

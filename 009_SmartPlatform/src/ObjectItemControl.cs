@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Text.RegularExpressions;
 
-public class ObjectItemControl {
+public partial class ObjectItemHandler {
     public static int GetByCode(AdvUser User, RunOption RunOption, int ObjectId, int ParentId, string DetailCode, out ActionMessage Message) {
         if (User.Business(RunOption) != null && !string.IsNullOrEmpty(DetailCode))
         {
@@ -60,18 +60,18 @@ public class ObjectItemControl {
 	public static SqlResult SaveObjectItem(AdvUser User, RunOption RunOption, AdvObjectItem Item, string Prefix, string Table = "ObjectDetails", string FieldId = "ObjectDetailId", string FieldObject = "ObjectId")
 	{
         SqlResult SResult = new SqlResult();
-        if (string.IsNullOrEmpty(Item.Name)) {
+        if (string.IsNullOrEmpty(Item.ItemName)) {
             SResult.ResultType = ResultType.NotValid;
             SResult.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
             return SResult;
         }
-        if (!Code.CheckName(Item.Name))
+        if (!Code.CheckName(Item.ItemName))
         {
             SResult.ResultType = ResultType.Error;
             SResult.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
             return SResult;
         }
-        StringBuilder Sb = new StringBuilder("and(lower(DetailName)=" + Code.Quote(Item.Name.ToLower()) + ")");
+        StringBuilder Sb = new StringBuilder("and(lower(DetailName)=" + Code.Quote(Item.ItemName.ToLower()) + ")");
         if (Item.Id != 0) {
             Sb.Append("and(ObjectDetailId<>" + Item.Id.ToString() + ")");
         }
@@ -96,77 +96,77 @@ public class ObjectItemControl {
             if (Item.Id != 0)
             {
                 ActionMessage Message;
-                string Data = Item.ToJson(User, RunOption, Prefix, out Message);
-                AdvObjectControl.SaveObjectHistory(User, RunOption,Item.ObjectId, ObjectHistoryType.Item, Item.Id,Item.Name, Data);
+                string Data = ToJson(User, RunOption, Item, ObjectItemType.Object, Prefix, out Message);
+                AdvObjectControl.SaveObjectHistory(User, RunOption,Item.ObjectId, ObjectHistoryType.Item, Item.Id,Item.ItemName, Data);
             }
             
-			using (DetailList DetailInf = new DetailList())
+			using (JsonList DetailInf = new JsonObject())
 			{
                 if (string.IsNullOrEmpty(Item.ItemCode)) Item.ItemCode = Code.GetGuid(0,"");
 				DetailInf.Add("ObjectId", Item.ObjectId, FieldType.Integer);
 				DetailInf.Add("ParentId", Item.ParentId, FieldType.Integer);
 				DetailInf.Add(Prefix + "Code", Item.ItemCode, FieldType.nvarchar);
-				DetailInf.Add(Prefix + "Loading", (int)Item.Loading, FieldType.Integer);
-                DetailInf.Add(Prefix + "Location", (int)Item.Location, FieldType.Integer);
-                DetailInf.Add(Prefix + "Name", Item.Name.Trim(), FieldType.nvarchar);
+				DetailInf.Add(Prefix + "Loading", (int)Item.ItemLoading, FieldType.Integer);
+                DetailInf.Add(Prefix + "Location", (int)Item.ItemLocation, FieldType.Integer);
+                DetailInf.Add(Prefix + "Name", Item.ItemName.Trim(), FieldType.nvarchar);
                 DetailInf.Add(Prefix + "Type", Item.ElementId, FieldType.Integer);
 
 				if (Item.Title != null) DetailInf.Add(Prefix + "Title", Item.Title.Value, FieldType.nvarchar);
 				if (Item.Footer != null) DetailInf.Add(Prefix + "footer", Item.Footer.Value, FieldType.nvarchar);
 				DetailInf.Add("FieldName", Item.FieldName.Trim(), FieldType.nvarchar);
 				DetailInf.Add("FieldType", Item.FieldType.ToString(), FieldType.nvarchar);
-				DetailInf.Add(Prefix + "IsRequired", Item.IsRequired, FieldType.Boolean);
-				DetailInf.Add(Prefix + "Alignment", (int)Item.Alignment, FieldType.Integer);
-				DetailInf.Add(Prefix + "MinLength", Item.MinLength, FieldType.Integer);
-				DetailInf.Add(Prefix + "MaxLength", Item.MaxLength, FieldType.Integer);
-				DetailInf.Add(Prefix + "MinValue", Item.MinValue, FieldType.nvarchar);
-				DetailInf.Add(Prefix + "MaxValue", Item.MaxValue, FieldType.nvarchar);
-				DetailInf.Add(Prefix + "Width", Item.Width, FieldType.Decimal);
-				DetailInf.Add(Prefix + "Height", Item.Height, FieldType.Decimal);
-				DetailInf.Add(Prefix + "Confirm", (int)Item.Confirm, FieldType.Integer);
-                DetailInf.Add(Prefix + "Matter", Item.Matter, FieldType.Integer);
-                DetailInf.Add(Prefix + "Format", Item.Format, FieldType.nvarchar);
-				DetailInf.Add(Prefix + "Rule", Item.Rule, FieldType.Integer);
-				DetailInf.Add(Prefix + "Default", Item.Default, FieldType.nvarchar);
-				DetailInf.Add(Prefix + "IsHidden", Item.IsHidden, FieldType.Boolean);
-				DetailInf.Add(Prefix + "IsReadOnly", Item.IsReadOnly, FieldType.Boolean);
-				DetailInf.Add(Prefix + "IsCompiled", Item.IsCompiled, FieldType.Boolean);
+				DetailInf.Add(Prefix + "IsRequired", Item.ItemIsRequired, FieldType.Boolean);
+				DetailInf.Add(Prefix + "Alignment", (int)Item.ItemAlignment, FieldType.Integer);
+				DetailInf.Add(Prefix + "MinLength", Item.ItemMinLength, FieldType.Integer);
+				DetailInf.Add(Prefix + "MaxLength", Item.ItemMaxLength, FieldType.Integer);
+				DetailInf.Add(Prefix + "MinValue", Item.ItemMinValue, FieldType.nvarchar);
+				DetailInf.Add(Prefix + "MaxValue", Item.ItemMaxValue, FieldType.nvarchar);
+				DetailInf.Add(Prefix + "Width", Item.ItemWidth, FieldType.Decimal);
+				DetailInf.Add(Prefix + "Height", Item.ItemHeight, FieldType.Decimal);
+				DetailInf.Add(Prefix + "Confirm", (int)Item.ItemConfirm, FieldType.Integer);
+                DetailInf.Add(Prefix + "Matter", Item.ItemMatter, FieldType.Integer);
+                DetailInf.Add(Prefix + "Format", Item.ItemFormat, FieldType.nvarchar);
+				DetailInf.Add(Prefix + "Rule", Item.ItemRule, FieldType.Integer);
+				DetailInf.Add(Prefix + "Default", Item.ItemDefault, FieldType.nvarchar);
+				DetailInf.Add(Prefix + "IsHidden", Item.ItemIsHidden, FieldType.Boolean);
+				DetailInf.Add(Prefix + "IsReadOnly", Item.ItemIsReadOnly, FieldType.Boolean);
+				DetailInf.Add(Prefix + "IsCompiled", Item.ItemIsCompiled, FieldType.Boolean);
 
                 if (Item.Value != null) DetailInf.Add(Prefix + "Value", Item.Value.ToString(), FieldType.nvarchar);
                 if (Item.Action != null) DetailInf.Add(Prefix + "Action", Item.Action.ToString(), FieldType.nvarchar);
-                if (Item.Hint != null) DetailInf.Add(Prefix + "Hint", Item.Hint.SaveToJson('\"'), FieldType.nvarchar);
+                if (Item.Hint != null) DetailInf.Add(Prefix + "Hint", DictionaryCompiler.SaveToJson(Item.Hint, '\"'), FieldType.nvarchar);
                 else DetailInf.Add(Prefix + "Hint", "", FieldType.nvarchar);
 				if (Item.Note != null) DetailInf.Add(Prefix + "Note", Item.Note.Value, FieldType.nvarchar);
 
-				DetailInf.Add(Prefix + "Order", Item.Order, FieldType.Integer);
-				DetailInf.Add(Prefix + "TabIndex", Item.TabIndex, FieldType.Integer);
+				DetailInf.Add(Prefix + "Order", Item.ItemOrder, FieldType.Integer);
+				DetailInf.Add(Prefix + "TabIndex", Item.ItemTabIndex, FieldType.Integer);
 
 				if (Item.Attributes != null)
 				{
 					StringBuilder Sd = new StringBuilder();
-					foreach (string Key in Item.Attributes)
+					foreach (JsonItem Attribute in Item.Attributes)
 					{
-						Sd.Append(Key + ":=" + Item.Attributes[Key].ToString() + ";");
+						Sd.Append(Attribute.Name + ":=" + Attribute.ToString() + ";");
 					}
 					DetailInf.Add(Prefix + "Option", Sd.ToString(), FieldType.nvarchar);
 				}
 				else DetailInf.Add(Prefix + "Option", "", FieldType.nvarchar);
 
-                DetailInf.Add(Prefix + "Mode", (int)Item.InputMode, FieldType.Integer);
+                DetailInf.Add(Prefix + "Mode", (int)Item.ItemMode, FieldType.Integer);
 				if (Item.Ultra != null) DetailInf.Add(Prefix + "Ultra", Item.Ultra.ToString(), FieldType.nvarchar);
 				if (Item.CheckEvent(ObjectEvent.OnDraw)) DetailInf.Add(Prefix + "OnShow", Item.GetEvent(ObjectEvent.OnDraw).ToString(), FieldType.nvarchar);
                 if (Item.CheckEvent(ObjectEvent.OnChange)) DetailInf.Add(Prefix + "OnChange", Item.GetEvent(ObjectEvent.OnChange).ToString(), FieldType.nvarchar);
-				DetailInf.Add(Prefix + "PlaceHolder", Item.PlaceHolder, FieldType.nvarchar);
+				DetailInf.Add(Prefix + "PlaceHolder", Item.ItemPlaceHolder, FieldType.nvarchar);
 				if (Item.Class != null) DetailInf.Add(Prefix + "Class", Item.Class.ToString(), FieldType.nvarchar);
 				if (Item.Style != null) DetailInf.Add(Prefix + "Style", Item.Style.ToString(), FieldType.nvarchar);
-				DetailInf.Add(Prefix + "Validate", Item.Validate, FieldType.nvarchar);
-				DetailInf.Add(Prefix + "Show", Item.Show, FieldType.nvarchar);
-				DetailInf.Add(Prefix + "ReadOnly", Item.ReadOnly, FieldType.nvarchar);
-                DetailInf.Add(Prefix + "Visible", Item.Visible, FieldType.nvarchar);
-                DetailInf.Add(Prefix + "Exist", Item.Exist, FieldType.nvarchar);
+				DetailInf.Add(Prefix + "Validate", Item.ItemValidate, FieldType.nvarchar);
+				DetailInf.Add(Prefix + "Show", Item.ItemShow, FieldType.nvarchar);
+				DetailInf.Add(Prefix + "ReadOnly", Item.ItemReadOnly, FieldType.nvarchar);
+                DetailInf.Add(Prefix + "Visible", Item.ItemVisible, FieldType.nvarchar);
+                DetailInf.Add(Prefix + "Exist", Item.ItemExist, FieldType.nvarchar);
 
 				if (Item.Image != null) DetailInf.Add(Prefix + "Image", Item.Image.ToString(), FieldType.nvarchar);
-				if (Item.Properties != null) DetailInf.Add(Prefix + "Properties", Item.Properties.SaveToJson('\"'), FieldType.nvarchar);
+				if (Item.Properties != null) DetailInf.Add(Prefix + "Properties", DictionaryCompiler.SaveToJson(Item.Properties, '\"'), FieldType.nvarchar);
                 else DetailInf.Add(Prefix + "Properties", "", FieldType.nvarchar);
 				DetailInf.Add("Deleted", false, FieldType.Boolean);
                 if (Item.Id != 0)
@@ -182,14 +182,14 @@ public class ObjectItemControl {
                 if (Item.Title.Items != null) {
                     foreach (AdvObjectItem T in Item.Title.Items) {
                         T.ParentId = Item.Id;
-                        T.Location = DrawPosition.Header;
+                        T.ItemLocation = DrawPosition.Header;
                         SaveObjectItem(User, RunOption, T, Prefix, Table, FieldId, FieldObject);
                     }
                 }
                 if (Item.Footer.Items != null) {
                     foreach (AdvObjectItem T in Item.Footer.Items) {
                         T.ParentId = Item.Id;
-                        T.Location = DrawPosition.Footer;
+                        T.ItemLocation = DrawPosition.Footer;
                         SaveObjectItem(User, RunOption, T, Prefix, Table, FieldId, FieldObject);
                     }
                 }
@@ -209,7 +209,7 @@ public class ObjectItemControl {
                     SResult.ResultType = ResultType.ExistChild;
                     return SResult;
                 }
-                using (DetailList DetailInf = new DetailList()) {
+                using (JsonList DetailInf = new JsonObject()) {
                     DetailInf.Add("ObjectDetailId", BaseDetail["ObjectDetailId"].ToString(), FieldType.AutoInc);
                     SResult = User.Business(RunOption).Query().ProDelete(User,RunOption,Opt, "ObjectDetails", DetailInf, "ObjectDetailId");
                 }
@@ -239,7 +239,7 @@ public class ObjectItemControl {
         return true;
 	}
 
-	public static AdvData Load(AdvUser User,RunOption RunOption,int ObjectId,int ParentId,DrawPosition Position,DetailList BaseDetail)
+	public static AdvData Loads(AdvUser User,RunOption RunOption,int ObjectId,int ParentId,DrawPosition Position,JsonList BaseDetail)
 	{
 		int nPage = 1;
 		if (BaseDetail["Page"] != null)

@@ -62,7 +62,7 @@ public static class ObjectItemEventHandler
         }
 
         // Kiểm tra tên hợp lệ hay không
-        if (!SmartFramework4v2.Code.CheckName(ItemEvent.EventName))
+        if (!Code.CheckName(ItemEvent.EventName))
         {
             Result.ResultType = ResultType.ErrorName;
             Result.Note = User.Message(Messages.ErrorNameIsNotValid);
@@ -82,7 +82,7 @@ public static class ObjectItemEventHandler
         {
             // The name is compared lower-cased on both sides, so names differing only in letter
             // case count as duplicates within the same ObjectItemId.
-            StringBuilder Swhere = new StringBuilder("and(lower(EventName)=N" + SmartFramework4v2.Code.Quote(ItemEvent.EventName.ToLower(), "'") + ")");
+            StringBuilder Swhere = new StringBuilder("and(lower(EventName)=N" + Code.Quote(ItemEvent.EventName.ToLower(), "'") + ")");
 
             // When editing, the event's own row is excluded, otherwise re-saving an unchanged name
             // would always report it as existing.
@@ -139,7 +139,7 @@ public static class ObjectItemEventHandler
         {
             if (String.IsNullOrEmpty(ItemEvent.EventCode))
             {
-                ItemEvent.EventCode = SmartFramework4v2.Code.GetGuid(0, "");
+                ItemEvent.EventCode = Code.GetGuid(0, "");
             }
 
             DataList.Add("ObjectItemId", ItemEvent.ObjectItemId, FieldType.Int);

@@ -25,7 +25,7 @@ public static class UserPermissionControl
                     // Finds the live row for this user and permission pair. An empty result means
                     // none exists, so the save inserts; otherwise it updates that row. This keeps
                     // one live row per pair when saving through this method.
-                    SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, SqlOption, Sql.Create(), "UserPermissionId");
+                    SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, Sql.SqlOption, Sql.Create(), "UserPermissionId");
                     if (Result.Result.ToString() != "")
                     {
                         DataList.Add("UserPermissionId", Result.Result.ToString(), FieldType.AutoInc);

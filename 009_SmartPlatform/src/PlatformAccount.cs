@@ -6,8 +6,7 @@ using System.Runtime.InteropServices;
 //==============================================================
 //==============================================================
 //==============================================================
-using UltraUrl = SmartFrameware.Kernel.UrlHandler;
-using Leash = SmartFrameware.Kernel.BaseOption;
+using Leash = BaseOption;
 //==============================================================
 internal static class PlatformAccount {
     private const int ConfirmEmailLogTypeId = 8;

@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 /// <summary>
 /// Holds the platform details. Only properties marked Equal are compared, and Equals returns an
 /// AdvCompare rather than a bool.

@@ -32,7 +32,7 @@ static class PlatformUpdateDataBase
                 {
                     // An Empty result counts as success, so a script that touches no rows does not
                     // fault the task.
-                    return ret.Finish(TaskStatus.RanToCompletion, tResult.ResultType.Message(), "OK:Empty");
+                    return ret.Finish(TaskStatus.RanToCompletion, Code.Message(tResult.ResultType), "OK:Empty");
                 }
                 else
                 {

@@ -45,7 +45,7 @@ public class PlatformUpdateObject
                 else
                 {
                     Application.Savelog(User, RunOption, LogType.NotWork, ResultType.Parameter, Titles.Task, Messages.ErrorEmptyData, RunOption.SaveToJson(User));
-                    return ret.Finish(TaskStatus.Faulted, Messages.ErrorEmptyData, "Error:" + User.Message(tResult.ResultType.Message()) + ":" + tResult.Note);
+                    return ret.Finish(TaskStatus.Faulted, Messages.ErrorEmptyData, "Error:" + User.Message(Code.Message(tResult.ResultType)) + ":" + tResult.Note);
                 }
             }
         }

@@ -30,7 +30,7 @@ static class PlatformUpdatePlugin
                         if (Value != null) {
                             // The note has the form "OK:" followed by the hash, which lets callers
                             // compare installs of the same object.
-                            return ret.Finish(TaskStatus.RanToCompletion, Messages.SuccessSave, "OK:" + Value.SaveToJson().Md5());
+                            return ret.Finish(TaskStatus.RanToCompletion, Messages.SuccessSave, "OK:" + Code.Md5(Value.SaveToJson()));
                         }
                         else {
                             return ret.Finish(TaskStatus.Faulted, action.Message, action.Note.ToString());
@@ -41,7 +41,7 @@ static class PlatformUpdatePlugin
             else {
                 Application.Savelog(User, RunOption, LogType.NotWork, ResultType.Parameter, Titles.Task, Messages.ErrorEmptyData, RunOption.SaveToJson(User));
                 // Only the failure note carries the SQL result note, prefixed with "Error:".
-                return ret.Finish(TaskStatus.Faulted, tResult.ResultType.Message(), "Error:" + User.Message(tResult.ResultType.Message()) + ":" + tResult.Note);
+                return ret.Finish(TaskStatus.Faulted, Code.Message(tResult.ResultType), "Error:" + User.Message(Code.Message(tResult.ResultType)) + ":" + tResult.Note);
             }
         }
         else {

@@ -524,7 +524,7 @@ internal static class UltraObjectRegister
                 OK.Append(User.Message(Message.Message));
             }
 
-            if (RunOption.DebugMode != DebugModeType.None)
+            if (RunOption.DebugMode != DebugMode.None)
             {
                 Application.Savelog(User, RunOption, LogType.Ok, ResultType.Normal, Titles.CheckProfile, Messages.CheckProfile, "Result:" + OK?.ToString() + DetailCompiler.SaveToJson(Logs));
             }

@@ -35,7 +35,7 @@ public static class ProgramAccessHandler
         // which takes the final branch that clears Access.
         if (ActionItem.ActionId == -1)
         {
-            Datas.ActionMessage Result;
+            ActionMessage Result;
             ActionItem.GetActionId(User, RunOption, out Result);
             if (Result.ResultType != ResultType.Successfull)
             {
@@ -256,7 +256,7 @@ public static class ProgramAccessHandler
         // as ErrorNotFindAction carrying the text of the underlying result type.
         if (ActionItem.ActionId == -1)
         {
-            Datas.ActionMessage Result;
+            ActionMessage Result;
             ActionItem.GetActionId(User, RunOption, out Result);
             if (Result.ResultType != ResultType.Successfull)
             {
@@ -368,7 +368,7 @@ public static class ProgramAccessHandler
     {
         if (ActionItem.ActionId == -1)
         {
-            Datas.ActionMessage Result;
+            ActionMessage Result;
             ActionItem.GetActionId(User, RunOption, out Result);
             if (Result.ResultType != ResultType.Successfull)
             {
@@ -700,7 +700,7 @@ public static class ProgramAccessHandler
         return new ProgramAccess();
     }
 
-    public static Datas.ActionResult ShowMessage(AdvUser User, RunOption RunOption, ProgramAccess Access, ActionItem ActionItem)
+    public static ActionResult ShowMessage(AdvUser User, RunOption RunOption, ProgramAccess Access, ActionItem ActionItem)
     {
         using (Json Attrs = new Json())
         {
@@ -724,7 +724,7 @@ public static class ProgramAccessHandler
                 ResultType = ResultType.ErrorNotFindAccess;
             }
 
-            Datas.ActionResult Result = new Datas.ActionResult(User.Message(Message));
+            ActionResult Result = new ActionResult(User.Message(Message));
 
 
             Attrs.Add("ActionName", ActionItem.ActName);
@@ -839,7 +839,7 @@ public static class ProgramAccessHandler
                     Result4.LogNote = Attrs;
 
                     //Sugesstion
-                    Result4.Suggestions = new Enum[] { Datas.Suggestions.CheckAccess, Datas.Suggestions.PleaseControlData };
+                    Result4.Suggestions = new Enum[] { Suggestions.CheckAccess, Suggestions.PleaseControlData };
 
                     return UltraPageError.ShowPlatform(User, RunOption, Result4, HtmlErrorPageType.ErrorHtml);
                 }
@@ -863,7 +863,7 @@ public static class ProgramAccessHandler
                     Result4.LogNote = Attrs;
 
                     //Sugesstion
-                    Result4.Suggestions = new Enum[] { Datas.Suggestions.CheckAccess, Datas.Suggestions.PleaseControlData };
+                    Result4.Suggestions = new Enum[] { Suggestions.CheckAccess, Suggestions.PleaseControlData };
 
                     return UltraPage.ShowError(User, RunOption, Result4).ChangeType(ResultType.ErrorNotAccess);
                 }

@@ -1,5 +1,6 @@
 using System;
 using Smart;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// 實做ProgramContent類別

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Smart;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// ProgramDashboard

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Smart;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// ProgramDashboardItem(ProgramDashboardItem)實物件

@@ -6,6 +6,7 @@ using System.Net.Mail;
 using System.Security.Cryptography;
 using System.Text.Json;
 using System.Xml.Serialization;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Describes one installed program. The scalar fields come from a database row or JSON, and the

@@ -684,7 +684,7 @@ internal static class ProgramManageDefault
                         }
                         Sql.Append("Deleted", false, FieldType.Boolean);
 
-                        using (AdvData Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, Sql.Create()))
+                        using (AdvData Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create()))
                         {
                             if (Data != null && Data.Count > 0)
                             {

@@ -75,11 +75,11 @@ public static class ProgramParameterHandler
             }
         }
     }
-    public static Json SaveToJson(AdvUser user, RunOption runOption, ProgramParameter programParameter, out SmartFramework4v2.Data.ActionMessage message)
+    public static Json SaveToJson(AdvUser user, RunOption runOption, ProgramParameter programParameter, out ActionMessage message)
     {
         Json json = programParameter.ToJson();
         json.Type = DataType.Object;
-        message = new SmartFramework4v2.Data.ActionMessage(ResultType.Success, Messages.Success);
+        message = new ActionMessage(ResultType.Success, Messages.Success);
         return json;
     }
     /// <summary>

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TwoFactorAuthNet.Helper;
 
 /// <summary>
 /// Holds a program's permissions and finds them by name or by "#" plus numeric id; disposing it

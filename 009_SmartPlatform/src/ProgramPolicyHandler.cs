@@ -99,7 +99,7 @@ public static class ProgramPolicyHandler
                     Sql.Append("ProgramPermissionId", Permission.ProgramPermissionId, FieldType.Int, "=");
                     Sql.Append("Deleted", false, FieldType.Boolean);
 
-                    SqlResult Scaler = Application.Query.ExecSQLScaler(User, RunOption, Opt, Sql.Create(), "ProgramPolicyId");
+                    SqlResult Scaler = Application.Query.ExecSQLScaler(User, RunOption, Sql.SqlOption, Sql.Create(), "ProgramPolicyId");
                     // An empty scalar result means no live row exists for this role and permission
                     // pair, so a new row is inserted; otherwise that row is updated, which keeps
                     // one live row per pair.

@@ -44,11 +44,11 @@ public static class ProgramSettingHandler
             }
         }
     }
-    public static Json SaveToJson(AdvUser user, RunOption runOption, ProgramSetting programSetting, out SmartFramework4v2.Data.ActionMessage message)
+    public static Json SaveToJson(AdvUser user, RunOption runOption, ProgramSetting programSetting, out ActionMessage message)
     {
         Json json = programSetting.ToJson();
         json.Type = DataType.Object;
-        message = new SmartFramework4v2.Data.ActionMessage(ResultType.Success, Messages.Success);
+        message = new ActionMessage(ResultType.Success, Messages.Success);
         return json;
     }
     public static ProgramSetting GetByName(AdvUser User, RunOption RunOption, Int32 ProgramId, String SettingName)

@@ -161,7 +161,7 @@ public static class ProgramSettingPageHandler
             return Application.Query.ExecSQLScaler(User, RunOption, Sql.SqlOption, Sql.Create(), "ACount");
         }
     }
-    public static Json SaveToJson(AdvUser User, RunOption RunOption, ProgramSettingPage SettingPage, out SmartFramework4v2.Data.ActionMessage message)
+    public static Json SaveToJson(AdvUser User, RunOption RunOption, ProgramSettingPage SettingPage, out ActionMessage message)
     {
         Json Json = SettingPage.ToJson();
         JsonItem JsonItem = Json.Add("Items", "");
@@ -169,10 +169,10 @@ public static class ProgramSettingPageHandler
         JsonItem.Type = DataType.Array;
         // Items is always emitted as an array, so SettingPage.Items must not be null here.
         JsonItem.Items = SettingPage.Items.ToJson().ToArray();
-        message = new SmartFramework4v2.Data.ActionMessage(ResultType.Success, Messages.Success);
+        message = new ActionMessage(ResultType.Success, Messages.Success);
         return Json;
     }
-    internal static ProgramSettingPage LoadFromJson(AdvUser User, RunOption RunOption, JsonList Json, out SmartFramework4v2.Data.ActionMessage Message)
+    internal static ProgramSettingPage LoadFromJson(AdvUser User, RunOption RunOption, JsonList Json, out ActionMessage Message)
     {
         if (Json != null)
         {
@@ -182,7 +182,7 @@ public static class ProgramSettingPageHandler
             {
                 ProgramSettingPage.Items = new ProgramSettingPageItems(Json["Items"].Items);
             }
-            Message = new SmartFramework4v2.Data.ActionMessage(ResultType.Success, Messages.Success);
+            Message = new ActionMessage(ResultType.Success, Messages.Success);
             return ProgramSettingPage;
         }
         else

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// A collection of programs keyed by ProgramId. Entries are unique per id.
@@ -103,13 +104,13 @@ public class Programs : Disposable, ICompare<Programs>
         }
     }
 
-    private bool ProgramVisible(ProgramInfo Item, Control.ProgramVisible ProgramVisible)
+    private bool ProgramVisible(ProgramInfo Item, ProgramVisible ProgramVisible)
     {
         switch (ProgramVisible)
         {
-            case Control.ProgramVisible.All: return true;
-            case Control.ProgramVisible.Visible: return Item.ProgramVisible;
-            case Control.ProgramVisible.Hidden: return !Item.ProgramVisible;
+            case ProgramVisible.All: return true;
+            case ProgramVisible.Visible: return Item.ProgramVisible;
+            case ProgramVisible.Hidden: return !Item.ProgramVisible;
             default: return false;
         }
     }
@@ -136,7 +137,7 @@ public class Programs : Disposable, ICompare<Programs>
     /// Returns a new collection sharing the same ProgramInfo instances. Both filters must pass, and
     /// a null entry is skipped.
     /// </summary>
-    public Programs Select(ProgramChoice ProgramChoice, Control.ProgramVisible ProgramVisible) {
+    public Programs Select(ProgramChoice ProgramChoice, ProgramVisible ProgramVisible) {
         Programs result = new Programs();
         foreach (ProgramInfo Info in this.Items.Values) {
             if (Info != null && ProgramChoicer(Info, ProgramChoice) && this.ProgramVisible(Info, ProgramVisible)) result.Add(Info);

@@ -1,4 +1,3 @@
-using AdvFile = SmartFramework.Kernel.Files.File;
 using System;
 using System.Linq;
 

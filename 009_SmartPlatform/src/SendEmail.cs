@@ -3,7 +3,6 @@ using System.Text;
 using System.Web;
 using System.Data.SqlClient;
 
-using static PlatformFoundation.Standard.Properties.PropertyEnums;
 
 /// <summary>
 /// Admin action for outgoing e-mail, mounted at BaseUrl. A sub-path picks the operation, and each

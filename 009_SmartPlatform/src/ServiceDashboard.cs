@@ -99,11 +99,11 @@ internal static class ServiceDashboard
                     {
                         CurrentJson.Add("PageType", "ServicePage");
                         CurrentJson.Add("PageTitle", sData["BoardTitle"].ToString());
-                        if (RunOption.ActionItem.ActHelpType != ActionHelpTypes.None)
+                        if (RunOption.ActionItem.ActHelpType != HelpType.None)
                         {
                             CurrentJson.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption, false), "/help/"));
                         }
-                        if (RunOption.ActionItem.ActBoardingType != ActionBoardingTypes.None)
+                        if (RunOption.ActionItem.ActBoardingType != BoardingType.None)
                         {
                             CurrentJson.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption, false), "/boarding/"));
                         }

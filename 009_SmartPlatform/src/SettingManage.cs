@@ -4,6 +4,7 @@ using SmartPlatform.Logs;
 using System.Security.Principal;
 using System.Runtime.CompilerServices;
 using System.Data.SqlClient;
+using System.Collections.Generic;
 
 public static class SettingManage
 {

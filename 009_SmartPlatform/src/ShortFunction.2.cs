@@ -424,7 +424,7 @@ public static partial class ShortFunction
     }
 
     // Gets a Boolean value if the string starts with a specific substring
-    public static FunctionResult StartsWidth(AdvUser User, RunOption RunOption, JsonList Detail, AdvDataRow DataRow, JsonList BaseDetail)
+    public static FunctionResult StartsWith(AdvUser User, RunOption RunOption, JsonList Detail, AdvDataRow DataRow, JsonList BaseDetail)
     {
         string lReplacement = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 0, "");
         string lParttern = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 1, "");
@@ -433,7 +433,7 @@ public static partial class ShortFunction
     }
 
     // Gets a Boolean value if the string ends with a specific substring
-    public static FunctionResult EndsWidth(AdvUser User, RunOption RunOption, JsonList Detail, AdvDataRow DataRow, JsonList BaseDetail)
+    public static FunctionResult EndsWith(AdvUser User, RunOption RunOption, JsonList Detail, AdvDataRow DataRow, JsonList BaseDetail)
     {
         string lReplacement = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 0, "");
         string lParttern = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 1, "");

@@ -1,4 +1,6 @@
 using System.Text;
+using System.Collections.Generic;
+using System.IO;
 
 /// <summary>
 /// Turns theme templates into finished pages. BaseCss and BaseJavaScript are static and shared by

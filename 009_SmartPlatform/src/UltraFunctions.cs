@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 /// <summary>
 /// UltraFunction is a function of Ultra class
 /// </summary>

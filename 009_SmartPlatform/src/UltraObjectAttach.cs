@@ -13,7 +13,7 @@ internal static class UltraObjectAttach
 {
     public static ActionResult Show(AdvUser User, RunOption RunOption, UltraObject Object, Parameters BaseDetail, UltraObjectProfileType ProfileType)
     {
-        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCacheType.off)
+        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
         {
             CacheItem Current = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
             if (Current != null && !Current.IsNullOrEmpty())

@@ -20,7 +20,7 @@ public static class UltraObjectHandler
 
         if (UltraObject.IsUpdateVariable)
         {
-            SmartFrameware.Code.UpdateVariables(User, RunOption, RunOption.Object.Items, null, BaseDetail);
+            Code.UpdateVariables(User, RunOption, RunOption.Object.Items, null, BaseDetail);
         }
 
         if (UltraObject.IsOnLoad)
@@ -219,7 +219,7 @@ public static class UltraObjectHandler
     {
         // The action type is read under "<object url>/setting/" in lower case; "save" and "clear"
         // are handled here, and any other value, including empty, renders the settings form.
-        var TempActionType = SmartFrameware.Code.GetActionType(User, RunOption, BaseDetail, RunOption.Object.ObjectUrl.ToLower() + "/setting/");
+        var TempActionType = Code.GetActionType(User, RunOption, BaseDetail, RunOption.Object.ObjectUrl.ToLower() + "/setting/");
         switch (TempActionType)
         {
             case "save":
@@ -320,7 +320,7 @@ public static class UltraObjectHandler
                 .Append(JavaScript.CloseDialog("-1")).Append(JavaScript.Reload());
         }
 
-        return JavaScript.ShowNotice(User, LogType.Error, Titles.Error, SmartFrameware.Code.Message(TempSetting.ResultType));
+        return JavaScript.ShowNotice(User, LogType.Error, Titles.Error, Code.Message(TempSetting.ResultType));
     }
 
     /// <summary>
@@ -385,7 +385,7 @@ public static class UltraObjectHandler
 
             if (DrawOption.Container == null && RunOption.Object.Items != null)
             {
-                ActionName = SmartFrameware.Code.GetActionType(User, RunOption, BaseDetail, ObjectPath);
+                ActionName = Code.GetActionType(User, RunOption, BaseDetail, ObjectPath);
 
                 // The path segment "item" means the item name comes from the Name field instead of
                 // the URL.
@@ -404,12 +404,12 @@ public static class UltraObjectHandler
                     // item is compiled in full; a deeper path names an event on the item.
                     if (!string.Equals(RunOption.Page.Path(RunOption), ItemOption, StringComparison.OrdinalIgnoreCase))
                     {
-                        DrawOption.Event = SmartFrameware.Code.GetActionType(User, RunOption, BaseDetail, ItemOption);
+                        DrawOption.Event = Code.GetActionType(User, RunOption, BaseDetail, ItemOption);
                         // An "object" event goes one level deeper, to "<item>/object/<name>": a
                         // name there becomes the event to run on the item.
                         if (DrawOption.Event.Equals("object", StringComparison.OrdinalIgnoreCase))
                         {
-                            var ActionFile = SmartFrameware.Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(ItemOption, "/object/"));
+                            var ActionFile = Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(ItemOption, "/object/"));
                             if (string.IsNullOrEmpty(ActionFile))
                             {
                                 var ItemItems = DrawOption.Container.GetItems();
@@ -448,7 +448,7 @@ public static class UltraObjectHandler
 
             // The name or id that was looked up is added in brackets so the error shows which item
             // was missing.
-            return SmartFrameware.Code.ShowMessage(User, RunOption, User.Message(Messages.ErrorFindItem), "(" + ActionName + ")");
+            return Code.ShowMessage(User, RunOption, User.Message(Messages.ErrorFindItem), "(" + ActionName + ")");
         }
     }
 
@@ -470,7 +470,7 @@ public static class UltraObjectHandler
 
             if (DrawOption.Container == null && RunOption.Object.Options != null)
             {
-                ItemName = SmartFrameware.Code.GetActionType(User, RunOption, BaseDetail, ObjectPath);
+                ItemName = Code.GetActionType(User, RunOption, BaseDetail, ObjectPath);
 
                 if (ItemName.Equals("item", StringComparison.OrdinalIgnoreCase) && BaseDetail["Name"] != null)
                 {
@@ -479,7 +479,7 @@ public static class UltraObjectHandler
 
                 ActionOption = RunOption.Object.Options[ItemName];
 
-                ActionName = SmartFrameware.Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(ObjectPath, "/" + ItemName + "/"));
+                ActionName = Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(ObjectPath, "/" + ItemName + "/"));
             }
 
             // Only options built as items can be drawn; any other structure, or an unknown option
@@ -520,10 +520,10 @@ public static class UltraObjectHandler
                     return new ActionResult(ResultType.Success);
                 }
 
-                return SmartFrameware.Code.ShowMessage(User, RunOption, User.Message(Messages.ErrorFindItem), "(" + ItemName + ")");
+                return Code.ShowMessage(User, RunOption, User.Message(Messages.ErrorFindItem), "(" + ItemName + ")");
             }
 
-            return SmartFrameware.Code.ShowMessage(User, RunOption, User.Message(Messages.ErrorFindItem), "(" + ItemName + ")");
+            return Code.ShowMessage(User, RunOption, User.Message(Messages.ErrorFindItem), "(" + ItemName + ")");
         }
     }
 
@@ -582,7 +582,7 @@ public static class UltraObjectHandler
                 LodingUrl += UltraUrl.Create(BaseDetail, "&");
             }
 
-            var PageIndex = SmartFrameware.Code.GetPageIndex(BaseDetail);
+            var PageIndex = Code.GetPageIndex(BaseDetail);
 
             // Page is added only for an index above zero, so the first page keeps a clean URL; for
             // example index 3 adds "?Page=3", or "&Page=3" when a query is already present.

@@ -26,7 +26,7 @@ public class UltraObjectPage : UltraObject
     }
     public override ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCacheType.off)
+        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
         {
             CacheItem Current = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
             if (Current != null && !Current.IsNullOrEmpty())

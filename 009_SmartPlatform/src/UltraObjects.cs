@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using System.Data;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Objects are keyed by lowercased name in a case-insensitive dictionary, so enumeration and

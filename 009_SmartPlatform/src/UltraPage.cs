@@ -1007,7 +1007,7 @@ public static class UltraPage
             }
         }
     }
-    public static ActionResult ShowError(AdvUser User, RunOption RunOption, long ErrorId, Titles Title, Messages Message, Enum[] Suggestions)
+    public static ActionResult ShowError(AdvUser User, RunOption RunOption, long ErrorId, Titles Title, Messages Message, params Enum[] Suggestions)
     {
         using (ActionMessage Alert = new ActionMessage(ResultType.Error, Message))
         {
@@ -1018,7 +1018,7 @@ public static class UltraPage
             return ShowError(User, RunOption, Alert);
         }
     }
-    public static ActionResult ShowError(AdvUser User, RunOption RunOption, Enum Message, string Note, Enum[] Suggestions)
+    public static ActionResult ShowError(AdvUser User, RunOption RunOption, Enum Message, string Note, params Enum[] Suggestions)
     {
         using (ActionMessage Alert = new ActionMessage(ResultType.Error, Message))
         {

@@ -1,3 +1,4 @@
+using System.IO;
 public static class UltraPlatformBackup
 {
     public static FunctionResult Draw(AdvUser User, RunOption RunOption,

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.CompilerServices;
 using System.Security.Policy;
+using System.Text.Json.Serialization;
 
 public class UserAccess : BaseAccess
 {

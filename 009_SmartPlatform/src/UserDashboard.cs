@@ -1,3 +1,6 @@
+using System.Text.Json.Serialization;
+using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Represents a user's dashboard, containing items and layout information.

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 /// <summary>
 /// Represents an item in a user dashboard.
 /// </summary>

@@ -1,6 +1,7 @@
 using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 /// <summary>
 /// Represents a collection of user dashboard items.
 /// </summary>

@@ -72,7 +72,7 @@ public static class UserDefaultControl
             _Text.Append("UserId", GroupId, FieldType.Integer, "=");
             _Text.Append("Deleted", false, FieldType.Boolean);
 
-            UserDefaultId = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, _SqlOption, _Text.Create(), "UserDefaultId").Result.ToString();
+            UserDefaultId = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, _Text.SqlOption, _Text.Create(), "UserDefaultId").Result.ToString();
             return !string.IsNullOrEmpty(UserDefaultId);
         }
     }

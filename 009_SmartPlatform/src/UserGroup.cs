@@ -1,3 +1,4 @@
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// Represents a user group with properties and methods to manage group information, roles, and start group based on class.

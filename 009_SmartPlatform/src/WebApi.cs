@@ -30,7 +30,7 @@ internal static class WebApi
             case ("upgrade"):
                 return Upgrade(User, RunOption, BaseDetail);
             case ("logs"):
-                return WebApiLog.ShowLogs(User, RunOption, BaseDetail);
+                return ManageWebApiLog.ShowLogs(User, RunOption, BaseDetail);
             case ("import"):
                 return ShowImport(User, RunOption, BaseDetail);
             case ("run"):
@@ -627,7 +627,7 @@ internal static class WebApi
 
 
             Result.Append("<div id=\"divReRun\">");
-            Result.Append(WebApiLog.SearchLogs(User, RunOption, BaseDetail, new ActionResult("and(LogSelect=1)")));
+            Result.Append(ManageWebApiLog.SearchLogs(User, RunOption, BaseDetail, new ActionResult("and(LogSelect=1)")));
             Result.Append("</div>");
 
             using (var PageLinkItem = new AdvObjectItem("PageLinks", ComponentType.Toolbar))

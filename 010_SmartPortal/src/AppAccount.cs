@@ -12,6 +12,16 @@ static class AppAccount {
 	/// </summary>
 	private static string BaseUrl = UltraUrl.Combine(Application.DefaultWebAppUrl, "/user/");
 
+	/// <summary>
+	/// Registers the /user/ app as systemic, base and hidden, with AppUser as its entry point.
+	/// </summary>
+	public static void Initial() {
+		// Login Web and App
+		ActionItem Platform_User = Application.AddApp("platform.AppUser", "AppUser", AppUser,
+				new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Hidden },
+				Application.DefaultWebAppUrl + "/user/");
+	}
+
 	public static ActionResult AppUser(AdvUser User, RunOption RunOption, Parameters BaseDetail) {
 		// These actions are served without a login check. Only the second switch below requires a
 		// signed-in user.

@@ -130,7 +130,7 @@ internal static class AppBusiness
                     {
                         RunOption.Page.Header.SetTitle(User.Title(Titles.Application));
                         RunOption.Page.Header.Url = BaseUrl;
-                        using (Ultra Object = new Ultra(Result.ToString()))
+                        using (SmartPlatform.Ultra Object = new SmartPlatform.Ultra(Result.ToString()))
                         {
                             return Object.Compile(User, RunOption, Rows, null, BaseDetail.GetList());
                         }

@@ -145,7 +145,7 @@ internal static class AppProgram
                     {
                         RunOption.Page.Header.SetTitle(User.Title(Titles.Program));
                         RunOption.Page.Header.Url = Application.DefaultWebAppUrl + "/user/Program/";
-                        using (Ultra Object = new Ultra(Result.ToString()))
+                        using (SmartPlatform.Ultra Object = new SmartPlatform.Ultra(Result.ToString()))
                         {
                             return Object.Compile(User, RunOption, Rows, null, BaseDetail.GetList());
                         }

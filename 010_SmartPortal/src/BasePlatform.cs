@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
-using SmartPlatform.Logs;
 
 /// <summary>
 /// Builds the admin pages for importing JSON text: a form with the text, Save and Preview buttons,

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using SmartPlatform.Elements;
-using SmartPlatform.Logs;
 
 /// <summary>
 /// Portal-side versions of the management pages. They share the same form layout and the

@@ -1,7 +1,6 @@
 using System;
 using SmartPlatform;
 using SmartPortal.Business;
-using static SmartPlatform.Business.Engine;
 
 /// <summary>
 /// Admin screens for designing one business dashboard. Every request routes through Draw, which
@@ -16,7 +15,7 @@ internal static class BusinessDashboardDesign
     /// Entry point. It needs a numeric BusinessBoardId in BaseDetail. A missing id and a
     /// non-numeric id each return a different not-found note.
     /// </summary>
-    public static ActionResult Draw(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail)
+    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
 
         if (BaseDetail["BusinessBoardId"] == null)
@@ -84,7 +83,7 @@ internal static class BusinessDashboardDesign
     /// Requires Insert access. It then decides between a layout insert and an action insert from
     /// ItemEvent and the dropped value.
     /// </summary>
-    public static ActionResult Insert(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
+    public static ActionResult Insert(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         if (RunOption.CheckAccess(User, AccessRole.Insert) == false)
         {
@@ -142,7 +141,7 @@ internal static class BusinessDashboardDesign
     /// Saves a layout under the board, using the same ItemValue-then-Drag choice as Insert. Here
     /// the fields are tested only for null, not for emptiness.
     /// </summary>
-    public static ActionResult InsertLayoutItem(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
+    public static ActionResult InsertLayoutItem(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         string LayoutName = "";
         if (BaseDetail["ItemValue"] != null)
@@ -172,7 +171,7 @@ internal static class BusinessDashboardDesign
     /// <summary>
     /// Builds an item from the posted fields and saves it as an action item.
     /// </summary>
-    public static ActionResult InsertActionItem(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
+    public static ActionResult InsertActionItem(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         using (BusinessDashboardItem Item = new BusinessDashboardItem(BaseDetail.GetList()))
         {
@@ -235,7 +234,7 @@ internal static class BusinessDashboardDesign
     /// Saves an edited item from the detail form, then rebuilds the board so the preview shows the
     /// change.
     /// </summary>
-    public static ActionResult Save(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
+    public static ActionResult Save(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         using (BusinessDashboardItem Item = new BusinessDashboardItem(BaseDetail.GetList()))
         {
@@ -264,7 +263,7 @@ internal static class BusinessDashboardDesign
     /// <summary>
     /// Moves an item by changing its stored order by one step.
     /// </summary>
-    public static ActionResult OrderItem(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
+    public static ActionResult OrderItem(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         var BusinessBoardItemId = BaseDetail["BusinessBoardItemId"].ToString();
         var OrderResult = BusinessDashboardItemHandler.GetItemOrder(User, RunOption, BusinessBoardItemId);
@@ -308,7 +307,7 @@ internal static class BusinessDashboardDesign
     /// Deleting takes two requests. The first shows a confirmation form, and the repost with
     /// Confirm removes the item.
     /// </summary>
-    public static ActionResult DeleteItem(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
+    public static ActionResult DeleteItem(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         // The denial is logged before the error page is returned.
         if (RunOption.CheckAccess(User, AccessRole.Delete) == false)
@@ -390,22 +389,22 @@ internal static class BusinessDashboardDesign
                 FormId.Items = new AdvObjectItems();
                 FormId.Action = User.CreateUrl(RunOption, BaseUrl);
                 var Confirm = FormId.Items.Add("Confirm", ComponentType.Hidden);
-                Confirm.Value = new Engine.ActionResult("true");
+                Confirm.Value = new ActionResult("true");
                 var BusinessBoardItemIdref = FormId.Items.Add("BusinessBoardItemId", ComponentType.Hidden);
-                BusinessBoardItemIdref.Value = new Engine.ActionResult(BusinessBoardItemId.ToString());
+                BusinessBoardItemIdref.Value = new ActionResult(BusinessBoardItemId.ToString());
                 var ProgramId = FormId.Items.Add("ProgramId", ComponentType.Hidden);
-                ProgramId.Value = new Engine.ActionResult(Board.ProgramId.ToString());
+                ProgramId.Value = new ActionResult(Board.ProgramId.ToString());
                 var BusinessBoardId = FormId.Items.Add("BusinessBoardId", ComponentType.Hidden);
-                BusinessBoardId.Value = new Engine.ActionResult(Board.BusinessBoardId.ToString());
+                BusinessBoardId.Value = new ActionResult(Board.BusinessBoardId.ToString());
                 var Delete = FormId.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Submit);
                 Delete.Title = new AdvObjectPart(User.Title(Titles.Delete));
-                Delete.Action = new Engine.ActionResult("/delete/");
+                Delete.Action = new ActionResult("/delete/");
                 // The reply to the delete post is loaded into the Message element of this same
                 // form.
                 Delete.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Self);
                 Delete.AddAttribute(ItemAttribute.LoadingTag, "Message");
                 var Message = Page.Items.Add("Message", ComponentType.HtmlMessage);
-                return Engine.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
+                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
             }
         }
     }
@@ -415,7 +414,7 @@ internal static class BusinessDashboardDesign
     /// Builds the designer page. The left side has draggable action and layout lists, and the right
     /// side has the board preview and the item list tabs.
     /// </summary>
-    public static ActionResult ShowWizard(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, ObjectPlatform MenuPlatform, BusinessDashboard Board)
+    public static ActionResult ShowWizard(AdvUser User, RunOption RunOption, Parameters BaseDetail, ObjectPlatform MenuPlatform, BusinessDashboard Board)
     {
         using (AdvObjectItem Page = new AdvObjectItem("Page", SystemElementType.PageLayout))
         {
@@ -535,7 +534,7 @@ internal static class BusinessDashboardDesign
     /// Edit form for one item, loaded by BusinessBoardItemId. A missing or non-numeric id returns a
     /// notice.
     /// </summary>
-    public static ActionResult ShowWizardDetail(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
+    public static ActionResult ShowWizardDetail(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         if (BaseDetail["BusinessBoardItemId"] == null || int.TryParse(BaseDetail["BusinessBoardItemId"].ToString(), out var ItemId) == false)
         {
@@ -554,34 +553,34 @@ internal static class BusinessDashboardDesign
                     var BusinessBoardItemId = Page.Items.Add("BusinessBoardItemId", ComponentType.Hidden);
                     if (Row["BusinessBoardItemId"] != null)
                     {
-                        BusinessBoardItemId.Value = new Engine.ActionResult(Row["BusinessBoardItemId"].ToString());
+                        BusinessBoardItemId.Value = new ActionResult(Row["BusinessBoardItemId"].ToString());
                     }
                     var ProgramId = Page.Items.Add("ProgramId", ComponentType.Hidden);
                     if (Row["ProgramId"] != null)
                     {
                         // The program and board ids are taken from Board, not from the row. The
                         // row only decides whether the field is set.
-                        ProgramId.Value = new Engine.ActionResult(Board.ProgramId.ToString());
+                        ProgramId.Value = new ActionResult(Board.ProgramId.ToString());
                     }
                     var BoardId = Page.Items.Add("BusinessBoardId", ComponentType.Hidden);
                     if (Row["BusinessBoardId"] != null)
                     {
-                        BoardId.Value = new Engine.ActionResult(Board.BusinessBoardId.ToString());
+                        BoardId.Value = new ActionResult(Board.BusinessBoardId.ToString());
                     }
                     var ParentId = Page.Items.Add("ParentId", ComponentType.Hidden);
                     if (Row["ParentId"] != null)
                     {
-                        ParentId.Value = new Engine.ActionResult(Row["ParentId"].ToString());
+                        ParentId.Value = new ActionResult(Row["ParentId"].ToString());
                     }
                     var ItemType = Page.Items.Add("ItemType", ComponentType.Hidden);
                     if (Row["ItemType"] != null)
                     {
-                        ItemType.Value = new Engine.ActionResult(Row["ItemType"].ToString());
+                        ItemType.Value = new ActionResult(Row["ItemType"].ToString());
                     }
                     var ItemEvent = Page.Items.Add("ItemEvent", ComponentType.Select);
                     if (Row["ItemEvent"] != null)
                     {
-                        ItemEvent.Value = new Engine.ActionResult(Row["ItemEvent"].ToString());
+                        ItemEvent.Value = new ActionResult(Row["ItemEvent"].ToString());
                     }
                     ItemEvent.Title = new AdvObjectPart(User.Title(Titles.Event));
                     using (var Resource = new JsonArray())
@@ -591,7 +590,7 @@ internal static class BusinessDashboardDesign
                         Resource.Add("3", "Text");
                         Resource.Add("4", "Image");
 
-                        ItemEvent.Data = Engine.UltraData.Create(User, RunOption, Resource);
+                        ItemEvent.Data = UltraData.Create(User, RunOption, Resource);
                     }
                     ItemEvent.AddAttribute(ItemAttribute.ColumnSize, "6");
 
@@ -608,7 +607,7 @@ internal static class BusinessDashboardDesign
                     var ItemName = Page.Items.Add("ItemName", ComponentType.TextBox);
                     if (Row["ItemName"] != null)
                     {
-                        ItemName.Value = new Engine.ActionResult(Row["ItemName"].ToString());
+                        ItemName.Value = new ActionResult(Row["ItemName"].ToString());
                     }
                     ItemName.Title = new AdvObjectPart(User.Title(Titles.Name));
                     ItemName.AddAttribute(ItemAttribute.ColumnSize, "6");
@@ -616,7 +615,7 @@ internal static class BusinessDashboardDesign
                     var ItemTitle = Page.Items.Add("ItemTitle", ComponentType.TextBox);
                     if (Row["ItemTitle"] != null)
                     {
-                        ItemTitle.Value = new Engine.ActionResult(Row["ItemTitle"].ToString());
+                        ItemTitle.Value = new ActionResult(Row["ItemTitle"].ToString());
                     }
                     ItemTitle.Title = new AdvObjectPart(User.Title(Titles.Title));
                     ItemTitle.AddAttribute(ItemAttribute.ColumnSize, "6");
@@ -624,7 +623,7 @@ internal static class BusinessDashboardDesign
                     var ItemFooter = Page.Items.Add("ItemFooter", ComponentType.TextBox);
                     if (Row["ItemFooter"] != null)
                     {
-                        ItemFooter.Value = new Engine.ActionResult(Row["ItemFooter"].ToString());
+                        ItemFooter.Value = new ActionResult(Row["ItemFooter"].ToString());
                     }
                     ItemFooter.Title = new AdvObjectPart(User.Title(Titles.Footer));
                     ItemFooter.AddAttribute(ItemAttribute.ColumnSize, "6");
@@ -636,7 +635,7 @@ internal static class BusinessDashboardDesign
                         var ItemValue = Page.Items.Add("ItemValue", ComponentType.Select);
                         if (Row["ItemValue"] != null)
                         {
-                            ItemValue.Value = new Engine.ActionResult(Row["ItemValue"].ToString());
+                            ItemValue.Value = new ActionResult(Row["ItemValue"].ToString());
                         }
                         ItemValue.Title = new AdvObjectPart(User.Title(Titles.Value));
                         ItemValue.AddAttribute(ItemAttribute.ColumnSize, "12");
@@ -644,7 +643,7 @@ internal static class BusinessDashboardDesign
                         {
                             Resource.Add("_twoequal", "_twoequal");
 
-                            ItemValue.Data = Engine.UltraData.Create(User, RunOption, Resource);
+                            ItemValue.Data = UltraData.Create(User, RunOption, Resource);
                         }
                     }
                     else
@@ -652,7 +651,7 @@ internal static class BusinessDashboardDesign
                         var ItemValue = Page.Items.Add("ItemValue", ComponentType.TextBox);
                         if (Row["ItemValue"] != null)
                         {
-                            ItemValue.Value = new Engine.ActionResult(Row["ItemValue"].ToString());
+                            ItemValue.Value = new ActionResult(Row["ItemValue"].ToString());
                         }
                         ItemValue.Title = new AdvObjectPart(User.Title(Titles.Value));
                         // The value is left uncompiled, so placeholders such as "[Action.Sales]"
@@ -670,18 +669,18 @@ internal static class BusinessDashboardDesign
                         Resource.Add("2", "Continuous");
                         Resource.Add("3", "Manual");
 
-                        ItemLoading.Data = Engine.UltraData.Create(User, RunOption, Resource);
+                        ItemLoading.Data = UltraData.Create(User, RunOption, Resource);
                     }
                     if (Row["ItemLoading"] != null)
                     {
-                        ItemLoading.Value = new Engine.ActionResult(Row["ItemLoading"].ToString());
+                        ItemLoading.Value = new ActionResult(Row["ItemLoading"].ToString());
                     }
                     ItemLoading.AddAttribute(ItemAttribute.ColumnSize, "6");
 
                     var ItemImage = Page.Items.Add("ItemImage", ComponentType.Image);
                     if (Row["ItemImage"] != null)
                     {
-                        ItemImage.Value = new Engine.ActionResult(Row["ItemImage"].ToString());
+                        ItemImage.Value = new ActionResult(Row["ItemImage"].ToString());
                     }
                     ItemImage.Title = new AdvObjectPart(User.Title(Titles.Image));
                     ItemImage.AddAttribute(ItemAttribute.Web, true.ToString());
@@ -690,7 +689,7 @@ internal static class BusinessDashboardDesign
                     var ItemOrder = Page.Items.Add("ItemOrder", ComponentType.TextBox);
                     if (Row["ItemOrder"] != null)
                     {
-                        ItemOrder.Value = new Engine.ActionResult(Row["ItemOrder"].ToString());
+                        ItemOrder.Value = new ActionResult(Row["ItemOrder"].ToString());
                     }
                     ItemOrder.Title = new AdvObjectPart(User.Title(Titles.Order));
                     ItemOrder.AddAttribute(ItemAttribute.ColumnSize, "6");
@@ -698,14 +697,14 @@ internal static class BusinessDashboardDesign
                     var ItemStyle = Page.Items.Add("ItemStyle", ComponentType.TextBox);
                     if (Row["ItemStyle"] != null)
                     {
-                        ItemStyle.Value = new Engine.ActionResult(Row["ItemStyle"].ToString());
+                        ItemStyle.Value = new ActionResult(Row["ItemStyle"].ToString());
                     }
                     ItemStyle.Title = new AdvObjectPart(User.Title(Titles.Style));
 
                     var ItemClass = Page.Items.Add("ItemClass", ComponentType.TextBox);
                     if (Row["ItemClass"] != null)
                     {
-                        ItemClass.Value = new Engine.ActionResult(Row["ItemClass"].ToString());
+                        ItemClass.Value = new ActionResult(Row["ItemClass"].ToString());
                     }
                     ItemClass.Title = new AdvObjectPart(User.Title(Titles.Class));
                     ItemClass.Items = new AdvObjectItems();
@@ -715,7 +714,7 @@ internal static class BusinessDashboardDesign
                     var Buttons = Page.Items.Add("Buttons");
                     Buttons.Items = new AdvObjectItems();
                     var Save = Buttons.Items.Add("Save", ComponentType.Button, HtmlButtonType.Submit);
-                    Save.Action = new Engine.ActionResult("/save/");
+                    Save.Action = new ActionResult("/save/");
                     Save.Title = new AdvObjectPart(User.Title(Titles.Save));
                     Save.Class.Append(PlatformClass.Success);
                     Save.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Self);
@@ -739,7 +738,7 @@ internal static class BusinessDashboardDesign
                     var DivDetailMessage = Buttons.Items.Add("DivDetailMessage", ComponentType.HtmlMessage);
                     DivDetailMessage.AddAttribute(ItemAttribute.Html, HtmlDivisionType.Loading.ToString());
 
-                    return Engine.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
+                    return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
                 }
             }
 
@@ -748,7 +747,7 @@ internal static class BusinessDashboardDesign
     /// <summary>
     /// Renders the board preview. The last argument selects design mode in DashboardCompiler.Draw.
     /// </summary>
-    public static ActionResult ShowBoard(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
+    public static ActionResult ShowBoard(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         return DashboardCompiler.Draw(User, RunOption, Board, BaseUrl, BaseDetail, true);
 
@@ -758,7 +757,7 @@ internal static class BusinessDashboardDesign
     /// Item grid. With a numeric ParentId it lists that parent's children; otherwise it lists the
     /// whole board.
     /// </summary>
-    public static ActionResult ShowList(AdvUser User, SmartPlatform.Business.RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
+    public static ActionResult ShowList(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         using (AdvObjectItem Grid = new AdvObjectItem("Grid", ComponentType.Grid))
         {
@@ -864,7 +863,7 @@ internal static class BusinessDashboardDesign
                 Row.Image = User.CreateIcon(RunOption, "/object/Delete.png");
                 Row.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Self);
             }
-            return Engine.ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList());
+            return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList());
         }
     }
 }

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Primitives;
+using System.Threading.Tasks;
 using SmartPortal.App_Code.Controller;
 using SmartPortal.Model;
 

@@ -30,6 +30,16 @@ using System.IO.Compression;
 public static class ManageAdvance
 {
     static string BaseUrl="/admin/advance/";
+    /// <summary>
+    /// Registers ManageAdvance under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageAdvance", "ManageAdvance", Draw, new ActionType[] { ActionType.View, ActionType.Edit }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/advance.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageAdvance");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Advanced;
+    }
 
     private static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {// در این شی فعالیت است Advance شی  

@@ -1,8 +1,6 @@
 using DormeRo;
 using SmartPlatform;
 using SmartPortal;
-using static SmartPlatform.Applications;
-using static SmartPlatform.Ultimates;
 
 /// <summary>
 /// Builds the admin pages for the application record: a summary with links to its settings areas,

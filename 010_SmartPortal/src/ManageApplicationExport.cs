@@ -2,8 +2,6 @@ using System;
 using DormeRo;
 using SmartPlatform;
 using SmartPortal;
-using static SmartPlatform.Applications;
-using static SmartPlatform.Ultimates;
 
 
 /// <summary>

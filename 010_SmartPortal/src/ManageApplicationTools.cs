@@ -26,19 +26,19 @@ static class ManageApplicationTools
 		b1.Items = new AdvObjectItems ();
 		// application
 		var Button1 =  b1.Items.Add ("Restart", SystemElementType.HtmlButton);
-		Button1.Action = User.CreateUrl (RunOption, DefaultAdminUrl, "/Application/Restart/");
+		Button1.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Application/Restart/");
 		Button1.Title = new AdvObjectPart (User.Title (Titles.Restart));
 		Button1.Image = User.CreateIcon (RunOption, "/object/Restart.png");
 		Button1 =  b1.Items.Add ("Media", SystemElementType.HtmlButton);
-		Button1.Action = User.CreateUrl (RunOption, DefaultAdminUrl, "/Media/");
+		Button1.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Media/");
 		Button1.Title = new AdvObjectPart (User.Title (Titles.Media));
 		Button1.Image = User.CreateIcon (RunOption, "/object/Media.png");
 		Button1 =  b1.Items.Add ("Worker", SystemElementType.HtmlButton);
-		Button1.Action = User.CreateUrl (RunOption, DefaultAdminUrl, "/Worker/");
+		Button1.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Worker/");
 		Button1.Title = new AdvObjectPart (User.Title (Titles.Worker));
 		Button1.Image = User.CreateIcon (RunOption, "/object/Worker.png");
 		Button1 =  b1.Items.Add ("Report", SystemElementType.HtmlButton);
-		Button1.Action = User.CreateUrl (RunOption, DefaultAdminUrl, "/Report/");
+		Button1.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Report/");
 		Button1.Title = new AdvObjectPart (User.Title (Titles.Report));
 		Button1.Image = User.CreateIcon (RunOption, "/object/Report.png");
 
@@ -88,7 +88,7 @@ static class ManageApplicationTools
 		    var button2 = layout1.Items.Add ("Buttons", ComponentType.AdvButton);
 		    button2.Items = new AdvObjectItems ();
 		    var Button3 =  button2.Items.Add ("Studio", SystemElementType.HtmlButton);
-		    Button3.Action = User.CreateUrl (RunOption, DefaultAdminUrl, "/Studio/");
+		    Button3.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Studio/");
 		    Button3.Title = new AdvObjectPart (User.Title (Titles.Studio));
 		    Button3.Image = User.CreateIcon (RunOption, "/object/Studio.png");
 		  }

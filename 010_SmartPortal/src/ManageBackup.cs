@@ -1,11 +1,20 @@
-using Business;
 using Platform;
 using System.IO.Compression;
-using UP = Frameware.Pages.UltraPage;
 
 internal static class ManageBackup
 {
     private static string BaseUrl = "/admin/backup/";
+    /// <summary>
+    /// Registers ManageBackup under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageBackup", "ManageBackup", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/backup.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageBackup");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.System;
+        InitialBackupSetting();
+    }
 
     //Entry Point 
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -75,7 +84,7 @@ internal static class ManageBackup
             Link.Title = new AdvObjectPart(User.Title(Titles.Back));
             Link.Image = User.CreateIcon(RunOption, "/object/back.png");
             //
-            ActionResult Result = UP.ShowPage(User, RunOption, "/admin/backup/",
+            ActionResult Result = UltraPage.ShowPage(User, RunOption, "/admin/backup/",
                 User.Title(Titles.Backup), ElementCompiler.Compile(User, RunOption, Form,
                 RunOption.DrawOption, null, BaseDetail.GetList()), "",
                 "Backup", "", Page_Links, BaseDetail);
@@ -87,7 +96,7 @@ internal static class ManageBackup
     public static ActionResult Insert(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         if (!RunOption.CheckAccess(User, AccessRole.Insert))
-            return UP.ShowAccess(User, RunOption, PlatformObject.Backup, Titles.BackupManagement, Messages.AccessRestricted, BaseUrl, BaseUrl + "insert/", BaseDetail);
+            return UltraPage.ShowAccess(User, RunOption, PlatformObject.Backup, Titles.BackupManagement, Messages.AccessRestricted, BaseUrl, BaseUrl + "insert/", BaseDetail);
         using (AdvObjectItem Form = new("Form", ComponentType.Form))
         {
             Form.Items = [];
@@ -119,7 +128,7 @@ internal static class ManageBackup
             Link.Action = User.CreateUrl(RunOption, "/admin/backup/");
             Link.Title = new AdvObjectPart(User.Title(Titles.Back));
             Link.Image = User.CreateIcon(RunOption, "/object/back.png");
-            return UP.ShowPage(User, RunOption, "/admin/backup/", User.Title(Titles.Backup),
+            return UltraPage.ShowPage(User, RunOption, "/admin/backup/", User.Title(Titles.Backup),
                 ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList()),
                 "", "backup", "", Page_Links, BaseDetail);
         }
@@ -133,13 +142,13 @@ internal static class ManageBackup
     public static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         if (!RunOption.CheckAccess(User, AccessRole.Delete))
-            return UP.ShowAccess(User, RunOption, PlatformObject.Backup, Titles.BackupManagement, Messages.DeleteRestricted, BaseUrl, BaseUrl + "delete/", BaseDetail);
+            return UltraPage.ShowAccess(User, RunOption, PlatformObject.Backup, Titles.BackupManagement, Messages.DeleteRestricted, BaseUrl, BaseUrl + "delete/", BaseDetail);
         return new(ResultType.Success);
     }
 
     public static ActionResult ListBackUp(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        using AdvFiles Files = Frameware.Application.Files.Files(User, RunOption, "/files/backup/", "*.*", System.IO.SearchOption.AllDirectories);
+        using AdvFiles Files = Application.Files.Files(User, RunOption, "/files/backup/", "*.*", System.IO.SearchOption.AllDirectories);
         using AdvObjectItem Grid = new("Grid", ComponentType.DataGrid);
         Grid.Items = [];
         Grid.Data = BusinessFileHandler.ToData(User, RunOption, Files);
@@ -149,13 +158,13 @@ internal static class ManageBackup
         Link.Action = User.CreateUrl(RunOption, "/admin/backup/");
         Link.Title = new AdvObjectPart(User.Title(Titles.Back));
         Link.Image = User.CreateIcon(RunOption, "/object/back.png");
-        return UP.ShowPage(User, RunOption, BaseUrl +"list/", User.Title(Titles.Backup),
+        return UltraPage.ShowPage(User, RunOption, BaseUrl +"list/", User.Title(Titles.Backup),
             ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), "", "backup", "", Page_Links, BaseDetail);
     }
     
     public static ActionResult ScheduleBackUp(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        string C = Code.GetActionType(User, RunOption, BaseDetail.GetList(), Frameware.Application.DefaultAdminUrl + "backup/schedule/");
+        string C = Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultAdminUrl + "backup/schedule/");
         switch (C)
         {
             case "list": return ScheduleList(User, RunOption, BaseDetail);
@@ -170,7 +179,7 @@ internal static class ManageBackup
         Link.Action = User.CreateUrl(RunOption, "/admin/backup/");
         Link.Title = new AdvObjectPart(User.Title(Titles.Back));
         Link.Image = User.CreateIcon(RunOption, "/object/back.png");
-        return UP.ShowPage(User, RunOption, "/admin/backup/", User.Title(Titles.Backup),
+        return UltraPage.ShowPage(User, RunOption, "/admin/backup/", User.Title(Titles.Backup),
             ScheduleList(User, RunOption, BaseDetail), "", "backup", "", Page_Links, BaseDetail);
     }
 

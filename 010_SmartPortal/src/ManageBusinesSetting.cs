@@ -4,10 +4,8 @@ using System.Linq;
 using System.Web;
 using System.Text;
 using SmartPortal.Model;
-using static SmartPortal.Item.ObjectCode;
 using SmartPlatform;
 using SmartPortal;
-using AdvDataRow = SmartPlatform.Item.AdvDataRow;
 using System.Reflection.Metadata;
 
 public static class ManageBusinesSetting
@@ -175,7 +173,7 @@ public static class ManageBusinesSetting
                 TextBox.Title = new AdvObjectPart(User.Title(Titles.Search));
                 TextBox.Action = new ActionResult("/search/");
                 TextBox.AddAttribute(ItemAttribute.RefreshSection, "divSetting");
-                TextBox.AddAttribute(ItemAttribute.Ultra_Type, SmartPortal.SqlHelper.Ultra_Type.CNI);
+                TextBox.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.CNI);
 
 
                 AdvObjectItem rightDiv = Navigation.Items.Add("", ComponentType.AdvDivision, HtmlDivisionType.MainDivision);
@@ -188,7 +186,7 @@ public static class ManageBusinesSetting
                 LinkBar.Image = new AdvObjectImage("[CategoryImage]");
                 LinkBar.AddAttribute(ItemAttribute.Name, "[CategoryTitle]");
                 LinkBar.AddAttribute(ItemAttribute.Value, "[CategoryTitle]");
-                LinkBar.AddAttribute(ItemAttribute.Ultra_Type, SmartPortal.SqlHelper.Ultra_Type.Direct);
+                LinkBar.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Direct);
                 LinkBar.AddAttribute(ItemAttribute.Ultra_Model, Ultra_Model.Self.ToString());
                 LinkBar.AddAttribute(ItemAttribute.RefreshSection, "divSetting");
 
@@ -381,7 +379,7 @@ public static class ManageBusinesSetting
             Item.Class.Append(PlatformClass.btp);
             Item.Class.Append(PlatformClass.rightm);
             Item.AddAttribute(ItemAttribute.RefreshSection, "divSaveSetting");
-            Item.AddAttribute(ItemAttribute.Ultra_Type, SmartPortal.SqlHelper.Ultra_Type.CNI);
+            Item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.CNI);
 
             Item = Form.Items.Add("divSaveSetting", ComponentType.AdvDivision);
             return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList());
@@ -640,7 +638,7 @@ public static class ManageBusinesSetting
             Column.Action= User.CreateUrl(RunOption, BaseUrl, "/edit/?BusinessSettingId=[BusinessSettingId]");
             Column.Title = new AdvObjectPart(User.Title(Titles.Edit));
             Column.Image = User.CreateIcon(RunOption, "/object/Edit.png");
-            Column.AddAttribute(ItemAttribute.Ultra_Type, SmartPortal.SqlHelper.Ultra_Type.Button.ToString());
+            Column.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Button.ToString());
             Column.AddAttribute(ItemAttribute.ImageSize, 0.8);
             Column.AddAttribute(ItemAttribute.ImageSizeLarge, 0.8);
             Column.SetAccess(User, RunOption, AccessRole.Edit);
@@ -651,7 +649,7 @@ public static class ManageBusinesSetting
             Column.Action = User.CreateUrl(RunOption, "/admin/Setting/delete/?BusinessSettingId=[BusinessSettingId]");
             Column.Title = new AdvObjectPart(User.Title(Titles.Delete));
             Column.Image = User.CreateIcon(RunOption, "/object/Delete.png");
-            Column.AddAttribute(ItemAttribute.Ultra_Type, SmartPortal.SqlHelper.Ultra_Type.Button.ToString());
+            Column.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Button.ToString());
             Column.AddAttribute(ItemAttribute.ImageSize, 0.8);
             Column.AddAttribute(ItemAttribute.ImageSizeLarge, 0.8); Grid.Data = BusinessSettingHandler.Loads(User, RunOption,BusinessId);
             Result.Append(ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()));

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 
-using SmartPlatform.Ultra;
 using SmartPlatform.Security;
 using SmartPlatform.Web;
 using SmartPlatform.Compiler;
@@ -21,6 +20,17 @@ using System.Net;
 
 internal static class ManageBusiness
 {
+    /// <summary>
+    /// Registers ManageBusiness under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageBusiness", "ManageBusiness", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/business.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageBusiness");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Platform;
+        InitialBusinessDefault();
+    }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         string MethodType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);

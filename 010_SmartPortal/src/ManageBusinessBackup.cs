@@ -102,7 +102,7 @@ public static class ManageBusinessBackup
 
                 var Title = User.Title(Titles.Backups) + ":" + Code.GetBusinessTitle(BusinessId);
 
-                return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, Smart.ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), "Begin", "", "", Root, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), "Begin", "", "", Root, BaseDetail);
             }
         }
     }
@@ -161,7 +161,7 @@ public static class ManageBusinessBackup
                 Back.Title = new AdvObjectPart(User.Title(Titles.Back));
                 Back.Image = User.CreateIcon(RunOption, "/object/back.png");
 
-                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Backup), Smart.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "Backup", "", "", Root, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Backup), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "Backup", "", "", Root, BaseDetail);
             }
         }
     }

@@ -1,17 +1,10 @@
 using System;
 
-using SmartPlatform.Element;
-using SmartPlatform.Element.Content;
-using SmartPlatform.Element.Management;
 using SmartPlatform.Web;
 
 
 
 
-using static SmartFrameware.FrameApp;
-using static SmartFrameware.JSE;
-using static SmartPlatform.FrameApp;
-using static SmartPlatform.Websites.Website;
 
 static class ManageBusinessManifest
 {
@@ -46,7 +39,7 @@ static class ManageBusinessManifest
                 }
                 else
                 {
-                    actionBack.Action = User.CreateUrl(RunOption, BaseUrl.ParentUrl());
+                    actionBack.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
                 }
                 actionBack.Title = new AdvObjectPart(User.Title( Titles.PageBack));
                 actionBack.Image = User.CreateIcon(RunOption,"/object/back.png");
@@ -131,11 +124,11 @@ static class ManageBusinessManifest
             if (string.Equals(BaseDetail.Get("_Source"), "detail",
         StringComparison.OrdinalIgnoreCase))
             {
-                actionBack.Action = User.CreateUrl(RunOption, BaseUrl.ParentUrl(),"/Detail/?BusinessId="+BusinessId.ToString());
+                actionBack.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl),"/Detail/?BusinessId="+BusinessId.ToString());
             }
             else
             {
-                actionBack.Action = User.CreateUrl(RunOption, BaseUrl.ParentUrl());
+                actionBack.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
             }
             actionBack.Title = new AdvObjectPart( User.Title( Titles.PageBack));
             actionBack.Image = User.CreateIcon(RunOption, "/object/back.png");
@@ -466,7 +459,7 @@ static class ManageBusinessManifest
                 return JavaScript.ShowNotice(User
                   , LogType.INFO
                   , Titles.Save
-                  , Messages.SuccessfullyEdit, "", "").Append(JavaScript.ShowPage(BaseUrl.ParentUrl(), ""));
+                  , Messages.SuccessfullyEdit, "", "").Append(JavaScript.ShowPage(UltraUrl.ParentUrl(BaseUrl), ""));
             }
             else
             {
@@ -690,7 +683,7 @@ static class ManageBusinessManifest
 
 
 
-        using (var ultra = new Ultra(formResult.ToString(), null))
+        using (var ultra = new SmartPlatform.Ultra(formResult.ToString(), null))
         {
             formResult = ShortCodes.ClearCode(ultra.Compile(User, RunOption, null, null, BaseDetail.GetList()), false);
         }
@@ -707,7 +700,7 @@ static class ManageBusinessManifest
             // instead of this business's manifests.
             if (BusinessId == 0)
             {
-                actionBack.Action = User.CreateUrl(RunOption,BaseUrl.ParentUrl());
+                actionBack.Action = User.CreateUrl(RunOption,UltraUrl.ParentUrl(BaseUrl));
             }
             else
             {
@@ -768,7 +761,7 @@ static class ManageBusinessManifest
                 AdvObjectItem actionBack = Page.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);
                 if (BusinessId == 0)
                 {
-                    actionBack.Action = User.CreateUrl(RunOption,BaseUrl.ParentUrl());
+                    actionBack.Action = User.CreateUrl(RunOption,UltraUrl.ParentUrl(BaseUrl));
                 }
                 else
                 {

@@ -32,7 +32,7 @@ public static class ManageBusinessTask
         // Every action not matched above needs a numeric BusinessTaskId; a missing or non-integer
         // value stops here with a note, before any action-specific code runs.
         if (BaseDetail.IsNull("BusinessTaskId") || !int.TryParse(BaseDetail["BusinessTaskId"].ToString() , out result))
-          return UltraPage.ShowNote(User, RunOption, (ResultType)4001, (Titles)19, (Enum)(Origin.Kernels.Messages)267, new Enum[] { (Enum)(Suggestions)10 }, "", "");
+          return UltraPage.ShowNote(User, RunOption, (ResultType)4001, (Titles)19, (Enum)(Messages)267, new Enum[] { (Enum)(Suggestions)10 }, "", "");
         // The action type is read a second time so that further id-based actions can be added
         // beside "export" after the single id check.
         switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
@@ -44,7 +44,7 @@ public static class ManageBusinessTask
     }
     // Reached only by an id-based action that is not "export", since every matched case returns
     // earlier.
-    return new ActionResult(User.Message((Origin.Kernels.Messages)65));
+    return new ActionResult(User.Message((Messages)65));
   }
 
   private static ActionResult Show(
@@ -60,11 +60,11 @@ public static class ManageBusinessTask
       // The Back link returns to the business detail page only when _Source is "detail", compared
       // without regard to case; any other value, or none, goes to the parent page.
       advObjectItem2.Action = !string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase) ? User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "?BusinessId=" + BusinessId.ToString()) : User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "/detail/?BusinessId=" + BusinessId.ToString());
-      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Language.GetString("Back"));
+      advObjectItem2.Title = new AdvObjectPart(User.Language.GetString("Back"));
       advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
       AdvObjectItem advObjectItem3 = advObjectItem1.Items.Add("Insert", (ComponentType)7, (Enum)(HtmlButtonType)0);
       advObjectItem3.Action = User.CreateUrl(RunOption, ManageBusinessTask.BaseUrl, "/insert/?BusinessId=" + BusinessId.ToString());
-      advObjectItem3.Title = (ObjectPart) new AdvObjectPart(User.Language.GetString("Insert"));
+      advObjectItem3.Title = new AdvObjectPart(User.Language.GetString("Insert"));
       advObjectItem3.Image = User.CreateIcon(RunOption, "/object/Insert.png");
       // These attributes open the insert target in a window sized by the two fractions, 0.8 and
       // 0.6.
@@ -91,15 +91,15 @@ public static class ManageBusinessTask
       // tasks.
       advObjectItem1.Data = BusinessTaskHandler.Loads(User, RunOption, BusinessId);
       AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Row", (ComponentType)0);
-      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)29));
+      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)(Titles)29));
       // Each row shows its running index rather than a stored value.
       advObjectItem2.Value = (ActionResult) new ActionResult("[inc(_index)]");
       advObjectItem2.Class.Append("sp-center");
       advObjectItem2.ItemWidth = new Decimal(35);
       advObjectItem2 = advObjectItem1.Items.Add("BusinessId", (ComponentType)0);
-      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)226));
+      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)(Titles)226));
       advObjectItem2 = advObjectItem1.Items.Add("LanguageId", (ComponentType)0);
-      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)215));
+      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)(Titles)215));
       return ElementCompiler.Compile(User, RunOption, (ObjectItem) advObjectItem1, RunOption.DrawOption, (JsonList) BaseDetail.GetList());
     }
   }
@@ -138,6 +138,6 @@ public static class ManageBusinessTask
     RunOption RunOption,
     Parameters BaseDetail)
   {
-    return new ActionResult(User.Message((Origin.Kernels.Messages)245));
+    return new ActionResult(User.Message((Messages)245));
   }
 }

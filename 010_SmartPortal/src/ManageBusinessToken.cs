@@ -25,7 +25,7 @@ public static class ManageBusinessToken
       case "check":
         return ManageBusinessToken.Check(User, RunOption, BaseDetail, BusinessId);
       default:
-        return new ActionResult(User.Message((Origin.Kernels.Messages)65));
+        return new ActionResult(User.Message((Messages)65));
     }
   }
 
@@ -37,14 +37,14 @@ public static class ManageBusinessToken
   {
     // Showing the form needs access role 2, while Save accepts role 1 or role 2.
     if (!RunOption.CheckAccess(User, (AccessRole)2))
-      return UltraPage.ShowNote(User, RunOption, (ResultType)5001, User.Title((Enum)(Titles)251), User.Message((Origin.Kernels.Messages)77), "", "", "");
+      return UltraPage.ShowNote(User, RunOption, (ResultType)5001, User.Title((Enum)(Titles)251), User.Message((Messages)77), "", "", "");
     ActionResult Result = new ActionResult((ResultType)200);
     using (JsonList list = BusinessHandler.Load(User, RunOption, BusinessId).ToDetailByRead())
     {
       // No detail row for the business means it does not exist or cannot be read, so the form is
       // not drawn and the case is logged with the business id.
       if (list.Count == 0)
-        return Application.ShowProlog(User, RunOption, (LogType)2, (ResultType)5010, "BusinessTokenForm", User.Message((Origin.Kernels.Messages)112), User.Title((Enum)(Titles)306) + ":" + BusinessId.ToString());
+        return Application.ShowProlog(User, RunOption, (LogType)2, (ResultType)5010, "BusinessTokenForm", User.Message((Messages)112), User.Title((Enum)(Titles)306) + ":" + BusinessId.ToString());
       // The form is built from the stored business details rather than the request, so it shows
       // the token currently saved.
       Result = ManageBusinessToken.Form(User, RunOption, new Parameters(list), BusinessId);
@@ -56,7 +56,7 @@ public static class ManageBusinessToken
       // Back goes to the detail page only when _Source is "detail", compared without regard to
       // case; otherwise it goes to the list.
       advObjectItem.Action = !string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase) ? User.CreateUrl(RunOption, ManageBusinessToken.BaseUrl, "/list/") : User.CreateUrl(RunOption, ManageBusinessToken.BaseUrl, "/Detail/?businessId=" + BusinessId.ToString());
-      advObjectItem.Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)213));
+      advObjectItem.Title = new AdvObjectPart(User.Title((Enum)(Titles)213));
       advObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
       string title = User.Title((Enum)(Titles)935) + ":" + Code.GetBusinessTitle(BusinessId);
       return UltraPage.ShowPage(User, RunOption, ManageBusinessToken.BaseUrl, title, Result, "Business", "", "", PageLinks, BaseDetail);
@@ -82,7 +82,7 @@ public static class ManageBusinessToken
       PageLeft.Items = new AdvObjectItems();
       PageLeft.AddAttribute((ItemAttribute)68, "10");
       advObjectItem2 = PageLeft.Items.Add("BusinessToken", (ComponentType)5);
-      ((ObjectItem) advObjectItem2).Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)239));
+      ((ObjectItem) advObjectItem2).Title = new AdvObjectPart(User.Title((Enum)(Titles)239));
       advObjectItem2.ItemIsRequired = false;
       // The token field is limited to 1000 characters and is not marked as required; Save itself
       // rejects a missing token.
@@ -98,7 +98,7 @@ public static class ManageBusinessToken
       ButtonsItem.Items = new AdvObjectItems();
       advObjectItem2 = ButtonsItem.Items.Add("Save", (ComponentType)7, (Enum)(HtmlButtonType)1);
       advObjectItem2.Action = (ActionResult) new ActionResult("/save/");
-      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)873));
+      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)(Titles)873));
       advObjectItem2.Class.Append((PlatformClass)3);
       advObjectItem2.Class.Append((PlatformClass)5);
       // Both buttons post the form in the background and write their reply into divMessage, so the
@@ -107,7 +107,7 @@ public static class ManageBusinessToken
       advObjectItem2.AddAttribute((ItemAttribute)30, "divMessage");
       advObjectItem2 = ButtonsItem.Items.Add("check", (ComponentType)7, (Enum)(HtmlButtonType)1);
       advObjectItem2.Action = (ActionResult) new ActionResult("/check/");
-      advObjectItem2.Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)716));
+      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)(Titles)716));
       advObjectItem2.Class.Append((PlatformClass)3);
       advObjectItem2.Class.Append("sp-btn-check");
       advObjectItem2.AddAttribute((ItemAttribute)29, (object)(Ultra_Type)1);
@@ -125,7 +125,7 @@ public static class ManageBusinessToken
     int BusinessId)
   {
     if (!RunOption.CheckAccess(User, (AccessRole)1) && !RunOption.CheckAccess(User, (AccessRole)2))
-      return UltraPage.ShowNote(User, RunOption, (ResultType)5001, User.Title((Enum)(Titles)250), User.Message((Origin.Kernels.Messages)76), "", "", "");
+      return UltraPage.ShowNote(User, RunOption, (ResultType)5001, User.Title((Enum)(Titles)250), User.Message((Messages)76), "", "", "");
     ActionMessage Message;
     // A missing or empty BusinessToken parameter returns a notice to the browser instead of an
     // error page.
@@ -142,7 +142,7 @@ public static class ManageBusinessToken
     SqlResult sqlResult = BusinessHandler.SaveToken(User, RunOption, BusinessId, BusinessToken);
     // A result type of 200 means the token was saved: a success notice is shown and the browser
     // moves to the business detail page; any other result is reported back as a notice.
-    return (int)((AdvResult) sqlResult).ResultType == 200 ? JavaScript.ShowNotice(User, (LogType)8, (Origin.Kernels.Titles) 198, (Origin.Kernels.Messages) 7, "", "").Append(JavaScript.ShowPage(UltraUrl.ParentUrl(ManageBusinessToken.BaseUrl).ToString() + "/detail/?businessId=" + BusinessId.ToString(), "")) : JavaScript.ShowNotice(User, RunOption, (LogType)1, (Origin.Kernels.Titles) 227, (AdvResult) sqlResult);
+    return (int)((AdvResult) sqlResult).ResultType == 200 ? JavaScript.ShowNotice(User, (LogType)8, (Titles) 198, (Messages) 7, "", "").Append(JavaScript.ShowPage(UltraUrl.ParentUrl(ManageBusinessToken.BaseUrl).ToString() + "/detail/?businessId=" + BusinessId.ToString(), "")) : JavaScript.ShowNotice(User, RunOption, (LogType)1, (Titles) 227, (AdvResult) sqlResult);
   }
 
   public static ActionResult Check(
@@ -158,7 +158,7 @@ public static class ManageBusinessToken
     // token.
     Business business = Application.Businesses[BusinessId];
     if (business == null)
-      return UltraPage.ShowError(User, RunOption, (Enum)(Origin.Kernels.Messages)112, User.Message((Origin.Kernels.Messages)112), new Enum[0]);
+      return UltraPage.ShowError(User, RunOption, (Enum)(Messages)112, User.Message((Messages)112), new Enum[0]);
     ActionMessage Message;
     // Surrounding whitespace is trimmed and a missing token becomes an empty string; ValidateToken
     // returns null on failure and sets Message.
@@ -170,7 +170,7 @@ public static class ManageBusinessToken
       {
         Page.Items = new AdvObjectItems();
         AdvObjectItem advObjectItem = Page.Items.Add("Message", (ComponentType)0);
-        ((ObjectItem) advObjectItem).Title = (ObjectPart) new AdvObjectPart(User.Title((Enum)(Titles)412));
+        ((ObjectItem) advObjectItem).Title = new AdvObjectPart(User.Title((Enum)(Titles)412));
         ((ObjectItem) advObjectItem).Value = (ActionResult) new ActionResult(((object) Message).ToString());
         return ElementCompiler.Compile(User, RunOption, (ObjectItem) Page, RunOption.DrawOption, (JsonList) BaseDetail.GetList());
       }
@@ -184,31 +184,31 @@ public static class ManageBusinessToken
         // Each field is rendered as text through ToString, so dates and flags appear in the
         // server's default format.
         AdvObjectItem advObjectItem1 = Page.Items.Add("IsExpired", (ComponentType)0);
-        ((ObjectItem) advObjectItem1).Title = (ObjectPart) new AdvObjectPart("IsExpired");
+        ((ObjectItem) advObjectItem1).Title = new AdvObjectPart("IsExpired");
         ((ObjectItem) advObjectItem1).Value = (ActionResult) new ActionResult(businessToken.IsExipred.ToString());
         ((ObjectItem) advObjectItem1).AddAttribute((ItemAttribute)68, (object) 6);
         AdvObjectItem advObjectItem2 = Page.Items.Add("ExpireDate", (ComponentType)0);
-        ((ObjectItem) advObjectItem2).Title = (ObjectPart) new AdvObjectPart("ExpireDate");
+        ((ObjectItem) advObjectItem2).Title = new AdvObjectPart("ExpireDate");
         ((ObjectItem) advObjectItem2).Value = (ActionResult) new ActionResult(businessToken.ExpireDate.ToString());
         ((ObjectItem) advObjectItem2).AddAttribute((ItemAttribute)68, (object) 6);
         AdvObjectItem advObjectItem3 = Page.Items.Add("EndSupportDate", (ComponentType)0);
-        ((ObjectItem) advObjectItem3).Title = (ObjectPart) new AdvObjectPart("EndSupportDate");
+        ((ObjectItem) advObjectItem3).Title = new AdvObjectPart("EndSupportDate");
         ((ObjectItem) advObjectItem3).Value = (ActionResult) new ActionResult(businessToken.EndSupportDate.ToString());
         ((ObjectItem) advObjectItem3).AddAttribute((ItemAttribute)68, (object) 6);
         AdvObjectItem advObjectItem4 = Page.Items.Add("HasSupport", (ComponentType)0);
-        ((ObjectItem) advObjectItem4).Title = (ObjectPart) new AdvObjectPart("HasSupport");
+        ((ObjectItem) advObjectItem4).Title = new AdvObjectPart("HasSupport");
         ((ObjectItem) advObjectItem4).Value = (ActionResult) new ActionResult(businessToken.HasSupport.ToString());
         ((ObjectItem) advObjectItem4).AddAttribute((ItemAttribute)68, (object) 6);
         AdvObjectItem advObjectItem5 = Page.Items.Add("HasToken", (ComponentType)0);
-        ((ObjectItem) advObjectItem5).Title = (ObjectPart) new AdvObjectPart("HasToken");
+        ((ObjectItem) advObjectItem5).Title = new AdvObjectPart("HasToken");
         ((ObjectItem) advObjectItem5).Value = (ActionResult) new ActionResult(businessToken.HasToken.ToString());
         ((ObjectItem) advObjectItem5).AddAttribute((ItemAttribute)68, (object) 6);
         AdvObjectItem advObjectItem6 = Page.Items.Add("HasPublicKey", (ComponentType)0);
-        ((ObjectItem) advObjectItem6).Title = (ObjectPart) new AdvObjectPart("HasPublicKey");
+        ((ObjectItem) advObjectItem6).Title = new AdvObjectPart("HasPublicKey");
         ((ObjectItem) advObjectItem6).Value = (ActionResult) new ActionResult(businessToken.HasPublicKey.ToString());
         ((ObjectItem) advObjectItem6).AddAttribute((ItemAttribute)68, (object) 6);
         AdvObjectItem advObjectItem7 = Page.Items.Add("IsValidPublicKey", (ComponentType)0);
-        ((ObjectItem) advObjectItem7).Title = (ObjectPart) new AdvObjectPart("IsValidPublicKey");
+        ((ObjectItem) advObjectItem7).Title = new AdvObjectPart("IsValidPublicKey");
         ((ObjectItem) advObjectItem7).Value = (ActionResult) new ActionResult(businessToken.isValidPublicKey.ToString());
         ((ObjectItem) advObjectItem7).AddAttribute((ItemAttribute)68, (object) 6);
         return ElementCompiler.Compile(User, RunOption, (ObjectItem) Page, RunOption.DrawOption, (JsonList) BaseDetail.GetList());

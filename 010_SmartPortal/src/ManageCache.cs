@@ -1,10 +1,19 @@
-using Business;
 using System.Web;
 
 public static class ManageCache
 {
     // Variables
     private static string BaseUrl = "/admin/cache/";
+
+    public static void Initial()
+    {
+        // Registers the cache admin page under "/admin/cache/" as a protected platform action on
+        // the admin theme; the route prefix must match the one passed to GetActionType and the
+        // grid and toolbar links below.
+        ActionItem actionItem = Application.Add("Platform.ManageCache", "ManageCache", ManageCache._ManageCache, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform }, SecurityType.Normal, ThemesType.AdminThemes, "/admin/cache/", "cache.png");
+        actionItem.ActTitle = new AdvObjectPart("language.ManageCache");
+        ManageCache.InitialCacheSetting();
+    }
 
     //Entry Point
     public static ActionResult _ManageCache(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -51,11 +60,11 @@ public static class ManageCache
         using AdvObjectItem List = new("Grid", ComponentType.DataGrid);
         //Set List Value & Conditions
         int Index = Code.GetPageIndex(BaseDetail.GetList());
-        List.AddAttribute(ItemAttribute.MaxRow, Frameware.Application.MaxRowCount);
+        List.AddAttribute(ItemAttribute.MaxRow, Application.MaxRowCount);
         List.AddEvent(ItemEvent.UpdateUrl, "/admin/cache/");
         List.AddEvent(ItemEvent.Detail, "/admin/cache/view/?Index=[_Index]&Name=[Name]");
         List.Items = Items;
-        List.Data = Frameware.Application.Cache.ToData(User, RunOption, Index - 1, Frameware.Application.MaxRowCount);
+        List.Data = Application.Cache.ToData(User, RunOption, Index - 1, Application.MaxRowCount);
         //PageLinks
         using AdvObjectItem Page_Links = new("PageLinks", ComponentType.PageLinks);
         Page_Links.Items = [];
@@ -83,9 +92,9 @@ public static class ManageCache
         if(BaseDetail["Name"] == null) return new(User.Message(Messages.NotExistsParameter));
         //Check Value
         string Name  = BaseDetail["Name"].ToString();
-        if(Frameware.Application.Cache.IsNullOrEmpty(Name)) return new(User.Message(Messages.NotExists));
+        if(Application.Cache.IsNullOrEmpty(Name)) return new(User.Message(Messages.NotExists));
         //Return Cache Value
-        return new(Frameware.Application.Cache[Name].ToString());
+        return new(Application.Cache[Name].ToString());
     }
 
     private static ActionResult DeleteCache(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -94,8 +103,8 @@ public static class ManageCache
         if(BaseDetail["Name"] == null) return new(User.Message(Messages.NotExists));
         //Check Value
         string Name  = BaseDetail["Name"].ToString();
-        if(!Frameware.Application.Cache.Contain(Name)) return new(User.Message(Messages.NotExists));
-        Frameware.Application.Cache.Remove(Name);
+        if(!Application.Cache.Contain(Name)) return new(User.Message(Messages.NotExists));
+        Application.Cache.Remove(Name);
         return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Information), User.Message(Messages.SuccessfulSaveChange));
     }
 
@@ -112,7 +121,7 @@ public static class ManageCache
     
     private static ActionResult ClearCache(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        Frameware.Application.Cache.Clear();
+        Application.Cache.Clear();
         return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Information), User.Message(Messages.SuccessfulSaveChange));
     }
 

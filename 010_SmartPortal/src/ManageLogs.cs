@@ -1,7 +1,16 @@
-using Business;
 
 public static class ManageLogs
 {
+    /// <summary>
+    /// Registers NotificationLog under its URL.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.NotificationLog", "NotificationLog", NotificationLog, new ActionType[] { ActionType.View, ActionType.Notifications }, SecurityType.Login, ThemesType.None, "/platform/Notification/ProLog/", "");
+        itm.ActTitle = new AdvObjectPart("language.NotificationLog");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.LogManager;
+    }
     public static ActionResult NotificationLog(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         string Action = BaseDetail["ActionType"] == null ? "" : BaseDetail["ActionType"].ToString().ToLower();

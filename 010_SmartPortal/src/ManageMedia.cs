@@ -4,10 +4,20 @@ using System.IO;
 using System.Linq;
 using System.Runtime.ConstrainedExecution;
 using System.Xml.Linq;
-using static SmartFramewarePlatform.AdvanceEnumerators;
 
 public static class ManageMedia
     {
+    /// <summary>
+    /// Registers ManageMedia under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+        {
+        ActionItem itm = Application.Add("platform.ManageMedia", "ManageMedia", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/media.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageMedia");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Admin;
+        InitialMediaSetting();
+        }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
         FileSystem BaseSystem = User.Program(RunOption).Files;

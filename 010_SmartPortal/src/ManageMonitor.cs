@@ -3,6 +3,16 @@ using System;
 public class ManageMonitor
 {
     private static string BaseUrl = "/admin/monitor/";
+    /// <summary>
+    /// Registers ManageMonitor under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageMonitor", "ManageMonitor", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/monitor.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageMonitor");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.System;
+    }
 
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {

@@ -1,85 +1,5 @@
-using Platform = SmartPlatform.Model.Platform;
-using ActionType = SmartPlatform.Model.Enumerator.ActionType;
-using RunOption = SmartPlatform.Model.RunOption;
-using JavaScript = SmartPlatform.Tools.JavaScript;
-using HtmlDivisionType = SmartPlatform.Model.Enumerator.Object.HtmlDivisionType;
-using JsonList = SmartPlatform.Model.JSon.JsonList;
 
-using AdvUser = SmartFrameware.Model.AdvUser;
-using ResultType = SmartFrameware.Model.Enumerator.ResultType;
-using LogType = SmartFrameware.Model.Enumerator.LogType;
-using HtmlButtonType = SmartFrameware.Model.Enumerator.Object.HtmlButtonType;
-using HtmlIconType = SmartFrameware.Model.Enumerator.Object.HtmlIconType;
-using HtmlLabelType = SmartFrameware.Model.Enumerator.Object.HtmlLabelType;
-using HtmlSectionType = SmartFrameware.Model.Enumerator.Object.HtmlSectionType;
-using ItemAttribute = SmartFrameware.Model.Enumerator.ItemAttribute;
-using ComponentType = SmartFrameware.Model.Enumerator.ComponentType;
-using ActionCategory = SmartFrameware.Model.Enumerator.ActionCategory;
-using ActionItem = SmartFrameware.Model.Collection.Action.ActionItem;
-using ActionMessage = SmartFrameware.Model.Collection.Action.ActionMessage;
-using ActionResult = SmartFrameware.Model.Collection.Action.ActionResult;
-using AdvBindings = SmartFrameware.Model.Collection.Adv.AdvBindings;
-using AdvConfigFile = SmartFrameware.Model.Collection.Adv.AdvConfigFile;
-using AdvControlContainer = SmartFrameware.Model.Collection.Adv.AdvControlContainer;
-using AdvData = SmartFrameware.Model.Collection.Adv.AdvData;
-using AdvDataRow = SmartFrameware.Model.Collection.Adv.AdvDataRow;
-using AdvDataSource = SmartFrameware.Model.Collection.Adv.AdvDataSource;
-using AdvDataColumn = SmartFrameware.Model.Collection.Adv.AdvDataColumn;
-using AdvDataColumns = SmartFrameware.Model.Collection.Adv.AdvDataColumns;
-using AdvDataTable = SmartFrameware.Model.Collection.Adv.AdvDataTable;
-using AdvDataTables = SmartFrameware.Model.Collection.Adv.AdvDataTables;
-using AdvDirectories = SmartFrameware.Model.Collection.Adv.AdvDirectories;
-using AdvStream = SmartFrameware.Model.Collection.Adv.AdvStream;
-using AdvTemplate = SmartFrameware.Model.Collection.Adv.AdvTemplate;
-using AdvSqlQuery = SmartFrameware.Model.Collection.Adv.AdvSqlQuery;
-using AdvObject = SmartFrameware.Model.Collection.Adv.AdvObject;
-using AdvObjectImage = SmartFrameware.Model.Collection.Adv.AdvObjectImage;
-using AdvObjectItem = SmartFrameware.Model.Collection.Adv.AdvObjectItem;
-using AdvObjectItems = SmartFrameware.Model.Collection.Adv.AdvObjectItems;
-using AdvObjectPart = SmartFrameware.Model.Collection.Adv.AdvObjectPart;
-using AdvResult = SmartFrameware.Model.Collection.Adv.AdvResult;
-using AdvTrace = SmartFrameware.Model.Collection.Adv.AdvTrace;
-using AdvWeb = SmartFrameware.Model.Collection.Adv.AdvWeb;
-using ElementCompiler = SmartFrameware.Model.Collection.Adv.ElementCompiler;
-using JsonArray = SmartFrameware.Model.Collection.Adv.JsonArray;
-using JsonParser = SmartFrameware.Model.Collection.Adv.JsonParser;
-using ObjectItem = SmartFrameware.Model.Collection.Adv.ObjectItem;
-using ObjectItems = SmartFrameware.Model.Collection.Adv.ObjectItems;
-using Parameters = SmartFrameware.Model.Collection.Adv.Parameters;
-using SqlResult = SmartFrameware.Model.Collection.Adv.SqlResult;
-using Ultra_Type = SmartFrameware.Model.Enumerator.Ultra_Type;
-using Ultra = SmartFrameware.Model.Ultra;
-using BaseAccess = SmartFrameware.Model.Entity.BaseAccess;
-using ModelHandler = SmartFrameware.Model.Entity.ProgramModelHandler;
-using PageBase = SmartFrameware.Model.Entity.PageBase;
-using ProgramAccessHandler = SmartFrameware.Model.Entity.ProgramAccessHandler;
-using ProgramSettingPage = SmartFrameware.Model.Entity.ProgramSettingPage;
-using PlatformClass = SmartFrameware.Model.Enumerator.PlatformClass;
-using PlatformDefault = SmartFrameware.Model.Entity.PlatformDefault;
-using ProgramSettingPageItem = SmartFrameware.Model.Entity.ProgramSettingPageItem;
-using SettingType = SmartFrameware.Model.Enumerator.SettingType;
-using SmartPage = SmartFrameware.Model.Entity.SmartPage;
-using SmartWebResult = SmartFrameware.Model.Entity.SmartWebResult;
-using SplitBar = SmartFrameware.Model.Entity.SplitBar;
-using SplitBarPart = SmartFrameware.Model.Entity.SplitBarPart;
-using Titles = SmartFrameware.Model.Enumerator.Titles;
-using Ultra_Items = SmartFrameware.Model.Entity.Ultra_Items;
-using Messages = SmartFrameware.Model.Enumerator.Messages;
-using WebResult = SmartFrameware.Model.Entity.WebResult;
-using BusinessInfo = SmartFrameware.Model.Entity.BusinessInfo;
-using IniFiles = SmartFrameware.Model.Entity.IniFiles;
-using ProgramInitialCompiler = SmartFrameware.Model.Entity.ProgramInitialCompiler;
-using CalendarTypes = SmartFrameware.Model.Entity.CalendarTypes;
 
-using CalendarTypeHandler = SmartPlatform.Model.Entity.CalendarTypeHandler;
-using CountryHandler = SmartPlatform.Model.Entity.CountryHandler;
-using CurrencyHandler = SmartPlatform.Model.Entity.CurrencyHandler;
-using ZoneHandler = SmartPlatform.Model.Entity.ZoneHandler;
-using Application = SmartPlatform.Model.Application;
-using BusinessHandler = SmartPlatform.Model.Entity.BusinessHandler;
-using Code = SmartPlatform.Model.Entity.Code;
-using ProductType = SmartPlatform.Model.Entity.ProductType;
-using ApplicationSettingHandler = SmartPlatform.Model.Entity.ApplicationSettingHandler;
 
 using System;
 using System.Collections.Generic;
@@ -102,6 +22,17 @@ static class ManagePlatform
     /// links.
     /// </summary>
     private static string BaseUrl = "/admin/platform/";
+    /// <summary>
+    /// Registers ManagePlatform under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial(AdvUser User, RunOption RunOption)
+    {
+        ActionItem itm = Application.Add("platform.ManagePlatform", "ManagePlatform", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/platform.png");
+        itm.ActTitle = new AdvObjectPart("language.ManagePlatform");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Platform;
+        InitialApplicationSetting(User, RunOption);
+    }
 
     /// <summary>
     /// Entry point for everything under BaseUrl. An empty action type draws the dashboard; known
@@ -401,7 +332,7 @@ static class ManagePlatform
         ActionResult vResult = vPageSetting;
         // The rendered setting page is reparsed so that its template parts can be filled from the
         // groups data.
-        using (Ultra Ui = new Ultra(vResult.ToString()))
+        using (SmartPlatform.Ultra Ui = new SmartPlatform.Ultra(vResult.ToString()))
         {
             using (var vGroups = User.Business(RunOption).Groups.ToData(User, RunOption))
             {

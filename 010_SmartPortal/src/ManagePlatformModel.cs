@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using SD = BriveFen.Model.SystemDesign;
-using SE = BriveFen.Model.SystemElement;
 
 public static class ManagePlatformModel
 {
@@ -49,18 +47,18 @@ public static class ManagePlatformModel
                 {
                     V_ActionLayout.Items = new AdvObjectItems();
                     var V_Title =
-                        V_ActionLayout.Items.Add("Title", SE.ComponentType.Label);
+                        V_ActionLayout.Items.Add("Title", ComponentType.Label);
                     {
                         V_Title.Title = new AdvObjectPart(User.Title(Titles.Platform_Control));
                         V_Title.Value = new ActionResult("Platform Control");
                     }
                     var V_Buttons =
-                        V_ActionLayout.Items.Add("Buttons", SE.ComponentType.Element);
+                        V_ActionLayout.Items.Add("Buttons", ComponentType.Element);
                     {
                         V_Buttons.Items = new AdvObjectItems();
 
                         var V_Table =
-                            V_Buttons.Items.Add("Table", SE.SystemElementType.ListButton);
+                            V_Buttons.Items.Add("Table", SystemElementType.ListButton);
                         {
                             V_Table.Action = User.CreateUrl(RunOption, BaseUrl, "/Tables/");
                             V_Table.Title = new AdvObjectPart(User.Title(Titles.Table_Check));
@@ -68,7 +66,7 @@ public static class ManagePlatformModel
                         }
 
                         var V_Views =
-                            V_Buttons.Items.Add("Views", SE.SystemElementType.ListButton);
+                            V_Buttons.Items.Add("Views", SystemElementType.ListButton);
                         {
                             V_Views.Action = User.CreateUrl(RunOption, BaseUrl, "/Views/");
                             V_Views.Title = new AdvObjectPart(User.Title(Titles.Views_Check));
@@ -76,7 +74,7 @@ public static class ManagePlatformModel
                         }
 
                         var V_Productes =
-                            V_Buttons.Items.Add("Productes", SE.SystemElementType.ListButton);
+                            V_Buttons.Items.Add("Productes", SystemElementType.ListButton);
                         {
                             V_Productes.Action = User.CreateUrl(RunOption, BaseUrl, "/Productes/");
                             V_Productes.Title = new AdvObjectPart(User.Title(Titles.Procedures_Check));
@@ -84,7 +82,7 @@ public static class ManagePlatformModel
                         }
 
                         var V_Functions =
-                            V_Buttons.Items.Add("Functions", SE.SystemElementType.ListButton);
+                            V_Buttons.Items.Add("Functions", SystemElementType.ListButton);
                         {
                             V_Functions.Action = User.CreateUrl(RunOption, BaseUrl, "/Functions/");
                             V_Functions.Title = new AdvObjectPart(User.Title(Titles.Functions_Check));
@@ -95,12 +93,12 @@ public static class ManagePlatformModel
             }
 
             using (var L_PageLinks =
-                   new AdvObjectItem("PageLinks", SE.ComponentType.PageFooter))
+                   new AdvObjectItem("PageLinks", ComponentType.PageFooter))
             {
                 L_PageLinks.Items = new AdvObjectItems();
 
                 var V_BackAction =
-                    L_PageLinks.Items.Add("Back", SE.ComponentType.Button, HtmlButtonType.Back);
+                    L_PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Back);
                 {
                     // Back goes to the parent of BaseUrl, one level above this menu.
                     V_BackAction.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
@@ -124,13 +122,13 @@ public static class ManagePlatformModel
     /// </summary>
     internal static ActionResult View(AdvUser User, RunOption RunOption, AdvData Data, Parameters BaseDetail)
     {
-        using (var V_Page = new AdvObjectItem("Page", SE.ComponentType.Page))
+        using (var V_Page = new AdvObjectItem("Page", ComponentType.Page))
         {
             V_Page.Items = new AdvObjectItems();
 
             #region Find Grid
 
-            var V_Grid = V_Page.Items.Add("Grid", SE.ComponentType.Grid);
+            var V_Grid = V_Page.Items.Add("Grid", ComponentType.Grid);
             {
                 V_Grid.Data = Data;
                 V_Grid.Items = new AdvObjectItems();
@@ -139,38 +137,38 @@ public static class ManagePlatformModel
                 V_Grid.AddEvent(ItemEvent.DRAW_ROW_COLOR, OnDrawRowColor().ToString());
 
 
-                var V_ModelName = V_Grid.Items.Add("ModelName", SE.ComponentType.Label);
+                var V_ModelName = V_Grid.Items.Add("ModelName", ComponentType.Label);
                 {
                     V_ModelName.Title = new AdvObjectPart(User.Title(Titles.Name));
                 }
-                var V_ModelSchema = V_Grid.Items.Add("ModelSchema", SE.ComponentType.Label);
+                var V_ModelSchema = V_Grid.Items.Add("ModelSchema", ComponentType.Label);
                 {
                     V_ModelSchema.Title = new AdvObjectPart(User.Title(Titles.Schema));
                 }
 
-                var V_ModelState = V_Grid.Items.Add("ModelState", SE.ComponentType.Label);
+                var V_ModelState = V_Grid.Items.Add("ModelState", ComponentType.Label);
                 {
                     V_ModelState.Title = new AdvObjectPart(User.Title(Titles.State));
                 }
 
 
-                var V_ModelNote = V_Grid.Items.Add("ModelNote", SE.ComponentType.Label);
+                var V_ModelNote = V_Grid.Items.Add("ModelNote", ComponentType.Label);
                 {
                     V_ModelNote.Title = new AdvObjectPart(User.Title(Titles.Note));
                 }
 
-                var V_ModelHash = V_Grid.Items.Add("ModelHash", SE.ComponentType.Label);
+                var V_ModelHash = V_Grid.Items.Add("ModelHash", ComponentType.Label);
                 {
                     V_ModelHash.Title = new AdvObjectPart(User.Title(Titles.Hash));
                 }
 
-                var V_ModelScript = V_Grid.Items.Add("ModelScript", SE.ComponentType.Script);
+                var V_ModelScript = V_Grid.Items.Add("ModelScript", ComponentType.Script);
                 {
                     V_ModelScript.Title = new AdvObjectPart(User.Title(Titles.Model_Script));
                 }
 
 
-                var V_Compare = V_Grid.Items.Add("Compare", SE.ComponentType.Button, HtmlButtonType.Back);
+                var V_Compare = V_Grid.Items.Add("Compare", ComponentType.Button, HtmlButtonType.Back);
                 {
                     V_Compare.Title = new AdvObjectPart(User.Title(Titles.Comparison));
                     // The bracketed placeholders are filled from each grid row. ModelType is set
@@ -180,7 +178,7 @@ public static class ManagePlatformModel
                             "/Compare/?ModelName=[ModelName]&ModelSchema=[ModelSchema]&ModelType=[ModelType]");
                 }
 
-                var V_Fixed = V_Grid.Items.Add("Fixed", SE.ComponentType.Button, HtmlButtonType.Back);
+                var V_Fixed = V_Grid.Items.Add("Fixed", ComponentType.Button, HtmlButtonType.Back);
                 {
                     V_Fixed.Title = new AdvObjectPart(User.Title(Titles.Fixed));
                     V_Fixed.Action =
@@ -188,7 +186,7 @@ public static class ManagePlatformModel
                             "/fixed/?ModelName=[ModelName]&ModelSchema=[ModelSchema]&ModelType=[ModelType]");
                 }
 
-                var V_Export = V_Grid.Items.Add("Export", SE.ComponentType.Button, HtmlButtonType.Back);
+                var V_Export = V_Grid.Items.Add("Export", ComponentType.Button, HtmlButtonType.Back);
                 {
                     V_Export.Title = new AdvObjectPart(User.Title(Titles.Export));
                     V_Export.Action =
@@ -200,7 +198,7 @@ public static class ManagePlatformModel
                 // Fixed and Export.
                 if (User.IsAdministrator)
                 {
-                    var V_Code = V_Grid.Items.Add("Code", SE.ComponentType.Button, HtmlButtonType.Back);
+                    var V_Code = V_Grid.Items.Add("Code", ComponentType.Button, HtmlButtonType.Back);
                     {
                         V_Code.Title = new AdvObjectPart(User.Title(Titles.Code));
                         V_Code.Action =
@@ -215,12 +213,12 @@ public static class ManagePlatformModel
             #region Create PageLinks
 
             using (var L_PageLinks =
-                   new AdvObjectItem("PageLinks", SE.ComponentType.PageFooter))
+                   new AdvObjectItem("PageLinks", ComponentType.PageFooter))
             {
                 L_PageLinks.Items = new AdvObjectItems();
 
                 var V_BackAction =
-                    L_PageLinks.Items.Add("Back", SE.ComponentType.Button, HtmlButtonType.Back);
+                    L_PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Back);
                 {
                     // Back returns to the menu page at BaseUrl.
                     V_BackAction.Action = User.CreateUrl(RunOption, BaseUrl);
@@ -869,12 +867,12 @@ public static class ManagePlatformModel
             }
 
             using (var L_PageLinks =
-                   new AdvObjectItem("PageLinks", SE.ComponentType.PageFooter))
+                   new AdvObjectItem("PageLinks", ComponentType.PageFooter))
             {
                 L_PageLinks.Items = new AdvObjectItems();
 
                 var V_BackAction =
-                    L_PageLinks.Items.Add("Back", SE.ComponentType.Button, HtmlButtonType.Back);
+                    L_PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Back);
                 {
                     V_BackAction.Action = User.CreateUrl(RunOption, BaseUrl);
                     V_BackAction.Title = new AdvObjectPart(User.Title(Titles.Back));
@@ -959,7 +957,7 @@ public static class ManagePlatformModel
                 // development mode. In every other case the fix script is shown read-only.
                 if (User.IsAdministrator && Application.ApplicationMode == ApplicationMode.Develop)
                 {
-                    var V_Execute = V_FormView.Items.Add("Execute", SE.ComponentType.Button,
+                    var V_Execute = V_FormView.Items.Add("Execute", ComponentType.Button,
                         HtmlButtonType.Submit);
                     {
                         V_Execute.Title = new AdvObjectPart(User.Title(Titles.Execute));
@@ -976,12 +974,12 @@ public static class ManagePlatformModel
                 }
 
                 using (var L_PageLinks =
-                       new AdvObjectItem("PageLinks", SE.ComponentType.PageFooter))
+                       new AdvObjectItem("PageLinks", ComponentType.PageFooter))
                 {
                     L_PageLinks.Items = new AdvObjectItems();
 
                     var V_BackAction =
-                        L_PageLinks.Items.Add("Back", SE.ComponentType.Button, HtmlButtonType.Back);
+                        L_PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Back);
                     {
                         V_BackAction.Action = User.CreateUrl(RunOption, BaseUrl);
                         V_BackAction.Title = new AdvObjectPart(User.Title(Titles.Back));
@@ -1140,12 +1138,12 @@ public static class ManagePlatformModel
                     }
 
                     using (var L_PageLinks =
-                           new AdvObjectItem("PageLinks", SE.ComponentType.PageFooter))
+                           new AdvObjectItem("PageLinks", ComponentType.PageFooter))
                     {
                         L_PageLinks.Items = new AdvObjectItems();
 
                         var V_BackAction =
-                            L_PageLinks.Items.Add("Back", SE.ComponentType.Button, HtmlButtonType.Back);
+                            L_PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Back);
                         {
                             V_BackAction.Action = User.CreateUrl(RunOption, BaseUrl);
                             V_BackAction.Title = new AdvObjectPart(User.Title(Titles.Back));
@@ -1276,12 +1274,12 @@ public static class ManagePlatformModel
                     }
 
                     using (var L_PageLinks =
-                           new AdvObjectItem("PageLinks", SE.ComponentType.PageFooter))
+                           new AdvObjectItem("PageLinks", ComponentType.PageFooter))
                     {
                         L_PageLinks.Items = new AdvObjectItems();
 
                         var V_BackAction =
-                            L_PageLinks.Items.Add("Back", SE.ComponentType.Button, HtmlButtonType.Back);
+                            L_PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Back);
                         {
                             V_BackAction.Action = User.CreateUrl(RunOption, BaseUrl);
                             V_BackAction.Title = new AdvObjectPart(User.Title(Titles.Back));

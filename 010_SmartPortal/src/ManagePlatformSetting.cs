@@ -10,8 +10,6 @@ using Platform.Security;
 using Platform.Xml;
 using Platform.Xml.Serialization;
 
-using Framework.Web;
-using Framework.Web.Manage;
 
 [PlatformCompatible(PlatformType.Application)]
 public static class ManagePlatformSetting

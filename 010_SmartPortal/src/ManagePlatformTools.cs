@@ -9,8 +9,6 @@ using Platform.IO;
 using Platform.Xml;
 using Platform.Xml.Serialization;
 
-using Framework.Web;
-using Framework.Web.Manage;
 
 [PlatformCompatible(PlatformType.Application)]
 public static class ManagePlatformTools

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 
-using Framework;
 
 [PlatformCompatible(PlatformType.Application)]
 public static class ManagePlatformVerification

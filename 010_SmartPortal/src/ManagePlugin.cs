@@ -7,6 +7,16 @@ using System.Text;
 internal static class ManagePlugin
 {
     private static string BaseUrl = "/admin/plugin/";
+    /// <summary>
+    /// Registers ManagePlugin under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManagePlugin", "ManagePlugin", _ManagePlugin, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/plugin.png");
+        itm.ActTitle = new AdvObjectPart("language.ManagePlugin");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Extentions;
+    }
     private static ActionResult _ManagePlugin(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         string PluginName = "";

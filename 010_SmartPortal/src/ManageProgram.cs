@@ -16,6 +16,17 @@ using SmartPortal.Model;
 
 internal static class ManageProgram
 {
+    /// <summary>
+    /// Registers ManageProgram under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageProgram", "ManageProgram", _ManageProgram, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/program.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageProgram");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Platform;
+        InitialProgramSetting();
+    }
     public static ActionResult _ManageProgram(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         if (Application.ApplicationMode != ApplicationMode.Normal && Application.ApplicationMode != ApplicationMode.Systemic)

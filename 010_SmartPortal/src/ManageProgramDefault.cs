@@ -921,7 +921,7 @@ internal static class ManageProgramDefault
         ActionResult Result = Application.SettingPages.ShowPage(User, RunOption, BaseDetail, "User");
         // The settings page output is compiled a second time as a template, so placeholders in it
         // are filled from the application data.
-        using (Ultra ultra = new Ultra(Result.ToString(), null, 1, 1, 0, 0))
+        using (SmartPlatform.Ultra ultra = new SmartPlatform.Ultra(Result.ToString(), null, 1, 1, 0, 0))
         {
             using (AdvData Valus = Application.ApplicationInfo.ToData(User, RunOption)) 
             {

@@ -4,6 +4,17 @@ using SmartPlatform;
 internal static class ManageProgramLog
 {
     private static string BaseUrl = "/admin/prolog/";
+    /// <summary>
+    /// Registers ManageProgramLog under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageProgramLog", "ManageProgramLog", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/prolog.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageProgramLog");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.LogManager;
+        InitialLogSetting();
+    }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         // The action name comes from the request path under BaseUrl, and the switch below

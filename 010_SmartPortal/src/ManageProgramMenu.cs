@@ -215,7 +215,7 @@ internal static class ManageProgramMenu
         string ChildUrl = "&ProgramMenuId=[ProgramMenuId]";
         return MenuCompiler.DrawTwoLayer(User, RunOption, BaseUrl, CrudUrl, ChildUrl, Data, BaseDetail);
     }
-    private static AdvData OnMenuDetail(AdvUser User, RunOption RunOption, Ultra SectionDetail, AdvDataRow Data, JsonList BaseDetail)
+    private static AdvData OnMenuDetail(AdvUser User, RunOption RunOption, SmartPlatform.Ultra SectionDetail, AdvDataRow Data, JsonList BaseDetail)
     {
         return ProgramMenuHandler.LoadByParent(User, RunOption, Data["ProgramMenuId"].ToString());
     }

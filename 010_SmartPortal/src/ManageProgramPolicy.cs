@@ -1,7 +1,6 @@
 using System;
 using Portal;
 using System.Security.Cryptography;
-using UltraPlatform.Security.Cryptography;
 
 public class ManageProgramPolicy
 {

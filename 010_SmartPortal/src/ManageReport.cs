@@ -1,5 +1,4 @@
 using SmartPlatform;
-using static Account;
 /// <summary>
 /// Admin page for report settings. Code.GetActionType reads the request against BaseUrl, and the
 /// result picks one of the handlers below.
@@ -7,6 +6,16 @@ using static Account;
 public class ManageReport
 {
     private static string BaseUrl = "/admin/report/setting/";
+    /// <summary>
+    /// Registers ManageReport under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageReport", "ManageReport", _Manage, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/report.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageReport");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Setting;
+    }
     public static ActionResult _Manage(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         // An empty action type stands for the base page itself. Any value not listed in the switch

@@ -1,4 +1,3 @@
-using static Account;
 using SmartPlatform;
 
 /// <summary>
@@ -8,6 +7,16 @@ using SmartPlatform;
 public static class ManageRepository
 {
     private static string BaseUrl = "/admin/repository/";
+    /// <summary>
+    /// Registers ManageRepository under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageRepository", "ManageRepository", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/repository.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageRepository");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Platform;
+    }
     /// <summary>
     /// This static field persists for the life of the process. The first business resolved here is
     /// returned to every later caller, whoever the user is.

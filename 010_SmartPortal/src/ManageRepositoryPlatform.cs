@@ -2,7 +2,6 @@ using SmartPlatform;
 using System;
 using System.Linq;
 using Platform.Records;
-using Program.Schema;
 
 static class ManageRepositoryPlatform
 {

@@ -4,6 +4,16 @@
 public static class ManageRole
 {
     private static string BaseUrl = "/admin/Role/";
+    /// <summary>
+    /// Registers ManageRole under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageRole", "ManageRole", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Write, ThemesType.Admin, BaseUrl, "/object/role.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageRole");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Security;
+    }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         int programId = User.Program(RunOption).ProgramId;

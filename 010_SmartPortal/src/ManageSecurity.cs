@@ -8,6 +8,17 @@ using SmartPlatform;
 public static class ManageSecurity
 {
     static string BaseUrl = "/admin/security/";
+    /// <summary>
+    /// Registers ManageSecurity under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageSecurity", "ManageSecurity", Draw, new ActionType[] { ActionType.View, ActionType.Edit }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/security.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageSecurity");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Security;
+        InitialSecuritySetting();
+    }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         // An empty action means the bare /admin/security/ URL, which shows the landing panel.

@@ -11,6 +11,17 @@ using System.IO;
 public class ManageSeo
 {
 private static string BaseUrl = "/admin/seo/";
+    /// <summary>
+    /// Registers ManageSeo under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageSeo", "ManageSeo", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Import }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/seo.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageSeo");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Setting;
+        InitialSeoSetting();
+    }
     private static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
       //Define the used variable

@@ -5,6 +5,19 @@ static public class ManageSetting
     #region Private
 
     static string BaseUrl = UltraUrl.Combine(Application.DefaultAdminUrl, "/setting/");
+    /// <summary>
+    /// Registers ManageSetting under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageSetting", "ManageSetting", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/setting.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageSetting");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Setting;
+        InitialSetting();
+        InitialSettingPage();
+        InitialSettingAdvanced();
+    }
 
     static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {

@@ -1,5 +1,4 @@
 using SmartPlatform;
-using SmartPlatform.ShortCode;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +6,17 @@ using System.Linq;
 public static class ManageTask
 {
     private static string BaseUrl = "/admin/task/";
+    /// <summary>
+    /// Registers ManageTask under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageTask", "ManageTask", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/task.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageTask");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.System;
+        InitialTaskSetting();
+    }
 
     #region :: RunTask ::
 
@@ -436,7 +446,7 @@ public static class ManageTask
         var Detail = TaskForm(User, RunOption, BaseDetail);
         BaseDetail.Add("StartDate", AdvDate.FirstYear(User.CalendarType(RunOption), DateTime.Now));
         BaseDetail.Add("EndDate", AdvDate.LastYear(User.CalendarType(RunOption), DateTime.Now));        
-        using (Ultra UItem = new Ultra(Detail.ToString()))
+        using (SmartPlatform.Ultra UItem = new SmartPlatform.Ultra(Detail.ToString()))
         {
             using (var ProgramData = User.Business(RunOption).Programs.ToData(User, RunOption, ProgramChoice.None, ProgramVisible.Both))
             {
@@ -476,7 +486,7 @@ public static class ManageTask
         using (JsonList TaskData = ProgramTaskHandler.Load(User, RunOption, BaseDetail).ToDetailByRead())
         {
             var Detail = TaskForm(User, RunOption, BaseDetail);
-            using (Ultra UItem = new Ultra(Detail.ToString()))
+            using (SmartPlatform.Ultra UItem = new SmartPlatform.Ultra(Detail.ToString()))
             {
                 using (var ProgramData = User.Business(RunOption).Programs.ToData(User, RunOption, ProgramChoice.None, ProgramVisible.Both))
                 {

@@ -8,6 +8,17 @@ using System.IO;
 static class ManageThemes
 {
     private static string BaseUrl = "/admin/themes/";
+    /// <summary>
+    /// Registers ManageThemes under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageThemes", "ManageThemes", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/themes.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageThemes");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Theme;
+        InitialThemesSetting();
+    }
 
     private static bool IsThemeName(string Themes)
     {

@@ -5,6 +5,17 @@ using SmartPlatform.DataControl.Trash;
 public static class ManageTrash
 {
     private static string BaseUrl = "/admin/trash/";
+    /// <summary>
+    /// Registers ManageTrash under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageTrash", "ManageTrash", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/trash.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageTrash");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.System;
+        InitialTrashSetting();
+    }
     private static AdvQueryBase SelectQuery(AdvUser User, RunOption RunOption)
     {
         if (User.Program(RunOption).ProgramId == 0)

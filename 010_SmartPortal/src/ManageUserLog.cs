@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using SmartPlatform;
-using SmartPlatform.ShortCodes;
 using SmartPlatform.Security;
 
 /// <summary>
@@ -17,6 +16,17 @@ using SmartPlatform.Security;
 internal static class ManageUserLog
 {
     private static string BaseUrl = "/admin/userlog/";
+    /// <summary>
+    /// Registers ManageUserLog under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageUserLog", "ManageUserLog", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/userlog.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageUserLog");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.LogManager;
+        InitialLogSetting();
+    }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         // The action name is taken from the request relative to BaseUrl. An empty name means the

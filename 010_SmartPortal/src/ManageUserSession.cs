@@ -94,12 +94,12 @@ static class ManageUserSession
 				Row.Title = new AdvObjectPart(User.Title(Titles.EntryDate));
 				Row.ItemWidth = 150;
 				Row.ItemMinWidth = 25;
-				Row.FieldType = Smart.FieldType.TDateTime;
+				Row.FieldType = FieldType.TDateTime;
 				Row = Grid.Items.Add("SessionUpdate", ComponentType.CheckBox);
 				Row.Title = new AdvObjectPart(User.Title(Titles.Update));
 				Row.ItemWidth = 150;
 				Row.ItemMinWidth = 25;
-				Row.FieldType = Smart.FieldType.TDateTime;
+				Row.FieldType = FieldType.TDateTime;
 				// The delete button appears only when the caller's access allows deletion. The
 				// delete action itself does not check this again.
 				if (RunOption.Access.CanDelete == true)

@@ -1,12 +1,5 @@
 using System;
 using System.Linq;
-using static Community.Data;
-using static Community.Database;
-using static Community.Library;
-using static Community.Platform;
-using static Community.Software;
-using static Community.Ultra;
-using static Community.UserBase;
 using Ultra;
 
 /// <summary>

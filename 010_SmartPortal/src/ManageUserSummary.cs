@@ -5,7 +5,7 @@ using System.Web;
 internal static class ManageUserSummary
 {
     private static string BaseUrl = "/admin/user/";
-    public static ActionResult Draw(SmartPlatform.AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         long UserId;
         // The id must be present and parse as a 64-bit integer; anything else ends here with a
@@ -19,7 +19,7 @@ internal static class ManageUserSummary
         }
         else
         {
-            using SmartPlatform.AdvData Dv = UserHandler.GetData(User, RunOption, UserId);
+            using AdvData Dv = UserHandler.GetData(User, RunOption, UserId);
             // Only the first row is read; if none comes back the switch is skipped and the NoData
             // result after it is returned with the id appended.
             if (Dv.Read())
@@ -120,7 +120,7 @@ internal static class ManageUserSummary
     /// Reads the user record again instead of reusing the reader held by Draw, so this method also
     /// works when called on its own for the overview tab.
     /// </summary>
-    private static ActionResult SummaryOverview(SmartPlatform.AdvUser User, RunOption RunOption, long UserId, long ParentId, Parameters BaseDetail)
+    private static ActionResult SummaryOverview(AdvUser User, RunOption RunOption, long UserId, long ParentId, Parameters BaseDetail)
     {
         using JsonList Dr = UserHandler.GetData(User, RunOption, UserId).ToDetailByRead();
         // When the program object check passes, the program object is opened instead and none of
@@ -517,17 +517,17 @@ internal static class ManageUserSummary
     /// default for the user's and parent's group classes. UserId and ParentId are looked up as
     /// group keys, not user records, and ParentName is accepted but never read.
     /// </summary>
-    public static SmartPlatform.AdvDataRow SettingDetail(SmartPlatform.AdvUser User, RunOption RunOption, long UserId, long ParentId, string ParentName, string SettingName)
+    public static AdvDataRow SettingDetail(AdvUser User, RunOption RunOption, long UserId, long ParentId, string ParentName, string SettingName)
     {
 
-        SmartPlatform.ApplicationClass SourceClass = null;
+        ApplicationClass SourceClass = null;
         // A missing group leaves SourceClass null, which is passed on as is; the same holds for
         // ParentClass below, so Default receives nulls rather than this method failing early.
         if (User.Business(RunOption).Groups[UserId] != null)
         {
             SourceClass = User.Business(RunOption).Groups[UserId].GroupClass;
         }
-        SmartPlatform.ApplicationClass ParentClass = null;
+        ApplicationClass ParentClass = null;
         if (User.Business(RunOption).Groups[ParentId] != null)
         {
             ParentClass = User.Business(RunOption).Groups[ParentId].GroupClass;
@@ -538,7 +538,7 @@ internal static class ManageUserSummary
         ProgramDefault ProgramDefault = User.Program(RunOption).Default(SourceClass, ParentClass, out SettingSource);
         if (ProgramDefault != null)
         {
-            SmartPlatform.AdvDataRow Row = new SmartPlatform.AdvDataRow();
+            AdvDataRow Row = new AdvDataRow();
             Row.Add("SettingName", SettingName);
             Row.Add("SettingTitle", User.Language.GetString(SettingName));
             Row.Add("SettingSource", User.Language.GetString(SettingSource));
@@ -587,12 +587,12 @@ internal static class ManageUserSummary
         }
         return null;
     }
-    private static ActionResult SummarySetting(SmartPlatform.AdvUser User, RunOption RunOption, long UserId, long ParentId, JsonList BaseDetail)
+    private static ActionResult SummarySetting(AdvUser User, RunOption RunOption, long UserId, long ParentId, JsonList BaseDetail)
     {
-        using SmartPlatform.AdvData Data = new SmartPlatform.AdvData();
+        using AdvData Data = new AdvData();
         // ParentId is narrowed to int here, so an id above Int32.MaxValue wraps to a different
         // number before the lookup; for example 2147483648 becomes -2147483648.
-        SmartPlatform.UserInfo Parent = UserHandler.Get(User, RunOption, (int)ParentId);
+        UserInfo Parent = UserHandler.Get(User, RunOption, (int)ParentId);
         // With no parent record the table stays empty and SqlResult.ResultType is left unset, so
         // the grid below is drawn from an empty data set.
         if (Parent != null)
@@ -641,13 +641,13 @@ internal static class ManageUserSummary
             return ElementCompiler.Compile(User, RunOption, Board, RunOption.DrawOption, BaseDetail);
         }
     }
-    private static ActionResult SummaryAccess(SmartPlatform.AdvUser User, RunOption RunOption, long UserId, long ParentId, JsonList BaseDetail)
+    private static ActionResult SummaryAccess(AdvUser User, RunOption RunOption, long UserId, long ParentId, JsonList BaseDetail)
     {
         // The grid lists actions for the current program, not for the user being viewed; UserId
         // and ParentId are not used here.
-        using (SmartPlatform.AdvData DR = Application.Actions.ToData(User, RunOption, (User.Program(RunOption)).ProgramId, true))
+        using (AdvData DR = Application.Actions.ToData(User, RunOption, (User.Program(RunOption)).ProgramId, true))
         {
-            using (SmartPlatform.AdvObjectItems Columns = new SmartPlatform.AdvObjectItems())
+            using (AdvObjectItems Columns = new AdvObjectItems())
             {
                 AdvObjectItem Row = Columns.Add("Row", ComponentType.Column);
                 Row.Title = new AdvObjectPart(User.Title(Titles.Row));
@@ -698,13 +698,13 @@ internal static class ManageUserSummary
             }
         }
     }
-    private static ActionResult SummaryMobile(SmartPlatform.AdvUser User, RunOption RunOption, long UserId, long ParentId, JsonList BaseDetail)
+    private static ActionResult SummaryMobile(AdvUser User, RunOption RunOption, long UserId, long ParentId, JsonList BaseDetail)
     {
         // Same columns as the access tab but fed from web services of the current program; the
         // user being viewed again does not affect the rows.
-        using (SmartPlatform.AdvData DR = Application.WebServices.ToData(User, RunOption, (User.Program(RunOption)).ProgramId, true))
+        using (AdvData DR = Application.WebServices.ToData(User, RunOption, (User.Program(RunOption)).ProgramId, true))
         {
-            using (SmartPlatform.AdvObjectItems Columns = new SmartPlatform.AdvObjectItems())
+            using (AdvObjectItems Columns = new AdvObjectItems())
             {
                 AdvObjectItem Row = Columns.Add("Row", ComponentType.Column);
                 Row.Title = new AdvObjectPart(User.Title(Titles.Row));
@@ -753,7 +753,7 @@ internal static class ManageUserSummary
             }
         }
     }
-    private static ActionResult SummaryProgram(SmartPlatform.AdvUser User, RunOption RunOption, long UserId, long ParentId, JsonList BaseDetail)
+    private static ActionResult SummaryProgram(AdvUser User, RunOption RunOption, long UserId, long ParentId, JsonList BaseDetail)
     {
         using (AdvObjectItem Board = new AdvObjectItem("Board", ComponentType.Section))
         {

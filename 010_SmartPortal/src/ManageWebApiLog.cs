@@ -54,31 +54,31 @@ internal static class ManageWebApiLog
 
             var Item = Tool.Items.Add("FromDate", ComponentType.Date);
 
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.FromDate));
+            Item.Title = new AdvObjectPart(User.Title(Titles.FromDate));
             Item.AddAttribute(ItemAttribute.ItemWidth, "6");
             Item = Tool.Items.Add("ToDate", ComponentType.Date);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.ToDate));
+            Item.Title = new AdvObjectPart(User.Title(Titles.ToDate));
             Item.AddAttribute(ItemAttribute.ItemWidth, "6");
             Item = Tool.Items.Add("LogTitle", ComponentType.Text);
 
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Title));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Title));
             Item.Class.Append("sp-html");
             Item.AddAttribute(ItemAttribute.ItemWidth, "6");
             Item = Tool.Items.Add("LogQuery", ComponentType.Text);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Query));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Query));
             Item.Class.Append("sp-html");
             Item.AddAttribute(ItemAttribute.ItemWidth, "6");
             Item = Tool.Items.Add("LogText", ComponentType.Text);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Text));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Text));
             Item.Class.Append("sp-html");
             Item.AddAttribute(ItemAttribute.ItemWidth, "6");
             Item = Tool.Items.Add("UserId", ComponentType.Text);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.UserID));
+            Item.Title = new AdvObjectPart(User.Title(Titles.UserID));
             Item.AddAttribute(ItemAttribute.ItemWidth, "6");
             // The submit button posts to the search action and writes its output into the main
             // section, which replaces the grid without reloading the page.
             Item = Tool.Items.Add("Search", ComponentType.Button, HtmlButtonType.Submit);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Search));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Search));
             Item.Action = new ActionResult("/search/");
             Item.Class.Append(PlatformClass.Action);
             Item.Class.Append(PlatformClass.Search);
@@ -95,9 +95,9 @@ internal static class ManageWebApiLog
             PageObject.Items = new AdvObjectItems();
             var LinkItem = PageObject.Items.Add("Back", ComponentType.Button, HtmlButtonType.Navigate);
             LinkItem.Action = User.CreateUrl(RunOption, "/admin/WebApi/");
-            LinkItem.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Back));
+            LinkItem.Title = new AdvObjectPart(User.Title(Titles.Back));
             LinkItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-            return UltraPage.ShowPage(User, RunOption, "/admin/WebApi/logs/", User.Title(SmartPlatform.Titles.ServiceLog), Query, "Logs",
+            return UltraPage.ShowPage(User, RunOption, "/admin/WebApi/logs/", User.Title(Titles.ServiceLog), Query, "Logs",
                         "/admin/WebApi/logs/setting/", "", "", PageObject, BaseDetail);
         }
     }
@@ -189,45 +189,45 @@ internal static class ManageWebApiLog
             Grid.Data = ServiceLogHandler.Loads(User, RunOption, Query.ToString(), strOrder, iic);
 
             var Item = Grid.Items.Add("Row", ComponentType.Label);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.No));
+            Item.Title = new AdvObjectPart(User.Title(Titles.No));
             Item.Value = new ActionResult("[inc(_Index)]");
             Item.ItemWidth = 35;
             Item = Grid.Items.Add("LogSelect", ComponentType.Checkbox);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Selected));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Selected));
             // Each checkbox calls the select action for its own row id. The [ServiceLogId]
             // placeholder is filled per row when the grid is compiled.
             Item.Action = User.CreateUrl(RunOption, "/admin/WebApi/logs/select/?ServiceLogId=[ServiceLogId]");
             Item.AddAttribute(ItemAttribute.ItemOption, Ultra_Type.Select);
             Item.ItemWidth = 35;
             Item = Grid.Items.Add("ServiceLogId", ComponentType.Label);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.ID));
+            Item.Title = new AdvObjectPart(User.Title(Titles.ID));
             Item.ItemWidth = 35;
             Item = Grid.Items.Add("ProgramName", ComponentType.Label);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Program));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Program));
             Item.ItemWidth = 50;
             Item = Grid.Items.Add("Name", ComponentType.Label);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.FullName));
+            Item.Title = new AdvObjectPart(User.Title(Titles.FullName));
             Item.ItemWidth = 100;
             Item.Value = new ActionResult("[FirstName] [LastName]");
             Item = Grid.Items.Add("LogDate", ComponentType.Date);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Date));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Date));
             Item.ItemWidth = 120;
             Item.FieldType = FieldType.DateTime;
             Item = Grid.Items.Add("LogTitle", ComponentType.Label);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Title));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Title));
             Item.ItemWidth = 150;
             Item = Grid.Items.Add("LogQuery", ComponentType.Label);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Query));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Query));
             Item.ItemWidth = 250;
             // Long query and text columns are cut to their first 100 characters in the grid, and
             // the view page shows them in full.
             Item.Value = new ActionResult("[left(LogQuery,100)]");
             Item = Grid.Items.Add("LogText", ComponentType.Label);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Description));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Description));
             Item.ItemWidth = 100;
             Item.Value = new ActionResult("[left(LogText,100)]");
             Item = Grid.Items.Add("Show", ComponentType.Button, HtmlButtonType.Navigate);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Show));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Show));
             Item.ItemWidth = 35;
             Item.Action = User.CreateUrl(RunOption, "/admin/webapi/logs/view/?ServiceLogId=[ServiceLogId]");
             Item.Image = new AdvObjectImage("Show.png");
@@ -235,7 +235,7 @@ internal static class ManageWebApiLog
             Item.AddAttribute(ItemAttribute.Target, 0.6);
             Item.AddAttribute(ItemAttribute.ItemHeight, 0.6);
             Item = Grid.Items.Add("Viewer", ComponentType.Button, HtmlButtonType.Navigate);
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.WebLog));
+            Item.Title = new AdvObjectPart(User.Title(Titles.WebLog));
             Item.ItemWidth = 35;
             // Links to the web log entry tied to this service call through the row's WebLogId.
             Item.Action = User.CreateUrl(RunOption, "/admin/webLog/view/?WebLogId=[WebLogId]");
@@ -246,7 +246,7 @@ internal static class ManageWebApiLog
             Item = Grid.Items.Add("Run", ComponentType.Button, HtmlButtonType.Navigate);
             Item.ItemWidth = 35;
             Item.Action = User.CreateUrl(RunOption, "/admin/webapi/logs/run/?ServiceLogId=[ServiceLogId]");
-            Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Execute));
+            Item.Title = new AdvObjectPart(User.Title(Titles.Execute));
             Item.Image = new AdvObjectImage("execute.png");
             Item.AddAttribute(ItemAttribute.ItemOption, Ultra_Type.Run.ToString());
 
@@ -270,29 +270,29 @@ internal static class ManageWebApiLog
                         Page.Items = new AdvObjectItems();
 
                         var Item = Page.Items.Add("LogTitle", ComponentType.Label);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Title));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Title));
                         if (DataService["LogTitle"] != null)
                             Item.Value = new ActionResult(DataService["LogTitle"].ToString());
                         // Logged text is shown as stored, without placeholder compiling, so
                         // brackets inside a logged query are not treated as template fields.
                         Item.ItemIsCompiled = false;
                         Item = Page.Items.Add("LogQuery", ComponentType.Label);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Query));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Query));
                         if (DataService["LogQuery"] != null)
                             Item.Value = new ActionResult(DataService["LogQuery"].ToString());
                         Item.ItemIsCompiled = false;
                         Item = Page.Items.Add("LogText", ComponentType.Label);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Text));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Text));
                         if (DataService["LogText"] != null)
                             Item.Value = new ActionResult(DataService["LogText"].ToString());
                         Item.ItemIsCompiled = false;
                         Item = Page.Items.Add("UserId", ComponentType.Label);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.User));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.User));
                         if (DataService["UserId"] != null)
                             Item.Value = new ActionResult(DataService["UserId"].ToString());
 
                         Item = Page.Items.Add("WebLogId", ComponentType.Label);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.User));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.User));
                         // The [WebLogId] placeholder in the link resolves from the same record
                         // whose value is shown below.
                         Item.Action = User.CreateUrl(RunOption, "/admin/webLog/view/?WebLogId=[WebLogId]");
@@ -300,12 +300,12 @@ internal static class ManageWebApiLog
                             Item.Value = new ActionResult(DataService["WebLogId"].ToString());
 
                         Item = Page.Items.Add("LogDate", ComponentType.Label);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Date));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Date));
                         if (DataService["LogDate"] != null)
                             Item.Value = new ActionResult(DataService["LogDate"].ToString());
 
                         Item = Page.Items.Add("ProgramName", ComponentType.Label);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Program));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Program));
                         if (DataService["ProgramName"] != null)
                             Item.Value = new ActionResult(DataService["ProgramName"].ToString());
                         Item.ItemIsCompiled = false;
@@ -315,14 +315,14 @@ internal static class ManageWebApiLog
                 }
                 else
                 {
-                    return new ActionResult(User.Message(SmartPlatform.Messages.RecordNotFound));
+                    return new ActionResult(User.Message(Messages.RecordNotFound));
                 }
             }
         }
         else
         {
             return Application.ShowProlog(User, RunOption, LogType.Database, ResultType.CanNotViewDatabaseData,
-                SmartPlatform.Titles.CannotViewRecord, SmartPlatform.Messages.ZeroBox, User.Message(SmartPlatform.Messages.ZeroBox));
+                Titles.CannotViewRecord, Messages.ZeroBox, User.Message(Messages.ZeroBox));
         }
     }
     /// <summary>
@@ -350,45 +350,45 @@ internal static class ManageWebApiLog
                         Tool.Class.Append(PlatformClass.Pourover);
 
                         var Item = Tool.Items.Add("UserKey", ComponentType.Text);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Key));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Key));
                         if (DataService["UserKey"] != null)
                             Item.Value = new ActionResult(DataService["UserKey"].ToString());
                         Item.AddAttribute(ItemAttribute.ItemWidth, 6);
 
                         Item = Tool.Items.Add("ProgramId", ComponentType.Text);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.ProgramId));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.ProgramId));
                         if (DataService["ProgramId"] != null)
                             Item.Value = new ActionResult(DataService["ProgramId"].ToString());
                         Item.AddAttribute(ItemAttribute.ItemWidth, 6);
 
                         Item = Tool.Items.Add("BusinessId", ComponentType.Text);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.BusinessID));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.BusinessID));
                         if (DataService["BusinessId"] != null)
                             Item.Value = new ActionResult(DataService["BusinessId"].ToString());
                         Item.AddAttribute(ItemAttribute.ItemWidth, 6);
 
                         Item = Tool.Items.Add("LanguageId", ComponentType.Text);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Language));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Language));
                         if (DataService["LanguageId"] != null)
                             Item.Value = new ActionResult(DataService["LanguageId"].ToString());
                         Item.AddAttribute(ItemAttribute.ItemWidth, 6);
 
 
                         Item = Tool.Items.Add("LogTitle", ComponentType.Text);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Title));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Title));
                         if (DataService["LogTitle"] != null)
                             Item.Value = new ActionResult(DataService["LogTitle"].ToString());
                         Item.Class.Append("sp-html");
                         Item.ItemIsCompiled = false;
                         Item = Tool.Items.Add("LogText", ComponentType.TextArea);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Text));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Text));
                         if (DataService["LogText"] != null)
                             Item.Value = new ActionResult(DataService["LogText"].ToString());
                         Item.Class.Append("sp-html");
                         Item.Class.Append("sp-hn-5");
                         Item.ItemIsCompiled = false;
                         Item = Tool.Items.Add("LogQuery", ComponentType.TextArea);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Query));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.Query));
                         if (DataService["LogQuery"] != null)
                             Item.Value = new ActionResult(DataService["LogQuery"].ToString());
                         Item.Class.Append("sp-html");
@@ -398,7 +398,7 @@ internal static class ManageWebApiLog
                         // Re-run posts the form to the web service's run action and puts the reply
                         // into the divServiceRun section added just below.
                         Item = Tool.Items.Add("ReRun", ComponentType.Button, HtmlButtonType.Submit);
-                        Item.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.ReRun));
+                        Item.Title = new AdvObjectPart(User.Title(Titles.ReRun));
                         Item.Action = new ActionResult("/run/");
                         Item.Class.Append(PlatformClass.Action);
                         Item.Class.Append("sp-btn-run");
@@ -419,7 +419,7 @@ internal static class ManageWebApiLog
         else
         {
             Query.Append(Application.ShowProlog(User, RunOption, LogType.Database, ResultType.CorruptedData,
-                SmartPlatform.Titles.ErrorInData, SmartPlatform.Messages.InvalidProcess, User.Message(SmartPlatform.Messages.ZeroBox)));
+                Titles.ErrorInData, Messages.InvalidProcess, User.Message(Messages.ZeroBox)));
         }
         using (var PageObject = new AdvObjectItem("PageLinks", ComponentType.MenuLink))
         {
@@ -429,9 +429,9 @@ internal static class ManageWebApiLog
             if (BaseDetail["Page"] != null) { strPage = BaseDetail["Page"].ToString(); }
             var LinkItem = PageObject.Items.Add("Back", ComponentType.Button, HtmlButtonType.Navigate);
             LinkItem.Action = User.CreateUrl(RunOption, "/admin/WebApi/logs/?Page=" + strPage);
-            LinkItem.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Back));
+            LinkItem.Title = new AdvObjectPart(User.Title(Titles.Back));
             LinkItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-            return UltraPage.ShowPage(User, RunOption, "/admin/webapi/logs/run/", User.Title(SmartPlatform.Titles.ServiceRun), Query, "execute",
+            return UltraPage.ShowPage(User, RunOption, "/admin/webapi/logs/run/", User.Title(Titles.ServiceRun), Query, "execute",
                         "", "", "", PageObject, BaseDetail);
         }
     }
@@ -463,9 +463,9 @@ internal static class ManageWebApiLog
                     PageObject.Items = new AdvObjectItems();
                     var LinkItem = PageObject.Items.Add("back", ComponentType.Button, HtmlButtonType.Navigate);
                     LinkItem.Action = User.CreateUrl(RunOption, "/admin/ProLog/");
-                    LinkItem.Title = new AdvObjectPart(User.Title(SmartPlatform.Titles.Back));
+                    LinkItem.Title = new AdvObjectPart(User.Title(Titles.Back));
                     LinkItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-                    return UltraPage.ShowPage(User, RunOption, "/admin/WebApi/setting/", User.Title(SmartPlatform.Titles.Setting), Query, "Setting",
+                    return UltraPage.ShowPage(User, RunOption, "/admin/WebApi/setting/", User.Title(Titles.Setting), Query, "Setting",
                                 "", "", "", PageObject, BaseDetail);
                 }
             }
@@ -480,7 +480,7 @@ internal static class ManageWebApiLog
     {
         if (!RunOption.CheckAccess(User, AccessRole.Delete))
         {
-            return UltraPage.ShowNote(User, RunOption, ResultType.CorruptedData, User.Title(SmartPlatform.Titles.AccessDenied), User.Message(SmartPlatform.Messages.AccessRequired), "", "", "");
+            return UltraPage.ShowNote(User, RunOption, ResultType.CorruptedData, User.Title(Titles.AccessDenied), User.Message(Messages.AccessRequired), "", "", "");
         }
         ClearType Clear = ClearType.Period;
         if (!BaseDetail.IsNullOrEmpty("ClearType"))
@@ -491,11 +491,11 @@ internal static class ManageWebApiLog
         var Query = ServiceLogHandler.Clear(User, RunOption, Clear);
         if (Query.ResultType == ResultType.Successful)
         {
-            return new ActionResult(User.Message(SmartPlatform.Messages.SettingLog));
+            return new ActionResult(User.Message(Messages.SettingLog));
         }
         else
         {
-            return new ActionResult(User.Message(SmartPlatform.Messages.InvalidSetting));
+            return new ActionResult(User.Message(Messages.InvalidSetting));
         }
 
     }
@@ -510,16 +510,16 @@ internal static class ManageWebApiLog
             var Query = ServiceLogHandler.Active(User, RunOption, BaseDetail["ServiceLogId"].ToString());
             if (Query.ResultType == ResultType.Successful)
             {
-                return JavaScript.ShowNotice(LogType.AccessDenied, User.Title(SmartPlatform.Titles.Successful), User.Message(SmartPlatform.Messages.Successful), "");
+                return JavaScript.ShowNotice(LogType.AccessDenied, User.Title(Titles.Successful), User.Message(Messages.Successful), "");
             }
             else
             {
-                return JavaScript.ShowNotice(LogType.Application, User.Title(SmartPlatform.Titles.ErrorInData), User.Message(SmartPlatform.Messages.Unsuccessful), "");
+                return JavaScript.ShowNotice(LogType.Application, User.Title(Titles.ErrorInData), User.Message(Messages.Unsuccessful), "");
             }
         }
         else
         {
-            return JavaScript.ShowNotice(LogType.Database, User.Title(SmartPlatform.Titles.Information), User.Message(SmartPlatform.Messages.ZeroBox), "");
+            return JavaScript.ShowNotice(LogType.Database, User.Title(Titles.Information), User.Message(Messages.ZeroBox), "");
         }
     }
 }

@@ -95,7 +95,7 @@ public static class ManageWebApp
         }
         else
         {
-            using Ultra form = new Ultra(Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Setting.html").ToString());
+            using SmartPlatform.Ultra form = new SmartPlatform.Ultra(Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Setting.html").ToString());
             using AdvData Prog = User.Programs(RunOption).ToData(User, RunOption, ProgramChoice.User, ProgramVisible.Result);
             // The list holds only programs chosen by the user and visible in results, as selected
             // by ProgramChoice.User and ProgramVisible.Result.

@@ -9,6 +9,16 @@ public static class ManageWorker
 {
     private static string BaseUrl = "/admin/worker/";
     /// <summary>
+    /// Registers ManageWorker under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageWorker", "ManageWorker", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/worker.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageWorker");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.System;
+    }
+    /// <summary>
     /// Action names are matched exactly and case-sensitively, including the spelling "Upgarde". An
     /// empty action shows the main page, and any unknown action returns an invalid action message.
     /// </summary>

@@ -20,6 +20,10 @@ using Microsoft.AspNetCore.Mvc.ViewFeatures;
 public static class PortalPage
 {
     /// <summary>
+    /// The admin root without its trailing "/", so callers append "/program/..." paths to it.
+    /// </summary>
+    public static string BaseUrlAdmin => Application.DefaultAdminUrl.TrimEnd('/');
+    /// <summary>
     /// Shows exported text with its MD5 checksum, so the text can be checked, edited, previewed or
     /// saved back. Save posts with the Json real-time type, and Preview posts with View.
     /// </summary>

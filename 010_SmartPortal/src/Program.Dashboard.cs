@@ -464,7 +464,7 @@ public static class ManageProgramDashboard
 
             _Item = Form.Items.Add("ApplicationClassId", ComponentType.DataItem);
             _Item.Title = new AdvObjectPart(User.Title(Titles.ApplicationClass));
-            _Item.Data = SmartPortal.Application.Application.ApplicationInfo.Classes.ToData(User, RunOption);
+            _Item.Data = Application.ApplicationInfo.Classes.ToData(User, RunOption);
             _Item.AddAttribute(ItemAttribute.Textfield, "ClassName");
             _Item.AddAttribute(ItemAttribute.DataValueField, "ApplicationClassId");
             if (Board.ApplicationClass != null)
@@ -553,7 +553,7 @@ public static class ManageProgramDashboard
 
             _Item = Form.Items.Add("ApplicationClassId", ComponentType.DataItem);
             _Item.Title = new AdvObjectPart(User.Title(Titles.ApplicationClass));
-            _Item.Data = SmartPortal.Application.Application.ApplicationInfo.Classes.ToData(User, RunOption); ;
+            _Item.Data = Application.ApplicationInfo.Classes.ToData(User, RunOption); ;
             _Item.AddAttribute(ItemAttribute.Textfield, "ClassName");
             _Item.AddAttribute(ItemAttribute.DataValueField, "ApplicationClassId");
             if (Board.ApplicationClass != null)

@@ -1,5 +1,23 @@
 internal static class SendSms
 {
+    public static void  Initial()
+    {
+        // Registers the SMS admin action under /admin/sms/ so that ManageSms handles every
+        // sub-route below it.
+        ActionItem act = Application.Add("Platform.ManageSms", "ManageSms",ManageSms, new[] {
+            ActionType.Systemic,
+            ActionType.Base,
+            ActionType.Protected,
+            ActionType.Tools,
+            ActionType.Platform
+        }, SecurityType.Normal,ThemesType.AdminThemes , "/admin/sms/", "sms.png");
+        act.ActTitle = new AdvObjectPart("language.ManageSms");
+        act.ActionCategory = ActionCategory.Environment;
+        // The gateway setting page is registered once here, together with the action, so that the
+        // "setting" route has a page to show.
+        InitialSmsSetting();
+
+    }
     public static ActionResult ManageSms(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         var ActionName = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
@@ -280,8 +298,8 @@ internal static class SendSms
         {
             if (BaseDetail["Confirm"] + "" == "True")
             {
-                var ClearType = Data.ClearType.Week;
-                if (!BaseDetail.IsNullOrEmpty("ClearType")) ClearType = Code.ToEnum(BaseDetail["ClearType"] + "", Data.ClearType.Week);
+                var ClearType = SmartPlatform.BaseScript.ClearType.Week;
+                if (!BaseDetail.IsNullOrEmpty("ClearType")) ClearType = Code.ToEnum(BaseDetail["ClearType"] + "", SmartPlatform.BaseScript.ClearType.Week);
                 var Result = SmsLogHandler.Clear(User, RunOption, ClearType);
                 if (Result.ResultType == ResultType.Success)
                     return new ActionResult(User.Message(Messages.DeleteDone));

@@ -7,6 +7,16 @@ using SmartPlatform;
 public static class ShowReport
 {
     private static string BaseUrl = "/admin/report/";
+    /// <summary>
+    /// Registers ShowReport under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ShowReport", "ShowReport", Report, new ActionType[] { ActionType.View, ActionType.Report }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/report.png");
+        itm.ActTitle = new AdvObjectPart("language.ShowReport");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Admin;
+    }
 
     public static ActionResult Report(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {

@@ -183,7 +183,7 @@ public static class ManageBusinessRestrict
     private static ActionResult Save(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId)
     {
         SqlResult Result = BusinessRestrictHandler.Save(User, RunOption, BaseDetail);
-        if (Result.ResultType == ResultStatus.Success)
+        if (Result.ResultType == ResultType.Success)
         {
             // On success a notice is shown, then ShowRestrict reloads the list in 'divRestrict'.
             return JavaScript.ShowNotice(User, LogType.Successfull, Titles.Restrict, Messages.Data_Saved).Append(JavaScript.ShowScript("ShowRestrict('divRestrict');"));
@@ -274,7 +274,7 @@ public static class ManageBusinessRestrict
                 // Deletes by the RestrictId request value, while the confirm form below posts
                 // BusinessRestrictId and not RestrictId.
                 SqlResult Result = BusinessRestrictHandler.Delete(User, RunOption, BaseDetail["RestrictId"]!.ToString()!);
-                if (Result.ResultType == ResultStatus.Success)
+                if (Result.ResultType == ResultType.Success)
                 {
                    // The success text is followed by the script that reloads the restriction list.
                    return new ActionResult(User.Message(Messages.Data_Deleted) + JavaScript.ShowScript("ShowRestrict('divRestrict');")?.ToString());

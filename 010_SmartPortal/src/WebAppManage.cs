@@ -6,6 +6,40 @@ public static class WebAppManage
 {
     private static string BaseUrl="/Admin/WebApp/";
 
+    public static void Initial()
+    {
+        // Nothing is registered unless AppWebAppActive parses as true, so a missing setting leaves
+        // the web app off.
+        if (Application.Settings["AppWebAppActive"] != null && Code.CheckBoolean(Application.Settings["AppWebAppActive"].ToString()) == true)
+        {
+            Application.WebApp = true;
+            // "/app/" is the default root, and a non-empty AppWebAppUrl overrides it.
+            Application.DefaultWebAppUrl = "/app/";
+            if (Application.Settings.IsNullOrEmpty("AppWebAppUrl") == false)
+            {
+                Application.DefaultWebAppUrl = Application.Settings["AppWebAppUrl"].ToString();
+            }
+
+            // The settings step runs before the sub-apps register, so AppBusiness's cached BaseUrl
+            // picks up the configured root.
+            Application.OnWebApp = App.ShowWebApp;
+
+            // The admin page is Protected, High security and uses admin themes.
+            ActionItem Result = Application.Add("platform.ManageWebApp", "ManageWebApp", ManageWebApp, new ActionType[] { ActionType.Base, ActionType.Protected, ActionType.Platform }, SecurityType.High, ThemesType.AdminThemes, BaseUrl, "WebApp.png");
+
+            AppBase.Initial();
+            // AppPage and AppList are created only for their constructors' effects, and the
+            // instances are not kept.
+            AppPage appPage = new AppPage();
+            AppList appList = new AppList();
+            AppStart.Initial();
+            AppApplication.Initial();
+            AppAccount.Initial();
+
+            InitialWebAppSetting();
+        }
+    }
+
 	/// <summary>
 	/// Daw widget
 	/// </summary>
@@ -97,7 +131,7 @@ public static class WebAppManage
             using AdvObjectItem Pages = new AdvObjectItem("Page");
             Pages.Items = new AdvObjectItems();
 
-            using Ultra form = new Ultra(Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Setting.html").ToString());
+            using SmartPlatform.Ultra form = new SmartPlatform.Ultra(Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Setting.html").ToString());
             using AdvData Prog = User.Programs(RunOption).ToData(User, RunOption, ProgramChoice.User, ProgramVisible.Result);
             // Only programs chosen by the user and visible in results are listed, per
             // ProgramChoice.User and ProgramVisible.Result.

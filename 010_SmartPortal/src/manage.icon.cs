@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using Microsoft.AspNetCore.Http;
 using SmartPortal.Model;
-using static SmartPortal.Constant.Platform;
-using static SmartPortal.Constant.EnvironmentVariable;
 
 /// <summary>
 /// Screen that lists, inserts, edits, deletes and exports application icons. Every page and link it

@@ -3,9 +3,6 @@ using System.Text;
 using System.Data;
 using Microsoft.AspNetCore.Http;
 using SmartPortal.Model;
-using PlatformTag=SmartPortal.Constant.Tag;
-using static SmartPortal.Constant.Platform;
-using static SmartPortal.Constant.EnvironmentVariable;
 
 /// <summary>
 /// Read-only summary of log sizes. It shows one count per log kind and offers clear and reset

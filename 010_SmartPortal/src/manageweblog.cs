@@ -4,6 +4,17 @@ using Microsoft.AspNetCore.Http;
 internal static class ManageWebLog
 {
     public static string BaseUrl = "/admin/weblog/";
+    /// <summary>
+    /// Registers ManageWebLog under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageWebLog", "ManageWebLog", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/weblog.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageWebLog");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.LogManager;
+        InitialLogSetting();
+    }
 
     // ------------------------------------------------------------------------
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-namespace DesignObjectList {
 /// <summary>
 /// Designer for list objects; the constructor registers it with the designer catalogue and lists
 /// the structures it offers.
@@ -106,4 +105,3 @@ class DesignObjectList : DesignObject {
     } // using
   } // ShowObject
 } // class DesignObjectList
-} // namespace DesignObjectList

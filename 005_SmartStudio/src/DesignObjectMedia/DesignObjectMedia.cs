@@ -1,6 +1,5 @@
 using System;
 
-namespace DesignObjectMedia {
 /// <summary>
 /// Media designer. It does not derive from DesignObject and registers nothing, so Draw is reached
 /// only through a direct call.
@@ -36,4 +35,3 @@ class DesignObjectMedia {
     return new ActionResult("Download functionality is not implemented yet.");
   } // ShowDownload
 } // class DesignObjectMedia
-} // namespace DesignObjectMedia

@@ -1,6 +1,5 @@
 using System;
 
-namespace DesignObjectPage {
 /// <summary>
 /// Page designer. Besides the fixed structures, it offers one structure for each file found under
 /// the DataShow folder.
@@ -83,4 +82,3 @@ class DesignObjectPage : DesignObject {
     } // using
   } // Page
 } // class DesignObjectPage
-} // namespace DesignObjectPage

@@ -1,6 +1,5 @@
 using System;
 
-namespace DesignObjectProfile {
 /// <summary>
 /// Profile designer. The structure names come from UltraObjectProfileType, and the registration
 /// order is 7.
@@ -66,4 +65,3 @@ class DesignObjectProfile : DesignObject {
     return new ActionResult("Initial profile functionality is not implemented yet.");
   }
 } // class DesignObjectProfile
-} // namespace DesignObjectProfile

@@ -1,6 +1,5 @@
 using System;
 
-namespace DesignObjectSend {
 /// <summary>
 /// Send designer. Like the media designer, it has no base class and no registration.
 /// </summary>
@@ -38,4 +37,3 @@ class DesignObjectSend {
     return new ActionResult("Notification functionality is not implemented yet.");
   } // ShowNotification
 } // class DesignObjectSend
-} // namespace DesignObjectSend

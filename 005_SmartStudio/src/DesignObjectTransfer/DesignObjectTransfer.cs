@@ -1,6 +1,5 @@
 using System;
 
-namespace DesignObjectTransfer {
 /// <summary>
 /// Transfer designer, registered with order 6, with Import and Export as its structures.
 /// </summary>
@@ -32,4 +31,3 @@ class DesignObjectTransfer : DesignObject {
     return new ActionResult("Export functionality is not implemented yet.");
   } // ShowExport
 } // class DesignObjectTransfer
-} // namespace DesignObjectTransfer

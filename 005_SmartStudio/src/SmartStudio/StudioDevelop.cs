@@ -2,15 +2,17 @@ using SmartPlatform;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using static SmartFrameware.Forms.FormErrorNotFoundSector;
 
-namespace SmartStudio;
 
 /// <summary>
 /// Code Compiler Action
 /// </summary>
 public static class StudioDevelop
 {
+    public static void Initial()
+    {
+        Application.Add("studio.ManageDevelop", "ManageDevelop", ManageDevelop, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Develop.png");
+    }
 
     #region Manage
     /// <summary>

@@ -1,13 +1,6 @@
-using SmartFrameware;
 using SmartPlatform.Object;
-using SmartStudio.Implementors;
-using SmartStudio.SolvesCode;
 using System;
-using SmartPlatform.Application;
-using SmartPlatform.Ultra;
 
-namespace SmartStudio
-{
 	static class ManageObjectTemplate
 	{
 		public static ActionResult Template(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -156,4 +149,3 @@ namespace SmartStudio
 		}
 
 	}
-}

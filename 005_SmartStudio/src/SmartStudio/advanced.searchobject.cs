@@ -1,21 +1,12 @@
 using SmartPlatform;
-using SmartFrameware;
 using SmartPlatform.Object;
-using SmartStudio.Implementors;
 using System.Text;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Net.Sockets;
-using SmartPlatform.Application;
-using SmartPlatform.Ultra;
-using SmartPlatform.SmartWithMe.Infrastructure;
-using SmartPlatform.Object.Forms;
-using static SmartStudio.Plugin;
 
-namespace SmartStudio
-{
 	static class ManageObjectSearch
 	{
 		private static string BaseUrl = "/admin/Object/research/";
@@ -25,7 +16,7 @@ namespace SmartStudio
             switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
             {
                 case "search":
-                    if (RunOption.ActType != AdvanceType.None)
+                    if (RunOption.ActType != ActType.none)
                     {
                         return Search(User, RunOption, BaseDetail, ProgramId);
                     }
@@ -125,4 +116,3 @@ namespace SmartStudio
 				return UltraPage.ShowNote(User, RunOption, ResultType.Warning, Titles.Search, Messages.TypeYourSearch, new Enum[] { Suggestions.EnterYourSearchWord }, "", "");
 		}
 	}
-}

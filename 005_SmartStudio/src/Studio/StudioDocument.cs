@@ -3,11 +3,12 @@ using System.Text;
 using System.Data;
 using System.Text.Json;
 using Platform;
-using Platform.Orm;
-namespace Studio
-{
     public static class StudioDocument
     {
+		public static void Initial()
+		{
+			Application.Add("studio.ManageDocument", "ManageDocument", ManageDocument, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Document.png");
+		}
 		private static string BaseUrl = "/admin/studio/document/";
 		private static ActionResult ManageDocument(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 		{
@@ -354,4 +355,3 @@ namespace Studio
 			else return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Error), User.Message(Code.Message(S.ResultType)), "");
 		}
     }
-}

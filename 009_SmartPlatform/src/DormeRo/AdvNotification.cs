@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Text.Json.Serialization;
 namespace DormeRo
 {
     [ClassProperty(Name = "AdvNotification")]

@@ -6,9 +6,6 @@ using System.Data;
 
 namespace GD {
     namespace Base {
-        using static Event;
-        using static Resources;
-        using static Global;
 
         /// <summary>
         /// Grid row element that renders a configured row as HTML. The draw position picks header,

@@ -44,6 +44,10 @@ public enum ObjectEvent
     OnValidation,
     OnOrder,
     OnCondition,
+    Change,
+    Compute,
+    Draw,
+    PostBack,
 
 
 }

@@ -22,5 +22,12 @@ public enum ObjectHistoryType
     Database,
     Test,
     Parameter,
-    Event
+    Event,
+    Code,
+    Detail,
+    General,
+    Nothing,
+    ObjectGroup,
+    Query,
+    ShortCode
 }

@@ -7,5 +7,8 @@ public enum ObjectItemType
 {
     Object,
     Option,
-    Element
+    Element,
+    Detail,
+    NormalColumn,
+    View
 }

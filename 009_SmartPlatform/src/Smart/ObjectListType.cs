@@ -6,5 +6,12 @@ namespace Smart;
 public enum ObjectListType
 {
     NormalList,
-    SideList
+    SideList,
+    Cards,
+    Chart,
+    Kanban,
+    List,
+    NewsList,
+    TimeLine,
+    Total
 }

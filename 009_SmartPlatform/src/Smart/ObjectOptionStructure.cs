@@ -7,5 +7,7 @@ public enum ObjectOptionStructure
 {
     Script,
     Item,
-    Frame
+    Frame,
+    Simple,
+    Value
 }

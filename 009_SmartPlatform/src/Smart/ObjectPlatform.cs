@@ -9,5 +9,12 @@ public enum ObjectPlatform
     Web,
     WebService,
     WebApp,
-    WebFrame
+    WebFrame,
+    Action,
+    All,
+    App,
+    General,
+    PortalApplication,
+    WebApplication,
+    HtmlPage
 }

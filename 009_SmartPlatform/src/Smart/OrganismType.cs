@@ -19,6 +19,11 @@ public enum OrganismType
     ObjectDetail,
     ObjectLink,
     ObjectDiagram,
+    Content,
+    Filter,
+    Form,
+    Form8,
+    FormFilter,
 
 
 }

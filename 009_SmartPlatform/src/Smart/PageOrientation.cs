@@ -20,6 +20,8 @@ public enum PageOrientation
     /// <summary>
     /// عکس قائم
     /// </summary>
-    REVERSE_PORTRAIT = 3
+    REVERSE_PORTRAIT = 3,
+    Portrait = 4,
+    Portrait180 = 5
 
 }

@@ -24,6 +24,18 @@ public enum PlatformAppObject
     AppVerifyBio = 50,
     AppVerifySelection = 51,
     AppOtpLogin = 52,
-    AppOtpConfirm = 53
+    AppOtpConfirm = 53,
+    APP_ACCOUNT_LOGIN = 54,
+    APP_ACCOUNT_LOGIN_OTP = 55,
+    APP_ACCOUNT_LOGIN_OTP_CONFIRM = 56,
+    AppUserVerifyApp = 57,
+    AppUserVerifyAuth = 58,
+    AppUserVerifySelection = 59,
+    AppUserVerifySms = 60,
+    ObjectPassword = 61,
+    ObjectRecoveryConfirm = 62,
+    ObjectRecoveryEmail = 63,
+    ObjectRecoveryMobile = 64,
+    ObjectRecoveryPassword = 65
 
 }

@@ -5,5 +5,6 @@ namespace Smart;
 /// </summary>
 public enum PlatformServiceObject
 {
-    ServiceUpload
+    ServiceUpload,
+    Upload
 }

@@ -7,5 +7,14 @@ public enum PlatformType
 {
     Web,
     WebService,
-    WebApp
+    WebApp,
+    Admin,
+    App,
+    Application,
+    None,
+    Object,
+    Service,
+    Services,
+    WEB,
+    WebClient
 }

@@ -7,5 +7,26 @@ public enum ProgramChoice
 {
     All,
     Systemic,
-    Program
+    Program,
+    ActiveOnly,
+    App,
+    Browse,
+    Default,
+    DisableAsNone,
+    IncludeProgram,
+    Member,
+    Multi,
+    MultiSite,
+    NoChoice,
+    NoMatter,
+    None,
+    OnlyProgram,
+    Possible,
+    Relative,
+    Select,
+    User,
+    Yes,
+    accept,
+    user_source,
+    Everything
 }

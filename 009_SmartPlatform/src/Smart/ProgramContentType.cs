@@ -6,5 +6,6 @@ namespace Smart;
 public enum ProgramContentType
 {
     ReleaseNote,
-    TipsAndTrikes
+    TipsAndTrikes,
+    Text
 }

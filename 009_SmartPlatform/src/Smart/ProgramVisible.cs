@@ -7,5 +7,22 @@ public enum ProgramVisible
 {
     All,
     Visible,
-    Hidden
+    Hidden,
+    AllPrograms,
+    Both,
+    Hide,
+    InSystem,
+    Invisible,
+    Messages,
+    NoErrors,
+    NoMatter,
+    NoVisible,
+    Normal,
+    Password,
+    Public,
+    Result,
+    Show,
+    design,
+    rev,
+    Everything
 }

@@ -16,5 +16,12 @@ public enum ReplaceType
     /// <summary>
     /// تعیین وضعیت به صورت خودکار
     /// </summary>
-    Auto = 2
+    Auto = 2,
+    All = 3,
+    False = 4,
+    No = 5,
+    Non = 6,
+    Skip = 7,
+    True = 8,
+    Yes = 9
 }

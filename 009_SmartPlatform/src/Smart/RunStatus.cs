@@ -5,5 +5,6 @@ public enum RunStatus
     /// <summary>
     /// The explicit values 0, 1 and 2 rise with severity, so OK is the default.
     /// </summary>
-    OK = 0, Warning = 1, Error = 2
+    OK = 0, Warning = 1, Error = 2,
+    None = 3, Ok = 4, Success = 5
 }

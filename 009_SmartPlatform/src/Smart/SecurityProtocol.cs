@@ -16,5 +16,6 @@ public enum SecurityProtocol
     /// <summary>
     /// امنیت پایه
     /// </summary>
-    Base=3
+    Base=3,
+    Ssl = 4
 }

@@ -11,5 +11,8 @@ public enum SecurityType
     /// </summary>
     High = 1,
     Normal = 2,
-    Base = 3
+    Base = 3,
+    Login = 4,
+    None = 5,
+    Write = 6
 }

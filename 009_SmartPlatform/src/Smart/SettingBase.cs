@@ -156,6 +156,7 @@ public enum SettingBase
     AppRegisterDefaultGroup,
     AppHost,
     AppSaveLastPage,
-    AppUserVerifyType
+    AppUserVerifyType,
+    AppHttpTagXFrameOptions
 
 }

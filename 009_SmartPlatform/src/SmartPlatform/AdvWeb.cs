@@ -3,6 +3,9 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Web;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
 
 namespace SmartPlatform;
 /// <summary>

@@ -137,7 +137,7 @@ namespace SmartPlatform
                 // not reported as a duplicate. A BusinessId of -1 means a new record.
                 if (Select.BusinessId != -1)
                     Sql.AppendQuery("(BusinessId<>" + Select.BusinessId.ToString() + ")", "and");
-                using var Data = Application.Query.ExecSQL(User, RunOption, SqlOption, Sql.Create());
+                using var Data = Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create());
                 if (!Data.Empty())
                 {
                     return new SqlResult(ResultType.Duplicate, null, User.Message(Messages.ErrorExistBusiness));

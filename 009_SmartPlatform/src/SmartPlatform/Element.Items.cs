@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Collections.Generic;
 
 namespace SmartPlatform;
 #region 元素枚举集合

@@ -1,5 +1,6 @@
 using System.Text;
 using System.Web;
+using System.IO;
 
 
 namespace SmartPlatform

@@ -31,7 +31,7 @@ namespace SmartPlatform
             }
 
             //Hieu chinh Cache Section + OnCache
-            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != CacheTypes.NoneCache)
+            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.NoneCache)
             {
                 return UltraPage.SetPageCache(User, RunOption, BaseDetail.GetList(), Result);
             }

@@ -4,8 +4,6 @@ using System.IO;
 using System.Timers;
 using System.Runtime.InteropServices;
 
-namespace SmartPlatform
-{
 	public static partial class ShortFunction
 	{
         /// <summary>
@@ -268,7 +266,7 @@ namespace SmartPlatform
                 String LogMode = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 0, "").Trim();
                 String TableName = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 1, "");
                 String ListValue = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 2, "");
-                bool Force = SmartFramework.v16.Code.CheckBoolean(FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 3, ""));
+                bool Force = Code.CheckBoolean(FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 3, ""));
 
                 // Nothing is logged unless argument 3 reads as true; otherwise the call still
                 // reports OK.
@@ -508,4 +506,3 @@ namespace SmartPlatform
         }
 
     }
-}

@@ -24,7 +24,7 @@ namespace SmartPlatform
                             ASql.Append("UserId", Permission.UserId, FieldType.Number, "=");
                             ASql.Append("ProgramPermissionId", Permission.ProgramPermissionId, FieldType.Number, "=");
                             ASql.Append("Deleted", false, FieldType.Boolean);
-                            SqlResult AResult = Application.Query.ExecSQLScaler(User,RunOption, SqlOption, ASql.Create(),"UserPolicyId");
+                            SqlResult AResult = Application.Query.ExecSQLScaler(User,RunOption, ASql.SqlOption, ASql.Create(),"UserPolicyId");
                             if (AResult.Result.ToString() != "")
                             {
                                 ADetail.Add("UserPolicyId", AResult.Result.ToString(), FieldType.Placeholder);

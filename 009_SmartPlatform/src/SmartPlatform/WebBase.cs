@@ -4,6 +4,8 @@ using System.Net.Http.Headers;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.IO;
+using System.Net.Http;
 
 namespace SmartPlatform;
 /// <summary>

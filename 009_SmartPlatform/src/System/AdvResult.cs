@@ -1,22 +1,10 @@
 using System;
-namespace System
-{
     /// <summary>
     /// A result type plus optional message text; Message maps the type to a standard message key.
     /// </summary>
-    public class AdvResult : Disposable
+    public partial class AdvResult
     {
-        public String ResultMessage { get; set; }
-        public ResultType ResultType { get; set; }
-        public AdvResult(ResultType ResultType)
-        {
-            this.ResultType = ResultType;
-        }
-        public AdvResult(ResultType ResultType, string ResultMessage)
-        {
-            this.ResultType = ResultType;
-            this.ResultMessage = ResultMessage;
-        }
+        public String ResultMessage { get { return Note; } set { Note = value; } }
         /// <summary>
         /// Success always maps to SuccessSave, whatever action succeeded. Types without a case,
         /// such as None, map to Messages.None.
@@ -44,13 +32,4 @@ namespace System
                 }
             }
         }
-        protected override void Dispose(bool disposing)
-        {
-            if (!disposed)
-            {
-                disposed = true;
-            }
-            base.Dispose(true);
-        }
-    }    
-}
+    }

@@ -47,7 +47,7 @@ namespace TheSite
         {
             // The cache is only consulted when the action allows caching; an empty cache item
             // falls through to a full render.
-            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ObjectActionCacheType.NoCache)
+            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.NoCache)
             {
                 CacheItem CacheItem = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
                 if (CacheItem != null && !CacheItem.IsNullOrEmpty())

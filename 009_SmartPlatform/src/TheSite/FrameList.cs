@@ -42,7 +42,7 @@ namespace TheSite
 
         public override ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
-            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ObjectActionCacheType.NoCache)
+            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.NoCache)
             {
                 CacheItem CacheItem = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
                 if (CacheItem != null && !CacheItem.IsNullOrEmpty())

@@ -18,7 +18,7 @@ namespace TheSite
         public static ActionResult _ServiceBase(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
             // A cached service answer is returned as is; services have no header to restore.
-            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ObjectActionCacheType.NoCache)
+            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.NoCache)
             {
                 CacheItem CacheItem = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
                 if (CacheItem != null && !CacheItem.IsNullOrEmpty())
@@ -63,7 +63,7 @@ namespace TheSite
                         }
                         // The result is stored under the same condition that allowed reading the
                         // cache at the top.
-                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ObjectActionCacheType.NoCache)
+                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.NoCache)
                         {
                             UltraPage.SetPageCache(User, RunOption, BaseDetail.GetList(), Result);
                         }

@@ -284,6 +284,17 @@ namespace SmartPortal
 
   public static class DefaultUpgrade
   {
+    /// <summary>
+    /// Registers the upgrade runner under /admin/upgrade/, the address the repository page links to.
+    /// </summary>
+    public static void Initial()
+    {
+      ActionItem itm = Application.Add("platform.ManageUpgrade", "ManageUpgrade", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, "/admin/upgrade/", "/object/upgrade.png");
+      itm.ActTitle = new AdvObjectPart("language.ManageUpgrade");
+      itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+      itm.ActionCategory = ActionCategory.Platform;
+    }
+
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters Params)
     {
       string previous_path = RunOption.Page.Path(RunOption);

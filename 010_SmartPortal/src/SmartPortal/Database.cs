@@ -140,10 +140,10 @@ namespace SmartPortal
                         // The document is wrapped as {"objectDocument": [ ... ]}, the same
                         // object-then-array shape the program export uses under "Programs".
                         JsonItem objectDocumentJson = Data.Add("objectDocument", "");
-                        objectDocumentJson.Type = SmartFrameware.Utils.DataType.Object;
+                        objectDocumentJson.Type = DataType.Object;
                         objectDocumentJson.Items = new JsonArray();
                         JsonItem objectDocumentJItem = objectDocumentJson.Items.Add("", "");
-                        objectDocumentJItem.Type = SmartFrameware.Utils.DataType.Array;
+                        objectDocumentJItem.Type = DataType.Array;
                         objectDocumentJItem.Items = DocumentJson.ToArray();
                         return PortalPage.ShowJson(User, RunOption, Data.ToString(), Titles.DOWNLOAD, BaseUrl, BaseUrl, BaseDetail);
                     }                    
@@ -234,10 +234,10 @@ namespace SmartPortal
             using (Json Json = new Json())
             {
                 JsonItem ProgramsJson = Json.Add("Programs", "");
-                ProgramsJson.Type = SmartFrameware.Utils.DataType.Object;
+                ProgramsJson.Type = DataType.Object;
                 ProgramsJson.Items = new JsonArray();
                 JsonItem ProgramsJItem = ProgramsJson.Items.Add("", "");
-                ProgramsJItem.Type = SmartFrameware.Utils.DataType.Array;
+                ProgramsJItem.Type = DataType.Array;
                 ProgramsJItem.Items = ProgramCompiler.SaveToJson(User, RunOption, SelectProgram).ToArray();
                 return PortalPage.ShowJson(User, RunOption, Json.ToString(), Titles.DOWNLOAD, BaseUrl, BaseUrl, BaseDetail);
             }
@@ -253,10 +253,10 @@ namespace SmartPortal
             // backup file and only a link is returned.
             Json Json = new Json();
             JsonItem ProgramsJson = Json.Add("Programs", "");
-            ProgramsJson.Type = SmartFrameware.Utils.DataType.Object;
+            ProgramsJson.Type = DataType.Object;
             ProgramsJson.Items = new JsonArray();
             JsonItem ProgramsJItem = ProgramsJson.Items.Add("", "");
-            ProgramsJItem.Type = SmartFrameware.Utils.DataType.Array;
+            ProgramsJItem.Type = DataType.Array;
             ProgramsJItem.Items = ProgramCompiler.SaveToJson(User, RunOption, SelectProgram).ToArray();
             // Objects are attached only when the loader returns a list; a null result still
             // exports the program definition alone.
@@ -266,7 +266,7 @@ namespace SmartPortal
                 // The objects node is added inside the same array item as the program definition,
                 // so a backup holds both under "Programs".
                 JsonItem ObjectsJson = ProgramsJItem.Items.Add("Objects", "");
-                ObjectsJson.Type = SmartFrameware.Utils.DataType.Object;
+                ObjectsJson.Type = DataType.Object;
                 var objs_Json = objs.ToJson(User, RunOption, out ActionMessage Message);
                 if (objs_Json != null)
                 {

@@ -7,6 +7,16 @@ namespace SmartPortal;
 public static class ManageApplication
 {
     private static string BaseUrl = "/admin/application/";
+    /// <summary>
+    /// Registers ManageApplication under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageApplication", "ManageApplication", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/application.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageApplication");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Application;
+    }
     private static BaseOnPage onRunRole;
     private static BaseOnPage onRunDashBoard;
     private static BaseOnPage onRunSystemDashBoard;
@@ -59,7 +69,7 @@ public static class ManageApplication
             case "policy":
                 return ManageApplicationPolicy.Draw(User, RunOption, BaseDetail);
             case "":
-                if (User.Program(RunOption).ProgramId == Platform.PlatformId)
+                if (User.Program(RunOption).ProgramId == global::Platform.PlatformId)
                 {
                     return Application.Run(User, RunOption, "/admin/platform/", BaseDetail);
                 }
@@ -91,7 +101,7 @@ public static class ManageApplication
                             text.Class.Append("text");
                             text.Items = new AdvObjectItems();
                             text.AddAttribute(ItemAttribute.Action, "/admin/platform/advance/");
-                            text.Title = new AdvObjectPart(Platform.PlatformVersion);
+                            text.Title = new AdvObjectPart(global::Platform.PlatformVersion);
                             {
                                 AdvObjectItem ApplicationTitle = text.Items.Add("ApplicationTitle", ComponentType.Label);
                                 ApplicationTitle.AddAttribute(ItemAttribute.Type, HtmlLabelType.Header.ToString());
@@ -128,7 +138,7 @@ public static class ManageApplication
                         {
                             AdvObjectItem Application = Admin.Items.AddByDivision("Application", ComponentType.Card, "sp-c-3");
                             Application.ItemName = "Application";
-                            Application.Footer = new AdvObjectPart(SmartFrameware.Application.ApplicationTitle);
+                            Application.Footer = new AdvObjectPart(Application.ApplicationTitle);
                             Application.Class.Append(widthClass);
                             Application.Value = new ActionResult(User.Title(Titles.AdvPageAdmin));
                             Application.Items = new AdvObjectItems();
@@ -300,7 +310,7 @@ public static class ManageApplication
                         #endregion
                         #endregion
                         #endregion
-                        return Platform.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.AdvPageAdmin), ElementCompiler.Compile(User, RunOption, page, RunOption.DrawOption, BaseDetail.GetList()), BaseDetail);
+                        return global::Platform.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.AdvPageAdmin), ElementCompiler.Compile(User, RunOption, page, RunOption.DrawOption, BaseDetail.GetList()), BaseDetail);
                     }
                 }
             default:
@@ -325,7 +335,7 @@ public static class ManageApplication
             int PageIndex = Code.GetPageIndex(BaseDetail.GetList());
             using (AdvData ApplicationList = ObjectHandler.Loads(User, RunOption, Application.ApplicationProgram.ProgramId, Application.MaxRowCount, PageIndex, WhereCondition.ToString()))
             {
-                using (Ultra HtmlObject = new Ultra(BasePage.ToString()))
+                using (SmartPlatform.Ultra HtmlObject = new SmartPlatform.Ultra(BasePage.ToString()))
                 {
                     ActionResult Result = HtmlObject.Compile(User, RunOption, ApplicationList, null, BaseDetail.GetList());
                     return Result;

@@ -10,6 +10,17 @@ namespace SmartPortal
     static class ManageEmail
     {
         private static string BaseUrl = "/admin/email/";
+        /// <summary>
+        /// Registers ManageEmail under its URL; its Draw routes the sub-pages.
+        /// </summary>
+        public static void Initial()
+        {
+            ActionItem itm = Application.Add("platform.ManageEmail", "ManageEmail", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/email.png");
+            itm.ActTitle = new AdvObjectPart("language.ManageEmail");
+            itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+            itm.ActionCategory = ActionCategory.System;
+            InitialEmailSetting();
+        }
 
         public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {

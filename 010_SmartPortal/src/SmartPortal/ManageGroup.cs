@@ -5,12 +5,20 @@ using System.Linq;
 using System.Web;
 using System.Text.RegularExpressions;
 using static Code;
-using static Import;
-using static SmartPlatform.HtmlCreator;
 
 static class ManageGroup
 {
     static string BaseUrl = "/admin/group/";
+    /// <summary>
+    /// Registers ManageGroup under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial()
+    {
+        ActionItem itm = Application.Add("platform.ManageGroup", "ManageGroup", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/group.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageGroup");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.USER;
+    }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
@@ -290,7 +298,7 @@ static class ManageGroup
     private static ActionResult InsertGroup(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         if (!RunOption.CheckAccess(User, AccessRole.READ))
-            return UltraPage.ShowAccess(User, RunOption, PlatformObject.ModelManageGroup, Titles.MANAGING_GROUP, Messages.ERROR2, ManageGroup.BaseUrl, UltraUrl.Combine(ManageGroup.BaseUrl, "/insert/"), BaseDetail);
+            return UltraPage.ShowAccess(User, RunOption, PlatformObject.ModelManageGroup, Titles.MANAGING_GROUP, Messages.ERROR2, ManageGroup.BaseUrl, global::UltraUrl.Combine(ManageGroup.BaseUrl, "/insert/"), BaseDetail);
         using (UserGroup GroupData = new UserGroup())
         {
             using (AdvObjectItem _AdvObject = new AdvObjectItem("PageLinks", ComponentType.AdvToolBar))
@@ -300,14 +308,14 @@ static class ManageGroup
                 AdvObjectItem.Action = User.CreateUrl(RunOption, ManageGroup.BaseUrl);
                 AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.BACK));
                 AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(ManageGroup.BaseUrl, "/insert/"), User.Title(Titles.INSERT_), ManageGroup.GroupForm(User, RunOption, GroupData), "EnterUserGroup", "", "", "", _AdvObject, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, global::UltraUrl.Combine(ManageGroup.BaseUrl, "/insert/"), User.Title(Titles.INSERT_), ManageGroup.GroupForm(User, RunOption, GroupData), "EnterUserGroup", "", "", "", _AdvObject, BaseDetail);
             }
         }
     }
     private static ActionResult EditGroup(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         if (!RunOption.CheckAccess(User, AccessRole.WRITE))
-            return UltraPage.ShowAccess(User, RunOption, PlatformObject.ModelManageGroup, Titles.MANAGING_GROUP, Messages.ERROR15, ManageGroup.BaseUrl, UltraUrl.Combine(ManageGroup.BaseUrl, "/edit/"), BaseDetail);
+            return UltraPage.ShowAccess(User, RunOption, PlatformObject.ModelManageGroup, Titles.MANAGING_GROUP, Messages.ERROR15, ManageGroup.BaseUrl, global::UltraUrl.Combine(ManageGroup.BaseUrl, "/edit/"), BaseDetail);
 
         ActionResult ActionResult = new ActionResult(ResultType.OK);
         if (BaseDetail.IsNullOrEmpty("GroupId"))
@@ -329,7 +337,7 @@ static class ManageGroup
             AdvObjectItem.Action = User.CreateUrl(RunOption, ManageGroup.BaseUrl);
             AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.BACK));
             AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-            return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(ManageGroup.BaseUrl, "/insert/"), User.Title(Titles.INSERT_), ActionResult, "EnterUserGroup", "", "", "", _AdvObject, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, global::UltraUrl.Combine(ManageGroup.BaseUrl, "/insert/"), User.Title(Titles.INSERT_), ActionResult, "EnterUserGroup", "", "", "", _AdvObject, BaseDetail);
         }
     }
     private static ActionResult DeleteGroup(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -405,7 +413,7 @@ static class ManageGroup
                 AdvObjectItem.Action = User.CreateUrl(RunOption, ManageGroup.BaseUrl);
                 AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.BACK));
                 AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(ManageGroup.BaseUrl, "/delete/"), User.Title(Titles.DELETE_), ActionResult, "DeleteGroup", "", "", "", _AdvObject, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, global::UltraUrl.Combine(ManageGroup.BaseUrl, "/delete/"), User.Title(Titles.DELETE_), ActionResult, "DeleteGroup", "", "", "", _AdvObject, BaseDetail);
             }
         }
     }
@@ -486,7 +494,7 @@ static class ManageGroup
                 AdvObjectItem.Action = User.CreateUrl(RunOption, ManageGroup.BaseUrl);
                 AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.BACK));
                 AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(ManageGroup.BaseUrl, "/member/"), User.Title(Titles.MEMBER), ActionResult, "GroupMember", "", "", "", _AdvObject, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, global::UltraUrl.Combine(ManageGroup.BaseUrl, "/member/"), User.Title(Titles.MEMBER), ActionResult, "GroupMember", "", "", "", _AdvObject, BaseDetail);
             }
         }
     }

@@ -113,7 +113,7 @@ namespace SmartPortal
         /// compared in lower case. Unknown section names return null, so callers must handle a null
         /// result.
         /// </summary>
-        public static AdvData SummaryDetail(AdvUser User, RunOption RunOption, Ultra UltraSection, AdvDataRow ParentData, JsonList BaseDetail)
+        public static AdvData SummaryDetail(AdvUser User, RunOption RunOption, SmartPlatform.Ultra UltraSection, AdvDataRow ParentData, JsonList BaseDetail)
         {
             // Assumes ParentData always contains "UserId". A missing or null entry fails here,
             // before any section name is checked.

@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.Extensions.Configuration;
-using TwoFactorAuthNet;
 using SmartPlatform.Business;
 
 namespace SmartPortal
@@ -666,6 +665,13 @@ namespace SmartPortal
         /// </summary>
         private static string BaseUrl = Application.DefaultWebAppUrl + "/application/";
 
+        public static void Initial()
+        {
+            // Systemic, Base and Hidden keep the app registered and routable while leaving it out of
+            // visible app lists.
+            ActionItem Result = Application.AddApp("platform.AppApplication", "AppApplication", Start, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Hidden }, Application.DefaultWebAppUrl + "/application/");
+        }
+
         private static ActionResult Start(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
             return new ActionResult(ResultType.Successfull);
@@ -674,6 +680,11 @@ namespace SmartPortal
     internal static class AppStart
     {
         private static string BaseUrl = Application.DefaultWebAppUrl + "/start/";
+
+        public static void Initial()
+        {
+            ActionItem Result = Application.AddApp("platform.AppStart", "AppStart", Start, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Hidden }, Application.DefaultWebAppUrl + "/start/");
+        }
 
         /// <summary>
         /// Fetches business branding from the "/start/" service, merges it into the parameters and

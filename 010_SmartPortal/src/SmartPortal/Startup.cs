@@ -213,25 +213,25 @@ public class Startup
                     {
                         if (Application.InitialAppConnection(User, RunOption, Application.ConnectionName, out _))
                         {
-                            if (Platform.PlatformFiles.Exists(User, RunOption, "/upgrade/upgrade.json"))
+                            if (global::Platform.PlatformFiles.Exists(User, RunOption, "/upgrade/upgrade.json"))
                             {
                                 Application.ApplicationMode = ApplicationMode.Upgrade;
                             }
                             if (Application.ReadyQuery(User, RunOption))
                             {
-                                if (Platform.CheckDatabase(User, RunOption) == false)
+                                if (global::Platform.CheckDatabase(User, RunOption) == false)
                                 {
-                                    Application.ApplicationMode = ApplicationMode.Checking;
+                                    Application.ApplicationMode = ApplicationMode.Verification;
                                 }
                             }
                             switch (Application.ApplicationMode)
                             {
                                 case ApplicationMode.Develop:
                                 case ApplicationMode.Test:
-                                    Application.InitialSoftware = SmartPortal.App_Code.Defaults.Develop.Initial.InitialPortal;
+                                    Application.InitialSoftware = SmartPortal.App_Code.Initial.InitialPortal;
                                     break;
                                 case ApplicationMode.Upgrade:
-                                case ApplicationMode.Checking:
+                                case ApplicationMode.Verification:
                                     Application.InitialSoftware = SmartPortal.App_Code.Defaults.Verification.InitialVerification.InitialPortal;
                                     break;
                             }
@@ -243,7 +243,7 @@ public class Startup
                                 case ApplicationMode.Upgrade:
                                     Application.Initial(User, RunOption, ApplicationInitial.GetSteps(Application.ApplicationMode), new BaseOnPage(DefaultUpgrade.Draw));
                                     break;
-                                case ApplicationMode.Checking:
+                                case ApplicationMode.Verification:
                                     Application.Initial(User, RunOption, ApplicationInitial.GetSteps(Application.ApplicationMode), new BaseOnPage(DefaultVerification.Draw));
                                     break;
                                 default:

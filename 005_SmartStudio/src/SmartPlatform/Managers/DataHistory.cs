@@ -1,11 +1,6 @@
 using System;
 using SmartPlatform.Managers;
 using SmartPlatform.Objects;
-using SmartFrameware.DataSource;
-using SmartPlatform.Core;
-using SmartFrameware.Models;
-using SmartFrameware.Presenter;
-using SmartFrameware.Presenter.Elements;
 
 namespace SmartPlatform.Managers
 {

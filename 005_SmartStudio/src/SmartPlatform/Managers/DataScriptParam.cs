@@ -1,11 +1,6 @@
 using System;
-using SmartFrameware.DataSource;
 using SmartPlatform.Managers;
-using SmartPlatform.Core;
 using SmartPlatform.Objects;
-using SmartFrameware.Models;
-using SmartFrameware.Presenter;
-using SmartFrameware.Presenter.Elements;
 
 namespace SmartPlatform.Managers
 {

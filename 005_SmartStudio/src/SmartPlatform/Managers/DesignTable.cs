@@ -1,14 +1,7 @@
 using System;
-using SmartFrameware.Data;
-using SmartPlatform.Core;
 using SmartPlatform.Managers;
 using SmartPlatform.Objects;
 using SmartPlatform.Security;
-using SmartPlatform.Programming.SQLText;
-using SmartFrameware.DataSource;
-using SmartFrameware.Models;
-using SmartFrameware.Presenter;
-using SmartFrameware.Presenter.Elements;
 
 namespace SmartPlatform.Managers
 { 

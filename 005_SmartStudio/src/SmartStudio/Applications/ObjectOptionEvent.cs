@@ -1,24 +1,12 @@
 using System;
 
 using SmartPlatform;
-using SmartPlatform.Data;
 using SmartPlatform.Objects;
 using SmartPlatform.Security;
-using SmartPlatform.Security.Auth;
 
-using SmartFrameware.Files;
-using SmartFrameware.Scripts;
-using SmartFrameware.Html;
-using SmartFrameware.Html.Objects;
-using SmartFrameware.Security;
-using SmartFrameware.Security.Role;
 
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
-using SmartStudio.Data;
-
-namespace SmartStudio.Applications
-{
     /// <summary>
     /// Admin pages for the events attached to one option item, routed by the action segment under
     /// BaseUrl and always carrying the object, option and option-item ids so every link and form
@@ -157,14 +145,14 @@ namespace SmartStudio.Applications
                 EventType.Title = new AdvObjectPart(User.Title(Titles.OptionType));
                 if (BaseDetail["EventType"] != null)
                     EventType.Value = new ActionResult(BaseDetail["EventType"].ToString());
-                EventType.Data = UltraData.Create(User, RunOption, typeof(Data.Science.ObjectOptionType));
+                EventType.Data = UltraData.Create(User, RunOption, typeof(ObjectOptionType));
                 EventType.AddAttribute(ItemAttribute.Levels, 4);
 
                 AdvObjectItem EventStructure = Form.Items.Add("EventStructure", ComponentType.Combo);
                 EventStructure.Title = new AdvObjectPart(User.Title(Titles.EventStructure));
                 if (BaseDetail["EventStructure"] != null)
                     EventStructure.Value = new ActionResult(BaseDetail["EventStructure"].ToString());
-                EventStructure.Data = UltraData.Create(User, RunOption, typeof(Data.Science.ObjectOptionStructure));
+                EventStructure.Data = UltraData.Create(User, RunOption, typeof(ObjectOptionStructure));
                 EventStructure.AddAttribute(ItemAttribute.Levels, 4);
 
                 AdvObjectItem Buttons = Form.Items.Add("Buttons", ComponentType.Buttons);
@@ -415,4 +403,3 @@ namespace SmartStudio.Applications
                 }
         }
     }
-}

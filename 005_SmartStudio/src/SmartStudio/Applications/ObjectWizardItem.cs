@@ -1,19 +1,8 @@
 using System;
 
 using SmartPlatform;
-using SmartPlatform.Data;
 using SmartPlatform.Objects;
 
-using SmartFrameware.Files;
-using SmartFrameware.Html;
-using SmartFrameware.Html.Objects;
-using SmartFrameware.Security;
-
-
-using SmartStudio.Data;
-
-namespace SmartStudio.Applications
-{
     /// <summary>
     /// Wizard that adds detail items to an object: fields from a query's columns, a row-number
     /// column, a button, or a link between details.
@@ -246,4 +235,3 @@ namespace SmartStudio.Applications
                 }
         }
     }
-}

@@ -2,8 +2,6 @@ using SmartPlatform.Services;
 using System;
 using System.Data;
 
-namespace SmartStudio.Entity
-{
     /// <summary>
     /// Routes the test-value screens of one business object: list, search, insert, save, edit and
     /// delete, all under one base URL.
@@ -66,7 +64,7 @@ namespace SmartStudio.Entity
             // Reached when the action is not one of the id-free cases and no usable ObjectTestId
             // was sent.
             return UltraPage.ShowNote(User, RunOption, ResultType.BadRequest, Titles.Page,
-                                      Messages.Blocked, Suggestions.Check, string.Empty, string.Empty);
+                                      Messages.Blocked, new Enum[] { Suggestions.Check }, string.Empty, string.Empty);
         }
 
         // show ObjectTest
@@ -363,4 +361,3 @@ namespace SmartStudio.Entity
             }
         }
     }
-}

@@ -2,8 +2,6 @@ using SmartPlatform.Services;
 using System;
 using System.Data;
 
-namespace SmartStudio.Entity
-{
     /// <summary>
     /// Manages the states of the current user's program: list, insert, save, edit and delete.
     /// </summary>
@@ -49,7 +47,7 @@ namespace SmartStudio.Entity
             }
 
             return UltraPage.ShowNote(User, RunOption, ResultType.BadRequest, Titles.Page,
-                                      Messages.Blocked, Suggestions.Check, string.Empty, string.Empty);
+                                      Messages.Blocked, new Enum[] { Suggestions.Check }, string.Empty, string.Empty);
         }
 
         // Show the States
@@ -240,7 +238,7 @@ namespace SmartStudio.Entity
                     Result = FromState(User, RunOption, Data.RowToDetail());
                 else
                     Result = UltraPage.ShowNote(User, RunOption, ResultType.BadRequest, Titles.Invalid,
-                                                Messages.InvalidRecord, Suggestions.Check, string.Empty, string.Empty);
+                                                Messages.InvalidRecord, new Enum[] { Suggestions.Check }, string.Empty, string.Empty);
 
                 using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
                 {
@@ -323,4 +321,3 @@ namespace SmartStudio.Entity
             }
         }
     }
-}

@@ -1,7 +1,5 @@
 using SmartPlatform.Services;
 
-namespace SmartStudio.Entity
-{
     /// <summary>
     /// Reads the program permission id from the request and always reports success.
     /// </summary>
@@ -20,4 +18,3 @@ namespace SmartStudio.Entity
             return new ActionResult(ResultType.Successful);
         }
     }
-}

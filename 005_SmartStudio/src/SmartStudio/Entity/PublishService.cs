@@ -1,7 +1,5 @@
 using SmartPlatform.Services;
 
-namespace SmartStudio.Entity
-{
     /// <summary>
     /// Service entry point for publishing; each action, including "check", currently returns
     /// success.
@@ -30,4 +28,3 @@ namespace SmartStudio.Entity
            return new ActionResult(ResultType.Successful);
         }
     }
-}

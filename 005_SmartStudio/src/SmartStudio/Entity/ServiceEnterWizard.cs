@@ -1,7 +1,5 @@
 using SmartPlatform.Services;
 
-namespace SmartStudio.Entity
-{
     /// <summary>
     /// Always reports success, whatever the request holds.
     /// </summary>
@@ -14,4 +12,3 @@ namespace SmartStudio.Entity
             return new ActionResult(ResultType.Successful);
         }
     }
-}

@@ -1,13 +1,15 @@
 using SmartPlatform.Services;
 
-namespace SmartStudio.Entity
-{
     /// <summary>
     /// Entry point for publishing screens; only the "object" action does anything, and every other
     /// action gets an empty page.
     /// </summary>
     static class StudioPublish
     {
+        public static void Initial()
+        {
+            Application.Add("studio.ManagePublish", "ManagePublish", ManagePublish, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Publish.png");
+        }
         private static string BaseUrl = "/admin/studio/publish/";
 
         public static ActionResult ManagePublish(AdvUser User,
@@ -31,4 +33,3 @@ namespace SmartStudio.Entity
             }
         }
     }
-}

@@ -1,7 +1,4 @@
-using SmartPlatform.Entity;
 
-namespace SmartStudio.Entity
-{
     /// <summary>
     /// Search box handler: a number that matches an existing object detail opens that detail
     /// directly.
@@ -46,4 +43,3 @@ namespace SmartStudio.Entity
             return Application.Run(User, RunOption, "/admin/object/search/", BaseDetail);
         }
     }
-}

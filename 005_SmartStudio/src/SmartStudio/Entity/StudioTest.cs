@@ -1,12 +1,14 @@
 using SmartPlatform.Services;
 
-namespace SmartStudio.Entity
-{
     /// <summary>
     /// Loads the develop and debug panel files and compiles their short codes.
     /// </summary>
     public static class StudioTest
     {
+        public static void Initial()
+        {
+            Application.Add("studio.StudioTest", "StudioTest", ShowTest, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "Debug.png");
+        }
         private static string BaseUrl = "/admin/studio/test/";
 
         private static ActionResult ShowTest(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -31,4 +33,3 @@ namespace SmartStudio.Entity
         }
 
     }
-}

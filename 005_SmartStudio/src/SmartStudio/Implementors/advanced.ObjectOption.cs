@@ -1,16 +1,8 @@
-using SmartFrameware;
 using SmartPlatform;
-using SmartPlatform.Accounts;
-using SmartPlatform.Application;
 using SmartPlatform.Object;
-using SmartPlatform.Object.Forms;
-using SmartPlatform.Smartweb;
-using SmartPlatform.Ultra;
 using System;
 using System.Linq;
 
-namespace SmartStudio.Implementors
-{
 	class FormObjectOptionItem
 	{
 	}
@@ -86,4 +78,3 @@ namespace SmartStudio.Implementors
 			}
 		}
 	}
-}

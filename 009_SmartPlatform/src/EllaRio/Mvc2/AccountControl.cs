@@ -216,7 +216,7 @@ namespace EllaRio.Mvc2;
         AdvSms Sms = new AdvSms();
         SqlResult Result = Sms.SendSms(User, RunOption, Items);
         if (Result.ResultType != ResultType.Successful) {
-          return new ActionResult(User.Message(Constants.Code.Message(Result.ResultType)) + JavaScript.ShowNotice(LogType.Failed, User.Title(Titles.Error), User.Message(Constants.Code.Message(Result.ResultType)), "")?.ToString());
+          return new ActionResult(User.Message(Code.Message(Result.ResultType)) + JavaScript.ShowNotice(LogType.Failed, User.Title(Titles.Error), User.Message(Code.Message(Result.ResultType)), "")?.ToString());
         }
       }
       using (SqlOption Option = new SqlOption(SqlSource.Platform)) {

@@ -7,6 +7,7 @@ namespace SmartPlatform.BaseLibrary
     {
         Column,
         Index,
-        Trigger
+        Trigger,
+        Field
     }
 }

@@ -10,6 +10,7 @@ namespace SmartPlatform.BaseLibrary
         View,
         StoreProcedure,
         Function,
-        Triger
+        Triger,
+        Procedure
     }
 }

@@ -8,6 +8,11 @@ namespace SmartPlatform.BaseLibrary
         None = 0,
         Debug = 1,
         Analyze = 2,
-        Full = 3
+        Full = 3,
+        AddAllUrl = 4,
+        NoDebug = 5,
+        Off = 6,
+        Record = 7,
+        Stop = 8
     }
 }

@@ -17,5 +17,7 @@ namespace SmartPlatform.BaseLibrary
         SqlInsert,
         SqlUpdate,
         SqlDelete,
+        CacheLine,
+        SystemLine,
     }
 }

@@ -8,6 +8,9 @@ namespace SmartPlatform.BaseLibrary
         None,
         Develop,
         Debug,
-        Design
+        Design,
+        AllowAll,
+        Browser,
+        View
     }
 }

@@ -7,6 +7,8 @@ namespace SmartPlatform.BaseLibrary
     {
         Database,
         Object,
-        Maintenance
+        Maintenance,
+        Bussiness,
+        Program
     }
 }

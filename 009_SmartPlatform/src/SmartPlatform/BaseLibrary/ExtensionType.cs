@@ -12,6 +12,10 @@ namespace SmartPlatform.BaseLibrary
         Data,
         Font,
         Other,
-        WebPage
+        WebPage,
+        Icon,
+        None,
+        NotShow,
+        Sound
     }
 }

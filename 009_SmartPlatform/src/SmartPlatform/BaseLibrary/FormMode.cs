@@ -15,6 +15,8 @@ namespace SmartPlatform.BaseLibrary
 
         Print = 4,
 
-        Develop = 5
+        Develop = 5,
+        None = 6,
+        Preview = 7
     }
 }

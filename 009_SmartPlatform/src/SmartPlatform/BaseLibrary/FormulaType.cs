@@ -19,6 +19,7 @@ namespace SmartPlatform.BaseLibrary
         Speed,
         Temperature,
         Time,
-        Volume
+        Volume,
+        Other
     }
 }

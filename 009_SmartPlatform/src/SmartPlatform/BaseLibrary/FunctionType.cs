@@ -15,6 +15,7 @@ namespace SmartPlatform.BaseLibrary
 
         Media,
 
-        Other
+        Other,
+        Code
     }
 }

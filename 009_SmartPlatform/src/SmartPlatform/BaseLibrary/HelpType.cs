@@ -20,6 +20,9 @@ namespace SmartPlatform.BaseLibrary
         /// <summary>
         /// مسیر لینک راهنما
         /// </summary>
-        Url = 3
+        Url = 3,
+        NoHelp = 4,
+        Summary = 5,
+        Text = 6
     }
 }

@@ -7,6 +7,7 @@ namespace SmartPlatform.BaseLibrary
     {
         Banner,
 
-        NoContainer
+        NoContainer,
+        Header
     }
 }

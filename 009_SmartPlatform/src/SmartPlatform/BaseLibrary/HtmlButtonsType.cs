@@ -7,6 +7,9 @@ namespace SmartPlatform.BaseLibrary
     {
         Buttons,
 
-        NoContainer
+        NoContainer,
+        Default,
+        Horizontal,
+        State
     }
 }

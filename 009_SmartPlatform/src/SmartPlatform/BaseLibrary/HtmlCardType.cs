@@ -11,6 +11,18 @@ namespace SmartPlatform.BaseLibrary
 
         Custom,
 
-        CustomNoContainer
+        CustomNoContainer,
+        Badge,
+        Container,
+        Default,
+        Description,
+        Fielset,
+        Float,
+        Genre,
+        Medium,
+        Normal,
+        Replace,
+        Shadow,
+        card
     }
 }

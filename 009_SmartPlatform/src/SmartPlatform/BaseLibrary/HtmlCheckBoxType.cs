@@ -13,6 +13,28 @@ namespace SmartPlatform.BaseLibrary
 
         Triple,
 
-        Icon
+        Icon,
+        CheckBox,
+        CheckBoxReadOnly,
+        Checkbox,
+        Disable,
+        Disabled,
+        Edit,
+        Full,
+        Image,
+        OnOff,
+        OptionCombo,
+        Readonly,
+        Send,
+        Single_Box,
+        Square,
+        Swicth,
+        Text,
+        Toggle,
+        Toogle,
+        checkbox,
+        onoff,
+        text,
+        toggledButton
     }
 }

@@ -17,6 +17,8 @@ namespace SmartPlatform.BaseLibrary
 
         BottomMenu,
 
-        ButtonMenu
+        ButtonMenu,
+        Default,
+        Object
     }
 }

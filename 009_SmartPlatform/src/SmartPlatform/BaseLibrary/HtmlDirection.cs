@@ -9,6 +9,9 @@ namespace SmartPlatform.BaseLibrary
 
         LeftToRight,
 
-        RightToLeft
+        RightToLeft,
+        Automatic,
+        Default,
+        Vertical
     }
 }

@@ -5,6 +5,7 @@ namespace SmartPlatform.BaseLibrary
     /// </summary>
     public enum HtmlDirectoryType
     {
-        Platform
+        Platform,
+        Panel
     }
 }

@@ -17,6 +17,25 @@ namespace SmartPlatform.BaseLibrary
 
         Html,
 
-        json
+        json,
+        Ace,
+        ActionButton,
+        Basic,
+        Default,
+        Design,
+        Event,
+        Full,
+        HtmlTextArea,
+        Javascript,
+        JoditEditor,
+        Js,
+        Lite,
+        Quill,
+        Sql,
+        StaticCode,
+        Super,
+        Text,
+        TextEditor,
+        jQuery
     }
 }

@@ -9,6 +9,7 @@ namespace SmartPlatform.BaseLibrary
 
         Upload,
 
-        Drag
+        Drag,
+        Default
     }
 }

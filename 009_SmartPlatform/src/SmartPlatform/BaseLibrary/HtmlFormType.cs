@@ -11,6 +11,13 @@ namespace SmartPlatform.BaseLibrary
 
         Ultra_Form,
 
-        Division
+        Division,
+        Ajax,
+        Default,
+        File,
+        Normal,
+        Panel,
+        Post,
+        Search
     }
 }

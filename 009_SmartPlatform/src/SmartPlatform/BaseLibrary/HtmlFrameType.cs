@@ -23,6 +23,11 @@ namespace SmartPlatform.BaseLibrary
 
         Object,
 
-        ObjectNoContainer
+        ObjectNoContainer,
+        Child4,
+        ContainerFluid,
+        Main,
+        Normal,
+        Page
     }
 }

@@ -9,6 +9,7 @@ namespace SmartPlatform.BaseLibrary
 
         NoContainer,
 
-        Division
+        Division,
+        Add
     }
 }

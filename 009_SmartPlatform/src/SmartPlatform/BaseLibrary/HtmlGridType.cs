@@ -19,6 +19,16 @@ namespace SmartPlatform.BaseLibrary
 
         ProNoContainer,
 
-        CardNoContainer
+        CardNoContainer,
+        Click,
+        Filter,
+        FormDetail,
+        List,
+        ObjectItems,
+        Select,
+        Table,
+        TreeHeight,
+        lightblueGrid,
+        mobile_2
     }
 }

@@ -9,6 +9,16 @@ namespace SmartPlatform.BaseLibrary
 
         Font,
 
-        IconLabel
+        IconLabel,
+        Class,
+        Default,
+        Div,
+        Image,
+        ImageOnly,
+        StaticIcon,
+        Text,
+        x0,
+        x1,
+        Fa
     }
 }

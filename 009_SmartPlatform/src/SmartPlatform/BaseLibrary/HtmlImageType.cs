@@ -7,6 +7,11 @@ namespace SmartPlatform.BaseLibrary
     {
         Normal,
 
-        Upload
+        Upload,
+        Cover,
+        Default,
+        Icon,
+        Picture,
+        Url
     }
 }

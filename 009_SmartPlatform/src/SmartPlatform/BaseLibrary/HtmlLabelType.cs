@@ -25,6 +25,25 @@ namespace SmartPlatform.BaseLibrary
 
         Span,
 
-        i
+        i,
+        BUTTON,
+        Button,
+        Comment,
+        Default,
+        Div,
+        H3,
+        Header,
+        HtmlLabel,
+        Image,
+        None,
+        Normal,
+        Option,
+        Select,
+        Small,
+        SpanText,
+        Text,
+        right,
+        Bold,
+        Phrases
     }
 }

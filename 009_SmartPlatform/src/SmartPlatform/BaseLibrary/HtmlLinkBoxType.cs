@@ -7,6 +7,7 @@ namespace SmartPlatform.BaseLibrary
     {
         link,
 
-        Button
+        Button,
+        Left
     }
 }

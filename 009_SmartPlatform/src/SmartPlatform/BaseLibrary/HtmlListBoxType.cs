@@ -19,6 +19,8 @@ namespace SmartPlatform.BaseLibrary
 
         IconLabel,
 
-        MultiIconLabel
+        MultiIconLabel,
+        DropDown,
+        None
     }
 }

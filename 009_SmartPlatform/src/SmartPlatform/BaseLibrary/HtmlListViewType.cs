@@ -13,6 +13,9 @@ namespace SmartPlatform.BaseLibrary
 
         Medias_List,
 
-        NoContainer
+        NoContainer,
+        Icon,
+        ListViewInlineBasicLinks,
+        ThumbnailLink
     }
 }

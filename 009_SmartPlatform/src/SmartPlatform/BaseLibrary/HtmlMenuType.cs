@@ -15,6 +15,20 @@ namespace SmartPlatform.BaseLibrary
 
         ContentMenu,
 
-        HoverMenu
+        HoverMenu,
+        Accordion,
+        ActionLinks,
+        Context,
+        ContextMenu,
+        DropDown,
+        Horizontal,
+        Points3Vertical,
+        Popup,
+        RoundDropdown,
+        Style6,
+        Tiles,
+        Top,
+        Values,
+        Vertical
     }
 }

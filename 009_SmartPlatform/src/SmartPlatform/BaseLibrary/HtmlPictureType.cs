@@ -9,6 +9,17 @@ namespace SmartPlatform.BaseLibrary
 
         Image,
 
-        Figure
+        Figure,
+        Base64,
+        Default,
+        ICON,
+        IconOnly,
+        Inline,
+        Normal,
+        Photo,
+        Representational,
+        Square80,
+        Text,
+        x1
     }
 }

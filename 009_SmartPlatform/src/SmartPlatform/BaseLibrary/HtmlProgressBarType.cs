@@ -9,6 +9,7 @@ namespace SmartPlatform.BaseLibrary
 
         Vertical,
 
-        Step
+        Step,
+        Info
     }
 }

@@ -5,6 +5,7 @@ namespace SmartPlatform.BaseLibrary
     /// </summary>
     public enum HtmlPropertySheetType
     {
-        Platform
+        Platform,
+        Default
     }
 }

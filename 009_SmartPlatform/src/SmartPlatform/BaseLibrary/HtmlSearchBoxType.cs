@@ -9,6 +9,10 @@ namespace SmartPlatform.BaseLibrary
 
         Form,
 
-        Submit
+        Submit,
+        Action,
+        Default,
+        SearchBox,
+        Section
     }
 }

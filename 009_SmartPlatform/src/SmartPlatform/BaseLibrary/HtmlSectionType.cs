@@ -13,6 +13,31 @@ namespace SmartPlatform.BaseLibrary
 
         Condition,
 
-        Dataset
+        Dataset,
+        AppBar,
+        Child,
+        Content,
+        Default,
+        Division,
+        FlexRow,
+        Frame,
+        Header,
+        If,
+        LeftAndRignt,
+        List,
+        Normal,
+        Repeater,
+        Replace,
+        TableList,
+        TitleRow,
+        VisibleArray,
+        Wrapper,
+        Zone1,
+        section,
+        subSection,
+        ul,
+        x3,
+        Ncondition,
+        Setting
     }
 }

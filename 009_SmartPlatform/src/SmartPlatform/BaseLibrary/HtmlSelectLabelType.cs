@@ -5,6 +5,8 @@ namespace SmartPlatform.BaseLibrary
     /// </summary>
     public enum HtmlSelectLabelType
     {
-        Normal
+        Normal,
+        None,
+        description
     }
 }

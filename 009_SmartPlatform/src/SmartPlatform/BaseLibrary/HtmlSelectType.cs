@@ -25,6 +25,12 @@ namespace SmartPlatform.BaseLibrary
 
         SelectMultiTree,
 
-        SelectTree
+        SelectTree,
+        Bootstrap,
+        Button,
+        CheckList,
+        ComboBox,
+        Dropdown,
+        Icon
     }
 }

@@ -17,7 +17,8 @@ namespace SmartPlatform.BaseLibrary
 
         SelectNoContainer,
 
-        Pill
+        Pill,
+        TopLeft
 
     }
 }

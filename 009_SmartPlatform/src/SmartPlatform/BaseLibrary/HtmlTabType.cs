@@ -7,6 +7,9 @@ namespace SmartPlatform.BaseLibrary
     {
         Normal,
 
-        Form
+        Form,
+        Ajax,
+        Default,
+        TabItem
     }
 }

@@ -9,6 +9,7 @@ namespace SmartPlatform.BaseLibrary
 
         DataBase,
 
-        NoContainer
+        NoContainer,
+        Standard
     }
 }

@@ -7,6 +7,10 @@ namespace SmartPlatform.BaseLibrary
     {
         Platform,
 
-        Suggestion
+        Suggestion,
+        Button,
+        Default,
+        NoNull,
+        Text
     }
 }

@@ -17,6 +17,10 @@ namespace SmartPlatform.BaseLibrary
 
         Tel,
 
-        Color
+        Color,
+        Int,
+        Integer,
+        MultiLine,
+        PASSWORD
     }
 }

@@ -7,6 +7,11 @@ namespace SmartPlatform.BaseLibrary
     {
         Normal,
 
-        NoContainer
+        NoContainer,
+        Default,
+        Horizontal,
+        Left,
+        Multiple,
+        ToggleIcon
     }
 }

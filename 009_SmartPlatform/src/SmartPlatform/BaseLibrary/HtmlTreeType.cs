@@ -9,6 +9,9 @@ namespace SmartPlatform.BaseLibrary
 
         Level,
 
-        Hierarchy
+        Hierarchy,
+        Default,
+        Folder,
+        Txt
     }
 }

@@ -11,6 +11,15 @@ namespace SmartPlatform.BaseLibrary
 
         Warning,
 
-        Error
+        Error,
+        Added,
+        Available,
+        Exception,
+        False,
+        NotAvailable,
+        Ok,
+        Successful,
+        True,
+        Update
     }
 }

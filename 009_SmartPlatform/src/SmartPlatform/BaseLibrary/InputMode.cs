@@ -9,6 +9,19 @@ namespace SmartPlatform.BaseLibrary
 
         Editable = 2,
 
-        Changeable = 3
+        Changeable = 3,
+        Add = 4,
+        Edit = 5,
+        FixData = 6,
+        Grid = 7,
+        Manegement = 8,
+        Part = 9,
+        Read = 10,
+        ReadOnly = 11,
+        ReadWrite = 12,
+        Updatable = 13,
+        Update = 14,
+        View = 15,
+        ViewOnly = 16
     }
 }

@@ -7,6 +7,7 @@ namespace SmartPlatform.BaseLibrary
     {
         Global,
 
-        IsRequired
+        IsRequired,
+        DEFAULT
     }
 }

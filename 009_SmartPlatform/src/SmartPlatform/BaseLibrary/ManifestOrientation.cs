@@ -19,6 +19,7 @@ namespace SmartPlatform.BaseLibrary
 
         portrait_primary,
 
-        portrait_secondary
+        portrait_secondary,
+        None
     }
 }

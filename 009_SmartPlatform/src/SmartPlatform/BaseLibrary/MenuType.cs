@@ -13,6 +13,10 @@ namespace SmartPlatform.BaseLibrary
 
         Profile,
 
-        Application
+        Application,
+        ApplicationMenu,
+        MainMenu,
+        ProfileMenu,
+        QuickMenu
     }
 }

@@ -5,14 +5,16 @@ namespace SmartPlatform.BaseScript
 		/// <summary>
 		/// Explicit values are kept; stored numbers must stay stable if members are added.
 		/// </summary>
-		Query = 10, Script = 11
+		Query = 10, Script = 11,
+		Run = 12, Template = 13
 	}
 	public enum AdvObjectHelpType
 	{
 		/// <summary>
 		/// Values are not contiguous, so code must not treat them as a dense range or array index.
 		/// </summary>
-		Help = 1, Link = 2, Video = 3, Boarding = 11
+		Help = 1, Link = 2, Video = 3, Boarding = 11,
+		Action = 12, Component = 13, Html = 14, Standard = 15, Text = 16
 	}
 	public enum AdvObjectMenuKind
 	{
@@ -25,6 +27,7 @@ namespace SmartPlatform.BaseScript
 
 	public enum AdvObjectRuleType
 	{
-		Access = 1, Condition = 2
+		Access = 1, Condition = 2,
+		Int = 3
 	}
 }

@@ -12,17 +12,21 @@ namespace SmartPlatform.BaseScript
 	/// </summary>
 	public enum ApplicationMode
 	{
-		Install, Develop, Run, Upgrade, Verification, Suspend
+		Install, Develop, Run, Upgrade, Verification, Suspend,
+		Checking, DEV, Debug, Development, None, Normal, Production, Setup, SmartPortal, Systemic,
+		Test, Update
 	}
 
 	public enum ApplicationRoot
 	{
-		SmartPortal, SmartService, SmartClient, SmartWorker
+		SmartPortal, SmartService, SmartClient, SmartWorker,
+		Net, Platform
 	}
 
 	public enum ApplicationSource
 	{
-		DataBase, Webservice
+		DataBase, Webservice,
+		Local, Server, SmartPlatform, WebForm
 	}
 
 	public enum ApplicationState
@@ -40,12 +44,14 @@ namespace SmartPlatform.BaseScript
 
 	public enum ApplicationStructure
 	{
-		Website, Software, Static, Service
+		Website, Software, Static, Service,
+		IndexHome
 	}
 
 	public enum ApplicationType
 	{
-		Personal, Enterprise, Holding, Unlimited
+		Personal, Enterprise, Holding, Unlimited,
+		SmartPortal
 	}
 
 	public enum BackupStatus
@@ -58,6 +64,7 @@ namespace SmartPlatform.BaseScript
 
 	public enum BarcodeType
 	{
-		Code39, Code128, QR_Code
+		Code39, Code128, QR_Code,
+		Matrix
 	}
 }

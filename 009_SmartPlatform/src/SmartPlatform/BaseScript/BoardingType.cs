@@ -5,6 +5,7 @@ namespace SmartPlatform.BaseScript
 	/// </summary>
 	public enum BoardingType
 	{
-		None, Tour, Tooltips, Modal
+		None, Tour, Tooltips, Modal,
+		NoBoarding
 	}
 }

@@ -5,7 +5,8 @@ namespace SmartPlatform.BaseScript
 		/// <summary>
 		/// Values start at one, so a default zero matches no confirmation type.
 		/// </summary>
-		Text = 1, Number = 2, Mobile = 3, Email = 4, Url = 5, Captcha = 6
+		Text = 1, Number = 2, Mobile = 3, Email = 4, Url = 5, Captcha = 6,
+		Basic = 7, EmailOptional = 8, SmartMobileOptional = 9, mobile = 10
 	}
 
 	public enum ConnectionType
@@ -16,6 +17,10 @@ namespace SmartPlatform.BaseScript
 		Unknown,
 		Error,
 		Connect,
-		Disconnect
+		Disconnect,
+		Business,
+		Connected,
+		Ok,
+		Success
 	}
 }

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Http;
 
 
 namespace SmartPlatform.Controllers
@@ -18,17 +19,24 @@ namespace SmartPlatform.Controllers
         /// <param name="v"></param>
         /// <param name="n"></param>
         [HttpGet]
-        public void NextId(string t = "", string k = "", string v = "", int n = 1)
+        public async System.Threading.Tasks.Task NextId(string t = "", string k = "", string v = "", int n = 1)
         {
-            AdvUser User = new(this);
-                        
-            if (User.IsLogin())
+            // The request's session is read as every page reads it, so the login check below
+            // sees the signed-in user.
+            using AdvUser User = new();
+            using AdvPage Page = new(HttpContext);
+            using RunOption RunOption = new(Page, "NextToken", ActType.None);
+            Status Status = Status.Initial;
+            using Parameters BaseDetail = Application.Request_Initial(User, RunOption, ref Status);
+            using ActionMessage Message = Application.Page_Initial(User, RunOption, Page.Path(RunOption).ToLower(), BaseDetail, ref Status);
+
+            if (User.CheckLogin(RunOption))
             {
-                WriteAsync(NextTokenSqlBuilder.nexttoken(t, k, v, n));
+                await Response.WriteAsync(NextTokenSqlBuilder.nexttoken(t, k, v, n));
                 return;
             }
 
-            WriteAsync(SmartFrameware.Utility.Error.AccessDenied);
+            await Response.WriteAsync(User.Message(Messages.AccessDenied));
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Text.Json;
 
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Http;
 
 namespace SmartPlatform.Controllers
 {
@@ -11,9 +12,9 @@ namespace SmartPlatform.Controllers
     [Route("api/[controller]")]
     public class TestController : Controller
     {
-        public void Get()
+        public async System.Threading.Tasks.Task Get()
         {
-            WriteAsync("ok");
+            await Response.WriteAsync("ok");
 
             return;
         }

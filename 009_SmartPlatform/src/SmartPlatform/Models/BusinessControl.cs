@@ -40,7 +40,7 @@ namespace SmartPlatform.Models
                     // An id of -1 marks a new business, so no row is excluded; any other id, zero
                     // included, excludes that row so a business does not clash with itself.
                     if (Select.BusinessId != -1) Query.AppendQuery("(BusinessId<>" + Select.BusinessId.ToString() + ")", "and");
-                    using (AdvData DB = Application.Query.ExecSQL(User, RunOption, SqlOption, Query.Create()))
+                    using (AdvData DB = Application.Query.ExecSQL(User, RunOption, Query.SqlOption, Query.Create()))
                     {
                         // A live row with the same name means a duplicate, and nothing is written.
                         if (DB.Empty() == false) return new SqlResult(null, ResultType.Exist, User.Message(Messages.ErrorExistBusiness));

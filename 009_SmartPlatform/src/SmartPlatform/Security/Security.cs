@@ -5,11 +5,17 @@ namespace SmartPlatform.Security
 	/// </summary>
 	public enum AccessLevel
 	{
-		None, Policy, Access
+		None, Policy, Access,
+		Nothing
 	}
 	public enum AccessRole
 	{
-		CanVisible, CanInsert, CanEdit, CanDelete
+		CanVisible, CanInsert, CanEdit, CanDelete,
+		ADMIN, Access, Add, AddEdit, Admin, Administer, Administrator, Clear, Create, Delete,
+		DeleteObject, Deleted, Deleter, Design, Developer, Develops, Edit, Editor, Element, Full,
+		HardDelete, Insert, Manage, ManageSystem, Manager, Modification, Modify, New, Operator, Owner,
+		Provider, READ, Remove, Replace, Report, Sales, Save, SaveObject, Select, SuperAdmin,
+		SuperUser, Supervisor, Update, View, WRITE, Write, Writer, create, delete, edit
 	}
 	public enum AccessSource
 	{
@@ -17,6 +23,7 @@ namespace SmartPlatform.Security
 	}
 	public enum AccessType
 	{
-		Access, Permission, AccessPermission, PermissionAccess
+		Access, Permission, AccessPermission, PermissionAccess,
+		AccessLevel, Admin, All, Both, None, Portal
 	}
 }

@@ -26,7 +26,7 @@ namespace SmartPlatform.UltraDesign
                     Out.Append(UltraObjectHandler.CompileData(User, RunOption, BaseDetail.GetList(), null, RunOption.Object.ObjectValue));
                 }
 
-                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != CacheMode.None)
+                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
                 {
                     return ObjectHandler.SetCache(User, RunOption, UltraPage.Show(User, RunOption, Object, Out, BaseDetail), BaseDetail.GetList());
                 }

@@ -28,7 +28,7 @@ namespace SmartPlatform.UltraDesign
                     Out.Append(ElementCompiler.Compiles(User, RunOption, RunOption.Object.Items, RunOption.DrawOption, BaseDetail.GetList()));
                 }
 
-                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != CacheMode.None)
+                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
                 {
                     return ObjectHandler.SetCache(User, RunOption, UltraPage.Show(User, RunOption, Object, Out, BaseDetail), BaseDetail.GetList());
                 }

@@ -52,7 +52,7 @@ namespace SmartPlatform.UltraDesign
                         }
                 }
 
-                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != CacheMode.None)
+                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
                 {
                     return UltraPage.SetPageCache(User, RunOption, BaseDetail.GetList(), Output);
                 }

@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Data.SqlClient;
 using SmartPlatform.Controls;
 using SmartPlatform.DataControl.User;
-using TwoFactorAuth.Net;
 
 namespace SmartPlatform.User
 {
@@ -98,7 +97,7 @@ namespace SmartPlatform.User
                 {
                     if (Data.Read())
                     {
-                        using (UltraJson Detail = new JsonObject())
+                        using (JsonList Detail = new JsonObject())
                         {
                             Detail.Add("UserId", User.UserId.ToString());
                             Detail.Add("LogTypeId", ((int)UserLogType.ChangePassword).ToString());

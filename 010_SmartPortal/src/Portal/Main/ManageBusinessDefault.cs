@@ -70,7 +70,7 @@ namespace Portal.Main {
                 oLink.AddAttribute(ItemAttribute.TagMaxVal, "0.6");
                 // The Insert link is subject to the user's Add access.
                 oLink.SetAccess(User, RunOption, AccessRole.Add);
-                String vTitle = User.Title(Titles.Business) + ":" + Portal.Code.GetBusinessTitle(BusinessId);
+                String vTitle = User.Title(Titles.Business) + ":" + Code.GetBusinessTitle(BusinessId);
                 return UltraPage.ShowPage(User, RunOption, BaseUrl, vTitle, Search(User, RunOption, BaseDetail, BusinessId), "Start", "", "", oLinks, BaseDetail);
             }
         }
@@ -193,10 +193,10 @@ namespace Portal.Main {
                     return ElementCompiler.Compile(User, RunOption, oPage, RunOption.DrawOption, BaseDetail.GetList());
                 }
 
-            // Only a Confirm value that Portal.Code.CheckBoolean accepts as true runs the delete;
+            // Only a Confirm value that Code.CheckBoolean accepts as true runs the delete;
             // any other present value answers with an information notice and leaves the record as
             // it is.
-            if (Portal.Code.CheckBoolean(BaseDetail["Confirm"].ToString())) {
+            if (Code.CheckBoolean(BaseDetail["Confirm"].ToString())) {
                 var vResult = BusinessDefaultHandler.Delete(User, RunOption, BusinessDefaultId);
                 if (vResult.ResultType == ResultType.Successful) {
                     // After a successful delete, the business's cached defaults are rebuilt with

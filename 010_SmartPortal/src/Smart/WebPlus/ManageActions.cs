@@ -7,6 +7,15 @@ namespace Smart.WebPlus;
 /// with links to insert, edit, help and permissions.
 /// </summary>
 internal static class ManageActions {
+    /// <summary>
+    /// Registers ManageActions under its URL; its Draw routes the sub-pages.
+    /// </summary>
+    public static void Initial() {
+        ActionItem itm = Application.Add("platform.ManageActions", "ManageActions", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/action.png");
+        itm.ActTitle = new AdvObjectPart("language.ManageActions");
+        itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+        itm.ActionCategory = ActionCategory.Platform;
+    }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail) {
         ActionResult Result;
 

@@ -1,3 +1,4 @@
+using System.IO;
 namespace Smart.WebPlus;
 
 /// <summary>
@@ -291,7 +292,7 @@ internal static class ManageLanguageWord {
             // LanguageDirectory is joined without a separator, so it must end with one.
             LanguageAddress = Application.DefaultPlatformUrl + "/" + LanguageDirectory + LanguageName + ".ini";
         }
-        return DetailCompiler.LoadFromText(User, RunOption, PlatformFiles.ReadText(User, RunOption, LanguageAddress));
+        return DetailCompiler.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, LanguageAddress));
     }
 
     /// <summary>
@@ -310,11 +311,11 @@ internal static class ManageLanguageWord {
             LanguageAddress = Application.DefaultPlatformUrl + "/" + LanguageDirectory + LanguageName + ".ini";
         }
 
-        using JsonList LanguageWork = DetailCompiler.LoadFromText(User, RunOption, PlatformFiles.ReadText(User, RunOption, LanguageAddress));
+        using JsonList LanguageWork = DetailCompiler.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, LanguageAddress));
         if (LanguageWork is not null) {
             LanguageWork.Remove(BaseDetail["Word"].ToString());
             ActionResult SaveWord = DetailCompiler.SaveToText(User, RunOption, LanguageWork);
-            AdvResult WriteFile = PlatformFiles.WriteText(User, RunOption, LanguageAddress, SaveWord.ToString());
+            AdvResult WriteFile = Platform.PlatformFiles.WriteText(User, RunOption, LanguageAddress, SaveWord.ToString());
             if (WriteFile.ResultType == ResultType.Ok) {
                 Language InitialLanguage = Application.Languages[LanguageName];
                 if (InitialLanguage is not null) {
@@ -355,7 +356,7 @@ internal static class ManageLanguageWord {
         }
 
         using ActionResult SaveWord = DetailCompiler.SaveToText(User, RunOption, LanguageWork);
-        AdvResult WriteFile = PlatformFiles.WriteText(User, RunOption, LanguageAddress, SaveWord.ToString());
+        AdvResult WriteFile = Platform.PlatformFiles.WriteText(User, RunOption, LanguageAddress, SaveWord.ToString());
         if (WriteFile.ResultType == ResultType.Ok) {
             Language InitialLanguage = Application.Languages[LanguageName];
             if (InitialLanguage is not null) {

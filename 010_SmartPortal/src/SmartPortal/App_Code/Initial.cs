@@ -1,5 +1,4 @@
 using System;
-using SmartPlatform.Logs;
 using SmartPlatform.Security;
 
 namespace SmartPortal.App_Code
@@ -55,10 +54,10 @@ namespace SmartPortal.App_Code
                     ManageSeo.Initial();
                     ManageBackup.Initial();
                     ManageAdvance.Initial();
-                    ManageWebApi.Initial();
+                    WebApi.Initial();
                     WebAppManage.Initial();
                     ManageWorker.Initial();
-                    ManageUpgrade.Initial();
+                    DefaultUpgrade.Initial();
                     ManageRepository.Initial();
                 }
                 // These modules always run, whatever the application source, and they run after

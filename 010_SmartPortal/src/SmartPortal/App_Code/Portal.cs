@@ -34,7 +34,7 @@ namespace SmartPortal.App_Code
             PlatformDefault.CheckLock = true;
             PlatformDefault.CheckSupport = true;
 
-            Platform.PlatformCode = "a7bb3b17-93e6-444a-a9ec-5bf61c17a00e";
+            global::Platform.PlatformCode = "a7bb3b17-93e6-444a-a9ec-5bf61c17a00e";
 
             Application.AppSettings.AddReplace("PublicKey", "MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEA/I/2binrl+dPv1S4Uvum8EJRvKjTWmZCP9GhbbQflV2Zq7MyTRLTit2VMyALTlUPx8mX8ZkbR4b7kOAYUip6DIgcgS4wTJPQNbKxzKRjVh8nd4FsfCi94VcPrcaqiZlUKOdmSg216o5QZKkWXYnRcc64yWCCDlV/dMrz9jCLCXIpPrX7qImHk7FV5/8FjonPfvjXy7XLwgEZKbwq4i/wILB5XdETP0H8KUlCskbPFjJRgl5aAALUXFUJ/d2VzlyxlPaDg5OKiUEEuEURFFdEdHVZx1aqgR+KaKIjaVyQIJJdI5pJtR/tYkUehSiLLl0ZYN006wJ3y5H9YGW+934TbQIDAQAB");
             return true;

@@ -83,7 +83,7 @@ namespace SmartPortal.Business
                     // The object could not be read. The request parameters are logged as JSON
                     // before the data-not-found note is shown, and the back link falls back to
                     // this page's own base URL.
-                    SmartPortal.Business.Application.Savelog(User, RunOption, LogType.Activity, ResultType.ReferenceError, Titles.Access, Messages.DataIncorrect, RunOption.SaveToJson(User, BaseDetail.GetList()));
+                    Application.Savelog(User, RunOption, LogType.Activity, ResultType.ReferenceError, Titles.Access, Messages.DataIncorrect, RunOption.SaveToJson(User, BaseDetail.GetList()));
                     using (AdvObjectItem Links = new AdvObjectItem("PageLinks", ComponentType.Division))
                     {
                         Links.Items = new AdvObjectItems();

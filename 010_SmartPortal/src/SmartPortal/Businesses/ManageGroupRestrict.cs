@@ -16,7 +16,7 @@ namespace SmartPortal.Businesses
 
             // The action type comes from the request values matched against BaseUrl. An empty
             // result means the bare list address.
-            var sActionType = SmartPlatform.Results.Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
+            var sActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             switch (sActionType)
             {
                 // List, insert and save run before the id check because their requests carry no
@@ -44,7 +44,7 @@ namespace SmartPortal.Businesses
 
             // The action type is read again from the same request values, so it matches the
             // earlier read.
-            switch (SmartPlatform.Results.Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
+            switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
             {
                 case "edit":
                     return EditRestrict(User, RunOption, Group, iUserRestrictId);

@@ -14,7 +14,7 @@ namespace SmartPortal.Businesses
             int iUserRoleId;
 
             // An empty action type means the list.
-            var sActionType = SmartPlatform.Results.Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
+            var sActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             switch (sActionType)
             {
                 // List, insert and save need no UserRoleId, so they run before the id check.
@@ -40,7 +40,7 @@ namespace SmartPortal.Businesses
             }
 
             // The action type is read again from the same request values.
-            switch (SmartPlatform.Results.Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
+            switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
             {
                 case "edit":
                     return EditRole(User, RunOption, Group, iUserRoleId);

@@ -13,7 +13,7 @@ namespace SmartPortal.Businesses
             int iUserStartId;
 
             // An empty action type means the list, which is the only action this page handles.
-            string sActionType = SmartPlatform.Results.Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
+            string sActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             switch (sActionType)
             {
                 case "":
@@ -31,7 +31,7 @@ namespace SmartPortal.Businesses
                 return new ActionResult(User.Message(Messages.IdParameterMismatch));
             }
 
-            string sActionType2 = SmartPlatform.Results.Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
+            string sActionType2 = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
 
             // With a valid id, every non-list action ends here in the access message.
             return new ActionResult(User.Message(Messages.Access));

@@ -2,6 +2,19 @@ namespace SmartPortal.Manage
 {
     public static class ManageSend
     {
+        /// <summary>
+        /// Registers SendData under its URL, then the SMS, message and email pages.
+        /// </summary>
+        public static void Initial()
+        {
+            ActionItem itm = Application.Add("platform.SendData", "SendData", SendData, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.None, "/platform/SendData/", "");
+            itm.ActTitle = new AdvObjectPart("language.SendData");
+            itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+            itm.ActionCategory = ActionCategory.System;
+            SendSms.Initial();
+            SendMessage.Initial();
+            ManageEmail.Initial();
+        }
         private static string SummerySmsSend(in AdvUser User, in RunOption RunOption, in Parameters BaseDetail)
         {
             ActionResult Result = new(ResultType.Successful);

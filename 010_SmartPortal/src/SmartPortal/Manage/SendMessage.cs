@@ -3,6 +3,15 @@ namespace SmartPortal.Manage
     internal static class SendMessage
     {
         private static string BaseUrl = "/admin/message/";
+
+        public static void Initial()
+        {
+            ActionItem F;
+            F = Application.Add("platform.ManageMessage", "ManageMessage", ManageMessage, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Tools, ActionType.Platform }, SecurityType.Normal, ThemesType.AdminThemes, "/admin/message/", "message.png");
+            F.ActTitle = new AdvObjectPart("language.ManageMessage");
+            F.ActionCategory = ActionCategory.Environment;
+            F = Application.Add("platform.NotificationMessage", "NotificationMessage", NotificatioMessage, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Notification }, SecurityType.High, ThemesType.NoneThemes, "/platform/Notification/Message/", "");
+        }
         public static ActionResult ManageMessage(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
             // Routes by the action segment resolved from the request. An empty action falls out of
@@ -290,7 +299,7 @@ namespace SmartPortal.Manage
 
             public string description { get; set; }
         }
-        private static ActionResult NotificatioMessage(in AdvUser User, in RunOption RunOption, in Parameters BaseDetail)
+        private static ActionResult NotificatioMessage(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
             // "setting" returns the static range definitions for the notification badge. Any other
             // value returns the current message count.

@@ -36,7 +36,7 @@ namespace SmartPortal.Platform
                             goback.Title = new AdvObjectPart(User.Title(Titles.GoBack));
                             goback.Image = User.CreateIcon(RunOption, "/object/back.png");
 
-                            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Menu), Platform.SelectProgram(User, RunOption, BaseUrl + "/?GroupId=" + Group.GroupId, BaseDetail.GetList()), "Menu", "", "", back, BaseDetail);
+                            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Menu), global::Platform.SelectProgram(User, RunOption, BaseUrl + "/?GroupId=" + Group.GroupId, BaseDetail.GetList()), "Menu", "", "", back, BaseDetail);
                         }
                     }
                     else

@@ -2,6 +2,7 @@ using System;
 
 namespace SmartPortal.SYSTEM
 {
+    using Business = global::Business;
     /// <summary>
     /// Builds the business backup page and the two JSON exports it links to, all under one base
     /// URL.

@@ -278,7 +278,7 @@ namespace SmartPortal.SYSTEM
 
             ActionResult Content = FormIcon(User, RunOption, BaseDetail, BusinessId);
 
-            using (Ultra _Page = new Ultra(Content.ToString()))
+            using (SmartPlatform.Ultra _Page = new SmartPlatform.Ultra(Content.ToString()))
             {
                 // The form is compiled a second time as a template so that its placeholders are
                 // resolved. Short codes are then stripped from the result.

@@ -1,10 +1,5 @@
 using SmartPortal.Model;
-using static SmartFramework.Component.Items.Items;
-using static SmartPlatform.Web.WebViewPage;
-using File = UltraLibrary.File;
 using System;
-using static SmartPortal.GlobalMessageKeys;
-using static UltraLibrary.Web.WebViewPage;
 
 namespace SmartPortal.UI {
     /// <summary>

@@ -1,10 +1,5 @@
 using SmartPortal.Model;
-using static SmartFramework.Component.Items.Items;
-using static SmartPlatform.Web.WebViewPage;
-using File = UltraLibrary.File;
 using System;
-using static SmartPortal.GlobalMessageKeys;
-using static UltraLibrary.Web.WebViewPage;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -124,7 +119,7 @@ namespace SmartPortal.UI {
 
                             // The tree is compiled against the request parameters before ShowPage,
                             // so any placeholders in it are resolved for this request.
-                            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles._Default), Library.UI.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
+                            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles._Default), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
                         }
                     }
                 //بازگشت صفحه
@@ -222,7 +217,7 @@ namespace SmartPortal.UI {
 
                     // The sub-URL is appended to BaseUrl, which already ends in a slash, so the
                     // result holds a double slash before "Business".
-                    return UltraPage.ShowPage(User, RunOption, BaseUrl+"/Business/" , "default", Library.UI.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl+"/Business/" , "default", ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
                 }
             }
 
@@ -350,7 +345,7 @@ namespace SmartPortal.UI {
                     LinkBtn.Image = User.CreateIcon(RunOption, "/object/back.png");
 
                     // The Back button returns to the hub, not to the page that opened the grid.
-                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", Library.UI.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
                 }
             }
 
@@ -441,7 +436,7 @@ namespace SmartPortal.UI {
 
                     // The second argument is the page title; here it is a fixed text rather than a
                     // localized title.
-                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Manifest/", "Manifest", Library.UI.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Manifest/", "Manifest", ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
                 }
             }
 
@@ -497,7 +492,7 @@ namespace SmartPortal.UI {
 
                     // The page title and sub-URL are fixed strings, so the route chosen in Draw
                     // ("program") and this URL differ only in case.
-                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Program/", "Programs", Library.UI.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Program/", "Programs", ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
                 }
             }
 
@@ -534,7 +529,7 @@ namespace SmartPortal.UI {
                     LinkBtn.Title = new AdvObjectPart(User.Title(Titles._Back));
                     LinkBtn.Image = User.CreateIcon(RunOption, "/object/back.png");
 
-                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Rules/", "Rules", Library.UI.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Rules/", "Rules", ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
                 }
             }
 
@@ -583,7 +578,7 @@ namespace SmartPortal.UI {
                     LinkBtn.Image = User.CreateIcon(RunOption, "/object/back.png");
 
                     // The URL and title passed here are the same as the rule grid's.
-                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Rules/", "Rules", Library.UI.ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Rules/", "Rules", ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", LinkButtons, BaseDetail);
                 }
             }
 

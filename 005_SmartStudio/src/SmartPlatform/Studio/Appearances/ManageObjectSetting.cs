@@ -1,17 +1,6 @@
 using System;
 
-using SmartFramework.Core.Classes;
-using SmartFramework.Core.Functions;
-using SmartFramework.Kernel.Enums;
-using SmartFramework.Kernel.Interfaces;
-using SmartFramework.Platform.Enums;
-using SmartFramework.Plugins.Ultras;
 
-using SmartPlatform.Studio.Controllers;
-using SmartPlatform.Studio.Data;
-using SmartPlatform.Studio.Enums;
-using SmartPlatform.Studio.Forms;
-using SmartPlatform.Studio.Handlers;
 
 namespace SmartPlatform.Studio.Appearances
 {

@@ -1,12 +1,4 @@
-using SmartFramework.Core.Classes;
-using SmartFramework.Core.Functions;
-using SmartFramework.Kernel.Enums;
-using SmartFramework.Platform.Enums;
-using SmartFramework.Plugins.Ultras;
 
-using SmartPlatform.Studio.Data;
-using SmartPlatform.Studio.Enums;
-using SmartPlatform.Studio.Handlers;
 
 namespace SmartPlatform.Studio.Appearances
 {

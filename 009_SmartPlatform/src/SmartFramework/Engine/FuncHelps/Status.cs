@@ -46,6 +46,8 @@ namespace SmartFramework.Engine.FuncHelps
         BusinessCheck = 33,
         ProgramCheck = 34,
         OnBrowse = 35,
-        GetCookies = 36
+        GetCookies = 36,
+        Begin = 37,
+        Initial = 38
     }
 }

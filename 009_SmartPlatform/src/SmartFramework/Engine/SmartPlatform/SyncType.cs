@@ -12,5 +12,6 @@ namespace SmartFramework.Engine.SmartPlatform
         Change = 3,
         Order = 4,
         Error = 5,
+        None = 6,
     }
 }

@@ -14,6 +14,21 @@ namespace SmartFramework.Engine.SmartPlatform
         AdminThemes = 3,
         CustomThemes = 4,
         PlatformThemes = 5,
-        EmptyThemes = 6
+        EmptyThemes = 6,
+        Admin = 7,
+        Dashboard = 8,
+        Default = 9,
+        Embed = 10,
+        Export = 11,
+        Html = 12,
+        Install = 13,
+        Metro = 14,
+        Mini = 15,
+        NoStyle = 16,
+        None = 17,
+        Normal = 18,
+        System = 19,
+        WebApp = 20,
+        White = 21
     }
 }

@@ -11,5 +11,6 @@ namespace SmartFramework.Engine.SmartPlatform
         Attach = 3,
         AttachPage = 4,
         Initial = 5,
+        OneTimPassword = 6,
     }
 }

@@ -49,7 +49,7 @@ namespace SmartFramework.v16.Platform
             ResetObject(Helps, ObjectId);
             foreach (AdvObjectHelp item in Helps)
             {
-                if (Option.Replace != ReplaceOption.No)
+                if (Option.Replace != ReplaceType.No)
                 {
                     item.ObjectHelpId = ObjectHelpHandler.GetByCode(User, RunOption, ObjectId, item.HelpCode, out ActionMessage Message);
                 }

@@ -114,7 +114,7 @@ namespace SmartFramework.v16.Platform
             {
                 foreach (AdvObjectMenu item in Menus)
                 {
-                    if (Option.Replace != ReplaceOption.No)
+                    if (Option.Replace != ReplaceType.No)
                     {
                         item.ObjectMenuId = ObjectMenuHandler.GetByCode(User, RunOption, ObjectId, item.MenuCode, out ActionMessage Message);
                     }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data.Common;
 
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Http;
+using System.Text.Json;
 
 
 namespace SmartPlatform.Controllers.Apis
@@ -11,113 +13,123 @@ namespace SmartPlatform.Controllers.Apis
     [Route("api/[controller]")]
     public class ApiFieldTextController : Controller
     {
-        [Route("dictionarys")]
-        public void dictionarys(string keyword = "", string filter = "")
+        /// <summary>
+        /// The request's user, with its session read as every page reads it.
+        /// </summary>
+        private AdvUser OpenUser(out AdvPage Page, out RunOption RunOption)
         {
-            AdvUser User = new(this);
-            if (User.IsLogin() && User.IsAdmin())
+            AdvUser User = new();
+            Page = new(HttpContext);
+            RunOption = new(Page, "ApiFieldText", ActType.None);
+            Status Status = Status.Initial;
+            using Parameters BaseDetail = Application.Request_Initial(User, RunOption, ref Status);
+            using ActionMessage Message = Application.Page_Initial(User, RunOption, Page.Path(RunOption).ToLower(), BaseDetail, ref Status);
+            return User;
+        }
+
+        /// <summary>
+        /// One entry of a list answer: the shown text, the name and the value.
+        /// </summary>
+        private static object Entry(string Text, string Name, string Value)
+        {
+            return new { text = Text, title = Name, value = Value };
+        }
+
+        [Route("dictionarys")]
+        public async System.Threading.Tasks.Task dictionarys(string keyword = "", string filter = "")
+        {
+            AdvUser User = OpenUser(out AdvPage Page, out RunOption RunOption);
+            using (Page) using (RunOption) using (User)
             {
-                JsonArray Filter = new(filter);
-                WriteAsync(JsonArray.Assembly(() =>
+                if (User.CheckLogin(RunOption) && User.IsAdminGroup)
                 {
-                    int i = 0;
-
-                    JsonArray List = new();
-
-                    foreach (Dictionary Dictionary in Dictionarys.gets())
+                    List<object> List = new();
+                    keyword ??= string.Empty;
+                    if (User.Language?.Words != null)
                     {
-                        if (++i <= 20)
+                        // Up to 20 matching words are listed.
+                        foreach (string DictionaryId in User.Language.Words)
                         {
+                            if (List.Count >= 20)
+                                break;
+                            string DictionaryName = User.Language.GetString(DictionaryId);
                             if (ulong.TryParse(keyword, out ulong Value))
                             {
-                                if ((Dictionary.DictionaryId.ToString().Contains(keyword)))
+                                if ((DictionaryId.Contains(keyword)))
                                 {
-                                    List.Append().Value(Dictionary.DictionaryId + "(" + Dictionary.DictionaryName.To(User.Language) + ")".Replace("/", " > "), Dictionary.DictionaryName.To(User.Language), Dictionary.DictionaryId.ToString());
+                                    List.Add(Entry((DictionaryId + "(" + DictionaryName + ")").Replace("/", " > "), DictionaryName, DictionaryId));
                                 }
                                 continue;
                             }
 
-                            if (Dictionary.DictionaryName.To(User.Language).ToUpper().Contains(keyword.ToUpper()) || Dictionary.DictionaryId.ToString().Contains(keyword))
+                            if (DictionaryName.ToUpper().Contains(keyword.ToUpper()) || DictionaryId.Contains(keyword, StringComparison.OrdinalIgnoreCase))
                             {
-                                List.Append().Value(Dictionary.DictionaryId + "(" + Dictionary.DictionaryName.To(User.Language) + ")".Replace("/", " > "), Dictionary.DictionaryName.To(User.Language), Dictionary.DictionaryId.ToString());
+                                List.Add(Entry((DictionaryId + "(" + DictionaryName + ")").Replace("/", " > "), DictionaryName, DictionaryId));
                             }
                         }
                     }
-                    return List;
-                }));
+                    await Response.WriteAsync(JsonSerializer.Serialize(List));
+                    return;
+                }
 
-
-                return;
+                await Response.WriteAsync(User.Message(Messages.AccessDenied));
             }
-
-            WriteAsync(Apis.Denied(User));
         }
 
         [Route("objects")]
-        public void Objects(string keyword = "", string filter = "")
+        public async System.Threading.Tasks.Task Objects(string keyword = "", string filter = "")
         {
-            AdvUser User = new(this);
-
-            if (User.IsLogin() && User.IsAdmin())
+            AdvUser User = OpenUser(out AdvPage Page, out RunOption RunOption);
+            using (Page) using (RunOption) using (User)
             {
-                WriteAsync(JsonArray.Assembly(() =>
+                if (User.CheckLogin(RunOption) && User.IsAdminGroup)
                 {
-                    JsonArray List = new();
-
-                    int i = 0;
-
-                    foreach (Object Object in Application.Objects.gets())
+                    List<object> List = new();
+                    using (AdvData Data = ObjectHandler.Search(User, RunOption, keyword))
                     {
-                        if (++i <= 20)
+                        while (Data != null && List.Count < 20 && Data.Read())
                         {
-                            if ((Object.ObjectName.To(User.Language).Contains(keyword, StringComparison.OrdinalIgnoreCase) || Object.ObjectId.ToString().Contains(keyword)))
-                            {
-                                List.Append().Value(Object.ObjectId + "(" + Object.ObjectName.To(User.Language) + ")".Replace("/", " > "), Object.ObjectName.To(User.Language), Object.ObjectId.ToString());
-                            }
+                            string ObjectId = Data["ObjectId"]?.ToString() ?? string.Empty;
+                            string ObjectName = User.Language == null ? Data["ObjectName"]?.ToString() : User.Language.GetString(Data["ObjectName"]?.ToString());
+                            List.Add(Entry((ObjectId + "(" + ObjectName + ")").Replace("/", " > "), ObjectName, ObjectId));
                         }
                     }
+                    await Response.WriteAsync(JsonSerializer.Serialize(List));
+                    return;
+                }
 
-                    return List;
-                }));
-
-                return;
+                await Response.WriteAsync(User.Message(Messages.AccessDenied));
             }
-
-            WriteAsync(Apis.Denied(User));
         }
 
         [Route("items")]
-        public void Items(int Id)
+        public async System.Threading.Tasks.Task Items(int Id)
         {
-            AdvUser User = new(this);
-
-            if (User.IsLogin() && User.IsAdmin())
+            AdvUser User = OpenUser(out AdvPage Page, out RunOption RunOption);
+            using (Page) using (RunOption) using (User)
             {
-                WriteAsync(JsonArray.Assembly(() =>
+                if (User.CheckLogin(RunOption) && User.IsAdminGroup)
                 {
-                    JsonArray List = new();
-
-                    ObjectItemSqlFilter Filter = new();
-
-                    Filter.ObjectId.Equal(Id);
-
-                    foreach (ObjectItem Item in Application.Items.gets(Filter, Query.ItemOrderDefault))
+                    List<object> List = new();
+                    using (AdvData Data = ObjectItemHandler.Loads(User, RunOption, Id))
                     {
-                        if (!(Item is SystemObject))
+                        while (Data != null && Data.Read())
                         {
-                            if (Item.ItemName is not null && !string.IsNullOrEmpty(Item.ItemName.JSON))
+                            string ItemName = Data["DetailName"]?.ToString();
+                            if (!string.IsNullOrEmpty(ItemName))
                             {
-                                List.Append().Value(Item.ItemId + "(" + Item.ItemName.To(User.Language) + ")".Replace("/", " > "), Item.ItemName.To(User.Language), Item.ItemId.ToString());
+                                string ItemId = Data["ObjectDetailId"]?.ToString() ?? string.Empty;
+                                string Title = User.Language == null ? ItemName : User.Language.GetString(ItemName);
+                                List.Add(Entry((ItemId + "(" + Title + ")").Replace("/", " > "), Title, ItemId));
                             }
                         }
                     }
-                    return List;
-                }));
+                    await Response.WriteAsync(JsonSerializer.Serialize(List));
+                    return;
+                }
 
-                return;
+                await Response.WriteAsync(User.Message(Messages.AccessDenied));
             }
-
-            WriteAsync(Apis.Denied(User));
         }
     }
 }

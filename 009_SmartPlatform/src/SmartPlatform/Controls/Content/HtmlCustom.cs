@@ -30,7 +30,7 @@ namespace SmartPlatform.Controls.Content
             }
             return Result;
         }
-        public override SmartFrameware.Data.AdvObjectCondition Condition(
+        public override AdvObjectCondition Condition(
             AdvUser User,
             RunOption RunOption,
             ObjectItem Item,

@@ -6,6 +6,15 @@ namespace Smart.Platforms.Helps
         #region Private
         private static string BaseUrl = "/admin/language/";
 
+        public static void Initial()
+        {
+            ActionItem v;
+
+            v=Application.Add("Platform.ManageLanguage" , "ManageLanguage" , Show , new ActionType[] {ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform}, SecurityType.Base, ThemesType.AdminThemes, BaseUrl,"Language.png");
+            v.ActTitle=new AdvObjectPart("language.ManageLanguage");
+
+        }
+
         private static ActionResult Show(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
             var _ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);

@@ -6,6 +6,15 @@ namespace Smart.Platforms.Helps
     {
         #region Private
         private static string BaseUrl = "/admin/help/";
+
+        public static void Initial()
+        {
+            ActionItem v;
+            v=Application.Add("Platform.ShowHelp" , "ShowHelp" , Help , new ActionType[] {ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Tools}, SecurityType.High, ThemesType.AdminThemes, "/admin/help/","help.png");
+            v.ActTitle=new AdvObjectPart("language.ShowHelp");
+            v=Application.Add("Platform.ShowTip" , "ShowTip" , ShowTip , new ActionType[] {ActionType.Systemic, ActionType.Base, ActionType.Protected}, SecurityType.High, ThemesType.AdminThemes, "/admin/help/","help.png");
+            v.ActTitle=new AdvObjectPart("language.ShowTip");
+        }
         private static ActionResult Help(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
             var _ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);

@@ -10,6 +10,13 @@ namespace Smart.Platforms.Initial
         #endregion
 
         #region Initial
+
+        public static void Initial()
+        {
+            ActionItem v;
+            v=Application.Add("Platform.Initial" , "Initial" , Initial , new ActionType[] {ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform}, SecurityType.Base, ThemesType.AdminThemes, BaseUrl,"Initial.png");
+            v.ActTitle=new AdvObjectPart("language.Initial");
+        }
         /// <summary>
         /// نمایش تنظیمات اولیه
         /// </summary>

@@ -22,6 +22,20 @@ namespace SmartForms.Web.UltraApp
     {
         private static string BaseUrl = "/admin/objlog/";
 
+        /// <summary>
+        /// Initial Logs
+        /// </summary>
+        public static void Initial()
+        {
+            // The action is hidden and protected; it is reached through the admin url and is not
+            // listed in menus.
+            ActionItem Action = Application.Add("platform.ManageObjLog", "ManageObjLog", ManageObjLog, new ActionType[] { ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "weblog.png");
+            Action.ActTitle = new AdvObjectPart("language.ManageObjLog");
+
+            // The settings page is registered along with the action, so both appear together.
+            InitialLogSetting();
+        }
+
         public static ActionResult ManageObjLog(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
             string ActionType = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl);

@@ -123,7 +123,7 @@ namespace SmartPortal.Admin.Platform
             {
                 // The picker's return URL keeps ProgramId and Platform so that choosing a class
                 // returns to this screen in the same context.
-                Results = Platform.SelectClass(User, RunOption, BaseUrl + "/?back=menuclass" + "&ProgramId=" + SelectProgram.ProgramId.ToString() + "&Platform=" + ((int)MenuPlatform).ToString(), BaseDetail.GetList());
+                Results = global::Platform.SelectClass(User, RunOption, BaseUrl + "/?back=menuclass" + "&ProgramId=" + SelectProgram.ProgramId.ToString() + "&Platform=" + ((int)MenuPlatform).ToString(), BaseDetail.GetList());
             }
             else
             {
@@ -203,10 +203,10 @@ namespace SmartPortal.Admin.Platform
                 {
                     // Quick and profile menus are drawn as one layer, main menus as nested layers,
                     // and application menus as two layers.
-                    case Admin.Platform.MenuType.QuickMenu: Results = QuickMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuClass, Data, BaseDetail.GetList()); break;
-                    case Admin.Platform.MenuType.MainMenu: Results = MainMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuClass, Data, BaseDetail.GetList()); break;
-                    case Admin.Platform.MenuType.ProfileMenu: Results = ProfileMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuClass, Data, BaseDetail.GetList()); break;
-                    case Admin.Platform.MenuType.ApplicationMenu: Results = ApplicationMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuClass, Data, BaseDetail.GetList()); break;
+                    case MenuType.QuickMenu: Results = QuickMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuClass, Data, BaseDetail.GetList()); break;
+                    case MenuType.MainMenu: Results = MainMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuClass, Data, BaseDetail.GetList()); break;
+                    case MenuType.ProfileMenu: Results = ProfileMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuClass, Data, BaseDetail.GetList()); break;
+                    case MenuType.ApplicationMenu: Results = ApplicationMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuClass, Data, BaseDetail.GetList()); break;
                 }
 
                 // Tools
@@ -271,7 +271,7 @@ namespace SmartPortal.Admin.Platform
 
         // Other Action
         // OnMenuDetail
-        static AdvData OnMenuDetail(AdvUser User, RunOption RunOption, Ultra SectionDetail, AdvDataRow Data, JsonList BaseDetail)
+        static AdvData OnMenuDetail(AdvUser User, RunOption RunOption, SmartPlatform.Ultra SectionDetail, AdvDataRow Data, JsonList BaseDetail)
         {
             // Loads the children of the given row. The row must hold a ProgramMenuClassId.
             return ProgramMenuCLassHandler.LoadByParent(User, RunOption, Data["ProgramMenuClassId"].ToString());

@@ -36,7 +36,7 @@ public class TestController : Microsoft.AspNetCore.Mvc.Controller
                     {
                         // Request_Initial sets up the request and may update tStatus through ref.
                         // The status is not checked after that.
-                        using (DetailList vBaseDetail = Application.Request_Initial(vUser, vRunOption, ref tStatus))
+                        using (Parameters vBaseDetail = Application.Request_Initial(vUser, vRunOption, ref tStatus))
                         {
 
                             // The constructed database is not used below. Only the static helpers

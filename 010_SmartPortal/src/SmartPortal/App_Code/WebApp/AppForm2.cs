@@ -32,7 +32,7 @@ namespace SmartPortal.App_Code.WebApp
                     }
                 }
             }
-            using (Ultra Ultra = new Ultra(Result.ToString(), null))
+            using (SmartPlatform.Ultra Ultra = new SmartPlatform.Ultra(Result.ToString(), null))
             {
                 using (AdvData AdvData = JsonCompiler.ToData(User, RunOption, BaseDetail["Items"].Items, BaseDetail["Items"].Items.Count))
                 {

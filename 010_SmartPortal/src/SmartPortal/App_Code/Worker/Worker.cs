@@ -1,4 +1,3 @@
-using SmartPlatform.Logs;
 using System;
 
 namespace SmartPortal.App_Code.Worker

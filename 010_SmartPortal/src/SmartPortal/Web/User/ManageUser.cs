@@ -1,4 +1,3 @@
-using SmartPlatform.Element;
 using SmartPlatform.Web;
 using System;
 using System.Text;
@@ -12,6 +11,17 @@ namespace SmartPortal.Web.User
     public static class ManageUser
     {
         private static string BaseUrl = "/admin/user/";
+        /// <summary>
+        /// Registers ManageUser under its URL; its Draw routes the sub-pages.
+        /// </summary>
+        public static void Initial(AdvUser User, RunOption RunOption)
+        {
+            ActionItem itm = Application.Add("platform.ManageUser", "ManageUser", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete, ActionType.Import }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/user.png");
+            itm.ActTitle = new AdvObjectPart("language.ManageUser");
+            itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+            itm.ActionCategory = ActionCategory.USER;
+            InitialUserSetting(User, RunOption);
+        }
 
         /// <summary>
         /// Read and Write User Actions by <see cref="SP.AdvanceUser"/>.
@@ -54,7 +64,7 @@ namespace SmartPortal.Web.User
                     return ShowSecurityCode(User, RunOption, BaseDetail);
                 //-------------- Advanced User Manage
                 case "dashboard":
-                    return ManageUserDashboard.Draw(User, RunOption, BaseDetail);
+                    return ManageGroupDashbord.Draw(User, RunOption, BaseDetail);
                 case "member":
                     return ManageUserMember.Draw(User, RunOption, BaseDetail);
                 case "summary":
@@ -1651,7 +1661,7 @@ namespace SmartPortal.Web.User
         /// <summary>
         /// Get Details for Some Section in .
         /// </summary>
-        public static AdvData SummaryDetail(AdvUser User, RunOption RunOption, Ultra UltraSection, AdvDataRow ParentData, JsonList BaseDetail)
+        public static AdvData SummaryDetail(AdvUser User, RunOption RunOption, SmartPlatform.Ultra UltraSection, AdvDataRow ParentData, JsonList BaseDetail)
         {
             string UserId = ParentData["UserId"].ToString();
             if (UltraSection.Name.ToLower() == "logs")

@@ -2,8 +2,6 @@ using System;
 using System.Data.SqlTypes;
 using System.Text;
 using Microsoft.Data.SqlClient;
-using SmartFramework4v2.Specialized.UltraMessage;
-using SmartPlatform.UltraDev.Data;
 
 namespace SmartSql.Framework.Data.SqlClient;
 

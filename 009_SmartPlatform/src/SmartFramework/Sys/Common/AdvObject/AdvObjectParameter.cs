@@ -1,3 +1,6 @@
+using System.Text.Json.Serialization;
+using System.Collections.Generic;
+using System.Linq;
 namespace SmartFramework.Sys.Common.AdvObject
 {
     /// <summary>

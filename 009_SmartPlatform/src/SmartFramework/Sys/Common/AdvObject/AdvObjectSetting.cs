@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 namespace SmartFramework.Sys.Common.AdvObject
 {
     /// <summary>

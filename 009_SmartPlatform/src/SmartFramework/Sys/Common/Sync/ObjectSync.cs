@@ -41,7 +41,7 @@ namespace SmartFramework.Sys.Common.Sync
     /// Sync record for one object definition. Code, name and hash are kept in the base Sync fields
     /// and exposed under object names here.
     /// </summary>
-    public class ObjectSync : Sync
+    public class ObjectSync : global::Sync
     {
         #region Field
 

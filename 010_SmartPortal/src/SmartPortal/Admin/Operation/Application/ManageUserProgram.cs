@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Microsoft.Extensions.Configuration;
-using TwoFactorAuthNet;
 using SmartPortal.Model;
 using Microsoft.AspNetCore.Http;
 using System.Web;
@@ -10,6 +9,7 @@ using Microsoft.AspNetCore.Http.Features;
 
 namespace SmartPortal.Admin.Operation.Application
 {
+    using Application = global::Application;
     public static class ManageUserProgram
     {
         private static string BaseUrl = "/admin/user/program/";
@@ -36,11 +36,11 @@ namespace SmartPortal.Admin.Operation.Application
             using (AdvObjectItem advPage = new AdvObjectItem("PageLinks", ComponentType.Document))
             {
                 advPage.Items = new AdvObjectItems();
-                AdvObjectItem Back = advPage.Items.Add("", SmartPortal.Constant.ComponentType.Link);
+                AdvObjectItem Back = advPage.Items.Add("", ComponentType.Link);
                 Back.Action = new ActionResult(SmartPortal.Common.UltraUrl.ParentUrl(BaseUrl));
                 Back.Title = new AdvObjectPart(User.Title(Titles.Back));
                 Back.Image = User.CreateIcon(RunOption, "/object/back.png");
-                Back = advPage.Items.Add("Reset", SmartPortal.Constant.ComponentType.Link, HtmlButtonType.Url);
+                Back = advPage.Items.Add("Reset", ComponentType.Link, HtmlButtonType.Url);
                 Back.Action = User.CreateUrl(RunOption, "/admin/user/program/reset/?UserId=" + UserId.ToString());
                 Back.Title = new AdvObjectPart(User.Title(Titles.Reset));
                 Back.Image = new AdvObjectImage("Reset.png");

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Microsoft.Extensions.Configuration;
-using TwoFactorAuthNet;
 using SmartPortal.Model;
 using Microsoft.AspNetCore.Http;
 using System.Web;
@@ -9,9 +8,20 @@ using Microsoft.AspNetCore.Http.Features;
 
 namespace SmartPortal.Admin.Operation.Application
 {
+    using Application = global::Application;
     internal static class ManageUserReport
     {
         private static string BaseUrl = "/admin/user/report/";
+        /// <summary>
+        /// Registers ManageUserReport under its URL; its Draw routes the sub-pages.
+        /// </summary>
+        public static void Initial()
+        {
+            ActionItem itm = Application.Add("platform.ManageUserReport", "ManageUserReport", Draw, new ActionType[] { ActionType.View, ActionType.Report }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/report.png");
+            itm.ActTitle = new AdvObjectPart("language.ManageUserReport");
+            itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
+            itm.ActionCategory = ActionCategory.USER;
+        }
         public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
             switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))

@@ -50,10 +50,10 @@ namespace SmartPortal.App_Code.Defaults.Develop
                     ManageSeo.Initial();
                     ManageBackup.Initial();
                     ManageAdvance.Initial();
-                    ManageWebApi.Initial();
+                    WebApi.Initial();
                     WebAppManage.Initial();
                     ManageWorker.Initial();
-                    ManageUpgrade.Initial();
+                    DefaultUpgrade.Initial();
                     ManageRepository.Initial();
                 }
 

@@ -1,17 +1,6 @@
 using System;
-using SmartFrameware.Application;
-using SmartFrameware.Culture;
-using SmartFrameware.Data.Converters.Script;
-using SmartFrameware.Designs.PageContents;
-using SmartFrameware.Security;
-using SmartStudio.Admin.Studio.addons.Pages;
-using SmartStudio.Admin.Studio.addons.Programs.Design;
-using SmartStudio.Admin.Studio.addons.Programs.Menu;
-using SmartStudio.Admin.Studio.Permission.Set;
 
 
-namespace SmartStudio.Admin.Studio.Permission.Program
- {
   public static class ManageProgramPermission
    {
      /// <summary>
@@ -797,4 +786,3 @@ namespace SmartStudio.Admin.Studio.Permission.Program
      /// </summary>
      private static string BaseUrl = "/admin/studio/permission/program/";
     }
- }

@@ -1,0 +1,10 @@
+/// <summary>
+/// Kind of user message listed; None is 0.
+/// </summary>
+public enum UserMessageType
+{
+    None,
+    NA,
+    Null,
+    Unknown
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Layout of a list setting.
+/// </summary>
+public enum ListStructure
+{
+    Compact
+}
