@@ -661,4 +661,28 @@ public class DetailList : Disposable
         }
         base.Dispose(true);
     }
+    /// <summary>
+    /// The JsonList-based handlers take the details that the DetailList-based pages pass: the items
+    /// are copied (nested details become nested lists), so the handler works on a copy.
+    /// </summary>
+    public static implicit operator JsonList(DetailList Base)
+    {
+        if (Base == null)
+            return null;
+        JsonList Result = Base.DetailType == DetailType.Array ? new JsonArray() : new JsonObject();
+        foreach (DetailItem Item in Base)
+        {
+            if (Item == null)
+                continue;
+            JsonItem vItem = Result.Append(Item.DetailName, Item.DetailValue);
+            if (Item.Detail != null)
+                vItem.Items = Item.Detail;
+        }
+        return Result;
+    }
+
+    public static implicit operator Parameters(DetailList Base)
+    {
+        return Base == null ? null : new Parameters((JsonList)Base);
+    }
 }

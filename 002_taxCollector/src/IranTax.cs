@@ -15,6 +15,8 @@ public class IranTax : Plugin
     {
         try
         {
+            TaxError.Initial();
+
             Application.Add("IranTax", Start, new ActionType[] { ActionType.Detail }, SecurityType.Service, ThemesType.FileName, BaseUrl, "");
 
             Application.Add("StartTax", StartTax, new ActionType[] { ActionType.Detail }, SecurityType.Service, ThemesType.Empty, "/Platform/IranTax/Start/", "");
@@ -241,7 +243,8 @@ public class IranTax : Plugin
                 Business.BusinessCode,
                 Business.PrivateKey,
                 Business.isSelf,
-                Business.isSandBox
+                Business.isSandBox,
+                Business.TaxServer
                 );
     }
     public FunctionResult Token(AdvUser User, RunOption RunOption, Parameters BaseDetail)

@@ -1,28 +1,15 @@
 using System;
 using System.Linq;
-using SmartFrameware.Menus;
-using SmartFrameware.Models;
-using SmartFrameware.Models.Interface;
-using SmartFrameware.Modules;
-using SmartPlatform.Initial;
-using SmartPlatform.Managers;
 using SmartPlatform.Models;
 using SmartPlatform.Objects;
-using SmartPlatform.Options;
-using SmartPlatform.Results;
-using SmartPlatform.Tables.Schema;
-using SmartFrameware.Actions.Items;
-using SmartFrameware.Lists;
-using SmartFrameware.Statics;
-using static SmartPlatform.Statics.DataActionStates;
 
 /// <summary>
 /// Registers the short-link module's views, data list and startup check when constructed; any
 /// failure during registration is logged rather than thrown, so the host keeps starting.
 /// </summary>
-public class ShortLink : Disposable
+public class ShortLink : Plugin
 {
-    public ShortLink(AdvUser User, RunOption RunOption)
+    public ShortLink(AdvUser User, RunOption RunOption) : base(User, RunOption)
     {
         try
         {
@@ -66,7 +53,7 @@ public class ShortLink : Disposable
             }
 
             DataModelSync ModelSynchronize = DataModelChecker.checkTables(User, RunOption, ModelOnFrameware, ModelOnDatabase);
-            if (ModelSynchronize.SyncType != SyncType.NotSync)
+            if (ModelSynchronize.SyncType != SyncType.Equal)
             {
                 ActionResult ScriptMigration = DataModelFixer.Migration(User, RunOption, ModelOnFrameware, ModelOnDatabase, ModelSynchronize);
                 // A migration script takes precedence; the plain fix runs only when migration
@@ -146,7 +133,7 @@ public class ShortLink : Disposable
                 }
             }
 
-            return new InitialResult(InitialStatus.Done, "");
+            return new InitialResult(InitialStatus.Success, "");
         }
     }
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Module entry point: registers the lookup functions and a verification step that creates the
 /// ManageZenmerio action and its access.
 /// </summary>
-public class Zenmerio
+public class Zenmerio : Plugin
 {
     public Zenmerio(AdvUser User, RunOption RunOption)
     {

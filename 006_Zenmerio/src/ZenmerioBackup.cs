@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 
-using Zenmerio.Common;
+using Consts = SmartFramework.Engine.FuncHelps.Titles;
 
 public static partial class ZenmerioBackup
 {
@@ -249,6 +249,31 @@ public static partial class ZenmerioBackup
             var result = new ActionResult(User.Message(Messages.Successful));
 
             return result;
+        }
+        catch (Exception e)
+        {
+            return new ActionResult(ResultType.Exception, e.Message);
+        }
+    }
+    /// <summary>
+    /// Deletes the backup file named by FilePath (as the list's Delete button passes it) and shows
+    /// the list again; a file that is still there afterwards reports ErrorInDelete.
+    /// </summary>
+    private static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        try
+        {
+            string filePath = BaseDetail.Get("FilePath");
+            if (!Application.Files.Exists(User, RunOption, filePath))
+            {
+                return new ActionResult(User.Message(Messages.NoRow));
+            }
+            using AdvResult result = Application.Files.Delete(User, RunOption, filePath);
+            if (Application.Files.Exists(User, RunOption, filePath))
+            {
+                return new ActionResult(User.Message(Messages.ErrorInDelete) + " " + result?.Note);
+            }
+            return List(User, RunOption, BaseDetail);
         }
         catch (Exception e)
         {

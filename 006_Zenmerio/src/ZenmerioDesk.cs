@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 
-using Zenmerio.Common;
+using Consts = SmartFramework.Engine.FuncHelps.Titles;
 
 public static class ZenmerioDesk
 {
@@ -117,7 +117,7 @@ public static class ZenmerioDesk
 
                 Chart.AddAttribute(ItemAttribute.Unique, "Color");
 
-                Chart.Data = new Def.AdvData();
+                Chart.Data = new AdvData();
 
                 AdvDataRow USERow = new AdvDataRow();
                 USERow.Add("Title", "Used Space");

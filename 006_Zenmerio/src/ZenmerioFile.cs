@@ -1,4 +1,4 @@
-using Zenmerio.Common;
+using Consts = SmartFramework.Engine.FuncHelps.Titles;
 public class ZenmerioFile
 {
     private static string BaseUrl = "/admin/zenmerio/files/";

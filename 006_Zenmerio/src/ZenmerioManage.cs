@@ -1,6 +1,14 @@
 public static class ZenmerioManage
 {
     private static string BaseUrl = "/admin/zenmerio/";
+    /// <summary>
+    /// Registers the Zenmerio admin page at BaseUrl under the ManageZenmerio action, the one the
+    /// plugin's verification creates and grants access to.
+    /// </summary>
+    public static void Initial()
+    {
+        Application.Add("Zenmerio.ManageZenmerio", "ManageZenmerio", new BaseOnPage(Draw), new ActionType[] { ActionType.Normal, ActionType.Protected, ActionType.Tools }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "");
+    }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         ActionResult Result;

@@ -111,7 +111,7 @@ internal static class AccountLogin
             {
                 // The wrong-login entry is written only when the user name exists, which is when
                 // ResultId is not -1.
-                using (JsonList Log = new JsonArray()) { Log.Add("UserId", UserResult.ResultId.ToString()); Log.Add("LogTypeId", ((int)LogTypeList.WrongLogin).ToString()); UserLogHandler.SaveUserLog(User, RunOption, Log); }
+                using (JsonList Log = new JsonArray()) { Log.Add("UserId", UserResult.ResultId.ToString()); Log.Add("LogTypeId", ((int)UserLogType.WrongLogin).ToString()); UserLogHandler.SaveUserLog(User, RunOption, Log); }
             }
             string Password = "";
             // Only the length of the password is logged, as asterisks. For example, "abc12"

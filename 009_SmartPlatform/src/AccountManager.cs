@@ -1,7 +1,3 @@
-using Platform;
-using Platform.Client;
-using Platform.Store;
-using Platform.Web;
 using System;
 using System.Text;
 using static Platform.Client.ClientClass;
@@ -301,7 +297,7 @@ internal static class AccountManager
                 using (DetailList Detail = new DetailList())
                 {
                     Detail.Add("UserId", User.UserId.ToString());
-                    Detail.Add("LogTypeId", ((int)LogTypeId.Login).ToString());
+                    Detail.Add("LogTypeId", ((int)UserLogType.Login).ToString());
                     new ClientLog().SaveUserLog(User, RunOption, Detail);
                 }
             }
@@ -873,7 +869,7 @@ internal static class AccountManager
                         using (DetailList Detail = new DetailList())
                         {
                             Detail.Add("UserId", UserId);
-                            Detail.Add("LogTypeId", ((int)LogTypeId.ConfirmEmail).ToString());
+                            Detail.Add("LogTypeId", ((int)UserLogType.ConfirmEmail).ToString());
                             new ClientLog().SaveUserLog(User, RunOption, Detail);
                         }
                         if (Application.CheckObject(User, RunOption, PlatformObject.ConfirmEmail))

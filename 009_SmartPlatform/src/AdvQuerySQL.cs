@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Common;
 using System.Numerics;
 using System.Text;
-using static SmartStandard.WebConsts;
 
 public class AdvQuerySQL : AdvQueryBase
 {
@@ -1759,7 +1758,7 @@ public class AdvQuerySQL : AdvQueryBase
                 ProgramModelItems Rows = new ProgramModelItems();
                 while (Data.Read())
                 {
-                    Rows.Add(1, Data["Name"].ToString(), FieldType.Memo, 0, 0, false, "", "");
+                    Rows.Add(1, Data["Name"].ToString(), FieldType.Memo, 0, 0, false, "", "", false, 0, "");
                 }
                 return Rows;
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Platform;
 
 public static class GroupHandler
 {

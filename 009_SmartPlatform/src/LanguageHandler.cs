@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Platform;
 
 public static class LanguageHandler
 {

@@ -1,15 +1,6 @@
-using Platform.ServiceTypes;
-using Platform.Data;
-using Platform.Drawing;
-using Platform.WebPages;
-using Platform.WebPages.Elements;
-using Platform.HtmlView;
-using Platform;
-using Platform.Solution;
 
 using System;
 
-using Platform.Security.OAuth;
 
 
 internal  static class ManageLanguage

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Platform.Languages;
 
 /// <summary>
 /// Data-access helpers for program permissions; every query reads or writes the Platform source and

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Platform.Languages;
 
 /// <summary>
 /// Per-object rights (view, insert, edit, delete) attached to a program permission.

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Data;
 
-using Platform.Languages;
 
 /// <summary>
 /// Data-access helpers for permission sets, grouped per program.

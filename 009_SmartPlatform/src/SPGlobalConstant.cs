@@ -1,4 +1,4 @@
-using SmartFrameware.Class.Connects;using SmartFrameware.Class.Http;using SmartFrameware.Data;using SmartFrameware.Model.BarCodes;using SmartFrameware.Model.Chat;using SmartFrameware.Model.Chat.Message;using SmartFrameware.Model.Font;using SmartFrameware.Model.Input;using SmartFrameware.Model.Object;using SmartFrameware.Model.Option;using SmartFrameware.Model.Record;using SmartFrameware.Model.Report.SpeedItem;using SmartFrameware.Model.Style;using SmartFrameware.Model.ToolTip;using SmartFrameware.Model.Tree;using SmartFrameware.Templates;using System.Collections.Concurrent;using System.Collections.Frozen;using System.Collections.Generic;using System.Drawing;using System.Net.Mail;using System.Net;using System.Text;
+using System.Collections.Concurrent;using System.Collections.Frozen;using System.Collections.Generic;using System.Drawing;using System.Net.Mail;using System.Net;using System.Text;
 using System.Linq;
 // ReSharper disable CheckNamespace
 public static class UltraCodes {

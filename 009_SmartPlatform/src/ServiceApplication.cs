@@ -56,11 +56,11 @@ public static class ServiceApplication
 
             // Help and boarding links are only added when the action declares them, so clients
             // must treat both keys as optional.
-            if (RunOption.ActionItem.ActHelpType!= ObjectHelpType.None)
+            if (RunOption.ActionItem.ActHelpType!= HelpType.None)
             {
                 Details.Add("PageHelp", UltraUrl.Combine( RunOption.Object.GetObjectUrl(RunOption), "/help/"));
             }
-            if (RunOption.ActionItem.ActBoardingType != ObjectBoardingType.None)
+            if (RunOption.ActionItem.ActBoardingType != BoardingType.None)
             {
                 Details.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
             }

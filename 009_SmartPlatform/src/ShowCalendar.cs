@@ -43,7 +43,7 @@ internal static class ShowCalendar {
         // Starts from the user's calendar. Any CalendarType text other than persian/jalali or
         // arabic/hijri, compared case-insensitively, falls back to Gregorian rather than keeping
         // the user's default.
-        CalendarType calendarType = User.CalendarType;
+        CalendarType calendarType = User.CalendarType(RunOption);
         if ((!BaseDetail.IsNullOrEmpty("CalendarType")))
         {
             string calendarName = BaseDetail["CalendarType"].ToString().ToLower();
@@ -113,9 +113,9 @@ internal static class ShowCalendar {
             }
             if ((!string.IsNullOrEmpty(text)))
             {
-                return new ActionResult(AdvDate.TimeToString(User.Zone, User.CalendarType, now, text));
+                return new ActionResult(AdvDate.TimeToString(User.Zone, User.CalendarType(RunOption), now, text));
             }
-            return new ActionResult(AdvDate.TimeToString(User.Zone, User.CalendarType, now, "HH:mm:ss"));
+            return new ActionResult(AdvDate.TimeToString(User.Zone, User.CalendarType(RunOption), now, "HH:mm:ss"));
         }
         return result;
     }
@@ -175,7 +175,7 @@ internal static class ShowCalendar {
             htmlTag.Class.Append("sp-time");
             HtmlTag titleTag = htmlTag.Add(Item.Id.ToString(), "div");
             titleTag.Class.Append("sp-time-title");
-            titleTag.InnerHtml.Append(AdvDate.TimeToString(User.Zone, User.CalendarType, date, "HH:mm:ss"));
+            titleTag.InnerHtml.Append(AdvDate.TimeToString(User.Zone, User.CalendarType(RunOption), date, "HH:mm:ss"));
             HtmlTag hoursTag = htmlTag.Add(Item.Id.ToString(), "div");
             hoursTag.Class.Append("sp-time-left");
             for (int i = 0; i < 24; i++)

@@ -1,12 +1,6 @@
-using Platform.Data;
-using Platform.HtmlView;
-using Platform.Drawing;
-using Platform;
 
 using System;
 
-using Platform.WebPages;
-using Platform.WebPages.Elements;
 
 internal static class ShowHelp
 {

@@ -1,11 +1,5 @@
-using Platform.Data;
-using Platform.HtmlView;
-using Platform.Drawing;
-using Platform;
 
 
-using Platform.WebPages;
-using Platform.WebPages.Elements;
 
 public  static class ShowLanguage
 {
@@ -54,7 +48,7 @@ public  static class ShowLanguage
         if(BaseDetail["Value"]!=null)Value=BaseDetail["Value"].ToString();
         using(AdvObjectItem Item=new AdvObjectItem(SelectId,ComponentType.Select))
         {
-            Item.Data=Application.Languages.ToData(User,RunOption,"All");
+            Item.Data=Application.Languages.ToData(User,RunOption,LanguageChoise.All);
             Item.Value=new ActionResult(Value);
             Item.AddAttribute(ItemAttribute.EmptyOption,BaseDetail["EmptyOption"]!=null);
             Item.AddAttribute(ItemAttribute.EmptyTitle,"");

@@ -1990,7 +1990,7 @@ public static class UserControl
 
     public static Boolean SetSession(AdvUser User, RunOption RunOption , String Path)
     {
-        if (Application.ApplicationBase == ApplicationBase.SmartClient && User.ObjectPlatform != ObjectPlatform.WebService)
+        if (Application.ApplicationRoot == ApplicationRoot.SmartClient && User.ObjectPlatform != ObjectPlatform.WebService)
         {
             if (User.HasSettings("UserKey"))
             {
@@ -2073,7 +2073,7 @@ public static class UserControl
 
     public static Boolean GetSession(AdvUser User, RunOption RunOption , String Path, out ActionMessage Note)
     {
-        if (Application.ApplicationBase == ApplicationBase.SmartClient && User.ObjectPlatform != ObjectPlatform.WebService)
+        if (Application.ApplicationRoot == ApplicationRoot.SmartClient && User.ObjectPlatform != ObjectPlatform.WebService)
         {
             if (User.HasSettings("UserKey"))
             {

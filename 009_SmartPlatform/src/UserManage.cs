@@ -910,7 +910,7 @@ public static class UserManage
                     using (DetailList _User = new DetailList())
                     {
                         _User.Add("UserId", BaseDetail["UserId"].ToString());
-                        _User.Add("LogTypeId", ((int)ActUserLogType.UpdateUserLoginType).ToString());
+                        _User.Add("LogTypeId", ((int)UserLogType.UpdateUserLoginType).ToString());
                         ClientLog _Log = new ClientLog();
                         _Log.SaveUserLog(User, RunOption, _User);
                     }
@@ -950,7 +950,7 @@ public static class UserManage
                     using (DetailList _User = new DetailList())
                     {
                         _User.Add("UserId", _UserId, FieldType.Integer);
-                        _User.Add("LogTypeId", ((int)ActUserLogType.DeleteMe).ToString());
+                        _User.Add("LogTypeId", ((int)UserLogType.DeleteMe).ToString());
                         ClientLog _Log = new ClientLog();
                         _Log.SaveUserLog(User, RunOption, _User);
                     }
@@ -1072,7 +1072,7 @@ public static class UserManage
                 using (DetailList _Log = new DetailList())
                 {
                     _Log.Add("UserId", User.UserId.ToString());
-                    _Log.Add("LogTypeId", ((int)ActUserLogType.DeactiveMe).ToString());
+                    _Log.Add("LogTypeId", ((int)UserLogType.DeactiveMe).ToString());
                     ClientLog _CLogDeny = new ClientLog();
                     _CLogDeny.SaveUserLog(User, RunOption, _Log);
                 }
@@ -1143,7 +1143,7 @@ public static class UserManage
                             using (DetailList _User = new DetailList())
                             {
                                 _User.Add("UserId", (decimal)_Result.ResultId, FieldType.Decimal);
-                                _User.Add("LogTypeId", ((int)ActUserLogType.InsertUser).ToString());
+                                _User.Add("LogTypeId", ((int)UserLogType.InsertUser).ToString());
                                 ClientLog _Log = new ClientLog();
                                 _Log.SaveUserLog(User, RunOption, _User);
                             }
@@ -1167,7 +1167,7 @@ public static class UserManage
                             using (DetailList _User = new DetailList())
                             {
                                 _User.Add("UserId", (decimal)_UserId, FieldType.Decimal);
-                                _User.Add("LogTypeId", ((int)ActUserLogType.UpdateUser).ToString());
+                                _User.Add("LogTypeId", ((int)UserLogType.UpdateUser).ToString());
                                 ClientLog _Log = new ClientLog();
                                 _Log.SaveUserLog(User, RunOption, _User);
                             }
@@ -1727,7 +1727,7 @@ public static class UserManage
                 using (DetailList _Detail = new DetailList())
                 {
                     _Detail.Add("UserId", _Result.ToString());
-                    _Detail.Add("LogTypeId", ((int)ActUserLogType.NewUser).ToString());
+                    _Detail.Add("LogTypeId", ((int)UserLogType.NewUser).ToString());
                     ClientLog _Log = new ClientLog();
                     _Log.SaveUserLog(User, RunOption, _Detail);
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO.Compression;
 using System.Text.RegularExpressions;
-using Platform;
 
 public static class WebLogHandler
 {

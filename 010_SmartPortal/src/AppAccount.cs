@@ -92,7 +92,7 @@ static class AppAccount {
 					ActionResult LoginResult = UserHandler.Login(User, RunOption, UserSecurity.ToDetailByRead(), UltraUrl.Combine(Application.DefaultWebAppUrl, RedirectURL), BaseDetail.GetList());
 					// The operating system is applied after Login returns. An empty or missing
 					// value leaves it unchanged, and an unknown value falls back to Windows.
-					if (!BaseDetail.IsNullOrEmpty("OperatingSystem")) User.OperatingSystem = Code.ToEnum(BaseDetail["OperatingSystem"].ToString(), OperatingSystem.Windows);
+					if (!BaseDetail.IsNullOrEmpty("OperatingSystem")) User.OperatingSystem = Code.ToEnum(BaseDetail["OperatingSystem"].ToString(), Smart.OperatingSystem.Windows);
 					return LoginResult;
 				} else {
 					// A failed code is written to the security log together with the code that was

@@ -29,7 +29,7 @@ internal static class ManageRepositoryApplication
                 ActionMessage Message;
 
                 // On failure Application is null and Message carries the reason shown to the user.
-                AdvApplication Application = RepositoryBusiness.GetApplication(User, RunOption, BusinessCode, out Message);
+                ApplicationInfo Application = RepositoryBusiness.GetApplication(User, RunOption, BusinessCode, out Message);
 
                 // The finally block disposes Application on every path, including the early
                 // returns inside the try, and the null check covers the failed lookup.

@@ -1,9 +1,7 @@
 using System;
 using System.Web;
-using Platform;
-using static Platform.Application;
-using static Platform.UltraPage;
-using static Platform.ActionCompiler;
+using static UltraPage;
+using static ActionCompiler;
 
 static class ManageApplicationTools
   {

@@ -1,4 +1,3 @@
-using Platform;
 using System.IO.Compression;
 
 internal static class ManageBackup

@@ -288,7 +288,7 @@ static class ManageBusinessManifest
 
                         ManifestName.Value = new ActionResult(Data["ManifestName"].ToString());
                     }
-                    ManifestName.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestName.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
                     AdvObjectItem ManifestShort = Page.Items.Add("ManifestShort", ComponentType.Any);
                     ManifestShort.Title = new AdvObjectPart(User.Title(Titles.Short));
@@ -297,7 +297,7 @@ static class ManageBusinessManifest
 
                         ManifestShort.Value = new ActionResult(Data["ManifestShort"].ToString());
                     }
-                    ManifestShort.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestShort.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
                     AdvObjectItem ManifestDescription = Page.Items.Add("ManifestDescription", ComponentType.Any);
                     ManifestDescription.Title = new AdvObjectPart(User.Title(Titles.Description));
@@ -306,7 +306,7 @@ static class ManageBusinessManifest
 
                         ManifestDescription.Value = new ActionResult(Data["ManifestDescription"].ToString());
                     }
-                    ManifestDescription.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestDescription.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
                     AdvObjectItem aoiManifestDisplay = Page.Items.Add("ManifestDisplay", ComponentType.DropDownView);
                     aoiManifestDisplay.Title = new AdvObjectPart(User.Title(Titles.Display));
@@ -315,7 +315,7 @@ static class ManageBusinessManifest
 
                         aoiManifestDisplay.Value = new ActionResult(Data["ManifestDisplay"].ToString());
                     }
-                    aoiManifestDisplay.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    aoiManifestDisplay.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
                     // The drop-down options come from the ManifestDisplay enum, and the stored
                     // value is shown against that list.
                     aoiManifestDisplay.Data = Code.ToData(User, RunOption, typeof(ManifestDisplay));
@@ -329,7 +329,7 @@ static class ManageBusinessManifest
 
                         ManifestUrl.Value = new ActionResult(Data["ManifestUrl"].ToString());
                     }
-                    ManifestUrl.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestUrl.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
 
                     AdvObjectItem ManifestTheme = Page.Items.Add("ManifestTheme", ComponentType.Color);
@@ -338,7 +338,7 @@ static class ManageBusinessManifest
                     {
                         ManifestTheme.Value = new ActionResult(Data["ManifestTheme"].ToString());
                     }
-                    ManifestTheme.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestTheme.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
                     AdvObjectItem ManifestBackground = Page.Items.Add("ManifestBackground", ComponentType.Color);
                     ManifestBackground.Title = new AdvObjectPart(User.Title(Titles.Background));
@@ -346,7 +346,7 @@ static class ManageBusinessManifest
                     {
                         ManifestBackground.Value = new ActionResult(Data["ManifestBackground"].ToString());
                     }
-                    ManifestBackground.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestBackground.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
 
                     AdvObjectItem ManifestDirectory = Page.Items.Add("ManifestDirectory", ComponentType.Any);
@@ -356,7 +356,7 @@ static class ManageBusinessManifest
 
                         ManifestDirectory.Value = new ActionResult(Data["ManifestDirectory"].ToString());
                     }
-                    ManifestDirectory.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestDirectory.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
                     AdvObjectItem ManifestIdentity = Page.Items.Add("ManifestIdentity", ComponentType.Any);
                     ManifestIdentity.Title = new AdvObjectPart(User.Title(Titles.Identity));
@@ -365,7 +365,7 @@ static class ManageBusinessManifest
 
                         ManifestIdentity.Value = new ActionResult(Data["ManifestIdentity"].ToString());
                     }
-                    ManifestIdentity.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestIdentity.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
                     AdvObjectItem ManifestLanguage = Page.Items.Add("ManifestLanguage", ComponentType.Any);
                     ManifestLanguage.Title = new AdvObjectPart(User.Title(Titles.Language));
                     if (!Data.IsNullOrEmpty("ManifestLanguage"))
@@ -373,7 +373,7 @@ static class ManageBusinessManifest
 
                         ManifestLanguage.Value = new ActionResult(Data["ManifestLanguage"].ToString());
                     }
-                    ManifestLanguage.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestLanguage.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
                     AdvObjectItem aoiManifestOrientation = Page.Items.Add("ManifestOrientation", ComponentType.DropDownView);
                     aoiManifestOrientation.Title = new AdvObjectPart(User.Title(Titles.Orientation));
                     if (!Data.IsNullOrEmpty("ManifestOrientation"))
@@ -381,7 +381,7 @@ static class ManageBusinessManifest
 
                         aoiManifestOrientation.Value = new ActionResult(Data["ManifestOrientation"].ToString());
                     }
-                    aoiManifestOrientation.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    aoiManifestOrientation.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
                     // Orientation options come from the ManifestOrientation enum, matching the
                     // form's drop-down.
                     aoiManifestOrientation.Data = Code.ToData(User, RunOption, typeof(ManifestOrientation));
@@ -393,7 +393,7 @@ static class ManageBusinessManifest
 
                         ManifestPrefer.Value = new ActionResult(Data["ManifestPrefer"].ToString());
                     }
-                    ManifestPrefer.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestPrefer.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
                     AdvObjectItem ManifestRelated = Page.Items.Add("ManifestRelated", ComponentType.Any);
                     ManifestRelated.Title = new AdvObjectPart(User.Title(Titles.Related));
                     if (!Data.IsNullOrEmpty("ManifestRelated"))
@@ -401,7 +401,7 @@ static class ManageBusinessManifest
 
                         ManifestRelated.Value = new ActionResult(Data["ManifestRelated"].ToString());
                     }
-                    ManifestRelated.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestRelated.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
                     AdvObjectItem ManifestScope = Page.Items.Add("ManifestScope", ComponentType.Any);
                     ManifestScope.Title = new AdvObjectPart(User.Title(Titles.Scope));
                     if (!Data.IsNullOrEmpty("ManifestScope"))
@@ -409,7 +409,7 @@ static class ManageBusinessManifest
 
                         ManifestScope.Value = new ActionResult(Data["ManifestScope"].ToString());
                     }
-                    ManifestScope.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestScope.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
                     AdvObjectItem ManifestShortcuts = Page.Items.Add("ManifestShortcuts", ComponentType.Any);
                     ManifestShortcuts.Title = new AdvObjectPart(User.Title(Titles.Shortcuts));
                     if (!Data.IsNullOrEmpty("ManifestShortcuts"))
@@ -417,7 +417,7 @@ static class ManageBusinessManifest
 
                         ManifestShortcuts.Value = new ActionResult(Data["ManifestShortcuts"].ToString());
                     }
-                    ManifestShortcuts.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+                    ManifestShortcuts.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
                     AdvObjectItem EditLink = Page.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Button);
                     EditLink.Title = new AdvObjectPart(User.Title(Titles.Edit));
@@ -510,7 +510,7 @@ static class ManageBusinessManifest
             // The device is the only field marked required.
             aoiManifestDevice.ItemIsRequired = true;
             aoiManifestDevice.Data = Code.ToData(User, RunOption, typeof(DeviceMode));
-            aoiManifestDevice.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestDevice.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
 
 
@@ -521,7 +521,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestName.Value = new ActionResult(BaseDetail["ManifestName"].ToString());
             }
-            aoiManifestName.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestName.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestShort = Form.Items.Add("ManifestShort", ComponentType.Text);
             aoiManifestShort.Title = new AdvObjectPart(User.Title(Titles.Short));
@@ -529,7 +529,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestShort.Value = new ActionResult(BaseDetail["ManifestShort"].ToString());
             }
-            aoiManifestShort.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestShort.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestDescription = Form.Items.Add("ManifestDescription", ComponentType.TextArea);
             aoiManifestDescription.Title = new AdvObjectPart(User.Title(Titles.Description));
@@ -537,7 +537,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestDescription.Value = new ActionResult(BaseDetail["ManifestDescription"].ToString());
             }
-            aoiManifestDescription.AddAttribute(PartAttribute.EditType, (int)EditType.TextArea);
+            aoiManifestDescription.AddAttribute(ItemAttribute.EditType, (int)EditType.TextArea);
 
             AdvObjectItem aoiManifestDisplay = Form.Items.Add("ManifestDisplay", ComponentType.DropDown);
             aoiManifestDisplay.Title = new AdvObjectPart(User.Title(Titles.Display));
@@ -545,7 +545,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestDisplay.Value = new ActionResult(BaseDetail["ManifestDisplay"].ToString());
             }
-            aoiManifestDisplay.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestDisplay.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
             aoiManifestDisplay.Data = Code.ToData(User, RunOption, typeof(ManifestDisplay));
             // The options bind their text to the Name column and their value to the id column of
             // the enum data.
@@ -559,7 +559,7 @@ static class ManageBusinessManifest
             }
             // URLs are shown left-to-right even on right-to-left pages.
             aoiManifestUrl.Class.Append("sp-ltr");
-            aoiManifestUrl.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestUrl.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestTheme = Form.Items.Add("ManifestTheme", ComponentType.ColorPicker);
             aoiManifestTheme.Title = new AdvObjectPart(User.Title(Titles.Theme));
@@ -567,7 +567,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestTheme.Value = new ActionResult(BaseDetail["ManifestTheme"].ToString());
             }
-            aoiManifestTheme.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestTheme.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestBackground = Form.Items.Add("ManifestBackground", ComponentType.ColorPicker);
             aoiManifestBackground.Title = new AdvObjectPart(User.Title(Titles.Background));
@@ -575,7 +575,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestBackground.Value = new ActionResult(BaseDetail["ManifestBackground"].ToString());
             }
-            aoiManifestBackground.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestBackground.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestDirectory = Form.Items.Add("ManifestDirectory", ComponentType.Text);
             aoiManifestDirectory.Title = new AdvObjectPart(User.Title(Titles.Directory));
@@ -583,7 +583,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestDirectory.Value = new ActionResult(BaseDetail["ManifestDirectory"].ToString());
             }
-            aoiManifestDirectory.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestDirectory.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestIdentity = Form.Items.Add("ManifestIdentity", ComponentType.Text);
             aoiManifestIdentity.Title = new AdvObjectPart(User.Title(Titles.Identity));
@@ -591,7 +591,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestIdentity.Value = new ActionResult(BaseDetail["ManifestIdentity"].ToString());
             }
-            aoiManifestIdentity.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestIdentity.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestLanguage = Form.Items.Add("ManifestLanguage", ComponentType.Text);
             aoiManifestLanguage.Title = new AdvObjectPart(User.Title(Titles.Language));
@@ -599,7 +599,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestLanguage.Value = new ActionResult(BaseDetail["ManifestLanguage"].ToString());
             }
-            aoiManifestLanguage.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestLanguage.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestOrientation = Form.Items.Add("ManifestOrientation", ComponentType.DropDown);
             aoiManifestOrientation.Title = new AdvObjectPart(User.Title(Titles.Orientation));
@@ -607,7 +607,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestOrientation.Value = new ActionResult(BaseDetail["ManifestOrientation"].ToString());
             }
-            aoiManifestOrientation.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestOrientation.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
             aoiManifestOrientation.Data = Code.ToData(User, RunOption, typeof(ManifestOrientation));
             aoiManifestOrientation.AddAttribute(Any.OName, "Name");
             aoiManifestOrientation.AddAttribute(Any.OId, "id");
@@ -617,7 +617,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestPrefer.Value = new ActionResult(BaseDetail["ManifestPrefer"].ToString());
             }
-            aoiManifestPrefer.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestPrefer.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestRelated = Form.Items.Add("ManifestRelated", ComponentType.Text);
             aoiManifestRelated.Title = new AdvObjectPart(User.Title(Titles.Related));
@@ -625,7 +625,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestRelated.Value = new ActionResult(BaseDetail["ManifestRelated"].ToString());
             }
-            aoiManifestRelated.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestRelated.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestScope = Form.Items.Add("ManifestScope", ComponentType.Text);
             aoiManifestScope.Title = new AdvObjectPart(User.Title(Titles.Scope));
@@ -633,7 +633,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestScope.Value = new ActionResult(BaseDetail["ManifestScope"].ToString());
             }
-            aoiManifestScope.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestScope.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiManifestShortcuts = Form.Items.Add("ManifestShortcuts", ComponentType.Text);
             aoiManifestShortcuts.Title = new AdvObjectPart(User.Title(Titles.Shortcuts));
@@ -641,7 +641,7 @@ static class ManageBusinessManifest
             {
                 aoiManifestShortcuts.Value = new ActionResult(BaseDetail["ManifestShortcuts"].ToString());
             }
-            aoiManifestShortcuts.AddAttribute(PartAttribute.EditType, (int)EditType.Control);
+            aoiManifestShortcuts.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
 
             AdvObjectItem aoiSave = Form.Items.Add("Save", ComponentType.Button, HtmlButtonType.Submit);
             // The button submits to the save action, and the reply is written into divMessage

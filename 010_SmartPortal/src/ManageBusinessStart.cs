@@ -38,7 +38,7 @@ public class ManageBusinessStart
             default:
                 // Actions on an existing entry need a BusinessStartId that parses as an int. A
                 // missing or non-numeric id gets a warning note instead of an exception.
-                if (BaseDetail.NotNull("BusinessStartId") && Int32.TryParse(BaseDetail["BusinessStartId"].ToString(), out BusinessStartId))
+                if (!BaseDetail.IsNullOrEmpty("BusinessStartId") && Int32.TryParse(BaseDetail["BusinessStartId"].ToString(), out BusinessStartId))
                 {
                     switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
                     {

@@ -3,12 +3,6 @@ using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 
-using Platform.Application;
-using Platform.Cryptography;
-using Platform.IO;
-using Platform.Security;
-using Platform.Xml;
-using Platform.Xml.Serialization;
 
 
 [PlatformCompatible(PlatformType.Application)]

@@ -405,7 +405,7 @@ internal static class ManageProgramLog
         }
         else
         {
-            Application.Savelog(User, RunOption, LogType.Warning, ResultType.Information, User.Title(Titles.Warning), User.Message(Messages.NotFound));
+            Application.Savelog(User, RunOption, LogType.Warning, ResultType.Information, User.Title(Titles.Warning), User.Message(Messages.NotFound), "");
             return UltraPage.ShowError(User, RunOption, Messages.Error, User.Message(Messages.NotFound),
                 new System.Enum[] { Suggestions.EditRequest });
         }

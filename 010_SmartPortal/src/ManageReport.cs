@@ -50,7 +50,7 @@ public class ManageReport
                     BackButton.Image = User.CreateIcon(RunOption, "/object/back.png");
                     // The top object is a bare success result, so the page body holds only the
                     // page chrome and the Back link.
-                    return UltraPage.ShowPage(User: User, RunOption: RunOption, ActionBaseUrl: BaseUrl, Title: User.Title(Titles.Report), TopObject: new ActionResult(ResultType.Success), ImageUrl: "WebApp.png", LogoUrl: "", BackgroundImage: "", TopLeft: "", TopRight: DataItem, BaseDetail: BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Report), new ActionResult(ResultType.Success), "WebApp.png", "", "", "", DataItem, BaseDetail);
                 }
             default:
                 {

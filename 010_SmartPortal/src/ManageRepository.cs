@@ -209,7 +209,7 @@ public static class ManageRepository
 
                             // LogoUrl is given a name rather than a path, and ImageUrl is left
                             // empty on this page.
-                            return UltraPage.ShowPage(User: User, RunOption: RunOption, ActionBaseUrl: BaseUrl, Title: User.Title(Titles.Repository), TopObject: ElementCompiler.Compile(User, RunOption, SummaryItem, RunOption.DrawOption, null, BaseDetail.GetList()), ImageUrl: "", LogoUrl: "Repository", BackgroundImage: "", TopLeft: "", TopRight: DataItem, BaseDetail: BaseDetail);
+                            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Repository), ElementCompiler.Compile(User, RunOption, SummaryItem, RunOption.DrawOption, null, BaseDetail.GetList()), "", "Repository", "", "", DataItem, BaseDetail);
                         }
                     }
                 }

@@ -1,7 +1,6 @@
 using SmartPlatform;
 using System;
 using System.Linq;
-using Platform.Records;
 
 static class ManageRepositoryPlatform
 {

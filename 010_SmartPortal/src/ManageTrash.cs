@@ -84,7 +84,7 @@ public static class ManageTrash
                                         it.Items = new JsonArray();
                                         var Id = "";
                                         it.Items.Add("ModelName", ads["TABLE_NAME"].ToString());
-                                        it.Items.Add("TableTitle", ProgramModelHandler.GetTableTitle(User, RunOption, false, ads["TABLE_NAME"].ToString(), ref Id).ToString());
+                                        it.Items.Add("TableTitle", ProgramModelHandler.GetTableTitle(User, RunOption, false, ads["TABLE_NAME"].ToString(), out Id).ToString());
                                         it.Items.Add("TableId", Id);
                                         try
                                         {

@@ -131,7 +131,7 @@ internal static class ManageUserRestrict
 						if (!advData.Empty())
 						{
 							using AdvObjectItem advObjectItem4 = new AdvObjectItem("Grid", ComponentType.HtmlTable);
-							advObjectItem4.AddAttribute(ItemAttribute.Sort, Info: true);
+							advObjectItem4.AddAttribute(ItemAttribute.Sort, true);
 							advObjectItem4.Items = advObjectItems;
 							advObjectItem4.Data = advData;
 							actionResult.Append(ElementCompiler.Compile(User, RunOption, advObjectItem4, RunOption.DrawOption, BaseDetail.GetList()));

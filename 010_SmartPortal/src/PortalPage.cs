@@ -24,6 +24,10 @@ public static class PortalPage
     /// </summary>
     public static string BaseUrlAdmin => Application.DefaultAdminUrl.TrimEnd('/');
     /// <summary>
+    /// The back icon that the GoBack links of these pages use.
+    /// </summary>
+    public static string PictureBack = "/object/back.png";
+    /// <summary>
     /// Shows exported text with its MD5 checksum, so the text can be checked, edited, previewed or
     /// saved back. Save posts with the Json real-time type, and Preview posts with View.
     /// </summary>

@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 using SmartPlatform;
 
 namespace ZalteLin;

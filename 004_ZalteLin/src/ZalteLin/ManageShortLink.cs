@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 using SmartPlatform;
 
 namespace ZalteLin
@@ -7,6 +6,14 @@ namespace ZalteLin
   static class ManageShortLink
   {
     private static string BaseUrl = "/admin/ShortLink/";
+
+    /// <summary>
+    /// Registers the management page under BaseUrl; Draw routes its sub-pages.
+    /// </summary>
+    public static void Initial(AdvUser User, RunOption RunOption)
+    {
+      Application.Add("platform.ManageShortLink", "ManageShortLink", new BaseOnPage(Draw), new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "Platform.png");
+    }
 
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {

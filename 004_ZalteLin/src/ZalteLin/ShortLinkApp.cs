@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 using SmartPlatform;
 
 namespace ZalteLin;
@@ -73,7 +72,7 @@ public static class ShortLinkApp
             Expiration = ShortCodes.Compile(User, RunOption, Expiration, DataRow, BaseDetail);
 
           DateTime OutputDate = default;
-          if(AdvDate.TryParse(User, RunOption, User.CalendarType(RunOption), Expiration, ref OutputDate))
+          if(AdvDate.TryParse(User, RunOption, User.CalendarType(RunOption), Expiration, out OutputDate))
             ShortLink.LinkExpire = OutputDate;
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SmartFrameware;
 using SmartPlatform;
 
 namespace ZalteLin

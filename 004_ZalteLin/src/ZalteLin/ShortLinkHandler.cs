@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 using SmartPlatform;
 
 namespace ZalteLin;
@@ -31,7 +30,7 @@ static class ShortLinkHandler
 
         if(ShortLink.BusinessShortLinkId > 0)
         {
-          Detail.Add("BusinessShortLinkId", ShortLink.BusinessShortLinkId, FieldType.AutoIncrement);
+          Detail.Add("BusinessShortLinkId", ShortLink.BusinessShortLinkId, FieldType.AutoInc);
 
           return Application.Query.ProUpdate(user, runOption, SqlOption,
             "BusinessShortLinks", Detail, "BusinessShortLinkId");
@@ -91,7 +90,7 @@ static class ShortLinkHandler
     {
       using(JsonList Detail = new JsonObject())
       {
-        Detail.Add("BusinessShortLinkId", businessShortLinkId, FieldType.AutoIncrement);
+        Detail.Add("BusinessShortLinkId", businessShortLinkId, FieldType.AutoInc);
         Detail.Add("Deleted", true, FieldType.Boolean);
 
         return Application.Query.ProUpdate(User, RunOption, SqlOption,

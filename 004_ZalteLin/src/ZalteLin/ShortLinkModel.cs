@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 using SmartPlatform;
 
 namespace ZalteLin;
@@ -8,7 +7,7 @@ class ShortLinkModel : PlatformModel
 {
   public ShortLinkModel()
   {
-    ModelType = DataModelType.UserTable;
+    ModelType = DataModelType.Table;
     ModelSchema = "dbo";
     ModelName = "BusinessShortLinks";
 
@@ -26,7 +25,7 @@ class ShortLinkModel : PlatformModel
     this.Add("Deleted", FieldType.Boolean, true);
 
     //Add Indexes
-    PlatformModelIndex Index = this.AddIndex("LinkCode", FieldType.Text, DataModelIndex.Unique, true);
+    PlatformModelIndex Index = this.AddIndex("LinkCode", FieldType.Text, DataModelIndex.NonClusteredIndex, true);
     Index.IndexName = "IX_BusinessShortLinks_LinkCode";
   }
 }

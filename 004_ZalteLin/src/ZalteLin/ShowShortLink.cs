@@ -1,5 +1,4 @@
 using System;
-using SmartFrameware;
 using SmartPlatform;
 
 namespace ZalteLin;
@@ -7,6 +6,14 @@ namespace ZalteLin;
 static class ShowShortLink
 {
   private static string BaseUrl = "/platform/shortlink/";
+
+  /// <summary>
+  /// Registers the public page under BaseUrl that sends a visitor from a link code to its address.
+  /// </summary>
+  public static void Initial()
+  {
+    Application.Add("platform.ShowShortLink", "ShowShortLink", new BaseOnPage(Shortlink), new ActionType[] { ActionType.View }, SecurityType.None, ThemesType.UserThemes, BaseUrl);
+  }
 
   public static ActionResult Shortlink(AdvUser User, RunOption RunOption, Parameters BaseDetail)
   {

@@ -245,7 +245,7 @@ namespace SmartPlatform
                     graph.FillEllipse(hb, x, y, w, h);
                 }
 
-                if (Application.ApplicationRoot == AppRoot.Standard)
+                if (Application.ApplicationRoot == ApplicationRoot.Standard)
                 {
                     RunOption.Page.Context.Response.ContentType = "image/jpeg";
                 }
@@ -257,7 +257,7 @@ namespace SmartPlatform
                 using (MemoryStream ms = new MemoryStream())
                 {
                     bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
-                    if (Application.ApplicationRoot == AppRoot.Standard)
+                    if (Application.ApplicationRoot == ApplicationRoot.Standard)
                     {
                         Application.WriteBody(User, RunOption, ms.GetBuffer());
                     }

@@ -239,6 +239,13 @@ namespace TheSite
             }
         }
         /// <summary>
+        /// The setting page of the list's renderer, the same as for the application's list object.
+        /// </summary>
+        public override ActionResult Setting(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+        {
+            return UltraObjectList.Setting(User, RunOption, this as UltraObjectList, BaseDetail);
+        }
+        /// <summary>
         /// Only sets the flag; the lazily created renderers are not disposed here.
         /// </summary>
         protected override void Dispose(bool disposing)

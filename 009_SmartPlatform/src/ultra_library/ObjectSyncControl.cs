@@ -58,7 +58,7 @@ public static class ObjectSyncControl
             ResultSync.SyncType = ObjectSyncType.Addition;
         }
 
-        foreach (var Item in Application.ObjectSyncs)
+        foreach (ObjectSync Item in Application.ObjectSyncs)
         {
             // New entries are looked up by the old entry's ObjectName; the hash comparison ignores
             // case, so hex case differences do not count as a change.

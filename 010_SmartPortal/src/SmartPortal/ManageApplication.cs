@@ -138,7 +138,7 @@ public static class ManageApplication
                         {
                             AdvObjectItem Application = Admin.Items.AddByDivision("Application", ComponentType.Card, "sp-c-3");
                             Application.ItemName = "Application";
-                            Application.Footer = new AdvObjectPart(Application.ApplicationTitle);
+                            Application.Footer = new AdvObjectPart(global::Application.ApplicationTitle);
                             Application.Class.Append(widthClass);
                             Application.Value = new ActionResult(User.Title(Titles.AdvPageAdmin));
                             Application.Items = new AdvObjectItems();

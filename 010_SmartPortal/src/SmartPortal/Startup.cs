@@ -226,6 +226,7 @@ public class Startup
                             }
                             switch (Application.ApplicationMode)
                             {
+                                default:
                                 case ApplicationMode.Develop:
                                 case ApplicationMode.Test:
                                     Application.InitialSoftware = SmartPortal.App_Code.Initial.InitialPortal;

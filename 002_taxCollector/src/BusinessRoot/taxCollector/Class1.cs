@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace BusinessRoot.taxCollector
 {
     public class Invoice

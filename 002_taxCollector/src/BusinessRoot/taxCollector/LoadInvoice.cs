@@ -1,4 +1,5 @@
-using AccountingServer.Structures.Model;
+using System;
+using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 using TaxCollector;
@@ -469,7 +470,7 @@ namespace BusinessRoot.taxCollector
                     jsonObject.Add("InvoiceCode", InvoiceCode, FieldType.nVarChar);
                     // The send time is stored as a Jalali date string in the user's zone, not as a
                     // DateTime.
-                    jsonObject.Add("InvoiceSend", AdvDate.ToString(User.Zone, AdvDate.CalendarType.Jalali, DateTime.Now));
+                    jsonObject.Add("InvoiceSend", AdvDate.ToString(User.Zone, CalendarType.Jalali, DateTime.Now));
 
                     return User.Program(RunOption).Query(User, RunOption).ExecProScaler(User, RunOption, sqlOption, FileName.ProgramSchema + "Sp_InsertInvoiceLog", jsonObject);
                 }
@@ -489,7 +490,7 @@ namespace BusinessRoot.taxCollector
                         jsonObject.Add("BusinessId", ((BusinessInfo)(User.Business(RunOption))).BusinessId, FieldType.Number);
                     jsonObject.Add("InvoiceStatus", (int)TaxCollectorInvoiceEnumModel.InvoicStatus.موفق, FieldType.Number);
                     jsonObject.Add("InvoiceReference", InvoiceReference, FieldType.nVarChar);
-                    jsonObject.Add("InvoiceSend", AdvDate.ToString(User.Zone, AdvDate.CalendarType.Jalali, DateTime.Now));
+                    jsonObject.Add("InvoiceSend", AdvDate.ToString(User.Zone, CalendarType.Jalali, DateTime.Now));
                     
                     return User.Program(RunOption).Query(User, RunOption).RunPro(User, RunOption, sqlOption, FileName.ProgramSchema + "Sp_UpdateInvoiceLog", jsonObject);
                 }
@@ -511,7 +512,7 @@ namespace BusinessRoot.taxCollector
                         jsonObject.Add("BusinessId", ((BusinessInfo)(User.Business(RunOption))).BusinessId, FieldType.Number);
                     jsonObject.Add("InvoiceStatus", (int)TaxCollectorInvoiceEnumModel.InvoicStatus.در_حال_خطا, FieldType.Number);
                     jsonObject.Add("InvoiceMessage", Message, FieldType.nVarChar);
-                    jsonObject.Add("InvoiceSend", AdvDate.ToString(User.Zone, AdvDate.CalendarType.Jalali, DateTime.Now));
+                    jsonObject.Add("InvoiceSend", AdvDate.ToString(User.Zone, CalendarType.Jalali, DateTime.Now));
 
                     return User.Program(RunOption).Query(User, RunOption).RunPro(User, RunOption, sqlOption, FileName.ProgramSchema + "Sp_UpdateInvoiceLog", jsonObject);
                 }

@@ -1,7 +1,3 @@
-using SmartPlatform.Database;
-
-namespace Zenmerio.Zenmerio
-{
     public class Symbol : Disposable
     {
         public int SymbolId { get; set; }
@@ -57,4 +53,3 @@ namespace Zenmerio.Zenmerio
                 SymbolColor = data["SymbolColor"].ToString();
         }
     }
-}

@@ -71,7 +71,7 @@ namespace EllaRio.Mvc2;
           UserInfo Determine = UserHandler.Get(User, RunOption, int.Parse(ResId));
           using (JsonList Items = new JsonArray()) {
             Items.Add("UserId", ResId);
-            Items.Add("LogTypeId", (((int)UserLogEventType.RequestPassword)).ToString());
+            Items.Add("LogTypeId", (((int)UserLogType.RequestPassword)).ToString());
             UserLogHandler.SaveUserLog(User, RunOption, Items);
           }
           if (!string.IsNullOrEmpty(Determine.UserEmail)) {
@@ -99,7 +99,7 @@ namespace EllaRio.Mvc2;
             if ((!string.IsNullOrEmpty(ResId)) & (!string.IsNullOrEmpty(UserEmail))) {
               using (JsonList Items = new JsonArray()) {
                 Items.Add("UserId", ResId);
-                Items.Add("LogTypeId", (((int)UserLogEventType.RequestPassword)).ToString());
+                Items.Add("LogTypeId", (((int)UserLogType.RequestPassword)).ToString());
                 UserLogHandler.SaveUserLog(User, RunOption, Items);
               }
               return SendEmail(User, RunOption, UserEmail, ResId, BaseDetail);
@@ -121,7 +121,7 @@ namespace EllaRio.Mvc2;
               if (!string.IsNullOrEmpty(ResId)) {
                 using (JsonList Items = new JsonArray()) {
                   Items.Add("UserId", ResId);
-                  Items.Add("LogTypeId", (((int)UserLogEventType.RequestRecoveryMobile)).ToString());
+                  Items.Add("LogTypeId", (((int)UserLogType.RequestRecoveryMobile)).ToString());
                   UserLogHandler.SaveUserLog(User, RunOption, Items);
                 }
                 return SendSms(User, RunOption, UserMobile, ResId, BaseDetail);
@@ -299,7 +299,7 @@ namespace EllaRio.Mvc2;
           if (ResUpdate.ResultId > 0) {
             using (JsonList Items = new JsonArray()) {
               Items.Add("UserId", Res.ToString());
-              Items.Add("LogTypeId", (((int)UserLogEventType.ChangePassword)).ToString());
+              Items.Add("LogTypeId", (((int)UserLogType.ChangePassword)).ToString());
               UserLogHandler.SaveUserLog(User, RunOption, Items);
             }
             return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, Messages.ChangedPassword, User.CurrentHost(RunOption) + "/" + Application.DefaultAdminUrl, BaseDetail);

@@ -2,10 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Security;
-using Platform.Control;
-using Platform.Configure;
-using Platform.Configure.Data;
-using Platform.Configure.Platform;
 using static System.Collections.Specialized.BitVector32;
 
 /******************************************************************
@@ -17,8 +13,6 @@ using static System.Collections.Specialized.BitVector32;
 |  1.00      | 20000000 | = = =   | = = = = = = = = = = = = = = = = |
 +-----------------------------------------------------------------+
 ******************************************************************/
-namespace Platform.Control
-{
     /// <summary>
     /// Static helpers that look up, save and delete rows of the ObjectMenus table for one
     /// configurable object.
@@ -193,4 +187,3 @@ namespace Platform.Control
         }
 
     }
-}

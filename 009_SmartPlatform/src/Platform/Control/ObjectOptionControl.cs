@@ -5,12 +5,6 @@ using System.Linq;
 using System.Security;
 using System.Text;
 using System.Web;
-using Platform.Control;
-using Platform.Configure;
-using Platform.Configure.IO;
-using Platform.Configure.Web;
-using Platform.Configure.Platform;
-using Platform.Configure.Data;
 
 /******************************************************************
 **    リリース管理情報
@@ -22,8 +16,6 @@ using Platform.Configure.Data;
 +-----------------------------------------------------------------+
 ******************************************************************/
 
-namespace Platform.Control
-{
     /// <summary>
     /// オブジェクトオプションコントロールクラス
     /// </summary>
@@ -478,4 +470,3 @@ namespace Platform.Control
             }
         }
     }
-}

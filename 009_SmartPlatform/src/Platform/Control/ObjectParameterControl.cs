@@ -2,10 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Security;
-using Platform.Control;
-using Platform.Configure;
-using Platform.Configure.Platform;
-using Platform.Configure.Data;
 
 /******************************************************************
 **    リリース管理情報
@@ -17,8 +13,6 @@ using Platform.Configure.Data;
 +-----------------------------------------------------------------+
 ******************************************************************/
 
-namespace Platform.Control
-{
     /// <summary>
     /// オブジェクトパラメータコントロールクラス
     /// </summary>
@@ -215,4 +209,3 @@ namespace Platform.Control
         /// </summary>
         private static string[] ObjectBaseParameter = new string[] { "orderby" };
     }
-}

@@ -1,5 +1,4 @@
 using System;
-using Platform.Data;
 
 namespace Platform.Managment
 {

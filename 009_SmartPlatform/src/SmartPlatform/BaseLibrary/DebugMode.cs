@@ -1,7 +1,8 @@
 namespace SmartPlatform.BaseLibrary
 {
     /// <summary>
-    /// Values run from 0 (none) up to 3 (full) in explicit order.
+    /// Values run from 0 (none) up to 3 (full) in explicit order; the names from 4 on were added
+    /// after Full and are no further debug levels.
     /// </summary>
     public enum DebugMode
     {

@@ -64,5 +64,6 @@ namespace SmartPlatform.BaseLibrary
         none,
         page,
         submit,
+        GeneralButton,
     }
 }

@@ -1,7 +1,7 @@
 namespace SmartPlatform.BaseLibrary
 {
     /// <summary>
-    /// Explicit values 0 to 819 run without gaps; add new ones after 819.
+    /// Explicit values 0 to 820 run without gaps; add new ones after 820.
     /// </summary>
     public enum ItemAttribute : int
     {
@@ -870,6 +870,7 @@ namespace SmartPlatform.BaseLibrary
         LoadingId = 816,
         SelectField = 817,
         SelectRow = 818,
-        Validation = 819
+        Validation = 819,
+        EditType = 820
     }
 }

@@ -20,7 +20,7 @@ namespace SmartPlatform.BaseScript
 	public enum ApplicationRoot
 	{
 		SmartPortal, SmartService, SmartClient, SmartWorker,
-		Net, Platform
+		Net, Platform, Standard
 	}
 
 	public enum ApplicationSource

@@ -95,9 +95,7 @@ namespace lanvaRa.API
             // The id is inserted as a parsed integer, never as the raw input string, so only
             // digits reach the SQL text.
             string _sql = "Select * from ApplicationClasses where ApplicationClassId=" + _id.ToString() + " and Deleted=0";
-            // Caching is turned off so a record read right after a save reflects the database, not
-            // a cached copy.
-            using (SqlOption _option = new SqlOption(SqlSource.Platform, (int)CacheType.Off))
+            using (SqlOption _option = new SqlOption(SqlSource.Platform))
             {
                 // This reader is not disposed here, unlike the other lookups.
                 AdvData _data = Application.Query.ExecSQL(User, RunOption, _option, _sql);
@@ -118,7 +116,7 @@ namespace lanvaRa.API
             // A non-numeric id becomes 0. This query has no Deleted filter, so soft-deleted rows
             // are returned too.
             int.TryParse(ApplicationClassId, out int _id);
-            using (SqlOption _option = new SqlOption(SqlSource.Platform, (int)CacheType.Off))
+            using (SqlOption _option = new SqlOption(SqlSource.Platform))
             {
                 // The SqlOption is disposed when the method returns, while the caller still owns
                 // and must dispose the returned reader.
@@ -134,7 +132,7 @@ namespace lanvaRa.API
         /// <returns> ApplicationClasses</returns>
         public static ApplicationClasses Loads(AdvUser User, RunOption RunOption, out ActionMessage Message)
         {
-            using (SqlOption _option = new SqlOption(SqlSource.Platform, (int)CacheType.Off))
+            using (SqlOption _option = new SqlOption(SqlSource.Platform))
             {
                 // This lists every row, including rows flagged Deleted.
                 using (AdvData _data = Application.Query.ExecSQL(User, RunOption, _option, "Select * from ApplicationClasses"))

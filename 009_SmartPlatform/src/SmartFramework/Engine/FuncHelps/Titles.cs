@@ -1,7 +1,7 @@
 namespace SmartFramework.Engine.FuncHelps
 {
     /// <summary>
-    /// Values run from 0 to 2126 with no gaps in the listed members, and None is 0 for unset fields.
+    /// Values run from 0 to 2127 with no gaps in the listed members, and None is 0 for unset fields.
     /// Append a new member with the next free number. Inserting or renumbering one shifts whatever
     /// integer is stored for the following members.
     /// </summary>
@@ -2190,9 +2190,10 @@ namespace SmartFramework.Engine.FuncHelps
         Selected = 2123,
         ServiceRun = 2124,
         Stores = 2125,
-        /// <summary>
-        /// The highest value is 2126. The next new member takes 2127.
-        /// </summary>
         UserID = 2126,
+        /// <summary>
+        /// The highest value is 2127. The next new member takes 2128.
+        /// </summary>
+        Titles = 2127,
     }
 }

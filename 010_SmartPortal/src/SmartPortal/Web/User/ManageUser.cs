@@ -946,7 +946,7 @@ namespace SmartPortal.Web.User
                         using (JsonList Parameter = new JsonArray())
                         {
                             Parameter.Add("UserId", BaseDetail["UserId"].ToString());
-                            Parameter.Add("LogTypeId", ((int)LogTypes.Edit).ToString());
+                            Parameter.Add("LogTypeId", ((int)UserLogType.Edit).ToString());
                             // UserLog
                             UserLogHandler.SaveUserLog(User, RunOption, Parameter);
                         }
@@ -985,7 +985,7 @@ namespace SmartPortal.Web.User
                     using (JsonList Parameters = new JsonArray())
                     {
                         Parameters.Add("UserId", UserId);
-                        Parameters.Add("LogTypeId", ((int)LogTypes.Delete).ToString());
+                        Parameters.Add("LogTypeId", ((int)UserLogType.Delete).ToString());
                         UserLogHandler.SaveUserLog(User, RunOption, Parameters);
                     }
                     SqlResult SqlResult = UserHandler.Delete(User, RunOption, UserId);
@@ -1141,7 +1141,7 @@ namespace SmartPortal.Web.User
                     using (JsonList Parameters = new JsonArray())
                     {
                         Parameters.Add("UserId", User.UserId.ToString());
-                        Parameters.Add("LogTypeId", ((int)LogTypes.Account).ToString());
+                        Parameters.Add("LogTypeId", ((int)UserLogType.Account).ToString());
                         UserLogHandler.SaveUserLog(User, RunOption, Parameters);
                     }
                     using (JsonList Parameters = new JsonArray())
@@ -1192,7 +1192,7 @@ namespace SmartPortal.Web.User
                             using (JsonList Parameters = new JsonArray())
                             {
                                 Parameters.Add("UserId", SqlResult.ResultId);
-                                Parameters.Add("LogTypeId", ((int)LogTypes.Insert).ToString());
+                                Parameters.Add("LogTypeId", ((int)UserLogType.Insert).ToString());
                                 UserLogHandler.SaveUserLog(User, RunOption, Parameters);
                             }
                         }
@@ -1219,7 +1219,7 @@ namespace SmartPortal.Web.User
                         using (JsonList Parameters = new JsonArray())
                         {
                             Parameters.Add("UserId", UserId);
-                            Parameters.Add("LogTypeId", ((int)LogTypes.Edit).ToString());
+                            Parameters.Add("LogTypeId", ((int)UserLogType.Edit).ToString());
                             UserLogHandler.SaveUserLog(User, RunOption, Parameters);
                         }
                     }
@@ -1885,7 +1885,7 @@ namespace SmartPortal.Web.User
                     using (JsonList Parameters = new JsonArray())
                     {
                         Parameters.Add("UserId", UserId.ToString());
-                        Parameters.Add("LogTypeId", ((int)LogTypes.Insert).ToString());
+                        Parameters.Add("LogTypeId", ((int)UserLogType.Insert).ToString());
                         UserLogHandler.SaveUserLog(User, RunOption, Parameters);
                     }
                 }

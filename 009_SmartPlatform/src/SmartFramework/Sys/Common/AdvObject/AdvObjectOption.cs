@@ -71,7 +71,7 @@ namespace SmartFramework.Sys.Common.AdvObject
 
         [LoadIgnore]
         [JsonIgnore]
-        public Sync Sync { get; set; }
+        public global::Sync Sync { get; set; }
 
         #endregion Field
 

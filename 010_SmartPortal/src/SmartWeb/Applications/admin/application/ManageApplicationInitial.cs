@@ -47,7 +47,7 @@ namespace SmartWeb.Applications.admin.application
                     {
                         PageLinks.Items = new AdvObjectItems();
 
-                        AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.HtmlButton, SmartWeb.HtmlButtonType.GeneralButton);
+                        AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.HtmlButton, HtmlButtonType.GeneralButton);
                         // When _Source is "detail", compared without regard to case, Back goes to
                         // the parent's /Detail/ page. Otherwise it goes to the parent itself.
                         if (string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase))
@@ -185,7 +185,7 @@ namespace SmartWeb.Applications.admin.application
                         {
                             PageLinks.Items = new AdvObjectItems();
 
-                            AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.HtmlButton, SmartWeb.HtmlButtonType.GeneralButton);
+                            AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.HtmlButton, HtmlButtonType.GeneralButton);
                             // Back always goes to the parent of BaseUrl here; _Source is not
                             // checked on this page.
                             Back.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
@@ -333,7 +333,7 @@ namespace SmartWeb.Applications.admin.application
                     {
                         PageLinks.Items = new AdvObjectItems();
 
-                        AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.HtmlButton, SmartWeb.HtmlButtonType.GeneralButton);
+                        AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.HtmlButton, HtmlButtonType.GeneralButton);
                         Back.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
                         Back.Title = new AdvObjectPart(((UserBase)User).Language.GetString("Back"));
                         Back.Image = User.CreateIcon(RunOption, "/object/back.png");
@@ -357,7 +357,7 @@ namespace SmartWeb.Applications.admin.application
                 {
                     PageLinks.Items = new AdvObjectItems();
 
-                    AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.HtmlButton, SmartWeb.HtmlButtonType.GeneralButton);
+                    AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.HtmlButton, HtmlButtonType.GeneralButton);
                     Back.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
                     Back.Title = new AdvObjectPart(((UserBase)User).Language.GetString("Back"));
                     Back.Image = User.CreateIcon(RunOption, "/object/back.png");
