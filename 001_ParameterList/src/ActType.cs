@@ -86,5 +86,6 @@ public enum ActType
     Void = 80,
     dynamic = 81,
     main = 82,
-    sys = 83
+    sys = 83,
+    NoParameter = 84
 }

@@ -61,11 +61,18 @@ public class ActionResult : BaseResult
         this.ResultType = ResultType;
     }
 
+    // The same with the text first, as many pages write it.
+    public ActionResult(string Base, ResultType ResultType) : this(ResultType, Base)
+    {
+    }
+
     public ActionResult(FunctionResult Base) : base(Base.ToString())
     {
         if (Base is not null)
             ResultType= Base.ResultType;
     }
+
+    public static explicit operator ActionResult(string Base) => new ActionResult(Base);
 
     /// <summary>
     /// Creates the builder on first use. A null Value leaves the text as is. Index must lie between

@@ -286,6 +286,21 @@ public class AdvData : Disposable
         return null;
     }
 
+    /// <summary>
+    /// Reads the next row and gives its fields as a DetailList; the list is empty when no row is
+    /// left, so pages test Count.
+    /// </summary>
+    public DetailList ToRowDetail()
+    {
+        DetailList Result = new DetailList();
+        if (Table != null && Table.Read())
+        {
+            foreach (JsonItem Item in Table.RowToDetail())
+                Result.Add(Item.Name, Item.Value);
+        }
+        return Result;
+    }
+
     public IEnumerator<AdvDataRow> GetEnumerator()
     {
         return (Table != null) ? Table.GetEnumerator() : System.Linq.Enumerable.Empty<AdvDataRow>().GetEnumerator();

@@ -257,7 +257,7 @@ public class AdvHttpBase : Disposable
         {
             if ((!string.IsNullOrEmpty(Page.ContentType)) && Page.Stream != null)
             {
-                byte[] buffer = Page.Stream.ToArray();
+                byte[] buffer = ((MemoryStream)Page.Stream).ToArray();
                 Stream.Write(buffer, 0, buffer.Length);
             }
             else if (!string.IsNullOrEmpty(FileName) && File.Exists(FileName))

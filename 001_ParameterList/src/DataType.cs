@@ -70,5 +70,7 @@ public enum DataType
     direct = 64,
     item = 65,
     json = 66,
-    list = 67
+    list = 67,
+    Text = 68,
+    Detail = 69,
 }

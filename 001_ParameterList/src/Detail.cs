@@ -18,7 +18,8 @@ public enum DetailType
     Array,
     Boolean,
     Null,
-    List
+    List,
+    One,
 }
 
 public class DetailItem : Disposable

@@ -157,5 +157,6 @@ public enum FieldType
     int4 = 148,
     now = 149,
     number = 150,
-    TDateTime = 151
+    TDateTime = 151,
+    nVarChar = 152,
 }

@@ -154,5 +154,10 @@ public enum LogType
     error = 151,
     form_error = 152,
     increase = 153,
-    warning = 154
+    warning = 154,
+    Practice = 155,
+    Runtime = 156,
+    SytemError = 157,
+    Webform = 158,
+    Trace = 159,
 }

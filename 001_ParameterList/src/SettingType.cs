@@ -27,5 +27,6 @@ public enum SettingType
     StartUp = 21,
     Tab = 22,
     XML = 23,
-    UiSetting = 24
+    UiSetting = 24,
+    One = 25,
 }

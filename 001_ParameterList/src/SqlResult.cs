@@ -36,6 +36,15 @@ public class SqlResult : AdvResult
 		this.Result = Result;
 	}
 
+	/// <summary>
+	/// The form the data layer calls with the id first, e.g. new SqlResult(-1, ResultType.Error, Note).
+	/// </summary>
+	public SqlResult(long Result, ResultType ResultType, string? Note = null)
+		: base(ResultType, Note)
+	{
+		this.Result = Result;
+	}
+
 	public SqlResult(ResultType ResultType, object? Result, long ErrorId, string? Note)
 		: base(ResultType, Note)
 	{

@@ -44,7 +44,7 @@ public static class UltraUrl
             if (Url.Length > 256)
             {
                 string newRunKey = Code.GetGuid(32);
-                SqlResult Result = UserHandler.SaveNote(User, RunOption, UserNoteType.Unknown, string.Empty, newRunKey, Url.Replace("//", "/"), string.Empty);
+                SqlResult Result = UserNoteHandler.SaveNote(User, RunOption, UserNoteType.Unknown, string.Empty, newRunKey, Url.Replace("//", "/"), string.Empty);
                 if (Result.ResultType == ResultType.Success)
                 {
                     return @"/user/run/" + newRunKey + "/";

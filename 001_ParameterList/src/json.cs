@@ -481,7 +481,7 @@ public class JsonItem : Disposable
         base.Dispose(true);
     }
 }
-public abstract class JsonList : Disposable
+public abstract class JsonList : Disposable, System.Collections.IEnumerable
 {
     /// <summary>
     /// 集合中包含数据项数目
@@ -538,6 +538,8 @@ public abstract class JsonList : Disposable
     public abstract JsonItem Lookup(string Name);
 
     public abstract IEnumerator<JsonItem> GetEnumerator();
+    // Lets pages fill a list with a collection initializer: new JsonObject { { "Name", Value } }.
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
     /// <summary>
     /// 判断指定的数据项是否为null

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// This class uses for SMS Zenmerio.
 /// </summary>
-public class SmsZenmerio
+public class SmsZenmerio : Plugin
 {
     /// <summary>
     /// constructor for running

@@ -15,6 +15,24 @@ internal class SmsZenmerioService
         Application.MessageProviders.Add("Zenmerio", new BaseOnRun(SendSms));
     }
 
+    /// <summary>
+    /// Address of the gateway's send method (setting SmsZenmerioUrl), for example
+    /// "https://services.izargar.com/Services/sms/send/", read from the database settings first,
+    /// then from appSettings.json. When it is missing the web service refuses the empty address
+    /// and no request is sent.
+    /// </summary>
+    public static string ServiceUrl
+    {
+        get
+        {
+            if (Application.Settings != null && !Application.Settings.IsNullOrEmpty("SmsZenmerioUrl"))
+                return Application.Settings.GetString("SmsZenmerioUrl");
+            if (Application.AppSettings != null && !Application.AppSettings.IsNullOrEmpty("SmsZenmerioUrl"))
+                return Application.AppSettings.GetString("SmsZenmerioUrl");
+            return "";
+        }
+    }
+
     public ActionResult SendSms(AdvUser User, RunOption RunOption, JsonList BaseDetail)
     {
         string BusinessCode = User.Business(RunOption).BusinessCode;
@@ -46,7 +64,9 @@ internal class SmsZenmerioService
                     MyDetail.Add("SmsPhone", smsPhone);
                     MyDetail.Add("SmsText", smsText);
 
-                    WebService ws = new WebService(WebServiceType.Post, "https://services.izargar.com/Services/sms/send/", "", DetailCompiler.SaveToJson(MyDetail, DataType.Detail, '"'));
+                    // The gateway takes and answers JSON, so the request goes as a JSON POST to the address
+                    // in the setting (see ServiceUrl).
+                    WebService ws = new WebService(WebServiceType.JSON, ServiceUrl, "", DetailCompiler.SaveToJson(MyDetail, DataType.Detail, '"'));
 
                     using (WebServiceResult result = ws.Run(User, RunOption, BaseDetail))
                     {

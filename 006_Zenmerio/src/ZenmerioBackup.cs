@@ -156,7 +156,7 @@ public static partial class ZenmerioBackup
                 uploadedBytes = parsed;
 
 
-            using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+            using (var fs = User.Business(RunOption).Files.Open(User, RunOption, filePath, FileMode.Open))
             {
                 fs.Seek(uploadedBytes, SeekOrigin.Begin);
                 byte[] buffer = new byte[chunkSize];
@@ -240,7 +240,7 @@ public static partial class ZenmerioBackup
             }
 
             byte[] fileChunk = new byte[end - start + 1];
-            using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+            using (var fs = User.Business(RunOption).Files.Open(User, RunOption, filePath, FileMode.Open))
             {
                 fs.Seek(start, SeekOrigin.Begin);
                 fs.Read(fileChunk, 0, fileChunk.Length);

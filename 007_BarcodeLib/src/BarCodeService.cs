@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using Ultra;
 using QRCoder;
 using static QRCoder.QRCodeGenerator;
 using BarcodeLib;
@@ -36,7 +35,7 @@ public class BarCodeService
                     String Alignment = BaseDetail["align"] != null ? BaseDetail["align"].ToString().ToLower().Trim() : "c";
                     
                     // Get Encoding
-                    TYPE encode = TYPE.UNSPECIFIED;
+                    TYPE encode = TYPE.CODE128;
                     if (BaseDetail["t"] != null)
                         switch (BaseDetail["t"].ToString().Trim())
                         {
@@ -256,7 +255,7 @@ public class BarCodeService
             AdvObjectItem AddButton = Form1.Items.Add("Draw", ComponentType.Button);
             AddButton.Title = new AdvObjectPart("Draw");
             AddButton.Action = new ActionResult("/");
-            AddButton.AddAttribute(ItemAttribute.Type, ButtonType.Submit);
+            AddButton.AddAttribute(ItemAttribute.Type, HtmlButtonType.Submit);
             AddButton.AddAttribute(ItemAttribute.FormId, "ResultImage");
 
 
@@ -272,7 +271,7 @@ public class BarCodeService2
 {
     public BarCodeService2()
     {
-        Application.Add("BarCode2D", new BaseOnPage(BarCode2D), new ActionType[] { ActionType.Help }, SecurityType.PageOpen, reourceobjective: "/admin/barcode2d/");
+        Application.Add("BarCode2D", new BaseOnPage(BarCode2D), new ActionType[] { ActionType.Help }, SecurityType.PageOpen, reourceobjective: "/platform/barcode2d/");
     }
 
     public ActionResult BarCode2D(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -310,6 +309,8 @@ public class BarCodeService2
                 
                     if (BaseDetail["Text"] != null)
                         Data = BaseDetail["Text"].ToString();
+                    else if (BaseDetail["d"] != null)
+                        Data = BaseDetail["d"].ToString();
              
                 
                 int Pixel = 10;

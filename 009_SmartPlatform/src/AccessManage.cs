@@ -122,8 +122,8 @@ public static class AccessManage
                     SearchText.Value = new ActionResult(BaseDetail["ObjectSearch"].ToString());
                 }
                 SearchText.AddAttribute(ItemAttribute.ColCount, 6);
-                SearchText.DataIndex = 0;
-                SearchText.TabIndex = 0;
+                SearchText.ItemDataIndex = 0;
+                SearchText.ItemTabIndex = 0;
 
                 AdvObjectItem SearchGroup = SearchItem.Items.Add("ObjectGroup", ComponentType.Select);
                 SearchGroup.Title = new AdvObjectPart(User.Title(Titles.Group));
@@ -137,8 +137,8 @@ public static class AccessManage
                 SearchGroup.AddAttribute(ItemAttribute.Value, "GroupId");
                 SearchGroup.AddAttribute(ItemAttribute.Title, "GroupTitle");
                 SearchGroup.AddAttribute(ItemAttribute.ColCount,6);
-                SearchGroup.DataIndex = 1;
-                SearchGroup.TabIndex = 1;
+                SearchGroup.ItemDataIndex = 1;
+                SearchGroup.ItemTabIndex = 1;
 
              
                 AdvObjectItem Button = SearchItem.Items.Add("Button", ComponentType.Button, HtmlButtonType.Form);
@@ -146,8 +146,8 @@ public static class AccessManage
                 Button.Action = User.CreateUrl(RunOption, "/search/?GroupId=" + GroupId);
                 Button.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page.ToString());
                 Button.Class.Append("sp-btn-search");
-                Button.DataIndex = 3;
-                Button.TabIndex = 3;
+                Button.ItemDataIndex = 3;
+                Button.ItemTabIndex = 3;
 
                 AdvObjectItem Groups = SearchItem.Items.Add("Groups", ComponentType.TabList);
                 Groups.Items = new AdvObjectItems();
@@ -228,7 +228,7 @@ public static class AccessManage
             GridItem.Items = new AdvObjectItems();
             GridItem.Data = Data;
             GridItem.AddAttribute(ItemAttribute.ClassContainer, "sp-c-12");
-            GridItem.InputMode = InputMode.Editable;
+            GridItem.ItemMode = InputMode.Editable;
             // Posting the grid goes to the quick handler, which dispatches on its own
             // save/delete/clear segment.
             GridItem.AddAttribute(ItemAttribute.Form_Action, "/admin/access/quick/");
@@ -246,11 +246,11 @@ public static class AccessManage
             AdvObjectItem Row = GridItem.Items.Add("Row", ComponentType.Label);
             Row.Title = new AdvObjectPart(User.Title(Titles.Row));
             Row.Value = new ActionResult("[inc(_Index)]");
-            Row.Width = 35;
+            Row.ItemWidth = 35;
 
             AdvObjectItem Img = GridItem.Items.Add("Image", ComponentType.Icon);
             Img.Title = new AdvObjectPart(User.Title(Titles.Image));
-            Img.Width = 35;
+            Img.ItemWidth = 35;
 
            
 
@@ -259,21 +259,21 @@ public static class AccessManage
             {
                 Title = GridItem.Items.Add("ObjectTitle", ComponentType.Label);
                 Title.Title = new AdvObjectPart(User.Title(Titles.Title));
-                Title.Width = 100;
+                Title.ItemWidth = 100;
             }
             else
             {
                 Title = GridItem.Items.Add("GroupTitle", ComponentType.Label);
                 Title.Title = new AdvObjectPart(User.Title(Titles.Name));
-                Title.Width = 100;
+                Title.ItemWidth = 100;
             }
            
             // Triple-state check box: checked, unchecked or unset. Unset is posted as empty, and
             // SaveAccess stores it as null.
             AdvObjectItem View = GridItem.Items.Add("CanView_[_index]", ComponentType.CheckBox,HtmlCheckBoxType.Triple);
             View.FieldName = "CanView";
-            View.InputMode = InputMode.Editable;
-            View.Width = 70;
+            View.ItemMode = InputMode.Editable;
+            View.ItemWidth = 70;
             View.Class.Append("sp-center");
             View.Title = new AdvObjectPart();
             View.Title.Items = new AdvObjectItems();
@@ -286,8 +286,8 @@ public static class AccessManage
            
             AdvObjectItem Insert = GridItem.Items.Add("CanInsert_[_index]", ComponentType.CheckBox, HtmlCheckBoxType.Triple);
             Insert.FieldName = "CanInsert";
-            Insert.InputMode = InputMode.Editable;
-            Insert.Width = 70;
+            Insert.ItemMode = InputMode.Editable;
+            Insert.ItemWidth = 70;
             Insert.Class.Append("sp-center");
             Insert.Title = new AdvObjectPart();
             Insert.Title.Items = new AdvObjectItems();
@@ -298,8 +298,8 @@ public static class AccessManage
            
             AdvObjectItem Edit = GridItem.Items.Add("CanEdit_[_index]", ComponentType.CheckBox, HtmlCheckBoxType.Triple);
             Edit.FieldName = "CanEdit";
-            Edit.InputMode = InputMode.Editable;
-            Edit.Width = 70;
+            Edit.ItemMode = InputMode.Editable;
+            Edit.ItemWidth = 70;
             Edit.Class.Append("sp-center");
             Edit.Title = new AdvObjectPart();
             Edit.Title.Items = new AdvObjectItems();
@@ -310,9 +310,9 @@ public static class AccessManage
            
             AdvObjectItem Delete = GridItem.Items.Add("CanDelete_[_index]", ComponentType.CheckBox);
             Delete.FieldName = "CanDelete";
-            Delete.InputMode = InputMode.Editable;
+            Delete.ItemMode = InputMode.Editable;
             Delete.AddAttribute(ItemAttribute.Type, HtmlCheckBoxType.Triple.ToString());
-            Delete.Width = 70;
+            Delete.ItemWidth = 70;
             Delete.Class.Append("sp-center");
             Delete.Title = new AdvObjectPart();
             Delete.Title.Items = new AdvObjectItems();
@@ -326,7 +326,7 @@ public static class AccessManage
             SelectRules.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/DownArrow.png"));
             SelectRules.AddAttribute(ItemAttribute.Ultra_Role, "toggle");
             SelectRules.AddAttribute(ItemAttribute.Ultra_Target, "divRules_[_Index]");
-            SelectRules.Width = 35;
+            SelectRules.ItemWidth = 35;
             
             AdvObjectItem Save = GridItem.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
             Save.Title = new AdvObjectPart(User.Title(Titles.Save));
@@ -336,11 +336,11 @@ public static class AccessManage
             Save.Action = new ActionResult("/save/?Index=[_index]&ObjectId=[ObjectId]&ProgramId=[ProgramId]&GroupId=[GroupId]");
             Save.AddAttribute(ItemAttribute.Ultra_Target, "divSave_[_Index]");
             Save.AddAttribute(ItemAttribute.Ultra_Type,Ultra_Type.Run);
-            Save.Width = 35;
+            Save.ItemWidth = 35;
             
             // Delete and Clear buttons are shown only to users who hold delete rights on this
             // page.
-            if (RunOption.Access.CanDelete)
+            if (RunOption.Access.CanDelete == true)
             {
                 AdvObjectItem Delete2 = GridItem.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
                 Delete2.Title = new AdvObjectPart(User.Title(Titles.Delete));
@@ -348,14 +348,14 @@ public static class AccessManage
                 Delete2.Action = User.CreateUrl(RunOption, "/admin/access/quick/delete/?Index=[_index]&ObjectId=[ObjectId]&ProgramId=[ProgramId]&GroupId=[GroupId]");
                 Delete2.AddAttribute(ItemAttribute.Ultra_Target, "divSave_[_index]");
                 Delete2.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
-                Delete2.Width = 35;
+                Delete2.ItemWidth = 35;
             }
            
             // Clear (all groups' rights on the object) and Detail (raw UserAccess rows) are
             // offered only to the admin group.
             if (User.IsAdminGroup)
             {
-                if (RunOption.Access.CanDelete)
+                if (RunOption.Access.CanDelete == true)
                 {
                     AdvObjectItem Clear = GridItem.Items.Add("Clear", ComponentType.Button, HtmlButtonType.Ultra);
                     Clear.Title = new AdvObjectPart(User.Title(Titles.Clear));
@@ -363,7 +363,7 @@ public static class AccessManage
                     Clear.Action = User.CreateUrl(RunOption, "/admin/access/quick/clear/?ObjectId=[ObjectId]&ProgramId=[ProgramId]&GroupId=[GroupId]");
                     Clear.AddAttribute(ItemAttribute.Ultra_Target, "divSave_[_index]");
                     Clear.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
-                    Clear.Width = 35;
+                    Clear.ItemWidth = 35;
                 }
 
                 AdvObjectItem Detail = GridItem.Items.Add("Detail", ComponentType.Button, HtmlButtonType.Ultra);
@@ -371,7 +371,7 @@ public static class AccessManage
                 Detail.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/detail.png"));
                 Detail.Action = User.CreateUrl(RunOption, "/admin/access/detail/?ObjectId=[ObjectId]");
                 Detail.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog.ToString());
-                Detail.Width = 35;
+                Detail.ItemWidth = 35;
             }
 
             // Refresh clears the cached rights of the running action, so new rows take effect
@@ -382,7 +382,7 @@ public static class AccessManage
             ReFresh.Action = User.CreateUrl(RunOption, "/admin/access/refresh/?ObjectId=[ObjectId]&ObjectName=[ObjectName]");
             ReFresh.AddAttribute(ItemAttribute.Ultra_Target, "divSave_[_index]");
             ReFresh.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
-            ReFresh.Width = 35;
+            ReFresh.ItemWidth = 35;
 
             // Holds the pre-rendered rule check boxes from the Rules column. It is hidden until
             // toggled.
@@ -483,15 +483,15 @@ public static class AccessManage
                                 // bounds its loop over the _0.._n-1 fields.
                                 AdvObjectItem Data1 = DivAccess.Items.Add("ProgramId",ComponentType.Hidden);
                                 Data1.Value = new ActionResult(User.Program(RunOption).ProgramId.ToString());
-                                Data1.IsRequired = true;
+                                Data1.ItemIsRequired = true;
                                 Data1 = DivAccess.Items.Add("GroupId", ComponentType.Hidden);
                                 Data1.Value = new ActionResult(UserGroupId.ToString());
-                                Data1.IsRequired = true;
+                                Data1.ItemIsRequired = true;
                                 Data1 = DivAccess.Items.Add("ObjectCount", ComponentType.Hidden);
                                 // Counts only the rows of the current page, since the query is
                                 // paged.
                                 Data1.Value = new ActionResult(Data.Count.ToString());
-                                Data1.IsRequired = true;
+                                Data1.ItemIsRequired = true;
 
                                 // DataCount is the total number of matching rows, used for the
                                 // pager. Data.Count is only the current page.
@@ -662,7 +662,7 @@ public static class AccessManage
                                 AdvObjectItem Edit = DivAccess.Items.AddByDivision("Rule_"+GroupId+"_"+ObjectRuleId, ComponentType.CheckBox, "sp-c-2");
                                 Edit.AddAttribute(ItemAttribute.Type, HtmlCheckBoxType.Triple.ToString());
                                 Edit.Class.Append("sp-c-2 sp-center sp-p-2 sp-border sp-m-2 sp-bg-white");
-                                Edit.InputMode= InputMode.Editable;
+                                Edit.ItemMode= InputMode.Editable;
                                 Edit.FieldName = "CanUse";
 
                                 Result.Append(ElementCompiler.Compile(User, RunOption, DivAccess, RunOption.DrawOption, BaseDetail));
@@ -813,7 +813,7 @@ public static class AccessManage
         /// </summary>
         public static ActionResult SaveQuickAccess(AdvUser User, RunOption RunOption, DetailList BaseDetail, int ProgramId)
         {
-            if (!RunOption.Access.CanEdit)
+            if (RunOption.Access.CanEdit != true)
             {
                 Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "SaveAccess", Application.Message(Messages.ErrorNotEditAccess, null), "User:" + User.UserId.ToString());
                 return new ActionResult(User.Message(Messages.ErrorNotEditAccess) + JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Error), User.Message(Messages.ErrorNotEditAccess), "")?.ToString());
@@ -889,7 +889,7 @@ public static class AccessManage
         /// </summary>
         public static ActionResult DeleteQuickAccess(AdvUser User, RunOption RunOption, DetailList BaseDetail, int ProgramId)
         {
-            if (!RunOption.Access.CanDelete)
+            if (RunOption.Access.CanDelete != true)
             {
                 Application.Savelog(User, RunOption, LogType.Error, ResultType.NotFindAccess, "SaveAccess", Application.Message(Messages.ErrorNotDeleteAccess, null), "User:" + User.UserId.ToString());
                 return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Error), User.Message(Messages.ErrorNotDeleteAccess), "");
@@ -953,7 +953,7 @@ public static class AccessManage
         public static ActionResult ClearQuickAccess(AdvUser User, RunOption RunOption, DetailList BaseDetail, int ProgramId)
         {
 
-            if (!RunOption.Access.CanDelete)
+            if (RunOption.Access.CanDelete != true)
             {
                 Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "SaveAccess", Application.Message(Messages.ErrorNotDeleteAccess, null), "User:" + User.UserId.ToString());
                 return JavaScript.ShowNotice(User, LogType.Information, Titles.Error, Messages.ErrorNotDeleteAccess, "", "");
@@ -999,7 +999,7 @@ public static class AccessManage
         {
 
             // check access
-            if (!RunOption.Access.CanEdit)
+            if (RunOption.Access.CanEdit != true)
             {
                 Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "SaveAccess", Application.Message(Messages.ErrorNotEditAccess, null), "User:" + User.UserId.ToString());
                 return JavaScript.ShowNotice(User, LogType.Information, Titles.Error, Messages.ErrorNotEditAccess, "", "");
@@ -1210,39 +1210,39 @@ public static class AccessManage
                     AdvObjectItem Row = TableData.Items.Add("Row", ComponentType.Label);
                     Row.Title = new AdvObjectPart(User.Title(Titles.Row));
                     Row.Value = new ActionResult("[inc(_Index)]");
-                    Row.Width = 35;
+                    Row.ItemWidth = 35;
 
                     Row = TableData.Items.Add("logdate", ComponentType.DatePicker);
                     Row.Title = new AdvObjectPart(User.Title(Titles.Date));
-                    Row.Width = 100;
+                    Row.ItemWidth = 100;
                     Row.FieldType = FieldType.DateTime;
 
                     Row = TableData.Items.Add("UserId", ComponentType.Label);
                     Row.Title = new AdvObjectPart(User.Title(Titles.User));
-                    Row.Width = 70;
+                    Row.ItemWidth = 70;
 
                     Row = TableData.Items.Add("ParentId", ComponentType.Label);
                     Row.Title = new AdvObjectPart(User.Title(Titles.Parent));
-                    Row.Width = 70;
+                    Row.ItemWidth = 70;
 
                     Row = TableData.Items.Add("Parent", ComponentType.Label);
                     Row.Title = new AdvObjectPart(User.Title(Titles.Parent));
-                    Row.Width = 100;
+                    Row.ItemWidth = 100;
 
                     Row = TableData.Items.Add("ProgramId", ComponentType.Label);
                     Row.Title = new AdvObjectPart(User.Title(Titles.Program));
-                    Row.Width = 70;
+                    Row.ItemWidth = 70;
 
                     Row = TableData.Items.Add("ObjectName", ComponentType.Label);
                     Row.Title = new AdvObjectPart(User.Title(Titles.ObjectName));
-                    Row.Width = 100;
+                    Row.ItemWidth = 100;
 
                     Row = TableData.Items.Add("ActProgram", ComponentType.Label);
                     Row.Title = new AdvObjectPart(User.Title(Titles.Program));
-                    Row.Width = 70;
+                    Row.ItemWidth = 70;
 
                     Row = TableData.Items.Add("Access", ComponentType.Button, HtmlButtonType.Ultra);
-                    Row.Width = 35;
+                    Row.ItemWidth = 35;
                     // Opens the quick rights dialog for the logged object at 80% width and 60%
                     // height of the window.
                     Row.Action = User.CreateUrl(RunOption, "/admin/access/quick/?ObjectName=[ObjectName]");
@@ -1314,7 +1314,7 @@ public static class AccessManage
                         AdvObjectItem Row = TableData.Items.Add("Row", ComponentType.Label);
                         Row.Title = new AdvObjectPart(User.Title(Titles.Row));
                         Row.Value = new ActionResult("[inc(_Index)]");
-                        Row.Width = 35;
+                        Row.ItemWidth = 35;
 
                         AdvObjectItem UserId = TableData.Items.Add("UserId", ComponentType.Label);
                         UserId.Title = new AdvObjectPart(User.Title(Titles.UserId));
@@ -1340,14 +1340,14 @@ public static class AccessManage
                         AdvObjectItem Date = TableData.Items.Add("SaveDate", ComponentType.Label);
                         Date.Title = new AdvObjectPart(User.Title(Titles.SaveDate));
 
-                        if (RunOption.Access.CanDelete)
+                        if (RunOption.Access.CanDelete == true)
                         {
                             Row = TableData.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
                             Row.Title = new AdvObjectPart(User.Title(Titles.Delete));
                             Row.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/Delete.png"));
                             Row.Action = User.CreateUrl(RunOption, "/admin/access/detail/delete/?UserAccessId=[UserAccessId]");
                             Row.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
-                            Row.Width = 35;
+                            Row.ItemWidth = 35;
                         }
 
                         using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.Toolbar))

@@ -68,7 +68,7 @@ public static class AccountApplication
             Edit.Action = User.CreateUrl(RunOption, "/admin/search/");
             Edit.Title = new AdvObjectPart(User.Title(Titles.Search));
             Edit.Image = User.CreateIcon(RunOption, "/object/search.png");
-            Edit.Class.Append(LorlaTor.Code.PlatformClass.sp_btn);
+            Edit.Class.Append(PlatformClass.sp_btn);
             Edit.Class.Append("sp-btn-search");
             #endregion
 
@@ -79,7 +79,7 @@ public static class AccountApplication
             RunOption.Page.Header.Image = User.GetIcon(RunOption, "/object/application.png");
             RunOption.Page.Header.Description = User.Title(Titles.Application);
             RunOption.Page.Header.Keywords = User.Title(Titles.Application);
-            return LorlaTor.LorlaTor.Platform.UltraPage.ShowPage(User, RunOption, Cacheport, User.Title(Titles.ManageApplication), Resulterf, "", BaseUrl + "/status/", "", AlertMassage, PageLinks, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, Cacheport, User.Title(Titles.ManageApplication), Resulterf, "", BaseUrl + "/status/", "", AlertMassage, PageLinks, BaseDetail);
         }
     }
 
@@ -192,7 +192,7 @@ public static class AccountApplication
                     {
                         PlatfromObjects["ObjectTitle"] = ShortCodes.Compile(User, RunOption, Value, null, BaseDetail.GetList());
                     }
-                    else if (LorlaTor.Code.IsLanguageTitle(Value))
+                    else if (Code.IsLanguageTitle(Value))
                     {
                         PlatfromObjects["ObjectTitle"] = User.Language.GetString(Value);
                     }
@@ -201,7 +201,7 @@ public static class AccountApplication
                     // e.g. DefaultPlatformUrl + "invoice".
                     if ((PlatfromObjects["ObjectUrl"]).ToString().Length == 0)
                     {
-                        PlatfromObjects["ObjectUrl"] = User.GetUrl(RunOption, LorlaTor.LorlaTor.Platform.Application.DefaultPlatformUrl + (PlatfromObjects["ObjectName"]).ToString());
+                        PlatfromObjects["ObjectUrl"] = User.GetUrl(RunOption, Application.DefaultPlatformUrl + (PlatfromObjects["ObjectName"]).ToString());
                     }
                     else
                     {
@@ -323,7 +323,7 @@ public static class AccountApplication
     /// Also the prefix of the dashboard cache key, so changing it invalidates nothing stored under
     /// the old key.
     /// </summary>
-    private static String BaseUrl = UltraUrl.Combine(LorlaTor.LorlaTor.Platform.Application.DefaultUserUrl, "/application/");
+    private static String BaseUrl = UltraUrl.Combine(Application.DefaultUserUrl, "/application/");
 
     /// <summary>
     /// Renders rows as a themed template when the theme has Pages/Program.htm, else as a card of

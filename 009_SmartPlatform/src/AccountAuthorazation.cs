@@ -33,7 +33,7 @@ static class AccountAuthorazation
                         if (UserHandler.RegisterUser(User, RunOption, UserAtorazation, "", out ActionMessage MessageReg) <= 0)
                         {
                             long Log_ID = Application.Savelog(User, RunOption, LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
-                            return LorlaTor.LorlaTor.Platform.UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
+                            return UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
                         }
                     }
 
@@ -46,19 +46,19 @@ static class AccountAuthorazation
                 else
                 {
                     long Log_ID = Application.Savelog(User, RunOption, LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
-                    return LorlaTor.LorlaTor.Platform.UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
+                    return UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
                 }
             }
             else
             {
                 long Log_ID = Application.Savelog(User, RunOption, LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
-                return LorlaTor.LorlaTor.Platform.UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
+                return UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
             }
         }
         else
         {
             long Log_ID = Application.Savelog(User, RunOption, LogType.Information, ResultType.Warning, "Authorazation", "notfindAuthorazation", RunOption.SaveToJson(User, AutorazationName));
-            return LorlaTor.LorlaTor.Platform.UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
+            return UltraPage.ShowError(User, RunOption, Log_ID, Titles.Authorization, Messages.ErrorNotFindData, Suggestions.PleaseControlData);
         }
     }
 }

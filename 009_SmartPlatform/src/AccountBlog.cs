@@ -4,7 +4,7 @@ static class AccountBlog
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         // The detail action is handled by ShowDetail, which returns an empty success.
-        if (Code.GetActionType(User, RunOption, BaseDetail.GetList(), LorlaTor.LorlaTor.Platform.Application.DefaultUserUrl + "/blog/") == "detail")
+        if (Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultUserUrl + "/blog/") == "detail")
         {
             ActionResult Resulterf = AccountBlog.ShowDetail(User, RunOption, BaseDetail);
             return Resulterf;
@@ -40,7 +40,7 @@ static class AccountBlog
                     if (RunOption.ActType == ActType.sys)
                     {
                         AdvObjectItem Button3 = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-                        Button3.Action = new ActionResult(UltraUrl.Combine(LorlaTor.LorlaTor.Platform.Application.DefaultUserUrl, "/profile/"));
+                        Button3.Action = new ActionResult(UltraUrl.Combine(Application.DefaultUserUrl, "/profile/"));
                         Button3.Title = new AdvObjectPart(User.Title(Titles.Back));
                         Button3.Image = User.CreateIcon(RunOption, "/object/back.png");
                     }
@@ -57,7 +57,7 @@ static class AccountBlog
                     ActionResult Resulterf = ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
 
 
-                    return LorlaTor.LorlaTor.Platform.UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(LorlaTor.LorlaTor.Platform.Application.DefaultUserUrl, "/blog/"), User.Title(Titles.Blog), Resulterf, "blog", "", "", "", PageLinks, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/blog/"), User.Title(Titles.Blog), Resulterf, "blog", "", "", "", PageLinks, BaseDetail);
                 }
             }
         }

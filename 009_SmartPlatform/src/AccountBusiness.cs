@@ -5,14 +5,14 @@ using System.Linq;
 
 public static class AccountBusiness
 {
-    private static String BaseUrl = UltraUrl.Combine(LorlaTor.LorlaTor.Platform.Application.DefaultUserUrl, "/business/");
+    private static String BaseUrl = UltraUrl.Combine(Application.DefaultUserUrl, "/business/");
     /// <summary>
     /// Registers the business selector as a hidden, high-security platform action at the business
     /// URL.
     /// </summary>
     public static void Initial()
     {
-        LorlaTor.LorlaTor.Platform.Application.Add("Platform.Business", "Business", AccountBusiness.Draw,
+        Application.Add("Platform.Business", "Business", AccountBusiness.Draw,
             new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Platform, ActionType.Hidden },
             SecurityType.High, ThemesType.PlatformThemes, AccountBusiness.BaseUrl, "Business.png").ActTitle = new AdvObjectPart("language.Business");
     }
@@ -54,7 +54,7 @@ public static class AccountBusiness
                         PageLinks.Items = new AdvObjectItems();
 
                         AdvObjectItem Button3 = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-                        Button3.Action = new ActionResult(UltraUrl.Combine(LorlaTor.LorlaTor.Platform.Application.DefaultUserUrl, "/business/"));
+                        Button3.Action = new ActionResult(UltraUrl.Combine(Application.DefaultUserUrl, "/business/"));
                         Button3.Title = new AdvObjectPart(User.Title(Titles.Back));
                         Button3.Image = User.CreateIcon(RunOption, "/object/back.png");
                         return UltraPage.ShowWarning(User, RunOption, AccountBusiness.BaseUrl, "Back.png", Titles.SelectBusiness,Message.Message, new Enum[] { Suggestions.RestartApplication }, Message.Note.ToString(), "", PageLinks, BaseDetail);

@@ -546,8 +546,8 @@ internal static class AccountManager
                     {
                         iLanguageInput.Class.Append("sp-rtl");
                     }
-                    iLanguageInput.TabIndex = TabIndex;
-                    iLanguageInput.DataIndex = TabIndex++;
+                    iLanguageInput.ItemTabIndex = TabIndex;
+                    iLanguageInput.ItemDataIndex = TabIndex++;
                     Result.Append(User.Title(Titles.Language) + ":" + User.Language.GetString(User.Language.ToString()));
                 }
 
@@ -555,7 +555,7 @@ internal static class AccountManager
 
                 AdvObjectItem iUserNameInput = UserBody.Items.Add("UserName", ComponentType.TextBox);
                 iUserNameInput.Title = new AdvObjectPart(User.Title(Titles.UserName));
-                iUserNameInput.IsRequired = true;
+                iUserNameInput.ItemIsRequired = true;
                 iUserNameInput.AddHint(ItemHint.IsRequired, User.Message(Messages.ErrorSetUser));
 
                 StringBuilder RecoveryTitles = new StringBuilder(User.Title(Titles.UserName));
@@ -570,18 +570,18 @@ internal static class AccountManager
                         RecoveryTitles.Append(" " + User.Title(Titles.Mobile));
                     }
                 }
-                iUserNameInput.PlaceHolder = RecoveryTitles.ToString();
-                iUserNameInput.TabIndex = TabIndex;
-                iUserNameInput.DataIndex = TabIndex++;
+                iUserNameInput.ItemPlaceHolder = RecoveryTitles.ToString();
+                iUserNameInput.ItemTabIndex = TabIndex;
+                iUserNameInput.ItemDataIndex = TabIndex++;
 
                 AdvObjectItem iUserPassInput = UserBody.Items.Add("Password", ComponentType.TextBox);
                 iUserPassInput.AddAttribute(ItemAttribute.Type, HtmlTextType.Password.ToString());
                 iUserPassInput.Title = new AdvObjectPart(User.Title(Titles.Password));
-                iUserPassInput.IsRequired = true;
+                iUserPassInput.ItemIsRequired = true;
                 iUserPassInput.AddHint(ItemHint.IsRequired, User.Message(Messages.ErrorPassword));
-                iUserPassInput.PlaceHolder = User.Title(Titles.Password);
-                iUserPassInput.TabIndex = TabIndex;
-                iUserPassInput.DataIndex = TabIndex++;
+                iUserPassInput.ItemPlaceHolder = User.Title(Titles.Password);
+                iUserPassInput.ItemTabIndex = TabIndex;
+                iUserPassInput.ItemDataIndex = TabIndex++;
 
                 if (business != null && Application.IsSelectProgram) //انتخاب برنامه نمایش داده شود
                 {
@@ -592,8 +592,8 @@ internal static class AccountManager
                     iProgramIdInput.AddAttribute(ItemAttribute.Value, "ProgramId");
                     iProgramIdInput.AddAttribute(ItemAttribute.Title, "ProgramTitle");
                     iProgramIdInput.Data = business.Programs.ToData(User, RunOption, ProgramChoice.Program, ProgramVisible.Visible);
-                    iProgramIdInput.TabIndex = TabIndex;
-                    iProgramIdInput.DataIndex = TabIndex++;
+                    iProgramIdInput.ItemTabIndex = TabIndex;
+                    iProgramIdInput.ItemDataIndex = TabIndex++;
                     Result.Append(" " + User.Title(Titles.Program) + ":" + User.Program(RunOption).ProgramName);
                 }
 
@@ -605,8 +605,8 @@ internal static class AccountManager
                     iGroupIdInput.AddAttribute(ItemAttribute.EmptyValue, "");
                     iGroupIdInput.AddAttribute(ItemAttribute.Value, "GroupId");
                     iGroupIdInput.AddAttribute(ItemAttribute.Title, "GroupTitle");
-                    iGroupIdInput.TabIndex = TabIndex;
-                    iGroupIdInput.DataIndex = TabIndex++;
+                    iGroupIdInput.ItemTabIndex = TabIndex;
+                    iGroupIdInput.ItemDataIndex = TabIndex++;
                     iGroupIdInput.Data = business.Groups.ToData(User, RunOption, 0, true);
 
                 }
@@ -615,10 +615,10 @@ internal static class AccountManager
                 {
                     AdvObjectItem iCaptchaInput = UserBody.Items.Add("Captcha", ComponentType.Captcha);
                     iCaptchaInput.Title = new AdvObjectPart(User.Title(Titles.Captcha));
-                    iCaptchaInput.IsRequired = true;
+                    iCaptchaInput.ItemIsRequired = true;
                     iCaptchaInput.AddAttribute(ItemAttribute.Type, Application.GetSetting(PlatformSettingBase.AppCaptchaPattern));
-                    iCaptchaInput.TabIndex = TabIndex;
-                    iCaptchaInput.DataIndex = TabIndex++;
+                    iCaptchaInput.ItemTabIndex = TabIndex;
+                    iCaptchaInput.ItemDataIndex = TabIndex++;
                 }
 
                 AdvObjectItem iRememberInput = UserBody.Items.Add("Remember", ComponentType.CheckBox);
@@ -634,8 +634,8 @@ internal static class AccountManager
                 ioLoginButton.Action = new ActionResult("/?security=" + Security);
                 ioLoginButton.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                 ioLoginButton.AddAttribute(ItemAttribute.Ultra_Target, JavaScript.SectionMain);
-                ioLoginButton.TabIndex = TabIndex;
-                ioLoginButton.DataIndex = TabIndex++;
+                ioLoginButton.ItemTabIndex = TabIndex;
+                ioLoginButton.ItemDataIndex = TabIndex++;
                 /***End login Button*/
 
                 /***Start submit Button*/
@@ -732,8 +732,8 @@ internal static class AccountManager
 
             AdvObjectItem iCodeInput = UserBody.Items.Add("UserCode", ComponentType.TextBox);
             iCodeInput.Title = new AdvObjectPart(User.Title(Titles.Confirm));
-            iCodeInput.DataIndex = 0;
-            iCodeInput.TabIndex = 0;
+            iCodeInput.ItemDataIndex = 0;
+            iCodeInput.ItemTabIndex = 0;
 
 
             /***Start Login Button*/
@@ -742,8 +742,8 @@ internal static class AccountManager
             ioLoginButton.Action = new ActionResult("/?security=" + Security);
             ioLoginButton.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
             ioLoginButton.AddAttribute(ItemAttribute.Ultra_Target, "divLoginResult");
-            ioLoginButton.DataIndex = 1;
-            ioLoginButton.TabIndex = 1;
+            ioLoginButton.ItemDataIndex = 1;
+            ioLoginButton.ItemTabIndex = 1;
             /***End Login Button*/
 
             /***Start Submit Button*/
@@ -803,24 +803,24 @@ internal static class AccountManager
                     AdvObjectItem iOldPassInput = Form.Items.Add("OldPass", ComponentType.TextBox);
                     iOldPassInput.AddAttribute(ItemAttribute.Type, HtmlTextType.Password.ToString());
                     iOldPassInput.Title = new AdvObjectPart(User.Title(Titles.Password));
-                    iOldPassInput.IsRequired = true;
-                    iOldPassInput.DataIndex = 0;
-                    iOldPassInput.TabIndex = 0;
+                    iOldPassInput.ItemIsRequired = true;
+                    iOldPassInput.ItemDataIndex = 0;
+                    iOldPassInput.ItemTabIndex = 0;
 
 
                     AdvObjectItem iNewPassInput = Form.Items.Add("NewPass", ComponentType.TextBox);
                     iNewPassInput.AddAttribute(ItemAttribute.Type, HtmlTextType.Password.ToString());
                     iNewPassInput.Title = new AdvObjectPart(User.Title(Titles.New));
-                    iNewPassInput.IsRequired = true;
-                    iNewPassInput.DataIndex = 1;
-                    iNewPassInput.TabIndex = 1;
+                    iNewPassInput.ItemIsRequired = true;
+                    iNewPassInput.ItemDataIndex = 1;
+                    iNewPassInput.ItemTabIndex = 1;
 
                     AdvObjectItem iConfirmInput = Form.Items.Add("ConfirmPass", ComponentType.TextBox);
                     iConfirmInput.AddAttribute(ItemAttribute.Type, HtmlTextType.Password.ToString());
                     iConfirmInput.Title = new AdvObjectPart(User.Title(Titles.Confirm));
-                    iConfirmInput.IsRequired = true;
-                    iConfirmInput.DataIndex = 2;
-                    iConfirmInput.TabIndex = 2;
+                    iConfirmInput.ItemIsRequired = true;
+                    iConfirmInput.ItemDataIndex = 2;
+                    iConfirmInput.ItemTabIndex = 2;
 
                     /***Start Change Button*/
                     AdvObjectItem ioChangeButton = Form.Items.Add("ChangePass", ComponentType.Button, HtmlButtonType.Form);
@@ -1055,8 +1055,8 @@ internal static class AccountManager
                 iDebug.Data = UltraData.Create(User, RunOption, typeof(DebugMode));
                 iDebug.AddAttribute(ItemAttribute.Title, "title");
                 iDebug.AddAttribute(ItemAttribute.Value, "title");
-                iDebug.DataIndex = 0;
-                iDebug.TabIndex = 0;
+                iDebug.ItemDataIndex = 0;
+                iDebug.ItemTabIndex = 0;
 
 
                 /***Start Save Button*/
@@ -1067,8 +1067,8 @@ internal static class AccountManager
                 iSubmit.AddAttribute(ItemAttribute.Ultra_Target, "divMessage");
                 iSubmit.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                 /***End Save Button*/
-                iDebug.DataIndex = 1;
-                iDebug.TabIndex = 1;
+                iDebug.ItemDataIndex = 1;
+                iDebug.ItemTabIndex = 1;
                 AdvObjectItem iResult = Form.Items.Add("divMessage", ComponentType.Division, HtmlDivisionType.NoContainer);
 
                 using (AdvObjectItem PageButtons = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
@@ -1239,14 +1239,14 @@ internal static class AccountManager
 
                 AdvObjectItem iNameInput = Form.Items.Add("Name", ComponentType.TextBox);
                 iNameInput.Title = new AdvObjectPart(User.Title(Titles.Name));
-                iNameInput.DataIndex = 0;
-                iNameInput.TabIndex = 0;
+                iNameInput.ItemDataIndex = 0;
+                iNameInput.ItemTabIndex = 0;
 
                 AdvObjectItem iFileAddress = Form.Items.Add("FileAddress", ComponentType.Image);
                 iFileAddress.Title = new AdvObjectPart(User.Title(Titles.File));
                 iFileAddress.AddAttribute(ItemAttribute.Type, HtmlImageType.Upload.ToString());
-                iFileAddress.DataIndex = 1;
-                iFileAddress.TabIndex = 1;
+                iFileAddress.ItemDataIndex = 1;
+                iFileAddress.ItemTabIndex = 1;
 
                 /***Start Confirm Button*/
                 AdvObjectItem ioConfirmButton = Form.Items.Add("Confirm", ComponentType.Button, HtmlButtonType.Form);
@@ -1254,8 +1254,8 @@ internal static class AccountManager
                 ioConfirmButton.Action = new ActionResult("/confirm/");
                 ioConfirmButton.AddAttribute(ItemAttribute.Ultra_Target, "divConfirmMessage");
                 ioConfirmButton.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
-                ioConfirmButton.DataIndex = 2;
-                ioConfirmButton.TabIndex = 2;
+                ioConfirmButton.ItemDataIndex = 2;
+                ioConfirmButton.ItemTabIndex = 2;
                 /***End Confirm Button*/
 
                 AdvObjectItem iResult = Form.Items.Add("divConfirmMessage", ComponentType.Division, HtmlDivisionType.NoContainer);

@@ -207,10 +207,10 @@ public class ActionList : Disposable
         if (Base != null)
         {
             // An item with the same name in the same scope is removed first, so Add replaces
-            // rather than duplicates. Remove looks the item up by action, however, so the item
-            // removed can differ from the one matched by name.
-            if (GetName(Base.ActProgram,Base.ActName) != null)
-                Remove(Base.ActProgram,Base.ActName);
+            // rather than duplicates.
+            ActionItem Old = GetName(Base.ActProgram,Base.ActName);
+            if (Old != null)
+                ActList.Remove(Old);
             ActList.Add(Base);
             return Base;   
         } else

@@ -72,7 +72,7 @@ public class AdvAccess : AdvBase
         if (Application.ApplicationSource == ApplicationSource.SmartPlatform)
         {
             this.ActionItem = ActionItem;
-            if (User.CheckLogin())
+            if (User.CheckLogin(RunOption))
             {
                 // Application.AccessType decides the order: Access or AccessPermission reads the
                 // access table first, and only AccessPermission falls back to permissions when no
@@ -350,7 +350,7 @@ public class AdvAccess : AdvBase
     /// </summary>
     public void LoadRules(AdvUser User, RunOption RunOption, int ObjectId)
     {
-        if (User.CheckLogin())
+        if (User.CheckLogin(RunOption))
         {
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
             {
@@ -426,7 +426,7 @@ public class AdvAccess : AdvBase
 
             DetailList.Add("ResultType", ResultType.ToString());
 
-            if (User.CheckLogin())
+            if (User.CheckLogin(RunOption))
             {
                 DetailList.Add("UserId", User.UserId.ToString());
                 DetailList.Add("ParentId", User.ParentId.ToString());
@@ -444,7 +444,7 @@ public class AdvAccess : AdvBase
                 }
             }
 
-            ActionResult Return = Application.ShowProlog(User, RunOption, LogType.Warning, ResultType, Name, ResultType.ToString(), DetailList.SaveToJson(DetailType.Object));
+            ActionResult Return = Application.ShowProlog(User, RunOption, LogType.Warning, ResultType, Name, ResultType.ToString(), DetailCompiler.SaveToJson(DetailList, DetailType.Object));
 
             if (User.UserId == -1)
             {

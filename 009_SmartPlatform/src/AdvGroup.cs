@@ -188,7 +188,7 @@ using System.Web;
                 if (Default != null)
                     details.Add("Default", Default.ToJson());
                 //
-                return details.SaveToJson(DetailType.Object, '"');
+                return DetailCompiler.SaveToJson(details, DetailType.Object, '"');
             }
         }
         #endregion

@@ -223,7 +223,7 @@ using System;
                 details.Add("DefaultSecurity", DefaultSecurity);
                 details.Add("DefaultNotification", DefaultNotification);
                 //
-                return details.SaveToJson(DetailType.Object, '"');
+                return DetailCompiler.SaveToJson(details, DetailType.Object, '"');
             }
         }
         #endregion

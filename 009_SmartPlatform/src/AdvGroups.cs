@@ -239,7 +239,7 @@ public class AdvGroups : AdvBase
             catch (Exception e)
             {
                 Application.Savelog(User, RunOption, LogType.Error, ResultType.None, "", Application.Message(Messages.ErrorConvertData), e.Message);
-                Data.SqlResult = new SqlResult(-1, ResultType.Error, e.Message);
+                Data.SqlResult = new SqlResult(ResultType.Error, -1, e.Message);
             }
             return Data;
         }

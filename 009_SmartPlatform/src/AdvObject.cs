@@ -741,7 +741,7 @@ public class AdvObject : ObjectInfo, ICompare<AdvObject>
     /// A web frame object uses its parent's URL, with the container's item name appended when one
     /// is drawn.
     /// </summary>
-    public string GetObjectUrl(RunOption RunOption, bool IsContainer)
+    public string GetObjectUrl(RunOption RunOption, bool IsContainer = false)
     {
         if (ObjectPlatform == ObjectPlatform.WebFrame && Parent != null)
         {

@@ -1,5 +1,6 @@
 using Microsoft.IdentityModel.Tokens;
 using System.Data;
+using System.Linq;
 using System.Dynamic;
 using System.Xml.Linq;
 
@@ -154,13 +155,13 @@ public static class AdvObjectControl
     public static SqlResult SaveObjectOrganism(AdvUser User, RunOption RunOption, AdvObjectOrganism Item)
     {
         SqlResult Result = new SqlResult();
-        if (string.IsNullOrEmpty(Item.Name))
+        if (string.IsNullOrEmpty(Item.DetailName))
         {
             Result.ResultType = ResultType.NotValid;
             Result.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
             return Result;
         }
-        if (!Code.CheckName(Item.Name))
+        if (!Code.CheckName(Item.DetailName))
         {
             Result.ResultType = ResultType.Error;
             Result.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
@@ -168,12 +169,12 @@ public static class AdvObjectControl
         }
         using (SqlOption Option = new SqlOption())
         {
-            string sWhere = "and(lower(DetailName)=" + Code.Quote(Item.Name.ToLower(), "'") + ")";
+            string sWhere = "and(lower(DetailName)=" + Code.Quote(Item.DetailName.ToLower(), "'") + ")";
             // On update, the row's own id is excluded so that keeping the same name does not count
             // as a duplicate.
-            if (Item.Id != 0)
+            if (Item.ObjectDetailId != 0)
             {
-                sWhere = sWhere + "and(ObjectDetailId<>" + Item.Id.ToString() + ")";
+                sWhere = sWhere + "and(ObjectDetailId<>" + Item.ObjectDetailId.ToString() + ")";
             }
             string SearchId = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select ObjectDetailId from ObjectDetails where (Deleted=0)and(ObjectId=" + Item.ObjectId.ToString() + ")and(ParentId=" + Item.ParentId.ToString() + ")" + sWhere + "", "ObjectDetailId").Result.ToString();
             if (!string.IsNullOrEmpty(SearchId))
@@ -186,15 +187,15 @@ public static class AdvObjectControl
             {
                 Details.Add("ObjectId", Item.ObjectId, FieldType.Integer);
                 Details.Add("ParentId", Item.ParentId, FieldType.Integer);
-                Details.Add("DetailName", Item.Name.Trim());
+                Details.Add("DetailName", Item.DetailName.Trim());
                 Details.Add("DetailTitle", Item.Title.Trim());
                 Details.Add("DetailType", Item.ElementId, FieldType.Integer);
                 Details.Add("DetailAction", Item.Value);
                 Details.Add("DetailValue", Item.Action);
                 Details.Add("Deleted", "false", FieldType.Boolean);
-                if (Item.Id != 0)
+                if (Item.ObjectDetailId != 0)
                 {
-                    Details.Add("ObjectDetailId", Item.Id.ToString(), FieldType.AutoInc);
+                    Details.Add("ObjectDetailId", Item.ObjectDetailId.ToString(), FieldType.AutoInc);
                     Result = User.Business(RunOption).Query().ProUpdate(User, RunOption, Option, "ObjectDetails", Details, "ObjectDetailId");
                 }
                 else
@@ -202,7 +203,7 @@ public static class AdvObjectControl
                     Result = User.Business(RunOption).Query().ProInsert(User, RunOption, Option, "ObjectDetails", Details, "ObjectDetailId");
                     if (Result.ResultType == ResultType.Success)
                     {
-                        Item.Id = (int)Result.ResultId;
+                        Item.ObjectDetailId = (int)Result.ResultId;
                     }
                 }
             }
@@ -812,9 +813,9 @@ public static class AdvObjectControl
         using (SqlOption Option = new SqlOption())
         {
             string sWhere = "and(lower(ObjectTypeName)=" + Code.Quote(ObjectType.TypeName.ToLower(), "'") + ")";
-            if (ObjectType.Id.ToString() != "0")
+            if (ObjectType.ObjectTypeId.ToString() != "0")
             {
-                sWhere = sWhere + "and(ObjectTypeId<>" + ObjectType.Id.ToString() + ")";
+                sWhere = sWhere + "and(ObjectTypeId<>" + ObjectType.ObjectTypeId.ToString() + ")";
             }
             string SearchId = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select ObjectTypeId from ObjectTypes where (Deleted=0)" + sWhere + "", "ObjectTypeId").Result.ToString();
             if (!string.IsNullOrEmpty(SearchId))
@@ -825,7 +826,7 @@ public static class AdvObjectControl
             }
             // Result is overwritten by the save below, so a failed history insert does not stop
             // the save.
-            Result = AdvObjectControl.SaveObjectHistory(User,RunOption, 0, ObjectHistoryType.ObjectType, ObjectType.Id, ObjectType.TypeName, ObjectType.ToJson());
+            Result = AdvObjectControl.SaveObjectHistory(User,RunOption, 0, ObjectHistoryType.ObjectType, ObjectType.ObjectTypeId, ObjectType.TypeName, ObjectType.ToJson());
             using (DetailList Details = new DetailList())
             {
                 Details.Add("ObjectPlatform", ObjectType.Platform, FieldType.Integer);
@@ -836,9 +837,9 @@ public static class AdvObjectControl
                 Details.Add("UpdateDate", ObjectType.UpdateDate, FieldType.DateTime);
                 Details.Add("ObjectTypeStatus", ObjectType.TypeStatus, FieldType.Integer);
                 Details.Add("Deleted", false, FieldType.Boolean);
-                if (ObjectType.Id >0)
+                if (ObjectType.ObjectTypeId >0)
                 {
-                    Details.Add("ObjectTypeId", ObjectType.Id, FieldType.AutoInc);
+                    Details.Add("ObjectTypeId", ObjectType.ObjectTypeId, FieldType.AutoInc);
                     Result = User.Business(RunOption).Query().ProUpdate(User, RunOption, Option, "ObjectTypes", Details, "ObjectTypeId");
                 }
                 else
@@ -846,7 +847,7 @@ public static class AdvObjectControl
                     Result = User.Business(RunOption).Query().ProInsert(User,RunOption,Option,"ObjectTypes", Details,"");
                     if (Result.ResultType == ResultType.Success)
                     {
-                        ObjectType.Id = (int) Result.ResultId;
+                        ObjectType.ObjectTypeId = (int) Result.ResultId;
                     }
                 }
             }
@@ -979,22 +980,22 @@ public static class AdvObjectControl
     public static SqlResult SaveObjectCategory(AdvUser User, RunOption RunOption, AdvObjectCategory ObjectCategory, int ProgramId)
     {
         var Result = new SqlResult();
-        if (string.IsNullOrEmpty(ObjectCategory.Name))
+        if (string.IsNullOrEmpty(ObjectCategory.CategoryName))
         {
             Result.ResultType = ResultType.NotValid;
             Result.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
             return Result;
         }
-        if (!Code.CheckName(ObjectCategory.Name))
+        if (!Code.CheckName(ObjectCategory.CategoryName))
         {
             Result.ResultType = ResultType.Error;
             Result.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
             return Result;
         }
-        string sWhere = "and(lower(CategoryName)=" + Code.Quote(ObjectCategory.Name.ToLower(), "'") + ")";
-        if (ObjectCategory.Id.ToString() != "0")
+        string sWhere = "and(lower(CategoryName)=" + Code.Quote(ObjectCategory.CategoryName.ToLower(), "'") + ")";
+        if (ObjectCategory.ObjectCategoryId.ToString() != "0")
         {
-            sWhere = sWhere + "and(ObjectCategoryId<>" + ObjectCategory.Id.ToString() + ")";
+            sWhere = sWhere + "and(ObjectCategoryId<>" + ObjectCategory.ObjectCategoryId.ToString() + ")";
         }
         using (SqlOption Option = new SqlOption())
         {
@@ -1006,7 +1007,7 @@ public static class AdvObjectControl
                 return Result;
             }
         };
-        Result = AdvObjectControl.SaveObjectHistory(User, RunOption, 0, ObjectHistoryType.ObjectCategory, ObjectCategory.Id, ObjectCategory.Name, ObjectCategory.ToJson());
+        Result = AdvObjectControl.SaveObjectHistory(User, RunOption, 0, ObjectHistoryType.ObjectCategory, ObjectCategory.ObjectCategoryId, ObjectCategory.CategoryName, ObjectCategory.ToJson());
         using (SqlOption Option = new SqlOption())
         {
             using (DetailList Details = new DetailList())
@@ -1018,16 +1019,16 @@ public static class AdvObjectControl
                     ObjectCategory.Code = Code.GetGuid(0);
                 }
                 Details.Add("CategoryCode", ObjectCategory.Code, FieldType.nvarchar);
-                Details.Add("CategoryName", ObjectCategory.Name, FieldType.nvarchar);
+                Details.Add("CategoryName", ObjectCategory.CategoryName, FieldType.nvarchar);
                 Details.Add("CategoryTitle", ObjectCategory.Title, FieldType.nvarchar);
                 Details.Add("CategoryUrl", ObjectCategory.Url, FieldType.nvarchar);
                 Details.Add("CategoryNote", ObjectCategory.Note, FieldType.nvarchar);
                 Details.Add("CategoryOrder", ObjectCategory.Order, FieldType.Integer);
                 Details.Add("UpdateDate", ObjectCategory.UpdateDate, FieldType.DateTime);
                 Details.Add("CategoryStatus", ObjectCategory.Status, FieldType.Integer);
-                if (ObjectCategory.Id > 0)
+                if (ObjectCategory.ObjectCategoryId > 0)
                 {
-                    Details.Add("ObjectCategoryId", ObjectCategory.Id,FieldType.AutoInc);
+                    Details.Add("ObjectCategoryId", ObjectCategory.ObjectCategoryId,FieldType.AutoInc);
                     Result = User.Business(RunOption).Query().ProUpdate(User, RunOption, Option, "ObjectCategories", Details, "ObjectCategoryId");
                 }
                 else
@@ -1035,7 +1036,7 @@ public static class AdvObjectControl
                     Result = User.Business(RunOption).Query().ProInsert(User, RunOption, Option, "ObjectCategories", Details, "");
                     if (Result.ResultType == ResultType.Success)
                     {
-                        ObjectCategory.Id = (int)Result.ResultId;
+                        ObjectCategory.ObjectCategoryId = (int)Result.ResultId;
                     }
                 }
             }
@@ -1117,12 +1118,12 @@ public static class AdvObjectControl
                             SqlResult Result = DeleteObject(User, RunOption, Base);
                             if (Result.ResultType != ResultType.Success)
                             {
-                                return new SqlResult(Base.ObjectId, Result.ResultType, Result.ResultMessage);
+                                return new SqlResult(Result.ResultType, Base.ObjectId, Result.ResultMessage);
                             }
                         }
                         else
                         {
-                            return new SqlResult(-1, ResultType.Exist, User.Message(Messages.ErrorExistCode));
+                            return new SqlResult(ResultType.Exist, -1, User.Message(Messages.ErrorExistCode));
                         }
                     }
                     // Forcing -1 makes the save below insert a new row, even after the old object
@@ -1133,7 +1134,7 @@ public static class AdvObjectControl
                     {
                         // On success, the new id is returned from Base. The nested import has set
                         // it through SaveObject.
-                        return new SqlResult(Base.ObjectId, Result1.ResultType, Result1.ResultMessage);
+                        return new SqlResult(Result1.ResultType, Base.ObjectId, Result1.ResultMessage);
                     }
                     else
                     {
@@ -1143,14 +1144,14 @@ public static class AdvObjectControl
                 else
                 {
                     Application.Savelog(User,RunOption, LogType.Error, ResultType.None, "Import Object", "Error Import Data", "Json");
-                    return new SqlResult(-1, ResultType.Error, "");
+                    return new SqlResult(ResultType.Error, -1, "");
                 }
             }
         }
         catch (Exception ex)
         {
             Application.Savelog(User, RunOption, LogType.Error, ResultType.None, "Import Object", "Error Import Data", ex.Message);
-            return new SqlResult(-1, ResultType.Error, ex.Message);
+            return new SqlResult(ResultType.Error, -1, ex.Message);
         }
     }
 
@@ -1179,13 +1180,13 @@ public static class AdvObjectControl
                         if (Replace == false)
                         {
                             Application.Savelog(User,RunOption, LogType.Error, ActMessage.ResultType, Titles.Import, ActMessage.Message, "");
-                            return new SqlResult(-1, ResultType.Exist, User.Message(Messages.ErrorExist));
+                            return new SqlResult(ResultType.Exist, -1, User.Message(Messages.ErrorExist));
                         }
                     } 
                     else if (ActMessage.ResultType != ResultType.NotExist)
                     {
                         Application.Savelog(User, RunOption, LogType.Error, ActMessage.ResultType, Titles.Import, ActMessage.Message, "");
-                        return new SqlResult(-1, ActMessage.ResultType, User.Message(ActMessage.Message));
+                        return new SqlResult(ActMessage.ResultType, -1, User.Message(ActMessage.Message));
                     }
                 }
                 else
@@ -1195,7 +1196,7 @@ public static class AdvObjectControl
                     if (Replace == true)
                     {
                         Application.Savelog(User, RunOption, LogType.Error, ResultType.NotValid, Titles.Import, Messages.ErrorExistCode, "");
-                        return new SqlResult(-1, ResultType.NotValid, User.Message(Messages.ErrorExistCode));
+                        return new SqlResult(ResultType.NotValid, -1, User.Message(Messages.ErrorExistCode));
                     }
                     else
                     {
@@ -1210,14 +1211,14 @@ public static class AdvObjectControl
                 if (Result.ResultType != ResultType.Success)
                 {
                     Application.Savelog(User, RunOption,LogType.Error, Result.ResultType, Titles.Import, Result.Message, Result.ResultMessage);
-                    return new SqlResult(-1, ResultType.Error, "Error Add Object" + Result.ResultMessage);
+                    return new SqlResult(ResultType.Error, -1, "Error Add Object" + Result.ResultMessage);
                 }
                 // A successful save must still report a positive id before the parts are written
                 // under it.
                 if (Result.ResultId <= 0)
                 {
                     Application.Savelog(User, RunOption, LogType.Error, Result.ResultType, Titles.Import, Result.Message, Result.ResultMessage);
-                    return new SqlResult(-1, ResultType.Error, "Error Add Object");
+                    return new SqlResult(ResultType.Error, -1, "Error Add Object");
                 }
                 // Each kind of part is deleted before saving, so an import with an empty or
                 // missing list leaves the object with none of that kind.
@@ -1261,15 +1262,15 @@ public static class AdvObjectControl
                 {
                     ObjectHelpControl.SaveObjectHelps(User, RunOption, Object.Helps, Object.ObjectId, Replace);
                 }
-                return new SqlResult(Result.ResultId, ResultType.Success, User.Message(Messages.SuccessSave));
+                return new SqlResult(ResultType.Success, Result.ResultId, User.Message(Messages.SuccessSave));
             }
             Application.Savelog(User, RunOption, LogType.Error, ResultType.Error, Titles.Import, Messages.ErrorNotEnoughParam, "Object is NUll");
-            return new SqlResult(-1, ResultType.Error, "Object is NUll");
+            return new SqlResult(ResultType.Error, -1, "Object is NUll");
         }
         catch (Exception ex)
         {
             Application.ShowProlog(User, RunOption, LogType.Error, ResultType.None, "Import Object", "Error Import Data", ex.Message);
-            return new SqlResult(-1, ResultType.Error, ex.Message);
+            return new SqlResult(ResultType.Error, -1, ex.Message);
         }
     }
 
@@ -1289,11 +1290,11 @@ public static class AdvObjectControl
                 Result = AdvObjectControl.SaveObject(User, RunOption, DescObject);
                 if (Result.ResultType != ResultType.Success)
                 {
-                    return new SqlResult(-1, ResultType.Error, "Error Add Object" + Result.ResultMessage);
+                    return new SqlResult(ResultType.Error, -1, "Error Add Object" + Result.ResultMessage);
                 }
                 if (Result.ResultId <= 0)
                 {
-                    return new SqlResult(-1, ResultType.Error, "Error Add Object");
+                    return new SqlResult(ResultType.Error, -1, "Error Add Object");
                 }
                 ObjectItemHandler.DeleteObjectItems(User, RunOption, DescObject.ObjectId);
                 if (DescObject.Items != null && DescObject.Items.Count > 0)
@@ -1341,14 +1342,14 @@ public static class AdvObjectControl
                 {
                     ObjectHelpControl.SaveObjectHelps(User, RunOption, DescObject.Helps, DescObject.ObjectId, false);
                 }
-                return new SqlResult(DescObject.ObjectId, ResultType.Success, "Save Object");
+                return new SqlResult(ResultType.Success, DescObject.ObjectId, "Save Object");
             }
-            return new SqlResult(-1, ResultType.Error, "Object is NUll");
+            return new SqlResult(ResultType.Error, -1, "Object is NUll");
         }
         catch (Exception ex)
         {
             Application.ShowProlog(User, RunOption, LogType.Error, ResultType.None, "Import Object", "Error Import Data", ex.Message);
-            return new SqlResult(-1, ResultType.Error, ex.Message);
+            return new SqlResult(ResultType.Error, -1, ex.Message);
         }
     }
 
@@ -1469,7 +1470,7 @@ public static class AdvObjectControl
                         Details.Add("ObjectStatus", "1", FieldType.Integer);
                     }
                     Message = new ActionMessage(ResultType.Success);
-                    return Details.SaveToJson(DetailType.Object);
+                    return DetailCompiler.SaveToJson(Details, DetailType.Object);
 
                 }
             }
@@ -1806,14 +1807,16 @@ public static class AdvObjectControl
                 {
                      // TryParse writes straight into the field and sets it to 0 when the text is
                      // not a number.
-                     int.TryParse(DataObject["ParentId"].ToString(),out Base.ObjectParent);
+                     int.TryParse(DataObject["ParentId"].ToString(), out int ParsedObjectParent);
+                    Base.ObjectParent = ParsedObjectParent;
                 }
                 if (DataObject["ObjectParent"] != null)
                 {
                     // When both ParentId and ObjectParent are present, ObjectParent wins because
                     // it is read second. If a TryParse fails, it writes 0 into the field, so an
                     // unreadable ObjectParent clears a parent already read from ParentId.
-                    int.TryParse(DataObject["ObjectParent"].ToString(), out Base.ObjectParent);
+                    int.TryParse(DataObject["ObjectParent"].ToString(), out int ParsedObjectParent);
+                    Base.ObjectParent = ParsedObjectParent;
                 }
             }
             if (DataObject["ObjectPlatform"] != null)
@@ -1852,7 +1855,8 @@ public static class AdvObjectControl
             {
                 if (DataObject["ObjectType"] != null)
                 {
-                    int.TryParse(DataObject["ObjectType"].ToString(), out Base.ObjectType);
+                    int.TryParse(DataObject["ObjectType"].ToString(), out int ParsedObjectType);
+                    Base.ObjectType = ParsedObjectType;
                 }
             }
             if (DataObject["ObjectStructure"] != null)
@@ -1861,7 +1865,8 @@ public static class AdvObjectControl
             }
             if (DataObject["ObjectSpecial"] != null)
             {
-                int.TryParse(DataObject["ObjectSpecial"].ToString(), out Base.ObjectSpecial);
+                int.TryParse(DataObject["ObjectSpecial"].ToString(), out int ParsedObjectSpecial);
+                    Base.ObjectSpecial = ParsedObjectSpecial;
             }
             if (DataObject["GroupCode"] != null)
             {
@@ -1900,7 +1905,8 @@ public static class AdvObjectControl
             {
                 if (DataObject["ObjectCategory"] != null)
                 {
-                    int.TryParse(DataObject["ObjectCategory"].ToString(), out Base.ObjectCategory);
+                    int.TryParse(DataObject["ObjectCategory"].ToString(), out int ParsedObjectCategory);
+                    Base.ObjectCategory = ParsedObjectCategory;
                 }
             }
             // Info
@@ -1936,7 +1942,8 @@ public static class AdvObjectControl
             }
             if (DataObject["ObjectModel"] != null)
             {
-                int.TryParse(DataObject["ObjectModel"].ToString(), out Base.ObjectModel);
+                int.TryParse(DataObject["ObjectModel"].ToString(), out int ParsedObjectModel);
+                    Base.ObjectModel = ParsedObjectModel;
             }
             if (DataObject["ObjectJava"] != null)
             {
@@ -1948,7 +1955,8 @@ public static class AdvObjectControl
             }
             if (DataObject["ObjectThemes"] != null)
             {
-                int.TryParse(DataObject["ObjectThemes"].ToString(), out Base.ObjectThemes);
+                int.TryParse(DataObject["ObjectThemes"].ToString(), out int ParsedObjectThemes);
+                    Base.ObjectThemes = ParsedObjectThemes;
             }
             if (DataObject["ObjectTheme"] != null)
             {
@@ -1987,7 +1995,8 @@ public static class AdvObjectControl
             }
             if (DataObject["ObjectOrder"] != null)
             {
-                int.TryParse(DataObject["ObjectOrder"].ToString(), out Base.ObjectOrder);
+                int.TryParse(DataObject["ObjectOrder"].ToString(), out int ParsedObjectOrder);
+                    Base.ObjectOrder = ParsedObjectOrder;
             }
             if (DataObject["ObjectNormal"] != null)
             {
@@ -2043,7 +2052,8 @@ public static class AdvObjectControl
             }
             if (DataObject["ObjectHelpType"] != null)
             {
-                int.TryParse(DataObject["ObjectHelpType"].ToString(), out Base.ObjectHelpType);
+                int.TryParse(DataObject["ObjectHelpType"].ToString(), out int ParsedObjectHelpType);
+                    Base.ObjectHelpType = ParsedObjectHelpType;
             }
             if (DataObject["ObjectHelp"] != null)
             {
@@ -2051,7 +2061,8 @@ public static class AdvObjectControl
             }
             if (DataObject["ObjectBoardingType"] != null)
             {
-                int.TryParse(DataObject["ObjectBoardingType"].ToString(), out Base.ObjectBoardingType);
+                int.TryParse(DataObject["ObjectBoardingType"].ToString(), out int ParsedObjectBoardingType);
+                    Base.ObjectBoardingType = ParsedObjectBoardingType;
             }
             if (DataObject["ObjectBoarding"] != null)
             {
@@ -2062,7 +2073,8 @@ public static class AdvObjectControl
             // the default on failure.
             if (DataObject["UpdateDate"] != null)
             {
-                DateTime.TryParse(DataObject["UpdateDate"].ToString(), out Base.UpdateDate);
+                DateTime.TryParse(DataObject["UpdateDate"].ToString(), out DateTime ParsedUpdateDate);
+                    Base.UpdateDate = ParsedUpdateDate;
             }
             if (DataObject["ObjectCache"] != null)
             {
@@ -2337,11 +2349,11 @@ public static class AdvObjectControl
         string Name = Function.FunctionName;
         if (string.IsNullOrEmpty(Name))
         {
-            return new SqlResult(-1, ResultType.NotValid, User.Message(Messages.ErrorNameIsEmpty));
+            return new SqlResult(ResultType.NotValid, -1, User.Message(Messages.ErrorNameIsEmpty));
         }
         if (!Code.CheckName(Name))
         {
-            return new SqlResult(-1, ResultType.NotValid, User.Message(Messages.ErrorNameIsNotValid));
+            return new SqlResult(ResultType.NotValid, -1, User.Message(Messages.ErrorNameIsNotValid));
         }
         string sWhere = "and(lower(FunctionName)=" + Code.Quote(Name.ToLower(), "'") + ")";
         if (Function.Id != -1)
@@ -2353,7 +2365,7 @@ public static class AdvObjectControl
             string SearchId = Application.Query.ExecSQLScaler(User,RunOption, Option, "Select FunctionId from Functions where (Deleted=0)" + sWhere + "", "FunctionId").Result.ToString();
             if (!string.IsNullOrEmpty(SearchId))
             {
-                return new SqlResult(-1, ResultType.Exist, User.Message(Messages.ErrorExistData));
+                return new SqlResult(ResultType.Exist, -1, User.Message(Messages.ErrorExistData));
             }
         };
         // History is written with ObjectId 0 before the save, and its result is not checked.
@@ -2366,7 +2378,7 @@ public static class AdvObjectControl
                 Details.Add("FunctionName", Function.FunctionName);
                 Details.Add("FunctionTitle", Function.FunctionTitle);
                 Details.Add("FunctionValue", Function.FunctionValue);
-                Details.Add("FunctionNote", Function.FunctionHint);
+                Details.Add("FunctionNote", Function.FunctionNote);
                 Details.Add("Deleted", "false", FieldType.Boolean);
                 if (Function.Id != -1)
                 {
@@ -2389,40 +2401,40 @@ public static class AdvObjectControl
         string Name = ObjectTest.TestName;
         if (string.IsNullOrEmpty(Name))
         {
-            return new SqlResult(-1, ResultType.NotValid, User.Message(Messages.ErrorNameIsEmpty));
+            return new SqlResult(ResultType.NotValid, -1, User.Message(Messages.ErrorNameIsEmpty));
         }
         if (!Code.CheckName(Name))
         {
-            return new SqlResult(-1, ResultType.NotValid, User.Message(Messages.ErrorNameIsNotValid));
+            return new SqlResult(ResultType.NotValid, -1, User.Message(Messages.ErrorNameIsNotValid));
         }
         string sWhere = "and(lower(TestName)=" + Code.Quote(Name.ToLower(), "'") + ")";
-        if (ObjectTest.Id != -1)
+        if (ObjectTest.ObjectTestId != -1)
         {
-            sWhere = sWhere + "and(TestId<>" + ObjectTest.Id.ToString() + ")";
+            sWhere = sWhere + "and(TestId<>" + ObjectTest.ObjectTestId.ToString() + ")";
         }
         using (SqlOption Option = new SqlOption())
         {
             string SearchId = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select TestId from Tests where (Deleted=0)" + sWhere + "", "TestId").Result.ToString();
             if (!string.IsNullOrEmpty(SearchId))
             {
-                return new SqlResult(-1, ResultType.Exist, User.Message(Messages.ErrorExistData));
+                return new SqlResult(ResultType.Exist, -1, User.Message(Messages.ErrorExistData));
             }
         };
-        SaveObjectHistory(User, RunOption, 0, ObjectHistoryType.Test, ObjectTest.Id, ObjectTest.TestName, ObjectTest.ToJson());
+        SaveObjectHistory(User, RunOption, 0, ObjectHistoryType.Test, ObjectTest.ObjectTestId, ObjectTest.TestName, ObjectTest.ToJson());
         using (SqlOption Option = new SqlOption())
         {
             using (DetailList Details = new DetailList())
             {
-                Details.Add("ObjectTestId", ObjectTest.Id, FieldType.AutoInc);
+                Details.Add("ObjectTestId", ObjectTest.ObjectTestId, FieldType.AutoInc);
                 Details.Add("TestName", ObjectTest.TestName);
                 Details.Add("TestTitle", ObjectTest.TestTitle);
                 Details.Add("TestValue", ObjectTest.TestValue);
                 Details.Add("TestNote", ObjectTest.TestNote);
                 Details.Add("TestResult", ObjectTest.TestResult);
                 Details.Add("Deleted", "false", FieldType.Boolean);
-                if (ObjectTest.Id != -1)
+                if (ObjectTest.ObjectTestId != -1)
                 {
-                    Details.Add("TestId", ObjectTest.Id, FieldType.AutoInc);
+                    Details.Add("TestId", ObjectTest.ObjectTestId, FieldType.AutoInc);
                     return Application.Query.ProUpdate(User, RunOption, Option, "Tests", Details, "TestId");
                 }
                 else

@@ -106,7 +106,7 @@ public class AdvObjectGroup:AdvBase
             LDetail.Add("GroupStatus", this.Status, FieldType.Integer);
             LDetail.Add("UpdateDate", this.UpdateDate,FieldType.DateTime);
             LDetail.Add("Deleted", this.Deleted, FieldType.Boolean);
-            return LDetail.SaveToJson(DetailType.Object, '"');
+            return DetailCompiler.SaveToJson(LDetail, DetailType.Object, '"');
         }
     }
 }

@@ -158,6 +158,14 @@ public class AdvObjectItem : ObjectItem
 	}
 
 	/// <summary>
+	/// An item known by its name only; the element stays the default one.
+	/// </summary>
+	public AdvObjectItem(String Name)
+	{
+		ItemName = Name;
+	}
+
+	/// <summary>
 	/// AdvControl class constructor
 	/// </summary>
 	/// <param name="Base">JsonList</param>

@@ -425,6 +425,10 @@ public class AdvObjectItems : ObjectItems, ICompare<AdvObjectItems>
             }
         }
     }
+    public AdvObjectItem Add(string Name)
+    {
+        return Add(new AdvObjectItem(Name));
+    }
     public AdvObjectItem Add(int Id, string Name)
     {
         AdvObjectItem base_item = new AdvObjectItem(Id, Name);

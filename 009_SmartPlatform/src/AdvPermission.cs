@@ -97,7 +97,7 @@ public class AdvPermission : AdvBase
             DetailList.Add("Title", Title);
             DetailList.Add("Note", Note);
 
-            return DetailList.SaveToJson(DetailType.Object);
+            return DetailCompiler.SaveToJson(DetailList, DetailType.Object);
         }
     }
     internal AdvDataRow ToDataRow(AdvUser User)
@@ -233,7 +233,7 @@ public class AdvPermissions : AdvBase
         catch (Exception ex)
         {
             Application.Savelog(User, RunOption, LogType.Error, ResultType.None, Titles.Permission, Messages.ErrorConvertData, ex.Message);
-            Data.SqlResult = new SqlResult(-1, ResultType.Error, ex.Message);
+            Data.SqlResult = new SqlResult(ResultType.Error, -1, ex.Message);
         }
 
         return Data;
@@ -280,7 +280,7 @@ public class AdvPermissions : AdvBase
         catch (Exception ex)
         {
             Application.Savelog(User, RunOption, LogType.Error, ResultType.None, Titles.Permission, Messages.ErrorConvertData, ex.Message);
-            Data.SqlResult = new SqlResult(-1, ResultType.Error, ex.Message);
+            Data.SqlResult = new SqlResult(ResultType.Error, -1, ex.Message);
         }
 
         return Data;

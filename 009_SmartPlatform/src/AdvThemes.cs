@@ -62,13 +62,13 @@ public static class AdvThemes
                             // Scheme name is the lower-cased file name without the extension, e.g.
                             // "Dark.css" gives "dark". The same name is the key for the translated
                             // title.
-                            string Schema = File.Name.ToLower().Replace(".css", "");
+                            string Schema = File.FileName.ToLower().Replace(".css", "");
                             NewRow.Add("Name", Schema);
                             NewRow.Add("Title", User.Language.GetString(Schema));
-                            NewRow.Add("Directory", Directory + File.Name + "/");
+                            NewRow.Add("Directory", Directory + File.FileName + "/");
                             // Reads the same stylesheet again and copies only the --primary
                             // variable into the row, and only when the file defines it.
-                            using (DetailList SchemaDetail = schemaInfo(User, RunOption, Themes, File.Name))
+                            using (DetailList SchemaDetail = schemaInfo(User, RunOption, Themes, File.FileName))
                             {
                                 if (SchemaDetail["--primary"]!=null)
                                 {
@@ -87,7 +87,7 @@ public static class AdvThemes
             // Any failure, in the file listing or in parsing one file, discards the whole listing
             // and returns SqlResult -1 with the exception message.
             Application.Savelog(User, RunOption, LogType.Error, ResultType.None, "", Application.Message(Messages.ErrorConvertData), e.Message);
-            Result.SqlResult = new SqlResult(-1, ResultType.Error, e.Message);
+            Result.SqlResult = new SqlResult(ResultType.Error, -1, e.Message);
         }
         return Result;
     }
@@ -520,7 +520,7 @@ public static class AdvThemes
 
                         // Code editor assets load in dependency order: core library, then language
                         // modes, then add-ons, then the initial script last.
-                        if (User.Business(RunOption) != null && User.Business(RunOption).Setting.HtmlEditor)
+                        if (User.Business(RunOption) != null && User.Business(RunOption).Option.HtmlEditor)
                         {
                             links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/lib/codemirror.css"), "stylesheet");
                             links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/show-hint.css"), "stylesheet");
@@ -560,7 +560,7 @@ public static class AdvThemes
                             // sheet is added after it only for logged-in users, so it overrides
                             // the base.
                             links.Add(UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultThemesBaseUrl + "css/righttoleft.css" + _Values), "stylesheet", "text/css");
-                            if (User.CheckLogin() && Application.Files.Exists(User, RunOption, Themes + "css/righttoleft.css"))
+                            if (User.CheckLogin(RunOption) && Application.Files.Exists(User, RunOption, Themes + "css/righttoleft.css"))
                             {
                                 links.Add(UltraUrl.Combine(Application.AppVirtualHost, Themes + "css/righttoleft.css" + _Values), "stylesheet", "text/css");
                             }
@@ -568,7 +568,7 @@ public static class AdvThemes
                         else
                         {
                             links.Add(UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultThemesBaseUrl + "css/lefttoright.css" + _Values), "stylesheet", "text/css");
-                            if (User.CheckLogin() && Application.Files.Exists(User, RunOption, Themes + "css/lefttoright.css"))
+                            if (User.CheckLogin(RunOption) && Application.Files.Exists(User, RunOption, Themes + "css/lefttoright.css"))
                             {
                                 links.Add(UltraUrl.Combine(Application.AppVirtualHost, Themes + "css/lefttoright.css" + _Values), "stylesheet", "text/css");
                             }
@@ -585,7 +585,7 @@ public static class AdvThemes
                         // Scheme lookup order: the user's setting for this program, then the
                         // user's global setting (program id 0), then the program's own scheme. A
                         // scheme is linked only if its file exists in the theme.
-                        if (User != null && User.CheckLogin())
+                        if (User != null && User.CheckLogin(RunOption))
                         {
                             string ProgramShcema = "";
                             if (Program != null)
@@ -625,7 +625,7 @@ public static class AdvThemes
                                         {
                                             foreach (AdvFile File in Files)
                                             {
-                                                links.Add(UltraUrl.Combine(Application.AppVirtualHost, ProgramCss, File.Name + _Values), "stylesheet", "text/css");
+                                                links.Add(UltraUrl.Combine(Application.AppVirtualHost, ProgramCss, File.FileName + _Values), "stylesheet", "text/css");
                                             }
                                         }
                                     }
@@ -648,7 +648,7 @@ public static class AdvThemes
                                     {
                                         foreach (AdvFile File in Files)
                                         {
-                                            scripts.Add(UltraUrl.Combine(Application.AppVirtualHost, ProgramTemplate + File.Name + _Values));
+                                            scripts.Add(UltraUrl.Combine(Application.AppVirtualHost, ProgramTemplate + File.FileName + _Values));
                                         }
                                     }
 

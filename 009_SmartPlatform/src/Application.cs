@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 using System.Web;
 using System.Xml.Serialization;
 using System.Drawing;

@@ -59,7 +59,7 @@ public class Business:BusinessInfo
             // language, then the platform default. The result is therefore never taken from an
             // empty collection.
             if (Languages.GetById(this.LanguageId) != null) return Languages.GetById(this.LanguageId);
-            else if (Languages.Count>0) return Languages.First();
+            else if (Languages.Count>0) return Languages[0];
             return LanguagePlatform.Default;
         }
     }

@@ -70,54 +70,54 @@ internal static class BusinessDefaultManage {
                 // The row number is a grid placeholder filled per row when rendering, not a value
                 // from the query.
                 I.Value = new ActionResult("[inc(_Index)]");
-                I.Width = 35;
+                I.ItemWidth = 35;
                 I = Grid.Items.Add("LanguageId", ComponentType.SelectLabel);
                 I.Title = new AdvObjectPart(User.Title(Titles.Language));
                 I.Data = Application.Languages.ToData(User, RunOption, "");
                 I.AddAttribute(ItemAttribute.Title, "Name");
                 I.AddAttribute(ItemAttribute.Value, "Id");
-                I.Width = 50;
+                I.ItemWidth = 50;
                 I = Grid.Items.Add("BusinessId", ComponentType.SelectLabel);
                 I.Title = new AdvObjectPart(User.Title(Titles.Business));
                 I.Data = Application.Businesses.ToData(User, RunOption);
                 I.AddAttribute(ItemAttribute.Title, "BusinessName");
                 I.AddAttribute(ItemAttribute.Value, "BusinessId");
-                I.Width = 50;
+                I.ItemWidth = 50;
                 I = Grid.Items.Add("LanguageActive", ComponentType.CheckBox);
                 I.Title = new AdvObjectPart(User.Title(Titles.ActiveSite));
-                I.Width = 50;
+                I.ItemWidth = 50;
                 I = Grid.Items.Add("DefaultName", ComponentType.Label);
                 I.Title = new AdvObjectPart(User.Title(Titles.SiteName));
                 // IsCompiled is turned off so the stored text is shown as it is rather than being
                 // processed as template markup.
-                I.IsCompiled = false;
-                I.Width = 150;
+                I.ItemIsCompiled = false;
+                I.ItemWidth = 150;
                 I = Grid.Items.Add("DefaultTitle", ComponentType.Label);
                 I.Title = new AdvObjectPart(User.Title(Titles.SiteTitle));
-                I.IsCompiled = false;
-                I.Width = 150;
+                I.ItemIsCompiled = false;
+                I.ItemWidth = 150;
                 I = Grid.Items.Add("DefaultProgram", ComponentType.Label);
                 I.Title = new AdvObjectPart(User.Title(Titles.Program));
                 I.Data = Application.Programs.ToData(User, RunOption, false, false);
                 I.AddAttribute(ItemAttribute.Title, "ProgramName");
                 I.AddAttribute(ItemAttribute.Value, "ProgramId");
-                I.Width = 150;
+                I.ItemWidth = 150;
                 I = Grid.Items.Add("DefaultPage", ComponentType.Label);
                 I.Title = new AdvObjectPart(User.Title(Titles.SiteDefault));
-                I.IsCompiled = false;
-                I.Width = 150;
+                I.ItemIsCompiled = false;
+                I.ItemWidth = 150;
                 I = Grid.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
                 I.Title = new AdvObjectPart(User.Title(Titles.Edit));
                 // The bracketed names are replaced with each row's own values, so every edit link
                 // points to its own row and business.
                 I.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?BusinessId=[BusinessId]&BusinessDefaultId=[BusinessDefaultId]");
-                I.Width = 30;
+                I.ItemWidth = 30;
                 // The edit and delete buttons follow the user's edit and delete rights separately.
                 I.SetAccess(User, RunOption, AccessRole.CanEdit);
                 I = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
                 I.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 I.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?BusinessId=[BusinessId]&BusinessDefaultId=[BusinessDefaultId]");
-                I.Width = 30;
+                I.ItemWidth = 30;
                 I.SetAccess(User, RunOption, AccessRole.CanDelete);
                 return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail);
             }
@@ -174,7 +174,7 @@ internal static class BusinessDefaultManage {
                 // just a link that reloads this page with their language.
                 if (L.Name.ToLower() == Lang.ToLower())
                     I.Value = BusinessDefaultManage.EditDefault(User, RunOption, BaseDetail, BusinessId);
-                I.IsCompiled = false;
+                I.ItemIsCompiled = false;
             }
             return ElementCompiler.Compile(User, RunOption, Tab, RunOption.DrawOption, BaseDetail);
         }
@@ -205,7 +205,7 @@ internal static class BusinessDefaultManage {
             I.AddAttribute(ItemAttribute.EmptyOption, true);
             I.AddAttribute(ItemAttribute.EmptyValue, 0);
             I.AddAttribute(ItemAttribute.EmptyTitle, "_GLOBAL_");
-            I.IsRequired = true;
+            I.ItemIsRequired = true;
             I = Form.Items.Add("Language", ComponentType.Select);
             if(Default.Language != null)
                 I.Value = new ActionResult(Default.Language.Name);
@@ -215,7 +215,7 @@ internal static class BusinessDefaultManage {
             // The language select posts the name, not the id, because SaveDefault and EditDefault
             // resolve languages by name.
             I.AddAttribute(ItemAttribute.Value, "Name");
-            I.IsRequired = true;
+            I.ItemIsRequired = true;
             I = Form.Items.Add("LanguageActive", ComponentType.CheckBox);
             I.Title = new AdvObjectPart(User.Title(Titles.ActiveSite));
             I.Value = new ActionResult(Default.Active.ToString());
@@ -229,7 +229,7 @@ internal static class BusinessDefaultManage {
             I.Title = new AdvObjectPart(User.Title(Titles.SiteTitle));
             I.Value = new ActionResult(Default.Title);
             I.AddAttribute(ItemAttribute.ColCount, 12);
-            I.IsCompiled = false;
+            I.ItemIsCompiled = false;
             I.Note = new AdvObjectPart();
             I.Note.Items = new AdvObjectItems();
             AdvObjectItem II = I.Note.Items.Add("Label", ComponentType.Label);
@@ -250,13 +250,13 @@ internal static class BusinessDefaultManage {
             I.Title = new AdvObjectPart(User.Title(Titles.SiteDefault));
             I.Value = new ActionResult(Default.DefaultPage);
             I.AddAttribute(ItemAttribute.ColCount, 6);
-            I.IsCompiled = false;
+            I.ItemIsCompiled = false;
             I = Form.Items.Add("DefaultDescription", ComponentType.TextArea);
             I.Title = new AdvObjectPart(User.Title(Titles.MetaDescription));
             I.Value = new ActionResult(Default.Description);
             I.AddAttribute(ItemAttribute.ColCount, 6);
             I.Class.Append("sp-hn-2");
-            I.IsCompiled = false;
+            I.ItemIsCompiled = false;
             I.Note = new AdvObjectPart();
             I.Note.Items = new AdvObjectItems();
             II = I.Note.Items.Add("Label", ComponentType.Label);
@@ -269,7 +269,7 @@ internal static class BusinessDefaultManage {
             I.Value = new ActionResult(Default.Keywords);
             I.AddAttribute(ItemAttribute.ColCount, 6);
             I.Class.Append("sp-hn-2");
-            I.IsCompiled = false;
+            I.ItemIsCompiled = false;
             I.Note = new AdvObjectPart();
             I.Note.Items = new AdvObjectItems();
             II = I.Note.Items.Add("Label", ComponentType.Label);
@@ -288,7 +288,7 @@ internal static class BusinessDefaultManage {
             I.Title = new AdvObjectPart(User.Title(Titles.MetaRobat));
             I.Value = new ActionResult(Default.Generator);
             I.AddAttribute(ItemAttribute.ColCount, 6);
-            I.IsCompiled = false;
+            I.ItemIsCompiled = false;
             I = Form.Items.Add("DefaultStatistics", ComponentType.TextArea);
             I.Title = new AdvObjectPart(User.Title(Titles.DefaultStatistics));
             I.Value = new ActionResult(Default.Statistics);
@@ -296,7 +296,7 @@ internal static class BusinessDefaultManage {
             // The statistics box holds raw HTML and script, so it is marked as HTML and left
             // uncompiled.
             I.Class.Append("sp-hn-2 sp-html");
-            I.IsCompiled = false;
+            I.ItemIsCompiled = false;
             I = Form.Items.Add("DefaultThemes", ComponentType.Select);
             I.Title = new AdvObjectPart(User.Title(Titles.DefaultThemes));
             I.Value = new ActionResult(Default.DefaultThemes);

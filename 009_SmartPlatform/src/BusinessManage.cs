@@ -352,8 +352,8 @@ internal static class BusinessManage
 
             Item = Left.Items.Add("BusinessCode", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.Code));
-            Item.IsRequired = true;
-            Item.MaxLength = 64;
+            Item.ItemIsRequired = true;
+            Item.ItemMaxLength = 64;
             if (BaseDetail["BusinessCode"] != null)
             {
                 Item.Value = new ActionResult(BaseDetail["BusinessCode"].ToString());
@@ -378,8 +378,8 @@ internal static class BusinessManage
 
             Item = Left.Items.Add("BusinessName", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.BusinessName));
-            Item.IsRequired = true;
-            Item.MaxLength = 50;
+            Item.ItemIsRequired = true;
+            Item.ItemMaxLength = 50;
             if (BaseDetail["BusinessName"] != null)
             {
                 Item.Value = new ActionResult(BaseDetail["BusinessName"].ToString());
@@ -387,8 +387,8 @@ internal static class BusinessManage
             Item.AddAttribute(ItemAttribute.ColCount, "6");
             Item = Left.Items.Add("BusinessTitle", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.Title));
-            Item.IsRequired = true;
-            Item.MaxLength = 50;
+            Item.ItemIsRequired = true;
+            Item.ItemMaxLength = 50;
             if (BaseDetail["BusinessTitle"] != null)
             {
                 Item.Value = new ActionResult(BaseDetail["BusinessTitle"].ToString());
@@ -396,7 +396,7 @@ internal static class BusinessManage
             Item.AddAttribute(ItemAttribute.ColCount, "6");
             Item = Left.Items.Add("BusinessAddress", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.Address));
-            Item.MaxLength = 100;
+            Item.ItemMaxLength = 100;
             if (BaseDetail["BusinessAddress"] != null)
             {
                 Item.Value = new ActionResult(BaseDetail["BusinessAddress"].ToString());
@@ -404,7 +404,7 @@ internal static class BusinessManage
             Item.AddAttribute(ItemAttribute.ColCount, "6");
             Item = Left.Items.Add("BusinessWebsite", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.WebSite));
-            Item.MaxLength = 100;
+            Item.ItemMaxLength = 100;
             // Website, email, phone, post code, database, domain and directory are always shown
             // left-to-right, even in an RTL layout.
             Item.Class.Append("sp-ltr");
@@ -415,7 +415,7 @@ internal static class BusinessManage
             Item.AddAttribute(ItemAttribute.ColCount, "6");
             Item = Left.Items.Add("BusinessEmail", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.Email));
-            Item.MaxLength = 100;
+            Item.ItemMaxLength = 100;
             Item.Class.Append("sp-ltr");
             if (BaseDetail["BusinessEmail"] != null)
             {
@@ -424,7 +424,7 @@ internal static class BusinessManage
             Item.AddAttribute(ItemAttribute.ColCount, "6");
             Item = Left.Items.Add("BusinessTaxId", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.TaxCode));
-            Item.MaxLength = 25;
+            Item.ItemMaxLength = 25;
             if (BaseDetail["BusinessTaxId"] != null)
             {
                 Item.Value = new ActionResult(BaseDetail["BusinessTaxId"].ToString());
@@ -433,7 +433,7 @@ internal static class BusinessManage
             Item = Left.Items.Add("BusinessTel", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.Telephone));
             Item.Class.Append("sp-ltr");
-            Item.MaxLength = 25;
+            Item.ItemMaxLength = 25;
             if (BaseDetail["BusinessTel"] != null)
             {
                 Item.Value = new ActionResult(BaseDetail["BusinessTel"].ToString());
@@ -442,14 +442,14 @@ internal static class BusinessManage
             Item = Left.Items.Add("BusinessPost", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.PostCode));
             Item.Class.Append("sp-ltr");
-            Item.MaxLength = 25;
+            Item.ItemMaxLength = 25;
             if (BaseDetail["BusinessPost"] != null)
             {
                 Item.Value = new ActionResult(BaseDetail["BusinessPost"].ToString());
             }
             Item.AddAttribute(ItemAttribute.ColCount, "6");
             Item = Left.Items.Add("LanguageId", ComponentType.Select);
-            Item.IsRequired = true;
+            Item.ItemIsRequired = true;
             Item.Title = new AdvObjectPart(User.Title(Titles.Language));
             // The language list comes from every language the application has loaded, shown by
             // Title and posted as Id.
@@ -498,7 +498,7 @@ internal static class BusinessManage
             Right.AddAttribute(ItemAttribute.ColCount, "2");
             Item = Right.Items.Add("BusinessLogo", ComponentType.Image);
             Item.Title = new AdvObjectPart(User.Title(Titles.BusinessLogo));
-            Item.MaxLength = 150;
+            Item.ItemMaxLength = 150;
             if (BaseDetail["BusinessLogo"] != null)
             {
                 Item.Value = new ActionResult(BaseDetail["BusinessLogo"].ToString());

@@ -322,7 +322,7 @@ internal static class BusinessManifestManage
 
             Item = Form.Items.Add("ManifestDevice", ComponentType.Select);
             Item.Title = new AdvObjectPart(User.Language.GetString("Device"));
-            Item.IsRequired = true;
+            Item.ItemIsRequired = true;
             Item.Data = Code.ToData(User, RunOption, typeof(DeviceMode));
             Item.AddAttribute(ItemAttribute.ColCount, 6);
 

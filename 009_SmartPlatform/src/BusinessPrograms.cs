@@ -519,7 +519,7 @@ static class BusinessPrograms
                     FormItem.AddAttribute(ItemAttribute.ColCount, "6");
 
                     FormItem = FormList.Items.Add("ProgramConnection", ComponentType.TextArea);
-                    FormItem.MaxLength = 250;
+                    FormItem.ItemMaxLength = 250;
                     FormItem.Title = new AdvObjectPart(User.Title(Titles.Connection));
                     if (Program["ProgramConnection"] != null)
                     {

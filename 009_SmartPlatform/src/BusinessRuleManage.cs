@@ -67,14 +67,14 @@ public static class BusinessRuleManage
 
                     foreach (AdvObjectRule objr in ObjectRules)
                     {
-                        var Add = Form.Items.Add(objr.Name, ComponentType.CheckBox);
+                        var Add = Form.Items.Add(objr.RuleName, ComponentType.CheckBox);
                         Add.Title = new AdvObjectPart(objr.Title);
 
                         using (SqlOption sqloption = new SqlOption())
                         {
                             // Each checkbox is prefilled from the business's non-deleted rule row.
                             // With no such row, the value stays unset.
-                            SqlResult val = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, sqloption, "Select CanUse from BusinessRules where (BusinessId=" + BusinessId.ToString() + ")and(ObjectRuleId=" + objr.Id.ToString() + ")and(Deleted=0)", "CanUse");
+                            SqlResult val = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, sqloption, "Select CanUse from BusinessRules where (BusinessId=" + BusinessId.ToString() + ")and(ObjectRuleId=" + objr.ObjectRuleId.ToString() + ")and(Deleted=0)", "CanUse");
                             if (val.ResultType == ResultType.Success)
                             {
                                 Add.Value = new ActionResult(val.Result.ToString());
@@ -125,16 +125,16 @@ public static class BusinessRuleManage
                     {
                         // A rule whose field was not posted is left unchanged. Its stored row is
                         // neither updated nor cleared.
-                        if (BaseDetail[objr.Name] != null)
+                        if (BaseDetail[objr.RuleName] != null)
                         {
                             using (var BusinessRule = new DetailList())
                             {
                                 BusinessRule.Add("BusinessId", BusinessId, FieldType.Integer);
-                                BusinessRule.Add("ObjectRuleId", objr.Id, FieldType.Integer);
-                                BusinessRule.Add("CanUse", BaseDetail[objr.Name].ToString(), FieldType.Boolean);
+                                BusinessRule.Add("ObjectRuleId", objr.ObjectRuleId, FieldType.Integer);
+                                BusinessRule.Add("CanUse", BaseDetail[objr.RuleName].ToString(), FieldType.Boolean);
                                 BusinessRule.Add("Deleted", 0, FieldType.Boolean);
 
-                                var Rul = BusinessRuleControl.Load(User, RunOption, BusinessId, objr.Id);
+                                var Rul = BusinessRuleControl.Load(User, RunOption, BusinessId, objr.ObjectRuleId);
 
                                 // A loaded rule with BusinessRuleId 0 is treated as no row and
                                 // gets an insert.

@@ -11,6 +11,9 @@ using Microsoft.AspNetCore.Http;
 public class ClientLog : Disposable {
     public ClientLog() {
     }
+    public SqlResult SaveUserLog(AdvUser User, RunOption RunOption, JsonList BaseDetail) {
+        return UserLogHandler.SaveUserLog(User, RunOption, BaseDetail);
+    }
     /// <summary>
     /// Renders one title/value row for the status panel. Value goes into the row as HTML, and Class
     /// adds extra styling such as "sp-red" for a failing state. An empty Class adds nothing

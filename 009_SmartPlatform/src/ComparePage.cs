@@ -163,7 +163,7 @@ public static class ComparePage
                                     // height class.
                                     AdvObjectItem SourceEditor = Script.Items.Add("SourceEditor", ComponentType.Editor, HtmlEditorType.Ultra);
                                     SourceEditor.Title = User.Title(Titles.Text);
-                                    SourceEditor.Value = Source.ModelScript;
+                                    SourceEditor.Value = new ActionResult(Source.ModelScript);
                                     SourceEditor.Class.Append("sp-hn-12");
                                 }
                             }
@@ -308,7 +308,7 @@ public static class ComparePage
                             {
                                 AdvObjectItem DescEditor = Script.Items.Add("DescEditor", ComponentType.Editor, HtmlEditorType.Ultra);
                                 DescEditor.Title = User.Title(Titles.Text);
-                                DescEditor.Value = Desc.ModelScript; ;
+                                DescEditor.Value = new ActionResult(Desc.ModelScript); ;
                                 DescEditor.Class.Append("sp-hn-12");
                             }
                         }
@@ -422,7 +422,7 @@ public static class ComparePage
                                 {
                                     AdvObjectItem tree = SourceItems.Items.Add("tree", ComponentType.Tree);
                                     tree.Items = new AdvObjectItems();
-                                    tree.Data = AdvObjectItems.ToData(User, RunOption, Source.Items);
+                                    tree.Data = ObjectCompiler.ToData(User, RunOption, Source.Items);
                                     // The tree nests nodes through the ParentId and ItemId
                                     // columns, so the rows produced by ToData must carry both of
                                     // them. The node title is built from ItemName and ItemTitle.
@@ -668,7 +668,7 @@ public static class ComparePage
                             {
                                 AdvObjectItem tree = DescItems.Items.Add("tree", ComponentType.Tree);
                                 tree.Items = new AdvObjectItems();
-                                tree.Data = AdvObjectItems.ToData(User, RunOption, Desc.Items);
+                                tree.Data = ObjectCompiler.ToData(User, RunOption, Desc.Items);
                                 tree.AddAttribute(ItemAttribute.ParentId, "ParentId");
                                 tree.AddAttribute(ItemAttribute.Value, "ItemId");
                                 tree.AddAttribute(ItemAttribute.Title, "[ItemName]-[ItemTitle]");

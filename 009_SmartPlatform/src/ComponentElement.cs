@@ -198,7 +198,7 @@ public abstract class ComponentElement : Element
                     ComponentTitle.InnerHtml.Append(Title);
                     if (Item.GetAttribute(ItemAttribute.Location).Contains("orderby", StringComparison.OrdinalIgnoreCase))
                     {
-                        using (HtmlTagA ComponentOrder = new HtmlTagA(Item.Id.ToString()))
+                        using (HtmlTagA ComponentOrder = new HtmlTagA(Item.Id.ToString(), ""))
                         {
                             ComponentOrder.Class.Append("sp-link");
                             if (Item.CheckAttribute(ItemAttribute.ClassLink))
@@ -1308,8 +1308,8 @@ public abstract class ComponentElement : Element
                             JsonItem JsonItem = JsonArray.Append("", "");
                             JsonItem.Type = DataType.Objects;
                             JsonItem.Items = new JsonArray();
-                            JsonItem.Items.Append(nameof(DataModelItems.Value), Data[0].ToString());
-                            JsonItem.Items.Append(nameof(DataModelItems.Title), Data[1].ToString());
+                            JsonItem.Items.Append("Value", Data[0].ToString());
+                            JsonItem.Items.Append("Title", Data[1].ToString());
                         }
                     }
                 }
@@ -1327,11 +1327,11 @@ public abstract class ComponentElement : Element
                     JsonItem JsonItem = JsonArray.Append("", "");
                     JsonItem.Type = DataType.Objects;
                     JsonItem.Items = new JsonArray();
-                    JsonItem.Items.Append(nameof(DataModelItems.Value), pair[0].ToString());
+                    JsonItem.Items.Append("Value", pair[0].ToString());
                     if (pair.Length == 2)
-                        JsonItem.Items.Append(nameof(DataModelItems.Title), pair[1].ToString());
+                        JsonItem.Items.Append("Title", pair[1].ToString());
                     else
-                        JsonItem.Items.Append(nameof(DataModelItems.Title), pair[0].ToString());
+                        JsonItem.Items.Append("Title", pair[0].ToString());
                 }
             }
         }

@@ -49,8 +49,8 @@ public static class ComponentItemHandler
             Detail.Add("ObjectElementId", Item.ObjectId, FieldType.Integer);
             Detail.Add("ParentId", Item.ParentId.ToString(), FieldType.Integer);
             Detail.Add("ItemCode", Item.ItemCode,FieldType.nvarchar);
-            Detail.Add("ItemLoading", (int)Item.Loading, FieldType.Integer);
-            Detail.Add("ItemLocation", (int)Item.Location, FieldType.Integer);
+            Detail.Add("ItemLoading", (int)Item.ItemLoading, FieldType.Integer);
+            Detail.Add("ItemLocation", (int)Item.ItemLocation, FieldType.Integer);
             Detail.Add("ItemName", Item.ItemName.Trim(), FieldType.nvarchar);
             Detail.Add("ItemType", Item.ElementId, FieldType.Integer);
             if (Item.Title != null)
@@ -63,22 +63,22 @@ public static class ComponentItemHandler
             }
             Detail.Add("FieldName", Item.FieldName.Trim(), FieldType.nvarchar);
             Detail.Add("FieldType", Item.FieldType.ToString(), FieldType.nvarchar);
-            Detail.Add("ItemIsRequired", Item.IsRequired, FieldType.Boolean);
-            Detail.Add("ItemAlignment", (int)Item.Alignment, FieldType.Integer);
-            Detail.Add("ItemMinLength", Item.MinLength, FieldType.Integer);
-            Detail.Add("ItemMaxLength", Item.MaxLength, FieldType.Integer);
-            Detail.Add("ItemMinValue", Item.MinValue, FieldType.nvarchar);
-            Detail.Add("ItemMaxValue", Item.MaxValue, FieldType.nvarchar);
-            Detail.Add("ItemWidth", Item.Width, FieldType.Decimal);
-            Detail.Add("ItemHeight", Item.Height, FieldType.Decimal);
-            Detail.Add("ItemConfirm", (int)Item.Confirm, FieldType.Integer);
-            Detail.Add("ItemMatter", Item.Matter, FieldType.Integer);
-            Detail.Add("ItemFormat", Item.Format, FieldType.nvarchar);
-            Detail.Add("ItemRule", Item.Rule, FieldType.Integer);
-            Detail.Add("ItemDefault", Item.Default, FieldType.nvarchar);
-            Detail.Add("ItemIsHidden", Item.IsHidden, FieldType.Boolean);
-            Detail.Add("ItemIsReadOnly", Item.IsReadOnly, FieldType.Boolean);
-            Detail.Add("ItemIsCompiled", Item.IsCompiled, FieldType.Boolean);
+            Detail.Add("ItemIsRequired", Item.ItemIsRequired, FieldType.Boolean);
+            Detail.Add("ItemAlignment", (int)Item.ItemAlignment, FieldType.Integer);
+            Detail.Add("ItemMinLength", Item.ItemMinLength, FieldType.Integer);
+            Detail.Add("ItemMaxLength", Item.ItemMaxLength, FieldType.Integer);
+            Detail.Add("ItemMinValue", Item.ItemMinValue, FieldType.nvarchar);
+            Detail.Add("ItemMaxValue", Item.ItemMaxValue, FieldType.nvarchar);
+            Detail.Add("ItemWidth", Item.ItemWidth, FieldType.Decimal);
+            Detail.Add("ItemHeight", Item.ItemHeight, FieldType.Decimal);
+            Detail.Add("ItemConfirm", (int)Item.ItemConfirm, FieldType.Integer);
+            Detail.Add("ItemMatter", Item.ItemMatter, FieldType.Integer);
+            Detail.Add("ItemFormat", Item.ItemFormat, FieldType.nvarchar);
+            Detail.Add("ItemRule", Item.ItemRule, FieldType.Integer);
+            Detail.Add("ItemDefault", Item.ItemDefault, FieldType.nvarchar);
+            Detail.Add("ItemIsHidden", Item.ItemIsHidden, FieldType.Boolean);
+            Detail.Add("ItemIsReadOnly", Item.ItemIsReadOnly, FieldType.Boolean);
+            Detail.Add("ItemIsCompiled", Item.ItemIsCompiled, FieldType.Boolean);
             if (Item.Value != null)
             {
                 Detail.Add("ItemValue", Item.Value.ToString(), FieldType.nvarchar);
@@ -96,8 +96,8 @@ public static class ComponentItemHandler
             {
                 Detail.Add("ItemNote", Item.Note.Value, FieldType.nvarchar);
             }
-            Detail.Add("ItemOrder", Item.Order, FieldType.Integer);
-            Detail.Add("ItemTabIndex", Item.TabIndex, FieldType.Integer);
+            Detail.Add("ItemOrder", Item.ItemOrder, FieldType.Integer);
+            Detail.Add("ItemTabIndex", Item.ItemTabIndex, FieldType.Integer);
             if (Item.Attributes != null)
             {
                 StringBuilder _Attribute = new StringBuilder();
@@ -108,7 +108,7 @@ public static class ComponentItemHandler
                 Detail.Add("ItemOption", _Attribute.ToString(), FieldType.nvarchar);
             }
             else Detail.Add("ItemOption", "", FieldType.nvarchar);
-            Detail.Add("ItemMode", (int)Item.InputMode, FieldType.Integer);
+            Detail.Add("ItemMode", (int)Item.ItemMode, FieldType.Integer);
             if (Item.Ultra != null)
             {
                 Detail.Add("ItemUltra", Item.Ultra.ToString(), FieldType.nvarchar);
@@ -123,7 +123,7 @@ public static class ComponentItemHandler
                 Detail.Add("ItemOnChange", Item.GetEvent(ObjectEvent.OnChange).ToString(), FieldType.nvarchar);
 
             }
-            Detail.Add("ItemPlaceHolder", Item.PlaceHolder, FieldType.nvarchar);
+            Detail.Add("ItemPlaceHolder", Item.ItemPlaceHolder, FieldType.nvarchar);
             if (Item.Class != null)
             {
 
@@ -135,9 +135,9 @@ public static class ComponentItemHandler
             }
             Detail.Add("ItemValidate", Item.ItemValidate, FieldType.nvarchar);
             Detail.Add("ItemShow", Item.ItemShow, FieldType.nvarchar);
-            Detail.Add("ItemReadOnly", Item.ReadOnly, FieldType.nvarchar);
-            Detail.Add("ItemVisible", Item.Visible, FieldType.nvarchar);
-            Detail.Add("ItemExist", Item.Exist, FieldType.nvarchar);
+            Detail.Add("ItemReadOnly", Item.ItemReadOnly, FieldType.nvarchar);
+            Detail.Add("ItemVisible", Item.ItemVisible, FieldType.nvarchar);
+            Detail.Add("ItemExist", Item.ItemExist, FieldType.nvarchar);
             if (Item.Image != null)
             {
                 Detail.Add("ItemImage", Item.Image.ToString(), FieldType.nvarchar);

@@ -16,7 +16,7 @@ public static class ContentControl
         }
         else
         {
-            return new SqlResult(-1, ResultType.NotExist);
+            return new SqlResult(ResultType.NotExist, -1, "");
         }
     }
     public static AdvProgramContent LoadContent(AdvUser User, RunOption RunOption, int ProgramContentId)
@@ -69,7 +69,7 @@ public static class ContentControl
         }
         else
         {
-            return new SqlResult(-1, ResultType.NotExist);
+            return new SqlResult(ResultType.NotExist, -1, "");
         }
     }
     public static AdvData Select(AdvUser User, RunOption RunOption, ProgramContentType ContentType)

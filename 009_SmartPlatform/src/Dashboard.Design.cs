@@ -76,7 +76,7 @@ internal static class DesignDashboard
     /// </summary>
     public static ActionResult Insert(AdvUser User, RunOption RunOption, DetailList BaseDetail, Dashboard Board)
     {
-        if (!RunOption.Access.CanInsert)
+        if (RunOption.Access.CanInsert != true)
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotInsertAccess, BaseUrl, BaseUrl + "/insert/", BaseDetail);
 
         DashboardEvent itemEvent = DashboardEvent.Action;
@@ -267,7 +267,7 @@ internal static class DesignDashboard
         int Id;
         // The access check comes first, so a user without delete rights is logged and refused
         // before the id is even read.
-        if (!RunOption.Access.CanDelete)
+        if (RunOption.Access.CanDelete != true)
         {
             Application.Savelog(User, RunOption, LogType.Warning, ResultType.NotAccess, Titles.Dashboard, Messages.ErrorDeleteAccess, ResultType.NotAccess.ToString());
             return UltraPage.ShowError(User, RunOption, Messages.Error, User.Message(Messages.ErrorDeleteAccess));
@@ -561,7 +561,7 @@ internal static class DesignDashboard
                         idItem.Title = new AdvObjectPart(User.Title(Titles.Value));
                         // The value is left uncompiled, so placeholders such as "[Action.name]"
                         // are shown as typed instead of being evaluated in the form.
-                        idItem.IsCompiled = false;
+                        idItem.ItemIsCompiled = false;
                         idItem.AddAttribute(ItemAttribute.ColCount, "12");
                         idItem.Class.Append("sp-html");
                     }
@@ -672,48 +672,48 @@ internal static class DesignDashboard
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Row));
             // The Row column is a running index, not a stored value.
             itemGrid.Value = new ActionResult("[inc(_Index)]");
-            itemGrid.Width = 35;
+            itemGrid.ItemWidth = 35;
 
             itemGrid = GridItem.Items.Add("BoardItemId", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Id));
-            itemGrid.Width = 50;
+            itemGrid.ItemWidth = 50;
             itemGrid = GridItem.Items.Add("ParentId", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Parent));
-            itemGrid.Width = 50;
+            itemGrid.ItemWidth = 50;
             itemGrid = GridItem.Items.Add("ItemImage", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Image));
-            itemGrid.Width = 35;
+            itemGrid.ItemWidth = 35;
             itemGrid = GridItem.Items.Add("ItemType", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Type));
-            itemGrid.Width = 70;
+            itemGrid.ItemWidth = 70;
             itemGrid = GridItem.Items.Add("ItemOrder", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Order));
-            itemGrid.Width = 70;
+            itemGrid.ItemWidth = 70;
             itemGrid = GridItem.Items.Add("ItemActive", ComponentType.CheckBox);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Active));
-            itemGrid.Width = 70;
+            itemGrid.ItemWidth = 70;
             itemGrid = GridItem.Items.Add("ItemTitle", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Title));
-            itemGrid.Width = 150;
+            itemGrid.ItemWidth = 150;
             itemGrid = GridItem.Items.Add("ItemFooter", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Footer));
-            itemGrid.Width = 70;
+            itemGrid.ItemWidth = 70;
             itemGrid = GridItem.Items.Add("ItemName", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Name));
-            itemGrid.Width = 70;
+            itemGrid.ItemWidth = 70;
             itemGrid = GridItem.Items.Add("ItemStyle", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Style));
-            itemGrid.Width = 70;
+            itemGrid.ItemWidth = 70;
             itemGrid = GridItem.Items.Add("ItemClass", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Class));
-            itemGrid.Width = 70;
+            itemGrid.ItemWidth = 70;
             itemGrid = GridItem.Items.Add("ItemCount", ComponentType.Label);
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Count));
-            itemGrid.Width = 35;
+            itemGrid.ItemWidth = 35;
 
             string basePath = "/admin/dashboard/design/";
             itemGrid = GridItem.Items.Add("Detail", ComponentType.Button, HtmlButtonType.Ultra);
-            itemGrid.Width = 35;
+            itemGrid.ItemWidth = 35;
             // Detail reopens this list in the list tab, scoped to the clicked item as parent, so
             // nested items can be browsed one level at a time.
             itemGrid.Action = new ActionResult(basePath + "/list/?BoardId=" + Board.BoardId.ToString() + "&ParentId=[BoardItemId]");
@@ -723,7 +723,7 @@ internal static class DesignDashboard
             itemGrid.AddAttribute(ItemAttribute.Ultra_Target, "ListTab");
 
             itemGrid = GridItem.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-            itemGrid.Width = 35;
+            itemGrid.ItemWidth = 35;
             itemGrid.Action = new ActionResult(basePath + "/edit/?BoardId=" + Board.BoardId.ToString() + "&BoardItemId=[BoardItemId]");
             itemGrid.Title = new AdvObjectPart(User.Title(Titles.Edit));
             itemGrid.Image = new AdvObjectImage("Edit.png");
@@ -736,10 +736,10 @@ internal static class DesignDashboard
 
             // The delete button appears only with delete access. DeleteItem checks the same access
             // again on the server.
-            if (RunOption.Access.CanDelete)
+            if (RunOption.Access.CanDelete == true)
             {
                 itemGrid = GridItem.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-                itemGrid.Width = 35;
+                itemGrid.ItemWidth = 35;
                 itemGrid.Action = new ActionResult(basePath + "/delete/?BoardId=" + Board.BoardId.ToString() + "&BoardItemId=[BoardItemId]");
                 itemGrid.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 itemGrid.Image = new AdvObjectImage("delete.png");

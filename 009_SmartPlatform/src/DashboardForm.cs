@@ -334,7 +334,7 @@ public static class DashboardForm
     public static ActionResult InsertBoard(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         // Without insert access, an access page is shown and no form is built.
-        if (!RunOption.Access.CanInsert)
+        if (RunOption.Access.CanInsert != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotInsertAccess, BaseUrl, BaseUrl + "/insert/", BaseDetail);
         }
@@ -381,7 +381,7 @@ public static class DashboardForm
             //----------------------------
             var TThemes = TForm.Items.Add("BoardThemes", ComponentType.Select);
             // The theme value is limited to 25 characters, the same limit as on the option form.
-            TThemes.MaxLength = 25;
+            TThemes.ItemMaxLength = 25;
             TThemes.Title = new AdvObjectPart(User.Title(Titles.Themes));
             if (BaseDetail["BoardThemes"] != null)
             {
@@ -475,7 +475,7 @@ public static class DashboardForm
     //------------------------------------------------------------------------------
     public static ActionResult Delete(AdvUser User, RunOption RunOption, DetailList BaseDetail, Dashboard Board)
     {
-        if (!RunOption.Access.CanDelete)
+        if (RunOption.Access.CanDelete != true)
         {
             // A refused delete is logged together with the request options before the error is
             // shown.
@@ -681,7 +681,7 @@ public static class DashboardForm
             }
             else
             {
-                Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, Titles.Dashboard, Messages.ErrorInCopy, BaseDetail.SaveToJson(DetailType.Object, '"'));
+                Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, Titles.Dashboard, Messages.ErrorInCopy, DetailCompiler.SaveToJson(BaseDetail, DetailType.Object, '"'));
                 return UltraPage.ShowError(User, RunOption, Messages.Error, User.Message(Messages.ErrorInSave));
             }
         }
@@ -723,7 +723,7 @@ public static class DashboardForm
             TGroupId.Value = new ActionResult(Board.GroupId.ToString());
             //--------------------           
             var TThemes = TForm.Items.Add("BoardThemes", ComponentType.TextBox);
-            TThemes.MaxLength = 25;
+            TThemes.ItemMaxLength = 25;
             TThemes.Value = new ActionResult(Board.BoardThemes);
             TThemes.Title = new AdvObjectPart(User.Title(Titles.Themes));
             //--------------------

@@ -297,7 +297,7 @@ public static class DataModelControl
                 }
             }
         }
-        Table.SqlResult = new SqlResult(-1, ResultType.Success, "");
+        Table.SqlResult = new SqlResult(ResultType.Success, -1, "");
         return Table;
     }
 
@@ -471,7 +471,7 @@ public static class DataModelControl
                     }
                 }
             }
-            return new SqlResult(-1, Result.ResultType, "");
+            return new SqlResult(Result.ResultType, -1, "");
         }
     }
     /// <summary>

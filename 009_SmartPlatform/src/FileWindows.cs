@@ -13,16 +13,18 @@ public class FileWindows:FileSystem
 
     /// <summary>
     /// Maps a site address to a disk path under BaseAddress. For example, base "C:\site\" and
-    /// "~/img//a.png" give "img/a.png", then "img\a.png", then "C:\site\img\a.png". The result is
-    /// always checked against the root before it is returned.
+    /// "~/img//a.png" give "img/a.png", then "img\a.png", then "C:\site\img\a.png"; on a system
+    /// whose separator is '/', both '/' and '\' in the address become '/'. The result is always
+    /// checked against the root before it is returned.
     /// </summary>
     public override String MapPath(UserBase User, String Address)
     {
+        String Separator = System.IO.Path.DirectorySeparatorChar.ToString();
         System.Text.StringBuilder sb = new System.Text.StringBuilder(BaseAddress.ToString());
-        sb.Append(Address.Replace("~/", String.Empty).Replace("//", "/").Replace("/", "\\"));
-        // Each Replace pass halves a run of backslashes, so two passes collapse runs left by
+        sb.Append(Address.Replace("~/", String.Empty).Replace("\\", "/").Replace("//", "/").Replace("/", Separator));
+        // Each Replace pass halves a run of separators, so two passes collapse runs left by
         // joining the base and the address.
-        String Mapped = sb.Replace("\\\\", "\\").Replace("\\\\", "\\").ToString();
+        String Mapped = sb.Replace(Separator + Separator, Separator).Replace(Separator + Separator, Separator).ToString();
         EnsureInsideBase(Mapped);
         return Mapped;
     }

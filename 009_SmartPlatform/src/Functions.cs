@@ -43,7 +43,7 @@ public class FileControl : AdvBase
         {
             using (DetailList Detail = new DetailList())
             {
-                Detail.Add("FileName", File.Name);
+                Detail.Add("FileName", File.FileName);
                 Detail.Add("FileAddress", FileAddress);
                 Detail.Add("FileCode", FileCode);
                 Detail.Add("FileType", File.Extension);
@@ -112,7 +112,7 @@ public class FileControl : AdvBase
             var File = User.Program(RunOption).Files.FileInfo(User, RunOption, FileAddress);
             if (File != null)
             {
-                Detail.Add("FileName", File.Name);
+                Detail.Add("FileName", File.FileName);
                 Detail.Add("FileAddress", FileAddress);
                 Detail.Add("FileCode", FileCode);
                 Detail.Add("FileType", File.Extension);

@@ -41,84 +41,84 @@ internal static class GroupManage
             item = Items.Add("Row", ComponentType.Label);
             item.Title = new AdvObjectPart(User.Title(Titles.Row));
             item.Value = new ActionResult("[inc(_Index)]");
-            item.Width = (decimal)35;
+            item.ItemWidth = (decimal)35;
 
             item = Items.Add("GroupActive", ComponentType.CheckBox);
             item.Title = new AdvObjectPart(User.Title(Titles.Active));
-            item.Width = (decimal)35;
+            item.ItemWidth = (decimal)35;
 
             item = Items.Add("Summary", ComponentType.Button, HtmlButtonType.Ultra);
-            item.MinWidth = 35;
-            item.Width = (decimal)35;
+            item.ItemMinWidth = 35;
+            item.ItemWidth = (decimal)35;
             item.Action = User.CreateUrl(RunOption, BaseUrl + "summary/?groupId=[groupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Summary));
             item.Image = new AdvObjectImage("Summary.png");
 
             item = Items.Add("GroupTitle", ComponentType.Label);
             item.Title = new AdvObjectPart(User.Title(Titles.Title));
-            item.Width = (decimal)200;
+            item.ItemWidth = (decimal)200;
 
             item = Items.Add("GroupName", ComponentType.Label);
             item.Title = new AdvObjectPart(User.Title(Titles.Name));
-            item.Width = (decimal)200;
+            item.ItemWidth = (decimal)200;
 
             item = Items.Add("Detail", ComponentType.Button, HtmlButtonType.Ultra);
-            item.Width = (decimal)35;
+            item.ItemWidth = (decimal)35;
             item.Action = User.CreateUrl(RunOption, "/admin/group/?ParentId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Detail));
             item.Image = new AdvObjectImage("Detail.png");
 
             item = Items.Add("Access", ComponentType.Button, HtmlButtonType.Ultra);
-            item.Width = (decimal)35;
+            item.ItemWidth = (decimal)35;
             item.Action = User.CreateUrl(RunOption, "/admin/access/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Access));
             item.Image = new AdvObjectImage("Access.png");
 
             item = Items.Add("Restrict", ComponentType.Button, HtmlButtonType.Ultra);
-            item.Width = (decimal)35;
+            item.ItemWidth = (decimal)35;
             item.Action = User.CreateUrl(RunOption, "/admin/user/Restrict/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Restrict));
             item.Image = new AdvObjectImage("Restrict.png");
 
             item = Items.Add("Rule", ComponentType.Button, HtmlButtonType.Ultra);
-            item.Width = (decimal)35;
+            item.ItemWidth = (decimal)35;
             item.Action = User.CreateUrl(RunOption, "/admin/User/Rule/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Rule));
             item.Image = new AdvObjectImage("Rule.png");
 
 
             item = Items.Add("menu", ComponentType.Button, HtmlButtonType.Ultra);
-            item.Width = (decimal)35;
+            item.ItemWidth = (decimal)35;
             item.Action = User.CreateUrl(RunOption, "/admin/user/menu/?UserId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Menu));
             item.Image = new AdvObjectImage("menu.png");
 
             item = Items.Add("dashboard", ComponentType.Button, HtmlButtonType.Ultra);
-            item.Width = (decimal)35;
+            item.ItemWidth = (decimal)35;
             item.Action = User.CreateUrl(RunOption, "/admin/dashboard/?UserId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Dashboard));
             item.Image = new AdvObjectImage("dashboard.png");
 
 
             item = Items.Add("Member", ComponentType.Button, HtmlButtonType.Ultra);
-            item.Width = (decimal)35;
+            item.ItemWidth = (decimal)35;
             item.Action = User.CreateUrl(RunOption, "/admin/group/member/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Member));
             item.Image = new AdvObjectImage("Member.png");
 
-            if (RunOption.Access.CanDelete)
+            if (RunOption.Access.CanDelete == true)
             {
                 item = Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-                item.Width = (decimal)35;
+                item.ItemWidth = (decimal)35;
                 item.Action = User.CreateUrl(RunOption, "/admin/group/delete/?groupId=[GroupId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 item.Image = new AdvObjectImage("delete.png");
                 item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
             }
-            if (RunOption.Access.CanEdit)
+            if (RunOption.Access.CanEdit == true)
             {
                 item = Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-                item.Width = (decimal)35;
+                item.ItemWidth = (decimal)35;
                 item.Action = User.CreateUrl(RunOption, "/admin/group/edit/?groupId=[GroupId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Edit));
                 item.Image = new AdvObjectImage("edit.png");
@@ -152,7 +152,7 @@ internal static class GroupManage
                             item.Image = new AdvObjectImage("Back.png");
 
                         }
-                        if (RunOption.Access.CanInsert)
+                        if (RunOption.Access.CanInsert == true)
                         {
                             item = pageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
                             item.Action = User.CreateUrl(RunOption, "/admin/group/insert/?ParentId=" + iDomain.ToString());
@@ -207,9 +207,9 @@ internal static class GroupManage
             {
                 item.Value = new ActionResult(BaseDetail["UserName"].ToString());
             }
-            item.IsRequired = true;
+            item.ItemIsRequired = true;
 
-            item.MaxLength = 50;
+            item.ItemMaxLength = 50;
             item.Class.Append("sp-html");
 
             item = divContent.Items.Add("FirstName", ComponentType.TextBox);
@@ -246,7 +246,7 @@ internal static class GroupManage
     }
     private static ActionResult InsertGroup(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanInsert)
+        if (RunOption.Access.CanInsert != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotInsertAccess, BaseUrl, "/admin/group/insert/", BaseDetail);
         }
@@ -268,7 +268,7 @@ internal static class GroupManage
 
     private static ActionResult EditGroup(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanEdit)
+        if (RunOption.Access.CanEdit != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotEditAccess, BaseUrl, "/admin/group/edit/", BaseDetail);
         }
@@ -309,7 +309,7 @@ internal static class GroupManage
     }
     private static ActionResult DeleteGroup(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanDelete)
+        if (RunOption.Access.CanDelete != true)
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.DeleteBusiness), User.Message(Messages.ErrorNotDeleteAccess), "", "", "");
         }

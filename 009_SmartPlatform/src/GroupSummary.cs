@@ -274,7 +274,7 @@ internal static class GroupSummary
                     Item.SetAccess(User, RunOption, AccessRole.CanEdit);
 
                     // Delete is only added when the caller has delete rights.
-                    if (RunOption.Access.CanDelete)
+                    if (RunOption.Access.CanDelete == true)
                     {
                         Item = Portlet.Items.Add("delete", SystemElementType.LinkIcon);
                         Item.Action = User.CreateUrl(RunOption, "/admin/Group/delete/?GroupId=[GroupId]");
@@ -293,7 +293,7 @@ internal static class GroupSummary
                     Item.Title = new AdvObjectPart(User.Title(Titles.Dashboard));
 
                     // Property, member, program and access links all need edit rights.
-                    if (RunOption.Access.CanEdit)
+                    if (RunOption.Access.CanEdit == true)
                     {
                         Item = Portlet.Items.Add("property", SystemElementType.LinkIcon);
                         Item.Action = User.CreateUrl(RunOption, "/admin/Group/property/?GroupId=[GroupId]");

@@ -108,7 +108,7 @@ public class HtmlTag : Disposable
     /// <param name="DataRow">The Data Row.</param>
     /// <param name="BaseDetail">The Base Detail.</param>
     /// <returns>HTML Tag</returns>
-    public virtual string Draw(AdvUser User, RunOption RunOption, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
+    public virtual string Draw(AdvUser User, RunOption RunOption, DrawOption DrawOption, AdvDataRow DataRow = null, JsonList BaseDetail = null)
     {
         // Attributes are written in a fixed order: id, ultra-element, ultra-id, disabled, class,
         // style, Ultra, the attribute list, then Attribute.

@@ -41,11 +41,11 @@ internal class HtmlTreeView : ComponentElement
         if (Item.IsLoading(DrawOption))
         {
             // A loading URL is filled in once and kept if already set.
-            if (Item.Loading != DrawLoading.No && string.IsNullOrEmpty(Item.LoadingUrl))
+            if (Item.ItemLoading != DrawLoading.No && string.IsNullOrEmpty(Item.ItemLoadingUrl))
             {
-                Item.LoadingUrl = Item.GetLodingUrl(RunOption, DrawOption);
+                Item.ItemLoadingUrl = Item.GetLodingUrl(RunOption, DrawOption);
             }
-            switch (Item.Loading)
+            switch (Item.ItemLoading)
             {
                 case DrawLoading.Same: // 4
                     return None(User, RunOption, Item, DrawOption, DataRow, BaseDetail);

@@ -187,7 +187,7 @@ public class SettingList : AdvBase
         {
             Application.Savelog(User, RunOption, LogType.Error, ResultType.None, "",
                 Application.Message(Messages.ErrorConvertData), ex.Message);
-            Data.SqlResult = new SqlResult(-1, ResultType.Error, ex.Message);
+            Data.SqlResult = new SqlResult(ResultType.Error, -1, ex.Message);
         }
         return Data;
     }
@@ -207,7 +207,7 @@ public class SettingList : AdvBase
                 string Value = Setting.SettingValue.Replace("[", "[%").Replace("]", "%]");
                 Prm.Add("SettingValue", Value);
             }
-            return Out.SaveToJson(DetailType.Array);
+            return DetailCompiler.SaveToJson(Out, DetailType.Array);
         }
     }
     protected override void Dispose(bool disposing)
@@ -264,9 +264,9 @@ public class TaskItem : AdvBase
             Prm.Add("OccurDay", OccurDay);
             Prm.Add("OccurTime", OccurTime, FieldType.Time);
             Prm.Add("StartDate", AdvDate.ToString(User.Zone, CalendarType.Gregorian,
-                AdvDate.StringToDate(User, RunOption, User.CalendarType, StartDate, out ActionMessage Msg)), FieldType.Date);
+                AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), StartDate, out ActionMessage Msg)), FieldType.Date);
             Prm.Add("EndDate", AdvDate.ToString(User.Zone, CalendarType.Gregorian,
-                AdvDate.StringToDate(User, RunOption, User.CalendarType, EndDate, out Msg)), FieldType.Date);
+                AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), EndDate, out Msg)), FieldType.Date);
             Prm.Add("Deleted", "false", FieldType.Boolean);
             using (SqlOption Opt = new SqlOption())
                 if (TaskId == -1)

@@ -33,7 +33,7 @@ internal static class ManageMessage
             SearchForm.Items = new AdvObjectItems();
             AdvObjectItem TxtMessageCode = SearchForm.Items.Add("Text", ComponentType.TextBox);
             TxtMessageCode.Title = new AdvObjectPart(User.Title(Titles.Text));
-            TxtMessageCode.MaxLength = 100;
+            TxtMessageCode.ItemMaxLength = 100;
             AdvObjectItem BtnSearch = SearchForm.Items.Add("BtnSearch", ComponentType.Button, HtmlButtonType.Form);
             BtnSearch.Action = new ActionResult("/search/");
             BtnSearch.Title = new AdvObjectPart(User.Title(Titles.Search));

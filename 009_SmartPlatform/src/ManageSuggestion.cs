@@ -30,7 +30,7 @@ internal static class ManageSuggestion
             SearchForm.Action = User.CreateUrl(RunOption, "/admin/language/Suggestion/");
             SearchForm.Items = new AdvObjectItems();
             AdvObjectItem TxtSuggestionCode = SearchForm.Items.Add("Text", ComponentType.TextBox);
-            TxtSuggestionCode.MaxLength = 100;
+            TxtSuggestionCode.ItemMaxLength = 100;
             TxtSuggestionCode.Title = new AdvObjectPart(User.Title(Titles.Text));
             AdvObjectItem BtnSearch = SearchForm.Items.Add("BtnSearch", ComponentType.Button, HtmlButtonType.Form);
             BtnSearch.Action = new ActionResult("/search/");
@@ -125,7 +125,7 @@ internal static class ManageSuggestion
                     TxtSuggestionLang.Title = new AdvObjectPart(User.Language.GetString(Lang.Name));
                     // Every language box is marked required on the form. The save still skips
                     // empty values instead of relying on this.
-                    TxtSuggestionLang.IsRequired = true;
+                    TxtSuggestionLang.ItemIsRequired = true;
                 }
 
                 AdvObjectItem BtnSave = EnterForm.Items.Add("btnSave", ComponentType.Button, HtmlButtonType.Form);

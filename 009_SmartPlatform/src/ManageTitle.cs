@@ -124,7 +124,7 @@ internal static class ManageTitle
                     TxtTitleLang.Title = new AdvObjectPart(User.Language.GetString(Lang.Name));
                     // Caps each translation box at 200 characters. The search box has no limit set
                     // here.
-                    TxtTitleLang.MaxLength = 200;
+                    TxtTitleLang.ItemMaxLength = 200;
                 }
 
                 AdvObjectItem BtnSave = EnterForm.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);

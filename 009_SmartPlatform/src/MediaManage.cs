@@ -340,14 +340,14 @@ public static class MediaManage
                                 {
                                     foreach (AdvFile File in Files)
                                     {
-                                        string FileAdd = (MapDirectory + File.Name).Replace("//", "/");
-                                        string FileTitle = File.Name.Trim();
+                                        string FileAdd = (MapDirectory + File.FileName).Replace("//", "/");
+                                        string FileTitle = File.FileName.Trim();
 
                                         if (FileTitle.Length > 30)
                                             FileTitle = FileTitle.Substring(0, 27) + "...";
                                         AdvDataRow FileDr = new AdvDataRow();
                                         FileDr.Add("Type", "File");
-                                        FileDr.Add("Name", File.Name);
+                                        FileDr.Add("Name", File.FileName);
                                         FileDr.Add("Title", FileTitle);
                                         FileDr.Add("Address", FileAdd);
                                         FileDr.Add("Length", File.Length.ToString());
@@ -391,7 +391,7 @@ public static class MediaManage
                 using (AdvObjectItem DivMedia = new AdvObjectItem("Page", ComponentType.Division))
                 {
                     DivMedia.Items = new AdvObjectItems();
-                    DivMedia.Name = "divQuickMedia";
+                    DivMedia.ItemName = "divQuickMedia";
                     
                     AdvObjectItem DirectoryItem = DivMedia.Items.AddByDivision("Directory", SystemElementType.Directory, "sp-c-12 sp-b");
                     DirectoryItem.Items = new AdvObjectItems();
@@ -463,7 +463,7 @@ public static class MediaManage
             return UltraPage.ShowWarning(User, RunOption, "", "", Titles.Error, Messages.ErrorNotEnoughParam, Suggestions.SetCurrentData, "", "", null, BaseDetail);
         using (AdvObjectItem DivMedia = new AdvObjectItem("Page", ComponentType.Division))
         {
-            DivMedia.Name = "divQuickMedia";
+            DivMedia.ItemName = "divQuickMedia";
             DivMedia.Items = new AdvObjectItems();
 
 
@@ -588,7 +588,7 @@ public static class MediaManage
 
                         AdvObjectItem LinkItem = FormDowloadItem.Items.Add("UrlAddress", ComponentType.TextBox);
                         LinkItem.Title = new AdvObjectPart(User.Title(Titles.Url));
-                        LinkItem.IsRequired = true;
+                        LinkItem.ItemIsRequired = true;
 
                         AdvObjectItem DownLoadButton = FormDowloadItem.Items.Add("download", ComponentType.Button, HtmlButtonType.Form);
                         DownLoadButton.Title = new AdvObjectPart(User.Title(Titles.Download));
@@ -661,7 +661,7 @@ public static class MediaManage
             Detail.Add("message", "");
             Detail.Add("fileUrl", filename);
             Detail.Add("previewUrl", previewUrl);
-            return new ActionResult(Detail.SaveToJson(DetailType.Object));
+            return new ActionResult(DetailCompiler.SaveToJson(Detail, DetailType.Object));
         }
     }
 
@@ -704,7 +704,7 @@ public static class MediaManage
 
                 DirectoryItem = Form.Items.Add("FileName", ComponentType.TextBox);
                 DirectoryItem.Title = new AdvObjectPart(User.Title(Titles.FileName));
-                DirectoryItem.MaxLength = 150;
+                DirectoryItem.ItemMaxLength = 150;
 
                 AdvObjectItem Button = Form.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
                 Button.Title = new AdvObjectPart(User.Title(Titles.CreateFile));
@@ -1372,7 +1372,7 @@ public static class MediaManage
 
                         InfoItem = PropertyItem.Items.Add("FileName", ComponentType.Label);
                         InfoItem.Title = new AdvObjectPart(User.Title(Titles.FileName));
-                        InfoItem.Value = new ActionResult((File.Name.ToString()));
+                        InfoItem.Value = new ActionResult((File.FileName.ToString()));
 
                         InfoItem = PropertyItem.Items.Add("Size", ComponentType.Label);
                         InfoItem.Title = new AdvObjectPart(User.Title(Titles.Size));

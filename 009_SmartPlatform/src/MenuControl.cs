@@ -259,7 +259,7 @@ internal static class MenuControl
             MenuValue.Class.Append("sp-html");
             // The HTML text areas are marked not to be compiled, so their stored content is shown
             // as entered.
-            MenuValue.IsCompiled = false;
+            MenuValue.ItemIsCompiled = false;
 
             var MenuOrder = Control.Items.Add("MenuOrder", ComponentType.TextBox);
             MenuOrder.Title = new AdvObjectPart(User.Title(Titles.Order));
@@ -275,7 +275,7 @@ internal static class MenuControl
                 MenuImg.Value = new ActionResult(BaseDetail["MenuImg"].ToString());
             }
             MenuImg.AddAttribute(ItemAttribute._SelectThemes, true.ToString());
-            MenuImg.IsCompiled = false;
+            MenuImg.ItemIsCompiled = false;
 
             var MenuIcon = Control.Items.Add("MenuIcon", ComponentType.TextArea);
             MenuIcon.Title = new AdvObjectPart(User.Title(Titles.Icon));
@@ -284,7 +284,7 @@ internal static class MenuControl
                 MenuIcon.Value = new ActionResult(BaseDetail["MenuIcon"].ToString());
             }
             MenuIcon.Class.Append("sp-html");
-            MenuIcon.IsCompiled = false;
+            MenuIcon.ItemIsCompiled = false;
 
             var MenuOption = Control.Items.Add("MenuOption", ComponentType.TextArea);
             MenuOption.Title = new AdvObjectPart(User.Title(Titles.Option));
@@ -293,7 +293,7 @@ internal static class MenuControl
                 MenuOption.Value = new ActionResult(BaseDetail["MenuOption"].ToString());
             }
             MenuOption.Class.Append("sp-html");
-            MenuOption.IsCompiled = false;
+            MenuOption.ItemIsCompiled = false;
             // Helper labels under the option box. Each click writes one fixed option token into
             // MenuOption, three labels per row.
             MenuOption.Note = new AdvObjectPart();
@@ -335,7 +335,7 @@ internal static class MenuControl
                 MenuVisible.Value = new ActionResult(BaseDetail["MenuVisible"].ToString());
             }
             MenuVisible.Class.Append("sp-html");
-            MenuVisible.IsCompiled = false;
+            MenuVisible.ItemIsCompiled = false;
 
             var Save = Control.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
             Save.Action = new ActionResult("/Save/");
@@ -493,7 +493,7 @@ internal static class MenuControl
                 // If the count query itself fails, the check is skipped and the update still runs.
                 if (Result.ResultId.ToString() != "0")
                 {
-                    return new SqlResult(-1, ResultType.ExistChild, User.Message(Messages.ErrorExistChild));
+                    return new SqlResult(ResultType.ExistChild, -1, User.Message(Messages.ErrorExistChild));
                 }
             }
 

@@ -117,10 +117,10 @@ public static class ObjectControl {
 					if (!string.IsNullOrEmpty(oItem.Image)) {
 						sImage=oItem.Image;
 					}
-					sImage=Application.DefaultIcon(User,RunOption,sImage,oItem.Name,"");
+					sImage=Application.DefaultIcon(User,RunOption,sImage,oItem.MenuName,"");
 					string sValue=ShortCodes.Compile(User,RunOption,oItem.Value,null,BaseDetail);
 					if (oItem.Kind==AdvObjectMenuKind.Custom) {
-						AdvObjectItem oItem1=oItems.Items.Add(oItem.Name,ComponentType.Custom);
+						AdvObjectItem oItem1=oItems.Items.Add(oItem.MenuName,ComponentType.Custom);
 						oItem1.Value=new ActionResult(sValue);
 						oItem1.Image=new AdvObjectImage(sImage);
 					} else {
@@ -130,7 +130,7 @@ public static class ObjectControl {
 						} else if (Code.IsLanguageTitle(sTitle)) {
 							sTitle=User.Language.GetString(sTitle);
 						}
-						AdvObjectItem oItem1=oItems.Items.Add(oItem.Id,oItem.Name);
+						AdvObjectItem oItem1=oItems.Items.Add(oItem.ObjectMenuId,oItem.MenuName);
 						oItem1.ElementId=39;
 						oItem1.Title=new AdvObjectPart(sTitle);
 						oItem1.Image=new AdvObjectImage(sImage);
@@ -189,7 +189,7 @@ public static class ObjectControl {
 						} else if (Code.IsLanguageTitle(sTitle)) {
 							sTitle=User.Language.GetString(sTitle);
 						}
-						using (HtmlUltra oUltra=new HtmlUltra(Ultra_Model.Ultra,Ultra_Type.Page,JavaScript.SectionMain,"ObjectFilterId=" + oFilter.Id.ToString()+"",0,0)) {
+						using (HtmlUltra oUltra=new HtmlUltra(Ultra_Model.Ultra,Ultra_Type.Page,JavaScript.SectionMain,"ObjectFilterId=" + oFilter.ObjectFilterId.ToString()+"",0,0)) {
 							oUltra.Action=sUrl + "/filter/";
 							oUltra.Create(User,RunOption,RunOption.DrawOption,null,BaseDetail);
 							oHtml.Append("<li><a href=\"javascript:void(0);\" " + oUltra.Create(User,RunOption,RunOption.DrawOption,null,BaseDetail) + ">" + sTitle + "</a></li>");
@@ -221,7 +221,7 @@ public static class ObjectControl {
 							if (!string.IsNullOrEmpty(oFilter.Image)) {
 								sImage=oFilter.Image;
 							}
-							sImage=Application.DefaultIcon(User,RunOption,sImage,oFilter.Name,"");
+							sImage=Application.DefaultIcon(User,RunOption,sImage,oFilter.FilterName,"");
 							string sTitle=oFilter.Title;
 							if (sTitle.Contains('[') && sTitle.Contains(']')) {
 								sTitle=ShortCodes.Compile(User,RunOption,sTitle,null,BaseDetail);
@@ -230,10 +230,10 @@ public static class ObjectControl {
 							}
 							string sTabActive="";
 							DetailItem oData=RunOption.SelectDetail("ObjectFilterId",null,BaseDetail);
-							if (oData!=null && oData.ToString()==oFilter.Id.ToString()) {
+							if (oData!=null && oData.ToString()==oFilter.ObjectFilterId.ToString()) {
 								sTabActive+=" sp-tab-active";
 							}
-							using (HtmlUltra oUltra=new HtmlUltra(Ultra_Model.Ultra,Ultra_Type.Page,JavaScript.SectionMain,"ObjectFilterId=" + oFilter.Id + RunOption.Object.Condition.FilterUrl(true).Replace("?","&"),0,0)) {
+							using (HtmlUltra oUltra=new HtmlUltra(Ultra_Model.Ultra,Ultra_Type.Page,JavaScript.SectionMain,"ObjectFilterId=" + oFilter.ObjectFilterId + RunOption.Object.Condition.FilterUrl(true).Replace("?","&"),0,0)) {
 								oUltra.Action=sUrl + "/filter/";
 								HtmlTag oTag=oTag1.Add(oItem.Id.ToString(),"div");
 								oTag.Class.Append("sp-tab-item");

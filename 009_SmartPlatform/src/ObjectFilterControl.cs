@@ -31,9 +31,9 @@ public static class ObjectFilterControl {
         foreach (AdvObjectFilter ObjectFilter in ObjectFilters) {
             if (Replace) {
                 ActionMessage Message;
-                ObjectFilter.Id = GetIdByCode(User, RunOption, ObjectId, ObjectFilter.FilterCode, out Message);
+                ObjectFilter.ObjectFilterId = GetIdByCode(User, RunOption, ObjectId, ObjectFilter.FilterCode, out Message);
             } else {
-                ObjectFilter.Id = 0;
+                ObjectFilter.ObjectFilterId = 0;
                 ObjectFilter.FilterCode = Code.GetGuid(0, "");
             }
             ObjectFilter.ObjectId = ObjectId;
@@ -43,12 +43,12 @@ public static class ObjectFilterControl {
 
     public static SqlResult SaveObjectFilter(AdvUser User, RunOption RunOption, AdvObjectFilter ObjectFilter) {
         SqlResult SResult = new SqlResult();
-        if (string.IsNullOrEmpty(ObjectFilter.Name)) {
+        if (string.IsNullOrEmpty(ObjectFilter.FilterName)) {
             SResult.ResultType = ResultType.NotValid;
             SResult.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
             return SResult;
         }
-        if (!Code.CheckName(ObjectFilter.Name))
+        if (!Code.CheckName(ObjectFilter.FilterName))
         {
             SResult.ResultType = ResultType.Error;
             SResult.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
@@ -59,16 +59,16 @@ public static class ObjectFilterControl {
             using (GuidCode CodeCheck = new GuidCode("ObjectFilters", ObjectFilter.FilterCode))
             {
                 ActionMessage Message;
-                if (!CodeCheck.CheckExist(User, RunOption, "ObjectFilterId", ObjectFilter.Id, "FilterCode", out Message)) {
+                if (!CodeCheck.CheckExist(User, RunOption, "ObjectFilterId", ObjectFilter.ObjectFilterId, "FilterCode", out Message)) {
                     SResult.ResultType = Message.ResultType;
                     SResult.ResultMessage = User.Message(Message.Message);
                     return SResult;
                 }
             }
 
-            StringBuilder Sb = new StringBuilder("and(lower(FilterName)=" + Code.Quote(ObjectFilter.Name.ToLower()) + ")");
-            if (ObjectFilter.Id != 0) {
-                Sb.Append("and(ObjectFilterId<>" + ObjectFilter.Id.ToString() + ")");
+            StringBuilder Sb = new StringBuilder("and(lower(FilterName)=" + Code.Quote(ObjectFilter.FilterName.ToLower()) + ")");
+            if (ObjectFilter.ObjectFilterId != 0) {
+                Sb.Append("and(ObjectFilterId<>" + ObjectFilter.ObjectFilterId.ToString() + ")");
             }
             string Chk = User.Business(RunOption).Query().ExecSQLScaler(User,RunOption,Opt,"Select ObjectFilterId from ObjectFilters " +
                     " where (Deleted=0)and(ObjectId=" + ObjectFilter.ObjectId.ToString() + ")" + Sb, "ObjectFilterId").Result.ToString();
@@ -77,7 +77,7 @@ public static class ObjectFilterControl {
                 SResult.ResultMessage = User.Message(Messages.ErrorExistData);
                 return SResult;
             }
-            if (ObjectFilter.Id != 0) AdvObjectControl.SaveObjectHistory(User, RunOption, ObjectFilter.ObjectId, ObjectHistoryType.Filter, ObjectFilter.Id, ObjectFilter.Name, ObjectFilter.ToJson());
+            if (ObjectFilter.ObjectFilterId != 0) AdvObjectControl.SaveObjectHistory(User, RunOption, ObjectFilter.ObjectId, ObjectHistoryType.Filter, ObjectFilter.ObjectFilterId, ObjectFilter.FilterName, ObjectFilter.ToJson());
 			using (DetailList DetailInf = new DetailList())
 			{
                 if (string.IsNullOrEmpty(ObjectFilter.FilterCode)) ObjectFilter.FilterCode = Code.GetGuid(0,"");
@@ -87,21 +87,21 @@ public static class ObjectFilterControl {
                 DetailInf.Add("FilterKind", (int)ObjectFilter.FilterKind, FieldType.Integer);
                 DetailInf.Add("FilterRule", ObjectFilter.Rule, FieldType.Integer);
                 DetailInf.Add("FilterDefault", ObjectFilter.Default, FieldType.Boolean);
-                DetailInf.Add("FilterName", ObjectFilter.Name);
+                DetailInf.Add("FilterName", ObjectFilter.FilterName);
                 DetailInf.Add("FilterTitle", ObjectFilter.Title);
                 DetailInf.Add("FilterImg", ObjectFilter.Image);
                 DetailInf.Add("FilterValue", ObjectFilter.Value);
                 DetailInf.Add("FilterOrder", ObjectFilter.Order, FieldType.Integer);
                 DetailInf.Add("Deleted", "false", FieldType.Boolean);
-                if (ObjectFilter.Id != 0)
+                if (ObjectFilter.ObjectFilterId != 0)
 				{
-                    DetailInf.Add("ObjectFilterId", ObjectFilter.Id, FieldType.AutoInc);
+                    DetailInf.Add("ObjectFilterId", ObjectFilter.ObjectFilterId, FieldType.AutoInc);
                     SResult = User.Business(RunOption).Query().ProUpdate(User,RunOption,Opt, "ObjectFilters", DetailInf, "ObjectFilterId");
 				}
 				else
 				{
                     SResult = User.Business(RunOption).Query().ProInsert(User,RunOption,Opt, "ObjectFilters", DetailInf, "");
-                    if (SResult.ResultType == ResultType.Success) ObjectFilter.Id = (int)SResult.ResultId;
+                    if (SResult.ResultType == ResultType.Success) ObjectFilter.ObjectFilterId = (int)SResult.ResultId;
                 }
 			}
 		}

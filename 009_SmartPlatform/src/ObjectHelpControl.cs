@@ -30,9 +30,9 @@ public static class ObjectHelpControl {
         foreach (AdvObjectHelp ObjectHelp in ObjectHelps) {
             if (Replace) {
                 ActionMessage Message;
-                ObjectHelp.Id = GetByName(User, RunOption, ObjectId, ObjectHelp.HelpCode, out Message);
+                ObjectHelp.ObjectHelpId = GetByName(User, RunOption, ObjectId, ObjectHelp.HelpCode, out Message);
             } else {
-                ObjectHelp.Id = 0;
+                ObjectHelp.ObjectHelpId = 0;
                 ObjectHelp.HelpCode = Code.GetGuid(0, "");
             }
             ObjectHelp.ObjectId = ObjectId;
@@ -58,21 +58,21 @@ public static class ObjectHelpControl {
                 using (GuidCode CodeCheck = new GuidCode("ObjectHelps", ObjectHelp.HelpCode))
                 {
                     ActionMessage Message;
-                    if (!CodeCheck.CheckExist(User, RunOption, "ObjectHelpId", ObjectHelp.Id, "HelpCode", out Message)) {
+                    if (!CodeCheck.CheckExist(User, RunOption, "ObjectHelpId", ObjectHelp.ObjectHelpId, "HelpCode", out Message)) {
                         SResult.ResultType = Message.ResultType;
                         SResult.ResultMessage = User.Message(Message.Message);
                         return SResult;
                     }
                 }
-				if (ObjectHelp.Id > 0)
+				if (ObjectHelp.ObjectHelpId > 0)
 				{
-                    DetailInf.Add("ObjectHelpId", ObjectHelp.Id, FieldType.AutoInc);
+                    DetailInf.Add("ObjectHelpId", ObjectHelp.ObjectHelpId, FieldType.AutoInc);
                     SResult = User.Business(RunOption).Query().ProUpdate(User,RunOption,Opt, "ObjectHelps", DetailInf, "ObjectHelpId");
                 }
 				else
 				{
                     SResult = User.Business(RunOption).Query().ProInsert(User,RunOption,Opt, "ObjectHelps", DetailInf, "ObjectHelpId");
-                    if (SResult.ResultType == ResultType.Success) ObjectHelp.Id = (int)SResult.ResultId;
+                    if (SResult.ResultType == ResultType.Success) ObjectHelp.ObjectHelpId = (int)SResult.ResultId;
                 }
 			}
 		}

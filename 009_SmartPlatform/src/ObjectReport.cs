@@ -76,7 +76,7 @@ public class ObjectReport : ObjectListBase
         // A missing object returns an error note, so the rest of this method can assume
         // RunOption.Object is set.
         if (RunOption.Object == null)
-            return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.Report, Messages.ErrorFindObject, new Suggestions[] { Suggestions.CallWithSupport }, "", "");
+            return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.Report, Messages.ErrorFindObject, new Enum[] { Suggestions.CallWithSupport }, "", "");
 
         // Only items placed at the Search position feed the conditions; with no items the search
         // set stays empty.

@@ -1,4 +1,3 @@
-using SmartPlatform.Elements;
 using System;
 using System.Net;
 
@@ -274,7 +273,7 @@ internal static class PageOption
                 }
             case "parameters":
                 {
-                    return new ActionResult(BaseDetail.SaveToJson(DetailType.Object, '"'));
+                    return new ActionResult(DetailCompiler.SaveToJson(BaseDetail, DetailType.Object, '"'));
                 }
             case "scheme":
                 {

@@ -5,7 +5,7 @@ public static class UserPermissionControl
         // Non-positive ids are rejected with -1 before any query runs.
         if (Permission.UserId <= 0 || Permission.PermissionId <= 0)
         {
-            return new SqlResult(-1, ResultType.NotValid);
+            return new SqlResult(ResultType.NotValid, -1, "");
         }
         using (SqlOption SqlOption = new SqlOption())
         {
@@ -92,7 +92,7 @@ public static class PermissionControl
             {
                 if (!Data.Empty())
                 {
-                    return new SqlResult(-1, ResultType.Exist, User.Message(Messages.ErrorExistData));
+                    return new SqlResult(ResultType.Exist, -1, User.Message(Messages.ErrorExistData));
                 }
             }
         }
@@ -145,7 +145,7 @@ public static class PermissionControl
             if (!Application.CheckParam(BaseDetail, new string[] { "PermissionId", "ObjectId", "CanView", "CanInsert", "CanEdit", "CanDelete" }, out Message))
             {
                 Application.Savelog(User, RunOption, LogType.Warning, ResultType.NotValid, Titles.PermissionItem, Messages.ErrorNotEnoughParam, Message.Note.ToString());
-                return new SqlResult(-1, ResultType.NotValid, Message.Note.ToString());
+                return new SqlResult(ResultType.NotValid, -1, Message.Note.ToString());
             }
             BaseList.Add("PermissionId", BaseDetail["PermissionId"].ToString(), FieldType.Integer);
             BaseList.Add("ObjectId", BaseDetail["ObjectId"].ToString().Trim(), FieldType.Integer);

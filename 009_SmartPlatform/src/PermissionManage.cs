@@ -117,25 +117,25 @@ public static class PermissionManage
                     {
                         Grid.Items = new AdvObjectItems();
                         Grid.Data = Data;
-                        Grid.InputMode = InputMode.Editable;
+                        Grid.ItemMode = InputMode.Editable;
                         AdvObjectItem item = Grid.Items.Add("Row", ComponentType.Label);
                         item.Title = new AdvObjectPart(User.Title(Titles.Row));
                         item.Value = new ActionResult("[inc(_Index)]");
-                        item.Width = new decimal(35);
+                        item.ItemWidth = new decimal(35);
                         item = Grid.Items.Add("Item", ComponentType.Button, HtmlButtonType.Ultra);
                         item.Title = new AdvObjectPart(User.Title(Titles.Item));
-                        item.Width = new decimal(35);
+                        item.ItemWidth = new decimal(35);
                         item.Action = User.CreateUrl(RunOption, "/admin/Permission/Item/?PermissionId=[PermissionId]");
                         item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog.ToString());
                         item = Grid.Items.Add("SetTitle", ComponentType.Label);
                         item.Title = new AdvObjectPart(User.Title(Titles.Set));
-                        item.Width = new decimal(100);
+                        item.ItemWidth = new decimal(100);
                         item = Grid.Items.Add("PermissionTitle", ComponentType.Label);
                         item.Title = new AdvObjectPart(User.Title(Titles.Title));
-                        item.Width = new decimal(250);
+                        item.ItemWidth = new decimal(250);
                         item = Grid.Items.Add("PermissionNote", ComponentType.Label);
                         item.Title = new AdvObjectPart(User.Title(Titles.Note));
-                        item.Width = new decimal(150);
+                        item.ItemWidth = new decimal(150);
                         AdvGroups AllGroups = User.Business(RunOption).Groups;
                         foreach (AdvGroup Group in AllGroups)
                         {
@@ -145,8 +145,8 @@ public static class PermissionManage
                             item = Grid.Items.Add(Group.GroupName + "_[_index]", ComponentType.CheckBox, HtmlCheckBoxType.NoTitle);
                             item.Title = new AdvObjectPart(Group.GroupTitle);
                             item.FieldName = Group.GroupName;
-                            item.InputMode = InputMode.Editable;
-                            item.Width = new decimal(35);
+                            item.ItemMode = InputMode.Editable;
+                            item.ItemWidth = new decimal(35);
                             item.Action = User.CreateUrl(RunOption, "/admin/Permission/Group/Change/?PermissionId=[PermissionId]&GroupId=[GroupId]");
                             item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                         }
@@ -158,9 +158,9 @@ public static class PermissionManage
                         item.Action = User.CreateUrl(RunOption, "/admin/Permission/save/?Index=[_index]&PermissionId=[PermissionId]");
                         item.AddAttribute(ItemAttribute.Ultra_Target, "divSave_[_Index]");
                         item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
-                        item.Width = new decimal(35);
+                        item.ItemWidth = new decimal(35);
                         // The Delete button is only added when the current access allows deleting.
-                        if (RunOption.Access.CanDelete)
+                        if (RunOption.Access.CanDelete == true)
                         {
                             item = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
                             item.Title = new AdvObjectPart(User.Title(Titles.Delete));
@@ -168,7 +168,7 @@ public static class PermissionManage
                             item.Action = User.CreateUrl(RunOption, "/admin/Permission/delete/?PermissionId=[PermissionId]");
                             item.AddAttribute(ItemAttribute.Ultra_Target, "divSave_[_index]");
                             item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
-                            item.Width = new decimal(35);
+                            item.ItemWidth = new decimal(35);
                         }
                         if (User.IsAdminGroup)
                         {
@@ -177,7 +177,7 @@ public static class PermissionManage
                             item.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/detail.png"));
                             item.Action = User.CreateUrl(RunOption, "/admin/Permission/detail/?PermissionId=[PermissionId]");
                             item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog.ToString());
-                            item.Width = new decimal(35);
+                            item.ItemWidth = new decimal(35);
                         }
                         item = Grid.Items.Add("refresh", ComponentType.Button, HtmlButtonType.Ultra);
                         item.Title = new AdvObjectPart(User.Title(Titles.Refesh));
@@ -185,7 +185,7 @@ public static class PermissionManage
                         item.Action = User.CreateUrl(RunOption, "/admin/Permission/refresh/?PermissionId=[PermissionId]");
                         item.AddAttribute(ItemAttribute.Ultra_Target, "divSave_[_index]");
                         item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
-                        item.Width = new decimal(35);
+                        item.ItemWidth = new decimal(35);
                         // Hidden per-row areas. divRules shows the row's Rules field.
                         // divSave_[_index] is the target that the Save, Delete and refresh buttons
                         // write their results into.
@@ -239,30 +239,30 @@ public static class PermissionManage
                             AdvObjectItem item = Items.Add("Row", ComponentType.Label);
                             item.Title = new AdvObjectPart(User.Title(Titles.Row));
                             item.Value = new ActionResult("[inc(_Index)]");
-                            item.Width = new decimal(35);
+                            item.ItemWidth = new decimal(35);
                             item = Items.Add("Item", ComponentType.Button, HtmlButtonType.Ultra);
                             item.Title = new AdvObjectPart(User.Title(Titles.Item));
-                            item.Width = new decimal(35);
+                            item.ItemWidth = new decimal(35);
                             item.Action = User.CreateUrl(RunOption, "/admin/Permission/Item/?PermissionId=[PermissionId]");
                             item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog.ToString());
                             item = Items.Add("SetTitle", ComponentType.Label);
                             item.Title = new AdvObjectPart(User.Title(Titles.Set));
-                            item.Width = new decimal(100);
+                            item.ItemWidth = new decimal(100);
                             item = Items.Add("PermissionTitle", ComponentType.Label);
                             item.Title = new AdvObjectPart(User.Title(Titles.Title));
-                            item.Width = new decimal(250);
+                            item.ItemWidth = new decimal(250);
                             item = Items.Add("PermissionNote", ComponentType.Label);
                             item.Title = new AdvObjectPart(User.Title(Titles.Note));
-                            item.Width = new decimal(150);
+                            item.ItemWidth = new decimal(150);
                             item = Items.Add("Permission", ComponentType.CheckBox);
                             item.Title = new AdvObjectPart(User.Title(Titles.Permission));
-                            item.Width = new decimal(35);
+                            item.ItemWidth = new decimal(35);
                             // UserId is pasted into the action URL as it stands. IsNullOrEmpty
                             // with FieldType.Integer is the only check applied to it first.
                             item.Action = User.CreateUrl(RunOption, "/admin/Permission/user/Change/?PermissionId=[PermissionId]&UserId=" + UserId);
                             item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                             item.AddAttribute(ItemAttribute.Type, HtmlCheckBoxType.NoTitle.ToString());
-                            item.InputMode = InputMode.Editable;
+                            item.ItemMode = InputMode.Editable;
                             using (AdvObjectItem Grid = new AdvObjectItem("Grid", ComponentType.Grid))
                             {
                                 Grid.Items = Items;
@@ -368,21 +368,21 @@ public static class PermissionManage
                             AdvObjectItem item = Items.Add("Row", ComponentType.Label);
                             item.Title = new AdvObjectPart(User.Title(Titles.Row));
                             item.Value = new ActionResult("[inc(_Index)]");
-                            item.Width = new decimal(35);
+                            item.ItemWidth = new decimal(35);
                             item = Items.Add("Item", ComponentType.Button, HtmlButtonType.Ultra);
                             item.Title = new AdvObjectPart(User.Title(Titles.Item));
-                            item.Width = new decimal(35);
+                            item.ItemWidth = new decimal(35);
                             item.Action = User.CreateUrl(RunOption, "/admin/Permission/Item/?PermissionId=[PermissionId]");
                             item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog.ToString());
                             item = Items.Add("SetTitle", ComponentType.Label);
                             item.Title = new AdvObjectPart(User.Title(Titles.Set));
-                            item.Width = new decimal(100);
+                            item.ItemWidth = new decimal(100);
                             item = Items.Add("PermissionTitle", ComponentType.Label);
                             item.Title = new AdvObjectPart(User.Title(Titles.Title));
-                            item.Width = new decimal(250);
+                            item.ItemWidth = new decimal(250);
                             item = Items.Add("PermissionNote", ComponentType.Label);
                             item.Title = new AdvObjectPart(User.Title(Titles.Note));
-                            item.Width = new decimal(150);
+                            item.ItemWidth = new decimal(150);
                             return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail);
                         }
                     }

@@ -110,7 +110,7 @@ internal static class PlatformManage
                 // so a count of 7 shows as "Business(7)".
                 string BusinessCount= User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, SQL,
                     "Select Count(*) from Businesses where Deleted=0").Result.ToString();
-                Business.Name = "Business";
+                Business.ItemName = "Business";
                 Business.Footer = new(User.Business(RunOption).BusinessTitle);
                 Business.Class.Append(CardBG);
                 Business.Items = new();
@@ -129,7 +129,7 @@ internal static class PlatformManage
             // Platform
             {
                 AdvObjectItem Platform = Cards.Items.AddByDivision("Platform", ComponentType.Card, "sp-c-3");
-                Platform.Name = "Platform";
+                Platform.ItemName = "Platform";
                 Platform.Footer = new(User.Title(Titles.Platform));
                 Platform.Class.Append(CardBG);
                 Platform.Items = new();
@@ -146,7 +146,7 @@ internal static class PlatformManage
             // Plugin
             {
                 AdvObjectItem Plugins = Cards.Items.AddByDivision("Plugins", ComponentType.Card, "sp-c-3");
-                Plugins.Name = "Plugin";
+                Plugins.ItemName = "Plugin";
                 Plugins.Footer = new(User.Title(Titles.Plugins));
                 Plugins.Class.Append(CardBG);
                 Plugins.Items = new();
@@ -168,7 +168,7 @@ internal static class PlatformManage
             // Programs
             {
                 AdvObjectItem Program = Cards.Items.AddByDivision("Program", ComponentType.Card, "sp-c-3");
-                Program.Name = "Programs";
+                Program.ItemName = "Programs";
                 Program.Footer = new(User.Title(Titles.Programs));
                 Program.Class.Append(CardBG);
                 Program.Items = new();
@@ -193,7 +193,7 @@ internal static class PlatformManage
                 AdvObjectItem Users = Cards.Items.AddByDivision("Users", ComponentType.Card, "sp-c-3");
                 string UserCount = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, SQL,
                     "Select Count(*) from Users where (Deleted=0)and(UserModel=1)").Result.ToString();
-                Users.Name = "Users";
+                Users.ItemName = "Users";
                 Users.Footer = new(User.Title(Titles.Users));
                 Users.Class.Append(CardBG);
                 Users.Items = new();
@@ -211,7 +211,7 @@ internal static class PlatformManage
             // Repository
             {
                 AdvObjectItem Repository = Cards.Items.AddByDivision("Repository", ComponentType.Card, "sp-c-3");
-                Repository.Name = "Repository";
+                Repository.ItemName = "Repository";
                 Repository.Footer = new(User.Title(Titles.Repository));
                 Repository.Class.Append(CardBG);
                 Repository.Items = new();
@@ -230,7 +230,7 @@ internal static class PlatformManage
             // Languages
             {
                 AdvObjectItem Languages = Cards.Items.AddByDivision("Languages", ComponentType.Card, "sp-c-3");
-                Languages.Name = "Languages";
+                Languages.ItemName = "Languages";
                 Languages.Footer = new(User.Title(Titles.Languages));
                 Languages.Class.Append(CardBG);
                 Languages.Value = new(User.Title(Titles.Language));
@@ -261,7 +261,7 @@ internal static class PlatformManage
                     if (Directories != null && Directories.Count > 0)
                         ThemesCount = Directories.Count.ToString();
                 }
-                ThemesItem.Name = "Themes";
+                ThemesItem.ItemName = "Themes";
                 ThemesItem.Footer = new(User.Title(Titles.Themes));
                 ThemesItem.Class.Append(CardBG);
                 ThemesItem.Items = new();
@@ -492,7 +492,7 @@ internal static class PlatformManage
                 // compiled.
                 WorkPlace.Data = CurrentData;
                 AdvObjectItem Card = Board.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
-                Card.Name = "[UserId]";
+                Card.ItemName = "[UserId]";
                 Card.Image = new(User.GetIcon(RunOption, "/Users/[GroupName]Group.png"));
                 Card.Title = new("[GroupTitle]");
                 Card.Items = new();

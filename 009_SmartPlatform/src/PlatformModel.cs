@@ -8,30 +8,30 @@ internal class BusinessStatusModel : PlatformModel
 
         // The integer key is the identity column, seeded through ItemIdentity; the false argument
         // keeps it non-nullable.
-        Add(name: "BusinessStatusId", type: FieldType.ftInteger, false).ItemIdentity = 1;
-        Add(name: "BusinessId", type: FieldType.ftInteger);
-        Add(name: "BusinessGuid", type: FieldType.ftString, 64);
-        Add(name: "BusinessStatusType", type: FieldType.ftInteger);
-        Add(name: "BusinessResultId", type: FieldType.ftInteger);
+        Add("BusinessStatusId", FieldType.ftInteger, false).ItemIdentity = 1;
+        Add("BusinessId", FieldType.ftInteger, true);
+        Add("BusinessGuid", FieldType.ftString, 64, true);
+        Add("BusinessStatusType", FieldType.ftInteger, true);
+        Add("BusinessResultId", FieldType.ftInteger, true);
 
 
-        Add(name: "BusinessCount", type: FieldType.ftInteger);
-        Add(name: "BusinessFiles", type: FieldType.ftInteger);
-        Add(name: "ObjectCount", type: FieldType.ftInteger);
-        Add(name: "UserCount", type: FieldType.ftInteger);
-        Add(name: "ProgramLog", type: FieldType.ftInteger);
-        Add(name: "ServiceLog", type: FieldType.ftInteger);
-        Add(name: "TaskLog", type: FieldType.ftInteger);
-        Add(name: "UserLog", type: FieldType.ftInteger);
-        Add(name: "ObjectLog", type: FieldType.ftInteger);
-        Add(name: "UserSession", type: FieldType.ftInteger);
-        Add(name: "WebLogs", type: FieldType.ftInteger);
-        Add(name: "StatusDate", type: FieldType.ftDateTime);
-        Add(name: "SaveDate", type: FieldType.ftDateTime);
+        Add("BusinessCount", FieldType.ftInteger, true);
+        Add("BusinessFiles", FieldType.ftInteger, true);
+        Add("ObjectCount", FieldType.ftInteger, true);
+        Add("UserCount", FieldType.ftInteger, true);
+        Add("ProgramLog", FieldType.ftInteger, true);
+        Add("ServiceLog", FieldType.ftInteger, true);
+        Add("TaskLog", FieldType.ftInteger, true);
+        Add("UserLog", FieldType.ftInteger, true);
+        Add("ObjectLog", FieldType.ftInteger, true);
+        Add("UserSession", FieldType.ftInteger, true);
+        Add("WebLogs", FieldType.ftInteger, true);
+        Add("StatusDate", FieldType.ftDateTime, true);
+        Add("SaveDate", FieldType.ftDateTime, true);
         // The row-version column changes on every write and can be compared to detect concurrent
         // updates.
-        Add(name: "Version", type: FieldType.ftRowVersion);
-        Add(name: "Deleted", type: FieldType.ftBool);
+        Add("Version", FieldType.ftRowVersion, true);
+        Add("Deleted", FieldType.ftBool, true);
     }
 }
 internal class BusinessTaskModel : PlatformModel
@@ -41,20 +41,20 @@ internal class BusinessTaskModel : PlatformModel
         ModelType = DataModelType.Table;
         ModelSchema = "dbo";
         ModelName = "BusinessTasks";
-        Add(name: "BusinessTaskId", type: FieldType.ftInteger, false).ItemIdentity = 1;
-        Add(name: "BusinessId", type: FieldType.ftInteger);
-        Add(name: "TaskCode", type: FieldType.ftGuid);
-        Add(name: "TaskName", type: FieldType.ftString, 50);
-        Add(name: "TaskAction", type: FieldType.ftString, 50);
-        Add(name: "TaskType", type: FieldType.ftInteger);
+        Add("BusinessTaskId", FieldType.ftInteger, false).ItemIdentity = 1;
+        Add("BusinessId", FieldType.ftInteger, true);
+        Add("TaskCode", FieldType.ftGuid, true);
+        Add("TaskName", FieldType.ftString, 50, true);
+        Add("TaskAction", FieldType.ftString, 50, true);
+        Add("TaskType", FieldType.ftInteger, true);
         // OccurDay is a 15-character string, so any day pattern stored in it must fit that length.
-        Add(name: "OccurDay", type: FieldType.ftString, 15);
-        Add(name: "OccurTime", type: FieldType.ftTime);
-        Add(name: "StartDate", type: FieldType.ftDateTime);
-        Add(name: "EndDate", type: FieldType.ftDateTime);
-        Add(name: "LastDate", type: FieldType.ftDateTime);
-        Add(name: "Version", type: FieldType.ftRowVersion);
-        Add(name: "Deleted", type: FieldType.ftBool);
+        Add("OccurDay", FieldType.ftString, 15, true);
+        Add("OccurTime", FieldType.ftTime, true);
+        Add("StartDate", FieldType.ftDateTime, true);
+        Add("EndDate", FieldType.ftDateTime, true);
+        Add("LastDate", FieldType.ftDateTime, true);
+        Add("Version", FieldType.ftRowVersion, true);
+        Add("Deleted", FieldType.ftBool, true);
     }
 }
 internal class BusinessObjectModel : PlatformModel
@@ -65,16 +65,16 @@ internal class BusinessObjectModel : PlatformModel
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
 
-        Add(name: "BusinessObjectId", type: FieldType.ftInteger, false).ItemIdentity = 1;
-        Add(name: "BusinessId", type: FieldType.ftInteger);
-        Add(name: "ObjectCode", type: FieldType.ftString, 100);
-        Add(name: "ObjectName", type: FieldType.ftString, 200);
-        Add(name: "ObjectDescription", type: FieldType.ftString, 500);
-        Add(name: "ObjectActive", type: FieldType.ftBool);
-        Add(name: "ObjectCreated", type: FieldType.ftDateTime);
-        Add(name: "ObjectModified", type: FieldType.ftDateTime);
-        Add(name: "Version", type: FieldType.ftRowVersion);
-        Add(name: "Deleted", type: FieldType.ftBool);
+        Add("BusinessObjectId", FieldType.ftInteger, false).ItemIdentity = 1;
+        Add("BusinessId", FieldType.ftInteger, true);
+        Add("ObjectCode", FieldType.ftString, 100, true);
+        Add("ObjectName", FieldType.ftString, 200, true);
+        Add("ObjectDescription", FieldType.ftString, 500, true);
+        Add("ObjectActive", FieldType.ftBool, true);
+        Add("ObjectCreated", FieldType.ftDateTime, true);
+        Add("ObjectModified", FieldType.ftDateTime, true);
+        Add("Version", FieldType.ftRowVersion, true);
+        Add("Deleted", FieldType.ftBool, true);
 
         // The index is declared with ftString although BusinessId is an integer column.
         AddIndex("BusinessId", FieldType.ftString, DataModelIndex.NonClusteredIndex, true).IndexName = "IX_BusinessObjects_BusinessId";
@@ -88,21 +88,21 @@ internal class BusinessObjectItemModel : PlatformModel
         ModelName = "BusinessObjectItems";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add(name: "BusinessObjectItemId", type: FieldType.ftInteger, false).ItemIdentity = 1;
+        Add("BusinessObjectItemId", FieldType.ftInteger, false).ItemIdentity = 1;
 
-        Add(name: "BusinessObjectId", type: FieldType.ftInteger);
-        Add(name: "ItemCode", type: FieldType.ftString, 100);
-        Add(name: "ItemName", type: FieldType.ftString, 200);
-        Add(name: "ItemValue", type: FieldType.ftString, 500);
-        Add(name: "ItemActive", type: FieldType.ftBool);
-        Add(name: "ItemCreated", type: FieldType.ftDateTime);
-        Add(name: "ItemModified", type: FieldType.ftDateTime);
-        Add(name: "ItemLeft", type: FieldType.ftDouble);
-        Add(name: "ItemTop", type: FieldType.ftDouble);
-        Add(name: "ItemWidth", type: FieldType.ftDouble);
-        Add(name: "ItemHeight", type: FieldType.ftDouble);
-        Add(name: "Version", type: FieldType.ftRowVersion);
-        Add(name: "Deleted", type: FieldType.ftBool);
+        Add("BusinessObjectId", FieldType.ftInteger, true);
+        Add("ItemCode", FieldType.ftString, 100, true);
+        Add("ItemName", FieldType.ftString, 200, true);
+        Add("ItemValue", FieldType.ftString, 500, true);
+        Add("ItemActive", FieldType.ftBool, true);
+        Add("ItemCreated", FieldType.ftDateTime, true);
+        Add("ItemModified", FieldType.ftDateTime, true);
+        Add("ItemLeft", FieldType.ftDouble, true);
+        Add("ItemTop", FieldType.ftDouble, true);
+        Add("ItemWidth", FieldType.ftDouble, true);
+        Add("ItemHeight", FieldType.ftDouble, true);
+        Add("Version", FieldType.ftRowVersion, true);
+        Add("Deleted", FieldType.ftBool, true);
 
         // Gives lookups of the items belonging to one business object their own index.
         AddIndex("BusinessObjectId", FieldType.ftInteger, DataModelIndex.NonClusteredIndex, true).IndexName = "IX_BusinessObjectItems_BusinessObjectId";
@@ -330,31 +330,31 @@ public class CalculateModel : PlatformModel
 
         // Unlike the other tables, this key has no ItemIdentity, so ids must be supplied when rows
         // are inserted.
-        Add(name: "CalculatesId", type: FieldType.ftInteger, false);
-        Add(name: "CalculatesDate", type: FieldType.ftDate);
-        Add(name: "CalculatesDay", type: FieldType.ftInteger);
-        Add(name: "CalculatesDayName", type: FieldType.ftString, 20);
-        Add(name: "CalculatesMonth", type: FieldType.ftInteger);
-        Add(name: "CalculatesMonthName", type: FieldType.ftString, 30);
-        Add(name: "CalculatesYear", type: FieldType.ftInteger);
-        Add(name: "CalculatesQuarter", type: FieldType.ftInteger);
-        Add(name: "CalculatesQuarterName", type: FieldType.ftString, 50);
-        Add(name: "CalculatesWeek", type: FieldType.ftInteger);
-        Add(name: "CalculatesYearMonth", type: FieldType.ftInteger);
+        Add("CalculatesId", FieldType.ftInteger, false);
+        Add("CalculatesDate", FieldType.ftDate, true);
+        Add("CalculatesDay", FieldType.ftInteger, true);
+        Add("CalculatesDayName", FieldType.ftString, 20, true);
+        Add("CalculatesMonth", FieldType.ftInteger, true);
+        Add("CalculatesMonthName", FieldType.ftString, 30, true);
+        Add("CalculatesYear", FieldType.ftInteger, true);
+        Add("CalculatesQuarter", FieldType.ftInteger, true);
+        Add("CalculatesQuarterName", FieldType.ftString, 50, true);
+        Add("CalculatesWeek", FieldType.ftInteger, true);
+        Add("CalculatesYearMonth", FieldType.ftInteger, true);
         // Ten characters fit a yyyy/MM/dd style date string.
-        Add(name: "CalculatesJaDate", type: FieldType.ftString, 10);
-        Add(name: "CalculatesJaDay", type: FieldType.ftInteger);
-        Add(name: "CalculatesJaDayName", type: FieldType.ftString, 20);
-        Add(name: "CalculatesJaMonth", type: FieldType.ftInteger);
-        Add(name: "CalculatesJaMonthName", type: FieldType.ftString, 30);
-        Add(name: "CalculatesJaYear", type: FieldType.ftInteger);
-        Add(name: "CalculatesJaQuarter", type: FieldType.ftInteger);
-        Add(name: "CalculatesJaQuarterName", type: FieldType.ftString, 50);
-        Add(name: "CalculatesJaWeek", type: FieldType.ftInteger);
-        Add(name: "CalculatesJaYearMonth", type: FieldType.ftInteger);
-        Add(name: "CalculatesHiDate", type: FieldType.ftString, 10);
-        Add(name: "Version", type: FieldType.ftRowVersion);
-        Add(name: "Deleted", type: FieldType.ftBool);
+        Add("CalculatesJaDate", FieldType.ftString, 10, true);
+        Add("CalculatesJaDay", FieldType.ftInteger, true);
+        Add("CalculatesJaDayName", FieldType.ftString, 20, true);
+        Add("CalculatesJaMonth", FieldType.ftInteger, true);
+        Add("CalculatesJaMonthName", FieldType.ftString, 30, true);
+        Add("CalculatesJaYear", FieldType.ftInteger, true);
+        Add("CalculatesJaQuarter", FieldType.ftInteger, true);
+        Add("CalculatesJaQuarterName", FieldType.ftString, 50, true);
+        Add("CalculatesJaWeek", FieldType.ftInteger, true);
+        Add("CalculatesJaYearMonth", FieldType.ftInteger, true);
+        Add("CalculatesHiDate", FieldType.ftString, 10, true);
+        Add("Version", FieldType.ftRowVersion, true);
+        Add("Deleted", FieldType.ftBool, true);
     }
 
 

@@ -432,8 +432,8 @@ internal static class ProgramManage
 
       Field = LeftLayout.Items.Add("ProgramCode", ComponentType.TextBox);
       Field.Title = new(User.Title(Titles.SmartCode));
-      Field.IsRequired = true;
-      Field.MaxLength = 64;
+      Field.ItemIsRequired = true;
+      Field.ItemMaxLength = 64;
       Field.Class.Append("sp-html");
       if (BaseDetail["ProgramCode"] != null)
       {
@@ -479,7 +479,7 @@ internal static class ProgramManage
 
       Field = LeftLayout.Items.Add("ProgramName", ComponentType.TextBox);
       Field.Title = new(User.Title(Titles.ProgramName));
-      Field.MaxLength = 50;
+      Field.ItemMaxLength = 50;
       Field.Class.Append("sp-html");
       if (BaseDetail["ProgramName"] != null)
       {
@@ -490,7 +490,7 @@ internal static class ProgramManage
 
       Field = LeftLayout.Items.Add("ProgramTitle", ComponentType.TextBox);
       Field.Title = new(User.Language.GetString(User.Title(Titles.ProgramTitle)));
-      Field.MaxLength = 50;
+      Field.ItemMaxLength = 50;
       if (BaseDetail["ProgramTitle"] != null)
       {
         Field.Value = new(BaseDetail["ProgramTitle"].ToString());
@@ -534,7 +534,7 @@ internal static class ProgramManage
       RightLayout.AddAttribute(ItemAttribute.ColCount, "2");
       Field = RightLayout.Items.Add("ProgramIcon", ComponentType.Image);
       Field.Title = new(User.Title(Titles.Icon));
-      Field.MaxLength = 150;
+      Field.ItemMaxLength = 150;
       if (BaseDetail["ProgramIcon"] != null)
       {
         Field.Value = new(BaseDetail["ProgramIcon"].ToString());
@@ -559,7 +559,7 @@ internal static class ProgramManage
   }
   private static ActionResult Edit(AdvUser User, RunOption RunOption, DetailList BaseDetail, Program SelectProgram)
   {
-    if (!RunOption.Access.CanEdit)
+    if (RunOption.Access.CanEdit != true)
     {
       return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Program), User.Message(Messages.ErrorEditAccess), "", "", "");
     }
@@ -601,7 +601,7 @@ internal static class ProgramManage
   }
   private static ActionResult Insert(AdvUser User, RunOption RunOption, DetailList BaseDetail)
   {
-    if (!RunOption.Access.CanInsert)
+    if (RunOption.Access.CanInsert != true)
     {
       return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Program), User.Message(Messages.ErrorInsertAccess), "", "", "");
     }
@@ -731,7 +731,7 @@ internal static class ProgramManage
   /// </summary>
   private static ActionResult Delete(AdvUser User, RunOption RunOption, DetailList BaseDetail, Program SelectProgram)
   {
-    if (!RunOption.Access.CanDelete)
+    if (RunOption.Access.CanDelete != true)
     {
       Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, "DeleteProgram", "Error", User.Message(Messages.ErrorDeleteAccess));
       return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Program), User.Message(Messages.ErrorDeleteAccess), "", "", "");
@@ -801,7 +801,7 @@ internal static class ProgramManage
       return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Program), User.Message(Messages.ErrorDeleteAccess), "", "", "");
     }
 
-    if (!RunOption.Access.CanDelete)
+    if (RunOption.Access.CanDelete != true)
     {
       Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, "DeleteProgram", "Error", User.Message(Messages.ErrorDeleteAccess));
       return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Program), User.Message(Messages.ErrorDeleteAccess), "", "", "");

@@ -130,7 +130,7 @@ public class Program : AdvBase
             LDetail.Add("ProgramActive", this.ProgramActive, FieldType.Boolean);
             LDetail.Add("ProgramVisible", this.ProgramVisible, FieldType.Boolean);
             LDetail.Add("ProgramOrder", this.ProgramOrder, FieldType.Integer);
-            return LDetail.SaveToJson(DetailType.Object, '"');
+            return DetailCompiler.SaveToJson(LDetail, DetailType.Object, '"');
         }
     }
     /// <summary>

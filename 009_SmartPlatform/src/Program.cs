@@ -12,7 +12,7 @@ class ObjectEventModel : ProgramModel
     ModelSchema = "dbo";
     ModelName = "ObjectEvents";
 
-    ProgramModelItem p;
+    BaseModelItem p;
     // The key column is the only non-nullable field and is marked as an identity column.
     p = Add("ObjectEventId", FieldType.Integer, false);
     p.ItemIdentity = 1;
@@ -229,11 +229,11 @@ public class PlatformModel2 : Disposable
   {
     get
     {
-      return Items[Name];
+      return (ProgramModel)Items[Name];
     }
   }
 
-  public void Add(ProgramModel Model)
+  public void Add(BaseModel Model)
   {
     Items.Add(Model);
   }
@@ -242,10 +242,10 @@ public class PlatformModel2 : Disposable
   /// Lets foreach run over the registry directly. A null Items yields an empty sequence rather than
   /// throwing.
   /// </summary>
-  public System.Collections.Generic.IEnumerator<ProgramModel> GetEnumerator()
+  public System.Collections.Generic.IEnumerator<BaseModel> GetEnumerator()
   {
     if (Items != null) return Items.GetEnumerator();
-    return Enumerable.Empty<ProgramModel>().GetEnumerator();
+    return Enumerable.Empty<BaseModel>().GetEnumerator();
   }
 }
 
@@ -257,7 +257,7 @@ public class Program2Model : ProgramModel
     ModelSchema = "dbo";
     ModelName = "Programs";
 
-    ProgramModelItem p;
+    BaseModelItem p;
     // The key column is the only non-nullable field and is marked as an identity column.
     p = Add("ProgramId", FieldType.Integer, false);
     p.ItemIdentity = 1;
@@ -303,9 +303,9 @@ public class HtmlSelectData : HtmlSelectBase
   /// Draws the select and returns a success result. The layout collection built here is owned by
   /// this call and is disposed in the finally block, even if something throws.
   /// </summary>
-  public override ActionResult Draw(AdvUser User, RunOption RunOption, AdvObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, DetailList BaseDetail)
+  public override ActionResult Draw(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
   {
-    DetailList LayoutItems;
+    JsonList LayoutItems;
     bool LayoutCreated;
     // LayoutCreated is returned by CompileCollection but is not read afterwards; the collection is
     // disposed in every case.
@@ -318,9 +318,9 @@ public class HtmlSelectData : HtmlSelectBase
       int selectIndex;
       // Falls back to the configured SelectIndex only when the item has no value and the attribute
       // parses as an integer. A non-numeric SelectIndex leaves the value empty.
-      if (string.IsNullOrEmpty(layoutValue) && Item.CheckAttribute(ItemAttribute.SelectIndex) && int.TryParse(Item.Attribute(ItemAttribute.SelectIndex), out selectIndex))
+      if (string.IsNullOrEmpty(layoutValue) && Item.CheckAttribute(ItemAttribute.SelectIndex) && int.TryParse(Item.GetAttribute(ItemAttribute.SelectIndex), out selectIndex))
       {
-        layoutValue = CheckValue(LayoutItems, SelectIndex(LayoutItems, selectIndex), out viewValue);
+        layoutValue = CheckValue(LayoutItems, SelectIndex(User, RunOption, Item, DataRow, BaseDetail, LayoutItems), out viewValue);
       }
 
       if (!string.IsNullOrEmpty(layoutValue))
@@ -339,14 +339,14 @@ public class HtmlSelectData : HtmlSelectBase
       {
         // Attributes are pipe-separated; with no Attributes setting the array stays empty rather
         // than null.
-        attributes = Item.Attribute(ItemAttribute.Attributes).Split("|");
+        attributes = Item.GetAttribute(ItemAttribute.Attributes).Split("|");
       }
 
       string format = string.Empty;
 
       if (Item.CheckAttribute(ItemAttribute.Ultra_Map))
       {
-        format = Item.Attribute(ItemAttribute.Ultra_Map);
+        format = Item.GetAttribute(ItemAttribute.Ultra_Map);
       }
 
       using (ActionResult r = new ActionResult(ResultType.Success))
@@ -367,9 +367,9 @@ public class HtmlSelectData : HtmlSelectBase
   /// <summary>
   /// This component adds no options of its own and returns an empty list.
   /// </summary>
-  public override DetailList Options()
+  public override JsonList Options()
   {
-    DetailList result = new DetailList();
+    JsonList result = new JsonArray();
     return result;
   }
 
@@ -471,7 +471,8 @@ public class AdvComponentEvent : AdvObjectOption
     if (DataOption["EventRule"] != null)
     {
       // A non-numeric EventRule leaves OptionRule at 0, because TryParse writes 0 on failure.
-      int.TryParse(DataOption["EventRule"].ToString(), out OptionRule);
+      int.TryParse(DataOption["EventRule"].ToString(), out int rule);
+      OptionRule = rule;
     }
   }
 
@@ -499,7 +500,7 @@ public class AdvComponentEvent : AdvObjectOption
     OptionNote = Base.OptionNote;
     if (Base.Items != null)
     {
-      Items = new AdvObjectItems(Base.Items);
+      Items = new AdvObjectOptionItems(Base.Items);
     }
     if (Base.UltraItems != null)
     {
@@ -629,11 +630,11 @@ public class AdvComponent : Disposable, ICompare<AdvComponent>
     // Items is always written as an array, and is empty when the component has no items. The
     // message from the items' conversion is not passed on.
     JsonItem items = result.Add("Items", "");
-    items.Type = DetailType.Array;
+    items.Type = DataType.Array;
     if (Items != null)
     {
       ActionMessage message;
-      items.Items = Items.ToJson(User, RunOption, "Item", out message).ToArray();
+      items.Items = Items.ToJson(User, RunOption, out message);
     }
     return result;
   }
@@ -760,7 +761,10 @@ public class Components : Disposable
 
   public AdvData ToData(AdvUser User, RunOption RunOption)
   {
-    return Items.ToData(User, RunOption);
+    AdvData Result = new AdvData();
+    foreach (AdvComponent item in Items)
+      Result.Table.Add(item.ToData());
+    return Result;
   }
 
   protected override void Dispose(bool disposing)

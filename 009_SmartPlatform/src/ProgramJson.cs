@@ -9,7 +9,7 @@ internal static class ProgramJson
     {
         using (DetailList Detail = new DetailList())
         {
-            return new ActionResult(Detail.SaveToJson(DetailType.Object, '"'));
+            return new ActionResult(DetailCompiler.SaveToJson(Detail, DetailType.Object, '"'));
         }
     }
 }

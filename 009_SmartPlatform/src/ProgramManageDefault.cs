@@ -85,24 +85,24 @@ internal static class ProgramManageDefault
                     // The [inc(_index)] template produces a running row number per grid row.
                     GridItem.Value = new ActionResult("[inc(_index)]");
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.Row));
-                    GridItem.MinWidth = 50;
-                    GridItem.Width = 35;
+                    GridItem.ItemMinWidth = 50;
+                    GridItem.ItemWidth = 35;
                     
                     GridItem = Grid.Items.Add("BusinessId", ComponentType.SelectLabel);
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.Business));
                     GridItem.Data = Application.Businesses.ToData(User, RunOption);
                     GridItem.AddAttribute(ItemAttribute.Title, "BusinessName");
                     GridItem.AddAttribute(ItemAttribute.Value, "BusinessId");
-                    GridItem.MinWidth = 75;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 75;
+                    GridItem.ItemWidth = 100;
 
                     GridItem = Grid.Items.Add("ProgramId", ComponentType.SelectLabel);
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.Program));
                     GridItem.Data = Application.Programs.ToData(User, RunOption, false, false);
                     GridItem.AddAttribute(ItemAttribute.Title, "ProgramName");
                     GridItem.AddAttribute(ItemAttribute.Value, "ProgramId");
-                    GridItem.MinWidth = 75;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 75;
+                    GridItem.ItemWidth = 100;
 
                     // The column is named UserId but shows group names. It relies on UserId
                     // holding a group id.
@@ -111,43 +111,43 @@ internal static class ProgramManageDefault
                     GridItem.Data = Application.Groups.ToData(User, RunOption, 0, true);
                     GridItem.AddAttribute(ItemAttribute.Title, "GroupName");
                     GridItem.AddAttribute(ItemAttribute.Value, "GroupId");
-                    GridItem.MinWidth = 75;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 75;
+                    GridItem.ItemWidth = 100;
 
                     GridItem = Grid.Items.Add("DefaultThemes", ComponentType.Label);
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.DefaultThemes));
-                    GridItem.MinWidth = 75;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 75;
+                    GridItem.ItemWidth = 100;
 
                     GridItem = Grid.Items.Add("DefaultDirectory", ComponentType.Label);
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.DefaultDirectory));
-                    GridItem.MinWidth = 75;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 75;
+                    GridItem.ItemWidth = 100;
 
                     GridItem = Grid.Items.Add("DefaultPage", ComponentType.Label);
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.DefaultPage));
-                    GridItem.MinWidth = 75;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 75;
+                    GridItem.ItemWidth = 100;
 
                     GridItem = Grid.Items.Add("DefaultObject", ComponentType.Label);
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.DefaultObject));
-                    GridItem.MinWidth = 100;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 100;
+                    GridItem.ItemWidth = 100;
 
                     GridItem = Grid.Items.Add("DefaultComplete", ComponentType.Label);
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.DefaultComplete));
-                    GridItem.MinWidth = 100;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 100;
+                    GridItem.ItemWidth = 100;
 
                     GridItem = Grid.Items.Add("DefaultService", ComponentType.Label);
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.DefaultService));
-                    GridItem.MinWidth = 100;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 100;
+                    GridItem.ItemWidth = 100;
 
                     GridItem = Grid.Items.Add("DefaultSecurity", ComponentType.Label);
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.DefaultSecurity));
-                    GridItem.MinWidth = 100;
-                    GridItem.Width = 100;
+                    GridItem.ItemMinWidth = 100;
+                    GridItem.ItemWidth = 100;
 
                     GridItem = Grid.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
                     // [ProgramDefaultId] is replaced per row from the grid data, so each Edit
@@ -155,7 +155,7 @@ internal static class ProgramManageDefault
                     GridItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Edit/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&ProgramDefaultId=[ProgramDefaultId]");
                     GridItem.Title = new AdvObjectPart(User.Title(Titles.Edit));
                     GridItem.Image = new AdvObjectImage("Edit.png");
-                    GridItem.Width = 35;
+                    GridItem.ItemWidth = 35;
                     GridItem.SetAccess(User, RunOption, AccessRole.CanEdit);
                     GridItem.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page);
 
@@ -170,7 +170,7 @@ internal static class ProgramManageDefault
                         // Run executes the delete action in place. Its first reply is the confirm
                         // dialog.
                         GridItem.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
-                        GridItem.Width = 35;
+                        GridItem.ItemWidth = 35;
                         GridItem.SetAccess(User, RunOption, AccessRole.CanDelete);
                     }
                 }
@@ -202,70 +202,70 @@ internal static class ProgramManageDefault
             AdvObjectItem GridItem = GridItems.Add("Row", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.Row));
             GridItem.Value = new ActionResult("[inc(_Index)]");
-            GridItem.Width = 35;
+            GridItem.ItemWidth = 35;
 
             GridItem = GridItems.Add("UserId", ComponentType.SelectLabel);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.UserId));
             GridItem.Data = Application.Groups.ToData(User, RunOption, 0, true);
             GridItem.AddAttribute(ItemAttribute.Title, "UserName");
             GridItem.AddAttribute(ItemAttribute.Value, "UserId");
-            GridItem.MinWidth = 75;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 75;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultObject", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.Object));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultPage", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.Page));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultService", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.Service));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultDirectory", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.Directory));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultThemes", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.Themes));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultBrowse", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.Browse));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultComplete", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.Complete));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultLogin", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.Login));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultKeyActive", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.KeyActive));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             GridItem = GridItems.Add("DefaultKeyTime", ComponentType.Label);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.KeyTime));
-            GridItem.MinWidth = 100;
-            GridItem.Width = 100;
+            GridItem.ItemMinWidth = 100;
+            GridItem.ItemWidth = 100;
 
             if (RunOption.Access.CanDelete) {
 
                 GridItem = GridItems.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-                GridItem.Width = 35;
+                GridItem.ItemWidth = 35;
                 GridItem.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&ProgramDefaultId=[ProgramDefaultId]");
                 GridItem.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 GridItem.Image = new AdvObjectImage("Delete.png");
@@ -417,7 +417,7 @@ internal static class ProgramManageDefault
             // being edited.
             HiddenItem = FormItem.Items.Add("ProgramId", ComponentType.Hidden);
             HiddenItem.Value = new ActionResult(SelectProgram.ProgramId.ToString());
-            HiddenItem.IsRequired = true;
+            HiddenItem.ItemIsRequired = true;
 
             AdvObjectItem FormItem2 = FormItem.Items.Add("GroupId", ComponentType.Select);
             FormItem2.Title = new AdvObjectPart(User.Title(Titles.Group));
@@ -427,7 +427,7 @@ internal static class ProgramManageDefault
             FormItem2.Data = User.Business(RunOption).Groups.ToData(User, RunOption, 0, true);
             FormItem2.AddAttribute(ItemAttribute.Title, "GroupName");
             FormItem2.AddAttribute(ItemAttribute.Value, "GroupId");
-            FormItem2.IsRequired = true;
+            FormItem2.ItemIsRequired = true;
 
             // Tabs
             AdvObjectItem TabsItem = FormItem.Items.Add("TabList", ComponentType.TabList);
@@ -491,7 +491,7 @@ internal static class ProgramManageDefault
             Item.AddAttribute(ItemAttribute.Title, "Name");
             Item.AddAttribute(ItemAttribute.Value, "Name");
             Item.Note = new AdvObjectPart("Default Web Themes(for login user)");
-            Item.IsRequired = true;
+            Item.ItemIsRequired = true;
 
             Item = TabItem.Items.Add("DefaultPage", ComponentType.TextBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.DefaultPage));
@@ -558,7 +558,7 @@ internal static class ProgramManageDefault
             Item.AddAttribute(ItemAttribute.Title, "Name");
             Item.AddAttribute(ItemAttribute.Value, "Name");
             Item.Note = new AdvObjectPart("Default Web App Themes(for login user)");
-            Item.IsRequired = true;
+            Item.ItemIsRequired = true;
 
             Item = TabItem.Items.Add("DefaultWebApp", ComponentType.TextBox);
             // This field reuses the DefaultLogin title, but it binds to DefaultWebApp.
@@ -734,12 +734,12 @@ internal static class ProgramManageDefault
                     // per group, and groups without defaults show blank inputs.
                     GridItem.Data = GroupData;
                     GridItem.AddAttribute(ItemAttribute.Form_Action, BaseUrl);
-                    GridItem.InputMode = InputMode.Editable;
+                    GridItem.ItemMode = InputMode.Editable;
 
                     AdvObjectItem GridItem2 = GridItem.Items.Add("Row", ComponentType.Label);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.Row));
                     GridItem2.Value = new ActionResult("[inc(_Index)]");
-                    GridItem2.Width = 35;
+                    GridItem2.ItemWidth = 35;
 
                     GridItem2 = GridItem.Items.Add("ProgramId", ComponentType.Hidden);
                     GridItem2.Value = new ActionResult(SelectProgram.ProgramId.ToString());
@@ -749,74 +749,74 @@ internal static class ProgramManageDefault
 
                     GridItem2 = GridItem.Items.Add("GroupName", ComponentType.Label);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.GroupName));
-                    GridItem2.Width = 50;
+                    GridItem2.ItemWidth = 50;
 
                     GridItem2 = GridItem.Items.Add("DefaultThemes", ComponentType.Select);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultThemes));
-                    GridItem2.Width = 70;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 70;
+                    GridItem2.ItemMode = InputMode.Editable;
                     GridItem2.Data = AdvThemes.ToData(User, RunOption, true);
                     GridItem2.AddAttribute(ItemAttribute.Title, "Name");
                     GridItem2.AddAttribute(ItemAttribute.Value, "Name");
 
                     GridItem2 = GridItem.Items.Add("DefaultAppThemes", ComponentType.Select);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultAppThemes));
-                    GridItem2.Width = 70;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 70;
+                    GridItem2.ItemMode = InputMode.Editable;
                     GridItem2.Data = AdvThemes.ToData(User, RunOption, true);
                     GridItem2.AddAttribute(ItemAttribute.Title, "Name");
                     GridItem2.AddAttribute(ItemAttribute.Value, "Name");
 
                     GridItem2 = GridItem.Items.Add("DefaultDirectory", ComponentType.TextBox);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultDirectory));
-                    GridItem2.Width = 100;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 100;
+                    GridItem2.ItemMode = InputMode.Editable;
 
                     GridItem2 = GridItem.Items.Add("DefaultPage", ComponentType.TextBox);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultPage));
-                    GridItem2.Width = 100;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 100;
+                    GridItem2.ItemMode = InputMode.Editable;
 
                     GridItem2 = GridItem.Items.Add("DefaultWebApp", ComponentType.TextBox);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultWebApp));
-                    GridItem2.Width = 100;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 100;
+                    GridItem2.ItemMode = InputMode.Editable;
 
 
                     GridItem2 = GridItem.Items.Add("DefaultObject", ComponentType.TextBox);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultObject));
-                    GridItem2.Width = 70;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 70;
+                    GridItem2.ItemMode = InputMode.Editable;
 
                     GridItem2 = GridItem.Items.Add("DefaultBrowse", ComponentType.TextBox);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultBrowse));
-                    GridItem2.Width = 70;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 70;
+                    GridItem2.ItemMode = InputMode.Editable;
 
                     GridItem2 = GridItem.Items.Add("DefaultComplete", ComponentType.TextBox);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultComplete));
-                    GridItem2.Width = 70;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 70;
+                    GridItem2.ItemMode = InputMode.Editable;
 
                     GridItem2 = GridItem.Items.Add("DefaultLogin", ComponentType.TextBox);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultLogin));
-                    GridItem2.Width = 70;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 70;
+                    GridItem2.ItemMode = InputMode.Editable;
 
                     GridItem2 = GridItem.Items.Add("DefaultAlert", ComponentType.TextBox);
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.DefaultAlert));
-                    GridItem2.Width = 70;
-                    GridItem2.InputMode = InputMode.Editable;
+                    GridItem2.ItemWidth = 70;
+                    GridItem2.ItemMode = InputMode.Editable;
 
                     GridItem2 = GridItem.Items.Add("Actions", ComponentType.Buttons);
-                    GridItem2.Width = 50;
+                    GridItem2.ItemWidth = 50;
                     GridItem2.Title = new AdvObjectPart(User.Title(Titles.Actions));
                     GridItem2.Items = new AdvObjectItems();
 
                     AdvObjectItem GridItem3 = GridItem2.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
                     GridItem3.Title = new AdvObjectPart(User.Title(Titles.Save));
                     GridItem3.Action = new ActionResult("/save/");
-                    GridItem3.Width = 35;
+                    GridItem3.ItemWidth = 35;
                     GridItem3.AddAttribute(ItemAttribute.Type, Ultra_Model.Form.ToString());
                     GridItem3.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
 
@@ -825,7 +825,7 @@ internal static class ProgramManageDefault
                     // check(ProgramDefaultId,int) is used for rows that have no saved default and
                     // therefore no ProgramDefaultId.
                     GridItem3.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&ProgramDefaultId=[check(ProgramDefaultId,int)]");
-                    GridItem3.Width = 35;
+                    GridItem3.ItemWidth = 35;
                     GridItem3.AddAttribute(ItemAttribute.Ultra_Target, "divFormGlobal");
                     GridItem3.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
 

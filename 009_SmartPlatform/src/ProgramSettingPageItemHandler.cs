@@ -5,7 +5,6 @@ using System.IO;
 
 using Smart;
 
-using Application = Smart.Application;
 
 using SmartPlatform;
 

@@ -86,33 +86,33 @@ public static class Rewriting
             AdvObjectItem RowColumn = ItemColumns.Add("Row", ComponentType.Label);
             RowColumn.Title = new AdvObjectPart(User.Title(Titles.Row));
             RowColumn.Value = new ActionResult("[inc(_Index)]");
-            RowColumn.Width = 35;
+            RowColumn.ItemWidth = 35;
 
             RowColumn = ItemColumns.Add("RewritingType", ComponentType.Label);
             RowColumn.Title = new AdvObjectPart(User.Title(Titles.Type));
-            RowColumn.Width = 100;
+            RowColumn.ItemWidth = 100;
 
             RowColumn = ItemColumns.Add("RewritingTitle", ComponentType.Label);
             RowColumn.Title = new AdvObjectPart(User.Title(Titles.Title));
-            RowColumn.Width = 100;
+            RowColumn.ItemWidth = 100;
 
             RowColumn = ItemColumns.Add("RewritingUrl", ComponentType.Label);
             RowColumn.Title = new AdvObjectPart(User.Title(Titles.Url));
-            RowColumn.Width = 300;
+            RowColumn.ItemWidth = 300;
 
             RowColumn = ItemColumns.Add("RewritingValue", ComponentType.Label);
             RowColumn.Title = new AdvObjectPart(User.Title(Titles.Value));
-            RowColumn.Width = 300;
+            RowColumn.ItemWidth = 300;
 
             RowColumn = ItemColumns.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-            RowColumn.Width = 35;
+            RowColumn.ItemWidth = 35;
             RowColumn.Action = User.CreateUrl(RunOption, "/admin/rewriting/delete/?RewritingId=[RewritingId]");
             RowColumn.Title = new AdvObjectPart(User.Title(Titles.Delete));
             RowColumn.Image = new AdvObjectImage("delete.png");
             RowColumn.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
 
             RowColumn = ItemColumns.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-            RowColumn.Width = 35;
+            RowColumn.ItemWidth = 35;
             RowColumn.Action = User.CreateUrl(RunOption, "/admin/rewriting/edit/?RewritingId=[RewritingId]");
             RowColumn.Title = new AdvObjectPart(User.Title(Titles.Edit));
             RowColumn.Image = new AdvObjectImage("Edit.png");

@@ -176,27 +176,27 @@ public class RunOption : BaseOption
         // ActType is set, so this check must stay ahead of the switch.
         if (OutputType == OutputType.Json || User.PlatformType == PlatformType.WebService)
         {
-            return PageType.JsonPage;
+            return global::PageType.JsonPage;
         }
         // Master and any ActType not listed here also map to JsonPage; only None, Init/Search,
         // Invoke/Void and Options/Agreement get a page type of their own.
         switch (ActType)
         {
             case ActType.Master:
-                return PageType.JsonPage;
+                return global::PageType.JsonPage;
             case ActType.None:
-                return PageType.Input;
+                return global::PageType.Input;
             case ActType.Init:
             case ActType.Search:
-                return PageType.Search;
+                return global::PageType.Search;
             case ActType.Invoke:
             case ActType.Void:
-                return PageType.Master;
+                return global::PageType.Master;
             case ActType.Options:
             case ActType.Agreement:
-                return PageType.Information;
+                return global::PageType.Information;
             default:
-                return PageType.JsonPage;
+                return global::PageType.JsonPage;
         }
     }
 
@@ -1064,6 +1064,11 @@ public class RunOption : BaseOption
     public Json SaveToJson(AdvUser User, Parameters BaseDetail)
     {
         return SaveToJson(User, BaseDetail.GetList());
+    }
+
+    public Json SaveToJson(AdvUser User, DetailList BaseDetail)
+    {
+        return SaveToJson(User, (JsonList)BaseDetail);
     }
 
     /// <summary>

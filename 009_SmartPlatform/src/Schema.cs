@@ -88,24 +88,24 @@ internal static class Schema
 				Grid.Items = new AdvObjectItems();
 				Grid.Data = Data;
 				Grid.AddAttribute(ItemAttribute.Form_Action, "/admin/user/setting/");
-				Grid.InputMode = InputMode.Editable;
+				Grid.ItemMode = InputMode.Editable;
 
 				AdvObjectItem pDetailSequence = Grid.Items.Add("Row", ComponentType.Label);
 				pDetailSequence.Title = new AdvObjectPart(User.Title(Titles.Row));
 				// This shows a running row number taken from the grid's _Index.
 				pDetailSequence.Value = new ActionResult("[inc(_Index)]");
-				pDetailSequence.Width = 35;
+				pDetailSequence.ItemWidth = 35;
 
 				AdvObjectItem pGroupID = Grid.Items.Add("UserId", ComponentType.Hidden);
 
 				AdvObjectItem pGroupName = Grid.Items.Add("Name", ComponentType.Label);
 				pGroupName.Title = new AdvObjectPart(User.Title(Titles.GroupName));
-				pGroupName.Width = 70;
+				pGroupName.ItemWidth = 70;
 
 				AdvObjectItem pDescription = Grid.Items.Add("Color", ComponentType.ColorPicker);
 				pDescription.Title = new AdvObjectPart(User.Title(Titles.DefaultThemes));
-				pDescription.Width = 70;
-				pDescription.InputMode = InputMode.Editable;
+				pDescription.ItemWidth = 70;
+				pDescription.ItemMode = InputMode.Editable;
 				return ElementCompiler.Compile(User, RunOption, Portlet, RunOption.DrawOption, (AdvDataRow)null, BaseDetail);
 			}
 		}

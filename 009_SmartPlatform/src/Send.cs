@@ -18,7 +18,7 @@ public static class Send
                             int count = 1;
                             while (AData.Read())
                             {
-                                Serie.Append((count * 10).ToString(), AData["SmsCount"].ToString(), AdvDate.ToString(User.Zone, User.CalendarType, System.Convert.ToDateTime(AData["SmsDate"].ToString())));
+                                Serie.Append((count * 10).ToString(), AData["SmsCount"].ToString(), AdvDate.ToString(User.Zone, User.CalendarType(RunOption), System.Convert.ToDateTime(AData["SmsDate"].ToString())));
                                 count++;
                             }
                             Chart.Data = new AdvData(User, RunOption, Serie, Serie.Count);

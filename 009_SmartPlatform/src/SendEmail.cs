@@ -58,15 +58,15 @@ internal static class SendEmail
                 {
                     var itmSearchEmailAddress = Items.Add("EmailAddress", ComponentType.Label);
                     itmSearchEmailAddress.Title = new AdvObjectPart(User.Title(Titles.Email));
-                    itmSearchEmailAddress.Width = 200;
+                    itmSearchEmailAddress.ItemWidth = 200;
 
                     itmSearchEmailAddress = Items.Add("EmailTitle", ComponentType.Label);
                     itmSearchEmailAddress.Title = new AdvObjectPart(User.Title(Titles.Title));
-                    itmSearchEmailAddress.Width = 300;
+                    itmSearchEmailAddress.ItemWidth = 300;
 
                     itmSearchEmailAddress = Items.Add("SendDate", ComponentType.DatePicker);
                     itmSearchEmailAddress.Title = new AdvObjectPart(User.Title(Titles.Date));
-                    itmSearchEmailAddress.Width = 100;
+                    itmSearchEmailAddress.ItemWidth = 100;
 
                     using (AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.Form))
                     {
@@ -123,7 +123,7 @@ internal static class SendEmail
                             {
                                 // Keys are 10, 20, 30 and so on in date order, so each point keeps
                                 // the order of the query's order by.
-                                Details.Append((i * 10).ToString(), Data["EmailCount"].ToString(), AdvDate.ToString(User.Zone, User.CalendarType, Convert.ToDateTime(Data["EmailDate"].ToString()), false));
+                                Details.Append((i * 10).ToString(), Data["EmailCount"].ToString(), AdvDate.ToString(User.Zone, User.CalendarType(RunOption), Convert.ToDateTime(Data["EmailDate"].ToString()), false));
                                 i++;
                             }
                             Chart.Data = new AdvData(User, RunOption, Details, Details.Count);
@@ -185,40 +185,40 @@ internal static class SendEmail
                             var itm = Items.Add("Row", ComponentType.Label);
                             itm.Title = new AdvObjectPart(User.Title(Titles.Row));
                             itm.Value = new ActionResult("[inc(_Index)]");
-                            itm.Width = 35;
+                            itm.ItemWidth = 35;
 
                             itm = Items.Add("EmailSender", ComponentType.Label);
                             itm.Title = new AdvObjectPart(User.Title(Titles.Sender));
-                            itm.Width = 150;
+                            itm.ItemWidth = 150;
 
                             itm = Items.Add("EmailAddress", ComponentType.Label);
                             itm.Title = new AdvObjectPart(User.Title(Titles.Receive));
-                            itm.Width = 150;
+                            itm.ItemWidth = 150;
 
                             itm = Items.Add("EmailTitle", ComponentType.Label);
                             itm.Title = new AdvObjectPart(User.Title(Titles.Title));
-                            itm.Width = 220;
+                            itm.ItemWidth = 220;
 
                             itm = Items.Add("SendDate", ComponentType.DatePicker);
                             itm.Title = new AdvObjectPart(User.Title(Titles.SendDate));
-                            itm.Width = 100;
+                            itm.ItemWidth = 100;
                             itm.FieldType = FieldType.DateTime;
 
                             itm = Items.Add("ReceiveDate", ComponentType.DatePicker);
                             itm.Title = new AdvObjectPart(User.Title(Titles.ReceiveDate));
-                            itm.Width = 100;
+                            itm.ItemWidth = 100;
                             itm.FieldType = FieldType.DateTime;
 
                             itm = Items.Add("Sended", ComponentType.CheckBox);
                             itm.Title = new AdvObjectPart(User.Title(Titles.Sended));
-                            itm.Width = 35;
+                            itm.ItemWidth = 35;
 
                             itm = Items.Add("EmailVisited", ComponentType.CheckBox);
                             itm.Title = new AdvObjectPart(User.Title(Titles.Visited));
-                            itm.Width = 35;
+                            itm.ItemWidth = 35;
 
                             itm = Items.Add("View", ComponentType.Button, HtmlButtonType.Ultra);
-                            itm.Width = 35;
+                            itm.ItemWidth = 35;
                             itm.Action = User.CreateUrl(RunOption, BaseUrl, "/view/?SendEmailId=[SendEmailId]");
                             itm.Title = new AdvObjectPart(User.Title(Titles.View));
                             itm.Image = new AdvObjectImage("View.png");
@@ -228,7 +228,7 @@ internal static class SendEmail
 
 
                             itm = Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-                            itm.Width = 35;
+                            itm.ItemWidth = 35;
                             itm.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?SendEmailId=[SendEmailId]");
                             itm.Title = new AdvObjectPart(User.Title(Titles.Delete));
                             itm.Image = new AdvObjectImage("Delete.png");
@@ -249,7 +249,7 @@ internal static class SendEmail
                                     // with MaxRowCount 20 starts at 40. Page 1 needs no offset.
                                     GridHouse.AddAttribute(ItemAttribute._RowStart, Application.MaxRowCount * (PageIndex - 1));
                                 }
-                                GridHouse.Name = "Send";
+                                GridHouse.ItemName = "Send";
                                 GridHouse.Items = Items;
                                 GridHouse.Data = Data;
                                 return ElementCompiler.Compile(User, RunOption, GridHouse, RunOption.DrawOption, BaseDetail);

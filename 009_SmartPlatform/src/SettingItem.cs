@@ -44,7 +44,7 @@ public class SettingItem : AdvBase
             Detail.Add("SettingId", SettingId,FieldType.Integer);
             Detail.Add("SettingName", SettingName,FieldType.nvarchar);
             Detail.Add("SettingValue", SettingValue,FieldType.nvarchar);
-            return Detail.SaveToJson(DetailType.Object, '"');
+            return DetailCompiler.SaveToJson(Detail, DetailType.Object, '"');
         }
     }
 }

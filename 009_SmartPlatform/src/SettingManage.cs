@@ -1,6 +1,5 @@
 using System.Data;
 using System.Text;
-using SmartPlatform.Logs;
 using System.Security.Principal;
 using System.Runtime.CompilerServices;
 using System.Data.SqlClient;
@@ -237,7 +236,7 @@ public static class SettingManage
 
     private static ActionResult SearchSetting(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        SettingPageList SettingPages = new SettingPageList();
+        ProgramSettingPages SettingPages = new ProgramSettingPages();
         ActionResult Result;
 
         if (!BaseDetail.IsNullOrEmpty("Text"))
@@ -378,7 +377,7 @@ public static class SettingManage
             {
                 Item.Value = new ActionResult(BaseDetail["SettingValue"].ToString());
             }
-            Item.IsCompiled = false;
+            Item.ItemIsCompiled = false;
 
             Item = Form.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
             Item.Title = new AdvObjectPart(User.Title(Titles.Save));
@@ -453,7 +452,7 @@ public static class SettingManage
                         {
                             Item.Value = new ActionResult(Data["SettingValue"].ToString());
                         }
-                        Item.IsCompiled = false;
+                        Item.ItemIsCompiled = false;
 
                         return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
                     }
@@ -648,41 +647,41 @@ public static class SettingManage
             Grid.AddEvent(ItemEvent.OnPaging, "/admin/setting/list/");
             Grid.AddAttribute(ItemAttribute.PagingCount, Application.MaxRowCount);
             Grid.AddEvent(ItemEvent.OnClick, "/admin/Setting/quick/?SettingId=[SettingId]");
-            Grid.Name = "Objects";
+            Grid.ItemName = "Objects";
 
             Grid.Items = new AdvObjectItems();
             Element = Grid.Items.Add("Row", ComponentType.Label);
             Element.Title = new AdvObjectPart(User.Title(Titles.Row));
             Element.Value = new ActionResult("[inc(_Index)]");
-            Element.Width = 35;
+            Element.ItemWidth = 35;
 
             Element = Grid.Items.Add("SettingId", ComponentType.Label);
             Element.Title = new AdvObjectPart(User.Title(Titles.Id));
-            Element.Width = 50;
+            Element.ItemWidth = 50;
 
             Element = Grid.Items.Add("ProgramId", ComponentType.Label);
             Element.Title = new AdvObjectPart(User.Title(Titles.ProgramId));
-            Element.Width = 50;
+            Element.ItemWidth = 50;
 
             Element = Grid.Items.Add("LanguageId", ComponentType.Label);
             Element.Title = new AdvObjectPart(User.Title(Titles.Language));
-            Element.Width = 50;
+            Element.ItemWidth = 50;
 
             Element = Grid.Items.Add("SettingTitle", ComponentType.Label);
             Element.Title = new AdvObjectPart(User.Title(Titles.Title));
-            Element.Width = 120;
+            Element.ItemWidth = 120;
 
             Element = Grid.Items.Add("SettingName", ComponentType.Label);
             Element.Title = new AdvObjectPart(User.Title(Titles.Name));
-            Element.Width = 120;
+            Element.ItemWidth = 120;
 
             Element = Grid.Items.Add("SettingValue", ComponentType.Label);
             Element.Title = new AdvObjectPart(User.Title(Titles.Value));
-            Element.Width = 250;
+            Element.ItemWidth = 250;
 
 
             Element = Grid.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-            Element.Width = 35;
+            Element.ItemWidth = 35;
             Element.Action = User.CreateUrl(RunOption, "/admin/Setting/edit/?SettingId=[SettingId]");
             Element.Title = new AdvObjectPart(User.Title(Titles.Edit));
             Element.Image = new AdvObjectImage("Edit.png");
@@ -692,7 +691,7 @@ public static class SettingManage
             Element.SetAccess(User, RunOption, AccessRole.CanEdit);
 
             Element = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-            Element.Width = 35;
+            Element.ItemWidth = 35;
             Element.Action = User.CreateUrl(RunOption, "/admin/Setting/delete/?SettingId=[SettingId]");
             Element.Title = new AdvObjectPart(User.Title(Titles.Delete));
             Element.Image = new AdvObjectImage("delete.png");
@@ -750,34 +749,34 @@ public static class SettingManage
             AdvObjectItem Item = Items.Add("Row", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Row));
             Item.Value = new ActionResult("[inc(_Index)]");
-            Item.Width = 35;
+            Item.ItemWidth = 35;
 
             Item = Items.Add("SettingId", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Id));
-            Item.Width = 50;
+            Item.ItemWidth = 50;
 
             Item = Items.Add("ProgramId", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.ProgramId));
-            Item.Width = 50;
+            Item.ItemWidth = 50;
 
             Item = Items.Add("LanguageId", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Language));
-            Item.Width = 50;
+            Item.ItemWidth = 50;
 
             Item = Items.Add("SettingTitle", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Title));
-            Item.Width = 120;
+            Item.ItemWidth = 120;
 
             Item = Items.Add("SettingName", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Name));
-            Item.Width = 120;
+            Item.ItemWidth = 120;
 
             Item = Items.Add("SettingValue", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Value));
-            Item.Width = 250;
+            Item.ItemWidth = 250;
 
             Item = Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-            Item.Width = 35;
+            Item.ItemWidth = 35;
             Item.Action = User.CreateUrl(RunOption, "/admin/Setting/edit/?SettingId=[SettingId]");
             Item.Title = new AdvObjectPart(User.Title(Titles.Edit));
             Item.Image = new AdvObjectImage("Edit.png");
@@ -787,7 +786,7 @@ public static class SettingManage
             Item.SetAccess(User, RunOption, AccessRole.CanEdit);
 
             Item = Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-            Item.Width = 35;
+            Item.ItemWidth = 35;
             Item.Action = User.CreateUrl(RunOption, "/admin/Setting/delete/?SettingId=[SettingId]");
             Item.Title = new AdvObjectPart(User.Title(Titles.Delete));
             Item.Image = new AdvObjectImage("delete.png");
@@ -802,7 +801,7 @@ public static class SettingManage
                 Grid.AddEvent(ItemEvent.OnPaging, "/admin/setting/review/");
                 Grid.AddAttribute(ItemAttribute.PagingCount, Application.MaxRowCount);
                 Grid.AddEvent(ItemEvent.OnClick, "/admin/Setting/quick/?SettingId=[SettingId]");
-                Grid.Name = "Objects";
+                Grid.ItemName = "Objects";
 
                 Grid.Items = Items;
                 Grid.Data = Application.Settings.ToData(User, RunOption);
@@ -838,34 +837,34 @@ public static class SettingManage
             AdvObjectItem Item = Items.Add("Row", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Row));
             Item.Value = new ActionResult("[inc(_Index)]");
-            Item.Width = 35;
+            Item.ItemWidth = 35;
 
             Item = Items.Add("SettingId", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Id));
-            Item.Width = 50;
+            Item.ItemWidth = 50;
 
             Item = Items.Add("ProgramId", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.ProgramId));
-            Item.Width = 50;
+            Item.ItemWidth = 50;
 
             Item = Items.Add("LanguageId", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Language));
-            Item.Width = 50;
+            Item.ItemWidth = 50;
 
             Item = Items.Add("SettingTitle", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Title));
-            Item.Width = 120;
+            Item.ItemWidth = 120;
 
             Item = Items.Add("SettingName", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Name));
-            Item.Width = 120;
+            Item.ItemWidth = 120;
 
             Item = Items.Add("SettingValue", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Value));
-            Item.Width = 250;
+            Item.ItemWidth = 250;
 
             Item = Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-            Item.Width = 35;
+            Item.ItemWidth = 35;
             Item.Action = User.CreateUrl(RunOption, "/admin/Setting/edit/?SettingId=[SettingId]");
             Item.Title = new AdvObjectPart(User.Title(Titles.Edit));
             Item.Image = new AdvObjectImage("Edit.png");
@@ -873,7 +872,7 @@ public static class SettingManage
             Item.SetAccess(User, RunOption, AccessRole.CanEdit);
 
             Item = Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-            Item.Width = 35;
+            Item.ItemWidth = 35;
             Item.Action = User.CreateUrl(RunOption, "/admin/Setting/delete/?SettingId=[SettingId]");
             Item.Title = new AdvObjectPart(User.Title(Titles.Delete));
             Item.Image = new AdvObjectImage("Delete.png");
@@ -885,7 +884,7 @@ public static class SettingManage
                 Grid.AddEvent(ItemEvent.OnPaging, "/admin/Setting/reviewuser/");
                 Grid.AddAttribute(ItemAttribute.PagingCount, Application.MaxRowCount);
                 Grid.AddEvent(ItemEvent.OnClick, "/admin/Setting/quick/?SettingId=[SettingId]");
-                Grid.Name = "Objects";
+                Grid.ItemName = "Objects";
 
                 Grid.Items = Items;
                 if (User.Settings != null)

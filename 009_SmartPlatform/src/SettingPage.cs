@@ -194,7 +194,7 @@ public class SettingPage: AdvBase
             LDetail.Add("Title", Title);
             LDetail.Add("Category", Category);
             LDetail.Add("Url", Url);
-            return LDetail.SaveToJson(DetailType.Object, '"');
+            return DetailCompiler.SaveToJson(LDetail, DetailType.Object, '"');
         }
     }
     public override string ToString()

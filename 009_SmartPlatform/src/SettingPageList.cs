@@ -204,7 +204,7 @@ public class SettingPageList : Disposable
             }
         }
         else
-            objReturn.Append(UltraPage.ShowNote(User, RunOption, ResultType.Exist, Titles.Setting, Messages.ErrorNotFindData, new Suggestions[] { }, "", ""));
+            objReturn.Append(UltraPage.ShowNote(User, RunOption, ResultType.Exist, Titles.Setting, Messages.ErrorNotFindData, new Enum[] { }, "", ""));
 
         return objReturn;
     }
@@ -343,7 +343,7 @@ public class SettingPageList : Disposable
             return objReturn;
         }
         else
-            return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.Setting, Messages.ErrorFindSetting, new Suggestions[] { Suggestions.CallWithSupport }, "", "");
+            return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.Setting, Messages.ErrorFindSetting, new Enum[] { Suggestions.CallWithSupport }, "", "");
     }
 
     #endregion

@@ -117,7 +117,7 @@ public static class ShowApplication
       MessagesTab.Items = new AdvObjectItems();
       string cardclass = "sp-bg-context70";
       AdvObjectItem Application0 = MessagesTab.Items.AddByDivision("Application", ComponentType.Card, "sp-c-3");
-      Application0.Name = "Application";
+      Application0.ItemName = "Application";
       Application0.Footer = new AdvObjectPart(Application.ApplicationTitle);
       Application0.Class.Append(cardclass);
       Application0.Value = new ActionResult(User.Title(Titles.Application));
@@ -131,7 +131,7 @@ public static class ShowApplication
       label1.Value = new ActionResult(User.Title(Titles.Application));
       label1.AddAttribute(ItemAttribute.Ultra_Action, User.CreateUrl(RunOption, "/admin/Application/setting/?_source=platform"));
       AdvObjectItem Tools = MessagesTab.Items.AddByDivision("Tools", ComponentType.Card, "sp-c-3");
-      Tools.Name = "Tools";
+      Tools.ItemName = "Tools";
       Tools.Footer = new AdvObjectPart(User.Title(Titles.Tools));
       Tools.Class.Append(cardclass);
       Tools.Value = new ActionResult(User.Title(Titles.Tools));
@@ -145,7 +145,7 @@ public static class ShowApplication
       label2.Value = new ActionResult(User.Title(Titles.Tools));
       label2.AddAttribute(ItemAttribute.Ultra_Action, User.CreateUrl(RunOption, "/admin/application/Tools/?_source=application"));
       AdvObjectItem studio = MessagesTab.Items.AddByDivision("studio", ComponentType.Card, "sp-c-3");
-      studio.Name = "Studio";
+      studio.ItemName = "Studio";
       studio.Footer = new AdvObjectPart(User.Title(Titles.Studio));
       studio.Class.Append(cardclass);
       studio.Value = new ActionResult(User.Title(Titles.Studio));
@@ -159,7 +159,7 @@ public static class ShowApplication
       label3.Value = new ActionResult(User.Title(Titles.Studio));
       label3.AddAttribute(ItemAttribute.Ultra_Action, User.CreateUrl(RunOption, "/admin/studio/?_source=application"));
       AdvObjectItem Users = MessagesTab.Items.AddByDivision("User", ComponentType.Card, "sp-c-3");
-      Users.Name = "User";
+      Users.ItemName = "User";
       Users.Footer = new AdvObjectPart(User.Title(Titles.Users));
       Users.Class.Append(cardclass);
       Users.Value = new ActionResult(User.Title(Titles.Users));
@@ -173,7 +173,7 @@ public static class ShowApplication
       label4.Value = new ActionResult(User.Title(Titles.Users));
       label4.AddAttribute(ItemAttribute.Ultra_Action, User.CreateUrl(RunOption, "/admin/User/?_source=application"));
       AdvObjectItem Log = MessagesTab.Items.AddByDivision("Log", ComponentType.Card, "sp-c-3");
-      Log.Name = "Log";
+      Log.ItemName = "Log";
       Log.Footer = new AdvObjectPart(User.Title(Titles.Log));
       Log.Class.Append(cardclass);
       Log.Value = new ActionResult(User.Title(Titles.Log));
@@ -187,7 +187,7 @@ public static class ShowApplication
       label5.Value = new ActionResult(User.Title(Titles.Log));
       label5.AddAttribute(ItemAttribute.Ultra_Action, User.CreateUrl(RunOption, "/admin/ProLog/?_source=application"));
       AdvObjectItem Setting = MessagesTab.Items.AddByDivision("Setting", ComponentType.Card, "sp-c-3");
-      Setting.Name = "Setting";
+      Setting.ItemName = "Setting";
       Setting.Footer = new AdvObjectPart(User.Title(Titles.Setting));
       Setting.Class.Append(cardclass);
       Setting.Value = new ActionResult(User.Title(Titles.Setting));
@@ -201,7 +201,7 @@ public static class ShowApplication
       label6.Value = new ActionResult(User.Title(Titles.Setting));
       label6.AddAttribute(ItemAttribute.Ultra_Action, User.CreateUrl(RunOption, "/admin/Setting/?_source=application"));
       AdvObjectItem Status = MessagesTab.Items.AddByDivision("Status", ComponentType.Card, "sp-c-3");
-      Status.Name = "Status";
+      Status.ItemName = "Status";
       Status.Footer = new AdvObjectPart(User.Title(Titles.Status));
       Status.Class.Append(cardclass);
       Status.Value = new ActionResult(User.Title(Titles.Status));
@@ -215,7 +215,7 @@ public static class ShowApplication
       label7.Value = new ActionResult(User.Title(Titles.Status));
       label7.AddAttribute(ItemAttribute.Ultra_Action, User.CreateUrl(RunOption, "/admin/Application/Status/?_source=application"));
       AdvObjectItem Advance = MessagesTab.Items.AddByDivision("Advance", ComponentType.Card, "sp-c-3");
-      Advance.Name = "Advance";
+      Advance.ItemName = "Advance";
       Advance.Footer = new AdvObjectPart(User.Title(Titles.Advance));
       Advance.Class.Append(cardclass);
       Advance.Value = new ActionResult(User.Title(Titles.Advance));
@@ -579,7 +579,7 @@ public static class ShowApplication
     {
       R.Append(UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, Messages.PleaseWait, "/", BaseDetail));
     }
-    if (Application.ApplicationStatus != ApplicationStatus.Run)
+    if (Application.ApplicationStatus != ApplicationState.Run)
     {
       RunOption.Page.ShowThemes = false;
     }

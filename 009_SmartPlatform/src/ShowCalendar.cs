@@ -204,7 +204,7 @@ internal static class ShowCalendar {
                 minuteTag.AddAttribute("ultra-minute", (j * 5).ToString("00"));
                 minuteTag.InnerHtml.Append((j * 5).ToString("00"));
             }
-            return htmlTag.Draw(User, RunOption, DrawOption, null, BaseDetail);
+            return new ActionResult(htmlTag.Draw(User, RunOption, DrawOption, null, BaseDetail));
         }
     }
 

@@ -675,9 +675,9 @@ internal static class HtmlGridCard
     {
         string sItemName = Item.GetName(User, RunOption, DataRow, BaseDetail);
 
-        ObjectItems HeaderItems = Item.GetItems().GetByLocation(new DrawPosition[] { DrawPosition.Header });
-        ObjectItems BodyItems = Item.GetItems().GetByLocation(new DrawPosition[] { DrawPosition.Body, DrawPosition.EmptyRow });
-        ObjectItems FooterItems = Item.GetItems().GetByLocation(new DrawPosition[] { DrawPosition.Footer });
+        ObjectItems HeaderItems = Item.GetItems().GetByLocation(new DrawPosition[] { DrawPosition.Header }, false, false);
+        ObjectItems BodyItems = Item.GetItems().GetByLocation(new DrawPosition[] { DrawPosition.Body, DrawPosition.EmptyRow }, false, false);
+        ObjectItems FooterItems = Item.GetItems().GetByLocation(new DrawPosition[] { DrawPosition.Footer }, false, false);
         using HtmlTag oTag = new HtmlTag(Item.Id.ToString(), "div", "");
 
 

@@ -395,36 +395,36 @@ public static class ThemesCompiler
                                     output = "tiny_mce";
                                 if (!string.Equals(Code.Trim(output), "none", StringComparison.OrdinalIgnoreCase))
                                     {
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/" + output + "/" + output + ".js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/" + output + "/initial.js" + ver));
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/" + output + "/" + output + ".js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/" + output + "/initial.js" + ver), "text/javascript");
                                     }
                                 // CodeMirror loads only when the business enables HtmlEditor. Its
                                 // files are added in dependency order: the library first, then the
                                 // modes and addons, then initial.js.
                                 if (User.Business(RunOption) != null && User.Business(RunOption).Option.HtmlEditor)
                                     {
-                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/lib/codemirror.css"), "stylesheet");
-                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/show-hint.css"), "stylesheet");
-                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/dialog/dialog.css"), "stylesheet");
-                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/display/fullscreen.css"), "stylesheet");
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/lib/codemirror.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/xml/xml.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/javascript/javascript.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/css/css.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/htmlmixed/htmlmixed.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/sql/sql.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/ultracode/ultracode.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/dialog/dialog.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/search/searchcursor.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/search/search.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/anyword-hint.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/show-hint.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/sql-hint.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/xml-hint.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/html-hint.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/display/fullscreen.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/mode/overlay.js"));
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/initial.js"));
+                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/lib/codemirror.css"), "stylesheet", "");
+                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/show-hint.css"), "stylesheet", "");
+                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/dialog/dialog.css"), "stylesheet", "");
+                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/display/fullscreen.css"), "stylesheet", "");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/lib/codemirror.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/xml/xml.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/javascript/javascript.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/css/css.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/htmlmixed/htmlmixed.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/sql/sql.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/ultracode/ultracode.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/dialog/dialog.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/search/searchcursor.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/search/search.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/anyword-hint.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/show-hint.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/sql-hint.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/xml-hint.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/html-hint.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/display/fullscreen.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/mode/overlay.js"), "text/javascript");
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/initial.js"), "text/javascript");
                                     }
                                 break;
                                 }
@@ -433,7 +433,7 @@ public static class ThemesCompiler
                                 string tmp = "/javascript/langs/" + User.Language + ".js";
                                 if (Application.Files.Exists(User, RunOption, tmp))
                                     {
-                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, tmp + ver));
+                                    headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, tmp + ver), "text/javascript");
                                     }
                                 break;
                                 }
@@ -536,7 +536,7 @@ public static class ThemesCompiler
                                             if (files != null)
                                                 if (files.Count > 0)
                                                     foreach (AdvFile file in files)
-                                                        headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, tmp + file.FileName + ver));
+                                                        headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, tmp + file.FileName + ver), "text/javascript");
                                             }
                                         }
                                     }
@@ -544,7 +544,7 @@ public static class ThemesCompiler
                                 }
                             case "develop":
                                 {
-                                headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/develop/develop.js", ""));
+                                headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/develop/develop.js", ""), "text/javascript");
                                 break;
                                 }
                             case "developcss":
@@ -561,7 +561,7 @@ public static class ThemesCompiler
                                 }
                             case "debug":
                                 {
-                                headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/develop/debug.js"));
+                                headerJavascript.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/develop/debug.js"), "text/javascript");
                                 break;
                                 }
                             case "debugcss":

@@ -252,8 +252,8 @@ internal static class ThemesManage
 
             Child = FrmTable.Items.Add("Themes", ComponentType.TextBox);
             Child.Title = new AdvObjectPart(User.Title(Titles.Themes));
-            Child.PlaceHolder = "Themes Name";
-            Child.IsRequired = true;
+            Child.ItemPlaceHolder = "Themes Name";
+            Child.ItemIsRequired = true;
 
             Child = FrmTable.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
             Child.Title = new AdvObjectPart(User.Title(Titles.Save));
@@ -272,7 +272,7 @@ internal static class ThemesManage
             FrmTemplate.Class.Append("sp-hp-12");
             FrmTemplate.Class.Append("sp-html");
             FrmTemplate.AddAttribute(ItemAttribute.Type, HtmlEditorType.Ultra.ToString());
-            FrmTemplate.IsCompiled = false;
+            FrmTemplate.ItemIsCompiled = false;
 
             //Toolbar
             using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
@@ -352,7 +352,7 @@ internal static class ThemesManage
             FrmTemplate.Class.Append("sp-html");
             FrmTemplate.AddAttribute(ItemAttribute.Type, HtmlEditorType.Ultra.ToString());
             FrmTemplate.Value = Template;
-            FrmTemplate.IsCompiled = false;
+            FrmTemplate.ItemIsCompiled = false;
 
             // Toolbar
             using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
@@ -468,39 +468,39 @@ internal static class ThemesManage
                 Child.Items = new AdvObjectItems();
                 Child.Data = Table;
                 Child.AddAttribute(ItemAttribute.Form_Action, "/admin/user/setting/");
-                Child.InputMode = InputMode.Editable;
+                Child.ItemMode = InputMode.Editable;
 
                 AdvObjectItem Item = Child.Items.Add("Row", ComponentType.Label);
                 Item.Title = new AdvObjectPart(User.Title(Titles.Row));
                 Item.Value = new ActionResult("[inc(_Index)]");
-                Item.Width = 35;
+                Item.ItemWidth = 35;
 
                 AdvObjectItem Item1 = Child.Items.Add("Language", ComponentType.Hidden);
                 AdvObjectItem Item2 = Child.Items.Add("ProgramId", ComponentType.Hidden);
 
                 AdvObjectItem Item3 = Child.Items.Add("LanguageName", ComponentType.Label);
                 Item3.Title = new AdvObjectPart(User.Title(Titles.Language));
-                Item3.Width = 70;
+                Item3.ItemWidth = 70;
 
                 AdvObjectItem Item6 = Child.Items.Add("DefaultThemes", ComponentType.TextBox);
-                Item6.Name = "[LanguageName]Themes";
+                Item6.ItemName = "[LanguageName]Themes";
                 Item6.Title = new AdvObjectPart(User.Title(Titles.DefaultThemes));
-                Item6.Width = 70;
-                Item6.InputMode = InputMode.Editable;
+                Item6.ItemWidth = 70;
+                Item6.ItemMode = InputMode.Editable;
 
                 AdvObjectItem Item4 = Child.Items.Add("DefaultPage", ComponentType.TextBox);
-                Item4.Name = "[LanguageName]Page";
+                Item4.ItemName = "[LanguageName]Page";
                 Item4.Title = new AdvObjectPart(User.Title(Titles.DefaultPage));
-                Item4.Width = 70;
-                Item4.InputMode = InputMode.Editable;
+                Item4.ItemWidth = 70;
+                Item4.ItemMode = InputMode.Editable;
 
                 AdvObjectItem Item5 = Child.Items.Add("Actions", ComponentType.Buttons);
-                Item5.Width = 70;
+                Item5.ItemWidth = 70;
                 Item5.Title = new AdvObjectPart(User.Title(Titles.Actions));
                 Item5.Items = new AdvObjectItems();
 
                 AdvObjectItem Button = Item5.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
-                Button.Width = 35;
+                Button.ItemWidth = 35;
                 Button.Title = new AdvObjectPart(User.Title(Titles.Save));
                 Button.Action = new ActionResult("/save/");
                 Button.AddAttribute(ItemAttribute.Type, Ultra_Model.Form.ToString());
@@ -509,7 +509,7 @@ internal static class ThemesManage
                 Button = Item5.Items.Add("delete", ComponentType.Button, HtmlButtonType.Ultra);
                 Button.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 Button.Action = User.CreateUrl(RunOption, BaseUrl, "/setting/delete/?ProgramId=[check(ProgramId,int)]");
-                Button.Width = 35;
+                Button.ItemWidth = 35;
                 Button.AddAttribute(ItemAttribute.Ultra_Target, "divFormGlobal");
                 Button.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
 

@@ -106,7 +106,7 @@ public static class Trash
                         // A table is listed only if it has a column named deleted, which marks
                         // rows as soft-deleted.
                         query.Append(FieldName: "column_name", Value: "deleted");
-                        query.AppendQuery(WhereQuery: "(TABLE_NAME in(select Name from sys.tables))", UseAnd: "add");
+                        query.AppendQuery(WhereQuery: "(TABLE_NAME in(select Name from sys.tables))", UseAnd: "and");
                         if (User.Program(RunOption).ProgramId != 0)
                         {
                             // For a non-zero program, only tables whose names start with that
@@ -257,11 +257,11 @@ public static class Trash
                         // each gets 128.
                         for (int i = 1; i < list.Items.Count; i++)
                         {
-                            list.Items[i].Width = Convert.ToInt16(value: 900 / list.Items.Count);
+                            list.Items[i].ItemWidth = Convert.ToInt16(value: 900 / list.Items.Count);
                         }
                         AdvObjectItem view;
                         view = list.Items.Add("View", ComponentType.Button, HtmlButtonType.Ultra);
-                        view.Width = 30;
+                        view.ItemWidth = 30;
                         // Each row link carries the table, the key field name, and the key value
                         // through the [BaseField] placeholder. The receiving action reads the
                         // value back under the field's own name.
@@ -274,7 +274,7 @@ public static class Trash
                         view.AddAttribute(ItemAttribute.Ultra_Height, value: .8);
                         AdvObjectItem Restore;
                         Restore = list.Items.Add(1, "Restore");
-                        Restore.Width = 30;
+                        Restore.ItemWidth = 30;
                         Restore.ElementId = 7;
                         Restore.Action = User.CreateUrl(RunOption, path: "/admin/Trash/Restore/?IsPlatform=false&Table=" + table + "&BaseField=" + BaseField + "&" + BaseField + "=[" + BaseField + "]");
                         Restore.Title = new AdvObjectPart(text: User.Title(Titles.Restore));
@@ -282,7 +282,7 @@ public static class Trash
                         Restore.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                         AdvObjectItem Delete;
                         Delete = list.Items.Add(1, "Delete");
-                        Delete.Width = 30;
+                        Delete.ItemWidth = 30;
                         Delete.ElementId = 7;
                         Delete.Action = User.CreateUrl(RunOption, path: "/admin/Trash/delete/?IsPlatform=false&Table=" + table + "&BaseField=" + BaseField + "&" + BaseField + "=[" + BaseField + "]");
                         Delete.Title = new AdvObjectPart(text: User.Title(Titles.Delete));

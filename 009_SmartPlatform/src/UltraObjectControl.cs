@@ -159,7 +159,7 @@ public static class UltraObjectControl
                 {
                     using (DetailList _Detail2 = new DetailList())
                     {
-                        var _Name = item.Name;
+                        var _Name = item.ItemName;
                         // Each column reads its values from posted keys named prefix_Name. A
                         // missing key leaves that setting out. Hidden and OrderBy are true only
                         // when the text equals "true".
@@ -185,12 +185,12 @@ public static class UltraObjectControl
                         }
                         // Each column's settings are stored as a JSON object under the column
                         // name.
-                        _Detail.Add(_Name, _Detail2.SaveToJson(DetailType.Object, '"'), FieldType.binary);
+                        _Detail.Add(_Name, DetailCompiler.SaveToJson(_Detail2, DetailType.Object, '"'), FieldType.binary);
                     }
                 }
             }
             // All columns are saved together as one JSON document under the name "Show".
-            SqlResult _Result = RunOption.Object.SaveUserSetting(User, RunOption, "Show", _Detail.SaveToJson(DetailType.Object, '"'));
+            SqlResult _Result = RunOption.Object.SaveUserSetting(User, RunOption, "Show", DetailCompiler.SaveToJson(_Detail, DetailType.Object, '"'));
 
             if (_Result.ResultType == ResultType.Success)
             {
@@ -248,8 +248,8 @@ public static class UltraObjectControl
 
                 // A sub-event is read only when the page path is not already the container's own
                 // path.
-                if (RunOption.Page.Path(RunOption).ToLower() != _ObjectPlat + "/" + _DrawOption.Container.Name + "/")
-                    _DrawOption.Event = Code.GetActionType(User, RunOption, BaseDetail, _ObjectPlat + "/" + _DrawOption.Container.Name + "/").ToLower();
+                if (RunOption.Page.Path(RunOption).ToLower() != _ObjectPlat + "/" + _DrawOption.Container.ItemName + "/")
+                    _DrawOption.Event = Code.GetActionType(User, RunOption, BaseDetail, _ObjectPlat + "/" + _DrawOption.Container.ItemName + "/").ToLower();
 
                 // A sub-event runs that event on the container; with none, the container is
                 // compiled.

@@ -796,37 +796,37 @@ public static class UltraPage
                     _Url = string.Empty;
                     switch (_Suggestions)
                     {
-                        case global::Suggestions.RestartApplication:
+                        case Suggestions.RestartApplication:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultPlatformUrl, "/restart/");
                                 _Value = User.Title(Titles.Retry);
                                 break;
                             }
-                        case global::Suggestions.GoToHomePage:
+                        case Suggestions.GoToHomePage:
                             {
                                 _Url = Application.AppVirtualHost;
                                 _Value = User.Title(Titles.HomePage);
                                 break;
                             }
-                        case global::Suggestions.LogoutUser:
+                        case Suggestions.LogoutUser:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultUserUrl, "/logout/");
                                 _Value = User.Title(Titles.Logout);
                                 break;
                             }
-                        case global::Suggestions.LoginUser:
+                        case Suggestions.LoginUser:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultUserUrl, "/login/");
                                 _Value = User.Title(Titles.Login);
                                 break;
                             }
-                        case global::Suggestions.PleaseSelectProgram:
+                        case Suggestions.PleaseSelectProgram:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultUserUrl, "/program/");
                                 _Value = User.Title(Titles.SelectProgram);
                                 break;
                             }
-                        case global::Suggestions.PleaseSelectBusiness:
+                        case Suggestions.PleaseSelectBusiness:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultUserUrl, "/business/");
                                 _Value = User.Title(Titles.SelectBusiness);
@@ -917,6 +917,11 @@ public static class UltraPage
             }
         }
     }
+    // One suggestion given alone.
+    public static ActionResult ShowWarning(AdvUser User, RunOption RunOption, Titles Title, Enum Message, Enum Suggestion, string Note)
+    {
+        return ShowWarning(User, RunOption, Title, Message, new Enum[] { Suggestion }, Note);
+    }
     public static ActionResult ShowWarning(AdvUser User, RunOption RunOption, Titles Title, Enum Message, Enum[] Suggestions, string Note)
     {
         using (ActionMessage Alert = new ActionMessage(ResultType.Error, Message))
@@ -929,6 +934,10 @@ public static class UltraPage
             Alert.Page_Append = "";
             return ShowWarning(User, RunOption, Alert);
         }
+    }
+    public static ActionResult ShowWarning(AdvUser User, RunOption RunOption, string Page_Url, string Page_Image, Titles Title, Enum Message, Enum Suggestion, string Note, string Page_Append, AdvObjectItem Page_Link, Parameters BaseDetail)
+    {
+        return ShowWarning(User, RunOption, Page_Url, Page_Image, Title, Message, new Enum[] { Suggestion }, Note, Page_Append, Page_Link, BaseDetail);
     }
     public static ActionResult ShowWarning(AdvUser User, RunOption RunOption, string Page_Url, string Page_Image, Titles Title, Enum Message, Enum[] Suggestions, string Note, string Page_Append, AdvObjectItem Page_Link, Parameters BaseDetail)
     {
@@ -1078,6 +1087,10 @@ public static class UltraPage
     {
 
         return ShowNote(User, RunOption, ResultType, User.Title(Title), User.Message(Message.Message), Message.Note.ToString(), CreateSuggestion(User, RunOption, Suggestion).ToString(), Image, Background);
+    }
+    public static ActionResult ShowNote(AdvUser User, RunOption RunOption, ResultType ResultType, Titles Title, Enum Message, Enum Suggestion, string Image = "", string Background = "")
+    {
+        return ShowNote(User, RunOption, ResultType, Title, Message, new Enum[] { Suggestion }, Image, Background);
     }
     public static ActionResult ShowNote(AdvUser User, RunOption RunOption, ResultType ResultType, Titles Title, Enum Message, Enum[] Suggestion, string Image = "", string Background = "")
     {

@@ -1,4 +1,3 @@
-using AdvSms;
 using SmartPlatform.Ultra;
 using System.Data.Common;
 

@@ -232,5 +232,7 @@ public enum Ultra_Type
     png,
     remove,
     save,
-    t1
+    t1,
+    Both,
+    Javascript,
 }

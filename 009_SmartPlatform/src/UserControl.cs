@@ -104,18 +104,18 @@ public static class UserControl
                     var Hashing = new AdvHashing(HashingType.MD5);
                     if (User.Business(RunOption).Query().RunSQL(User, RunOption , Option , "Update top(1) Users Set UserPass=0x" + Hashing.Encrypt(NewPass) + " where (UserId=" + User.UserId.ToString() + ")").ResultId > 0)
                     {
-                        return new ActionResult(User.Message(global::Messages.SuccessUpdate));
+                        return new ActionResult(User.Message(global::Smart.Messages.SuccessUpdate));
                     }
                     else
                     {
-                        Application.Savelog(User, RunOption , LogType.Error, ResultType.Error, Titles.Password, global::Messages.ErrorInSave, RunOption.SaveToJson(User));
-                        return new ActionResult(User.Message(global::Messages.ErrorInSave), ResultType.Error);
+                        Application.Savelog(User, RunOption , LogType.Error, ResultType.Error, Titles.Password, global::Smart.Messages.ErrorInSave, RunOption.SaveToJson(User));
+                        return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorInSave));
                     }
                 }
                 else
                 {
-                    Application.Savelog(User, RunOption , LogType.Warning, ResultType.NotValid, Titles.Password, global::Messages.ErrorPassword, RunOption.SaveToJson(User));
-                    return new ActionResult(User.Message(global::Messages.ErrorPassword), ResultType.Error);
+                    Application.Savelog(User, RunOption , LogType.Warning, ResultType.NotValid, Titles.Password, global::Smart.Messages.ErrorPassword, RunOption.SaveToJson(User));
+                    return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorPassword));
                 }
             }
         }
@@ -165,13 +165,13 @@ public static class UserControl
                             BaseDetail2.Add("LogTypeId", 1.ToString());
                             new ClientLog().SaveUserLog(User, RunOption , BaseDetail2);
                         }
-                        Message = new ActionMessage(ResultType.Success, global::Messages.SuccessSave,"");
+                        Message = new ActionMessage(ResultType.Success, global::Smart.Messages.SuccessSave,"");
                         return R.ResultId;
                     }
                     else
                     {
-                        Message = new ActionMessage(ResultType.Error, global::Messages.ErrorInRegister, "Error in Register");
-                        Application.Savelog(User, RunOption , LogType.Error, ResultType.Error, Titles.Register, global::Messages.ErrorInRegister, R.ResultMessage);
+                        Message = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorInRegister, "Error in Register");
+                        Application.Savelog(User, RunOption , LogType.Error, ResultType.Error, Titles.Register, global::Smart.Messages.ErrorInRegister, R.ResultMessage);
                         return -1;
                     }
                 }
@@ -198,8 +198,8 @@ public static class UserControl
             {
                 if (!R.Empty())
                 {
-                    Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.User, global::Messages.WarningExistUserName, RunOption.SaveToJson( User, BaseDetail));
-                    Message = new ActionMessage(ResultType.NotValid,global::Messages.WarningExistUserName);
+                    Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.User, global::Smart.Messages.WarningExistUserName, RunOption.SaveToJson( User, BaseDetail));
+                    Message = new ActionMessage(ResultType.NotValid,global::Smart.Messages.WarningExistUserName);
                     return false;
                 }
             }
@@ -212,8 +212,8 @@ public static class UserControl
                 {
                     if (!R.Empty())
                     {
-                        Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.User, global::Messages.WarningExistEmail, RunOption.SaveToJson( User, BaseDetail));
-                        Message = new ActionMessage(ResultType.NotValid, global::Messages.WarningExistEmail);
+                        Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.User, global::Smart.Messages.WarningExistEmail, RunOption.SaveToJson( User, BaseDetail));
+                        Message = new ActionMessage(ResultType.NotValid, global::Smart.Messages.WarningExistEmail);
                         return false;
                     }
                 }
@@ -227,15 +227,15 @@ public static class UserControl
                 {
                     if (!R.Empty())
                     {
-                        Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.User, global::Messages.WarningExistMobile, RunOption.SaveToJson( User, BaseDetail));
-                        Message = new ActionMessage(ResultType.NotValid, global::Messages.WarningExistMobile);
+                        Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.User, global::Smart.Messages.WarningExistMobile, RunOption.SaveToJson( User, BaseDetail));
+                        Message = new ActionMessage(ResultType.NotValid, global::Smart.Messages.WarningExistMobile);
                         return false;
                     }
                 }
             }
         }
        
-        Message = new ActionMessage(ResultType.Success, global::Messages.Succussed);
+        Message = new ActionMessage(ResultType.Success, global::Smart.Messages.Succussed);
         return true;
     }
 
@@ -294,7 +294,7 @@ public static class UserControl
         }
         catch (Exception ex)
         {
-            Application.Savelog(User, RunOption , LogType.Error, ResultType.None, Titles.Group, global::Messages.ErrorConvertData, ex.Message);
+            Application.Savelog(User, RunOption , LogType.Error, ResultType.None, Titles.Group, global::Smart.Messages.ErrorConvertData, ex.Message);
             return null;
         }
     }
@@ -569,7 +569,7 @@ public static class UserControl
                     {
                         if (string.IsNullOrEmpty(DefaultDomain))
                         {
-                            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "Login ActiveDirectory", "Check Domain Option", User.Message(global::Messages.ErrorFindItem) + "ActiveDirectoryDomain");
+                            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "Login ActiveDirectory", "Check Domain Option", User.Message(global::Smart.Messages.ErrorFindItem) + "ActiveDirectoryDomain");
                             return null;
                         }
                         else
@@ -580,7 +580,7 @@ public static class UserControl
                             }
                             try
                             {
-                                using (DirectoryEntry entry = new DirectoryEntry(DefaultDomain, UserName, UserPass, AuthenticationTypes.Secure))
+                                using (DirectoryEntry entry = new DirectoryEntry(DefaultDomain, UserName, UserPass, System.DirectoryServices.AuthenticationTypes.Secure))
                                 {
                                     DirectorySearcher S = new DirectorySearcher(entry);
                                     S.Filter = "(sAMAccountName=" + EscapeLdapFilterValue(UserName) + ")";
@@ -593,7 +593,7 @@ public static class UserControl
                                     {
                                         if (Application.IsDebug)
                                         {
-                                            Application.Savelog(User, RunOption , LogType.Information, ResultType.None, Titles.Login, global::Messages.SuccessLogin, UserName);
+                                            Application.Savelog(User, RunOption , LogType.Information, ResultType.None, Titles.Login, global::Smart.Messages.SuccessLogin, UserName);
                                         }
                                     }
                                     using (var User1 = User.Business(RunOption).Query().ExecSQL(User,  RunOption , Option ,"Select top 1 * from UsersInfo where UserId=" + R["UserId"].ToString()))
@@ -604,21 +604,21 @@ public static class UserControl
                             }
                             catch (Exception ex)
                             {
-                                Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "Login ActiveDirectory", User.Message(global::Messages.UserNotLogin) + " ActiveDirectory", "Step:" + CurentStep + ex.Message);
+                                Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "Login ActiveDirectory", User.Message(global::Smart.Messages.UserNotLogin) + " ActiveDirectory", "Step:" + CurentStep + ex.Message);
                                 return null;
                             }
                         }
                     }
                     return LoginDataBase(User, RunOption, UserName, UserPass);
                 }
-                if (User.Business(RunOption).Setting.ActiveDirectoryCheck)
+                if (User.Business(RunOption).Option.ActiveDirectoryCheck)
                 {
-                    if (User.Business(RunOption).Setting.ActiveDirectoryGroup != -1)
+                    if (User.Business(RunOption).Option.ActiveDirectoryGroup != -1)
                     {
                         try
                         {
                             CurentStep = "Check User";
-                            using (DirectoryEntry entry = new DirectoryEntry(DefaultDomain, UserName, UserPass, AuthenticationTypes.Secure))
+                            using (DirectoryEntry entry = new DirectoryEntry(DefaultDomain, UserName, UserPass, System.DirectoryServices.AuthenticationTypes.Secure))
                             {
                                 DirectorySearcher Search = new DirectorySearcher(entry);
                                 Search.Filter = "(sAMAccountName=" + EscapeLdapFilterValue(UserName) + ")";
@@ -676,7 +676,7 @@ public static class UserControl
                                     CurentStep = "Save User";
                                     using (var BaseDetail = new DetailList())
                                     {
-                                        BaseDetail.Add("ParentId", User.Business(RunOption).Setting.ActiveDirectoryGroup, FieldType.Integer);
+                                        BaseDetail.Add("ParentId", User.Business(RunOption).Option.ActiveDirectoryGroup, FieldType.Integer);
                                         BaseDetail.Add("FirstName", FirstName);
                                         BaseDetail.Add("LastName", LastName);
                                         BaseDetail.Add("UserEmail", Email);
@@ -690,7 +690,7 @@ public static class UserControl
                                         var R1 = User.Business(RunOption).Query().ProInsert(User, RunOption , Option , "Users", BaseDetail, "UserId");
                                         if (Application.IsDebug)
                                         {
-                                            Application.Savelog(User, RunOption , LogType.Information, ResultType.None, Titles.Register, global::Messages.SuccessRegister, UserName);
+                                            Application.Savelog(User, RunOption , LogType.Information, ResultType.None, Titles.Register, global::Smart.Messages.SuccessRegister, UserName);
                                         }
                                         if (R1.ResultType == ResultType.Success)
                                         {
@@ -710,7 +710,7 @@ public static class UserControl
                     }
                     else
                     {
-                        Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "LoginActiveDirectory", User.Message(global::Messages.ErrorFindItem) + "Default Group", User.Message(global::Messages.ErrorFindItem) + "Default Group");
+                        Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "LoginActiveDirectory", User.Message(global::Smart.Messages.ErrorFindItem) + "Default Group", User.Message(global::Smart.Messages.ErrorFindItem) + "Default Group");
                     }
                 }
             }
@@ -768,7 +768,7 @@ public static class UserControl
             BaseDetail.Add("Username", UserName);
             BaseDetail.Add("Password", Code.Md5(UserPass));
 
-            var W = new WebService(WebServiceType.JSON, PlatformDefault.WebSite + "/Services/Support/Login/", "", BaseDetail.SaveToJson(DetailType.Object, '"'));
+            var W = new WebService(WebServiceType.JSON, PlatformDefault.WebSite + "/Services/Support/Login/", "", DetailCompiler.SaveToJson(BaseDetail, DetailType.Object, '"'));
             DataResult R = W.Run(User, RunOption, BaseDetail);
             if (R.ResultType == ResultType.Success)
             {
@@ -859,19 +859,19 @@ public static class UserControl
         var Key = Application.CheckSecurity(User, RunOption);
         if (Key.Error == SecurityError.KeyError)
         {
-            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "Enter User", User.Message(global::Messages.ErrorInProcess), User.Message(global::Messages.ErrorSecurityCode));
-            return new ActionResult(Key.Message( User , RunOption), ResultType.Error);
+            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "Enter User", User.Message(global::Smart.Messages.ErrorInProcess), User.Message(global::Smart.Messages.ErrorSecurityCode));
+            return new ActionResult(ResultType.Error, Key.Message( User , RunOption));
         }
         else if (Key.Error == SecurityError.KeyLock)
         {
-            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "Enter User", User.Message(global::Messages.ErrorInProcess), User.Message(global::Messages.ErrorSecurityCode));
-            return new ActionResult(Key.Message(User , RunOption), ResultType.Error);
+            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, "Enter User", User.Message(global::Smart.Messages.ErrorInProcess), User.Message(global::Smart.Messages.ErrorSecurityCode));
+            return new ActionResult(ResultType.Error, Key.Message(User , RunOption));
         }
         String MyDefaultTheme = User._ThemesName;
         #region  1:CheckGroup =============================================
         if (UserData["ParentId"] == null || !Int64.TryParse(UserData["ParentId"].ToString(FieldType.Integer), out Int64 ParentId))
         {
-            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Application.Title(Titles.Login), Application.Message(global::Messages.ErrorInGetUserParent, null), UserData.SaveToJson(DetailType.Object, '"'));
+            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Application.Title(Titles.Login), Application.Message(global::Smart.Messages.ErrorInGetUserParent, null), DetailCompiler.SaveToJson(UserData, DetailType.Object, '"'));
             string ParentName;
             if (UserData["ParentName"] == null)
             {
@@ -883,11 +883,11 @@ public static class UserControl
             }
             if (User.ObjectPlatform == ObjectPlatform.WebService)
             {
-                return new ActionResult(User.Message(global::Messages.ErrorInGetUserParent), ResultType.Error);
+                return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorInGetUserParent));
             }
             else
             {
-                return UltraPage.ShowNote(User , RunOption , ResultType.Error,User.Message(global::Messages.ErrorInGetUserParent), User.Title(Titles.Parent) + ":" + ParentName, "", "", "");
+                return UltraPage.ShowNote(User , RunOption , ResultType.Error,User.Message(global::Smart.Messages.ErrorInGetUserParent), User.Title(Titles.Parent) + ":" + ParentName, "", "", "");
             }
         }
 
@@ -916,10 +916,10 @@ public static class UserControl
                     }
                     else
                     {
-                        Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Application.Title(Titles.Login), Application.Message(global::Messages.ErrorInGetUserGroup, null), UserData.SaveToJson(DetailType.Object, '"'));
+                        Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Application.Title(Titles.Login), Application.Message(global::Smart.Messages.ErrorInGetUserGroup, null), DetailCompiler.SaveToJson(UserData, DetailType.Object, '"'));
                         if (User.ObjectPlatform == ObjectPlatform.WebService)
                         {
-                            return new ActionResult(User.Message(global::Messages.ErrorInGetUserGroup), ResultType.Error);
+                            return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorInGetUserGroup));
                         }
                         else
                         {
@@ -928,7 +928,7 @@ public static class UserControl
                             {
                                 GroupTitle = User.Business(RunOption).Groups[ParentName].GroupTitle;
                             }
-                            return UltraPage.ShowNote(User , RunOption , ResultType.Error,User.Title(Titles.Login), User.Message(global::Messages.ErrorInGetUserGroup) + GroupTitle, "", "", "");
+                            return UltraPage.ShowNote(User , RunOption , ResultType.Error,User.Title(Titles.Login), User.Message(global::Smart.Messages.ErrorInGetUserGroup) + GroupTitle, "", "", "");
                         }
                     }
                 }
@@ -942,52 +942,52 @@ public static class UserControl
         {
             if (!Group.GroupActive && !User.IsAdministrator)
             {
-                Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Titles.Login, global::Messages.ErrorGroupInActive, RunOption.SaveToJson( User, UserData));
+                Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Titles.Login, global::Smart.Messages.ErrorGroupInActive, RunOption.SaveToJson( User, UserData));
                 if (User.ObjectPlatform == ObjectPlatform.WebService)
                 {
-                    return new ActionResult(User.Message(global::Messages.ErrorGroupInActive), ResultType.Error);
+                    return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorGroupInActive));
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(User.Business(RunOption).Setting.GroupDisableAction))
+                    if (!string.IsNullOrEmpty(User.Business(RunOption).Option.GroupDisableAction))
                     {
                         using (var BaseDetail1 = new DetailList())
                         {
                             BaseDetail1.Add("UserId", UserData["UserId"].ToString());
                             BaseDetail1.Add("ParentId", UserData["ParentId"].ToString());
-                            return Application.Execute(User, RunOption,User.Business(RunOption).Setting.GroupDisableAction, BaseDetail1);
+                            return Application.Execute(User, RunOption,User.Business(RunOption).Option.GroupDisableAction, BaseDetail1);
                         }
                     }
-                    return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, global::Messages.ErrorGroupInActive, Suggestions.TryAgain, "", "");
+                    return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, global::Smart.Messages.ErrorGroupInActive, Suggestions.TryAgain, "", "");
                 }
             }
         }
         else
         {
-            return new ActionResult(User.Message(global::Messages.ErrorFindGroup), ResultType.Error);
+            return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorFindGroup));
         }
 
         #region 2: CheckUser ==============================================
         if (!Code.CheckBoolean(UserData["UserActive"].ToString()) && !User.IsAdministrator)
         {
-            Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Login, global::Messages.ErrorUserInActive, RunOption.SaveToJson(User, UserData));
+            Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Login, global::Smart.Messages.ErrorUserInActive, RunOption.SaveToJson(User, UserData));
             if (User.ObjectPlatform == ObjectPlatform.WebService)
             {
-                return new ActionResult(User.Message(global::Messages.ErrorUserInActive), ResultType.Error);
+                return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorUserInActive));
             }
             else
             {
-                if (!string.IsNullOrEmpty(User.Business(RunOption).Setting.UserDisableAction))
+                if (!string.IsNullOrEmpty(User.Business(RunOption).Option.UserDisableAction))
                 {
                     using (var BaseDetail1 = new DetailList())
                     {
                         BaseDetail1.Add("UserId", UserData["UserId"].ToString());
-                        return Application.Execute(User, RunOption ,User.Business(RunOption).Setting.UserDisableAction, BaseDetail1);
+                        return Application.Execute(User, RunOption ,User.Business(RunOption).Option.UserDisableAction, BaseDetail1);
                     }
                 }
                 else
                 {
-                    return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, global::Messages.ErrorUserInActive, Suggestions.TryAgain, "", "");
+                    return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, global::Smart.Messages.ErrorUserInActive, Suggestions.TryAgain, "", "");
                 }
             }
         }
@@ -998,7 +998,7 @@ public static class UserControl
 
         if (!User.SetUser(Id, Group.GroupId, Group.GroupName, true, true, UserData))
         {
-            return new ActionResult( User.Message(global::Messages.ErrorInSetUserId), ResultType.Error);
+            return new ActionResult(ResultType.Error,  User.Message(global::Smart.Messages.ErrorInSetUserId));
         }
 
         #endregion
@@ -1022,7 +1022,7 @@ public static class UserControl
                     {
                         if (!User.ChnageBusiness(RunOption , G.Default.DefaultAppBusiness))
                         {
-                            return new ActionResult(User.Message(global::Messages.ErrorInitialBusiness), ResultType.Error);
+                            return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorInitialBusiness));
                         }
                     }
                 }
@@ -1032,7 +1032,7 @@ public static class UserControl
                     {
                         if (!User.ChnageBusiness(RunOption, G.Default.DefaultBusiness))
                         {
-                            return new ActionResult(User.Message(global::Messages.ErrorInitialBusiness), ResultType.Error);
+                            return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorInitialBusiness));
                         }
                     }
                 }
@@ -1040,7 +1040,7 @@ public static class UserControl
         }
         else
         {
-            return new ActionResult(User.Message(global::Messages.ErrorFindGroup), ResultType.Error);
+            return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorFindGroup));
         }
 
         #endregion 
@@ -1048,12 +1048,12 @@ public static class UserControl
         #region 4: CheckRestrict =============================
         if (!CheckRestrict(User, RunOption , 0, 1, out ActionMessage Note))
         {
-            Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Login, global::Messages.UserNotLogin, RunOption.SaveToJson(User, Note));
+            Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Login, global::Smart.Messages.UserNotLogin, RunOption.SaveToJson(User, Note));
             if (!User.IsAdministrator && !User.IsSystemUser)
             {
                 if (User.ObjectPlatform == ObjectPlatform.WebService)
                 {
-                    return new ActionResult(User.Message(global::Messages.ErrorUserRestrict), ResultType.Error);
+                    return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorUserRestrict));
                 }
                 else
                 {
@@ -1068,7 +1068,7 @@ public static class UserControl
                     else
                     {
                         User.SetUser(-1, -1, "", true, true, null);
-                        return UltraPage.ShowNote(User , RunOption , ResultType.Error, User.Title(Titles.Login), User.Message(global::Messages.ErrorUserRestrict) + Note?.ToString(), "", "", "");
+                        return UltraPage.ShowNote(User , RunOption , ResultType.Error, User.Title(Titles.Login), User.Message(global::Smart.Messages.ErrorUserRestrict) + Note?.ToString(), "", "", "");
                     }
                 }
             }
@@ -1088,7 +1088,7 @@ public static class UserControl
         {
             if (User.ObjectPlatform == ObjectPlatform.WebService)
             {
-                return new ActionResult(User.Message(Note1.Message), ResultType.Error);
+                return new ActionResult(ResultType.Error, User.Message(Note1.Message));
             }
             else
             {
@@ -1105,7 +1105,7 @@ public static class UserControl
 
             if (User.ObjectPlatform == ObjectPlatform.WebService)
             {
-                return new ActionResult(User.Message(Note2.Message), ResultType.Error);
+                return new ActionResult(ResultType.Error, User.Message(Note2.Message));
             }
             else
             {
@@ -1114,7 +1114,7 @@ public static class UserControl
         }
 
         User.RemoveSettings("Showlogin");
-        User.SetLanguage(User.Language);
+        User.SetLanguage(RunOption, User.Language);
         if (!UserData.IsNullOrEmpty("UserZone"))
         {
             User.Zone = Application.GetZone(UserData["UserZone"].ToString());
@@ -1133,7 +1133,7 @@ public static class UserControl
         }
         if (!UserData.IsNullOrEmpty("UserLanguage"))
         {
-            User.SetLanguage(UserData["UserLanguage"].ToString());
+            User.SetLanguage(RunOption, UserData["UserLanguage"].ToString());
         }
         if (Group.Default != null && Group.Default.DefaultKeyActive)
         {
@@ -1190,7 +1190,7 @@ public static class UserControl
             {
                 R.Append(Application.DefaultAdminUrl);
             }
-            return UltraPage.ShowRedirect(User , RunOption ,Titles.Login, global::Messages.PleaseWait, R.ToString(), BaseDetail);
+            return UltraPage.ShowRedirect(User , RunOption ,Titles.Login, global::Smart.Messages.PleaseWait, R.ToString(), BaseDetail);
         }
     }
 
@@ -1252,7 +1252,7 @@ public static class UserControl
                             {
                                 if (bus.Programs[ProgramId] != null)
                                 {
-                                    Program p = Ps.Add(bus.Programs[ProgramId]);
+                                    var p = Ps.Add(bus.Programs[ProgramId]);
                                     p.ProgramSource = ProgramSource.User;
                                 }
                             }
@@ -1318,7 +1318,7 @@ public static class UserControl
         var bus = User.Business(RunOption);
         if (bus == null)
         {
-            Message = new ActionMessage(ResultType.Error,global::Messages.ErrorFindBusiness,"");
+            Message = new ActionMessage(ResultType.Error,global::Smart.Messages.ErrorFindBusiness,"");
             return null;
         }
         int ProgramId = DefaultProgram;
@@ -1381,25 +1381,25 @@ public static class UserControl
                 }
                 else
                 {
-                    Message = new ActionMessage(ResultType.Error, global::Messages.ErrorFindListOfProgram, "");
+                    Message = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorFindListOfProgram, "");
                     return null;
                 }
             }
         }
         else
         {
-            Message = new ActionMessage(ResultType.Error, global::Messages.ErrorFindProgram, "");
+            Message = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorFindProgram, "");
             return null;
         }
     }
 
     public static ActionResult LoginService(AdvUser User, RunOption RunOption, DetailList UserData, String RedirectUrl, DetailList BaseDetail)
     {
-        User.SetUser(0, -1, "", true, true);
+        User.SetUser(0, -1, "", true, true, null);
         User.Settings = new UserSettings(UserData);
         if (!UserData.IsNullOrEmpty("DefaultThemes"))
         {
-            User.AddReplaceSettings("Themes", UserData["DefaultThemes"].ToString());
+            User.AddReplaceSettings(0, "Themes", UserData["DefaultThemes"].ToString());
         }
         if (!UserData.IsNullOrEmpty("UserZone"))
         {
@@ -1419,9 +1419,9 @@ public static class UserControl
         }
         if (!UserData.IsNullOrEmpty("UserLanguage"))
         {
-            User.SetLanguage(Application.Languages[UserData["UserLanguage"].ToString()]);
+            User.SetLanguage(RunOption, Application.Languages[UserData["UserLanguage"].ToString()]);
         }
-        return UltraPage.ShowRedirect(User , RunOption ,Titles.Redirect, global::Messages.PleaseWait, "", BaseDetail);
+        return UltraPage.ShowRedirect(User , RunOption ,Titles.Redirect, global::Smart.Messages.PleaseWait, "", BaseDetail);
     }
 
     public static Boolean RemoveSessionCode(AdvUser User, RunOption RunOption, String SessionCode)
@@ -1453,7 +1453,7 @@ public static class UserControl
             RemoveSessionCode(User, RunOption , SecurityCode);
         }
         RemoveCookie(User, RunOption , "token", "/");
-        User.Reset();
+        User.Reset(RunOption);
         SetSession(User, RunOption , UltraUrl.Combine(Application.DefaultUserUrl, "/logout/"));
         if (RunOption.Page.Context != null)
         {
@@ -1463,14 +1463,14 @@ public static class UserControl
             }
         }
 
-        return User.SetLanguage(Application.Language);
+        return User.SetLanguage(RunOption, Application.Language);
     }
 
     public static ActionResult DefaultPage(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         string MyPath = "DefaultPage";
 
-        if (User.CheckLogin() )
+        if (User.CheckLogin(RunOption) )
         {
             var P = User.Program(RunOption);
             if (P != null)
@@ -1503,7 +1503,7 @@ public static class UserControl
                     }
                     else
                     {
-                        var dp = P.Default(User);
+                        var dp = P.Default(User, RunOption);
                         if (dp != null && !string.IsNullOrEmpty((dp).DefaultPage) && (dp).DefaultPage != "login")
                         {
                             MyPath = dp.DefaultPage;
@@ -1517,8 +1517,8 @@ public static class UserControl
                             else
                             {
 
-                                var Mynote = Application.Savelog(User, RunOption , LogType.Error, ResultType.NotFindPage, Titles.Login, global::Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
-                                return UltraPage.ShowError(User, RunOption , Mynote, Titles.DefaultPage, global::Messages.ErrorFindDefaultPage, new Suggestions[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
+                                var Mynote = Application.Savelog(User, RunOption , LogType.Error, ResultType.NotFindPage, Titles.Login, global::Smart.Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
+                                return UltraPage.ShowError(User, RunOption , Mynote, Titles.DefaultPage, global::Smart.Messages.ErrorFindDefaultPage, new Suggestions[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
                             }
                         }
                     }
@@ -1526,8 +1526,8 @@ public static class UserControl
             }
             else
             {
-                var Mynote = Application.Savelog(User, RunOption , LogType.Error, ResultType.NotFindPage, Titles.Login, global::Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
-                return UltraPage.ShowError(User, RunOption , Mynote, Titles.DefaultPage, global::Messages.ErrorFindDefaultPage, new Suggestions[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
+                var Mynote = Application.Savelog(User, RunOption , LogType.Error, ResultType.NotFindPage, Titles.Login, global::Smart.Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
+                return UltraPage.ShowError(User, RunOption , Mynote, Titles.DefaultPage, global::Smart.Messages.ErrorFindDefaultPage, new Suggestions[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
             }
         }
         // Show Page
@@ -1549,7 +1549,7 @@ public static class UserControl
         var P = User.Program(RunOption);
         if (P != null)
         {
-            var dp = P.Default(User);
+            var dp = P.Default(User, RunOption);
 
             if (dp != null)
             {
@@ -1560,7 +1560,7 @@ public static class UserControl
             }
             return new ActionResult(ResultType.Success);
         }
-        return new ActionResult(User.Message(global::Messages.ErrorSelectProgram));
+        return new ActionResult(User.Message(global::Smart.Messages.ErrorSelectProgram));
     }
 
     public static ActionResult DefaultAppPage(AdvUser User, RunOption RunOption, DetailList BaseDetail)
@@ -1570,7 +1570,7 @@ public static class UserControl
         var P = User.Program(RunOption);
         if (P != null)
         {
-            var dp = P.Default(User);
+            var dp = P.Default(User, RunOption);
 
             if (dp != null && !string.IsNullOrEmpty((dp).DefaultWebApp) && (dp).DefaultWebApp != "login")
             {
@@ -1578,9 +1578,8 @@ public static class UserControl
             }
             else
             {
-                var Mynote = Application.Savelog(User, RunOption , LogType.Error, ResultType.NotFindPage, Titles.Login, global::Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
-                var ActionResult = UltraPage.CreateSuggestion(User, new Suggestions[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
-                return UltraPage.ShowErrorFrame(User, RunOption , "", "", Titles.DefaultPage, global::Messages.ErrorFindDefaultPage, Mynote, ActionResult, "", null, BaseDetail);
+                var Mynote = Application.Savelog(User, RunOption , LogType.Error, ResultType.NotFindPage, Titles.Login, global::Smart.Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
+                return UltraPage.ShowError(User, RunOption , Mynote, Titles.DefaultPage, global::Smart.Messages.ErrorFindDefaultPage, Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser);
             }
         }
         else
@@ -1604,17 +1603,17 @@ public static class UserControl
     {
         if (Program == null)
         {
-            Note = new ActionMessage(ResultType.Error, global::Messages.ErrorSelectProgram, "ParentId:" + User.ParentId.ToString());
+            Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorSelectProgram, "ParentId:" + User.ParentId.ToString());
             return false;
         }
         if (Program.HasRestrict)
         {
             if (!CheckRestrict(User, RunOption , Program.ProgramId, 1, out Note))
             {
-                Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Login, global::Messages.ErrorUserRestrict, RunOption.SaveToJson( User, Note));
+                Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Login, global::Smart.Messages.ErrorUserRestrict, RunOption.SaveToJson( User, Note));
                 if (User.ObjectPlatform == ObjectPlatform.WebService)
                 {
-                    Note = new ActionMessage(ResultType.Error, global::Messages.ErrorUserRestrict, Note.Note.ToString());
+                    Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorUserRestrict, Note.Note.ToString());
                 }
                 else
                 {
@@ -1623,12 +1622,12 @@ public static class UserControl
                         using (var BaseDetail = new DetailList())
                         {
                             BaseDetail.Add("UserId", User.UserId.ToString());
-                            Note = new ActionMessage(ResultType.Error, global::Messages.ErrorInRestrict, Application.Execute(User, RunOption , Application.GetEvent(ApplicationEvent.UserRestrictAction), BaseDetail).ToString());
+                            Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorInRestrict, Application.Execute(User, RunOption , Application.GetEvent(ApplicationEvent.UserRestrictAction), BaseDetail).ToString());
                         }
                     }
                     else
                     {
-                        Note = new ActionMessage(ResultType.Error, global::Messages.ErrorInRestrict, UltraPage.ShowNote(User , RunOption , ResultType.Error, User.Title(Titles.Login), User.Message(global::Messages.ErrorUserRestrict) + Note?.ToString(), "", "", "").ToString());
+                        Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorInRestrict, UltraPage.ShowNote(User , RunOption , ResultType.Error, User.Title(Titles.Login), User.Message(global::Smart.Messages.ErrorUserRestrict) + Note?.ToString(), "", "", "").ToString());
                     }
                 }
                 return false;
@@ -1645,8 +1644,8 @@ public static class UserControl
                     {
                         if ((!User.IsAdministrator) && (!User.IsSystemUser))
                         {
-                            Note = new ActionMessage(ResultType.Error, global::Messages.ErrorInDefault, GM);
-                            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Titles.Login, global::Messages.ErrorInInitialGroup, RunOption.SaveToJson( User, Note));
+                            Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorInDefault, GM);
+                            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Titles.Login, global::Smart.Messages.ErrorInInitialGroup, RunOption.SaveToJson( User, Note));
 
                             if (User.Programs(RunOption).Count == 1 && User.Businesses(RunOption).Count == 1)
                             {
@@ -1658,7 +1657,7 @@ public static class UserControl
                 }
             }
         }
-        var DefaultProgram = Program.Default(User);
+        var DefaultProgram = Program.Default(User, RunOption);
         if (DefaultProgram != null && !string.IsNullOrEmpty(DefaultProgram.DefaultObject))
         {
             using (var BaseDetail = new DetailList())
@@ -1671,13 +1670,13 @@ public static class UserControl
                         {
                             if (R != null && R["Message"] != null)
                             {
-                                Note = new ActionMessage(ResultType.Error, global::Messages.ErrorInInitial, R["Message"].ToString());
+                                Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorInInitial, R["Message"].ToString());
                             }
                             else
                             {
-                                Note = new ActionMessage(ResultType.Error, global::Messages.ErrorInInitial, "ParentId:" + User.ParentId.ToString());
+                                Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorInInitial, "ParentId:" + User.ParentId.ToString());
                             }
-                            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Titles.Login, global::Messages.ErrorInInitial, RunOption.SaveToJson( User, Note));
+                            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Titles.Login, global::Smart.Messages.ErrorInInitial, RunOption.SaveToJson( User, Note));
 
                             if (User.Programs(RunOption).Count == 1 && User.Businesses(RunOption).Count == 1)
                             {
@@ -1695,20 +1694,20 @@ public static class UserControl
             var De = GetSetting(User, RunOption , Program.ProgramId, "DefaultThemes");
             if (De != null)
             {
-                User.AddReplaceSettings("Themes", De.ToString());
+                User.AddReplaceSettings(0, "Themes", De.ToString());
 
             }
             else
             {
                 if (DefaultProgram != null)
                 {
-                    User.AddReplaceSettings("Themes", DefaultProgram.DefaultThemes);
+                    User.AddReplaceSettings(0, "Themes", DefaultProgram.DefaultThemes);
                 }
                 else
                 {
                     if (Program.ProgramId != 0)
                     {
-                        Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.SetGroup, global::Messages.ErrorSetThemes, RunOption.SaveToJson( User));
+                        Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.SetGroup, global::Smart.Messages.ErrorSetThemes, RunOption.SaveToJson( User));
                     }
                 }
             }
@@ -1717,18 +1716,18 @@ public static class UserControl
         {
             if (User.Settings != null)
             {
-                User.AddReplaceSettings("Directory", ShortCodes.Compile(User, RunOption , DefaultProgram.DefaultDirectory, null,  User.Settings.GetDetail()));
+                User.AddReplaceSettings(0, "Directory", ShortCodes.Compile(User, RunOption , DefaultProgram.DefaultDirectory, null,  User.Settings.GetDetail()));
             }
             else
             {
-                User.AddReplaceSettings("Directory", ShortCodes.Compile(User, RunOption ,DefaultProgram.DefaultDirectory, null, null));
+                User.AddReplaceSettings(0, "Directory", ShortCodes.Compile(User, RunOption ,DefaultProgram.DefaultDirectory, null, null));
             }
         }
         else
         {
             User.RemoveSettings("Directory");
         }
-        Note = new ActionMessage(ResultType.Success, global::Messages.None, string.Empty);
+        Note = new ActionMessage(ResultType.Success, global::Smart.Messages.None, string.Empty);
         return true;
     }
   
@@ -1780,7 +1779,7 @@ public static class UserControl
     {
         if (!User.HasSettings("UserMobile"))
         {
-            return User.Message(global::Messages.ErrorSetMobile);
+            return User.Message(global::Smart.Messages.ErrorSetMobile);
         }
         return SendCode(User, RunOption , BaseDetail, User.UserId, User.GetSettings("UserMobile"));
     }
@@ -1828,7 +1827,7 @@ public static class UserControl
             }
             else
             {
-                return User.Message(global::Messages.ErrorInSend);
+                return User.Message(global::Smart.Messages.ErrorInSend);
             }
         }
     }
@@ -1884,7 +1883,7 @@ public static class UserControl
                 User.RemoveSettings("Captcha");
                 return true;
             }
-            Note = User.Message(global::Messages.ErrorCaptcha);
+            Note = User.Message(global::Smart.Messages.ErrorCaptcha);
             if (User.HasSettings("Captcha"))
             {
                 MyCaptcha = User.GetSettings("Captcha");
@@ -1892,9 +1891,9 @@ public static class UserControl
         }
         else
         {
-            Note = User.Message(global::Messages.ErrorFindCaptcha);
+            Note = User.Message(global::Smart.Messages.ErrorFindCaptcha);
         }
-        Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Captcha, global::Messages.CheckCaptcha, RunOption.SaveToJson( User, BaseDetail));
+        Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Captcha, global::Smart.Messages.CheckCaptcha, RunOption.SaveToJson( User, BaseDetail));
         return false;
     }
 
@@ -1915,19 +1914,19 @@ public static class UserControl
                     {
                         if (R.Read())
                         {
-                            Note = new ActionMessage(ResultType.Error, global::Messages.ErrorInRestrict, R["RestrictNote"].ToString());
+                            Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorInRestrict, R["RestrictNote"].ToString());
                             return false;
                         }
                     }
                 }
             }
-            Note = new ActionMessage(ResultType.Success, global::Messages.None, string.Empty);
+            Note = new ActionMessage(ResultType.Success, global::Smart.Messages.None, string.Empty);
             return true;
         }
         catch (Exception ex)
         {
-            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Titles.CheckRestrict, global::Messages.ErrorInRestrict, ex.Message);
-            Note = new ActionMessage(ResultType.Error, global::Messages.ErrorInRestrict, ex.Message);
+            Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Titles.CheckRestrict, global::Smart.Messages.ErrorInRestrict, ex.Message);
+            Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorInRestrict, ex.Message);
             if (Application.SecurityType == SecurityType.High)
             {
                 return false;
@@ -1969,7 +1968,7 @@ public static class UserControl
             RunOption.Page.Cookies = new DetailList();
         }
 
-        RunOption.Page.Cookies.AddReplace(CookieName, CookieValue, FieldType.nvarchar);
+        RunOption.Page.Cookies.AddReplace(CookieName, CookieValue);
 
         if (RunOption.Page.Context != null && RunOption.Page.Context.Response != null )
         {
@@ -2040,13 +2039,13 @@ public static class UserControl
                 {
                     MyPath += ex.InnerException.Message;
                 }
-                if (Application.ApplicationStatus == ApplicationStatus.Run)
+                if (Application.ApplicationStatus == ApplicationState.Run)
                 {
                     Application.Savelog(User, RunOption , LogType.CriticalError, ResultType.UnKnown, User.Title(Titles.SetSession), ex.Message, MyPath);
                 }
                 else if (Application.IsDebug)
                 {
-                    Application.Savelog(User, RunOption , LogType.Error, ResultType.None, Titles.SetSession, global::Messages.ErrorInParser, ex.Message);
+                    Application.Savelog(User, RunOption , LogType.Error, ResultType.None, Titles.SetSession, global::Smart.Messages.ErrorInParser, ex.Message);
                 }
 
                 return false;
@@ -2068,7 +2067,7 @@ public static class UserControl
                 }
             }
         }
-        return new AdvData(-1, User.Message(global::Messages.ErrorFindBusiness), ResultType.Error);
+        return new AdvData(ResultType.Error, -1, User.Message(global::Smart.Messages.ErrorFindBusiness));
     }
 
     public static Boolean GetSession(AdvUser User, RunOption RunOption , String Path, out ActionMessage Note)
@@ -2096,24 +2095,24 @@ public static class UserControl
                         }
                     }
                 }
-                Note = new ActionMessage(ResultType.Success, global::Messages.None, string.Empty);
+                Note = new ActionMessage(ResultType.Success, global::Smart.Messages.None, string.Empty);
                 return true;
             }
-            Note = new ActionMessage(ResultType.Error,global::Messages.UserNotLogin, "ParentId:" + User.ParentId.ToString());
+            Note = new ActionMessage(ResultType.Error,global::Smart.Messages.UserNotLogin, "ParentId:" + User.ParentId.ToString());
             return false;
         }
         else
         {
             try
             {
-                if (Application.ApplicationStatus == ApplicationStatus.Error && !Code.IsBaseAction(RunOption.Page.Context))
+                if (Application.ApplicationStatus == ApplicationState.Error && !Code.IsBaseAction(RunOption.Page.Context))
                 {
-                    Note = new ActionMessage(ResultType.Error,global::Messages.ErrorNoValidate, "Application Error");
+                    Note = new ActionMessage(ResultType.Error,global::Smart.Messages.ErrorNoValidate, "Application Error");
                     return false;
                 }
                 if ((RunOption.Page.Context == null) || RunOption.Page.Context.Request.Cookies == null)
                 {
-                    Note = new ActionMessage(ResultType.Error, global::Messages.ErrorNoValidate, "Page.Context");
+                    Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorNoValidate, "Page.Context");
                     return false;
                 }
                 else if (!String.IsNullOrEmpty(User.GetToken()))
@@ -2142,7 +2141,7 @@ public static class UserControl
                     {
                         if (RunOption.Page.Cookies["language"] != null)
                         {
-                            User.SetLanguage(RunOption.Page.Cookies["language"].ToString());
+                            User.SetLanguage(RunOption, RunOption.Page.Cookies["language"].ToString());
                         }
                         else if (RunOption.Page.Cookies["Themes"] != null)
                         {
@@ -2150,7 +2149,7 @@ public static class UserControl
                         }
                     }
                 }
-                Note = new ActionMessage(ResultType.Success, global::Messages.None, string.Empty);
+                Note = new ActionMessage(ResultType.Success, global::Smart.Messages.None, string.Empty);
                 return true;
             }
             catch (Exception ex)
@@ -2160,8 +2159,8 @@ public static class UserControl
                 {
                     MPath += ex.InnerException.Message;
                 }
-                Application.Savelog(User, RunOption , LogType.CriticalError, ResultType.UnKnown, Titles.GetSession, global::Messages.ErrorInProcess, ex.Message);
-                Note = new ActionMessage(ResultType.Error,global::Messages.ErrorInProcess,MPath);
+                Application.Savelog(User, RunOption , LogType.CriticalError, ResultType.UnKnown, Titles.GetSession, global::Smart.Messages.ErrorInProcess, ex.Message);
+                Note = new ActionMessage(ResultType.Error,global::Smart.Messages.ErrorInProcess,MPath);
                 return false;
             }
         }
@@ -2169,10 +2168,10 @@ public static class UserControl
 
     public static Boolean SetProgramByPath(AdvUser User, RunOption RunOption , String Path, out ActionMessage Note)
     {
-        if (!String.IsNullOrEmpty(Path) && User.CheckLogin() && User.Programs(RunOption) != null)
+        if (!String.IsNullOrEmpty(Path) && User.CheckLogin(RunOption) && User.Programs(RunOption) != null)
         {
             var NowProgramId = User.GetProgramId(RunOption);
-            foreach (Program P in User.Programs(RunOption))
+            foreach (ProgramBase P in User.Programs(RunOption))
             {
                 if (P.ProgramId != NowProgramId && !String.IsNullOrEmpty(P.ProgramUrl) && Path.StartsWith(P.ProgramUrl, StringComparison.OrdinalIgnoreCase))
                 {
@@ -2223,7 +2222,7 @@ public static class UserControl
         {
             return User.Settings[ProgramId, SettingName];
         }
-        if (User.CheckLogin() && User.Business(RunOption) != null)
+        if (User.CheckLogin(RunOption) && User.Business(RunOption) != null)
         {
             var P = User.Program(RunOption, ProgramId);
             if (P.HasUserSetting && User.HasUserSetting)

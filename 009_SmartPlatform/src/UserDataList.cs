@@ -38,41 +38,41 @@ internal class UserDataList
     }
 
     #region User List
-    private static AdvData NoteToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData NoteToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         // Notes and clipboards come from the same UserControl.Notes call; only the UserNoteType
         // differs.
         return UserControl.Notes(User, RunOption, SqlPaging, UserNoteType.StickyNote,"");
     }
 
-    private static AdvData NoteTagToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData NoteTagToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         return UserControl.NoteTags(User, RunOption, SqlPaging);
     }
 
-    private static AdvData ClipboardToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData ClipboardToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         return UserControl.Notes(User, RunOption, SqlPaging, UserNoteType.ClipBoard, "");
     }
 
-    private static AdvData MessageToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData MessageToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         return UserControl.Messages(User, RunOption, SqlPaging, UserMessageType.Unknown);
     }
 
-    private static AdvData MessageTagToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData MessageTagToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         return UserControl.MessageTags(User, RunOption, SqlPaging);
     }
 
-    private static AdvData MenuToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData MenuToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         // Menus are built from UserMenuType.Application and turned into rows by AdvMenu.ToData, so
         // SqlPaging plays no part here.
         return UserMenuControl.Menus(User, RunOption, UserMenuType.Application, BaseDetail).ToData(User, RunOption);
     }
 
-    private static AdvData UserToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData UserToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         long UserId;
         // UserId must be present and parse as a long. For example, "42" loads user 42, while "abc"
@@ -83,7 +83,7 @@ internal class UserDataList
             return new AdvData(-1, ResultType.NotValid, User.Message(Messages.ErrorNotFindItem));
     }
 
-    private static AdvData UsersToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData UsersToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         var ParentId = string.Empty;
         // Each positional key (Param1, Param2, Param3) takes precedence over its named one
@@ -106,12 +106,12 @@ internal class UserDataList
         return User.Business(RunOption).Users(User, RunOption, SqlPaging, ParentId, Text, OrderBy);
     }
 
-    private static AdvData SessionsToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData SessionsToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         return UserControl.Session(User, RunOption, SqlPaging);
     }
 
-    private static AdvData LogsToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, DetailList BaseDetail)
+    private static AdvData LogsToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
         return UserControl.Logs(User, RunOption, SqlPaging);
     }

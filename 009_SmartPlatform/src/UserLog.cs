@@ -121,12 +121,12 @@ static class UserLog
                     AdvObjectItem Item = Form.Items.Add("FromDate", ComponentType.DatePicker);
                     Item.Title = new AdvObjectPart(User.Title(Titles.StartDate));
                     Item.AddAttribute(ItemAttribute.ColCount, "6");
-                    Item.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType, DateTime.Now.AddDays(-7), false));
+                    Item.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now.AddDays(-7), false));
 
                     Item = Form.Items.Add("ToDate", ComponentType.DatePicker);
                     Item.Title = new AdvObjectPart(User.Title(Titles.EndDate));
                     Item.AddAttribute(ItemAttribute.ColCount, "6");
-                    Item.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType, DateTime.Now.AddDays(1), false));
+                    Item.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now.AddDays(1), false));
 
                     Item = Form.Items.Add("LogTypeId", ComponentType.Select);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Type));
@@ -195,8 +195,8 @@ static class UserLog
         // condition is added.
         if (FromDate != "" && ToDate != "")
         {
-            DateTime dt = AdvDate.StringToDate(User, RunOption, User.CalendarType, FromDate, out ActionMessage Mes);
-            DateTime dt2 = AdvDate.StringToDate(User, RunOption, User.CalendarType, ToDate, out ActionMessage Mes2);
+            DateTime dt = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), FromDate, out ActionMessage Mes);
+            DateTime dt2 = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), ToDate, out ActionMessage Mes2);
 
             // BETWEEN is inclusive and the bounds are dates without a time, so a ToDate of day D
             // matches only entries at midnight of D; the default ToDate of tomorrow in ShowLog
@@ -233,31 +233,31 @@ static class UserLog
                                 AdvObjectItem Item = Items.Add("Row", ComponentType.Label);
                                 Item.Title = new AdvObjectPart(User.Title(Titles.Row));
                                 Item.Value = new ActionResult("[inc(_Index)]");
-                                Item.Width = 35;
+                                Item.ItemWidth = 35;
 
                                 Item = Items.Add("UserLogId", ComponentType.Label);
                                 Item.Title = new AdvObjectPart(User.Title(Titles.Code));
-                                Item.Width = 50;
+                                Item.ItemWidth = 50;
 
                                 Item = Items.Add("LogTypeName", ComponentType.Label);
                                 Item.Title = new AdvObjectPart(User.Title(Titles.Type));
-                                Item.Width = 75;
+                                Item.ItemWidth = 75;
 
                                 Item = Items.Add("LastName", ComponentType.Label);
                                 Item.Title = new AdvObjectPart(User.Title(Titles.UserName));
-                                Item.Width = 100;
+                                Item.ItemWidth = 100;
 
                                 Item = Items.Add("LogDate", ComponentType.DatePicker);
                                 Item.Title = new AdvObjectPart(User.Title(Titles.LogDate));
-                                Item.Width = 150;
+                                Item.ItemWidth = 150;
                                 Item.FieldType = FieldType.DateTime;
 
                                 Item = Items.Add("LogNote", ComponentType.Label);
                                 Item.Title = new AdvObjectPart(User.Title(Titles.Note));
-                                Item.Width = 200;
+                                Item.ItemWidth = 200;
 
                                 Item = Items.Add("Detail", ComponentType.Button, HtmlButtonType.Ultra);
-                                Item.Width = 35;
+                                Item.ItemWidth = 35;
                                 Item.Action = User.CreateUrl(RunOption, BaseUrl, "/view/?UserLogId=[UserLogId]");
                                 Item.Title = new AdvObjectPart(User.Title(Titles.Detail));
                                 Item.Image = new AdvObjectImage("Show.png");
@@ -266,7 +266,7 @@ static class UserLog
                                 Item.AddAttribute(ItemAttribute.Ultra_Height, 0.6);
 
                                 Item = Items.Add("Viewer", ComponentType.Button, HtmlButtonType.Ultra);
-                                Item.Width = 50;
+                                Item.ItemWidth = 50;
                                 Item.Action = User.CreateUrl(RunOption, "/admin/webLog/view/?WebLogId=[WebLogId]");
                                 Item.Title = new AdvObjectPart(User.Title(Titles.Viewer));
                                 Item.Image = new AdvObjectImage("Viewer.png");
@@ -312,19 +312,19 @@ static class UserLog
                         Item.Title = new AdvObjectPart(User.Title(Titles.Text));
                         if (Detail["UserName"] != null)
                         { Item.Value = new ActionResult(Detail["UserName"].ToString()); }
-                        Item.IsCompiled = false;
+                        Item.ItemIsCompiled = false;
 
                         Item = Page.Items.Add("ProgramName", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Text));
                         if (Detail["ProgramName"] != null)
                         { Item.Value = new ActionResult(Detail["ProgramName"].ToString()); }
-                        Item.IsCompiled = false;
+                        Item.ItemIsCompiled = false;
 
                         Item = Page.Items.Add("LogDate", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Text));
                         if (Detail["LogDate"] != null)
                         { Item.Value = new ActionResult(Detail["LogDate"].ToString()); }
-                        Item.IsCompiled = false;
+                        Item.ItemIsCompiled = false;
 
                         Item = Page.Items.Add("LogTypeName", ComponentType.Label);
                         if (Detail["LogTypeName"] != null)
@@ -333,26 +333,26 @@ static class UserLog
                         // present; the view relies on the two columns coming back together.
                         if (Detail["LogTypeId"] != null)
                         { Item.Value.Append(new ActionResult(Detail["LogTypeId"].ToString())); }
-                        Item.IsCompiled = false;
+                        Item.ItemIsCompiled = false;
 
                         Item = Page.Items.Add("TableName", ComponentType.Label);
                         if (Detail["TableName"] != null)
                         { Item.Value = new ActionResult(Detail["TableName"].ToString()); }
                         if (Detail["TableTitle"] != null)
                         { Item.Value.Append(new ActionResult(Detail["TableTitle"].ToString())); }
-                        Item.IsCompiled = false;
+                        Item.ItemIsCompiled = false;
 
                         Item = Page.Items.Add("TableField", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.FieldName));
                         if (Detail["TableField"] != null)
                         { Item.Value = new ActionResult(Detail["TableField"].ToString()); }
-                        Item.IsCompiled = false;
+                        Item.ItemIsCompiled = false;
 
                         Item = Page.Items.Add("LogNote", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Note));
                         if (Detail["LogNote"] != null)
                         { Item.Value = new ActionResult(Detail["LogNote"].ToString()); }
-                        Item.IsCompiled = false;
+                        Item.ItemIsCompiled = false;
 
                         return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, (AdvDataRow)null, BaseDetail);
                     }
@@ -471,15 +471,15 @@ static class UserLog
                             AdvObjectItem Item = Items.Add("Row", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Row));
                             Item.Value = new ActionResult("[inc(_Index)]");
-                            Item.Width = 35;
+                            Item.ItemWidth = 35;
 
                             Item = Items.Add("UserLogTypeId", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Code));
-                            Item.Width = 50;
+                            Item.ItemWidth = 50;
 
                             Item = Items.Add("LogTypeName", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Name));
-                            Item.Width = 200;
+                            Item.ItemWidth = 200;
 
                             // Types are shown on one page, since the paging size equals the number
                             // of rows returned.

@@ -230,7 +230,7 @@ public static class UserManage
 
             AdvObjectItem _Item = _SearchForm.Items.Add("Text", ComponentType.TextBox);
             _Item.Title = new AdvObjectPart(User.Title(Titles.Text));
-            _Item.MaxLength = 70;
+            _Item.ItemMaxLength = 70;
             if (BaseDetail["Text"] != null) _Item.Value = new ActionResult(BaseDetail["Text"].ToString());
             _Item.AddAttribute(ItemAttribute.ColCount, 8);
 
@@ -329,43 +329,43 @@ public static class UserManage
             AdvObjectItem _Item = _Columns.Add("Row", ComponentType.Label);
             _Item.Title = new AdvObjectPart(User.Title(Titles.Row));
             _Item.Value = new ActionResult("[inc(_Index)]");
-            _Item.Width = 35;
+            _Item.ItemWidth = 35;
 
             AdvObjectItem _Button = _Columns.Add("Summary", ComponentType.Button, HtmlButtonType.Ultra);
-            _Button.MinWidth = 35;
-            _Button.Width = 35;
+            _Button.ItemMinWidth = 35;
+            _Button.ItemWidth = 35;
             _Button.Action = User.CreateUrl(RunOption, BaseUrl, "/summary/?UserId=[UserId]");
             _Button.Title = new AdvObjectPart(User.Title(Titles.Summary));
             _Button.Image = new AdvObjectImage("Summary.png");
 
             _Button = _Columns.Add("SecurityCode", ComponentType.Button, HtmlButtonType.Ultra);
-            _Button.MinWidth = 35;
-            _Button.Width = 35;
+            _Button.ItemMinWidth = 35;
+            _Button.ItemWidth = 35;
             _Button.Action = User.CreateUrl(RunOption, BaseUrl, "/securityCode/?UserId=[UserId]");
             _Button.Title = new AdvObjectPart(User.Title(Titles.SecurityCode));
             _Button.Image = new AdvObjectImage("SecurityCode.png");
 
             _Item = _Columns.Add("UserActive", ComponentType.CheckBox);
             _Item.Title = new AdvObjectPart(User.Title(Titles.Active));
-            _Item.MinWidth = 35;
-            _Item.Width = 35;
+            _Item.ItemMinWidth = 35;
+            _Item.ItemWidth = 35;
 
             _Item = _Columns.Add("UserId", ComponentType.Label);
             _Item.Title = new AdvObjectPart(User.Title(Titles.Code));
-            _Item.MinWidth = 50;
-            _Item.Width = 75;
+            _Item.ItemMinWidth = 50;
+            _Item.ItemWidth = 75;
 
             _Item = _Columns.Add("UserName", ComponentType.Label);
-            _Item.MinWidth = 100;
-            _Item.Width = 150;
+            _Item.ItemMinWidth = 100;
+            _Item.ItemWidth = 150;
             _Item.Action = User.CreateUrl(RunOption, BaseUrl, "/summary/?UserId=[UserId]");
             _Item.Title = new AdvObjectPart(User.Title(Titles.UserName));
             _Item.Value = new ActionResult("[UserName]");
             _Item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
 
             _Item = _Columns.Add("FullName", ComponentType.Label);
-            _Item.MinWidth = 100;
-            _Item.Width = 150;
+            _Item.ItemMinWidth = 100;
+            _Item.ItemWidth = 150;
             _Item.Action = User.CreateUrl(RunOption, BaseUrl, "/summary/?UserId=[UserId]");
             _Item.Title = new AdvObjectPart(User.Title(Titles.FullName));
             _Item.Value = new ActionResult("[FullName]");
@@ -373,18 +373,18 @@ public static class UserManage
 
             _Item = _Columns.Add("UserEmail", ComponentType.Label);
             _Item.Title = new AdvObjectPart(User.Title(Titles.Email));
-            _Item.MinWidth = 100;
-            _Item.Width = 150;
+            _Item.ItemMinWidth = 100;
+            _Item.ItemWidth = 150;
 
             _Item = _Columns.Add("UserMobile", ComponentType.Label);
             _Item.Title = new AdvObjectPart(User.Title(Titles.Mobile));
-            _Item.MinWidth = 100;
-            _Item.Width = 150;
+            _Item.ItemMinWidth = 100;
+            _Item.ItemWidth = 150;
 
             _Item = _Columns.Add("ParentTitle", ComponentType.Label);
             _Item.Title = new AdvObjectPart(User.Title(Titles.Group));
-            _Item.MinWidth = 75;
-            _Item.Width = 100;
+            _Item.ItemMinWidth = 75;
+            _Item.ItemWidth = 100;
             if (RunOption.Access.CanEdit)
             {
                 _Button = _Columns.Add("Password", ComponentType.Button, HtmlButtonType.Ultra);
@@ -395,12 +395,12 @@ public static class UserManage
                 _Button.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog.ToString());
                 _Button.AddAttribute(ItemAttribute.Ultra_Width, "0.5");
                 _Button.AddAttribute(ItemAttribute.Ultra_Height, "0.5");
-                _Button.MinWidth = 35;
-                _Button.Width = 35;
+                _Button.ItemMinWidth = 35;
+                _Button.ItemWidth = 35;
 
                 _Button = _Columns.Add("group", ComponentType.Button, HtmlButtonType.Ultra);
-                _Button.MinWidth = 35;
-                _Button.Width = 35;
+                _Button.ItemMinWidth = 35;
+                _Button.ItemWidth = 35;
                 _Button.Action = User.CreateUrl(RunOption, BaseUrl, "/member/?UserId=[UserId]");
                 _Button.Title = new AdvObjectPart(User.Title(Titles.Group));
                 _Button.Image = new AdvObjectImage("group.png");
@@ -411,8 +411,8 @@ public static class UserManage
             if (User.IsAdministrator)
             {
                 _Button = _Columns.Add("Change", ComponentType.Button, HtmlButtonType.Ultra);
-                _Button.MinWidth = 35;
-                _Button.Width = 35;
+                _Button.ItemMinWidth = 35;
+                _Button.ItemWidth = 35;
                 _Button.Action = User.CreateUrl(RunOption, BaseUrl, "/change/?UserId=[UserId]");
                 _Button.Title = new AdvObjectPart(User.Title(Titles.Change));
                 _Button.Image = new AdvObjectImage("Change.png");
@@ -446,7 +446,7 @@ public static class UserManage
                                 using (AdvObjectItem _Result = new AdvObjectItem("Grid", ComponentType.Grid))
                                 {
                                     _Result.Items = _Columns;
-                                    _Result.Name = "User";
+                                    _Result.ItemName = "User";
                                     _Result.Data = _Data;
                                     _Result.AddEvent(ItemEvent.OnClick, BaseUrl + "/search/" + _Action);
                                     _Result.AddAttribute(ItemAttribute.PagingCount, Application.MaxRowCount);
@@ -659,39 +659,39 @@ public static class UserManage
             AdvObjectItem _TextBox = _Form.Items.Add("UserName", ComponentType.TextBox);
             _TextBox.Title = new AdvObjectPart(User.Title(Titles.UserName));
             if (BaseDetail["UserName"] != null) _TextBox.Value = new ActionResult(BaseDetail["UserName"].ToString());
-            _TextBox.MaxLength = 100;
+            _TextBox.ItemMaxLength = 100;
             _TextBox.Class.Append("sp-html");
-            _TextBox.IsRequired = true;
+            _TextBox.ItemIsRequired = true;
             _TextBox.AddAttribute(ItemAttribute.ColCount, 6);
 
             _TextBox = _Form.Items.Add("FirstName", ComponentType.TextBox);
             _TextBox.Title = new AdvObjectPart(User.Title(Titles.FirstName));
             if (BaseDetail["FirstName"] != null) _TextBox.Value = new ActionResult(BaseDetail["FirstName"].ToString());
-            _TextBox.MaxLength = 50;
+            _TextBox.ItemMaxLength = 50;
             _TextBox.AddAttribute(ItemAttribute.ColCount, 6);
 
             _TextBox = _Form.Items.Add("LastName", ComponentType.TextBox);
             _TextBox.Title = new AdvObjectPart(User.Title(Titles.LastName));
             if (BaseDetail["LastName"] != null) _TextBox.Value = new ActionResult(BaseDetail["LastName"].ToString());
-            _TextBox.MaxLength = 50;
+            _TextBox.ItemMaxLength = 50;
             _TextBox.AddAttribute(ItemAttribute.ColCount, 6);
 
             _TextBox = _Form.Items.Add("UserEmail", ComponentType.TextBox);
             _TextBox.Title = new AdvObjectPart(User.Title(Titles.Email));
             if (BaseDetail["UserEmail"] != null) _TextBox.Value = new ActionResult(BaseDetail["UserEmail"].ToString());
-            _TextBox.MaxLength = 100;
+            _TextBox.ItemMaxLength = 100;
             _TextBox.AddAttribute(ItemAttribute.ColCount, 6);
 
             _TextBox = _Form.Items.Add("UserMobile", ComponentType.TextBox);
             _TextBox.Title = new AdvObjectPart(User.Title(Titles.Mobile));
             if (BaseDetail["UserMobile"] != null) _TextBox.Value = new ActionResult(BaseDetail["UserMobile"].ToString());
-            _TextBox.MaxLength = 25;
+            _TextBox.ItemMaxLength = 25;
             _TextBox.AddAttribute(ItemAttribute.ColCount, 6);
 
             _TextBox = _Form.Items.Add("UserImg", ComponentType.Image);
             _TextBox.Title = new AdvObjectPart(User.Title(Titles.Image));
             if (BaseDetail["UserImg"] != null) _TextBox.Value = new ActionResult(BaseDetail["UserImg"].ToString());
-            _TextBox.MaxLength = 150;
+            _TextBox.ItemMaxLength = 150;
             _TextBox.AddAttribute(ItemAttribute.ColCount, 6);
 
             _TextBox = _Form.Items.Add("LoginMax", ComponentType.TextBox);
@@ -705,7 +705,7 @@ public static class UserManage
             _TextBox.Items = new AdvObjectItems();
             if (BaseDetail["SecurityCode"] != null) _TextBox.Value = new ActionResult(BaseDetail["SecurityCode"].ToString());
             _TextBox.Class.Append("sp-html");
-            _TextBox.MaxLength = 64;
+            _TextBox.ItemMaxLength = 64;
             _TextBox.AddAttribute(ItemAttribute.ColCount, 6);
             AdvObjectItem _Button = _TextBox.Items.Add("Create", ComponentType.Button, HtmlButtonType.Ultra);
             _Button.Action = User.CreateUrl(RunOption, "/admin/application/SecurityCode/");
@@ -714,7 +714,7 @@ public static class UserManage
             _TextBox = _Form.Items.Add("UserNote", ComponentType.TextArea);
             _TextBox.Title = new AdvObjectPart(User.Title(Titles.Note));
             if (BaseDetail["UserNote"] != null) _TextBox.Value = new ActionResult(BaseDetail["UserNote"].ToString());
-            _TextBox.MaxLength = 250;
+            _TextBox.ItemMaxLength = 250;
             _TextBox.AddAttribute(ItemAttribute.ColCount, 6);
 
             _Select = _Form.Items.Add("UserZone", ComponentType.Select);
@@ -932,7 +932,7 @@ public static class UserManage
         int _UserId;
         if (BaseDetail["UserId"] == null || !int.TryParse(BaseDetail["UserId"].ToString(), out _UserId))
         {
-            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, Application.Title(Titles.DeleteUser), Application.Message(Messages.ErrorEnoughColumn), BaseDetail.SaveToJson(DetailType.Object, '"'));
+            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, Application.Title(Titles.DeleteUser), Application.Message(Messages.ErrorEnoughColumn), DetailCompiler.SaveToJson(BaseDetail, DetailType.Object, '"'));
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.DeleteUser), User.Message(Messages.ErrorEnoughColumn), "", "", "");
         }
         if (User.UserId == _UserId)
@@ -1244,7 +1244,7 @@ public static class UserManage
 
                                 _Item = _Form.Items.Add("UserPass", ComponentType.TextBox, HtmlTextType.Password);
                                 _Item.Title = new AdvObjectPart(User.Title(Titles.Password));
-                                _Item.IsRequired = true;
+                                _Item.ItemIsRequired = true;
                                 AdvObjectItem _Button = _Form.Items.Add("UserSave", ComponentType.Button, HtmlButtonType.Form);
                                 _Button.Title = new AdvObjectPart(User.Title(Titles.ChangePass));
                                 _Button.Action = new ActionResult("/?confirm=true");
@@ -1277,7 +1277,7 @@ public static class UserManage
                 }
             }
         }
-        else return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.UnKnown, Titles.Password, Messages.ErrorNotEnoughParam, BaseDetail.SaveToJson(DetailType.Object, '"'));
+        else return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.UnKnown, Titles.Password, Messages.ErrorNotEnoughParam, DetailCompiler.SaveToJson(BaseDetail, DetailType.Object, '"'));
     }
     private static ActionResult Information(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
@@ -1591,7 +1591,7 @@ public static class UserManage
 
                             _Item.AddAttribute(ItemAttribute.Type, HtmlCheckBoxType.Triple.ToString());
                             _Item.Class.Append("sp-c-2 sp-center sp-p-2 sp-border sp-m-2 sp-bg-white");
-                            _Item.InputMode = InputMode.Editable;
+                            _Item.ItemMode = InputMode.Editable;
                             _Item.FieldName = "CanUse";
                             return ElementCompiler.Compile(User, RunOption, _Section, RunOption.DrawOption, BaseDetail);
                         }
@@ -1758,7 +1758,7 @@ public static class UserManage
                     _Form.AddAttribute(ItemAttribute.AutoTabIndex, true);
                     AdvObjectItem _Text = _Form.Items.Add("FileName", ComponentType.File);
                     _Text.Title = new AdvObjectPart(User.Title(Titles.FileName));
-                    _Text.IsRequired = true;
+                    _Text.ItemIsRequired = true;
                     AdvObjectItem _Combo = _Form.Items.Add("ParentId", ComponentType.Select);
                     _Combo.Title = new AdvObjectPart(User.Title(Titles.Parent));
                     _Combo.Data = User.Business(RunOption).Groups.ToData(User, RunOption, 0, true);
@@ -1835,7 +1835,7 @@ public static class UserManage
                                 SaveUser(User, RunOption, _NewUser);
                             }
                         }
-                        return new ActionResult(_Result.SaveToJson(DetailType.Object, '"'));
+                        return new ActionResult(DetailCompiler.SaveToJson(_Result, DetailType.Object, '"'));
                     }
                 }
                 else return new ActionResult(User.Message(Messages.ErrorNoValidate));
@@ -1861,7 +1861,7 @@ public static class UserManage
                         foreach (String _Column in _Data.Columns)
                         {
                             AdvObjectItem _Item = _Grid.Items.Add(_Column, _Column, _Column);
-                            _Item.Width = 70;
+                            _Item.ItemWidth = 70;
                         }
                         return ElementCompiler.Compile(User, RunOption, _Grid, RunOption.DrawOption, BaseDetail);
                     }

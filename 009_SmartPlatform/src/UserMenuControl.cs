@@ -4,7 +4,7 @@ using System.Text;
 
 internal static class UserMenuControl
 {
-    public static AdvMenu DefaultMenus(AdvUser User, RunOption RunOption, UserMenuType MenuType, DetailList BaseDetail)
+    public static AdvMenu DefaultMenus(AdvUser User, RunOption RunOption, UserMenuType MenuType, JsonList BaseDetail)
     {
         AdvMenu DefaultMenu = new AdvMenu();
         if (MenuType == UserMenuType.Profile)
@@ -19,7 +19,7 @@ internal static class UserMenuControl
                 {
                     tagAction.Title = "profile";
                     tagAction.Source = User.GetIcon(RunOption, "/object/white/platform.png");
-                    ItemObject.MenuIcon = tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail);
+                    ItemObject.MenuIcon = new ActionResult(tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail));
                 }
                 DefaultMenu.Add(ItemObject);
 
@@ -31,7 +31,7 @@ internal static class UserMenuControl
                 {
                     tagAction.Title = "dashboard";
                     tagAction.Source = "/themes/admin/images/dashboard.png";
-                    ItemObject.MenuIcon = tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail);
+                    ItemObject.MenuIcon = new ActionResult(tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail));
                 }
                 DefaultMenu.Add(ItemObject);
 
@@ -43,7 +43,7 @@ internal static class UserMenuControl
                 {
                     tagAction.Title = "logout";
                     tagAction.Source = "/themes/admin/images/logout.png";
-                    ItemObject.MenuIcon = tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail);
+                    ItemObject.MenuIcon = new ActionResult(tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail));
                 }
                 DefaultMenu.Add(ItemObject);
             }
@@ -63,7 +63,7 @@ internal static class UserMenuControl
                     {
                         tagAction.Title = "platform";
                         tagAction.Source = "/themes/admin/images/platform.png";
-                        ItemObject.MenuIcon = tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail);
+                        ItemObject.MenuIcon = new ActionResult(tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail));
                     }
                     DefaultMenu.Add(ItemObject);
                 }
@@ -77,7 +77,7 @@ internal static class UserMenuControl
                     {
                         tagAction.Title = "dashboard";
                         tagAction.Source = "/themes/admin/images/dashboard.png";
-                        ItemObject.MenuIcon = tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail);
+                        ItemObject.MenuIcon = new ActionResult(tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail));
                     }
                     DefaultMenu.Add(ItemObject);
                 }
@@ -90,7 +90,7 @@ internal static class UserMenuControl
                 {
                     tagAction.Title = "Application";
                     tagAction.Source = "/themes/admin/images/application.png";
-                    ItemObject.MenuIcon = tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail);
+                    ItemObject.MenuIcon = new ActionResult(tagAction.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail));
                 }
                 DefaultMenu.Add(ItemObject);
             }
@@ -98,7 +98,7 @@ internal static class UserMenuControl
         return DefaultMenu;
     }
 
-    public static AdvMenu Menus(AdvUser User, RunOption RunOption, UserMenuType MenuType, DetailList BaseDetail)
+    public static AdvMenu Menus(AdvUser User, RunOption RunOption, UserMenuType MenuType, JsonList BaseDetail)
     {
         try
         {

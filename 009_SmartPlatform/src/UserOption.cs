@@ -100,7 +100,7 @@ static class UserOption
                 // Returns whatever SetZone reports, as text. An empty value after compiling gives
                 // the not-enough-parameters error rather than a call with nothing.
                 if (!string.IsNullOrEmpty(ZoneString)) return new ActionResult(User.SetZone(RunOption, ZoneString).ToString());
-                else return new ActionResult(User.Message(Messages.ErrorNotEnoughParam), ResultType.Error);
+                else return new ActionResult(ResultType.Error, User.Message(Messages.ErrorNotEnoughParam));
             case "currency":
                 return new ActionResult(User.Currency.DisplayName);
             case "currencyid":
@@ -139,7 +139,7 @@ static class UserOption
 
                 if (CountryString.Contains('[') && CountryString.Contains(']')) CountryString = ShortCodes.Compile(User, RunOption, CountryString, DataRow, BaseDetail);
                 if (!string.IsNullOrEmpty(CountryString)) return new ActionResult(User.SetCountry(RunOption, CountryString).ToString());
-                else return new ActionResult(User.Message(Messages.ErrorNotEnoughParam), ResultType.Error);
+                else return new ActionResult(ResultType.Error, User.Message(Messages.ErrorNotEnoughParam));
             case "countryid":
                 return new ActionResult(User.Country.Id.ToString());
             case "directory":
@@ -159,7 +159,7 @@ static class UserOption
 
                 if (CurrencyString.Contains('[') && CurrencyString.Contains(']')) CurrencyString = ShortCodes.Compile(User, RunOption, CurrencyString, DataRow, BaseDetail);
                 if (!string.IsNullOrEmpty(CurrencyString)) return new ActionResult(User.SetCurrency(RunOption, CurrencyString).ToString());
-                else return new ActionResult(User.Message(Messages.ErrorNotEnoughParam), ResultType.Error);
+                else return new ActionResult(ResultType.Error, User.Message(Messages.ErrorNotEnoughParam));
             case "setlanguage":
                 string LanguageString = string.Empty;
                 if (ActionDetail["language"] != null) LanguageString = ActionDetail["language"].ToString();
@@ -171,7 +171,7 @@ static class UserOption
                 if (LanguageString.Contains('[') && LanguageString.Contains(']')) LanguageString = ShortCodes.Compile(User, RunOption, LanguageString, DataRow, BaseDetail);
                 // SetLanguage takes no RunOption, unlike the zone, country and currency setters.
                 if (!string.IsNullOrEmpty(LanguageString)) return new ActionResult(User.SetLanguage(LanguageString).ToString());
-                else return new ActionResult(User.Message(Messages.ErrorNotEnoughParam), ResultType.Error);
+                else return new ActionResult(ResultType.Error, User.Message(Messages.ErrorNotEnoughParam));
 
             case "ip":
                 return new ActionResult(User.IpAddress(RunOption));
@@ -207,7 +207,7 @@ static class UserOption
                 // The text is mapped to a calendar type before it is stored. How unknown text maps
                 // is left to GetCalendarType.
                 if (!string.IsNullOrEmpty(CalendarTypeString)) return new ActionResult(User.SetCalendarType(Application.GetCalendarType(CalendarTypeString)).ToString());
-                else return new ActionResult(User.Message(Messages.ErrorNotEnoughParam), ResultType.Error);
+                else return new ActionResult(ResultType.Error, User.Message(Messages.ErrorNotEnoughParam));
             case "captcha":
             case "captchadate":
                 return new ActionResult("**Security Error**");
@@ -226,7 +226,7 @@ static class UserOption
             return new ActionResult(User.GetSettings(OptionName));
 
         //User
-        if (User.CheckLogin() && User.Business(RunOption) != null)
+        if (User.CheckLogin(RunOption) && User.Business(RunOption) != null)
         {
             // Once TempOptions is set, it is reused for every later option. A name absent from
             // that cached row falls through to the error result without querying again.
@@ -254,7 +254,7 @@ static class UserOption
 
         // An unknown option ends as an error with empty text. Callers must check the result type,
         // because an empty value alone is ambiguous.
-        return new ActionResult(string.Empty, ResultType.Error);
+        return new ActionResult(ResultType.Error, string.Empty);
     }
 
     /// <summary>

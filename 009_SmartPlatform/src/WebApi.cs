@@ -295,21 +295,21 @@ internal static class WebApi
             FormItem.Action = User.CreateUrl(RunOption, "/admin/platform/");
 
             var FormTextItem = FormItem.Items.Add("AppWebServiceUpgradeVersion", ComponentType.TextBox);
-            FormTextItem.Name = "AppWebServiceUpgradeVersion";
+            FormTextItem.ItemName = "AppWebServiceUpgradeVersion";
             FormTextItem.Title = new AdvObjectPart(User.Language.GetString("AppWebServiceUpgradeVersion"));
-            FormTextItem.MaxLength = 10;
+            FormTextItem.ItemMaxLength = 10;
             var SettingItem = User.Business(RunOption).Settings["AppWebServiceUpgradeVersion"];
             if (SettingItem != null) FormTextItem.Value = new ActionResult(SettingItem.SettingValue);
 
             FormTextItem = FormItem.Items.Add("AppWebServiceUpgradeForce", ComponentType.CheckBox);
             FormTextItem.Title = new AdvObjectPart(User.Language.GetString("AppWebServiceUpgradeForce"));
-            FormTextItem.Name = "AppWebServiceUpgradeForce";
+            FormTextItem.ItemName = "AppWebServiceUpgradeForce";
             SettingItem = User.Business(RunOption).Settings["AppWebServiceUpgradeForce"];
             if (SettingItem != null) FormTextItem.Value = new ActionResult(SettingItem.SettingValue);
 
             FormTextItem = FormItem.Items.Add("AppWebServiceUpgradeAddress", ComponentType.File);
             FormTextItem.Title = new AdvObjectPart(User.Language.GetString("AppWebServiceUpgradeAddress"));
-            FormTextItem.MaxLength = 150;
+            FormTextItem.ItemMaxLength = 150;
             SettingItem = User.Business(RunOption).Settings["AppWebServiceUpgradeAddress"];
             if (SettingItem != null) FormTextItem.Value = new ActionResult(SettingItem.SettingValue);
 
@@ -469,18 +469,18 @@ internal static class WebApi
                 TextItem.Title = new AdvObjectPart(User.Title(Titles.Title));
                 if (BaseDetail["LogTitle"] != null) TextItem.Value = new ActionResult(BaseDetail["LogTitle"].ToString());
                 TextItem.Class.Append("sp-html");
-                TextItem.IsCompiled = false;
+                TextItem.ItemIsCompiled = false;
 
                 TextItem = FormItem.Items.Add("LogText", ComponentType.TextArea);
                 TextItem.Title = new AdvObjectPart(User.Title(Titles.Text));
                 if (BaseDetail["LogText"] != null) TextItem.Value = new ActionResult(BaseDetail["LogText"].ToString());
                 TextItem.Class.Append("sp-html");
-                TextItem.IsCompiled = false;
+                TextItem.ItemIsCompiled = false;
 
                 TextItem = FormItem.Items.Add("LogQuery", ComponentType.TextArea);
                 TextItem.Title = new AdvObjectPart(User.Title(Titles.Query));
                 TextItem.Class.Append("sp-html");
-                TextItem.IsCompiled = false;
+                TextItem.ItemIsCompiled = false;
 
                 if (BaseDetail["LogQuery"] != null)
                 {
@@ -576,7 +576,7 @@ internal static class WebApi
                 if (!Uri.TryCreate(SourceApi + BaseDetail["LogTitle"].ToString(), UriKind.Absolute, out Uri TargetUri)
                     || Uri.Compare(BaseUri, TargetUri, UriComponents.SchemeAndServer | UriComponents.UserInfo, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) != 0)
                     return new ActionResult(User.Message(Messages.ErrorNotFindAccess));
-                var Result = Web.Load(User, RunOption, TargetUri, CallDetail.SaveToJson(DetailType.Object), TimeSpan.FromSeconds(120), CallDetail, out long ResponseTime, out HttpStatusCode StatusCode);
+                var Result = Web.Load(User, RunOption, TargetUri, DetailCompiler.SaveToJson(CallDetail, DetailType.Object), TimeSpan.FromSeconds(120), CallDetail, out long ResponseTime, out HttpStatusCode StatusCode);
                 if (StatusCode == System.Net.HttpStatusCode.OK)
                     return Result;
                 else
@@ -605,7 +605,7 @@ internal static class WebApi
 
                 TextItem = FormItem.Items.Add("LogCount", "", "Count");
                 TextItem.ElementId = 1;
-                TextItem.Default = "100";
+                TextItem.ItemDefault = "100";
 
                 TextItem = FormItem.Items.Add("UserKey", "", "UserKey");
                 TextItem.ElementId = 1;
@@ -740,7 +740,7 @@ internal static class WebApi
 
                     var ButtonItem = FormItem.Items.Add("FileName", ComponentType.File);
                     ButtonItem.Title = new AdvObjectPart(User.Title(Titles.FileName));
-                    ButtonItem.MaxLength = 150;
+                    ButtonItem.ItemMaxLength = 150;
                     ButtonItem.Class.Append("sp-html");
 
                     ButtonItem = FormItem.Items.Add("Revise", ComponentType.Button, HtmlButtonType.Form);

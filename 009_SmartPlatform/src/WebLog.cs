@@ -225,8 +225,8 @@ static class WebLog
             // The user's calendar text is parsed into a DateTime, then turned back into a short
             // date string in the server culture for the stored procedure. The ERR output is not
             // checked.
-            FromDate = AdvDate.StringToDate(User, RunOption, User.CalendarType, BaseDetail["FromDate"].ToString(), out ERR).ToShortDateString();
-            ToDate = AdvDate.StringToDate(User, RunOption, User.CalendarType, BaseDetail["ToDate"].ToString(), out ERR).ToShortDateString();
+            FromDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), BaseDetail["FromDate"].ToString(), out ERR).ToShortDateString();
+            ToDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), BaseDetail["ToDate"].ToString(), out ERR).ToShortDateString();
         }
         using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.Division))
         using (SqlOption SqlOption = new SqlOption())
@@ -251,7 +251,7 @@ static class WebLog
                         AdvDataRow ChartRow = new AdvDataRow();
                         ChartRow.Add("Name", (Index * 10).ToString());
                         ChartRow.Add("Value", MonthRow["LogCount"].ToString());
-                        ChartRow.Add("Title", AdvDate.ToString(User.Zone, User.CalendarType, Convert.ToDateTime(MonthRow["LogDate"]), false));
+                        ChartRow.Add("Title", AdvDate.ToString(User.Zone, User.CalendarType(RunOption), Convert.ToDateTime(MonthRow["LogDate"]), false));
                         Item.Data.Table.Insert(0, ChartRow);
                         Index++;
                     }
@@ -268,7 +268,7 @@ static class WebLog
                     AdvObjectItem ColItem = Item.Items.Add("Row", ComponentType.Label);
                     ColItem.Title = new AdvObjectPart(User.Title(Titles.Row));
                     ColItem.Value = new ActionResult("[inc(_Index)]");
-                    ColItem.Width = 35;
+                    ColItem.ItemWidth = 35;
 
                     ColItem = Item.Items.Add("LogDate", ComponentType.DatePicker);
                     ColItem.Title = new AdvObjectPart(User.Title(Titles.LogDate));
@@ -314,8 +314,8 @@ static class WebLog
             if (!BaseDetail.IsNullOrEmpty("FromDate") && !BaseDetail.IsNullOrEmpty("ToDate"))
             {
                 ActionMessage ERR;
-                FromDate = AdvDate.StringToDate(User, RunOption, User.CalendarType, BaseDetail["FromDate"].ToString(), out ERR).ToShortDateString();
-                ToDate = AdvDate.StringToDate(User, RunOption, User.CalendarType, BaseDetail["ToDate"].ToString(), out ERR).ToShortDateString();
+                FromDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), BaseDetail["FromDate"].ToString(), out ERR).ToShortDateString();
+                ToDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), BaseDetail["ToDate"].ToString(), out ERR).ToShortDateString();
             }
             using (SqlOption SqlOption = new SqlOption())
             using (DetailList Detail = new DetailList())
@@ -350,7 +350,7 @@ static class WebLog
                         AdvObjectItem ColItem = Item.Items.Add("Row", ComponentType.Label);
                         ColItem.Title = new AdvObjectPart(User.Title(Titles.Row));
                         ColItem.Value = new ActionResult("[inc(_Index)]");
-                        ColItem.Width = 35;
+                        ColItem.ItemWidth = 35;
 
                         ColItem = Item.Items.Add("LogDate", ComponentType.Label);
                         ColItem.Title = new AdvObjectPart(User.Title(Titles.LogDate));
@@ -399,14 +399,14 @@ static class WebLog
                     AdvObjectItem Item = SearchBox.Items.Add("FromDate", ComponentType.DatePicker);
                     Item.Title = new AdvObjectPart(User.Title(Titles.StartDate));
                     Item.AddAttribute(ItemAttribute.ColCount, "6");
-                    Item.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType, DateTime.Now.AddDays(-7), false));
+                    Item.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now.AddDays(-7), false));
 
                     Item = SearchBox.Items.Add("ToDate", ComponentType.DatePicker);
                     Item.Title = new AdvObjectPart(User.Title(Titles.EndDate));
                     Item.AddAttribute(ItemAttribute.ColCount, "6");
                     // Tomorrow is used as the end so that the date-only comparison in
                     // SearchDetailWebLog includes all of today.
-                    Item.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType, DateTime.Now.AddDays(1), false));
+                    Item.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now.AddDays(1), false));
 
                     Item = SearchBox.Items.Add("UrlHost", ComponentType.TextBox);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Host));
@@ -457,8 +457,8 @@ static class WebLog
         if (FromDateText != "" && ToDateText != "")
         {
             ActionMessage ERR;
-            Fromdate = AdvDate.StringToDate(User, RunOption, User.CalendarType, FromDateText, out ERR);
-            Todate = AdvDate.StringToDate(User, RunOption, User.CalendarType, ToDateText, out ERR);
+            Fromdate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), FromDateText, out ERR);
+            Todate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), ToDateText, out ERR);
             // The raw user text is placed in the paging URL rather than the parsed date, so the
             // next page parses the same input again.
             Url.Append("&FromDate=" + FromDateText + "&ToDate=" + ToDateText);
@@ -519,47 +519,47 @@ static class WebLog
                             AdvObjectItem Item = Grid.Items.Add("Row", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Row));
                             Item.Value = new ActionResult("[inc(_Index)]");
-                            Item.Width = 35;
+                            Item.ItemWidth = 35;
 
                             Item = Grid.Items.Add("LogDate", ComponentType.DateLabel);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Date));
-                            Item.Width = 100;
+                            Item.ItemWidth = 100;
                             Item.FieldType = FieldType.DateTime;
 
                             Item = Grid.Items.Add("UrlHost", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Host));
-                            Item.Width = 100;
+                            Item.ItemWidth = 100;
 
                             Item = Grid.Items.Add("LanguageName", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Language));
-                            Item.Width = 100;
+                            Item.ItemWidth = 100;
 
                             Item = Grid.Items.Add("BrowserName", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Browser));
-                            Item.Width = 100;
+                            Item.ItemWidth = 100;
 
                             Item = Grid.Items.Add("UserHostAddress", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.IpAddress));
-                            Item.Width = 150;
+                            Item.ItemWidth = 150;
 
                             Item = Grid.Items.Add("BrowserVersion", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Version));
-                            Item.Width = 75;
+                            Item.ItemWidth = 75;
 
                             Item = Grid.Items.Add("IsMobileDevice", ComponentType.CheckBox);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Mobile));
-                            Item.Width = 50;
+                            Item.ItemWidth = 50;
 
                             Item = Grid.Items.Add("IsCrawler", ComponentType.CheckBox);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Crawler));
-                            Item.Width = 50;
+                            Item.ItemWidth = 50;
 
                             Item = Grid.Items.Add("Location", ComponentType.Label);
                             Item.Title = new AdvObjectPart(User.Title(Titles.Location));
-                            Item.Width = 100;
+                            Item.ItemWidth = 100;
 
                             Item = Grid.Items.Add("View", ComponentType.Button, HtmlButtonType.Ultra);
-                            Item.Width = 35;
+                            Item.ItemWidth = 35;
                             // [WebLogId] is replaced per row when the grid is drawn, so each
                             // button opens that visit's own details.
                             Item.Action = User.CreateUrl(RunOption, BaseUrl, "/view/?WebLogId=[WebLogId]");
@@ -570,7 +570,7 @@ static class WebLog
                             Item.AddAttribute(ItemAttribute.Ultra_Height, 0.6);
 
                             Item = Grid.Items.Add("action", ComponentType.Button, HtmlButtonType.Ultra);
-                            Item.Width = 35;
+                            Item.ItemWidth = 35;
                             Item.Action = User.CreateUrl(RunOption, BaseUrl, "/action/?WebLogId=[WebLogId]");
                             Item.Title = new AdvObjectPart(User.Title(Titles.View));
                             Item.Image = new AdvObjectImage("Detail.png");
@@ -618,7 +618,7 @@ static class WebLog
                             AdvDataRow ChartRow = new AdvDataRow();
                             ChartRow.Add("Name", (Index * 10).ToString());
                             ChartRow.Add("Value", DayData["Acount"].ToString());
-                            ChartRow.Add("Title", AdvDate.ToString(User.Zone, User.CalendarType, Convert.ToDateTime(DayData["ADate"]), false));
+                            ChartRow.Add("Title", AdvDate.ToString(User.Zone, User.CalendarType(RunOption), Convert.ToDateTime(DayData["ADate"]), false));
                             Item.Data.Table.Insert(0, ChartRow);
                             Index++;
                         }
@@ -690,7 +690,7 @@ static class WebLog
                         AdvDataRow ChartRow = new AdvDataRow();
                         ChartRow.Add("Name", (Index * 10).ToString());
                         ChartRow.Add("Value", DayData["ACount"].ToString());
-                        ChartRow.Add("Title", AdvDate.ToString(User.Zone, User.CalendarType, Convert.ToDateTime(DayData["ADate"]), false));
+                        ChartRow.Add("Title", AdvDate.ToString(User.Zone, User.CalendarType(RunOption), Convert.ToDateTime(DayData["ADate"]), false));
                         Item.Data.Table.Insert(0, ChartRow);
                         Index++;
                     }
@@ -801,31 +801,31 @@ static class WebLog
             AdvObjectItem Item = Items.Add("Row", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Row));
             Item.Value = new ActionResult("[inc(_Index)]");
-            Item.Width = 35;
+            Item.ItemWidth = 35;
 
             Item = Items.Add("LogDate", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Date));
-            Item.Width = 150;
+            Item.ItemWidth = 150;
 
             Item = Items.Add("UrlHost", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Host));
-            Item.Width = 200;
+            Item.ItemWidth = 200;
 
             Item = Items.Add("UrlReferrer", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Referrer));
-            Item.Width = 200;
+            Item.ItemWidth = 200;
 
             Item = Items.Add("DetailName", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Language));
-            Item.Width = 100;
+            Item.ItemWidth = 100;
 
             Item = Items.Add("DetailTitle", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.Browser));
-            Item.Width = 100;
+            Item.ItemWidth = 100;
 
             Item = Items.Add("IsCrawler", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.IpAddress));
-            Item.Width = 150;
+            Item.ItemWidth = 150;
 
             Int64 WebLogId;
             Int64.TryParse(BaseDetail["WebLogId"].ToString(), out WebLogId);
@@ -897,7 +897,7 @@ static class WebLog
     /// </summary>
     public static SqlResult StartWebLog(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (User.Business(RunOption) != null && User.Business(RunOption).Setting.IsSaveWebLog)
+        if (User.Business(RunOption) != null && User.Business(RunOption).Option.IsSaveWebLog)
         {
             try
             {
@@ -963,7 +963,7 @@ static class WebLog
     /// </summary>
     public static SqlResult SaveWebLog(AdvUser User,RunOption RunOption, DetailList BaseDetail)
     {
-        if (User.Business(RunOption) != null && User.Business(RunOption).Setting.IsSaveWebLog)
+        if (User.Business(RunOption) != null && User.Business(RunOption).Option.IsSaveWebLog)
         {
             try
             {
@@ -1008,8 +1008,8 @@ static class WebLog
 
         // Visit counts grouped by hour of day, 0 to 23. The default range is the last 30 days.
         // Note that this reads the Host parameter, not UrlHost.
-        String FromDateText = BaseDetail["FromDate"] == null ? AdvDate.ToString(User.Zone, User.CalendarType, DateTime.Now.AddDays(-30), false) : BaseDetail["FromDate"].ToString();
-        String ToDateText = BaseDetail["ToDate"] == null ? AdvDate.ToString(User.Zone, User.CalendarType, DateTime.Now, false) : BaseDetail["ToDate"].ToString();
+        String FromDateText = BaseDetail["FromDate"] == null ? AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now.AddDays(-30), false) : BaseDetail["FromDate"].ToString();
+        String ToDateText = BaseDetail["ToDate"] == null ? AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now, false) : BaseDetail["ToDate"].ToString();
         String UrlHost = BaseDetail["Host"] == null ? "" : BaseDetail["Host"].ToString();
         String IsCrawler = BaseDetail["IsCrawler"] == null ? "0" : (BaseDetail["IsCrawler"].ToString().ToLower() == "true" ? "1" : "0");
         StringBuilder Where = new StringBuilder("Where (IsCrawler=" + IsCrawler + ")");
@@ -1020,8 +1020,8 @@ static class WebLog
         else if (FromDateText != "" && ToDateText != "")
         {
             ActionMessage ERR;
-            DateTime Fromdate = AdvDate.StringToDate(User, RunOption, User.CalendarType, FromDateText, out ERR);
-            DateTime Todate = AdvDate.StringToDate(User, RunOption, User.CalendarType, ToDateText, out ERR);
+            DateTime Fromdate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), FromDateText, out ERR);
+            DateTime Todate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), ToDateText, out ERR);
             // LogDate is not cast to date here. The end date compares as midnight, so visits later
             // on the last day are left out.
             Where.Append("and (LogDate between '" + Fromdate.ToShortDateString() + "' and '" + Todate.ToShortDateString() + "')");
@@ -1057,8 +1057,8 @@ static class WebLog
     /// <param name="BaseDetail">پارامتر های ارسالی</param>
     static ActionResult WebMonthReport(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        String FromDateText = BaseDetail["FromDate"] == null ? AdvDate.ToString(User.Zone, User.CalendarType, DateTime.Now.AddMonths(-6), false) : BaseDetail["FromDate"].ToString();
-        String ToDateText = BaseDetail["ToDate"] == null ? AdvDate.ToString(User.Zone, User.CalendarType, DateTime.Now, false) : BaseDetail["ToDate"].ToString();
+        String FromDateText = BaseDetail["FromDate"] == null ? AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now.AddMonths(-6), false) : BaseDetail["FromDate"].ToString();
+        String ToDateText = BaseDetail["ToDate"] == null ? AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now, false) : BaseDetail["ToDate"].ToString();
         String UrlHost = BaseDetail["Host"] == null ? "" : BaseDetail["Host"].ToString();
         String IsCrawler = BaseDetail["IsCrawler"] == null ? "0" : (BaseDetail["IsCrawler"].ToString().ToLower() == "true" ? "1" : "0");
         StringBuilder Where = new StringBuilder("Where (IsCrawler=" + IsCrawler + ")");
@@ -1067,8 +1067,8 @@ static class WebLog
         else if (FromDateText != "" && ToDateText != "")
         {
             ActionMessage ERR;
-            DateTime Fromdate = AdvDate.StringToDate(User, RunOption, User.CalendarType, FromDateText, out ERR);
-            DateTime Todate = AdvDate.StringToDate(User, RunOption, User.CalendarType, ToDateText, out ERR);
+            DateTime Fromdate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), FromDateText, out ERR);
+            DateTime Todate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), ToDateText, out ERR);
             Where.Append("and (LogDate between '" + Fromdate.ToShortDateString() + "' and '" + Todate.ToShortDateString() + "')");
         }
 

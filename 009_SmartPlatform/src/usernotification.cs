@@ -178,15 +178,15 @@ public static class UserNotification
             InputData = Content.Items.Add("NotificationTitle", ComponentType.TextBox);
             // The MaxLength values on the input fields limit what each field accepts: title 100,
             // text 500, image path 150.
-            InputData.MaxLength = 100;
+            InputData.ItemMaxLength = 100;
             InputData.Title = new AdvObjectPart(User.Title(Titles.Title));
 
             InputData = Content.Items.Add("NotificationText", ComponentType.TextArea);
-            InputData.MaxLength = 500;
+            InputData.ItemMaxLength = 500;
             InputData.Title = new AdvObjectPart(User.Title(Titles.Text));
             
             InputData = Content.Items.Add("NotificationImage", ComponentType.Image);
-            InputData.MaxLength = 150;
+            InputData.ItemMaxLength = 150;
             InputData.Title = new AdvObjectPart(User.Title(Titles.Text));
             // The image field is marked as an upload input.
             InputData.AddAttribute(ItemAttribute.Type, "Upload");
@@ -272,22 +272,22 @@ public static class UserNotification
             // The Row column shows a running number built from the grid's _Index rather than a
             // stored field.
             Column.Value = new ActionResult("[inc(_Index)]");
-            Column.Width = 35;
+            Column.ItemWidth = 35;
 
             Column = Columns.Add("OptionType", ComponentType.Label);
             Column.Title = new AdvObjectPart(User.Title(Titles.Type));
-            Column.Width = 100;
+            Column.ItemWidth = 100;
 
             Column = Columns.Add("OptionName", ComponentType.Label);
             Column.Title = new AdvObjectPart(User.Title(Titles.Title));
-            Column.Width = 300;
+            Column.ItemWidth = 300;
 
             Column = Columns.Add("OptionValue", ComponentType.Label);
             Column.Title = new AdvObjectPart(User.Title(Titles.Value));
-            Column.Width = 300;
+            Column.ItemWidth = 300;
 
             Column = Columns.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-            Column.Width = 50;
+            Column.ItemWidth = 50;
             // Both row buttons fill in [ObjectOptionId] from the current grid row when the grid is
             // compiled.
             Column.Action =
@@ -296,7 +296,7 @@ public static class UserNotification
             Column.Image = new AdvObjectImage("Delete.png");
 
             Column = Columns.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-            Column.Width = 50;
+            Column.ItemWidth = 50;
             Column.Action = User.CreateUrl(RunOption, "/admin/Object/EnterOption/Edit/?ObjectOptionId=[ObjectOptionId]");
             Column.Title = new AdvObjectPart(User.Title(Titles.Edit));
             Column.Image = new AdvObjectImage("Edit.png");

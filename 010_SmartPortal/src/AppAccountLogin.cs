@@ -146,7 +146,7 @@ public static class AppAccountLogin
                 AdvObjectItem oCaptcha = oPage.Items.Add("Captcha", ComponentType.CAPTCHA);
                 oCaptcha.Title = new AdvObjectPart(User.Title(Titles.SECURITY_CODE));
                 oCaptcha.ItemIsRequired = true;
-                oCaptcha.AddAttribute(ItemAttribute.VALUE, Application.GetSetting(PlatformSetting.DEFAULT_SECURITY_QUESTION));
+                oCaptcha.AddAttribute(ItemAttribute.VALUE, Application.GetSetting(PlatformSettingBase.AppCaptchaPattern));
                 oCaptcha.ItemTabIndex = TabIndex;
                 oCaptcha.ItemDataIndex = TabIndex++;
             }

@@ -236,7 +236,7 @@ public class AppAccountLoginOtp
                 AdvObjectItem oCaptcha = oForm.Items.Add("Captcha", ComponentType.CAPTCHA);
                 oCaptcha.Title = new AdvObjectPart(User.Title(Titles.SECURITY_CODE));
                 oCaptcha.ItemIsRequired = true;
-                oCaptcha.AddAttribute(ItemAttribute.VALUE, Application.GetSetting(PlatformSetting.DEFAULT_SECURITY_QUESTION));
+                oCaptcha.AddAttribute(ItemAttribute.VALUE, Application.GetSetting(PlatformSettingBase.AppCaptchaPattern));
                 oCaptcha.ItemTabIndex = TabIndex;
                 oCaptcha.ItemDataIndex = TabIndex++;
             }
@@ -334,7 +334,7 @@ public class AppAccountLoginOtp
                 AdvObjectItem oCaptcha = oForm.Items.Add("Captcha", ComponentType.CAPTCHA);
                 oCaptcha.Title = new AdvObjectPart(User.Title(Titles.SECURITY_CODE));
                 oCaptcha.ItemIsRequired = true;
-                oCaptcha.AddAttribute(ItemAttribute.VALUE, Application.GetSetting(PlatformSetting.DEFAULT_SECURITY_QUESTION));
+                oCaptcha.AddAttribute(ItemAttribute.VALUE, Application.GetSetting(PlatformSettingBase.AppCaptchaPattern));
                 oCaptcha.ItemTabIndex = TabIndex;
                 oCaptcha.ItemDataIndex = TabIndex++;
             }

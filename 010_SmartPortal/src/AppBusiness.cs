@@ -209,7 +209,7 @@ internal static class AppBusiness
                 Label2.Action = new ActionResult(Application.DefaultWebAppUrl + "/user/business/[BusinessName]/");
                 Label2.AddAttribute(ItemAttribute.Type, Ultra_Type.Picture.ToString());
 
-                RunOption.Page.Header.SetTitle(User.Title(Application.Titles.Application));
+                RunOption.Page.Header.SetTitle(User.Title(Titles.Application));
                 RunOption.Page.Header.Url = BaseUrl;
 
                 // Export theme mode is set just before compiling so the chooser page renders with

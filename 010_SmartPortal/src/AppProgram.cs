@@ -22,7 +22,7 @@ internal static class AppProgram
         {
             // Anonymous or unsaved users (UserId zero or below) are sent to the default app URL
             // before any program is read.
-            return UltraPage.ShowRedirect(User, RunOption, Application.Titles.Login, Application.Messages.AuthenticationRequired, Application.DefaultWebAppUrl, BaseDetail);
+            return UltraPage.ShowRedirect(User, RunOption, Titles.Login, Messages.AuthenticationRequired, Application.DefaultWebAppUrl, BaseDetail);
         }
 
         // ---------------------------------------------
@@ -73,7 +73,7 @@ internal static class AppProgram
                         if (!User.CheckLogin(RunOption))
                         {
                             string LoginUrl = UltraUrl.Combine(Application.DefaultWebAppUrl, "/user/verify/");
-                            return UltraPage.ShowRedirect(User, RunOption, Application.Titles.Login, Application.Messages.AuthenticationRequired, LoginUrl, BaseDetail);
+                            return UltraPage.ShowRedirect(User, RunOption, Titles.Login, Messages.AuthenticationRequired, LoginUrl, BaseDetail);
                         }
                         // A "redirect" parameter wins over the default app page once login is
                         // confirmed.
@@ -218,7 +218,7 @@ internal static class AppProgram
                 Label2.Action = new ActionResult(Application.DefaultWebAppUrl + "/user/program/[ProgramName]/");
                 Label2.AddAttribute(ItemAttribute.Type, Ultra_Type.Picture.ToString());
 
-                RunOption.Page.Header.SetTitle(User.Title(Application.Titles.Program));
+                RunOption.Page.Header.SetTitle(User.Title(Titles.Program));
                 RunOption.Page.Header.Url = Application.DefaultWebAppUrl + "/user/program/";
 
                 // Export theme mode is set just before compiling so the chooser renders with it.

@@ -35,7 +35,7 @@ public static class BasePlatform
             Import.Class.Append("sp-html");
             // IsCompiled is false, so the editor shows the raw text and does not run it through
             // the element compiler as markup.
-            Import.IsCompiled = false;
+            Import.ItemIsCompiled = false;
 
             AdvObjectItem Save = BaseForm.Items.Add("Save", ComponentType.Button, HtmlButtonType.Submit);
             Save.Title = new AdvObjectPart(User.Title(Titles.Ok));
@@ -96,7 +96,7 @@ public static class BasePlatform
             Import.Title = new AdvObjectPart(User.Title(Titles.Import));
             Import.Class.Append("sp-hp-12");
             Import.Class.Append("sp-html");
-            Import.IsCompiled = false;
+            Import.ItemIsCompiled = false;
 
             AdvObjectItem Save = BaseForm.Items.Add("Save", ComponentType.Button, HtmlButtonType.Submit);
             Save.Title = new AdvObjectPart(User.Title(Titles.Ok));

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
-using SmartPlatform.Elements;
 
 /// <summary>
 /// Portal-side versions of the management pages. They share the same form layout and the
@@ -32,7 +31,7 @@ public class BasePortal
             Import.Value = new ActionResult(Text);
             Import.Class.Append("sp-hp-12");
             Import.Class.Append("sp-html");
-            Import.IsCompiled = false;
+            Import.ItemIsCompiled = false;
 
             AdvObjectItem Save = BaseForm.Items.Add("Save", ComponentType.Button, HtmlButtonType.Submit);
             Save.Title = new AdvObjectPart(User.Title(Titles.Ok));
@@ -91,7 +90,7 @@ public class BasePortal
             Import.Action = new ActionResult(Text);
             Import.Class.Append("sp-hp-12");
             Import.Class.Append("sp-html");
-            Import.IsCompiled = false;
+            Import.ItemIsCompiled = false;
 
             // The message area is kept even with no submit buttons, which keeps the page layout
             // the same as the editor pages.

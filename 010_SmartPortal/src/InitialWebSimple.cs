@@ -11,53 +11,53 @@ public static class InitialWebSimple
     /// Static and shared by all requests. Initial clears and refills it, so concurrent calls can
     /// see it part-filled.
     /// </summary>
-    private static Dictionary<Application.SettingBase, object> Items = new Dictionary<Application.SettingBase, object>();
+    private static Dictionary<SettingBase, object> Items = new Dictionary<SettingBase, object>();
     public static void Initial()
     {
         // Cleared first because Add throws on a duplicate key, and Initial runs on every Draw.
         InitialWebSimple.Items.Clear();
         // Switching the structure to IndexHome is a side effect of merely opening the page.
         Application.ApplicationStructure = ApplicationStructure.IndexHome;
-        InitialWebSimple.Items.Add(Application.SettingBase.GeneralApplication, true);
-        InitialWebSimple.Items.Add(Application.SettingBase.ApplicationRun, false);
-        InitialWebSimple.Items.Add(Application.SettingBase.DefaultClaimsPrincipal, false);
-        InitialWebSimple.Items.Add(Application.SettingBase.ClaimsPrincipalHttpRequest, true);
-        InitialWebSimple.Items.Add(Application.SettingBase.ShowDetailException, false);
-        InitialWebSimple.Items.Add(Application.SettingBase.PageLoadLock, false);
-        InitialWebSimple.Items.Add(Application.SettingBase.ShowSystemActionCount, false);
-        InitialWebSimple.Items.Add(Application.SettingBase.EnableAllAction, true);
-        InitialWebSimple.Items.Add(Application.SettingBase.DefaultImage, Application.DefaultImageUrl);
-        InitialWebSimple.Items.Add(Application.SettingBase.Organization, "");
-        InitialWebSimple.Items.Add(Application.SettingBase.OrganizationUrl, "");
-        InitialWebSimple.Items.Add(Application.SettingBase.ApplicationLanguagePath, "/applang/");
-        InitialWebSimple.Items.Add(Application.SettingBase.MaxActionRun, Application.MaxActionRun);
-        InitialWebSimple.Items.Add(Application.SettingBase.MaxCountReport, Application.MaxDataCount);
-        InitialWebSimple.Items.Add(Application.SettingBase.MaxRowCountReport, Application.MaxRowCount);
-        InitialWebSimple.Items.Add(Application.SettingBase.LanguageConfigReset, true);
-        InitialWebSimple.Items.Add(Application.SettingBase.TabPath, true);
-        InitialWebSimple.Items.Add(Application.SettingBase.SiteCssPath, false);
-        InitialWebSimple.Items.Add(Application.SettingBase.UserConfigReset, false);
-        InitialWebSimple.Items.Add(Application.SettingBase.UsernamePassword, true);
-        InitialWebSimple.Items.Add(Application.SettingBase.TwoLayerLogin, false);
-        InitialWebSimple.Items.Add(Application.SettingBase.ChangePasswordDay, 30);
-        InitialWebSimple.Items.Add(Application.SettingBase.StrongPasswordMinimum, 6);
-        InitialWebSimple.Items.Add(Application.SettingBase.StrongPasswordLevel, 3);
-        InitialWebSimple.Items.Add(Application.SettingBase.StrongPasswordMaximum, 8);
-        InitialWebSimple.Items.Add(Application.SettingBase.AccessType, AccessType.None);
+        InitialWebSimple.Items.Add(SettingBase.GeneralApplication, true);
+        InitialWebSimple.Items.Add(SettingBase.ApplicationRun, false);
+        InitialWebSimple.Items.Add(SettingBase.DefaultClaimsPrincipal, false);
+        InitialWebSimple.Items.Add(SettingBase.ClaimsPrincipalHttpRequest, true);
+        InitialWebSimple.Items.Add(SettingBase.ShowDetailException, false);
+        InitialWebSimple.Items.Add(SettingBase.PageLoadLock, false);
+        InitialWebSimple.Items.Add(SettingBase.ShowSystemActionCount, false);
+        InitialWebSimple.Items.Add(SettingBase.EnableAllAction, true);
+        InitialWebSimple.Items.Add(SettingBase.AppDefaultImageUrl, Application.DefaultImageUrl);
+        InitialWebSimple.Items.Add(SettingBase.Organization, "");
+        InitialWebSimple.Items.Add(SettingBase.OrganizationUrl, "");
+        InitialWebSimple.Items.Add(SettingBase.ApplicationLanguagePath, "/applang/");
+        InitialWebSimple.Items.Add(SettingBase.AppMaxActionRun, Application.MaxActionRun);
+        InitialWebSimple.Items.Add(SettingBase.AppMaxDataCount, Application.MaxDataCount);
+        InitialWebSimple.Items.Add(SettingBase.AppMaxRowCount, Application.MaxRowCount);
+        InitialWebSimple.Items.Add(SettingBase.LanguageConfigReset, true);
+        InitialWebSimple.Items.Add(SettingBase.TabPath, true);
+        InitialWebSimple.Items.Add(SettingBase.SiteCssPath, false);
+        InitialWebSimple.Items.Add(SettingBase.UserConfigReset, false);
+        InitialWebSimple.Items.Add(SettingBase.UsernamePassword, true);
+        InitialWebSimple.Items.Add(SettingBase.TwoLayerLogin, false);
+        InitialWebSimple.Items.Add(SettingBase.ChangePasswordDay, 30);
+        InitialWebSimple.Items.Add(SettingBase.StrongPasswordMinimum, 6);
+        InitialWebSimple.Items.Add(SettingBase.StrongPasswordLevel, 3);
+        InitialWebSimple.Items.Add(SettingBase.StrongPasswordMaximum, 8);
+        InitialWebSimple.Items.Add(SettingBase.AppAccessType, AccessType.None);
         // Header settings hold the full "Name: value" line, not the value alone.
-        InitialWebSimple.Items.Add(Application.SettingBase.HeaderCrossScripting, "X-XSS-Protection: 1; mode=block");
-        InitialWebSimple.Items.Add(Application.SettingBase.HeaderFrame, "X-Frame-Options: SAMEORIGIN");
-        InitialWebSimple.Items.Add(Application.SettingBase.HeaderContentType, "X-Content-Type-Options: nosniff");
-        InitialWebSimple.Items.Add(Application.SettingBase.ContentSecurityPolicyEnabled, "Enable Content-Security-Policy");
-        InitialWebSimple.Items.Add(Application.SettingBase.ContentSecurityPolicy, "default-src https: data: 'unsafe-inline' 'unsafe-eval'");
-        InitialWebSimple.Items.Add(Application.SettingBase.ContentSecurityPolicyReportOnly, "");
-        InitialWebSimple.Items.Add(Application.SettingBase.ContentSecurityPolicyReportUri, "");
-        InitialWebSimple.Items.Add(Application.SettingBase.ContentSecurityPolicyReportTo, "");
+        InitialWebSimple.Items.Add(SettingBase.HeaderCrossScripting, "X-XSS-Protection: 1; mode=block");
+        InitialWebSimple.Items.Add(SettingBase.HeaderFrame, "X-Frame-Options: SAMEORIGIN");
+        InitialWebSimple.Items.Add(SettingBase.HeaderContentType, "X-Content-Type-Options: nosniff");
+        InitialWebSimple.Items.Add(SettingBase.ContentSecurityPolicyEnabled, "Enable Content-Security-Policy");
+        InitialWebSimple.Items.Add(SettingBase.ContentSecurityPolicy, "default-src https: data: 'unsafe-inline' 'unsafe-eval'");
+        InitialWebSimple.Items.Add(SettingBase.ContentSecurityPolicyReportOnly, "");
+        InitialWebSimple.Items.Add(SettingBase.ContentSecurityPolicyReportUri, "");
+        InitialWebSimple.Items.Add(SettingBase.ContentSecurityPolicyReportTo, "");
         // 31536000 seconds is 365 days. Despite the setting's name, the value is the full
         // directive string, not a number.
-        InitialWebSimple.Items.Add(Application.SettingBase.StsMaxAgeSeconds, "max-age=31536000; includeSubDomains");
-        InitialWebSimple.Items.Add(Application.SettingBase.ReferrerPolicy, "no-referrer-when-downgrade");
-        InitialWebSimple.Items.Add(Application.SettingBase.PermissionsPolicy, "battery=(), camera=(), geolocation=(), microphone=()");
+        InitialWebSimple.Items.Add(SettingBase.StsMaxAgeSeconds, "max-age=31536000; includeSubDomains");
+        InitialWebSimple.Items.Add(SettingBase.AppReferrerPolicy, "no-referrer-when-downgrade");
+        InitialWebSimple.Items.Add(SettingBase.AppPermissionsPolicy, "battery=(), camera=(), geolocation=(), microphone=()");
     }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
@@ -121,7 +121,7 @@ public static class InitialWebSimple
     {
         SqlResults result = new SqlResults();
         Application.ApplicationStructure = ApplicationStructure.IndexHome;
-        foreach (Application.SettingBase setting in InitialWebSimple.Items.Keys)
+        foreach (SettingBase setting in InitialWebSimple.Items.Keys)
         {
             {
                 // Every value is stored as its ToString() form. For example, true becomes "True"
@@ -131,21 +131,21 @@ public static class InitialWebSimple
         }
         return result;
     }
-    private static SqlResult PlatformSettingSave(AdvUser User, RunOption RunOption, Application.PlatformSettingBase Setting, object Value)
+    private static SqlResult PlatformSettingSave(AdvUser User, RunOption RunOption, PlatformSettingBase Setting, object Value)
     {
         using (ApplicationSetting appsetting = new ApplicationSetting(Setting.ToString(), Value.ToString()))
         {
             return ApplicationSettingHandler.Save(User, RunOption, appsetting);
         }
     }
-    private static SqlResult ApplicationSettingSave(AdvUser User, RunOption RunOption, Application.SettingBase Setting, object Value)
+    private static SqlResult ApplicationSettingSave(AdvUser User, RunOption RunOption, SettingBase Setting, object Value)
     {
         using (ApplicationSetting appsetting = new ApplicationSetting(Setting.ToString(), Value.ToString()))
         {
             return ApplicationSettingHandler.Save(User, RunOption, appsetting);
         }
     }
-    private static AdvObjectItem ReportItem(AdvUser User, RunOption RunOption, Application.SettingBase Setting, object DefaultValue)
+    private static AdvObjectItem ReportItem(AdvUser User, RunOption RunOption, SettingBase Setting, object DefaultValue)
     {
         AdvObjectItem item = new AdvObjectItem(Setting.ToString(), ComponentType.Cell);
         item.Title = new AdvObjectPart(Setting.ToString());

@@ -168,7 +168,7 @@ internal static class ManageRepositoryApplication
             // Each row's Check button calls the update action with _Source set to that row's
             // FiledName. Update and the sync branch below therefore receive a field name, not
             // "Detail", as the source.
-            btnCheck.Action = $@"{User.CreateUrl(RunOption, BaseUrl, "/update/?_Source=[FiledName]")}";
+            btnCheck.Action = new ActionResult($@"{User.CreateUrl(RunOption, BaseUrl, "/update/?_Source=[FiledName]")}");
             btnCheck.Title = new AdvObjectPart(User.Title(Titles.Check));
             btnCheck.AddAttribute(ItemAttribute.PopUpControl, $@"ultra");
             btnCheck.Class.Append("sp-center");
@@ -200,7 +200,7 @@ internal static class ManageRepositoryApplication
                         // The page URL is built from RepositoryApplication.Application, not from
                         // the request, so it points at the sync view of the application held
                         // there.
-                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Sync/?_Source=Detail&ApplicationCode=" + RepositoryApplication.Application.ApplicationCode, User.Title(Titles.Applications), Result, "", "Repository", "", Links, BaseDetail);
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Sync/?_Source=Detail&ApplicationCode=" + Application.ApplicationCode, User.Title(Titles.Applications), Result, "", "Repository", "", Links, BaseDetail);
                     }
                 }
             }
@@ -253,7 +253,7 @@ internal static class ManageRepositoryApplication
             EditButtons.Items = new AdvObjectItems();
 
             AdvObjectItem btnCheck = EditButtons.Items.Add("Check", SystemElementType.PageLink);
-            btnCheck.Action = $@"{User.CreateUrl(RunOption, BaseUrl, "/update/?_Source=[FiledName]")}";
+            btnCheck.Action = new ActionResult($@"{User.CreateUrl(RunOption, BaseUrl, "/update/?_Source=[FiledName]")}");
             btnCheck.Title = new AdvObjectPart(User.Title(Titles.Check));
             btnCheck.AddAttribute(ItemAttribute.PopUpControl, $@"ultra");
             btnCheck.Class.Append("sp-center");
@@ -277,7 +277,7 @@ internal static class ManageRepositoryApplication
 
                     // The grid is compiled inside the using block because Grid is disposed when it
                     // ends.
-                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Sync/?_Source=Detail&ApplicationCode=" + RepositoryApplication.Application.ApplicationCode, User.Title(Titles.Applications), ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), "", "Repository", "", Links, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Sync/?_Source=Detail&ApplicationCode=" + Application.ApplicationCode, User.Title(Titles.Applications), ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), "", "Repository", "", Links, BaseDetail);
                 }
             }
             // A failed sync returns a bare text result rather than a full page, with no back link.
@@ -430,7 +430,7 @@ internal static class ManageRepositoryApplication
         {
             // The server object is fetched for the business, application code and version held in
             // RepositoryApplication.Application, not from request parameters.
-            AdvObject ModelDataObject = RepositoryApplication.GetObject(User, RunOption, User.Business(RunOption).BusinessCode, RepositoryApplication.Application.ApplicationCode, RepositoryApplication.Application.ApplicationVersion, ObjectCode, out ActionMessage Message);
+            AdvObject ModelDataObject = RepositoryApplication.GetObject(User, RunOption, User.Business(RunOption).BusinessCode, Application.ApplicationCode, Application.ApplicationVersion, ObjectCode, out ActionMessage Message);
             using (ModelDataObject)
             {
                 // This overwrites Message from GetObject with the result of the JSON save.
@@ -439,11 +439,11 @@ internal static class ManageRepositoryApplication
                 // drawing, so the comparison uses a hash computed here rather than the one that
                 // came with it.
                 ModelDataObject.ObjectHash = Code.Md5(m1.ToString());
-                using (AdvObject DBObject = ObjectHandler.Open(User, RunOption, ObjectCode, false))
+                using (AdvObject DBObject = ObjectHandler.Open(User, RunOption, ObjectCode, false, false, false))
                 {
                     // The compare base URL is passed so links inside the comparison resolve under
                     // /object/compare/, where the source and desc segments are handled.
-                    Result.Append(ComparePage.Draw(User, RunOption, ModelDataObject, DBObject, User.CreateUrl(RunOption, BaseUrl, "/object/compare/").ToString()));
+                    Result.Append(ComparePage.Draw(User, RunOption, ModelDataObject, DBObject, User.CreateUrl(RunOption, BaseUrl, "/object/compare/").ToString(), ""));
                 }
             }
         }
@@ -475,7 +475,7 @@ internal static class ManageRepositoryApplication
     private static ActionResult SourceObject(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         string ObjectCode = BaseDetail.Get("ObjectCode");
-        AdvObject ModelDataObject = RepositoryApplication.GetObject(User, RunOption, User.Business(RunOption).BusinessCode, RepositoryApplication.Application.ApplicationCode, RepositoryApplication.Application.ApplicationVersion, ObjectCode, out ActionMessage Message);
+        AdvObject ModelDataObject = RepositoryApplication.GetObject(User, RunOption, User.Business(RunOption).BusinessCode, Application.ApplicationCode, Application.ApplicationVersion, ObjectCode, out ActionMessage Message);
         using (ModelDataObject)
         {
             string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/source/"));
@@ -504,7 +504,7 @@ internal static class ManageRepositoryApplication
     private static ActionResult DescObject(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         string ObjectCode = BaseDetail.Get("ObjectCode");
-        using (AdvObject DBObject = ObjectHandler.Open(User, RunOption, ObjectCode, false))
+        using (AdvObject DBObject = ObjectHandler.Open(User, RunOption, ObjectCode, false, false, false))
         {
             string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/desc/"));
             switch (ActionType)
@@ -616,10 +616,10 @@ internal static class ManageRepositoryApplication
         if (!string.IsNullOrEmpty(ModelSchema) && !string.IsNullOrEmpty(ModelName))
         {
             // The server model is fetched by the application code and version held in
-            // RepositoryApplication.Application. The local model is loaded through that
+            // Application. The local model is loaded through that
             // application's ApplicationProgram.
-            using (ProgramModel ServerModel = RepositoryApplication.GetDataModel(User, RunOption, User.Business(RunOption).BusinessCode, RepositoryApplication.Application.ApplicationCode, RepositoryApplication.Application.ApplicationVersion, ModelSchema, ModelName))
-            using (ProgramModel DBModel = ProgramModelHandler.LoadDataBase(User, RunOption, RepositoryApplication.Application.ApplicationProgram, ModelSchema, ModelName))
+            using (ProgramModel ServerModel = RepositoryApplication.GetDataModel(User, RunOption, User.Business(RunOption).BusinessCode, Application.ApplicationCode, Application.ApplicationVersion, ModelSchema, ModelName))
+            using (ProgramModel DBModel = ProgramModelHandler.LoadDataBase(User, RunOption, Application.ApplicationProgram, ModelSchema, ModelName))
             {
                 // Both models stay alive until ComparePage.Draw has returned, because the using
                 // blocks close only after this call.

@@ -69,7 +69,7 @@ public static class ManageAccessQuick
 					using (var PageDetail = new AdvObjectItem("Access", ComponentType.Page))
 					{
 						PageDetail.Items = new AdvObjectItems();
-						using (var Paging = new UltraPaging())
+						using (var Paging = new UltraPaging(false, 0, "", "", "", 0))
 						{
 							PageDetail.Items.Add(ManageAccess.AccessGrid(User, RunOption, Paging, DataAccess, false));
 						}

@@ -348,7 +348,7 @@ public static class ManageAdvance
 
             pg=ObjectSearch.Items.Add("ProgramId",ComponentType.DropDown);
             pg.Title=new AdvObjectPart(User.Title(Titles.Program));
-            pg.Data=User.Business(RunOption).Programs.ToData(User,RunOption);
+            pg.Data=User.Business(RunOption).Programs.ToData(User,RunOption,ProgramChoice.All,ProgramVisible.All);
             pg.AddAttribute(ItemAttribute.ColumnSize,"6");
 
 

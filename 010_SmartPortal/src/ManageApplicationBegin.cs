@@ -309,7 +309,7 @@ internal static class ManageApplicationBegin
             objItem.Value = new ActionResult(Begin.BeginRobots);
             objItem.AddAttribute(ItemAttribute.ContainerClass, 6);
             // Only these four robots values are offered.
-            objItem.Data = UltraData.Create(User, RunOption, "INDEX,FOLLOW", "NOINDEX,NOFOLLOW", "NOINDEX,FOLLOW", "INDEX,NOFOLLOW");
+            objItem.Data = UltraData.Create(User, RunOption, new string[] { "INDEX,FOLLOW", "NOINDEX,NOFOLLOW", "NOINDEX,FOLLOW", "INDEX,NOFOLLOW" });
 
             objItem = objForm.Items.Add("BeginGenerator", ComponentType.String);
             objItem.Title = new AdvObjectPart(User.Title(Titles.Robots));

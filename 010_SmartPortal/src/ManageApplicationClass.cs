@@ -142,7 +142,7 @@ public static class ManageApplicationClass
                     Item.Title = User.Title(Titles.No);
                     // "[inc(_index)]" produces a running row number, so the first column shows 1,
                     // 2, 3 and so on rather than the database id.
-                    Item.Value = "[inc(_index)]";
+                    Item.Value = new ActionResult("[inc(_index)]");
                     Item.Class.Append("sp-center");
                     Item.ItemWidth = 35;
 
@@ -187,7 +187,7 @@ public static class ManageApplicationClass
                     Item.Image = User.CreateIcon(RunOption, "/object/Export.png");
                     Item.AddAttribute(ItemAttribute.ButtonType, Ultra_Type.Help);
 
-                    return Grid.Compile(User, RunOption, RunOption.DrawOption, BaseDetail.GetList());
+                    return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList());
                 }
             }
 
@@ -222,12 +222,12 @@ public static class ManageApplicationClass
             Form.Class.Append(PlatformClass.AlignCenter);
 
             AdvObjectItem Item = Form.Items.Add("ApplicationClassId", ComponentType.HiddenField);
-            Item.Value = Class.ApplicationClassId.ToString();
+            Item.Value = new ActionResult(Class.ApplicationClassId.ToString());
 
             Item = Form.Items.Add("ProgramId", ComponentType.HiddenField);
             // ProgramId is taken from the running application program, not from the class being
             // edited.
-            Item.Value = Application.ApplicationProgram.ProgramId.ToString();
+            Item.Value = new ActionResult(Application.ApplicationProgram.ProgramId.ToString());
 
             Item = Form.Items.Add("ClassCode", ComponentType.String);
             Item.Title = User.Title(Titles.Code);
@@ -235,11 +235,11 @@ public static class ManageApplicationClass
             // Code.GetGuid, so editing never changes a stored code.
             if (!String.IsNullOrEmpty(Class.ClassCode))
             {
-                Item.Value = Class.ClassCode;
+                Item.Value = new ActionResult(Class.ClassCode);
             }
             else
             {
-                Item.Value = Code.GetGuid(0 , "");
+                Item.Value = new ActionResult(Code.GetGuid(0 , ""));
             }
             // ItemIsCompiled is false on the text fields so their values are used as entered
             // rather than compiled.
@@ -252,7 +252,7 @@ public static class ManageApplicationClass
             // result back into the ClassCode field, matching the "result=ClassCode" query value.
             AdvObjectItem CodeGen = Item.Items.Add("CodeGen", ComponentType.Button, HtmlButtonType.Button);
             CodeGen.Title = "...";
-            CodeGen.Action = "/platform/guid/?result=ClassCode";
+            CodeGen.Action = new ActionResult("/platform/guid/?result=ClassCode");
             CodeGen.AddAttribute(ItemAttribute.ButtonType, Ultra_Type.Help);
             CodeGen.AddAttribute(ItemAttribute.Sync, "ClassCode");
 
@@ -263,28 +263,28 @@ public static class ManageApplicationClass
 
             Item = Form.Items.Add("ClassName", ComponentType.String);
             Item.Title = User.Title(Titles.Name);
-            Item.Value = Class.ClassName;
+            Item.Value = new ActionResult(Class.ClassName);
             Item.ItemIsRequired = true;
             Item.ItemIsCompiled = false;
             Item.AddAttribute(ItemAttribute._Width, 6);
 
             Item = Form.Items.Add("ClassTitle", ComponentType.String);
             Item.Title = User.Title(Titles.Title);
-            Item.Value = Class.ClassTitle;
+            Item.Value = new ActionResult(Class.ClassTitle);
             Item.ItemIsRequired = true;
             Item.ItemIsCompiled = false;
             Item.AddAttribute(ItemAttribute._Width, 6);
 
             Item = Form.Items.Add("ClassNote", ComponentType.String);
             Item.Title = User.Title(Titles.Note);
-            Item.Value = Class.ClassNote;
+            Item.Value = new ActionResult(Class.ClassNote);
             Item.ItemIsCompiled = false;
             Item.AddAttribute(ItemAttribute._Width, 12);
 
             AdvObjectItem Button = Form.Items.Add("Save", ComponentType.Button, HtmlButtonType.Submit);
             // The relative "/save/" action is appended to the form's base URL and routes to the
             // "save" case in Draw. The reply is written into divMessage.
-            Button.Action = "/save/";
+            Button.Action = new ActionResult("/save/");
             Button.Title = User.Title(Titles.Save);
             Button.Class.Append(PlatformClass.Button);
             Button.Class.Append(PlatformClass.ButtonPrimary);
@@ -293,7 +293,7 @@ public static class ManageApplicationClass
 
             AdvObjectItem divMessage = Form.Items.Add("divMessage", ComponentType.Message);
 
-            return Form.Compile(User, RunOption, RunOption.DrawOption, new JsonObject());
+            return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, new JsonObject());
         }
     }
 
@@ -468,21 +468,21 @@ public static class ManageApplicationClass
             // The confirmation form posts Confirm=true together with the id back through the
             // "delete" case.
             AdvObjectItem Item = Form.Items.Add("Confirm", ComponentType.HiddenField);
-            Item.Value = "true";
+            Item.Value = new ActionResult("true");
 
             Item = Form.Items.Add("ApplicationClassId", ComponentType.HiddenField);
-            Item.Value = ApplicationClassId.ToString();
+            Item.Value = new ActionResult(ApplicationClassId.ToString());
 
             AdvObjectItem Delete = Form.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Submit);
             Delete.Title = User.Title(Titles.Delete);
-            Delete.Action = "/delete/";
+            Delete.Action = new ActionResult("/delete/");
             Delete.AddAttribute(ItemAttribute.ButtonType, Ultra_Type.Help);
             // The result of the post is written into the "Message" element added below the form.
             Delete.AddAttribute(ItemAttribute.Sync, "Message");
 
             AdvObjectItem Message = Page.Items.Add("Message", ComponentType.Message);
 
-            return Page.Compile(User, RunOption, RunOption.DrawOption, BaseDetail.GetList());
+            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
         }
     }
 
@@ -509,7 +509,7 @@ public static class ManageApplicationClass
                 ItemClasses.Type = DataType.JsonArray;
                 ItemClasses.Items = new JsonArray();
 
-                JsonItem ItemClass = ItemClasses.Items.Add();
+                JsonItem ItemClass = ItemClasses.Items.Add(new JsonItem());
                 ItemClass.Type = DataType.Json;
                 ItemClass.Items = JsonClass.ToArray();
 
@@ -558,7 +558,7 @@ public static class ManageApplicationClass
                 {
                     if (JsonClass != null)
                     {
-                        JsonItem ItemClass = ItemClasses.Items.Add();
+                        JsonItem ItemClass = ItemClasses.Items.Add(new JsonItem());
                         ItemClass.Type = DataType.Json;
                         // Each class's fields are copied into a new JsonObject because JsonClass
                         // is disposed when this using block ends.

@@ -288,7 +288,7 @@ public class ManageApplicationPolicy
                 ExportType.Type = DataType.Array;
                 ExportType.Items = new JsonArray();
                 // The array entry has an empty name because array elements are unnamed.
-                JsonItem Exported = ExportType.Items.Add("");
+                JsonItem Exported = ExportType.Items.Add(new JsonItem("", null));
                 Exported.Type = DataType.Json;
                 Exported.Items = ApplicationPolicyJson.ToArray();
                 return PortalPage.ShowJson(User, RunOption, Export.ToString(), Titles.Export, BaseUrl, BaseUrl, BaseDetail);

@@ -747,7 +747,7 @@ static class ManageApplicationStart
 
     public static ActionResult DeleteMessage(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ApplicationStartId)
     {
-        using (HtmlUltra Button = new HtmlUltra(Ultra_Model.Control, Ultra_Type.Right))
+        using (HtmlUltra Button = new HtmlUltra(Ultra_Model.Control, Ultra_Type.Right, "", "", 0.7f, 0.7f))
         {
             // The confirm button carries the id forward in the query string, where Draw parses it
             // again.

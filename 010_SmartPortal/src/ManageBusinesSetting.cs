@@ -77,7 +77,7 @@ public static class ManageBusinesSetting
 
         }
         
-        using (AdvObjectItem PageLinks = new AdvObjectItem(ObjectCode.PageLinks, ComponentType.AdvLinkBar))
+        using (AdvObjectItem PageLinks = new AdvObjectItem(Direction.PageLinks, ComponentType.AdvLinkBar))
         {
             PageLinks.Items = new AdvObjectItems();
 
@@ -103,7 +103,7 @@ public static class ManageBusinesSetting
             Back.Title = new AdvObjectPart(User.Title(Titles.Update));
             Back.Image = User.CreateIcon(RunOption, "/object/Update.png");
             string PageTitle = User.Title(Titles.PageOf) + ":" + Code.GetBusinessTitle( BusinessId);
-            return UltraPage.ShowPage(User, RunOption, ManageBusinesSetting.BaseUrl, PageTitle, ManageBusinesSetting.ShowSetting(User, RunOption, BaseDetail, "", Result), ObjectCode.Setting, "/admin/setting/advance/", "", PageLinks, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, ManageBusinesSetting.BaseUrl, PageTitle, ManageBusinesSetting.ShowSetting(User, RunOption, BaseDetail, "", Result), Direction.Setting, "/admin/setting/advance/", "", PageLinks, BaseDetail);
         }
     }
 
@@ -315,7 +315,7 @@ public static class ManageBusinesSetting
             Item = Buttons.Items.Add("insert", SystemElementType.Default);
             Item.Title = new AdvObjectPart(User.Title(Titles.Insert));
             Item.Action = User.CreateUrl(RunOption, "/admin/setting/insert/");
-            using (AdvObjectItem LinkBar = new AdvObjectItem(ObjectCode.PageLinks, ComponentType.AdvLinkBar))
+            using (AdvObjectItem LinkBar = new AdvObjectItem(Direction.PageLinks, ComponentType.AdvLinkBar))
             {
                 LinkBar.Items = new AdvObjectItems();
 
@@ -345,7 +345,7 @@ public static class ManageBusinesSetting
 
             Item = Form.Items.Add("ProgramId", ComponentType.AdvSelect);
             Item.Title = new AdvObjectPart(User.Title(Titles.Program));
-            Item.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select(ProgramChoice.IncludeProgram));
+            Item.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select(ProgramChoice.IncludeProgram, ProgramVisible.All));
             if (BaseDetail["ProgramId"] != null)
             {
                 Item.Value = new ActionResult(BaseDetail["ProgramId"].ToString());
@@ -387,7 +387,7 @@ public static class ManageBusinesSetting
     }
     private static ActionResult InsertSetting(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        using (AdvObjectItem LinkBar = new AdvObjectItem(ObjectCode.PageLinks, ComponentType.AdvLinkBar))
+        using (AdvObjectItem LinkBar = new AdvObjectItem(Direction.PageLinks, ComponentType.AdvLinkBar))
         {
             LinkBar.Items = new AdvObjectItems();
 
@@ -395,7 +395,7 @@ public static class ManageBusinesSetting
             Item.Action = new ActionResult(Application.DefaultAdminUrl+"/setting/");
             Item.Title = new AdvObjectPart(User.Title(Titles.Back));
             Item.Image = User.CreateIcon(RunOption, "/object/back.png");
-            return UltraPage.ShowPage(User, RunOption, "/admin/setting/", User.Title(Titles.PageOf), ManageBusinesSetting.DetailSetting(User, RunOption, BaseDetail), ObjectCode.Setting, "/admin/setting/insert/", "", LinkBar, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, "/admin/setting/", User.Title(Titles.PageOf), ManageBusinesSetting.DetailSetting(User, RunOption, BaseDetail), Direction.Setting, "/admin/setting/insert/", "", LinkBar, BaseDetail);
 
 
         }
@@ -605,7 +605,7 @@ public static class ManageBusinesSetting
             Grid.AddEvent(ItemEvent.PostBack, "/admin/setting/list/");
             Grid.AddAttribute(ItemAttribute.GridPageSize, Application.MaxRowCount);
             Grid.AddEvent(ItemEvent.Select, "/admin/Setting/quick/?BusinessSettingId=[BusinessSettingId]");
-            Grid.ItemName = ObjectCode.Objects;
+            Grid.ItemName = Direction.Objects;
             Grid.Items = new AdvObjectItems();
 
             AdvObjectItem Column = Grid.Items.Add("Row", ComponentType.AdvNone);
@@ -633,7 +633,7 @@ public static class ManageBusinesSetting
             Column.ItemWidth = 250;
 
 
-            Column = Grid.Items.Add(ObjectCode.Edit, ComponentType.AdvButton);
+            Column = Grid.Items.Add(Direction.Edit, ComponentType.AdvButton);
             Column.ItemWidth = 35;
             Column.Action= User.CreateUrl(RunOption, BaseUrl, "/edit/?BusinessSettingId=[BusinessSettingId]");
             Column.Title = new AdvObjectPart(User.Title(Titles.Edit));
@@ -654,7 +654,7 @@ public static class ManageBusinesSetting
             Column.AddAttribute(ItemAttribute.ImageSizeLarge, 0.8); Grid.Data = BusinessSettingHandler.Loads(User, RunOption,BusinessId);
             Result.Append(ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()));
         }
-        using (AdvObjectItem LinkBar = new AdvObjectItem(ObjectCode.PageLinks, ComponentType.AdvLinkBar))
+        using (AdvObjectItem LinkBar = new AdvObjectItem(Direction.PageLinks, ComponentType.AdvLinkBar))
         {
             LinkBar.Items = new AdvObjectItems();
 
@@ -702,7 +702,7 @@ public static class ManageBusinesSetting
             Item.Title = new AdvObjectPart(User.Title(Titles.SettingValue));
             Item.ItemWidth = 250;
 
-            Item = Columns.Add(ObjectCode.Edit, ComponentType.AdvButton);
+            Item = Columns.Add(Direction.Edit, ComponentType.AdvButton);
             Item.ItemWidth = 35;
             Item.Action = User.CreateUrl(RunOption, "/admin/Setting/edit/?BusinessSettingId=[BusinessSettingId]");
             Item.Title = new AdvObjectPart(User.Title(Titles.Edit));
@@ -724,7 +724,7 @@ public static class ManageBusinesSetting
                 Grid.AddEvent(ItemEvent.PostBack, "/admin/Setting/reviewuser/");
                 Grid.AddAttribute(ItemAttribute.GridPageSize, Application.MaxRowCount);
                 Grid.AddEvent(ItemEvent.Select, "/admin/Setting/quick/?BusinessSettingId=[BusinessSettingId]");
-                Grid.ItemName = ObjectCode.Objects;
+                Grid.ItemName = Direction.Objects;
                 Grid.Items = Columns;
                 if (User.Settings != null)
                 {
@@ -733,7 +733,7 @@ public static class ManageBusinesSetting
                 Result.Append(ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()));
             }
         }
-        using (AdvObjectItem LinkBar = new AdvObjectItem(ObjectCode.PageLinks, ComponentType.AdvLinkBar))
+        using (AdvObjectItem LinkBar = new AdvObjectItem(Direction.PageLinks, ComponentType.AdvLinkBar))
         {
             LinkBar.Items = new AdvObjectItems();
 

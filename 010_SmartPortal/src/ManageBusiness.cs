@@ -59,7 +59,7 @@ internal static class ManageBusiness
                 ObjectItem.Action = User.CreateUrl(RunOption, BaseUrl);
                 ObjectItem.Title = new AdvObjectPart(User.Title(Titles.Back));
                 ObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowWarning(User, RunOption, BaseUrl, "Back.png", Titles.Warning, ActionMessage.Message, new Suggestions[] { Suggestions.BackItem }, ActionMessage.Note.ToString(), "", PageLinks, BaseDetail);
+                return UltraPage.ShowWarning(User, RunOption, BaseUrl, "Back.png", Titles.Warning, ActionMessage.Message, new Enum[] { Suggestions.BackItem }, ActionMessage.Note.ToString(), "", PageLinks, BaseDetail);
             }
         }
 
@@ -196,8 +196,8 @@ internal static class ManageBusiness
                 AdvObjectItem Search = HeaderForm.Items.Add("Search", ComponentType.HtmlButton, HtmlButtonType.Submit);
                 Search.Title = new AdvObjectPart(User.Title(Titles.Search));
                 Search.Action = new ActionResult("/list/");
-                Search.Class.Append(PlatformClass.Float.Left); 
-                Search.Class.Append(PlatformClass.Padding.Around);
+                Search.Class.Append(PlatformClass.FloatLeft); 
+                Search.Class.Append(PlatformClass.Padding);
                 Search.AddAttribute(ItemAttribute.ColumnSize, 4);
 
                 AdvObjectItem Content = Page.Items.Add("Section", ComponentType.HtmlSection);
@@ -483,8 +483,8 @@ internal static class ManageBusiness
             Item = Form.Items.Add("Save", ComponentType.HtmlButton, HtmlButtonType.Submit);
             Item.Action = new ActionResult("/save/");
             Item.Title = new AdvObjectPart(User.Title(Titles.Save));
-            Item.Class.Append(PlatformClass.Float.Left);
-            Item.Class.Append(PlatformClass.Padding.Around);
+            Item.Class.Append(PlatformClass.FloatLeft);
+            Item.Class.Append(PlatformClass.Padding);
             Item.AddAttribute(ItemAttribute.ShowMode, Ultra_Type.Window);
             Item.AddAttribute(ItemAttribute.Advance, "divMessage");
 
@@ -859,7 +859,7 @@ internal static class ManageBusiness
                     ObjectItem.Action = User.CreateUrl(RunOption, BaseUrl);
                 ObjectItem.Title = new AdvObjectPart(User.Title(Titles.Back));
                 ObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowWarning(User, RunOption, BaseUrl, "Back.png", Titles.deleteTitle, Messages.OperationAccessDenied, new Suggestions[] { Suggestions.BackItem }, "", "", PageLinks, BaseDetail);
+                return UltraPage.ShowWarning(User, RunOption, BaseUrl, "Back.png", Titles.deleteTitle, Messages.OperationAccessDenied, new Enum[] { Suggestions.BackItem }, "", "", PageLinks, BaseDetail);
             }
         }
         else if (User.Businesses(RunOption).Count == 1)
@@ -876,7 +876,7 @@ internal static class ManageBusiness
                     ObjectItem.Action = User.CreateUrl(RunOption, BaseUrl);
                 ObjectItem.Title = new AdvObjectPart(User.Title(Titles.Back));
                 ObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowWarning(User, RunOption, BaseUrl, "Back.png", Titles.deleteTitle, Messages.YouCannotDeleteThereIsOneOfThis, new Suggestions[] { Suggestions.BackItem }, "", "", PageLinks, BaseDetail);
+                return UltraPage.ShowWarning(User, RunOption, BaseUrl, "Back.png", Titles.deleteTitle, Messages.YouCannotDeleteThereIsOneOfThis, new Enum[] { Suggestions.BackItem }, "", "", PageLinks, BaseDetail);
             }
         }
         else
@@ -935,7 +935,7 @@ internal static class ManageBusiness
                             ObjectItem ObjectItem = Page.Items.Add("Delete", ComponentType.HtmlButton, HtmlButtonType.Link);
                             ObjectItem.Title = new AdvObjectPart(User.Title(Titles.Delete));
                             ObjectItem.Class.Append(PlatformClass.ClearFix);
-                            ObjectItem.Class.Append(PlatformClass.Float.Left);
+                            ObjectItem.Class.Append(PlatformClass.FloatLeft);
                             ObjectItem.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/" + BusinessDetail["BusinessName"].ToString() + "/?Confirm=True");
                             ObjectItem.AddAttribute(ItemAttribute.ShowMode, Ultra_Type.Window);
                             ObjectItem.AddAttribute(ItemAttribute.Advance, "divDeleteBusiness");
@@ -1009,7 +1009,7 @@ internal static class ManageBusiness
 
     public static ActionResult Register(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId)
     {
-        if (string.IsNullOrEmpty(Application.GetSetting(PlatformSetting.Register)))
+        if (string.IsNullOrEmpty(Application.GetSetting(PlatformSettingBase.RegKey)))
             return UltraPage.ShowNote(User, RunOption, ResultType.AccessDeny, User.Title(Titles.Register), "Set RegKey", "", "", "");
         using (JsonList JsonArray = new JsonArray())
         {

@@ -223,9 +223,9 @@ static class ManageBusinessManifest
 
                     // Delete opens in a dialog box instead of navigating. Width and height are
                     // given as 0.5.
-                    DeleteLink.AddAttribute(Any.OButton, Ultra_Type.Dialogbox);
-                    DeleteLink.AddAttribute(OButton.Width, 0.5);
-                    DeleteLink.AddAttribute(OButton.Height, 0.5);
+                    DeleteLink.AddAttribute(ItemAttribute.Type, Ultra_Type.Dialogbox);
+                    DeleteLink.AddAttribute(ItemAttribute.Width, 0.5);
+                    DeleteLink.AddAttribute(ItemAttribute.Height, 0.5);
                 }
                 else
                 {
@@ -245,7 +245,7 @@ static class ManageBusinessManifest
                     InsertLink.Class.Append(PlatformClass.HAction);
                     InsertLink.Class.Append(
                         "sp-btn-insert");
-                    InsertLink.AddAttribute(Any.OButton
+                    InsertLink.AddAttribute(ItemAttribute.Type
                          , Ultra_Type.Link.ToString());
                     InsertLink.SetAccess(User, RunOption, AccessRole.Write);
                 }
@@ -424,7 +424,7 @@ static class ManageBusinessManifest
                     // These links carry only businessId, not BusinessManifestId, so they fall into
                     // the Data404 branch of Draw unless the id reaches it another way.
                     EditLink.Action = User.CreateUrl(RunOption,BaseUrl, "/Edit/?businessId=" + BusinessId.ToString());
-                    EditLink.AddAttribute(Any.OButton
+                    EditLink.AddAttribute(ItemAttribute.Type
                          , Ultra_Type.Link.ToString());
                     // Edit here requires Update and Delete requires Delete access, unlike the grid
                     // links, which require Write.
@@ -433,7 +433,7 @@ static class ManageBusinessManifest
                     AdvObjectItem DeleteLink = Page.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Button);
                     DeleteLink.Title = new AdvObjectPart(User.Title(Titles.Delete));
                     DeleteLink.Action = User.CreateUrl(RunOption,BaseUrl, "/Delete/?businessId=" + BusinessId.ToString());
-                    DeleteLink.AddAttribute(Any.OButton
+                    DeleteLink.AddAttribute(ItemAttribute.Type
                          , Ultra_Type.Link.ToString());
                     DeleteLink.SetAccess(User, RunOption, AccessRole.Delete);
                 }
@@ -549,8 +549,8 @@ static class ManageBusinessManifest
             aoiManifestDisplay.Data = Code.ToData(User, RunOption, typeof(ManifestDisplay));
             // The options bind their text to the Name column and their value to the id column of
             // the enum data.
-            aoiManifestDisplay.AddAttribute(Any.OName, "Name");
-            aoiManifestDisplay.AddAttribute(Any.OId, "id");
+            aoiManifestDisplay.AddAttribute(ItemAttribute.Option, "Name");
+            aoiManifestDisplay.AddAttribute(ItemAttribute.OptionValue, "id");
             AdvObjectItem aoiManifestUrl = Form.Items.Add("ManifestUrl", ComponentType.Text);
             aoiManifestUrl.Title = new AdvObjectPart(User.Title(Titles.Url));
             if (!BaseDetail.IsNullOrEmpty( "ManifestUrl"))
@@ -609,8 +609,8 @@ static class ManageBusinessManifest
             }
             aoiManifestOrientation.AddAttribute(ItemAttribute.EditType, (int)EditType.Control);
             aoiManifestOrientation.Data = Code.ToData(User, RunOption, typeof(ManifestOrientation));
-            aoiManifestOrientation.AddAttribute(Any.OName, "Name");
-            aoiManifestOrientation.AddAttribute(Any.OId, "id");
+            aoiManifestOrientation.AddAttribute(ItemAttribute.Option, "Name");
+            aoiManifestOrientation.AddAttribute(ItemAttribute.OptionValue, "id");
             AdvObjectItem aoiManifestPrefer = Form.Items.Add("ManifestPrefer", ComponentType.Numeric);
             aoiManifestPrefer.Title = new AdvObjectPart(User.Title(Titles.Prefer));
             if (!BaseDetail.IsNullOrEmpty( "ManifestPrefer"))
@@ -650,12 +650,12 @@ static class ManageBusinessManifest
             aoiSave.Title = new AdvObjectPart(User.Title(Titles.SaveEdit));
             aoiSave.Class.Append(PlatformClass.HAction);
             aoiSave.Class.Append(PlatformClass.OBlock);
-            aoiSave.AddAttribute(Any.OButton, Ultra_Type.Button);
-            aoiSave.AddAttribute(Ajax.ODiv, "divMessage");
+            aoiSave.AddAttribute(ItemAttribute.Type, Ultra_Type.Button);
+            aoiSave.AddAttribute(ItemAttribute.Target, "divMessage");
 
             // Holds the notice that the save action returns, styled as an error block.
             AdvObjectItem aoiDivMessage = Form.Items.Add("divMessage", ComponentType.Division);
-            aoiDivMessage.AddAttribute(Any.OType, HtmlDivisionType.Error.ToString());
+            aoiDivMessage.AddAttribute(ItemAttribute.Type, HtmlDivisionType.Error.ToString());
 
             return ElementCompiler.Compile(User,RunOption, Form, RunOption.DrawOption, BaseDetail.GetList());
         }

@@ -772,7 +772,7 @@ static class ManageRepositoryProgram
 				
 				//-------@SetObject
 				//-------  Source
-				using (AdvObject Source = ObjectHandler.Open(User, RunOption, ObjectCode))
+				using (AdvObject Source = ObjectHandler.Open(User, RunOption, ObjectCode, false, false, false))
 				{
 					// The base URL and the "ProgramCode=...&" prefix let the compare page build
 					// item links back into SourceObject and DescObject. The trailing '&' lets
@@ -852,7 +852,7 @@ static class ManageRepositoryProgram
 		//-------Model
 		string ObjectCode = BaseDetail.Get("ObjectCode");
 		// The "desc" side reads the live object by code, not the repository copy.
-		using (AdvObject Model = ObjectHandler.Open(User, RunOption, ObjectCode))
+		using (AdvObject Model = ObjectHandler.Open(User, RunOption, ObjectCode, false, false, false))
 		{
 			//-------@ModelItem
 			string BaseAction = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/desc/"));
@@ -937,7 +937,7 @@ static class ManageRepositoryProgram
 			{
 				if (Local != null)
 				{
-					using (AdvObject Model = ObjectHandler.Open(User, RunOption, Local.ObjectCode))
+					using (AdvObject Model = ObjectHandler.Open(User, RunOption, Local.ObjectCode, false, false, false))
 					{
 						if (Model != null)
 						{

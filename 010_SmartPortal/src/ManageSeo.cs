@@ -231,7 +231,7 @@ private static string BaseUrl = "/admin/seo/";
           Item.Title = new AdvObjectPart(User.Title(Titles.All));
           Item.Action = new ActionResult("/Import/");
           Item.AddAttribute(ItemAttribute.Target, "divImport");
-          Item.AddAttribute(ItemAttribute.Method, UltraHttpMethod.Post);
+          Item.AddAttribute(ItemAttribute.Method, Ultra_Type.Post);
 
           //Main draw place
           Item = Panel.Items.Add("divImport", ComponentType.Place);

@@ -201,7 +201,7 @@ static public class ManageSetting
             }
             else
             {
-                ProgramSettingPage SettingPage = Application.SettingPages[("/" + CategoryName.ToLower() + "/")];
+                ProgramSettingPage SettingPage = Application.SettingPages[("/" + CategoryName.ToLower() + "/")]?.Find(x => true);
                 if (SettingPage != null)
                 {
                     Result = Application.SettingPages.ShowPage(User, RunOption, BaseDetail, ("/" + CategoryName.ToLower() + "/"));

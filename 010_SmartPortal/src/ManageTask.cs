@@ -35,7 +35,7 @@ public static class ManageTask
             {
                 if (int.TryParse(Data["ProgramId"].ToString(), out int ProgramId))
                 {
-                    var Message = new ActionMessage();
+                    ActionMessage Message = null;
                     if (User.SetProgram(RunOption, User.UserId, User.ParentId, ProgramId, out Message))
                     {
                         Response = Application.Run(User, RunOption, TaskAction, BaseDetail);

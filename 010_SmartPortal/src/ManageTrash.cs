@@ -67,7 +67,7 @@ public static class ManageTrash
                         {
                             dt.Output = "TABLE_NAME";
                             dt.Append("column_name", "deleted", FieldType.String, "=");
-                            dt.AppendQuery("(TABLE_NAME in(select Name from sys.tables))", "add");
+                            dt.AppendQuery("(TABLE_NAME in(select Name from sys.tables))", "and");
                             if (User.Program(RunOption).ProgramId != 0)
                             {
                                 dt.AppendQuery("(TABLE_NAME like '" + Database.BeforeTableName + "%')", "and");
@@ -80,7 +80,7 @@ public static class ManageTrash
                                 {
                                     while (ads.Read())
                                     {
-                                        var it = Data.Append(ads["TABLE_NAME"].ToString());
+                                        var it = Data.Append(ads["TABLE_NAME"].ToString(), null);
                                         it.Items = new JsonArray();
                                         var Id = "";
                                         it.Items.Add("ModelName", ads["TABLE_NAME"].ToString());

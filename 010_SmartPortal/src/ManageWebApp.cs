@@ -27,7 +27,7 @@ public static class ManageWebApp
 
         Object.Items = new AdvObjectItems();
         ActionResult Result;
-        Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Base.html", ActionCache.Enable);
+        Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Base.html", ActionCache.Enable, out _);
         Result = ShortCodes.Compile(User, RunOption, Result, null, BaseDetail.GetList());
         // The web app content replaces the [Page_Content] placeholder after short codes are
         // compiled, so short codes inside that content are not expanded.
@@ -82,7 +82,7 @@ public static class ManageWebApp
                     Pages.Items = new AdvObjectItems();
 
 
-                    Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Program.html", ActionCache.Enable);
+                    Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Program.html", ActionCache.Enable, out _);
                     // The program page is compiled against the application settings, not against
                     // the request parameters.
                     Result = ShortCodes.Compile(User, RunOption, Result, null, Application.Settings.GetDetail());
@@ -95,7 +95,7 @@ public static class ManageWebApp
         }
         else
         {
-            using SmartPlatform.Ultra form = new SmartPlatform.Ultra(Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Setting.html").ToString());
+            using SmartPlatform.Ultra form = new SmartPlatform.Ultra(Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Setting.html", ActionCache.Enable, out _).ToString());
             using AdvData Prog = User.Programs(RunOption).ToData(User, RunOption, ProgramChoice.User, ProgramVisible.Result);
             // The list holds only programs chosen by the user and visible in results, as selected
             // by ProgramChoice.User and ProgramVisible.Result.

@@ -22,7 +22,7 @@ static class ManageBusinessProgram
             BackItem.Action = User.CreateUrl(RunOption, "/admin/business/");
             BackItem.Title = new AdvObjectPart(User.Title(Titles.Back));
             BackItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-            return UltraPage.ShowWarning(User, RunOption, "/admin/business/", "Back.png", Titles.Warning, Messages.AccessDenied, new System.Enum[] { Suggestions.AccessProhibition }, link: BackLink, detail: BaseDetail);
+            return UltraPage.ShowWarning(User, RunOption, "/admin/business/", "Back.png", Titles.Warning, Messages.AccessDenied, new System.Enum[] { Suggestions.AccessProhibition }, "", "", BackLink, BaseDetail);
         }
         // The action type is taken from the request path relative to BaseUrl and compared in lower
         // case against the cases below.
@@ -80,7 +80,7 @@ static class ManageBusinessProgram
                 // The page title combines the localized "Business" label with the title of the
                 // business.
                 string Title = User.Title(Titles.Business) + ":" + Code.GetBusinessTitle(BusinessId);
-                return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, ShowBusinessProgram(User, RunOption, BaseDetail, BusinessId), "Program", link: link, detail: BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, ShowBusinessProgram(User, RunOption, BaseDetail, BusinessId), "Program", "", "", link, BaseDetail);
             }
         }
     }

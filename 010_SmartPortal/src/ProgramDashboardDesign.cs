@@ -52,7 +52,7 @@ internal static class ProgramDashboardDesign
                     Back.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl), "/?ProgramId=" + Board.ProgramId + "&ProgramBoardId=" + Board.ProgramBoardId);
                     Back.Title = new AdvObjectPart(User.Title(Titles.Back));
                     Back.Image = User.CreateIcon(RunOption, "/object/back.png");
-                    return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.DashboardInformation), ShowWizard(User, RunOption, BaseDetail, Board), icon: "Dashboard.png", pageLinks: Detail, detail: BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.DashboardInformation), ShowWizard(User, RunOption, BaseDetail, Board), "Dashboard.png", "", "", Detail, BaseDetail);
                 }
         }
     }

@@ -81,7 +81,7 @@ public static class ShowReport
 
                         // Actions resolve under the preview path rather than BaseUrl. The whole
                         // toggle tree is compiled once here and becomes the top object.
-                        return UltraPage.ShowPage(User: User, RunOption: RunOption, ActionBaseUrl: "/admin/report/preview/", Title: User.Title(Titles.Report), TopObject: ElementCompiler.Compile(User, RunOption, LeftRightToggleItem, drawOption: RunOption.DrawOption, BaseDetail.GetList()), ImageUrl: "WebApp.png", LogoUrl: "", BackgroundImage: "", TopLeft: "", TopRight: DataItem, BaseDetail: BaseDetail);
+                        return UltraPage.ShowPage(User, RunOption, "/admin/report/preview/", User.Title(Titles.Report), ElementCompiler.Compile(User, RunOption, LeftRightToggleItem, RunOption.DrawOption, BaseDetail.GetList()), "WebApp.png", "", "", "", DataItem, BaseDetail);
                     }
                 }
             default:
@@ -100,7 +100,7 @@ public static class ShowReport
         {
             using AdvObjectItem ListItem = new AdvObjectItem("List", ComponentType.List);
             ListItem.Data = Data;
-            return ElementCompiler.Compile(User, RunOption, ListItem, drawOption: RunOption.DrawOption, BaseDetail.GetList());
+            return ElementCompiler.Compile(User, RunOption, ListItem, RunOption.DrawOption, BaseDetail.GetList());
         }
     }
 }

@@ -88,7 +88,7 @@ public static class ManageBusinessRestrict
             string Title = User.Title(Titles.BusinessRestrict) + ":" + Code.GetBusinessTitle(BusinessId);
             // The grid is built by Search and placed as the page body, so changes to the columns
             // show in both the full page and the "show" reply.
-            return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, Search(User, RunOption, BaseDetail, BusinessId), "Program", Links: ParentItem, BaseDetail: BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, Search(User, RunOption, BaseDetail, BusinessId), "Program", "", "", ParentItem, BaseDetail);
         }
     }
 

@@ -61,7 +61,7 @@ public static class WebAppManage
 
         Object.Items = new AdvObjectItems();
         ActionResult Result;
-        Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Base.html", ActionCache.Enable);
+        Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Base.html", ActionCache.Enable, out _);
         Result = ShortCodes.Compile(User, RunOption, Result, null, BaseDetail.GetList());
         // The placeholder is replaced after short code compilation, so short codes inside the web
         // app content stay unexpanded.
@@ -114,7 +114,7 @@ public static class WebAppManage
                     Pages.Items = new AdvObjectItems();
 
 
-                    Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Program.html", ActionCache.Enable);
+                    Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Program.html", ActionCache.Enable, out _);
                     // The program page is filled from application settings rather than from the
                     // request parameters.
                     Result = ShortCodes.Compile(User, RunOption, Result, null, Application.Settings.GetDetail());
@@ -131,7 +131,7 @@ public static class WebAppManage
             using AdvObjectItem Pages = new AdvObjectItem("Page");
             Pages.Items = new AdvObjectItems();
 
-            using SmartPlatform.Ultra form = new SmartPlatform.Ultra(Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Setting.html").ToString());
+            using SmartPlatform.Ultra form = new SmartPlatform.Ultra(Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Setting.html", ActionCache.Enable, out _).ToString());
             using AdvData Prog = User.Programs(RunOption).ToData(User, RunOption, ProgramChoice.User, ProgramVisible.Result);
             // Only programs chosen by the user and visible in results are listed, per
             // ProgramChoice.User and ProgramVisible.Result.

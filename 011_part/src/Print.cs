@@ -1,8 +1,8 @@
 using System;
 
-public class Print : AdvForm
+public class Print : Plugin
 {
-    public Print(AdvUser User, RunOption RunOption)
+    public Print(AdvUser User, RunOption RunOption) : base(User, RunOption)
     {
         try
         {
@@ -12,7 +12,7 @@ public class Print : AdvForm
         }
         catch (Exception exception)
         {
-            Application.Savelog(User, RunOption, LogType.Error, LogCode.Technical, "Print", exception.Message, "");
+            Application.Savelog(User, RunOption, LogType.Error, ResultType.Technical, "Print", exception.Message, "");
         }
     }
 }

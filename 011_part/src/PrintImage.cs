@@ -5,7 +5,7 @@ public class PrintImage : AdvForm
 {
     public PrintImage()
     {
-        Application.Add("PrintImage", new BaseRun(_PrintImage), ActionType.NoParameter, SecurityType.NoCheckin, ThemesType.NoDefine,
+        Application.Add("PrintImage", "PrintImage", new BaseRun(_PrintImage), new ActionType[] { ActionType.NoParameter }, SecurityType.NoCheckin, ThemesType.NoDefine,
             "/platform/print/image/", "");
     }
 

@@ -9,7 +9,7 @@ public class PrintUrl : AdvForm
 
     public PrintUrl()
     {
-        Application.Add("Print", new BaseRun(_Print), ActionType.NoParameter, SecurityType.NoCheckin, ThemesType.NoDefine, "/platform/print/", "");
+        Application.Add("Print", "Print", new BaseRun(_Print), new ActionType[] { ActionType.NoParameter }, SecurityType.NoCheckin, ThemesType.NoDefine, "/platform/print/", "");
     }
 
     static Image BaseImage;
@@ -30,7 +30,7 @@ public class PrintUrl : AdvForm
         {
             BaseImage.Save(@"c:/print.png");
             using (RunOption RunOption = new RunOption("Print", ActType.NoParameter))
-                Application.ShowProlog(null, RunOption, LogType.Error, LogCode.Technical, "Error Print->", "", ex.Message);
+                Application.ShowProlog(null, RunOption, LogType.Error, ResultType.Technical, "Error Print->", "", ex.Message);
         }
     } 
 
@@ -100,7 +100,7 @@ public class PrintUrl : AdvForm
         }
         catch (Exception Ex)
         {
-            Application.ShowProlog(User, RunOption, LogType.Error, LogCode.Technical, "Error Print", "", "Failed in Printing, Reason:" + Ex.Message);
+            Application.ShowProlog(User, RunOption, LogType.Error, ResultType.Technical, "Error Print", "", "Failed in Printing, Reason:" + Ex.Message);
             return new ActionResult("Error Print", ResultType.Code200);
         }
     }
@@ -134,15 +134,15 @@ public class PrintUrl : AdvForm
                     {
                         BaseImage = Image.FromStream(sr.BaseStream, true, false);
                     }
-                    Application.Savelog(User, RunOption, LogType.Trace, LogCode.Technical, "Print", "download:" + URL, "");
+                    Application.Savelog(User, RunOption, LogType.Trace, ResultType.Technical, "Print", "download:" + URL, "");
                     if (BaseImage != null)
-                        Application.Savelog(User, RunOption, LogType.Trace, LogCode.Technical, "Print", "Image Size:" + BaseImage.Size.Width.ToString()+"*"+ BaseImage.Size.Height.ToString(), "");
+                        Application.Savelog(User, RunOption, LogType.Trace, ResultType.Technical, "Print", "Image Size:" + BaseImage.Size.Width.ToString()+"*"+ BaseImage.Size.Height.ToString(), "");
 
                     return true;
                 }
                 else
                 {
-                    Application.Savelog(User, RunOption, LogType.Trace, LogCode.Technical, "Print", "StatusCode:" + httpResponse.StatusCode.ToString() + "URL" + URL, "");
+                    Application.Savelog(User, RunOption, LogType.Trace, ResultType.Technical, "Print", "StatusCode:" + httpResponse.StatusCode.ToString() + "URL" + URL, "");
                     return false;
                 }
 
@@ -152,7 +152,7 @@ public class PrintUrl : AdvForm
             }
             catch(Exception e)
             {
-                Application.Savelog(User, RunOption, LogType.Error, LogCode.Technical, "Error Print Download:", "Url:" + URL, e.Message);
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.Technical, "Error Print Download:", "Url:" + URL, e.Message);
                 return false;
             }
         }

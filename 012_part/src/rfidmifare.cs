@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using RFT230;
-using Sys;
 
 /// <summary>
 ///  Rfid reader Mifare

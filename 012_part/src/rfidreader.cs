@@ -1,10 +1,9 @@
 using System;
-using Sys;
 
 /// <summary>
 /// v. 2022-08-15
 /// </summary>
-public class RfidReader : AdvForm
+public class RfidReader : Plugin
 {
     public RfidReader(AdvUser User, RunOption RunOption)
     {
@@ -61,15 +60,14 @@ public class RfidReader : AdvForm
 
     public void InitialRfidSetting()
     {
-        SettingPage RfidPage = Application.SettingPages.Add(SettingType.One, ActionCategory.Admin, "RFID", "RFID", "RFID");
+        ProgramSettingPage RfidPage = Application.SettingPages.Add(SettingType.One, ActionCategory.Admin, "RFID", "RFID", "RFID");
         // The stored values are "mifare" and "UHF". The routing in GetRFID compares them in lower
         // case, so either value works.
-        SettingPageItem AppRfidType = RfidPage.Add("AppRfidType", Titles.Type, ComponentType.ListRadio);
+        ProgramSettingPageItem AppRfidType = RfidPage.Add("AppRfidType", Titles.Type, ComponentType.ListRadio);
         AppRfidType.AddData("mifare", "mifare");
         AppRfidType.AddData("UHF", "UHF");
 
-        // This item stores the key AppSerialPort, which is a different key from the AppRfidPort
-        // that RfidMifare reads.
-        SettingPageItem ApiSerialPort = RfidPage.Add("AppSerialPort", Titles.Type, ComponentType.TextBox);
+        // RfidMifare reads the reader's port from AppRfidPort.
+        ProgramSettingPageItem ApiSerialPort = RfidPage.Add("AppRfidPort", Titles.Port, ComponentType.TextBox);
     }
 }

@@ -4,7 +4,6 @@ using System.Threading;
 using UHF_Reader.Public;
 using Microsoft.Win32;
 using System.Collections.Generic;
-using Sys;
 
 /// <summary>
 ///
@@ -79,7 +78,7 @@ public static class RfidUHF
             }
         }
 
-        return UltraPage.ShowHtml(User, RunOption, Result, BaseDetail);
+        return UltraPage.ShowHtml(User, RunOption, "", Result);
     }
 
     /// <summary>

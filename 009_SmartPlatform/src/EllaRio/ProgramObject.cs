@@ -39,53 +39,53 @@ namespace EllaRio
                         // displayed.
                         Item.Value = new ActionResult("[inc(_index)]");
                         Item.Title = new AdvObjectPart(User.Title(Titles.Row));
-                        Item.MinWidth = 50;
-                        Item.Width = 35;
+                        Item.ItemMinWidth = 50;
+                        Item.ItemWidth = 35;
 
                         // Each Items.Add name is the column of ObjectsInfo bound to that grid
                         // cell. Renaming one without changing the query result leaves the column
                         // empty.
                         Item = Items.Add("ObjectCode", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Code));
-                        Item.MinWidth = 75;
-                        Item.Width = 100;
+                        Item.ItemMinWidth = 75;
+                        Item.ItemWidth = 100;
 
                         Item = Items.Add("ObjectHash", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Hash));
-                        Item.MinWidth = 75;
-                        Item.Width = 100;
+                        Item.ItemMinWidth = 75;
+                        Item.ItemWidth = 100;
 
                         Item = Items.Add("ObjectName", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Name));
-                        Item.MinWidth = 100;
-                        Item.Width = 100;
+                        Item.ItemMinWidth = 100;
+                        Item.ItemWidth = 100;
 
                         Item = Items.Add("ObjectTitle", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Title));
-                        Item.MinWidth = 100;
-                        Item.Width = 100;
+                        Item.ItemMinWidth = 100;
+                        Item.ItemWidth = 100;
 
                         Item = Items.Add("ObjectType", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Type));
-                        Item.MinWidth = 100;
-                        Item.Width = 100;
+                        Item.ItemMinWidth = 100;
+                        Item.ItemWidth = 100;
 
                         Item = Items.Add("ObjectStructure", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Type));
-                        Item.MinWidth = 100;
-                        Item.Width = 100;
+                        Item.ItemMinWidth = 100;
+                        Item.ItemWidth = 100;
 
                         Item = Items.Add("UpdateDate", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Update));
-                        Item.MinWidth = 100;
-                        Item.Width = 100;
+                        Item.ItemMinWidth = 100;
+                        Item.ItemWidth = 100;
 
                         // Only administrators get the delete column. The update column below is
                         // added for every user who reaches this page.
                         if (User.IsAdministrator)
                         {
                             Item = Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-                            Item.Width = 35;
+                            Item.ItemWidth = 35;
                             // "[ObjectId]" is substituted per row by the renderer from the
                             // ObjectId column of the query result, so the SELECT must keep
                             // returning that column.
@@ -99,7 +99,7 @@ namespace EllaRio
                         }
 
                         Item = Items.Add("Update", ComponentType.Button, HtmlButtonType.Ultra);
-                        Item.Width = 35;
+                        Item.ItemWidth = 35;
                         Item.Action = User.CreateUrl(RunOption, "/admin/program/setting/objects/update/?ProgramId=" + SelectProgram.ProgramId + "&ObjectId=[ObjectId]");
                         Item.Title = new AdvObjectPart(User.Title(Titles.Update));
                         Item.Image = new AdvObjectImage("Update.png");

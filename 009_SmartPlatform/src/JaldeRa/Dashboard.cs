@@ -491,12 +491,12 @@ namespace JaldeRa
                 Card.Footer = new AdvObjectPart(this.ItemFooter(User, RunOption, Item, BaseDetail));
                 Card.Value = this.ItemValue(User, RunOption, Item, BaseDetail);
                 Card.Image = new AdvObjectImage(Item.ItemImage);
-                Card.Loading = Item.Loading;
+                Card.ItemLoading = Item.Loading;
                 // Cards not loaded inline get a URL for fetching their value later. The page
                 // query's "?" is turned into "&" so it can follow BoardItemId.
-                if (Card.Loading != DrawLoading.Before)
+                if (Card.ItemLoading != DrawLoading.Before)
                 {
-                    Card.LoadingUrl = "/User/dashboard/platform/?BoardId=" + this.BoardId.ToString()
+                    Card.ItemLoadingUrl = "/User/dashboard/platform/?BoardId=" + this.BoardId.ToString()
                         + "&BoardItemId=" + Item.Id.ToString() + RunOption.Page.Query(BaseDetail, "?").Replace("?", "&");
                 }
                 Card.AddAttribute(ItemAttribute.ClassContainer, Item.ItemClass);
@@ -546,7 +546,7 @@ namespace JaldeRa
                             }
                             if (Item3 != null)
                             {
-                                Item3.Name = "Layout" + Item2.Id.ToString();
+                                Item3.ItemName = "Layout" + Item2.Id.ToString();
                                 if (Item3 != null &&
                                     Item2.ItemClass.IsNullOrEmpty() == false)
                                 {
@@ -639,7 +639,7 @@ namespace JaldeRa
                     Child.DetailType = DetailType.Array;
                     Child.Detail = this.Items.ToJson();
                 }
-                return Detail.SaveToJson(DetailType.Object, '"');
+                return DetailCompiler.SaveToJson(Detail, DetailType.Object, '"');
             }
         }
         private bool disposed;

@@ -124,7 +124,7 @@ namespace JaldeRa
             catch (Exception ex)
             {
                 Application.Savelog(User, RunOption, LogType.Error, ResultType.None, Titles.Dashboard, Messages.ErrorConvertData, ex.Message);
-                Temp.SqlResult = new SqlResult(-1, ResultType.Error, ex.Message);
+                Temp.SqlResult = new SqlResult(ResultType.Error, -1, ex.Message);
             }
             return Temp;
         }

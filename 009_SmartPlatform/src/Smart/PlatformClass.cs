@@ -306,5 +306,6 @@ public enum PlatformClass
     tab_panel,
     text_center,
     warning,
-    BlockText
+    BlockText,
+    FormSubmit
 }

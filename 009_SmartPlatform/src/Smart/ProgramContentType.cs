@@ -7,5 +7,6 @@ public enum ProgramContentType
 {
     ReleaseNote,
     TipsAndTrikes,
-    Text
+    Text,
+    WebPage,
 }

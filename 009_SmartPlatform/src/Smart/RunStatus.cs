@@ -6,5 +6,6 @@ public enum RunStatus
     /// The explicit values 0, 1 and 2 rise with severity, so OK is the default.
     /// </summary>
     OK = 0, Warning = 1, Error = 2,
-    None = 3, Ok = 4, Success = 5
+    None = 3, Ok = 4, Success = 5,
+    Cancelled = 6,
 }

@@ -14,5 +14,8 @@ public enum SecurityType
     Base = 3,
     Login = 4,
     None = 5,
-    Write = 6
+    Write = 6,
+    PageOpen = 7,
+    Service = 8,
+    NoCheckin = 9,
 }

@@ -60,7 +60,7 @@ namespace SmartPlatform
             ActionMessage Control;
             if (Application.Files.Exists(User, RunOption, User.Themes(RunOption,RunOption.ThemesType) + "Pages/Favorite.htm"))
             {
-                SmartFramework.System.Caching.ActionCache Caching = SmartFramework.System.Caching.ActionCache.Full_Memory;
+                ActionCache Caching = ActionCache.Full_Memory;
                 // The file content is cached fully in memory after the first read.
                 using (ActionResult Result = Application.Files.OpenFile(User, RunOption, User.Themes(RunOption, RunOption.ThemesType) + "/Pages/Favorite.htm", Caching, out Control))
                 {

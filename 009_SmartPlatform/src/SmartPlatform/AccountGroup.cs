@@ -154,7 +154,7 @@ namespace SmartPlatform
                     Label.Value =new ActionResult("[GroupTitle]");
                     Label.Action = new ActionResult("/user/group/[GroupName]/");
                     Label.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self.ToString());
-                    RunOption.Page.Header.SetTitle(User.Title(SmartFramework.Storage.Titles.SelectBusiness));
+                    RunOption.Page.Header.SetTitle(User.Title(Titles.SelectBusiness));
                     RunOption.Page.Header.Url = ("/user/group/");
                     // Set after the page tree is built but before it is compiled.
                     RunOption.ThemesType = ThemesType.PlatformThemes;

@@ -189,43 +189,43 @@ namespace SmartPlatform
                 AdvObjectItem Item = Items.Add("Row", ComponentType.Label);
                 Item.Title = new AdvObjectPart(User.Title(Titles.Row));
                 Item.Value = new ActionResult("[inc(_Index)]");
-                Item.Width = 35.00M;
+                Item.ItemWidth = 35.00M;
 
                 Item = Items.Add("ObjectId", ComponentType.Label);
                 Item.Title = new AdvObjectPart(User.Title(Titles.Code));
-                Item.Width = 50.00M;
+                Item.ItemWidth = 50.00M;
 
                 Item = Items.Add("ProgramId", ComponentType.Label);
                 Item.Title = new AdvObjectPart(User.Title(Titles.ProgramId));
-                Item.Width = 50.00M;
+                Item.ItemWidth = 50.00M;
 
                 Item = Items.Add("ObjectName", ComponentType.Label);
                 Item.Title = new AdvObjectPart(User.Title(Titles.Name));
-                Item.Width = 75.00M;
+                Item.ItemWidth = 75.00M;
 
                 Item = Items.Add("ObjectTitle", ComponentType.Label);
                 Item.Title = new AdvObjectPart(User.Title(Titles.Title));
-                Item.Width = 75.00M;
+                Item.ItemWidth = 75.00M;
 
                 Item = Items.Add("ObjectType", ComponentType.Label);
                 Item.Title = new AdvObjectPart(User.Title(Titles.Type));
-                Item.Width = 50.00M;
+                Item.ItemWidth = 50.00M;
 
                 Item = Items.Add("ObjectModel", ComponentType.Label);
                 Item.Title = new AdvObjectPart(User.Title(Titles.Model));
-                Item.Width = 50.00M;
+                Item.ItemWidth = 50.00M;
 
                 Item = Items.Add("UpdateDate", ComponentType.DatePicker);
                 Item.Title = new AdvObjectPart(User.Title(Titles.Update));
-                Item.Width = 100.00M;
+                Item.ItemWidth = 100.00M;
                 Item.FieldType = FieldType.DateTime;
 
                 Item = Items.Add("ObjectUrl", ComponentType.Label);
                 Item.Title = new AdvObjectPart(User.Title(Titles.Url));
-                Item.Width = 150.00M;
+                Item.ItemWidth = 150.00M;
 
                 Item = Items.Add("Run", ComponentType.Button, HtmlButtonType.Ultra);
-                Item.Width = 35.00M;
+                Item.ItemWidth = 35.00M;
                 Item.Action = new ActionResult("[ObjectUrl]");
                 Item.Title = new AdvObjectPart(User.Title(Titles.Run));
                 Item.Image = new AdvObjectImage("Run.png");
@@ -236,7 +236,7 @@ namespace SmartPlatform
                 if (Application.ApplicationMode == ApplicationMode.Develop)
                 {
                     Item = Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-                    Item.Width = 35.00M;
+                    Item.ItemWidth = 35.00M;
                     Item.Action = User.CreateUrl(RunOption, "/admin/object/edit/?ObjectId=[ObjectId]");
                     Item.Title = new AdvObjectPart(User.Title(Titles.Edit));
                     Item.Image = new AdvObjectImage("Edit.png");
@@ -320,7 +320,7 @@ namespace SmartPlatform
                                 // Clicking a row opens the detail sub-path for that row's
                                 // ObjectId.
                                 Control.AddEvent(ItemEvent.OnClick, "/admin/advance/objects/detail/?ObjectId=[ObjectId]");
-                                Control.Name = "Objects";
+                                Control.ItemName = "Objects";
                                 Control.Items = Items;
                                 res.Append(ElementCompiler.Compile(User, RunOption, Control, RunOption.DrawOption, BaseDetail));
                             }
@@ -345,7 +345,7 @@ namespace SmartPlatform
 
                     Item = Search.Items.Add("Deleted", ComponentType.CheckBox);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Delete));
-                    Item.Default = "true";
+                    Item.ItemDefault = "true";
                     Item.AddAttribute(ItemAttribute.ColCount, "6");
 
                     Item = Search.Items.Add("Search", ComponentType.Button, HtmlButtonType.Form);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using PlatformModel;
 namespace SmartPlatform
 {
     /// <summary>
@@ -157,7 +156,7 @@ namespace SmartPlatform
                 // stored version is kept and the listed one is skipped.
                 if (this.DataModelId > 0)
                 {
-                    using (AdvData Source = ProgramModelHandler.LoadModel(User, RunOption, DataModelId))
+                    using (AdvData Source = DataModelControl.LoadModel(User, RunOption, DataModelId))
                     {
                         while (Source.Read())
                         {
@@ -372,35 +371,35 @@ namespace SmartPlatform
         {
             Json jSon = new Json();
             JsonItem Model = jSon.Add("Model", "");
-            Model.Type = DetailType.Object;
+            Model.Type = DataType.Object;
             Model.Items = this.ToJson().ToArray();
             //Items
             JsonItem Items = jSon.Add("Items", "");
-            Items.Type = DetailType.Array;
+            Items.Type = DataType.Array;
             Items.Items = new JsonArray();
             // Iterates Items, so calling this after Dispose, when Items is null, throws.
             foreach (DataModelItem Item in this.Items)
             {
                 JsonItem Detail = Items.Items.Add("", Item.ToJson());
-                Detail.Type = DetailType.Object;
+                Detail.Type = DataType.Object;
             }
             // Indexes
             JsonItem Indexes = jSon.Add("Indexes", "");
-            Indexes.Type = DetailType.Array;
+            Indexes.Type = DataType.Array;
             Indexes.Items = new JsonArray();
             foreach (DataModelItem Item in this.Indexes)
             {
                 JsonItem Detail = Indexes.Items.Add("", Item.ToJson());
-                Detail.Type = DetailType.Object;
+                Detail.Type = DataType.Object;
             }
             // Triggers
             JsonItem Triggers = jSon.Add("Triggers", "");
-            Triggers.Type = DetailType.Array;
+            Triggers.Type = DataType.Array;
             Triggers.Items = new JsonArray();
             foreach (DataModelItem Item in this.Triggers)
             {
                 JsonItem Detail = Triggers.Items.Add("", Item.ToJson());
-                Detail.Type = DetailType.Object;
+                Detail.Type = DataType.Object;
             }
             return jSon;
         }
@@ -479,7 +478,7 @@ namespace SmartPlatform
         /// Reads one item from a detail record. A missing ItemDefault becomes an empty string
         /// rather than null, while a missing ItemCollation stays null.
         /// </summary>
-        public DataModelItem(DetailList DataDetail)
+        public DataModelItem(JsonList DataDetail)
         {
             int N;
             if (DataDetail["DataModelItemId"] != null)

@@ -211,7 +211,7 @@ namespace SmartPlatform
                     item.Title = new AdvObjectPart(User.Title(Titles.WebSite));
                     // Compilation is turned off for DefaultPage only, so the stored value is
                     // passed through rather than processed by the element compiler.
-                    item.IsCompiled = false;
+                    item.ItemIsCompiled = false;
                     item = contents.Items.Add("DefaultDescription", ComponentType.Label);
                     item.Title = new AdvObjectPart(User.Title(Titles.WebSite));
                     item = contents.Items.Add("DefaultKeywords", ComponentType.Label);

@@ -64,7 +64,7 @@ namespace SmartPlatform
         {
             if (Item.GetItems() is not null && Item.GetItems().Count > 0)
             {
-                using (HtmlTag HtmlGoup = new(Item.Id.ToString(), HtmlTagType.group))
+                using (HtmlTag HtmlGoup = new(Item.Id.ToString(), HtmlTagType.group.ToString()))
                 {
                     HtmlGoup.Class.Append("sp-f-group");
 
@@ -77,7 +77,7 @@ namespace SmartPlatform
 
                     using (DrawOption draw = new DrawOption(DrawOption))
                     {
-                        using (HtmlTag Gtser = new(Item.Id.ToString(), HtmlTagType.append))
+                        using (HtmlTag Gtser = new(Item.Id.ToString(), HtmlTagType.append.ToString()))
                         {
                             draw.Type = DrawType.Html;
                             Gtser.Class.Append("sp-f-append");
@@ -111,7 +111,7 @@ namespace SmartPlatform
 
         public virtual ActionResult After(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            using (HtmlTag SkeletonTag = new(Item.Id.ToString(), HtmlTagType.skn))
+            using (HtmlTag SkeletonTag = new(Item.Id.ToString(), HtmlTagType.skn.ToString()))
             {
                 Element CmpElemnt = Elements.getById(Item.ElementId);
 
@@ -158,7 +158,7 @@ namespace SmartPlatform
 
         public ActionResult AfterContainer(AdvUser User, RunOption RunOption, ObjectItem Item, string Value, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            using (HtmlTag Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.skn))
+            using (HtmlTag Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.skn.ToString()))
             {
                 Container.Id = "skn" + Item.Id.ToString();
                 Container.Class.Append("sp-skeleton-container");
@@ -172,7 +172,7 @@ namespace SmartPlatform
 
         public virtual ActionResult Continuous(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            using (HtmlTag SkeletonTag = new(Item.Id.ToString(), HtmlTagType.skn))
+            using (HtmlTag SkeletonTag = new(Item.Id.ToString(), HtmlTagType.skn.ToString()))
             {
                 Element CmpElemnt = Elements.getById(Item.ElementId);
 
@@ -208,7 +208,7 @@ namespace SmartPlatform
 
         public virtual ActionResult ContinueContainer(AdvUser User, RunOption RunOption, ObjectItem Item, string Value, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            using (HtmlTag Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.skn))
+            using (HtmlTag Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.skn.ToString()))
             {
                 Container.Id = "skn" + Item.Id.ToString();
                 Container.Class.Append("sp-skeleton-container");
@@ -222,7 +222,7 @@ namespace SmartPlatform
 
         public virtual ActionResult Manual(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            using (HtmlTag SkeletonTag = new(Item.Id.ToString(), HtmlTagType.skn))
+            using (HtmlTag SkeletonTag = new(Item.Id.ToString(), HtmlTagType.skn.ToString()))
             {
                 Element CmpElemnt = Elements.getById(Item.ElementId);
 
@@ -253,7 +253,7 @@ namespace SmartPlatform
 
         public virtual ActionResult ManualContainer(AdvUser User, RunOption RunOption, ObjectItem Item, string Value, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            using (HtmlTag Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.skn))
+            using (HtmlTag Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.skn.ToString()))
             {
                 Container.Id = "skn" + Item.Id.ToString();
                 Container.Class.Append("sp-skeleton-container");
@@ -267,7 +267,7 @@ namespace SmartPlatform
 
         public virtual ActionResult None(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            using (HtmlTag SkeletonTag = new(Item.Id.ToString(), HtmlTagType.skn))
+            using (HtmlTag SkeletonTag = new(Item.Id.ToString(), HtmlTagType.skn.ToString()))
             {
                 Element CmpElemnt = Elements.getById(Item.ElementId);
 
@@ -324,7 +324,7 @@ namespace SmartPlatform
 
         public virtual ActionResult NoneContainer(AdvUser User, RunOption RunOption, ObjectItem Item, string Value, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            using (HtmlTag Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.skn))
+            using (HtmlTag Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.skn.ToString()))
             {
                 Container.Id = "skn" + Item.Id.ToString();
                 Container.Class.Append("sp-skeleton-container");
@@ -339,7 +339,7 @@ namespace SmartPlatform
         /*  New Mutiple custom draw */
         public virtual ActionResult Design(AdvUser User, RunOption RunOption, ObjectItem ObjectItem, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            using (HtmlTag HtmlTag = new HtmlTag("Design" + ObjectItem.Id.ToString(), HtmlTagType.design))
+            using (HtmlTag HtmlTag = new HtmlTag("Design" + ObjectItem.Id.ToString(), HtmlTagType.design.ToString()))
             {
                 HtmlTag.Class.Append("sp-design");
 
@@ -447,7 +447,7 @@ namespace SmartPlatform
 
                         if (IsPaging)
                         {
-                            Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.div);
+                            Container = new HtmlTag(Item.Id.ToString(), HtmlTagType.div.ToString());
                             Container.Class.Append(BaseClass + "-body");
                         }
                         else
@@ -482,7 +482,7 @@ namespace SmartPlatform
                         //Paging
                         if (PagingItems is not null && PagingItems.Count > 0)
                         {
-                            using (HtmlTag PagingContainer = new HtmlTag(Item.Id.ToString(), HtmlTagType.div))
+                            using (HtmlTag PagingContainer = new HtmlTag(Item.Id.ToString(), HtmlTagType.div.ToString()))
                             {
                                 PagingContainer.Class.Append(BaseClass + "-paging");
 

@@ -308,10 +308,10 @@ namespace SmartPlatform
         }
 
         /// <summary>
-        /// Builds the behaviour script. When ShowUltra is true the result is a set of HTML
+        /// Builds the behaviour script. When ShowUltra is true (the default) the result is a set of HTML
         /// attributes; otherwise it is the raw script text.
         /// </summary>
-        public string Create(AdvUser User, RunOption RunOption, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail, bool ShowUltra)
+        public string Create(AdvUser User, RunOption RunOption, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail, bool ShowUltra = true)
         {
             StringBuilder sb = new StringBuilder();
             bool isClickEvent = false;

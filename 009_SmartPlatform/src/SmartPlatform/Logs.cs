@@ -57,7 +57,7 @@ public static class Logs {
             res.Add("Link", "/admin/prolog/");
             res.Add("Detail", "/platform/Notification/ProLog/Detail/");
         }
-        return new ActionResult(res.SaveToJson(DetailType.Object, '"'));
+        return new ActionResult(DetailCompiler.SaveToJson(res, DetailType.Object, '"'));
     }
     #endregion
 }

@@ -26,7 +26,7 @@ internal static class ManageWord {
                 RunOption.ThemesType = ThemesType.NoneThemes;
                 resultJson.Add(nameof(AdvResult.Message), User.Message(Messages.ErrorNotEnoughParam));
                 resultJson.Add("status", "error");
-                return new ActionResult(resultJson.SaveToJson(DetailType.Object, '"'));
+                return new ActionResult(DetailCompiler.SaveToJson(resultJson, DetailType.Object, '"'));
             } else
                 return UltraPage.ShowError(User, RunOption, Messages.ErrorNotEnoughParam, "");
         }
@@ -67,7 +67,7 @@ internal static class ManageWord {
         //{FormMode
         AdvObjectItem ItemLanguage = formWord.Items.Add("Language", ComponentType.Hidden)!;
         ItemLanguage.Value = new ActionResult(LanguageName);
-        ItemLanguage.IsRequired = true;
+        ItemLanguage.ItemIsRequired = true;
         AdvObjectItem ItemWord = formWord.Items.Add("Text", ComponentType.SearchBox)!;
         ItemWord.Title = new AdvObjectPart(User.Title(Titles.Text));
         ItemWord.Action = new ActionResult("/search/");
@@ -199,7 +199,7 @@ internal static class ManageWord {
             result.Add("message", "");
         }
         // The status and message keys are what the validator bound with CreateValidate reads.
-        return new ActionResult(result.SaveToJson(DetailType.Object, '"'));
+        return new ActionResult(DetailCompiler.SaveToJson(result, DetailType.Object, '"'));
     }
     /// <summary>
     /// فرم درج یا ویرایش کلمه
@@ -218,16 +218,16 @@ internal static class ManageWord {
         #region [- Hidden -]
         AdvObjectItem ItemFormMode = Page.Items.Add("FormMode", ComponentType.Hidden)!;
         ItemFormMode.Value = new ActionResult(FormMode);
-        ItemFormMode.IsRequired = true;
+        ItemFormMode.ItemIsRequired = true;
 
         AdvObjectItem Language = Page.Items.Add("Language", ComponentType.Hidden)!;
         Language.Value = new ActionResult(LanguageName);
-        Language.IsRequired = true;
+        Language.ItemIsRequired = true;
         #endregion
         #region [- Word -]
         AdvObjectItem ItemWord = Page.Items.Add("Word", ComponentType.TextBox)!;
         ItemWord.Title = new AdvObjectPart(User.Title(Titles.Word));
-        ItemWord.IsRequired = true;
+        ItemWord.ItemIsRequired = true;
         // On edit, Word and Translate come prefilled from BaseDetail. On insert, both stay empty
         // unless they were passed in.
         if (BaseDetail["Word"] != null) {
@@ -243,7 +243,7 @@ internal static class ManageWord {
         #region [- Translate -]
         AdvObjectItem ItemTranslate = Page.Items.Add("Translate", ComponentType.TextBox)!;
         ItemTranslate.Title = new AdvObjectPart(User.Title(Titles.Translate));
-        ItemTranslate.IsRequired = true;
+        ItemTranslate.ItemIsRequired = true;
         if (BaseDetail["Translate"] != null) {
             ItemTranslate.Value = new ActionResult(BaseDetail["Translate"].ToString()!);
         }

@@ -163,7 +163,7 @@ internal static class PlatformPlugin
         // "[inc(_Index)]" is a template expression that is evaluated per row to give a running row
         // number.
         Element.Value = new ActionResult("[inc(_Index)]");
-        Element.Width = 35;
+        Element.ItemWidth = 35;
         //نام
         Element = Element_Grid.Items.Add("PluginName", ComponentType.Label);
         Element.Title = new AdvObjectPart(User.Title(Titles.Name));
@@ -434,7 +434,7 @@ internal static class PlatformPlugin
         }
         // When unpacking fails, the Decompress message and result type are passed back and nothing
         // is registered.
-        return new ActionResult(Result.ResultMessage, Result.ResultType);
+        return new ActionResult(Result.ResultType, Result.ResultMessage);
     }
 
     /// <summary>

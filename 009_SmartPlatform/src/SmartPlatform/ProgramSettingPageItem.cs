@@ -98,7 +98,7 @@ public class ProgramSettingPageItem : Disposable
       int ElementTypeId = 0;
       if (Base["ItemTypeId"] != null)
         if (int.TryParse(Base["ItemTypeId"].ToString(), out ElementTypeId))
-          ItemType = SmartPlatform.Code.ToEnum<ComponentType>(ElementTypeId, ComponentType.TextBox);
+          ItemType = Code.ToEnum<ComponentType>(ElementTypeId, ComponentType.TextBox);
     }
   }
 

@@ -88,8 +88,8 @@ namespace SmartPlatform
                 _Robot.Title = new AdvObjectPart(User.Title(Titles.Robot));
                 // آماده سازی ربات
                 String _Robots = "";
-                if (User.Business(RunOption).Setting.RobotText != null && !String.IsNullOrEmpty(User.Business(RunOption).Setting.RobotText)) {
-                    _Robots = "<div>Manual</div><div>" + User.Business(RunOption).Setting.RobotText + "</div>";
+                if (User.Business(RunOption).Option.RobotText != null && !String.IsNullOrEmpty(User.Business(RunOption).Option.RobotText)) {
+                    _Robots = "<div>Manual</div><div>" + User.Business(RunOption).Option.RobotText + "</div>";
                 }
                 else {
                     _Robots = CreateRobot(User, RunOption, BaseDetail).ToString();
@@ -101,13 +101,13 @@ namespace SmartPlatform
             // نمایش نقشه سایت
             using (AdvObjectItem _SiteMap = new AdvObjectItem("Panel", ComponentType.Portlet)) {
                 _SiteMap.Title = new AdvObjectPart(User.Title(Titles.SiteMap));
-                if (User.Business(RunOption).Setting.SiteMap != null && !String.IsNullOrEmpty(User.Business(RunOption).Setting.SiteMap)) {
+                if (User.Business(RunOption).Option.SiteMap != null && !String.IsNullOrEmpty(User.Business(RunOption).Option.SiteMap)) {
                     var _ActionString = "";
                     if (Application.ApplicationMode == ApplicationMode.Develop && User.IsAdminGroup) {
-                        _ActionString = "Base Action:<a href=\"/admin/object/edit/?ObjectName=" + User.Business(RunOption).Setting.SiteMap + "\" target=\"_blank\">" + User.Business(RunOption).Setting.SiteMap + "</a>";
+                        _ActionString = "Base Action:<a href=\"/admin/object/edit/?ObjectName=" + User.Business(RunOption).Option.SiteMap + "\" target=\"_blank\">" + User.Business(RunOption).Option.SiteMap + "</a>";
                     }
                     else {
-                        _ActionString = "Base Action:" + User.Business(RunOption).Setting.SiteMap;
+                        _ActionString = "Base Action:" + User.Business(RunOption).Option.SiteMap;
                     }
                     _SiteMap.Value = new ActionResult("<div class=\"sp-html\">Actions:" + _ActionString + "</div>");
                 }
@@ -172,8 +172,8 @@ namespace SmartPlatform
         /// <param name="BaseDetail">مشخصات پایه</param>
         /// <returns>نتیجه عملیات</returns>
         private static ActionResult ShowSiteMap(AdvUser User, RunOption RunOption, DetailList BaseDetail) {
-            if (!String.IsNullOrEmpty(User.Business(RunOption).Setting.SiteMap)) {
-                return Application.Execute(User, RunOption, User.Business(RunOption).Setting.SiteMap, BaseDetail);
+            if (!String.IsNullOrEmpty(User.Business(RunOption).Option.SiteMap)) {
+                return Application.Execute(User, RunOption, User.Business(RunOption).Option.SiteMap, BaseDetail);
             }
             return CreateSiteMap(User, RunOption, BaseDetail);
         }
@@ -191,8 +191,8 @@ namespace SmartPlatform
                 Result = Application.Execute(User, RunOption, BaseDetail["Action"].ToString(), BaseDetail);
             }
             // بررسی تنظیمات سایت
-            else if (!String.IsNullOrEmpty(User.Business(RunOption).Setting.SiteMap)) {
-                Result = Application.Execute(User, RunOption, User.Business(RunOption).Setting.SiteMap, BaseDetail);
+            else if (!String.IsNullOrEmpty(User.Business(RunOption).Option.SiteMap)) {
+                Result = Application.Execute(User, RunOption, User.Business(RunOption).Option.SiteMap, BaseDetail);
             }
             else {
                 Result = CreateSiteMap(User, RunOption, BaseDetail);
@@ -207,7 +207,7 @@ namespace SmartPlatform
                     byte[] _Bytes = Encoding.UTF8.GetBytes(Result.ToString());
                     zip.Write(_Bytes, 0, _Bytes.Length);
                 }
-                return new ActionResult(_MemoryStream.ToArray(), ResultType.Success);
+                return new ActionResult(ResultType.Success, _MemoryStream.ToArray());
             }
             RunOption.Page.Context.Response.ContentType = "text/xml";
             return Result;
@@ -257,8 +257,8 @@ namespace SmartPlatform
         private static ActionResult CreateRobot(AdvUser User, RunOption RunOption, DetailList BaseDetail) {
             ActionResult Result = new ActionResult(ResultType.Success);
             // بررسی وجود فایل از پیش آماده شده
-            if (!String.IsNullOrEmpty(User.Business(RunOption).Setting.RobotText)) {
-                Result.Append(User.Business(RunOption).Setting.RobotText);
+            if (!String.IsNullOrEmpty(User.Business(RunOption).Option.RobotText)) {
+                Result.Append(User.Business(RunOption).Option.RobotText);
             }
             else {
                 // ایجاد به صورت خودکار
@@ -267,9 +267,9 @@ namespace SmartPlatform
                     "Disallow: " + "/bin/ " + "\n");
                 // ثابت کردن ادرس
                 if (Application.AppHostFixed) {
-                    if (!String.IsNullOrEmpty(User.Business(RunOption).Setting.SiteMapUrl)) {
+                    if (!String.IsNullOrEmpty(User.Business(RunOption).Option.SiteMapUrl)) {
                         // ثابت کردن مسیر نقشه سایت
-                        Result.Append("sitemap: " + User.Business(RunOption).Setting.SiteMapUrl);
+                        Result.Append("sitemap: " + User.Business(RunOption).Option.SiteMapUrl);
                     }
                     else {
                         Result.Append("sitemap: " + RunOption.Page.Context.Request.Scheme + "://" + Application.AppHost + "/sitemap.xml \n");

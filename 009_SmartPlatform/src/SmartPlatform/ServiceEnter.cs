@@ -27,7 +27,7 @@ namespace SmartPlatform
         public override ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail) {
             using (RunOption.Object = new AdvObject(User, RunOption, BaseDetail.GetList())) {
                 if (RunOption.Object == null) {
-                    return UltraPage.ShowNote(User, RunOption, ResultType.DataError, Titles.Object, Messages.ErrorEmptyData, new[] {Suggestions.PleaseControlData});
+                    return UltraPage.ShowNote(User, RunOption, ResultType.DataError, Titles.Object, Messages.ErrorEmptyData, new Enum[] {Suggestions.PleaseControlData});
                 }
 
                 // Action

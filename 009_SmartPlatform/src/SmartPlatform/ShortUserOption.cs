@@ -153,7 +153,7 @@ namespace SmartPlatform
                     else
                         return new ActionResult((User.Businesses(RunOption).Count > 1).ToString());
                 case "isselectusergroup":
-                    return new ActionResult(SmartPlatform.Application.IsSelectUserGroup.ToString());
+                    return new ActionResult(Application.IsSelectUserGroup.ToString());
                 case "servicelogid":
                     return new ActionResult(User.ServiceLogId.ToString());
                 case "currencyid":

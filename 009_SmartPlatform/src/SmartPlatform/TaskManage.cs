@@ -50,14 +50,14 @@ namespace SmartPlatform
                     }
                     else
                     {
-                        Result = new ActionResult(User.Message(Messages.ErrorFindProgram), ResultType.NotValid);
+                        Result = new ActionResult(ResultType.NotValid, User.Message(Messages.ErrorFindProgram));
                         LogState = 2;
                     }
 
                 }
                 catch (Exception ex)
                 {
-                    Result = new ActionResult(ex.Message, ResultType.Error);
+                    Result = new ActionResult(ResultType.Error, ex.Message);
                     LogState = 2;
                 }
 
@@ -139,8 +139,8 @@ namespace SmartPlatform
                 Button.Title = new AdvObjectPart(User.Title(Titles.Order));
                 Button.Image = new AdvObjectImage("Order.png");
                 Button.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog.ToString());
-                Button.Width = 400;
-                Button.Height = 300;
+                Button.ItemWidth = 400;
+                Button.ItemHeight = 300;
 
                 Button = ToolBar.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
                 Button.Action = User.CreateUrl(RunOption, "/admin/task/insert/");
@@ -153,7 +153,7 @@ namespace SmartPlatform
 
                     AdvObjectItem item = Items.Add("TaskName", ComponentType.Label);
                     item.Title = new AdvObjectPart(User.Title(Titles.Name));
-                    item.Width = 150;
+                    item.ItemWidth = 150;
 
                     using (AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.Form))
                     {
@@ -193,14 +193,14 @@ namespace SmartPlatform
                 AdvObjectItem item = Items.Add("Row", ComponentType.Label);
                 item.Title = new AdvObjectPart(User.Title(Titles.Row));
                 item.Value = new ActionResult("[inc(_Index)]");
-                item.Width = 35;
+                item.ItemWidth = 35;
                 item = Items.Add("ProgramId", ComponentType.Label);
                 item.Title = new AdvObjectPart(User.Title(Titles.ProgramId));
-                item.MinWidth = 50;
-                item.Width = 50;
+                item.ItemMinWidth = 50;
+                item.ItemWidth = 50;
                 item = Items.Add("Run", ComponentType.Button, HtmlButtonType.Ultra);
-                item.MinWidth = 35;
-                item.Width = 35;
+                item.ItemMinWidth = 35;
+                item.ItemWidth = 35;
                 item.Action = User.CreateUrl(RunOption, "/admin/Task/Run/?TaskId=[TaskId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Run));
                 item.Image = new AdvObjectImage("execute.png");
@@ -209,50 +209,50 @@ namespace SmartPlatform
                 item.AddAttribute(ItemAttribute.Ultra_Height, 0.8);
                 item = Items.Add("StartDate", ComponentType.DatePicker);
                 item.Title = new AdvObjectPart(User.Title(Titles.StartDate));
-                item.MinWidth = 75;
-                item.Width = 100;
+                item.ItemMinWidth = 75;
+                item.ItemWidth = 100;
                 item.FieldType = FieldType.Date;
                 item = Items.Add("EndDate", ComponentType.DatePicker);
                 item.Title = new AdvObjectPart(User.Title(Titles.EndDate));
-                item.MinWidth = 75;
-                item.Width = 100;
+                item.ItemMinWidth = 75;
+                item.ItemWidth = 100;
                 item.FieldType = FieldType.Date;
                 item = Items.Add("TaskName", ComponentType.Label);
                 item.Title = new AdvObjectPart(User.Title(Titles.Name));
-                item.MinWidth = 100;
-                item.Width = 150;
+                item.ItemMinWidth = 100;
+                item.ItemWidth = 150;
                 item = Items.Add("OccurTime", ComponentType.Label);
                 item.Title = new AdvObjectPart(User.Title(Titles.OccurTime));
-                item.MinWidth = 75;
-                item.Width = 100;
+                item.ItemMinWidth = 75;
+                item.ItemWidth = 100;
                 item = Items.Add("LastDate", ComponentType.DatePicker);
                 item.Title = new AdvObjectPart(User.Title(Titles.LastDate));
-                item.MinWidth = 100;
-                item.Width = 150;
+                item.ItemMinWidth = 100;
+                item.ItemWidth = 150;
                 item.FieldType = FieldType.DateTime;
                 item = Items.Add("Log", ComponentType.Button, HtmlButtonType.Ultra);
-                item.MinWidth = 35;
-                item.Width = 35;
+                item.ItemMinWidth = 35;
+                item.ItemWidth = 35;
                 item.Action = User.CreateUrl(RunOption, "/admin/Task/Log/?TaskId=[TaskId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Log));
                 item.Image = new AdvObjectImage("Log.png");
 
                 item = Items.Add("Reset", ComponentType.Button, HtmlButtonType.Ultra);
-                item.MinWidth = 35;
-                item.Width = 35;
+                item.ItemMinWidth = 35;
+                item.ItemWidth = 35;
                 item.Action = User.CreateUrl(RunOption, "/admin/Task/Reset/?TaskId=[TaskId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Reset));
                 item.Image = new AdvObjectImage("Reset.png");
                 item = Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-                item.MinWidth = 35;
-                item.Width = 35;
+                item.ItemMinWidth = 35;
+                item.ItemWidth = 35;
                 item.Action = User.CreateUrl(RunOption, "/admin/Task/Edit/?TaskId=[TaskId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Edit));
                 item.Image = new AdvObjectImage("Edit.png");
                 item.SetAccess(User, RunOption, AccessRole.CanEdit);
                 item = Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-                item.MinWidth = 35;
-                item.Width = 35;
+                item.ItemMinWidth = 35;
+                item.ItemWidth = 35;
                 item.Action = User.CreateUrl(RunOption, "/admin/Task/Delete/?TaskId=[TaskId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 item.Image = new AdvObjectImage("Delete.png");
@@ -309,8 +309,8 @@ namespace SmartPlatform
 
                 item = Form.Items.Add("TaskName", ComponentType.TextBox);
                 item.Title = new AdvObjectPart(User.Title(Titles.Name));
-                item.MaxLength = 50;
-                item.IsRequired = true;
+                item.ItemMaxLength = 50;
+                item.ItemIsRequired = true;
                 if (BaseDetail["TaskName"] != null)
                     item.Value = new ActionResult(BaseDetail["TaskName"].ToString());
 
@@ -322,7 +322,7 @@ namespace SmartPlatform
 
                 item = Form.Items.Add("OccurDay", ComponentType.TextBox);
                 item.Title = new AdvObjectPart(User.Title(Titles.Day));
-                item.MaxLength = 150;
+                item.ItemMaxLength = 150;
                 if (BaseDetail["OccurDay"] != null)
                     item.Value = new ActionResult(BaseDetail["OccurDay"].ToString());
 
@@ -350,8 +350,8 @@ namespace SmartPlatform
                 item = Form.Items.Add("TaskAction", ComponentType.TextBox);
                 item.Title = new AdvObjectPart(User.Title(Titles.TaskActive));
                 item.Class.Append("sp-html");
-                item.MaxLength = 150;
-                item.IsRequired = true;
+                item.ItemMaxLength = 150;
+                item.ItemIsRequired = true;
                 if (BaseDetail["TaskAction"] != null)
                     item.Value = new ActionResult(BaseDetail["TaskAction"].ToString());
 
@@ -374,8 +374,8 @@ namespace SmartPlatform
 
             ActionResult Result = TaskForm(User, RunOption, BaseDetail);
 
-            BaseDetail.Add("StartDate", AdvDate.FirstYear(User.CalendarType, DateTime.Now));
-            BaseDetail.Add("EndDate", AdvDate.LastYear(User.CalendarType, DateTime.Now));
+            BaseDetail.Add("StartDate", AdvDate.FirstYear(User.CalendarType(RunOption), DateTime.Now));
+            BaseDetail.Add("EndDate", AdvDate.LastYear(User.CalendarType(RunOption), DateTime.Now));
 
             using (Ultra Parse = new Ultra(Result.ToString()))
             {
@@ -488,26 +488,26 @@ namespace SmartPlatform
                 AdvObjectItem item = Items.Add("Row", ComponentType.Label);
                 item.Title = new AdvObjectPart(User.Title(Titles.Row));
                 item.Value = new ActionResult("[inc(_Index)]");
-                item.Width = 35;
+                item.ItemWidth = 35;
                 item = Items.Add("LogState", ComponentType.Label);
                 item.Title = new AdvObjectPart(User.Title(Titles.Status));
-                item.MinWidth = 100;
-                item.Width = 100;
+                item.ItemMinWidth = 100;
+                item.ItemWidth = 100;
                 item = Items.Add("LogDate", ComponentType.DatePicker);
                 item.Title = new AdvObjectPart(User.Title(Titles.LogDate));
-                item.MinWidth = 100;
-                item.Width = 100;
+                item.ItemMinWidth = 100;
+                item.ItemWidth = 100;
                 item.FieldType = FieldType.Date;
                 item = Items.Add("LogTime", ComponentType.DatePicker);
                 item.Title = new AdvObjectPart(User.Title(Titles.LogTime));
                 item.FieldName = "LogDate";
-                item.MinWidth = 100;
-                item.Width = 100;
+                item.ItemMinWidth = 100;
+                item.ItemWidth = 100;
                 item.FieldType = FieldType.Time;
                 item = Items.Add("LogNote", ComponentType.Label);
                 item.Title = new AdvObjectPart(User.Title(Titles.Note));
-                item.MinWidth = 150;
-                item.Width = 150;
+                item.ItemMinWidth = 150;
+                item.ItemWidth = 150;
                 int Page = 0;
                 if (BaseDetail["Page"] != null)
                     int.TryParse(BaseDetail["Page"].ToString(), out Page);

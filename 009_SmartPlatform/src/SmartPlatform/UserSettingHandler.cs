@@ -320,7 +320,7 @@ namespace SmartPlatform
     //****************************************
     public static class UserStartHandler
     {
-        public static SqlResult Save(AdvUser User, RunOption RunOption, int GroupId, int BusinessId, Models.GroupStart Start)
+        public static SqlResult Save(AdvUser User, RunOption RunOption, int GroupId, int BusinessId, GroupStart Start)
         {
             using (JsonList JsonList = new JsonArray())
             {
@@ -400,7 +400,7 @@ namespace SmartPlatform
         // Get
         // 取得資料表的物件
         //********************
-        public static Models.GroupStart Get(AdvUser User, RunOption RunOption, int GroupId, int BusinessId)
+        public static GroupStart Get(AdvUser User, RunOption RunOption, int GroupId, int BusinessId)
         {
             // The lookup uses group 0 for the given business; the GroupId argument does not take
             // part in it.
@@ -412,7 +412,7 @@ namespace SmartPlatform
         // Get
         // 取得入口啟始頁物件
         //**********************
-        public static Models.GroupStart Get(AdvUser User, RunOption RunOption, string UserStartId)
+        public static GroupStart Get(AdvUser User, RunOption RunOption, string UserStartId)
         {
             // A non-numeric id parses to 0, which then matches no normal identity key.
             long.TryParse(UserStartId, out long Id);
@@ -425,7 +425,7 @@ namespace SmartPlatform
                     // Only the first row is turned into a GroupStart; null is returned when no
                     // live row matches.
                     if (Data.Read())
-                        return new Models.GroupStart(Data.RowToDetail());
+                        return new GroupStart(Data.RowToDetail());
                 }
             }
             return null;
@@ -490,7 +490,7 @@ namespace SmartPlatform
         // GetTask
         // 讀取某類型的排程
         //*******************
-        public static UserTasks GetTask(AdvUser User, RunOption RunOption, Models.TaskType TaskType)
+        public static UserTasks GetTask(AdvUser User, RunOption RunOption, TaskType TaskType)
 
         {
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))

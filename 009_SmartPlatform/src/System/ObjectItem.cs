@@ -865,12 +865,14 @@ namespace System
         }
     }
 
-    public abstract class ObjectItems : Disposable
+    public abstract class ObjectItems : Disposable, System.Collections.IEnumerable
     {
         public abstract ObjectItem this[string ItemName] { get; }
         public abstract int Count { get; }
 
         public abstract IEnumerator<ObjectItem> GetEnumerator();
+        // Lets pages write Items = [] (a collection expression).
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         public abstract ObjectItem Add(ObjectItem Base);
         public abstract ObjectItem Add(string Name, ComponentType ComponentType);
@@ -934,7 +936,7 @@ namespace System
     public class AdvObjectPart : Disposable
     {
         public string Value { get; set; }
-        public ObjectItems Items { get; set; }
+        public AdvObjectItems Items { get; set; }
 
         public int Count
         {
@@ -964,6 +966,8 @@ namespace System
             if (Value != null)
                 this.Value = Value;
         }
+        // Pages set a title or footer from plain text: Item.Title = "...".
+        public static implicit operator AdvObjectPart(string Value) => new AdvObjectPart(Value);
         /// <summary>
         /// Items are copied only when the source has at least one, so an empty collection becomes
         /// null in the copy.

@@ -22,7 +22,7 @@ namespace TheSite
         {
             // Registration passes Draw as the handler, so constructing this object is what makes
             // the list type available; the item names added below are the structures it offers.
-            UltraObjectItem Item = Application.AppObjects.Add(UltraObjectType.AppList, Draw, "F0245E40-8D3D-4738-8EB6-FAB0004DEC6D");
+            UltraObjectItem Item = Application.AppObjects.Add(UltraObjectType.AppList, Draw, "F0245E40-8D3D-4738-8EB6-FAB0004DEC6D", 2);
             Item.Add("Data", "");
             Item.Add("Section", "");
             Item.Add("Chart", "");
@@ -88,7 +88,7 @@ namespace TheSite
                     AdvObjectItems Header = new AdvObjectItems();
                     if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
                     {
-                        Header = RunOption.Object.Items.GetByLocation(DrawPosition.Header);
+                        Header = RunOption.Object.Items.GetByLocation(new DrawPosition[] { DrawPosition.Header }, false, false);
                     }
 
                     // Conditions are built from the header items before LoadAndAction so that

@@ -1,6 +1,5 @@
 using System;
 
-namespace Ultra {
 	/// <summary>
 	/// Settings that say how and where an element is drawn, passed down through nested drawing
 	/// calls.
@@ -112,4 +111,3 @@ namespace Ultra {
 			base.Dispose(true);
 		}
 	}
-}

@@ -1,5 +1,4 @@
 using System;
-namespace Ultra {
 	/// <summary>
 	/// Pop-over element: a wrapper tag holding a label and a body div, with the body filled from
 	/// child items or, failing that, from the compiled value.
@@ -72,4 +71,3 @@ namespace Ultra {
 		}
 
 	}
-}

@@ -1,5 +1,4 @@
 using System;
-namespace Ultra {
 	/// <summary>
 	/// Popup element: same structure as the pop-over, but with the popup tag, the sp-popup classes
 	/// and the popup role.
@@ -66,4 +65,3 @@ namespace Ultra {
 			return null;
 		}
 	}
-}

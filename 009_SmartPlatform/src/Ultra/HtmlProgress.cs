@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-namespace Ultra {
 	/// <summary>
 	/// Progress element; the type attribute selects a horizontal bar, a vertical bar or a step
 	/// list.
@@ -131,4 +130,3 @@ namespace Ultra {
 			base.Dispose(true);
 		}
 	}
-}

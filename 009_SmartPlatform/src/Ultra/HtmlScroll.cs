@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-namespace Ultra {
 	/// <summary>
 	/// Scroll container; the type picks the CSS class, and the ScrollSnap and LazyLoading types
 	/// fall back to the plain scroll.
@@ -114,4 +113,3 @@ namespace Ultra {
 			base.Dispose(true);
 		}
 	}
-}

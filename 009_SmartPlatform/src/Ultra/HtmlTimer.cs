@@ -1,7 +1,6 @@
 using System;
 using System.Timers;
 
-namespace Ultra {
 	/// <summary>
 	/// Timer element; renders the server's local time as of drawing, formatted with the current
 	/// culture, so the text is fixed at render time.
@@ -43,4 +42,3 @@ namespace Ultra {
 			base.Dispose(true);
 		}
 	}
-}

@@ -1,5 +1,4 @@
 using System;
-namespace Ultra {
 	/// <summary>
 	/// Tooltip element; the type sets the tag name, the role and the sp- class prefix, so Tooltip
 	/// and PopOver share one template.
@@ -74,4 +73,3 @@ namespace Ultra {
 			base.Dispose(true);
 		}
 	}
-}

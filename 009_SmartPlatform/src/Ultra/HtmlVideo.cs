@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-namespace Ultra {
 	/// <summary>
 	/// Video element with browser controls and one source taken from the trimmed item value.
 	/// </summary>
@@ -68,4 +67,3 @@ namespace Ultra {
 			base.Dispose(true);
 		}
 	}
-}

@@ -58,13 +58,13 @@ namespace ultra_library
                     ActionMessage Message;
                     // Replace mode reuses the stored row for the same rule code; when none is
                     // found the id is 0 and SaveObjectRule inserts a new row instead of updating.
-                    ObjectRule.Id = GetByName(User, RunOption, ObjectId, ObjectRule.RuleCode, out Message);
+                    ObjectRule.ObjectRuleId = GetByName(User, RunOption, ObjectId, ObjectRule.RuleCode, out Message);
                 }
                 else
                 {
                     // Copy mode clears the id and issues a fresh code so the saved rule never
                     // collides with the source object's rule codes.
-                    ObjectRule.Id = 0;
+                    ObjectRule.ObjectRuleId = 0;
                     ObjectRule.RuleCode = Code.GetGuid(0, "");
                 }
 
@@ -86,15 +86,15 @@ namespace ultra_library
             var SqlResult = new SqlResult();
             // Trim runs before the empty check, so a null Name throws here instead of returning
             // NotValid.
-            string RuleName = ObjectRule.Name.Trim();
-            if (string.IsNullOrEmpty(ObjectRule.Name))
+            string RuleName = ObjectRule.RuleName.Trim();
+            if (string.IsNullOrEmpty(ObjectRule.RuleName))
             {
                 SqlResult.ResultType = ResultType.NotValid;
                 SqlResult.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
                 return SqlResult;
             }
 
-            if (!Code.CheckName(ObjectRule.Name))
+            if (!Code.CheckName(ObjectRule.RuleName))
             {
                 SqlResult.ResultType = ResultType.Error;
                 SqlResult.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
@@ -103,8 +103,8 @@ namespace ultra_library
 
             //همنام بودن
             var QueryStr = new StringBuilder("and(lower(RuleName)=" + Code.Quote(RuleName.ToLower()) + ")");
-            if (ObjectRule.Id > 0)
-                QueryStr.Append("and(ObjectRuleId<>" + ObjectRule.Id + ")");
+            if (ObjectRule.ObjectRuleId > 0)
+                QueryStr.Append("and(ObjectRuleId<>" + ObjectRule.ObjectRuleId + ")");
 
             using (var sqlOption = new SqlOption())
             {
@@ -114,7 +114,7 @@ namespace ultra_library
                     ActionMessage Message;
                     // The rule code must be unique across ObjectRules before the name check runs;
                     // a failure returns the message from GuidCode unchanged.
-                    if (!GuidCode.CheckExist(User, RunOption, "ObjectRules", ObjectRule.Id, "RuleCode", out Message))
+                    if (!GuidCode.CheckExist(User, RunOption, "ObjectRules", ObjectRule.ObjectRuleId, "RuleCode", out Message))
                     {
                         SqlResult.ResultType = Message.ResultType;
                         SqlResult.ResultMessage = User.Message(Message.Message);
@@ -135,9 +135,9 @@ namespace ultra_library
 
                 // Only existing rules get a history entry, holding their JSON as passed in, before
                 // the row is overwritten.
-                if (ObjectRule.Id > 0)
+                if (ObjectRule.ObjectRuleId > 0)
                     AdvObjectControl.SaveObjectHistory(User, RunOption, ObjectRule.ObjectId, ObjectHistoryType.Rule,
-                        ObjectRule.Id, ObjectRule.Name, ObjectRule.ToJson());
+                        ObjectRule.ObjectRuleId, ObjectRule.RuleName, ObjectRule.ToJson());
             }
 
             //مقدار دهی جزئیات پایه
@@ -150,7 +150,7 @@ namespace ultra_library
 
                 BaseDetail.Add("ObjectId", ObjectRule.ObjectId);
                 BaseDetail.Add("RuleCode", ObjectRule.RuleCode);
-                BaseDetail.Add("RuleName", ObjectRule.Name.Trim());
+                BaseDetail.Add("RuleName", ObjectRule.RuleName.Trim());
                 BaseDetail.Add("RuleTitle", ObjectRule.Title.Trim());
                 BaseDetail.Add("RuleType", (int) ObjectRule.Type, FieldType.Integer);
                 BaseDetail.Add("RuleValue", ObjectRule.Value.Trim());
@@ -160,9 +160,9 @@ namespace ultra_library
                 BaseDetail.Add("Deleted", "false", FieldType.Boolean);
                 using (var SqlOption = new SqlOption())
                 {
-                    if (ObjectRule.Id > 0)
+                    if (ObjectRule.ObjectRuleId > 0)
                     {
-                        BaseDetail.Add("ObjectRuleId", ObjectRule.Id, FieldType.AutoInc);
+                        BaseDetail.Add("ObjectRuleId", ObjectRule.ObjectRuleId, FieldType.AutoInc);
                         SqlResult = User.Business(RunOption).Query().ProUpdate(User, RunOption, SqlOption,
                             "ObjectRules", BaseDetail,
                             "ObjectRuleId");
@@ -174,7 +174,7 @@ namespace ultra_library
                             "ObjectRuleId");
                         // On insert the new identity is written back to the rule, so a later save
                         // of the same instance becomes an update.
-                        if (SqlResult.ResultType == ResultType.Success) ObjectRule.Id = (int) SqlResult.ResultId;
+                        if (SqlResult.ResultType == ResultType.Success) ObjectRule.ObjectRuleId = (int) SqlResult.ResultId;
                     }
                 }
             }

@@ -55,11 +55,11 @@ public static class ObjectSettingControl
                 ActionMessage Message;
                 // Replace mode looks up the existing row by setting code under the target object;
                 // 0 leads to an insert.
-                ObjectSetting.Id = GetByName(User, RunOption, ObjectId, ObjectSetting.SettingCode, out Message);
+                ObjectSetting.ObjectSettingId = GetByName(User, RunOption, ObjectId, ObjectSetting.SettingCode, out Message);
             }
             else
             {
-                ObjectSetting.Id = 0;
+                ObjectSetting.ObjectSettingId = 0;
                 // Copy mode forces a new row with a fresh code so copied settings never reuse the
                 // source codes.
                 ObjectSetting.SettingCode = Code.GetGuid(0, "");
@@ -81,15 +81,15 @@ public static class ObjectSettingControl
         var SqlResult = new SqlResult();
         // Name is trimmed before the empty check, so a null Name throws rather than returning
         // NotValid.
-        var SettingName = ObjectSetting.Name.Trim();
-        if (string.IsNullOrEmpty(ObjectSetting.Name))
+        var SettingName = ObjectSetting.SettingName.Trim();
+        if (string.IsNullOrEmpty(ObjectSetting.SettingName))
         {
             SqlResult.ResultType = ResultType.NotValid;
             SqlResult.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
             return SqlResult;
         }
 
-        if (!Code.CheckName(ObjectSetting.Name))
+        if (!Code.CheckName(ObjectSetting.SettingName))
         {
             SqlResult.ResultType = ResultType.Error;
             SqlResult.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
@@ -104,7 +104,7 @@ public static class ObjectSettingControl
                 ActionMessage Message;
                 // Code uniqueness is checked before the name check; a failure passes GuidCode's
                 // message back to the caller.
-                if (!GuidCode.CheckExist(User, RunOption, "ObjectSettingId", ObjectSetting.Id, "SettingCode",
+                if (!GuidCode.CheckExist(User, RunOption, "ObjectSettingId", ObjectSetting.ObjectSettingId, "SettingCode",
                         out Message))
                 {
                     SqlResult.ResultType = Message.ResultType;
@@ -115,8 +115,8 @@ public static class ObjectSettingControl
 
             //همنام بودن
             var QueryStr = new StringBuilder("and(lower(SettingName)=" + Code.Quote(SettingName.ToLower()) + ")");
-            if (ObjectSetting.Id > 0)
-                QueryStr.Append("and(ObjectSettingId<>" + ObjectSetting.Id + ")");
+            if (ObjectSetting.ObjectSettingId > 0)
+                QueryStr.Append("and(ObjectSettingId<>" + ObjectSetting.ObjectSettingId + ")");
 
             var ExistName = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, sqlOption,
                 "Select ObjectSettingId from ObjectSettings where (Deleted=0)and(ObjectId=" +
@@ -130,9 +130,9 @@ public static class ObjectSettingControl
 
             // History of the current values is kept only for existing settings and is written
             // before the row is replaced.
-            if (ObjectSetting.Id > 0)
+            if (ObjectSetting.ObjectSettingId > 0)
                 AdvObjectControl.SaveObjectHistory(User, RunOption, ObjectSetting.ObjectId, ObjectHistoryType.Setting,
-                    ObjectSetting.Id, ObjectSetting.Name, ObjectSetting.ToJson());
+                    ObjectSetting.ObjectSettingId, ObjectSetting.SettingName, ObjectSetting.ToJson());
 
             //مقدار دهی جزئیات پایه
             using (var BaseDetail = new DetailList())
@@ -144,7 +144,7 @@ public static class ObjectSettingControl
 
                 BaseDetail.Add("ObjectId", ObjectSetting.ObjectId);
                 BaseDetail.Add("SettingCode", ObjectSetting.SettingCode);
-                BaseDetail.Add("SettingName", ObjectSetting.Name);
+                BaseDetail.Add("SettingName", ObjectSetting.SettingName);
                 BaseDetail.Add("SettingTitle", ObjectSetting.Title);
                 BaseDetail.Add("SettingType", ObjectSetting.Type);
                 BaseDetail.Add("SettingValue", ObjectSetting.Value);
@@ -153,9 +153,9 @@ public static class ObjectSettingControl
                 // Saving always stores Deleted as false, so an update revives a soft-deleted row.
                 BaseDetail.Add("Deleted", false, FieldType.Boolean);
 
-                if (ObjectSetting.Id > 0)
+                if (ObjectSetting.ObjectSettingId > 0)
                 {
-                    BaseDetail.Add("ObjectSettingId", ObjectSetting.Id, FieldType.AutoInc);
+                    BaseDetail.Add("ObjectSettingId", ObjectSetting.ObjectSettingId, FieldType.AutoInc);
                     SqlResult = User.Business(RunOption).Query().ProUpdate(User, RunOption, sqlOption, "ObjectSettings",
                         BaseDetail,
                         "ObjectSettingId");
@@ -167,7 +167,7 @@ public static class ObjectSettingControl
                         "ObjectSettingId");
                     // The inserted identity is copied back so the same instance updates on its
                     // next save.
-                    if (SqlResult.ResultType == ResultType.Success) ObjectSetting.Id = (int)SqlResult.ResultId;
+                    if (SqlResult.ResultType == ResultType.Success) ObjectSetting.ObjectSettingId = (int)SqlResult.ResultId;
                 }
             }
         }

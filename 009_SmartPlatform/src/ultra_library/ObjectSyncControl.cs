@@ -35,7 +35,7 @@ public static class ObjectSyncControl
                 // The signature is the MD5 of the object's serialized JSON, so any change to the
                 // saved definition changes the hash.
                 ObjectSync.ObjectHash =
-                    Code.Md5(AdvObjectControl.SaveToJson(User, RunOption, Object).SaveToJson(DetailType.Object));
+                    Code.Md5(DetailCompiler.SaveToJson(AdvObjectControl.SaveToJson(User, RunOption, Object), DetailType.Object));
                 newItem.Add(ObjectSync);
             }
         }

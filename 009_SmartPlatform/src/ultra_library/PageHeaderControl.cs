@@ -53,7 +53,7 @@ internal static class PageHeaderControl
     /// </summary>
     public static ActionResult Draw(AdvUser User, RunOption RunOption)
     {
-        var ResultType = new ActionResult(ultra_library.ResultType.Success);
+        var ResultType = new ActionResult(global::ResultType.Success);
         var Default = User.Default(RunOption);
         if (Default != null)
         {

@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.Extensions.Configuration;
-using SmartPlatform.Business;
 
 namespace SmartPortal
 {
@@ -46,7 +45,7 @@ namespace SmartPortal
             if (User.CheckUser() == false)
                 return UltraPage.ShowRedirect(User, RunOption, Titles.Logout, Messages.LogoutDone, UltraUrl.Combine(Application.DefaultUserUrl, "/login/"), BaseDetail);
 
-            UserInfo SelectUser = UserHandler.Get(User, RunOption, User.UserId);
+            UserInfo SelectUser = UserHandler.Get(User, RunOption, (int)User.UserId);
             // A session whose user record can no longer be loaded is treated like a logout, not
             // like an error.
             if (SelectUser == null)

@@ -73,10 +73,10 @@ using static System.Collections.Specialized.BitVector32;
             SqlResult result = new SqlResult();
             // History is taken from the in-memory menu before the write, and only for existing
             // rows; a new menu has no earlier version to keep.
-            if (ObjectMenu.Id != 0)//No History is creation
+            if (ObjectMenu.ObjectMenuId != 0)//No History is creation
             {
                 String jsonLastData = ObjectMenu.ToJson(User, RunOption);
-                AdvObjectControl.SaveObjectHistory(User, RunOption, ObjectMenu.ObjectId, ObjectHistoryType.Menu, ObjectMenu.Id, ObjectMenu.Name, jsonLastData);
+                AdvObjectControl.SaveObjectHistory(User, RunOption, ObjectMenu.ObjectId, ObjectHistoryType.Menu, ObjectMenu.ObjectMenuId, ObjectMenu.MenuName, jsonLastData);
             }
             using (DetailList detail = new DetailList())
             {
@@ -90,7 +90,7 @@ using static System.Collections.Specialized.BitVector32;
                     ObjectMenu.MenuCode = Code.GetGuid();
                 }
                 detail.Add("MenuCode", ObjectMenu.MenuCode);
-                detail.Add("MenuName", ObjectMenu.Name);
+                detail.Add("MenuName", ObjectMenu.MenuName);
                 detail.Add("MenuTitle", ObjectMenu.Title);
                 detail.Add("MenuImg", ObjectMenu.Image);
                 detail.Add("MenuRule", ObjectMenu.Rule, FieldType.Integer);
@@ -106,16 +106,16 @@ using static System.Collections.Specialized.BitVector32;
                     {
                         // The code check runs before the insert or update, and passes the menu's
                         // own id so an existing row can keep its code.
-                        if (!code.CheckExist(User, RunOption, "ObjectMenuId", ObjectMenu.Id, "MenuCode", out ActionMessage message))
+                        if (!code.CheckExist(User, RunOption, "ObjectMenuId", ObjectMenu.ObjectMenuId, "MenuCode", out ActionMessage message))
                         {
                             result.ResultType = message.ResultType;
                             result.ResultMessage = User.Message(message.Message);
                             return result;
                         }
                     }
-                    if (ObjectMenu.Id != 0)
+                    if (ObjectMenu.ObjectMenuId != 0)
                     {
-                        detail.Add("ObjectMenuId", ObjectMenu.Id, FieldType.AutoInc);
+                        detail.Add("ObjectMenuId", ObjectMenu.ObjectMenuId, FieldType.AutoInc);
                         result = User.Business(RunOption).Query().ProUpdate(User, RunOption, sqlOption, "ObjectMenus", detail, "ObjectMenuId");
                     }
                     else
@@ -123,7 +123,7 @@ using static System.Collections.Specialized.BitVector32;
                         result = User.Business(RunOption).Query().ProInsert(User, RunOption, sqlOption, "ObjectMenus", detail, "ObjectMenuId");
                         if (result.ResultType == ResultType.Success)
                         {
-                            ObjectMenu.Id = (int)result.ResultId;
+                            ObjectMenu.ObjectMenuId = (int)result.ResultId;
                         }
                     }
                 }
@@ -145,11 +145,11 @@ using static System.Collections.Specialized.BitVector32;
                     if (Replace)
                     {
                         // A failed lookup also returns 0, which turns the menu into an insert.
-                        menu.Id = GetByCode(User, RunOption, ObjectId, menu.MenuCode, out ActionMessage message);
+                        menu.ObjectMenuId = GetByCode(User, RunOption, ObjectId, menu.MenuCode, out ActionMessage message);
                     }
                     else
                     {
-                        menu.Id = 0;
+                        menu.ObjectMenuId = 0;
                         menu.MenuCode = Code.GetGuid();
                     }
                     menu.ObjectId = ObjectId;

@@ -101,11 +101,11 @@ using System.Web;
             {
                 if (Replace)
                 {
-                    option.Id = GetByCode(User, RunOption, ObjectId, option.OptionCode, out ActionMessage message);
+                    option.ObjectOptionId = GetByCode(User, RunOption, ObjectId, option.OptionCode, out ActionMessage message);
                 }
                 else
                 {
-                    option.Id = 0;
+                    option.ObjectOptionId = 0;
                     option.OptionCode = Code.GetGuid();
                 }
                 option.ObjectId = ObjectId;
@@ -116,7 +116,7 @@ using System.Web;
                 {
                     if (option.LoadItems(User, RunOption))
                     {
-                        ImportOptionItems(User, RunOption, option.Items, option.Id);
+                        ImportOptionItems(User, RunOption, option.Items, option.ObjectOptionId);
                     }
                 }
                 results.Add(result);
@@ -134,13 +134,13 @@ using System.Web;
         public static SqlResult SaveObjectOption(AdvUser User, RunOption RunOption, AdvObjectOption ObjectOption)
         {
             SqlResult result = new SqlResult();
-            if (String.IsNullOrEmpty(ObjectOption.Name))
+            if (String.IsNullOrEmpty(ObjectOption.OptionName))
             {
                 result.ResultType = ResultType.NotValid;
                 result.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
                 return result;
             }
-            if (!Code.CheckName(ObjectOption.Name))
+            if (!Code.CheckName(ObjectOption.OptionName))
             {
                 result.ResultType = ResultType.Error;
                 result.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
@@ -148,10 +148,10 @@ using System.Web;
             }
             // Name comparison is case-insensitive; for an existing option its own row is excluded
             // so it can be saved again under the same name.
-            StringBuilder sbWhere = new StringBuilder("and(lower(OptionName)=N" + Code.Quote(ObjectOption.Name.ToLower()) + ")");
-            if (ObjectOption.Id != 0) sbWhere.Append("and(ObjectOptionId<>" + ObjectOption.Id.ToString() + ")");
+            StringBuilder sbWhere = new StringBuilder("and(lower(OptionName)=N" + Code.Quote(ObjectOption.OptionName.ToLower()) + ")");
+            if (ObjectOption.ObjectOptionId != 0) sbWhere.Append("and(ObjectOptionId<>" + ObjectOption.ObjectOptionId.ToString() + ")");
             // "platform" and "setting", in any case, are reserved and always rejected.
-            if (Array.IndexOf<String>(new String[] { "platform", "setting" }, ObjectOption.Name.ToLower()) != -1)
+            if (Array.IndexOf<String>(new String[] { "platform", "setting" }, ObjectOption.OptionName.ToLower()) != -1)
             {
                 result.ResultType = ResultType.NotValid;
                 result.ResultMessage = User.Message(Messages.ErrorOptionIsBase);
@@ -161,7 +161,7 @@ using System.Web;
             {
                 using (GuidCode code = new GuidCode("ObjectOptions", ObjectOption.OptionCode))
                 {
-                    if (!code.CheckExist(User, RunOption, "ObjectOptionId", ObjectOption.Id, "OptionCode", out ActionMessage msg))
+                    if (!code.CheckExist(User, RunOption, "ObjectOptionId", ObjectOption.ObjectOptionId, "OptionCode", out ActionMessage msg))
                     {
                         result.ResultType = msg.ResultType;
                         result.ResultMessage = User.Message(msg.Message);
@@ -183,15 +183,15 @@ using System.Web;
 
             // History is written before the empty-value check below, so an update rejected there
             // still leaves a history entry.
-            if (ObjectOption.Id != 0)//No History is creation
+            if (ObjectOption.ObjectOptionId != 0)//No History is creation
             {
                 String jsonLastData = ObjectOption.ToJson(User, RunOption, out ActionMessage msg);
-                AdvObjectControl.SaveObjectHistory(User, RunOption, ObjectOption.ObjectId, ObjectHistoryType.Option, ObjectOption.Id, ObjectOption.Name, jsonLastData);
+                AdvObjectControl.SaveObjectHistory(User, RunOption, ObjectOption.ObjectId, ObjectHistoryType.Option, ObjectOption.ObjectOptionId, ObjectOption.OptionName, jsonLastData);
             }
 
             // Value options need a non-empty value, unless their name starts with an underscore.
             if(ObjectOption.Structure == ObjectOptionStructure.Value
-                && !ObjectOption.Name.StartsWith("_")
+                && !ObjectOption.OptionName.StartsWith("_")
                 && String.IsNullOrEmpty(ObjectOption.ToString()))
             {
                 result.ResultType = ResultType.Exist;
@@ -208,7 +208,7 @@ using System.Web;
                 detail.Add("ObjectId", ObjectOption.ObjectId, FieldType.Integer);
                 detail.Add("ObjectDetailId", ObjectOption.ObjectDetailId, FieldType.Integer);
                 detail.Add("OptionCode", ObjectOption.OptionCode, FieldType.nvarchar);
-                detail.Add("OptionName", ObjectOption.Name, FieldType.nvarchar);
+                detail.Add("OptionName", ObjectOption.OptionName, FieldType.nvarchar);
                 detail.Add("OptionValue", ObjectOption.Value, FieldType.nvarchar);
                 detail.Add("OptionType", (int)ObjectOption.Type, FieldType.Integer);
                 detail.Add("OptionStructure", (int)ObjectOption.Structure, FieldType.Integer);
@@ -221,9 +221,9 @@ using System.Web;
 
                 using (SqlOption sqlOption = new SqlOption())
                 {
-                    if (ObjectOption.Id != 0)
+                    if (ObjectOption.ObjectOptionId != 0)
                     {
-                        detail.Add("ObjectOptionId", ObjectOption.Id, FieldType.AutoInc);
+                        detail.Add("ObjectOptionId", ObjectOption.ObjectOptionId, FieldType.AutoInc);
                         result = User.Business(RunOption).Query().ProUpdate(User, RunOption, sqlOption, "ObjectOptions", detail, "ObjectOptionId");
                     }
                     else
@@ -233,7 +233,7 @@ using System.Web;
                         result = User.Business(RunOption).Query().ProInsert(User, RunOption, sqlOption, "ObjectOptions", detail, "");
                         if (result.ResultType == ResultType.Success)
                         {
-                            ObjectOption.Id = (int)result.ResultId;
+                            ObjectOption.ObjectOptionId = (int)result.ResultId;
                         }
                     }
                 }
@@ -253,7 +253,7 @@ using System.Web;
             SqlResult result = new SqlResult();
             // Only an exactly empty name is rejected here; a null name would fail later at
             // ToLower.
-            if (Item.Name == "")
+            if (Item.ItemName == "")
             {
                 result.ResultType = ResultType.NotValid;
                 result.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
@@ -268,7 +268,7 @@ using System.Web;
             }
             // Item names must be unique, ignoring case, among non-deleted siblings with the same
             // option and ParentId.
-            StringBuilder sbWhere = new StringBuilder("and(lower(ItemName)=" + Code.Quote(Item.Name.ToLower()) + ")");
+            StringBuilder sbWhere = new StringBuilder("and(lower(ItemName)=" + Code.Quote(Item.ItemName.ToLower()) + ")");
             if (Item.Id != 0) sbWhere.Append("and(ObjectOptionItemId<>" + Item.Id.ToString() + ")");
 
             using (SqlOption sqlOption = new SqlOption())
@@ -288,27 +288,27 @@ using System.Web;
             {
                 detail.Add("ObjectOptionId", Item.ObjectId, FieldType.Integer);
                 detail.Add("ParentId", Item.ParentId, FieldType.Integer);
-                detail.Add("ItemName", Item.Name.Trim(), FieldType.nvarchar);
+                detail.Add("ItemName", Item.ItemName.Trim(), FieldType.nvarchar);
                 detail.Add("ItemType", Item.ElementId, FieldType.Integer);
                 if (Item.Title != null) detail.Add("ItemTitle", Item.Title.Value, FieldType.nvarchar);
                 detail.Add("FieldName", Item.FieldName.Trim());
                 detail.Add("FieldType", Item.FieldType.ToString());
-                detail.Add("ItemIsRequired", Item.IsRequired, FieldType.Boolean);
-                detail.Add("ItemAlignment", (int)Item.Alignment, FieldType.Integer);
-                detail.Add("ItemMaxLength", Item.MaxLength, FieldType.Integer);
-                detail.Add("ItemWidth", Item.Width, FieldType.Decimal);
-                detail.Add("ItemHeight", Item.Height, FieldType.Decimal);
-                detail.Add("ItemConfirm", (int)Item.Confirm, FieldType.Integer);
-                detail.Add("ItemMatter", Item.Matter, FieldType.Integer);
-                detail.Add("ItemFormat", Item.Format.ToString());
-                detail.Add("ItemRule", Item.Rule, FieldType.Integer);
-                detail.Add("ItemDefault", Item.Default);
-                detail.Add("ItemIsHidden", Item.IsHidden, FieldType.Boolean);
+                detail.Add("ItemIsRequired", Item.ItemIsRequired, FieldType.Boolean);
+                detail.Add("ItemAlignment", (int)Item.ItemAlignment, FieldType.Integer);
+                detail.Add("ItemMaxLength", Item.ItemMaxLength, FieldType.Integer);
+                detail.Add("ItemWidth", Item.ItemWidth, FieldType.Decimal);
+                detail.Add("ItemHeight", Item.ItemHeight, FieldType.Decimal);
+                detail.Add("ItemConfirm", (int)Item.ItemConfirm, FieldType.Integer);
+                detail.Add("ItemMatter", Item.ItemMatter, FieldType.Integer);
+                detail.Add("ItemFormat", Item.ItemFormat.ToString());
+                detail.Add("ItemRule", Item.ItemRule, FieldType.Integer);
+                detail.Add("ItemDefault", Item.ItemDefault);
+                detail.Add("ItemIsHidden", Item.ItemIsHidden, FieldType.Boolean);
                 if (Item.Value != null) detail.Add("ItemValue", Item.Value.ToString());
                 if (Item.Action != null) detail.Add("ItemAction", Item.Action.ToString());
                 if (Item.Hint != null) detail.Add("ItemHint", Item.Hint.SaveToJson('"'));
                 if (Item.Note != null) detail.Add("ItemNote", Item.Note.Value, FieldType.nvarchar);
-                detail.Add("ItemOrder", Item.TabIndex, FieldType.Integer);
+                detail.Add("ItemOrder", Item.ItemTabIndex, FieldType.Integer);
                 if (Item.Attributes != null)
                 {
                     ActionResult attrResult = new ActionResult(ResultType.Success);
@@ -326,13 +326,13 @@ using System.Web;
                 if (Item.CheckEvent(ObjectEvent.OnChange))
                     detail.Add("ItemOnChange", Item.GetEvent(ObjectEvent.OnChange).ToString());
 
-                detail.Add("ItemPlaceHolder", Item.PlaceHolder, FieldType.nvarchar);
+                detail.Add("ItemPlaceHolder", Item.ItemPlaceHolder, FieldType.nvarchar);
                 if (Item.Class != null) detail.Add("ItemClass", Item.Class.ToString(), FieldType.nvarchar);
                 if (Item.Style != null) detail.Add("ItemStyle", Item.Style.ToString(), FieldType.nvarchar);
-                detail.Add("ItemValidate", Item.Validate, FieldType.nvarchar);
-                detail.Add("ItemReadOnly", Item.ReadOnly, FieldType.nvarchar);
-                detail.Add("ItemVisible", Item.Visible, FieldType.nvarchar);
-                detail.Add("ItemExist", Item.Exist, FieldType.nvarchar);
+                detail.Add("ItemValidate", Item.ItemValidate, FieldType.nvarchar);
+                detail.Add("ItemReadOnly", Item.ItemReadOnly, FieldType.nvarchar);
+                detail.Add("ItemVisible", Item.ItemVisible, FieldType.nvarchar);
+                detail.Add("ItemExist", Item.ItemExist, FieldType.nvarchar);
                 detail.Add("Deleted", "false", FieldType.Boolean);
 
                 using (SqlOption sqlOption = new SqlOption())
@@ -420,10 +420,10 @@ using System.Web;
             SqlResult result = new SqlResult();
             using (SqlOption sqlOption = new SqlOption())
             {
-                if (ObjectOption.Id != 0)
+                if (ObjectOption.ObjectOptionId != 0)
                 {
                     //子情報取得
-                    var childCount = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, sqlOption, "Select Count(1)as ACount from ObjectOptionItems where (ObjectOptionId=" + ObjectOption.Id.ToString() + ")and(Deleted=0)", "ACount").Result.ToString();
+                    var childCount = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, sqlOption, "Select Count(1)as ACount from ObjectOptionItems where (ObjectOptionId=" + ObjectOption.ObjectOptionId.ToString() + ")and(Deleted=0)", "ACount").Result.ToString();
                     if (childCount != "0")
                     {
                         result.ResultType = ResultType.ExistChild;
@@ -431,14 +431,14 @@ using System.Web;
                     }
                     using (DetailList detail = new DetailList())
                     {
-                        detail.Add("ObjectOptionId", ObjectOption.Id, FieldType.AutoInc);
+                        detail.Add("ObjectOptionId", ObjectOption.ObjectOptionId, FieldType.AutoInc);
                         result = User.Business(RunOption).Query().ProDelete(User, RunOption, sqlOption, "ObjectOptions", detail, "ObjectOptionId");
                         // Items are flagged deleted only when the delete reports a positive result
                         // id.
                         if (result.ResultId > 0)
                         {
                             //影響を受けたすべてのOption項目情報がClearする
-                            User.Business(RunOption).Query().RunSQL(User, RunOption, sqlOption, "Update ObjectOptionItems set Deleted=1 where (ObjectOptionId=" + ObjectOption.Id.ToString() + ")And(Deleted=0)");
+                            User.Business(RunOption).Query().RunSQL(User, RunOption, sqlOption, "Update ObjectOptionItems set Deleted=1 where (ObjectOptionId=" + ObjectOption.ObjectOptionId.ToString() + ")And(Deleted=0)");
                         }
                     }
                 }

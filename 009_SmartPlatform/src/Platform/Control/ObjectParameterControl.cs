@@ -29,11 +29,11 @@ using System.Security;
             {
                 if (Replace)
                 {
-                    parameter.Id = GetByName(User, RunOption, ObjectId, parameter.Name, out ActionMessage message);
+                    parameter.ObjectParameterId = GetByName(User, RunOption, ObjectId, parameter.ParameterName, out ActionMessage message);
                 }
                 else
                 {
-                    parameter.Id = 0;
+                    parameter.ObjectParameterId = 0;
                     parameter.ParameterCode = Code.GetGuid();
                 }
                 parameter.ObjectId = ObjectId;
@@ -54,13 +54,13 @@ using System.Security;
         public static SqlResult SaveObjectParameter(AdvUser User, RunOption RunOption, AdvObjectParameter ObjectParameter)
         {
             SqlResult result = new SqlResult();
-            if (String.IsNullOrEmpty(ObjectParameter.Name))
+            if (String.IsNullOrEmpty(ObjectParameter.ParameterName))
             {
                 result.ResultType = ResultType.NotValid;
                 result.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
                 return result;
             }
-            if (!Code.CheckName(ObjectParameter.Name))
+            if (!Code.CheckName(ObjectParameter.ParameterName))
             {
                 result.ResultType = ResultType.Error;
                 result.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
@@ -68,7 +68,7 @@ using System.Security;
             }
             // Names listed in ObjectBaseParameter, compared in lowercase, are reserved for the
             // object itself and rejected.
-            if (Array.IndexOf<String>(ObjectBaseParameter, ObjectParameter.Name.ToLower()) >= 0)
+            if (Array.IndexOf<String>(ObjectBaseParameter, ObjectParameter.ParameterName.ToLower()) >= 0)
             {
                 result.ResultType = ResultType.Error;
                 result.ResultMessage = User.Message(Messages.ErrorObjectIsBase);
@@ -78,7 +78,7 @@ using System.Security;
             {
                 using (GuidCode code = new GuidCode("ObjectParameters", ObjectParameter.ParameterCode))
                 {
-                    if (!code.CheckExist(User, RunOption, "ObjectParameterId", ObjectParameter.Id, "ParameterCode", out ActionMessage msg))
+                    if (!code.CheckExist(User, RunOption, "ObjectParameterId", ObjectParameter.ObjectParameterId, "ParameterCode", out ActionMessage msg))
                     {
                         result.ResultType = msg.ResultType;
                         result.ResultMessage = User.Message(msg.Message);
@@ -87,9 +87,9 @@ using System.Security;
                 }
                 // Duplicate names are checked among the object's non-deleted parameters, excluding
                 // this one's own row; this comparison is not lowercased.
-                using (AdvData data = User.Business(RunOption).Query().ExecSQL(User, RunOption, sqlOption, "Select ObjectParameterId from ObjectParameters where (ObjectParameterId!=" + ObjectParameter.Id.ToString() + ")" +
+                using (AdvData data = User.Business(RunOption).Query().ExecSQL(User, RunOption, sqlOption, "Select ObjectParameterId from ObjectParameters where (ObjectParameterId!=" + ObjectParameter.ObjectParameterId.ToString() + ")" +
                         "and(ObjectId=" + ObjectParameter.ObjectId.ToString() + ")" +
-                        "and(ParameterName=" + Code.Quote(ObjectParameter.Name) + ")" +
+                        "and(ParameterName=" + Code.Quote(ObjectParameter.ParameterName) + ")" +
                         "and(Deleted=0)"))
                 {
                     if (!data.Empty())
@@ -107,7 +107,7 @@ using System.Security;
                     }
                     detail.Add("ObjectId", ObjectParameter.ObjectId, FieldType.Integer);
                     detail.Add("ParameterCode", ObjectParameter.ParameterCode);
-                    detail.Add("ParameterName", ObjectParameter.Name.Trim());
+                    detail.Add("ParameterName", ObjectParameter.ParameterName.Trim());
                     // Value is trimmed without a null check, so the parameter must carry a
                     // non-null value.
                     detail.Add("ParameterValue", ObjectParameter.Value.Trim());
@@ -116,9 +116,9 @@ using System.Security;
 
                     // Only a positive id updates; 0 or a negative id inserts, and the new id is
                     // not written back.
-                    if (ObjectParameter.Id > 0)
+                    if (ObjectParameter.ObjectParameterId > 0)
                     {
-                        detail.Add("ObjectParameterId", ObjectParameter.Id, FieldType.AutoInc);
+                        detail.Add("ObjectParameterId", ObjectParameter.ObjectParameterId, FieldType.AutoInc);
                         result = User.Business(RunOption).Query().ProUpdate(User, RunOption, sqlOption, "ObjectParameters", detail, "ObjectParameterId");
                     }
                     else

@@ -16,6 +16,9 @@ namespace SmartPlatform.BaseLibrary
         Media,
 
         Other,
-        Code
+        Code,
+        Converter,
+        Performing,
+        Text,
     }
 }

@@ -65,5 +65,8 @@ namespace SmartPlatform.BaseLibrary
         page,
         submit,
         GeneralButton,
+        Success,
+        BackForm,
+        Post,
     }
 }

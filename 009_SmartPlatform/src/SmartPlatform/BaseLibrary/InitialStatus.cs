@@ -20,6 +20,7 @@ namespace SmartPlatform.BaseLibrary
         Ok,
         Successful,
         True,
-        Update
+        Update,
+        ApplicationMenu,
     }
 }

@@ -871,6 +871,11 @@ namespace SmartPlatform.BaseLibrary
         SelectField = 817,
         SelectRow = 818,
         Validation = 819,
-        EditType = 820
+        EditType = 820,
+        Cat = 821,
+        FormId = 822,
+        AutoClear = 823,
+        ContainerId = 824,
+        Unique = 825,
     }
 }

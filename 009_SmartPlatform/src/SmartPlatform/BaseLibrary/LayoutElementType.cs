@@ -48,6 +48,7 @@ namespace SmartPlatform.BaseLibrary
         Table = 239,
         TitleEmptyButtons = 240,
         Transparent = 241,
-        VerticalFlexLayout = 242
+        VerticalFlexLayout = 242,
+        Columns = 243,
     }
 }

@@ -30,6 +30,8 @@ namespace SmartPlatform.BaseScript
 		Normal = 1, Systemic, Internal, Base, Develop, Platform, Protected, Object, ObjectView, Hidden, Tools, Notification, Search, SiteMap, Setting, Widget, CheckerFile, Assistant, Report, Secured, Trusted, Application,
 		AccessSetting, App, Dashboard, Delete, Detail, DragObject, Edit, Import, Init, Notifications,
 		OpenInBrowser, Output, Program, Result, Rule, Save, SaveQuick, Show, System, View,
-		Button
+		Button, Default, Menu, Help,
+		WebForm, MenuForm,
+		NoParameter,
 	}
 }

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Data.SqlClient;
 using SmartPlatform.Models;
-using static SmartPlatform.BaseScript.BaseScript;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace SmartPlatform.BaseScript

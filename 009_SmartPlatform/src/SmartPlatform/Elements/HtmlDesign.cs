@@ -12,7 +12,7 @@ using System.Drawing.Imaging;
 using SmartPlatform.Ultras;
 using SmartPlatform.Objects;
 
-namespace SmartPlatform.Elements
+namespace SmartPlatform
 {
     #region Nested classes to support running as "scripts"
 

@@ -4,7 +4,7 @@ using System.IO;
 using SmartPlatform.Objects;
 using SmartPlatform.Ultras;
 
-namespace SmartPlatform.Elements
+namespace SmartPlatform
 {
     #region Nested classes to support running as "scripts"
 

@@ -3,7 +3,7 @@ using System.Data;
 using System.Web;
 using S=SmartPlatform.Base;
 
-namespace SmartPlatform.Elements {
+namespace SmartPlatform {
 	public class HtmlFrame: ComponentElement {
 		public HtmlFrame() {
 			this._Id = 46;

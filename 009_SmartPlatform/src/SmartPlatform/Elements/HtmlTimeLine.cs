@@ -1,7 +1,7 @@
 using System;
 using System.Dynamic;
 
-namespace SmartPlatform.Elements
+namespace SmartPlatform
 {
     /// <summary>
     /// Html Timeline

@@ -1,6 +1,6 @@
 using System;
 
-namespace SmartPlatform.Elements
+namespace SmartPlatform
 {
     /// <summary>
     /// Html Tree

@@ -3,7 +3,7 @@ using System.Data;
 using SmartPlatform.Objects;
 using SmartPlatform.Ultras;
 
-namespace SmartPlatform.Elements
+namespace SmartPlatform
 {
     /// <summary>
     /// Base for elements that work out the requested action from the request and run configured

@@ -16,7 +16,7 @@ namespace SmartPlatform.Models
             {
                 if (string.IsNullOrEmpty(Base.BoardCode))
                 {
-                    Base.BoardCode = Security.Code.GetGuid(0, "");
+                    Base.BoardCode = Code.GetGuid(0, "");
                 }
 
                 Update.Add("ProgramId", User.Program(RunOption).ProgramId.ToString(), FieldType.Integer);

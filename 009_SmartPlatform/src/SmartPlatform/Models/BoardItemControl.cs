@@ -16,7 +16,7 @@ namespace SmartPlatform.Models
         {
             using (DetailList Update = new DetailList())
             {
-                if (string.IsNullOrEmpty(Item.ItemCode)) Item.ItemCode = Security.Code.GetGuid(0, "");
+                if (string.IsNullOrEmpty(Item.ItemCode)) Item.ItemCode = Code.GetGuid(0, "");
                 Update.Add("BoardId", Item.BoardId, FieldType.Integer);
                 Update.Add("ParentId", Item.ParentId, FieldType.Integer);
                 Update.Add("ItemCode", Item.ItemCode, FieldType.nvarchar);

@@ -14,7 +14,7 @@ namespace SmartPlatform.Models
         /// Saves a business, inserting when BusinessId is zero or less and updating otherwise;
         /// returns early when the code check fails or another live business has the same name.
         /// </summary>
-        public static SqlResult Save(AdvUser User, Models.RunOption RunOption, BusinessBase Select)
+        public static SqlResult Save(AdvUser User, RunOption RunOption, BusinessBase Select)
         {
             SqlResult Result = new SqlResult();
             using (SqlOption SqlOption = new SqlOption())
@@ -50,16 +50,16 @@ namespace SmartPlatform.Models
                 {
                     // A blank code gets a fresh GUID before saving, so every stored business has a
                     // code; the new code is also written back onto Select for the caller.
-                    if (string.IsNullOrEmpty(Select.BusinessCode)) Select.BusinessCode = Security.Code.GetGuid(0, "");
+                    if (string.IsNullOrEmpty(Select.BusinessCode)) Select.BusinessCode = Code.GetGuid(0, "");
                     UpdateDetail.Add("LanguageId", Select.LanguageId, FieldType.Integer);
                     UpdateDetail.Add("ParentId", Select.ParentId, FieldType.Integer);
-                    UpdateDetail.Add("BusinessCode", Security.Code.Trim(Select.BusinessCode), FieldType.nvarchar);
+                    UpdateDetail.Add("BusinessCode", Code.Trim(Select.BusinessCode), FieldType.nvarchar);
                     UpdateDetail.Add("BusinessCentral", Select.BusinessCentral, FieldType.Boolean);
-                    UpdateDetail.Add("BusinessName", Security.Code.Trim(Select.BusinessName), FieldType.nvarchar);
+                    UpdateDetail.Add("BusinessName", Code.Trim(Select.BusinessName), FieldType.nvarchar);
                     UpdateDetail.Add("BusinessTitle", Select.BusinessTitle, FieldType.nvarchar);
                     UpdateDetail.Add("BusinessLogo", Select.BusinessLogo, FieldType.nvarchar);
-                    UpdateDetail.Add("BusinessWebsite", Security.Code.Trim(Select.BusinessWebsite), FieldType.nvarchar);
-                    UpdateDetail.Add("BusinessEmail", Security.Code.Trim(Select.BusinessEmail), FieldType.nvarchar);
+                    UpdateDetail.Add("BusinessWebsite", Code.Trim(Select.BusinessWebsite), FieldType.nvarchar);
+                    UpdateDetail.Add("BusinessEmail", Code.Trim(Select.BusinessEmail), FieldType.nvarchar);
                     UpdateDetail.Add("BusinessTaxId", Select.BusinessTaxId, FieldType.nvarchar);
                     UpdateDetail.Add("BusinessTel", Select.BusinessTel, FieldType.nvarchar);
                     UpdateDetail.Add("BusinessPost", Select.BusinessPost, FieldType.nvarchar);
@@ -91,7 +91,7 @@ namespace SmartPlatform.Models
         /// database, then deletes the Programs row itself; with Force set, the program's objects
         /// are deleted first.
         /// </summary>
-        internal static SqlResult Delete(AdvUser User, RunOption RunOption, Models.Program SelectProgram,bool Force)
+        internal static SqlResult Delete(AdvUser User, RunOption RunOption, Program SelectProgram,bool Force)
         {
             using (SqlOption SqlOption = new SqlOption())
             {

@@ -21,7 +21,7 @@ namespace SmartPlatform.Models
                 // A blank DefaultCode is replaced with a new GUID and written back onto Default.
                 if(string.IsNullOrEmpty(Default.DefaultCode))
                 {
-                    Default.DefaultCode=Security.Code.GetGuid(0,"");
+                    Default.DefaultCode=Code.GetGuid(0,"");
                 }
 
                 Details.Add("BusinessId", BusinessId, FieldType.Integer);

@@ -17,14 +17,14 @@ namespace SmartPlatform.Models
         {
             SqlResult Result = new SqlResult();
 
-            if (string.IsNullOrEmpty(Item.Name))
+            if (string.IsNullOrEmpty(Item.ElementName))
             {
                 Result.ResultType = ResultType.NotValid;
                 Result.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
                 return Result;
             }
             // An empty name returns NotValid, while a name failing CheckName returns Error.
-            if (Security.Code.CheckName(Item.Name) == false)
+            if (Code.CheckName(Item.ElementName) == false)
             {
                 Result.ResultType = ResultType.Error;
                 Result.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
@@ -32,14 +32,14 @@ namespace SmartPlatform.Models
             }
 
             // Names are compared lowercased, so names differing only in case count as duplicates.
-            System.Text.StringBuilder SqlCheck = new System.Text.StringBuilder("and(lower(ElementName)=" + Security.Code.Quote(Item.Name.ToLower(),
+            System.Text.StringBuilder SqlCheck = new System.Text.StringBuilder("and(lower(ElementName)=" + Code.Quote(Item.ElementName.ToLower(),
                 "'") + ")");
 
             // An id of 0 is new, so no row is excluded; any other id excludes itself from the
             // duplicate check.
-            if (Item.Id != 0)
+            if (Item.ObjectElementId != 0)
             {
-                SqlCheck.Append("and(ObjectElementId<>" + Item.Id.ToString()
+                SqlCheck.Append("and(ObjectElementId<>" + Item.ObjectElementId.ToString()
                     + ")");
             }
             using (SqlOption SqlOption = new SqlOption())
@@ -60,10 +60,10 @@ namespace SmartPlatform.Models
             using (DetailList Detail = new DetailList())
             {
                 Detail.Add("ProgramId", Item.ProgramId, FieldType.Integer);
-                Detail.Add("ElementName", Item.Name);
+                Detail.Add("ElementName", Item.ElementName);
                 if (string.IsNullOrEmpty(Item.ComponentCode))
                 {
-                    Item.ComponentCode = Security.Code.GetGuid(0, "");
+                    Item.ComponentCode = Code.GetGuid(0, "");
                 }
                 Detail.Add("ElementCode", Item.ComponentCode);
                 Detail.Add("ElementCategory", Item.CategoryId, FieldType.Integer);
@@ -73,9 +73,9 @@ namespace SmartPlatform.Models
                 using (SqlOption SqlOption = new SqlOption())
                 {
                     // Both 0 and -1 count as new and insert; any other id updates.
-                    if ((Item.Id != 0) && (Item.Id != -1))
+                    if ((Item.ObjectElementId != 0) && (Item.ObjectElementId != -1))
                     {
-                        Detail.Add("ObjectElementId", Item.Id.ToString(), FieldType.AutoInc);
+                        Detail.Add("ObjectElementId", Item.ObjectElementId.ToString(), FieldType.AutoInc);
                         Result = User.Business(RunOption).Query().ProUpdate(User, RunOption, SqlOption, "ObjectElements",
                             Detail, "ObjectElementId");
                     }
@@ -84,7 +84,7 @@ namespace SmartPlatform.Models
                         Result = User.Business(RunOption).Query().ProInsert(User, RunOption, SqlOption, "ObjectElements", Detail, "ObjectElementId");
                         if (Result.ResultType == ResultType.Success)
                         {
-                            Item.Id = (int)Result.ResultId;
+                            Item.ObjectElementId = (int)Result.ResultId;
                         }
                     }
                 }
@@ -100,20 +100,20 @@ namespace SmartPlatform.Models
         {
             SqlResult Result = new SqlResult();
 
-            if (string.IsNullOrEmpty(Item.Name))
+            if (string.IsNullOrEmpty(Item.ItemName))
             {
                 Result.ResultType = ResultType.NotValid;
                 Result.ResultMessage = User.Message(Messages.ErrorNameIsEmpty);
                 return Result;
             }
-            if (Security.Code.CheckName(Item.Name) == false)
+            if (Code.CheckName(Item.ItemName) == false)
             {
                 Result.ResultType = ResultType.Error;
                 Result.ResultMessage = User.Message(Messages.ErrorNameIsNotValid);
                 return Result;
             }
 
-            System.Text.StringBuilder SqlCheck = new System.Text.StringBuilder("and(lower(ItemName)=" + Security.Code.Quote(Item.Name.ToLower(),
+            System.Text.StringBuilder SqlCheck = new System.Text.StringBuilder("and(lower(ItemName)=" + Code.Quote(Item.ItemName.ToLower(),
                 "'") + ")");
 
             if (Item.Id != 0)
@@ -142,22 +142,22 @@ namespace SmartPlatform.Models
                 Detail.Add("ParentId", Item.ParentId.ToString(), FieldType.Integer);
                 // Name and field name are trimmed for storage, though the duplicate check uses the
                 // untrimmed name.
-                Detail.Add("ItemName", Item.Name.Trim());
+                Detail.Add("ItemName", Item.ItemName.Trim());
                 Detail.Add("ItemType", Item.ElementId, FieldType.Integer);
                 Detail.Add("ItemTitle", Item.Title.Value);
                 Detail.Add("FieldName", Item.FieldName.ToString().Trim());
                 Detail.Add("FieldType", Item.FieldType.ToString());
-                Detail.Add("ItemIsRequired", Item.IsRequired,FieldType.Boolean);
-                Detail.Add("ItemAlignment", (int)Item.Alignment,FieldType.Integer);
-                Detail.Add("ItemMaxLength", Item.MaxLength,FieldType.Integer);
-                Detail.Add("ItemWidth", Item.Width,FieldType.Decimal);
-                Detail.Add("ItemHeight", Item.Height,FieldType.Decimal);
-                Detail.Add("ItemConfirm", (int)Item.Confirm, FieldType.Integer);
-                Detail.Add("ItemMatter", Item.Matter, FieldType.Integer);
-                Detail.Add("ItemFormat", Item.Format.ToString());
-                Detail.Add("ItemRule", Item.Rule, FieldType.Integer);
-                Detail.Add("ItemDefault", Item.Default);
-                Detail.Add("ItemIsHidden", Item.IsHidden,FieldType.Boolean);
+                Detail.Add("ItemIsRequired", Item.ItemIsRequired,FieldType.Boolean);
+                Detail.Add("ItemAlignment", (int)Item.ItemAlignment,FieldType.Integer);
+                Detail.Add("ItemMaxLength", Item.ItemMaxLength,FieldType.Integer);
+                Detail.Add("ItemWidth", Item.ItemWidth,FieldType.Decimal);
+                Detail.Add("ItemHeight", Item.ItemHeight,FieldType.Decimal);
+                Detail.Add("ItemConfirm", (int)Item.ItemConfirm, FieldType.Integer);
+                Detail.Add("ItemMatter", Item.ItemMatter, FieldType.Integer);
+                Detail.Add("ItemFormat", Item.ItemFormat.ToString());
+                Detail.Add("ItemRule", Item.ItemRule, FieldType.Integer);
+                Detail.Add("ItemDefault", Item.ItemDefault);
+                Detail.Add("ItemIsHidden", Item.ItemIsHidden,FieldType.Boolean);
 
                 // Value, Action, Hint and Note are only written when present, so on update a null
                 // leaves the stored column unchanged.
@@ -177,7 +177,7 @@ namespace SmartPlatform.Models
                 {
                     Detail.Add("ItemNote", Item.Note.Value);
                 }
-                Detail.Add("ItemOrder", Item.TabIndex, FieldType.Integer);
+                Detail.Add("ItemOrder", Item.ItemTabIndex, FieldType.Integer);
 
                 // Attributes are flattened as "name:=value;" pairs, e.g. width 10 and color red
                 // give "width:=10;color:=red;"; with no attributes the column is cleared to an
@@ -205,13 +205,13 @@ namespace SmartPlatform.Models
                 {
                     Detail.Add("ItemOnChange",Item.GetEvent(ObjectEvent.OnChange).ToString() );
                 }
-                Detail.Add("ItemPlaceHolder", Item.PlaceHolder);
+                Detail.Add("ItemPlaceHolder", Item.ItemPlaceHolder);
                 Detail.Add("ItemClass", Item.Class.ToString());
                 Detail.Add("ItemStyle", Item.Style.ToString());
-                Detail.Add("ItemValidate", Item.Validate);
-                Detail.Add("ItemReadOnly", Item.ReadOnly);
-                Detail.Add("ItemVisible", Item.Visible);
-                Detail.Add("ItemExist", Item.Exist);
+                Detail.Add("ItemValidate", Item.ItemValidate);
+                Detail.Add("ItemReadOnly", Item.ItemReadOnly);
+                Detail.Add("ItemVisible", Item.ItemVisible);
+                Detail.Add("ItemExist", Item.ItemExist);
                 Detail.Add("Deleted", "false", FieldType.Boolean);
 
                 using (SqlOption SqlOption = new SqlOption())

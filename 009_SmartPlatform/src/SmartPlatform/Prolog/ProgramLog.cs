@@ -189,46 +189,46 @@ namespace SmartPlatform.Prolog
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Row));
                                 // [inc(_Index)] numbers the rows on the current page.
                                 AdvObjectItem2.Value = new ActionResult("[inc(_Index)]");
-                                AdvObjectItem2.Width = new Decimal(35);
+                                AdvObjectItem2.ItemWidth = new Decimal(35);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("ProgramLogId", ComponentType.Label);
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Code));
-                                AdvObjectItem2.Width = new Decimal(50);
+                                AdvObjectItem2.ItemWidth = new Decimal(50);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("BusinessName", ComponentType.Label);
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Business));
-                                AdvObjectItem2.Width = new Decimal(75);
+                                AdvObjectItem2.ItemWidth = new Decimal(75);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("ProgramName", ComponentType.Label);
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Program));
-                                AdvObjectItem2.Width = new Decimal(75);
+                                AdvObjectItem2.ItemWidth = new Decimal(75);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("ProgramVersion", ComponentType.Label);
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Version));
-                                AdvObjectItem2.Width = new Decimal(35);
+                                AdvObjectItem2.ItemWidth = new Decimal(35);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("Object", ComponentType.Label);
-                                AdvObjectItem2.Width = new Decimal(75);
+                                AdvObjectItem2.ItemWidth = new Decimal(75);
                                 AdvObjectItem2.Action = User.CreateUrl(RunOption, "/admin/object/edit/?ObjectName=[ObjectName]");
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Object));
                                 AdvObjectItem2.Value = new ActionResult("[ObjectName]");
                                 AdvObjectItem2.AddAttribute(ItemAttribute.Ultra_Type, (object)Ultra_Type._Blank);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("Action", ComponentType.Label);
-                                AdvObjectItem2.Width = new Decimal(75);
+                                AdvObjectItem2.ItemWidth = new Decimal(75);
                                 AdvObjectItem2.Action = User.CreateUrl(RunOption, "/admin/object/option/?ObjectId=[ObjectId]&OptionName=[ObjectAction]");
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Action));
                                 AdvObjectItem2.Value = new ActionResult("[ObjectAction]");
                                 AdvObjectItem2.AddAttribute(ItemAttribute.Ultra_Type, (object)Ultra_Type._Blank);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("LogDate", ComponentType.DatePicker);
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Date));
-                                AdvObjectItem2.Width = new Decimal(100);
+                                AdvObjectItem2.ItemWidth = new Decimal(100);
                                 AdvObjectItem2.FieldType = FieldType.DateTime;
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("LogTitle", ComponentType.Label);
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Title));
-                                AdvObjectItem2.Width = new Decimal(150);
+                                AdvObjectItem2.ItemWidth = new Decimal(150);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("LogText", ComponentType.Label);
                                 // The grid shows only the first 100 characters of LogText. The
                                 // full text appears in the detail view.
                                 AdvObjectItem2.Value = new ActionResult("[left(LogText,100)]");
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Note));
-                                AdvObjectItem2.Width = new Decimal(250);
+                                AdvObjectItem2.ItemWidth = new Decimal(250);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("Show", ComponentType.Button, (Enum)HtmlButtonType.Ultra);
-                                AdvObjectItem2.Width = new Decimal(35);
+                                AdvObjectItem2.ItemWidth = new Decimal(35);
                                 AdvObjectItem2.Action = User.CreateUrl(RunOption, "/admin/prolog/view/?ProgramLogId=[ProgramLogId]");
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Show));
                                 AdvObjectItem2.Image = new AdvObjectImage("Show.png");
@@ -236,7 +236,7 @@ namespace SmartPlatform.Prolog
                                 AdvObjectItem2.AddAttribute(ItemAttribute.Ultra_Width, (object)0.6);
                                 AdvObjectItem2.AddAttribute(ItemAttribute.Ultra_Height, (object)0.6);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("Viewer", ComponentType.Button, (Enum)HtmlButtonType.Ultra);
-                                AdvObjectItem2.Width = new Decimal(35);
+                                AdvObjectItem2.ItemWidth = new Decimal(35);
                                 // This opens the related web log entry. For a row with no
                                 // WebLogId, the placeholder has nothing to fill in.
                                 AdvObjectItem2.Action = User.CreateUrl(RunOption, "/admin/webLog/view/?WebLogId=[WebLogId]");
@@ -246,7 +246,7 @@ namespace SmartPlatform.Prolog
                                 AdvObjectItem2.AddAttribute(ItemAttribute.Ultra_Width, (object)0.6);
                                 AdvObjectItem2.AddAttribute(ItemAttribute.Ultra_Height, (object)0.6);
                                 AdvObjectItem2 = AdvObjectItem.Items.Add("Delete", ComponentType.Button, (Enum)HtmlButtonType.Ultra);
-                                AdvObjectItem2.Width = new Decimal(35);
+                                AdvObjectItem2.ItemWidth = new Decimal(35);
                                 AdvObjectItem2.Action = User.CreateUrl(RunOption, "/admin/prolog/delete/?ProgramLogId=[ProgramLogId]");
                                 AdvObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Delete));
                                 AdvObjectItem2.Image = new AdvObjectImage("Delete.png");
@@ -512,7 +512,7 @@ namespace SmartPlatform.Prolog
                                 if (ProgramLog["LogTitle"] != null)
                                     AdvObjectItem1.Value = new ActionResult(ProgramLog["LogTitle"].ToString());
                                 AdvObjectItem1.AddAttribute(ItemAttribute.ColCount, 6);
-                                AdvObjectItem1.IsCompiled = false;
+                                AdvObjectItem1.ItemIsCompiled = false;
                                 AdvObjectItem1 = Page.Items.Add("ObjectName", ComponentType.Label);
                                 AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.Title));
                                 // The object link is built only when ObjectName has a value,
@@ -524,7 +524,7 @@ namespace SmartPlatform.Prolog
                                     AdvObjectItem1.AddAttribute(ItemAttribute.Ultra_Type, (object)Ultra_Type._Blank);
                                 }
                                 AdvObjectItem1.AddAttribute(ItemAttribute.ColCount, 6);
-                                AdvObjectItem1.IsCompiled = false;
+                                AdvObjectItem1.ItemIsCompiled = false;
                                 AdvObjectItem1 = Page.Items.Add("ObjectAction", ComponentType.Label);
                                 AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.Type));
                                 // The option link needs both ObjectId and ObjectAction. If either
@@ -540,13 +540,13 @@ namespace SmartPlatform.Prolog
                                 if (ProgramLog["ObjectTitle"] != null)
                                     AdvObjectItem1.Value = new ActionResult(ProgramLog["ObjectTitle"].ToString());
                                 AdvObjectItem1.AddAttribute(ItemAttribute.ColCount, 6);
-                                AdvObjectItem1.IsCompiled = false;
+                                AdvObjectItem1.ItemIsCompiled = false;
                                 AdvObjectItem1 = Page.Items.Add("LogTypeName", ComponentType.Label);
                                 AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.Type));
                                 if (ProgramLog["LogTypeName"] != null)
                                     AdvObjectItem1.Value = new ActionResult(ProgramLog["LogTypeName"].ToString());
                                 AdvObjectItem1.AddAttribute(ItemAttribute.ColCount, 6);
-                                AdvObjectItem1.IsCompiled = false;
+                                AdvObjectItem1.ItemIsCompiled = false;
                                 AdvObjectItem1 = Page.Items.Add("ProgramVersion", ComponentType.Label);
                                 AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.Version));
                                 if (ProgramLog["ProgramVersion"] != null)
@@ -567,7 +567,7 @@ namespace SmartPlatform.Prolog
                                 AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.Text));
                                 if (ProgramLog["LogText"] != null)
                                     AdvObjectItem1.Value = new ActionResult(ProgramLog["LogText"].ToString());
-                                AdvObjectItem1.IsCompiled = false;
+                                AdvObjectItem1.ItemIsCompiled = false;
                                 AdvObjectItem1 = Page.Items.Add("Client", ComponentType.Label);
                                 AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.Viewer));
                                 if (ProgramLog["WeblogId"] != null)
@@ -597,14 +597,14 @@ namespace SmartPlatform.Prolog
                                                 AdvObjectItem1 = AdvObjectItem2.Items.Add("Note", ComponentType.Label);
                                                 AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.Note));
                                                 AdvObjectItem1.Value = new ActionResult(Platform.ShowTree(Detail, "sp-tree", true));
-                                                AdvObjectItem1.IsCompiled = false;
+                                                AdvObjectItem1.ItemIsCompiled = false;
                                             }
                                             else
                                             {
                                                 AdvObjectItem1 = AdvObjectItem2.Items.Add("Note", ComponentType.Label);
                                                 AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.Note));
                                                 AdvObjectItem1.Value = new ActionResult(str);
-                                                AdvObjectItem1.IsCompiled = false;
+                                                AdvObjectItem1.ItemIsCompiled = false;
                                             }
                                         }
                                     }
@@ -613,7 +613,7 @@ namespace SmartPlatform.Prolog
                                         AdvObjectItem1 = AdvObjectItem2.Items.Add("Note", ComponentType.Label);
                                         AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.Note));
                                         AdvObjectItem1.Value = new ActionResult(str);
-                                        AdvObjectItem1.IsCompiled = false;
+                                        AdvObjectItem1.ItemIsCompiled = false;
                                     }
                                 }
                                 ActionResult.Append(ElementCompiler.Compile(User, RunOption, TabList, RunOption.DrawOption, BaseDetail));

@@ -115,18 +115,18 @@ namespace SmartPlatform.User
                             {
                                 UserSessionHandler.Terminate(User, RunOption, User.UserId);
                             }
-                            return new FunctionResult(User.Message(global::Messages.SuccessUpdate));
+                            return new FunctionResult(User.Message(global::Smart.Messages.SuccessUpdate));
                         }
                         else
                         {
-                            Application.Savelog(User, RunOption, LogType.Error, ResultType.UnsuccessfulSave, Titles.Password, global::Messages.ErrorInSave, RunOption.SaveToJson(User));
-                            return new FunctionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorInSave));
+                            Application.Savelog(User, RunOption, LogType.Error, ResultType.UnsuccessfulSave, Titles.Password, global::Smart.Messages.ErrorInSave, RunOption.SaveToJson(User));
+                            return new FunctionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorInSave));
                         }
                     }
                     else
                     {
-                        Application.Savelog(User, RunOption, LogType.Warning, ResultType.EmptyData, Titles.Password, global::Messages.ErrorPassword, RunOption.SaveToJson(User));
-                        return new FunctionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorPassword));
+                        Application.Savelog(User, RunOption, LogType.Warning, ResultType.EmptyData, Titles.Password, global::Smart.Messages.ErrorPassword, RunOption.SaveToJson(User));
+                        return new FunctionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorPassword));
                     }
                 }
                 finally
@@ -175,13 +175,13 @@ namespace SmartPlatform.User
                             LogDetail.Add("LogTypeId", ((int)UserLogType.Register).ToString());
                             UserLogHandler.SaveUserLog(User, RunOption, LogDetail);
                         }
-                        Message = new ActionMessage(ResultType.Successful, global::Messages.SuccessSave,"",null);
+                        Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.SuccessSave,"",null);
                         return aResult.ResultId;
                     }
                     else
                     {
-                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInRegister, "Error in Register",null);
-                        Application.Savelog(User, RunOption, LogType.Error, ResultType.UnsuccessfulSave, Titles.Register, global::Messages.ErrorInRegister, aResult.Note);
+                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInRegister, "Error in Register",null);
+                        Application.Savelog(User, RunOption, LogType.Error, ResultType.UnsuccessfulSave, Titles.Register, global::Smart.Messages.ErrorInRegister, aResult.Note);
                         return -1;
                     }
                 }
@@ -204,8 +204,8 @@ namespace SmartPlatform.User
                 {
                     if (!Data.Empty())
                     {
-                        Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.User, global::Messages.WarningExistUserName, RunOption.SaveToJson(User));
-                        Message = new ActionMessage(ResultType.EmptyData, global::Messages.WarningExistUserName, User.Message(global::Messages.WarningExistUserName),null);
+                        Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.User, global::Smart.Messages.WarningExistUserName, RunOption.SaveToJson(User));
+                        Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.WarningExistUserName, User.Message(global::Smart.Messages.WarningExistUserName),null);
                         return false;
                     }
                 }
@@ -218,8 +218,8 @@ namespace SmartPlatform.User
                     {
                         if (!Data.Empty())
                         {
-                            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.User, global::Messages.WarningExistEmail, RunOption.SaveToJson(User));
-                            Message = new ActionMessage(ResultType.EmptyData, global::Messages.WarningExistEmail, "",null);
+                            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.User, global::Smart.Messages.WarningExistEmail, RunOption.SaveToJson(User));
+                            Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.WarningExistEmail, "",null);
                             return false;
                         }
                     }
@@ -233,14 +233,14 @@ namespace SmartPlatform.User
                     {
                         if (!Data.Empty())
                         {
-                            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.User, global::Messages.WarningExistMobile, RunOption.SaveToJson(User));
-                            Message = new ActionMessage(ResultType.EmptyData, global::Messages.WarningExistMobile, "",null);
+                            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.User, global::Smart.Messages.WarningExistMobile, RunOption.SaveToJson(User));
+                            Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.WarningExistMobile, "",null);
                             return false;
                         }
                     }
                 }
             }
-            Message = new ActionMessage(ResultType.Successful, global::Messages.Succussed, "",null);
+            Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Succussed, "",null);
             return true;
         }
         public static SqlResult CheckUserName(AdvUser User, RunOption RunOption, string UserName)
@@ -299,7 +299,7 @@ namespace SmartPlatform.User
             }
             catch (Exception e)
             {
-                Application.Savelog(User, RunOption, LogType.Error, ResultType.NA, Titles.Group, global::Messages.ErrorConvertData, e.Message);
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.NA, Titles.Group, global::Smart.Messages.ErrorConvertData, e.Message);
                 return null;
             }
         }
@@ -499,18 +499,18 @@ namespace SmartPlatform.User
                     {
                         if (Result != null && Result.Count > 0)
                         {
-                            Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                            Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                             return Result;
                         }
                         else
                         {
-                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorUserNamePassword, User.Message(global::Messages.ErrorUserNamePassword),null);
+                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorUserNamePassword, User.Message(global::Smart.Messages.ErrorUserNamePassword),null);
                             return null;
                         }
                     }
                     else
                     {
-                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorDatabase, sqlResult.Note,null);
+                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorDatabase, sqlResult.Note,null);
                         return null;
                     }
                 }
@@ -534,8 +534,8 @@ namespace SmartPlatform.User
                         {
                             if (string.IsNullOrEmpty(DomainName))
                             {
-                                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "Login ActiveDirectory", "Check Domain Option", User.Message(global::Messages.ErrorFindItem) + "ActiveDirectoryDomain");
-                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInInitial, User.Message(global::Messages.ErrorFindItem),null);
+                                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "Login ActiveDirectory", "Check Domain Option", User.Message(global::Smart.Messages.ErrorFindItem) + "ActiveDirectoryDomain");
+                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInInitial, User.Message(global::Smart.Messages.ErrorFindItem),null);
                                 return null;
                             }
                             if (RunOption.IsDebugMode())
@@ -551,26 +551,26 @@ namespace SmartPlatform.User
                                     SearchResult result = search.FindOne();
                                     if (result == null)
                                     {
-                                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInLogin, User.Message(global::Messages.ErrorInLogin),null);
+                                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInLogin, User.Message(global::Smart.Messages.ErrorInLogin),null);
                                         return null;
                                     }
                                     else
                                     {
                                         if (RunOption.IsDebugMode())
                                         {
-                                            Application.Savelog(User, RunOption, LogType.Debug, ResultType.NA, Titles.Login, global::Messages.SuccessLogin, UserName);
+                                            Application.Savelog(User, RunOption, LogType.Debug, ResultType.NA, Titles.Login, global::Smart.Messages.SuccessLogin, UserName);
                                         }
                                     }
                                     using (var UserData = Application.Query.ExecSQL(User, RunOption, sql, "Select top 1 * from UsersInfo where UserId=" + Data["UserId"].ToString()))
                                     {
                                         if (UserData.SqlResult.ResultType == ResultType.Successful)
                                         {
-                                            Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                                            Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                                             return UserData.ToDetailByRead();
                                         }
                                         else
                                         {
-                                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorDatabase, UserData.SqlResult.Note,null);
+                                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorDatabase, UserData.SqlResult.Note,null);
                                             return null;
                                         }
                                     }
@@ -578,8 +578,8 @@ namespace SmartPlatform.User
                             }
                             catch (Exception E)
                             {
-                                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "Login ActiveDirectory", User.Message(global::Messages.UserNotLogin) + " ActiveDirectory", "Step:" + Step + E.Message);
-                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.UserNotLogin, User.Message(global::Messages.UserNotLogin),null);
+                                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "Login ActiveDirectory", User.Message(global::Smart.Messages.UserNotLogin) + " ActiveDirectory", "Step:" + Step + E.Message);
+                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.UserNotLogin, User.Message(global::Smart.Messages.UserNotLogin),null);
                                 return null;
                             }
                         }
@@ -612,7 +612,7 @@ namespace SmartPlatform.User
                                         SearchResult results = search.FindOne();
                                         if (results == null)
                                         {
-                                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInLogin, User.Message(global::Messages.ErrorInLogin),null);
+                                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInLogin, User.Message(global::Smart.Messages.ErrorInLogin),null);
                                             return null;
                                         }
                                         {
@@ -675,7 +675,7 @@ namespace SmartPlatform.User
                                             SqlResult aResult = Application.Query.ProInsert(User, RunOption, sql, "Users", Detail, "UserId");
                                             if (RunOption.IsDebugMode())
                                             {
-                                                Application.Savelog(User, RunOption, LogType.Debug, ResultType.NA, Titles.Register, global::Messages.SuccessRegister, UserName);
+                                                Application.Savelog(User, RunOption, LogType.Debug, ResultType.NA, Titles.Register, global::Smart.Messages.SuccessRegister, UserName);
                                             }
                                             if (aResult.ResultType == ResultType.Successful)
                                             {
@@ -683,19 +683,19 @@ namespace SmartPlatform.User
                                                 {
                                                     if (ReNewData.SqlResult.ResultType == ResultType.Successful)
                                                     {
-                                                        Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                                                        Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                                                         return ReNewData.ToDetailByRead();
                                                     }
                                                     else
                                                     {
-                                                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorDatabase, ReNewData.SqlResult.Note,null);
+                                                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorDatabase, ReNewData.SqlResult.Note,null);
                                                         return null;
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorSetUser, aResult.Note,null);
+                                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorSetUser, aResult.Note,null);
                                                 return null;
                                             }
                                         }
@@ -704,20 +704,20 @@ namespace SmartPlatform.User
                                 catch (Exception E)
                                 {
                                     Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "Login ActiveDirectory", "Can Message UserNotLogin ActiveDirectory", "Step:" + Step + " New User:" + UserName + E.Message);
-                                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInInitial, User.Message(global::Messages.ErrorFindItem),null);
+                                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInInitial, User.Message(global::Smart.Messages.ErrorFindItem),null);
                                     return null;
                                 }
                             }
                             else
                             {
-                                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "LoginActiveDirectory", User.Message(global::Messages.ErrorFindItem) + "Default Group", User.Message(global::Messages.ErrorFindItem) + "Default Group");
-                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInInitial, User.Message(global::Messages.ErrorFindItem),null);
+                                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "LoginActiveDirectory", User.Message(global::Smart.Messages.ErrorFindItem) + "Default Group", User.Message(global::Smart.Messages.ErrorFindItem) + "Default Group");
+                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInInitial, User.Message(global::Smart.Messages.ErrorFindItem),null);
                                 return null;
                             }
                         }
                         else
                         {
-                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorFindUser, User.Message(global::Messages.ErrorFindUser),null);
+                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorFindUser, User.Message(global::Smart.Messages.ErrorFindUser),null);
                             return null;
                         }
                     }
@@ -759,25 +759,25 @@ namespace SmartPlatform.User
                         {
                             if (Data.SqlResult.ResultType == ResultType.Successful)
                             {
-                                Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                                Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                                 return Data.ToDetailByRead();
                             }
                             else
                             {
-                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorDatabase, Data.SqlResult.Note,null);
+                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorDatabase, Data.SqlResult.Note,null);
                                 return null;
                             }
                         }
                     }
                     else
                     {
-                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.UserNotLogin, aResult.Result.Get("Message"),null);
+                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.UserNotLogin, aResult.Result.Get("Message"),null);
                         return null;
                     }
                 }
                 else
                 {
-                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.UserNotLogin, User.Message(global::Messages.ErrorObjectIsNull),null);
+                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.UserNotLogin, User.Message(global::Smart.Messages.ErrorObjectIsNull),null);
                     return null;
                 }
             }
@@ -794,18 +794,18 @@ namespace SmartPlatform.User
                     {
                         if (!Data.Empty())
                         {
-                            Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                            Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                             return Data.ToDetailByRead();
                         }
                         else
                         {
-                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorUserNamePassword, User.Message(global::Messages.ErrorUserNamePassword),null);
+                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorUserNamePassword, User.Message(global::Smart.Messages.ErrorUserNamePassword),null);
                             return null;
                         }
                     }
                     else
                     {
-                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorDatabase, Data.SqlResult.Note,null);
+                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorDatabase, Data.SqlResult.Note,null);
                         return null;
                     }
                 }
@@ -823,18 +823,18 @@ namespace SmartPlatform.User
                     {
                         if (!Data.Empty())
                         {
-                            Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                            Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                             return Data.ToDetailByRead();
                         }
                         else
                         {
-                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorUserNamePassword, User.Message(global::Messages.ErrorUserNamePassword),null);
+                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorUserNamePassword, User.Message(global::Smart.Messages.ErrorUserNamePassword),null);
                             return null;
                         }
                     }
                     else
                     {
-                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorDatabase, Data.SqlResult.Note,null);
+                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorDatabase, Data.SqlResult.Note,null);
                         return null;
                     }
                 }
@@ -854,7 +854,7 @@ namespace SmartPlatform.User
                 BaseDetail.Add("BusinessGuid", User.Business(RunOption).BusinessCode);
                 BaseDetail.Add("Username", UserName);
                 BaseDetail.Add("Password", Code.Md5(UserPass));
-                using (var aWebService = new WebService(WebServiceType.JSON, SmartPlatform.PlatformDefault.WebSiteApp + "/Services/Support/Login/", "", DetailCompiler.SaveToJson(BaseDetail, DataType.WebService)))
+                using (var aWebService = new WebService(WebServiceType.JSON, PlatformDefault.WebSiteApp + "/Services/Support/Login/", "", DetailCompiler.SaveToJson(BaseDetail, DataType.WebService)))
                 {
                     aWebService.ResultTag = "result";
                     using (var aResult = aWebService.Run(User, RunOption, BaseDetail))
@@ -867,25 +867,25 @@ namespace SmartPlatform.User
                                 {
                                     if (Data.SqlResult.ResultType == ResultType.Successful)
                                     {
-                                        Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                                        Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                                         return Data.ToDetailByRead();
                                     }
                                     else
                                     {
-                                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorDatabase, Data.SqlResult.Note,null);
+                                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorDatabase, Data.SqlResult.Note,null);
                                         return null;
                                     }
                                 }
                             }
                             else
                             {
-                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.UserNotLogin, aResult.Result.Get("Message"),null);
+                                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.UserNotLogin, aResult.Result.Get("Message"),null);
                                 return null;
                             }
                         }
                         else
                         {
-                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.UserNotLogin, User.Message(global::Messages.ErrorObjectIsNull),null);
+                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.UserNotLogin, User.Message(global::Smart.Messages.ErrorObjectIsNull),null);
                             return null;
                         }
                     }
@@ -963,14 +963,14 @@ namespace SmartPlatform.User
             var SecurityData = Application.CheckSecurity(User, RunOption);
             if (SecurityData.Error == SecurityError.KeyError)
             {
-                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "Enter User", User.Message(global::Messages.ErrorInProcess), User.Message(global::Messages.ErrorSecurityCode));
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "Enter User", User.Message(global::Smart.Messages.ErrorInProcess), User.Message(global::Smart.Messages.ErrorSecurityCode));
                 if (User.PlatformType == PlatformType.WebService)
                 {
-                    return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorSecurityCode));
+                    return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorSecurityCode));
                 }
                 else
                 {
-                    using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorSecurityCode))
+                    using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorSecurityCode))
                     {
                         Message.Suggestions = new Enum[] { Suggestions.TryAgain };
                         Message.Page_Type = PageType.Alert;
@@ -980,14 +980,14 @@ namespace SmartPlatform.User
             }
             else if (SecurityData.Error == SecurityError.KeyLock)
             {
-                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "Enter User", User.Message(global::Messages.ErrorInProcess), User.Message(global::Messages.ErrorSecurityCode));
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, "Enter User", User.Message(global::Smart.Messages.ErrorInProcess), User.Message(global::Smart.Messages.ErrorSecurityCode));
                 if (User.PlatformType == PlatformType.WebService)
                 {
-                    return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorSecurityCode));
+                    return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorSecurityCode));
                 }
                 else
                 {
-                    using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorSecurityCode))
+                    using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorSecurityCode))
                     {
                         Message.Suggestions = new Enum[] { Suggestions.TryAgain };
                         Message.Page_Type = PageType.Alert;
@@ -1002,17 +1002,17 @@ namespace SmartPlatform.User
 
                 if (UserData["ParentId"] == null || !long.TryParse(UserData["ParentId"].ToString(), out long iGroupId))
                 {
-                    long LogId0 = Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Application.Title(Titles.Login), Application.Message(global::Messages.ErrorInGetUserParent), DetailCompiler.SaveToJson(UserData));
+                    long LogId0 = Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Application.Title(Titles.Login), Application.Message(global::Smart.Messages.ErrorInGetUserParent), DetailCompiler.SaveToJson(UserData));
                     var ParentName = (UserData["ParentName"] == null) ? "" : UserData["ParentName"].ToString();
                     if (User.PlatformType == PlatformType.WebService)
                     {
-                        return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorInGetUserParent));
+                        return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorInGetUserParent));
                     }
                     else
                     {
-                        using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInGetUserParent))
+                        using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInGetUserParent))
                         {
-                            Message.Note = User.Message(global::Messages.ErrorInGetUserParent);
+                            Message.Note = User.Message(global::Smart.Messages.ErrorInGetUserParent);
                             Message.Note = User.Title(Titles.Parent) + ":" + ParentName;
                             Message.LogId = LogId0;
                             Message.Suggestions = new Enum[] { Suggestions.TryAgain };
@@ -1023,16 +1023,16 @@ namespace SmartPlatform.User
                 }
                 else if (UserData["UserClass"] == null || !int.TryParse(UserData["UserClass"].ToString(), out int iUserClass))
                 {
-                    long LogId0 = Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Application.Title(Titles.Login), Application.Message(global::Messages.ErrorInGetUserParent), DetailCompiler.SaveToJson(UserData));
+                    long LogId0 = Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Application.Title(Titles.Login), Application.Message(global::Smart.Messages.ErrorInGetUserParent), DetailCompiler.SaveToJson(UserData));
                     if (User.PlatformType == PlatformType.WebService)
                     {
-                        return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorInGetUserParent));
+                        return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorInGetUserParent));
                     }
                     else
                     {
-                        using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInGetUserParent))
+                        using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInGetUserParent))
                         {
-                            Message.Note = User.Message(global::Messages.ErrorInGetUserParent);
+                            Message.Note = User.Message(global::Smart.Messages.ErrorInGetUserParent);
                             Message.Note = User.Title(Titles.Parent);
                             Message.LogId = LogId0;
                             Message.Suggestions = new Enum[] { Suggestions.TryAgain };
@@ -1063,22 +1063,22 @@ namespace SmartPlatform.User
                                 }
                                 else
                                 {
-                                    long LogId0 = Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Application.Title(Titles.Login), Application.Message(global::Messages.ErrorInGetUserGroup), DetailCompiler.SaveToJson(UserData));
+                                    long LogId0 = Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Application.Title(Titles.Login), Application.Message(global::Smart.Messages.ErrorInGetUserGroup), DetailCompiler.SaveToJson(UserData));
                                     if (User.PlatformType == PlatformType.WebService)
                                     {
-                                        return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorInGetUserGroup));
+                                        return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorInGetUserGroup));
                                     }
                                     else
                                     {
-                                        using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInGetUserGroup))
+                                        using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInGetUserGroup))
                                         {
                                             string Name = GroupName;
                                             if (User.Business(RunOption).Groups[GroupName] != null)
                                             {
                                                 Name = User.Business(RunOption).Groups[GroupName].GroupTitle;
                                             }
-                                            Message.Note = User.Message(global::Messages.ErrorInGetUserParent);
-                                            Message.Note = User.Message(global::Messages.ErrorInGetUserGroup) + Name;
+                                            Message.Note = User.Message(global::Smart.Messages.ErrorInGetUserParent);
+                                            Message.Note = User.Message(global::Smart.Messages.ErrorInGetUserGroup) + Name;
                                             Message.LogId = LogId0;
                                             Message.Suggestions = new Enum[] { Suggestions.TryAgain };
                                             return UltraPage.ShowError(User, RunOption, Message);
@@ -1095,15 +1095,15 @@ namespace SmartPlatform.User
                     {
                         if (!User.IsAdministrator)
                         {
-                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorFindGroup));
+                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorFindGroup));
                         }
                     }
                     else if (!Group.GroupActive && !User.IsAdministrator)
                     {
-                        long LogId0 = Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Titles.Login, global::Messages.ErrorGroupInActive, RunOption.SaveToJson(User, UserData));
+                        long LogId0 = Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Titles.Login, global::Smart.Messages.ErrorGroupInActive, RunOption.SaveToJson(User, UserData));
                         if (User.PlatformType == PlatformType.WebService)
                         {
-                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorGroupInActive));
+                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorGroupInActive));
                         }
                         else
                         {
@@ -1118,10 +1118,10 @@ namespace SmartPlatform.User
                             }
                             else
                             {
-                                using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorGroupInActive))
+                                using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorGroupInActive))
                                 {
                                     Message.Title = Titles.Login;
-                                    Message.Note = User.Message(global::Messages.ErrorGroupInActive);
+                                    Message.Note = User.Message(global::Smart.Messages.ErrorGroupInActive);
                                     Message.LogId = LogId0;
                                     Message.Suggestions = new Enum[] { Suggestions.TryAgain };
                                     return UltraPage.ShowError(User, RunOption, Message);
@@ -1142,12 +1142,12 @@ namespace SmartPlatform.User
                             {
                                 if (!UserHandler.CheckRestrict(User, RunOption, 0, 1, out ActionMessage RestrictNote))
                                 {
-                                    long LogId0 = Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.Login, global::Messages.UserNotLogin, RunOption.SaveToJson(User, RestrictNote));
+                                    long LogId0 = Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.Login, global::Smart.Messages.UserNotLogin, RunOption.SaveToJson(User, RestrictNote));
                                     if (!User.IsAdministrator && !User.IsSystemUser)
                                     {
                                         if (User.PlatformType == PlatformType.WebService)
                                         {
-                                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorUserRestrict));
+                                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorUserRestrict));
                                         }
                                         else
                                         {
@@ -1162,7 +1162,7 @@ namespace SmartPlatform.User
                                             else
                                             {
                                                 User.SetUser(-1, -1, "", true, true, null);
-                                                using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorUserRestrict))
+                                                using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorUserRestrict))
                                                 {
                                                     Message.Title = Titles.Login;
                                                     Message.Note = RestrictNote.ToString();
@@ -1186,7 +1186,7 @@ namespace SmartPlatform.User
                                     {
                                         if (!User.ChangeBusiness(RunOption, Start.StartAppBusiness))
                                         {
-                                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorSelectDefaultBusiness));
+                                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorSelectDefaultBusiness));
                                         }
                                     }
                                 }
@@ -1196,7 +1196,7 @@ namespace SmartPlatform.User
                                     {
                                         if (!User.ChangeBusiness(RunOption, Start.StartBusiness))
                                         {
-                                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorSelectDefaultBusiness));
+                                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorSelectDefaultBusiness));
                                         }
                                     }
                                 }
@@ -1235,7 +1235,7 @@ namespace SmartPlatform.User
                                     var aResult = Application.Execute(User, RunOption, Start.StartLogin, Parameters);
                                     if (!aResult.ToString().Contains("ok", StringComparison.OrdinalIgnoreCase) && !User.IsAdministrator && !User.IsSystemUser)
                                     {
-                                        Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Titles.Login, global::Messages.ErrorInInitialGroup, RunOption.SaveToJson(User));
+                                        Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Titles.Login, global::Smart.Messages.ErrorInInitialGroup, RunOption.SaveToJson(User));
                                         Logout(User, RunOption);
                                         using (var Mess = new ActionMessage(ProgramMessage))
                                         {
@@ -1330,22 +1330,22 @@ namespace SmartPlatform.User
                                         aUrl.Append(Application.DefaultAdminUrl);
                                     }
                                     #endregion
-                                    return UltraPage.ShowRedirect(User, RunOption, Titles.Login, global::Messages.PleaseWait, aUrl.ToString(), new Parameters(BaseDetail));
+                                    return UltraPage.ShowRedirect(User, RunOption, Titles.Login, global::Smart.Messages.PleaseWait, aUrl.ToString(), new Parameters(BaseDetail));
                                 }
                                 #endregion
                             }
                         }
                         else
                         {
-                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorInSetUserId));
+                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorInSetUserId));
                         }
                     }
                     else
                     {
-                        long LogId = Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.Login, global::Messages.ErrorUserInActive, RunOption.SaveToJson(User, UserData));
+                        long LogId = Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.Login, global::Smart.Messages.ErrorUserInActive, RunOption.SaveToJson(User, UserData));
                         if (User.PlatformType == PlatformType.WebService)
                         {
-                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Messages.ErrorUserInActive));
+                            return new ActionResult(ResultType.UnsuccessfulSave, User.Message(global::Smart.Messages.ErrorUserInActive));
                         }
                         else
                         {
@@ -1359,7 +1359,7 @@ namespace SmartPlatform.User
                             }
                             else
                             {
-                                using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorUserInActive))
+                                using (var Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorUserInActive))
                                 {
                                     Message.LogId = LogId;
                                     Message.Suggestions = new Enum[] { Suggestions.TryAgain };
@@ -1494,7 +1494,7 @@ namespace SmartPlatform.User
             Business Business = User.Business(RunOption);
             if (Business == null)
             {
-                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorFindBusiness, "");
+                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorFindBusiness, "");
                 return null;
             }
             else
@@ -1556,36 +1556,36 @@ namespace SmartPlatform.User
                     var UserProgram = Programs[iProgram];
                     if (UserProgram != null)
                     {
-                        Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                        Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                         return UserProgram;
                     }
                     else
                     {
                         if (Programs.Count > 0)
                         {
-                            Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                            Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                             return Programs.GetIndex(0);
                         }
                         else
                         {
-                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorFindListOfProgram, "");
+                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorFindListOfProgram, "");
                             return null;
                         }
                     }
                 }
                 else
                 {
-                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorFindProgram, "");
+                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorFindProgram, "");
                     return null;
                 }
             }
         }
         public static ActionResult LoginService(AdvUser User, RunOption RunOption, JsonList UserData, string RedirectUrl, JsonList BaseDetail)
         {
-            User.SetUser(0, -1, "", true, true);
+            User.SetUser(0, -1, "", true, true, null);
             User.Settings = new UserSettings(UserData);
             User.SetProperty(RunOption, UserData);
-            return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, global::Messages.PleaseWait, "", new Parameters(BaseDetail));
+            return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, global::Smart.Messages.PleaseWait, "", new Parameters(BaseDetail));
         }
         public static SqlResult RemoveSessionCode(AdvUser User, RunOption RunOption, string SessionCode)
         {
@@ -1664,7 +1664,7 @@ namespace SmartPlatform.User
                             var G = User.Business(RunOption).Groups[User.ParentId];
                             if (G != null)
                             {
-                                User.SetUser(User.UserId, G.GroupId, G.GroupName, false, false);
+                                User.SetUser(User.UserId, G.GroupId, G.GroupName, false, false, null);
                             }
                         }
                         //check default program before
@@ -1697,8 +1697,8 @@ namespace SmartPlatform.User
                                     }
                                     else
                                     {
-                                        long lId = Application.Savelog(User, RunOption, LogType.Error, ResultType.NotFound, Titles.Login, global::Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
-                                        return UltraPage.ShowError(User, RunOption, lId, Titles.DefaultPage, global::Messages.ErrorFindDefaultPage, new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
+                                        long lId = Application.Savelog(User, RunOption, LogType.Error, ResultType.NotFound, Titles.Login, global::Smart.Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
+                                        return UltraPage.ShowError(User, RunOption, lId, Titles.DefaultPage, global::Smart.Messages.ErrorFindDefaultPage, new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
                                     }
                                 }
                             }
@@ -1708,7 +1708,7 @@ namespace SmartPlatform.User
                             if (User.CheckUser())
                             {
                                 string NewAddress = UltraUrl.Combine(Application.DefaultUserUrl,"/verify/");
-                                return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, global::Messages.PleaseWait, NewAddress, BaseDetail);
+                                return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, global::Smart.Messages.PleaseWait, NewAddress, BaseDetail);
                             }
 
                             RunOption.ThemesType = ThemesType.DefaultThemes;
@@ -1720,8 +1720,8 @@ namespace SmartPlatform.User
                     }
                     else
                     {
-                        long lId = Application.Savelog(User, RunOption, LogType.Error, ResultType.NotFound, Titles.Login, global::Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
-                        return UltraPage.ShowError(User, RunOption, lId, Titles.DefaultPage, global::Messages.ErrorFindDefaultPage, new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
+                        long lId = Application.Savelog(User, RunOption, LogType.Error, ResultType.NotFound, Titles.Login, global::Smart.Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
+                        return UltraPage.ShowError(User, RunOption, lId, Titles.DefaultPage, global::Smart.Messages.ErrorFindDefaultPage, new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
                     }
                 }
             }
@@ -1751,7 +1751,7 @@ namespace SmartPlatform.User
             }
             else
             {
-                return new ActionResult(User.Message(global::Messages.ErrorSelectProgram));
+                return new ActionResult(User.Message(global::Smart.Messages.ErrorSelectProgram));
             }
         }
         public static ActionResult DefaultAppPage(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -1767,12 +1767,12 @@ namespace SmartPlatform.User
                 }
                 else
                 {
-                    long lId = Application.Savelog(User, RunOption, LogType.Error, ResultType.NotFound, Titles.Login, global::Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
+                    long lId = Application.Savelog(User, RunOption, LogType.Error, ResultType.NotFound, Titles.Login, global::Smart.Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
                     using (var aMessage = new ActionMessage(ResultType.UnsuccessfulSave))
                     {
                         aMessage.Suggestions = new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser };
-                        aMessage.Message = global::Messages.ErrorFindDefaultPage;
-                        aMessage.Note = User.Message(global::Messages.ErrorFindDefaultPage);
+                        aMessage.Message = global::Smart.Messages.ErrorFindDefaultPage;
+                        aMessage.Note = User.Message(global::Smart.Messages.ErrorFindDefaultPage);
                         aMessage.LogId = lId;
                         return UltraPage.ShowError(User, RunOption, aMessage);
                     }
@@ -1799,7 +1799,7 @@ namespace SmartPlatform.User
             ProgramDefault Default;
             if (Program == null)
             {
-                Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorSelectProgram, "ParentId:" + User.ParentId.ToString(),null);
+                Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorSelectProgram, "ParentId:" + User.ParentId.ToString(),null);
                 return false;
             }
             #region Check Restrict
@@ -1808,10 +1808,10 @@ namespace SmartPlatform.User
             {
                 if (!UserHandler.CheckRestrict(User, RunOption, Program.ProgramId, 1, out Note))
                 {
-                    Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.Login, global::Messages.ErrorUserRestrict, RunOption.SaveToJson(User, Note));
+                    Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.Login, global::Smart.Messages.ErrorUserRestrict, RunOption.SaveToJson(User, Note));
                     if (User.PlatformType == PlatformType.WebService)
                     {
-                        Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorUserRestrict, Note.Note.ToString(),null);
+                        Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorUserRestrict, Note.Note.ToString(),null);
                     }
                     else
                     {
@@ -1820,7 +1820,7 @@ namespace SmartPlatform.User
                             using (var Parameters = new Parameters())
                             {
                                 Parameters.Add("UserId", User.UserId.ToString());
-                                Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInRestrict, Application.Execute(User, RunOption, Application.GetEvent(ApplicationEvent.UserRestrictAction), Parameters).ToString(),null);
+                                Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInRestrict, Application.Execute(User, RunOption, Application.GetEvent(ApplicationEvent.UserRestrictAction), Parameters).ToString(),null);
                                 if (Business != null)
                                 {
                                     Note.Note += User.Title(Titles.Business) + ":" + User.Language.GetString(Business.BusinessTitle);
@@ -1833,7 +1833,7 @@ namespace SmartPlatform.User
                         }
                         else
                         {
-                            Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInRestrict, UltraPage.ShowNote(User,RunOption,ResultType.UnsuccessfulSave,User.Title(Titles.Login), User.Message(global::Messages.ErrorUserRestrict) + Note?.ToString(), "", "", "").ToString(), null);
+                            Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInRestrict, UltraPage.ShowNote(User,RunOption,ResultType.UnsuccessfulSave,User.Title(Titles.Login), User.Message(global::Smart.Messages.ErrorUserRestrict) + Note?.ToString(), "", "", "").ToString(), null);
                         }
                     }
                     return false;
@@ -1857,11 +1857,11 @@ namespace SmartPlatform.User
                                 {
                                     if (Local is not null && Local["Message"] is not null)
                                     {
-                                        Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInInitial, Local["Message"].ToString(),null);
+                                        Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInInitial, Local["Message"].ToString(),null);
                                     }
                                     else
                                     {
-                                        Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInInitial, "ParentId:" + User.ParentId.ToString(),null);
+                                        Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInInitial, "ParentId:" + User.ParentId.ToString(),null);
                                     }
                                     if (Business != null)
                                     {
@@ -1871,7 +1871,7 @@ namespace SmartPlatform.User
                                     {
                                         Note.Note += User.Title(Titles.Program) + ":" + User.Language.GetString(Program.ProgramTitle);
                                     }
-                                    Application.Savelog(User, RunOption, LogType.Error, Data.ResultType.UnCompleted, Titles.Login, global::Messages.ErrorInInitial, RunOption.SaveToJson(User, Note));
+                                    Application.Savelog(User, RunOption, LogType.Error, Data.ResultType.UnCompleted, Titles.Login, global::Smart.Messages.ErrorInInitial, RunOption.SaveToJson(User, Note));
                                     if (User.Programs(RunOption).Count == 1 && User.Businesses(RunOption).Count == 1)
                                     {
                                         Logout(User, RunOption);
@@ -1903,7 +1903,7 @@ namespace SmartPlatform.User
                     {
                         if (Program.ProgramId != 0)
                         {
-                            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.SetGroup, global::Messages.ErrorSetThemes, RunOption.SaveToJson(User));
+                            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.SetGroup, global::Smart.Messages.ErrorSetThemes, RunOption.SaveToJson(User));
                         }
                     }
                 }
@@ -1927,7 +1927,7 @@ namespace SmartPlatform.User
                 User.RemoveSettings("Directory");
             }
             #endregion
-            Note = new ActionMessage(ResultType.Successful, global::Messages.None, "", null);
+            Note = new ActionMessage(ResultType.Successful, global::Smart.Messages.None, "", null);
             return true;
         }
         internal static AdvData Session(AdvUser User, RunOption RunOption, SqlPaging SqlPaging)
@@ -1993,7 +1993,7 @@ namespace SmartPlatform.User
             {
                 BaseDetail.Add("SmsPhone", UserMobile);
                 BaseDetail.Add("SmsText", aResult.ToString());
-                var Sms = new SmartPlatform.Classes.AdvSms();
+                var Sms = new AdvSms();
                 var aResult2 = Sms.SendSms(User, RunOption, BaseDetail);
                 aResult2.Result = ConfirmCode;
                 return aResult2;
@@ -2003,7 +2003,7 @@ namespace SmartPlatform.User
         {
             if (!User.HasSettings("UserMobile"))
             {
-                return (User.Message(global::Messages.ErrorSetMobile));
+                return (User.Message(global::Smart.Messages.ErrorSetMobile));
             }
             else
             {
@@ -2035,7 +2035,7 @@ namespace SmartPlatform.User
                     {
                         BaseDetail.Add("SmsPhone", UserMobile);
                         BaseDetail.Add("SmsText", aResult.ToString());
-                        var Sms = new SmartPlatform.Classes.AdvSms();
+                        var Sms = new AdvSms();
                         var Result = Sms.SendSms(User, RunOption, BaseDetail);
                         if (Result.ResultType == ResultType.Successful)
                         {
@@ -2049,7 +2049,7 @@ namespace SmartPlatform.User
                 }
                 else
                 {
-                    return User.Message(global::Messages.ErrorInSend);
+                    return User.Message(global::Smart.Messages.ErrorInSend);
                 }
             }
         }
@@ -2119,7 +2119,7 @@ namespace SmartPlatform.User
                 }
                 else
                 {
-                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorCaptcha, User.Message(global::Messages.ErrorCaptcha),null);
+                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorCaptcha, User.Message(global::Smart.Messages.ErrorCaptcha),null);
                     if (User.HasSettings("Captcha"))
                     {
                         User.GetSettings("Captcha");
@@ -2128,9 +2128,9 @@ namespace SmartPlatform.User
             }
             else
             {
-                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorCaptcha, User.Message(global::Messages.ErrorFindCaptcha),null);
+                Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorCaptcha, User.Message(global::Smart.Messages.ErrorFindCaptcha),null);
             }
-            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.Captcha, global::Messages.CheckCaptcha, RunOption.SaveToJson(User, BaseDetail));
+            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnCompleted, Titles.Captcha, global::Smart.Messages.CheckCaptcha, RunOption.SaveToJson(User, BaseDetail));
             return false;
         }
         public static bool CheckRestrict(AdvUser User, RunOption RunOption, int ProgramId, int DeviceType, out ActionMessage Note)
@@ -2149,19 +2149,19 @@ namespace SmartPlatform.User
                         {
                             if (aResult.Read())
                             {
-                                Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInRestrict, aResult["RestrictNote"].ToString(),null);
+                                Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInRestrict, aResult["RestrictNote"].ToString(),null);
                                 return false;
                             }
                         }
                     }
                 }
-                Note = new ActionMessage(ResultType.Successful, global::Messages.None, "", null);
+                Note = new ActionMessage(ResultType.Successful, global::Smart.Messages.None, "", null);
                 return true;
             }
             catch (Exception E)
             {
-                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Data.Titles.CheckRestrict, global::Messages.ErrorInRestrict, E.Message);
-                Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInRestrict, E.Message,null);
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Data.Titles.CheckRestrict, global::Smart.Messages.ErrorInRestrict, E.Message);
+                Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInRestrict, E.Message,null);
                 return Application.SecurityType != SecurityType.High;
             }
         }
@@ -2304,7 +2304,7 @@ namespace SmartPlatform.User
                     }
                     else if (RunOption.IsDebugMode())
                     {
-                        Application.Savelog(User, RunOption, LogType.Error, ResultType.NA, Titles.SetSession, global::Messages.ErrorInParser, E.Message);
+                        Application.Savelog(User, RunOption, LogType.Error, ResultType.NA, Titles.SetSession, global::Smart.Messages.ErrorInParser, E.Message);
                     }
                     return false;
                 }
@@ -2324,7 +2324,7 @@ namespace SmartPlatform.User
             }
             else
             {
-                return new AdvData(ResultType.UnsuccessfulSave, -1, User.Message(global::Messages.ErrorFindBusiness));
+                return new AdvData(ResultType.UnsuccessfulSave, -1, User.Message(global::Smart.Messages.ErrorFindBusiness));
             }
         }
         public static bool GetSession(AdvUser User, RunOption RunOption, string Path, out ActionMessage Message)
@@ -2352,12 +2352,12 @@ namespace SmartPlatform.User
                             }
                         }
                     }
-                    Message = new ActionMessage(ResultType.Successful, global::Messages.None, "", null);
+                    Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.None, "", null);
                     return true;
                 }
                 else
                 {
-                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.UserNotLogin, "ParentId:" + User.ParentId.ToString(),null);
+                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.UserNotLogin, "ParentId:" + User.ParentId.ToString(),null);
                     return false;
                 }
             }
@@ -2367,7 +2367,7 @@ namespace SmartPlatform.User
                 {
                     if (Application.ApplicationState == ApplicationState.Error && !Code.IsBaseAction(RunOption.Page.Context))
                     {
-                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInLoadApplication, Application.GetInitialStatus(User, RunOption),null);
+                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInLoadApplication, Application.GetInitialStatus(User, RunOption),null);
                         return false;
                     }
                     if (RunOption.Page.Context != null)
@@ -2414,19 +2414,19 @@ namespace SmartPlatform.User
                                         User.SetThemes(RunOption, RunOption.Page.Cookies["Themes"].ToString());
                                     }
                                 }
-                                Message = new ActionMessage(ResultType.Successful, global::Messages.None, "", null);
+                                Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.None, "", null);
                                 return true;
                             }
                         }
                         else
                         {
-                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorNoValidate, "Page.Context");
+                            Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorNoValidate, "Page.Context");
                             return false;
                         }
                     }
                     else
                     {
-                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorNoValidate, "Page.Context");
+                        Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorNoValidate, "Page.Context");
                         return false;
                     }
                 }
@@ -2437,8 +2437,8 @@ namespace SmartPlatform.User
                     {
                         ErrorField += E.InnerException.Message;
                     }
-                    Application.Savelog(User, RunOption, LogType.NA, ResultType.UnCompleted, Titles.GetSession, global::Messages.ErrorInProcess, E.Message);
-                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Messages.ErrorInProcess, ErrorField,null);
+                    Application.Savelog(User, RunOption, LogType.NA, ResultType.UnCompleted, Titles.GetSession, global::Smart.Messages.ErrorInProcess, E.Message);
+                    Message = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInProcess, ErrorField,null);
                     return false;
                 }
             }
@@ -2468,7 +2468,7 @@ namespace SmartPlatform.User
                     }
                 }
             }
-            Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+            Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
             return true;
         }
         public static string UserKey(AdvUser User, RunOption RunOption)
@@ -2659,7 +2659,7 @@ namespace SmartPlatform.User
             if (string.IsNullOrEmpty(UserInfo.UserName))
             {
                 aResult.ResultType = ResultType.EmptyData;
-                aResult.Note = User.Message(global::Messages.ErrorEmptyAction);
+                aResult.Note = User.Message(global::Smart.Messages.ErrorEmptyAction);
                 return aResult;
             }
             using (JsonList Dic = new JsonObject())
@@ -2945,7 +2945,7 @@ namespace SmartPlatform.User
         {
             if (!ValidationCompiler.IsValidMobile(User, RunOption, Mobile))
             {
-                Message = new ActionMessage(ResultType.EmptyData, global::Messages.ErrorValidateMobile, "Phone Number is not Valid",null);
+                Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorValidateMobile, "Phone Number is not Valid",null);
                 return false;
             }
             else
@@ -2955,19 +2955,19 @@ namespace SmartPlatform.User
                     SqlResult ExistPhone = CheckUserName(User, RunOption, Mobile);
                     if (ExistPhone.ResultType != Data.ResultType.Successful)
                     {
-                        Message = new ActionMessage(ResultType.EmptyData, global::Messages.ErrorInParser, "Internal Server Error",null);
+                        Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorInParser, "Internal Server Error",null);
                         return false;
                     }
                     else
                     {
                         if (ExistPhone.ResultId != -1)
                         {
-                            Message = new ActionMessage(ResultType.EmptyData, global::Messages.ErrorExistEmail, "Phone Number  is Exist",null);
+                            Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorExistEmail, "Phone Number  is Exist",null);
                             return false;
                         }
                         else
                         {
-                            Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                            Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                             return true;
                         }
                     }
@@ -2978,7 +2978,7 @@ namespace SmartPlatform.User
         {
             if (!ValidationCompiler.IsValidEmail(Email))
             {
-                Message = new ActionMessage(ResultType.EmptyData, global::Messages.ErrorValidateEmail, "Email is not validation",null);
+                Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorValidateEmail, "Email is not validation",null);
                 return false;
             }
             else
@@ -2988,19 +2988,19 @@ namespace SmartPlatform.User
                     SqlResult ExistEmail = CheckUserName(User, RunOption, Email);
                     if (ExistEmail.ResultType != Data.ResultType.Successful)
                     {
-                        Message = new ActionMessage(ResultType.EmptyData, global::Messages.ErrorInParser, "Internal Server Error",null);
+                        Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorInParser, "Internal Server Error",null);
                         return false;
                     }
                     else
                     {
                         if (ExistEmail.ResultId != -1)
                         {
-                            Message = new ActionMessage(ResultType.EmptyData, global::Messages.ErrorExistEmail, "Email is Exist",null);
+                            Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorExistEmail, "Email is Exist",null);
                             return false;
                         }
                         else
                         {
-                            Message = new ActionMessage(ResultType.Successful, global::Messages.Success);
+                            Message = new ActionMessage(ResultType.Successful, global::Smart.Messages.Success);
                             return true;
                         }
                     }

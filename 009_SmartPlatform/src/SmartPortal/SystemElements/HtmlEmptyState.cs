@@ -98,7 +98,7 @@ namespace SmartPortal.SystemElements
                     Note.Class.Append("sp-note");
                     Note.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer);
                     AdvObjectItem Title = Note.Items.Add("Title", ComponentType.Division);
-                    Title.Value = Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail);
+                    Title.Value = new ActionResult(Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
                     Title.Class.Append("sp-note-title");
                     Title.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer);
                     AdvObjectItem Content = Note.Items.Add("Content", ComponentType.Division);
@@ -122,7 +122,7 @@ namespace SmartPortal.SystemElements
                     }
                     else if (Item.Note != null)
                     {
-                        Text.Value = Item.Note.ToString();
+                        Text.Value = new ActionResult(Item.Note.ToString());
                     }
                     Text.Class.Append("sp-note-text");
                     Text.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer);

@@ -61,24 +61,24 @@ namespace SmartPortal.SystemElements
                 // A missing image uses the bundled error.png through the user's icon lookup.
                 if (Item.Image != null && !Item.Image.IsNullOrEmpty())
                 {
-                    Picture.Value = User.GetIcon(RunOption, Item.Image.ToString());
+                    Picture.Value = new ActionResult(User.GetIcon(RunOption, Item.Image.ToString()));
                 }
                 else
                 {
-                    Picture.Value = User.GetIcon(RunOption, "/pages/error/error.png");
+                    Picture.Value = new ActionResult(User.GetIcon(RunOption, "/pages/error/error.png"));
                 }
 
                 AdvObjectItem Title = Error.Items.AddByDivision("Title", ComponentType.Division, "sp-error-row");
                 Title.Class.Append("sp-error-title sp-error-cell");
                 if (Item.Title != null && !Item.Title.IsNullOrEmpty())
                 {
-                    Title.Value = Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail);
+                    Title.Value = new ActionResult(Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
                 }
                 else
                 {
                     // Without a title, the generic compile-error message is shown, so the title
                     // row is never empty.
-                    Title.Value = User.Message(Messages.ErrorInCompilePage);
+                    Title.Value = new ActionResult(User.Message(Messages.ErrorInCompilePage));
                 }
                 if (Item.Value != null && !Item.Value.IsNullOrEmpty())
                 {
@@ -90,7 +90,7 @@ namespace SmartPortal.SystemElements
                 {
                     AdvObjectItem Footer = Error.Items.AddByDivision("Value", ComponentType.Division, "sp-error-row");
                     Footer.Class.Append("sp-error-cell");
-                    Footer.Value = Item.Footer.ToString(User, RunOption, DrawOption, DataRow, BaseDetail);
+                    Footer.Value = new ActionResult(Item.Footer.ToString(User, RunOption, DrawOption, DataRow, BaseDetail));
                 }
                 // The Detail block is always added. Version and date rows are unconditional, so it
                 // is never empty.
@@ -102,19 +102,19 @@ namespace SmartPortal.SystemElements
                 {
                     AdvObjectItem ErrorCode = Detail.Items.AddByDivision("Code", ComponentType.Division, "sp-error-row");
                     ErrorCode.Class.Append("sp-error-cell");
-                    ErrorCode.Value = User.Title(Titles.ErrorCode) + ":" + BaseDetail["ErrorCode"].ToString();
+                    ErrorCode.Value = new ActionResult(User.Title(Titles.ErrorCode) + ":" + BaseDetail["ErrorCode"].ToString());
                 }
                 if (BaseDetail != null && !BaseDetail.IsNullOrEmpty("ErrorName"))
                 {
                     AdvObjectItem ErrorName = Detail.Items.AddByDivision("Name", ComponentType.Division, "sp-error-row");
                     ErrorName.Class.Append("sp-error-cell");
-                    ErrorName.Value = User.Title(Titles.Error) + ":" + BaseDetail["ErrorName"].ToString();
+                    ErrorName.Value = new ActionResult(User.Title(Titles.Error) + ":" + BaseDetail["ErrorName"].ToString());
                 }
                 if (BaseDetail != null && !BaseDetail.IsNullOrEmpty("ErrorOffer"))
                 {
                     AdvObjectItem ErrorOffer = Detail.Items.AddByDivision("Offer", ComponentType.Division, "sp-error-row");
                     ErrorOffer.Class.Append("sp-error-cell");
-                    ErrorOffer.Value = User.Title(Titles.Offer) + ":" + BaseDetail["ErrorOffer"].ToString();
+                    ErrorOffer.Value = new ActionResult(User.Title(Titles.Offer) + ":" + BaseDetail["ErrorOffer"].ToString());
                 }
                 if (User.Program(RunOption) != null)
                 {
@@ -122,17 +122,17 @@ namespace SmartPortal.SystemElements
                     Program.Class.Append("sp-error-cell");
                     // Here the whole "label:title" string goes through Language.GetString, unlike
                     // the business row below, which is not translated as a whole.
-                    Program.Value = User.Language.GetString(User.Title(Titles.Program) + ":" + User.Program(RunOption).ProgramTitle);
+                    Program.Value = new ActionResult(User.Language.GetString(User.Title(Titles.Program) + ":" + User.Program(RunOption).ProgramTitle));
                 }
                 if (User.Business(RunOption) != null)
                 {
                     AdvObjectItem Business = Detail.Items.AddByDivision("Business", ComponentType.Division, "sp-error-row");
                     Business.Class.Append("sp-error-cell");
-                    Business.Value = User.Title(Titles.Business) + ":" + User.Business(RunOption).BusinessTitle;
+                    Business.Value = new ActionResult(User.Title(Titles.Business) + ":" + User.Business(RunOption).BusinessTitle);
                 }
                 AdvObjectItem Version = Detail.Items.AddByDivision("Application", ComponentType.Division, "sp-error-row");
                 Version.Class.Append("sp-error-cell");
-                Version.Value = User.Title(Titles.Version) + ":" + Application.ApplicationVersion;
+                Version.Value = new ActionResult(User.Title(Titles.Version) + ":" + Application.ApplicationVersion);
                 if (Item.Note != null)
                 {
                     // The suggestion row renders the note's child items when it has them, and the
@@ -144,14 +144,14 @@ namespace SmartPortal.SystemElements
                     }
                     else
                     {
-                        Suggestion.Value = Item.Note.ToString();
+                        Suggestion.Value = new ActionResult(Item.Note.ToString());
                     }
                 }
                 AdvObjectItem Date = Detail.Items.AddByDivision("Date", ComponentType.Division, "sp-error-row");
                 Date.Class.Append("sp-error-cell");
                 // The time stamp is the server's local time, formatted for the user's zone and
                 // calendar.
-                Date.Value = User.Title(Titles.Date) + ":" + AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now);
+                Date.Value = new ActionResult(User.Title(Titles.Date) + ":" + AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now));
                 // The draw option from RunOption is used, not the DrawOption parameter.
                 return ElementCompiler.ParserObject(User, RunOption, Error, RunOption.DrawOption, DataRow, BaseDetail);
             }
@@ -197,7 +197,7 @@ namespace SmartPortal.SystemElements
                 HtmlTag Header = Column1.Add(Item.Id.ToString(), "div");
 
                 HtmlTag Head1 = Header.Add(Item.Id.ToString(), "h1");
-                Head1.InnerHtml = "<strong>" + User.Title(Titles.Sorry) + ".</strong>";
+                Head1.InnerHtml = new ActionResult("<strong>" + User.Title(Titles.Sorry) + ".</strong>");
                 Head1.Style.Append("color:orangered");
 
                 Header = Column1.Add(Item.Id.ToString(), "div");
@@ -255,7 +255,7 @@ namespace SmartPortal.SystemElements
                 Box2.Class.Append("sp-mt-2");
                 HtmlTag Colbox2 = Box2.Add(Item.Id.ToString(), "div");
                 Colbox2.Class.Append("sp-c-12");
-                Colbox2.InnerHtml = User.Title(Titles.Date) + ":" + AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now);
+                Colbox2.InnerHtml = new ActionResult(User.Title(Titles.Date) + ":" + AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now));
 
                 // Drawn with a null data row and RunOption's draw option, so row-based shortcodes
                 // in this markup get no row.

@@ -85,7 +85,7 @@ namespace SmartPortal.SystemElements
                         Image.Image = Item.Image;
                     }
                     AdvObjectItem Title = Content.Items.Add("Title", ComponentType.Division);
-                    Title.Value = Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail);
+                    Title.Value = new ActionResult(Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
                     Title.Class.Append("sp-note-title");
                     AdvObjectItem Text = Content.Items.Add("Text", ComponentType.Division);
                     if (Item.Value != null)

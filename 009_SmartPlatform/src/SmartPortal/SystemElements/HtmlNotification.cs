@@ -51,12 +51,12 @@ namespace SmartPortal.SystemElements
                 Title.Class.Append("sp-toast-title");
                 // Title and Value are dereferenced without null checks, so both must be set on the
                 // item.
-                Title.InnerHtml = Item.Title.ToString(User,RunOption,DrawOption,DataRow,BaseDetail);
+                Title.InnerHtml = new ActionResult(Item.Title.ToString(User,RunOption,DrawOption,DataRow,BaseDetail));
                 
 
                 HtmlTag Text = Container.Add("", "p");
                 Text.Class.Append("sp-toast-text");
-                Text.InnerHtml = ShortCodes.Compile(User, RunOption, Item.Value.ToString(),DataRow, BaseDetail);
+                Text.InnerHtml = new ActionResult(ShortCodes.Compile(User, RunOption, Item.Value.ToString(),DataRow, BaseDetail));
 
 
                 
@@ -64,7 +64,7 @@ namespace SmartPortal.SystemElements
                 // to be bound elsewhere through the sp-toast-button class.
                 HtmlTag Button = Container.Add("", "button");
                 Button.Class.Append("sp-toast-button");
-                Button.InnerHtml = "&times;";
+                Button.InnerHtml = new ActionResult("&times;");
 
                 return new ActionResult(Toast.Draw(User, RunOption, DrawOption, DataRow, BaseDetail));
                 

@@ -58,12 +58,12 @@ internal static class ManageLanguageWord {
                         Form.Class.Append(PlatformClass.UltraSaveUnique);
 
                         AdvObjectItem Language = Form.Items.Add("Language", ComponentType.Hidden);
-                        Language.Value = LanguageName;
+                        Language.Value = new ActionResult(LanguageName);
                         Language.ItemIsRequired = true;
 
                         AdvObjectItem SearchInput = Form.Items.Add("Text", ComponentType.HtmlSearchBox);
                         SearchInput.Title = User.Title(Titles.Search);
-                        SearchInput.Action = "/search/";
+                        SearchInput.Action = new ActionResult("/search/");
                         SearchInput.AddAttribute(ItemAttribute.HtmlSearchBoxType, HtmlSearchBoxType.Action);
                         SearchInput.AddAttribute(ItemAttribute.PostType, Ultra_Type.Medium);
                         SearchInput.AddAttribute(ItemAttribute.DataElement, "divResult");
@@ -71,7 +71,7 @@ internal static class ManageLanguageWord {
 
                         AdvObjectItem SearchButton = Form.Items.Add("SearchButton", ComponentType.Button);
                         SearchButton.Title = User.Title(Titles.Apply);
-                        SearchButton.Action = "/search/";
+                        SearchButton.Action = new ActionResult("/search/");
                         SearchButton.Class.Append(PlatformClass.IconCenter);
                         SearchButton.Class.Append(PlatformClass.boxed);
                         SearchButton.AddAttribute(ItemAttribute.HtmlSearchBoxType, HtmlSearchBoxType.Action);
@@ -145,7 +145,7 @@ internal static class ManageLanguageWord {
         // Bracketed names are placeholders filled from each data row, so they must match the
         // column names that LanguageHandler.ToData produces.
         sectionitemtemp.Title = "[Word]";
-        sectionitemtemp.Value = "[Translate]";
+        sectionitemtemp.Value = new ActionResult("[Translate]");
 
         sectionitemtemp.Items = new AdvObjectItems();
         AdvObjectItem ItemMenu = sectionitemtemp.Items.Add("Menu", ComponentType.MenuContainer, HtmlMenuType.Points3Vertical);
@@ -172,7 +172,7 @@ internal static class ManageLanguageWord {
         Points.Items = [];
         AdvObjectItem NoData = Points.Items.Add("EmptyPage", SystemElementType.NoData);
         NoData.Title = User.Title(Titles.Languages);
-        NoData.Value = User.Message(Messages.SearchEmpty);
+        NoData.Value = new ActionResult(User.Message(Messages.SearchEmpty));
 
         return ElementCompiler.Compile(User, RunOption, DesignSection, RunOption.DrawOption, BaseDetail.GetList());
     }
@@ -220,11 +220,11 @@ internal static class ManageLanguageWord {
         FormItem.Class.Append(PlatformClass.UltraSaveUnique);
 
         AdvObjectItem FormItemObj = FormItem.Items.Add("FormMode", ComponentType.Hidden);
-        FormItemObj.Value = FormMode;
+        FormItemObj.Value = new ActionResult(FormMode);
         FormItemObj.ItemIsRequired = true;
 
         FormItemObj = FormItem.Items.Add("Language", ComponentType.Hidden);
-        FormItemObj.Value = LanguageName;
+        FormItemObj.Value = new ActionResult(LanguageName);
         FormItemObj.ItemIsRequired = true;
 
         FormItemObj = FormItem.Items.Add("Word", ComponentType.TextBox);
@@ -232,7 +232,7 @@ internal static class ManageLanguageWord {
         FormItemObj.ItemIsRequired = true;
 
         if (BaseDetail["Word"] != null) {
-            FormItemObj.Value = BaseDetail["Word"].ToString();
+            FormItemObj.Value = new ActionResult(BaseDetail["Word"].ToString());
         }
 
         // The validator posts Word together with Language and FormMode to the status route and
@@ -248,12 +248,12 @@ internal static class ManageLanguageWord {
         FormItemObj.ItemIsRequired = true;
 
         if (BaseDetail["Translate"] != null) {
-            FormItemObj.Value = BaseDetail["Translate"].ToString();
+            FormItemObj.Value = new ActionResult(BaseDetail["Translate"].ToString());
         }
 
         FormItemObj = FormItem.Items.Add("save", ComponentType.Button, HtmlButtonType.ImageInputAction);
         FormItemObj.Title = User.Title(Titles.Save);
-        FormItemObj.Action = "/save/";
+        FormItemObj.Action = new ActionResult("/save/");
         FormItemObj.Class.Append(PlatformClass.IconCenter);
         FormItemObj.Class.Append(PlatformClass.HrizCenter);
         FormItemObj.AddAttribute(ItemAttribute.DataElement, "divSaveWord");

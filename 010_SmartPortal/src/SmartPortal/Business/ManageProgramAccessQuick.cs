@@ -41,7 +41,7 @@ namespace SmartPortal.Business
                         using (AdvObjectItem Computer = new AdvObjectItem("Access", ComponentType.None))
                         {
                             Computer.Items = new AdvObjectItems();
-                            using (UltraPaging Paging = new UltraPaging(false))
+                            using (UltraPaging Paging = new UltraPaging(false, 0, "", "", "", 0))
                             {
                                 Computer.Items.Add(ManageProgramAccess.AccessGrid(User, RunOption, SelectProgram, Paging, dataGroup, false));
                             }

@@ -38,7 +38,7 @@ namespace SmartPortal.Businesses
             // numeric, a warning is logged and the mismatch message is returned instead of a page.
             if (BaseDetail["UserRestrictId"] == null || !int.TryParse(BaseDetail["UserRestrictId"].ToString(), out iUserRestrictId))
             {
-                Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.ParameterMismatch, Titles.Id, Messages.IdParameterMismatch, SPortal.RN.UserRestrictId);
+                Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.ParameterMismatch, Titles.Id, Messages.IdParameterMismatch, AdvColumnNames.UserRestrictId);
                 return new ActionResult(User.Message(Messages.IdParameterMismatch));
             }
 
@@ -65,10 +65,10 @@ namespace SmartPortal.Businesses
         /// </summary>
         private static ActionResult FormRestrict(AdvUser User, RunOption RunOption, UserRestrict Restrict)
         {
-            using AdvObjectItem FormPage = new AdvObjectItem(Code.Page, ComponentType.Form);
+            using AdvObjectItem FormPage = new AdvObjectItem(Direction.Page, ComponentType.Form);
             FormPage.Items = new AdvObjectItems();
 
-            return ElementCompiler.Compile(User, RunOption, FormPage, RunOption.DrawOption);
+            return ElementCompiler.Compile(User, RunOption, FormPage, RunOption.DrawOption, new JsonObject());
         }
 
         /// <summary>
@@ -107,50 +107,50 @@ namespace SmartPortal.Businesses
 
         private static ActionResult InsertRestrict(AdvUser User, RunOption RunOption, UserGroup group, Parameters BaseDetail)
         {
-            using AdvObjectItem Header = new AdvObjectItem(Code.PageLinks, ComponentType.ConsoleLinkBar);
+            using AdvObjectItem Header = new AdvObjectItem(Direction.PageLinks, ComponentType.ConsoleLinkBar);
             Header.Items = new AdvObjectItems();
 
-            AdvObjectItem linkBack = Header.Items.Add(Code.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
             linkBack.Action = User.CreateUrl(RunOption, BaseUrl);
             linkBack.Title = new AdvObjectPart(User.Title(Titles.Back));
             linkBack.Image = User.CreateIcon(RunOption, "/object/back.png");
 
             // From the insert page, Back returns to this list (BaseUrl), not to its parent.
-            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), FormRestrict(User, RunOption, new UserRestrict()), Code.Role, "", "", "", Header, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), FormRestrict(User, RunOption, new UserRestrict()), Direction.Role, "", "", "", Header, BaseDetail);
         }
 
         private static ActionResult ShowRestrict(AdvUser User, RunOption RunOption, UserGroup Group, Parameters BaseDetail)
         {
-            using AdvObjectItem Page = new AdvObjectItem(Code.Page, ComponentType.Form);
+            using AdvObjectItem Page = new AdvObjectItem(Direction.Page, ComponentType.Form);
             Page.Items = new AdvObjectItems();
 
 
-            AdvObjectItem Grid = Page.Items.Add(Code.Grid, ComponentType.ConsoleGrid);
+            AdvObjectItem Grid = Page.Items.Add(Direction.Grid, ComponentType.ConsoleGrid);
             Grid.Items = new AdvObjectItems();
             // The restrictions are filtered by the current program id and the group id, both
             // passed as strings.
             Grid.Data = UserRestrictHandler.Loads(User, RunOption, ((ProgramInfo)User.Program(RunOption)).ProgramId.ToString(), Group.GroupId.ToString());
 
-            AdvObjectItem Row = Grid.Items.Add(Code.Row, ComponentType.ConsoleGridRow);
+            AdvObjectItem Row = Grid.Items.Add(Direction.Row, ComponentType.ConsoleGridRow);
             Row.Title = new AdvObjectPart(User.Title(Titles.Radif));
             // The value is a template expression left for the compiler to resolve for each grid
             // row.
             Row.Value = new ActionResult("[inc(_Index)]");
 
-            AdvObjectItem RestrictName = Grid.Items.Add(SPortal.RN.RestrictName, ComponentType.ConsoleGridRow);
+            AdvObjectItem RestrictName = Grid.Items.Add(AdvColumnNames.RestrictName, ComponentType.ConsoleGridRow);
             RestrictName.Title = new AdvObjectPart(User.Title(Titles.Name));
 
-            AdvObjectItem RestrictTitle = Grid.Items.Add(SPortal.RN.RestrictTitle, ComponentType.ConsoleGridRow);
+            AdvObjectItem RestrictTitle = Grid.Items.Add(AdvColumnNames.RestrictTitle, ComponentType.ConsoleGridRow);
             RestrictTitle.Title = new AdvObjectPart(User.Title(Titles.Title));
 
-            AdvObjectItem RestrictNote = Grid.Items.Add(SPortal.RN.RestrictNote, ComponentType.ConsoleGridRow);
+            AdvObjectItem RestrictNote = Grid.Items.Add(AdvColumnNames.RestrictNote, ComponentType.ConsoleGridRow);
             RestrictNote.Title = new AdvObjectPart(User.Title(Titles.Note));
 
-            AdvObjectItem Edit = Grid.Items.Add(Code.Edit, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem Edit = Grid.Items.Add(Direction.Edit, ComponentType.ConsoleButton, HtmlButtonType.Button);
             Edit.Title = new AdvObjectPart(User.Title(Titles.Edit));
             // The [UserRestrictId] and [GroupId] placeholders are filled from each row of
             // Grid.Data. The edit request then arrives with the id that Draw checks.
-            Edit.Action = User.CreateUrl(RunOption, BaseUrl, $"/edit/?{SPortal.RN.UserRestrictId}=[UserRestrictId]&{SPortal.RN.GroupId}=[GroupId]");
+            Edit.Action = User.CreateUrl(RunOption, BaseUrl, $"/edit/?{AdvColumnNames.UserRestrictId}=[UserRestrictId]&{AdvColumnNames.GroupId}=[GroupId]");
             // The button is tied to the Edit right.
             Edit.SetAccess(User, RunOption, AccessRole.Edit);
 
@@ -158,9 +158,9 @@ namespace SmartPortal.Businesses
             Edit.AddAttribute(ItemAttribute.Height, 0.8);
             Edit.AddAttribute(ItemAttribute.Width, 0.3);
 
-            AdvObjectItem Delete = Grid.Items.Add(Code.Delete, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem Delete = Grid.Items.Add(Direction.Delete, ComponentType.ConsoleButton, HtmlButtonType.Button);
             Delete.Title = new AdvObjectPart(User.Title(Titles.Delete));
-            Delete.Action = User.CreateUrl(RunOption, BaseUrl, $"/delete/?{SPortal.RN.UserRestrictId}=[UserRestrictId]&{SPortal.RN.GroupId}=[GroupId]");
+            Delete.Action = User.CreateUrl(RunOption, BaseUrl, $"/delete/?{AdvColumnNames.UserRestrictId}=[UserRestrictId]&{AdvColumnNames.GroupId}=[GroupId]");
             // The button is tied to the Delete right.
             Delete.SetAccess(User, RunOption, AccessRole.Delete);
 
@@ -168,10 +168,10 @@ namespace SmartPortal.Businesses
             Delete.AddAttribute(ItemAttribute.Height, 0.8);
             Delete.AddAttribute(ItemAttribute.Width, 0.3);
 
-            using AdvObjectItem Header = new AdvObjectItem(Code.PageLinks, ComponentType.ConsoleLinkBar);
+            using AdvObjectItem Header = new AdvObjectItem(Direction.PageLinks, ComponentType.ConsoleLinkBar);
             Header.Items = new AdvObjectItems();
 
-            AdvObjectItem linkBack = Header.Items.Add(Code.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
             // From the list, Back goes to the parent of BaseUrl.
             linkBack.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
             linkBack.Title = new AdvObjectPart(User.Title(Titles.Back));
@@ -181,7 +181,7 @@ namespace SmartPortal.Businesses
             // linkBack variable and the Back item code.
             if (RunOption.CheckAccess(User, AccessRole.Insert))
             {
-                linkBack = Header.Items.Add(Code.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
+                linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
                 // The group id goes in the query so the insert page can tell which group it
                 // belongs to.
                 linkBack.Action = User.CreateUrl(RunOption, BaseUrl, $"/insert/?GroupId={Group.GroupId}");
@@ -196,7 +196,7 @@ namespace SmartPortal.Businesses
             }
 
             // The request values are passed to the compiler along with the page.
-            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.List), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), Code.Restrict, "", "", "", Header, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.List), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), Direction.Restrict, "", "", "", Header, BaseDetail);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace SmartPortal.Businesses
             // logged and the mismatch message is returned.
             if (BaseDetail["UserRoleId"] == null || !int.TryParse(BaseDetail["UserRoleId"].ToString(), out iUserRoleId))
             {
-                Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.ParameterMismatch, Titles.Id, Messages.IdParameterMismatch, SPortal.RN.UserRoleId);
+                Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.ParameterMismatch, Titles.Id, Messages.IdParameterMismatch, AdvColumnNames.UserRoleId);
                 return new ActionResult(User.Message(Messages.IdParameterMismatch));
             }
 
@@ -57,31 +57,31 @@ namespace SmartPortal.Businesses
 
         private static ActionResult ShowRole(AdvUser User, RunOption RunOption, UserGroup Group, Parameters BaseDetail)
         {
-            using AdvObjectItem Page = new AdvObjectItem(Code.Page, ComponentType.Form);
+            using AdvObjectItem Page = new AdvObjectItem(Direction.Page, ComponentType.Form);
             Page.Items = new AdvObjectItems();
 
-            AdvObjectItem Grid = Page.Items.Add(Code.Grid, ComponentType.ConsoleGrid);
+            AdvObjectItem Grid = Page.Items.Add(Direction.Grid, ComponentType.ConsoleGrid);
             Grid.Items = new AdvObjectItems();
             // Roles are loaded by the group id, cast to int.
             Grid.Data = UserRoleHandler.Loads(User, RunOption, (int)Group.GroupId);
 
-            AdvObjectItem Row = Grid.Items.Add(Code.Row, ComponentType.ConsoleGridRow);
+            AdvObjectItem Row = Grid.Items.Add(Direction.Row, ComponentType.ConsoleGridRow);
             Row.Title = new AdvObjectPart(User.Title(Titles.Radif));
             Row.Value = new ActionResult("[inc(_Index)]");
 
-            AdvObjectItem RoleName = Grid.Items.Add(SPortal.RN.RoleName, ComponentType.ConsoleGridRow);
+            AdvObjectItem RoleName = Grid.Items.Add(AdvColumnNames.RoleName, ComponentType.ConsoleGridRow);
             RoleName.Title = new AdvObjectPart(User.Title(Titles.Name));
 
-            AdvObjectItem RoleTitle = Grid.Items.Add(SPortal.RN.RoleTitle, ComponentType.ConsoleGridRow);
+            AdvObjectItem RoleTitle = Grid.Items.Add(AdvColumnNames.RoleTitle, ComponentType.ConsoleGridRow);
             RoleTitle.Title = new AdvObjectPart(User.Title(Titles.Title));
 
-            AdvObjectItem RoleNote = Grid.Items.Add(SPortal.RN.RoleNote, ComponentType.ConsoleGridRow);
+            AdvObjectItem RoleNote = Grid.Items.Add(AdvColumnNames.RoleNote, ComponentType.ConsoleGridRow);
             RoleNote.Title = new AdvObjectPart(User.Title(Titles.Note));
 
-            AdvObjectItem Edit = Grid.Items.Add(Code.Edit, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem Edit = Grid.Items.Add(Direction.Edit, ComponentType.ConsoleButton, HtmlButtonType.Button);
             Edit.Title = new AdvObjectPart(User.Title(Titles.Edit));
             // The [UserRoleId] and [GroupId] placeholders are filled per row from Grid.Data.
-            Edit.Action = User.CreateUrl(RunOption, BaseUrl, $"/edit/?{SPortal.RN.UserRoleId}=[UserRoleId]&{SPortal.RN.GroupId}=[GroupId]");
+            Edit.Action = User.CreateUrl(RunOption, BaseUrl, $"/edit/?{AdvColumnNames.UserRoleId}=[UserRoleId]&{AdvColumnNames.GroupId}=[GroupId]");
             // The button is tied to the Edit right.
             Edit.SetAccess(User, RunOption, AccessRole.Edit);
 
@@ -89,9 +89,9 @@ namespace SmartPortal.Businesses
             Edit.AddAttribute(ItemAttribute.Height, 0.8);
             Edit.AddAttribute(ItemAttribute.Width, 0.3);
 
-            AdvObjectItem Delete = Grid.Items.Add(Code.Delete, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem Delete = Grid.Items.Add(Direction.Delete, ComponentType.ConsoleButton, HtmlButtonType.Button);
             Delete.Title = new AdvObjectPart(User.Title(Titles.Delete));
-            Delete.Action = User.CreateUrl(RunOption, BaseUrl, $"/delete/?{SPortal.RN.UserRoleId}=[UserRoleId]&{SPortal.RN.GroupId}=[GroupId]");
+            Delete.Action = User.CreateUrl(RunOption, BaseUrl, $"/delete/?{AdvColumnNames.UserRoleId}=[UserRoleId]&{AdvColumnNames.GroupId}=[GroupId]");
             // The button is tied to the Delete right.
             Delete.SetAccess(User, RunOption, AccessRole.Delete);
 
@@ -99,10 +99,10 @@ namespace SmartPortal.Businesses
             Delete.AddAttribute(ItemAttribute.Height, 0.8);
             Delete.AddAttribute(ItemAttribute.Width, 0.3);
 
-            using AdvObjectItem Header = new AdvObjectItem(Code.PageLinks, ComponentType.ConsoleLinkBar);
+            using AdvObjectItem Header = new AdvObjectItem(Direction.PageLinks, ComponentType.ConsoleLinkBar);
             Header.Items = new AdvObjectItems();
 
-            AdvObjectItem linkBack = Header.Items.Add(Code.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
             linkBack.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
             linkBack.Title = new AdvObjectPart(User.Title(Titles.Back));
             linkBack.Image = User.CreateIcon(RunOption, "/object/back.png");
@@ -111,7 +111,7 @@ namespace SmartPortal.Businesses
             // and the Back item code.
             if (RunOption.CheckAccess(User, AccessRole.Insert))
             {
-                linkBack = Header.Items.Add(Code.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
+                linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
                 linkBack.Action = User.CreateUrl(RunOption, BaseUrl, $"/insert/?GroupId={Group.GroupId}");
                 linkBack.Title = new AdvObjectPart(User.Title(Titles.Insert));
                 linkBack.Image = User.CreateIcon(RunOption, "/object/Insert.png");
@@ -123,7 +123,7 @@ namespace SmartPortal.Businesses
 
             }
 
-            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), Code.Role, "", "", "", Header, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), Direction.Role, "", "", "", Header, BaseDetail);
         }
 
         /// <summary>
@@ -132,39 +132,39 @@ namespace SmartPortal.Businesses
         /// </summary>
         private static ActionResult FormRole(AdvUser User, RunOption RunOption, UserGroup Group, Parameters BaseDetail)
         {
-            using AdvObjectItem Form = new AdvObjectItem(Code.Page, ComponentType.Form);
+            using AdvObjectItem Form = new AdvObjectItem(Direction.Page, ComponentType.Form);
             Form.Items = new AdvObjectItems();
 
-            AdvObjectItem Inputs = Form.Items.Add(Code.Form, ComponentType.InputList);
+            AdvObjectItem Inputs = Form.Items.Add(Direction.Form, ComponentType.InputList);
             Inputs.Items = new AdvObjectItems();
 
             Inputs.Action = User.CreateUrl(RunOption, BaseUrl);
             Inputs.Class.Append(PlatformClass.FormDefault);
 
 
-            AdvObjectItem UserRoleId = Inputs.Items.Add(SPortal.RN.UserRoleId, ComponentType.InputHidden);
+            AdvObjectItem UserRoleId = Inputs.Items.Add(AdvColumnNames.UserRoleId, ComponentType.InputHidden);
             // The hidden id is filled only when a UserRoleId is present, so it stays empty on
             // insert.
-            if (BaseDetail[SPortal.RN.UserRoleId] != null)
-                UserRoleId.Value = new ActionResult(BaseDetail[SPortal.RN.UserRoleId].ToString());
+            if (BaseDetail[AdvColumnNames.UserRoleId] != null)
+                UserRoleId.Value = new ActionResult(BaseDetail[AdvColumnNames.UserRoleId].ToString());
 
-            AdvObjectItem GroupId = Inputs.Items.Add(SPortal.RN.GroupId, ComponentType.InputHidden);
+            AdvObjectItem GroupId = Inputs.Items.Add(AdvColumnNames.GroupId, ComponentType.InputHidden);
             // The group id always comes from the group object, never from the posted values.
             GroupId.Value = new ActionResult(Group.GroupId.ToString());
 
-            AdvObjectItem ApplicationRoleId = Inputs.Items.Add(SPortal.RN.ApplicationRoleId, ComponentType.InputDropDown);
+            AdvObjectItem ApplicationRoleId = Inputs.Items.Add(AdvColumnNames.ApplicationRoleId, ComponentType.InputDropDown);
             ApplicationRoleId.Title = new AdvObjectPart(User.Title(Titles.ApplicationRole));
             ApplicationRoleId.Data = Application.ApplicationInfo.Roles.ToData(User, RunOption);
             // The option value comes from the RoleName column and the shown text from the
             // ApplicationRoleId column.
             ApplicationRoleId.AddAttribute(ItemAttribute.DdValue, "RoleName");
-            ApplicationRoleId.AddAttribute(ItemAttribute.DdDisplay, SPortal.RN.ApplicationRoleId);
+            ApplicationRoleId.AddAttribute(ItemAttribute.DdDisplay, AdvColumnNames.ApplicationRoleId);
 
             // A posted or loaded role is preselected. Without one, the dropdown has no set value.
-            if (BaseDetail[SPortal.RN.ApplicationRoleId] != null)
-                ApplicationRoleId.Value = new ActionResult(BaseDetail[SPortal.RN.ApplicationRoleId].ToString());
+            if (BaseDetail[AdvColumnNames.ApplicationRoleId] != null)
+                ApplicationRoleId.Value = new ActionResult(BaseDetail[AdvColumnNames.ApplicationRoleId].ToString());
 
-            AdvObjectItem Save = Inputs.Items.Add(Code.Save, ComponentType.ConsoleButton, HtmlButtonType.Submit);
+            AdvObjectItem Save = Inputs.Items.Add(Direction.Save, ComponentType.ConsoleButton, HtmlButtonType.Submit);
             Save.Title = new AdvObjectPart(User.Title(Titles.Save));
             // Save posts to the save action. Its result is directed to the SaveMessage area added
             // below.
@@ -172,25 +172,25 @@ namespace SmartPortal.Businesses
             Save.Class.Append(PlatformClass.Button);
             Save.Class.Append(PlatformClass.ConsoleButton);
             Save.AddAttribute(ItemAttribute.Size, Ultra_Type.NormalH);
-            Save.AddAttribute(ItemAttribute.Target, Code.SaveMessage);
+            Save.AddAttribute(ItemAttribute.Target, Direction.SaveMessage);
 
             // This is the target area that the Save button's Target attribute names.
-            AdvObjectItem SaveMessage = Inputs.Items.Add(Code.SaveMessage, ComponentType.Form);
+            AdvObjectItem SaveMessage = Inputs.Items.Add(Direction.SaveMessage, ComponentType.Form);
 
             return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList());
         }
 
         private static ActionResult InsertRole(AdvUser User, RunOption RunOption, UserGroup Group, Parameters BaseDetail)
         {
-            using AdvObjectItem Header = new AdvObjectItem(Code.PageLinks, ComponentType.ConsoleLinkBar);
+            using AdvObjectItem Header = new AdvObjectItem(Direction.PageLinks, ComponentType.ConsoleLinkBar);
             Header.Items = new AdvObjectItems();
 
-            AdvObjectItem linkBack = Header.Items.Add(Code.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
             linkBack.Action = User.CreateUrl(RunOption, BaseUrl);
             linkBack.Title = new AdvObjectPart(User.Title(Titles.Back));
             linkBack.Image = User.CreateIcon(RunOption, "/object/back.png");
 
-            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), FormRole(User, RunOption, Group, BaseDetail), Code.Role, "", "", "", Header, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), FormRole(User, RunOption, Group, BaseDetail), Direction.Role, "", "", "", Header, BaseDetail);
         }
 
         private static ActionResult EditRole(AdvUser User, RunOption RunOption, UserGroup Group, int UserRoleId)
@@ -201,17 +201,17 @@ namespace SmartPortal.Businesses
                 return UltraPage.ShowError(User, RunOption, Messages.EmptyData, "", Suggestions.Return);
             }
 
-            using AdvObjectItem Header = new AdvObjectItem(Code.PageLinks, ComponentType.ConsoleLinkBar);
+            using AdvObjectItem Header = new AdvObjectItem(Direction.PageLinks, ComponentType.ConsoleLinkBar);
             Header.Items = new AdvObjectItems();
 
-            AdvObjectItem linkBack = Header.Items.Add(Code.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
             linkBack.Action = User.CreateUrl(RunOption, BaseUrl);
             linkBack.Title = new AdvObjectPart(User.Title(Titles.Back));
             linkBack.Image = User.CreateIcon(RunOption, "/object/back.png");
 
             // The form is filled from the loaded row, and ShowPage receives empty parameters
             // instead of the request values.
-            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), FormRole(User, RunOption, Group, new Parameters(data.ToDetailByRead())), Code.Role, "", "", "", Header, new Parameters());
+            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), FormRole(User, RunOption, Group, new Parameters(data.ToDetailByRead())), Direction.Role, "", "", "", Header, new Parameters());
         }
 
         private static ActionResult SaveRole(AdvUser User, RunOption RunOption, UserGroup Group, Parameters BaseDetail)
@@ -233,8 +233,8 @@ namespace SmartPortal.Businesses
                             var group = business.Groups[item.UserId];
                             if (group != null)
                             {
-                                ActionMessage outMessage = ActionMessage.Empty;
-                                group.InitialRole(User, RunOption, ref outMessage);
+                                ActionMessage outMessage;
+                                group.InitialRole(User, RunOption, out outMessage);
                             }
                         }
                     }
@@ -264,8 +264,8 @@ namespace SmartPortal.Businesses
                         var group = business.Groups[UserRoleId];
                         if (group != null)
                         {
-                            ActionMessage outMessage = ActionMessage.Empty;
-                            group.InitialRole(User, RunOption, ref outMessage);
+                            ActionMessage outMessage;
+                            group.InitialRole(User, RunOption, out outMessage);
                         }
                     }
                 }

@@ -27,7 +27,7 @@ namespace SmartPortal.Businesses
             // mismatch message is returned.
             if (BaseDetail["UserStartId"] == null || !int.TryParse(BaseDetail["UserStartId"].ToString(), out iUserStartId))
             {
-                Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.ParameterMismatch, Titles.Id, Messages.IdParameterMismatch, SPortal.RN.UserStartId);
+                Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.ParameterMismatch, Titles.Id, Messages.IdParameterMismatch, AdvColumnNames.UserStartId);
                 return new ActionResult(User.Message(Messages.IdParameterMismatch));
             }
 
@@ -39,25 +39,25 @@ namespace SmartPortal.Businesses
 
         private static ActionResult ShowStart(AdvUser User, RunOption RunOption, int GroupId, Parameters BaseDetail)
         {
-            using AdvObjectItem Page = new AdvObjectItem(Code.Page, ComponentType.Form);
+            using AdvObjectItem Page = new AdvObjectItem(Direction.Page, ComponentType.Form);
             Page.Items = new AdvObjectItems();
 
-            AdvObjectItem Grid = Page.Items.Add(Code.Grid, ComponentType.ConsoleGrid);
+            AdvObjectItem Grid = Page.Items.Add(Direction.Grid, ComponentType.ConsoleGrid);
             Grid.Items = new AdvObjectItems();
             // The grid gets the group's start entries but no column items, so the compiler decides
             // how to show them.
             Grid.Data = UserStartHandler.Load(User, RunOption, GroupId);
 
-            using AdvObjectItem Header = new AdvObjectItem(Code.PageLinks, ComponentType.ConsoleLinkBar);
+            using AdvObjectItem Header = new AdvObjectItem(Direction.PageLinks, ComponentType.ConsoleLinkBar);
             Header.Items = new AdvObjectItems();
 
-            AdvObjectItem linkBack = Header.Items.Add(Code.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
+            AdvObjectItem linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
             linkBack.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
             linkBack.Title = new AdvObjectPart(User.Title(Titles.Back));
             linkBack.Image = User.CreateIcon(RunOption, "/object/back.png");
 
             // Only the grid is compiled, not the whole page item.
-            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), Code.Role, "", "", "", Header, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Manage), ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), Direction.Role, "", "", "", Header, BaseDetail);
         }
     }
 }

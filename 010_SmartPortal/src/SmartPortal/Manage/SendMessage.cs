@@ -449,7 +449,7 @@ namespace SmartPortal.Manage
             string Id = BaseDetail["UserMessageId"].ToString();
             // The loaded row supplies values for the labels and for the [UserMessageId]
             // placeholder in the confirm URL.
-            using (AdvData Data = UserMessageHandler.Load(User, RunOption, Id).ToDetailByRead())
+            using (JsonList Data = UserMessageHandler.Load(User, RunOption, Id).ToDetailByRead())
             {
                 using (AdvObjectItem Item = new("Page", ComponentType.Div))
                 {

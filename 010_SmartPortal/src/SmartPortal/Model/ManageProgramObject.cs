@@ -264,7 +264,7 @@ namespace SmartPortal.Model
                         using (ActionResult ResultantData = new ActionResult(ResultType.Success))
                         {
                             // Lets read data to display.
-                            using (Grid.Data = SmartPlatform.Objects.ObjectHandler.Loads(User, RunOption, Filters,
+                            using (Grid.Data = ObjectHandler.Loads(User, RunOption, Filters,
                                 Code.GetPageIndex(BaseDetail.GetList())))
                             {
                                 // Lets check we have information to process.
@@ -326,7 +326,7 @@ namespace SmartPortal.Model
                     using (AdvObject Structure = ObjectHandler.Open(User, RunOption, ObjectId, false, false))
                     {
                         // Delete structure.
-                        var Results = SmartPlatform.Objects.ObjectHandler.DeleteObject(User, RunOption, Structure);
+                        var Results = ObjectHandler.DeleteObject(User, RunOption, Structure);
 
                         // Lets check output information.
                         if (Results.ResultType == ResultType.Success)

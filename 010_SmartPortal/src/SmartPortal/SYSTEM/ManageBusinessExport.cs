@@ -76,7 +76,7 @@ namespace SmartPortal.SYSTEM
 
                     // Page title is the backup title joined to the business title, for example
                     // "Backup:Shop" when the business title is "Shop".
-                    var Title = User.Title(Titles.Backup) + ":" + SmartPortal.SEED.Code.GetBusinessTitle(SelectBusiness.BusinessId);
+                    var Title = User.Title(Titles.Backup) + ":" + Code.GetBusinessTitle(SelectBusiness.BusinessId);
 
                     return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "Backup", "", "", PageLinks, BaseDetail);
                 }

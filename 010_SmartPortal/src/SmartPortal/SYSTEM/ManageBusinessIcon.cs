@@ -100,7 +100,7 @@ namespace SmartPortal.SYSTEM
                 // The insert link is only offered to users with Create access.
                 _Link_Insert.SetAccess(User, RunOption, AccessRole.Create);
 
-                var Title = User.Title(Titles.BusinessIcon) + ":" + SmartPortal.SEED.Code.GetBusinessTitle(BusinessId);
+                var Title = User.Title(Titles.BusinessIcon) + ":" + Code.GetBusinessTitle(BusinessId);
 
                 return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, ShowIcon(User, RunOption, BaseDetail, BusinessId), "Icon", "", "", PageLinks, BaseDetail);
             }

@@ -153,58 +153,58 @@ namespace SmartPortal.UI {
                 // nameof ties the column to the model property, so renaming the property renames
                 // the column binding too; the later grids use string names and need manual
                 // updates.
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessId), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessId), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Business));
 
-                Item = Page.Items.Add(nameof(BusinessModel.LanguageId), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.LanguageId), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Language));
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessCode), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessCode), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._RowNo));
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessName), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessName), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._LinkTitle));
                 // ItemIsCompiled is false for free-text fields such as names, titles, links and
                 // emails, so their stored text is shown as written and not treated as a template.
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessTitle), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessTitle), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Title));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessLogo), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessLogo), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Image));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessWebsite), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessWebsite), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._WebSite));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessEmail), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessEmail), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Email));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessTaxId), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessTaxId), ComponentType.Text);
                 // Column titles are picked from the shared title table and do not always match the
                 // field name; the tax id is shown under the Authorize title.
                 Item.Title = new AdvObjectPart(User.Title(Titles._Authorize));
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessTel), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessTel), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Tel));
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessPost), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessPost), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._PostCode));
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessAddress), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessAddress), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Address));
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessOrder), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessOrder), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._RowSort));
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessDomain), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessDomain), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Domain));
 
-                Item = Page.Items.Add(nameof(BusinessModel.BusinessDirectory), ComponentType.Text);
+                Item = Page.Items.Add(nameof(global::Business.BusinessDirectory), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Directory));
 
                 using (var LinkButtons = new AdvObjectItem("PageLinks", ComponentType.PageLinks)) {
@@ -236,104 +236,104 @@ namespace SmartPortal.UI {
                 Item.Class.Append("sp-center");
                 Item.ItemWidth = 35;
 
-                Item = Page.Items.Add(nameof(BeginModel.BusinessId), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BusinessId), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._BusinessRow));
 
-                Item = Page.Items.Add(nameof(BeginModel.LanguageId), ComponentType.Text);
+                Item = Page.Items.Add("LanguageId", ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Language));
 
                 // Switch columns show true or false fields as toggles; text columns show the raw
                 // value.
-                Item = Page.Items.Add(nameof(BeginModel.LanguageActive), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.LanguageActive), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Active));
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultName), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginName), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._LinkTitle));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultTitle), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginTitle), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Title));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultProgram), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginProgram), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Program));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultPage), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginPage), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Page));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultDescription), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginDescription), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Description));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultKeywords), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginKeywords), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Keyword));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultRobots), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginRobots), ComponentType.Text);
                 // Robots and access settings stay compiled, unlike the free-text fields around
                 // them.
                 Item.Title = new AdvObjectPart(User.Title(Titles._Robot));
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultGenerator), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginGenerator), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Generator));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultStatistics), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginStatistics), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._HtmlCode));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultThemes), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginThemes), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Theme));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultEditor), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginEditor), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Path));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.DefaultAccess), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.BeginAccess), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Access));
 
                 // The viewport setting is shown as plain text, not a switch, and is not compiled.
-                Item = Page.Items.Add(nameof(BeginModel.IsViewPortTag), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsViewPortTag), ComponentType.Text);
                 Item.Title = new AdvObjectPart(User.Title(Titles._ViewPort));
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(BeginModel.IsCompatibleEdge), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsCompatibleEdge), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._MicroSoftEdge));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsBaseTag), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsBaseTag), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Base));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsCanonicalTag), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsCanonicalTag), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Canonical));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsShortLinkTag), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsShortLinkTag), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._ShortLink));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsKeywordTag), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsKeywordTag), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._KeyWord));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsLanguageTag), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsLanguageTag), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._LangTag));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsRssTag), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsRssTag), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._RssTag));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsCompatibleHTML5), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsCompatibleHTML5), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._HTML5));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsSearchTag), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsSearchTag), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Search));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsOpenGraphTag), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsOpenGraphTag), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._OpenGraph));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsTwitterTag), ComponentType.Switch);
+                Item = Page.Items.Add(nameof(BusinessBegin.IsTwitterTag), ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._Twitter));
 
-                Item = Page.Items.Add(nameof(BeginModel.IsGooglePlusTag), ComponentType.Switch);
+                Item = Page.Items.Add("IsGooglePlusTag", ComponentType.Switch);
                 Item.Title = new AdvObjectPart(User.Title(Titles._GooglePlus));
 
                 using (var LinkButtons = new AdvObjectItem("PageLinks", ComponentType.PageLinks)) {
@@ -365,65 +365,65 @@ namespace SmartPortal.UI {
 
                 // The manifest grid uses fixed English column titles instead of User.Title, so
                 // they stay the same in every language.
-                Item = Page.Items.Add(nameof(ManifestModel.BusinessId), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.BusinessId), ComponentType.Text);
                 Item.Title = new AdvObjectPart("BusinessId");
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestName), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestName), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Name");
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestShort), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestShort), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Short");
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestDescription), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestDescription), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Description");
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestDisplay), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestDisplay), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Display");
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestUrl), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestUrl), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Url");
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestTheme), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestTheme), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Theme");
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestBackground), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestBackground), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Background");
                 Item.ItemIsCompiled = false;
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestDirectory), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestDirectory), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Directory");
                 Item.ItemIsCompiled = false;
 
                 // The identity, language and later manifest fields stay compiled, so template
                 // markers in them are expanded when the grid is drawn.
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestIdentity), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestIdentity), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Identity");
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestLanguage), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestLanguage), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Language");
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestOrientation), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestOrientation), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Orientation");
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestPrefer), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestPrefer), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Prefer");
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestRelated), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestRelated), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Related");
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestScope), ComponentType.Text);
+                Item = Page.Items.Add(nameof(BusinessManifest.ManifestScope), ComponentType.Text);
                 Item.Title = new AdvObjectPart("Scope");
 
-                Item = Page.Items.Add(nameof(ManifestModel.ManifestShortcuts), ComponentType.Text);
+                Item = Page.Items.Add("ManifestShortcuts", ComponentType.Text);
                 Item.Title = new AdvObjectPart("Shortcuts");
 
-                Item = Page.Items.Add(nameof(ManifestModel.SaveDate), ComponentType.Text);
+                Item = Page.Items.Add("SaveDate", ComponentType.Text);
                 Item.Title = new AdvObjectPart("SaveDate");
 
                 using (var LinkButtons = new AdvObjectItem("PageLinks", ComponentType.PageLinks)) {

@@ -123,7 +123,7 @@ namespace Bespoke.SmartPlatform.Administrator
                     AdvObjectItem Label = Item.Items.Add("Row", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Row));
                     Label.Value = new ActionResult("[inc(_Index)]");
-                    Label.Width = 35;
+                    Label.ItemWidth = 35;
 
 
                     // Each label's key must match a column name returned by the query. A key with
@@ -132,90 +132,90 @@ namespace Bespoke.SmartPlatform.Administrator
                     Label.Title = new AdvObjectPart(User.Title(Titles.BusinessId));
                     // For the ID columns MinWidth (75) is larger than Width (70). The minimum
                     // keeps narrow layouts from squeezing these columns below 75.
-                    Label.MinWidth = 75;
-                    Label.Width = 70;
+                    Label.ItemMinWidth = 75;
+                    Label.ItemWidth = 70;
 
 
 
 
                     Label = Item.Items.Add("ProgramId", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.ProgramId));
-                    Label.MinWidth = 75;
-                    Label.Width = 70;
+                    Label.ItemMinWidth = 75;
+                    Label.ItemWidth = 70;
 
 
 
                     Label = Item.Items.Add("UserId", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.UserId));
-                    Label.MinWidth = 75;
-                    Label.Width = 70;
+                    Label.ItemMinWidth = 75;
+                    Label.ItemWidth = 70;
 
 
                     // The Default* columns share a 100 width. Only DefaultThemes is narrower, at
                     // 70.
                     Label = Item.Items.Add("DefaultObject", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Object));
-                    Label.MinWidth = 100;
-                    Label.Width = 100;
+                    Label.ItemMinWidth = 100;
+                    Label.ItemWidth = 100;
 
 
                     Label = Item.Items.Add("DefaultPage", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Page));
-                    Label.MinWidth = 100;
-                    Label.Width = 100;
+                    Label.ItemMinWidth = 100;
+                    Label.ItemWidth = 100;
 
 
                     Label = Item.Items.Add("DefaultService", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Service));
-                    Label.MinWidth = 100;
-                    Label.Width = 100;
+                    Label.ItemMinWidth = 100;
+                    Label.ItemWidth = 100;
 
 
 
 
                     Label = Item.Items.Add("DefaultDirectory", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Directory));
-                    Label.MinWidth = 100;
-                    Label.Width = 100;
+                    Label.ItemMinWidth = 100;
+                    Label.ItemWidth = 100;
 
 
                     Label = Item.Items.Add("DefaultThemes", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Themes));
-                    Label.MinWidth = 70;
-                    Label.Width = 70;
+                    Label.ItemMinWidth = 70;
+                    Label.ItemWidth = 70;
 
 
 
                     Label = Item.Items.Add("DefaultBrowse", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Browse));
-                    Label.MinWidth = 100;
-                    Label.Width = 100;
+                    Label.ItemMinWidth = 100;
+                    Label.ItemWidth = 100;
 
 
                     Label = Item.Items.Add("DefaultComplete", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Complete));
-                    Label.MinWidth = 100;
-                    Label.Width = 100;
+                    Label.ItemMinWidth = 100;
+                    Label.ItemWidth = 100;
 
 
 
                     Label = Item.Items.Add("DefaultLogin", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Login));
-                    Label.MinWidth = 100;
-                    Label.Width = 100;
+                    Label.ItemMinWidth = 100;
+                    Label.ItemWidth = 100;
 
 
 
 
                     Label = Item.Items.Add("DefaultKeyActive", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.KeyActive));
-                    Label.MinWidth = 100;
-                    Label.Width = 100;
+                    Label.ItemMinWidth = 100;
+                    Label.ItemWidth = 100;
 
                     Label = Item.Items.Add("DefaultKeyTime", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.KeyTime));
-                    Label.MinWidth = 100;
-                    Label.Width = 100;
+                    Label.ItemMinWidth = 100;
+                    Label.ItemWidth = 100;
 
 
 
@@ -257,7 +257,7 @@ namespace Bespoke.SmartPlatform.Administrator
                     AdvObjectItem Label = Item.Items.Add("Row", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Row));
                     Label.Value = new ActionResult("[inc(_Index)]");
-                    Label.Width = 35;
+                    Label.ItemWidth = 35;
 
                     Label = Item.Items.Add("ProgramId", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Program));
@@ -305,7 +305,7 @@ namespace Bespoke.SmartPlatform.Administrator
                     AdvObjectItem Label = Item.Items.Add("Row", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Row));
                     Label.Value = new ActionResult("[inc(_Index)]");
-                    Label.Width = 35;
+                    Label.ItemWidth = 35;
 
                     Label = Item.Items.Add("ProgramId", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Language));
@@ -350,7 +350,7 @@ namespace Bespoke.SmartPlatform.Administrator
                     AdvObjectItem Label = Item.Items.Add("Row", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Row));
                     Label.Value = new ActionResult("[inc(_Index)]");
-                    Label.Width = 35;
+                    Label.ItemWidth = 35;
 
                     Label = Item.Items.Add("ProgramId", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Language));

@@ -48,6 +48,9 @@ namespace SmartFramework.Engine.FuncHelps
         SqlServer = 40,
         Table = 41,
         Temporary = 42,
-        TmpSqlSource = 43
+        TmpSqlSource = 43,
+        Source = 44,
+        SqlDataReader = 45,
+        UserManagement = 46,
     }
 }

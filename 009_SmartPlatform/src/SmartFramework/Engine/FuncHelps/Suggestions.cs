@@ -130,6 +130,7 @@ namespace SmartFramework.Engine.FuncHelps
         You_Have_Not_Permission_To_Access_For_This_Action = 122,
         goback = 123,
         sug_manager_access = 124,
-        try_again = 125
+        try_again = 125,
+        CheckPage = 126,
     }
 }

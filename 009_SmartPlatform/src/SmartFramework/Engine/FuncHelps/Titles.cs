@@ -2192,8 +2192,25 @@ namespace SmartFramework.Engine.FuncHelps
         Stores = 2125,
         UserID = 2126,
         /// <summary>
-        /// The highest value is 2127. The next new member takes 2128.
+        /// The highest value is 2144 (Module). The next new member takes 2145.
         /// </summary>
         Titles = 2127,
+        ApplicationController = 2128,
+        CodeAceptePublic = 2129,
+        Deny = 2130,
+        EditShortLink = 2131,
+        FileTitle = 2132,
+        InsertShortLink = 2133,
+        LinkCode = 2134,
+        LinkName = 2135,
+        LinkTitle = 2136,
+        LinkUrl = 2137,
+        Redirected = 2138,
+        SaveTitle = 2139,
+        SecurityNumber = 2140,
+        YourIdentityNumber = 2141,
+        AdminPage = 2142,
+        DeviceList = 2143,
+        Module = 2144,
     }
 }

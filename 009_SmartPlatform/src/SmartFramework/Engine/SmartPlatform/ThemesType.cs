@@ -29,6 +29,11 @@ namespace SmartFramework.Engine.SmartPlatform
         Normal = 18,
         System = 19,
         WebApp = 20,
-        White = 21
+        White = 21,
+        Themes2 = 22,
+        Empty = 23,
+        FileName = 24,
+        Blank = 25,
+        NoDefine = 26,
     }
 }

@@ -110,7 +110,7 @@ namespace SmartPlatform.Models.Admins
                     // Row number shown in the grid, generated per row from the _Index counter
                     // rather than read from the data.
                     Item.Value = new ActionResult("[inc(_Index)]");
-                    Item.Width = 35;
+                    Item.ItemWidth = 35;
 
                     // The UserId column holds a group id. It is shown as a group name by looking
                     // up GroupId in the group list, so a UserId with no matching group has no name
@@ -120,105 +120,105 @@ namespace SmartPlatform.Models.Admins
                     Item.Data = Application.Groups.ToData(User, RunOption, 0, true);
                     Item.AddAttribute(ItemAttribute.Title, "GroupName");
                     Item.AddAttribute(ItemAttribute.Value, "GroupId");
-                    Item.Width = 70;
+                    Item.ItemWidth = 70;
 
                     Item = Grid.Items.Add("BusinessId", ComponentType.SelectLabel);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Business));
                     Item.Data = Application.Businesses.ToData(User, RunOption);
                     Item.AddAttribute(ItemAttribute.Title, "BusinessName");
                     Item.AddAttribute(ItemAttribute.Value, "BusinessId");
-                    Item.Width = 70;
+                    Item.ItemWidth = 70;
 
                     Item = Grid.Items.Add("DefaultLogin", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultLogin));
-                    Item.Width = 70;
+                    Item.ItemWidth = 70;
                     // IsCompiled = false is set on the free-text columns. Template markers such as
                     // [..] in stored text are then left unexpanded when displayed.
-                    Item.IsCompiled = false;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultStart", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultStart));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultProgram", ComponentType.SelectLabel);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultProgram));
                     Item.Data = Application.Programs.ToData(User, RunOption, false, false);
                     Item.AddAttribute(ItemAttribute.Title, "ProgramName");
                     Item.AddAttribute(ItemAttribute.Value, "ProgramId");
-                    Item.Width = 70;
+                    Item.ItemWidth = 70;
 
                     Item = Grid.Items.Add("DefaultAppProgram", ComponentType.SelectLabel);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppProgram));
                     Item.Data = Application.Programs.ToData(User, RunOption, false, false);
                     Item.AddAttribute(ItemAttribute.Title, "ProgramName");
                     Item.AddAttribute(ItemAttribute.Value, "ProgramId");
-                    Item.Width = 70;
+                    Item.ItemWidth = 70;
 
                     Item = Grid.Items.Add("DefaultProgramPage", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultProgramPage));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultAppProgramPage", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppProgramPage));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultBusiness", ComponentType.SelectLabel);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultBusiness));
                     Item.Data = Application.Businesses.ToData(User, RunOption);
                     Item.AddAttribute(ItemAttribute.Title, "BusinessName");
                     Item.AddAttribute(ItemAttribute.Value, "BusinessId");
-                    Item.Width = 70;
+                    Item.ItemWidth = 70;
 
                     Item = Grid.Items.Add("DefaultAppBusiness", ComponentType.SelectLabel);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppBusiness));
                     Item.Data = Application.Businesses.ToData(User, RunOption);
                     Item.AddAttribute(ItemAttribute.Title, "BusinessName");
                     Item.AddAttribute(ItemAttribute.Value, "BusinessId");
-                    Item.Width = 70;
+                    Item.ItemWidth = 70;
 
                     Item = Grid.Items.Add("DefaultBusinessPage", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultBusinessPage));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultAppBusinessPage", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppBusinessPage));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultKeyActive", ComponentType.CheckBox);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultKeyActive));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultKeyTime", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultKeyTime));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultService", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultService));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultBegin", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultBegin));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     Item = Grid.Items.Add("DefaultNotification", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultNotification));
-                    Item.Width = 70;
-                    Item.IsCompiled = false;
+                    Item.ItemWidth = 70;
+                    Item.ItemIsCompiled = false;
 
                     // Security is shown through a fixed three-key list (Base, Normal, High). A
                     // stored value outside these keys has no matching caption.
                     Item = Grid.Items.Add("DefaultSecurity", ComponentType.SelectLabel);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultSecurity));
-                    Item.Width = 70;
+                    Item.ItemWidth = 70;
                     using (DetailList Options = new DetailList())
                     {
                         Options.Add("Base", User.Title(Titles.Base));
@@ -228,13 +228,13 @@ namespace SmartPlatform.Models.Admins
                     }
 
                     AdvObjectItem Actions = Grid.Items.Add("Actions", ComponentType.Buttons);
-                    Actions.Width = 70;
+                    Actions.ItemWidth = 70;
                     Actions.Title = new AdvObjectPart(User.Title(Titles.Actions));
                     Actions.Items = new AdvObjectItems();
 
                     AdvObjectItem EditButton = Actions.Items.Add("edit", ComponentType.Button, HtmlButtonType.Ultra);
                     EditButton.Title = new AdvObjectPart(User.Title(Titles.Edit));
-                    EditButton.Width = 35;
+                    EditButton.ItemWidth = 35;
                     // [check(UserDefaultId,int)] is filled in per row, so each button links to its
                     // own record. The value is checked as an int before it goes into the URL.
                     EditButton.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?UserDefaultId=[check(UserDefaultId,int)]");
@@ -247,7 +247,7 @@ namespace SmartPlatform.Models.Admins
 
                     AdvObjectItem DeleteButton = Actions.Items.Add("delete", ComponentType.Button, HtmlButtonType.Ultra);
                     DeleteButton.Title = new AdvObjectPart(User.Title(Titles.Delete));
-                    DeleteButton.Width = 35;
+                    DeleteButton.ItemWidth = 35;
                     DeleteButton.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?UserDefaultId=[check(UserDefaultId,int)]");
                     DeleteButton.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog);
                     DeleteButton.AddAttribute(ItemAttribute.Ultra_Width, 0.8);
@@ -282,26 +282,26 @@ namespace SmartPlatform.Models.Admins
                 // A record that already belongs to a group (GroupId other than 0) cannot be moved
                 // to another group from this form. Only a new or base record leaves the group
                 // choice open.
-                Item.IsReadOnly = (Default.GroupId != 0);
+                Item.ItemIsReadOnly = (Default.GroupId != 0);
                 Item.Data = Application.Groups.ToData(User, RunOption, 0, true);
                 Item.AddAttribute(ItemAttribute.Title, "GroupName");
                 Item.AddAttribute(ItemAttribute.Value, "GroupId");
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
                 // Group is the only required field. SaveSetting still treats a missing or
                 // non-numeric GroupId as 0.
-                Item.IsRequired = true;
+                Item.ItemIsRequired = true;
 
                 Item = Form1.Items.Add("DefaultLogin", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultLogin));
                 Item.Value = new ActionResult(Default.DefaultLogin);
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultStart", ComponentType.TextBox);
                 Item.FieldName = "DefaultStart";
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultStart));
                 Item.Value = new ActionResult(Default.DefaultStart);
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultProgram", ComponentType.Select);
@@ -327,13 +327,13 @@ namespace SmartPlatform.Models.Admins
                 Item = Form1.Items.Add("DefaultProgramPage", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultProgramPage));
                 Item.Value = new ActionResult(Default.DefaultProgramPage);
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultAppProgramPage", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppProgramPage));
                 Item.Value = new ActionResult(Default.DefaultAppProgramPage);
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultBusiness", ComponentType.Select);
@@ -357,13 +357,13 @@ namespace SmartPlatform.Models.Admins
                 Item = Form1.Items.Add("DefaultBusinessPage", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultBusinessPage));
                 Item.Value = new ActionResult(Default.DefaultBusinessPage);
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultAppBusinessPage", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppBusinessPage));
                 Item.Value = new ActionResult(Default.DefaultAppBusinessPage);
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 // DefaultKeyActive and DefaultKeyTime are edited as plain text, using the ToString
@@ -372,31 +372,31 @@ namespace SmartPlatform.Models.Admins
                 Item = Form1.Items.Add("DefaultKeyActive", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultKeyActive));
                 Item.Value = new ActionResult(Default.DefaultKeyActive.ToString());
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultKeyTime", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultKeyTime));
                 Item.Value = new ActionResult(Default.DefaultKeyTime.ToString());
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultService", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultService));
                 Item.Value = new ActionResult(Default.DefaultService);
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultBegin", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultBegin));
                 Item.Value = new ActionResult(Default.DefaultBegin);
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultNotification", ComponentType.TextBox);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultNotification));
                 Item.Value = new ActionResult(Default.DefaultNotification);
-                Item.IsCompiled = false;
+                Item.ItemIsCompiled = false;
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
 
                 Item = Form1.Items.Add("DefaultSecurity", ComponentType.Select);
@@ -562,12 +562,12 @@ namespace SmartPlatform.Models.Admins
                         Grid.AddAttribute(ItemAttribute.Form_Action, BaseUrl);
                         // Editable mode turns each row into inputs. The row's Save button posts
                         // that row's values to SaveSetting through the grid's Form_Action.
-                        Grid.InputMode = InputMode.Editable;
+                        Grid.ItemMode = InputMode.Editable;
 
                         AdvObjectItem Item = Grid.Items.Add("Row", ComponentType.Label);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Row));
                         Item.Value = new ActionResult("[inc(_Index)]");
-                        Item.Width = 35;
+                        Item.ItemWidth = 35;
 
                         // The hidden GroupId is what SaveSetting reads to decide which group the
                         // posted row belongs to.
@@ -577,25 +577,25 @@ namespace SmartPlatform.Models.Admins
                         Item = Grid.Items.Add("GroupName", ComponentType.Label);
                         Item.FieldName = "GroupName";
                         Item.Title = new AdvObjectPart(User.Title(Titles.GroupName));
-                        Item.Width = 70;
+                        Item.ItemWidth = 70;
 
                         Item = Grid.Items.Add("DefaultLogin", ComponentType.TextBox);
                         Item.FieldName = "DefaultLogin";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultLogin));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultStart", ComponentType.TextBox);
                         Item.FieldName = "DefaultStart";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultStart));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultProgram", ComponentType.Select);
                         Item.FieldName = "DefaultProgram";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultProgram));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
                         Item.Data = Application.Programs.ToData(User, RunOption, true, false);
                         Item.AddAttribute(ItemAttribute.Title, "ProgramTitle");
                         Item.AddAttribute(ItemAttribute.Value, "ProgramId");
@@ -604,8 +604,8 @@ namespace SmartPlatform.Models.Admins
                         Item = Grid.Items.Add("DefaultAppProgram", ComponentType.Select);
                         Item.FieldName = "DefaultAppProgram";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppProgram));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
                         Item.Data = Application.Programs.ToData(User, RunOption, true, false);
                         Item.AddAttribute(ItemAttribute.Title, "ProgramTitle");
                         Item.AddAttribute(ItemAttribute.Value, "ProgramId");
@@ -614,20 +614,20 @@ namespace SmartPlatform.Models.Admins
                         Item = Grid.Items.Add("DefaultProgramPage", ComponentType.TextBox);
                         Item.FieldName = "DefaultProgramPage";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultProgramPage));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultAppProgramPage", ComponentType.TextBox);
                         Item.FieldName = "DefaultAppProgramPage";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppProgramPage));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultBusiness", ComponentType.Select);
                         Item.FieldName = "DefaultBusiness";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultBusiness));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
                         Item.Data = Application.Businesses.ToData(User, RunOption);
                         Item.AddAttribute(ItemAttribute.Title, "BusinessTitle");
                         Item.AddAttribute(ItemAttribute.Value, "BusinessId");
@@ -636,8 +636,8 @@ namespace SmartPlatform.Models.Admins
                         Item = Grid.Items.Add("DefaultAppBusiness", ComponentType.Select);
                         Item.FieldName = "DefaultAppBusiness";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppBusiness));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
                         Item.Data = Application.Businesses.ToData(User, RunOption);
                         Item.AddAttribute(ItemAttribute.Title, "BusinessTitle");
                         Item.AddAttribute(ItemAttribute.Value, "BusinessId");
@@ -646,45 +646,45 @@ namespace SmartPlatform.Models.Admins
                         Item = Grid.Items.Add("DefaultBusinessPage", ComponentType.TextBox);
                         Item.FieldName = "DefaultBusinessPage";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultBusinessPage));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultAppBusinessPage", ComponentType.TextBox);
                         Item.FieldName = "DefaultAppBusinessPage";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppBusinessPage));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultKeyActive", ComponentType.TextBox);
                         Item.FieldName = "DefaultKeyActive";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultKeyActive));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultKeyTime", ComponentType.TextBox);
                         Item.FieldName = "DefaultKeyTime";
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultKeyTime));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultService", ComponentType.TextBox);
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultService));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultBegin", ComponentType.TextBox);
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultBegin));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultNotification", ComponentType.TextBox);
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultNotification));
-                        Item.Width = 70;
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemWidth = 70;
+                        Item.ItemMode = InputMode.Editable;
 
                         Item = Grid.Items.Add("DefaultSecurity", ComponentType.Select);
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultSecurity));
-                        Item.Width = 70;
+                        Item.ItemWidth = 70;
                         using (DetailList Options = new DetailList())
                         {
                             Options.Add("Base", User.Title(Titles.Base));
@@ -692,22 +692,22 @@ namespace SmartPlatform.Models.Admins
                             Options.Add("High", User.Title(Titles.High));
                             Item.Data = UltraData.Create(User, RunOption, Options);
                         }
-                        Item.InputMode = InputMode.Editable;
+                        Item.ItemMode = InputMode.Editable;
 
                         AdvObjectItem Actions = Grid.Items.Add("Actions", ComponentType.Buttons);
-                        Actions.Width = 70;
+                        Actions.ItemWidth = 70;
                         Actions.Title = new AdvObjectPart(User.Title(Titles.Actions));
                         Actions.Items = new AdvObjectItems();
 
                         AdvObjectItem SaveButton = Actions.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
                         SaveButton.Title = new AdvObjectPart(User.Title(Titles.Save));
-                        SaveButton.Width = 35;
+                        SaveButton.ItemWidth = 35;
                         SaveButton.Action = new ActionResult("/save/");
                         SaveButton.AddAttribute(ItemAttribute.Ultra_Target, "divFormGlobal");
                         SaveButton.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
 
                         AdvObjectItem DeleteButton = Actions.Items.Add("delete", ComponentType.Button, HtmlButtonType.Ultra);
-                        DeleteButton.Width = 35;
+                        DeleteButton.ItemWidth = 35;
                         DeleteButton.Title = new AdvObjectPart(User.Title(Titles.Delete));
                         // For a group with no default row, UserDefaultId is absent, and
                         // DeleteSetting then answers with its "not enough data" note.

@@ -102,7 +102,7 @@ public static class RepositoryBusiness
                 ResultTag = "Result"
             };
 
-            using WebServiceResult result = webService.Run(User, RunOption, []);
+            using WebServiceResult result = webService.Run(User, RunOption, new JsonObject());
             // A null run result is reported separately from a failed one. A failed one carries its
             // own message through ActionMessage(result).
             if (result != null)
@@ -145,7 +145,7 @@ public static class RepositoryBusiness
                 IsCompile = false,
                 ResultTag = "Result"
             };
-            var result = webService.Run(User, RunOption, []);
+            var result = webService.Run(User, RunOption, new JsonObject());
             // Any transport failure is reported as "Result is Null", and the server's own reason
             // is dropped at this point.
             if (result.ResultType == ResultType.Success)
@@ -191,7 +191,7 @@ public static class RepositoryBusiness
                 IsCompile = false,
                 ResultTag = "Result"
             };
-            var result = webService.Run(User, RunOption, []);
+            var result = webService.Run(User, RunOption, new JsonObject());
             if (result != null && result.ResultType == ResultType.Success)
             {
                 if (result.Result["Status"] != null && string.Equals(result.Result["Status"].ToString(), "OK", StringComparison.OrdinalIgnoreCase))
@@ -235,12 +235,12 @@ public static class RepositoryBusiness
                 IsCompile = false,
                 ResultTag = "Result"
             };
-            var result = webService.Run(User, RunOption, []);
+            var result = webService.Run(User, RunOption, new JsonObject());
             if (result.ResultType == ResultType.Success)
             {
                 if (result.Result["Status"] != null && string.Equals(result.Result["Status"].ToString(), "OK", StringComparison.OrdinalIgnoreCase))
                 {
-                    Programs programs = [];
+                    Programs programs = new Programs();
                     if (result.Result["Programs"] != null)
                     {
                         foreach (var item in result.Result["Programs"].Items)
@@ -443,7 +443,7 @@ public static class RepositoryBusiness
                 IsCompile = false,
                 ResultTag = "Result"
             };
-            WebServiceResult Wsr = webService.Run(User, RunOption, []);
+            WebServiceResult Wsr = webService.Run(User, RunOption, new JsonObject());
             if (Wsr != null && Wsr.ResultType == ResultType.Success && Wsr.Result["Message"] != null)
             {
                 if (string.Equals(Wsr.Result.Get("Message"), "ok", StringComparison.OrdinalIgnoreCase))
@@ -483,7 +483,7 @@ public static class RepositoryBusiness
                 IsCompile = false,
                 ResultTag = "Result"
             };
-            WebServiceResult Wsr = webService.Run(user, runOption, []);
+            WebServiceResult Wsr = webService.Run(user, runOption, new JsonObject());
             if (Wsr != null && Wsr.ResultType == ResultType.Success)
             {
                 if (Wsr.Result["Message"] != null)
@@ -497,7 +497,7 @@ public static class RepositoryBusiness
                             {
                                 // Each task is fetched again by code before it runs; the list
                                 // response supplies only the codes.
-                                var itask = Repository.GetTask(user, runOption, Business, TaskCode, out var _);
+                                var itask = global::Repository.GetTask(user, runOption, Business, TaskCode, out var _);
                                 if (itask.TaskValue != "-1" || itask.TaskCode.Trim().ToLower() != "error")
                                 {
                                     PlatformUpdate.RunTask(user, runOption, itask);
@@ -536,7 +536,7 @@ public static class RepositoryBusiness
                     IsCompile = false,
                     ResultTag = "Result"
                 };
-                WebServiceResult wsResult = webService.Run(user, runOption, []);
+                WebServiceResult wsResult = webService.Run(user, runOption, new JsonObject());
                 if (wsResult != null && wsResult.ResultType == ResultType.Success)
                 {
                     if (wsResult.Result["Message"] != null)
@@ -558,7 +558,7 @@ public static class RepositoryBusiness
                 IsCompile = false,
                 ResultTag = "Result"
             };
-            WebServiceResult wsResult2 = webService2.Run(user, runOption, []);
+            WebServiceResult wsResult2 = webService2.Run(user, runOption, new JsonObject());
             if (wsResult2 != null && wsResult2.ResultType == ResultType.Success)
             {
                 if (wsResult2.Result["Message"] != null)

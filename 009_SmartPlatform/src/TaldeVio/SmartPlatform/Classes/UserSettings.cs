@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using static TaldeVio.SmartPlatform.Classes.BaseTask;
 
 namespace TaldeVio.SmartPlatform.Classes
 {

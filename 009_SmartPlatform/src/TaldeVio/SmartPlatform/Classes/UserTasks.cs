@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Serialization;
-using static TaldeVio.SmartPlatform.Classes.BaseTask;
 
 namespace TaldeVio.SmartPlatform.Classes
 {

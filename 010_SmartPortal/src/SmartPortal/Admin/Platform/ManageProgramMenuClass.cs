@@ -564,7 +564,7 @@ namespace SmartPortal.Admin.Platform
             // Both ids must be present in the request, or an error page with code 5010 is shown.
             if(!Application.CheckParam(BaseDetail.GetList(), new[] { "ProgramMenuClassId", "ProgramId" }, out Message))
             {
-                return Application.ShowProlog(User, RunOption, LogType.Error, 5010, "EditProgramMenu" , User.Message(Messages.InvalidRequest), Message.Note.ToString());
+                return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.UnKnown, "EditProgramMenu" , User.Message(Messages.InvalidRequest), Message.Note.ToString());
             }
 
             // Get

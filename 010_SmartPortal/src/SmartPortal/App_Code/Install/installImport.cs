@@ -34,7 +34,7 @@ namespace SmartPortal.App_Code.Install
                 var Result = PlatformTransfer.ImportObject(User, RunOption, User.Program(RunOption), Option, BaseDetail["Import"].ToString());
                 if (Result.ResultType == ResultType.Success)
                 {
-                    using (var Object = ObjectHandler.Open(User, RunOption, (int)Result.ResultId))
+                    using (var Object = ObjectHandler.Open(User, RunOption, (int)Result.ResultId, false, false))
                     {
 
                         Json Json = ObjectHandler.SaveToJson(User, RunOption, Object, out ActionMessage ActionMessage);

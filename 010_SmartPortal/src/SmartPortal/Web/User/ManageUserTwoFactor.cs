@@ -31,7 +31,7 @@ namespace SmartPortal.Web.User
                         Html.Items = new AdvObjectItems();
 
                         Html.Action = User.CreateUrl(RunOption, BaseUrl);
-                        Html.Class.Append(WebPageClass.FormSubmit);
+                        Html.Class.Append(PlatformClass.FormSubmit);
                         Html.AddAttribute(ItemAttribute.Enctype, true);
 
 
@@ -55,8 +55,8 @@ namespace SmartPortal.Web.User
                             var DeleteBtn = Html.Items.Add("DisableTwoFactor", ComponentType.Button, HtmlButtonType.Submit);
                             DeleteBtn.Action = new ActionResult("/disableTwoFactor/");
                             DeleteBtn.Title = new AdvObjectPart(User.Title(Titles.Delete));
-                            DeleteBtn.Class.Append(WebElementClass.Submit);
-                            DeleteBtn.Class.Append(WebElementClass.Button);
+                            DeleteBtn.Class.Append(PlatformClass.Submit);
+                            DeleteBtn.Class.Append(PlatformClass.Button);
                             DeleteBtn.AddAttribute(ItemAttribute.Target, Ultra_Type.Html);
                             DeleteBtn.AddAttribute(ItemAttribute.Form, "divUserMessage");
                         }
@@ -91,8 +91,8 @@ namespace SmartPortal.Web.User
                             var SaveBtn = Html.Items.Add("Save", ComponentType.Button, HtmlButtonType.Submit);
                             SaveBtn.Action = new ActionResult("/save/");
                             SaveBtn.Title = new AdvObjectPart(User.Title(Titles.Save));
-                            SaveBtn.Class.Append(WebElementClass.Submit);
-                            SaveBtn.Class.Append(WebElementClass.Button);
+                            SaveBtn.Class.Append(PlatformClass.Submit);
+                            SaveBtn.Class.Append(PlatformClass.Button);
                             SaveBtn.AddAttribute(ItemAttribute.Target, Ultra_Type.Html);
                             SaveBtn.AddAttribute(ItemAttribute.Form, "divUserMessage");
 

@@ -37,7 +37,7 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Name != Base.Name)
+            if (Desc.ItemName != Base.ItemName)
             {
                 Result.Append("-ObjectId");
             }
@@ -45,11 +45,11 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Alignment != Base.Alignment)
+            if (Desc.ItemAlignment != Base.ItemAlignment)
             {
                 Result.Append("-Alignment");
             }
-            if (Desc.Confirm != Base.Confirm)
+            if (Desc.ItemConfirm != Base.ItemConfirm)
             {
                 Result.Append("-Confirm");
             }
@@ -57,11 +57,11 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Location != Base.Location)
+            if (Desc.ItemLocation != Base.ItemLocation)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Loading != Base.Loading)
+            if (Desc.ItemLoading != Base.ItemLoading)
             {
                 Result.Append("-ObjectId");
             }
@@ -79,7 +79,7 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-FieldName");
             }
-            if (Desc.Default != Base.Default)
+            if (Desc.ItemDefault != Base.ItemDefault)
             {
                 Result.Append("-Default");
             }
@@ -95,51 +95,51 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-Action");
             }
-            if (Desc.IsReadOnly != Base.IsReadOnly)
+            if (Desc.ItemIsReadOnly != Base.ItemIsReadOnly)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.IsDisabled != Base.IsDisabled)
+            if (Desc.ItemIsDisabled != Base.ItemIsDisabled)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.IsRequired != Base.IsRequired)
+            if (Desc.ItemIsRequired != Base.ItemIsRequired)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.IsHidden != Base.IsHidden)
+            if (Desc.ItemIsHidden != Base.ItemIsHidden)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Matter != Base.Matter)
+            if (Desc.ItemMatter != Base.ItemMatter)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.MinLength != Base.MinLength)
+            if (Desc.ItemMinLength != Base.ItemMinLength)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.MaxLength != Base.MaxLength)
+            if (Desc.ItemMaxLength != Base.ItemMaxLength)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.MinValue != Base.MinValue)
+            if (Desc.ItemMinValue != Base.ItemMinValue)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.MaxValue != Base.MaxValue)
+            if (Desc.ItemMaxValue != Base.ItemMaxValue)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.MinWidth != Base.MinWidth)
+            if (Desc.ItemMinWidth != Base.ItemMinWidth)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Width != Base.Width)
+            if (Desc.ItemWidth != Base.ItemWidth)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Height != Base.Height)
+            if (Desc.ItemHeight != Base.ItemHeight)
             {
                 Result.Append("-ObjectId");
             }
@@ -147,15 +147,15 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Format != Base.Format)
+            if (Desc.ItemFormat != Base.ItemFormat)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Rule != Base.Rule)
+            if (Desc.ItemRule != Base.ItemRule)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.TabIndex != Base.TabIndex)
+            if (Desc.ItemTabIndex != Base.ItemTabIndex)
             {
                 Result.Append("-ObjectId");
             }
@@ -167,7 +167,7 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.PlaceHolder != Base.PlaceHolder)
+            if (Desc.ItemPlaceHolder != Base.ItemPlaceHolder)
             {
                 Result.Append("-ObjectId");
             }
@@ -185,23 +185,23 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Validate != Base.Validate)
+            if (Desc.ItemValidate != Base.ItemValidate)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Visible != Base.Visible)
+            if (Desc.ItemVisible != Base.ItemVisible)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Show != Base.Show)
+            if (Desc.ItemShow != Base.ItemShow)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.ReadOnly != Base.ReadOnly)
+            if (Desc.ItemReadOnly != Base.ItemReadOnly)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Exist != Base.Exist)
+            if (Desc.ItemExist != Base.ItemExist)
             {
                 Result.Append("-ObjectId");
             }
@@ -209,15 +209,15 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Mandatory != Base.Mandatory)
+            if (Desc.ItemMandatory != Base.ItemMandatory)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.Loading != Base.Loading)
+            if (Desc.ItemLoading != Base.ItemLoading)
             {
                 Result.Append("-ObjectId");
             }
-            if (Desc.LoadingUrl != Base.LoadingUrl)
+            if (Desc.ItemLoadingUrl != Base.ItemLoadingUrl)
             {
                 Result.Append("-ObjectId");
             }
@@ -225,7 +225,7 @@ namespace SmartPlatform.Base.Object.Control
             {
                 Result.Append("-Ultra");
             }
-            if (Desc.InputMode != Base.InputMode)
+            if (Desc.ItemMode != Base.ItemMode)
             {
                 Result.Append("-InputMode");
             }

@@ -47,7 +47,7 @@ namespace TaldeVio.SmartPlatform.Code.Server
                 // A blank code gets a fresh GUID so every saved entry carries a code.
                 if (string.IsNullOrEmpty(ObjectHelp.HelpCode))
                 {
-                    ObjectHelp.HelpCode = Code.GetGuid(0, "");
+                    ObjectHelp.HelpCode = global::Code.GetGuid(0, "");
                 }
 
                 jsonds.Add("ObjectId", ObjectHelp.ObjectId, FieldType._Int);

@@ -137,7 +137,7 @@ namespace TaldeVio.SmartPlatform.Code.Server
             {
                 // Names are compared lower-cased on both sides, so "Sales" and "sales" count as
                 // duplicates.
-                System.Text.StringBuilder sbWhere = new System.Text.StringBuilder("and(lower(CategoryName)=" + Code.Quote(Category.CategoryName.ToLower(), "'") + ")");
+                System.Text.StringBuilder sbWhere = new System.Text.StringBuilder("and(lower(CategoryName)=" + global::Code.Quote(Category.CategoryName.ToLower(), "'") + ")");
                 // When editing, the category's own row is excluded so keeping its current name is
                 // not reported as a duplicate.
                 if (Category.ObjectCategoryId.ToString() != "0")
@@ -171,7 +171,7 @@ namespace TaldeVio.SmartPlatform.Code.Server
                 // it.
                 if (string.IsNullOrEmpty(Category.CategoryCode))
                 {
-                    Category.CategoryCode = Code.GetGuid(0, "");
+                    Category.CategoryCode = global::Code.GetGuid(0, "");
                 }
 
                 jsonds.Add("CategoryCode", Category.CategoryCode, FieldType._String);

@@ -57,7 +57,7 @@ namespace TaldeVio.SmartPlatform.Code.Server
                 foreach (AdvObjectEvent item in Items)
                 {
                     item.Id = 0;
-                    item.EventCode = Code.GetGuid(0, "");
+                    item.EventCode = global::Code.GetGuid(0, "");
                 }
             }
         }

@@ -66,7 +66,7 @@ namespace TaldeVio.SmartPlatform.Code.Server
                 else
                 {
                     item.ObjectFilterId = 0;
-                    item.FilterCode = Code.GetGuid(0, "");
+                    item.FilterCode = global::Code.GetGuid(0, "");
                 }
 
                 item.ObjectId = ObjectId;
@@ -92,7 +92,7 @@ namespace TaldeVio.SmartPlatform.Code.Server
             }
             else
             {
-                if (!Code.CheckName(ObjectFilter.FilterName))
+                if (!global::Code.CheckName(ObjectFilter.FilterName))
                 {
                     returnResult.ResultType = ResultType.Error;
                     returnResult.Note = User.Message(Messages.ErrorNameIsNotValid);
@@ -116,7 +116,7 @@ namespace TaldeVio.SmartPlatform.Code.Server
                 {
                     // Name comparison is case-insensitive and limited to non-deleted filters of
                     // the same object.
-                    System.Text.StringBuilder sbWhere = new System.Text.StringBuilder("and(lower(FilterName)=" + Code.Quote(ObjectFilter.FilterName.ToLower(), "'") + ")");
+                    System.Text.StringBuilder sbWhere = new System.Text.StringBuilder("and(lower(FilterName)=" + global::Code.Quote(ObjectFilter.FilterName.ToLower(), "'") + ")");
                     if (ObjectFilter.ObjectFilterId != 0)
                     {
                         sbWhere.Append("and(ObjectFilterId<>" + ObjectFilter.ObjectFilterId.ToString() + ")");
@@ -292,7 +292,7 @@ namespace TaldeVio.SmartPlatform.Code.Server
                     foreach (AdvObjectFilter Item in Items)
                     {
                         Item.ObjectFilterId = 0;
-                        Item.FilterCode = Code.GetGuid(0, "");
+                        Item.FilterCode = global::Code.GetGuid(0, "");
                     }
                 }
             }

@@ -37,7 +37,7 @@ namespace SmartPortal.Admin.Operation.Application
             {
                 advPage.Items = new AdvObjectItems();
                 AdvObjectItem Back = advPage.Items.Add("", ComponentType.Link);
-                Back.Action = new ActionResult(SmartPortal.Common.UltraUrl.ParentUrl(BaseUrl));
+                Back.Action = new ActionResult(UltraUrl.ParentUrl(BaseUrl));
                 Back.Title = new AdvObjectPart(User.Title(Titles.Back));
                 Back.Image = User.CreateIcon(RunOption, "/object/back.png");
                 Back = advPage.Items.Add("Reset", ComponentType.Link, HtmlButtonType.Url);
@@ -51,7 +51,7 @@ namespace SmartPortal.Admin.Operation.Application
 
         private static ActionResult ShowUserProgram(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
-            int UserId = User.UserId;
+            int UserId = (int)User.UserId;
             int intUserId;
             int intGroupId;
             if (BaseDetail["UserId"] != null && int.TryParse(BaseDetail["UserId"].ToString(), out intUserId))

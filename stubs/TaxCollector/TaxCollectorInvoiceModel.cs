@@ -1,3 +1,6 @@
+// Stand-in for the tax authority's client library (namespace TaxCollector), which no package serves:
+// own code written from the IranTax plugin's calls, only the members it uses. It sends real signed
+// HTTP requests to the address the IranTaxServer setting names; it is not checked against the real server.
 using System.Collections.Generic;
 
 namespace TaxCollector

@@ -1,3 +1,6 @@
+// Stand-in for the tax authority's client library (namespace TaxCollector), which no package serves:
+// own code written from the IranTax plugin's calls, only the members it uses. It sends real signed
+// HTTP requests to the address the IranTaxServer setting names; it is not checked against the real server.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -88,7 +91,6 @@ namespace TaxCollector
         {
             return Call(Text => new TaxCollectorGetFisicalResponseModel(Text), "GET_FISCAL_INFORMATION", new JValue(ClientId), Token, (Model, Data) =>
             {
-                Model.nameTrade = Str(Data?["nameTrade"]);
                 Model.fiscalStatus = Str(Data?["fiscalStatus"]);
                 Model.economicCode = Str(Data?["economicCode"]);
                 return Data != null;
@@ -154,7 +156,6 @@ namespace TaxCollector
                     return Model;
                 }
                 JToken Item = Items(Reply.Json["result"]).FirstOrDefault();
-                Model.uid = Str(Item?["uid"]);
                 Model.referenceNumber = Str(Item?["referenceNumber"]);
                 Model.success = !string.IsNullOrEmpty(Model.referenceNumber);
                 if (!Model.success)
