@@ -38,6 +38,26 @@ public class DetailList : Disposable
     }
 
     /// <summary>
+    /// The DetailList-based pages take the details that the JsonList-based handlers return: the items
+    /// are copied (nested lists become nested details), so the page works on a copy.
+    /// </summary>
+    public DetailList(JsonList Base)
+    {
+        if (Base != null)
+        {
+            this.DetailType = Base is JsonArray ? DetailType.Array : DetailType.Object;
+            foreach (JsonItem Item in Base)
+            {
+                if (Item == null)
+                    continue;
+                DetailItem Res = this.Append(Item.Name, Item.Value, Item.FieldType);
+                if (Item.Items != null)
+                    Res.Detail = new DetailList(Item.Items);
+            }
+        }
+    }
+
+    /// <summary>
     /// One item per public property of Base, named after the property; Add skips a name already
     /// present, so only the first match is kept.
     /// </summary>

@@ -16,6 +16,11 @@ public enum PageType
     HtmlPage = 10,
     Main = 11,
     TextPage = 12,
-    UltraPage = 13
+    UltraPage = 13,
+    JsonPage = 14,
+    Input = 15,
+    Search = 16,
+    Master = 17,
+    Information = 18
     // در جای فعلی - بدون هدر
 }

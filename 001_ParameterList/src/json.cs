@@ -516,6 +516,14 @@ public abstract class JsonList : Disposable, System.Collections.IEnumerable
     public abstract JsonItem Add(string Name, object Value);
 
     /// <summary>
+    /// An item with an empty value, to hold child items: List.Add("Items").Items = ...
+    /// </summary>
+    public JsonItem Add(string Name)
+    {
+        return Add(Name, string.Empty);
+    }
+
+    /// <summary>
     /// 添加数据项
     /// 该方式无论是否存在相同Name的数据项都将添加，强制重复添加的时候使用该方法，添加用于保存相同名称的实体
     /// </summary>
@@ -1252,7 +1260,7 @@ public class AdvFile : Disposable
     /// 是否只读
     /// </summary>
     [Equal]
-    public bool IsReadOnly { get; private set; }
+    public bool IsReadOnly { get; protected set; }
 
     public AdvFile(string Name, string Address)
     {

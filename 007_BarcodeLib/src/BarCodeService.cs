@@ -11,7 +11,7 @@ public class BarCodeService
     string BaseUrl = "/platform/barcode/";
     public BarCodeService()
     {
-        Application.Add("BarCode", new BaseOnPage(Barcode), new ActionType[] { ActionType.Default }, SecurityType.PageOpen, reourceobjective: BaseUrl);
+        Application.Add("BarCode", new BaseOnPage(Barcode), new ActionType[] { ActionType.Default }, SecurityType.PageOpen, ActUrl: BaseUrl);
     }
 
     public ActionResult Barcode(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -271,7 +271,7 @@ public class BarCodeService2
 {
     public BarCodeService2()
     {
-        Application.Add("BarCode2D", new BaseOnPage(BarCode2D), new ActionType[] { ActionType.Help }, SecurityType.PageOpen, reourceobjective: "/platform/barcode2d/");
+        Application.Add("BarCode2D", new BaseOnPage(BarCode2D), new ActionType[] { ActionType.Help }, SecurityType.PageOpen, ActUrl: "/platform/barcode2d/");
     }
 
     public ActionResult BarCode2D(AdvUser User, RunOption RunOption, Parameters BaseDetail)

@@ -415,7 +415,7 @@ public static class AccessManage
             long UserGroupId;
             if (Int64.TryParse(BaseDetail["GroupId"].ToString(), out UserGroupId))
             {
-                AdvGroup Group = User.Business(RunOption).Groups[UserGroupId];
+                UserGroup Group = User.Business(RunOption).Groups[UserGroupId];
                 if (Group == null)
                 {
                     return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Access), User.Message(Messages.ErrorFindGroup), "", "", "");
@@ -1488,8 +1488,8 @@ public static class AccessManage
         /// </summary>
         public static void InitialAccessSetting()
         {
-            SettingPage Setting= Application.SettingPages.Add(SettingType.Application, ActionCategory.Security, "Access", "Access", "Access");
-            SettingPageItem Item= Setting.Add("AppAccessType", Titles.AccessType, ComponentType.Select);
+            ProgramSettingPage Setting= Application.SettingPages.Add(SettingType.Application, ActionCategory.Security, "Access", "Access", "Access");
+            ProgramSettingPageItem Item= Setting.Add("AppAccessType", Titles.AccessType, ComponentType.Select);
             Item.AddData("Access", "Access");
             Item.AddData("Permission", "Permission");
             Item.AddData("AccessPermission", "AccessPermission");

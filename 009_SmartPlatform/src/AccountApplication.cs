@@ -138,7 +138,7 @@ public static class AccountApplication
         UserGroup UserGroup = User.GetGroup(RunOption);
         if (UserGroup != null)
         {
-            using (UserMenu UserMenu = UserMenuHandler.LoadMenu(User, RunOption, User.Program(RunOption).ProgramId, UserGroup.GroupId, User.UserId, PlatformType.Web, MenuType.Main))
+            using (UserMenu UserMenu = UserMenuHandler.Load(User, RunOption, User.Program(RunOption).ProgramId, User.UserId, UserGroup.GroupId, PlatformType.Web, MenuType.Main))
             {
 
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Drawing;
-using Grapevine;
 using System.Collections.Generic;
 using System.Net.Mail;
 using System.Transactions;
@@ -20,7 +19,7 @@ internal static class AccountContent
     {
         // The default URL passed here is the help root, so the action type is worked out relative
         // to "/help/".
-        string strActionType = Code.GetActionType(User, RunOption, BaseDetail, Application.DefaultUserUrl.Combine("/help/"));
+        string strActionType = Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(Application.DefaultUserUrl, "/help/"));
 
         switch (strActionType)
         {
@@ -39,7 +38,7 @@ internal static class AccountContent
                 objPageLinks.Items = new AdvObjectItems();
                 AdvObjectItem objBack = objPageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
                 // Back always leads to the profile page, whichever page sent the user here.
-                objBack.Action = new ActionResult(Application.DefaultUserUrl.Combine("/profile/"));
+                objBack.Action = new ActionResult(UltraUrl.Combine(Application.DefaultUserUrl, "/profile/"));
                 objBack.Title = new AdvObjectPart(User.Title(Titles.Back));
                 objBack.Image = new AdvObjectImage("Back.png");
                 // The theme is set on the shared RunOption before compiling, so it also applies to
@@ -48,7 +47,7 @@ internal static class AccountContent
                 ActionResult objPage1 = ElementCompiler.Compile(User, RunOption, objPage, RunOption.DrawOption, BaseDetail);
                 // The page is shown under the Favorite URL and name with the Blog title, so it
                 // shares its page identity with those pages rather than with "/help/".
-                return UltraPage.ShowPage(User, RunOption, Application.DefaultUserUrl.Combine("/Favorite/"), User.Title(Titles.Blog), objPage1, "Favorite", "", "", "", objPageLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/Favorite/"), User.Title(Titles.Blog), objPage1, "Favorite", "", "", "", objPageLinks, BaseDetail);
             }
         }
 
@@ -76,7 +75,7 @@ internal static class AccountContent
     /// </summary>
     public static ActionResult Blog(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        string strActionType = Code.GetActionType(User, RunOption, BaseDetail, Application.DefaultUserUrl.Combine("/blog/"));
+        string strActionType = Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(Application.DefaultUserUrl, "/blog/"));
 
         switch (strActionType)
         {
@@ -111,14 +110,14 @@ internal static class AccountContent
                     //Back Page
                     objPageLinks.Items = new AdvObjectItems();
                     AdvObjectItem objBack = objPageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-                    objBack.Action = new ActionResult(Application.DefaultUserUrl.Combine("/profile/"));
+                    objBack.Action = new ActionResult(UltraUrl.Combine(Application.DefaultUserUrl, "/profile/"));
                     objBack.Title = new AdvObjectPart(User.Title(Titles.Back));
                     objBack.Image = new AdvObjectImage("Back.png");
                     // The theme is changed on the caller's RunOption, so the change outlasts this
                     // call.
                     RunOption.ThemesType = ThemesType.AdminThemes;
                     ActionResult objPage1 = ElementCompiler.Compile(User, RunOption, objPage, RunOption.DrawOption, BaseDetail);
-                    return UltraPage.ShowPage(User, RunOption, Application.DefaultUserUrl.Combine("/blog/"), User.Title(Titles.Blog), objPage1, "blog", "", "", "", objPageLinks, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/blog/"), User.Title(Titles.Blog), objPage1, "blog", "", "", "", objPageLinks, BaseDetail);
                 }
             }
         }

@@ -314,7 +314,7 @@ internal static class AccountManager
             if (Application.UserBlock[User.WebLogId.ToString()] == null)
                 Application.UserBlock.Add(User.WebLogId.ToString(), "Login", UserName);
 
-            if (User.ObjectPlatform == ObjectPlatform.WebService)
+            if (User.PlatformType == PlatformType.WebService)
             {
                 return new ActionResult(Result.ResultType, Result.ToString());
             }
@@ -380,7 +380,7 @@ internal static class AccountManager
                             ActionResult Result = UserHandler.Login(User, RunOption, Data.ToDetailByRead(), Redirect, BaseDetail);
                             if (!BaseDetail.IsNullOrEmpty("OperatingSystem"))
                             {
-                                User.OperatingSystem = Platform.Code.ToEnum<OperatingSystem>(BaseDetail["OperatingSystem"].ToString(), OperatingSystem.Web);
+                                User.OperatingSystem = Code.ToEnum<Smart.OperatingSystem>(BaseDetail["OperatingSystem"].ToString(), Smart.OperatingSystem.Web);
                             }
                             return Result;
                         }
@@ -1092,7 +1092,7 @@ internal static class AccountManager
 
     public static ActionResult UserRun(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        string Code = Platform.Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(Application.DefaultUserUrl, "/run/"));
+        string Code = global::Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(Application.DefaultUserUrl, "/run/"));
 
         using (AdvData Data = UserHandler.Note(User, RunOption, UserNoteType.Unknown, Code))
         {
@@ -1183,7 +1183,7 @@ internal static class AccountManager
     //-----------------
     public static ActionResult Error(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        string Code = Platform.Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(Application.DefaultUserUrl, "/error/"));
+        string Code = global::Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(Application.DefaultUserUrl, "/error/"));
 
         string LogTitle = "";
         if (BaseDetail["LogTitle"] != null)

@@ -174,7 +174,7 @@ internal static class AccountVerifySms
                 AdvObjectItem Login = Container.Items.Add("login", ComponentType.Button, HtmlButtonType.Form);
                 Login.Title = new AdvObjectPart(User.Title(Titles.Login));
                 Login.Action = new ActionResult("/confirm/");
-                Login.AddAttribute(ItemAttribute.Ultra_Type, Types.Ultra_Type.Run);
+                Login.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                 Login.AddAttribute(ItemAttribute.Ultra_Target, "divLoginResult");
                 Login.ItemDataIndex = 1;
                 Login.ItemTabIndex = 1;
@@ -192,12 +192,12 @@ internal static class AccountVerifySms
                 // The "try another way" and logout links carry RequestCode, not the RequestValue
                 // used in the form.
                 Selection.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl), "/selection/?security=" + Request.RequestCode);
-                Selection.AddAttribute(ItemAttribute.Ultra_Type, Types.Ultra_Type._Self.ToString());
+                Selection.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self.ToString());
 
                 AdvObjectItem LogoutAction = Container.Items.Add("Logout", ComponentType.Label, HtmlLabelType.Span);
                 LogoutAction.Value = new ActionResult(User.Title(Titles.Logout));
                 LogoutAction.Action = User.CreateUrl(RunOption, UltraUrl.Combine(Application.DefaultUserUrl,"/logout/?security="+Request.RequestCode));
-                LogoutAction.AddAttribute(ItemAttribute.Ultra_Type, Types.Ultra_Type._Self.ToString());
+                LogoutAction.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self.ToString());
 
                 AdvObjectItem Panel1 = Container.Items.Add("divLoginResult", ComponentType.Division, HtmlDivisionType.NoContainer);
 

@@ -28,7 +28,7 @@ public static class ActionCompiler
             {
                 // An action is listed only when it carries the requested type and category and is
                 // not also marked Hidden.
-                if (Data.ActType != null && Array.IndexOf<ActionType>(Data.ActType, ActionType) > -1 && Data.ActionCategory == ActionCategory && Array.IndexOf(Data.ActType,global::ActionType.Hidden) == -1)
+                if (Data.ActType != null && Array.IndexOf<ActionType>(Data.ActType, ActionType) > -1 && Data.ActionCategory == ActionCategory && Array.IndexOf(Data.ActType,global::SmartPlatform.BaseScript.ActionType.Hidden) == -1)
                 {
                     bool HasAccess = true;
                     // Admin-group users bypass the per-action check. For everyone else a null

@@ -152,7 +152,7 @@ using System.Web;
                     // Default
                     using (AdvData data = Parent.Query().ExecSQL(User, RunOption, sqlOption, $"Select top 1 * From UserDefaults where (UserId={GroupId})and(Deleted=0)"))
                         if (data.Read())
-                            Default = new AdvGroupDefault(data.RowToDetail()); // Set Object
+                            Default = new AdvGroupDefault(new DetailList(data.RowToDetail())); // Set Object
                     //
                     return true;
                 }

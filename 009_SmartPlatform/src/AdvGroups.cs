@@ -137,7 +137,7 @@ public class AdvGroups : AdvBase
     /// <returns></returns>
     public AdvGroup Add(Business Parent, AdvData Data)
     {
-        AdvGroup Control = new AdvGroup(Parent, Data.RowToDetail());
+        AdvGroup Control = new AdvGroup(Parent, new DetailList(Data.RowToDetail()));
         Items.Add(Control);
         return Control;
         }

@@ -75,7 +75,7 @@ public class AdvMenu : AdvBase
             {
                 // Uses only the first row. Returns null when there is no non-deleted menu with
                 // this id.
-                return new AdvMenuItem(Data.RowToDetail());
+                return new AdvMenuItem(new DetailList(Data.RowToDetail()));
             }
         }
         return null;

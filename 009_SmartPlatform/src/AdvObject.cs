@@ -314,7 +314,7 @@ public class AdvObject : ObjectInfo, ICompare<AdvObject>
             {
                 ObjectId = iObjectId;
             }
-            RunOption.ActionItem.Object = ObjectHandler.Open(User, RunOption, ObjectId);
+            RunOption.ActionItem.Object = ObjectHandler.Open(User, RunOption, ObjectId, true, true);
             Fetch(User, RunOption, RunOption.ActionItem.Object);
         } else
         {
@@ -664,7 +664,7 @@ public class AdvObject : ObjectInfo, ICompare<AdvObject>
             #region Advanced
 
             // Runs outside any try block, so it assumes RunOption.ActionItem is not null.
-            if (ObjectCache == CacheType.None)
+            if (ObjectCache == ActionCache.None)
             {
                 // Copies only the None setting to the action; any other cache type leaves the
                 // action's own setting unchanged.
@@ -733,7 +733,7 @@ public class AdvObject : ObjectInfo, ICompare<AdvObject>
     {
         if (RunOption.Object != null && RunOption.Object.Options != null && RunOption.Object.Options[ActionName] != null)
         {
-            return ObjectCompiler.RunObjectAction(User, RunOption, RunOption.Object.Options, ActionName.ToLower(), null, BaseDetail).ToString();
+            return ObjectCompiler.RunObjectAction(User, RunOption, RunOption.Object.Options, ActionName.ToLower(), null, BaseDetail, false).ToString();
         }
         return "0";
     }

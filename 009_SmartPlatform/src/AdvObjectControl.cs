@@ -188,10 +188,10 @@ public static class AdvObjectControl
                 Details.Add("ObjectId", Item.ObjectId, FieldType.Integer);
                 Details.Add("ParentId", Item.ParentId, FieldType.Integer);
                 Details.Add("DetailName", Item.DetailName.Trim());
-                Details.Add("DetailTitle", Item.Title.Trim());
+                Details.Add("DetailTitle", Item.DetailTitle.Trim());
                 Details.Add("DetailType", Item.ElementId, FieldType.Integer);
-                Details.Add("DetailAction", Item.Value);
-                Details.Add("DetailValue", Item.Action);
+                Details.Add("DetailAction", Item.DetailValue);
+                Details.Add("DetailValue", Item.DetailAction);
                 Details.Add("Deleted", "false", FieldType.Boolean);
                 if (Item.ObjectDetailId != 0)
                 {
@@ -514,7 +514,7 @@ public static class AdvObjectControl
                 Details.Add("ObjectStructure", Object.ObjectStructure, FieldType.nvarchar);
                 Details.Add("ObjectPlatform", (int)Object.ObjectPlatform, FieldType.Integer);
                 Details.Add("ObjectModel", Object.ObjectModel, FieldType.Integer);
-                Details.Add("ObjectSecurity", (int)Object.SecurityType, FieldType.Integer);
+                Details.Add("ObjectSecurity", (int)Object.ObjectSecurity, FieldType.Integer);
                 Details.Add("ObjectGroup", Object.ObjectGroup, FieldType.Integer);
                 Details.Add("ObjectCategory", Object.ObjectCategory, FieldType.Integer);
                 Details.Add("ObjectQuery", Object.ObjectQuery, FieldType.nvarchar);
@@ -647,7 +647,7 @@ public static class AdvObjectControl
                 // unknown program id still counts as success.
                 if (Application.Programs[ProgramId] != null)
                 { 
-                    Result = ProgramControl.UpdateEdition(User, RunOption, Application.Programs[ProgramId]); 
+                    Result = ProgramHandler.UpdateEdition(User, RunOption, Application.Programs[ProgramId]); 
                 }
             }
             if (Result.ResultType != ResultType.Success)
@@ -805,14 +805,14 @@ public static class AdvObjectControl
     public static SqlResult SaveObjectType(AdvUser User,RunOption RunOption, AdvObjectType ObjectType)
     {
         var Result = new SqlResult();
-        if (ObjectType.TypeName == "")
+        if (ObjectType.ObjectTypeName == "")
         {
             Result.ResultType = ResultType.NotValid;
             return Result;
         }
         using (SqlOption Option = new SqlOption())
         {
-            string sWhere = "and(lower(ObjectTypeName)=" + Code.Quote(ObjectType.TypeName.ToLower(), "'") + ")";
+            string sWhere = "and(lower(ObjectTypeName)=" + Code.Quote(ObjectType.ObjectTypeName.ToLower(), "'") + ")";
             if (ObjectType.ObjectTypeId.ToString() != "0")
             {
                 sWhere = sWhere + "and(ObjectTypeId<>" + ObjectType.ObjectTypeId.ToString() + ")";
@@ -826,16 +826,16 @@ public static class AdvObjectControl
             }
             // Result is overwritten by the save below, so a failed history insert does not stop
             // the save.
-            Result = AdvObjectControl.SaveObjectHistory(User,RunOption, 0, ObjectHistoryType.ObjectType, ObjectType.ObjectTypeId, ObjectType.TypeName, ObjectType.ToJson());
+            Result = AdvObjectControl.SaveObjectHistory(User,RunOption, 0, ObjectHistoryType.ObjectType, ObjectType.ObjectTypeId, ObjectType.ObjectTypeName, ObjectType.ToJson());
             using (DetailList Details = new DetailList())
             {
-                Details.Add("ObjectPlatform", ObjectType.Platform, FieldType.Integer);
-                Details.Add("ObjectTypeCode", ObjectType.TypeCode);
-                Details.Add("ObjectTypeName", ObjectType.TypeName, FieldType.nvarchar);
-                Details.Add("ObjectTypeOption", ObjectType.TypeOption, FieldType.nvarchar);
-                Details.Add("ObjectTypeOrder", ObjectType.TypeOrder, FieldType.Integer);
+                Details.Add("ObjectPlatform", ObjectType.ObjectPlatform, FieldType.Integer);
+                Details.Add("ObjectTypeCode", ObjectType.ObjectTypeCode);
+                Details.Add("ObjectTypeName", ObjectType.ObjectTypeName, FieldType.nvarchar);
+                Details.Add("ObjectTypeOption", ObjectType.ObjectTypeOption, FieldType.nvarchar);
+                Details.Add("ObjectTypeOrder", ObjectType.ObjectTypeOrder, FieldType.Integer);
                 Details.Add("UpdateDate", ObjectType.UpdateDate, FieldType.DateTime);
-                Details.Add("ObjectTypeStatus", ObjectType.TypeStatus, FieldType.Integer);
+                Details.Add("ObjectTypeStatus", ObjectType.ObjectTypeStatus, FieldType.Integer);
                 Details.Add("Deleted", false, FieldType.Boolean);
                 if (ObjectType.ObjectTypeId >0)
                 {
@@ -1014,18 +1014,18 @@ public static class AdvObjectControl
             {
                 Details.Add("ProgramId", ObjectCategory.ProgramId,FieldType.Integer);
                 Details.Add("CategoryType", ObjectCategory.Type, FieldType.Integer);
-                if (string.IsNullOrEmpty(ObjectCategory.Code))
+                if (string.IsNullOrEmpty(ObjectCategory.CategoryCode))
                 {
-                    ObjectCategory.Code = Code.GetGuid(0);
+                    ObjectCategory.CategoryCode = Code.GetGuid(0);
                 }
-                Details.Add("CategoryCode", ObjectCategory.Code, FieldType.nvarchar);
+                Details.Add("CategoryCode", ObjectCategory.CategoryCode, FieldType.nvarchar);
                 Details.Add("CategoryName", ObjectCategory.CategoryName, FieldType.nvarchar);
-                Details.Add("CategoryTitle", ObjectCategory.Title, FieldType.nvarchar);
+                Details.Add("CategoryTitle", ObjectCategory.CategoryTitle, FieldType.nvarchar);
                 Details.Add("CategoryUrl", ObjectCategory.Url, FieldType.nvarchar);
                 Details.Add("CategoryNote", ObjectCategory.Note, FieldType.nvarchar);
-                Details.Add("CategoryOrder", ObjectCategory.Order, FieldType.Integer);
+                Details.Add("CategoryOrder", ObjectCategory.CategoryOrder, FieldType.Integer);
                 Details.Add("UpdateDate", ObjectCategory.UpdateDate, FieldType.DateTime);
-                Details.Add("CategoryStatus", ObjectCategory.Status, FieldType.Integer);
+                Details.Add("CategoryStatus", ObjectCategory.CategoryStatus, FieldType.Integer);
                 if (ObjectCategory.ObjectCategoryId > 0)
                 {
                     Details.Add("ObjectCategoryId", ObjectCategory.ObjectCategoryId,FieldType.AutoInc);
@@ -1402,7 +1402,7 @@ public static class AdvObjectControl
                     Details.Add("ObjectStructure", Base.ObjectStructure, FieldType.nvarchar);
                     Details.Add("ObjectPlatform", (int)Base.ObjectPlatform, FieldType.Integer);
                     Details.Add("ObjectModel", Base.ObjectModel, FieldType.Integer);
-                    Details.Add("ObjectSecurity", (int)Base.SecurityType, FieldType.Integer);
+                    Details.Add("ObjectSecurity", (int)Base.ObjectSecurity, FieldType.Integer);
                     if (Base.ObjectGroup != 0)
                     {
                         string GroupCode = ObjectGroupControl.GetCode(User, RunOption, Base.ObjectGroup);
@@ -1507,7 +1507,7 @@ public static class AdvObjectControl
             {
                 foreach (var Detail in Base.Items)
                 {
-                    DetailItem  j = Item.Detail.Add("", (Detail as AdvObjectItem).ToJson(User, RunOption, "Detail", out ActMessage));
+                    DetailItem  j = Item.Detail.Add("", ObjectItemHandler.ToJson(User, RunOption, Detail as AdvObjectItem, ObjectItemType.Detail, "Detail", out ActMessage));
                     j.DetailType = DetailType.Object;
                 }
             }
@@ -1529,7 +1529,7 @@ public static class AdvObjectControl
             {
                 foreach (var Detail in Base.Options)
                 {
-                    DetailItem  j = Item.Detail.Add("", (Detail as AdvObjectOption).ToJson(User,RunOption, out ActMessage));
+                    DetailItem  j = Item.Detail.Add("", (Detail as AdvObjectOption).ToJson(User,RunOption, ObjectItemType.Option, out ActMessage));
                     j.DetailType = DetailType.Object;
                 }
             }
@@ -1979,7 +1979,7 @@ public static class AdvObjectControl
                 // The integer is cast to SecurityType without a range check, so any number is
                 // accepted.
                 if (int.TryParse(DataObject["ObjectSecurity"].ToString(), out var Platform))
-                    Base.SecurityType = (SecurityType)Platform;
+                    Base.ObjectSecurity = (SecurityType)Platform;
             }
             if (DataObject["ObjectGlobal"] != null)
             {
@@ -2148,7 +2148,7 @@ public static class AdvObjectControl
                     {
                         // The out Message is discarded. A null Base is only checked after this
                         // using block ends.
-                        Base = AdvObjectControl.Load(User,RunOption, Data.Table.RowToDetail(),out ActionMessage Message);
+                        Base = AdvObjectControl.Load(User,RunOption, new DetailList(Data.Table.RowToDetail()),out ActionMessage Message);
                         if (Base != null)
                         {
                             // Only a non-empty ObjectValue is compiled. Otherwise UltraItems keeps
@@ -2160,7 +2160,7 @@ public static class AdvObjectControl
                                 // trailing zeros are passed through unchanged.
                                 Ultra Ultra = new Ultra(Value, null, Base.ColCount, Base.RowCount, 0, 0);
                                 Ultra.OnDetail = (BaseOnDetail)UltraCompiler.OnBaseDetail;
-                                Base.UltraItems = UltraCompiler.ParserCode(User, RunOption, Ultra, null, Base.QuerySource, Value, 0);
+                                Base.SetUltraItems(RunOption, UltraCompiler.ParserCode(User, RunOption, Ultra, null, Value, 0));
                             }
                         }
                     }
@@ -2219,9 +2219,9 @@ public static class AdvObjectControl
                                     // Every option value is compiled as a function when it is
                                     // loaded. A failure here is caught by the outer handler and
                                     // fails the whole load.
-                                    Item.UltraItems = UltraCompiler.ParserFunction(User, RunOption, Item.Value.ToString());
+                                    Item.UltraItems = UltraCompiler.ParserFunction(User, RunOption, Item.OptionValue.ToString());
                                     // Only options with the Item structure load their sub-items.
-                                    if (Item.Structure == ObjectOptionStructure.Item)
+                                    if (Item.OptionStructure == ObjectOptionStructure.Item)
                                     {
                                         Item.LoadItems(User, RunOption);
                                     }
@@ -2356,9 +2356,9 @@ public static class AdvObjectControl
             return new SqlResult(ResultType.NotValid, -1, User.Message(Messages.ErrorNameIsNotValid));
         }
         string sWhere = "and(lower(FunctionName)=" + Code.Quote(Name.ToLower(), "'") + ")";
-        if (Function.Id != -1)
+        if (Function.ApplicationFunctionId != -1)
         {
-            sWhere = sWhere + "and(FunctionId<>" + Function.Id.ToString() + ")";
+            sWhere = sWhere + "and(FunctionId<>" + Function.ApplicationFunctionId.ToString() + ")";
         }
         using (SqlOption Option = new SqlOption())
         {
@@ -2369,20 +2369,20 @@ public static class AdvObjectControl
             }
         };
         // History is written with ObjectId 0 before the save, and its result is not checked.
-        SaveObjectHistory(User, RunOption, 0, ObjectHistoryType.Function, Function.Id, Function.FunctionName, Function.ToJson());
+        SaveObjectHistory(User, RunOption, 0, ObjectHistoryType.Function, Function.ApplicationFunctionId, Function.FunctionName, Function.ToJson());
         using (SqlOption Option = new SqlOption())
         {
             using (DetailList Details = new DetailList())
             {
-                Details.Add("FunctionId", Function.Id, FieldType.AutoInc);
+                Details.Add("FunctionId", Function.ApplicationFunctionId, FieldType.AutoInc);
                 Details.Add("FunctionName", Function.FunctionName);
                 Details.Add("FunctionTitle", Function.FunctionTitle);
                 Details.Add("FunctionValue", Function.FunctionValue);
                 Details.Add("FunctionNote", Function.FunctionNote);
                 Details.Add("Deleted", "false", FieldType.Boolean);
-                if (Function.Id != -1)
+                if (Function.ApplicationFunctionId != -1)
                 {
-                    Details.Add("FunctionId", Function.Id, FieldType.AutoInc);
+                    Details.Add("FunctionId", Function.ApplicationFunctionId, FieldType.AutoInc);
                     return Application.Query.ProUpdate(User, RunOption, Option, "Functions", Details, "FunctionId");
                 }
                 else

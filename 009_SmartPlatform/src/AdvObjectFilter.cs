@@ -17,8 +17,8 @@ public class AdvObjectFilter : Disposable
     public string FilterImg { get; set; } = "";
     public string FilterTitle { get; set; } = "";
     public string FilterValue { get; set; } = "";
-    public FilterType FilterType { get; set; } = global::FilterType.Filter;
-    public FilterKind FilterKind { get; set; } = global::FilterKind.Button;
+    public FilterType FilterType { get; set; } = global::SmartPlatform.BaseLibrary.FilterType.Filter;
+    public FilterKind FilterKind { get; set; } = global::SmartPlatform.BaseLibrary.FilterKind.Button;
 
     public AdvObjectFilter(AdvObjectFilter Base)
     {

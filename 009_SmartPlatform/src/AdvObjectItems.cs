@@ -541,7 +541,7 @@ public class AdvObjectItems : ObjectItems, ICompare<AdvObjectItems>
     /// </summary>
     public AdvObjectItem AddByDivision(string Name, ComponentType ComponentType, string ClassContainer)
     {
-        AdvObjectItem base_item = new AdvObjectItem(string.Empty, global::ComponentType.Division);
+        AdvObjectItem base_item = new AdvObjectItem(string.Empty, global::SmartPlatform.BaseScript.ComponentType.Division);
         base_item.Items = new AdvObjectItems();
         base_item.Class.Append(ClassContainer);
         base_item.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer.ToString());

@@ -97,7 +97,7 @@ public class AdvObjectOptionItem : ObjectItem
                 // off the Title part built here.
                 if (Base["ItemTitles"] != null && Base["ItemTitles"].Items != null)
                 {
-                    this.Title.Items = new AdvObjectOptionItems();
+                    this.Title.Items = new AdvObjectItems();
                     foreach (JsonItem _Item in Base["ItemTitles"].Items)
                     {
                         // Null or empty JSON entries are skipped, so the built list can be shorter

@@ -106,7 +106,7 @@ public class AdvPermission : AdvBase
         DataRow.Add("PermissionId", PermissionId);
         DataRow.Add("ProgramId", ProgramId);
         // ProgramName and ProgramTitle are left out when the program is not loaded.
-        Program Program = Application.Programs[ProgramId];
+        ProgramInfo Program = Application.Programs[ProgramId];
         if (Program != null)
         {
             DataRow.Add("ProgramName", Program.ProgramName);

@@ -60,7 +60,7 @@ public class AdvSms : Disposable
 					{
 						// On a successful update the existing SmsLogId is returned as the numeric
 						// result, matching what an insert yields.
-						return new SqlResult(ResultType.Successfull, Convert.ToInt64(SmsLogId));
+						return new SqlResult(ResultType.Successfull, Convert.ToInt64(SmsLogId), "");
 					}
 					else
 					{

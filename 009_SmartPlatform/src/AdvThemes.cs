@@ -51,7 +51,7 @@ public static class AdvThemes
             string Directory = Themes + "color/";
             if (Application.Files.DirectoryExists(User, RunOption, Directory))
             {
-                using (AdvFiles Files = Application.Files.Files(User, RunOption, Directory, "*.css"))
+                using (AdvFiles Files = Application.Files.Files(User, RunOption, Directory, "*.css", SearchOption.TopDirectoryOnly))
                 {
                     if (Files != null)
                     {
@@ -159,10 +159,10 @@ public static class AdvThemes
         else if (User.CheckUser())
         {
 
-            AdvGroup Group = User.GetGroup(RunOption);
-            if (Group != null && Group.Default != null && !string.IsNullOrEmpty(Group.Default.DefaultProgramPage))
+            UserGroup Group = User.GetGroup(RunOption);
+            if (Group != null && Group.GroupStart != null && !string.IsNullOrEmpty(Group.GroupStart.StartProgramPage))
             {
-                return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, Messages.PleaseWait, Group.Default.DefaultProgramPage, BaseDetail);
+                return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, Messages.PleaseWait, Group.GroupStart.StartProgramPage, BaseDetail);
             }
 
             return UserControl.DefaultPage(User, RunOption, BaseDetail);
@@ -194,7 +194,7 @@ public static class AdvThemes
         // Reached only when no default page is configured and the user is not logged in.
         long LogId = Application.Savelog(User, RunOption, LogType.Error, ResultType.NotFindPage, "DefaultPage",
             User.Message(Messages.ErrorFindPage), pageLog);
-        ActionResult SuggestionList = UltraPage.CreateSuggestion(User, Suggestions.CallWithSupport, Suggestions.GoToHomePage);
+        ActionResult SuggestionList = UltraPage.CreateSuggestion(User, RunOption, new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage });
         return UltraPage.ShowErrorFrame(User, RunOption, "/", "", Titles.Error, Messages.ErrorFindPage, LogId, SuggestionList, "", null, BaseDetail);
     }
 
@@ -284,7 +284,7 @@ public static class AdvThemes
             return ParserThemes(User, RunOption, BaseDetail, ThemeValue, PageContent, OnBrowseResult).ChangeType(PageContent.ResultType);
         }
         using (AdvHtml Html = new AdvHtml(PageContent))
-            return Html.ShowHtml(User, RunOption, BaseDetail);
+            return Html.ShowHtml(User, RunOption);
 
     }
 
@@ -376,9 +376,9 @@ public static class AdvThemes
             Css.Add("schema");
             Css.Add("platform");
             // Any develop mode other than Develop or Design gets the debug assets instead.
-            if (User.Develop != DevelopMode.None)
+            if (RunOption.DevelopMode != DevelopMode.None)
             {
-                if (User.Develop == DevelopMode.Develop || User.Develop == DevelopMode.Design)
+                if (RunOption.DevelopMode == DevelopMode.Develop || RunOption.DevelopMode == DevelopMode.Design)
                 {
                     Css.Add("developCss");
                 }
@@ -387,16 +387,16 @@ public static class AdvThemes
                     Css.Add("debugCss");
                 }
             }
-            ThemeValue.Replace("[Css_Content]", ShowGetFile(User, RunOption, Css.ToArray()));
+            ThemeValue.Replace("[Css_Content]", ShowGetFile(User, RunOption, Css.ToArray()).ToString());
             StepError = "Javascript_Content";
             List<string> JavaScripts = new List<string>();
             JavaScripts.Add("language");
             JavaScripts.Add("editor");
             JavaScripts.Add("user");
             JavaScripts.Add("program");
-            if (User.Develop != DevelopMode.None)
+            if (RunOption.DevelopMode != DevelopMode.None)
             {
-                if (User.Develop == DevelopMode.Develop || User.Develop == DevelopMode.Design)
+                if (RunOption.DevelopMode == DevelopMode.Develop || RunOption.DevelopMode == DevelopMode.Design)
                 {
                     JavaScripts.Add("develop");
                 }
@@ -405,7 +405,7 @@ public static class AdvThemes
                     JavaScripts.Add("debug");
                 }
             }
-            ThemeValue.Replace("[Javascript_Content]", ShowGetFile(User, RunOption, JavaScripts.ToArray()));
+            ThemeValue.Replace("[Javascript_Content]", ShowGetFile(User, RunOption, JavaScripts.ToArray()).ToString());
 
             StepError = "Platform_Content";
             ThemeValue.Replace("[Platform_Content]", RunOption.Page.ShowHeader());
@@ -431,7 +431,7 @@ public static class AdvThemes
             // [Body_Content] stays in the output unreplaced.
             if (ThemeValue.ToString().Contains("[Body_Content]") && User.Program(RunOption) != null)
             {
-                SettingItem AppStatus = Application.Settings["AppStatus"];
+                ApplicationSetting AppStatus = Application.Settings["AppStatus"];
                 // "None" and an empty setting both mean no overlay. Any other value names an image
                 // file per language, e.g. "Test" gives ".../langs/<language>/Test_left.png".
                 if (AppStatus != null && AppStatus.ToString() != "None" && AppStatus.ToString() != "")
@@ -444,7 +444,7 @@ public static class AdvThemes
                         Division.Style.Append("position:fixed;left:0;top:0;width:200px;height:200px;z-index:65366;");
                         AdvObjectItem Item = Division.Items.Add("StatusImage", ComponentType.Picture);
                         Item.Image = new AdvObjectImage(Application.DefaultThemesUrl + "/base/langs/" + User.Language.ToString() + "/" + AppStatus.ToString() + "_left.png");
-                        ThemeValue.Replace("[Body_Content]", ElementCompiler.Compile(User, RunOption, Division, RunOption.DrawOption, BaseDetail));
+                        ThemeValue.Replace("[Body_Content]", ElementCompiler.Compile(User, RunOption, Division, RunOption.DrawOption, BaseDetail).ToString());
                     }
                 }
                 // Clears the token when no overlay was inserted. If one was, the earlier replace
@@ -522,10 +522,10 @@ public static class AdvThemes
                         // modes, then add-ons, then the initial script last.
                         if (User.Business(RunOption) != null && User.Business(RunOption).Option.HtmlEditor)
                         {
-                            links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/lib/codemirror.css"), "stylesheet");
-                            links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/show-hint.css"), "stylesheet");
-                            links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/dialog/dialog.css"), "stylesheet");
-                            links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/display/fullscreen.css"), "stylesheet");
+                            links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/lib/codemirror.css"), "stylesheet", "style");
+                            links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/hint/show-hint.css"), "stylesheet", "style");
+                            links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/dialog/dialog.css"), "stylesheet", "style");
+                            links.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/addon/display/fullscreen.css"), "stylesheet", "style");
 
                             scripts.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/lib/codemirror.js"), "");
                             scripts.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/editor/codemirror/mode/xml/xml.js"), "");
@@ -604,9 +604,9 @@ public static class AdvThemes
                                     ProgramShcema = uItem.ToString();
                                 }
                             }
-                            if (string.IsNullOrEmpty(ProgramShcema) && Program != null && Program.Schema != null)
+                            if (string.IsNullOrEmpty(ProgramShcema) && Program != null && Program.ProgramSchema != null)
                             {//اگر برای کاربران تنظیماتی در نظر گرفته نشده است
-                                ProgramShcema = Program.Schema.SchemaName;
+                                ProgramShcema = Program.ProgramSchema.SchemaName;
                             }
                             if (!string.IsNullOrEmpty(ProgramShcema) && Application.Files.Exists(User, RunOption, Themes + "color/" + ProgramShcema + ".css"))
                             {
@@ -619,7 +619,7 @@ public static class AdvThemes
                                 string ProgramCss = "/themes/program/" + Program.ProgramName + "/css/";
                                 if (Application.Files.DirectoryExists(User, RunOption, ProgramCss))
                                 {
-                                    using (AdvFiles Files = Application.Files.Files(User, RunOption, ProgramCss, "*.css"))
+                                    using (AdvFiles Files = Application.Files.Files(User, RunOption, ProgramCss, "*.css", SearchOption.TopDirectoryOnly))
                                     {
                                         if (Files != null && Files.Count > 0)
                                         {
@@ -642,13 +642,13 @@ public static class AdvThemes
 
                             if (Program != null && Application.Files.DirectoryExists(User, RunOption, ProgramTemplate))
                             {
-                                using (AdvFiles Files = Application.Files.Files(User, RunOption, ProgramTemplate, "*.js"))
+                                using (AdvFiles Files = Application.Files.Files(User, RunOption, ProgramTemplate, "*.js", SearchOption.TopDirectoryOnly))
                                 {
                                     if (Files != null && Files.Count > 0)
                                     {
                                         foreach (AdvFile File in Files)
                                         {
-                                            scripts.Add(UltraUrl.Combine(Application.AppVirtualHost, ProgramTemplate + File.FileName + _Values));
+                                            scripts.Add(UltraUrl.Combine(Application.AppVirtualHost, ProgramTemplate + File.FileName + _Values), "text/javascript");
                                         }
                                     }
 
@@ -672,7 +672,7 @@ public static class AdvThemes
                         }
                         break;
                     case "debug":
-                        scripts.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/develop/debug.js"));
+                        scripts.Add(UltraUrl.Combine(Application.AppVirtualHost, "/javascript/develop/debug.js"), "text/javascript");
                         break;
                     case "debugcss":
                         if (Application.Files.Exists(User, RunOption, Themes + "css/debug.css"))
@@ -732,7 +732,7 @@ public static class AdvThemes
             {
                 ReportResult = User.Business(RunOption).ReportThemes.Draw(User, RunOption, Report, ReportPage, ReportDetail);
             }
-            ReportResult.Replace("[Page_Content]", Body);
+            ReportResult.Replace("[Page_Content]", Body.ToString());
             return ReportResult;
         }
     }
@@ -765,20 +765,20 @@ public static class AdvThemes
         // Header and footer attributes on the object replace whatever the report already had.
         if (RunOption.CheckAttribute(ObjectAttribute._ReportHeader))
         {
-            Report.ReportHeader = new ActionResult(RunOption.GetAttribute(ObjectAttribute._ReportHeader));
+            Report.ReportHeader = new ReportPart(RunOption.GetAttribute(ObjectAttribute._ReportHeader));
         }
         if (RunOption.CheckAttribute(ObjectAttribute._ReportPageHeader))
         {
-            Report.Header = RunOption.GetAttribute(ObjectAttribute._ReportPageHeader);
+            Report.Header = new ReportPart(RunOption.GetAttribute(ObjectAttribute._ReportPageHeader));
         }
         if (RunOption.CheckAttribute(ObjectAttribute._ReportFooter))
         {
-            Report.ReportFooter = new ActionResult(RunOption.GetAttribute(ObjectAttribute._ReportFooter));
+            Report.ReportFooter = new ReportPart(RunOption.GetAttribute(ObjectAttribute._ReportFooter));
         }
 
         if (RunOption.CheckAttribute(ObjectAttribute._ReportPageFooter))
         {
-            Report.Footer = RunOption.GetAttribute(ObjectAttribute._ReportPageFooter);
+            Report.Footer = new ReportPart(RunOption.GetAttribute(ObjectAttribute._ReportPageFooter));
         }
 
         ActionResult Result = new ActionResult(ResultType.Success);
@@ -797,7 +797,7 @@ public static class AdvThemes
                 {
                     HasFooter = false;
                     ReportRows rows = new ReportRows();
-                    rows.Append(ShowFooter(User, RunOption, Report, DrawOption, BaseDetail));
+                    rows.Append(ShowFooter(User, RunOption, Report, DrawOption, BaseDetail).ToString());
                     Report.Pages.Append(new ReportPage(Report, Report.Pages.Count, rows));
                 }
             }
@@ -814,19 +814,19 @@ public static class AdvThemes
                         using (HtmlTag Tag = new HtmlTag("", "div", ""))
                         {
                             Tag.Class.Append("sp-page-header");
-                            Tag.InnerHtml.Append(UltraCompiler.Compile(User, RunOption, Report.ReportHeader.ToString(), null, BaseDetail, false));
+                            Tag.InnerHtml.Append(UltraCompiler.Compile(User, RunOption, Report.ReportHeader.ToString(), null, BaseDetail));
                             Body.Append(Tag.Draw(User, RunOption, DrawOption, null, BaseDetail));
                         }
                     }
                     Body.Append("<table class=\"sp-page-body\">");
                     if (ReportPage.Header != null)
                     {
-                        Body.Append(UltraCompiler.Compile(User, RunOption, ReportPage.Header.ToString(), null, BaseDetail, false));
+                        Body.Append(UltraCompiler.Compile(User, RunOption, ReportPage.Header.ToString(), null, BaseDetail));
                     }
                     Body.Append(ReportPage.Body.ToString());
                     if (ReportPage.Footer != null)
                     {
-                        Body.Append(UltraCompiler.Compile(User, RunOption, ReportPage.Footer.ToString(), null, BaseDetail, false));
+                        Body.Append(UltraCompiler.Compile(User, RunOption, ReportPage.Footer.ToString(), null, BaseDetail));
                     }
                     Body.Append("</table>");
                     // Only the page whose index equals the page count, that is the last one, gets
@@ -858,8 +858,8 @@ public static class AdvThemes
             using (HtmlTag Tag = new HtmlTag("", "div", ""))
             {
                 Tag.Class.Append("sp-page-footer");
-                Tag.InnerHtml.Append(UltraCompiler.Compile(User, RunOption, Report.ReportFooter.ToString(), null, BaseDetail, false));
-                Body = Tag.Draw(User, RunOption, DrawOption, null, BaseDetail);
+                Tag.InnerHtml.Append(UltraCompiler.Compile(User, RunOption, Report.ReportFooter.ToString(), null, BaseDetail));
+                Body = new ActionResult(Tag.Draw(User, RunOption, DrawOption, null, BaseDetail));
             }
         }
         else

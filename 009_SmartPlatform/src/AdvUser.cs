@@ -76,7 +76,7 @@ public class AdvUser : UserInfo
     /// <summary>
     /// User Device Type
     /// </summary>
-    public OperatingSystem OperatingSystem { get; set; }
+    public Smart.OperatingSystem OperatingSystem { get; set; }
 
     ///<summary>
     ///Page Request for security
@@ -1638,21 +1638,21 @@ public class AdvUser : UserInfo
             LoginType LoginType = Application.LoginType;
             // The user name "Support", in any case, forces support login whatever the configured
             // login type.
-            if (String.Equals(UserName, global::LoginType.Support.ToString(), StringComparison.OrdinalIgnoreCase))
+            if (String.Equals(UserName, global::SmartPlatform.BaseLibrary.LoginType.Support.ToString(), StringComparison.OrdinalIgnoreCase))
             {
-                LoginType = global::LoginType.Support;
+                LoginType = global::SmartPlatform.BaseLibrary.LoginType.Support;
             }
 
             ActionMessage LoginNote;
             switch (LoginType)
             {
-                case global::LoginType.ActiveDirectory:
+                case global::SmartPlatform.BaseLibrary.LoginType.ActiveDirectory:
                     UserList = UserHandler.LoginActiveDirectory(this, RunOption, UserName, UserPass, out LoginNote);
                     break;
-                case global::LoginType.WebService:
+                case global::SmartPlatform.BaseLibrary.LoginType.WebService:
                     UserList = UserHandler.LoginWebService(this, RunOption, UserName, UserPass, out LoginNote);
                     break;
-                case global::LoginType.Support:
+                case global::SmartPlatform.BaseLibrary.LoginType.Support:
                     UserList = UserHandler.LoginSupport(this, RunOption, UserName, UserPass, out LoginNote);
                     break;
                 default:
@@ -1820,7 +1820,7 @@ public class AdvUser : UserInfo
                 if (DefaultStart == null) { DefaultStart = Application.ApplicationInfo.Starts[UserClasses.ApplicationClassId]; }
                 // If the class start needs security, the login counts only when IsSecure is set;
                 // the program default is not consulted.
-                if ((DefaultStart != null) && (DefaultStart.StartSecurity != UserLogin.None))
+                if ((DefaultStart != null) && (DefaultStart.StartSecurity != UserSecurity.None))
                 {
                     return IsSecure;
                 }
@@ -1830,7 +1830,7 @@ public class AdvUser : UserInfo
             {
                 if (Default == null) { Default = _Program.Default(this, RunOption); }
                 // With no program default, or one without security, being signed in is enough.
-                if ((Default == null) || (Default.DefaultSecurity == UserLogin.None || IsSecure)) { return true; } else { return false; }
+                if ((Default == null) || (Default.DefaultSecurity == UserSecurity.None || IsSecure)) { return true; } else { return false; }
             }
             else { return true; }
 
@@ -2098,7 +2098,7 @@ public class AdvUser : UserInfo
             if (Url.Length > 256)
             {
                 string Guid = Code.GetGuid(32);
-                if (UserNoteHandler.SaveNote(this, RunOption, UserNoteType.Unknown, String.Empty, Guid, Url.Replace("//", "/")).ResultType == ResultType.Success)
+                if (UserNoteHandler.SaveNote(this, RunOption, UserNoteType.Unknown, String.Empty, Guid, Url.Replace("//", "/"), String.Empty).ResultType == ResultType.Success)
                 {
                     return "/user/run/" + Guid + "/";
                 }

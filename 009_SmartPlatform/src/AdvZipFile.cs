@@ -23,10 +23,9 @@ public class AdvZipFile : AdvFile
     /// Copies the base file's fields; with a null base, ZipAddress is derived from whatever
     /// FileAddress already holds.
     /// </summary>
-    public AdvZipFile(AdvFile Base) {
+    public AdvZipFile(AdvFile Base) : base(Base?.FileName, Base?.FileAddress) {
         if (Base != null) {
             FileAddress = Base.FileAddress;
-            FileName = Base.FileName;
             CreationTime = Base.CreationTime;
             LastWriteTime = Base.LastWriteTime;
             Length = Base.Length;

@@ -335,7 +335,7 @@ public class ApplicationManifests : BaseManifests, ICompare<ApplicationManifests
       }
       else
       {
-        Compare.Extra(new AdvCompareItem(source.ManifestName, source));
+        Compare.Extra(new AdvCompareItem(source.ManifestName, source, null));
       }
     }
 
@@ -343,7 +343,7 @@ public class ApplicationManifests : BaseManifests, ICompare<ApplicationManifests
     {
       if (this[source.ManifestDevice] == null)
       {
-        Compare.Deficit(new AdvCompareItem(source.ManifestName, source));
+        Compare.Deficit(new AdvCompareItem(source.ManifestName, source, null));
       }
     }
     return Compare;
@@ -601,7 +601,7 @@ public class ApplicationParameters : BaseParameters, ICompare<ApplicationParamet
       }
       else
       {
-        Compare.Extra(new AdvCompareItem(source.ParameterName, source));
+        Compare.Extra(new AdvCompareItem(source.ParameterName, source, null));
       }
     }
 
@@ -609,7 +609,7 @@ public class ApplicationParameters : BaseParameters, ICompare<ApplicationParamet
     {
       if (this[source.ParameterName] == null)
       {
-        Compare.Deficit(new AdvCompareItem(source.ParameterName, source));
+        Compare.Deficit(new AdvCompareItem(source.ParameterName, source, null));
       }
     }
     return Compare;
@@ -1102,7 +1102,7 @@ public class ApplicationRoles : Disposable, ICompare<ApplicationRoles>
       }
       else
       {
-        Compare.Extra(new AdvCompareItem(source.RoleName, source));
+        Compare.Extra(new AdvCompareItem(source.RoleName, source, null));
       }
     }
 
@@ -1110,7 +1110,7 @@ public class ApplicationRoles : Disposable, ICompare<ApplicationRoles>
     {
       if (this[source.RoleName] == null)
       {
-        Compare.Deficit(new AdvCompareItem(source.RoleName, source));
+        Compare.Deficit(new AdvCompareItem(source.RoleName, source, null));
       }
     }
     return Compare;

@@ -13,7 +13,7 @@ internal class ApplicationClassModel : PlatformModel
         ModelName = "ApplicationClasses";
 
         // The identity key is filled by the database, so inserts should not supply it.
-        Add("ApplicationClassId", FieldType.Integer, false)   .ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationClassId", FieldType.Integer, false)   .ItemIdentity = (int)IdentityType.TableId;
         Add("ClassCode", FieldType.Guid, true);
         Add("ClassName", FieldType.Text, 50, true);
         Add("ClassTitle", FieldType.Text, 50, true);

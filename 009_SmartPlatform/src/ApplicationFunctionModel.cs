@@ -13,7 +13,7 @@ internal class ApplicationFunctionModel : PlatformModel
 
         // Struttura Campi
 
-        Add("ApplicationFunctionId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationFunctionId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("FunctionCode", FieldType.Guid, true);
         Add("FunctionName", FieldType.Text, 50, true);
         Add("FunctionTitle", FieldType.Text, 50, true);

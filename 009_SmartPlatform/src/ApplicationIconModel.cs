@@ -14,7 +14,7 @@ internal class ApplicationIconModel : PlatformModel
 
         // Struttura Campi
 
-        Add("ApplicationIconId", FieldType.Integer, false).ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationIconId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         // The source path is limited to 150 characters; size and type are stored as text, not
         // numbers.
         Add("IconSource", FieldType.Text, 150, true);

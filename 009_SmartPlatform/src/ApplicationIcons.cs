@@ -156,7 +156,7 @@ public class ApplicationIcons : BaseIcons, ICompare<ApplicationIcons>
             }
             else
             {
-                ret.Extra(new AdvCompareItem(leaf.IconSize, leaf));
+                ret.Extra(new AdvCompareItem(leaf.IconSize, leaf, null));
             }
         }
 
@@ -166,7 +166,7 @@ public class ApplicationIcons : BaseIcons, ICompare<ApplicationIcons>
         {
             if (this[leaf.IconSize] == null)
             {
-                ret.Deficit(new AdvCompareItem(leaf.IconSize, leaf));
+                ret.Deficit(new AdvCompareItem(leaf.IconSize, leaf, null));
             }
         }
         return ret;

@@ -14,7 +14,7 @@ internal class ApplicationManifestModel : PlatformModel
 
         // Struttura Campi
 
-        Add("ApplicationManifestId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationManifestId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         // Device and display are stored as integer codes; the other manifest settings are text of
         // at most 100 characters.
         Add("ManifestDevice", FieldType.Integer, true);

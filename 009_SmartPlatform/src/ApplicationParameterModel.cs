@@ -13,7 +13,7 @@ internal class ApplicationParameterModel : PlatformModel
 
         // Struttura Campi
 
-        Add("ApplicationParameterId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationParameterId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("ParameterCode", FieldType.Guid, true);
         Add("ParameterType", FieldType.Integer, true);
         Add("ParameterName", FieldType.Text, 50, true);

@@ -13,7 +13,7 @@ internal class ApplicationPermissionModel : PlatformModel
 
         // Struttura Campi
 
-        Add("ApplicationPermissionId", FieldType.Integer, false).ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationPermissionId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("PermissionCode", FieldType.Guid, true);
         // Active flag and start and end dates are separate columns; a row may carry any mix of
         // them, all nullable.

@@ -11,7 +11,7 @@ internal class ApplicationPolicyModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "ApplicationPolicies";
 
-        Add("ApplicationPolicyId", FieldType.Integer, false).ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationPolicyId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         // Both links are plain nullable integers with no declared foreign key; only the permission
         // side is indexed.
         Add("ApplicationPermissionId", FieldType.Integer, true);

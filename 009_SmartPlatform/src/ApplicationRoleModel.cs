@@ -13,7 +13,7 @@ internal class ApplicationRoleModel : PlatformModel
 
         // Struttura Campi
 
-        Add("ApplicationRoleId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationRoleId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("RoleCode", FieldType.Guid, true);
         Add("RoleName", FieldType.Text, 50, true);
         Add("RoleTitle", FieldType.Text, 50, true);

@@ -13,7 +13,7 @@ internal class ApplicationSettingModel : PlatformModel
 
         // Struttura Campi
 
-        Add("ApplicationSettingId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationSettingId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("SettingName", FieldType.Text, 50, true);
         // Values are limited to 500 characters, unlike parameter values which take a length of -1.
         Add("SettingValue", FieldType.Text, 500, true);

@@ -13,7 +13,7 @@ internal class ApplicationStartModel : PlatformModel
 
         // Struttura Campi
 
-        Add("ApplicationStartId", FieldType.Integer, false).ItemIdentity = ModelIdentity.Increment;
+        Add("ApplicationStartId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         // Links to an application class through a plain nullable integer.
         Add("ApplicationClassId", FieldType.Integer, true);
         Add("StartCode", FieldType.Guid, true);

@@ -7,7 +7,7 @@ class ApplicationStatusModel:ProgramModel
         ModelType = DataModelType.Table;
         ModelSchema = "logs";
         ModelName = "ApplicationStatus";
-        ProgramModelItem _Field = Add("ApplicationStatusId", FieldType.Integer,false);
+        BaseModelItem _Field = Add("ApplicationStatusId", FieldType.Integer,false);
         _Field.ItemIdentity = 1;
         Add("StatusDate", FieldType.DateTime, true);
         Add("StatusNote", FieldType.nvarchar, 1000, true);

@@ -38,7 +38,7 @@ public class AuthorizationGoogle : AuthorizationProvider
 		using (AdvWeb web = new AdvWeb())
 		{
 			// The token request sends the encoded query as the body and waits up to 120 seconds.
-			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query), TimeSpan.FromSeconds(120));
+			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query, ""), TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);
@@ -59,7 +59,7 @@ public class AuthorizationGoogle : AuthorizationProvider
 		using (AdvWeb web = new AdvWeb())
 		{
 			web.Header.Add("Authorization", "Bearer " + AccessToken);
-			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120));
+			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);

@@ -26,7 +26,7 @@ public class AuthorizationMicrosoft : AuthorizationProvider
 		using (AdvWeb web = new AdvWeb())
 		{
 			// The token call posts the encoded query and waits up to 120 seconds.
-			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query), TimeSpan.FromSeconds(120));
+			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query, ""), TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);
@@ -57,7 +57,7 @@ public class AuthorizationMicrosoft : AuthorizationProvider
 		{
 			// The token from GetAccessToken is sent as a Bearer header.
 			web.Header.Add("Authorization", "Bearer " + AccessToken);
-			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120));
+			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);

@@ -25,7 +25,7 @@ public class AuthorizationTwitter : AuthorizationProvider
 		using (AdvWeb web = new AdvWeb())
 		{
 			// Posts the encoded query to the token endpoint with a 120-second timeout.
-			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query), TimeSpan.FromSeconds(120));
+			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query, ""), TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);
@@ -57,7 +57,7 @@ public class AuthorizationTwitter : AuthorizationProvider
 		{
 			// The access token is sent as a Bearer header.
 			web.Header.Add("Authorization", "Bearer " + AccessToken);
-			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120));
+			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);

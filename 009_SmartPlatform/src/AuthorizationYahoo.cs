@@ -24,7 +24,7 @@ internal class AuthorizationYahoo : AuthorizationProvider
 		using (AdvWeb web = new AdvWeb())
 		{
 			// The token request posts the encoded query and waits up to 120 seconds.
-			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query), TimeSpan.FromSeconds(120));
+			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query, ""), TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);
@@ -56,7 +56,7 @@ internal class AuthorizationYahoo : AuthorizationProvider
 		{
 			// A Bearer header carries the token returned by GetAccessToken.
 			web.Header.Add("Authorization", "Bearer " + AccessToken);
-			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120));
+			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);

@@ -68,7 +68,7 @@ public abstract class BaseMenuItem : Disposable
     /// Entries are quick menu items unless set otherwise.
     /// </summary>
     [Equal]
-    public MenuType MenuType { get; set; } = global::MenuType.Quick;
+    public MenuType MenuType { get; set; } = global::SmartPlatform.BaseLibrary.MenuType.Quick;
     [Equal]
     public PlatformType MenuPlatform { get; set; }
     public BaseMenuItem()

@@ -143,7 +143,7 @@ public class Business:BusinessInfo
                 // Errors are written to the database log only when the main query is connected.
                 // Any exception is swallowed so that logging never breaks the initialisation
                 // sequence.
-                if ((this.Query() !=null) && (this.Query().IsConnected(User,RunOption) == ConnectionType.Connect))
+                if ((this.Query() !=null) && (this.Query().IsConnected(User,RunOption, false) == ConnectionType.Connect))
                 {
                     ProgramLogHandler.Save(User, RunOption, LogTitle, LogNote);
                 }

@@ -11,7 +11,7 @@ internal class BusinessAuthorizationModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "BusinessAuthorizations";
 
-        Add("BusinessAuthorizationId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessAuthorizationId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         // The code here is 64-character text, not a GUID as in most other tables.
         Add("AuthorizationCode", FieldType.Text, 64, true);

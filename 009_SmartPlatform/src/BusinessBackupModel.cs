@@ -14,7 +14,7 @@ public class BusinessBackupModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BusinessBackupId", FieldType.Integer, false).ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessBackupId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         Add("ProgramId", FieldType.Integer, true);
         Add("UserId", FieldType.Integer, true);

@@ -14,7 +14,7 @@ internal class BusinessBackupTypeModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BackupTypeId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BackupTypeId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("TypeName", FieldType.Text, 50, true);
         Add("Version", FieldType.Version, true);
         Add("Deleted", FieldType.Switch, true);

@@ -11,7 +11,7 @@ internal class BusinessBeginModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "BusinessBegins";
 
-        Add("BusinessBeginId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessBeginId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         // Language id with its own active flag lets one business keep several language rows.
         Add("LanguageId", FieldType.Integer, true);
         Add("LanguageActive", FieldType.Switch, true);

@@ -14,7 +14,7 @@ internal class BusinessBoardItemModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BusinessBoardItemId", FieldType.Integer, false).ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessBoardItemId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         // Board id links to the board table; parent id links to another item by plain integer.
         Add("BusinessBoardId", FieldType.Integer, true);
         Add("ParentId", FieldType.Integer, true);

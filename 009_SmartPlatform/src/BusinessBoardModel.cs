@@ -11,7 +11,7 @@ internal class BusinessBoardModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "BusinessBoards";
 
-        Add("BusinessBoardId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessBoardId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         Add("ApplicationClassId", FieldType.Integer, true);
         Add("BoardCode", FieldType.Guid, true);

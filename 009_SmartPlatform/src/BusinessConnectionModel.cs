@@ -14,7 +14,7 @@ public class BusinessConnectionModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BusinessConnectionId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessConnectionId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         Add("ConnectionCode", FieldType.Guid, true);
         Add("ConnectionName", FieldType.Text, 50, true);

@@ -40,6 +40,19 @@ public class BusinessDashboardItems : BaseDashboardItems
         }
     }
 
+    /// <summary>
+    /// The item with the given BoardItemId, or null.
+    /// </summary>
+    public BusinessDashboardItem GetById(int Id)
+    {
+        return Items?.Find(x => x != null && x.BoardItemId == Id) as BusinessDashboardItem;
+    }
+
+    public void Remove(BaseDashboardItem Item)
+    {
+        Items?.Remove(Item);
+    }
+
     public override IEnumerator<BaseDashboardItem> GetEnumerator()
     {
         if (Items != null)

@@ -11,7 +11,7 @@ public class BusinessDefaultModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "BusinessDefaults";
 
-        Add("BusinessDefaultId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessDefaultId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         // Language id with its own active flag lets one business keep several language rows.
         Add("LanguageId", FieldType.Integer, true);

@@ -447,7 +447,7 @@ public static class BusinessFileDirectoryHandler
                     {
                         foreach (var id in file.Item2)
                         {
-                            result.ResultType = BusinessFileHandler.FileCopier(User, RunOption, id, file.Item3, (int)User.UserId, file.Item1).ResultType;
+                            result.ResultType = BusinessFileHandler.FileCopier(User, RunOption, id, file.Item3, (int)User.UserId, file.Item1, (int)User.WebLogId).ResultType;
                         }
                     }
                 }

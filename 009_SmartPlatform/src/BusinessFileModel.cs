@@ -15,7 +15,7 @@ internal class BusinessFileModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BusinessFileId", FieldType.Integer, false).ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessFileId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("FileCode", FieldType.Guid, true);
         Add("FileName", FieldType.Text, 150, true);
         // The address is limited to 250 characters.

@@ -13,7 +13,7 @@ internal class BusinessIconModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BusinessIconId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessIconId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         // The owning business has no index here.
         Add("BusinessId", FieldType.Integer, true);
         Add("IconSource", FieldType.Text, 150, true);

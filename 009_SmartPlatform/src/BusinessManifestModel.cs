@@ -14,7 +14,7 @@ internal class BusinessManifestModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BusinessManifestId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessManifestId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         // Device and display are integer codes; other settings are text of at most 100 characters.
         Add("ManifestDevice", FieldType.Integer, true);

@@ -13,7 +13,7 @@ internal class BusinessModel : PlatformModel
         // Title is a language key, not display text.
         ModelTitle = "Language.Businesses";
 
-        Add("BusinessId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         // Parent id links to another business by plain integer.
         Add("ParentId", FieldType.Integer, true);
         Add("LanguageId", FieldType.Integer, true);

@@ -14,7 +14,7 @@ internal class BusinessParameterModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BusinessParameterId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessParameterId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         Add("ParameterCode", FieldType.Guid, true);
         Add("ParameterType", FieldType.Integer, true);

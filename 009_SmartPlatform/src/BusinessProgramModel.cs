@@ -11,7 +11,7 @@ internal class BusinessProgramModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "BusinessPrograms";
 
-        Add("BusinessProgramId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessProgramId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         // Program id links to the program by plain integer; active and visible are separate flags.
         Add("ProgramId", FieldType.Integer, true);

@@ -13,7 +13,7 @@ internal class BusinessRestrictModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BusinessRestrictId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessRestrictId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         // 40 characters fits the textual form of an IPv6 address.
         Add("RestrictIPAddress", FieldType.Text, 40, true);

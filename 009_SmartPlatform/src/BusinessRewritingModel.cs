@@ -13,7 +13,7 @@ internal class BusinessRewritingModel : PlatformModel
 
         // Struttura Campi
 
-        Add("BusinessRewritingId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessRewritingId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         Add("RewritingType", FieldType.Integer, true);
         Add("RewritingName", FieldType.Text, 50, true);

@@ -11,7 +11,7 @@ internal class BusinessRuleModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "BusinessRules";
 
-        Add("BusinessRuleId", FieldType.Integer, false).ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessRuleId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         // Object rule id is a plain integer link with no index.
         Add("ObjectRuleId", FieldType.Integer, true);

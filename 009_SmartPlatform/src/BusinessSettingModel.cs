@@ -11,7 +11,7 @@ internal class BusinessSettingModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "BusinessSettings";
 
-        Add("BusinessSettingId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessSettingId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         Add("ProgramId", FieldType.Integer, true);
         Add("SettingCode", FieldType.Guid, true);

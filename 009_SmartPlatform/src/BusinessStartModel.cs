@@ -11,7 +11,7 @@ internal class BusinessStartModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "BusinessStarts";
 
-        Add("BusinessStartId", FieldType.Integer, false) .ItemIdentity = ModelIdentity.Increment;
+        Add("BusinessStartId", FieldType.Integer, false) .ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         Add("ApplicationClassId", FieldType.Integer, true);
         // Page and menu names allow 150 characters here but only 50 in the application start

@@ -26,11 +26,11 @@ public class ClientLog : Disposable {
                 Row.Class.Append(Class);
                 HtmlTag Title1 = Row.Add(Item.Id.ToString(), "div");
                 Title1.Class.Append("sp-panel-title");
-                Title1.InnerHtml = User.Title(Title);
+                Title1.InnerHtml = new ActionResult(User.Title(Title));
                 HtmlTag Value2 = Row.Add(Item.Id.ToString(), "div");
                 Value2.Class.Append("sp-panel-value");
-                Value2.InnerHtml = Value;
-                return Row.Draw(User, RunOption, RunOption.DrawOption, BaseDetail: BaseDetail);
+                Value2.InnerHtml = new ActionResult(Value);
+                return new ActionResult(Row.Draw(User, RunOption, RunOption.DrawOption, BaseDetail: BaseDetail));
             }
         }
     }
@@ -40,7 +40,7 @@ public class ClientLog : Disposable {
     /// </summary>
     public static ActionResult ShowLogs(AdvUser User, RunOption RunOption, Parameters BaseDetail) {
         if (!Application.Option.IsShowLogs) {
-            return User.Message(Messages.DisableLogs);
+            return new ActionResult(User.Message(Messages.DisableLogs));
         }
         if (Application.OnShowLogs != null) {
             return Application.OnShowLogs(User, RunOption, BaseDetail.GetList());
@@ -247,7 +247,7 @@ public class ClientLog : Disposable {
         Application.ResponseCompress = false;
         RunOption.Page.CacheType = CacheType.NoCache;
         RunOption.ThemesType = ThemesType.EmptyThemes;
-        return ThemesCompiler.Themes(User, RunOption, BaseDetail.GetList(), "Base", Result);
+        return ThemesCompiler.Themes(User, RunOption, BaseDetail.GetList(), "Base", Result, "");
     }
     /// <summary>
     /// Renders log data as a multi-line grid with row number, type, title, date and text columns.
@@ -258,7 +258,7 @@ public class ClientLog : Disposable {
             AdvObjectItem AdvItemRow = AdvItem.Add("Row", ComponentType.Label);
             AdvItemRow.Title = User.Title(Titles.Row);
             // "[inc(_Index)]" is expanded by the element compiler into a running row number.
-            AdvItemRow.Value = "[inc(_Index)]";
+            AdvItemRow.Value = new ActionResult("[inc(_Index)]");
             AdvItemRow.ItemWidth = 35;
             AdvItemRow.Class.Append("sp-center");
             AdvObjectItem AdvItemLogType = AdvItem.Add("LogType", ComponentType.Label);
@@ -289,7 +289,7 @@ public class ClientLog : Disposable {
     /// single CASE that is closed on the last line.
     /// </summary>
     private static ActionResult OnDrawRowColor() {
-        ActionResult Result = "[CASE][logType][WHEN]Error[THEN]" + "[DETAIL]_Style[DATA]border-bottom:2px solid var(--danger);background:var(--danger-lighten)[/DATA][/DETAIL]";
+        ActionResult Result = new ActionResult("[CASE][logType][WHEN]Error[THEN]" + "[DETAIL]_Style[DATA]border-bottom:2px solid var(--danger);background:var(--danger-lighten)[/DATA][/DETAIL]");
         Result.Append("[WHEN]Warning[THEN]" + "[DETAIL]_Style[DATA]border-bottom:2px solid var(--error);background:var(--error-lighten)[/DATA][/DETAIL]");
         Result.Append("[WHEN]Notice[THEN]" + "[DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL]");
         Result.Append("[WHEN]Information[THEN]" + "[DETAIL]_Style[DATA]border-bottom:2px solid var(--information);background:var(--info-lighten)[/DATA][/DETAIL][/CASE]");
@@ -334,7 +334,7 @@ public class ClientLog : Disposable {
     /// </summary>
     public static ActionResult ShowMonitor(AdvUser User, RunOption RunOption, Parameters BaseDetail) {
         if (!Application.Option.IsShowLogs) {
-            return User.Message(Messages.DisableLogs);
+            return new ActionResult(User.Message(Messages.DisableLogs));
         }
         if (Application.OnShowLogs != null) {
             return Application.OnShowLogs(User, RunOption, BaseDetail.GetList());
@@ -352,8 +352,8 @@ public class ClientLog : Disposable {
                 // Name and action use row placeholders that are filled from each business record
                 // in the section data.
                 AdvObjectItem Row1 = SectionMonitorPage.Items.Add("[BusinessId]", ComponentType.Link);
-                Row1.Action = "/platform/monitor/[BusinessName]/";
-                Row1.Value = "[BusinessName]";
+                Row1.Action = new ActionResult("/platform/monitor/[BusinessName]/");
+                Row1.Value = new ActionResult("[BusinessName]");
                 Row1.Class.Append("sp-c-2");
                 Result.Append(ElementCompiler.Compile(User, RunOption, MonitorPage, RunOption.DrawOption, BaseDetail.GetList()));
             }
@@ -395,7 +395,7 @@ public class ClientLog : Disposable {
                         ShowRequestCountPage.Items = new AdvObjectItems();
                         ShowRequestCountPage.Class.Append("sp-c-12");
                         AdvObjectItem Header = ShowRequestCountPage.Items.Add("Header", ComponentType.Division);
-                        Header.Value = User.Title(Titles.Request);
+                        Header.Value = new ActionResult(User.Title(Titles.Request));
                         Header.Class.Append("sp-header");
                         foreach (JsonItem Item in RequestCount) {
                             // RequestRowTag is added to the page but nothing is put into it. The
@@ -408,10 +408,10 @@ public class ClientLog : Disposable {
                             RequestPanelTag.Items = new AdvObjectItems();
                             AdvObjectItem RequestTitleTag = RequestPanelTag.Items.Add("Title", ComponentType.Division);
                             RequestTitleTag.Class.Append("sp-title");
-                            RequestTitleTag.Value = Item.Title;
+                            RequestTitleTag.Value = new ActionResult(Item.Title);
                             AdvObjectItem RequestValueTag = RequestPanelTag.Items.Add("value", ComponentType.Division);
                             RequestValueTag.Class.Append("sp-value");
-                            RequestValueTag.Value = Item.ToString();
+                            RequestValueTag.Value = new ActionResult(Item.ToString());
                         }
                         // RequestCount is passed as the detail data for the compile step.
                         Result.Append(ElementCompiler.Compile(User, RunOption, ShowRequestCountPage, RunOption.DrawOption, RequestCount));

@@ -40,6 +40,8 @@ public static class Code
     private static readonly string[] BaseActions;
     public static readonly int UserBusiness;
     public static readonly int UserProgram;
+    /// <summary>Log id of a user with no log row yet; ids at or below it count as unset.</summary>
+    public const long UserNoId = 0;
 
     #endregion
 
@@ -844,6 +846,15 @@ public static class Code
         return Result.ToString();
     }
 
+    /// <summary>
+    /// A new upper-case GUID code; NoMinus drops the '-' separators.
+    /// </summary>
+    public static string GetGuid(GuidType Type, string Separator)
+    {
+        string Result = GetGuid(0, Separator);
+        return Type == GuidType.NoMinus ? Result.Replace("-", "") : Result;
+    }
+
     public static string ParserUrl(string Url, out JsonList Detail)
     {
         // The query is split at the first "?"; with no "?", the first "&" is used. The returned
@@ -1428,6 +1439,14 @@ public static class Code
     internal static bool IsNullOrEmpty(ActionResult objectValue)
     {
         return objectValue == null || objectValue.IsNullOrEmpty();
+    }
+
+    /// <summary>
+    /// True for null or for a value whose text is empty (a string, class or style list, result).
+    /// </summary>
+    public static bool IsEmpty(object Value)
+    {
+        return Value == null || string.IsNullOrEmpty(Value.ToString());
     }
 
     public static bool StartsWith(string[] Input, string Text)

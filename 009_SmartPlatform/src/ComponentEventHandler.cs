@@ -94,11 +94,11 @@ public static class ComponentEventHandler
         if (ObjectOption.ObjectOptionId != 0)
         {
             ActionMessage objMessage;
-            Json jData = ObjectOption.ToJson(User, RunOption, out objMessage);
+            Json jData = ObjectOption.ToJson(User, RunOption, ObjectItemType.Element, out objMessage);
             ObjectHandler.SaveObjectHistory(User, RunOption, ObjectOption.ObjectId, ObjectHistoryType.Option, ObjectOption.ObjectOptionId, ObjectOption.OptionName, jData);
         }
 
-        if ((ObjectOption.OptionStructure == ObjectOption.Structure.Value) && (!ObjectOption.OptionName.StartsWith("_")) && string.IsNullOrEmpty(ObjectOption.ToString()))
+        if ((ObjectOption.OptionStructure == ObjectOptionStructure.Value) && (!ObjectOption.OptionName.StartsWith("_")) && string.IsNullOrEmpty(ObjectOption.ToString()))
         {
             _Resulting.ResultType = ResultType.Exist;
             _Resulting.ResultMessage = User.Message(Messages.ErrorValueIsEmpty);

@@ -56,7 +56,7 @@ public static class ComponentHandler
             _Sql.Append("Deleted", false, FieldType.Boolean);
             using (AdvData _Table = Application.Query.ExecSQL(User, RunOption, _Sql.SqlOption, _Sql.Create()))
             {
-                if (_Table.Read()) return new AdvComponent(_Table.RowToDetail());
+                if (_Table.Read()) return new AdvComponent(new DetailList(_Table.RowToDetail()));
                 return null;
             }
 

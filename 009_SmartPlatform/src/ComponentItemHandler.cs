@@ -101,7 +101,7 @@ public static class ComponentItemHandler
             if (Item.Attributes != null)
             {
                 StringBuilder _Attribute = new StringBuilder();
-                foreach (string key in Item.Attributes)
+                foreach (string key in Item.Attributes.Keys)
                 {
                     _Attribute.Append(key + ":=" + Item.Attributes[key].ToString() + ";");
                 }
@@ -178,7 +178,7 @@ public static class ComponentItemHandler
             {
                 while (_Table.Read())
                 {
-                    AdvObjectItem _Item = Load(User, RunOption, _Table.RowToDetail());
+                    AdvObjectItem _Item = Load(User, RunOption, new DetailList(_Table.RowToDetail()));
                     using (AdvData _Events = ComponentEventHandler.Loads(User, RunOption, _Item.Id))
                     {
                         if (_Events.SqlResult.ResultType == ResultType.Success)
@@ -188,7 +188,7 @@ public static class ComponentItemHandler
                                 _Item.Events = new AdvObjectOptions();
                                 foreach (AdvDataRow Row in _Events)
                                 {
-                                    _Item.Events.Add(new AdvComponentEvent(User, RunOption, Row.ToDetailList()));
+                                    _Item.Events.Add(new AdvComponentEvent(User, RunOption, new DetailList(Row.ToDetailList())));
                                 }
                             }
                         }

@@ -30,7 +30,7 @@ public static class ContentControl
                 {
                     if (Data.Read())
                     {
-                        return new AdvProgramContent(Data.RowToDetail());
+                        return new AdvProgramContent(new DetailList(Data.RowToDetail()));
                     }
                     else
                     {

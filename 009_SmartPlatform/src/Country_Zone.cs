@@ -7,9 +7,9 @@ public static class Country_Zone
     /// </summary>
     public static void Initial()
     {
-        Application.Add("platform.Zone", "Zone", ShowZone, ActionType.Systemic, ActionType.Base, SecurityType.High, ThemesType.UserThemes, "/platform/Zone/", "").ActTitle = new AdvObjectPart("language.Zone");
-        Application.Add("platform.Country", "Country", ShowCountry, ActionType.Systemic, ActionType.Base, SecurityType.High, ThemesType.UserThemes, "/platform/Country/", "").ActTitle = new AdvObjectPart("language.Country");
-        Application.Add("platform.Currency", "Currency", ShowCurrency, ActionType.Systemic, ActionType.Base, SecurityType.High, ThemesType.UserThemes, "/platform/Currency/", "").ActTitle = new AdvObjectPart("language.Currency");
+        Application.Add("platform.Zone", "Zone", ShowZone, new ActionType[] { ActionType.Systemic, ActionType.Base }, SecurityType.High, ThemesType.UserThemes, "/platform/Zone/", "").ActTitle = new AdvObjectPart("language.Zone");
+        Application.Add("platform.Country", "Country", ShowCountry, new ActionType[] { ActionType.Systemic, ActionType.Base }, SecurityType.High, ThemesType.UserThemes, "/platform/Country/", "").ActTitle = new AdvObjectPart("language.Country");
+        Application.Add("platform.Currency", "Currency", ShowCurrency, new ActionType[] { ActionType.Systemic, ActionType.Base }, SecurityType.High, ThemesType.UserThemes, "/platform/Currency/", "").ActTitle = new AdvObjectPart("language.Currency");
     }
     private static ActionResult ShowZone(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {

@@ -40,7 +40,7 @@ public static  class DataHandler
                     {
                         if (parent.Detail == null)
                         {
-                            parent.Detail = new AdvDataTable();
+                            parent.Detail = new AdvDataTable(0, 0);
                         }
                         parent.Detail.Add(SelectData.Table.Row);
                         SelectData.Table.Remove(SelectData.Table.Row);

@@ -219,7 +219,7 @@ internal static class DataListObject
                         _Data.Table.Add(_Row);
                     }
                 }
-                AdvDataTable _Table = new AdvDataTable(1);
+                AdvDataTable _Table = new AdvDataTable(1, 0);
                 using (UserPolicies _Items = UserPolicyHandler.LoadByObject(User, RunOption, _ObjectId))
                 {
                     int _N = 0;

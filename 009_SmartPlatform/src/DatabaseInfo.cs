@@ -215,7 +215,7 @@ public class DatabaseInfo : Disposable {
                 jsonSetting.Add("created", "");
                 jsonSetting.Add("status", "");
                 jsonSetting.Add("version", "");
-                return new(Compilers.ElementCompiler.Compile(User, RunOption, createjsonsetting, RunOption.DrawOption, jsonSetting));
+                return new(ElementCompiler.Compile(User, RunOption, createjsonsetting, RunOption.DrawOption, jsonSetting));
             }
         }
     }

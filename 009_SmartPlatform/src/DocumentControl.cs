@@ -14,13 +14,13 @@ public static class DocumentControl
 
         switch (DocumentType)
         {
-            case global::DocumentType.Database:
+            case global::SmartPlatform.BaseLibrary.DocumentType.Database:
                 WorkWhere = "and(tableId is not null)and(DocumentType=2)";
                 break;
-            case global::DocumentType.Object:
+            case global::SmartPlatform.BaseLibrary.DocumentType.Object:
                 WorkWhere = "and(objectId is not null)and(DocumentType=3)";
                 break;
-            case global::DocumentType.Maintenance:
+            case global::SmartPlatform.BaseLibrary.DocumentType.Maintenance:
                 WorkWhere = "and(DocumentType=4)";
                 break;
         }

@@ -417,7 +417,7 @@ public class HtmlPager : ComponentElement
                 // rows per page.
                 Link.UltraLink.Param = "PagingCount=" + PagingCount.ToString();
 
-                HtmlTag PageTag = Link.Add(Item.Id.ToString());
+                HtmlTag PageTag = Link.Add(Item.Id.ToString(), "span");
                 PageTag.InnerHtml.Append(Page.ToString());
                 return new ActionResult(PageTotalOutput.Draw(User, RunOption, DrawOption, DataRow, BaseDetail));
             }
@@ -428,7 +428,7 @@ public class HtmlPager : ComponentElement
             {
                 PageTotalOutput.Class.Append("sp-paging-item");
                 PageTotalOutput.Class.Append("sp-paging-select");
-                HtmlTag PageTag = PageTotalOutput.Add(Item.Id.ToString());
+                HtmlTag PageTag = PageTotalOutput.Add(Item.Id.ToString(), "span");
                 PageTag.InnerHtml.Append(Page.ToString());
                 return new ActionResult(PageTotalOutput.Draw(User, RunOption, DrawOption, DataRow, BaseDetail));
             }
@@ -883,7 +883,7 @@ public class HtmlPicture : ComponentElement
         else
         {
             // A hidden item renders as Code.Empty() rather than an empty result.
-            return new ActionResult(SmartPortal.Code.Empty());
+            return new ActionResult(Code.Empty());
         }
     }
 

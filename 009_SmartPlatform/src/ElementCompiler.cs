@@ -274,7 +274,7 @@ public static class ElementCompiler
 		{
 			// Only the children with element id 34 are drawn here. Each is cast to
 			// ComponentElement and disposed after use.
-			ObjectItems Items = Item.GetItems().Where(34);
+			ObjectItems Items = Item.GetItems().Where(new int[] { 34 });
 			if(Items != null && Items.Count > 0)
 			{
 				foreach(ObjectItem ObjectItem in Items)

@@ -162,7 +162,7 @@ public class FileControl : AdvBase
             while (Data.Read())
             {
                 var Item = new AdvFile(Data["FileName"].ToString(), Data["FileAddress"].ToString());
-                Item.Code = Data["FileCode"].ToString();
+                Item.FileCode = Data["FileCode"].ToString();
                 Item.Extension = Data["FileType"].ToString();
                 long FileSize;
                 // A FileSize that does not parse leaves Length unset, and the file is still added.

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using Ultra;
 
 internal static class GroupManage
 {
@@ -483,7 +482,7 @@ internal static class GroupManage
             Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, Titles.Group, Messages.ErrorNotEnoughParam, "UserId");
             return new ActionResult(User.Message(Messages.ErrorNotEnoughParam));
         }
-        using (AdvGroup G = User.Business(RunOption).Groups[GroupId])
+        using (UserGroup G = User.Business(RunOption).Groups[GroupId])
         {
             ActionResult Result = new ActionResult(ResultType.Success);
             if (G != null)
@@ -550,7 +549,7 @@ internal static class GroupManage
     }
     public static void InitialGroupSetting()
     {
-        SettingPage settingPage = Application.SettingPages.Add(SettingType.Application, ActionCategory.User, "User", "Group", "Group");
+        ProgramSettingPage settingPage = Application.SettingPages.Add(SettingType.Application, ActionCategory.User, "User", "Group", "Group");
         settingPage.OnPage = GroupDefault.Show;
     }
 

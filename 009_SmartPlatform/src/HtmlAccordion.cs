@@ -154,11 +154,11 @@ public class HtmlAccordion : ComponentElement
         DrawPosition DrawPosition = DrawOption.Position;
         // Inside a table or page-level list the base list output is used; in the toolbar or with
         // no position nothing is drawn but success is reported.
-        if (DrawPosition.Equal(DrawPosition.Table, DrawPosition.Page))
+        if (DrawPosition == DrawPosition.Table || DrawPosition == DrawPosition.Page)
         {
             return base.DrawList(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
         }
-        else if (DrawPosition.Equal(DrawPosition.Toolbar, DrawPosition.None))
+        else if (DrawPosition == DrawPosition.Toolbar || DrawPosition == DrawPosition.None)
         {
             return new ActionResult(ResultType.Success);
         }

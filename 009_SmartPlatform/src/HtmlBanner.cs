@@ -144,11 +144,11 @@ public class HtmlBanner : ComponentElement
     public override ActionResult DrawList(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
         DrawPosition DrawPosition = DrawOption.Position;
-        if (DrawPosition.Equal(DrawPosition.Table, DrawPosition.Page))
+        if (DrawPosition == DrawPosition.Table || DrawPosition == DrawPosition.Page)
         {
             return base.DrawList(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
         }
-        else if (DrawPosition.Equal(DrawPosition.Toolbar, DrawPosition.None))
+        else if (DrawPosition == DrawPosition.Toolbar || DrawPosition == DrawPosition.None)
         {
             return new ActionResult(ResultType.Success);
         }

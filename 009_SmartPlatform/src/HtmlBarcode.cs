@@ -96,6 +96,13 @@ public class HtmlBarcode : ComponentElement
         return DrawWeb(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
     }
     #endregion
+    /// <summary>
+    /// The barcode offers no extra settings of its own.
+    /// </summary>
+    public override JsonList Options()
+    {
+        return new JsonArray();
+    }
     #region Dispose...
     protected override void Dispose(bool disposing)
     {

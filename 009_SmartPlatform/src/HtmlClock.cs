@@ -91,7 +91,7 @@ public class HtmlClock : ComponentElement
 				}
 				if ((bool)Item.HasUltra())
 				{
-						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item);
+						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
 						// Here the ultra markup is set on the item, not on the wrapper tag, and it
 						// is built in addition to the one set on the inner clock tag.
 						Item.Ultra = new HtmlUltra(htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true));
@@ -152,7 +152,7 @@ public class HtmlClock : ComponentElement
 
 				if ((bool)Item.HasUltra())
 				{
-						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item);
+						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
 						html.Ultra = htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);
 				}
 

@@ -178,9 +178,9 @@ public class HtmlDataset : HtmlSelectBase
         try
         {
             vTagElement.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
-            if (!Item.Class.IsNullOrEmpty()) vTagElement.Class.Append(ShortCodes.Compile(User, RunOption, Item.Class, DataRow, BaseDetail));
+            if (!Item.Class.IsNullOrEmpty()) vTagElement.Class.Append(ShortCodes.Compile(User, RunOption, Item.Class.ToString(), DataRow, BaseDetail));
             else vTagElement.Class.Append("sp-r");
-            if (!Item.Style.IsNullOrEmpty()) vTagElement.Style.Append(ShortCodes.Compile(User, RunOption, Item.Style, DataRow, BaseDetail));
+            if (!Item.Style.IsNullOrEmpty()) vTagElement.Style.Append(ShortCodes.Compile(User, RunOption, Item.Style.ToString(), DataRow, BaseDetail));
             vTagElement.InnerHtml.Append(DrawNoTag(User, RunOption, Item, DrawOption, DataRow, BaseDetail));
             return new ActionResult(vTagElement.Draw(User, RunOption, DrawOption, DataRow, BaseDetail));
         }

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using static Smart.Code;
+using static Code;
 
 /// <summary>
 /// Date input element with three layouts chosen by the Type attribute: a single picker, a from/to
@@ -65,7 +65,7 @@ public class HtmlDatePicker : HtmlDateBase
         string ItemName = Item.GetName(User, RunOption, DataRow, BaseDetail);
         string DateValue = GetValue(User, RunOption, Item, DrawOption, ItemName, DataRow, BaseDetail, out string DefaultValue);
 
-        using (HtmlTag Grp = new HtmlTag(Item.Id.ToString(), HtmlTag.Element.div))
+        using (HtmlTag Grp = new HtmlTag(Item.Id.ToString(), "div"))
         {
             Grp.Class.Append("sp-" + Name.ToLower());
             if (DrawOption.Type == DrawType.Form)
@@ -93,7 +93,7 @@ public class HtmlDatePicker : HtmlDateBase
                 Type = "datetime";
             }
 
-            HtmlTagSingle Txt = Grp.AddSingle(Item.Id.ToString(), HtmlTagSingle.Element.input, HtmlTagSingle.Type.text);
+            HtmlTagSingle Txt = Grp.AddSingle(Item.Id.ToString(), "input", "text");
             Txt.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
             Txt.AddAttribute(User, RunOption, Item, DrawOption, DataRow, BaseDetail, Attributes, _ReadOnlyAttribute, false, Mask);
 
@@ -119,7 +119,7 @@ public class HtmlDatePicker : HtmlDateBase
                 Txt.AddAttribute("calendar-mode", Item.GetAttribute(User, RunOption, ItemAttribute._CalendarMode, DataRow, BaseDetail));
             }
 
-            HtmlTag Widget = Grp.Add(Item.Id.ToString(), HtmlTag.Element.div);
+            HtmlTag Widget = Grp.Add(Item.Id.ToString(), "div");
             Widget.Class.Append("sp-widget-items");
             // Report filters hide the reset buttons by default; an explicit IsShowReset attribute
             // overrides this in either direction.
@@ -211,17 +211,17 @@ public class HtmlDatePicker : HtmlDateBase
             Mask += " 99:99";
         }
 
-        using (HtmlTag Grp = new HtmlTag(Item.Id.ToString(), HtmlTag.Element.div))
+        using (HtmlTag Grp = new HtmlTag(Item.Id.ToString(), "div"))
         {
             Grp.Class.Append("sp-r");
 
-            HtmlTag FromDiv = Grp.Add(Item.Id.ToString(), HtmlTag.Element.div);
+            HtmlTag FromDiv = Grp.Add(Item.Id.ToString(), "div");
             FromDiv.Class.Append("sp-c-6");
             if (Item.CheckAttribute(ItemAttribute.ClassContainer))
             {
                 FromDiv.Class.Append(ShortCodes.Compile(User, RunOption, Item.GetAttribute(ItemAttribute.ClassContainer), DataRow, BaseDetail));
             }
-            HtmlTagSingle FromTxt = FromDiv.AddSingle(Item.Id.ToString(), HtmlTagSingle.Element.input, HtmlTagSingle.Type.text);
+            HtmlTagSingle FromTxt = FromDiv.AddSingle(Item.Id.ToString(), "input", "text");
             FromTxt.Id = "From" + ItemName;
             FromTxt.AddAttribute(User, RunOption, Item, DrawOption, DataRow, BaseDetail, Attributes, _ReadOnlyAttribute, false, Mask);
             string UltraData = string.Empty;
@@ -242,13 +242,13 @@ public class HtmlDatePicker : HtmlDateBase
             }
             FromTxt.AddAttribute("calendar-type", CalType);
 
-            HtmlTag ToDiv = Grp.Add(Item.Id.ToString(), HtmlTag.Element.div);
+            HtmlTag ToDiv = Grp.Add(Item.Id.ToString(), "div");
             ToDiv.Class.Append("sp-c-6");
             if (Item.CheckAttribute(ItemAttribute.ClassContainer))
             {
                 ToDiv.Class.Append(ShortCodes.Compile(User, RunOption, Item.GetAttribute(ItemAttribute.ClassContainer), DataRow, BaseDetail));
             }
-            HtmlTagSingle ToTxt = ToDiv.AddSingle(Item.Id.ToString(), HtmlTagSingle.Element.input, HtmlTagSingle.Type.text);
+            HtmlTagSingle ToTxt = ToDiv.AddSingle(Item.Id.ToString(), "input", "text");
             ToTxt.Id = "To" + ItemName;
             ToTxt.AddAttribute(User, RunOption, Item, DrawOption, DataRow, BaseDetail, Attributes, _ReadOnlyAttribute, false, Mask);
             // Both inputs share the same UltraData and role list, so one client action definition
@@ -271,7 +271,7 @@ public class HtmlDatePicker : HtmlDateBase
         string ItemName = Item.GetName(User, RunOption, DataRow, BaseDetail);
         string DateValue = GetValue(User, RunOption, Item, DrawOption, ItemName, DataRow, BaseDetail, out string DefaultValue);
 
-        using (HtmlTag Grp = new HtmlTag(Item.Id.ToString(), HtmlTag.Element.div))
+        using (HtmlTag Grp = new HtmlTag(Item.Id.ToString(), "div"))
         {
             Grp.Class.Append("sp-" + Name.ToLower());
             HtmlClass Cls = new HtmlClass("sp-f-date");
@@ -292,7 +292,7 @@ public class HtmlDatePicker : HtmlDateBase
 
             string TargetName = Item.GetName(User, RunOption, DataRow, BaseDetail);
 
-            HtmlTagSingle Txt = Grp.AddSingle(Item.Id.ToString(), HtmlTagSingle.Element.input, HtmlTagSingle.Type.text);
+            HtmlTagSingle Txt = Grp.AddSingle(Item.Id.ToString(), "input", "text");
             Txt.Id = TargetName;
             Txt.AddAttribute(User, RunOption, Item, DrawOption, DataRow, BaseDetail, Attributes, _ReadOnlyAttribute, false, Mask);
 
@@ -315,7 +315,7 @@ public class HtmlDatePicker : HtmlDateBase
                 Txt.AddAttribute("calendar-type", Item.GetAttribute(User, RunOption, ItemAttribute._CalendarType, DataRow, BaseDetail));
             }
 
-            HtmlTag Widget = Grp.Add(Item.Id.ToString(), HtmlTag.Element.div);
+            HtmlTag Widget = Grp.Add(Item.Id.ToString(), "div");
             Widget.Class.Append("sp-widget-items");
             // The board name is derived from the target as "<name>-board" and is parsed as its own
             // element, so DateBoard rendering settings apply to it.

@@ -126,9 +126,9 @@ public partial class HtmlDivision : ComponentElement
         try
         {
             vTagElement.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
-            if (!Item.Class.IsNullOrEmpty()) vTagElement.Class.Append(ShortCodes.Compile(User, RunOption, Item.Class, DataRow, BaseDetail));
+            if (!Item.Class.IsNullOrEmpty()) vTagElement.Class.Append(ShortCodes.Compile(User, RunOption, Item.Class.ToString(), DataRow, BaseDetail));
             else vTagElement.Class.Append("sp-r");
-            if (!Item.Style.IsNullOrEmpty()) vTagElement.Style.Append(ShortCodes.Compile(User, RunOption, Item.Style, DataRow, BaseDetail));
+            if (!Item.Style.IsNullOrEmpty()) vTagElement.Style.Append(ShortCodes.Compile(User, RunOption, Item.Style.ToString(), DataRow, BaseDetail));
             // Ultra behaviour is attached only when the item declares it; the helper is disposed
             // as soon as its markup string is created.
             if (Item.HasUltra()) using (HtmlUltra vUltraAttribute = new HtmlUltra(RunOption, Item, string.Empty))
@@ -288,8 +288,8 @@ public partial class HtmlDivision : ComponentElement
             // The app rendering always emits name and parent id data attributes, used to rebuild
             // the hierarchy; unlike the web path there is no "sp-r" fallback class.
             vTagElement.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
-            if (!Item.Class.IsNullOrEmpty()) vTagElement.Class.Append(ShortCodes.Compile(User, RunOption, Item.Class, DataRow, BaseDetail));
-            if (!Item.Style.IsNullOrEmpty()) vTagElement.Style.Append(ShortCodes.Compile(User, RunOption, Item.Style, DataRow, BaseDetail));
+            if (!Item.Class.IsNullOrEmpty()) vTagElement.Class.Append(ShortCodes.Compile(User, RunOption, Item.Class.ToString(), DataRow, BaseDetail));
+            if (!Item.Style.IsNullOrEmpty()) vTagElement.Style.Append(ShortCodes.Compile(User, RunOption, Item.Style.ToString(), DataRow, BaseDetail));
             vTagElement.AddAttribute("data-name", Item.GetName(User, RunOption, DataRow, BaseDetail));
             vTagElement.AddAttribute("data-parent", Item.ParentId.ToString());
             // Children take precedence; Value is compiled only when the division has no child
@@ -359,7 +359,7 @@ public partial class HtmlDivision : ComponentElement
         {
             vTagElement.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
             if (Item.Class.IsNullOrEmpty()) vTagElement.Class.Append("sp-r");
-            else vTagElement.Class.Append(ShortCodes.Compile(User, RunOption, Item.Class, DataRow, BaseDetail));
+            else vTagElement.Class.Append(ShortCodes.Compile(User, RunOption, Item.Class.ToString(), DataRow, BaseDetail));
             vTagElement.InnerHtml.Append(DrawReportNoTag(User, RunOption, Item, DrawOption, DataRow, BaseDetail));
             return new ActionResult(vTagElement.Draw(User, RunOption, DrawOption, DataRow, BaseDetail));
         }
@@ -391,7 +391,7 @@ public partial class HtmlDivision : ComponentElement
                     vActionResult.Append(ElementCompiler.Compile(User, RunOption, vItem, DrawOption, DataRow, BaseDetail).ToString());
             return vActionResult;
         }
-        else if (Item.Value != null) return UltraCompiler.Compile(User, RunOption, Item.Value, DataRow, BaseDetail);
+        else if (Item.Value != null) return UltraCompiler.Compile(User, RunOption, Item.Value.ToString(), DataRow, BaseDetail);
         else return new ActionResult(ResultType.OK);
     }
 
@@ -414,7 +414,7 @@ public partial class HtmlDivision : ComponentElement
         // division adds its own page.
         if (Item.GetItems() != null && Item.GetItems().Count > 0) return ElementCompiler.ParserReports(User, RunOption, Report, Item.GetItems(), DrawOption, DataRow, BaseDetail);
         ReportRows Rows = new ReportRows();
-        if (Item.Value != null) Rows.Append(UltraCompiler.Compile(User, RunOption, Item.Value, DataRow, BaseDetail).ToString());
+        if (Item.Value != null) Rows.Append(UltraCompiler.Compile(User, RunOption, Item.Value.ToString(), DataRow, BaseDetail).ToString());
         // The new page index is the current page count, so pages are numbered in the order they
         // are appended.
         ReportPage vGroup = new ReportPage(Report, Report.Pages.Count, Rows);
@@ -442,11 +442,19 @@ public partial class HtmlDivision : ComponentElement
             ComponentElement vComponent = (ComponentElement)Elements.getById(vItem.ElementId);
             if (vComponent != null)
                 if (vItem.GetItems() != null)
-                    (vJson.Append().Items = base.ToJson(User, RunOption, vItem, DrawOption, DataRow, BaseDetail)).Append("Items").Items =
+                    (vJson.Append("", "").Items = base.ToJson(User, RunOption, vItem, DrawOption, DataRow, BaseDetail)).Append("Items", "").Items =
                     NestedItems(User, RunOption, vItem.GetItems(), DrawOption, DataRow, BaseDetail);
-                else vJson.Append().Items = vComponent.ToJson(User, RunOption, vItem, DrawOption, DataRow, BaseDetail);
+                else vJson.Append("", "").Items = vComponent.ToJson(User, RunOption, vItem, DrawOption, DataRow, BaseDetail);
         }
         return vJson;
+    }
+
+    /// <summary>
+    /// Draws the given child items one after another with no wrapping tag.
+    /// </summary>
+    private ActionResult DrawNoTag(AdvUser User, RunOption RunOption, ObjectItem Item, ObjectItems Items, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
+    {
+        return ElementCompiler.Compiles(User, RunOption, Items, DrawOption, DataRow, BaseDetail);
     }
 
     /// <summary>
@@ -485,8 +493,8 @@ public partial class HtmlDivision : ComponentElement
                 // The returned object is the inner copy, not the wrapping array, which is disposed
                 // when the using block ends.
                 JsonList vJson = new JsonArray(base.ToJson(User, RunOption, Item, DrawOption, DataRow, BaseDetail));
-                vJsonList.Append().Items = vJson;
-                vJson.Append("Items").Items = NestedItems(User, RunOption, Item.GetItems(), DrawOption, DataRow, BaseDetail);
+                vJsonList.Append("", "").Items = vJson;
+                vJson.Append("Items", "").Items = NestedItems(User, RunOption, Item.GetItems(), DrawOption, DataRow, BaseDetail);
                 return vJson;
             }
         }

@@ -126,7 +126,7 @@ internal class HtmlGraph : ComponentElement
 
 				if ((bool)Item.HasUltra())
 				{
-						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item);
+						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
 						html.Ultra = htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);
 				}
 

@@ -19,7 +19,7 @@ internal static class HtmlGridReport
             {
                 if (ObjectCompiler.CheckShow(User, RunOption, vItem, DrawOption, DataRow, BaseDetail))
                 {
-                    if (vItem.ElementId != SystemElementType.Toolbar)
+                    if (vItem.ElementId != (int)SystemElementType.Toolbar)
                     {
                         Items.Add(vItem);
                     }
@@ -127,7 +127,7 @@ internal static class HtmlGridReport
             {
                 if (ObjectCompiler.CheckShow(User, RunOption, vItem, DrawOption, DataRow, BaseDetail))
                 {
-                    if (vItem.ElementId != SystemElementType.Toolbar)
+                    if (vItem.ElementId != (int)SystemElementType.Toolbar)
                     {
                         Items.Add(vItem);
                     }
@@ -497,7 +497,7 @@ internal static class HtmlGridReport
                 {
                     if (vItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
                     {
-                        if (vItem.ElementId != SystemElementType.Toolbar)
+                        if (vItem.ElementId != (int)SystemElementType.Toolbar)
                         {
                             using (DrawOption vDrawOption = new DrawOption(DrawOption))
                             {
@@ -554,7 +554,7 @@ internal static class HtmlGridReport
                 {
                     if (vItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
                     {
-                        if (vItem.ElementId != SystemElementType.Toolbar)
+                        if (vItem.ElementId != (int)SystemElementType.Toolbar)
                         {
                             DrawOption.Position = DrawPosition.Body;
                             ActionResult Body = ElementCompiler.Compile(User, RunOption, vItem, DrawOption, DataRow, BaseDetail);
@@ -618,7 +618,7 @@ internal static class HtmlGridReport
             {
                 if (vItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
                 {
-                    if (vItem.ElementId != SystemElementType.Toolbar)
+                    if (vItem.ElementId != (int)SystemElementType.Toolbar)
                     {
                         // This changes Position on the caller's DrawOption, which then stays Empty
                         // after this method returns.
@@ -706,7 +706,7 @@ internal static class HtmlGridReport
                 {
                     if (vItem.CheckVisible(User, RunOption, vDrawOption, DataRow, BaseDetail))
                     {
-                        if (vItem.ElementId != SystemElementType.Toolbar)
+                        if (vItem.ElementId != (int)SystemElementType.Toolbar)
                         {
                             ActionResult Body = ElementCompiler.Compile(User, RunOption,
                                 vItem, vDrawOption, DataRow, BaseDetail);
@@ -783,7 +783,7 @@ internal static class HtmlGridReport
                     {
                         if (vItem.CheckVisible(User, RunOption, vDrawOption, DataRow, BaseDetail))
                         {
-                            if (vItem.ElementId != SystemElementType.Toolbar)
+                            if (vItem.ElementId != (int)SystemElementType.Toolbar)
                             {
                                 ActionResult Body = ElementCompiler.Compile(User, RunOption, vItem, vDrawOption, DataRow, BaseDetail);
                                 if (Body != null)

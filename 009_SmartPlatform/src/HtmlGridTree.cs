@@ -30,7 +30,7 @@ internal static class HtmlGridTree
         // non-null for the rest of the method.
         if (Data == null || !Code.IsSuccess(Data.SqlResult))
         {
-            Application.Savelog(User, RunOption, LogType.System, Smart.ResultType.Failed, "Draw Grid", "Data is Error", name);
+            Application.Savelog(User, RunOption, LogType.System, ResultType.Failed, "Draw Grid", "Data is Error", name);
             using (DrawOption _DrawOption = new DrawOption(DrawType.Html))
             {
                 using (AdvObjectItem errorItem = new AdvObjectItem("Error", SystemElementType.ErrorPage, HtmlErrorPageType.ErrorPage))
@@ -404,7 +404,7 @@ internal class HtmlDayGrid : ComponentElement
     public ActionResult DrawWeb(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
         string StrGridClass = "sp-dg";
-        HtmlTag MainTag = new HtmlTag(Item.Id.ToString(), HtmlTag.GetTag(HtmlTagName.DIV), "");
+        HtmlTag MainTag = new HtmlTag(Item.Id.ToString(), "div", "");
         try
         {
              MainTag.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
@@ -416,17 +416,17 @@ internal class HtmlDayGrid : ComponentElement
             // There is one row per hour (0 to 23). Each row has a label cell and four slot cells.
             for(int ii = 0; ii < 24;ii++)
             {
-                HtmlTag RowTag = MainTag.Add("", HtmlTag.GetTag(HtmlTagName.DIV));
+                HtmlTag RowTag = MainTag.Add("", "div");
                 RowTag.Class.Append(StrGridClass + "-row");
-                HtmlTag LeftTag = RowTag.Add("", HtmlTag.GetTag(HtmlTagName.DIV));
+                HtmlTag LeftTag = RowTag.Add("", "div");
                 LeftTag.Class.Append(StrGridClass + "-left");
                 // The label is not zero-padded, e.g. hour 5 gives "5:00:00".
                 LeftTag.InnerHtml = new ActionResult(ii.ToString() + ":00:00");
-                HtmlTag RightTag = RowTag.Add("", HtmlTag.GetTag(HtmlTagName.DIV));
+                HtmlTag RightTag = RowTag.Add("", "div");
                 RightTag.Class.Append(StrGridClass + "-right");
                 for (int jj =0; jj < 4;jj++)
                 {
-                    HtmlTag TimeTag = RightTag.Add("", HtmlTag.GetTag(HtmlTagName.DIV));
+                    HtmlTag TimeTag = RightTag.Add("", "div");
                     // The middle field is the slot index 0 to 3, not minutes, e.g. hour 5, slot 2
                     // gives "5:2:00".
                     TimeTag.AddAttribute("data-time", ii.ToString() + ":" + jj.ToString() + ":00");

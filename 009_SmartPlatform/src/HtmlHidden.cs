@@ -23,7 +23,7 @@ public class HtmlHidden : ComponentElement
         R.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
         string Ultra = string.Empty;
         if (Item.Ultra != null && !Item.Ultra.IsNullOrEmpty()) { Ultra = Item.Ultra.ToString(); }
-        R.Ultra = ActionEditor(User, RunOption, Item, UltraRole(User, RunOption, Item, DrawOption, DataRow, BaseDetail), Ultra, DataRow, BaseDetail);
+        R.Ultra = ActionEditor(User, RunOption, Item, UltraRole(User, RunOption, Item, DrawOption, DataRow, BaseDetail, ""), Ultra, DataRow, BaseDetail);
         R.AddAttribute(User, RunOption, Item, DrawOption, DataRow, BaseDetail, Attributes, _ReadOnlyAttribute);
         // data-name repeats the id so scripts can look up the field by name.
         R.AddAttribute("data-name", R.Id);

@@ -87,7 +87,7 @@ public class HtmlImage : ComponentElement
 
             // On change, the input's current value is pushed into the preview image, keeping the
             // preview in sync after manual edits or picker results.
-            using (HtmlUltra UL = new HtmlUltra(Ultra_Model.Ultra, Ultra_Type.None, PrevName, "get(" + FieldName + ")"))
+            using (HtmlUltra UL = new HtmlUltra(Ultra_Model.Ultra, Ultra_Type.None, PrevName, "get(" + FieldName + ")", 0, 0))
             {
                 UL.BaseAction = "change";
                 UL.Action = "set";
@@ -360,7 +360,7 @@ public class HtmlImage : ComponentElement
             INP_T.AddAttribute("data-Type", "image");
             INP_T.AddAttribute("data-related", InputFileName);
 
-            using (HtmlUltra UL = new HtmlUltra(Ultra_Model.Ultra, Ultra_Type.None, PrevName, "get(" + FieldName + ")"))
+            using (HtmlUltra UL = new HtmlUltra(Ultra_Model.Ultra, Ultra_Type.None, PrevName, "get(" + FieldName + ")", 0, 0))
             {
                 UL.BaseAction = "change";
                 UL.Action = "set";

@@ -71,7 +71,7 @@ public class HtmlImages : ComponentElement
             I.AddAttribute("value", Value);
 
             // The change action targets the input's own id, not a separate preview image.
-            using (HtmlUltra UL = new HtmlUltra(Ultra_Model.Ultra, Ultra_Type.None, FieldName, "get(" + FieldName + ")"))
+            using (HtmlUltra UL = new HtmlUltra(Ultra_Model.Ultra, Ultra_Type.None, FieldName, "get(" + FieldName + ")", 0, 0))
             {
                 UL.BaseAction = "change";
                 UL.Action = "set";

@@ -64,11 +64,11 @@ public class HtmlKanban : SystemElement
             if (Item.Value != null && Item.Value.IsNullOrEmpty() == true && Item.GetItems() != null && Item.GetItems().Count > 0)
             {
                 AdvObjectItems ChildItems = new AdvObjectItems();
-                foreach (ObjectItem ChildItem in Item.GetItems().Except(ComponentType.KanbanColumn))
+                foreach (ObjectItem ChildItem in Item.GetItems().Except(new int[] { (int)ComponentType.KanbanColumn }))
                 {
                     ChildItems.Add(ChildItem);
                 }
-                return Compile(User, RunOption, Item, ChildItems, Item.GetItems().Where(ComponentType.KanbanColumn), "sp-kanban", DrawOption, DataRow, BaseDetail);
+                return Compile(User, RunOption, Item, ChildItems, Item.GetItems().Where(new int[] { (int)ComponentType.KanbanColumn }), "sp-kanban", DrawOption, DataRow, BaseDetail);
             }
             return Compile(User, RunOption, Item, Item.Value, new ActionResult(ResultType.Success), DataRow, BaseDetail);
         }

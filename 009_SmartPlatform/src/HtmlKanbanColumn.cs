@@ -59,7 +59,7 @@ public class HtmlKanbanColumn : SystemElement
             {
                 // Only Dropdown children go into the header menu. They are left out of the card
                 // content below, so they are not drawn twice.
-                ObjectItems Dropdown = Item.GetItems().Where(ComponentType.Dropdown);
+                ObjectItems Dropdown = Item.GetItems().Where(new int[] { (int)ComponentType.Dropdown });
                 if (Dropdown != null && Dropdown.Count > 0)
                 {
                     HtmlTag Menu = Header.Add(string.Empty, "kanban-menu");
@@ -102,11 +102,11 @@ public class HtmlKanbanColumn : SystemElement
                     }
 
                     AdvObjectItems ChildItems = new AdvObjectItems();
-                    foreach (ObjectItem ChildItem in Item.GetItems().Except(ComponentType.KanbanColumn, ComponentType.Dropdown))
+                    foreach (ObjectItem ChildItem in Item.GetItems().Except(new int[] { (int)ComponentType.KanbanColumn, (int)ComponentType.Dropdown }))
                     {
                         ChildItems.Add(ChildItem);
                     }
-                    Card.InnerHtml = Compile(User, RunOption, Item, ChildItems, Item.GetItems().Where(ComponentType.KanbanColumn), "sp-kanban", DrawOption, DataRow, BaseDetail);
+                    Card.InnerHtml = Compile(User, RunOption, Item, ChildItems, Item.GetItems().Where(new int[] { (int)ComponentType.KanbanColumn }), "sp-kanban", DrawOption, DataRow, BaseDetail);
 
                 }
                 else

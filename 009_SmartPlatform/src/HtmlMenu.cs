@@ -155,12 +155,12 @@ public class HtmlMenu : ComponentElement
             {
                 using (AdvObjectItems Items = new AdvObjectItems())
                 {
-                    foreach (ObjectItem myItemChild in Item.GetItems().Except(83))
+                    foreach (ObjectItem myItemChild in Item.GetItems().Except(new int[] { 83 }))
                     {
                         Items.Add(myItemChild);
                     }
 
-                    return base.Compile(User, RunOption, Item, Items, Item.GetItems().Where(83), "sp-menus", DrawOption, DataRow, BaseDetail);
+                    return base.Compile(User, RunOption, Item, Items, Item.GetItems().Where(new int[] { 83 }), "sp-menus", DrawOption, DataRow, BaseDetail);
                 }
             }
             else
@@ -180,10 +180,10 @@ public class HtmlMenu : ComponentElement
                         {
                             AdvObjectItem objItem = Items.Add(Item.Id.ToString(), ComponentType.Division);
                             objItem.Class.Append("sp-menu-item");
-                            objItem.Items = new AdvObjectItems(Item.GetItems().Except(83));
+                            objItem.Items = new AdvObjectItems(Item.GetItems().Except(new int[] { 83 }));
                             objItem.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer.ToString());
 
-                            return base.Compile(User, RunOption, Item, Items, Item.GetItems().Where(83), "", DrawOption, DataRow, BaseDetail);
+                            return base.Compile(User, RunOption, Item, Items, Item.GetItems().Where(new int[] { 83 }), "", DrawOption, DataRow, BaseDetail);
                         }
                     }
                     else

@@ -125,7 +125,7 @@ public class HtmlRadio : ComponentElement
             // indeterminate state so it reads as neither checked nor unchecked.
             if (Item.CheckAttribute(ItemAttribute.EmptyOption) == true && string.IsNullOrWhiteSpace(textvalue))
             {
-                kesult.Append(Server.JavaScript.ShowScript("_(\"" + textname + "\").indeterminate=true;"));
+                kesult.Append(JavaScript.ShowScript("_(\"" + textname + "\").indeterminate=true;"));
             }
             
             return kesult;

@@ -23,7 +23,7 @@ internal class HtmlResource : SystemElement
         ActionResult result;
         if (string.Equals(Path.GetExtension(t), ".css", StringComparison.OrdinalIgnoreCase))
         {
-            using (var r = new HtmlTagSingle(Item.Id.ToString(), "link"))
+            using (var r = new HtmlTagSingle(Item.Id.ToString(), "link", ""))
             {
                 r.AddAttribute("rel", "stylesheet");
                 r.AddAttribute("href", Code.Trim(Item.GetValue(User, RunOption, DrawOption, DataRow, BaseDetail)));
@@ -44,7 +44,7 @@ internal class HtmlResource : SystemElement
         {
             // Any other extension, including none, falls through to an image prefetch hint, so an
             // unknown file type is still requested as an image.
-            using (var r2 = new HtmlTagSingle(Item.Id.ToString(), "link"))
+            using (var r2 = new HtmlTagSingle(Item.Id.ToString(), "link", ""))
             {
                 r2.AddAttribute("rel", "prefetch");
                 r2.AddAttribute("href", Code.Trim(Item.GetValue(User, RunOption, DrawOption, DataRow, BaseDetail)));

@@ -64,15 +64,15 @@ public class HtmlSidebar : SystemElement
                 using (var v = Item.GetData(User, RunOption, DataRow, BaseDetail))
                 {
                     using (var f = new Ultra(e, RunOption.Object, 1, 1))
-                        s = f.Compile(User, RunOption, v, DataRow, BaseDetail);
+                        s = f.Compile(User, RunOption, v, DataRow, BaseDetail).ToString();
                 }
             }
             else
             {
                 using (var v1 = new Ultra(e, RunOption.Object, 1, 1))
-                    s = v1.Compile(User, RunOption, null, DataRow, BaseDetail);
+                    s = v1.Compile(User, RunOption, null, DataRow, BaseDetail).ToString();
             }
-            return s;
+            return new ActionResult(s);
         }
     }
     public override JsonList Options()

@@ -601,7 +601,7 @@ public class HtmlSuggest : HtmlSelectBase
 						int ObjectId = aItem.GetActionId(User, RunOption, out ActionMessage Message);
 						if (ObjectId != 0)
 						{
-							aItem.Object = ObjectHandler.Open(User, RunOption, ObjectId);
+							aItem.Object = ObjectHandler.Open(User, RunOption, ObjectId, true, true);
 						}
 					}
 					if (aItem.Object != null && aItem.Object.CheckOption(ObjectEvent.OnTitle))
@@ -612,7 +612,7 @@ public class HtmlSuggest : HtmlSelectBase
 						{
 							Detail.Add("Id", Value);
 							Detail.Add(Item.GetFieldName(User, RunOption, DataRow, BaseDetail), Value);
-							Title = ObjectCompiler.RunObjectAction(User, RunOption,aItem.Object.Options, ObjectEvent.OnTitle, DataRow, Detail).ToString();
+							Title = ObjectCompiler.RunObjectAction(User, RunOption,aItem.Object.Options, ObjectEvent.OnTitle, DataRow, Detail, false, false).ToString();
 						}
 					}
 				}

@@ -3,7 +3,6 @@ using System.Text;
 using System.Web;
 using TaldeVio.Core;
 using SmartPlatform;
-using static SmartPlatform.ObjectHelper;
 
 /// <summary>
 /// Text input widget that offers suggestions. It draws in one of two layouts chosen by the item's

@@ -1,5 +1,5 @@
 using System;
-using static Smart.Code;
+using static Code;
 
 /// <summary>
 /// Hour, minute and optional second drop-downs, either bound to a hidden input of its own or
@@ -55,7 +55,7 @@ public class HtmlTimeBoard : ComponentElement
             TargetName = Item.GetAttribute(ItemAttribute._Target);
         }
 
-        using (HtmlTag Grp = new HtmlTag(Item.Id.ToString(), HtmlTag.Element.div))
+        using (HtmlTag Grp = new HtmlTag(Item.Id.ToString(), "div"))
         {
             Grp.Class.Append("sp-f-group");
             Grp.AddAttribute("ultra-role", "timeboard");
@@ -65,18 +65,18 @@ public class HtmlTimeBoard : ComponentElement
             // straight into that element.
             if (!Item.CheckAttribute(ItemAttribute._Target))
             {
-                HtmlTagSingle Text = Grp.AddSingle(Item.Id.ToString(), HtmlTagSingle.Element.input, HtmlTagSingle.Type.hidden);
+                HtmlTagSingle Text = Grp.AddSingle(Item.Id.ToString(), "input", "hidden");
                 Text.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
                 Text.AddAttribute("data-name", ItemName);
                 Text.AddAttribute("data-default", TimeValue);
                 Text.AddAttribute("value", ActualValue);
             }
 
-            HtmlTag Grd = Grp.Add(Item.Id.ToString(), HtmlTag.Element.div);
+            HtmlTag Grd = Grp.Add(Item.Id.ToString(), "div");
             Grd.Class.Append("sp-r sp-ltr");
-            HtmlTag C1 = Grd.Add(Item.Id.ToString(), HtmlTag.Element.div);
+            HtmlTag C1 = Grd.Add(Item.Id.ToString(), "div");
             C1.Class.Append("sp-c-4");
-            HtmlTag Select = C1.Add(Item.Id.ToString(), HtmlTag.Element.select);
+            HtmlTag Select = C1.Add(Item.Id.ToString(), "select");
             Select.AddAttribute("ultra-data", "hour");
             // The length checks guard the substrings when the value is empty or was not a date
             // type and so was never normalized.
@@ -88,9 +88,9 @@ public class HtmlTimeBoard : ComponentElement
             {
                 Select.InnerHtml.Append("<option value=\"" + i.ToString("00") + "\">" + i.ToString("00") + "</option>");
             }
-            HtmlTag C2 = Grd.Add(Item.Id.ToString(), HtmlTag.Element.div);
+            HtmlTag C2 = Grd.Add(Item.Id.ToString(), "div");
             C2.Class.Append("sp-c-4");
-            Select = C2.Add(Item.Id.ToString(), HtmlTag.Element.select);
+            Select = C2.Add(Item.Id.ToString(), "select");
             Select.AddAttribute("ultra-data", "minute");
             if (ActualValue.Length >= 5)
             {
@@ -102,11 +102,11 @@ public class HtmlTimeBoard : ComponentElement
             }
             // The third column is always added to keep the grid at three quarters, even when it
             // stays empty without HasSecond.
-            HtmlTag C3 = Grd.Add(Item.Id.ToString(), HtmlTag.Element.div);
+            HtmlTag C3 = Grd.Add(Item.Id.ToString(), "div");
             C3.Class.Append("sp-c-4");
             if (Item.CheckAttribute(ItemAttribute.HasSecond))
             {
-                Select = C3.Add(Item.Id.ToString(), HtmlTag.Element.select);
+                Select = C3.Add(Item.Id.ToString(), "select");
                 Select.AddAttribute("ultra-data", "second");
                 if (ActualValue.Length >= 8)
                 {

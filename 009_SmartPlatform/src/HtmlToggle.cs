@@ -123,7 +123,7 @@ public class HtmlToggle : SystemElement
     public override JsonList Options()
     {
         var o = new JsonArray();
-        o.Add(ItemAttribute.ClassContainer, "ClassContainer:=;");
+        o.Add(ItemAttribute.ClassContainer.ToString(), "ClassContainer:=;");
         return o;
     }
     protected override void Dispose(bool disposing)

@@ -34,7 +34,7 @@ internal class HtmlTreeView : ComponentElement
     /// <summary>
     /// Show Object to Client (Html/Text/Byte)
     /// </summary>
-    public override ActionResult Draw(AdvUser User, RunOption RunOption, AdvObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
+    public override ActionResult Draw(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
         // Deferred loading takes precedence; the full tree is drawn inline only when no loading
         // mode applies.
@@ -61,7 +61,7 @@ internal class HtmlTreeView : ComponentElement
         return DrawWeb(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
     }
 
-    public ActionResult DrawWeb(AdvUser User, RunOption RunOption, AdvObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail) {
+    public ActionResult DrawWeb(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail) {
         var Type = HtmlTreeViewType.Tree;
         if (Item.CheckAttribute(ItemAttribute.Type)) {
             // An unreadable type attribute falls back to the plain Tree style.
@@ -115,7 +115,7 @@ internal class HtmlTreeView : ComponentElement
     /// Draws one list item with an optional icon, an expand button and a title, then recurses into
     /// its children.
     /// </summary>
-    private string ShowTreeDetail(AdvUser User, RunOption RunOption, AdvObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
+    private string ShowTreeDetail(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
         using (var Details = new HtmlTag(Item.Id.ToString(), "li"))
         {
@@ -172,7 +172,7 @@ internal class HtmlTreeView : ComponentElement
             // Items present (even empty) gives an expander for nested children; without them, an
             // extend attribute gives an expander that loads children from that action into the
             // following list.
-            if (Item.Items != null) {
+            if (Item.GetItems() != null) {
                 Details.Class.Append("sp-tree-collection");
                 var Button_Select = Sub_Tag.Add(Item.Id.ToString(), "i");
                 Button_Select.Class.Append("sp-tree-collect");
@@ -198,11 +198,11 @@ internal class HtmlTreeView : ComponentElement
             Level_Title.InnerHtml.Append(Title);
             Level_Title.Ultra = Li_Ultra;
 
-            if (Item.Items != null)
+            if (Item.GetItems() != null)
             {
                 var Folder = Details.Add(Item.Id.ToString(), "ul");
                 Folder.Class.Append("sp-tree-folder sp-tree-nested");
-                foreach (var sItem in Item.Items)
+                foreach (var sItem in Item.GetItems())
                 {
                     // Children receive the data row as their base detail in place of the parent's
                     // base detail.
@@ -219,4 +219,11 @@ internal class HtmlTreeView : ComponentElement
         }
     }
     #endregion
+    /// <summary>
+    /// The tree view offers no extra settings of its own.
+    /// </summary>
+    public override JsonList Options()
+    {
+        return new JsonArray();
+    }
 }

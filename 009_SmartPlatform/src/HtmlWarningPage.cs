@@ -111,7 +111,7 @@ internal class HtmlWarningPage : SystemElement
                     }
 
                     var RootContentTitle = RootContent.Items.Add("Title", ComponentType.Division);
-                    RootContentTitle.Value = Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail);
+                    RootContentTitle.Value = new ActionResult(Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
                     RootContentTitle.Class.Append("sp-note-title");
 
                     var RootContentText = RootContent.Items.Add("Text", ComponentType.Division);

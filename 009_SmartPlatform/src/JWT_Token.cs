@@ -29,7 +29,7 @@ public static class JWT_Token
         claims.Add(new Claim(TokenTypeToString(TokenTypes.DateTime), DateTime.Now.ToString("yyyy-MM-ddThh-mm-ss")));
         if (User.PlatformType != PlatformType.None)
             claims.Add(new Claim(TokenTypeToString(TokenTypes.Platform), ((int)User.PlatformType).ToString()));
-        if (User.OperatingSystem != OperatingSystem.None)
+        if (User.OperatingSystem != Smart.OperatingSystem.None)
             claims.Add(new Claim(TokenTypeToString(TokenTypes.System), ((int)User.OperatingSystem).ToString()));
         if (!string.IsNullOrEmpty(SecurityCode))
             claims.Add(new Claim(TokenTypeToString(TokenTypes.SecurityCode), SecurityCode));
@@ -162,13 +162,13 @@ public static class JWT_Token
                             case TokenTypes.Platform:
                                 {
                                     if (int.TryParse(c.Value, out int n))
-                                        User.PlatformType = Code.ToEnum<PlatformType>(n, global::PlatformType.Web);
+                                        User.PlatformType = Code.ToEnum<PlatformType>(n, global::Smart.PlatformType.Web);
                                     break;
                                 }
                             case TokenTypes.System:
                                 {
                                     if (int.TryParse(c.Value, out int n))
-                                        User.OperatingSystem = Code.ToEnum<OperatingSystem>(n, OperatingSystem.Web);
+                                        User.OperatingSystem = Code.ToEnum<Smart.OperatingSystem>(n, Smart.OperatingSystem.Web);
                                     break;
                                 }
                             case TokenTypes.WeblogId:

@@ -28,10 +28,9 @@ public static class LanguageControl
         }
 
         // 現在の内容
-        using (var Words = new Dictionary())
+        using (var Words = DictionaryCompiler.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, FileName)))
         {
-            Words.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, FileName));
-            if (Words.Contain(Word))
+            if (Words.ContainsKey(Word))
             {
                 Words[Word] = Transfer;
             }
@@ -41,7 +40,7 @@ public static class LanguageControl
             }
 
             // 保存
-            using (var NewText = Words.SaveToText(User, RunOption, FileName))
+            using (var NewText = DictionaryCompiler.SaveToText(User, RunOption, Words, FileName))
             {
                 var Result = Platform.PlatformFiles.WriteText(User, RunOption, FileName, NewText.ToString());
                 // The in-memory Language is updated only after a successful write, so memory never

@@ -67,7 +67,7 @@ static class ManageExtension
         Items = BaseItems.Add("info", ComponentType.Button, HtmlButtonType.Ultra);
         Items.Action = User.CreateUrl(RunOption, "/admin/media/info/?FileName=" + FileAddress);
         Items.Title = new() { Value = User.Title(Titles.Information) };
-        Items.Image = new() { FileName = "Info.png" };
+        Items.Image = new("Info.png");
         Items.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog);
         Items.AddAttribute(ItemAttribute.Ultra_Width, 0.8);
         Items.AddAttribute(ItemAttribute.Ultra_Height, 0.7);
@@ -76,7 +76,7 @@ static class ManageExtension
         Items = BaseItems.Add("download", ComponentType.Button, HtmlButtonType.Ultra);
         Items.Action = new(FileAddress);
         Items.Title = new() { Value = User.Title(Titles.Download) };
-        Items.Image = new() { FileName = "download.png" };
+        Items.Image = new("download.png");
         Items.AddAttribute(ItemAttribute.Download, "true");
         Items.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Download);
         return BaseItems;
@@ -145,7 +145,7 @@ static class ManageExtension
         Items = Links.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
         Items.Action = User.CreateUrl(RunOption, "/admin/media/Edit/?FileName=" + FileName);
         Items.Title = new() { Value = User.Title(Titles.Edit) };
-        Items.Image = new() { FileName = "Edit.png" };
+        Items.Image = new("Edit.png");
         Items.SetAccess(User, RunOption, AccessRole.CanEdit);
         return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Show), ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
 
@@ -631,7 +631,7 @@ static class ManageExtension
 
 
                     var Content = new UTF8Encoding().GetBytes(BaseDetail["Html"].ToString());
-                    var Result = BaseSystem.SaveFile(User, RunOption, Content, FileName);
+                    var Result = BaseSystem.SaveFile(User, RunOption, Content, FileName, null);
                     if (Result.ResultType == ResultType.Success)
                         return JavaScript.ShowNotice(LogType.Information, User.Title(Titles.Result), User.Message(Messages.SuccessSave));
                     else
@@ -784,7 +784,7 @@ static class ManageExtension
                         Application.Savelog(User, RunOption, LogType.Error, ResultType.Custom5, "SaveHtml", "Can not Save History", "");
                     }
                     var Content = new UTF8Encoding().GetBytes(BaseDetail["TextFile"].ToString());
-                    var Result = BaseSystem.SaveFile(User, RunOption, Content, FileName);
+                    var Result = BaseSystem.SaveFile(User, RunOption, Content, FileName, null);
                     if (Result.ResultType == ResultType.Success)
                         return JavaScript.ShowNotice(LogType.Information, User.Title(Titles.Result), User.Message(Messages.SuccessSave));
                     else
@@ -936,7 +936,7 @@ static class ManageExtension
             var LinkItem = Links.Items.Add("Import", ComponentType.Button, HtmlButtonType.Ultra);
             LinkItem.Action = User.CreateUrl(RunOption, "/admin/studio/database/import/?FileName=" + FileName);
             LinkItem.Title = new() { Value = User.Title(Titles.Import) };
-            LinkItem.Image = new() { FileName = "Import.png" };
+            LinkItem.Image = new("Import.png");
         }
         return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Show), Result, "", "", "", Links, BaseDetail);
     }
@@ -986,7 +986,7 @@ static class ManageExtension
             var LinkItem = Links.Items.Add("Import", ComponentType.Button, HtmlButtonType.Ultra);
             LinkItem.Action = User.CreateUrl(RunOption, "/admin/studio/database/import/?FileName=" + FileName);
             LinkItem.Title = new() { Value = User.Title(Titles.Import) };
-            LinkItem.Image = new() { FileName = "Import.png" };
+            LinkItem.Image = new("Import.png");
         }
         var Title = User.Title(Titles.Show) + " " + FileName;
 

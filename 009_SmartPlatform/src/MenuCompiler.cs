@@ -154,7 +154,7 @@ public static class MenuCompiler
                         // so shortcodes take precedence.
                         if (VShortText.Contains('[') == true && VShortText.Contains(']') == true)
                         {
-                            VMenuItem.MenuTitle = ShortCodes.Compile(User, RunOption, VShortText, VMenuItem.ToDataRow(User, RunOption), BaseDetail);
+                            VMenuItem.MenuTitle = ShortCodes.Compile(User, RunOption, VShortText, VMenuItem.ToDataRow(User, RunOption, 0), BaseDetail);
                         }
                         else if (Code.IsLanguageTitle(VShortText) == true)
                         {

@@ -389,7 +389,7 @@ internal static class MenuControl
                 var item = new AdvMenu();
                 foreach (var row in Data)
                 {
-                    item.Add(new AdvMenuItem(row.ToDetailList()));
+                    item.Add(new AdvMenuItem(new DetailList(row.ToDetailList())));
                 }
                 return item;
             }

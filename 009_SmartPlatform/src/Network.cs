@@ -80,7 +80,7 @@ public class AdvHttp : AdvHttpBase
                                     )
                                     {
                                         String Page = this.CreateHttp(User, RunOption, "", "", RunOption.Page.Cookies,403);
-                                        SendData(Client, RequestOption.Page, Page);
+                                        SendData(Client, RequestOption.Page, Page, "", "");
                                         return;
                                     }
                                 }
@@ -107,7 +107,7 @@ public class AdvHttp : AdvHttpBase
                                         if (!HasParentSegment(Url) && File.Exists(UserFile))
                                         {
                                             String result = this.CreateHttp(User, RunOption, UserFile, "", RunOption.Page.Cookies);
-                                            SendData(Client, RunOption.Page, result, UserFile);
+                                            SendData(Client, RunOption.Page, result, UserFile, "");
                                             return;
                                         }
                                         else
@@ -125,7 +125,7 @@ public class AdvHttp : AdvHttpBase
                                         if (!HasParentSegment(Url) && File.Exists(SysFile))
                                         {
                                             String result = this.CreateHttp(User, RunOption, SysFile, "", RunOption.Page.Cookies);
-                                            SendData(Client, RunOption.Page, result, SysFile);
+                                            SendData(Client, RunOption.Page, result, SysFile, "");
                                             return;
                                         }
                                         else

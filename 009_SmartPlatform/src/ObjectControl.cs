@@ -106,25 +106,25 @@ public static class ObjectControl {
 		if (RunOption.Object!=null && RunOption.Object.Menus!=null && RunOption.Object.Menus.Count>0) {
 			foreach (AdvObjectMenu oItem in RunOption.Object.Menus) {
 				blnVisible=true;
-				if (!string.IsNullOrEmpty(oItem.Visible)) {
-					blnVisible=AdvCondition.Parser(User,RunOption,oItem.Visible.Trim(),null,BaseDetail);
+				if (!string.IsNullOrEmpty(oItem.MenuVisible)) {
+					blnVisible=ConditionCompiler.Parser(User,RunOption,oItem.MenuVisible.Trim(),null,BaseDetail);
 				}
 				if (blnVisible) {
 					if (oItems.Items==null) {
 						oItems.Items=new AdvObjectItems();
 					}
 					string sImage="";
-					if (!string.IsNullOrEmpty(oItem.Image)) {
-						sImage=oItem.Image;
+					if (!string.IsNullOrEmpty(oItem.MenuIcon)) {
+						sImage=oItem.MenuIcon;
 					}
 					sImage=Application.DefaultIcon(User,RunOption,sImage,oItem.MenuName,"");
-					string sValue=ShortCodes.Compile(User,RunOption,oItem.Value,null,BaseDetail);
-					if (oItem.Kind==AdvObjectMenuKind.Custom) {
+					string sValue=ShortCodes.Compile(User,RunOption,oItem.MenuValue,null,BaseDetail);
+					if (oItem.MenuKind==AdvObjectMenuKind.Custom) {
 						AdvObjectItem oItem1=oItems.Items.Add(oItem.MenuName,ComponentType.Custom);
 						oItem1.Value=new ActionResult(sValue);
 						oItem1.Image=new AdvObjectImage(sImage);
 					} else {
-						string sTitle=oItem.Title;
+						string sTitle=oItem.MenuTitle;
 						if (sTitle.Contains('[') && sTitle.Contains(']')) {
 							sTitle=ShortCodes.Compile(User,RunOption,sTitle,null,BaseDetail);
 						} else if (Code.IsLanguageTitle(sTitle)) {
@@ -143,7 +143,7 @@ public static class ObjectControl {
 						if (oItem.CheckAttribute(ItemAttribute.Ultra_Type)) {
 							oItem1.AddAttribute(ItemAttribute.Ultra_Type,oItem.GetAttribute(User,RunOption,ItemAttribute.Ultra_Type,null,BaseDetail));
 						} else {
-							if (oItem.Type==AdvObjectMenuType.MainDialog || oItem.Type==AdvObjectMenuType.TopDialog) {
+							if (oItem.MenuType==AdvObjectMenuType.MainDialog || oItem.MenuType==AdvObjectMenuType.TopDialog) {
 								oItem1.AddAttribute(ItemAttribute.Ultra_Type,Ultra_Type.Dialog.ToString());
 							}
 						}
@@ -179,11 +179,11 @@ public static class ObjectControl {
 				foreach (AdvObjectFilter oFilter in RunOption.Object.Filters) {
 					if (oFilter.FilterType==FilterType) {
 						string sImg="";
-						if (!string.IsNullOrEmpty(oFilter.Image)) {
-							sImg=oFilter.Image;
+						if (!string.IsNullOrEmpty(oFilter.FilterImg)) {
+							sImg=oFilter.FilterImg;
 						}
-						sImg=Application.DefaultIcon(User,RunOption,sImg,oFilter.Image,"");
-						string sTitle=oFilter.Title;
+						sImg=Application.DefaultIcon(User,RunOption,sImg,oFilter.FilterImg,"");
+						string sTitle=oFilter.FilterTitle;
 						if (sTitle.Contains('[') && sTitle.Contains(']')) {
 							sTitle=ShortCodes.Compile(User,RunOption,sTitle,null,BaseDetail);
 						} else if (Code.IsLanguageTitle(sTitle)) {
@@ -218,18 +218,18 @@ public static class ObjectControl {
 					foreach (AdvObjectFilter oFilter in RunOption.Object.Filters) {
 						if (oFilter.FilterType==FilterType) {
 							string sImage="";
-							if (!string.IsNullOrEmpty(oFilter.Image)) {
-								sImage=oFilter.Image;
+							if (!string.IsNullOrEmpty(oFilter.FilterImg)) {
+								sImage=oFilter.FilterImg;
 							}
 							sImage=Application.DefaultIcon(User,RunOption,sImage,oFilter.FilterName,"");
-							string sTitle=oFilter.Title;
+							string sTitle=oFilter.FilterTitle;
 							if (sTitle.Contains('[') && sTitle.Contains(']')) {
 								sTitle=ShortCodes.Compile(User,RunOption,sTitle,null,BaseDetail);
 							} else if (Code.IsLanguageTitle(sTitle)) {
 								sTitle=User.Language.GetString(sTitle);
 							}
 							string sTabActive="";
-							DetailItem oData=RunOption.SelectDetail("ObjectFilterId",null,BaseDetail);
+							JsonItem oData=RunOption.SelectDetail("ObjectFilterId",null,BaseDetail);
 							if (oData!=null && oData.ToString()==oFilter.ObjectFilterId.ToString()) {
 								sTabActive+=" sp-tab-active";
 							}
@@ -244,7 +244,7 @@ public static class ObjectControl {
 							}
 						}
 					}
-					return oPanel.Draw(User,RunOption,RunOption.DrawOption,null,BaseDetail);
+					return new ActionResult(oPanel.Draw(User,RunOption,RunOption.DrawOption,null,BaseDetail));
 				}
 			}
 		} else {
@@ -257,7 +257,7 @@ public static class ObjectControl {
 			using (HtmlTag oTag=new HtmlTag(oItem.Id.ToString(),"a","")) {
 				oTag.AddAttribute("href","javascript:void(0);");
 				oTag.InnerHtml.Append(User.Title(Titles.New));
-				return oTag.Draw(User,RunOption,RunOption.DrawOption,null,BaseDetail);
+				return new ActionResult(oTag.Draw(User,RunOption,RunOption.DrawOption,null,BaseDetail));
 			}
 		}
 	}
@@ -283,13 +283,13 @@ public static class ObjectControl {
 
     public static AdvData CreateData(AdvUser User, RunOption RunOption, string QueryStr, int PagingCount, AdvDataRow DataRow, DetailList BaseDetail) {
 		int iPageIndex=0;
-		DetailItem oData=RunOption.SelectDetail("Page",DataRow,BaseDetail);
+		JsonItem oData=RunOption.SelectDetail("Page",DataRow,BaseDetail);
 		if (oData!=null) {
             int.TryParse(oData.ToString(), out iPageIndex);
         }
 		using (SqlOption oOption=new SqlOption()) {
 			using (SqlPaging oPaging=RunOption.Paging=new SqlPaging(iPageIndex,PagingCount)) {
-				ActionResult oSql=UltraCompiler.CompileUltra(User,RunOption,null,RunOption.Object.ObjectQuery.Trim(),DataRow,BaseDetail);
+				ActionResult oSql=UltraCompiler.CompileUltra(User,RunOption,null,null,RunOption.Object.ObjectQuery.Trim(),DataRow,BaseDetail);
 				int iObjectSourceId=Code.UserProgram;
 				if (RunOption.Object!=null) {
 					iObjectSourceId=RunOption.Object.QuerySource;
@@ -303,7 +303,7 @@ public static class ObjectControl {
                     }
                 } else {
 					string sOrder="";
-					DetailItem oData1=RunOption.SelectDetail("OrderBy",DataRow,BaseDetail);
+					JsonItem oData1=RunOption.SelectDetail("OrderBy",DataRow,BaseDetail);
 					if (oData1!=null) {
 						string sOrderBy=oData1.ToString().TrimStart('-');
 						if (Regex.IsMatch(sOrderBy,@"^[\w\.\[\],]+$")) {
@@ -455,7 +455,7 @@ public static class ObjectControl {
 	public static bool CheckOption(RunOption RunOption, string OptionName) {
 		if (RunOption.Object!=null && RunOption.Object.Options!=null) {
 			AdvObjectOption oOption=RunOption.Object.Options[OptionName.ToString()];
-			return (oOption!=null)&&(!string.IsNullOrEmpty(oOption.ToString()) || oOption.Structure!=AdvObjectOptionStructure.None);
+			return (oOption!=null)&&(!string.IsNullOrEmpty(oOption.ToString()) || oOption.OptionStructure!=AdvObjectOptionStructure.None);
 		} else {
 			return false;
 		}
@@ -474,16 +474,16 @@ public static class ObjectControl {
 	}
 
 	public static ActionResult RunAction(AdvUser User, RunOption RunOption, ObjectEvent ActionName, DetailList BaseDetail, bool ReplaceDetail=false) {
-		return UltraCompiler.RunObjectAction(User,RunOption,RunOption.Object.Options,ActionName.ToString(),null,BaseDetail,ReplaceDetail,false);
+		return ObjectCompiler.RunObjectAction(User,RunOption,RunOption.Object.Options,ActionName.ToString(),null,BaseDetail,ReplaceDetail,false);
 	}
 
 	public static ActionResult RunAction(AdvUser User, RunOption RunOption, string ActionName, DetailList BaseDetail, bool ReplaceDetail=false) {
-		return UltraCompiler.RunObjectAction(User,RunOption,RunOption.Object.Options,ActionName,null,BaseDetail,ReplaceDetail,false);
+		return ObjectCompiler.RunObjectAction(User,RunOption,RunOption.Object.Options,ActionName,null,BaseDetail,ReplaceDetail,false);
 	}
 
 	public static ActionResult ShowAlert(AdvUser User, RunOption RunOption, DetailList BaseDetail) {
 		if (CheckOption(RunOption,ObjectEvent.OnAlert)) {
-			return UltraCompiler.RunObjectAction(User,RunOption,RunOption.Object.Options,ObjectEvent.OnAlert,null,BaseDetail,false,false);
+			return ObjectCompiler.RunObjectAction(User,RunOption,RunOption.Object.Options,ObjectEvent.OnAlert,null,BaseDetail,false,false);
 		} else {
 			return new ActionResult(ResultType.Success);
 		}

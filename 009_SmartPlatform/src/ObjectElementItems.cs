@@ -393,7 +393,7 @@ public class ObjectElementItems : ObjectItems
                         case DrawPosition.Title:
                             if (Parent.Title.Items == null)
                             {
-                                Parent.Title.Items = new ObjectElementItems();
+                                Parent.Title.Items = new AdvObjectItems();
                             }
                             // Add stores a copy of the item, and the copy is the one given Parent.
                             // The original is then removed from the top level.
@@ -402,7 +402,7 @@ public class ObjectElementItems : ObjectItems
                         case DrawPosition.Footer:
                             if (Parent.Footer.Items == null)
                             {
-                                Parent.Footer.Items = new ObjectElementItems();
+                                Parent.Footer.Items = new AdvObjectItems();
                             }
                             Parent.Footer.Items.Add(Item).Parent = Parent;
                             break;

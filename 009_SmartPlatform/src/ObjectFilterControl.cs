@@ -85,13 +85,13 @@ public static class ObjectFilterControl {
                 DetailInf.Add("FilterCode", ObjectFilter.FilterCode, FieldType.nvarchar);
                 DetailInf.Add("FilterType", (int)ObjectFilter.FilterType, FieldType.Integer);
                 DetailInf.Add("FilterKind", (int)ObjectFilter.FilterKind, FieldType.Integer);
-                DetailInf.Add("FilterRule", ObjectFilter.Rule, FieldType.Integer);
-                DetailInf.Add("FilterDefault", ObjectFilter.Default, FieldType.Boolean);
+                DetailInf.Add("FilterRule", ObjectFilter.FilterRule, FieldType.Integer);
+                DetailInf.Add("FilterDefault", ObjectFilter.FilterDefault, FieldType.Boolean);
                 DetailInf.Add("FilterName", ObjectFilter.FilterName);
-                DetailInf.Add("FilterTitle", ObjectFilter.Title);
-                DetailInf.Add("FilterImg", ObjectFilter.Image);
-                DetailInf.Add("FilterValue", ObjectFilter.Value);
-                DetailInf.Add("FilterOrder", ObjectFilter.Order, FieldType.Integer);
+                DetailInf.Add("FilterTitle", ObjectFilter.FilterTitle);
+                DetailInf.Add("FilterImg", ObjectFilter.FilterImg);
+                DetailInf.Add("FilterValue", ObjectFilter.FilterValue);
+                DetailInf.Add("FilterOrder", ObjectFilter.FilterOrder, FieldType.Integer);
                 DetailInf.Add("Deleted", "false", FieldType.Boolean);
                 if (ObjectFilter.ObjectFilterId != 0)
 				{

@@ -537,7 +537,7 @@ public static class ObjectHandler
     }
     public static ActionResult SetCache(AdvUser User, RunOption RunOption, ActionResult Html,JsonList BaseDetail)
     {
-        if(RunOption.RunStatus==ResultType.None&&!Html.IsNullOrEmpty())
+        if(RunOption.RunStatus==RunStatus.None&&!Html.IsNullOrEmpty())
         {
         switch (RunOption.ActionItem.ActionCache)
         {
@@ -2285,7 +2285,7 @@ public static class ObjectHandler
                         if(_Object!=null&&_Object.ObjectValue!=null && !_Object.ObjectValue.IsNullOrEmpty())
                         {
                                     Ultra _Ultra = new Ultra(_Object.ObjectValue.ToString(), null, _Object.ColCount, _Object.RowCount);
-                                    _Ultra.OnDetail = new Ultra.BaseOnDetail(UltraCompiler.OnBaseDetail);
+                                    _Ultra.OnDetail = new BaseOnDetail(UltraCompiler.OnBaseDetail);
                                     _Object.SetUltraItems(RunOption,UltraCompiler.ParserFunction(User, RunOption,_Object.ObjectValue.ToString()));
                         }
                     }

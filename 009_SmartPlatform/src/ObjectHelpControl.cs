@@ -49,9 +49,9 @@ public static class ObjectHelpControl {
             DetailInf.Add("ObjectId", ObjectHelp.ObjectId, FieldType.Integer);
             DetailInf.Add("HelpCode", ObjectHelp.HelpCode, FieldType.nvarchar);
             DetailInf.Add("HelpType", (int)ObjectHelp.HelpType, FieldType.Integer);
-            DetailInf.Add("HelpTitle", ObjectHelp.Title.Trim());
-			DetailInf.Add("HelpNote", ObjectHelp.Note.Trim());
-			DetailInf.Add("HelpImage", ObjectHelp.Image.Trim());
+            DetailInf.Add("HelpTitle", ObjectHelp.HelpTitle.Trim());
+			DetailInf.Add("HelpNote", ObjectHelp.HelpNote.Trim());
+			DetailInf.Add("HelpImage", ObjectHelp.HelpImage.Trim());
 			DetailInf.Add("Deleted", "false", FieldType.Boolean);
 			using (SqlOption Opt = new SqlOption())
 			{

@@ -159,7 +159,7 @@ public static class ObjectOptionEventHandler
                 }
                 else
                 {
-                    sz = Application.Query.ProInsert(User, RunOption, sOption, "ObjectOptionEvents", jPara);
+                    sz = Application.Query.ProInsert(User, RunOption, sOption, "ObjectOptionEvents", jPara, "ObjectOptionEventId");
                     if (sz.ResultType == ResultType.Successful)
                     {
                         // After a successful insert the new identity is copied back, so a second

@@ -71,7 +71,7 @@ public static class ObjectOptionHandler
         SqlResults Results = new SqlResults();
         foreach (AdvObjectOption Option1 in Options)
         {
-            if (Option.Replace != ImportOption.Types.NotReplace)
+            if (Option.Replace != ReplaceType.No)
             {
                 Option1.ObjectOptionId = GetByCode(User, RunOption, ObjectId, Option1.OptionCode, out ActionMessage Message);
             }
@@ -275,7 +275,7 @@ public static class ObjectOptionHandler
                 }
             }
 
-            return new SqlResult(ResultType.Success, -1);
+            return new SqlResult(ResultType.Success, -1, "");
         }
     }
 

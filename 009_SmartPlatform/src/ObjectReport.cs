@@ -82,7 +82,7 @@ public class ObjectReport : ObjectListBase
         // set stays empty.
         AdvObjectItems Search = new AdvObjectItems();
         if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
-            Search = RunOption.Object.Items.GetByLocation(new DrawPosition[] { DrawPosition.Search }, true);
+            Search = RunOption.Object.Items.GetByLocation(new DrawPosition[] { DrawPosition.Search }, true, false);
 
         using (DrawOption DrawOption = new DrawOption(DrawType.Report))
         using (AdvObjectConditions Condition = RunOption.Object.Condition = new AdvObjectConditions(User, RunOption, Search, DrawOption, null, BaseDetail))
@@ -155,7 +155,7 @@ public class ObjectReport : ObjectListBase
     {
         AdvObjectItems Search = new AdvObjectItems();
         if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
-            Search = RunOption.Object.Items.GetByLocation(new DrawPosition[] { DrawPosition.Search }, true);
+            Search = RunOption.Object.Items.GetByLocation(new DrawPosition[] { DrawPosition.Search }, true, false);
 
         using (DrawOption DrawOption = new DrawOption(RunOption, DrawType.Report))
         using (AdvObjectConditions Condition = RunOption.Object.Condition = new AdvObjectConditions(User, RunOption, Search, DrawOption, null, BaseDetail))
@@ -208,7 +208,7 @@ public class ObjectReport : ObjectListBase
             {
                 // The sheet is named after the object, and the file name is the action name plus
                 // ".xls".
-                Document.Add(RunOption.Object.ObjectName, ShowExport(User, RunOption, RunOption.Object.Condition, LeftFooter, Rows, RightFooter, BaseDetail).ToString());
+                Document.Add(RunOption.Object.ObjectName, ShowExport(User, RunOption, RunOption.Object.Condition, new ReportPart(LeftFooter.ToString()), Rows, new ReportPart(RightFooter.ToString()), BaseDetail).ToString());
                 return Document.Create(User, RunOption, RunOption.ActionItem.ActAction + ".xls");
             }
         }
@@ -217,7 +217,7 @@ public class ObjectReport : ObjectListBase
     /// <summary>
     /// Reports need no separate search page, so this always returns an empty success.
     /// </summary>
-    public override ActionResult CreateSearch(AdvUser User, RunOption RunOption, DetailList BaseDetail)
+    public override ActionResult CreateSearch(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         using (DetailList StructureDetail = new DetailList())
         {

@@ -287,7 +287,7 @@ internal class ObjectReportGrid : ObjectListBase
           ListBox.Items = new AdvObjectItems();
           // The item list is drawn as a tree: ItemId is the key, ItemTitle the label, and ParentId
           // links each row to its parent.
-          ListBox.Data = RunOption.Object.Items.ToData(User, RunOption);
+          ListBox.Data = ObjectCompiler.ToData(User, RunOption, RunOption.Object.Items);
           ListBox.AddAttribute(ItemAttribute.Value, "ItemId");
           ListBox.AddAttribute(ItemAttribute.Title, "ItemTitle");
           ListBox.AddAttribute(ItemAttribute.ParentId, "ParentId");

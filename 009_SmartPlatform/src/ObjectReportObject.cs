@@ -191,7 +191,7 @@ internal class ObjectReportObject : ObjectListBase
           Page.Items = new AdvObjectItems();
           AdvObjectItem ListBox = Page.Items.Add("Grid", ComponentType.Grid, HtmlGridType.Tree);
           ListBox.Items = new AdvObjectItems();
-          ListBox.Data = RunOption.Object.Items.ToData(User, RunOption);
+          ListBox.Data = ObjectCompiler.ToData(User, RunOption, RunOption.Object.Items);
           ListBox.AddAttribute(ItemAttribute.Value, "ItemId");
           ListBox.AddAttribute(ItemAttribute.Title, "ItemTitle");
           ListBox.AddAttribute(ItemAttribute.ParentId, "ParentId");

@@ -219,7 +219,7 @@ public static class ObjectSettingHandler
         {
             AdvObjectSettings ObjectSettings = new AdvObjectSettings();
             while (Data.Read())
-                ObjectSettings.Add(new AdvObjectSetting(Data.RowToDetail(false)));
+                ObjectSettings.Add(new AdvObjectSetting(Data.RowToDetail()));
             return ObjectSettings;
         }
     }

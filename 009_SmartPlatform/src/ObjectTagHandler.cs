@@ -16,7 +16,7 @@ public static class ObjectTagHandler
         using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
         using (AdvData Data = Application.Query.ExecSQL(User, RunOption, SqlOption, "Select top 1 * from ObjectTags where (ObjectTagId=" + ObjectTagId.ToString() + ")and(Deleted=0)"))
             if (Data.Read())
-                return new AdvObjectTag(Data.RowToDetail(false));
+                return new AdvObjectTag(Data.RowToDetail());
         return null;
     }
 
@@ -26,7 +26,7 @@ public static class ObjectTagHandler
         using (SqlOption sqlOption = new SqlOption(SqlSource.Platform))
         using (AdvData Data = Application.Query.ExecSQL(User, RunOption, sqlOption, SWhere))
             if (Data.Read())
-                return new AdvObjectTag(Data.RowToDetail(false));
+                return new AdvObjectTag(Data.RowToDetail());
         return null;
     }
 
@@ -69,7 +69,7 @@ public static class ObjectTagHandler
                     return Application.Query.ProUpdate(User, RunOption, SqlOption, "ObjectTags", Values, "ObjectTagId");
                 }
                 else
-                    return Application.Query.ProInsert(User, RunOption, SqlOption, "ObjectTags", Values);
+                    return Application.Query.ProInsert(User, RunOption, SqlOption, "ObjectTags", Values, "ObjectTagId");
         }
     }
 
@@ -144,7 +144,7 @@ public static class ObjectTagHandler
                 }
                 else
                 {
-                    Result = Application.Query.ProInsert(User, RunOption, SqlOption, "ObjectTags", Values);
+                    Result = Application.Query.ProInsert(User, RunOption, SqlOption, "ObjectTags", Values, "ObjectTagId");
                     // The inserted id is copied back only on success; on failure the tag keeps id
                     // 0.
                     if (Result.ResultType == ResultType.Success)
@@ -163,7 +163,7 @@ public static class ObjectTagHandler
             Sql.Append("Deleted", false, FieldType.Boolean);
             using (AdvData TagData = Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create()))
                 if (TagData.Read())
-                    return new AdvObjectTag(TagData.RowToDetail(false));
+                    return new AdvObjectTag(TagData.RowToDetail());
         }
         return null;
     }

@@ -91,7 +91,7 @@ public static class ObjectTypeHandler
                     jList.Add("ObjectTypeId", ObjectType.ObjectTypeId, FieldType.Identity);
                     return Application.Query.ProUpdate(User, RunOption, sOption, "ObjectTypes", jList, "ObjectTypeId");
                 }
-                return Application.Query.ProInsert(User, RunOption, sOption, "ObjectTypes", jList);
+                return Application.Query.ProInsert(User, RunOption, sOption, "ObjectTypes", jList, "ObjectTypeId");
             }
         }
     }

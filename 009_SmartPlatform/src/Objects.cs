@@ -40,7 +40,7 @@ public class ObjectInfo : Disposable
     /// 程序Id
     /// </summary>
     [JsonIgnore()]
-    public int ProgramId { get; set; } = API.Code.UserProgram;
+    public int ProgramId { get; set; } = Code.UserProgram;
     /// <summary>
     /// 上级对象
     /// </summary>

@@ -331,7 +331,7 @@ public class HtmlTable : ComponentElement
         string TableStyle = "width:100%;";
         string TableWidth = "100%";
         ActionResult Content = new ActionResult("<Table cellpadding=\"0\" Width=\"" + TableWidth + "\" style=\"" + TableStyle + "\">");
-        ActionResult Item = new ActionResult(BaseResult.ResultType.StringBuilder);
+        ActionResult Item = new ActionResult(ResultType.Success);
         bool backSwitch = false;
 
         Item.Append("<td>" + Detail[0].Value?.ToString() + "</td>");
@@ -609,7 +609,7 @@ public class HtmlTab : ComponentElement
             _MainTag.AddAttribute(User, RunOption, Item, DrawOption, DataRow, BaseDetail, Attributes, _ReadOnlyAttribute, false);
             if (Item.HasUltra())
             {
-                using (HtmlUltra _Ultra = new(RunOption, Item))
+                using (HtmlUltra _Ultra = new(RunOption, Item, string.Empty))
                 {
                     _MainTag.Ultra = _Ultra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);
                 }

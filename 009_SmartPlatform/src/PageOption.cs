@@ -149,7 +149,7 @@ internal static class PageOption
             case "program":
                 {
                     //ProgramName
-                    Program Program = User.Program(RunOption, RunOption.ProgramId);
+                    ProgramBase Program = User.Program(RunOption, RunOption.ProgramId);
                     if (Program != null)
                     {
                         return new ActionResult(Program.ProgramName);

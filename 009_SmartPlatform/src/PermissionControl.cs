@@ -316,7 +316,7 @@ public static class PermissionControl
                     // boolean CanUse.
                     if (int.TryParse(Row["UserId"].ToString(), out GroupId))
                     {
-                        AdvGroup Group = User.Business(RunOption).Groups[GroupId];
+                        UserGroup Group = User.Business(RunOption).Groups[GroupId];
                         if (Group != null)
                         {
                             Result.Add(Group.GroupName, Code.CheckBoolean(Row["CanUse"].ToString()));

@@ -136,8 +136,8 @@ public static class PermissionManage
                         item = Grid.Items.Add("PermissionNote", ComponentType.Label);
                         item.Title = new AdvObjectPart(User.Title(Titles.Note));
                         item.ItemWidth = new decimal(150);
-                        AdvGroups AllGroups = User.Business(RunOption).Groups;
-                        foreach (AdvGroup Group in AllGroups)
+                        UserGroups AllGroups = User.Business(RunOption).Groups;
+                        foreach (UserGroup Group in AllGroups)
                         {
                             // Item names take the form GroupName_index, for example "Admins_3" on
                             // row 3. PermissionSave rebuilds that same key from the Index
@@ -310,8 +310,8 @@ public static class PermissionManage
         {
             using (SqlOption DataRenderOption = new SqlOption())
             {
-                AdvGroups AllGroups = User.Business(RunOption).Groups;
-                foreach (AdvGroup Group in AllGroups)
+                UserGroups AllGroups = User.Business(RunOption).Groups;
+                foreach (UserGroup Group in AllGroups)
                 {
                     int PermissionId;
                     // PermissionId is parsed inside the group loop. If it is missing or not a

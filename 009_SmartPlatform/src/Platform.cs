@@ -179,27 +179,27 @@ public static class Platform
         // single card carries bracketed field names such as [ProgramId].
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
-        advOBI.Type = ComponentType.Division;
+        advOBI.ElementId = (int)ComponentType.Division;
         advOBI.SetType(HtmlDivisionType.NoContainer);
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
-        advOBIHeader.Type = ComponentType.Division;
+        advOBIHeader.ElementId = (int)ComponentType.Division;
         advOBIHeader.Class.Append("sp-center sp-header");
         advOBIHeader.Items = new AdvObjectItems();
         AdvObjectItem advOBILabel = advOBIHeader.Items.Add("title");
-        advOBILabel.Type = ComponentType.Label;
+        advOBILabel.ElementId = (int)ComponentType.Label;
         advOBILabel.AddAttribute(ItemAttribute.Type, HtmlLabelType.h2.ToString());
         advOBILabel.Value = new ActionResult(User.Message(Messages.PleaseSelectProgram));
         AdvObjectItem advOBIBoard = advOBI.Items.Add("Board");
-        advOBIBoard.Type = ComponentType.Board;
+        advOBIBoard.ElementId = (int)ComponentType.Board;
         advOBIBoard.Items = new AdvObjectItems();
         AdvObjectItem advOBISection = advOBIBoard.Items.Add("Section");
-        advOBISection.Type = ComponentType.Section;
+        advOBISection.ElementId = (int)ComponentType.Section;
         advOBISection.Items = new AdvObjectItems();
         // Only visible entries of the Program choice are listed.
         advOBISection.Data = User.Business(RunOption).Programs.ToData(User, RunOption, ProgramChoice.Program, ProgramVisible.Visible);
         advOBISection.AddAttribute(ItemAttribute.Type, HtmlSectionType.NoTag.ToString());
-        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", "sp-c-2");
+        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
         advOBICard.ItemName = "[ProgramId]";
         advOBICard.Image = new AdvObjectImage("[ProgramIcon]");
         // The id is joined with "&" when Action already has a query string, otherwise with "?".
@@ -233,26 +233,26 @@ public static class Platform
     {
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
-        advOBI.Type = ComponentType.Division;
+        advOBI.ElementId = (int)ComponentType.Division;
         advOBI.SetType(HtmlDivisionType.NoContainer);
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
-        advOBIHeader.Type = ComponentType.Division;
+        advOBIHeader.ElementId = (int)ComponentType.Division;
         advOBIHeader.Class.Append("sp-center sp-header");
         advOBIHeader.Items = new AdvObjectItems();
         AdvObjectItem advOBILabel = advOBIHeader.Items.Add("title");
-        advOBILabel.Type = ComponentType.Label;
+        advOBILabel.ElementId = (int)ComponentType.Label;
         advOBILabel.AddAttribute(ItemAttribute.Type, HtmlLabelType.h2.ToString());
         advOBILabel.Value = new ActionResult(User.Message(Messages.PleaseSelectGroup));
         AdvObjectItem advOBIBoard = advOBI.Items.Add("Board");
-        advOBIBoard.Type = ComponentType.Board;
+        advOBIBoard.ElementId = (int)ComponentType.Board;
         advOBIBoard.Items = new AdvObjectItems();
         AdvObjectItem advOBISection = advOBIBoard.Items.Add("Section");
-        advOBISection.Type = ComponentType.Section;
+        advOBISection.ElementId = (int)ComponentType.Section;
         advOBISection.Items = new AdvObjectItems();
         advOBISection.Data = User.Business(RunOption).Groups.ToData(User, RunOption, 0, true);
         advOBISection.AddAttribute(ItemAttribute.Type, HtmlSectionType.NoTag.ToString());
-        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", "sp-c-2");
+        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
         advOBICard.ItemName = "[GroupId]";
         advOBICard.Image = new AdvObjectImage("[GroupImage]");
         if (Action.Contains('?'))
@@ -273,26 +273,26 @@ public static class Platform
     {
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
-        advOBI.Type = ComponentType.Division;
+        advOBI.ElementId = (int)ComponentType.Division;
         advOBI.SetType(HtmlDivisionType.NoContainer);
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
-        advOBIHeader.Type = ComponentType.Division;
+        advOBIHeader.ElementId = (int)ComponentType.Division;
         advOBIHeader.Class.Append("sp-center sp-header");
         advOBIHeader.Items = new AdvObjectItems();
         AdvObjectItem advOBILabel = advOBIHeader.Items.Add("title");
-        advOBILabel.Type = ComponentType.Label;
+        advOBILabel.ElementId = (int)ComponentType.Label;
         advOBILabel.AddAttribute(ItemAttribute.Type, HtmlLabelType.h2.ToString());
         advOBILabel.Value = new ActionResult(User.Message(Messages.PleaseSelectGroup));
         AdvObjectItem advOBIBoard = advOBI.Items.Add("Board");
-        advOBIBoard.Type = ComponentType.Board;
+        advOBIBoard.ElementId = (int)ComponentType.Board;
         advOBIBoard.Items = new AdvObjectItems();
         AdvObjectItem advOBISection = advOBIBoard.Items.Add("Section");
-        advOBISection.Type = ComponentType.Section;
+        advOBISection.ElementId = (int)ComponentType.Section;
         advOBISection.Items = new AdvObjectItems();
         advOBISection.Data = User.Business(RunOption).Groups.ToData(User, RunOption, 0, true);
         advOBISection.AddAttribute(ItemAttribute.Type, HtmlSectionType.NoTag.ToString());
-        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", "sp-c-2");
+        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
         advOBICard.ItemName = "[GroupId]";
         advOBICard.Image = new AdvObjectImage("[GroupImage]");
         if (Action.Contains('?'))
@@ -313,26 +313,26 @@ public static class Platform
     {
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
-        advOBI.Type = ComponentType.Division;
+        advOBI.ElementId = (int)ComponentType.Division;
         advOBI.SetType(HtmlDivisionType.NoContainer);
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
-        advOBIHeader.Type = ComponentType.Division;
+        advOBIHeader.ElementId = (int)ComponentType.Division;
         advOBIHeader.Class.Append("sp-center sp-header");
         advOBIHeader.Items = new AdvObjectItems();
         AdvObjectItem advOBILabel = advOBIHeader.Items.Add("title");
-        advOBILabel.Type = ComponentType.Label;
+        advOBILabel.ElementId = (int)ComponentType.Label;
         advOBILabel.AddAttribute(ItemAttribute.Type, HtmlLabelType.h2.ToString());
         advOBILabel.Value = new ActionResult(User.Message(Messages.PleaseSelectGroup));
         AdvObjectItem advOBIBoard = advOBI.Items.Add("Board");
-        advOBIBoard.Type = ComponentType.Board;
+        advOBIBoard.ElementId = (int)ComponentType.Board;
         advOBIBoard.Items = new AdvObjectItems();
         AdvObjectItem advOBISection = advOBIBoard.Items.Add("Section");
-        advOBISection.Type = ComponentType.Section;
+        advOBISection.ElementId = (int)ComponentType.Section;
         advOBISection.Items = new AdvObjectItems();
         advOBISection.Data = Application.ApplicationInfo.Classes.ToData(User, RunOption);
         advOBISection.AddAttribute(ItemAttribute.Type, HtmlSectionType.NoTag.ToString());
-        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", "sp-c-2");
+        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
         advOBICard.ItemName = "[ApplicationClassId]";
         advOBICard.Image = new AdvObjectImage("[ClassImage]");
         if (Action.Contains('?'))
@@ -350,22 +350,22 @@ public static class Platform
     {
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
-        advOBI.Type = ComponentType.Division;
+        advOBI.ElementId = (int)ComponentType.Division;
         advOBI.SetType(HtmlDivisionType.NoContainer);
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
-        advOBIHeader.Type = ComponentType.Division;
+        advOBIHeader.ElementId = (int)ComponentType.Division;
         advOBIHeader.Class.Append("sp-center sp-header");
         advOBIHeader.Items = new AdvObjectItems();
         AdvObjectItem advOBILabel = advOBIHeader.Items.Add("title");
-        advOBILabel.Type = ComponentType.Label;
+        advOBILabel.ElementId = (int)ComponentType.Label;
         advOBILabel.AddAttribute(ItemAttribute.Type, HtmlLabelType.h2.ToString());
         advOBILabel.Value = new ActionResult(User.Message(Messages.PleaseSelectUser));
         AdvObjectItem advOBIBoard = advOBI.Items.Add("Board");
-        advOBIBoard.Type = ComponentType.Board;
+        advOBIBoard.ElementId = (int)ComponentType.Board;
         advOBIBoard.Items = new AdvObjectItems();
         AdvObjectItem advOBISection = advOBIBoard.Items.Add("Section");
-        advOBISection.Type = ComponentType.Section;
+        advOBISection.ElementId = (int)ComponentType.Section;
         advOBISection.Items = new AdvObjectItems();
         advOBISection.AddAttribute(ItemAttribute.Type, HtmlSectionType.NoTag.ToString());
         // Users are loaded only for a GroupId that parses as a long; otherwise the section gets no
@@ -377,7 +377,7 @@ public static class Platform
                 advOBISection.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, $"Select FirstName,LastName,UserImg,UserId from UsersInfo where (ParentId={GroupId})and(Deleted=0)");
             }
         }
-        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", "sp-c-2");
+        AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
         advOBICard.ItemName = "[UserId]";
         advOBICard.Image = User.CreateIcon(RunOption, "/Users/[GroupName]Group.png");
         if (Action.Contains('?'))

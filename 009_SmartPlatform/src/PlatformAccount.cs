@@ -169,7 +169,7 @@ internal static class PlatformAccount {
                                     ActionResult login_result = UserHandler.Login(User, RunOption, data.ToDetailByRead(), redirect_url, BaseDetail.GetList());
                                     //OperatingSystem
                                     if (!BaseDetail.IsNullOrEmpty("OperatingSystem")) {
-                                        User.OperatingSystem = Code.ToEnum<OperatingSystem>(BaseDetail["OperatingSystem"].ToString(), OperatingSystem.Web);
+                                        User.OperatingSystem = Code.ToEnum<Smart.OperatingSystem>(BaseDetail["OperatingSystem"].ToString(), Smart.OperatingSystem.Web);
                                     }
                                     return login_result;
                                 } else {
@@ -688,7 +688,7 @@ internal static class PlatformAccount {
             returnValue.Add("fileUrl", filename);
             returnValue.Add("previewUrl", previewUrl);
             //=================================
-            return new ActionResult(returnValue.SaveToJson(DataType.JavaScript));
+            return new ActionResult(DetailCompiler.SaveToJson(returnValue, DataType.JavaScript));
         }
     }
     #endregion

@@ -5,8 +5,6 @@ using System.Text;
 using SmartPlatform;
 using SmartPlatform.Objects;
 using SmartPlatform.Web;
-using SmartPlatform.Languages;
-using SmartPlatform.Ultra;
 internal static class PlatformManage
 {
     public static void Initial(AdvUser User, RunOption RunOption)
@@ -109,7 +107,7 @@ internal static class PlatformManage
                 // Counts only rows with Deleted=0. The scalar result is turned straight into text,
                 // so a count of 7 shows as "Business(7)".
                 string BusinessCount= User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, SQL,
-                    "Select Count(*) from Businesses where Deleted=0").Result.ToString();
+                    "Select Count(*) from Businesses where Deleted=0", "").Result.ToString();
                 Business.ItemName = "Business";
                 Business.Footer = new(User.Business(RunOption).BusinessTitle);
                 Business.Class.Append(CardBG);
@@ -192,7 +190,7 @@ internal static class PlatformManage
             {
                 AdvObjectItem Users = Cards.Items.AddByDivision("Users", ComponentType.Card, "sp-c-3");
                 string UserCount = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, SQL,
-                    "Select Count(*) from Users where (Deleted=0)and(UserModel=1)").Result.ToString();
+                    "Select Count(*) from Users where (Deleted=0)and(UserModel=1)", "").Result.ToString();
                 Users.ItemName = "Users";
                 Users.Footer = new(User.Title(Titles.Users));
                 Users.Class.Append(CardBG);
@@ -257,7 +255,7 @@ internal static class PlatformManage
                 // exist.
                 if (Application.Files != null)
                 {
-                    AdvDirectories Directories = Application.Files.Directories(User, RunOption, Application.DefaultThemesUrl);
+                    AdvDirectories Directories = Application.Files.Directories(User, RunOption, Application.DefaultThemesUrl, "");
                     if (Directories != null && Directories.Count > 0)
                         ThemesCount = Directories.Count.ToString();
                 }
@@ -404,7 +402,7 @@ internal static class PlatformManage
         ActionResult H = Application.SettingPages.ShowPage(User, RunOption, BaseDetail, "Platform");
         using (Ultra U1 = new(H.ToString()))
         {
-            H = U1.ParserHtml(User, RunOption, User.Business(RunOption).Groups.ToData(User, RunOption, 0, true), BaseDetail);
+            H = U1.Compile(User, RunOption, User.Business(RunOption).Groups.ToData(User, RunOption, 0, true), null, BaseDetail);
         }
 
         using AdvObjectItem Links = new("PageLinks", ComponentType.Toolbar);
@@ -678,8 +676,8 @@ internal static class PlatformManage
         // Each SettingPages.Add makes a named tab under the "Platform" group, which
         // ApplicationSetting shows. The setting names are the keys that get stored, and those
         // starting with "App" pass the prefix check in SaveBaseSettings.
-        SettingPage BaseSetting = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Platform", "Base", "Base");
-        SettingPageItem E;
+        ProgramSettingPage BaseSetting = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Platform", "Base", "Base");
+        ProgramSettingPageItem E;
         E = BaseSetting.Add("AppLogoImage", Titles.Logo, ComponentType.Image);
         E.AddAttribute(ItemAttribute.ColCount, "6");
         E = BaseSetting.Add("AppDefaultNoImage", Titles.DefaultNoImage, ComponentType.Image);
@@ -762,7 +760,7 @@ internal static class PlatformManage
         #endregion
         // Initial
         #region ---------------- Initial Setting ----------------
-        SettingPage Initial = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Platform", "Initial", "Initial");
+        ProgramSettingPage Initial = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Platform", "Initial", "Initial");
         // Apart from AppHost, the names on this page do not start with "app", so SaveBaseSettings
         // does not store them.
         E = Initial.Add("AppHost", Titles.Host, ComponentType.TextBox);
@@ -790,7 +788,7 @@ internal static class PlatformManage
         #endregion
 
         #region ---------------- Apps Setting ----------------
-        SettingPage AppsSetting = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Platform", "Application", "Application");
+        ProgramSettingPage AppsSetting = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Platform", "Application", "Application");
         E = AppsSetting.Add("AppHistoryData", Titles.HistoryData, ComponentType.CheckBox);
         E.AddAttribute(ItemAttribute.ColCount, "6");
         E = AppsSetting.Add("AppOnBrowse", Titles.OnBrowse, ComponentType.TextBox).AddNote("start in Name");

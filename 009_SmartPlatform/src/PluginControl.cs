@@ -10,7 +10,7 @@ public static class PluginControl
             // A missing plugin directory gives an empty list.
             if (Application.Files.DirectoryExists(User, RunOption, Application.DefaultPluginUrl))
             {
-                using (AdvDirectories Dirs = Application.Files.Directories(User, RunOption, Application.DefaultPluginUrl))
+                using (AdvDirectories Dirs = Application.Files.Directories(User, RunOption, Application.DefaultPluginUrl, ""))
                 {
                     if (Dirs != null)
                     {

@@ -10,7 +10,7 @@ public static class PluginHandler
         {
             if (Application.Files.DirectoryExists(User, RunOption, Application.DefaultPluginUrl))
             {
-                using (AdvDirectories AdvFiles = Application.Files.Directories(User, RunOption, Application.DefaultPluginUrl, string.Empty, System.IO.SearchOption.AllDirectories))
+                using (AdvDirectories AdvFiles = Application.Files.Directories(User, RunOption, Application.DefaultPluginUrl, string.Empty, 1))
                 {
                     if (AdvFiles != null && AdvFiles.Count > 0)
                     {

@@ -734,7 +734,7 @@ internal static class UltraObjectRegister
             {
                 using (var data = User.Business(RunOption).Query().ExecPro(User: User, RunOption: RunOption, SqlOption, "SpCheckUser", Parametrs))
                 {
-                    return UserHandler.Login(User: User, RunOption: RunOption, Detail: data.ToDetailByRead(), Password: "", BaseDetail);
+                    return UserHandler.Login(User, RunOption, data.ToDetailByRead(), "", BaseDetail);
 
 
                 }

@@ -1045,10 +1045,10 @@ internal static class ProgramManage
   {
     // Registers the number-format choices on the program's Interface settings page. Initial calls
     // this once at startup, along with the action registration.
-    SettingPage Page = Application.SettingPages.Add(SettingType.Program, ActionCategory.Control, "Program", "Interface", "Interface");
+    ProgramSettingPage Page = Application.SettingPages.Add(SettingType.Program, ActionCategory.Control, "Program", "Interface", "Interface");
     // Offered decimal symbols are period, slash, comma and apostrophe. The stored value is the
     // symbol itself.
-    SettingPageItem Item = Page.Add("AppDecimalSymbol", Titles.DecimalSymbol, ComponentType.Select);
+    ProgramSettingPageItem Item = Page.Add("AppDecimalSymbol", Titles.DecimalSymbol, ComponentType.Select);
     Item.AddData(".", ".");
     Item.AddData("/", "/");
     Item.AddData(",", ",");

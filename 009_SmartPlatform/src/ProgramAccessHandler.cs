@@ -235,7 +235,7 @@ public static class ProgramAccessHandler
                 // found id is added as the key and the existing row is updated.
                 if (String.IsNullOrEmpty(DetailId))
                 {
-                    Result = Application.Query.ProInsert(User, RunOption, Option, "UserRules", Detail);
+                    Result = Application.Query.ProInsert(User, RunOption, Option, "UserRules", Detail, "UserRuleId");
                 }
                 else
                 {
@@ -649,7 +649,7 @@ public static class ProgramAccessHandler
                 SqlResult Result;
                 if (String.IsNullOrEmpty(DetailId))
                 {
-                    Result = Application.Query.ProInsert(User, RunOption, Option, "UserRules", Detail);
+                    Result = Application.Query.ProInsert(User, RunOption, Option, "UserRules", Detail, "UserRuleId");
                 }
                 else
                 {

@@ -75,7 +75,7 @@ internal static class ProgramControl
 
         using (GuidCode GCode = new GuidCode("Programs", Base.ProgramCode))
         {
-            ActionMessage Message = new ActionMessage();
+            ActionMessage Message;
             if (GCode.CheckExist(User, RunOption, "ProgramId", Base.ProgramId, "ProgramCode", out Message) == false)
             {
                 Result.ResultType = Message.ResultType;

@@ -343,7 +343,7 @@ public class ProgramInfo : Disposable
                 // Each element is also registered in the global Elements registry as an
                 // HtmlComponent. That registration happens only after all rows are read and their
                 // items attached.
-                foreach (AdvObjectElement item in Elements) global::Elements.Add(new HtmlComponent(User, RunOption, item));
+                foreach (AdvObjectElement item in Elements) global::SmartPlatform.Elements.Add(new HtmlComponent(User, RunOption, item));
             }
             return true;
         } catch (Exception exception) {

@@ -126,11 +126,11 @@ public class ProgramList : Disposable
     {
         switch (ProgramVisible)
         {
-            case global::ProgramVisible.All:
+            case global::Smart.ProgramVisible.All:
                 return true;
-            case global::ProgramVisible.Visible:
+            case global::Smart.ProgramVisible.Visible:
                 return Item.ProgramVisible;
-            case global::ProgramVisible.Hidden:
+            case global::Smart.ProgramVisible.Hidden:
                 return !Item.ProgramVisible;
             default:
                 return false;

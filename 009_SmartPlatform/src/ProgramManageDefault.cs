@@ -161,7 +161,7 @@ internal static class ProgramManageDefault
 
                     // The delete column is added only for roles that may delete, so the grid has
                     // no empty button column otherwise.
-                    if (RunOption.Access.CanDelete)
+                    if (RunOption.Access.CanDelete == true)
                     {
                         GridItem = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
                         GridItem.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&ProgramDefaultId=[ProgramDefaultId]");
@@ -262,7 +262,7 @@ internal static class ProgramManageDefault
             GridItem.ItemMinWidth = 100;
             GridItem.ItemWidth = 100;
 
-            if (RunOption.Access.CanDelete) {
+            if (RunOption.Access.CanDelete == true) {
 
                 GridItem = GridItems.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
                 GridItem.ItemWidth = 35;
@@ -360,7 +360,7 @@ internal static class ProgramManageDefault
 
                         // Reload the cached defaults only after the flag is set, so the deleted
                         // row no longer applies.
-                        User.Program(RunOption, SelectProgram.ProgramId).InitialDefault(User, RunOption, BusinessId);
+                        User.Program(RunOption, SelectProgram.ProgramId).InitialDefault(User, RunOption);
 
                         // On success the list page is reloaded by script so the grid no longer
                         // shows the deleted row.
@@ -872,7 +872,7 @@ internal static class ProgramManageDefault
         // placeholders in it are filled.
         using (Ultra GroupUltra = new Ultra(Setting.ToString()))
         {
-            Setting = GroupUltra.ParserHtml(User, RunOption, User.Business(RunOption).Groups.ToData(User, RunOption, 0, true), BaseDetail);
+            Setting = GroupUltra.Compile(User, RunOption, User.Business(RunOption).Groups.ToData(User, RunOption, 0, true), null, BaseDetail);
         }
         using (AdvObjectItem Toolbar = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
         {
@@ -937,7 +937,7 @@ internal static class ProgramManageDefault
             {
                 // The reload must come after the save succeeds and must use the same BusinessId.
                 // Otherwise the cache keeps the old values or loads another business's defaults.
-                User.Program(RunOption, SelectProgram.ProgramId).InitialDefault(User, RunOption, BusinessId);
+                User.Program(RunOption, SelectProgram.ProgramId).InitialDefault(User, RunOption);
                 // The notice still asks for a restart, because parts of the platform may hold
                 // values read before the reload.
                 return JavaScript.ShowNotice(LogType.Information, User.Title(Titles.Result), User.Message(Messages.SuccessSave) + "\n" + User.Message(Messages.PleaseRestart), "");

@@ -33,7 +33,7 @@ public static class ProgramParameterHandler
         {            
             // When replacing, the id is looked up by the item's ParameterCode passed as the name,
             // so a match updates that row and no match gives 0, which makes Save insert.
-            if (Option.Replace != ImportOptionReplace.None)
+            if (Option.Replace != ReplaceType.Insert)
 	        {
                 ActionMessage Message;
                 Item.ProgramParameterId = GetByName(User, RunOption, ProgramId, Item.ParameterCode, out Message);

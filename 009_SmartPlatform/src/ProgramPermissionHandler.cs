@@ -235,7 +235,7 @@ public static class ProgramPermissionHandler
     public static Json SaveToJson(AdvUser user, RunOption runOption, ProgramPermission Permission, out ActionMessage message)
     {
         Json Json = new Json();
-        JsonItem[] items = Permission.ToJson().ToArray();
+        JsonArray items = Permission.ToJson().ToArray();
 
         message = new ActionMessage(ResultType.Success, Messages.Success);
         return Json;

@@ -120,7 +120,7 @@ public static class ProgramPermissionSetHandler
     public static Json SaveToJson(AdvUser user, RunOption runOption, ProgramPermissionSet PermissionSet, out ActionMessage message)
     {
         Json Json = new Json();
-        JsonItem[] items = PermissionSet.ToJson().ToArray();
+        JsonArray items = PermissionSet.ToJson().ToArray();
 
         message = new ActionMessage(ResultType.Success, Messages.Success);
         return Json;

@@ -1,4 +1,4 @@
-
+using System.Linq;
 /// <summary>
 /// Holds named program settings in memory; each one added gets a fresh code and is active from the
 /// start.

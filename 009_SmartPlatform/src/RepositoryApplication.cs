@@ -828,7 +828,7 @@ public static class RepositoryApplication
 
                     Console.WriteLine("Classes : Deleting " + Differences.DeleteData.Classes.Count());
 
-                    foreach (ApplicationClass item in Differences.DeleteData.Classes)
+                    foreach (ClassDto item in Differences.DeleteData.Classes)
                     {
                         ApplicationClass? ClientItem = null;
                         // Delete lookup prefers the code. Without a code it falls back to the id,
@@ -866,7 +866,7 @@ public static class RepositoryApplication
 
                     Console.WriteLine("Classes : Upsert " + Differences.Upsert.Classes.Count());
 
-                    foreach (ApplicationClass item in Differences.Upsert.Classes)
+                    foreach (ClassDto item in Differences.Upsert.Classes)
                     {
                         Console.WriteLine("Classes Called : ");
                         using (JsonObject jsonObject = new JsonObject())
@@ -1268,7 +1268,7 @@ public static class RepositoryApplication
                         {
                             if (item.ApplicationBeginId > 0)
                             {
-                                ClientItem = ApplicationBeginHandler.Load(User, RunOption, item.ApplicationBeginId);
+                                ClientItem = ApplicationBeginHandler.Load(User, RunOption, item.ApplicationBeginId ?? 0);
                             }
                         }
                         else
@@ -1452,7 +1452,7 @@ public static class RepositoryApplication
                         {
                             if (item.ApplicationIconId > 0)
                             {
-                                ClientItem = ApplicationIconHandler.Open(User, RunOption, item.ApplicationIconId);
+                                ClientItem = ApplicationIconHandler.Open(User, RunOption, item.ApplicationIconId ?? 0);
                             }
                         }
                         else
@@ -1528,7 +1528,7 @@ public static class RepositoryApplication
 
                         if (item.ApplicationParameterId == 0)
                         {
-                            ClientItem = ApplicationParameterHandler.Open(User, RunOption, item.ApplicationParameterId);
+                            ClientItem = ApplicationParameterHandler.Open(User, RunOption, item.ApplicationParameterId ?? 0);
                         }
                         else
                         {

@@ -304,7 +304,7 @@ public static class RepositoryProgram
             // ProgramJson, not sent as a string.
             ProgramJson.Items = ProgramCompiler.SaveToJson(User, RunOption, SelectProgram).ToArray();
 
-            using (WebService WebService = new WebService(WebServiceType.JSON, UltraUrl.Combine(BaseUrl, "/send/"), "", JsonData.SaveToString(DataType.Object, '\"')))
+            using (WebService WebService = new WebService(WebServiceType.JSON, UltraUrl.Combine(BaseUrl, "/send/"), "", JsonData.SaveToString()))
             {
                 WebService.IsCompile = false;
                 return WebService.Run(User, RunOption, new JsonObject());
@@ -573,7 +573,7 @@ public static class RepositoryProgram
         {
             using (ProgramModels ProgramModels = ProgramModelHandler.LoadFormDataBase(User, RunOption, SelectProgram))
             {
-                foreach (var Model in ProgramModels)
+                foreach (ProgramModel Model in ProgramModels)
                 {
                     var Json = Model.SaveToJson();
                     // Assigning ModelHash here changes only the loaded copies in memory; nothing

@@ -9,10 +9,10 @@ public static class Rewriting
     public static void Initial()
     {
         var RewritingAction = Application.Add(
-          ApplicationItemName: "Platform.ManageRewriting",
-          ActionName: "ManageRewriting",
-          ActionAddress: ManageRewriting,
-          ActionTypes: new ActionType[]
+          ActName: "Platform.ManageRewriting",
+          ActAction: "ManageRewriting",
+          ActRun: ManageRewriting,
+          ActType: new ActionType[]
                 {
                    ActionType.Systemic,
                    ActionType.Base,
@@ -22,8 +22,8 @@ public static class Rewriting
                 },
           SecurityType: SecurityType.Normal,
           ThemesType: ThemesType.AdminThemes,
-          ActionUrl: BaseUrl,
-          ActionIcon:"rewriting.png");
+          ActUrl: BaseUrl,
+          ActIcon:"rewriting.png");
         RewritingAction.ActTitle = new AdvObjectPart("language.ManageRewriting");
     }
     static string BaseUrl = "/admin/rewriting/";
@@ -67,7 +67,7 @@ public static class Rewriting
                         ActionResult w = UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.ManageRewriting),
                         ElementCompiler.Compile(User, RunOption, DrawItem, RunOption.DrawOption, BaseDetail),
                         "Rewriting", "", "",
-                        ToolBarAdv: ToolItem, BaseDetail: BaseDetail);
+                        Page_Link: ToolItem, BaseDetail: BaseDetail);
                         return w;
                     }
 
@@ -216,7 +216,7 @@ public static class Rewriting
     {
     
             #region Access
-            if (!RunOption.Access.CanInsert)
+            if (RunOption.Access.CanInsert != true)
             {
                 return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access,
                     Messages.ErrorNotInsertAccess, BaseUrl,
@@ -284,7 +284,7 @@ public static class Rewriting
 
     private static ActionResult Edit(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanEdit)
+        if (RunOption.Access.CanEdit != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access,
                 Messages.ErrorNotEditAccess, BaseUrl,
@@ -318,7 +318,7 @@ public static class Rewriting
 
     private static ActionResult Delete(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanEdit)
+        if (RunOption.Access.CanEdit != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access,
                 Messages.ErrorNotDeleteAccess, BaseUrl,
@@ -365,7 +365,7 @@ public static class Rewriting
                 {
                     if (Data["Deleted"].ToString().ToLower() == "false")
                     {
-                        User.Business(RunOption).Rewriting.AddReplace(Data["RewritingUrl"].ToString(), Data["RewritingValue"].ToString(), FieldType.nvarchar);
+                        User.Business(RunOption).Rewriting.AddReplace(new BusinessRewriting(Data.RowToDetail()));
                         Total += 1;
                     }
                     else

@@ -238,7 +238,7 @@ public static class UltraCodes {
                     }
                     Index += 1;
                 }
-                if (Param is { Count: < 0 }) {
+                if (Param is { Count: > 0 }) {
                     foreach (JsonItem Item1 in Param) {
                         if (Item1.SourceType == DataSource.Application) {
                             BaseDetail.AddReplace(Item1.Name, Item1.Value);
@@ -616,8 +616,8 @@ public static class UltraCodeMath {
             }
             var Item1 = ParserOperation(User, RunOption, Operation.Substring(0, Start), DataRow, BaseDetail);
             var Item2 = ParserOperation(User, RunOption, Operation.Substring(Start + OperationStr.Length), DataRow, BaseDetail);
-            if (AdvNumber.TryParse(User.NumberFormat(RunOption), Item1, out var I1) &&
-                AdvNumber.TryParse(User.NumberFormat(RunOption), Item2, out var I2)) {
+            if (AdvNumber.TryParse(User.NumberFormat(RunOption), Item1, out decimal I1) &&
+                AdvNumber.TryParse(User.NumberFormat(RunOption), Item2, out decimal I2)) {
                 switch (OperationStr) {
                     case "+":
                         return I1 + I2;
@@ -636,7 +636,7 @@ public static class UltraCodeMath {
                 return decimal.MinusOne;
             }
         } else {
-            if (AdvNumber.TryParse(User.NumberFormat(RunOption), Operation, out var I)) {
+            if (AdvNumber.TryParse(User.NumberFormat(RunOption), Operation, out decimal I)) {
                 return I;
             }
             return decimal.MinusOne;

@@ -79,7 +79,7 @@ internal static class Schema
 
 	public static ActionResult ShowSchema(AdvUser User, RunOption RunOption, DetailList BaseDetail, string Themes, string schema)
 	{
-		using(AdvData Data = AdvThemes.schemaInfo(User, RunOption, Themes, schema).ToData(User, RunOption)) {
+		using(AdvData Data = DetailCompiler.ToData(User, RunOption, (JsonList)AdvThemes.schemaInfo(User, RunOption, Themes, schema))) {
 			using(AdvObjectItem Portlet = new AdvObjectItem("Page", ComponentType.Portlet)) {
 				Portlet.Items = new AdvObjectItems();
 				Portlet.Title = new AdvObjectPart(User.Title(Titles.Groups));

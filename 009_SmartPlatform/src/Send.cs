@@ -21,7 +21,7 @@ public static class Send
                                 Serie.Append((count * 10).ToString(), AData["SmsCount"].ToString(), AdvDate.ToString(User.Zone, User.CalendarType(RunOption), System.Convert.ToDateTime(AData["SmsDate"].ToString())));
                                 count++;
                             }
-                            Chart.Data = new AdvData(User, RunOption, Serie, Serie.Count);
+                            Chart.Data = JsonCompiler.ToData(User, RunOption, Serie, Serie.Count);
                             T.Append(ElementCompiler.Compile(User, RunOption, Chart, RunOption.DrawOption, BaseDetail));
                         }
                     }
@@ -86,7 +86,7 @@ public static class Send
                             Sender.Add("EmailFile", Send["EmailFile"].ToString());
 
                             //---------این قسمت جهت حذف برچسبها دربرنامه های قدیمی کد نویسی شده برای کوتاه کردن کدها استفاده شده است--------------
-                            tmpEmailText = ShortCodes.Compile(User, RunOption, tmpEmailText);
+                            tmpEmailText = ShortCodes.Compile(User, RunOption, tmpEmailText, null, null);
                             Sender.Add("EmailText", ShortCodes.Compile(User, RunOption, tmpEmailText, null, Sender));
                             AdvEmail AdvEmail = new AdvEmail();
                             AdvEmail.SendEmail(User, RunOption, Sender);

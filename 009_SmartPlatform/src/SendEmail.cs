@@ -17,7 +17,7 @@ internal static class SendEmail
     /// </summary>
     public static void Initial()
     {
-        var actEmail = Application.Add("Platform.ManageEmail", "ManageEmail", ManageEmail, ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Tools, ActionType.Platform,
+        var actEmail = Application.Add("Platform.ManageEmail", "ManageEmail", ManageEmail, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Tools, ActionType.Platform },
            SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "email.png");
         actEmail.ActTitle = new AdvObjectPart("language.ManageEmail");
         actEmail.ActionCategory = ActionCategory.Environment;
@@ -126,7 +126,7 @@ internal static class SendEmail
                                 Details.Append((i * 10).ToString(), Data["EmailCount"].ToString(), AdvDate.ToString(User.Zone, User.CalendarType(RunOption), Convert.ToDateTime(Data["EmailDate"].ToString()), false));
                                 i++;
                             }
-                            Chart.Data = new AdvData(User, RunOption, Details, Details.Count);
+                            Chart.Data = JsonCompiler.ToData(User, RunOption, Details, Details.Count);
                             Result.Append(ElementCompiler.Compile(User, RunOption, Chart, RunOption.DrawOption, BaseDetail));
                         }
                     }
@@ -268,7 +268,7 @@ internal static class SendEmail
     private static ActionResult InsertEmail(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         // Insert rights are required both to see this form and to save it.
-        if (!RunOption.Access.CanInsert)
+        if (RunOption.Access.CanInsert != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotInsertAccess, BaseUrl, BaseUrl + "/insert/", BaseDetail);
         }
@@ -335,7 +335,7 @@ internal static class SendEmail
     {
         // This check is repeated here because the save URL can be requested without going through
         // the form.
-        if (!RunOption.Access.CanInsert)
+        if (RunOption.Access.CanInsert != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotInsertAccess, BaseUrl, BaseUrl + "/insert/", BaseDetail);
         }
@@ -365,7 +365,7 @@ internal static class SendEmail
     private static ActionResult EnterTotalEmail(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         // Bulk queueing uses the same insert right as sending a single message.
-        if (!RunOption.Access.CanInsert)
+        if (RunOption.Access.CanInsert != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotInsertAccess, BaseUrl, BaseUrl + "/insert/", BaseDetail);
         }
@@ -508,7 +508,7 @@ internal static class SendEmail
     private static ActionResult DeleteEmail(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         // Delete rights are required both to see the confirmation and to perform the update.
-        if (!RunOption.Access.CanDelete)
+        if (RunOption.Access.CanDelete != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotDeleteAccess, BaseUrl, BaseUrl + "/delete/", BaseDetail);
         }
@@ -596,7 +596,7 @@ internal static class SendEmail
     private static ActionResult ClearEmail(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         // Clearing is a bulk delete, so it uses the delete right.
-        if (!RunOption.Access.CanDelete)
+        if (RunOption.Access.CanDelete != true)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotDeleteAccess, BaseUrl, BaseUrl + "/delete/", BaseDetail);
         }

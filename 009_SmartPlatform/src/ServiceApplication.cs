@@ -98,7 +98,7 @@ public static class ServiceApplication
     {
         JsonList Result = new JsonArray();
 
-        using (AdvData ObjectItems = UserHandler.GetObjects(User, RunOption, ObjectPlatform.WebService))
+        using (AdvData ObjectItems = UserHandler.GetObjects(User, RunOption, ObjectPlatform.WebService, 0))
         {
             // Falls back to Code.UserProgram when the user has no current program, so the web
             // service lookup below still has a key.

@@ -45,7 +45,7 @@ internal static class ServiceDashboard
                                 infoList.Add("DashBoardId", gData["BoardId"].ToString());
                                 infoList.Add("DashBoardName", gData["BoardTitle"].ToString());
                                 infoList.Add("DashBoardAction", "/services/dashboard/?dashboardId=" + gData["BoardId"].ToString());
-                                subJson.Append().Items = new JsonArray(infoList);
+                                subJson.Append("", null).Items = new JsonArray(infoList);
                             }
                         }
                         jsonList.Add("Dashboards").Items = new JsonArray(subJson);

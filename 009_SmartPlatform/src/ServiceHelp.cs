@@ -43,10 +43,10 @@ internal static class ServiceHelp
                     while (HelpData.Read())
                     {
                         #region Create Json
-                        JsonItem mainItem = textData.Add("Items");
+                        JsonItem mainItem = textData.Add("Items", null);
                         mainItem.Type = DataType.Array;
                         mainItem.Items = new JsonArray();
-                        JsonItem valuesItem = mainItem.Items.Append();
+                        JsonItem valuesItem = mainItem.Items.Append("", null);
                         valuesItem.Type = DataType.Json;
                         valuesItem.Items = new JsonArray();
                         valuesItem.Items.Add("Title", HelpData["HelpTitle"].ToString());

@@ -177,8 +177,6 @@ public class ServiceInput : Disposable
                 return "TimeBox";
             case ElementId.HiddenField:
                 return "Text";
-            case ElementId.Password:
-                return "Text";
             case ElementId.Image:
                 if (DetailOption["camera"] != null)
                 {
@@ -192,8 +190,6 @@ public class ServiceInput : Disposable
                 return "File";
             case ElementId.HTMLEditor:
                 return "Editor";
-            case ElementId.Email:
-                return "Text";
             case ElementId.Choice:
 
                 Data = GetSelectData(User, RunOption, Action, BaseDetail);

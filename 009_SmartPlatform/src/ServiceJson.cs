@@ -19,7 +19,7 @@ public static class ServiceJson
     {
         using (JsonList Rest = new JsonArray())
         {
-            if (RunOption.RunStatus == ResultType.OK && !String.IsNullOrEmpty(Result))
+            if (RunOption.RunStatus == RunStatus.OK && !String.IsNullOrEmpty(Result))
             {
                 Rest.Append("Status", "OK");
                 Result = Result.Trim();
@@ -89,7 +89,7 @@ public static class ServiceJson
     {
         using (JsonList Rest = new JsonArray())
         {
-            if (RunOption.RunStatus == ResultType.OK && !String.IsNullOrEmpty(Result))
+            if (RunOption.RunStatus == RunStatus.OK && !String.IsNullOrEmpty(Result))
             {
                 Rest.Append("Status", "OK");
                 Result = Result.Trim();

@@ -37,7 +37,7 @@ internal static class ServiceNotification
                 {
                     User.SetProgram(RunOption, User.UserId, User.ParentId, ProgramId, out result);
                 }
-                if (Framework.Equals<Messages>(result.Message, Messages.None))
+                if (Framework.Equals(result.Message, Messages.None))
                 {
                     if (ActionName.StartsWith(Application.DefaultServiceUrl))
                     {

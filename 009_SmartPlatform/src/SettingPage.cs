@@ -153,7 +153,7 @@ public class SettingPage: AdvBase
                 {
                     while (LAdvData.Read())
                     {
-                        Items.Add(new SettingPageItem(LAdvData.RowToDetail()));
+                        Items.Add(new SettingPageItem(new DetailList(LAdvData.RowToDetail())));
                     }
                     return true;
                 }

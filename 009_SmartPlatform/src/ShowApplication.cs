@@ -270,14 +270,14 @@ public static class ShowApplication
         using (new AdvData())
         {
           ActionResult Key = new ActionResult(ResultType.Success);
-          foreach (AdvGroup g in User.Business(RunOption).Groups)
+          foreach (UserGroup g in User.Business(RunOption).Groups)
           {
-            if (g.Default != null && g.Default.DefaultKeyActive)
+            if (g.GroupStart != null && g.GroupStart.StartKeyActive)
             {
               Key.Append("-" + g.GroupName);
-              if (g.Default.DefaultKeyTime != 0)
+              if (g.GroupStart.StartKeyTime != 0)
               {
-                Key.Append("(" + g.Default.DefaultKeyTime.ToString() + ")");
+                Key.Append("(" + g.GroupStart.StartKeyTime.ToString() + ")");
               }
             }
             BaseDetail.Add("GroupKeyActive", Key.ToString());
@@ -369,7 +369,7 @@ public static class ShowApplication
 
         Label = Portlet.Items.Add("ProgramTitle", ComponentType.LabelValue);
         Label.Title = new AdvObjectPart(User.Language.GetString("ProgramTitle"));
-        Label.Value = new ActionResult(User.Language.GetString(User.Business(RunOption).Program().ProgramTitle));
+        Label.Value = new ActionResult(User.Language.GetString(User.Business(RunOption).Program(User, RunOption).ProgramTitle));
 
         Label = Portlet.Items.Add("plugins", ComponentType.LabelValue);
         Label.Action = User.CreateUrl(RunOption, "/admin/setting/plugin/");
@@ -516,7 +516,7 @@ public static class ShowApplication
     using SqlOption SqlOption = new SqlOption();
     using AdvData Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, R.ToString() + Sql.ToString());
     using Ultra Parser = new Ultra(H.ToString(), null, 1, 1, 0, 0);
-    return Parser.ParserHtml(User, RunOption, Data, BaseDetail);
+    return Parser.Compile(User, RunOption, Data, null, BaseDetail);
   }
 
   /// <summary>
@@ -602,7 +602,7 @@ public static class ShowApplication
         return QuickRefresh(User, RunOption, BaseDetail);
       case "run":
         return RunRefresh(User, RunOption, BaseDetail);
-      default:
+      default: {
         using AdvObjectItem Page = new AdvObjectItem("Form", ComponentType.Form);
         Page.Items = new AdvObjectItems();
         Page.Action = User.CreateUrl(RunOption, "/admin/refresh/");
@@ -698,6 +698,7 @@ public static class ShowApplication
         Button0.Image = new AdvObjectImage("Back.png");
 
         return UltraPage.ShowPage(User, RunOption, "/admin/refresh/", User.Title(Titles.Refresh), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail), "", "", "", Toolbar, BaseDetail);
+      }
     }
   }
 

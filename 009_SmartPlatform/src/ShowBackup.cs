@@ -129,7 +129,7 @@ static class ShowBackup
     /// </summary>
     public static ActionResult Insert(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanInsert)
+        if (RunOption.Access.CanInsert != true)
             return UltraPage.ShowAccess(User, RunOption,
                                           PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotInsertAccess, BaseUrl, BaseUrl + "/insert/", BaseDetail);
 
@@ -189,7 +189,7 @@ static class ShowBackup
     /// </summary>
     public static ActionResult Delete(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanDelete)
+        if (RunOption.Access.CanDelete != true)
             return UltraPage.ShowAccess(User, RunOption,
                                                  PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotDeleteAccess, BaseUrl, BaseUrl + "/delete/", BaseDetail);
 
@@ -204,7 +204,7 @@ static class ShowBackup
 
         var Backup_Path = "/files/backup/";
 
-        var BackUp = Application.Files.Files(User, RunOption, Backup_Path);
+        var BackUp = Application.Files.Files(User, RunOption, Backup_Path, "*.*", System.IO.SearchOption.TopDirectoryOnly);
 
         // Data, the grid and the toolbar are disposed when their blocks end, so the page is built
         // inside all three.

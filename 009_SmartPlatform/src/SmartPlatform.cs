@@ -106,7 +106,7 @@ internal static class HtmlGridBase
             {
                 // Hidden columns and md_editor elements are left out of every grid row. In the
                 // card layout, md_editor items are drawn separately above the cell rows.
-                if (!Item.ItemIsHidden && Item.ElementId!= (int)Elements.md_editor)
+                if (!Item.ItemIsHidden && Item.ElementId!= (int)ComponentType.Editor)
                 {
                     HtmlTag cell = oTag.Add(Item.Id.ToString(), CellTag);
                     cell.Class.Append(CellClass);
@@ -156,7 +156,7 @@ internal static class HtmlGridBase
                     var MinWidth = Item.ItemMinWidth == 0 ? "" : "min-width:" + Item.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
                     var RealWidth = Item.RealWidth == 0 ? "" : "max-width:" + Item.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;";
 
-                    if (Item.ElementId != (int)Elements.line)
+                    if (Item.ElementId != (int)ComponentType.Line)
                     {
                         cell.AddAttribute("data-name", Item.GetName(User, RunOption, DataRow, BaseDetail));
                     }
@@ -236,7 +236,7 @@ internal static class HtmlGridBase
                             using HtmlUltra oUltra = new HtmlUltra(RunOption, Item, ItemPaging.PagingUrl);
                             // Select and combobox filters fire on change. Every other element
                             // fires on search.
-                            if (Item.ElementId == (int)Elements.select || Item.ElementId == (int)Elements.combobox)
+                            if (Item.ElementId == (int)ComponentType.Select || Item.ElementId == (int)ComponentType.ListBox)
                             {
                                 oUltra.BaseAction = "change";
                             }
@@ -305,7 +305,7 @@ internal static class HtmlGridBase
         {
             foreach (ObjectItem Item in Items)
             {
-                if (!Item.ItemIsHidden && Item.ElementId != (int)Elements.md_editor)
+                if (!Item.ItemIsHidden && Item.ElementId != (int)ComponentType.Editor)
                 {
                     HtmlTag cell = oTag.Add(BaseItem.Id.ToString(), CellTag);
                     cell.Style.Append("width:" + Item.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%");
@@ -364,7 +364,7 @@ internal static class HtmlGridBase
             int i = 0;
             foreach (ObjectItem Item2 in Items)
             {
-                if (!Item2.ItemIsHidden && Item2.ElementId != (int)Elements.md_editor)
+                if (!Item2.ItemIsHidden && Item2.ElementId != (int)ComponentType.Editor)
                 {
                     string MinWidth = Item2.ItemMinWidth == 0 ? "" : "min-width:" + Item2.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
                     string RealWidth = Item2.RealWidth == 0 ? "" : "max-width:" + Item2.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;";
@@ -384,7 +384,7 @@ internal static class HtmlGridBase
 
 
                     HtmlTag cell = formTag.Add(Item2.Id.ToString(), CellTag);
-                    if (Item2.ElementId != (int)Elements.line)
+                    if (Item2.ElementId != (int)ComponentType.Line)
                     {
                         cell.AddAttribute("data-name", Item2.GetName(User, RunOption, DataRow, BaseDetail));
                     }
@@ -451,7 +451,7 @@ internal static class HtmlGridBase
             {
                 foreach (ObjectItem Item in Items)
                 {
-                    if (!Item.ItemIsHidden && Item.ElementId != (int)Elements.md_editor)
+                    if (!Item.ItemIsHidden && Item.ElementId != (int)ComponentType.Editor)
                     {
                         HtmlTag cell = oTag.Add(BaseItem.Id.ToString(), CellTag);
                         cell.Style.Append("width:" + Item.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;");
@@ -537,7 +537,7 @@ internal static class HtmlGridBase
             oRowTag.Class.Append(GridClass + "-header");
             foreach (ObjectItem Item2 in Item.GetItems())
             {
-                if (Item2.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && Item2.ElementId != (int)Elements.md_editor)
+                if (Item2.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && Item2.ElementId != (int)ComponentType.Editor)
                 {
                     HtmlTag cell = oRowTag.Add(Item.Id.ToString(), CellTag);
                     var MinWidth = Item2.ItemMinWidth == 0 ? "" : "min-width:" + Item2.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
@@ -586,7 +586,7 @@ internal static class HtmlGridBase
             {
                 foreach (ObjectItem Item2 in Item.GetItems())
                 {
-                    if (Item2.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && Item2.ElementId != (int)Elements.md_editor)
+                    if (Item2.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && Item2.ElementId != (int)ComponentType.Editor)
                     {
                         HtmlTag cell = oRowTag.Add(Item.Id.ToString(), CellTag);
                         var MinWidth = Item2.ItemMinWidth == 0 ? "" : "min-width:" + Item2.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
@@ -624,7 +624,7 @@ internal static class HtmlGridBase
             oFooterTag.Class.Append(GridClass + "-footer");
             foreach (ObjectItem Item2 in Item.GetItems())
             {
-                if (Item2.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && Item2.ElementId != (int)Elements.md_editor)
+                if (Item2.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && Item2.ElementId != (int)ComponentType.Editor)
                 {
                     HtmlTag cell = oFooterTag.Add(Item.Id.ToString(), CellTag);
                     var MinWidth = Item2.ItemMinWidth == 0 ? "" : "min-width:" + Item2.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
@@ -766,7 +766,7 @@ internal static class HtmlGridCard
         {
             foreach (ObjectItem Title in Items)
             {
-                if (Title.ElementId == (int)Elements.md_editor)
+                if (Title.ElementId == (int)ComponentType.Editor)
                 {
                     oTag.AddText(ElementCompiler.ParserWebList(User, RunOption, Title, ColDrawOption, DataRow, BaseDetail));
                 }
@@ -782,7 +782,7 @@ internal static class HtmlGridCard
         {
             foreach (ObjectItem Item in Items)
             {
-                if (!Item.ItemIsHidden && Item.ElementId != (int)Elements.md_editor)
+                if (!Item.ItemIsHidden && Item.ElementId != (int)ComponentType.Editor)
                 {
                     // A missing or non-numeric ColCount makes the cell span the full 12 columns. A
                     // parsed value is used as is, with no range check, so it also becomes the
@@ -842,7 +842,7 @@ internal static class HtmlGridCard
                     }
                     else
                     {
-                        if (Item.ElementId == (int)Elements.check || Item.ElementId == (int)Elements.toggle || Item.ElementId == (int)Elements.md_control)
+                        if (Item.ElementId == (int)ComponentType.CheckBox || Item.ElementId == (int)SystemElementType.Toggle || Item.ElementId == (int)ComponentType.Control)
                         {
                             oClass.Append("sp-center");
 

@@ -101,7 +101,7 @@ public class SocketClient : Disposable
 		}
 		using (AdvUser buser = new AdvUser())
 		{
-			using RunOption RunOption = new RunOption("Socket");
+			using RunOption RunOption = new RunOption("Socket", ActType.none);
 			try
 			{
 				int num = socket.EndReceive(ar);
@@ -162,7 +162,7 @@ public class SocketClient : Disposable
 		{
 			disposed = true;
 		}
-		base.Dispose(disposed: true);
+		base.Dispose(true);
 	}
 }
 
@@ -265,6 +265,6 @@ public class SocketClientList : Disposable
 			}
 			disposed = true;
 		}
-		base.Dispose(disposed: true);
+		base.Dispose(true);
 	}
 }

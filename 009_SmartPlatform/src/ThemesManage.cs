@@ -185,7 +185,7 @@ internal static class ThemesManage
             // Section
             AdvObjectItem Section = Board.Items.Add("Section", ComponentType.Section);
             Section.AddAttribute(ItemAttribute.Type, HtmlSectionType.NoTag.ToString());
-            Section.Data = User.Business(RunOption).Programs.ToData(User, RunOption, true, false);
+            Section.Data = User.Business(RunOption).Programs.ToData(User, RunOption, ProgramChoice.Program, ProgramVisible.All);
             Section.Items = new AdvObjectItems();
 
             // Cards
@@ -221,13 +221,13 @@ internal static class ThemesManage
         string Themes = BaseDetail["Themes"].ToString();
         string ThemesType = BaseDetail["ThemesType"].ToString();
         SettingControl.SaveSetting(User, RunOption, ThemesType + "Themes", Themes, true);
-        User.Business(RunOption).InitialSetting(User, RunOption, User.Program(RunOption).ProgramId);
+        User.Business(RunOption).InitialSetting(User, RunOption);
         return new ActionResult(User.Message(Messages.SuccessSave));
     }
 
     public static ActionResult InsertThemes(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanInsert)
+        if (RunOption.Access.CanInsert != true)
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Insert), User.Message(Messages.ErrorNotInsertAccess), "", "", "");
 
         using (AdvObjectItem Form = new AdvObjectItem("form", ComponentType.Form))
@@ -291,7 +291,7 @@ internal static class ThemesManage
 
     public static ActionResult EditThemes(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanEdit)
+        if (RunOption.Access.CanEdit != true)
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.EditBusiness), User.Message(Messages.ErrorNotEditAccess), "", "", "");
 
         string Caption = BaseDetail["Themes"].ToString();
@@ -371,7 +371,7 @@ internal static class ThemesManage
 
     public static ActionResult DeleteThemes(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanDelete)
+        if (RunOption.Access.CanDelete != true)
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Delete), User.Message(Messages.ErrorNotDeleteAccess), "", "", "");
 
         string Caption = BaseDetail["Themes"].ToString();
@@ -421,9 +421,9 @@ internal static class ThemesManage
         }
     }
 
-    public static ActionResult SettingThemes(AdvUser User, RunOption RunOption, DetailList BaseDetail)
+    public static ActionResult SettingThemes(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        int ProgramId = User.Business(RunOption).Program().ProgramId;
+        int ProgramId = User.Business(RunOption).Program(User, RunOption).ProgramId;
         if (BaseDetail["ProgramId"] != null)
             int.TryParse(BaseDetail["ProgramId"].ToString(), out ProgramId);
 
@@ -524,7 +524,7 @@ internal static class ThemesManage
                     Child1.Title = new AdvObjectPart(User.Title(Titles.Back));
                     Child1.Image = new AdvObjectImage("Back.png");
 
-                    return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(BaseUrl, "/setting/"), User.Title(Titles.ManageThemes), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail), "ManageThemes", "", "", "", PageLinks, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(BaseUrl, "/setting/"), User.Title(Titles.ManageThemes), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "ManageThemes", "", "", "", PageLinks, BaseDetail);
                 }
             }
         }
@@ -533,7 +533,7 @@ internal static class ThemesManage
     // Action
     public static ActionResult SaveThemes(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanInsert && !RunOption.Access.CanEdit)
+        if (RunOption.Access.CanInsert != true && RunOption.Access.CanEdit != true)
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Insert), User.Message(Messages.ErrorNotInsertAccess), "", "", "");
 
         if (!Application.CheckParam(BaseDetail, new string[] { "Themes", "ThemesValue" }, out ActionMessage AMessage))
@@ -736,7 +736,7 @@ internal static class ThemesManage
     // Setting
     public static void InitialThemesSetting()
     {
-        SettingPage Current = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Themes", "Themes", "Themes");
+        ProgramSettingPage Current = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Themes", "Themes", "Themes");
         Current.OnPage = SettingThemes;
     }
 

@@ -98,7 +98,7 @@ public static class UltraBackup
             }
             using (AdvZip AdvZip = new AdvZip(Application.Files))
             {
-                AdvZip.Items = User.Program(RunOption).Files.Files(User, RunOption, User.Program(RunOption).Files.RootDirectory);
+                AdvZip.Items = User.Program(RunOption).Files.Files(User, RunOption, User.Program(RunOption).Files.RootDirectory, "*.*", System.IO.SearchOption.AllDirectories);
                 ResultType CompressResult = AdvZip.Compress(User, RunOption, FilePath, FileName);
                 if (CompressResult == ResultType.Success)
                 {

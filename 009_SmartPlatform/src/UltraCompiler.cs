@@ -967,7 +967,7 @@ public static class UltraCompiler
                 using (AdvData Data = UltraData.Compile(User, RunOption, Option, Query, DataRow, BaseDetail))
                 {
                     if (MaxRow != 0 && Data != null && Data.Table != null)
-                        Data.Table.SetDataCount(MaxRow, Ultra.Paging.PagingCount);
+                        Data.Table.SetDataCount(MaxRow, Ultra.Paging.PagingCount, 0);
                     return new ActionResult(CompileUltra(User, RunOption, Ultra, Data, DataRow, BaseDetail));
                 }
             }

@@ -22,7 +22,7 @@ internal class UltraMessage
         string category = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]"), DataRow, BaseDetail);
         string tag = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]"), DataRow, BaseDetail);
 
-        SqlResult sqlResult = UserHandler.SaveNote(User, RunOption, UserNoteType.Unknown, category, text, file, tag);
+        SqlResult sqlResult = UserNoteHandler.SaveNote(User, RunOption, UserNoteType.Unknown, category, text, file, tag);
         if (sqlResult.ResultType == ResultType.Success)
         {
             if (RunOption.DebugMode > 0) return new ActionResult("OK");

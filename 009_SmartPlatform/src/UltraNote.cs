@@ -26,7 +26,7 @@ public static class UltraNote
         string category = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[NOTECATEGORY]", "[/NOTECATEGORY]"), DataRow, BaseDetail);
         string tag = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[NOTETAG]", "[/NOTETAG]"), DataRow, BaseDetail);
 
-        SqlResult sqlResult = UserHandler.SaveNote(User, RunOption, UserNoteType.StickyNote, category, name, text, tag);
+        SqlResult sqlResult = UserNoteHandler.SaveNote(User, RunOption, UserNoteType.StickyNote, category, name, text, tag);
         if (sqlResult.ResultType == ResultType.Success)
         {
             if (RunOption.DebugMode > 0) return new ActionResult("OK");

@@ -49,7 +49,7 @@ internal class UltraNotification
 
             if (UltraCode.Contains("[TYPE]"))
             {
-                advPost.NotificationType = Code.ToEnum<AdvNotificationType>(ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[TYPE]", "[/TYPE]"), DataRow, BaseDetail), AdvNotificationType.Alert) ;
+                advPost.NotificationType = Code.ToEnum<NotificationType>(ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[TYPE]", "[/TYPE]"), DataRow, BaseDetail), NotificationType.Alert) ;
             }
 
             if (UltraCode.Contains("[TITLE]"))

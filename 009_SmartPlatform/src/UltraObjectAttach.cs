@@ -74,7 +74,7 @@ internal static class UltraObjectAttach
                         FormOption.Items = RunOption.Object.Items;
                         FormOption.Action = User.CreateUrl(RunOption, RunOption.Object.GetObjectUrl(RunOption, false));
 
-                        using (DrawOption DrawOption = new DrawOption())
+                        using (DrawOption DrawOption = new DrawOption(RunOption.DrawOption))
                         {
                             DrawOption.Event = ActionName;
 
@@ -110,7 +110,7 @@ internal static class UltraObjectAttach
                         FormOption.Items = RunOption.Object.Items;
                         FormOption.Action = User.CreateUrl(RunOption, RunOption.Object.GetObjectUrl(RunOption, false));
 
-                        using (DrawOption DrawOption = new DrawOption())
+                        using (DrawOption DrawOption = new DrawOption(RunOption.DrawOption))
                         {
                             DrawOption.Event = ActionName;
 

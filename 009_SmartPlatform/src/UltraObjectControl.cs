@@ -108,7 +108,7 @@ public static class UltraObjectControl
                 Ultra _Ultra = new Ultra(ObjectValue.ToString(), RunOption.Object, RunOption.Object.ColCount, RunOption.Object.RowCount);
                 _Ultra.Paging = RunOption.Object.Paging;
                 _Ultra.OnDetail = new BaseOnDetail(UltraCompiler.OnBaseDetail);
-                RunOption.Object.UltraItems = UltraCompiler.ParserCode(User, RunOption, _Ultra, null, RunOption.Object.QuerySource, ObjectValue.ToString());
+                RunOption.Object.UltraItems = UltraCompiler.ParserCode(User, RunOption, _Ultra, null, ObjectValue.ToString(), RunOption.Object.QuerySource);
             }
 
             using (Ultra _Ultra = new Ultra(RunOption.Object.UltraItems, RunOption.Object, RunOption.Object.ColCount, RunOption.Object.RowCount,
@@ -144,7 +144,7 @@ public static class UltraObjectControl
                     ActionCache.None, out ActionMessage _ActionMessage);
                 using (Ultra _Ultra = new Ultra(_ActionResult.ToString(), RunOption.Object, 1, 1))
                 {
-                    return _Ultra.ParserHtml(User, RunOption, RunOption.Object.Items.ToData(User, RunOption), BaseDetail);
+                    return _Ultra.Compile(User, RunOption, RunOption.Object.Items.ToData(User, RunOption), null, BaseDetail);
                 }
         }
     }

@@ -151,7 +151,7 @@ internal static class UltraObjectDesignReport
             AdvObjectItem Show = Grid.Items.Add("Show", ComponentType.Button);
             Show.Action = User.CreateUrl(RunOption, RunOption.Object.ObjectUrl, "/preview/?BusinessObjectId=[BusinessObjectId]");
             Show.Title = new AdvObjectPart(User.Title(Titles.Preview));
-            Show.AddAttribute(ItemAttribute.Ultra_Type, Enums.Ultra_Type._Blank);
+            Show.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Blank);
         }
 
         return UltraPage.Show(User, RunOption, BaseObject, ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), BaseDetail);
@@ -350,7 +350,7 @@ internal static class UltraObjectDesignReport
         
         Result.Append(UltraPage.PreviewPage(User, RunOption, Object, BaseDetail, IsPreview));
 
-        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != Cache.None)
+        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
         {
             return UltraPage.SetPageCache(User, RunOption, BaseDetail.GetList(), Result);
         }
@@ -490,7 +490,7 @@ internal static class UltraObjectDesignReport
         }
         else
         {
-            return JavaScript.ShowNotice(User, RunOption, Enums.LogType.Warning, Titles.Warning, SqlResult);
+            return JavaScript.ShowNotice(User, RunOption, LogType.Warning, Titles.Warning, SqlResult);
         }
     }
     public static ActionResult UpdateItem(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessObjectId, int BusinessObjectItemId)

@@ -12,7 +12,7 @@ public static class UltraObjectFormMaster
     public static ActionResult _EnterMasterDetail(AdvUser User, RunOption RunOption, Parameters BaseDetail, UltraObject Object)
     {
         Object.IsOnExit = false;
-        string _ActionType = ObjectCompiler.RunActionType(User, RunOption, Object.BaseActions, BaseDetail.GetList());
+        string _ActionType = ObjectCompiler.RunActionType(User, RunOption, Object.BaseActions, BaseDetail.GetList(), true);
         switch (_ActionType)
         {
             // An empty action type means nothing was chosen yet, so the form is drawn for a new
@@ -59,7 +59,7 @@ public static class UltraObjectFormMaster
                             _Item.AddAttribute(ItemAttribute.ClassContainer, RunOption.GetAttribute(ItemAttribute.ClassContainer));
 
 
-                        using (DrawOption _DrawOption = new DrawOption())
+                        using (DrawOption _DrawOption = new DrawOption(RunOption.DrawOption))
                         {
                             // The draw event tells the element compiler whether to draw an empty
                             // insert form or an edit form.
@@ -77,7 +77,7 @@ public static class UltraObjectFormMaster
             }
             else
             {
-                _ActionResult.Append(UltraPage.ShowNote(User, RunOption, ResultType.NotFound));
+                _ActionResult.Append(UltraPage.ShowNote(User, RunOption, ResultType.NotFound, User.Title(Titles.Object), User.Message(Messages.ObjectNotFound)));
             }
             
             return UltraPage.Show(User, RunOption, Object, _ActionResult, BaseDetail);
@@ -148,7 +148,7 @@ public static class UltraObjectFormMaster
         // If the text is not numeric, _Master stays 0. _SqlResult starts as Succeed, so saving
         // zero rows still reports success.
         long.TryParse(UpdateMaster, out _Master);
-        SqlResult _SqlResult = new SqlResult(ResultType.Succeed, _Master);
+        SqlResult _SqlResult = new SqlResult(_Master, ResultType.Succeed);
 
 
         // Detail rows are saved only when the master key parses as an int and is not -1.
@@ -222,7 +222,7 @@ public static class UltraObjectFormMaster
                         //Replace Calendar
                         if (_Items[ItemNo].ElementId == (int)DrawType.Calendar)
                         {
-                            if (_Items[ItemNo].FieldType == (int)FieldType.Date || _Items[ItemNo].FieldType == (int)FieldType.DateTime)
+                            if (_Items[ItemNo].FieldType == FieldType.Date || _Items[ItemNo].FieldType == FieldType.DateTime)
                             {
                                 // A missing date field is left as it is. A present one is
                                 // converted from the user's calendar to an en date string before
@@ -259,7 +259,7 @@ public static class UltraObjectFormMaster
                         {
                             // Only required items are passed to the validator. Its detail list is
                             // what gets written for the row.
-                            if (Item.ItemMatter == ItemMatter.Require)
+                            if (Item.ItemMatter == (int)InputMatter.Data)
                                 _Validate.Add(ElementCompiler.Validate(User, RunOption, Item, RunOption.DrawOption, default, BaseDetail.GetList()));
                         }
 
@@ -279,7 +279,7 @@ public static class UltraObjectFormMaster
                                 long.TryParse(ObjectCompiler.RunAction(User, Run, ObjectEvent.OnSave, null, _Validate.ToDetail()).ToString(), out DetailFieldId);
                                 // _SqlResult is replaced on every row, so the final success check
                                 // reflects only the last row that was saved.
-                                _SqlResult = new SqlResult(ResultType.Succeed, DetailFieldId);
+                                _SqlResult = new SqlResult(DetailFieldId, ResultType.Succeed);
                             }
                             else
                             {

@@ -14,7 +14,7 @@ internal static class UltraObjectOneTime
     {
         string Title = RunOption.Object.ObjectTitle.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList());
 
-        if (!ObjectCompiler.CheckOption(RunOption, "_LoginType", "_LoginGroup", "_LoginField"))
+        if (!ObjectCompiler.CheckOption(RunOption, new string[] { "_LoginType", "_LoginGroup", "_LoginField" }))
         {
             Application.Savelog(User, RunOption, LogType.Action, ResultType.None, Titles.Parameter, Messages.ErrorNotEnoughParam, "Check _LoginType|_LoginGroup|_LoginField");
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, Title, User.Message(Messages.ErrorNotEnoughParam), "", "", "");

@@ -60,7 +60,7 @@ internal class UltraObjectSetting
             var selects = UserSettingHandler.GetUserSetting(User, RunOption, RunOption.Object.ObjectId, SettingName);
             // A failed read or an empty stored value starts from an empty list, so the save then
             // holds only the new items.
-            if (selects.ResultType == 200 && selects.Result.ToString() != "")
+            if (selects.ResultType == ResultType.Success && selects.Result.ToString() != "")
             {
                 using (var Settings = JsonParser.Parser(selects.Result.ToString(), User.NumberFormat(RunOption), out actionMessage))
                 {
@@ -81,7 +81,7 @@ internal class UltraObjectSetting
             }
             var resultup = UserSettingHandler.SaveUserSetting(User, RunOption, RunOption.Object.ObjectId, SettingName, DetailCompiler.SaveToJson(SetItems, DataType.Json));
 
-            if (resultup.ResultType == 200)
+            if (resultup.ResultType == ResultType.Success)
             {
                 // In debug mode the result carries the text "OK"; otherwise only the status is
                 // returned.
@@ -117,7 +117,7 @@ internal class UltraObjectSetting
         using (JsonList SetItems = new JsonArray())
         {
             var selects = UserSettingHandler.GetUserSetting(User,RunOption, RunOption.Object.ObjectId, SettingName);
-            if (selects.ResultType == 200 && selects.Result.ToString() != "")
+            if (selects.ResultType == ResultType.Success && selects.Result.ToString() != "")
             {
                 using var Settings = JsonParser.Parser(selects.Result.ToString(), User.NumberFormat(RunOption), out ActionMessage actionMessage);
                 if (Settings != null && Settings.Count > 0)
@@ -132,7 +132,7 @@ internal class UltraObjectSetting
             SetItems.AddReplace(Name,Value);
             var resultup = UserSettingHandler.SaveUserSetting(User, RunOption, RunOption.Object.ObjectId, SettingName, DetailCompiler.SaveToJson(SetItems, DataType.Json));
 
-            if (resultup.ResultType == 200)
+            if (resultup.ResultType == ResultType.Success)
             {
                 if (RunOption.DebugMode != DebugMode.None)
                 {
@@ -165,7 +165,7 @@ internal class UltraObjectSetting
         using (JsonList SetItems = new JsonArray())
         {
             var selects = UserSettingHandler.GetUserSetting(User, RunOption, RunOption.Object.ObjectId, SettingName);
-            if (selects.ResultType == 200 && selects.Result.ToString() != "")
+            if (selects.ResultType == ResultType.Success && selects.Result.ToString() != "")
             {
                 using var Settings = JsonParser.Parser(selects.Result.ToString(), User.NumberFormat(RunOption), out ActionMessage actionMessage);
                 if (Settings != null && Settings.Count > 0)
@@ -179,7 +179,7 @@ internal class UltraObjectSetting
             SetItems.Remove(Name);
             var resultup = UserSettingHandler.SaveUserSetting(User, RunOption, RunOption.Object.ObjectId, SettingName, DetailCompiler.SaveToJson(SetItems, DataType.Json));
 
-            if (resultup.ResultType == 200)
+            if (resultup.ResultType == ResultType.Success)
             {
                 if (RunOption.DebugMode != DebugMode.None)
                 {
@@ -210,7 +210,7 @@ internal class UltraObjectSetting
             return new FunctionResult(ResultType.BadRequest, User.Message(Messages.ErrorFindObject));
         }
         var selects = UserSettingHandler.GetUserSetting(User, RunOption, RunOption.Object.ObjectId, SettingName);
-        if (selects.ResultType == 200 && selects.Result.ToString() != "")
+        if (selects.ResultType == ResultType.Success && selects.Result.ToString() != "")
         {
             using var Settings = JsonParser.Parser(selects.Result.ToString(), User.NumberFormat(RunOption), out ActionMessage actionMessage);
             // A parse failure, an empty setting or an unknown name all give NotFound with the JSON
@@ -249,7 +249,7 @@ internal class UltraObjectSetting
 
         var result = UserSettingHandler.Delete(User, RunOption, RunOption.Object.ObjectId, User.UserId, SettingName);
 
-        if (result.ResultType == 200)
+        if (result.ResultType == ResultType.Success)
         {
             if (RunOption.DebugMode != DebugMode.None)
             {

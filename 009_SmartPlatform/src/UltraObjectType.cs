@@ -27,5 +27,6 @@ public enum UltraObjectType
     ServiceList,
     ServiceMaster,
     ServicePage,
-    Transfer
+    Transfer,
+    AppTransfer
 }

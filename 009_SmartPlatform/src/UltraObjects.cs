@@ -166,7 +166,7 @@ public class UltraObjects : Disposable
 					// of the list.
 					if (Action != null)
 					{
-						AdvData acs = ProgramAccessHandler.Load(User, RunOption, Action);
+						var acs = ProgramAccessHandler.Load(User, RunOption, Action);
 						if (acs.CanView == true)
 						{
 							// Each visible object becomes an entry holding its name and the title

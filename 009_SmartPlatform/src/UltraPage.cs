@@ -796,37 +796,37 @@ public static class UltraPage
                     _Url = string.Empty;
                     switch (_Suggestions)
                     {
-                        case Suggestions.RestartApplication:
+                        case global::SmartFramework.Engine.FuncHelps.Suggestions.RestartApplication:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultPlatformUrl, "/restart/");
                                 _Value = User.Title(Titles.Retry);
                                 break;
                             }
-                        case Suggestions.GoToHomePage:
+                        case global::SmartFramework.Engine.FuncHelps.Suggestions.GoToHomePage:
                             {
                                 _Url = Application.AppVirtualHost;
                                 _Value = User.Title(Titles.HomePage);
                                 break;
                             }
-                        case Suggestions.LogoutUser:
+                        case global::SmartFramework.Engine.FuncHelps.Suggestions.LogoutUser:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultUserUrl, "/logout/");
                                 _Value = User.Title(Titles.Logout);
                                 break;
                             }
-                        case Suggestions.LoginUser:
+                        case global::SmartFramework.Engine.FuncHelps.Suggestions.LoginUser:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultUserUrl, "/login/");
                                 _Value = User.Title(Titles.Login);
                                 break;
                             }
-                        case Suggestions.PleaseSelectProgram:
+                        case global::SmartFramework.Engine.FuncHelps.Suggestions.PleaseSelectProgram:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultUserUrl, "/program/");
                                 _Value = User.Title(Titles.SelectProgram);
                                 break;
                             }
-                        case Suggestions.PleaseSelectBusiness:
+                        case global::SmartFramework.Engine.FuncHelps.Suggestions.PleaseSelectBusiness:
                             {
                                 _Url = UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultUserUrl, "/business/");
                                 _Value = User.Title(Titles.SelectBusiness);

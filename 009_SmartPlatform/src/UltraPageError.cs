@@ -472,7 +472,7 @@ internal static class UltraPageError
             RunOption.Page.Header.Append = Message.Page_Append;
             RunOption.Page.Header.Alert = "";
 
-            RunOption.Links = Message.Page_Link;
+            RunOption.Links = Message.Page_Link as AdvObjectItem;
 
             return ElementCompiler.Compile(User, RunOption, AdvObjectItem, RunOption.DrawOption, null, null);
         }

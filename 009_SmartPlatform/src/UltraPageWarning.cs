@@ -24,7 +24,7 @@ internal static class UltraPageWarning
                 RunOption.Page.Header.Setting = "";
                 RunOption.Page.Header.Append = "";
                 RunOption.Page.Header.Alert = "";
-                RunOption.Links = Message.Page_Link;
+                RunOption.Links = Message.Page_Link as AdvObjectItem;
 
                 // The compiled element is wrapped in a full page using the same Parameters
                 // instance that supplied the compile list.

@@ -1,4 +1,3 @@
-using SmartPlatform.Ultra;
 using System.Data.Common;
 
 #pragma warning disable 0219
@@ -108,7 +107,7 @@ internal class UltraPlatformNotification
         // On failure the run is flagged as Warning before the handler's result is converted for
         // the caller.
         RunOption.RunStatus = RunStatus.Warning;
-        return Result.ToResult(User, RunOption);
+        return FunctionBase.ToResult(User, RunOption, Result);
     }
 
     /// <summary>
@@ -133,7 +132,7 @@ internal class UltraPlatformNotification
         }
 
         RunOption.RunStatus = RunStatus.Warning;
-        return Result.ToResult(User, RunOption);
+        return FunctionBase.ToResult(User, RunOption, Result);
     }
 
     /// <summary>

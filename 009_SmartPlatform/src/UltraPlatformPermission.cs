@@ -1,4 +1,3 @@
-using SmartPlatform.Ultra;
 using System.Data.Common;
 
 
@@ -53,7 +52,7 @@ internal static class UltraPlatformPermission
             }
 
             RunOption.RunStatus = RunStatus.Warning;
-            return Result.ToResult(User, RunOption);
+            return FunctionBase.ToResult(User, RunOption, Result);
         }
 
         // This is reached only when the permission id was missing or did not parse.

@@ -1,4 +1,3 @@
-using SmartPlatform.Ultra;
 
 #pragma warning disable 0219
 

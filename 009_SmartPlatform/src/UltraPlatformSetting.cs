@@ -1,4 +1,3 @@
-using SmartPlatform.Ultra;
 using System.Data.Common;
 
 #pragma warning disable 0219
@@ -90,7 +89,7 @@ internal static class UltraPlatformSetting
         }
 
         RunOption.RunStatus = RunStatus.Warning;
-        return Result.ToResult(User, RunOption);
+        return FunctionBase.ToResult(User, RunOption, Result);
     }
 
     /// <summary>
@@ -136,7 +135,7 @@ internal static class UltraPlatformSetting
             }
 
             RunOption.RunStatus = RunStatus.Warning;
-            return Result.ToResult(User, RunOption);
+            return FunctionBase.ToResult(User, RunOption, Result);
         }
 
         RunOption.RunStatus = RunStatus.Warning;

@@ -1,4 +1,3 @@
-using SmartPlatform.Ultra;
 
 #pragma warning disable 0219
 
@@ -52,7 +51,7 @@ internal static class UltraPlatformSms
         Parameters.Add("SmsText", SmsText);
         Parameters.Add("SaveSms", SaveSms);
 
-        AdvSms.AdvSms Sender = new AdvSms.AdvSms();
+        AdvSms Sender = new AdvSms();
         SqlResult Result = Sender.SendSms(User, RunOption, Parameters);
         // The sender's result type and note are returned as they are, with no run-status change on
         // failure.

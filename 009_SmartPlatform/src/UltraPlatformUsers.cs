@@ -433,7 +433,7 @@ internal static class UltraPlatformUsers
         }
         if (Code.Contains(UltraCode, new string[] { "[USERID]", "[/USERID]" }))
         {
-            ActionItem ActionItem = Application.Actions[ActionPosition.RunRow, "ManageUser"];
+            ActionItem ActionItem = Application.Actions[0, "ManageUser"];
             if (ActionItem != null)
             {
                 using (ProgramAccess programAccess = ProgramAccessHandler.Load(User, RunOption, ActionItem))

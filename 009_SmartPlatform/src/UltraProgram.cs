@@ -1,4 +1,3 @@
-using SmartPlatform.Ultra;
 using System.Data.Common;
 
 #pragma warning disable 0219

@@ -55,7 +55,7 @@ internal static class UltraSetting
                 }
 
                 advPost.BusinessId = currentBusiness.BusinessId;               
-                SqlResult Result = BusinessSettingHandler.Save(User, RunOption, advPost);
+                SqlResult Result = BusinessSettingHandler.Save(User, RunOption, currentBusiness, advPost);
 
                 if (Result.ResultType == ResultType.Success)
                 {

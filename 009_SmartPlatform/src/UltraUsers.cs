@@ -162,7 +162,7 @@ internal static class UltraUsers
         }
         else
         {
-            return UserHandler.ChangePassword(User, RunOption, sPassword, sNewPassword);
+            return new ActionResult(UserHandler.ChangePassword(User, RunOption, sPassword, sNewPassword));
         }        
     }
 

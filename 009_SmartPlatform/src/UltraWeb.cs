@@ -10,8 +10,6 @@ public static class UltraWeb
 {
     public static void Initial(AdvUser User, RunOption RunOption)
     {
-        new UltraObjectGraphic(); // Graphic
-        new UltraObjectMedia(); // Media
         new UltraObjectSend(); // Send
 
         new UltraObjectTransfer(); // Transfer

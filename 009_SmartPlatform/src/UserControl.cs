@@ -274,7 +274,7 @@ public static class UserControl
                     {
                         if (Int32.TryParse(R["ParentId"].ToString(), out int GroupId))
                         {
-                            Groups.Add(User.Business(RunOption), User.Business(RunOption).Groups[GroupId]);
+                            Groups.Add(User.Business(RunOption), ToAdvGroup(User.Business(RunOption), User.Business(RunOption).Groups[GroupId]));
                         }
                     }
                 }
@@ -285,7 +285,7 @@ public static class UserControl
                     {
                         if (Int32.TryParse(R["GroupId"].ToString(), out int GroupId))
                         {
-                            Groups.Add(User.Business(RunOption), User.Business(RunOption).Groups[GroupId]);
+                            Groups.Add(User.Business(RunOption), ToAdvGroup(User.Business(RunOption), User.Business(RunOption).Groups[GroupId]));
                         }
                     }
                 }
@@ -297,6 +297,14 @@ public static class UserControl
             Application.Savelog(User, RunOption , LogType.Error, ResultType.None, Titles.Group, global::Smart.Messages.ErrorConvertData, ex.Message);
             return null;
         }
+    }
+
+    /// <summary>
+    /// The business keeps its groups as UserGroup; the group list hands them on as AdvGroup.
+    /// </summary>
+    private static AdvGroup ToAdvGroup(Business Business, UserGroup Group)
+    {
+        return Group == null ? null : new AdvGroup(Business, Group.GroupId, (int)Group.ParentId, Group.GroupName, Group.GroupTitle);
     }
 
     public static AdvData Offers(AdvUser User, RunOption RunOption, DetailList BaseDetail)
@@ -748,10 +756,10 @@ public static class UserControl
             UrlParm = "Username=" + UserName + "&UserPass=" + UserPass;
             string MyLink = Application.AppSourceDomain + "/Services/Login/";
             var W = new WebService(WebServiceType.JSON, MyLink,"", UrlParm);
-            DataResult R = W.Run(User, RunOption, BaseDetail);
+            var R = W.Run(User, RunOption, BaseDetail);
             if (R.ResultType == ResultType.Success)
             {
-                return R.Result;
+                return new DetailList(R.Result);
             }
             else
             {
@@ -769,10 +777,10 @@ public static class UserControl
             BaseDetail.Add("Password", Code.Md5(UserPass));
 
             var W = new WebService(WebServiceType.JSON, PlatformDefault.WebSite + "/Services/Support/Login/", "", DetailCompiler.SaveToJson(BaseDetail, DetailType.Object, '"'));
-            DataResult R = W.Run(User, RunOption, BaseDetail);
+            var R = W.Run(User, RunOption, BaseDetail);
             if (R.ResultType == ResultType.Success)
             {
-                return R.Result;
+                return new DetailList(R.Result);
             }
             else
             {
@@ -781,7 +789,7 @@ public static class UserControl
         }
     }
 
-    private static String CreateSessionCode(AdvUser User, RunOption RunOption, ObjectPlatform Platform, String Note, String SessionBase)
+    private static String CreateSessionCode(AdvUser User, RunOption RunOption, PlatformType Platform, String Note, String SessionBase)
     {
         using (var BaseDetail = new DetailList())
         {
@@ -817,10 +825,10 @@ public static class UserControl
     public static String GetSecurityCode(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         string SessionBase;
-        if (User.ObjectPlatform == ObjectPlatform.WebService)
+        if (User.PlatformType == PlatformType.WebService)
         {
             SessionBase = "WebService";
-            return CreateSessionCode(User, RunOption , User.ObjectPlatform, "", SessionBase);
+            return CreateSessionCode(User, RunOption , User.PlatformType, "", SessionBase);
         }
         else
         {
@@ -848,7 +856,7 @@ public static class UserControl
                 sr.Append("Version" + RunOption.Page.Browser.Version.Trim());
             }
 
-            return CreateSessionCode(User, RunOption , User.ObjectPlatform, sr.ToString(), "");
+            return CreateSessionCode(User, RunOption , User.PlatformType, sr.ToString(), "");
         }
     }
 
@@ -881,7 +889,7 @@ public static class UserControl
             {
                 ParentName = UserData["ParentName"].ToString();
             }
-            if (User.ObjectPlatform == ObjectPlatform.WebService)
+            if (User.PlatformType == PlatformType.WebService)
             {
                 return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorInGetUserParent));
             }
@@ -917,7 +925,7 @@ public static class UserControl
                     else
                     {
                         Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Application.Title(Titles.Login), Application.Message(global::Smart.Messages.ErrorInGetUserGroup, null), DetailCompiler.SaveToJson(UserData, DetailType.Object, '"'));
-                        if (User.ObjectPlatform == ObjectPlatform.WebService)
+                        if (User.PlatformType == PlatformType.WebService)
                         {
                             return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorInGetUserGroup));
                         }
@@ -943,7 +951,7 @@ public static class UserControl
             if (!Group.GroupActive && !User.IsAdministrator)
             {
                 Application.Savelog(User, RunOption , LogType.Error, ResultType.UnKnown, Titles.Login, global::Smart.Messages.ErrorGroupInActive, RunOption.SaveToJson( User, UserData));
-                if (User.ObjectPlatform == ObjectPlatform.WebService)
+                if (User.PlatformType == PlatformType.WebService)
                 {
                     return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorGroupInActive));
                 }
@@ -958,7 +966,7 @@ public static class UserControl
                             return Application.Execute(User, RunOption,User.Business(RunOption).Option.GroupDisableAction, BaseDetail1);
                         }
                     }
-                    return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, global::Smart.Messages.ErrorGroupInActive, Suggestions.TryAgain, "", "");
+                    return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, global::Smart.Messages.ErrorGroupInActive, new Enum[] { Suggestions.TryAgain }, "", "");
                 }
             }
         }
@@ -971,7 +979,7 @@ public static class UserControl
         if (!Code.CheckBoolean(UserData["UserActive"].ToString()) && !User.IsAdministrator)
         {
             Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Login, global::Smart.Messages.ErrorUserInActive, RunOption.SaveToJson(User, UserData));
-            if (User.ObjectPlatform == ObjectPlatform.WebService)
+            if (User.PlatformType == PlatformType.WebService)
             {
                 return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorUserInActive));
             }
@@ -987,7 +995,7 @@ public static class UserControl
                 }
                 else
                 {
-                    return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, global::Smart.Messages.ErrorUserInActive, Suggestions.TryAgain, "", "");
+                    return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, global::Smart.Messages.ErrorUserInActive, new Enum[] { Suggestions.TryAgain }, "", "");
                 }
             }
         }
@@ -1016,11 +1024,11 @@ public static class UserControl
         {
             if (G.Default != null)
             {
-                if (User.ObjectPlatform == ObjectPlatform.WebApp)
+                if (User.PlatformType == PlatformType.WebApp)
                 {
                     if (G.Default.DefaultAppBusiness > 0)
                     {
-                        if (!User.ChnageBusiness(RunOption , G.Default.DefaultAppBusiness))
+                        if (!User.ChangeBusiness(RunOption , G.Default.DefaultAppBusiness))
                         {
                             return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorInitialBusiness));
                         }
@@ -1030,7 +1038,7 @@ public static class UserControl
                 {
                     if (G.Default.DefaultBusiness > 0)
                     {
-                        if (!User.ChnageBusiness(RunOption, G.Default.DefaultBusiness))
+                        if (!User.ChangeBusiness(RunOption, G.Default.DefaultBusiness))
                         {
                             return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorInitialBusiness));
                         }
@@ -1051,7 +1059,7 @@ public static class UserControl
             Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Login, global::Smart.Messages.UserNotLogin, RunOption.SaveToJson(User, Note));
             if (!User.IsAdministrator && !User.IsSystemUser)
             {
-                if (User.ObjectPlatform == ObjectPlatform.WebService)
+                if (User.PlatformType == PlatformType.WebService)
                 {
                     return new ActionResult(ResultType.Error, User.Message(global::Smart.Messages.ErrorUserRestrict));
                 }
@@ -1086,13 +1094,13 @@ public static class UserControl
         var Program = GetDefaultProgram(User, RunOption , Group, DefaultProgramId, out ActionMessage Note1);
         if (Program == null)
         {
-            if (User.ObjectPlatform == ObjectPlatform.WebService)
+            if (User.PlatformType == PlatformType.WebService)
             {
                 return new ActionResult(ResultType.Error, User.Message(Note1.Message));
             }
             else
             {
-                return UltraPage.ShowNote(User , RunOption , ResultType.Error,Titles.Login, Note1, Suggestions.TryAgain, "", "");
+                return UltraPage.ShowNote(User , RunOption , ResultType.Error,Titles.Login, Note1, new Enum[] { Suggestions.TryAgain }, "", "");
             }
         }
 
@@ -1103,13 +1111,13 @@ public static class UserControl
         {
             User.SetUser(-1, -1, "", true, true, null);
 
-            if (User.ObjectPlatform == ObjectPlatform.WebService)
+            if (User.PlatformType == PlatformType.WebService)
             {
                 return new ActionResult(ResultType.Error, User.Message(Note2.Message));
             }
             else
             {
-                return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, Note2, Suggestions.TryAgain, "", "");
+                return UltraPage.ShowNote(User , RunOption , ResultType.Error, Titles.Login, Note2, new Enum[] { Suggestions.TryAgain }, "", "");
             }
         }
 
@@ -1129,13 +1137,13 @@ public static class UserControl
         }
         if (!UserData.IsNullOrEmpty("UserCalendarType"))
         {
-            User.SetCalendarType(Application.GetCalendarType(UserData["UserCalendarType"].ToString()));
+            User.SetCalendar(Application.GetCalendarType(UserData["UserCalendarType"].ToString()));
         }
         if (!UserData.IsNullOrEmpty("UserLanguage"))
         {
             User.SetLanguage(RunOption, UserData["UserLanguage"].ToString());
         }
-        if (Group.Default != null && Group.Default.DefaultKeyActive)
+        if (Group.GroupStart != null && Group.GroupStart.StartKeyActive)
         {
             User.SetSecurityCode(GetSecurityCode(User, RunOption , BaseDetail));
         }
@@ -1154,7 +1162,7 @@ public static class UserControl
 
         #endregion
 
-        if (User.ObjectPlatform == ObjectPlatform.WebService)
+        if (User.PlatformType == PlatformType.WebService)
         {
             return new ActionResult(ResultType.Success);
         }
@@ -1182,9 +1190,9 @@ public static class UserControl
                     R.Append(Application.DefaultPlatformUrl + RedirectUrl);
                 }
             }
-            else if (Group.Default != null && !(string.IsNullOrEmpty(Group.Default.DefaultStart)) && Group.Default.DefaultStart.ToLower() != "defaultpage")
+            else if (Group.GroupStart != null && !(string.IsNullOrEmpty(Group.GroupStart.StartAction)) && Group.GroupStart.StartAction.ToLower() != "defaultpage")
             {
-                R.Append(Group.Default.DefaultStart);
+                R.Append(Group.GroupStart.StartAction);
             }
             else
             {
@@ -1305,7 +1313,7 @@ public static class UserControl
             }
             else
             {
-                var p = lProgram.Add(bus.Program());
+                var p = lProgram.Add(bus.Program(User, RunOption));
                 p.ProgramSource = ProgramSource.Business;
             }
             return lProgram;
@@ -1313,7 +1321,7 @@ public static class UserControl
         return null;
     }
 
-    public static ProgramBase GetDefaultProgram(AdvUser User, RunOption RunOption, AdvGroup Group, Int32 DefaultProgram, out ActionMessage Message)
+    public static ProgramBase GetDefaultProgram(AdvUser User, RunOption RunOption, UserGroup Group, Int32 DefaultProgram, out ActionMessage Message)
     {
         var bus = User.Business(RunOption);
         if (bus == null)
@@ -1333,20 +1341,20 @@ public static class UserControl
                 }
             }
         }
-        if (ProgramId == Code.UserProgram && Group.Default != null)
+        if (ProgramId == Code.UserProgram && Group.GroupStart != null)
         {
-            if (User.ObjectPlatform == ObjectPlatform.WebApp)
+            if (User.PlatformType == PlatformType.WebApp)
             {
-                if (ProgramId == Code.UserProgram && Group.Default.DefaultAppProgram > 0)
+                if (ProgramId == Code.UserProgram && Group.GroupStart.StartAppProgram > 0)
                 {
-                    ProgramId = Group.Default.DefaultAppProgram;
+                    ProgramId = Group.GroupStart.StartAppProgram;
                 }
             }
             else
             {
-                if (ProgramId == Code.UserProgram && Group.Default.DefaultProgram > 0)
+                if (ProgramId == Code.UserProgram && Group.GroupStart.StartProgram > 0)
                 {
-                    ProgramId = Group.Default.DefaultProgram;
+                    ProgramId = Group.GroupStart.StartProgram;
                 }
             }
         }
@@ -1358,9 +1366,9 @@ public static class UserControl
             }
             else
             {
-                if (bus.Program() != null)
+                if (bus.Program(User, RunOption) != null)
                 {
-                    ProgramId = bus.Program().ProgramId;
+                    ProgramId = bus.Program(User, RunOption).ProgramId;
                 }
             }
         }
@@ -1415,7 +1423,7 @@ public static class UserControl
         }
         if (!UserData.IsNullOrEmpty("UserCalendarType"))
         {
-            User.SetCalendarType(Application.GetCalendarType(UserData["UserCalendarType"].ToString()));
+            User.SetCalendar(Application.GetCalendarType(UserData["UserCalendarType"].ToString()));
         }
         if (!UserData.IsNullOrEmpty("UserLanguage"))
         {
@@ -1518,7 +1526,7 @@ public static class UserControl
                             {
 
                                 var Mynote = Application.Savelog(User, RunOption , LogType.Error, ResultType.NotFindPage, Titles.Login, global::Smart.Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
-                                return UltraPage.ShowError(User, RunOption , Mynote, Titles.DefaultPage, global::Smart.Messages.ErrorFindDefaultPage, new Suggestions[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
+                                return UltraPage.ShowError(User, RunOption , Mynote, Titles.DefaultPage, global::Smart.Messages.ErrorFindDefaultPage, new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
                             }
                         }
                     }
@@ -1527,7 +1535,7 @@ public static class UserControl
             else
             {
                 var Mynote = Application.Savelog(User, RunOption , LogType.Error, ResultType.NotFindPage, Titles.Login, global::Smart.Messages.ErrorFindDefaultPage, RunOption.SaveToJson(User));
-                return UltraPage.ShowError(User, RunOption , Mynote, Titles.DefaultPage, global::Smart.Messages.ErrorFindDefaultPage, new Suggestions[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
+                return UltraPage.ShowError(User, RunOption , Mynote, Titles.DefaultPage, global::Smart.Messages.ErrorFindDefaultPage, new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage, Suggestions.LogoutUser });
             }
         }
         // Show Page
@@ -1599,7 +1607,7 @@ public static class UserControl
         }
     }
 
-    public static Boolean SetBegin(AdvUser User, RunOption RunOption , ProgramBase Program, AdvGroup Group, out ActionMessage Note)
+    public static Boolean SetBegin(AdvUser User, RunOption RunOption , ProgramBase Program, UserGroup Group, out ActionMessage Note)
     {
         if (Program == null)
         {
@@ -1611,7 +1619,7 @@ public static class UserControl
             if (!CheckRestrict(User, RunOption , Program.ProgramId, 1, out Note))
             {
                 Application.Savelog(User, RunOption , LogType.Warning, ResultType.UnKnown, Titles.Login, global::Smart.Messages.ErrorUserRestrict, RunOption.SaveToJson( User, Note));
-                if (User.ObjectPlatform == ObjectPlatform.WebService)
+                if (User.PlatformType == PlatformType.WebService)
                 {
                     Note = new ActionMessage(ResultType.Error, global::Smart.Messages.ErrorUserRestrict, Note.Note.ToString());
                 }
@@ -1633,13 +1641,13 @@ public static class UserControl
                 return false;
             }
         }
-        if (User.ObjectPlatform != ObjectPlatform.WebService)
+        if (User.PlatformType != PlatformType.WebService)
         {
-            if (Group.Default != null && !string.IsNullOrEmpty(Group.Default.DefaultLogin))
+            if (Group.GroupStart != null && !string.IsNullOrEmpty(Group.GroupStart.StartLogin))
             {
                 using (var BaseDetail = new DetailList())
                 {
-                    var GM = Application.Execute(User, RunOption , Group.Default.DefaultLogin, BaseDetail).ToString();
+                    var GM = Application.Execute(User, RunOption , Group.GroupStart.StartLogin, BaseDetail).ToString();
                     if (!GM.Contains("ok", StringComparison.OrdinalIgnoreCase))
                     {
                         if ((!User.IsAdministrator) && (!User.IsSystemUser))
@@ -1688,7 +1696,7 @@ public static class UserControl
                 }
             }
         }
-        if (User.ObjectPlatform != ObjectPlatform.WebService)
+        if (User.PlatformType != PlatformType.WebService)
         {
 
             var De = GetSetting(User, RunOption , Program.ProgramId, "DefaultThemes");
@@ -1989,7 +1997,7 @@ public static class UserControl
 
     public static Boolean SetSession(AdvUser User, RunOption RunOption , String Path)
     {
-        if (Application.ApplicationRoot == ApplicationRoot.SmartClient && User.ObjectPlatform != ObjectPlatform.WebService)
+        if (Application.ApplicationRoot == ApplicationRoot.SmartClient && User.PlatformType != PlatformType.WebService)
         {
             if (User.HasSettings("UserKey"))
             {
@@ -1999,23 +2007,23 @@ public static class UserControl
                 {
                     U = Application.Session.Append(MyUserKey, "");
                 }
-                if (U != null && U.Detail == null)
+                if (U != null && U.Items == null)
                 {
-                    U.Detail = new DetailList();
+                    U.Items = new JsonObject();
                 }
                 if (User.UserId != -1)
                 {
-                    U.Detail.AddReplace("UserId", User.UserId.ToString(),FieldType.nvarchar);
-                    U.Detail.AddReplace("IsAdminGroup", User.IsAdminGroup.ToString(), FieldType.nvarchar);
-                    U.Detail.AddReplace("IsAdministrator", User.IsAdministrator.ToString(), FieldType.nvarchar);
-                    U.Detail.AddReplace("IsSecure", User.IsSecure.ToString(), FieldType.nvarchar);
-                    U.Detail.AddReplace("ParentName", User.ParentName, FieldType.nvarchar);
+                    U.Items.AddReplace("UserId", User.UserId.ToString());
+                    U.Items.AddReplace("IsAdminGroup", User.IsAdminGroup.ToString());
+                    U.Items.AddReplace("IsAdministrator", User.IsAdministrator.ToString());
+                    U.Items.AddReplace("IsSecure", User.IsSecure.ToString());
+                    U.Items.AddReplace("ParentName", User.ParentName);
                 }
                 if (U != null && User.Settings != null)
                 {
                     foreach (UserSettingItem Item in User.Settings)
                     {
-                        U.Detail.AddReplace(Item.SettingName, Item.SettingValue, FieldType.nvarchar);
+                        U.Items.AddReplace(Item.SettingName, Item.SettingValue);
                     }
                 }
                 return true;
@@ -2028,7 +2036,7 @@ public static class UserControl
             {
                 if (RunOption.Page.Context != null && Path != UltraUrl.Combine(Application.DefaultUserUrl, "/logout/"))
                 {
-                    AddCookie(User, RunOption , "token", JWT_Token.CreateToken(User, RunOption , User.ObjectPlatform, User.GetSecurityCode()), "/", DateTime.Now.AddDays(30), SameSiteMode.Unspecified);
+                    AddCookie(User, RunOption , "token", JWT_Token.CreateToken(User, RunOption , User.PlatformType, User.GetSecurityCode()), "/", DateTime.Now.AddDays(30), SameSiteMode.Unspecified);
                 }
                 return true;
             }
@@ -2062,7 +2070,7 @@ public static class UserControl
                 using (var BaseDetail = new DetailList())
                 {
                     BaseDetail.Add("SecurityCode", SecurityCode);
-                    BaseDetail.Add("Platform", (int)User.ObjectPlatform, FieldType.Integer);
+                    BaseDetail.Add("Platform", (int)User.PlatformType, FieldType.Integer);
                     return User.Business(RunOption).Query().ExecPro(User, RunOption , Option , "SpCheckUserSession", BaseDetail);
                 }
             }
@@ -2072,14 +2080,14 @@ public static class UserControl
 
     public static Boolean GetSession(AdvUser User, RunOption RunOption , String Path, out ActionMessage Note)
     {
-        if (Application.ApplicationRoot == ApplicationRoot.SmartClient && User.ObjectPlatform != ObjectPlatform.WebService)
+        if (Application.ApplicationRoot == ApplicationRoot.SmartClient && User.PlatformType != PlatformType.WebService)
         {
             if (User.HasSettings("UserKey"))
             {
                 var s = Application.Session[User.GetSettings("UserKey")];
-                if (s != null && s.Detail != null)
+                if (s != null && s.Items != null)
                 {
-                    using (var Detail = new DetailList(s.Detail))
+                    using (var Detail = new DetailList(s.Items))
                     {
                         if ((Detail["UserId"] != null) && long.TryParse(Detail["UserId"].ToString(), out long UserId) && Detail["ParentId"] != null && long.TryParse(Detail["ParentId"].ToString(), out long ParentId))
                         {
@@ -2117,7 +2125,7 @@ public static class UserControl
                 }
                 else if (!String.IsNullOrEmpty(User.GetToken()))
                 {
-                    Note = JWT_Token.ReadToken(User, RunOption , User.GetToken());
+                    Note = JWT_Token.ReadToken(User, RunOption , User.GetToken(), User.PlatformType);
                     if (Note.ResultType == ResultType.Success)
                     {
                         if (Path.StartsWith(Application.DefaultThemesUrl) || Path.StartsWith(Application.DefaultFilesUrl))

@@ -80,7 +80,7 @@ internal class UserDataList
         if (BaseDetail["UserId"] != null && long.TryParse(BaseDetail["UserId"].ToString(), out UserId))
             return UserControl.GetData(User, RunOption, UserId);
         else
-            return new AdvData(-1, ResultType.NotValid, User.Message(Messages.ErrorNotFindItem));
+            return new AdvData(ResultType.NotValid, -1, User.Message(Messages.ErrorNotFindItem));
     }
 
     private static AdvData UsersToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)

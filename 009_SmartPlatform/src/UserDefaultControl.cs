@@ -101,7 +101,7 @@ public static class UserDefaultControl
             // Only the first matching row is used.
             if (_Data.Read())
             {
-                return new AdvGroupDefault(_Data.RowToDetail());
+                return new AdvGroupDefault(new DetailList(_Data.RowToDetail()));
             }
             return null;
         }

@@ -20,7 +20,7 @@ static class UserLog
         string ActionType = Code.GetActionType(User, RunOption, BaseDetail, BaseUrl);
         // A full-page request for search or show is sent to the module's home page instead, since
         // these results are meant to be loaded into a section of an existing page.
-        if ((ActionType == "search" || ActionType == "show") && RunOption.ActType == Ultra_Type.Page)
+        if ((ActionType == "search" || ActionType == "show") && RunOption.ActType == ActType.Page)
         { ActionType = ""; }
         switch (ActionType)
         {
@@ -407,7 +407,7 @@ static class UserLog
     {
         // Clearing needs delete access; the check comes before any SQL so a user without it sees
         // only the notice.
-        if (!RunOption.Access.CanDelete)
+        if (RunOption.Access.CanDelete != true)
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.ClearUserLog, Messages.ErrorNotDeleteAccess, Suggestions.CheckAccess, "", "");
         }
@@ -541,26 +541,26 @@ static class UserLog
     /// </summary>
     public static void InitialLogSetting()
     {
-        SettingPage Sett = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Logs", "UserLog", "UserLog");
+        ProgramSettingPage Sett = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Logs", "UserLog", "UserLog");
 
-        SettingPageItem Item = Sett.Add("AppIsSaveUserLog", Titles.IsSaveUserLog, ComponentType.CheckBox);
+        ProgramSettingPageItem Item = Sett.Add("AppIsSaveUserLog", Titles.IsSaveUserLog, ComponentType.CheckBox);
 
         Item = Sett.Add("DeleteWeek", Titles.DeleteWeek, ComponentType.Button);
         Item.AddData("ultra-action", BaseUrl + "/clear/?ClearType=Week&Confirm=True");
         Item.AddData("ultra-type", "run");
-        Item.Class.Append("sp-btn-clean");
+        Item.ItemClass.Append("sp-btn-clean");
         Item.AddAttribute(ItemAttribute.ColCount, "6");
 
         Item = Sett.Add("DeleteMonth", Titles.DeleteMonth, ComponentType.Button);
         Item.AddData("ultra-action", BaseUrl + "/clear/?ClearType=Month&Confirm=True");
         Item.AddData("ultra-type", "run");
-        Item.Class.Append("sp-btn-clean");
+        Item.ItemClass.Append("sp-btn-clean");
         Item.AddAttribute(ItemAttribute.ColCount, "6");
 
         Item = Sett.Add("DeleteYear", Titles.DeleteYear, ComponentType.Button);
         Item.AddData("ultra-action", BaseUrl + "/clear/?ClearType=year&Confirm=True");
         Item.AddData("ultra-type", "run");
-        Item.Class.Append("sp-btn-clean");
+        Item.ItemClass.Append("sp-btn-clean");
         Item.AddAttribute(ItemAttribute.ColCount, "6");
 
     }

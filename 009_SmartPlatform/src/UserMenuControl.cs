@@ -106,69 +106,12 @@ internal static class UserMenuControl
             ProgramBase Program = User.Program(RunOption);
             if (Program != null)
             {
-                switch (MenuType)
-                {
-                    case UserMenuType.Profile:
-                        if (Program.ProfileMenus != null)
-                        {
-                            AdvMenus Menus = (AdvMenus)Program.ProfileMenus[User.ObjectPlatform];
-                            if (Menus != null)
-                            {
-                                if (Menus.ContainsKey(User.ParentId))
-                                {
-                                    Menu = (AdvMenu)Menus[User.ParentId];
-                                }
-                            }
-                        }
-                        break;
-
-                    case UserMenuType.Main:
-                        if (Program.MainMenus != null)
-                        {
-                            AdvMenus Menus = (AdvMenus)Program.MainMenus[User.ObjectPlatform];
-                            if (Menus != null)
-                            {
-                                if (Menus.ContainsKey(User.ParentId))
-                                {
-                                    Menu = (AdvMenu)Menus[User.ParentId];
-                                }
-                            }
-                        }
-                        break;
-
-                    case UserMenuType.Application:
-                        if (Program.ApplicationMenus != null)
-                        {
-                            AdvMenus Menus = (AdvMenus)Program.ApplicationMenus[User.ObjectPlatform];
-                            if (Menus != null)
-                            {
-                                if (Menus.ContainsKey(User.ParentId))
-                                {
-                                    Menu = (AdvMenu)Menus[User.ParentId];
-                                }
-                            }
-                        }
-                        break;
-
-                    default:
-                        if (Program.QuickMenus != null)
-                        {
-                            AdvMenus Menus = (AdvMenus)Program.QuickMenus[User.ObjectPlatform];
-                            if (Menus != null)
-                            {
-                                if (Menus.ContainsKey(User.ParentId))
-                                {
-                                    Menu = (AdvMenu)Menus[User.ParentId];
-                                }
-                            }
-                        }
-                        break;
-                }
-
+                // Programs no longer hold per-platform AdvMenus, so the menu is loaded for the user's platform.
+                ObjectPlatform Platform = Enum.TryParse(User.PlatformType.ToString(), out ObjectPlatform P) ? P : ObjectPlatform.Web;
                 if (Menu == null ||
                     Menu.Count == 0)
                 {
-                    Menu = MenuControl.Load(User, RunOption, Program.ProgramId, User.ParentId, User.UserId, User.ObjectPlatform, MenuType);
+                    Menu = MenuControl.Load(User, RunOption, Program.ProgramId, User.ParentId, User.UserId, Platform, MenuType);
                 }
             }
 
@@ -188,7 +131,7 @@ internal static class UserMenuControl
                     bool ConditionVisible = true;
                     if (string.IsNullOrEmpty(Base.MenuVisible) == false)
                     {
-                        ConditionVisible = AdvCondition.Parser(User, RunOption, Base.MenuVisible.Trim(), null, BaseDetail);
+                        ConditionVisible = ConditionCompiler.Parser(User, RunOption, Base.MenuVisible.Trim(), null, BaseDetail);
                     }
 
                     if (ConditionVisible == true)

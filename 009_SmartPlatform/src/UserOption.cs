@@ -143,7 +143,7 @@ static class UserOption
             case "countryid":
                 return new ActionResult(User.Country.Id.ToString());
             case "directory":
-                return new ActionResult(User.Directory);
+                return new ActionResult(User.Directory(RunOption));
             case "lastlogin":
                 return new ActionResult(UserControl.GetLastLogin(User, RunOption, BaseDetail));
             case "programname":
@@ -170,7 +170,7 @@ static class UserOption
 
                 if (LanguageString.Contains('[') && LanguageString.Contains(']')) LanguageString = ShortCodes.Compile(User, RunOption, LanguageString, DataRow, BaseDetail);
                 // SetLanguage takes no RunOption, unlike the zone, country and currency setters.
-                if (!string.IsNullOrEmpty(LanguageString)) return new ActionResult(User.SetLanguage(LanguageString).ToString());
+                if (!string.IsNullOrEmpty(LanguageString)) return new ActionResult(User.SetLanguage(RunOption, LanguageString).ToString());
                 else return new ActionResult(ResultType.Error, User.Message(Messages.ErrorNotEnoughParam));
 
             case "ip":
@@ -206,7 +206,7 @@ static class UserOption
                 if (CalendarTypeString.Contains('[') && CalendarTypeString.Contains(']')) CalendarTypeString = ShortCodes.Compile(User, RunOption, CalendarTypeString, DataRow, BaseDetail);
                 // The text is mapped to a calendar type before it is stored. How unknown text maps
                 // is left to GetCalendarType.
-                if (!string.IsNullOrEmpty(CalendarTypeString)) return new ActionResult(User.SetCalendarType(Application.GetCalendarType(CalendarTypeString)).ToString());
+                if (!string.IsNullOrEmpty(CalendarTypeString)) return new ActionResult(User.SetCalendar(Application.GetCalendarType(CalendarTypeString)).ToString());
                 else return new ActionResult(ResultType.Error, User.Message(Messages.ErrorNotEnoughParam));
             case "captcha":
             case "captchadate":

@@ -267,7 +267,7 @@ public static class UserProgram
 
   private static ActionResult SaveProgram(AdvUser User, RunOption RunOption, DetailList BaseDetail, string UserId)
   {
-    if (!RunOption.Access.CanEdit)
+    if (RunOption.Access.CanEdit != true)
     {
       return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotEditAccess, "/admin/business/edit/", "/admin/business/", BaseDetail);
     }
@@ -292,7 +292,7 @@ public static class UserProgram
           if (Deleted == "false")
           {
             //Update
-            if (!RunOption.Access.CanDelete)
+            if (RunOption.Access.CanDelete != true)
             {
               return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.NotAccess, Titles.Delete, Messages.ErrorNotDeleteAccess, User.Message(Messages.ErrorNotDeleteAccess));
             }

@@ -258,7 +258,7 @@ internal static class UserSummary
 						Actions.Title = new AdvObjectPart(User.Title(Titles.Actions));
 						// Edit and Delete depend on the current access rights. Each is shown only
 						// when its own right is granted.
-						if (RunOption.Access.CanEdit)
+						if (RunOption.Access.CanEdit == true)
 						{
 							var EditAction = Actions.Items.Add("Edit", SystemElementType.LinkIcon);
 							// The URL keeps the literal token "[UserId]"; the actual id is not
@@ -268,7 +268,7 @@ internal static class UserSummary
 							EditAction.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/edit.png"));
 						}
 
-						if (RunOption.Access.CanDelete)
+						if (RunOption.Access.CanDelete == true)
 						{
 							var DeleteAction = Actions.Items.Add("Delete", SystemElementType.LinkIcon);
 							DeleteAction.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?UserId=[UserId]");
@@ -299,7 +299,7 @@ internal static class UserSummary
 						SettingAction.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/Setting.png"));
 						// Group, Program, Business and Password actions change the user, so they
 						// share the CanEdit condition.
-						if (RunOption.Access.CanEdit)
+						if (RunOption.Access.CanEdit == true)
 						{
 							var GroupAction = Actions.Items.Add("Group", SystemElementType.LinkIcon);
 							GroupAction.Action = User.CreateUrl(RunOption, BaseUrl, "/member/?UserId=[UserId]");

@@ -224,7 +224,7 @@ internal static class WebApi
 
             using (var WebServiceDetail = new DetailList(BaseDetail))
             {
-                User.ObjectPlatform = ObjectPlatform.WebService;
+                User.PlatformType = PlatformType.WebService;
 
                 string SourceApi = Application.DefaultServiceUrl + WebAppUrl;
                 if (!SourceApi.EndsWith("/")) SourceApi += "/";
@@ -265,7 +265,7 @@ internal static class WebApi
                     var SourceResult = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/WebApi/Setting", ActionCache.None, out OpenMessage);
                     using (var Ultra = new Ultra(SourceResult.ToString(), null, 1, 1))
                     {
-                        Result = Ultra.ParserHtml(User, RunOption, ProgramList.ToData(User, RunOption, true), BaseDetail);
+                        Result = Ultra.Compile(User, RunOption, ProgramList.ToData(User, RunOption, ProgramChoice.Program, ProgramVisible.All), null, BaseDetail);
                     }
                 }
             }
@@ -372,7 +372,7 @@ internal static class WebApi
             using (var BoardItem = new AdvObjectItem("Board", ComponentType.Board))
             {
                 BoardItem.Items = new AdvObjectItems();
-                BoardItem.Data = new AdvData(User, RunOption, List, List.Count);
+                BoardItem.Data = JsonCompiler.ToData(User, RunOption, List, List.Count);
 
                 var CardItem = BoardItem.Items.AddByDivision("Card", ComponentType.Card, "sp-c-3");
                 CardItem.Items = new AdvObjectItems();
@@ -544,7 +544,7 @@ internal static class WebApi
             }
         }
     }
-    public static ActionResult Execute(AdvUser User, RunOption RunOption, DetailList BaseDetail)
+    public static ActionResult Execute(AdvUser User, RunOption RunOption, JsonList BaseDetail)
     {
         if (RunOption.Page.Context == null)
             return new ActionResult(User.Message(Messages.ErrorInInitial));
@@ -576,7 +576,9 @@ internal static class WebApi
                 if (!Uri.TryCreate(SourceApi + BaseDetail["LogTitle"].ToString(), UriKind.Absolute, out Uri TargetUri)
                     || Uri.Compare(BaseUri, TargetUri, UriComponents.SchemeAndServer | UriComponents.UserInfo, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) != 0)
                     return new ActionResult(User.Message(Messages.ErrorNotFindAccess));
-                var Result = Web.Load(User, RunOption, TargetUri, DetailCompiler.SaveToJson(CallDetail, DetailType.Object), TimeSpan.FromSeconds(120), CallDetail, out long ResponseTime, out HttpStatusCode StatusCode);
+                var Response = Web.Load(User, RunOption, TargetUri, DetailCompiler.SaveToJson(CallDetail, DetailType.Object), TimeSpan.FromSeconds(120), CallDetail);
+                var Result = Response.Content;
+                var StatusCode = Response.StatusCode;
                 if (StatusCode == System.Net.HttpStatusCode.OK)
                     return Result;
                 else
@@ -671,12 +673,12 @@ internal static class WebApi
                 {
                     using (var Detail = Records.RowToDetail())
                     {
-                        if (!string.IsNullOrEmpty(LogAction)) Detail["LogTitle"].DetailValue = LogAction;
+                        if (!string.IsNullOrEmpty(LogAction)) Detail["LogTitle"].Value = LogAction;
                         if (Detail["UserKey"] == null || Detail["UserKey"].ToString() == "")
                         {
                             using (var SourceDetail = JsonParser.ParserDetail(User, RunOption, Records["LogText"].ToString()))
                             {
-                                if (SourceDetail != null && !SourceDetail.IsNullOrEmpty("UserKey")) Detail.AddReplace("UserKey", SourceDetail["UserKey"].ToString(), FieldType.nvarchar);
+                                if (SourceDetail != null && !SourceDetail.IsNullOrEmpty("UserKey")) Detail.AddReplace("UserKey", SourceDetail["UserKey"].ToString());
                             }
                         }
                         if (Detail.IsNullOrEmpty("UserKey"))
@@ -684,10 +686,10 @@ internal static class WebApi
                             var paris = Records["LogQuery"].ToString().Split(';');
                             foreach (var parameter in paris)
                             {
-                                if (parameter.Contains("UserKey")) Detail.AddReplace("UserKey", parameter.Replace("UserKey:", ""), FieldType.nvarchar);
+                                if (parameter.Contains("UserKey")) Detail.AddReplace("UserKey", parameter.Replace("UserKey:", ""));
                             }
                         }
-                        if (!string.IsNullOrEmpty(UserKey)) Detail.AddReplace("UserKey", UserKey, FieldType.nvarchar);
+                        if (!string.IsNullOrEmpty(UserKey)) Detail.AddReplace("UserKey", UserKey);
 
 
                         var SourceResult = Execute(User, RunOption, Detail);
@@ -807,7 +809,7 @@ internal static class WebApi
                     {
                         using (var CallDetail = new DetailList())
                         {
-                            User.ObjectPlatform = ObjectPlatform.WebService;
+                            User.PlatformType = PlatformType.WebService;
                             if (Detail[i]["Action"] != null)
                             {
                                 CallDetail.Add("UserKey", Detail[i]["UserKey"].ToString());

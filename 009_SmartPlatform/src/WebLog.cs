@@ -43,7 +43,7 @@ static class WebLog
                 // show, summary and search open the statistics page only when an action type was
                 // supplied. Otherwise they fall through to the menu, just as an empty segment
                 // does.
-                if (RunOption.ActType != default(ActionType))
+                if (RunOption.ActType != default(ActType))
                     return ShowWebLog(User, RunOption, BaseDetail);
                 else
                     goto case "";
@@ -864,7 +864,7 @@ static class WebLog
     /// </summary>
     static ActionResult ClearWebLog(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanDelete)
+        if (RunOption.Access.CanDelete != true)
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.ClearWebLog, Messages.ErrorNotDeleteAccess, Suggestions.CheckAccess, "", "");
 
 
@@ -1105,24 +1105,24 @@ static class WebLog
     /// </summary>
     public static void InitialLogSetting()
     {
-        SettingPage Page = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Logs", "webLog", "webLog");
-        SettingPageItem Item = Page.Add("AppIsSaveWebLog", Titles.IsSaveWebLog, ComponentType.CheckBox);
+        ProgramSettingPage Page = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Logs", "webLog", "webLog");
+        ProgramSettingPageItem Item = Page.Add("AppIsSaveWebLog", Titles.IsSaveWebLog, ComponentType.CheckBox);
         Item = Page.Add("DeleteWeek", Titles.DeleteWeek, ComponentType.Button);
         // ultra-type run sends this request directly. Confirm=True is already in the URL, so
         // ClearWebLog deletes without asking again.
         Item.AddData("ultra-action", BaseUrl + "/clear/?ClearType=Week&Confirm=True");
         Item.AddData("ultra-type", "run");
-        Item.Class.Append("sp-btn-clean");
+        Item.ItemClass.Append("sp-btn-clean");
         Item.AddAttribute(ItemAttribute.ColCount, "6");
         Item = Page.Add("DeleteMonth", Titles.DeleteMonth, ComponentType.Button);
         Item.AddData("ultra-action", BaseUrl + "/clear/?ClearType=Month&Confirm=True");
         Item.AddData("ultra-type", "run");
-        Item.Class.Append("sp-btn-clean");
+        Item.ItemClass.Append("sp-btn-clean");
         Item.AddAttribute(ItemAttribute.ColCount, "6");
         Item = Page.Add("DeleteYear", Titles.DeleteYear, ComponentType.Button);
         Item.AddData("ultra-action", BaseUrl + "/clear/?ClearType=year&Confirm=True");
         Item.AddData("ultra-type", "run");
-        Item.Class.Append("sp-btn-clean");
+        Item.ItemClass.Append("sp-btn-clean");
         Item.AddAttribute(ItemAttribute.ColCount, "6");
     }
     #endregion

@@ -154,7 +154,7 @@ public static class UserNotification
     {
         // The access check runs before any form is built, so a user without insert rights gets the
         // access page with this route as the originator.
-        if (!RunOption.Access.CanInsert)
+        if (RunOption.Access.CanInsert != true)
         {
             string OriginatorUrl = BaseUrl + "/insert/";
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access,

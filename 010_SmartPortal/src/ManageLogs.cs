@@ -14,7 +14,7 @@ public static class ManageLogs
     public static ActionResult NotificationLog(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         string Action = BaseDetail["ActionType"] == null ? "" : BaseDetail["ActionType"].ToString().ToLower();
-        using Parameters Result = [];
+        using Parameters Result = new Parameters();
         if (Action == "setting")
         {
             JsonList Image = new JsonArray();

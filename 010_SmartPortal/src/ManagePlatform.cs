@@ -450,7 +450,7 @@ static class ManagePlatform
                     vItem2.Items=new AdvObjectItems();
 
                 // '------- footer --------
-                vItem2.Footer.Items = (ObjectItems)new AdvObjectItems();
+                vItem2.Footer.Items = new AdvObjectItems();
                 ObjectItem vSectionF = vItem2.Footer.Items.Add("Condition", ComponentType.Section);
                  vSectionF.AddAttribute(ItemAttribute.Type, HtmlSectionType.Ncondition.ToString());
                  // The condition tests the row's Hidden flag. Which side renders, the title with
@@ -458,7 +458,7 @@ static class ManagePlatform
                  // expression evaluates.
                  vSectionF.Action = new ActionResult("not(bool(Hidden))");
 
-                 vSectionF.Title.Items = (ObjectItems)new AdvObjectItems();
+                 vSectionF.Title.Items = new AdvObjectItems();
                 ObjectItem vTrueIcon = vSectionF.Title.Items.Add("TrueIcon", ComponentType.Image);
                  vTrueIcon.Image = new AdvObjectImage("[BoolImage(true,20)]");
 

@@ -1,5 +1,4 @@
 using System;
-using Ultra;
 using System.Collections.Generic;
 using System.Web;
 using System.Data;

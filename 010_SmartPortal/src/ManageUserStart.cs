@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Ultra;
 
 /// <summary>
 /// Routes and renders the per-user start settings screen; every page, form and action URL is built

@@ -13,6 +13,9 @@ internal static class ManageWebLog
         itm.ActTitle = new AdvObjectPart("language.ManageWebLog");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.LogManager;
+        // StartWebLog records a new visit and SaveWebLog records a page view within it.
+        Application.StartWebLog = StartWebLog;
+        Application.SaveWebLog = SaveWebLog;
         InitialLogSetting();
     }
 

@@ -1,5 +1,4 @@
 using System;
-using MELVOTRO;
 
 namespace SmartLock
 {
@@ -15,13 +14,13 @@ namespace SmartLock
         public static SecurityResult CheckSecure(AdvUser User, RunOption RunOption)
         {
             var re = Tiny.Check();
-            if (re.Error == SecurityError.NoError)
+            if (re.Error == SecurityError.None)
             {
                 // Only a passing check updates this timestamp, so a failure keeps the previous
                 // time.
                 Application.CheckSecureTime = DateTime.Now;
 
-                return new SecurityResult(SecurityError.NoError);
+                return new SecurityResult(SecurityError.None);
             }
             else
             {

@@ -77,7 +77,7 @@ namespace SmartLock
             return cls.DecodData(obj, IWhichData.SPECIAL_ID, Rnd);
         }
 
-        public static MELVOTRO.SecurityResult Check()
+        public static SecurityResult Check()
         {
             string errmes = "";
             try
@@ -95,9 +95,9 @@ namespace SmartLock
                             // On a mismatch the identifier is read again to serve as the message,
                             // so the device is queried twice.
                             if (SPECIAL_ID() == "9151153447651224")
-                                return new MELVOTRO.SecurityResult(MELVOTRO.SecurityError.NoError, string.Empty);
+                                return new SecurityResult(SecurityError.None, string.Empty);
                             else
-                                return new MELVOTRO.SecurityResult(MELVOTRO.SecurityError.NoPrivileges, SPECIAL_ID());
+                                return new SecurityResult(SecurityError.NoPrivileges, SPECIAL_ID());
                         }
                     }
                     catch (Exception)
@@ -111,11 +111,11 @@ namespace SmartLock
             }
             catch (Exception ex)
             {
-                return new MELVOTRO.SecurityResult(MELVOTRO.SecurityError.Unknow, ex.Message);
+                return new SecurityResult(SecurityError.Unknow, ex.Message);
             }
             // After three failed attempts the last Find message is returned; it stays empty if
             // every attempt threw.
-            return new MELVOTRO.SecurityResult(MELVOTRO.SecurityError.Unknow, errmes);
+            return new SecurityResult(SecurityError.Unknow, errmes);
 
         }
 

@@ -214,7 +214,7 @@ namespace JaldeRa
                 {
                     while (Data.Read())
                     {
-                        DashboardItem Temp = new DashboardItem(Data.RowToDetail());
+                        DashboardItem Temp = new DashboardItem(new DetailList(Data.RowToDetail()));
                         // A child whose parent row has not been read yet is parked at the top
                         // level for now. The second pass below moves it once all rows are loaded.
                         if (Temp.ParentId != 0)

@@ -123,7 +123,7 @@ namespace JaldeRa
                     {
                         if (Data.Read())
                         {
-                            Temp = new Dashboard(Data.RowToDetail());
+                            Temp = new Dashboard(new DetailList(Data.RowToDetail()));
                             Temp.Load(User, RunOption);
                             this.Add(Temp);
                         }

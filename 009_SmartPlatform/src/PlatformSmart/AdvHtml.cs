@@ -57,7 +57,7 @@ namespace PlatformSmart
                 HtmlTag Body = Html.Add("", "body");
                 Body.AddAttribute("id", JavaScript.SectionMain);
                 Body.InnerHtml = this.Body;
-                return new ActionResult(Result.Draw(User, RunOption, RunOption.DrawOption)).ChangeType(this.Body.ResultType);
+                return new ActionResult(Result.Draw(User, RunOption, RunOption.DrawOption, null, null)).ChangeType(this.Body.ResultType);
             }
         }
         /// <summary>

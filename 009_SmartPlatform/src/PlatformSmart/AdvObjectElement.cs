@@ -266,7 +266,7 @@ namespace PlatformSmart
                     // Title children are loaded only when ItemTitle is present.
                     if (Base["ItemTitles"] != null && Base["ItemTitles"].Items != null)
                     {
-                        this.Title.Items = new ObjectElementItems();
+                        this.Title.Items = new AdvObjectItems();
                         foreach (JsonItem TitleItem in Base["ItemTitles"].Items)
                         {
                             // Entries that are null or have no fields are skipped, so empty JSON
@@ -283,7 +283,7 @@ namespace PlatformSmart
                     this.Footer = new AdvObjectPart(Base["ItemFooter"].ToString());
                     if (Base["ItemFooters"] != null && Base["ItemFooters"].Items != null)
                     {
-                        this.Footer.Items = new ObjectElementItems();
+                        this.Footer.Items = new AdvObjectItems();
                         foreach (JsonItem FooterItem in Base["ItemFooters"].Items)
                         {
                             if (FooterItem != null && FooterItem.Items != null && FooterItem.Items.Count > 0)

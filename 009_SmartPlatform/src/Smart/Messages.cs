@@ -1299,4 +1299,5 @@ public enum Messages
     TryAgaingMessage,
     UnImplementablePhrase,
     UnaccessToEdit,
+    NoLicense,
 }

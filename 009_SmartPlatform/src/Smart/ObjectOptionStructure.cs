@@ -9,5 +9,6 @@ public enum ObjectOptionStructure
     Item,
     Frame,
     Simple,
-    Value
+    Value,
+    None
 }

@@ -9,4 +9,6 @@ public enum SecurityError
     None = 0,
     KeyError=2,
     KeyLock=3,
+    NoPrivileges=4,
+    Unknow=5,
 }

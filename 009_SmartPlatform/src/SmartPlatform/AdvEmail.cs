@@ -105,7 +105,7 @@ namespace SmartPlatform
                         }
                         else
                             Application.Savelog(User, RunOption, LogType.Normal, ResultType.Unknown, "SendEmail", "Attach Email"
-                                , Application.Message(Application.Messages.ErrorFindFile) + Files[i]);
+                                , Application.Message(Messages.ErrorFindFile) + Files[i]);
                     }
                 }
                 SmtpClient smtp = new SmtpClient(EmailHost);
@@ -134,7 +134,7 @@ namespace SmartPlatform
                 if (SaveEmail)
                     Save(User, RunOption, false);
                 Application.Savelog(User, RunOption, LogType.Error, ResultType.EmailErorr
-                    , Application.Title(Application.Titles.EmailSender), ResultType.EmailErorr.ToString()
+                    , Application.Title(Titles.EmailSender), ResultType.EmailErorr.ToString()
                     , "Host:" + EmailHost + "\n Port" + EmailPort.ToString() + "\nSsl:" + EmailSsl.ToString()
                     + "\nCredentiall:" + EmailCredential.ToString() + Task);
 
@@ -215,7 +215,7 @@ namespace SmartPlatform
             {
 
                 Application.Savelog(User, RunOption, LogType.Error, ResultType.EmailErorr
-                    , Application.Title(Application.Titles.EmailSender), "Error Email", ex.Message);
+                    , Application.Title(Titles.EmailSender), "Error Email", ex.Message);
                 return new SqlResult(ResultType.ExceptionError, -1, "ERROR:send email");
             }
 

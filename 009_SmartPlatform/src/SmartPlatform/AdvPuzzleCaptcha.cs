@@ -104,7 +104,7 @@ namespace SmartPlatform
                     RunOption.Page.Context.Session.SetString("CaptchaDate", DateTime.Now.ToString());
                     Pen pen = new Pen(new SolidBrush(Color.White), 1);
                     g.FillRectangle(new SolidBrush(Color.White), x, y, _width, _height);
-                    if (Application.ApplicationRoot == AppRoot.Standard)
+                    if (Application.ApplicationRoot == ApplicationRoot.Standard)
                     {
                         RunOption.Page.Context.Response.ContentType = "image/jpeg";
                     }
@@ -115,7 +115,7 @@ namespace SmartPlatform
                     using (MemoryStream ms = new MemoryStream())
                     {
                         Source.Save(ms, ImageFormat.Jpeg);
-                        if (Application.ApplicationRoot == AppRoot.Standard)
+                        if (Application.ApplicationRoot == ApplicationRoot.Standard)
                         {
                             Application.WriteBody(User, RunOption, ms.GetBuffer());
                         }
@@ -163,7 +163,7 @@ namespace SmartPlatform
                         g.DrawImage(Source1, 0, 0, new Rectangle(x, y, _width, _height), GraphicsUnit.Pixel);
                         g.Flush();
                     }
-                    if (Application.ApplicationRoot == AppRoot.Standard)
+                    if (Application.ApplicationRoot == ApplicationRoot.Standard)
                     {
                         RunOption.Page.Context.Response.ContentType = "image/jpeg";
                     }
@@ -174,7 +174,7 @@ namespace SmartPlatform
                     using (MemoryStream ms = new MemoryStream())
                     {
                         Crop.Save(ms, ImageFormat.Jpeg);
-                        if (Application.ApplicationRoot == AppRoot.Standard)
+                        if (Application.ApplicationRoot == ApplicationRoot.Standard)
                         {
                             Application.WriteBody(User, RunOption, ms.GetBuffer());
                         }

@@ -6,6 +6,7 @@ using System.Web;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using System.Linq;
 
 namespace SmartPlatform;
 /// <summary>

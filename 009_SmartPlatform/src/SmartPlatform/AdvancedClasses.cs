@@ -684,7 +684,11 @@ namespace SmartPlatform
         }
         public AdvData ToData(AdvUser User, RunOption RunOption)
         {
-            return Items.ToData(User, RunOption);
+            AdvData Data = new AdvData();
+            foreach (DataModelItem Item in Items.Values)
+                Data.Table.Add(Item.ToDataRow());
+            Data.SqlResult.ResultType = ResultType.Success;
+            return Data;
         }
         //Dispose program
         protected override void Dispose(bool disposing)
@@ -787,7 +791,12 @@ namespace SmartPlatform
         }
         public AdvData ToData(AdvUser User, RunOption RunOption)
         {
-            return Items.ToData(User, RunOption);
+            AdvData Data = new AdvData();
+            int Index = 0;
+            foreach (DataModel Model in Items.Values)
+                Data.Table.Add(new AdvDataRow(Model, Index++));
+            Data.SqlResult.ResultType = ResultType.Success;
+            return Data;
         }
         //Dispose program
         protected override void Dispose(bool disposing)

@@ -37,7 +37,7 @@ namespace SmartPlatform
             }
             catch (Exception ex)
             {
-                Application.Savelog(User, RunOption, LogType.Error, ResultType.Unknown, "", Application.Message(Application.Messages.ErrorConvertData), ex.Message);
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.Unknown, "", Application.Message(Messages.ErrorConvertData), ex.Message);
                 Data.SqlResult = new SqlResult(ResultType.ExceptionError, -1, ex.Message);
             }
             return Data;
@@ -64,7 +64,7 @@ namespace SmartPlatform
             }
             catch (Exception ex)
             {
-                Application.Savelog(User, RunOption, LogType.Error, ResultType.Unknown, "", Application.Message(Application.Messages.ErrorConvertData), ex.Message);
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.Unknown, "", Application.Message(Messages.ErrorConvertData), ex.Message);
                 Data.SqlResult = new SqlResult(ResultType.ExceptionError, -1, ex.Message);
             }
             return Data;
@@ -147,7 +147,7 @@ namespace SmartPlatform
             return Tm;
         }
 
-        private static void TimerElapsed(Object sender, ElapsedEventArgs e)
+        private static void TimerElapsed(object sender, ElapsedEventArgs e)
         {
             if (_IpAdresses.Count > 0)
             {

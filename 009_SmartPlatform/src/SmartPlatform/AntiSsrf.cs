@@ -10,7 +10,7 @@ namespace SmartPlatform
                   URL.Scheme.Equals("http", StringComparison.OrdinalIgnoreCase)))
             {
                 Message = new ActionMessage(ResultType.PermissionError
-                                    , Application.Messages.Error
+                                    , Messages.Error
                                     , "Anti SSRF"
                                     , null);
                 return false;
@@ -19,7 +19,7 @@ namespace SmartPlatform
                   URL.Host.Equals("localhost", StringComparison.OrdinalIgnoreCase))
             {
                 Message = new ActionMessage(ResultType.PermissionError
-                                   , Application.Messages.Error
+                                   , Messages.Error
                                    , "Anti SSRF"
                                    , null);
                 return false;
@@ -39,7 +39,7 @@ namespace SmartPlatform
                 else
                 {
                     Message = new ActionMessage(ResultType.PermissionError
-                       , Application.Messages.Error
+                       , Messages.Error
                        , "Url not Valid"
                        , null);
                     return false;
@@ -48,7 +48,7 @@ namespace SmartPlatform
             catch (Exception ex)
             {
                 Message = new ActionMessage(ResultType.PermissionError
-                   , Application.Messages.Error
+                   , Messages.Error
                    , ex.Message
                    , null);
                 URL = null;

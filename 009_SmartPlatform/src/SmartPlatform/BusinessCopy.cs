@@ -79,7 +79,7 @@ namespace SmartPlatform
         {
             // Either insert or edit permission is enough to continue. Only when both are missing
             // is the request refused.
-            if (!RunOption.Access.CanInsert && !RunOption.Access.CanEdit)
+            if (RunOption.Access.CanInsert != true && RunOption.Access.CanEdit != true)
             {
                 return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.InsertBusiness), User.Message(Messages.ErrorNotInsertAccess), "", "", "");
             }

@@ -340,12 +340,12 @@ namespace SmartPlatform
                 if (re.ResultType == ResultType.Success)
                 {
                     // mark as deleted for all sub tables
-                    business.Query().ExecSQL(User, RunOption, sqlOption: SqlOption, sql: "Update BusinessBackups set deleted=1 where BusinessId=" + BusinessId.ToString());
-                    business.Query().ExecSQL(User, RunOption, sqlOption: SqlOption, sql: "Update BusinessStarts set deleted=1 where BusinessId=" + BusinessId.ToString());
-                    business.Query().ExecSQL(User, RunOption, sqlOption: SqlOption, sql: "Update BusinessIcons set deleted=1 where BusinessId=" + BusinessId.ToString());
-                    business.Query().ExecSQL(User, RunOption, sqlOption: SqlOption, sql: "Update BusinessManifests set deleted=1 where BusinessId=" + BusinessId.ToString());
-                    business.Query().ExecSQL(User, RunOption, sqlOption: SqlOption, sql: "Update BusinessPrograms set deleted=1 where BusinessId=" + BusinessId.ToString());
-                    business.Query().ExecSQL(User, RunOption, sqlOption: SqlOption, sql: "Update BusinessRules set deleted=1 where BusinessId=" + BusinessId.ToString());
+                    business.Query().ExecSQL(User, RunOption, SqlOption, "Update BusinessBackups set deleted=1 where BusinessId=" + BusinessId.ToString());
+                    business.Query().ExecSQL(User, RunOption, SqlOption, "Update BusinessStarts set deleted=1 where BusinessId=" + BusinessId.ToString());
+                    business.Query().ExecSQL(User, RunOption, SqlOption, "Update BusinessIcons set deleted=1 where BusinessId=" + BusinessId.ToString());
+                    business.Query().ExecSQL(User, RunOption, SqlOption, "Update BusinessManifests set deleted=1 where BusinessId=" + BusinessId.ToString());
+                    business.Query().ExecSQL(User, RunOption, SqlOption, "Update BusinessPrograms set deleted=1 where BusinessId=" + BusinessId.ToString());
+                    business.Query().ExecSQL(User, RunOption, SqlOption, "Update BusinessRules set deleted=1 where BusinessId=" + BusinessId.ToString());
                 }
                 return re;
             }

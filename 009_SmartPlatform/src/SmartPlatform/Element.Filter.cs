@@ -157,11 +157,11 @@ public class HtmlObjectFilter : OrganismElement
                 RunOption.Object.Condition = new AdvObjectConditions(User, RunOption, Item.GetItems(),DrawOption,DataRow,BaseDetail);
                 if (Item.GetEvents() != null && Item.GetEvents()[DrawOption.Event] != null)
                 {
-                    return ObjectCompiler.RunObjectEvent(User, RunOption, Item.GetEvents(), DrawOption.Event, DataRow, BaseDetail);
+                    return ObjectCompiler.RunObjectEvent(User, RunOption, Item.GetEvents(), DrawOption.Event, DataRow, BaseDetail, true);
                 }
                 else if (RunOption.Object != null && RunOption.Object.Options[DrawOption.Event] != null)
                 {
-                    return ObjectCompiler.RunObjectAction(User, RunOption, RunOption.Object.Options, DrawOption.Event, DataRow, BaseDetail);
+                    return ObjectCompiler.RunObjectAction(User, RunOption, RunOption.Object.Options, DrawOption.Event, DataRow, BaseDetail, true);
                 }
                 else
                 {

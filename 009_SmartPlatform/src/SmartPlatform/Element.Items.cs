@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SmartPlatform;
 #region 元素枚举集合
@@ -69,7 +70,7 @@ public static class Elements
         Add(new HtmlFrame()); //Frame容器
         Add(new HtmlWebFrame()); //Frame编辑器
         Add(new HtmlGrid()); //网格容器
-        Add(new HtmlGridRow()); //行容器
+        Add(new global::GD.Base.HtmlGridRow()); //行容器
         Add(new HtmlGroup()); //分组容器
         Add(new HtmlMenu()); //菜单容器
         Add(new HtmlPortlet()); //Portlet容器
@@ -261,7 +262,7 @@ public static class Elements
                     dataRow.Add("Icon", User.GetIcon(RunOption, element.Icon));
                     // The category is emitted as its unsigned numeric value in text form, not its
                     // enum name.
-                    dataRow.Add("Category", element.Category.ToUInt32().ToString());
+                    dataRow.Add("Category", System.Convert.ToUInt32(element.Category).ToString());
                     data.Table.Add(dataRow);
                 }
             }

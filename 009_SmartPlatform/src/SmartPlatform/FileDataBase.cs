@@ -154,7 +154,7 @@ namespace SmartPlatform
                     return new AdvResult(ResultType.NotFind);
                 }
 
-                return new AdvResult(BusinessFileHandler.FileCopier(User, RunOption, FileId, NewPath, (int)User.UserId, Did).ResultType);
+                return new AdvResult(BusinessFileHandler.FileCopier(User, RunOption, FileId, NewPath, (int)User.UserId, Did, (int)User.WebLogId).ResultType);
             }
             catch (Exception e)
             {

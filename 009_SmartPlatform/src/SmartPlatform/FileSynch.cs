@@ -71,7 +71,7 @@ namespace SmartPlatform
             catch (Exception e)
             {
                 Application.Savelog(User, RunOption, LogType.Error, ResultType.Unknown, "", Application.Message(Messages.ErrorConvertData), e.Message);
-                List.SqlResult = new SqlResult(ResultType.Failed, Message: e.Message);
+                List.SqlResult = new SqlResult(ResultType.Failed, e.Message);
             }
             return List;
         }

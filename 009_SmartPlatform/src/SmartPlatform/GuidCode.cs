@@ -19,7 +19,7 @@ namespace SmartPlatform
             if (string.IsNullOrEmpty(Code))
             {
                 Message = new ActionMessage(ResultType.ErrorParam
-                                    , Application.Messages.ErrorEmptyData, "", null);
+                                    , Messages.ErrorEmptyData, "", null);
                 return false;
             }
             using (AdvSql SqlText = new AdvSql(SqlSource.Platform, TableName))
@@ -35,13 +35,13 @@ namespace SmartPlatform
                         if (!Data.Empty())
                         {
                             Message = new ActionMessage(ResultType.ErrorDublicate
-                                                , Application.Messages.ErrorExistData, Code, null);
+                                                , Messages.ErrorExistData, Code, null);
                             return false;
                         }
                         else
                         {
                             Message = new ActionMessage(ResultType.Normal
-                                              , Application.Messages.Success);
+                                              , Messages.Success);
                             return true;
                         }
                     }

@@ -114,7 +114,7 @@ namespace SmartPlatform
                 ObjectHandler.SaveObjectHistory(User, RunOption, ObjectOption.ObjectElementId, ObjectHistoryType.Option, ObjectOption.ObjectElementEventId, ObjectOption.EventName, Json);
             }
             #endregion
-            if (ObjectOption.EventStructure== EventStructure.Value && !ObjectOption.EventName.StartsWith("_") && String.IsNullOrEmpty(ObjectOption.ToString()))
+            if (ObjectOption.EventStructure== ObjectOptionStructure.Value && !ObjectOption.EventName.StartsWith("_") && String.IsNullOrEmpty(ObjectOption.ToString()))
             {
                 R.ResultType = ResultType.DuplicateValue;
                 R.Note = User.Message(Messages.ErrorValueIsEmpty);
@@ -148,7 +148,7 @@ namespace SmartPlatform
                     }
                     else
                     {
-                        R = Application.Query.ProInsert(User, RunOption, O, "ObjectElementEvents", J);
+                        R = Application.Query.ProInsert(User, RunOption, O, "ObjectElementEvents", J, "ObjectElementEventId");
                         if (R.ResultType == ResultType.Successful)
                         {
                             ObjectOption.ObjectElementEventId = (int)R.ResultId;

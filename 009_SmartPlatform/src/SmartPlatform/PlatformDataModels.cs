@@ -147,9 +147,7 @@ namespace SmartPlatform
                 Add(new SendEmailModel());
                 Add(new SendSmsModel());
                 Add(new ServiceLogModel());
-                // Fully qualified because this view model lives in its own namespace, unlike the
-                // others here.
-                Add(new SmartPlatform.DataModel.Application.View.ApplicationPoliciesInfoModel());
+                Add(new ApplicationPoliciesInfoModel());
                 Add(new BusinessBackupsInfoModel());
                 Add(new GroupsModel());               
                 Add(new ObjectHelpsInfoModel());

@@ -369,8 +369,8 @@ internal static class PlatformPlugin
         // User.Directory + "\a.zip". A name that already starts with the directory keeps its
         // forward slashes.
         string FullName = "/" + BaseDetail["FileName"]!.ToString();
-        if (BaseDetail["FileName"]!.ToString().IndexOf(User.Directory) != 0)
-            FullName = (User.Directory + FullName).Replace("/", @"\");
+        if (BaseDetail["FileName"]!.ToString().IndexOf(User.Directory(RunOption)) != 0)
+            FullName = (User.Directory(RunOption) + FullName).Replace("/", @"\");
         using AdvZip Zip = new(Application.Files);
         using AdvData Data = Zip.Files(User, RunOption, FullName);
         // An archive is only accepted for review when its listing holds an "info.ini" entry. That
@@ -401,8 +401,8 @@ internal static class PlatformPlugin
         // This builds the path the same way as PluginRevise, so the checked archive and the
         // unpacked archive resolve to the same file.
         string FullName = "/" + BaseDetail["FileName"]!.ToString();
-        if (BaseDetail["FileName"]!.ToString().IndexOf(User.Directory) != 0)
-            FullName = (User.Directory + FullName).Replace("/", @"\");
+        if (BaseDetail["FileName"]!.ToString().IndexOf(User.Directory(RunOption)) != 0)
+            FullName = (User.Directory(RunOption) + FullName).Replace("/", @"\");
         // The plugin name is the archive's file name from after the last '/' or '\' up to its
         // first dot, so "uploads/Blog.v2.zip" gives "Blog" and the version part is dropped. It
         // also names the target folder and the entry in the AppPlugins setting.

@@ -68,7 +68,7 @@ public class ProgramSettingPageItem : Disposable
     {
       this.Copy(Base);
       if (Base.ItemClass != null)
-        ItemClass = new HtmlClass(ItemClass.ToString());
+        ItemClass = new HtmlClass(Base.ItemClass.ToString());
 
       if (Base.Data != null)
         Data = new AdvData(Base.Data);
@@ -102,9 +102,11 @@ public class ProgramSettingPageItem : Disposable
     }
   }
 
-  public void AddNote(string Note)
+  // Returns the item itself so calls can be chained after Add.
+  public ProgramSettingPageItem AddNote(string Note)
   {
     ItemNote = Note;
+    return this;
   }
 
   /// <summary>

@@ -159,7 +159,7 @@ namespace SmartPlatform
         /// ایجاد تنظیمات سئو
         /// </summary>
         public static void InitialSeoSetting() {
-            SettingPage _Setting = Application.SettingPages.Add(SettingType.Application, ActionCategory.Seo, "SEO", "SiteMap", "SiteMap");
+            ProgramSettingPage _Setting = Application.SettingPages.Add(SettingType.Application, ActionCategory.Seo, "SEO", "SiteMap", "SiteMap");
             _Setting.Add("AppSiteMap", Titles.SiteMap, ComponentType.TextArea);
             _Setting.Add("AppSiteMapUrl", Titles.SiteMapUrl, ComponentType.TextBox);
             _Setting.Add("AppRobotText", Titles.RobotText, ComponentType.TextArea);
@@ -299,9 +299,9 @@ namespace SmartPlatform
             RunOption.Page.ShowThemes = false;
             var _Business = User.Business(RunOption);
             if (_Business != null) {
-                var _Manifest = PageHeaderControl.SelectManifest(User, RunOption);
+                var _Manifest = PageHeaderCompiler.SelectManifest(User, RunOption);
                 if (_Manifest != null) {
-                    return _Manifest.Create(User, RunOption, PageHeaderControl.SelectIcons(User, RunOption));
+                    return _Manifest.Create(User, RunOption, PageHeaderCompiler.SelectIcons(User, RunOption));
                 }
                 return new ActionResult(ResultType.Success);
             }
@@ -351,7 +351,7 @@ namespace SmartPlatform
                 var Result = Application.Files.OpenFile(User, RunOption, Application.DefaultFilesUrl + BaseDetail["FileName"].ToString(), ActionCache.None, out var _Message);
                 String[] _Lines = Result.ToString().Split('\n');
                 using var _SqlOption = new SqlOption();
-                using (DetailList _Country = User.Business(RunOption).Query().ExecSQL(User, RunOption, _SqlOption, "Select * from WebCountry").ToDetail()) {
+                using (DetailList _Country = new DetailList(User.Business(RunOption).Query().ExecSQL(User, RunOption, _SqlOption, "Select * from WebCountry").ToDetail())) {
                     int _CountryId = 0;
                     for (_Row = 0; _Row < _Lines.Length; _Row++) {
                         var _Items = _Lines[_Row].Trim().Replace("\"", "").Split(',');
@@ -408,7 +408,7 @@ namespace SmartPlatform
                                     _WebLoader.Cookie.Add(_Key, RunOption.Page.Context.Request.Cookies[_Key].ToString());
                                 }
                             }
-                            _Result = _WebLoader.Load(User, RunOption, new Uri(_Url), TimeSpan.FromSeconds(120), BaseDetail, out var _IQSize);
+                            _Result = _WebLoader.Load(User, RunOption, new Uri(_Url), "", TimeSpan.FromSeconds(120), BaseDetail).Content;
                         }
                         Application.IsDebug = false;
                         Result.Append("Url" + _Url);

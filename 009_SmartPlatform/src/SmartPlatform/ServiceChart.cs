@@ -157,7 +157,7 @@ namespace SmartPlatform
                     }
                     Menus.Add("ItemAction", ChartAction);
 
-                    using (ObjectHandler.CreateObjectMenu(User,RunOption,BaseDetail.GetList()))
+                    using (ObjectHandler.CreateObjectMenu(User,RunOption,BaseDetail.GetList(), new int[] { 1, 2 }))
                     { 
                         return new ActionResult(DetailCompiler.SaveToJson(Menus, DataType.Object));
                     }

@@ -56,7 +56,7 @@ namespace SmartPlatform
                 if (ObjectCompiler.CheckOption(RunOption, ObjectEvent.OnEnter)) {
                     ObjectCompiler.RunAction(User, RunOption, ObjectEvent.OnEnter, null, BaseDetail.GetList(), true);
                 }
-                if (Code.IsSame(ObjectAction, "edit") && ObjectCompiler.CheckOption(RunOption, ObjectEvent.OnEdit)) {
+                if (Code.Equal(ObjectAction, "edit") && ObjectCompiler.CheckOption(RunOption, ObjectEvent.OnEdit)) {
                     ObjectCompiler.RunAction(User, RunOption, ObjectEvent.OnEdit, null, BaseDetail.GetList(), false);
                 }
 
@@ -90,7 +90,7 @@ namespace SmartPlatform
                                 }
 
                                 JsonList ItemData = new JsonArray(); ;
-                                if (Code.IsSame(ObjectAction, "edit")) {
+                                if (Code.Equal(ObjectAction, "edit")) {
                                     //  查询数据
                                     if (RunOption.Object.ObjectQuery.IndexOf("select ", StringComparison.OrdinalIgnoreCase) > -1) {
                                         LoadQuery = ShortCodes.Compile(User, RunOption, RunOption.Object.ObjectQuery, null, RunOption.Object.Items.ToDetail());
@@ -143,7 +143,7 @@ namespace SmartPlatform
                     }
                 }
 
-                if (!Code.IsSame(ObjectAction, "edit") && RunOption.Object != null && RunOption.Object.Items != null && RunOption.Object.Items != null && RunOption.Object.Items.Count > 0) {
+                if (!Code.Equal(ObjectAction, "edit") && RunOption.Object != null && RunOption.Object.Items != null && RunOption.Object.Items != null && RunOption.Object.Items.Count > 0) {
                     foreach (AdvObjectItem OI in RunOption.Object.Items) {
                         ItemQuery = ItemQuery.Replace("[" + OI.FieldName + "]", "");
                     }
@@ -208,7 +208,7 @@ namespace SmartPlatform
                 //  根据ID值获取数据
                 if (BaseDetail[ItemName] == null) {
                     Application.Savelog(User, RunOption, LogType.Exception, 0, RunOption.Object.ObjectName, User.Message(Messages.ErrorNotEnoughParam), User.Title(Titles.Parameter) + ":" + ItemName);
-                    return UltraPage.ShowError(User, RunOption, Messages.Error, User.Message(Messages.ErrorNotEnoughParam), new[] {Suggestions.PleaseControlData});
+                    return UltraPage.ShowError(User, RunOption, Messages.Error, User.Message(Messages.ErrorNotEnoughParam), new Enum[] {Suggestions.PleaseControlData});
                 }
 
                 ActionResult HintData = new ActionResult(ResultType.Success);
@@ -240,7 +240,7 @@ namespace SmartPlatform
                 Result.Replace("[BaseFieldName]", ItemName);
                 Result.Replace("[BaseFieldValue]", BaseDetail[ItemName].ToString());
 
-                using (AdvObjectItem Menus = ObjectHandler.CreateObjectMenu(User,RunOption,BaseDetail.GetList()))
+                using (AdvObjectItem Menus = ObjectHandler.CreateObjectMenu(User,RunOption,BaseDetail.GetList(), new int[] { 1, 2 }))
                 {
                     if (RunOption.Object.ShowPage) {
                         return UltraPage.ShowPage(User, RunOption, RunOption.Object.GetObjectUrl(RunOption), RunOption.Object.ObjectTitle.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()), Result, RunOption.Object.ObjectImg, "", "", Menus, BaseDetail);
@@ -318,7 +318,7 @@ namespace SmartPlatform
 
                     if (!BaseDetail.IsNullOrEmpty(ItemName) && BaseDetail[ItemName].ToString().Trim() != "-1") {
                         //  更新数据                        
-                        Validate.Insert(0, new ValidateItem(ItemName, BaseDetail[ItemName].ToString()));
+                        Validate.Insert(0, new ValidateItem(ItemName, BaseDetail[ItemName].ToString(), FieldType.Number));
                         Application.Savelog(User, RunOption, LogType.Execute, 0, "", "Update", ItemName + ":" + BaseDetail[ItemName].ToString().Trim());
                         using (SqlOption option = new SqlOption(SqlSource.Program)) {
                             OptionData = User.Query(RunOption).ProUpdate(User, RunOption, option, ItemQuery, Validate.ToDetail(), ItemName);
@@ -331,7 +331,7 @@ namespace SmartPlatform
                         }
                         Application.Savelog(User, RunOption, LogType.Execute, 0, "", "", "Add->" + ItemName + ":" + OptionData);
                         if (OptionData.ResultType == ResultType.Success) {
-                            Validate.Replace(ItemName, OptionData.ToString());
+                            Validate.Replace(ItemName, OptionData.ToString(), FieldType.Number);
                         }
                     }
                 }

@@ -40,7 +40,7 @@ public static class ServiceHtml
             }
             // A requested action type takes over the request entirely, so OnEnter and page
             // compilation are skipped for it.
-            string ActionType = ObjectCompiler.RunActionType(User, RunOption, null, BaseDetail.GetList());
+            string ActionType = ObjectCompiler.RunActionType(User, RunOption, null, BaseDetail.GetList(), true);
             if (!string.IsNullOrEmpty(ActionType))
             {
                 return ObjectCompiler.RunAction(User, RunOption, ActionType, null, BaseDetail.GetList(), false);

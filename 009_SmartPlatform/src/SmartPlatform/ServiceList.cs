@@ -24,7 +24,7 @@ public static class ServiceList
             {
                 return UltraPage.ShowNote(User, RunOption, ResultType.Incomplete, Titles.Object, Messages.ErrorEmptyData, [Suggestions.PleaseControlData]);
             }
-            string ActionType = ObjectCompiler.RunActionType(User, RunOption, null, BaseDetail.GetList());
+            string ActionType = ObjectCompiler.RunActionType(User, RunOption, null, BaseDetail.GetList(), true);
             if (!string.IsNullOrEmpty(ActionType))
             {
                 return ObjectCompiler.RunAction(User, RunOption, ActionType, null, BaseDetail.GetList(), false);
@@ -61,7 +61,7 @@ public static class ServiceList
             {
                 using (AdvData Data = User.Query(RunOption).ExecSQL(User, RunOption, Sql, SqlQuery))
                 {
-                    using (Ultra UltraReader = new Ultra(RunOption.Object.ObjectValue, RunOption.Object, 1, 1, 0, 0))
+                    using (Ultra UltraReader = new Ultra(RunOption.Object.ObjectValue.ToString(), RunOption.Object, 1, 1, 0, 0))
                     {
                         BlockObject = UltraReader.Compile(User, RunOption, Data, null, BaseDetail.GetList());
                     }

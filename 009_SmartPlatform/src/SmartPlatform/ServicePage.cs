@@ -24,7 +24,7 @@ public static class ServicePage
             {
                 return UltraPage.ShowNote(User, RunOption, ResultType.Incomplete, Titles.Object, Messages.ErrorEmptyData, [Suggestions.PleaseControlData]);
             }
-            string ActionType = ObjectCompiler.RunActionType(User, RunOption, null, BaseDetail.GetList());
+            string ActionType = ObjectCompiler.RunActionType(User, RunOption, null, BaseDetail.GetList(), true);
             if (!string.IsNullOrEmpty(ActionType))
             {
                 return ObjectCompiler.RunAction(User, RunOption, ActionType, null, BaseDetail.GetList(), false);
@@ -37,7 +37,7 @@ public static class ServicePage
             ActionResult BlockObject = new ActionResult(ResultType.Result);
             // An empty template means the page is built from its element items, wrapped in
             // brackets to form a JSON array.
-            if (string.IsNullOrEmpty((string)RunOption.Object.ObjectValue))
+            if (string.IsNullOrEmpty(RunOption.Object.ObjectValue?.ToString()))
             {
                 using (DrawOption Draws = new DrawOption(DrawType.Control))
                 {
@@ -52,7 +52,7 @@ public static class ServicePage
                     // a single call.
                     using (AdvData Data = UltraData.Compile(User, RunOption, Sql, RunOption.Object.ObjectQuery, null, BaseDetail.GetList()))
                     {
-                        using (Ultra UltraReader = new Ultra(RunOption.Object.ObjectValue, RunOption.Object, 1, 1, 0, 0))
+                        using (Ultra UltraReader = new Ultra(RunOption.Object.ObjectValue.ToString(), RunOption.Object, 1, 1, 0, 0))
                         {
                             // Minified output keeps the compiled template compact for embedding as
                             // the Items array.

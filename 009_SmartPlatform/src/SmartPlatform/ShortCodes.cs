@@ -1,4 +1,3 @@
-using SmartPlatform.Ultra;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -1161,6 +1160,12 @@ public static class ShortCodes
     AdvDataRow DataRow, JsonList BaseDetail, bool ResultMinify = false)
     {
         return new FunctionResult(Compile(User, RunOption, Html.ToString(), DataRow, BaseDetail));
+    }
+
+    public static string Compile(AdvUser User, RunOption RunOption, string Html, AdvDataRow DataRow,
+        JsonList BaseDetail, int DeepLevel, bool ResultMinify = false)
+    {
+        return Compile(User, RunOption, Html, DataRow, BaseDetail);
     }
 
 

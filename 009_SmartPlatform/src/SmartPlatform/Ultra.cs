@@ -136,7 +136,7 @@ namespace SmartPlatform
     /// <param name="RowCount">تعدادی سطر قابل نمایش</param>
     /// <param name="PagingCount">تعداد رکورد در هر صفحه</param>
     /// <param name="MaxDataCount">تعداد ماکزیمم رکورد</param>
-    public Ultra(string Html, AdvObject Object, int ColCount, int RowCount, int PagingCount = 0, int MaxDataCount = 0)
+    public Ultra(string Html, AdvObject Object = null, int ColCount = 1, int RowCount = 1, int PagingCount = 0, int MaxDataCount = 0)
     {
       if (Object != null)
       {

@@ -5,7 +5,14 @@ public abstract class UltraObject : Disposable
 {
     public abstract ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail);
 
-    public abstract ActionResult Setting(AdvUser User, RunOption RunOption, Parameters BaseDetail);
+    /// <summary>
+    /// An object without a settings page answers with the error title, as the objects that
+    /// override this without settings do.
+    /// </summary>
+    public virtual ActionResult Setting(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        return new ActionResult(User.Title(Titles.Error));
+    }
 
     public bool IsUpdateVariable
     {

@@ -1,4 +1,4 @@
-
+using System.Collections.Generic;
 namespace SmartPlatform;
 
 public class UltraObjectAction : Disposable

@@ -23,13 +23,13 @@ public class UltraObjectAdvance : UltraObject
         UltraObjectItem item = Application.Objects.Add(UltraObjectType.Advance, Draw, "A5209271-1F6D-44DB-833B-D82A92854AAE", 2);
         // The empty entry is the plain page structure; the others match the lowercase names
         // handled in Draw and Setting.
-        item.Add("");
-        item.Add("Diagram");
-        item.Add("Gantt");
-        item.Add("Kanban");
-        item.Add("Pivot");
-        item.Add("Scheduler");
-        item.Add("Sheet");
+        item.Add("", "");
+        item.Add("Diagram", "");
+        item.Add("Gantt", "");
+        item.Add("Kanban", "");
+        item.Add("Pivot", "");
+        item.Add("Scheduler", "");
+        item.Add("Sheet", "");
         _Attributes = new ObjectAttribute[] { };
     }
     public override ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)

@@ -296,7 +296,7 @@ namespace Smartstore
         /// </summary>
         private static ActionResult ShowMain(AdvUser User, RunOption RunOption, ObjectItem BaseItem, ObjectItems Items, ObjectItems GridRows, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail, string RowTag, string CellTag)
         {
-            HtmlTagMeta MainHtml = new HtmlTagMeta();
+            HtmlTagMeta MainHtml = new HtmlTagMeta("");
             HtmlTag RowTr;
             if (BaseItem.ItemMode != InputMode.None)
             {

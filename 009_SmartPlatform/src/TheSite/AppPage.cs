@@ -9,14 +9,14 @@ namespace TheSite
     {
         public AppPage()
         {
-            UltraObjectItem Item = Application.AppObjects.Add(UltraObjectType.AppPage, Draw, "DA3DA692-1506-405D-92AB-B83675D680A6");
+            UltraObjectItem Item = Application.AppObjects.Add(UltraObjectType.AppPage, Draw, "DA3DA692-1506-405D-92AB-B83675D680A6", 0);
             // The empty name is the default structure and is drawn through ShowPage.
             Item.Add("", "");
             Item.Add("Html", "");
         }
         public override ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
-            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ObjectActionCacheType.NoCache)
+            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
             {
                 CacheItem CacheItem = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
                 if (CacheItem != null && !CacheItem.IsNullOrEmpty())

@@ -21,7 +21,7 @@ namespace TheSite
         {
             // Registers under the frame collection with its own identifier, separate from the app
             // list.
-            UltraObjectItem Item = Application.FrameObjects.Add(UltraObjectType.FrameList, Draw, "F0245E40-8D3D-4738-8EB6-FAB9994DEC6D");
+            UltraObjectItem Item = Application.FrameObjects.Add(UltraObjectType.FrameList, Draw, "F0245E40-8D3D-4738-8EB6-FAB9994DEC6D", 0);
             Item.Add("Data", "");
             Item.Add("Section", "");
             Item.Add("Chart", "");
@@ -75,7 +75,7 @@ namespace TheSite
                     AdvObjectItems Header = new AdvObjectItems();
                     if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
                     {
-                        Header = RunOption.Object.Items.GetByLocation(DrawPosition.Header);
+                        Header = RunOption.Object.Items.GetByLocation(new DrawPosition[] { DrawPosition.Header }, false, false);
                     }
 
                     using (AdvObjectConditions Condition = RunOption.Object.Condition = new AdvObjectConditions(User, RunOption, Header, RunOption.DrawOption, null, BaseDetail.GetList()))

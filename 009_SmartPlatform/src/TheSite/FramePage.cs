@@ -10,14 +10,14 @@ namespace TheSite
     {
         public FramePage()
         {
-            UltraObjectItem Item = Application.FrameObjects.Add(UltraObjectType.FramePage, Draw, "EF4690F1-14EE-4AE7-AECA-A8C2B6C631DE");
+            UltraObjectItem Item = Application.FrameObjects.Add(UltraObjectType.FramePage, Draw, "EF4690F1-14EE-4AE7-AECA-A8C2B6C631DE", 0);
             Item.Add("", "");
             Item.Add("Html", "");
         }
 
         public override ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
-            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ObjectActionCacheType.NoCache)
+            if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
             {
                 CacheItem CacheItem = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
                 if (CacheItem != null && !CacheItem.IsNullOrEmpty())

@@ -13,7 +13,7 @@ namespace TheSite
         public static void Initial()
         {
             // Registration makes _ServiceBase the handler for the service base type.
-            Application.ServiceObjects.Add(UltraObjectType.ServiceBase, _ServiceBase, "463D1B4E-90AC-47F9-963C-00048D144953");
+            Application.ServiceObjects.Add(UltraObjectType.ServiceBase, _ServiceBase, "463D1B4E-90AC-47F9-963C-00048D144953", 0);
         }
         public static ActionResult _ServiceBase(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {

@@ -12,7 +12,7 @@ namespace ZalteLinlication
                 UserRequest Result = new UserRequest();
                 Result.RequestPhone = UserMobile;
                 Result.RequestCode = UserCode.ToString();
-                Result.RequestValue = AdvIR.Code.GetGuid();
+                Result.RequestValue = Code.GetGuid();
                 Result.RequestProvider = "";
                 SqlResult Sql = UserRequestHandler.Save(User, RunOption, Result);
                 if (Sql.ResultType == ResultType.Successful)
@@ -20,7 +20,7 @@ namespace ZalteLinlication
                     Message = new ActionMessage(ResultType.Successful, Messages.Success);
                     return Result;
                 }
-                Message = new ActionMessage(Sql.ResultType, AdvIR.Code.Message(Sql.ResultType), Sql.Note);
+                Message = new ActionMessage(Sql.ResultType, Code.Message(Sql.ResultType), Sql.Note);
                 return null;
             }
         }

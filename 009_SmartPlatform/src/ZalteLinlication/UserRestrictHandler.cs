@@ -65,7 +65,7 @@ From UserRestricts where (ProgramId=" + ProgramId.ToString() + ")and(Deleted=0)"
                 using (var Sql = new SqlOption(SqlSource.Platform))
                 {
                     var Result = Application.Query.ExecSQLScaler(User, RunOption, Sql, @"Select UserRestrictId from UserRestricts
-where (UserId=" + SqlValue.Number(BaseDetail["UserId"].ToString()) + ")and(RestrictName=" + AdvIR.Code.Quote(BaseDetail["RestrictName"].ToString(), "'") + ")and(Deleted=0)", "UserRestrictId");
+where (UserId=" + SqlValue.Number(BaseDetail["UserId"].ToString()) + ")and(RestrictName=" + Code.Quote(BaseDetail["RestrictName"].ToString(), "'") + ")and(Deleted=0)", "UserRestrictId");
                     if (!string.IsNullOrEmpty(Result.Result.ToString())) return new SqlResult(ResultType.LackData, "Exist Restrict");
 
                 }

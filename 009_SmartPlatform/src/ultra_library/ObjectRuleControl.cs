@@ -151,11 +151,11 @@ namespace ultra_library
                 BaseDetail.Add("ObjectId", ObjectRule.ObjectId);
                 BaseDetail.Add("RuleCode", ObjectRule.RuleCode);
                 BaseDetail.Add("RuleName", ObjectRule.RuleName.Trim());
-                BaseDetail.Add("RuleTitle", ObjectRule.Title.Trim());
-                BaseDetail.Add("RuleType", (int) ObjectRule.Type, FieldType.Integer);
-                BaseDetail.Add("RuleValue", ObjectRule.Value.Trim());
-                BaseDetail.Add("RuleNote", ObjectRule.Note);
-                BaseDetail.Add("RuleDefault", ObjectRule.Default, FieldType.Boolean);
+                BaseDetail.Add("RuleTitle", ObjectRule.RuleTitle.Trim());
+                BaseDetail.Add("RuleType", (int) ObjectRule.RuleType, FieldType.Integer);
+                BaseDetail.Add("RuleValue", ObjectRule.RuleValue.Trim());
+                BaseDetail.Add("RuleNote", ObjectRule.RuleNote);
+                BaseDetail.Add("RuleDefault", ObjectRule.RuleDefault, FieldType.Boolean);
                 // Saving always clears Deleted, so updating a soft-deleted id brings the row back.
                 BaseDetail.Add("Deleted", "false", FieldType.Boolean);
                 using (var SqlOption = new SqlOption())

@@ -145,11 +145,11 @@ public static class ObjectSettingControl
                 BaseDetail.Add("ObjectId", ObjectSetting.ObjectId);
                 BaseDetail.Add("SettingCode", ObjectSetting.SettingCode);
                 BaseDetail.Add("SettingName", ObjectSetting.SettingName);
-                BaseDetail.Add("SettingTitle", ObjectSetting.Title);
-                BaseDetail.Add("SettingType", ObjectSetting.Type);
-                BaseDetail.Add("SettingValue", ObjectSetting.Value);
-                BaseDetail.Add("SettingNote", ObjectSetting.Note, FieldType.nvarchar);
-                BaseDetail.Add("SettingDefault", ObjectSetting.Default, FieldType.Boolean);
+                BaseDetail.Add("SettingTitle", ObjectSetting.SettingTitle);
+                BaseDetail.Add("SettingType", ObjectSetting.SettingType);
+                BaseDetail.Add("SettingValue", ObjectSetting.SettingValue);
+                BaseDetail.Add("SettingNote", ObjectSetting.SettingNote, FieldType.nvarchar);
+                BaseDetail.Add("SettingDefault", ObjectSetting.SettingDefault, FieldType.Boolean);
                 // Saving always stores Deleted as false, so an update revives a soft-deleted row.
                 BaseDetail.Add("Deleted", false, FieldType.Boolean);
 

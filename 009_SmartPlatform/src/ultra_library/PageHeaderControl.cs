@@ -28,7 +28,7 @@ internal static class PageHeaderControl
     internal static BusinessManifest SelectManifest(AdvUser User, RunOption RunOption)
     {
         var Mode = DeviceMode.Web;
-        if (User.ObjectPlatform == ObjectPlatform.Web)
+        if (User.PlatformType == PlatformType.Web)
             Mode = DeviceMode.Web;
         else
         {

@@ -185,7 +185,7 @@ namespace Advance.AdvanceData
                     }
                     else
                     {
-                        if (Advance.AdvanceData.AdvNumber.TryParse(User.NumberFormat(RunOption), Text.Trim(), out float x))
+                        if (AdvNumber.TryParse(User.NumberFormat(RunOption), Text.Trim(), out float x))
                         {
                             Value = Item.ToString();
                         }

@@ -47,18 +47,18 @@ namespace EllaRio.Mvc2;
         using (SqlOption Option = new SqlOption(SqlSource.Platform)) {
           if (User.Business(RunOption) is not null) {
             if (UserName.Contains('@')) {
-              SqlResult ScalarUserA = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 UserId From UsersInfo where ((UserName=" + EllaRio.Model.Code.Quote(UserName, "'") + ")or(UserEmail=" + EllaRio.Model.Code.Quote(UserName, "'") + "))and(Deleted=0) order by userid", "UserId");
+              SqlResult ScalarUserA = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 UserId From UsersInfo where ((UserName=" + Code.Quote(UserName, "'") + ")or(UserEmail=" + Code.Quote(UserName, "'") + "))and(Deleted=0) order by userid", "UserId");
               if (ScalarUserA.ResultType == ResultType.Successful) {
                 ResId = ScalarUserA.Result.ToString();
               }
             } else {
               if (ValidationCompiler.IsValidMobile(User, RunOption, UserName)) {
-                SqlResult ScalarUserB = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 UserId From UsersInfo where ((UserName=" + EllaRio.Model.Code.Quote(UserName, "'") + ")or(UserMobile=" + EllaRio.Model.Code.Quote(UserName, "'") + "))and(Deleted=0) order by userid", "UserId");
+                SqlResult ScalarUserB = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 UserId From UsersInfo where ((UserName=" + Code.Quote(UserName, "'") + ")or(UserMobile=" + Code.Quote(UserName, "'") + "))and(Deleted=0) order by userid", "UserId");
                 if (ScalarUserB.ResultType == ResultType.Successful) {
                   ResId = ScalarUserB.Result.ToString();
                 }
               } else {
-                SqlResult ScalarUserC = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 UserId From UsersInfo where (UserName=" + EllaRio.Model.Code.Quote(UserName, "'") + ")and(Deleted=0) order by SaveDate", "UserId");
+                SqlResult ScalarUserC = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 UserId From UsersInfo where (UserName=" + Code.Quote(UserName, "'") + ")and(Deleted=0) order by SaveDate", "UserId");
                 if (ScalarUserC.ResultType == ResultType.Successful) {
                   ResId = ScalarUserC.Result.ToString();
                 }
@@ -92,7 +92,7 @@ namespace EllaRio.Mvc2;
           }
 
           using (SqlOption Option = new SqlOption(SqlSource.Platform)) {
-            SqlResult ScalarUser = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select UserId From UsersInfo where (UserEmail=" + EllaRio.Model.Code.Quote(UserEmail, "'") + ")and(Deleted=0)", "UserId");
+            SqlResult ScalarUser = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select UserId From UsersInfo where (UserEmail=" + Code.Quote(UserEmail, "'") + ")and(Deleted=0)", "UserId");
             if (ScalarUser.ResultType == ResultType.Successful) {
               ResId = ScalarUser.Result.ToString();
             }
@@ -170,11 +170,11 @@ namespace EllaRio.Mvc2;
                   Mail.Append(ElementCompiler.Compile(User, RunOption, Box, RunOption.DrawOption, new JsonArray()));
                 }
               }
-              string NewPassLink = "http://" + RunOption.Page.Context.Request.Host.Value.ToLower().Replace("www.", string.Empty) + UltraUrl.Combine(Application.DefaultUserUrl, "/recovery/password/?SecurityCode=" + Base64Date + SecurityCode + EllaRio.Model.Code.GetGuid(16, ""));
+              string NewPassLink = "http://" + RunOption.Page.Context.Request.Host.Value.ToLower().Replace("www.", string.Empty) + UltraUrl.Combine(Application.DefaultUserUrl, "/recovery/password/?SecurityCode=" + Base64Date + SecurityCode + Code.GetGuid(16, ""));
               Mail.Replace("[NewPassLink]", NewPassLink);
               Mail.Replace("[UserName]", UserName);
 
-              Email.EmailCode = EllaRio.Model.Code.GetGuid(16, "");
+              Email.EmailCode = Code.GetGuid(16, "");
               if (Mail.Contains("[EmailCode]")) {
                 Mail.Replace("[EmailCode]", Email.EmailCode);
               }
@@ -220,7 +220,7 @@ namespace EllaRio.Mvc2;
         }
       }
       using (SqlOption Option = new SqlOption(SqlSource.Platform)) {
-        SqlResult Result = Application.Query.RunSQL(User, RunOption, Option, "update top(1) users set UserMobileCode=" + EllaRio.Model.Code.Quote(ConfirmCode, "'") + " where (UserId=" + UserId + ")and(Deleted=0)");
+        SqlResult Result = Application.Query.RunSQL(User, RunOption, Option, "update top(1) users set UserMobileCode=" + Code.Quote(ConfirmCode, "'") + " where (UserId=" + UserId + ")and(Deleted=0)");
         string Url = UltraUrl.Combine(Application.DefaultUserUrl, "/recovery/check/?Mobile=" + UserMobile);
         if (Result.ResultType == ResultType.Successful) {
           using (HtmlTagA SubEle03 = new HtmlTagA("", Url)) {
@@ -248,7 +248,7 @@ namespace EllaRio.Mvc2;
         using (SqlOption Option = new SqlOption(SqlSource.Platform)) {
           UserInfo SelectUser = UserHandler.GetByPhone(User, RunOption, UserMobile);
           if (SelectUser is not null) {
-            SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select SecurityCode From UsersInfo where (UserId=" + SelectUser.UserId.ToString() + ")and(UserMobileCode=" + EllaRio.Model.Code.Quote(ConfirmCode, "'") + ")and(Deleted=0)", "SecurityCode");
+            SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select SecurityCode From UsersInfo where (UserId=" + SelectUser.UserId.ToString() + ")and(UserMobileCode=" + Code.Quote(ConfirmCode, "'") + ")and(Deleted=0)", "SecurityCode");
             if (Result.ResultType == ResultType.Successful) {
               string SecurityCode = Result.Result.ToString();
               if (!string.IsNullOrEmpty(SecurityCode)) {
@@ -292,7 +292,7 @@ namespace EllaRio.Mvc2;
         return new ActionResult(User.Message(Messages.ForgotPasswordBadLink));
       }
       using (SqlOption Option = new SqlOption(SqlSource.Platform)) {
-        SqlResult Res = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select UserId From Users Where (SecurityCode=" + EllaRio.Model.Code.Quote(SecurityCode, "'") + ")and(Deleted=0)", "UserId");
+        SqlResult Res = Application.Query.ExecSQLScaler(User, RunOption, Option, "Select UserId From Users Where (SecurityCode=" + Code.Quote(SecurityCode, "'") + ")and(Deleted=0)", "UserId");
         if (Res.ResultType == ResultType.Successful && !string.IsNullOrEmpty(Res.ToString())) {
           AdvHashing Hashing = new AdvHashing(HashingType.MD5);
           SqlResult ResUpdate = Application.Query.RunSQL(User, RunOption, Option, "Update top(1) Users Set UserPass=0x" + Hashing.Encrypt(BaseDetail["password"].ToString()) + " where (UserId=" + Res.ToString() + ")");
@@ -316,7 +316,7 @@ namespace EllaRio.Mvc2;
         CaptchaPattern = User.Business(RunOption).Option.CaptchaPattern;
       }
 
-      switch (EllaRio.Model.Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(Application.DefaultUserUrl, "/captcha/"))) {
+      switch (Code.GetActionType(User, RunOption, BaseDetail, UltraUrl.Combine(Application.DefaultUserUrl, "/captcha/"))) {
         case "math":
         case "mathcaptcha":
           CaptchaPattern = "MathCaptcha";
@@ -347,7 +347,7 @@ namespace EllaRio.Mvc2;
             Reset = BaseDetail["reset"].ToString();
           }
           int X, Y;
-          if (EllaRio.Model.Code.CheckBoolean(Reset) || RunOption.Page.Context.Session.GetString("CaptchaX") is null) {
+          if (Code.CheckBoolean(Reset) || RunOption.Page.Context.Session.GetString("CaptchaX") is null) {
             X = new System.Random().Next(80, 200);
             Y = new System.Random().Next(10, 90);
             RunOption.Page.Context.Session.SetString("CaptchaX", X.ToString());
@@ -404,7 +404,7 @@ public static class UserDashboardHandler {
   }
   public static SqlResult Save(AdvUser User, RunOption RunOption, UserDashboard Base) {
     using (JsonList Items = new JsonArray()) {
-      if (string.IsNullOrEmpty(Base.BoardCode)) { Base.BoardCode = EllaRio.Model.Code.GetGuid(0, ""); }
+      if (string.IsNullOrEmpty(Base.BoardCode)) { Base.BoardCode = Code.GetGuid(0, ""); }
 
       Items.Add("ProgramId", Base.ProgramId, FieldType.AutoInteger);
       Items.Add("UserId", Base.UserId, FieldType.AutoInteger);

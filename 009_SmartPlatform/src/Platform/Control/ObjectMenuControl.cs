@@ -81,8 +81,8 @@ using static System.Collections.Specialized.BitVector32;
             using (DetailList detail = new DetailList())
             {
                 detail.Add("ObjectId", ObjectMenu.ObjectId, FieldType.Integer);
-                detail.Add("MenuType", (int)ObjectMenu.Type, FieldType.Integer);
-                detail.Add("MenuKind", (int)ObjectMenu.Kind, FieldType.Integer);
+                detail.Add("MenuType", (int)ObjectMenu.MenuType, FieldType.Integer);
+                detail.Add("MenuKind", (int)ObjectMenu.MenuKind, FieldType.Integer);
                 // A blank code is replaced by a fresh GUID before it is stored, so every saved
                 // menu carries a code that later imports can match on.
                 if (String.IsNullOrEmpty(ObjectMenu.MenuCode))
@@ -91,13 +91,13 @@ using static System.Collections.Specialized.BitVector32;
                 }
                 detail.Add("MenuCode", ObjectMenu.MenuCode);
                 detail.Add("MenuName", ObjectMenu.MenuName);
-                detail.Add("MenuTitle", ObjectMenu.Title);
-                detail.Add("MenuImg", ObjectMenu.Image);
-                detail.Add("MenuRule", ObjectMenu.Rule, FieldType.Integer);
-                detail.Add("MenuValue", ObjectMenu.Value);
+                detail.Add("MenuTitle", ObjectMenu.MenuTitle);
+                detail.Add("MenuImg", ObjectMenu.MenuIcon);
+                detail.Add("MenuRule", ObjectMenu.MenuRule, FieldType.Integer);
+                detail.Add("MenuValue", ObjectMenu.MenuValue);
                 detail.Add("MenuOption", ObjectMenu.GetOption());
-                detail.Add("MenuVisible", ObjectMenu.Visible);
-                detail.Add("MenuOrder", ObjectMenu.Order, FieldType.Integer);
+                detail.Add("MenuVisible", ObjectMenu.MenuVisible);
+                detail.Add("MenuOrder", ObjectMenu.MenuOrder, FieldType.Integer);
                 detail.Add("Deleted", "false", FieldType.Boolean);
 
                 using (SqlOption sqlOption = new SqlOption())

@@ -112,14 +112,14 @@ using System.Web;
                 SqlResult result = SaveObjectOption(User, RunOption, option);
                 // Items are imported only for options of Item structure, and only after the option
                 // is saved, so option.Id holds the id the items are saved under.
-                if (option.Structure == ObjectOptionStructure.Item)
+                if (option.OptionStructure == ObjectOptionStructure.Item)
                 {
                     if (option.LoadItems(User, RunOption))
                     {
-                        ImportOptionItems(User, RunOption, option.Items, option.ObjectOptionId);
+                        ObjectOptionHandler.ImportOptionItems(User, RunOption, option.Items, option.ObjectOptionId);
                     }
                 }
-                results.Add(result);
+                results.Add(option.OptionName, result);
             }
             return results;
         }
@@ -185,12 +185,12 @@ using System.Web;
             // still leaves a history entry.
             if (ObjectOption.ObjectOptionId != 0)//No History is creation
             {
-                String jsonLastData = ObjectOption.ToJson(User, RunOption, out ActionMessage msg);
+                String jsonLastData = ObjectOption.ToJson(User, RunOption, ObjectItemType.Option, out ActionMessage msg);
                 AdvObjectControl.SaveObjectHistory(User, RunOption, ObjectOption.ObjectId, ObjectHistoryType.Option, ObjectOption.ObjectOptionId, ObjectOption.OptionName, jsonLastData);
             }
 
             // Value options need a non-empty value, unless their name starts with an underscore.
-            if(ObjectOption.Structure == ObjectOptionStructure.Value
+            if(ObjectOption.OptionStructure == ObjectOptionStructure.Value
                 && !ObjectOption.OptionName.StartsWith("_")
                 && String.IsNullOrEmpty(ObjectOption.ToString()))
             {
@@ -209,14 +209,14 @@ using System.Web;
                 detail.Add("ObjectDetailId", ObjectOption.ObjectDetailId, FieldType.Integer);
                 detail.Add("OptionCode", ObjectOption.OptionCode, FieldType.nvarchar);
                 detail.Add("OptionName", ObjectOption.OptionName, FieldType.nvarchar);
-                detail.Add("OptionValue", ObjectOption.Value, FieldType.nvarchar);
-                detail.Add("OptionType", (int)ObjectOption.Type, FieldType.Integer);
-                detail.Add("OptionStructure", (int)ObjectOption.Structure, FieldType.Integer);
-                detail.Add("OptionRule", ObjectOption.Rule, FieldType.Integer);
-                detail.Add("OptionDebug", ObjectOption.Debug, FieldType.Boolean);
+                detail.Add("OptionValue", ObjectOption.OptionValue, FieldType.nvarchar);
+                detail.Add("OptionType", (int)ObjectOption.OptionType, FieldType.Integer);
+                detail.Add("OptionStructure", (int)ObjectOption.OptionStructure, FieldType.Integer);
+                detail.Add("OptionRule", ObjectOption.OptionRule, FieldType.Integer);
+                detail.Add("OptionDebug", ObjectOption.OptionDebug, FieldType.Boolean);
                 detail.Add("OptionLog", ObjectOption.SaveLog, FieldType.Boolean);
                 detail.Add("OptionSecure", ObjectOption.Secured, FieldType.Boolean);
-                detail.Add("OptionNote", ObjectOption.Note, FieldType.nvarchar);
+                detail.Add("OptionNote", ObjectOption.OptionNote, FieldType.nvarchar);
                 detail.Add("Deleted", "false", FieldType.Boolean);
 
                 using (SqlOption sqlOption = new SqlOption())
@@ -306,7 +306,7 @@ using System.Web;
                 detail.Add("ItemIsHidden", Item.ItemIsHidden, FieldType.Boolean);
                 if (Item.Value != null) detail.Add("ItemValue", Item.Value.ToString());
                 if (Item.Action != null) detail.Add("ItemAction", Item.Action.ToString());
-                if (Item.Hint != null) detail.Add("ItemHint", Item.Hint.SaveToJson('"'));
+                if (Item.Hint != null) detail.Add("ItemHint", DictionaryCompiler.SaveToJson(Item.Hint, '"'));
                 if (Item.Note != null) detail.Add("ItemNote", Item.Note.Value, FieldType.nvarchar);
                 detail.Add("ItemOrder", Item.ItemTabIndex, FieldType.Integer);
                 if (Item.Attributes != null)
@@ -314,7 +314,7 @@ using System.Web;
                     ActionResult attrResult = new ActionResult(ResultType.Success);
                     // Attributes are stored as one string of "key:=value;" pairs, e.g. two
                     // attributes give "a:=1;b:=2;".
-                    foreach (String attrKey in Item.Attributes)
+                    foreach (String attrKey in Item.Attributes.Keys)
                     {
                         attrResult.Append(attrKey + ":=" + Item.Attributes[attrKey].ToString() + ";");
                     }

@@ -110,7 +110,7 @@ using System.Security;
                     detail.Add("ParameterName", ObjectParameter.ParameterName.Trim());
                     // Value is trimmed without a null check, so the parameter must carry a
                     // non-null value.
-                    detail.Add("ParameterValue", ObjectParameter.Value.Trim());
+                    detail.Add("ParameterValue", ObjectParameter.ParameterValue.Trim());
                     detail.Add("ParameterType", (int)ObjectParameter.FieldType, FieldType.Integer);
                     detail.Add("Deleted", "false", FieldType.Boolean);
 
@@ -154,7 +154,7 @@ using System.Security;
                 }
                 else
                 {
-                    result = new SqlResult(null, ResultType.NotExist, "Not find Id");
+                    result = new SqlResult(ResultType.NotExist, null, "Not find Id");
                 }
             }
             return result;

@@ -57,7 +57,7 @@ namespace SmartPlatform.DraWord
 
                 // Caching is applied only when an ActionItem exists and its cache type is not
                 // NonCache. A null ActionItem always returns the page uncached.
-                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != CacheType.NonCache)
+                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
                 {
                     return UltraPage.SetPageCache(User, RunOption, BaseDetail.GetList(), result);
                 }

@@ -66,7 +66,7 @@ namespace SmartPlatform.DraWord
 
                 // Caching is applied only when an ActionItem exists and its cache type is not
                 // NonCache.
-                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != CacheType.NonCache)
+                if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
                 {
                     return UltraPage.SetPageCache(User, RunOption, BaseDetail.GetList(), result);
                 }

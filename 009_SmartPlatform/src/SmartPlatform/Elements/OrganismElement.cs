@@ -39,7 +39,7 @@ namespace SmartPlatform
             if (Options != null)
             {
                 AdvObjectOption Option = Options[OptionName];
-                if (Option != null && (Option.ToString() != "" || Option.OptionStructure != OptionStructure.None))
+                if (Option != null && (Option.ToString() != "" || Option.OptionStructure != ObjectOptionStructure.None))
                 {
                     return true;
                 }
@@ -56,7 +56,7 @@ namespace SmartPlatform
             if (Options != null)
             {
                 AdvObjectOption Option = Options[EventName.ToString()];
-                if (Option != null && (Option.ToString() != "" || Option.OptionStructure != OptionStructure.None))
+                if (Option != null && (Option.ToString() != "" || Option.OptionStructure != ObjectOptionStructure.None))
                 {
                     return true;
                 }
@@ -144,7 +144,7 @@ namespace SmartPlatform
         {
             if (Options != null)
             {
-                return ObjectCompiler.RunObjectEvent(User, RunOption, Options, ActionName.ToString(), null, BaseDetail);
+                return ObjectCompiler.RunObjectEvent(User, RunOption, Options, ActionName.ToString(), null, BaseDetail, true);
             }
             return new ActionResult(ResultType.Success);
         }

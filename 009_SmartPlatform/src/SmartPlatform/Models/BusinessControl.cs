@@ -43,7 +43,7 @@ namespace SmartPlatform.Models
                     using (AdvData DB = Application.Query.ExecSQL(User, RunOption, Query.SqlOption, Query.Create()))
                     {
                         // A live row with the same name means a duplicate, and nothing is written.
-                        if (DB.Empty() == false) return new SqlResult(null, ResultType.Exist, User.Message(Messages.ErrorExistBusiness));
+                        if (DB.Empty() == false) return new SqlResult(ResultType.Exist, null, User.Message(Messages.ErrorExistBusiness));
                     }
                 }
                 using (DetailList UpdateDetail = new DetailList())
@@ -142,7 +142,7 @@ namespace SmartPlatform.Models
         /// and skipped when BaseDetail leaves it null or empty, so an empty value never overwrites
         /// a stored one.
         /// </summary>
-        public static SqlResult SaveConnection(AdvUser User, RunOption RunOption, Models.Business SelectBusiness, DetailList BaseDetail)
+        public static SqlResult SaveConnection(AdvUser User, RunOption RunOption, global::Business SelectBusiness, DetailList BaseDetail)
         {
             using (SqlOption SqlOption = new SqlOption())
             {

@@ -67,8 +67,8 @@ namespace SmartPlatform.Models
                 }
                 Detail.Add("ElementCode", Item.ComponentCode);
                 Detail.Add("ElementCategory", Item.CategoryId, FieldType.Integer);
-                Detail.Add("ElementIcon", Item.Icon, FieldType.nvarchar);
-                Detail.Add("ElementOnDraw", Item.OnDraw, FieldType.nvarchar);
+                Detail.Add("ElementIcon", Item.ElementIcon, FieldType.nvarchar);
+                Detail.Add("ElementOnDraw", Item.ElementOnDraw, FieldType.nvarchar);
                 Detail.Add("Deleted", "false", FieldType.Boolean);
                 using (SqlOption SqlOption = new SqlOption())
                 {

@@ -14,8 +14,8 @@ namespace SmartPlatform.Object
         public UltraObjectTransfer()
         {
             UltraObjectItem objectItem = Application.Objects.Add(UltraObjectType.Transfer, new BaseOnPage(Draw), "96CF8010-A060-409A-AFEC-4484F256512A", 6);
-            objectItem.Add("Import");
-            objectItem.Add("Export");
+            objectItem.Add("Import", "");
+            objectItem.Add("Export", "");
         }
         /// <summary>
         /// ترسیم تابع انتقال داده
@@ -53,10 +53,10 @@ namespace SmartPlatform.Object
                 /*
                  * I SPlanStep (Import)
                  */
-                BaseActions.Add("sample");
-                BaseActions.Add("open");
-                BaseActions.Add("revise");
-                BaseActions.Add("validate");
+                BaseActions.Add("sample", true);
+                BaseActions.Add("open", true);
+                BaseActions.Add("revise", true);
+                BaseActions.Add("validate", true);
                 BaseActions.Add("save", false);
                 BaseActions.Add("filter", false);
 
@@ -443,7 +443,7 @@ namespace SmartPlatform.Object
                             {
                                 if (!_ItemDetail.ItemIsHidden)
                                 {
-                                    Grid.Items.Add(_ItemDetail.FieldName, ComponentType.Label).Title = new AdvObjectPart(_ItemDetail.Title.ToString(User, RunOption, RunOption.DrawOption));
+                                    Grid.Items.Add(_ItemDetail.FieldName, ComponentType.Label).Title = new AdvObjectPart(_ItemDetail.Title.ToString(User, RunOption, RunOption.DrawOption, null, null));
                                 }
                             }
                             Grid.AddAttribute(ItemAttribute.PagingCount, 20);

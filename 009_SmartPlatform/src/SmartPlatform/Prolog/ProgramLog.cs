@@ -24,7 +24,7 @@ namespace SmartPlatform.Prolog
         /// </summary>
         public static void Initial()
         {
-            ActionItem AcI = Application.Add("platform.ManageProLog", "ManageProLog", BaseRun: ManageProLog, ActionType: new[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Tools }, Security: SecurityType.Normal, ThemeType: ThemesType.AdminThemes, BaseUrl: BaseUrl, Icon: "prolog.png");
+            ActionItem AcI = Application.Add("platform.ManageProLog", "ManageProLog", ActRun: ManageProLog, ActType: new[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Tools }, SecurityType: SecurityType.Normal, ThemesType: ThemesType.AdminThemes, ActUrl: BaseUrl, ActIcon: "prolog.png");
             AcI.ActTitle = new AdvObjectPart("language.ManageProLog");
 
             // The settings page buttons point at the "clear" route, so they only work when they
@@ -356,7 +356,7 @@ namespace SmartPlatform.Prolog
         /// </summary>
         private static ActionResult ClearProLog(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
-            if (!RunOption.Access.CanDelete)
+            if (RunOption.Access.CanDelete != true)
                 return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.ClearProLog, Messages.ErrorNotDeleteAccess, Suggestions.CheckAccess);
             if (BaseDetail["Confirm"] != null && BaseDetail["Confirm"].ToString() == "True")
             {
@@ -419,7 +419,7 @@ namespace SmartPlatform.Prolog
         /// </summary>
         private static ActionResult DeleteProLog(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
-            if (!RunOption.Access.CanDelete)
+            if (RunOption.Access.CanDelete != true)
                 return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.ProLog, Messages.ErrorNotDeleteAccess, Suggestions.CheckAccess);
             // The id is parsed as a long before it is placed into the SQL text, so only a number
             // reaches the statement.
@@ -812,19 +812,19 @@ namespace SmartPlatform.Prolog
         /// </summary>
         public static void InitialLogSetting()
         {
-            SettingPage SetPage = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Logs", "Prolog", "Prolog");
-            SettingPageItem AdvSet = SetPage.Add("AppIsSaveProlog", Titles.IsSaveProlog, ComponentType.CheckBox);
+            ProgramSettingPage SetPage = Application.SettingPages.Add(SettingType.Application, ActionCategory.Control, "Logs", "Prolog", "Prolog");
+            ProgramSettingPageItem AdvSet = SetPage.Add("AppIsSaveProlog", Titles.IsSaveProlog, ComponentType.CheckBox);
 
             AdvSet = SetPage.Add("DeleteWeek", Titles.DeleteWeek, ComponentType.Button);
             AdvSet.AddData("ultra-action", "/admin/prolog/clear/?ClearType=Week&Confirm=True");
             AdvSet.AddData("ultra-type", "run");
-            AdvSet.Class.Append("sp-btn-clean");
+            AdvSet.ItemClass.Append("sp-btn-clean");
             AdvSet.AddAttribute(ItemAttribute.ColCount, "6");
 
             AdvSet = SetPage.Add("DeleteMonth", Titles.DeleteMonth, ComponentType.Button);
             AdvSet.AddData("ultra-action", "/admin/prolog/clear/?ClearType=Month&Confirm=True");
             AdvSet.AddData("ultra-type", "run");
-            AdvSet.Class.Append("sp-btn-clean");
+            AdvSet.ItemClass.Append("sp-btn-clean");
             AdvSet.AddAttribute(ItemAttribute.ColCount, "6");
 
             AdvSet = SetPage.Add("DeleteYear", Titles.DeleteYear, ComponentType.Button);
@@ -833,7 +833,7 @@ namespace SmartPlatform.Prolog
             // conditions.
             AdvSet.AddData("ultra-action", "/admin/prolog/clear/?ClearType=year&Confirm=True");
             AdvSet.AddData("ultra-type", "run");
-            AdvSet.Class.Append("sp-btn-clean");
+            AdvSet.ItemClass.Append("sp-btn-clean");
             AdvSet.AddAttribute(ItemAttribute.ColCount, "6");
 
         }

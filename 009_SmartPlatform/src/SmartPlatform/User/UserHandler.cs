@@ -80,7 +80,7 @@ namespace SmartPlatform.User
             using (var sql = new SqlOption(SqlSource.Platform))
                 using(JsonList List = new JsonObject())
             {
-                var hash = new AdvHashing(Data.HashingType.MD5);
+                var hash = new AdvHashing(HashingType.MD5);
                 List.Add("UserId", UserId.ToString(), FieldType.NA);
                 List.Add("UserPass", "0X" + hash.Encrypt(NewPass), FieldType.ByteArray);
                 var aResult = Application.Query.ProUpdate(User, RunOption, sql, "Users", List, "UserId");
@@ -165,7 +165,7 @@ namespace SmartPlatform.User
                             using (var PassDetail = new JsonObject())
                             {
                                 PassDetail.Add("UserId", aResult.ResultId, FieldType.NA);
-                                PassDetail.Add("UserPass", "0X" + new AdvHashing(Data.HashingType.MD5).Encrypt(Password), FieldType.ByteArray);
+                                PassDetail.Add("UserPass", "0X" + new AdvHashing(HashingType.MD5).Encrypt(Password), FieldType.ByteArray);
                                 Application.Query.ProUpdate(User, RunOption, sql, "Users", PassDetail, "UserId");
                             }
                         }
@@ -1871,7 +1871,7 @@ namespace SmartPlatform.User
                                     {
                                         Note.Note += User.Title(Titles.Program) + ":" + User.Language.GetString(Program.ProgramTitle);
                                     }
-                                    Application.Savelog(User, RunOption, LogType.Error, Data.ResultType.UnCompleted, Titles.Login, global::Smart.Messages.ErrorInInitial, RunOption.SaveToJson(User, Note));
+                                    Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Titles.Login, global::Smart.Messages.ErrorInInitial, RunOption.SaveToJson(User, Note));
                                     if (User.Programs(RunOption).Count == 1 && User.Businesses(RunOption).Count == 1)
                                     {
                                         Logout(User, RunOption);
@@ -2160,7 +2160,7 @@ namespace SmartPlatform.User
             }
             catch (Exception E)
             {
-                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Data.Titles.CheckRestrict, global::Smart.Messages.ErrorInRestrict, E.Message);
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnCompleted, Titles.CheckRestrict, global::Smart.Messages.ErrorInRestrict, E.Message);
                 Note = new ActionMessage(ResultType.UnsuccessfulSave, global::Smart.Messages.ErrorInRestrict, E.Message,null);
                 return Application.SecurityType != SecurityType.High;
             }
@@ -2213,7 +2213,7 @@ namespace SmartPlatform.User
                     var Browser = Application.Session[UK];
                     if (Browser == null)
                     {
-                        Browser = Application.Session.Append(UK);
+                        Browser = Application.Session.Append(UK, null);
                     }
                     if (Browser != null)
                     {
@@ -2953,7 +2953,7 @@ namespace SmartPlatform.User
                 using (var sql = new SqlOption(SqlSource.Program))
                 {
                     SqlResult ExistPhone = CheckUserName(User, RunOption, Mobile);
-                    if (ExistPhone.ResultType != Data.ResultType.Successful)
+                    if (ExistPhone.ResultType != ResultType.Successful)
                     {
                         Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorInParser, "Internal Server Error",null);
                         return false;
@@ -2986,7 +2986,7 @@ namespace SmartPlatform.User
                 using (var sql = new SqlOption(SqlSource.Program))
                 {
                     SqlResult ExistEmail = CheckUserName(User, RunOption, Email);
-                    if (ExistEmail.ResultType != Data.ResultType.Successful)
+                    if (ExistEmail.ResultType != ResultType.Successful)
                     {
                         Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorInParser, "Internal Server Error",null);
                         return false;

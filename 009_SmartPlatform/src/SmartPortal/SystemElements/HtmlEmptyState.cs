@@ -39,7 +39,7 @@ namespace SmartPortal.SystemElements
             // both must name the same file.
             if (Application.Files.Exists(User, RunOption, User.Themes(RunOption, RunOption.ThemesType) + "/Pages/Note.htm"))
             {
-                ActionMessage Result1 = new ActionMessage();
+                ActionMessage Result1;
                 using (ActionResult Content = Application.Files.OpenFile(User, RunOption, User.Themes(RunOption, RunOption.ThemesType) + "/Pages/Note.htm", ActionCache.Full_Memory, out Result1))
                 {
                     using (JsonList Options = new JsonArray())

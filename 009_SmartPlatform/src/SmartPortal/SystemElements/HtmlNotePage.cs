@@ -31,7 +31,7 @@ namespace SmartPortal.SystemElements
 
             if (Application.Files.Exists(User, RunOption, User.Themes(RunOption, RunOption.ThemesType) + "/Pages/Note.htm"))
             {
-                ActionMessage Result1 = new ActionMessage();
+                ActionMessage Result1;
                 using (ActionResult Content = Application.Files.OpenFile(User, RunOption, User.Themes(RunOption, RunOption.ThemesType) + "/Pages/Note.htm", ActionCache.Full_Memory, out Result1))
                 {
                     using (JsonList Options = new JsonArray())

@@ -388,6 +388,12 @@ namespace SmartFramework.Net.SmartPlatform
             base.Dispose(true);
         }
 
+        public override void Clear()
+        {
+            if (Items != null)
+                Items.Clear();
+        }
+
         /// <summary>
         /// Replaces the column collection outright instead of merging; the caller's collection
         /// becomes shared with this model.

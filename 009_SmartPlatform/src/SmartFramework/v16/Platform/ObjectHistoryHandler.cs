@@ -40,7 +40,7 @@ namespace SmartFramework.v16.Platform
             {
                 using (SqlPaging Paging = new SqlPaging(PageIndex, Application.MaxRowCount))
                 {
-                    Condition.Add(new AdvObjectCondition(null, "(Deleted=0)"));
+                    Condition.Add(new AdvObjectCondition(null, "(Deleted=0)", "", "", ""));
 
                     return Application.Query.ExecSQL(User, RunOption, Sql, Paging, "Select ObjectId,HistoryType,HistoryDataId,HistoryName,Max(ObjectHistoryId) as ObjectHistoryId,Count(1) as LogCount, Min(HistoryDate) as StartDate, Max(HistoryDate) as EndDate from logs.ObjectHistories where " + Condition.FilterQuery + " Group by ObjectId,HistoryType,HistoryDataId,HistoryName");
                 }
@@ -71,7 +71,7 @@ namespace SmartFramework.v16.Platform
             {
                 using (SqlPaging Paging = new SqlPaging(PageIndex, Application.MaxRowCount))
                 {
-                    Condition.Add(new AdvObjectCondition(null, "(Deleted=0)"));
+                    Condition.Add(new AdvObjectCondition(null, "(Deleted=0)", "", "", ""));
 
                     return Application.Query.ExecSQL(User, RunOption, Sql, Paging, "Select * from logs.ObjectHistories where " + Condition.FilterQuery + " order by HistoryDate desc");
                 }
@@ -83,7 +83,7 @@ namespace SmartFramework.v16.Platform
             {
                 using (SqlPaging Paging = new SqlPaging(PageIndex, Application.MaxRowCount))
                 {
-                    Condition.Add(new AdvObjectCondition(null, "(Deleted=0)"));
+                    Condition.Add(new AdvObjectCondition(null, "(Deleted=0)", "", "", ""));
                     return Application.Query.ExecSQL(User, RunOption, Sql, Paging, "Select * from Objects join(Select ObjectId, Count(1) as LogCount, Min(historydate) as StartDate, Max(historydate) as EndDate from logs.ObjectHistories where " + Condition.FilterQuery + " Group by ObjectId) as Logs on Logs.ObjectId = Objects.ObjectId");
                 }
             }

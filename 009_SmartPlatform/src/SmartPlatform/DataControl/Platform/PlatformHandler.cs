@@ -3,7 +3,6 @@ using Microsoft.Data.SqlClient;
 using System.IO;
 
 using SmartPlatform.Compiler;
-using SmartPlatform.DataModel.SmartPlatform.Platform;
 
 
 namespace SmartPlatform.DataControl.Platform

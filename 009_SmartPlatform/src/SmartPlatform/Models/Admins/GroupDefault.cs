@@ -143,14 +143,14 @@ namespace SmartPlatform.Models.Admins
 
                     Item = Grid.Items.Add("DefaultProgram", ComponentType.SelectLabel);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultProgram));
-                    Item.Data = Application.Programs.ToData(User, RunOption, false, false);
+                    Item.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select(ProgramChoice.All, ProgramVisible.All));
                     Item.AddAttribute(ItemAttribute.Title, "ProgramName");
                     Item.AddAttribute(ItemAttribute.Value, "ProgramId");
                     Item.ItemWidth = 70;
 
                     Item = Grid.Items.Add("DefaultAppProgram", ComponentType.SelectLabel);
                     Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppProgram));
-                    Item.Data = Application.Programs.ToData(User, RunOption, false, false);
+                    Item.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select(ProgramChoice.All, ProgramVisible.All));
                     Item.AddAttribute(ItemAttribute.Title, "ProgramName");
                     Item.AddAttribute(ItemAttribute.Value, "ProgramId");
                     Item.ItemWidth = 70;
@@ -307,7 +307,7 @@ namespace SmartPlatform.Models.Admins
                 Item = Form1.Items.Add("DefaultProgram", ComponentType.Select);
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultProgram));
                 Item.Value = new ActionResult(Default.DefaultProgram.ToString());
-                Item.Data = Application.Programs.ToData(User, RunOption, true, false);
+                Item.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select(ProgramChoice.Program, ProgramVisible.All));
                 Item.AddAttribute(ItemAttribute.Title, "ProgramTitle");
                 Item.AddAttribute(ItemAttribute.Value, "ProgramId");
                 // EmptyOption allows "no default program". The stored value is then whatever the
@@ -319,7 +319,7 @@ namespace SmartPlatform.Models.Admins
                 Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppProgram));
                 Item.Value = new ActionResult(Default.DefaultAppProgram.ToString());
                 Item.AddAttribute(ItemAttribute.ColCount, 6);
-                Item.Data = Application.Programs.ToData(User, RunOption, true, false);
+                Item.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select(ProgramChoice.Program, ProgramVisible.All));
                 Item.AddAttribute(ItemAttribute.Title, "ProgramTitle");
                 Item.AddAttribute(ItemAttribute.Value, "ProgramId");
                 Item.AddAttribute(ItemAttribute.EmptyOption, true);
@@ -596,7 +596,7 @@ namespace SmartPlatform.Models.Admins
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultProgram));
                         Item.ItemWidth = 70;
                         Item.ItemMode = InputMode.Editable;
-                        Item.Data = Application.Programs.ToData(User, RunOption, true, false);
+                        Item.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select(ProgramChoice.Program, ProgramVisible.All));
                         Item.AddAttribute(ItemAttribute.Title, "ProgramTitle");
                         Item.AddAttribute(ItemAttribute.Value, "ProgramId");
                         Item.AddAttribute(ItemAttribute.EmptyOption, true);
@@ -606,7 +606,7 @@ namespace SmartPlatform.Models.Admins
                         Item.Title = new AdvObjectPart(User.Title(Titles.DefaultAppProgram));
                         Item.ItemWidth = 70;
                         Item.ItemMode = InputMode.Editable;
-                        Item.Data = Application.Programs.ToData(User, RunOption, true, false);
+                        Item.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select(ProgramChoice.Program, ProgramVisible.All));
                         Item.AddAttribute(ItemAttribute.Title, "ProgramTitle");
                         Item.AddAttribute(ItemAttribute.Value, "ProgramId");
                         Item.AddAttribute(ItemAttribute.EmptyOption, true);
@@ -778,10 +778,10 @@ namespace SmartPlatform.Models.Admins
                 {
                     // The indexer may return null for a group id that is not loaded in this
                     // business, for example one deleted since the form was opened.
-                    AdvGroup Group = User.Business(RunOption).Groups[GroupId];
+                    UserGroup Group = User.Business(RunOption).Groups[GroupId];
                     if (Group != null)
                     {
-                        Group.Initial(User, RunOption);
+                        Group.InitialStart(User, RunOption, out _);
                     }
                 }
                 return JavaScript.ShowNotice(LogType.Information, User.Title(Titles.Result), User.Message(Messages.SuccessSave) + User.Message(Messages.PleaseRestart), "");
@@ -797,9 +797,9 @@ namespace SmartPlatform.Models.Admins
         /// </summary>
         public static ActionResult RefreshSetting(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
-            foreach (AdvGroup Group in User.Business(RunOption).Groups)
+            foreach (UserGroup Group in User.Business(RunOption).Groups)
             {
-                Group.Initial(User, RunOption);
+                Group.InitialStart(User, RunOption, out _);
             }
             return JavaScript.ShowNotice(LogType.Information, User.Title(Titles.Result), User.Message(Messages.Succussed), "");
         }

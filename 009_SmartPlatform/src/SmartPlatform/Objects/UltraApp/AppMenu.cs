@@ -28,7 +28,7 @@ namespace SmartPlatform.Objects.UltraApp
                         {
                             // The compiled template result is discarded; only the empty
                             // objPageItems container is rendered and returned.
-                            objUltra.Compile(User, RunOption, new AdvData(User, RunOption, BaseDetail["Menus"].Detail, BaseDetail["Menus"].Detail.Count), null, BaseDetail);
+                            objUltra.Compile(User, RunOption, JsonCompiler.ToData(User, RunOption, BaseDetail["Menus"].Detail, BaseDetail["Menus"].Detail.Count), null, BaseDetail);
                         }
                     }
 

@@ -156,7 +156,7 @@ public abstract class ObjectListBase : Disposable
             }
         }
         #endregion
-        using var drawOption = new DrawOption();
+        using var drawOption = new DrawOption(RunOption.DrawOption);
         using AdvObjectItem tagForm = new("Search", ComponentType.Form); tagForm.Items = new AdvObjectItems();
         #region <<--FilterQuery-->>
         // _FilterQuery and _FilterOrder are always emitted as hidden fields, even when empty, so
@@ -229,7 +229,7 @@ public abstract class ObjectListBase : Disposable
                         }
                     }
                 }
-                using DrawOption drawOptionAdvanceSearch = new();
+                using DrawOption drawOptionAdvanceSearch = new(RunOption.DrawOption);
                 using AdvObjectConditions conditions = new(User, RunOption, advanceFilterSearchItems, drawOptionAdvanceSearch, null, BaseDetail.GetList());
                 var btnClear = itemSearchRow.Items.AddByDivision("Renew", ComponentType.Button, "sp-group-item sp-ml-1");
                 btnClear.Title = new(User.Title(Titles.Renew));
@@ -389,7 +389,7 @@ public abstract class ObjectListBase : Disposable
 
         // The action type picks the sub-request: "detail" and "compile" return at once, and
         // anything else draws the full advanced form.
-        string actionType = User.GetActionType(RunOption, BaseDetail.GetList(), UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption, false), "/search/advance/"));
+        string actionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption, false), "/search/advance/"));
         switch (actionType)
         {
             case "detail":
@@ -778,7 +778,7 @@ public abstract class ObjectListBase : Disposable
     public ActionResult CreatePageHeader(AdvUser User, RunOption RunOption, ObjectItems Items, DrawOption? DrawOption, JsonList BaseDetail)
     {
         using DrawOption drawOption = new(DrawOption);
-        using HtmlTag tagPage = new("");
+        using HtmlTag tagPage = new("", "div");
         drawOption.Position = DrawPosition.Header;
         tagPage.Class.Append("sp-page-header");
         // The container class is read only when there is at least one item.
@@ -830,7 +830,7 @@ public abstract class ObjectListBase : Disposable
     public ActionResult CreatePageFooter(AdvUser User, RunOption RunOption, ObjectItems Items, DrawOption? DrawOption, JsonList BaseDetail)
     {
         using DrawOption drawOption = new(DrawOption);
-        using (HtmlTag tagPage = new(""))
+        using (HtmlTag tagPage = new("", "div"))
         {
             drawOption.Position = DrawPosition.Footer;
             tagPage.Class.Append("sp-page-footer");
@@ -860,7 +860,7 @@ public abstract class ObjectListBase : Disposable
     {
         ActionResult actionResult = new();
         using DrawOption drawOption = new(DrawOption);
-        using HtmlTag tagPage = new("");
+        using HtmlTag tagPage = new("", "div");
         drawOption.Position = DrawPosition.Body;
         tagPage.Class.Append("sp-page-body");
         if (Items.Count > 0 && Items.CheckAttribute(ItemAttribute.ClassContainer))

@@ -198,7 +198,7 @@ namespace SmartFramework.Sys.Common.AdvObject
                     Json JsItem = ObjectItemHandler.ToJson(User, RunOption, ObjectItem, ObjectItemType.Option, "Item", out Message);
                     if (JsItem != null)
                     {
-                        JsonItem jsonItem = itemJson.Items.Append();
+                        JsonItem jsonItem = itemJson.Items.Append("", null);
                         jsonItem.Type = DataType.Object;
                         jsonItem.Items = JsItem.ToArray();
                     }

@@ -1,6 +1,6 @@
 using System.Text;
 
-namespace SmartPlatform.DataModel.Application.View;
+namespace SmartPlatform;
 
 internal class ApplicationPoliciesInfoModel : PlatformModel
 {

@@ -1,6 +1,6 @@
 using System.Text;
 
-namespace SmartPlatform.DataModel.User.Procdure
+namespace SmartPlatform
 {
     /// <summary>
     /// Builds the T-SQL for a stored procedure that removes active ObjectCategories rows whose

@@ -58,7 +58,7 @@ namespace TaldeVio.SmartPlatform.Code.Server
         {
             foreach (AdvObjectFilter item in ObjectFilters)
             {
-                if (Option.Replace != ImportOptionType.NoUse)
+                if (Option.Replace != ReplaceType.Insert)
                 {
                     ActionMessage msg;
                     item.ObjectFilterId = GetIdByCode(User, RunOption, ObjectId, item.FilterCode, out msg);

@@ -106,7 +106,7 @@ public static class ApplicationInfoMapper
                 IconSize = x.IconSize,
                 IconSource = x.IconSource,
                 IconType = x.IconType,
-                ApplicationIconId = x.ApplicationIconId
+                ApplicationIconId = ((ApplicationIcon)x).ApplicationIconId
             });
 
         return list;
@@ -120,7 +120,7 @@ public static class ApplicationInfoMapper
         foreach (var x in parameters)
             list.Add(new ParameterDto
             {
-                ApplicationParameterId = x.ApplicationParameterId,
+                ApplicationParameterId = ((ApplicationParameter)x).ApplicationParameterId,
                 ParameterCode = x.ParameterCode,
                 ParameterName = x.ParameterName,
                 ParameterType = x.ParameterType,
@@ -206,7 +206,7 @@ public static class ApplicationInfoMapper
                 StartNotification = x.StartNotification,
                 StartProgram = x.StartProgram,
                 StartProgramPage = x.StartProgramPage,
-                StartSecurity = x.StartSecurity,
+                StartSecurity = x.StartSecurity.ToString(),
                 StartService = x.StartService,
                 ClassCode = x.ClassCode,
                 ApplicationStartId = ((ApplicationStart)x).ApplicationStartId
@@ -276,14 +276,14 @@ public static class ApplicationInfoMapper
         if (classes == null)
             return new List<ClassDto>();
 
-        foreach (var tmp in classes.Select(x => new ClassDto
+        foreach (var x in classes)
+            list.Add(new ClassDto
                  {
                      ClassCode = x.ClassCode,
                      ClassName = x.ClassName,
                      ClassTitle = x.ClassTitle,
                      ApplicationClassId = x.ApplicationClassId
-                 }))
-            list.Add(tmp);
+                 });
 
         return list;
     }
