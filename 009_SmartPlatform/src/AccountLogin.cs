@@ -76,9 +76,9 @@ internal static class AccountLogin
             if (User.Program(RunOption) != null)
             {
                 ProgramDefault Default = User.Program(RunOption).Default(User, RunOption);
-                // When the program's default security is anything other than Visible, a second
+                // When the program's default security is anything other than None, a second
                 // factor is required even though the password was correct.
-                if (Default != null && Default.DefaultSecurity != DefaultSecurity.Visible)
+                if (Default != null && Default.DefaultSecurity != UserSecurity.None)
                 {
                     if (User.TwoFactorEnabled == false)
                     {

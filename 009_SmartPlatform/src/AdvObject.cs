@@ -17,6 +17,8 @@ public class AdvObject : ObjectInfo, ICompare<AdvObject>
     [LoadIgnore()]
     [JsonIgnore()]
     public AdvObjectItems Items { get; set; }
+    // Id of the object's group (ObjectGroups), saved and exported as GroupCode.
+    public int ObjectGroup { get; set; }
     [LoadIgnore()]
     [JsonIgnore()]
     public AdvObjectOptions Options { get; set; }

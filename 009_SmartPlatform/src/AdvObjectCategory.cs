@@ -55,6 +55,9 @@ public class AdvObjectCategory : Disposable, ICompare<AdvObjectCategory>
     /// </summary>
     [Equal]
     public string CategoryOrder { get; set; } = "";
+    public int CategoryType { get; set; }
+    public string CategoryUrl { get; set; } = "";
+    public string CategoryNote { get; set; } = "";
     //======================================================================
     /// <summary>
     /// 報表項目

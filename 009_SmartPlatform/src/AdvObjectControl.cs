@@ -243,7 +243,7 @@ public static class AdvObjectControl
 
     public static SqlResult SaveObjectEvent(AdvUser User, RunOption RunOption, AdvObjectEvent ObjectEvent)
     {
-        return AdvObjectControl.SaveObjectEvent(User,RunOption, ObjectEvent.ObjectId, ObjectEvent.EventType, ObjectEvent.EventName, ObjectEvent.EventNote);
+        return AdvObjectControl.SaveObjectEvent(User,RunOption, ObjectEvent.ObjectId, (ObjectHistoryType)ObjectEvent.EventType, ObjectEvent.EventName, ObjectEvent.EventNote);
     }
    
     /// <summary>
@@ -1013,7 +1013,7 @@ public static class AdvObjectControl
             using (DetailList Details = new DetailList())
             {
                 Details.Add("ProgramId", ObjectCategory.ProgramId,FieldType.Integer);
-                Details.Add("CategoryType", ObjectCategory.Type, FieldType.Integer);
+                Details.Add("CategoryType", ObjectCategory.CategoryType, FieldType.Integer);
                 if (string.IsNullOrEmpty(ObjectCategory.CategoryCode))
                 {
                     ObjectCategory.CategoryCode = Code.GetGuid(0);
@@ -1021,8 +1021,8 @@ public static class AdvObjectControl
                 Details.Add("CategoryCode", ObjectCategory.CategoryCode, FieldType.nvarchar);
                 Details.Add("CategoryName", ObjectCategory.CategoryName, FieldType.nvarchar);
                 Details.Add("CategoryTitle", ObjectCategory.CategoryTitle, FieldType.nvarchar);
-                Details.Add("CategoryUrl", ObjectCategory.Url, FieldType.nvarchar);
-                Details.Add("CategoryNote", ObjectCategory.Note, FieldType.nvarchar);
+                Details.Add("CategoryUrl", ObjectCategory.CategoryUrl, FieldType.nvarchar);
+                Details.Add("CategoryNote", ObjectCategory.CategoryNote, FieldType.nvarchar);
                 Details.Add("CategoryOrder", ObjectCategory.CategoryOrder, FieldType.Integer);
                 Details.Add("UpdateDate", ObjectCategory.UpdateDate, FieldType.DateTime);
                 Details.Add("CategoryStatus", ObjectCategory.CategoryStatus, FieldType.Integer);
@@ -1672,7 +1672,7 @@ public static class AdvObjectControl
         AdvCompares Compares = new AdvCompares();
         if (Base != null && Desc != null)
         {
-            Compares.Add("Object", Base.Compare(Desc, false));
+            Compares.Add("Object", new ObjectCompare(Base, Desc, false));
             Compares.Add("Items", new ObjectCompareItems(Base.Items, Desc.Items));
             Compares.Add("Menus", new ObjectCompareMenus(Base.Menus, Desc.Menus));
             Compares.Add("Options", new ObjectCompareOptions(Base.Options, Desc.Options));
@@ -1885,7 +1885,8 @@ public static class AdvObjectControl
             {
                 if (DataObject["ObjectGroup"] != null)
                 {
-                    int.TryParse(DataObject["ObjectGroup"].ToString(), out Base.ObjectGroup);
+                    int.TryParse(DataObject["ObjectGroup"].ToString(), out int ParsedObjectGroup);
+                    Base.ObjectGroup = ParsedObjectGroup;
                 }
             }
             if (DataObject["CategoryCode"] != null)
@@ -2194,7 +2195,7 @@ public static class AdvObjectControl
                                     // Each item loads its own events before being added, so the
                                     // tree built below holds items that already carry their
                                     // events.
-                                    Item.LoadEvent(User, RunOption);
+                                    Item.Events = ObjectItemEventHandler.Opens(User, RunOption, ObjectId, Item.Id);
                                     Base.Items.Add(Item);
                                 }
                                   // The result of ToTree is not assigned here, unlike in

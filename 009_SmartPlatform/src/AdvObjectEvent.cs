@@ -13,6 +13,8 @@ public abstract class AdvObjectEvent : Disposable
         get;
         set;
     }
+    // Id of the object the event belongs to.
+    public int ObjectId { get; set; }
     public String EventCode { get; set; }
     [Equal]
     public String EventName { get; set; }

@@ -7,7 +7,6 @@ public class AdvObjectOptionEvent : AdvObjectEvent
     public int ObjectOptionEventId { get; set; }
     public int ObjectOptionItemId { get; set; }
     public int ObjectOptionId { get; set; }
-    public int ObjectId { get; set; }
 
     #region Constructors
     public AdvObjectOptionEvent() : base() { }

@@ -312,7 +312,7 @@ public class AdvObjectOptionItems : ObjectItems
     {
         if (ObjectItems != null && ObjectItems.Count > 0)
         {
-            foreach (var item in ObjectItems)
+            foreach (AdvObjectOptionItem item in ObjectItems)
             {
                 if (item.Id == Id)
                     return item;
@@ -389,12 +389,12 @@ public class AdvObjectOptionItems : ObjectItems
                             // Title and Footer must already exist on the parent for title or
                             // footer children; only their Items lists are created here.
                             if (_parent.Title.Items == null)
-                                _parent.Title.Items = new AdvObjectOptionItems();
+                                _parent.Title.Items = new AdvObjectItems();
                             _parent.Title.Items.Add(_item).Parent = _parent;
                             break;
                         case DrawPosition.Footer:
                             if (_parent.Footer.Items == null)
-                                _parent.Footer.Items = new AdvObjectOptionItems();
+                                _parent.Footer.Items = new AdvObjectItems();
                             _parent.Footer.Items.Add(_item).Parent = _parent;
                             break;
                         default:

@@ -148,13 +148,13 @@ public static class AdvThemes
             RunOption.Page.CacheType = CacheType.NoCache;
         }
 
-        BusinessDefault ProgramDefault = User.Default(RunOption);
+        BaseBegin ProgramDefault = User.Begin(RunOption);
         // A configured business default page wins even for logged-in users. Group defaults are
         // reached only when it is empty.
-        if (ProgramDefault != null && !string.IsNullOrEmpty(ProgramDefault.DefaultPage))
+        if (ProgramDefault != null && !string.IsNullOrEmpty(ProgramDefault.BeginPage))
         {
             pageLog = " Language:" + User.Language.DisplayName;
-            DefaultPage = ProgramDefault.DefaultPage;
+            DefaultPage = ProgramDefault.BeginPage;
         }
         else if (User.CheckUser())
         {
@@ -194,8 +194,8 @@ public static class AdvThemes
         // Reached only when no default page is configured and the user is not logged in.
         long LogId = Application.Savelog(User, RunOption, LogType.Error, ResultType.NotFindPage, "DefaultPage",
             User.Message(Messages.ErrorFindPage), pageLog);
-        ActionResult SuggestionList = UltraPage.CreateSuggestion(User, RunOption, new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage });
-        return UltraPage.ShowErrorFrame(User, RunOption, "/", "", Titles.Error, Messages.ErrorFindPage, LogId, SuggestionList, "", null, BaseDetail);
+        using (ActionMessage Alert = new ActionMessage(ResultType.Error, Messages.ErrorFindPage, "", new Enum[] { Suggestions.CallWithSupport, Suggestions.GoToHomePage }) { LogId = LogId, Title = Titles.Error, Page_Url = "/" })
+            return UltraPageError.ShowErrorFrame(User, RunOption, Alert);
     }
 
 
@@ -502,9 +502,9 @@ public static class AdvThemes
                         string EditorName = "";
                             int Lcid = User.Language.LCID;
 
-                        BusinessDefault ProgramDefault = User.Default(RunOption);
-                        if (ProgramDefault != null && !string.IsNullOrEmpty(ProgramDefault.Editor))
-                            EditorName = ProgramDefault.Editor;
+                        BaseBegin ProgramDefault = User.Begin(RunOption);
+                        if (ProgramDefault != null && !string.IsNullOrEmpty(ProgramDefault.BeginEditor))
+                            EditorName = ProgramDefault.BeginEditor;
 
                         if (EditorName.Trim() == "")
                         {

@@ -652,7 +652,7 @@ public static class Code
     {
         if (Items != null && Items.Count > 0)
         {
-            foreach (var Item in Items)
+            foreach (AdvObjectItem Item in Items)
             {
                 var Name = Item.GetName(User, RunOption, DataRow, BaseDetail);
                 // Only items with element id 8 or 73 have their variables rewritten; the child

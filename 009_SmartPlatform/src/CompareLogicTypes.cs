@@ -128,9 +128,9 @@ public class AdvCompareApplication : AdvCompare
 		}
 
 		var classes = differencesSource.Differences
-			.Where(x => x.ParentObject1.GetType().Name == "ApplicationClass")
+			.Where(x => x.ParentObject1.GetType().Name == "ClassDto")
 			.Select(x => x.ParentObject1)
-			.ToList().Cast<ApplicationClass>()
+			.ToList().Cast<ClassDto>()
 			.ToList();
 
 		if (classes.Count > 0)

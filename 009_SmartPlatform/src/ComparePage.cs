@@ -448,9 +448,6 @@ public static class ComparePage
                                     Image.AddAttribute(ItemAttribute.Ultra_Height, 0.60);
                                     Image.AddAttribute(ItemAttribute.Type, HtmlButtonType.Ultra.ToString());
                                     AdvObjectItem Label = tree.Items.Add("Label", ComponentType.Label);
-                                    // The label gets its command before its title, value and
-                                    // attributes are set, matching the destination tree below.
-                                    Label.AddCommand(User, CommandItemType.Add, RunOption, Label, "", "Label", RunOption.ProgramCode, true);
                                     Label.Title = "[ItemName]-[ItemTitle]";
                                     Label.Value = (ActionResult)"[ItemName]-[ItemTitle]";
                                     // The label repeats the icon's action, so clicking either the
@@ -684,7 +681,6 @@ public static class ComparePage
                                 Image.AddAttribute(ItemAttribute.Ultra_Height, 0.60);
                                 Image.AddAttribute(ItemAttribute.Type, HtmlButtonType.Ultra.ToString());
                                 AdvObjectItem Label = tree.Items.Add("Label", ComponentType.Label);
-                                Label.AddCommand(User, CommandItemType.Add, RunOption, Label, "", "Label", RunOption.ProgramCode, true);
                                 Label.Title = "[ItemName]-[ItemTitle]";
                                 Label.Value = (ActionResult)"[ItemName]-[ItemTitle]";
                                 Label.AddAttribute(ItemAttribute.Ultra_Action, DetailUrl + "/desc/items/?" + DetailParameter + "ObjectCode=[ObjectCode]&ItemCode=[ItemCode]");

@@ -27,16 +27,16 @@ public abstract class ComponentElement : Element
             ComponentTitle.AddAttribute("data-title", ID);
             StringBuilder LabelTitle = new StringBuilder();
             ObjectItems ItemSubDetail = Item.GetItems();
-            if (Item.ElementId == (int)Elements.Div && ItemSubDetail != null && ItemSubDetail.Count > 0)
+            if (Item.ElementId == (int)ComponentType.Division && ItemSubDetail != null && ItemSubDetail.Count > 0)
             {
                 LabelTitle = new StringBuilder(ItemSubDetail.GetByIndex(0).GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
             }
-            else if (Item.ElementId != (int)Elements.Button)
+            else if (Item.ElementId != (int)ComponentType.Button)
             {
                 LabelTitle = new StringBuilder(Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
             }
             string LabelID = ID;
-            if (Item.ElementId == (int)Elements.DropDownList)
+            if (Item.ElementId == (int)ComponentType.Select)
                 LabelID = "_" + ID;
             if (LabelTitle.Length > 0)
             {
@@ -129,16 +129,16 @@ public abstract class ComponentElement : Element
             ComponentTitle.Class.Append("sp-p-title");
             ComponentTitle.Class.Append(ShortCodes.Compile(User, RunOption, Item.GetAttribute(ItemAttribute.ClassTitle), DataRow, BaseDetail));
             StringBuilder LabelTitle = new StringBuilder();
-            if (Item.ElementId == (int)Elements.Div && Item.GetItems() != null && Item.GetItems().Count > 0)
+            if (Item.ElementId == (int)ComponentType.Division && Item.GetItems() != null && Item.GetItems().Count > 0)
             {
                 LabelTitle = new StringBuilder(Item.GetItems().GetByIndex(0).GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
             }
-            else if (Item.ElementId != (int)Elements.Button)
+            else if (Item.ElementId != (int)ComponentType.Button)
             {
                 LabelTitle = new StringBuilder(Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
             }
             string LabelID = ID;
-            if (Item.ElementId == (int)Elements.DropDownList)
+            if (Item.ElementId == (int)ComponentType.Select)
                 LabelID = "_" + ID;
             if (LabelTitle.Length > 0)
             {
@@ -813,7 +813,7 @@ public abstract class ComponentElement : Element
     }
     public virtual AdvObjectItems GetProperty(AdvUser User, RunOption RunOption, ObjectItem Item, AdvObject advobject, JsonList BaseDetail)
     {
-        AdvObjectItems Properties = new AdvObjectItems(advobject);
+        AdvObjectItems Properties = new AdvObjectItems();
         Properties.AddInput(ComponentType.Hidden, "Type", Item.ElementId.ToString(), "Type");
         var itemname = Properties.Add("Name", ComponentType.TextBox);
         itemname.Title = new AdvObjectPart("Name");
@@ -1162,7 +1162,7 @@ public abstract class ComponentElement : Element
         if (ObjectItem.ItemIsHidden)
             Type = "hidden";
         ActionResult value = new ActionResult();
-        if (ObjectItem.ItemIsHidden && ObjectItem.ElementId == (int)Elements.TextBox)
+        if (ObjectItem.ItemIsHidden && ObjectItem.ElementId == (int)ComponentType.TextBox)
         {
             value = ObjectItem.Value;
         }
@@ -1180,7 +1180,7 @@ public abstract class ComponentElement : Element
         {
             if (BaseDetail[ObjectItem.FieldName] != null)
                 InValue = new ActionResult(BaseDetail[ObjectItem.FieldName].ToString());
-            if (ObjectItem.ElementId == (int)Elements.Calculate)
+            if (ObjectItem.ElementId == (int)ComponentType.Calculate)
                 InValue = new ActionResult(ShortCodes.Compile(User, RunOption, ObjectItem.Value.ToString(), DataRow, BaseDetail));
         }
 
@@ -1210,27 +1210,27 @@ public abstract class ComponentElement : Element
                 break;
         }
 
-        if (ObjectItem.ElementId == (int)Elements.DateTime || ObjectItem.ElementId == (int)Elements.TimeBox)
+        if (ObjectItem.ElementId == (int)ComponentType.DatePicker || ObjectItem.ElementId == (int)ComponentType.TimePicker)
         {
             if (ObjectItem.CheckAttribute(ItemAttribute._Source))
                 Ret.Add("Source", ObjectItem.GetAttribute(ItemAttribute._Source).ToLower());
         }
-        else if (ObjectItem.ElementId == (int)Elements.Picture || ObjectItem.ElementId == (int)Elements.Image)
+        else if (ObjectItem.ElementId == (int)ComponentType.Picture || ObjectItem.ElementId == (int)ComponentType.Image)
         {
             if (ObjectItem.CheckAttribute(ItemAttribute.Directory))
                 Ret.Add("directory", ObjectItem.GetAttribute(ItemAttribute.Directory).ToString().ToLower());
         }
-        else if (ObjectItem.ElementId == (int)Elements.Choice)
+        else if (ObjectItem.ElementId == (int)ComponentType.Choice)
         {
             if (ObjectItem.CheckAttribute(ItemAttribute.ColCount))
                 Ret.Add("Column", ObjectItem.GetAttribute(ItemAttribute.ColCount).ToString().ToLower());
         }
-        else if (ObjectItem.ElementId == (int)Elements.TextBox)
+        else if (ObjectItem.ElementId == (int)ComponentType.TextBox)
         {
             if (ObjectItem.CheckAttribute(ItemAttribute._Language))
                 Ret.Add("Language", ObjectItem.GetAttribute(ItemAttribute._Language).ToLower());
         }
-        else if (ObjectItem.ElementId == (int)Elements.AutoComplete)
+        else if (ObjectItem.ElementId == (int)ComponentType.Suggest)
         {
             Ret.Add("Action", ObjectItem.Action.ToString());
         }
@@ -1250,43 +1250,43 @@ public abstract class ComponentElement : Element
         Data = new JsonArray();
         switch (ElementId)
         {
-            case (int)Elements.None:
-            case (int)Elements.SubDetail: return "SubDetail";
-            case (int)Elements.Label: return "label";
-            case (int)Elements.TextBox: return (FieldType == FieldType.Int || FieldType == FieldType.Decimal || FieldType == FieldType.Double) ? "Number" : "Text";
-            case (int)Elements.DropDownList: Data = GetSelectData(User, RunOption, Action, DataRow, BaseDetail); return "select";
-            case (int)Elements.CheckBox: return "checkbox";
-            case (int)Elements.Radio: return "radio";
-            case (int)Elements.TextArea: return "Textarea";
-            case (int)Elements.Barcode: return "Barcode";
-            case (int)Elements.Button: return "Button";
-            case (int)Elements.DateTime: return "DateBox";
-            case (int)Elements.TimeBox: return "TimeBox";
-            case (int)Elements.Div: return "Div";
-            case (int)Elements.Text: return "Text";
-            case (int)Elements.Image:
+            case (int)ComponentType.None:
+            case (int)ComponentType.SubDetail: return "SubDetail";
+            case (int)ComponentType.Label: return "label";
+            case (int)ComponentType.TextBox: return (FieldType == FieldType.Int || FieldType == FieldType.Decimal || FieldType == FieldType.Double) ? "Number" : "Text";
+            case (int)ComponentType.Select: Data = GetSelectData(User, RunOption, Action, DataRow, BaseDetail); return "select";
+            case (int)ComponentType.CheckBox: return "checkbox";
+            case (int)ComponentType.Radio: return "radio";
+            case (int)ComponentType.TextArea: return "Textarea";
+            case (int)ComponentType.Barcode: return "Barcode";
+            case (int)ComponentType.Button: return "Button";
+            case (int)ComponentType.DatePicker: return "DateBox";
+            case (int)ComponentType.TimePicker: return "TimeBox";
+            case (int)ComponentType.Division: return "Div";
+            case (int)ComponentType.Text: return "Text";
+            case (int)ComponentType.Image:
                 if (DetailOption != null && DetailOption["camera"] != null)
                     return "Camera";
                 else
                     return "Image";
-            case (int)Elements.Picture:
+            case (int)ComponentType.Picture:
                 if (DetailOption != null && DetailOption["camera"] != null)
                     return "Camera";
                 else
                     return "Picture";
-            case (int)Elements.File: return "File";
-            case (int)Elements.Editor: return "Editor";
-            case (int)Elements.Code: return "Text";
-            case (int)Elements.Choice:
+            case (int)ComponentType.File: return "File";
+            case (int)ComponentType.Editor: return "Editor";
+            case (int)ComponentType.Code: return "Text";
+            case (int)ComponentType.Choice:
                 Data = GetSelectData(User, RunOption, Action, DataRow, BaseDetail);
                 if (DetailOption != null && DetailOption["multi"] != null)
                     return "ChoiceList";
                 else
                     return "Choice";
-            case (int)Elements.Location: return "Location";
-            case (int)Elements.AutoComplete: return "AutoComplete";
-            case (int)Elements.Section: return "Section";
-            case (int)Elements.Grid: return "Grid";
+            case (int)ComponentType.Location: return "Location";
+            case (int)ComponentType.Suggest: return "AutoComplete";
+            case (int)ComponentType.Section: return "Section";
+            case (int)ComponentType.Grid: return "Grid";
             default: return "Text";
         }
     }

@@ -185,10 +185,10 @@ public static class ComponentItemHandler
                         {
                             if (!(_Events.Empty()))
                             {
-                                _Item.Events = new AdvObjectOptions();
+                                _Item.Events = new AdvObjectItemEvents();
                                 foreach (AdvDataRow Row in _Events)
                                 {
-                                    _Item.Events.Add(new AdvComponentEvent(User, RunOption, new DetailList(Row.ToDetailList())));
+                                    _Item.Events.Add(new AdvObjectItemEvent(new AdvComponentEvent(User, RunOption, new DetailList(Row.ToDetailList()))));
                                 }
                             }
                         }

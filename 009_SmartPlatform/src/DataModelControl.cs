@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Web;
 
@@ -64,7 +65,7 @@ public static class DataModelControl
         {
             while (Table.Read())
             {
-                res.Add(new DataModel(User, RunOption, Table.RowToDetail()));
+                res.Add(new DataModel(User, RunOption, new DetailList(Table.RowToDetail())));
             }
             ModelCount = Paging.DataCount;
             return res;
@@ -98,10 +99,10 @@ public static class DataModelControl
 
             using (var BaseTabels = SelectProgram.Query(User, RunOption).Tables(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
             {
-                foreach (TableItem BaseTable in BaseTabels)
+                foreach (TableItem BaseTable in AsTables(BaseTabels))
                 {
-                    BaseTable.Fields = SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName);
-                    BaseTable.Indexes = SelectProgram.Query(User, RunOption).Indexes(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName);
+                    BaseTable.Fields = AsFields(SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName));
+                    BaseTable.Indexes = AsIndexes(SelectProgram.Query(User, RunOption).Indexes(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName));
 
                     var work = new DataModel(BaseTable);
                     work.ModelType = DataModelType.Table;
@@ -110,9 +111,9 @@ public static class DataModelControl
             }
             using (var BaseViews = SelectProgram.Query(User, RunOption).Views(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
             {
-                foreach (TableItem BaseView in BaseViews)
+                foreach (TableItem BaseView in AsTables(BaseViews))
                 {
-                    BaseView.Fields = SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseView.TableSchema, BaseView.TableName);
+                    BaseView.Fields = AsFields(SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseView.TableSchema, BaseView.TableName));
 
                     var work = new DataModel(BaseView);
                     work.ModelType = DataModelType.View;
@@ -121,7 +122,7 @@ public static class DataModelControl
             }
             using (var BaseProcedures = SelectProgram.Query(User, RunOption).Procedures(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
             {
-                foreach (TableItem BaseProcedure in BaseProcedures)
+                foreach (TableItem BaseProcedure in AsTables(BaseProcedures))
                 {
                     var work = new DataModel(BaseProcedure);
                     work.ModelType = DataModelType.StoreProcedure;
@@ -130,7 +131,7 @@ public static class DataModelControl
             }
             using (var BaseFunctions = SelectProgram.Query(User, RunOption).Functions(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
             {
-                foreach (TableItem BaseFunction in BaseFunctions)
+                foreach (TableItem BaseFunction in AsTables(BaseFunctions))
                 {
                     var work = new DataModel(BaseFunction);
                     work.ModelType = DataModelType.Function;
@@ -157,9 +158,9 @@ public static class DataModelControl
                 case DataModelType.View:
                     using (var BaseViews = SelectProgram.Query(User, RunOption).Views(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
                     {
-                        foreach (TableItem BaseView in BaseViews)
+                        foreach (TableItem BaseView in AsTables(BaseViews))
                         {
-                            BaseView.Fields = SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseView.TableSchema, BaseView.TableName);
+                            BaseView.Fields = AsFields(SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseView.TableSchema, BaseView.TableName));
 
                             var work = new DataModel(BaseView);
                             work.ModelType = DataModelType.View;
@@ -170,7 +171,7 @@ public static class DataModelControl
                 case DataModelType.StoreProcedure:
                     using (var BaseProcedures = SelectProgram.Query(User, RunOption).Procedures(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
                     {
-                        foreach (TableItem BaseProcedure in BaseProcedures)
+                        foreach (TableItem BaseProcedure in AsTables(BaseProcedures))
                         {
                             var work = new DataModel(BaseProcedure);
                             work.ModelType = DataModelType.StoreProcedure;
@@ -181,7 +182,7 @@ public static class DataModelControl
                 case DataModelType.Function:
                     using (var BaseFunctions = SelectProgram.Query(User, RunOption).Functions(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
                     {
-                        foreach (TableItem BaseFunction in BaseFunctions)
+                        foreach (TableItem BaseFunction in AsTables(BaseFunctions))
                         {
                             var work = new DataModel(BaseFunction);
                             work.ModelType = DataModelType.Function;
@@ -192,10 +193,10 @@ public static class DataModelControl
                 default:
                     using (var BaseTabels = SelectProgram.Query(User, RunOption).Tables(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
                     {
-                        foreach (TableItem BaseTable in BaseTabels)
+                        foreach (TableItem BaseTable in AsTables(BaseTabels))
                         {
-                            BaseTable.Fields = SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName);
-                            BaseTable.Indexes = SelectProgram.Query(User, RunOption).Indexes(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName);
+                            BaseTable.Fields = AsFields(SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName));
+                            BaseTable.Indexes = AsIndexes(SelectProgram.Query(User, RunOption).Indexes(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName));
 
                             var work = new DataModel(BaseTable);
                             work.ModelType = DataModelType.Table;
@@ -220,13 +221,13 @@ public static class DataModelControl
             // テーブル元からデータモデルを更新・作成
             using (var BaseTabels = SelectProgram.Query(User, RunOption).Tables(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
             {
-                foreach (TableItem BaseTable in BaseTabels)
+                foreach (TableItem BaseTable in AsTables(BaseTabels))
                 {
                     // Fields and indexes must be loaded before SaveTable, because SaveTable writes
                     // the items from BaseTable.Fields and BaseTable.Indexes rather than querying
                     // them again.
-                    BaseTable.Fields = SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName);
-                    BaseTable.Indexes = SelectProgram.Query(User, RunOption).Indexes(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName);
+                    BaseTable.Fields = AsFields(SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName));
+                    BaseTable.Indexes = AsIndexes(SelectProgram.Query(User, RunOption).Indexes(User, RunOption, SqlOption, BaseTable.TableSchema, BaseTable.TableName));
 
                     var result = SaveTable(User, RunOption, SelectProgram, BaseTable);
 
@@ -243,9 +244,9 @@ public static class DataModelControl
             // ビュー元からデータモデルを更新・作成
             using (var BaseViews = SelectProgram.Query(User, RunOption).Views(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
             {
-                foreach (TableItem BaseView in BaseViews)
+                foreach (TableItem BaseView in AsTables(BaseViews))
                 {
-                    BaseView.Fields = SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseView.TableSchema, BaseView.TableName);
+                    BaseView.Fields = AsFields(SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlOption, BaseView.TableSchema, BaseView.TableName));
 
                     var result = SaveView(User, RunOption, SelectProgram, BaseView);
 
@@ -262,7 +263,7 @@ public static class DataModelControl
 
             using (var BaseProcedures = SelectProgram.Query(User, RunOption).Procedures(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
             {
-                foreach (TableItem BaseProcedure in BaseProcedures)
+                foreach (TableItem BaseProcedure in AsTables(BaseProcedures))
                 {
                     var result = SaveScript(User, RunOption, SelectProgram, DataModelType.StoreProcedure, BaseProcedure);
 
@@ -281,7 +282,7 @@ public static class DataModelControl
             }
             using (var BaseFunctions = SelectProgram.Query(User, RunOption).Functions(User, RunOption, SqlOption, SelectProgram.DatabaseSetting.DefaultSchema, ""))
             {
-                foreach (TableItem BaseFunction in BaseFunctions)
+                foreach (TableItem BaseFunction in AsTables(BaseFunctions))
                 {
                     var result = SaveScript(User, RunOption, SelectProgram, DataModelType.Function, BaseFunction);
 
@@ -403,14 +404,14 @@ public static class DataModelControl
                     {
                         ModelId = Convert.ToInt32(ModelResult.ResultId);
                     }
-                    Result.Add(ModelResult);
+                    Result.Add("DataModels", ModelResult);
                 }
                 else
                 {
                     // 更新
                     ModelDetail.Add("ModelCode", Table.TableCode);
                     ModelDetail.Add("DataModelId", ModelId, FieldType.Integer);
-                    Result.Add(Application.Query.ProUpdate(User, RunOption, SqlOption, "DataModels", ModelDetail, "DataModelId"));
+                    Result.Add("DataModels", Application.Query.ProUpdate(User, RunOption, SqlOption, "DataModels", ModelDetail, "DataModelId"));
                     // A failed model update sets ModelId to -1, so no items are written against a
                     // model that could not be saved.
                     if (Result.ResultType != ResultType.Success) ModelId = -1;
@@ -434,13 +435,13 @@ public static class DataModelControl
                         if (ItemId == -1)
                         {
                             // 新規作成
-                            Result.Add(Application.Query.ProInsert(User, RunOption, SqlOption, "DataModelItems", ModelDetail, "DataModelItemId"));
+                            Result.Add(Field.FieldName, Application.Query.ProInsert(User, RunOption, SqlOption, "DataModelItems", ModelDetail, "DataModelItemId"));
                         }
                         else
                         {
                             // 更新
                             ModelDetail.Add("DataModelItemId", ItemId, FieldType.Integer);
-                            Result.Add(Application.Query.ProUpdate(User, RunOption, SqlOption, "DataModelItems", ModelDetail, "DataModelItemId"));
+                            Result.Add(Field.FieldName, Application.Query.ProUpdate(User, RunOption, SqlOption, "DataModelItems", ModelDetail, "DataModelItemId"));
                         }
                     }
                 }
@@ -460,13 +461,13 @@ public static class DataModelControl
                         if (ItemId == -1)
                         {
                             // 新規作成
-                            Result.Add(Application.Query.ProInsert(User, RunOption, SqlOption, "DataModelItems", ModelDetail, "DataModelItemId"));
+                            Result.Add("Index." + Index.IndexName, Application.Query.ProInsert(User, RunOption, SqlOption, "DataModelItems", ModelDetail, "DataModelItemId"));
                         }
                         else
                         {
                             // 更新
                             ModelDetail.Add("DataModelItemId", ItemId, FieldType.Integer);
-                            Result.Add(Application.Query.ProUpdate(User, RunOption, SqlOption, "DataModelItems", ModelDetail, "DataModelItemId"));
+                            Result.Add("Index." + Index.IndexName, Application.Query.ProUpdate(User, RunOption, SqlOption, "DataModelItems", ModelDetail, "DataModelItemId"));
                         }
                     }
                 }
@@ -606,10 +607,32 @@ public static class DataModelControl
             // 登録
             using (var work = new DetailList())
             {
-                work.Add("DataModelId", model.ModelId, FieldType.Integer);
+                work.Add("DataModelId", model.DataModelId, FieldType.Integer);
                 work.Add("ModelHash", Code.Md5(model.SaveToJson().SaveToJson()), FieldType.nvarchar);
                 return Application.Query.ProUpdate(User, RunOption, SqlOption, "DataModels", work, "DataModelId");
             }
         }
+    }
+
+    // The query layer hands back models and model items; these turn them into the TableItem form
+    // that the methods above read and save.
+    private static IEnumerable<TableItem> AsTables(BaseModels Base)
+    {
+        foreach (BaseModel Model in Base)
+            yield return new TableItem(Model.ModelSchema, Model.ModelName, Model.ModelScript, Model.ModelType);
+    }
+    private static FieldList AsFields(BaseModelItems Base)
+    {
+        var Fields = new FieldList();
+        foreach (BaseModelItem Item in Base)
+            Fields.Add(Item.TableId, Item.ItemName, Item.FieldType, Item.ItemLength, Item.ItemScale, Item.ItemIsNull, Item.ItemCollation, Item.ItemDefault, Item.ItemPrimary, Item.ItemIdentity != 0, Item.ItemPosition);
+        return Fields;
+    }
+    private static IndexList AsIndexes(BaseModelItems Base)
+    {
+        var Indexes = new IndexList();
+        foreach (BaseModelItem Item in Base)
+            Indexes.Add(new IndexItem { IndexName = Item.ItemName, IndexType = Item.ItemType, IndexScript = Item.ItemScript });
+        return Indexes;
     }
 }

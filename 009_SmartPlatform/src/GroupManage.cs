@@ -550,7 +550,7 @@ internal static class GroupManage
     public static void InitialGroupSetting()
     {
         ProgramSettingPage settingPage = Application.SettingPages.Add(SettingType.Application, ActionCategory.User, "User", "Group", "Group");
-        settingPage.OnPage = GroupDefault.Show;
+        settingPage.OnPage = (User, RunOption, BaseDetail) => GroupDefault.Show(User, RunOption, new DetailList(BaseDetail.GetList()));
     }
 
     private static ActionResult InitialGroup(AdvUser User, RunOption RunOption, DetailList BaseDetail)

@@ -335,10 +335,9 @@ internal static class GroupSummary
     {
         AdvDataRow Detail = new AdvDataRow();
         string Source;
-        // Convert.ToInt32 throws OverflowException for ids above 2147483647, so group and parent
-        // ids must fit in an int here. Source receives where the value was taken from, and it is
+        // A group or parent that is not found passes a null class. Source receives where the value was taken from, and it is
         // shown in the third column.
-        ProgramDefault Default = User.Program(RunOption).Default(Convert.ToInt32(GroupId), Convert.ToInt32(ParentId), ParentName, out Source);
+        ProgramDefault Default = User.Program(RunOption).Default(User.Business(RunOption).Groups[GroupId]?.GroupClass, User.Business(RunOption).Groups[ParentId]?.GroupClass, out Source);
         if (Default != null)
         {
             switch (SettingName)
@@ -541,7 +540,7 @@ internal static class GroupSummary
             _O.AddAttribute(ItemAttribute.Type, HtmlSectionType.NoTag.ToString());
             // Both ids are passed to the program lookup, and the result is converted for binding
             // before the row template below uses it.
-            _O.Data = UserControl.GetPrograms(User, RunOption, UserId, ParentId).ToData(User, RunOption, true, false);
+            _O.Data = UserControl.GetPrograms(User, RunOption, UserId, ParentId).ToData(User, RunOption, ProgramChoice.Program, ProgramVisible.All);
             _O.Items = new AdvObjectItems();
             //-------------------------
             AdvObjectItem _R = _O.Items.Add("Row", ComponentType.Division);

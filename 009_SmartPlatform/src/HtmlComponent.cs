@@ -22,8 +22,8 @@ public class HtmlComponent : ComponentElement
         // Any category other than Form or Page leaves _Category at its base value.
         switch (Component.ElementCategory)
         {
-            case ElementCategory.Form: _Category = ComponentCategory.Form; break;
-            case ElementCategory.Page: _Category = ComponentCategory.Page; break;
+            case (int)ComponentCategory.Form: _Category = ComponentCategory.Form; break;
+            case (int)ComponentCategory.Page: _Category = ComponentCategory.Page; break;
         }
         _Attributes = new ComponentAttribute[] {  ComponentAttribute.Class
                                                  , ComponentAttribute.Disable

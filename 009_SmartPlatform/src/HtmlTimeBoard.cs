@@ -212,7 +212,7 @@ public class HtmlTimeBoard : ComponentElement
             // passed through Quote.
             string Condition = "(" + Field + Operator + Quote(Value, "'") + ")";
             string Title = Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail);
-            return new AdvObjectCondition(Item, Condition, ItemName + "=" + Value, Title + " " + ConditionTitle(User, Operator) + " " + Value, Value, "and");
+            return new AdvObjectCondition(Item, Condition, ItemName + "=" + Value, Title + " " + Code.ConditionTitle(User, Operator) + " " + Value, Value, "and");
         }
         // A null result means this item adds no filter.
         return null;

@@ -175,7 +175,7 @@ public static class ObjectCompiler
             // are logged as well.
             if (ObjectOption.OptionLog)
             {
-                ObjectLogs.SaveLog(User, RunOption, ObjectOption.ObjectDetailId, DetailCompiler.SaveToJson(BaseDetail, DataType.FormatSql, '"'));
+                ObjectLogHandler.SaveLog(User, RunOption, ObjectOption.ObjectOptionId, DetailCompiler.SaveToJson(BaseDetail, DataType.FormatSql, '"'));
             }
 
             if (ObjectOption.OptionSecure)
@@ -340,7 +340,7 @@ public static class ObjectCompiler
         {
             if (ObjectEvent.EventLog)
             {
-                ObjectLogs.SaveLog(User, RunOption, 0, DetailCompiler.SaveToJson(BaseDetail, DataType.FormatSql, '"'));
+                ObjectLogHandler.SaveLog(User, RunOption, 0, DetailCompiler.SaveToJson(BaseDetail, DataType.FormatSql, '"'));
             }
 
             if (ObjectEvent.EventSecure)

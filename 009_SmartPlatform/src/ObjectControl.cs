@@ -455,7 +455,7 @@ public static class ObjectControl {
 	public static bool CheckOption(RunOption RunOption, string OptionName) {
 		if (RunOption.Object!=null && RunOption.Object.Options!=null) {
 			AdvObjectOption oOption=RunOption.Object.Options[OptionName.ToString()];
-			return (oOption!=null)&&(!string.IsNullOrEmpty(oOption.ToString()) || oOption.OptionStructure!=AdvObjectOptionStructure.None);
+			return (oOption!=null)&&(!string.IsNullOrEmpty(oOption.ToString()) || oOption.OptionStructure!=ObjectOptionStructure.None);
 		} else {
 			return false;
 		}

@@ -26,7 +26,7 @@ static class ObjectDetailCompiler
         if (Options != null)
         {
             AdvObjectOption AdvObjectOption = Options[EventName.ToString()];
-            return AdvObjectOption != null && (AdvObjectOption.ToString() != "" || AdvObjectOption.OptionStructure != OptionStructure.None);
+            return AdvObjectOption != null && (AdvObjectOption.ToString() != "" || AdvObjectOption.OptionStructure != ObjectOptionStructure.None);
         }
         return false;
     }
@@ -41,7 +41,7 @@ static class ObjectDetailCompiler
         if (Events != null)
         {
             AdvObjectEvent AdvObjectEvent = Events[EventName.ToString()];
-            return AdvObjectEvent != null && (AdvObjectEvent.ToString() != "" || AdvObjectEvent.EventStructure != EventStructure.None);
+            return AdvObjectEvent != null && (AdvObjectEvent.ToString() != "" || AdvObjectEvent.EventStructure != ObjectOptionStructure.None);
         }
         return false;
     }
@@ -162,7 +162,7 @@ static class ObjectDetailCompiler
                 // non-zero element id contribute fields to the save.
                 foreach (AdvObjectItem MyItem in ObjectItemHandler.ToFlat(Items))
                 {
-                    if (MyItem.ItemMatter == ItemMatter.Value && MyItem.ElementId != 0)
+                    if (MyItem.ItemMatter == (int)InputMatter.Data && MyItem.ElementId != 0)
                     {
                         Validate.Add(ElementCompiler.Validate(User, RunOption, MyItem, RunOption.DrawOption, null, BaseDetail));
                     }
@@ -299,7 +299,7 @@ static class ObjectDetailCompiler
                     // under FieldName. This overrides whatever validation produced for that field.
                     foreach (AdvObjectItem CurrentItem in RunOption.Object.Items)
                     {
-                        if (CurrentItem.ItemMatter == ItemMatter.BaseValue && BaseDetail[CurrentItem.ItemName] != null)
+                        if (CurrentItem.ItemMatter == (int)InputMatter.Calculator && BaseDetail[CurrentItem.ItemName] != null)
                         {
                             Validate.Replace(CurrentItem.FieldName, BaseDetail[CurrentItem.ItemName].ToString(), CurrentItem.FieldType);
                         }
@@ -424,7 +424,7 @@ static class ObjectDetailCompiler
                 if (RunOption.Object != null && RunOption.Object.Items.Count > 0)
                 {
                     // If several items are SecurityCode items, the last one wins.
-                    foreach (ObjectItem MyItem in RunOption.Object.Items.Where(ItemMatter.SecurityCode))
+                    foreach (ObjectItem MyItem in RunOption.Object.Items.Cast<ObjectItem>().Where(x => x.ItemMatter == (int)InputMatter.SecurityCode))
                     {
                         SecurityCode = MyItem.FieldName;
                     }

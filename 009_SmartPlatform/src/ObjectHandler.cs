@@ -175,7 +175,7 @@ public static class ObjectHandler
                                     }
                                     else{if(Code.IsLanguageTitle(_MenuTitle)){_MenuTitle=User.Language.GetString(_MenuTitle);}}
                                     AdvObjectItem _MenuItem=_Root.Items.Add(item.ObjectMenuId,item.MenuName);
-                                    _MenuItem.ElementId=(int)HtmlElementId.GLMenu;
+                                    _MenuItem.ElementId=(int)ComponentType.Menu;
                                         _MenuItem.Title=new AdvObjectPart(_MenuTitle);
                                         _MenuItem.Image=new AdvObjectImage(_Image);
                                         _MenuItem.AddAttribute(ItemAttribute.Type, HtmlMenuType.PopDownButton);

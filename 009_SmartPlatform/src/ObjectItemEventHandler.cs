@@ -126,7 +126,7 @@ public static class ObjectItemEventHandler
 
         // An event with no structure must carry a value, except names starting with an underscore,
         // which may be saved empty.
-        if (ItemEvent.EventStructure == AdvObjectItemEventStructure.None
+        if (ItemEvent.EventStructure == ObjectOptionStructure.None
             && !ItemEvent.EventName.StartsWith("_")
             && String.IsNullOrEmpty(ItemEvent.ToString()))
         {

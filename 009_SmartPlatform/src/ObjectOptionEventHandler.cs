@@ -114,7 +114,7 @@ public static class ObjectOptionEventHandler
         }
 
         // String events need a value unless their name starts with an underscore.
-        if (ObjectEvent.EventStructure == Structure.String && !ObjectEvent.EventName.StartsWith("_") && string.IsNullOrEmpty(ObjectEvent.ToString()))
+        if (ObjectEvent.EventStructure == ObjectOptionStructure.Value && !ObjectEvent.EventName.StartsWith("_") && string.IsNullOrEmpty(ObjectEvent.ToString()))
         {
             sz.ResultType = ResultType.ExistInDatabase;
             sz.Note = User.Message(Messages.ErrorValueIsEmpty);

@@ -49,7 +49,7 @@ public static class ObjectTree
                     TreeItem.AddEvent(ItemEvent.OnDrawRow, TreeItem.GetEvent(ObjectEvent.OnDrawRow).ToString());
 
                 if (RunOption.CheckEvent(ObjectEvent.OnNoSection))
-                    TreeItem.AddEvent(RunOption.Object.Options[ObjectEvent.OnNoSection.ToString()]);
+                    TreeItem.AddEvent(new AdvObjectItemEvent(RunOption.Object.Options[ObjectEvent.OnNoSection.ToString()]));
 
                 if (RunOption.CheckEvent(ObjectEvent.OnClick))
                     TreeItem.AddEvent(ItemEvent.OnClick, RunOption.GetEvent(ObjectEvent.OnClick));

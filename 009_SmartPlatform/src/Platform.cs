@@ -180,7 +180,7 @@ public static class Platform
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
         advOBI.ElementId = (int)ComponentType.Division;
-        advOBI.SetType(HtmlDivisionType.NoContainer);
+        advOBI.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer.ToString());
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
         advOBIHeader.ElementId = (int)ComponentType.Division;
@@ -234,7 +234,7 @@ public static class Platform
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
         advOBI.ElementId = (int)ComponentType.Division;
-        advOBI.SetType(HtmlDivisionType.NoContainer);
+        advOBI.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer.ToString());
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
         advOBIHeader.ElementId = (int)ComponentType.Division;
@@ -274,7 +274,7 @@ public static class Platform
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
         advOBI.ElementId = (int)ComponentType.Division;
-        advOBI.SetType(HtmlDivisionType.NoContainer);
+        advOBI.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer.ToString());
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
         advOBIHeader.ElementId = (int)ComponentType.Division;
@@ -314,7 +314,7 @@ public static class Platform
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
         advOBI.ElementId = (int)ComponentType.Division;
-        advOBI.SetType(HtmlDivisionType.NoContainer);
+        advOBI.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer.ToString());
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
         advOBIHeader.ElementId = (int)ComponentType.Division;
@@ -351,7 +351,7 @@ public static class Platform
         AdvObjectItem advOBI;
         advOBI = new AdvObjectItem("Page");
         advOBI.ElementId = (int)ComponentType.Division;
-        advOBI.SetType(HtmlDivisionType.NoContainer);
+        advOBI.AddAttribute(ItemAttribute.Type, HtmlDivisionType.NoContainer.ToString());
         advOBI.Items = new AdvObjectItems();
         AdvObjectItem advOBIHeader = advOBI.Items.Add("Header");
         advOBIHeader.ElementId = (int)ComponentType.Division;

@@ -610,17 +610,17 @@ internal static class PlatformManage
             using AdvWeb WebPage = new();
             // The RegKey goes in the query string of the vendor service URL. The load waits up to
             // 120 seconds.
-            ActionResult Result = WebPage.Load(User, RunOption,
+            WebResult Result = WebPage.Load(User, RunOption,
                 new(PlatformDefault.WebSiteApp + "/services/apps/?RegKey=" + Application.GetSetting("RegKey")),
-                "", new TimeSpan(0, 0, 120), R1, out long TotalMilliSeconds, out HttpStatusCode Statuscode);
+                "", new TimeSpan(0, 0, 120), R1);
             // Any status other than 200 gives the same connection note, and the response body is
             // ignored.
-            if (Statuscode == HttpStatusCode.OK)
+            if (Result.StatusCode == HttpStatusCode.OK)
             {
                 ActionResult Res = new(ResultType.Success);
                 try
                 {
-                    using DetailList ResDetail = JsonParser.ParserDetail(User, RunOption, Result.ToString());
+                    using DetailList ResDetail = JsonParser.ParserDetail(User, RunOption, Result.Content.ToString());
                     Res.Append(ResDetail.ToString(false));
                 }
                 catch (Exception E)

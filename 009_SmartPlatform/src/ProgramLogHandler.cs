@@ -168,7 +168,7 @@ public static class ProgramLogHandler
                 pSave = string.IsNullOrEmpty(Application.ConnectionString) == false;
             }
 
-            if (pSave == true && Application.ApplicationSource == AssemblySource.Code)
+            if (pSave == true && Application.ApplicationSource == ApplicationSource.DataBase)
             {
                 using (JsonList pList = new JsonArray())
                 {

@@ -37,11 +37,11 @@ namespace DormeRo
         public int UserSettingId { get; set; }
         [JsonIgnore]
         public int ProgramId { get; set; }
-        [Equal(false)]
+        [Equal]
         public string SettingName { get; set; }
-        [Equal(false)]
+        [Equal]
         public object SettingValue { get; set; }
-        [Equal(false)]
+        [Equal]
         public SettingSource SettingSource { get; set; } = SettingSource.Mandatory;
 
         public UserSettingItem(int ProgramId, string SettingName, object SettingValue)

@@ -6,5 +6,5 @@ namespace Smart;
 /// </summary>
 public enum OperatingSystem
 {
-    Web, Windows, iOS, Android, Linux
+    Web, Windows, iOS, Android, Linux, None
 }

@@ -214,8 +214,8 @@ using System.Web;
                 detail.Add("OptionStructure", (int)ObjectOption.OptionStructure, FieldType.Integer);
                 detail.Add("OptionRule", ObjectOption.OptionRule, FieldType.Integer);
                 detail.Add("OptionDebug", ObjectOption.OptionDebug, FieldType.Boolean);
-                detail.Add("OptionLog", ObjectOption.SaveLog, FieldType.Boolean);
-                detail.Add("OptionSecure", ObjectOption.Secured, FieldType.Boolean);
+                detail.Add("OptionLog", ObjectOption.OptionLog, FieldType.Boolean);
+                detail.Add("OptionSecure", ObjectOption.OptionSecure, FieldType.Boolean);
                 detail.Add("OptionNote", ObjectOption.OptionNote, FieldType.nvarchar);
                 detail.Add("Deleted", "false", FieldType.Boolean);
 

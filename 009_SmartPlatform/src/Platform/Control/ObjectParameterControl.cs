@@ -111,7 +111,7 @@ using System.Security;
                     // Value is trimmed without a null check, so the parameter must carry a
                     // non-null value.
                     detail.Add("ParameterValue", ObjectParameter.ParameterValue.Trim());
-                    detail.Add("ParameterType", (int)ObjectParameter.FieldType, FieldType.Integer);
+                    detail.Add("ParameterType", (int)ObjectParameter.ParameterType, FieldType.Integer);
                     detail.Add("Deleted", "false", FieldType.Boolean);
 
                     // Only a positive id updates; 0 or a negative id inserts, and the new id is

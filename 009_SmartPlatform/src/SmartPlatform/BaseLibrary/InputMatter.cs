@@ -7,6 +7,8 @@ namespace SmartPlatform.BaseLibrary
     {
         Data = 1,
 
-        Calculator = 2
+        Calculator = 2,
+
+        SecurityCode = 3
     }
 }

@@ -123,5 +123,6 @@ namespace SmartPlatform.BaseScript
 		SecurityBox,
 		TextPage,
 		ListRadio,
+		Calculate, Code,
 	}
 }

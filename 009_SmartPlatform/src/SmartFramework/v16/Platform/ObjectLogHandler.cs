@@ -65,6 +65,28 @@ namespace SmartFramework.v16.Platform
             }
         }
 
+        /// <summary>
+        /// Adds one row to logs.ObjectLogs for the running object through SpInsertObjLogs.
+        /// </summary>
+        public static SqlResult SaveLog(AdvUser User, RunOption RunOption, int ObjectOptionId, string LogText)
+        {
+            using (DetailList Detail = new DetailList())
+            using (SqlOption Sql = new SqlOption(SqlSource.Platform))
+            {
+                Detail.Add("WebLogId", User.WebLogId, FieldType.Number);
+                Detail.Add("UserId", User.UserId, FieldType.Number);
+                Detail.Add("BusinessId", User.BusinessId, FieldType.Number);
+                Detail.Add("ProgramId", RunOption.ProgramId, FieldType.Number);
+                Detail.Add("ObjectId", RunOption.Object != null ? RunOption.Object.ObjectId : 0, FieldType.Number);
+                Detail.Add("ObjectOptionId", ObjectOptionId, FieldType.Number);
+                Detail.Add("LogTime", DateTime.Now.ToString("HH:mm:ss"), FieldType.nvarchar);
+                Detail.Add("LogSql", 0, FieldType.Number);
+                Detail.Add("LogAction", 0, FieldType.Number);
+                Detail.Add("LogText", LogText, FieldType.nvarchar);
+                return Application.Query.ExecProScaler(User, RunOption, Sql, "SpInsertObjLogs", Detail);
+            }
+        }
+
         public static SqlResult Delete(AdvUser User, RunOption RunOption, StringBuilder Query)
         {
             using (SqlOption Sql = new SqlOption(SqlSource.Platform))

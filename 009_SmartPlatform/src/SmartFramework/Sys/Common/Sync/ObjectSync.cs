@@ -169,6 +169,22 @@ namespace SmartFramework.Sys.Common.Sync
             return Base;
         }
 
+        /// <summary>
+        /// The object record with this name, or null.
+        /// </summary>
+        public ObjectSync this[string ObjectName]
+        {
+            get { return (ObjectSync)Items.Find(x => x is ObjectSync o && string.Equals(o.ObjectName, ObjectName, StringComparison.OrdinalIgnoreCase)); }
+        }
+
+        /// <summary>
+        /// The object record with this code, or null.
+        /// </summary>
+        public ObjectSync GetByCode(string ObjectCode)
+        {
+            return (ObjectSync)Items.Find(x => x is ObjectSync o && string.Equals(o.ObjectCode, ObjectCode, StringComparison.OrdinalIgnoreCase));
+        }
+
         #endregion New/Free
 
         #region Override
