@@ -212,8 +212,9 @@ public static partial class Application
     public static BaseOnInitial InitialSoftware { get; set; }
     public static BaseOnRun OnShowLogs { get; set; }
     public static BaseOnRun ShowModule { get; set; }
-    public static BaseOnShowPage OnShowHeader { get; set; }
-    public static BaseOnShowPage OnShowFooter { get; set; }
+    // The page hooks hand the text on unchanged until a module sets its own.
+    public static BaseOnShowPage OnShowHeader { get; set; } = (User, RunOption, Html) => new ActionResult(Html);
+    public static BaseOnShowPage OnShowFooter { get; set; } = (User, RunOption, Html) => new ActionResult(Html);
     public static Func<AdvUser, RunOption, string, string> ShowHeader { get; set; }
     public static Func<AdvUser, RunOption, string, string> ShowFooter { get; set; }
     public static BaseOnResult SaveWebLog { get; set; }
