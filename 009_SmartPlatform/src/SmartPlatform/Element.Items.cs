@@ -182,6 +182,11 @@ public static class Elements
         Add(new HtmlVerticalLayout());
         Add(new HtmlSplit());
         #endregion
+        // Value, Text and Area items (the install, upgrade and verification pages) draw as a label,
+        // a text area and a title-value pair.
+        Items[(int)ComponentType.Value] = getById((int)ComponentType.Label);
+        Items[(int)ComponentType.Text] = getById((int)ComponentType.TextArea);
+        Items[(int)ComponentType.Area] = getById((int)ComponentType.LabelValue);
     }
 
     #region Get
