@@ -1,0 +1,59 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// AdvHttpBase.SendData (001 B02._AdvHttp.cs, used by the TCP server AdvHttp): the header text goes
+/// out first, then the page's stream when a content type is set, else the data text.
+/// </summary>
+public class AdvHttpSendDataTests
+{
+    private static string Send(AdvPage Page, string Http, string Data)
+    {
+        var Listener = new TcpListener(IPAddress.Loopback, 0);
+        Listener.Start();
+        try
+        {
+            int Port = ((IPEndPoint)Listener.LocalEndpoint).Port;
+            using var Client = new TcpClient();
+            Client.Connect(IPAddress.Loopback, Port);
+            using TcpClient Server = Listener.AcceptTcpClient();
+            using (var Sender = new AdvHttpBase())
+            {
+                Sender.SendData(Client, Page, Http, "", Data);
+            }
+            using var Reader = new StreamReader(Server.GetStream(), Encoding.UTF8);
+            return Reader.ReadToEnd();
+        }
+        finally
+        {
+            Listener.Stop();
+        }
+    }
+
+    [Fact]
+    public void PageStreamIsSentAfterTheHeaders()
+    {
+        using var Page = new AdvPage(null);
+        Page.ContentType = "image/png";
+        Page.Stream = new MemoryStream(Encoding.UTF8.GetBytes("BODY-BYTES"));
+
+        string Received = Send(Page, "HTTP/1.1 200 OK\r\n\r\n", "ignored");
+
+        Assert.Equal("HTTP/1.1 200 OK\r\n\r\nBODY-BYTES", Received);
+    }
+
+    [Fact]
+    public void DataTextIsSentWhenThePageHasNoContentType()
+    {
+        using var Page = new AdvPage(null);
+
+        string Received = Send(Page, "HTTP/1.1 200 OK\r\n\r\n", "<html></html>");
+
+        Assert.Equal("HTTP/1.1 200 OK\r\n\r\n<html></html>", Received);
+    }
+}
