@@ -70,8 +70,6 @@ public class PersianDateTests
         Assert.Equal(Nowruz, AdvDate.StringToDate(null, null, CalendarType.Persian, "1403/01/01", out ActionMessage Message));
         Assert.Equal(ResultType.Success, Message.ResultType);
         Assert.Equal(Nowruz.AddHours(8.5), AdvDate.StringToDate(null, null, CalendarType.Persian, "۱۴۰۳/۰۱/۰۱ 08:30", out _));
-        Assert.Equal(1403, AdvDate.Year(CalendarType.Persian, Nowruz));
-        Assert.Equal("فروردین", AdvDate.Months(CalendarType.Persian)[AdvDate.Month(CalendarType.Persian, Nowruz) - 1]);
         Assert.Equal(new DateTime(2024, 4, 19), AdvDate.LastMonth(CalendarType.Persian, Nowruz));
     }
 

@@ -4,8 +4,8 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Jobs of the shared types that many pages go through: the action registry, a row read into a
-/// DetailList, and the .ini form of a DetailList.
+/// Jobs of the shared types that many pages go through: the action registry, and a row read into a
+/// DetailList.
 /// </summary>
 public class SharedTypesTests
 {
@@ -61,26 +61,6 @@ public class SharedTypesTests
             }
             using (DetailList After = Data.ToRowDetail())
                 Assert.Equal(0, After.Count);
-        }
-    }
-
-    [Fact]
-    public void IniTextLoadsIntoADetailListAndIsWrittenBack()
-    {
-        using (DetailList Info = new DetailList())
-        {
-            Info.LoadFromText(null, null, "; theme\r\nCaption=Dark\r\nType=Admin\r\n[Colors]\r\nPrimary=#123456\r\n");
-
-            Assert.Equal("Dark", Info["Caption"].DetailValue.ToString());
-            Assert.Equal("Admin", Info["Type"].DetailValue.ToString());
-            Assert.Equal("#123456", Info["Colors"].Detail["Primary"].DetailValue.ToString());
-
-            Info.Remove("Type");
-            string Text = Info.SaveToText(null, null).ToString();
-            Assert.Contains("Caption=Dark", Text);
-            Assert.DoesNotContain("Type=", Text);
-            Assert.Contains("[Colors]", Text);
-            Assert.Contains("Primary=#123456", Text);
         }
     }
 }

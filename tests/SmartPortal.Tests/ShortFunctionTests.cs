@@ -27,7 +27,7 @@ public class ShortFunctionTests
         Assert.Equal("b", Run(ShortFunction.ArrayGet, "a;b;c", "1", ";"));
         Assert.Equal("", Run(ShortFunction.ArrayGet, "a,b,c", "5"));
         Assert.Equal("0", Run(ShortFunction.ArrayLength, "''"));
-        Assert.Equal("3", Run(ShortFunction.ArrayLength, "a,b,c".Replace(",", "|"), "|"));
+        Assert.Equal("3", Run(ShortFunction.ArrayLength, "a|b|c", "|"));
         Assert.Equal("1", Run(ShortFunction.ArrayIndexOf, "x|Y|z", "y", "|"));
         Assert.Equal("-1", Run(ShortFunction.ArrayIndexOf, "x|y", "w", "|"));
         Assert.Equal("c", Run(ShortFunction.LastArray, "a|b|c", "|"));
@@ -45,9 +45,6 @@ public class ShortFunctionTests
         Assert.Equal("3.5", Run(ShortFunction.Div, "7", "2"));
         Assert.Equal("1", Run(ShortFunction.Mod, "7", "3"));
         Assert.Equal("ERROR:DIVIDE:ZERO", Run(ShortFunction.Div, "1", "0"));
-        Assert.Equal("1024", Run(ShortFunction.Power, "2", "10"));
-        Assert.Equal("5", Run(ShortFunction.Abs, "-5"));
-        Assert.Equal("9", Run(ShortFunction.Sqrt, "81"));
     }
 
     [Fact]

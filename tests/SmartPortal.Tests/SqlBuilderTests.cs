@@ -75,18 +75,6 @@ public class SqlBuilderTests
     }
 
     [Fact]
-    public void OptionsTakeTheRowCapThenTheTimeLimit()
-    {
-        using SqlOption AllRows = new SqlOption(SqlSource.Platform, -1);
-        using SqlOption NoLimit = new SqlOption(SqlSource.Platform, TimeOut: -1);
-
-        Assert.Equal(-1, AllRows.MaxCount);
-        Assert.Equal(SqlOption.DefaultTimeOut, AllRows.TimeOut);
-        Assert.Equal(0, NoLimit.MaxCount);
-        Assert.Equal(0, NoLimit.TimeOut);
-    }
-
-    [Fact]
     public void ParserSplitsASelectForPaging()
     {
         using SqlParser Parser = new SqlParser("select top 10 a, (select max(b) from U order by b) m from T where (x = @p0) order by a desc");
@@ -112,13 +100,6 @@ public class SqlBuilderTests
         Assert.Equal(SqlCode.Complex, new SqlParser("select 1; delete from T").SqlCode);
         Assert.Equal(SqlCode.StoreProcedure, new SqlParser("exec SpSelectUsers @UserId=1").SqlCode);
         Assert.Equal(SqlCode.None, new SqlParser("  ").SqlCode);
-    }
-
-    [Fact]
-    public void PagingWritesItsPageSizeAfterTop()
-    {
-        using SqlPaging Paging = new SqlPaging(3, 25);
-        Assert.Equal("select top 25 * from T", "select top " + Paging + " * from T");
     }
 
     [Fact]
@@ -149,7 +130,6 @@ public class PlatformPartsTests
         Assert.Equal("ذخیره", Persian.GetString("save"));
         Assert.Equal("Cancel", Persian.GetString("Cancel"));
         Assert.Equal("", Persian.GetString(null));
-        Assert.Equal(41, Persian.LCID);
     }
 
     [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SmartPortal.Tests;
 
-public class Fix009cTests
+public class HandOnAndFileCheckTests
 {
     // A DetailList-based page takes what a JsonList handler returns: names, values and nested lists.
     [Fact]
