@@ -182,11 +182,6 @@ public static class Elements
         Add(new HtmlVerticalLayout());
         Add(new HtmlSplit());
         #endregion
-        // Value, Text and Area items (the install, upgrade and verification pages) draw as a label,
-        // a text area and a title-value pair.
-        Items[(int)ComponentType.Value] = getById((int)ComponentType.Label);
-        Items[(int)ComponentType.Text] = getById((int)ComponentType.TextArea);
-        Items[(int)ComponentType.Area] = getById((int)ComponentType.LabelValue);
     }
 
     #region Get
@@ -197,6 +192,9 @@ public static class Elements
     /// <returns>元素</returns>
     public static Element getById(int Id)
     {
+        // Value, Text and Area items (the install, upgrade and verification pages) draw as a label,
+        // a text area and a title-value pair.
+        Id = Id == (int)ComponentType.Value ? (int)ComponentType.Label : Id == (int)ComponentType.Text ? (int)ComponentType.TextArea : Id == (int)ComponentType.Area ? (int)ComponentType.LabelValue : Id;
         if (Items.ContainsKey(Id))
             return Items[Id];
         return null;
