@@ -1,0 +1,66 @@
+using System;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// Jobs of the shared types that many pages go through: the action registry, and a row read into a
+/// DetailList.
+/// </summary>
+public class SharedTypesTests
+{
+    private static ActionItem Item(string ActName, string ActAction)
+    {
+        return new ActionItem(ActName, ActAction, null, new ActionType[] { ActionType.Base }, SecurityType.High, ThemesType.NoneThemes, "/" + ActAction + "/", "");
+    }
+
+    [Fact]
+    public void AddingAnActionWithTheSameNameReplacesTheOldOne()
+    {
+        using (ActionList List = new ActionList())
+        {
+            List.Add(Item("Shared.Page", "OldAction"));
+            ActionItem Newer = List.Add(Item("Shared.Page", "NewAction"));
+
+            // The name is the key: the old item (a different action) leaves the list.
+            Assert.Equal(1, List.Count);
+            Assert.Same(Newer, List[0]);
+            Assert.Null(List.GetUrl(0, "/OldAction/"));
+        }
+    }
+
+    private static ActionResult PageWithParameters(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        return new ActionResult("page");
+    }
+
+    [Fact]
+    public void ApplicationAddKeepsAParametersPageAsItsOwnHandler()
+    {
+        // A page taking Parameters goes to the BaseOnPage form, not through the DetailList wrapper.
+        ActionItem Registered = Application.Add("Shared.Test.Page", "SharedTestPage", PageWithParameters, new ActionType[] { ActionType.Base }, SecurityType.High, ThemesType.NoneThemes, "/sharedtestpage/");
+        Assert.NotNull(Registered);
+        Assert.Equal(nameof(PageWithParameters), Registered.ActRun.Method.Name);
+    }
+
+    [Fact]
+    public void ToRowDetailReadsOneRowAtATimeAndIsEmptyAfterTheLast()
+    {
+        using (AdvData Data = new AdvData())
+        {
+            AdvDataRow Row = new AdvDataRow();
+            Row.Add("BusinessId", 7);
+            Row.Add("BusinessName", "Shop");
+            Data.Table.Add(Row);
+
+            using (DetailList First = Data.ToRowDetail())
+            {
+                Assert.Equal(2, First.Count);
+                Assert.Equal("7", First["BusinessId"].DetailValue.ToString());
+                Assert.Equal("Shop", First["BusinessName"].DetailValue.ToString());
+            }
+            using (DetailList After = Data.ToRowDetail())
+                Assert.Equal(0, After.Count);
+        }
+    }
+}
