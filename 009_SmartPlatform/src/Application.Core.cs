@@ -1232,6 +1232,7 @@ public static partial class Application
         return Add(ActName, ActName, ActRun, ActType, SecurityType, ThemesType, ActUrl, ActIcon);
     }
 
+    [System.Runtime.CompilerServices.OverloadResolutionPriority(-1)]
     public static ActionItem Add(string ActName, BaseRun ActRun, ActionType[] ActType, SecurityType SecurityType, ThemesType ThemesType, string ActUrl, string ActIcon = "")
     {
         return Add(ActName, ActName, ActRun, ActType, SecurityType, ThemesType, ActUrl, ActIcon);

@@ -1300,4 +1300,5 @@ public enum Messages
     UnImplementablePhrase,
     UnaccessToEdit,
     NoLicense,
+    اطلاعات_ثبت_شد,
 }
