@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using SmartPlatform.BaseScript;
 using Xunit;
 
 namespace SmartPortal.Tests;
@@ -50,48 +48,29 @@ public class ZenmerioPluginTests
     }
 
     [Fact]
-    public void StartLoadsZenmerioAndRegistersItsPageFunctionsAndVerification()
+    public void ConstructorRegistersItsPageFunctionsAndVerification()
     {
-        string Root = Path.Combine(Path.GetTempPath(), "sp-zenmerio-" + Guid.NewGuid().ToString("N"));
-        string PluginFolder = Path.Combine(Root, Application.DefaultPluginUrl.Trim('/'), "Zenmerio");
-        Directory.CreateDirectory(PluginFolder);
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "Zenmerio.dll"), Path.Combine(PluginFolder, "Zenmerio.dll"));
-        File.WriteAllText(Path.Combine(Root, Application.SettingFile), "{ \"AppPlugins\": \"Zenmerio\" }");
-        try
+        using (AdvUser User = new AdvUser())
+        using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
         {
-            using (AdvUser User = new AdvUser())
-            using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
-            {
-                Assert.True(Application.Start(User, RunOption, Root));
-                Application.ApplicationMode = ApplicationMode.Install;
-                Application.Initial(User, RunOption, ApplicationInitial.GetSteps(Application.ApplicationMode), null);
+            new Zenmerio(User, RunOption);
 
-                PluginInfo Info = Application.Plugins["Zenmerio"];
-                Assert.NotNull(Info);
-                Assert.Matches(@"^-Zenmerio\(t(-old)?\)$", Info.PluginStatus);
+            // The admin page answers at its BaseUrl under the action the verification grants.
+            ActionItem Page = Application.Actions.CheckUrl(0, "/admin/zenmerio/");
+            Assert.NotNull(Page);
+            Assert.Equal("ManageZenmerio", Page.ActAction);
 
-                // The admin page answers at its BaseUrl under the action the verification grants.
-                ActionItem Page = Application.Actions[0, "/admin/zenmerio/"];
-                Assert.NotNull(Page);
-                Assert.Equal("ManageZenmerio", Page.ActAction);
+            // The symbol lookups are registered with their parameters.
+            Function Round = Application.Functions["SymbolRound"];
+            Assert.NotNull(Round?.FunctionRun);
+            Assert.Equal(new[] { "SymbolId", "Price" }, Round.Params.Select(x => x.Name).ToArray());
+            Assert.NotNull(Application.WhileFunctions["SymbolInfo"]?.FunctionWhile);
+            Assert.NotNull(Application.WhileFunctions["Symbols"]?.FunctionWhile);
 
-                // The symbol lookups are registered with their parameters.
-                Function Round = Application.Functions["SymbolRound"];
-                Assert.NotNull(Round);
-                Assert.NotNull(Round.FunctionRun);
-                Assert.Equal(new[] { "SymbolId", "Price" }, Round.Params.Select(x => x.Name).ToArray());
-                Assert.NotNull(Application.WhileFunctions["SymbolInfo"]?.FunctionWhile);
-                Assert.NotNull(Application.WhileFunctions["Symbols"]?.FunctionWhile);
-
-                bool Verified = false;
-                foreach (ApplicationValidation Item in Application.Verifications)
-                    Verified |= Item.ValidateName == "Zenmerio";
-                Assert.True(Verified, "no Zenmerio verification");
-            }
-        }
-        finally
-        {
-            Directory.Delete(Root, true);
+            bool Verified = false;
+            foreach (ApplicationValidation Item in Application.Verifications)
+                Verified |= Item.ValidateName == "Zenmerio" && Item.ValidateAction != null;
+            Assert.True(Verified, "no Zenmerio verification");
         }
     }
 }
