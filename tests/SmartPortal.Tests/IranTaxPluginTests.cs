@@ -1,5 +1,3 @@
-using System;
-using TaxCollector;
 using Xunit;
 
 namespace SmartPortal.Tests;
