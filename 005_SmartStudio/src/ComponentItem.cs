@@ -154,7 +154,7 @@ static class ComponentItem
             Item.ItemIsCompiled = false;
             Item = ObjectItems.Add("ItemType", ComponentType.ComboBox);
             Item.Title = new AdvObjectPart(User.Title(Titles.Type));
-            Item.Data = Elements.ToData(User, RunOption);
+            Item.Data = Elements.ToData(User, RunOption, new ComponentCategory[0]);
             Item.AddAttribute(ItemAttribute.ValueField, "Id");
             Item.AddAttribute(ItemAttribute.TextField, "Name");
             Item.ItemWidth = new Decimal(50);

@@ -31,12 +31,12 @@ internal static class DataBaseClassic
             default:
                 {
                     AdvObjectItem Page = new AdvObjectItem("Page");
-                    Page.ObjectType = ComponentType.Block;
+                    Page.ElementId = (int)ComponentType.Block;
                     Page.Items = new AdvObjectItems();
                     Page.Class.Append("sp-page");
                     #region Form
                     AdvObjectItem Form = Page.Items.Add("Form");
-                    Form.ObjectType = ComponentType.Form;
+                    Form.ElementId = (int)ComponentType.Form;
                     Form.Items = new AdvObjectItems();
                     // The form posts back to the page root, so choosing a different ProgramId and
                     // submitting redraws the whole page for that program.
@@ -75,7 +75,7 @@ internal static class DataBaseClassic
                     // PageLinks is not added under Page. It goes to ShowPage as its own argument,
                     // so it has to be disposed separately below.
                     AdvObjectItem PageLinks = new AdvObjectItem("PageLinks");
-                    PageLinks.ObjectType = ComponentType.PageLinks;
+                    PageLinks.ElementId = (int)ComponentType.PageLinks;
                     PageLinks.Items = new AdvObjectItems();
                     AdvObjectItem Back = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.button);
                     // The Back link keeps the current ProgramId, so returning to the root page
@@ -110,7 +110,7 @@ internal static class DataBaseClassic
     private static ActionResult Refresh(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramBase SelectProgram)
     {
         AdvObjectItem TabList = new AdvObjectItem("Page");
-        TabList.ObjectType = ComponentType.Block;
+        TabList.ElementId = (int)ComponentType.Block;
         TabList.Items = new AdvObjectItems();
         #region TabList
         // Each Tab's Action must resolve to a case in Draw. The segments differ only in case from
@@ -159,7 +159,7 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = ComponentType.Block;
+        Page.ElementId = (int)ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region TablesHeader
@@ -333,7 +333,7 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = ComponentType.Block;
+        Page.ElementId = (int)ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region TablesHeader
@@ -462,7 +462,7 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = ComponentType.Block;
+        Page.ElementId = (int)ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region StoresHeader
@@ -588,7 +588,7 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = ComponentType.Block;
+        Page.ElementId = (int)ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region FunctionsHeader
@@ -708,7 +708,7 @@ internal static class DataBaseClassic
         if (BaseDetail["Text"] != null) TabId = BaseDetail["Text"].ToString();
 
         AdvObjectItem Page = new AdvObjectItem("Section");
-        Page.ObjectType = ComponentType.Block;
+        Page.ElementId = (int)ComponentType.Block;
         Page.Items = new AdvObjectItems();
         Page.Class.Append("sp-section");
         #region TriggersHeader

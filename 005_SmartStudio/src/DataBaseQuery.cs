@@ -236,7 +236,7 @@ internal static class DataBaseQuery
                         // If the text starts with a recognised platform script type, it is
                         // compiled as a platform script. Otherwise it is sent to the database as
                         // plain SQL.
-                        UltraCode Code = UltraCodes.FirstUltraType(QueryStr, 0, ref Position);
+                        UltraCode Code = UltraCodes.FirstUltraType(QueryStr, 0, out Position);
                         if (Code != null)
                         {
                             using SqlOption SqlOption2 = new();

@@ -152,7 +152,7 @@ static class DataTable
             objF.Items = new AdvObjectItems();
 
             int rows;
-            Matrix.ProgramModels Models = ProgramModelHandler.Load(User, RunOption, ProgramId, parentId, out rows);
+            ProgramModels Models = ProgramModelHandler.Load(User, RunOption, ProgramId, parentId, out rows);
             // With no models loaded the grid gets no data and shows only its columns.
             if (Models != null)
                 objF.Data = Models.ToData(User, RunOption);

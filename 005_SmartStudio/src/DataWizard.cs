@@ -39,7 +39,7 @@ internal static class DataWizard
 
                     AdvObjectItem header = RunPage.Items.Add("Header", ComponentType.Page);
                     header.Class.Append("sp-header");
-                    header.Value = new ActionResult(User.Title(StudioTitle.DataModel));
+                    header.Value = new ActionResult(User.Title(Titles.DataModel));
 
                     AdvObjectItem DetailSet = RunPage.Items.Add("Synchronize", LayoutElementType.Sequence);
                     DetailSet.Items = new AdvObjectItems();
@@ -114,7 +114,7 @@ internal static class DataWizard
         // SqlOption, the table list and the lookup dictionary all live until the page is compiled,
         // because the grid data is built from Models inside this scope.
         using (var SqlOption = new SqlOption(SqlSource.Default))
-        using (var Models = User.Program(RunOption).Query(User, RunOption).Tables(User, RunOption, SqlOption))
+        using (var Models = User.Program(RunOption).Query(User, RunOption).Tables(User, RunOption, SqlOption, "", ""))
         using (Parameters programModels = new Parameters())
         {
             using (AdvData TablesModels = ProgramModelHandler.GetTables(User, RunOption, User.Program(RunOption).ProgramId))
@@ -211,7 +211,7 @@ internal static class DataWizard
     private static ActionResult ViewWizard(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         using (var SqlOption = new SqlOption(SqlSource.Default))
-        using (var Models = User.Program(RunOption).Query(User, RunOption).Views(User, RunOption, SqlOption))
+        using (var Models = User.Program(RunOption).Query(User, RunOption).Views(User, RunOption, SqlOption, "", ""))
         {
             // Page
             using (AdvObjectItem RunPage = new AdvObjectItem("Grid", ComponentType.Matrix))
@@ -279,7 +279,7 @@ internal static class DataWizard
     private static ActionResult ScriptWizard(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         using (var SqlOption = new SqlOption(SqlSource.Default))
-        using (var Models = User.Program(RunOption).Query(User, RunOption).Procedures(User, RunOption, SqlOption))
+        using (var Models = User.Program(RunOption).Query(User, RunOption).Procedures(User, RunOption, SqlOption, "", ""))
         {
             // Page
             using (AdvObjectItem RunPage = new AdvObjectItem("Grid", ComponentType.Matrix))

@@ -15,7 +15,7 @@ public static partial class DesignAppObject
             case "serviceenter":
                 return FormRoute(User, RunOption, BaseDetail);
             case "list":
-                return ListRoute(User,RunOption,BaseDetail);
+                return ObjectListWizard.Draw(User, RunOption, StudioType, BaseDetail);
             case "servicepage":
                 return PageRoute(User, RunOption, StudioType, BaseDetail);
             case "objectlist":
@@ -831,7 +831,7 @@ public static partial class DesignAppObject
         result.Append($@"<div data-order='{ObjItems[0].ItemTabIndex + 1}' id='_{ObjItems[0].ItemName}_2' class='sp-r panel container sp-center' style='align-items:center;' id='baseContainer'>
                                      Drag a field here
                                 </div>");
-        foreach (var element in ObjItems)
+        foreach (AdvObjectItem element in ObjItems)
         {
             result.Append(DrawWebAppElement(User, RunOption, BaseDetail,element).ToString());
             result.Append($@"<div data-order='{element.ItemTabIndex + 1}' id='_{element.ItemName}_2' class='sp-r panel container sp-center' style='align-items:center;' id='baseContainer'> Drag a field here</div>");

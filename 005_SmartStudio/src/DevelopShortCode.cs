@@ -27,7 +27,7 @@ class DevelopShortCode
             Form.Items = new AdvObjectItems();
             // The form posts to BaseUrl, but each submit button below sets its own Action.
             Form.Action = new ActionResult(BaseUrl);
-            Form.Class.Append(Platform.Material.FormScroll);
+            Form.Class.Append(PlatformClass.FormScroll);
             AdvObjectItem HtmlBox;
 
             // Business is called twice; when it returns null, or the option is off, the page falls
@@ -43,7 +43,7 @@ class DevelopShortCode
             Buttons.Items = new AdvObjectItems();
             var ButtonExport = Buttons.Items.Add("Compile", ComponentType.Button, HtmlButtonType.Submit);
             ButtonExport.Title = new AdvObjectPart("Compile");
-            ButtonExport.Class.Append(Platform.Material.Button);
+            ButtonExport.Class.Append(PlatformClass.Button);
             ButtonExport.Class.Append("sp-btn-save");
             ButtonExport.Action = new ActionResult("/shortcode/?RunType=Script");
             // Compile and Check use the Script mode and write their output into the
@@ -53,7 +53,7 @@ class DevelopShortCode
             
             var ButtonCheck = Buttons.Items.Add("Check", ComponentType.Button, HtmlButtonType.Submit);
             ButtonCheck.Title = new AdvObjectPart("Check & Run");
-            ButtonCheck.Class.Append(Platform.Material.Button);
+            ButtonCheck.Class.Append(PlatformClass.Button);
             ButtonCheck.Class.Append("sp-btn-save");
             ButtonCheck.Action = new ActionResult("/shortcode/check/?RunType=Script");
             ButtonCheck.AddAttribute(ItemAttribute.Ultra, Ultra_Type.Script);
@@ -61,7 +61,7 @@ class DevelopShortCode
             
             var ButtonJson = Buttons.Items.Add("ParserJson", ComponentType.Button, HtmlButtonType.Submit);
             ButtonJson.Title = new AdvObjectPart("Parser JSON");
-            ButtonJson.Class.Append(Platform.Material.Button);
+            ButtonJson.Class.Append(PlatformClass.Button);
             ButtonJson.Class.Append("sp-btn-save");
             ButtonJson.Action = new ActionResult("/Parser/JSON/?RunType=Script");
             // The parser buttons use the Window mode while still naming "ResultMessage" as the
@@ -71,7 +71,7 @@ class DevelopShortCode
             
             var ButtonXML = Buttons.Items.Add("ParserXml", ComponentType.Button, HtmlButtonType.Submit);
             ButtonXML.Title = new AdvObjectPart("Parser XML");
-            ButtonXML.Class.Append(Platform.Material.Button);
+            ButtonXML.Class.Append(PlatformClass.Button);
             ButtonXML.Class.Append("sp-btn-save");
             ButtonXML.Action = new ActionResult("/Parser/Xml/?RunType=Script");
             ButtonXML.AddAttribute(ItemAttribute.Ultra, Ultra_Type.Window);

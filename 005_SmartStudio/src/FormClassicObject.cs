@@ -572,7 +572,7 @@ static class FormClassicObject
             ObjectContent.Value = new ActionResult(Object.ObjectContent);
             // The first option is an empty string, so "no content type" can be selected. The
             // remaining options are fixed MIME types.
-            ObjectContent.Data = UltraData.Create(User, RunOption,
+            ObjectContent.Data = UltraData.Create(User, RunOption, new string[] {
                 "",
                 "text/plain",
                 "text/xml",
@@ -585,7 +585,7 @@ static class FormClassicObject
                 "application/json",
                 "application/vnd.ms-excel",
                 "application/javascript",
-                "image/svg+xml");
+                "image/svg+xml" });
 
             // Append.ObjectCache
             AdvObjectItem ObjectCache = AppendFrame.Items.Add("ObjectCache", ComponentType.List);

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Ultra;
 
 /// <summary>
 /// Builds the field-definition grid for one object. Rows are arranged as a tree by parent id, and
@@ -102,7 +101,7 @@ static class FormLowCodeItems
 
             tmp__22.Title = new AdvObjectPart(User.Title(Titles.DetailType));
 
-            (tmp__22.Data) = (Elements.ToData(User, RunOption));
+            (tmp__22.Data) = (Elements.ToData(User, RunOption, new ComponentCategory[0]));
 
             tmp__22.AddAttribute(ItemAttribute.ValueMember, "Id");
 

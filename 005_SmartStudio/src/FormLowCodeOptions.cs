@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Ultra;
 
 /// <summary>
 /// Builds the low-code page that lists one object's options in a grid, with an add button above it

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Ultra;
 
 /// <summary>
 /// Builds the same kind of grid page for the object's parameters: an add button above the grid, and

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Ultra;
 
 /// <summary>
 /// Builds the rule grid for one object. It has name, title and note columns, plus edit and delete

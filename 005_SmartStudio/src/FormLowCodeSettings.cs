@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Ultra;
 
 /// <summary>
 /// Builds the settings grid for one object. Its columns and buttons match the rule page, but the

@@ -287,7 +287,7 @@ public static class FormObjectItem
             if (BaseDetail[Prefix + "Type"] != null) Type.Value = new ActionResult(BaseDetail[Prefix + "Type"].ToString());
             // The check list is filled from Elements, using Id as the value, Name as the text and
             // Icon for the icon. Several types can be ticked.
-            Type.Data = Elements.ToData(User, RunOption);
+            Type.Data = Elements.ToData(User, RunOption, new ComponentCategory[0]);
             Type.AddAttribute(ItemAttribute.DataValue, "Id");
             Type.AddAttribute(ItemAttribute.DataText, "Name");
             Type.AddAttribute(ItemAttribute.DataIco, "Icon");

@@ -45,7 +45,7 @@ internal static class ManageObjectPermission
         // a grid.
         if (Application.ApplicationInfo.Permissions != null)
         {
-            using (var Data = Application.ApplicationInfo.Permissions.ToData(User, RunOption))
+            using (var Data = Application.ApplicationInfo.Permissions.ToData(User, RunOption, ""))
             {
                 foreach (var Row in Data)
                 {
@@ -139,7 +139,7 @@ internal static class ManageObjectPermission
     /// </summary>
     private static ActionResult PermissionProgram(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramId, int ObjectId)
     {
-        using (var Data = User.Program(RunOption).Permissions.ToData(User, RunOption))
+        using (var Data = User.Program(RunOption).Permissions.ToData(User, RunOption, ""))
         {
             foreach (var Row in Data)
             {

@@ -19,7 +19,7 @@ public static class ManageObjectItem {
         if (!BaseDetail.IsNullOrEmpty("ParentId")) int.TryParse(BaseDetail["ParentId"].ToString(), out BaseParentId);
         DrawPosition BaseDetailLocation = DrawPosition.None;
         // An unparsable DetailLocation keeps DrawPosition.None.
-        if (!BaseDetail.IsNullOrEmpty("DetailLocation") && int.TryParse(BaseDetail["DetailLocation"].ToString(), out int TempDetailLocation)) BaseDetailLocation = Code.ToEnum<DrawPosition>(TempDetailLocation);
+        if (!BaseDetail.IsNullOrEmpty("DetailLocation") && int.TryParse(BaseDetail["DetailLocation"].ToString(), out int TempDetailLocation)) BaseDetailLocation = Code.ToEnum<DrawPosition>(TempDetailLocation, DrawPosition.None);
 
         // Actions with no detail id go here. An empty action draws the full tabbed page.
         switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl)) {
@@ -358,7 +358,7 @@ public static class ManageObjectItem {
             CopyField.AddAttribute(ItemAttribute.PrimaryValue, "[FieldName]");
             GridItem = MainItem.Items.Add("DetailType", ComponentType.Select);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.DetailType));
-            GridItem.Data = Elements.ToData(User, RunOption);
+            GridItem.Data = Elements.ToData(User, RunOption, new ComponentCategory[0]);
             GridItem.AddAttribute(ItemAttribute.DataValueField, "Id");
             GridItem.AddAttribute(ItemAttribute.DataKeyField, "Name");
             GridItem.ItemWidth = 50;
@@ -474,7 +474,7 @@ public static class ManageObjectItem {
             } else {
                 if (MainItem.Data.SqlResult.ResultType != ResultType.Success) {
                     long LogId = Application.Savelog(User, RunOption, LogType.Alert, ResultType.Error, Titles.DetailObject, Messages.ErrorDraw, RunOption.SaveToJson(User, BaseDetail.GetList()));
-                    return UltraPage.ShowError(User, RunOption, LogId, Titles.DetailObject, Messages.ErrorDraw, new Suggestions[] { Suggestions.EnterData });
+                    return UltraPage.ShowError(User, RunOption, LogId, Titles.DetailObject, Messages.ErrorDraw, Suggestions.EnterData);
                 } else return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, Titles.DesignObject, Messages.NotFoundRecord, new Enum[] { Suggestions.AddData }, "", "");
             }
 
@@ -593,7 +593,7 @@ public static class ManageObjectItem {
 
         using (AdvObjectItem MainObjectItem = new AdvObjectItem("Design", SystemElementType.Design)) {
 
-            using (AdvObject BaseObject = ObjectHandler.Open(User, RunOption, ObjectId)) {
+            using (AdvObject BaseObject = ObjectHandler.Open(User, RunOption, ObjectId, false, false)) {
 
                 // The design view draws the object's own item tree.
                 MainObjectItem.Items = BaseObject.Items;

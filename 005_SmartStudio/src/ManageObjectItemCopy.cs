@@ -31,7 +31,7 @@ internal static class ManageObjectItemCopy
         {
             // Dates are written with DataType.Datetime so they are read back the same way when the
             // note is parsed on paste.
-            var Result = UserNoteHandler.SaveNote(User, RunOption, UserNoteType.ObjectDetail, "ObjectDetail", Item.ItemName, DetailCompiler.SaveToJson(ObjectItemHandler.ToJson(User, RunOption, Item, ObjectItemType.Detail, "Detail", "ObjectDetailId", "ObjectId"), DataType.Datetime));
+            var Result = UserNoteHandler.SaveNote(User, RunOption, UserNoteType.ObjectDetail, "ObjectDetail", Item.ItemName, DetailCompiler.SaveToJson(ObjectItemHandler.ToJson(User, RunOption, Item, ObjectItemType.Detail, "Detail", "ObjectDetailId", "ObjectId"), DataType.Datetime), "");
             if (Result.ResultType == ResultType.Success) return JavaScript.ShowNotice(LogType.Information, User.Title(Titles.Copy), User.Message(Messages.TransferSuccess));
             return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Invalid), User.Message(Messages.TransferFail));
         }

@@ -24,8 +24,8 @@ static class ManageObjectTransfer
         // Stops with the result from CheckAbility when the object id or the user's rights are
         // refused.
         if(!ObjectHandler.CheckAbility(User,RunOption,BaseDetail,out int ObjectId,out ActionResult Result)) return Result;
-        // Deleted objects are opened too, so a soft-deleted object can still be exported.
-        using(AdvObject _Object=ObjectHandler.Open(User,RunOption,ObjectId,deleted:true))
+        // The rights were checked by CheckAbility above; a deleted object is not opened.
+        using(AdvObject _Object=ObjectHandler.Open(User,RunOption,ObjectId,false,false))
         {
             if(_Object!=null)
             {
@@ -48,7 +48,7 @@ static class ManageObjectTransfer
 
                 return BaseStudio.ShowJson(User, RunOption,obj.ToString(),Titles.TranferData,"/admin/object/transfer/","/admin/object/?ObjectId=" + ObjectId.ToString(),BaseDetail.GetList() );
             }
-            return UltraPage.ShowError(User,RunOption,new ActionMessage(ResultType.NoContent,Messages.objectCanNotFound,Titles.Export));
+            return UltraPage.ShowError(User,RunOption,new ActionMessage(ResultType.NoContent,Messages.objectCanNotFound,User.Title(Titles.Export)));
         }
     }
 
@@ -71,7 +71,7 @@ static class ManageObjectTransfer
             AdvObjectItem _ProgramCode = _Form.Items.Add("ProgramCode", ComponentType.Select, HtmlSelectType.ComboBox);
             _ProgramCode.Title = new AdvObjectPart(User.Title(Titles.Program));
             _ProgramCode.Data = ProgramHandler.ToData(User, RunOption, Application.Programs);
-            _ProgramCode.Value = User.Program(RunOption).ProgramCode;
+            _ProgramCode.Value = new ActionResult(User.Program(RunOption).ProgramCode);
             _ProgramCode.AddAttribute(ItemAttribute.Rel,"ProgramCode");
             _ProgramCode.AddAttribute(ItemAttribute.Title,"ProgramTitle");
             _ProgramCode.AddAttribute(ItemAttribute.svalue,true);

@@ -445,7 +445,7 @@ internal static class ManageProgramConstitution
             ElementItem = Item.Items.Add("ApplicationPermissionId", ComponentType.Hidden);
             if (BaseDetail["ApplicationPermissionId"] != null) ElementItem.Value = new ActionResult(BaseDetail["ApplicationPermissionId"].ToString());
 
-            ElementItem = Item.Items.Add(nameof(ProgramConstitution.Confirm), ComponentType.Hidden);
+            ElementItem = Item.Items.Add("Confirm", ComponentType.Hidden);
             ElementItem.Value = new ActionResult("true");
 
             ElementItem = Item.Items.Add("PermissionActive", ComponentType.Label);

@@ -966,7 +966,7 @@ public static class ObjectControlHistory
                             AdvObjectItem OHistoryValue = OPage.Items.Add("HistoryValue", ComponentType.TextArea);
                             // The serialized export goes into an uncompiled text area, so its
                             // brackets appear exactly as they are.
-                            OHistoryValue.Value = new ActionResult(Json.SaveToString(DataType.Type4, '"'));
+                            OHistoryValue.Value = new ActionResult(Json.SaveToJson(DataType.Type4, '"'));
                             OHistoryValue.Class.Append("sp-hn-10");
                             OHistoryValue.ItemIsCompiled = false;
 

@@ -174,7 +174,7 @@ internal static class ObjectOptionItem
 
             // Rows are arranged into a tree keyed by ObjectOptionItemId with ParentId as the link,
             // so an item shows under its parent row.
-            AdvObjectItem.Data = ObjectOptionItemHandler.Loads(User, RunOption, ObjectOptionId, Where, OrderBy).ToTree("ObjectOptionItemId", "ParentId");
+            AdvObjectItem.Data = DataHandler.ToTree(ObjectOptionItemHandler.Loads(User, RunOption, ObjectOptionId, Where, OrderBy), "ObjectOptionItemId", "ParentId");
             AdvObjectItem.AddAttribute(ItemAttribute.AllowCollapsing, true);
             AdvObjectItem.AddEvent(ItemEvent.OnDblClick, User.GetUrl(RunOption, BaseUrl, "/show/?ObjectId=" + ObjectId.ToString() + "&ParentId=[ParentId]"));
             AdvObjectItem.AddAttribute(ItemAttribute.MaxRowCount, Application.MaxRowCount);
@@ -229,7 +229,7 @@ internal static class ObjectOptionItem
 
             AdvOIDetail = AdvObjectItem.Items.Add("ItemType", ComponentType.ListDetail);
             AdvOIDetail.Title = new AdvObjectPart(User.Title(Titles.T00392));
-            AdvOIDetail.Data = Elements.ToData(User, RunOption);
+            AdvOIDetail.Data = Elements.ToData(User, RunOption, new ComponentCategory[0]);
             AdvOIDetail.AddAttribute(ItemAttribute.ValueField, "Id");
             AdvOIDetail.AddAttribute(ItemAttribute.TextField, "Name");
             AdvOIDetail.ItemWidth = 50;

@@ -9,12 +9,12 @@ static internal class ObjectSearch
         ActionResult Result = new ActionResult(ResultType.Complete);
         if (ProgramId == 0 || ProgramId == Platform.PlatformId) Result.Append("(ProgramId=" + ProgramId.ToString() + ")and");
         else Result.Append("(ProgramId=" + ProgramId.ToString() + ")and(ObjectType>0)and(ObjectBase=0)and");
-        if (!BaseDetail.IsNullOrEmpty(ObjectInfo.Field.ObjectName.ToString())) Result.Append("(ObjectName like N'%" + BaseDetail[ObjectInfo.Field.ObjectName.ToString()].ToString().Replace("'", "''") + "%')and");
-        if (!BaseDetail.IsNullOrEmpty(ObjectInfo.Field.ObjectTitle.ToString())) Result.Append("(ObjectTitle like N'%" + BaseDetail[ObjectInfo.Field.ObjectTitle.ToString()].ToString().Replace("'", "''") + "%')and");
-        if (!BaseDetail.IsNullOrEmpty(ObjectInfo.Field.ObjectUrl.ToString())) Result.Append("(ObjectUrl like N'%" + BaseDetail[ObjectInfo.Field.ObjectUrl.ToString()].ToString().Replace("'", "''") + "%')and");
-        if (!BaseDetail.IsNullOrEmpty(ObjectInfo.Field.ObjectCategory.ToString())) Result.Append("(ObjectCategory = " + SqlNumber(BaseDetail[ObjectInfo.Field.ObjectCategory.ToString()].ToString()) + ")and");
-        if (!BaseDetail.IsNullOrEmpty(ObjectInfo.Field.ObjectParent.ToString())) Result.Append("(ObjectParent = " + SqlNumber(BaseDetail[ObjectInfo.Field.ObjectParent.ToString()].ToString()) + ")and");
-        if (!BaseDetail.IsNullOrEmpty(ObjectInfo.Field.ObjectType.ToString())) Result.Append("(ObjectType = " + SqlNumber(BaseDetail[ObjectInfo.Field.ObjectType.ToString()].ToString()) + ")and");
+        if (!BaseDetail.IsNullOrEmpty(nameof(ObjectInfo.ObjectName))) Result.Append("(ObjectName like N'%" + BaseDetail[nameof(ObjectInfo.ObjectName)].ToString().Replace("'", "''") + "%')and");
+        if (!BaseDetail.IsNullOrEmpty(nameof(ObjectInfo.ObjectTitle))) Result.Append("(ObjectTitle like N'%" + BaseDetail[nameof(ObjectInfo.ObjectTitle)].ToString().Replace("'", "''") + "%')and");
+        if (!BaseDetail.IsNullOrEmpty(nameof(ObjectInfo.ObjectUrl))) Result.Append("(ObjectUrl like N'%" + BaseDetail[nameof(ObjectInfo.ObjectUrl)].ToString().Replace("'", "''") + "%')and");
+        if (!BaseDetail.IsNullOrEmpty(nameof(ObjectInfo.ObjectCategory))) Result.Append("(ObjectCategory = " + SqlNumber(BaseDetail[nameof(ObjectInfo.ObjectCategory)].ToString()) + ")and");
+        if (!BaseDetail.IsNullOrEmpty(nameof(ObjectInfo.ObjectParent))) Result.Append("(ObjectParent = " + SqlNumber(BaseDetail[nameof(ObjectInfo.ObjectParent)].ToString()) + ")and");
+        if (!BaseDetail.IsNullOrEmpty(nameof(ObjectInfo.ObjectType))) Result.Append("(ObjectType = " + SqlNumber(BaseDetail[nameof(ObjectInfo.ObjectType)].ToString()) + ")and");
         Result.Append(TotalObject(BaseDetail.GetList()));
         if (!BaseDetail.IsNullOrEmpty("AdvancedText"))
         {

@@ -801,8 +801,8 @@ public static class ObjectWizard
 					{
 						if (mBaseFields != null)
 						{
-							using (Ultra mUltra = new Ultra(Pattern, null, UltraList.List
-								, UltraStyle.Block, 0, 0))
+							using (Ultra mUltra = new Ultra(Pattern, null, 1
+								, 1, 0, 0))
 							using (AdvData mData = mBaseFields.ToData(User, RunOption))
 							{
 								return new ActionResult(UltraCompiler.CompileUltra(User
@@ -844,8 +844,8 @@ public static class ObjectWizard
 					{
 						if (mBaseFields != null)
 						{
-							using (Ultra mUltra = new Ultra(Pattern, null, UltraList.List
-								, UltraStyle.Block, 0, 0))
+							using (Ultra mUltra = new Ultra(Pattern, null, 1
+								, 1, 0, 0))
 							using (AdvData mData = mBaseFields.ToData(User, RunOption))
 							{
 								return new ActionResult(UltraCompiler.CompileUltra(User
@@ -907,7 +907,7 @@ public static class ObjectWizard
 			}
 
 
-			return new ActionResult(mJson.SaveToString(DataType.Array, '"'));
+			return new ActionResult(mJson.SaveToJson(DataType.Array, '"'));
 		}
 	}
 

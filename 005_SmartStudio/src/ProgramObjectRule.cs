@@ -214,7 +214,7 @@ static class ProgramObjectRule
 
         using (SqlOption SqlParameter = new SqlOption())
         {
-            using (AdvData Data = Query.ExecSQL(User, RunOption, SqlParameter, "Select * from ObjectRules where (Deleted=0)" + Where))
+            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, SqlParameter, "Select * from ObjectRules where (Deleted=0)" + Where))
             {
                 using (AdvObjectItem GridItem = new AdvObjectItem("Grid"))
                 {

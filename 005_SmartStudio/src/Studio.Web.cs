@@ -550,7 +550,7 @@ public static class DesignWebObject
                                             break;
                                     }
 
-                                    Fields.Append().Items = new JsonObject(Temp);
+                                    Fields.Append("", string.Empty).Items = new JsonObject(Temp);
                                 }
                             }
                         }

@@ -667,7 +667,7 @@ using (AdvData Data=ObjectHandler.GetByName(User,RunOption,ProgramId,BaseDetail[
                         Body.Items = new AdvObjectItems();
                         AdvObjectItem Form=Body.Items.Add("Form", ComponentType.HtmlForm);
                         Form.Items = new AdvObjectItems();
-                        Form.Action = User.GetUrl(RunOption,BaseUrl,"/copy/");
+                        Form.Action = new ActionResult(User.GetUrl(RunOption,BaseUrl,"/copy/"));
                         Form.Class.Append(PlatformClass.Form);
                         
                         AdvObjectItem Item;

@@ -109,7 +109,7 @@ public static class StudioCopy
             ProgramId.Data = StudioCopy.Programs(User,RunOption,  BaseDetail);
             AdvObjectItem cbxProgram = Page.Items.Add("Section", ComponentType.StackRow);
             cbxProgram.Title = new(User.Title(Titles.Program));
-            cbxProgram.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select());
+            cbxProgram.Data = ProgramHandler.ToData(User, RunOption, Application.Programs.Select(ProgramChoice.All, ProgramVisible.All));
             
             AdvObjectItem Check = Form.Items.Add("Check", ComponentType.HtmlButton, HtmlButtonType.SendJson);
             Check.Title = new(User.Title(Titles.Check));
@@ -259,7 +259,7 @@ public static class StudioCopy
                 Item.ProgramId = ProgramId;
                 Item.ObjectCategory = ObjectCategory;
                 Item.ObjectType = ObjectType;
-                ActionResult Result1 = ObjectHandler.SaveObject(User, RunOption, Item);
+                SqlResult Result1 = ObjectHandler.SaveObject(User, RunOption, Item, false);
                 if (Result1.ResultType != ResultType.Successful)
                 {
                     Message = new ActionMessage(ResultType.ErrorManual, Messages.Error, "Error Add Object " + Result1.ResultType.ToString() + " Message:" + Result1.Note);

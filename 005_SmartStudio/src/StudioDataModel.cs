@@ -136,7 +136,7 @@ internal static class StudioDataModel {
       // When the user has no program list, an empty AdvData is compiled in its place. This ensures
       // the template is still rendered instead of failing on missing data.
       if (Programs != null) {
-        using (AdvData Probs = Programs.ToData(User, RunOption)) {
+        using (AdvData Probs = Programs.ToData(User, RunOption, ProgramChoice.All, ProgramVisible.All)) {
           Source = new ActionResult(UltraCompiler.CompileUltra(User, RunOption, Item, Probs, null, BaseDetail.GetList()));
         }
       }
@@ -171,7 +171,7 @@ internal static class StudioDataModel {
       using (Ultra Item = new Ultra(Source.ToString())) {
         ProgramList Programs = User.Programs(RunOption);
         if (Programs != null) {
-          using (AdvData Probs = Programs.ToData(User, RunOption)) {
+          using (AdvData Probs = Programs.ToData(User, RunOption, ProgramChoice.All, ProgramVisible.All)) {
             Source = new ActionResult(UltraCompiler.CompileUltra(User, RunOption, Item, Probs, null, BaseDetail.GetList()));
           }
         }

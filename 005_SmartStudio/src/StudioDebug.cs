@@ -338,12 +338,12 @@ internal static class StudioDebug
                         Input.Title = new AdvObjectPart(User.Title(Titles.OldValue));
                         // Input and Result are written out as JSON text using '"' as the quote
                         // character.
-                        Input.Value = new ActionResult(Row.Input.SaveToString(DataType.Json, '"'));
+                        Input.Value = new ActionResult(Row.Input.SaveToJson(DataType.Json, '"'));
                         Input.Class.Append("sp-hn-4");
 
                         var Result0 = Result.Items.Add("Result", ComponentType.Container);
                         Result0.Title = new AdvObjectPart(User.Title(Titles.Result));
-                        Result0.Value = new ActionResult(Row.Result.SaveToString(DataType.Json, '"'));
+                        Result0.Value = new ActionResult(Row.Result.SaveToJson(DataType.Json, '"'));
                         Result0.Class.Append("sp-hn-4");
 
                         var Message = Result.Items.Add("Message", ComponentType.Container);

@@ -135,7 +135,7 @@ internal static class StudioNoCodeItem
                             if (Data[_DetailCaption + "Type"] != null) iDetailType.Value = new ActionResult(Data[_DetailCaption + "Type"].ToString());
                             // The options are element kinds, where Id is the label, Name is the
                             // stored value, and Icon is drawn by the icon select.
-                            iDetailType.Data = Elements.ToData(User, RunOption);
+                            iDetailType.Data = Elements.ToData(User, RunOption, new ComponentCategory[0]);
                             iDetailType.AddAttribute(ItemAttribute.AnyLabelKey, "Id");
                             iDetailType.AddAttribute(ItemAttribute.AnyValueKey, "Name");
                             iDetailType.AddAttribute(ItemAttribute.AnyIconKey, "Icon");

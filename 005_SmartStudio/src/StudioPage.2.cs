@@ -24,7 +24,7 @@ internal static class StudioPage {
       Toolbox.Title = new AdvObjectPart("Toolbox");
       Toolbox.Items = new AdvObjectItems();
       AdvObjectItem ComponentList = Toolbox.Items.Add("List", ComponentType.ObjectProperty);
-      ComponentList.Data = Elements.ToData(User, RunOption, ComponentCategory.LowCode);
+      ComponentList.Data = Elements.ToData(User, RunOption, new[] { ComponentCategory.LowCode });
       ComponentList.Items = new AdvObjectItems();
       // Bracketed names like "[Name]" are filled from each data row of the list, so the filter and
       // templates depend on those column names.

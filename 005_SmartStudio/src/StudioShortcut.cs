@@ -72,7 +72,7 @@ internal static class StudioShortcut
         {
             AdvObjectItem Text = Items.Add("Row", ComponentType.Label);
             Text.Title = new AdvObjectPart(User.Title(Titles.RowCount));
-            Text.Value = "[inc(_Index)]";
+            Text.Value = new ActionResult("[inc(_Index)]");
             Text.ItemWidth = 35;
             Text.Class.Append(PlatformClass.GridCount);
 
@@ -141,7 +141,7 @@ internal static class StudioShortcut
                 AdvObjectItem Item = Form.Items.Add("ProgramShortcutId", ComponentType.Hidden);
 
                 Item = Form.Items.Add("ProgramId", ComponentType.Hidden);
-                Item.Value = User.Program(RunOption).ProgramId.ToString();
+                Item.Value = new ActionResult(User.Program(RunOption).ProgramId.ToString());
                 Item.ItemIsRequired = true;
 
                 Item = Form.Items.Add("SettingType", ComponentType.Combo);
@@ -188,7 +188,7 @@ internal static class StudioShortcut
                 Item.AddAttribute(ItemAttribute.Columns, "6");
 
                 Item = Form.Items.Add("Save", ComponentType.Url, HtmlButtonType.Submit);
-                Item.Action = "/save/";
+                Item.Action = new ActionResult("/save/");
                 Item.Title = new AdvObjectPart(User.Title(Titles.Save));
                 Item.Class.Append(PlatformClass.AdvButtonOperation);
                 Item.Class.Append("sp-btn-save");
@@ -269,19 +269,19 @@ internal static class StudioShortcut
                     Page.Items = new AdvObjectItems();
                     AdvObjectItem Form = Page.Items.Add("From", ComponentType.Form);
                     Form.Items = new AdvObjectItems();
-                    Form.Action = BaseUrl;
+                    Form.Action = new ActionResult(BaseUrl);
 
                     //Parameters
                     AdvObjectItem Item = Form.Items.Add("Confirm", ComponentType.Hidden);
-                    Item.Value = true.ToString();
+                    Item.Value = new ActionResult(true.ToString());
                     AdvObjectItem Item1 = Form.Items.Add("ProgramId", ComponentType.Hidden);
-                    Item1.Value = ProgramId.ToString();
+                    Item1.Value = new ActionResult(ProgramId.ToString());
                     AdvObjectItem Item2 = Form.Items.Add("ProgramShortcutId", ComponentType.Hidden);
-                    Item2.Value = ProgramShortcutId.ToString();
+                    Item2.Value = new ActionResult(ProgramShortcutId.ToString());
 
                     AdvObjectItem Post = Form.Items.Add("Delete", ComponentType.Url, HtmlButtonType.Submit);
                     Post.Title = new AdvObjectPart(User.Title(Titles.Delete));
-                    Post.Action = "/Delete/";
+                    Post.Action = new ActionResult("/Delete/");
                     Post.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.UltraButton_Save);
                     Post.AddAttribute(ItemAttribute.Showdialog, "Message");
 
@@ -372,7 +372,7 @@ internal static class StudioShortcut
         {
             AdvObjectItem Text = Items.Add("Row", ComponentType.Label);
             Text.Title = new AdvObjectPart(User.Title(Titles.RowCount));
-            Text.Value = "[inc(_Index)]";
+            Text.Value = new ActionResult("[inc(_Index)]");
             Text.ItemWidth = 50;
             Text.Class.Append(PlatformClass.GridCount);
 
@@ -434,7 +434,7 @@ internal static class StudioShortcut
 
 
             Item = Form.Items.Add("ProgramShortcutId", ComponentType.Hidden);
-            Item.Value = ProgramShortcutId.ToString();
+            Item.Value = new ActionResult(ProgramShortcutId.ToString());
             Item.ItemIsRequired = true;
 
             Item = Form.Items.Add("ItemTypeId", ComponentType.Combo);
@@ -459,7 +459,7 @@ internal static class StudioShortcut
             Item.Title = new AdvObjectPart(User.Language.GetString("Data"));
 
             Item = Form.Items.Add("Save", ComponentType.Url, HtmlButtonType.Submit);
-            Item.Action = "/save/";
+            Item.Action = new ActionResult("/save/");
             Item.Title = new AdvObjectPart(User.Title(Titles.Save));
             Item.Class.Append(PlatformClass.AdvButtonOperation);
             Item.Class.Append("sp-btn-save");
@@ -542,15 +542,15 @@ internal static class StudioShortcut
                 Page.Items = new AdvObjectItems();
                 AdvObjectItem Form = Page.Items.Add("From", ComponentType.Form);
                 Form.Items = new AdvObjectItems();
-                Form.Action = BaseUrl;
+                Form.Action = new ActionResult(BaseUrl);
 
                 //Parameters
                 AdvObjectItem Item = Form.Items.Add("Confirm", ComponentType.Hidden);
-                Item.Value = true.ToString();
+                Item.Value = new ActionResult(true.ToString());
 
                 AdvObjectItem Post = Form.Items.Add("Delete", ComponentType.Url, HtmlButtonType.Submit);
                 Post.Title = new AdvObjectPart(User.Title(Titles.Delete));
-                Post.Action = "/Delete/?ProgramShortcutId=" + ProgramShortcutId;
+                Post.Action = new ActionResult("/Delete/?ProgramShortcutId=" + ProgramShortcutId);
                 Post.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.UltraButton_Save);
                 Post.AddAttribute(ItemAttribute.Showdialog, "Message");
 

@@ -47,7 +47,7 @@ internal static class DesignWizard
                 // that field to the enum name and then closes the dialog.
                 if (!string.IsNullOrEmpty(Result))
                 {
-                    SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString());
+                    SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString(), "");
                     SubItem.AddAttribute(ItemAttribute.OnSuccess, ElementUltra.CloseDialog("-1").ToString());
                 }
             }
@@ -63,7 +63,7 @@ internal static class DesignWizard
 
                 if (!string.IsNullOrEmpty(Result))
                 {
-                    SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString());
+                    SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString(), "");
                     SubItem.AddAttribute(ItemAttribute.OnSuccess, ElementUltra.CloseDialog("-1").ToString());
                 }
             }
@@ -80,7 +80,7 @@ internal static class DesignWizard
 
                 if (!string.IsNullOrEmpty(Result))
                 {
-                    SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString());
+                    SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString(), "");
                     SubItem.AddAttribute(ItemAttribute.OnSuccess, ElementUltra.CloseDialog("-1").ToString());
                 }
             }
@@ -97,7 +97,7 @@ internal static class DesignWizard
 
                 if (!string.IsNullOrEmpty(Result))
                 {
-                    SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString());
+                    SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString(), "");
                     SubItem.AddAttribute(ItemAttribute.OnSuccess, ElementUltra.CloseDialog("-1").ToString());
                 }
             }
@@ -132,7 +132,7 @@ internal static class DesignWizard
                 SubItem.Title = new AdvObjectPart(Item.ToString());
                 // Unlike the name wizard, no OnSuccess close is attached here, so the dialog stays
                 // open after a pick.
-                if (!string.IsNullOrEmpty(Result)) SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString());
+                if (!string.IsNullOrEmpty(Result)) SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString(), "");
             }
 
 
@@ -144,7 +144,7 @@ internal static class DesignWizard
             {
                 var SubItem = Service.Items.Add(Item.ToString(), SystemElementType.Item);
                 SubItem.Title = new AdvObjectPart(Item.ToString());
-                if (!string.IsNullOrEmpty(Result)) SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString());
+                if (!string.IsNullOrEmpty(Result)) SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString(), "");
             }
 
             AdvObjectItem App = TabList.Items.Add("App", ComponentType.Menu);
@@ -155,7 +155,7 @@ internal static class DesignWizard
             {
                 var SubItem = App.Items.Add(Item.ToString(), SystemElementType.Item);
                 SubItem.Title = new AdvObjectPart(Item.ToString());
-                if (!string.IsNullOrEmpty(Result)) SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString());
+                if (!string.IsNullOrEmpty(Result)) SubItem.Ultra = ElementUltra.CreateSet(Result, Item.ToString(), "");
             }
 
             return ElementCompiler.Compile(User, RunOption, Execute, RunOption.DrawOption, BaseDetail.GetList());

@@ -288,7 +288,7 @@ public static class StudioDevelop
                             New.Add("ActionThemes", One.ThemesType.ToString());
                             New.Add("ActionCapture", One.ActionCapture.ToString());
 
-                            ActionList.Append().Items = new JsonArray(New);
+                            ActionList.Append("", string.Empty).Items = new JsonArray(New);
 
 
                         }
@@ -311,7 +311,7 @@ public static class StudioDevelop
                             New.Add("ActionCapture", Application.WebServices[i].ActionCapture.ToString());
 
 
-                            ActionList.Append().Items = new JsonArray(New);
+                            ActionList.Append("", string.Empty).Items = new JsonArray(New);
 
 
                         }//Using

@@ -24,7 +24,7 @@ using System;
 
 			if (BaseDetail["Query"] != null)
 			{
-				using (AdvDirectories Templates = Application.Files.Directories(User, RunOption, Application.DefaultPluginUrl + "/SmartStudio/Files/Pages/Template/" + Platform + "/", "", AdvDir.Folders))
+				using (AdvDirectories Templates = Application.Files.Directories(User, RunOption, Application.DefaultPluginUrl + "/SmartStudio/Files/Pages/Template/" + Platform + "/", "", 1))
 				using (AdvObjectItem Buttons = new AdvObjectItem("Buttons", ComponentType.ObjectFrame))
 				{
 					Buttons.Items = new AdvObjectItems();

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Data;
 using System.Text.Json;
-using Platform;
     public static class StudioDocument
     {
 		public static void Initial()
@@ -106,7 +105,7 @@ using Platform;
 							// The menu is compiled before it is passed to ShowPage. MainPageLink
 							// is still in use during the call, so it is only disposed after
 							// ShowPage returns.
-							return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Language.GetString("Document"), Compiler.ElementCompiler.Compile(User, RunOption, Control, RunOption.DrawOption, BaseDetail.GetList()), "Document", "", "", MainPageLink, BaseDetail);
+							return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Language.GetString("Document"), ElementCompiler.Compile(User, RunOption, Control, RunOption.DrawOption, BaseDetail.GetList()), "Document", "", "", MainPageLink, BaseDetail);
 						}
 					}
 			}
@@ -170,7 +169,7 @@ using Platform;
 				// This is an empty target for the save notice and is not filled at build time.
 				var divMessage = Form.Items.Add("divMessage", ComponentType.Control);
 
-				return Compiler.ElementCompiler.Compile(User, RunOption, Control, RunOption.DrawOption, BaseDetail.GetList());
+				return ElementCompiler.Compile(User, RunOption, Control, RunOption.DrawOption, BaseDetail.GetList());
 			}
 		}
 
@@ -225,7 +224,7 @@ using Platform;
 							"&DocumentId=[DocumentId]");
 						Item.Title = new AdvObjectPart(User.Title(Titles.Delete));
 						Item.Image = User.CreateIcon(RunOption, "/object/Delete.png");
-						AResult = Compiler.ElementCompiler.Compile(User, RunOption, Div, RunOption.DrawOption, BaseDetail.GetList());
+						AResult = ElementCompiler.Compile(User, RunOption, Div, RunOption.DrawOption, BaseDetail.GetList());
 					}
 				}
 			}
@@ -271,7 +270,7 @@ using Platform;
 		{
 			using (AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.Form))
 			{
-				return Compiler.ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList());
+				return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList());
 			}
 		}
 		/// <summary>

@@ -307,5 +307,6 @@ public enum PlatformClass
     text_center,
     warning,
     BlockText,
-    FormSubmit
+    FormSubmit,
+    FormScroll
 }

@@ -26,7 +26,7 @@ namespace SmartPlatform.Managers
                 {
                     var Back = Links.Items.Add("Base", ComponentType.Button, HtmlButtonType.Default);
                     Back.Action = new ActionResult(BaseDetail["BackUrl"].ToString());
-                    Back.Title.Set(User.Title(Titles.BackToList));
+                    Back.Title = new AdvObjectPart(User.Title(Titles.BackToList));
                     Back.Image = User.CreateIcon(RunOption, "/object/back.png");
                 }
                 return UltraPage.ShowPage(User, RunOption, "/admin/studio/datamodel/", "DataModel", SearchHistory(User, RunOption, BaseDetail), "Report.png", "", "", Links, BaseDetail);

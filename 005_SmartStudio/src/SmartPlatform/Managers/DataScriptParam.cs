@@ -38,19 +38,19 @@ namespace SmartPlatform.Managers
                 {
                     var Back = Links.Items.Add("Back", ComponentType.Button, HtmlButtonType.Default);
                     Back.Action = new ActionResult(BaseDetail["BackUrl"].ToString());
-                    Back.Title.Set(User.Title(Titles.BackToList));
+                    Back.Title = new AdvObjectPart(User.Title(Titles.BackToList));
                     Back.Image = User.CreateIcon(RunOption, "/object/back.png");
                 }
                 else
                 {
                     var Back = Links.Items.Add("Back", ComponentType.Button, HtmlButtonType.Default);
                     Back.Action = User.CreateUrl(RunOption, "/admin/studio/datamodel/");
-                    Back.Title.Set(User.Title(Titles.BackToList));
+                    Back.Title = new AdvObjectPart(User.Title(Titles.BackToList));
                     Back.Image = User.CreateIcon(RunOption, "/object/back.png");
                 }
                 var Insert = Links.Items.Add("Insert", ComponentType.Button, HtmlButtonType.Default);
                 Insert.Action = User.CreateUrl(RunOption, BaseUrl, "/Insert/?ProgramModelId=" + Id.ToString());
-                Insert.Title.Set(User.Title(Titles.DataParamOrder));
+                Insert.Title = new AdvObjectPart(User.Title(Titles.DataParamOrder));
                 Insert.Image = User.CreateIcon(RunOption, "/object/Insert.png");
                 
                 return UltraPage.ShowPage(User, RunOption, "/admin/studio/datamodel/view/", "DataModel", SearchView(User, RunOption, BaseDetail), "Report.png", "", "", Links, BaseDetail);

@@ -7,7 +7,7 @@ namespace SmartPlatform.Managers
 { 
     static class DesignTable
     {
-        private static string BaseUrl = ManagerView.DataBase.DataDesignUrl + "/";
+        private static string BaseUrl = "/admin/studio/database/design/";
         public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramBase SelectProgram)
         {
             if (!RunOption.CheckAccess(User, AccessRole.ManageSystem))
@@ -46,32 +46,32 @@ namespace SmartPlatform.Managers
                             Temp.Items = new AdvObjectItems();
                             Temp.Data = Models.ToData(User, RunOption);
                             var Item = Temp.Items.Add("Row", ComponentType.Data);
-                            Item.Title.Set(User.Title(Titles.No));
+                            Item.Title = new AdvObjectPart(User.Title(Titles.No));
                             Item.Value = new ActionResult("[inc(_Index)]");
                             Item.ItemWidth = 35;
                             Item = Temp.Items.Add("FieldIsNull", ComponentType.CheckBox);
-                            Item.Title.Set(User.Language.GetString("FieldIsNull"));
+                            Item.Title = new AdvObjectPart(User.Language.GetString("FieldIsNull"));
                             Item.ItemWidth = 75;
                             Item = Temp.Items.Add("FieldName", ComponentType.Data);
-                            Item.Title.Set(User.Language.GetString("FieldName"));
+                            Item.Title = new AdvObjectPart(User.Language.GetString("FieldName"));
                             Item = Temp.Items.Add("FieldType", ComponentType.Data);
-                            Item.Title.Set(User.Language.GetString("FieldType"));
+                            Item.Title = new AdvObjectPart(User.Language.GetString("FieldType"));
                             Item = Temp.Items.Add("EditorType", ComponentType.Data);
-                            Item.Title.Set(User.Title(Titles.EditorType));
+                            Item.Title = new AdvObjectPart(User.Title(Titles.EditorType));
                             Item.ItemWidth = 50;
                             Item = Temp.Items.Add("FieldLength", ComponentType.Data);
-                            Item.Title.Set(User.Language.GetString("FieldLength"));
+                            Item.Title = new AdvObjectPart(User.Language.GetString("FieldLength"));
                             Item = Temp.Items.Add("FieldScale", ComponentType.Data);
-                            Item.Title.Set(User.Language.GetString("FieldScale"));
+                            Item.Title = new AdvObjectPart(User.Language.GetString("FieldScale"));
                             Item = Temp.Items.Add("FieldCollation", ComponentType.Data);
-                            Item.Title.Set(User.Language.GetString("FieldCollation"));
+                            Item.Title = new AdvObjectPart(User.Language.GetString("FieldCollation"));
                             Item.ItemWidth = 150;
                             Item = Temp.Items.Add("FieldDefault", ComponentType.Data);
-                            Item.Title.Set(User.Language.GetString("FieldDefault"));
+                            Item.Title = new AdvObjectPart(User.Language.GetString("FieldDefault"));
                             Item = Temp.Items.Add("Default", ComponentType.Button, HtmlButtonType.Default);
                             Item.ItemWidth = 50;
                             Item.Action = User.CreateUrl(RunOption, BaseUrl, "/default/?schema=" + SchemaName + "&table=" + TableName + "&FieldName=[FieldName]");
-                            Item.Title.Set(User.Language.GetString("Default"));
+                            Item.Title = new AdvObjectPart(User.Language.GetString("Default"));
                             Item.Image = User.CreateIcon(RunOption, "/object/Default.png");
                             Item.AddAttribute(ItemAttribute.IconType, Ultra_Type.Circle);
                             Item.AddAttribute(ItemAttribute.IconSize, 0.6);
@@ -79,7 +79,7 @@ namespace SmartPlatform.Managers
                             Item = Temp.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Default);
                             Item.ItemWidth = 50;
                             Item.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?schema=" + SchemaName + "&table=" + TableName + "&FieldName=[FieldName]");
-                            Item.Title.Set(User.Language.GetString("Edit"));
+                            Item.Title = new AdvObjectPart(User.Language.GetString("Edit"));
                             Item.Image = User.CreateIcon(RunOption, "/object/Edit.png");
                             Item.AddAttribute(ItemAttribute.IconType, Ultra_Type.Circle);
                             Item.AddAttribute(ItemAttribute.IconSize, 0.6);
@@ -87,7 +87,7 @@ namespace SmartPlatform.Managers
                             Item = Temp.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Default);
                             Item.ItemWidth = 50;
                             Item.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?schema=" + SchemaName + "&table=" + TableName + "&FieldName=[FieldName]");
-                            Item.Title.Set(User.Title(Titles.Delete));
+                            Item.Title = new AdvObjectPart(User.Title(Titles.Delete));
                             Item.Image = User.CreateIcon(RunOption, "/object/Delete.png");
                             Item.AddAttribute(ItemAttribute.IconType, Ultra_Type.Circle);
                             Item.AddAttribute(ItemAttribute.IconSize, 0.6);
@@ -102,7 +102,7 @@ namespace SmartPlatform.Managers
             {
                 Temp.Items = new AdvObjectItems();
                 var Item = Temp.Items.Add("Back", ComponentType.Button, HtmlButtonType.Default);
-                Item.Title.Set(User.Title(Titles.BackToList));
+                Item.Title = new AdvObjectPart(User.Title(Titles.BackToList));
                 Item.Image = User.CreateIcon(RunOption, "/object/back.png");
                 if (BaseDetail["Back"] != null && BaseDetail["Back"].ToString().ToLower() == "classic")
                     Item.Action = User.CreateUrl(RunOption, "/admin/studio/database/classic/?ProgramId=" + SelectProgram.ProgramId.ToString());
@@ -111,7 +111,7 @@ namespace SmartPlatform.Managers
 
                 Item = Temp.Items.Add("Fields", ComponentType.Button, HtmlButtonType.Default);
                 Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Insert/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&table=" + TableName);
-                Item.Title.Set(User.Language.GetString("Insert"));
+                Item.Title = new AdvObjectPart(User.Language.GetString("Insert"));
                 Item.Image = User.CreateIcon(RunOption, "/object/Insert.png");
                 Item.AddAttribute(ItemAttribute.IconType, Ultra_Type.Circle);
                 Item.AddAttribute(ItemAttribute.IconSize, "0.7");
@@ -119,7 +119,7 @@ namespace SmartPlatform.Managers
 
                 Item = Temp.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Default);
                 Item.Action = User.CreateUrl(RunOption, "/admin/studio/database/tab/edit/?ProgramId=" + SelectProgram.ProgramId.ToString() + "&table=" + TableName);
-                Item.Title.Set(User.Title(Titles.TablePropertise));
+                Item.Title = new AdvObjectPart(User.Title(Titles.TablePropertise));
                 Item.Image = User.CreateIcon(RunOption, "/object/Edit.png");
                 var Title = User.Title(Titles.TablePropertise) + " " + User.Language.GetString("Table") + " " + TableName;
                 return UltraPage.ShowPage(User, RunOption, "/admin/studio/database/", Title, Result, "ManageDataBase", "", "", Temp, BaseDetail);
@@ -151,46 +151,46 @@ namespace SmartPlatform.Managers
                     OldName.Value = new ActionResult(BaseDetail["FieldName"].ToString());
 
                 var FieldName = Element.Items.Add("FieldName", ComponentType.TextBox);
-                FieldName.Title.Set(User.Title(Titles.FieldName));
+                FieldName.Title = new AdvObjectPart(User.Title(Titles.FieldName));
                 if (!BaseDetail.IsNullOrEmpty("FieldName"))
                     FieldName.Value = new ActionResult(BaseDetail["FieldName"].ToString());
                 FieldName.ItemIsRequired = true;
                 
                 var FieldIsNull = Element.Items.Add("FieldIsNull", ComponentType.CheckBox);
-                FieldIsNull.Title.Set(User.Title(Titles.FieldIsNull));
+                FieldIsNull.Title = new AdvObjectPart(User.Title(Titles.FieldIsNull));
                 if (!BaseDetail.IsNullOrEmpty("FieldIsNull"))
                     FieldIsNull.Value = new ActionResult(BaseDetail["FieldIsNull"].ToString());
 
                 var FieldType = Element.Items.Add("FieldType", ComponentType.List);
-                FieldType.Title.Set(User.Title(Titles.FieldType));
+                FieldType.Title = new AdvObjectPart(User.Title(Titles.FieldType));
                 if (!BaseDetail.IsNullOrEmpty("FieldType"))
                     FieldType.Value = new ActionResult(BaseDetail["FieldType"].ToString());
                 var FieldSize = Element.Items.Add("FieldSize", ComponentType.TextBox);
-                FieldSize.Title.Set(User.Title(Titles.FieldSize));
+                FieldSize.Title = new AdvObjectPart(User.Title(Titles.FieldSize));
                 if (!BaseDetail.IsNullOrEmpty("FieldSize"))
                     FieldSize.Value = new ActionResult(BaseDetail["FieldSize"].ToString());
                 var FieldDecimal = Element.Items.Add("FieldDecimal", ComponentType.TextBox);
-                FieldDecimal.Title.Set(User.Title(Titles.FieldDecimal));
+                FieldDecimal.Title = new AdvObjectPart(User.Title(Titles.FieldDecimal));
                 if (!BaseDetail.IsNullOrEmpty("FieldDecimal"))
                     FieldDecimal.Value = new ActionResult(BaseDetail["FieldDecimal"].ToString());
 
                 var FieldDefault = Element.Items.Add("FieldDefault", ComponentType.TextBox);
-                FieldDefault.Title.Set(User.Title(Titles.FieldDefault));
+                FieldDefault.Title = new AdvObjectPart(User.Title(Titles.FieldDefault));
                 if (!BaseDetail.IsNullOrEmpty("FieldDefault"))
                     FieldDefault.Value = new ActionResult(BaseDetail["FieldDefault"].ToString());
 
                 var FieldCollection = Element.Items.Add("FieldCollection", ComponentType.List);
-                FieldCollection.Title.Set(User.Title(Titles.FieldCollection));
+                FieldCollection.Title = new AdvObjectPart(User.Title(Titles.FieldCollection));
                 if (!BaseDetail.IsNullOrEmpty("FieldCollection"))
                     FieldCollection.Value = new ActionResult(BaseDetail["FieldCollection"].ToString());
 
                 var FieldDescription = Element.Items.Add("FieldDescription", ComponentType.Area);
-                FieldDescription.Title.Set(User.Title(Titles.FieldDescription));
+                FieldDescription.Title = new AdvObjectPart(User.Title(Titles.FieldDescription));
                 if (!BaseDetail.IsNullOrEmpty("FieldDescription"))
                     FieldDescription.Value = new ActionResult(BaseDetail["FieldDescription"].ToString());
 
                 var SaveButton = Element.Items.Add("save", ComponentType.Button, HtmlButtonType.Submit);
-                SaveButton.Title.Set(User.Title(Titles.Save));
+                SaveButton.Title = new AdvObjectPart(User.Title(Titles.Save));
                 SaveButton.Action = new ActionResult("/[Type]/");
                 SaveButton.AddAttribute(ItemAttribute.Form, "divSaveField");
                 var Division = Element.Items.Add("divSaveField", ComponentType.DivisionLine);

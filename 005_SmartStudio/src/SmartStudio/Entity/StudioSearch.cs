@@ -18,7 +18,7 @@
 
                 // The text is parsed with the user's number format, so separators follow their
                 // locale.
-                if (AdvNumber.TryParse(User.NumberFormat(RunOption), TableValue, ref ObjectDetailId))
+                if (AdvNumber.TryParse(User.NumberFormat(RunOption), TableValue, out ObjectDetailId))
                 {
                     using (AdvSql SQL = new AdvSql(SqlSource.Default, "ObjectDetails"))
                     {
