@@ -11,7 +11,7 @@ public enum CacheType
     Always = 5,
     Day = 6,
     NonCache = 7,
-    None = 8,
+    None = none,
     Off = 9,
     OnlyFile = 10,
     Private = 11,
