@@ -84,7 +84,7 @@ namespace TwoFactorAuthNet
             return new DateTimeOffset(time.ToUniversalTime()).ToUnixTimeSeconds() / Period;
         }
 
-        private static string Code(byte[] key, long step)
+        internal static string Code(byte[] key, long step)
         {
             byte[] counter = BitConverter.GetBytes(step);
             if (BitConverter.IsLittleEndian)
@@ -100,7 +100,7 @@ namespace TwoFactorAuthNet
             }
         }
 
-        private static string ToBase32(byte[] data)
+        internal static string ToBase32(byte[] data)
         {
             StringBuilder text = new StringBuilder();
             int buffer = 0;
@@ -122,7 +122,7 @@ namespace TwoFactorAuthNet
             return text.ToString();
         }
 
-        private static byte[] FromBase32(string text)
+        internal static byte[] FromBase32(string text)
         {
             text = (text ?? "").Trim().TrimEnd('=').Replace(" ", "").ToUpperInvariant();
             byte[] result = new byte[text.Length * 5 / 8];
