@@ -413,6 +413,7 @@ public static partial class Application
     public static InitialStatus Initial(AdvUser User, RunOption RunOption, InitialSteps Steps, BaseOnPage DefaultPage)
     {
         ApplicationInitial.Initial();
+        Authorizations.Initial();
         OnDefault = DefaultPage;
         if (DefaultPage != null)
         {
