@@ -39,6 +39,7 @@ namespace SmartPortal.App_Code
                     ManageAccess.Initial();
                     ManagePolicy.Initial();
                     ManageRole.Initial();
+                    PermissionManage.Initial();
                     ShowHelp.Initial();
                     ManageLanguage.Initial();
                     ManageLogs.Initial();
