@@ -73,6 +73,7 @@ namespace SmartPortal.Web.User
                     return ManageUserMenu.Draw(User, RunOption, BaseDetail);
                 //-------------- UltraPage
                 case "setting":
+                case "property":
                     return ManageUserSetting.Draw(User, RunOption, BaseDetail);
                 case "business":
                     return ManageUserBusiness.Draw(User, RunOption, BaseDetail);
