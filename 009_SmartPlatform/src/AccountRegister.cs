@@ -26,7 +26,7 @@ internal static class AccountRegister
             return Start(User, RunOption, BaseDetail, new ActionMessage(ResultType.Ok));
         }
         ActionMessage Mess;
-        if (UserHandler.ValidateMobile(User, RunOption, BaseDetail["PhoneNumber"].ToString(), out Mess))
+        if (!UserHandler.ValidateMobile(User, RunOption, BaseDetail["PhoneNumber"].ToString(), out Mess))
         {
             return Start(User, RunOption, BaseDetail, new ActionMessage(ResultType.Error, Messages.ErrorInLogin, Mess.ToString()));
         }
