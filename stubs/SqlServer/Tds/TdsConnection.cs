@@ -25,7 +25,7 @@ internal sealed class TdsConnection
     private readonly IEngine Engine;
     private readonly ushort Spid;
     private readonly CancellationToken Stopping;
-    private readonly string ServerName = Environment.MachineName;
+    private readonly string ServerName = Environment.MachineName.ToUpperInvariant();
     private Stream Stream;
     private int PacketSize = 4096;
     private ISession Session;
