@@ -95,11 +95,14 @@ public sealed partial class Session
                     Db.SaveColumns(Conn, T);
                 }
                 return Flow.Next;
-            case CreateViewStatement Cv: SaveView(Cv.SchemaObjectName, Cv.Columns, Cv.SelectStatement, St is CreateOrAlterViewStatement ? 2 : 0); return Flow.Next;
+            case CreateOrAlterViewStatement Cav: SaveView(Cav.SchemaObjectName, Cav.Columns, Cav.SelectStatement, 2); return Flow.Next;
+            case CreateOrAlterProcedureStatement Cap: SaveModule(Cap.ProcedureReference.Name, "P", Cap.Parameters, null, 2); return Flow.Next;
+            case CreateOrAlterFunctionStatement Caf: SaveModule(Caf.Name, FunctionType(Caf.ReturnType), Caf.Parameters, Caf.ReturnType, 2); return Flow.Next;
+            case CreateViewStatement Cv: SaveView(Cv.SchemaObjectName, Cv.Columns, Cv.SelectStatement, 0); return Flow.Next;
             case AlterViewStatement Av: SaveView(Av.SchemaObjectName, Av.Columns, Av.SelectStatement, 1); return Flow.Next;
-            case CreateProcedureStatement Cp: SaveModule(Cp.ProcedureReference.Name, "P", Cp.Parameters, null, St is CreateOrAlterProcedureStatement ? 2 : 0); return Flow.Next;
+            case CreateProcedureStatement Cp: SaveModule(Cp.ProcedureReference.Name, "P", Cp.Parameters, null, 0); return Flow.Next;
             case AlterProcedureStatement Ap: SaveModule(Ap.ProcedureReference.Name, "P", Ap.Parameters, null, 1); return Flow.Next;
-            case CreateFunctionStatement Cf: SaveModule(Cf.Name, FunctionType(Cf.ReturnType), Cf.Parameters, Cf.ReturnType, St is CreateOrAlterFunctionStatement ? 2 : 0); return Flow.Next;
+            case CreateFunctionStatement Cf: SaveModule(Cf.Name, FunctionType(Cf.ReturnType), Cf.Parameters, Cf.ReturnType, 0); return Flow.Next;
             case AlterFunctionStatement Af: SaveModule(Af.Name, FunctionType(Af.ReturnType), Af.Parameters, Af.ReturnType, 1); return Flow.Next;
             case DropViewStatement Dv: DropModules(Dv.Objects, Dv.IsIfExists, "view", O => O.Type == "V"); return Flow.Next;
             case DropProcedureStatement Dp: DropModules(Dp.Objects, Dp.IsIfExists, "procedure", O => O.Type == "P"); return Flow.Next;
