@@ -96,7 +96,11 @@ public sealed partial class Session
         foreach (TSqlStatement St in Statements)
         {
             Flow R;
-            try { R = Statement(St); }
+            try
+            {
+                R = Statement(St);
+                Db.Load(Conn);
+            }
             catch (SqlError E)
             {
                 if (E.Line <= 1) E.Line = St.StartLine;
