@@ -109,7 +109,12 @@ public sealed partial class Session : ISession
     {
         var F = new Frame { Text = Sql };
         foreach (Parameter P in Parameters ?? Array.Empty<Parameter>())
-            F.Vars[At(P.Name)] = new Variable { Name = At(P.Name), Type = P.Type ?? Types.OfValue(Types.ToStorage(P.Value)), Value = Types.ToStorage(P.Value) };
+        {
+            // Dates and guids take their type's stored form, so they compare with the stored values.
+            object Value = Types.ToStorage(P.Value);
+            if (P.Type != null && (Types.IsDate(P.Type.Type) || P.Type.Type == SqlType.UniqueIdentifier)) Value = Types.Convert(Value, P.Type, null, true);
+            F.Vars[At(P.Name)] = new Variable { Name = At(P.Name), Type = P.Type ?? Types.OfValue(Value), Value = Value };
+        }
         RunText(Sql, F);
     });
 
@@ -288,9 +293,9 @@ public sealed partial class Session : ISession
                     : Values.All(V => V is long or double) ? Types.Make(SqlType.Float)
                     : Values.All(V => V is byte[]) ? Types.Make(SqlType.VarBinary, -1) : Types.Make(SqlType.NVarChar, -1);
                 Col = Types.Copy(Guess, Col?.Name ?? (Names[I].StartsWith("_c") ? "" : Names[I]));
+                Col.Nullable = true;
             }
             else Col = Types.Copy(Col);
-            Col.Nullable = true;
             Rs.Columns.Add(Col);
         }
         foreach (object[] Row in Raw)

@@ -307,6 +307,8 @@ public static class Types
             }
             else if (V is byte[]) throw Failed(V, To, From);
             else if (!ParseDate(V.ToString(), out DT, out Offset)) throw Failed(V, To, From);
+            if (T == SqlType.DateTime && DT.Year < 1753 || T == SqlType.SmallDateTime && (DT.Year < 1900 || DT.Year > 2079))
+                throw new SqlError(242, "The conversion of a " + (From != null ? BaseName(From.Type) : "nvarchar") + " data type to a " + BaseName(T) + " data type resulted in an out-of-range value.");
             return T switch
             {
                 SqlType.Date => DT.ToString("yyyy-MM-dd", Inv),
