@@ -293,9 +293,9 @@ public sealed partial class Session : ISession
                     : Values.All(V => V is long or double) ? Types.Make(SqlType.Float)
                     : Values.All(V => V is byte[]) ? Types.Make(SqlType.VarBinary, -1) : Types.Make(SqlType.NVarChar, -1);
                 Col = Types.Copy(Guess, Col?.Name ?? (Names[I].StartsWith("_c") ? "" : Names[I]));
-                Col.Nullable = true;
             }
             else Col = Types.Copy(Col);
+            Col.Nullable = true;
             Rs.Columns.Add(Col);
         }
         foreach (object[] Row in Raw)
