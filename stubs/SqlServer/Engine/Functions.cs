@@ -138,8 +138,6 @@ public sealed partial class Translator
             case "error_number": case "error_line": case "error_severity": case "error_state": case "objectproperty":
                 return Fn1("_" + Name, T(SqlType.Int));
             default:
-                if (S.Db.Find(null, F.FunctionName.Value, O => O.Type == "FN") != null)
-                    throw new SqlError(195, "'" + F.FunctionName.Value + "' is not a recognized built-in function name.");
                 throw new SqlError(195, "'" + F.FunctionName.Value + "' is not a recognized built-in function name.");
         }
     }

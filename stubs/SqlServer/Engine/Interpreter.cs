@@ -180,22 +180,17 @@ public sealed partial class Session
                 {
                     Variable V = Var(Sv.Variable.Name);
                     if (Sv.FunctionCallExists || Sv.CursorDefinition != null) throw SqlError.NotSupported("SET with a method call or a cursor");
-                    var (Val, T) = Eval(Sv.Expression);
-                    if (Sv.AssignmentKind != AssignmentKind.Equals)
+                    var (Val, T) = Eval(Sv.AssignmentKind == AssignmentKind.Equals ? Sv.Expression : new BinaryExpression
                     {
-                        var Tr = NewTranslator();
-                        (Val, T) = Eval(new BinaryExpression
+                        FirstExpression = new VariableReference { Name = V.Name },
+                        SecondExpression = Sv.Expression,
+                        BinaryExpressionType = Sv.AssignmentKind switch
                         {
-                            FirstExpression = new VariableReference { Name = V.Name },
-                            SecondExpression = Sv.Expression,
-                            BinaryExpressionType = Sv.AssignmentKind switch
-                            {
-                                AssignmentKind.AddEquals => BinaryExpressionType.Add, AssignmentKind.SubtractEquals => BinaryExpressionType.Subtract,
-                                AssignmentKind.MultiplyEquals => BinaryExpressionType.Multiply, AssignmentKind.DivideEquals => BinaryExpressionType.Divide,
-                                _ => BinaryExpressionType.Modulo
-                            }
-                        });
-                    }
+                            AssignmentKind.AddEquals => BinaryExpressionType.Add, AssignmentKind.SubtractEquals => BinaryExpressionType.Subtract,
+                            AssignmentKind.MultiplyEquals => BinaryExpressionType.Multiply, AssignmentKind.DivideEquals => BinaryExpressionType.Divide,
+                            _ => BinaryExpressionType.Modulo
+                        }
+                    });
                     Assign(V, Val, T);
                     RowCount = 1;
                     return Flow.Next;

@@ -570,7 +570,7 @@ public sealed partial class Translator
             if (Prefix.Count == 0 && Sc.Output != null && Sc.Output.FirstOrDefault(O => string.Equals(O.Name, Name, StringComparison.OrdinalIgnoreCase)) is ColumnInfo Out)
                 return new X(Q(Out.Name), (int)Out.Type == -1 ? null : Out);
         }
-        if (Prefix.Count > 0 && !Cur.Sources.Any(Src => Src.Matches(Prefix)) && (Cur.Parent == null || true))
+        if (Prefix.Count > 0)
         {
             bool Bound = false;
             for (Scope Sc = Cur; Sc != null && !Bound; Sc = Sc.Parent) Bound = Sc.Sources.Any(Src => Src.Matches(Prefix));
