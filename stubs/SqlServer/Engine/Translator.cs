@@ -187,6 +187,7 @@ public sealed partial class Translator
 
     string Spec(QuerySpecification Qs, out List<ColumnInfo> Cols, out List<string> Names)
     {
+        if (Qs.ForClause != null && Qs.ForClause is not BrowseForClause) throw SqlError.NotSupported("FOR XML / FOR JSON");
         var Saved = Cur;
         Cur = new Scope { Parent = Saved };
         try
