@@ -288,7 +288,8 @@ public static class Types
                 default:
                     string S = V.ToString().Trim();
                     if (From != null && IsDate(From.Type)) throw Failed(V, To, From);
-                    if (!double.TryParse(S, NumberStyles.Float, Inv, out D)) throw Failed(V, To, From);
+                    if (S.Length == 0 && T is SqlType.Float or SqlType.Real) D = 0;
+                    else if (!double.TryParse(S, NumberStyles.Float, Inv, out D)) throw Failed(V, To, From);
                     break;
             }
             if (IsExact(T)) D = Math.Round(D, To.Scale, MidpointRounding.AwayFromZero);
@@ -306,6 +307,7 @@ public static class Types
                 DT = new DateTime(1900, 1, 1).AddDays(System.Convert.ToDouble(V, Inv));
             }
             else if (V is byte[]) throw Failed(V, To, From);
+            else if (V.ToString().Trim().Length == 0) DT = new DateTime(1900, 1, 1);
             else if (!ParseDate(V.ToString(), out DT, out Offset)) throw Failed(V, To, From);
             if (T == SqlType.DateTime && DT.Year < 1753 || T == SqlType.SmallDateTime && (DT.Year < 1900 || DT.Year > 2079))
                 throw new SqlError(242, "The conversion of a " + (From != null ? BaseName(From.Type) : "nvarchar") + " data type to a " + BaseName(T) + " data type resulted in an out-of-range value.");
