@@ -295,7 +295,6 @@ public sealed partial class Session : ISession
                 Col = Types.Copy(Guess, Col?.Name ?? (Names[I].StartsWith("_c") ? "" : Names[I]));
             }
             else Col = Types.Copy(Col);
-            Col.Nullable = true;
             Rs.Columns.Add(Col);
         }
         foreach (object[] Row in Raw)

@@ -168,7 +168,12 @@ public sealed partial class Translator
                     string B = Query(Bq.SecondQueryExpression, out var Cols2, out _);
                     if (NeedsWrap(Bq.FirstQueryExpression)) A = "SELECT * FROM (" + A + ")";
                     if (NeedsWrap(Bq.SecondQueryExpression)) B = "SELECT * FROM (" + B + ")";
-                    for (int I = 0; I < Cols.Count && I < Cols2.Count; I++) Cols[I] = Higher(Cols[I], Cols2[I]) is ColumnInfo H ? Types.Copy(H, Cols[I]?.Name ?? "") : null;
+                    for (int I = 0; I < Cols.Count && I < Cols2.Count; I++)
+                    {
+                        bool Nullable = Cols[I]?.Nullable != false || Cols2[I]?.Nullable != false;
+                        Cols[I] = Higher(Cols[I], Cols2[I]) is ColumnInfo H ? Types.Copy(H, Cols[I]?.Name ?? "") : null;
+                        if (Cols[I] != null) Cols[I].Nullable = Nullable;
+                    }
                     string Op = Bq.BinaryQueryExpressionType switch
                     {
                         BinaryQueryExpressionType.Union => Bq.All ? " UNION ALL " : " UNION ",
@@ -231,7 +236,7 @@ public sealed partial class Translator
                                 : Se.Expression is ColumnReferenceExpression Cr && Cr.ColumnType == ColumnType.Regular ? Cr.MultiPartIdentifier.Identifiers[^1].Value : "";
                             string SqlName = Name != "" ? Name : "_c" + Names.Count;
                             ColumnInfo Col = V.T != null ? Types.Copy(V.T, Name) : null;
-                            if (Col != null && !(Se.Expression is ColumnReferenceExpression)) Col.IsIdentity = false;
+                            if (Col != null && !(Se.Expression is ColumnReferenceExpression)) (Col.IsIdentity, Col.Nullable) = (false, true);
                             Cols.Add(Col ?? new ColumnInfo { Name = Name, Type = (SqlType)(-1) });
                             Names.Add(SqlName);
                             Parts.Add(V.S + " AS " + Q(SqlName));
@@ -356,7 +361,14 @@ public sealed partial class Translator
                 }
             case QualifiedJoin J:
                 {
-                    string A = Table(J.FirstTableReference), B = Table(J.SecondTableReference);
+                    int First = Cur.Sources.Count;
+                    string A = Table(J.FirstTableReference);
+                    int Second = Cur.Sources.Count;
+                    string B = Table(J.SecondTableReference);
+                    // The outer side of an outer join gives NULLs: its columns are nullable there.
+                    for (int I = First; I < Cur.Sources.Count; I++)
+                        if (I < Second ? J.QualifiedJoinType is QualifiedJoinType.RightOuter or QualifiedJoinType.FullOuter : J.QualifiedJoinType is QualifiedJoinType.LeftOuter or QualifiedJoinType.FullOuter)
+                            Cur.Sources[I].Columns = Cur.Sources[I].Columns.Select(Col => { var N = Types.Copy(Col); N.Nullable = true; return N; }).ToList();
                     string Kind = J.QualifiedJoinType switch
                     {
                         QualifiedJoinType.Inner => " JOIN ",

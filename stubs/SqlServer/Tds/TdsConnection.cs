@@ -506,12 +506,14 @@ internal sealed class TdsConnection
     /// <summary>COLMETADATA and the ROW tokens; a value that doesn't fit its column ends the batch with an error.</summary>
     private bool WriteResultSet(TdsResponse Response, ResultSet Set, OutputState State)
     {
-        var Types = Set.Columns.Select(WireType.ForColumn).ToArray();
+        // A column said NOT NULL that holds a NULL all the same goes out nullable.
+        var Nullable = Set.Columns.Select((Column, C) => Column.Nullable || Set.Rows.Any(Row => C >= Row.Length || Row[C] == null)).ToArray();
+        var Types = Set.Columns.Select((Column, C) => WireType.ForColumn(Column, Nullable[C])).ToArray();
         Response.Byte(0x81);
         Response.UShort(Set.Columns.Count);
         for (int C = 0; C < Types.Length; C++)
         {
-            Types[C].WriteColumn(Response, Set.Columns[C]);
+            Types[C].WriteColumn(Response, Set.Columns[C], Nullable[C]);
             Response.BVarChar(Set.Columns[C].Name);
         }
         var Values = new object[Types.Length];

@@ -30,7 +30,7 @@ internal sealed class WireType
     public Encoding TextEncoding = Encoding.Unicode;
     /// <summary>TEXT, NTEXT, IMAGE: a value is a 4-byte length and its bytes.</summary>
     public bool LongLength;
-    /// <summary>A fixed-length parameter type (INT4, FLT8...): the value has no length prefix.</summary>
+    /// <summary>A fixed-length type (INT4, FLT8...), of a parameter or a NOT NULL column: the value has no length prefix.</summary>
     public bool NoLength;
 
     public bool Plp => Length < 0;
@@ -42,7 +42,15 @@ internal sealed class WireType
 
     // ---- results: ColumnInfo -> COLMETADATA ----
 
-    public static WireType ForColumn(ColumnInfo Column)
+    /// <summary>A column's wire type; a NOT NULL column of a fixed-length kind goes as that kind's fixed type (INT4, BIT, FLT8...).</summary>
+    public static WireType ForColumn(ColumnInfo Column, bool Nullable)
+    {
+        WireType T = ForColumn(Column);
+        T.NoLength = !Nullable && T.Token is IntN or BitN or FltN or MoneyN or DateTimN;
+        return T;
+    }
+
+    private static WireType ForColumn(ColumnInfo Column)
     {
         int Chars = Column.Length;
         switch (Column.Type)
@@ -97,10 +105,10 @@ internal sealed class WireType
     private static int TimeLength(byte Scale) => Scale <= 2 ? 3 : Scale <= 4 ? 4 : 5;
 
     /// <summary>COLMETADATA's part for a column: UserType, Flags, TYPE_INFO (the name follows).</summary>
-    public void WriteColumn(TdsResponse W, ColumnInfo Column)
+    public void WriteColumn(TdsResponse W, ColumnInfo Column, bool Nullable)
     {
         W.Int(UserType);
-        int Flags = Column.Nullable ? 0x01 : 0;
+        int Flags = Nullable ? 0x01 : 0;
         if (Column.IsIdentity)
         {
             Flags |= 0x10;
@@ -110,6 +118,11 @@ internal sealed class WireType
             Flags |= 0x08; // updateable: unknown
         }
         W.UShort(Flags);
+        if (NoLength)
+        {
+            W.Byte(FixedToken());
+            return;
+        }
         W.Byte(Token);
         switch (Token)
         {
@@ -139,6 +152,15 @@ internal sealed class WireType
                 break;
         }
     }
+
+    private byte FixedToken() => Token switch
+    {
+        IntN => Length == 1 ? (byte)0x30 : Length == 2 ? (byte)0x34 : Length == 4 ? (byte)0x38 : (byte)0x7F,
+        BitN => 0x32,
+        FltN => Length == 4 ? (byte)0x3B : (byte)0x3E,
+        MoneyN => Length == 4 ? (byte)0x7A : (byte)0x3C,
+        _ => Length == 4 ? (byte)0x3A : (byte)0x3D
+    };
 
     /// <summary>An engine value in the CLR type this column is written from; throws when it can't be.</summary>
     public object Convert(object Value)
@@ -210,15 +232,15 @@ internal sealed class WireType
         {
             case IntN:
                 BinaryPrimitives.WriteInt64LittleEndian(B, (long)Value);
-                W.Byte(Length);
+                LengthByte(W, Length);
                 W.Bytes(B.Slice(0, Length));
                 break;
             case BitN:
-                W.Byte(1);
+                LengthByte(W, 1);
                 W.Byte((bool)Value ? 1 : 0);
                 break;
             case FltN:
-                W.Byte(Length);
+                LengthByte(W, Length);
                 if (Length == 4)
                 {
                     BinaryPrimitives.WriteSingleLittleEndian(B, (float)(double)Value);
@@ -241,7 +263,7 @@ internal sealed class WireType
                 break;
             case MoneyN:
                 long Cents = (long)Math.Round((decimal)Value * 10000m, MidpointRounding.AwayFromZero);
-                W.Byte(Length);
+                LengthByte(W, Length);
                 if (Length == 4)
                 {
                     W.Int((int)Cents);
@@ -312,9 +334,18 @@ internal sealed class WireType
 
     private static readonly DateTime Base1900 = new DateTime(1900, 1, 1);
 
+    /// <summary>The length byte of a value of a nullable type; a fixed type's value has none.</summary>
+    private void LengthByte(TdsResponse W, int Count)
+    {
+        if (!NoLength)
+        {
+            W.Byte(Count);
+        }
+    }
+
     private void WriteDateTime(TdsResponse W, DateTime Value)
     {
-        W.Byte(Length);
+        LengthByte(W, Length);
         if (Length == 4)
         {
             int Minutes = (int)Math.Round(Value.TimeOfDay.TotalMinutes);
