@@ -929,22 +929,13 @@ public class AdvQuerySQL : AdvQueryBase
                         num = sqlCommand.ExecuteNonQuery();
                     }
                     Connection.Close();
-                    if (num == -1)
+                    // -1 is what SQL Server gives for a statement that counts no rows (DDL, SET);
+                    // a failing statement throws.
+                    if (Console != null)
                     {
-                        if (Console != null)
-                        {
-                            Application.SaveConsole(User, RunOption, Console, ResultType.Fail, RunOption.SaveToJson(User), SqlNote.ToString());
-                        }
-                        return new SqlResult(ResultType.Fail, num, SqlNote.ToString());
+                        Application.SaveConsole(User, RunOption, Console, ResultType.OK, RunOption.SaveToJson(User), SqlNote.ToString());
                     }
-                    else
-                    {
-                        if (Console != null)
-                        {
-                            Application.SaveConsole(User, RunOption, Console, ResultType.OK, RunOption.SaveToJson(User), SqlNote.ToString());
-                        }
-                        return new SqlResult(ResultType.OK, num, SqlNote.ToString());
-                    }
+                    return new SqlResult(ResultType.OK, num, SqlNote.ToString());
                 }
                 else
                 {
@@ -999,22 +990,12 @@ public class AdvQuerySQL : AdvQueryBase
                             Command.CommandTimeout = SqlOption.TimeOut;
                             SqlOption.SetParameters(Command);
                             Int32 Data = Command.ExecuteNonQuery();
-                            if (Data == -1)
+                            // -1: a statement that counts no rows, as in RunSQL.
+                            if (Console != null)
                             {
-                                if (Console != null)
-                                {
-                                    Application.SaveConsole(User, RunOption, Console, ResultType.Fail, RunOption.SaveToJson(User), SqlNote.ToString());
-                                }
-                                SqlResults.Add((Index++).ToString(), new SqlResult(ResultType.Fail, Data, SqlNote.ToString()));
+                                Application.SaveConsole(User, RunOption, Console, ResultType.OK, RunOption.SaveToJson(User), SqlNote.ToString());
                             }
-                            else
-                            {
-                                if (Console != null)
-                                {
-                                    Application.SaveConsole(User, RunOption, Console, ResultType.OK, RunOption.SaveToJson(User), SqlNote.ToString());
-                                }
-                                SqlResults.Add((Index++).ToString(), new SqlResult(ResultType.OK, Data, SqlNote.ToString()));
-                            }
+                            SqlResults.Add((Index++).ToString(), new SqlResult(ResultType.OK, Data, SqlNote.ToString()));
                         }
                     }
                     Connection.Close();

@@ -1663,7 +1663,7 @@ public class AdvUser : UserInfo
             if (UserList != null && UserList.Count > 0)
             {
                 UserHandler.GetSession(this, RunOption, UserList);
-                if (Application.ApplicationSource == ApplicationSource.WebForm)
+                if (Application.ApplicationSource != ApplicationSource.Webservice)
                 {
                     return UserHandler.Login(this, RunOption, UserList, RedirectUrl, BaseDetail);
                 }
@@ -1698,7 +1698,7 @@ public class AdvUser : UserInfo
                 if (LoginUser != null)
                 {
                     UserHandler.GetSession(this, RunOption, LoginUser.ToDetail());
-                    if (Application.ApplicationSource == ApplicationSource.WebForm)
+                    if (Application.ApplicationSource != ApplicationSource.Webservice)
                     {
                         return UserHandler.Login(this, RunOption, LoginUser.ToDetail(), RedirectUrl, BaseDetail);
                     }

@@ -1184,14 +1184,14 @@ public static partial class Application
     }
 
     /// <summary>
-    /// The registration check of the software: where the portal checks its lock
-    /// (PlatformDefault.CheckLock), an application that is not registered gives KeyError.
+    /// The security check of the software: the check registered in OnCheckSecure (the hardware
+    /// key, set by SmartLock.Initial where the portal checks its lock), or none.
     /// </summary>
     public static SecurityResult CheckSecurity(AdvUser User, RunOption RunOption)
     {
-        if (PlatformDefault.CheckLock && RegisterType != RegisterType.Registered)
+        if (OnCheckSecure != null)
         {
-            return new SecurityResult(SecurityError.KeyError, Message(Messages.ErrorSecurityCode));
+            return OnCheckSecure(User, RunOption);
         }
         return new SecurityResult(SecurityError.None);
     }

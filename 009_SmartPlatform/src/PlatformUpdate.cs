@@ -23,6 +23,8 @@ public static class PlatformUpdate
         Add(TaskType.Plugin, PlatformUpdatePlugin.Run);
         Add(TaskType.Static, PlatformUpdateStatic.Run);
         Add(TaskType.Object, PlatformUpdateObject.Run);
+        Add(TaskType.Command, PlatformUpdateCommand.Run);
+        Add(TaskType.ActionButton, PlatformUpdateCommand.Run);
     }
 
     /// <summary>

@@ -6,10 +6,9 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The licence check of 008 SmartLock refuses when no hardware key answers. Needs SmartLock.dll
-/// beside the tests: tests/SmartPortal.Tests.csproj gets
-/// &lt;ProjectReference Include="../../008_SmartLock/SmartLock.csproj" /&gt;, and SmartLock.csproj
-/// compiles ../stubs/ARM/*.cs (the stand-in of the key's driver, which never finds a key).
+/// The licence check of 008 SmartLock refuses when no hardware key answers. The program's project
+/// compiles 008's source with ../stubs/ARM/*.cs (the stand-in of the key's driver, which never
+/// finds a key).
 /// The check makes three attempts 500 ms apart (about 1.5 s).
 /// </summary>
 public class SmartLockTests

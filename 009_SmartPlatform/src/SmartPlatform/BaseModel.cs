@@ -724,8 +724,48 @@ namespace SmartPlatform
 
     public static class DataModelFixer
     {
-        private static FieldType[] BaseVarFields = new FieldType[] { FieldType.Char, FieldType.VarChar, FieldType.NChar, FieldType.NVarChar, FieldType.Binary, FieldType.VarBinary };
-        private static FieldType[] BaseScaleFields = new FieldType[] { FieldType.Decimal, FieldType.Numaric };
+        private static string[] BaseVarTypes = new string[] { "char", "varchar", "nchar", "nvarchar", "binary", "varbinary" };
+
+        /// <summary>
+        /// The SQL Server type of a model field: the field types that name one column type (as
+        /// Code.StrToFieldType reads them back) write that type, every other one a string. The char
+        /// and binary families take the length, 0 or -1 being max; the decimal family its scale.
+        /// For example, String with length 50 gives "nvarchar(50)", Switch gives "bit".
+        /// </summary>
+        private static string SqlType(BaseModelItem Field)
+        {
+            string Type = Field.FieldType switch
+            {
+                FieldType.Integer or FieldType.Int or FieldType.INT or FieldType.Int32 or FieldType.ftInteger or FieldType.Number or FieldType.Counter or FieldType.AutoInc or FieldType.Autoinc or FieldType.Identity or FieldType.Id => "int",
+                FieldType.BigInt or FieldType.Int64 or FieldType.Long => "bigint",
+                FieldType.Smallint or FieldType.SmallInt or FieldType.Short => "smallint",
+                FieldType.Tinyint or FieldType.TinyInt or FieldType.Byte => "tinyint",
+                FieldType.Boolean or FieldType.Bool or FieldType.Bit or FieldType.Switch or FieldType.ftBool or FieldType.Logical or FieldType.TrueFalse => "bit",
+                FieldType.Decimal or FieldType.Numeric or FieldType.Numaric => "decimal",
+                FieldType.Money or FieldType.Currency => "money",
+                FieldType.Float or FieldType.Double or FieldType.ftDouble => "float",
+                FieldType.Real => "real",
+                FieldType.Date or FieldType.ftDate => "date",
+                FieldType.Time or FieldType.ftTime => "time",
+                FieldType.DateTime or FieldType.Datetime or FieldType.ftDateTime or FieldType.DateCurrent => "datetime",
+                FieldType.DateTime2 => "datetime2",
+                FieldType.SmallDateTime => "smalldatetime",
+                FieldType.Guid or FieldType.ftGuid or FieldType.UniqueIdentifier => "uniqueidentifier",
+                FieldType.Version or FieldType.RowVersion or FieldType.ftRowVersion or FieldType.Timestamp or FieldType.TimeStamp => "rowversion",
+                FieldType.Binary or FieldType.binary => "binary",
+                FieldType.VarBinary or FieldType.Varbinary => "varbinary",
+                FieldType.Image => "image",
+                FieldType.Char => "char",
+                FieldType.NChar => "nchar",
+                FieldType.VarChar or FieldType.varchar or FieldType.Asc => "varchar",
+                _ => "nvarchar"
+            };
+            if (Array.IndexOf(BaseVarTypes, Type) != -1)
+                return Type + "(" + (Field.ItemLength > 0 ? Field.ItemLength.ToString() : "max") + ")";
+            if (Type == "decimal" && Field.ItemLength > 0)
+                return Type + "(" + Field.ItemLength + "," + Field.ItemScale + ")";
+            return Type;
+        }
 
         /// <summary>
         /// Builds a script that brings the database object in Desc to the shape of Model. A null
@@ -777,30 +817,7 @@ namespace SmartPlatform
                                 {
                                     if (FieldItems[FieldModel.ItemName] == null)
                                     {
-                                        string TypeName = FieldModel.FieldType.ToString();
-                                        if (FieldModel.FieldType == FieldType.String)
-                                            TypeName = "int";
-                                        else if (FieldModel.FieldType == FieldType.Integer)
-                                            TypeName = "int";
-                                        else if (FieldModel.FieldType == FieldType.Boolean)
-                                            TypeName = "bit";
-
-                                        Result.Append("alter table [" + Model.ModelSchema + "].[" + Model.ModelName + "] add " + FieldModel.ItemName + " " + TypeName);
-                                        // For the char and binary families, length -1 stands for
-                                        // max. For example, NVarChar with length -1 gives "(max)",
-                                        // and with length 50 gives "(50)".
-                                        if (Array.IndexOf(BaseVarFields, FieldModel.FieldType) != -1)
-                                        {
-                                            if (FieldModel.ItemLength == -1)
-                                                Result.Append("(max)");
-                                            else
-                                                Result.Append("(" + FieldModel.ItemLength + ")");
-                                        }
-                                        else if (Array.IndexOf(BaseScaleFields, FieldModel.FieldType) != -1)
-                                            Result.Append("(" + FieldModel.ItemLength + "," + FieldModel.ItemScale + ")");
-                                        // This ends the statement so the next column starts on its
-                                        // own line.
-                                        Result.AppendLine("");
+                                        Result.AppendLine("alter table [" + Model.ModelSchema + "].[" + Model.ModelName + "] add " + FieldModel.ItemName + " " + SqlType(FieldModel));
                                     }
                                 }
                             }
@@ -814,30 +831,13 @@ namespace SmartPlatform
                             string PrimaryField = "";
                             foreach (BaseModelItem FieldModel in FieldModels)
                             {
-                                Result.Append("[" + FieldModel.ItemName + "]");
-                                string TypeName = FieldModel.FieldType.ToString();
-                                if (FieldModel.FieldType == FieldType.String)
-                                    TypeName = "int";
-                                else if (FieldModel.FieldType == FieldType.Integer)
-                                    TypeName = "int";
-                                else if (FieldModel.FieldType == FieldType.Boolean)
-                                    TypeName = "bit";
-                                Result.Append("[" + TypeName + "]");
-                                if (Array.IndexOf(BaseVarFields, FieldModel.FieldType) != -1)
-                                {
-                                    if (FieldModel.ItemLength == -1)
-                                        Result.Append("(max)");
-                                    else
-                                        Result.Append("(" + FieldModel.ItemLength + ")");
-                                }
-                                else if (Array.IndexOf(BaseScaleFields, FieldModel.FieldType) != -1)
-                                    Result.Append("(" + FieldModel.ItemLength + "," + FieldModel.ItemScale + ")");
+                                Result.Append("[" + FieldModel.ItemName + "] " + SqlType(FieldModel));
                                 // Any nonzero ItemIdentity is emitted as IDENTITY(1, 1). The
                                 // stored value does not set seed or step.
                                 if (FieldModel.ItemIdentity != 0)
                                 {
                                     PrimaryField = FieldModel.ItemName;
-                                    Result.Append("IDENTITY(1, 1)");
+                                    Result.Append(" IDENTITY(1, 1)");
                                 }
                                 if (FieldModel.ItemIsNull)
                                     Result.Append(" NULL");

@@ -193,8 +193,10 @@ public static class Elements
     public static Element getById(int Id)
     {
         // Value, Text and Area items (the install, upgrade and verification pages) draw as a label,
-        // a text area and a title-value pair.
+        // a text area and a title-value pair; the Panel, PlaceHolder and HtmlProgressBar of their
+        // steps (PortalPage.ShowStep) as a division and a progress bar.
         Id = Id == (int)ComponentType.Value ? (int)ComponentType.Label : Id == (int)ComponentType.Text ? (int)ComponentType.TextArea : Id == (int)ComponentType.Area ? (int)ComponentType.LabelValue : Id;
+        Id = Id == (int)ComponentType.Panel || Id == (int)ComponentType.PlaceHolder ? (int)ComponentType.Division : Id == (int)ComponentType.HtmlProgressBar ? (int)ComponentType.ProgressBar : Id;
         if (Items.ContainsKey(Id))
             return Items[Id];
         return null;

@@ -10,7 +10,7 @@ namespace SmartPortal
   {
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-      string Action = Code.GetActionType(User, RunOption, BaseDetail.GetList());
+      string Action = Code.GetActionType(User, RunOption, BaseDetail.GetList(), "/");
 
       switch (Action)
       {
@@ -58,7 +58,7 @@ namespace SmartPortal
             });
             Application.Tasks.Add(new ApplicationTask
             {
-              TaskName = "InstallProgram", TaskTitle = "Language.CreateBackup", TaskType = TaskType.Command, TaskAction = "Backup"
+              TaskName = "InstallProgram", TaskTitle = "Language.InstallProgram", TaskType = TaskType.Command, TaskAction = "ReadData"
             });
           }
 
@@ -197,21 +197,21 @@ namespace SmartPortal
 
     public static ActionResult RunTask(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-      return new ActionResult(ResultType.Successful);
+      return PortalPage.RunTask(User, RunOption, BaseDetail);
     }
 
     // ------------------------------------------------------------
 
     public static ActionResult ResetTask(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-      return new ActionResult(ResultType.Successful);
+      return PortalPage.ResetTask(User, RunOption, BaseDetail);
     }
 
     // ------------------------------------------------------------
 
     public static ActionResult ConsoleTask(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-      return new ActionResult(ResultType.Successful);
+      return PortalPage.ConsoleTask(User, RunOption, BaseDetail);
     }
   }
   
@@ -323,7 +323,7 @@ namespace SmartPortal
         });
       }
 
-      string Action = Code.GetActionType(User, RunOption, Params.GetList());
+      string Action = Code.GetActionType(User, RunOption, Params.GetList(), "/");
       switch (Action)
       {
         case "run":
@@ -445,7 +445,7 @@ namespace SmartPortal
       if (Application.ApplicationMode == ApplicationMode.Production)
         RunOption.Page.CacheType = CacheType.Private;
 
-      string Action = Code.GetActionType(User, RunOption, Params.GetList());
+      string Action = Code.GetActionType(User, RunOption, Params.GetList(), "/");
       switch (Action)
       {
         case "run":

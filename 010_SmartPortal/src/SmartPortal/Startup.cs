@@ -209,6 +209,10 @@ public class Startup
                     Application.SameSiteMode = Microsoft.AspNetCore.Http.SameSiteMode.Unspecified;
                     Application.ApplicationType = ApplicationType.SmartPortal;
                     SmartPortal.App_Code.PortalDefault.Initial(SmartPortal.App_Code.PortalType.ZenmerioNoLock);
+                    if (PlatformDefault.CheckLock)
+                    {
+                        global::SmartLock.SmartLock.Initial();
+                    }
                     if (Application.Start(User, RunOption, env.ContentRootPath))
                     {
                         if (Application.InitialAppConnection(User, RunOption, Application.ConnectionName, out _))

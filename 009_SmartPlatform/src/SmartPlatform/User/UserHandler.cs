@@ -1090,6 +1090,8 @@ namespace SmartPlatform.User
 
                     }
                     #endregion
+                    // IsAdministrator reads the user name, which SetUser only sets further down.
+                    User.UserName = UserData["UserName"]?.ToString();
                     UserGroup Group = User.Business(RunOption).Groups[(int)iGroupId];
                     if (Group == null)
                     {

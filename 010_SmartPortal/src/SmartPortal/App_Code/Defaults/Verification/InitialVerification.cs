@@ -31,6 +31,22 @@ namespace SmartPortal.App_Code.Defaults.Verification
                 Task.TaskAction = "Save";
                 Application.Tasks.Add(Task);
 
+                // A new database gets its first rows from the install data, as the install page's
+                // steps of these names read them.
+                Task = new ApplicationTask();
+                Task.TaskName = "InstallApplication";
+                Task.TaskTitle = "Language.InstallApplication";
+                Task.TaskType = TaskType.Command;
+                Task.TaskAction = "ReadData";
+                Application.Tasks.Add(Task);
+
+                Task = new ApplicationTask();
+                Task.TaskName = "InstallProgram";
+                Task.TaskTitle = "Language.InstallProgram";
+                Task.TaskType = TaskType.Command;
+                Task.TaskAction = "ReadData";
+                Application.Tasks.Add(Task);
+
                 Task = new ApplicationTask();
                 Task.TaskName = "Restart";
                 Task.TaskTitle = "Language.Restart";
