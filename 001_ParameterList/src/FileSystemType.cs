@@ -6,8 +6,9 @@ public enum FileSystemType
     WindowsSystem = 0,
     FtpSystem = 1,
     DataBaseSystem = 2,
-    Database = 3,
-    Ftp = 4,
-    Local = 5,
-    Windows = 6
+    // The other names the code reads the three by.
+    Database = DataBaseSystem,
+    Ftp = FtpSystem,
+    Local = WindowsSystem,
+    Windows = WindowsSystem
 }

@@ -297,7 +297,7 @@ public enum ResultType
     NoRows = 10253,
     No_results_were_found = 10254,
     Nofind = 10255,
-    Normal = 10256,
+    Normal = Success,
     NotAccessInCode = 10257,
     NotAccessInProgram = 10258,
     NotAllowed = 10259,

@@ -684,6 +684,9 @@ public static partial class Application
                 }
                 Result.AddReplace("_Url", RunOption.Page.Path(RunOption));
                 Result.AddReplace("_RequestType", Request.Method);
+                // The session that UserHandler.SetSession keeps in the cookies, for GetSession.
+                User.Token = RunOption.Page.Cookies?["token"]?.ToString();
+                User.TokenInitial = RunOption.Page.Cookies?["initial"]?.ToString();
                 foreach (JsonItem Item in Result)
                 {
                     if (!string.IsNullOrEmpty(Item.Name) && Item.Name.StartsWith("_") && Code.TryEnum(typeof(SystemKey), Item.Name, out object Key))
@@ -927,8 +930,9 @@ public static partial class Application
     }
 
     /// <summary>
-    /// Runs a stored object by name: its action when one is registered, else through the object
-    /// handler (OnShowObject) with ObjectName.
+    /// Runs a stored object by name: its action when one is registered (other than the action that
+    /// asks, which an object of its own name replaces), else through the object handler
+    /// (OnShowObject) with ObjectName.
     /// </summary>
     public static ActionResult OpenObject(AdvUser User, RunOption RunOption, string ObjectName, bool IsSystem, Parameters BaseDetail)
     {
@@ -938,7 +942,7 @@ public static partial class Application
         }
         BaseDetail ??= new Parameters();
         ActionItem Item = FindAction(Actions, IsSystem ? 0 : CurrentProgram(User, RunOption), ObjectName);
-        if (Item != null)
+        if (Item != null && Item != RunOption.ActionItem)
         {
             return RunAction(User, RunOption, Item, RunOption.DeepLevel, BaseDetail);
         }
@@ -1330,7 +1334,8 @@ public static partial class Application
         {
             return false;
         }
-        if (FindAction(Actions, CurrentProgram(User, RunOption), ObjectName) != null)
+        ActionItem Item = FindAction(Actions, CurrentProgram(User, RunOption), ObjectName);
+        if (Item != null && Item != RunOption.ActionItem)
         {
             return true;
         }

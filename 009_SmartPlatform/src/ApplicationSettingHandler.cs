@@ -249,7 +249,7 @@ public static class ApplicationSettingHandler
 			RunOption RunOption,
 			string SettingCode)
 	{
-		using (var container = new AdvSql(SqlSource.Platform, "ApplicationManifests"))
+		using (var container = new AdvSql(SqlSource.Platform, "ApplicationSettings"))
 		{
 			container.Append("SettingCode", SettingCode, FieldType.NVarChar, "=");
 			container.Append("Deleted", false, FieldType.Bit);

@@ -38,8 +38,8 @@ public static class Code
     private static readonly FieldType[] DateFields;
     private static readonly FieldType[] TimeFields;
     private static readonly string[] BaseActions;
-    public static readonly int UserBusiness;
-    public static readonly int UserProgram;
+    public static readonly int UserBusiness = Framework.UserBusiness;
+    public static readonly int UserProgram = Framework.UserProgram;
     /// <summary>Log id of a user with no log row yet; ids at or below it count as unset.</summary>
     public const long UserNoId = 0;
 

@@ -156,7 +156,7 @@ static class PlatformUpdateCommand
         }
         foreach (JsonItem Item in Data["Users"].Items)
         {
-            using UserInfo Person = new UserInfo(Item.Items) { UserId = -1, BusinessId = BusinessId };
+            using UserInfo Person = new UserInfo(Item.Items) { UserId = -1 };
             Groups.TryGetValue(Item.Items["ParentName"]?.ToString() ?? "", out UserGroup Group);
             Person.ParentId = Group?.GroupId ?? 0;
             Person.UserClass = Group?.GroupClass?.ApplicationClassId;

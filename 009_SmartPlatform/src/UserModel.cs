@@ -29,8 +29,8 @@ public class UserModel : PlatformModel
         Add("SecurityCode", FieldType.String, 64, true);
         Add("UpdatePass", FieldType.DateTime, true);
         Add("UserConfirm", FieldType.Bool, true);
-        Add("UserConfirmMobile", FieldType.DateTime, true);
-        Add("UserConfirmEmail", FieldType.DateTime, true);
+        Add("UserConfirmMobile", FieldType.Bool, true);
+        Add("UserConfirmEmail", FieldType.Bool, true);
         Add("LoginCount", FieldType.Integer, true);
         Add("LoginDate", FieldType.DateTime, true);
         // LoginAddress fits 15 characters, which is enough for a dotted IPv4 address but not an

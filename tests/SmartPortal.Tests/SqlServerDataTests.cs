@@ -20,7 +20,7 @@ public class SqlServerDataTests
         Assert.Equal(ConnectionType.Connect, Query.IsConnected(User, RunOption, true));
 
         PlatformDataModels.Initial();
-        // DDL answers -1 rows, which RunSQLs reports as Fail; the calls below show both ran.
+        // DDL answers -1 rows (no rows counted); the calls below show both ran.
         Query.RunSQLs(User, RunOption, Option, new[]
         {
             "Create Table [dbo].[UserSettings]( [UserSettingId][int] IDENTITY(1, 1) NOT NULL, [ProgramId][int] NULL, [UserId][int] NULL, " +

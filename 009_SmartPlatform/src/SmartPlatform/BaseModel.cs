@@ -729,7 +729,7 @@ namespace SmartPlatform
         /// <summary>
         /// The SQL Server type of a model field: the field types that name one column type (as
         /// Code.StrToFieldType reads them back) write that type, every other one a string. The char
-        /// and binary families take the length, 0 or -1 being max; the decimal family its scale.
+        /// and binary families take the length (0 or -1: max); the decimal family its scale.
         /// For example, String with length 50 gives "nvarchar(50)", Switch gives "bit".
         /// </summary>
         private static string SqlType(BaseModelItem Field)
@@ -760,8 +760,11 @@ namespace SmartPlatform
                 FieldType.VarChar or FieldType.varchar or FieldType.Asc => "varchar",
                 _ => "nvarchar"
             };
+            if (Array.IndexOf(BaseVarTypes, Type) != -1 && Field.ItemLength > 0)
+                return Type + "(" + Field.ItemLength + ")";
+            // Only the var types take max, so a fixed one without a length becomes its var type.
             if (Array.IndexOf(BaseVarTypes, Type) != -1)
-                return Type + "(" + (Field.ItemLength > 0 ? Field.ItemLength.ToString() : "max") + ")";
+                return (Type == "char" || Type == "binary" ? "var" + Type : Type == "nchar" ? "nvarchar" : Type) + "(max)";
             if (Type == "decimal" && Field.ItemLength > 0)
                 return Type + "(" + Field.ItemLength + "," + Field.ItemScale + ")";
             return Type;

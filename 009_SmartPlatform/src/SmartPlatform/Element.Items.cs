@@ -194,9 +194,10 @@ public static class Elements
     {
         // Value, Text and Area items (the install, upgrade and verification pages) draw as a label,
         // a text area and a title-value pair; the Panel, PlaceHolder and HtmlProgressBar of their
-        // steps (PortalPage.ShowStep) as a division and a progress bar.
-        Id = Id == (int)ComponentType.Value ? (int)ComponentType.Label : Id == (int)ComponentType.Text ? (int)ComponentType.TextArea : Id == (int)ComponentType.Area ? (int)ComponentType.LabelValue : Id;
-        Id = Id == (int)ComponentType.Panel || Id == (int)ComponentType.PlaceHolder ? (int)ComponentType.Division : Id == (int)ComponentType.HtmlProgressBar ? (int)ComponentType.ProgressBar : Id;
+        // steps (PortalPage.ShowStep) as a division and a progress bar; the Information columns and
+        // the TilesSection of the users page (ManageUser) as labels and a section.
+        Id = Id == (int)ComponentType.Value || Id == (int)ComponentType.Information ? (int)ComponentType.Label : Id == (int)ComponentType.Text ? (int)ComponentType.TextArea : Id == (int)ComponentType.Area ? (int)ComponentType.LabelValue : Id;
+        Id = Id == (int)ComponentType.Panel || Id == (int)ComponentType.PlaceHolder ? (int)ComponentType.Division : Id == (int)ComponentType.HtmlProgressBar ? (int)ComponentType.ProgressBar : Id == (int)ComponentType.TilesSection ? (int)ComponentType.Section : Id;
         if (Items.ContainsKey(Id))
             return Items[Id];
         return null;

@@ -232,6 +232,8 @@ namespace Advance.AdvanceData
                         Value = Code.Quote(Text.Trim(), "'");
                     }
                     break;
+                // A byte array comes as a binary literal (the password's "0X" + MD5 hex).
+                case FieldType.ByteArray:
                 case FieldType.Version:
                     Value = Item.ToString();
                     break;

@@ -12,6 +12,9 @@ namespace SmartFramework.Engine.SmartPlatform
         Change = 3,
         Order = 4,
         Error = 5,
-        None = 6,
+        /// <summary>
+        /// Nothing to bring in line: the name that PlatformVerificaion reads for Equal.
+        /// </summary>
+        None = Equal,
     }
 }
