@@ -441,7 +441,7 @@ public enum ResultType
     ok = Success,
     success = Success,
     unknown = UnKnown,
-    Done = 10400,
+    Done = Success,
     ConvertManagingError = 10401,
     EmptyInformation = 10402,
     InitialError = 10403,
