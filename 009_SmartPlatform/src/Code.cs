@@ -1089,9 +1089,14 @@ public static class Code
     public static int GetStatusCode(RunOption RunOption, ResultType ResultType)
     {
         // Only result codes of 400 or more override a response that is still 200. Codes above 1000
-        // are scaled down by ten, so 4041 becomes 404.
+        // are scaled down by ten, so 4041 becomes 404; the codes from 10000 up are no HTTP status
+        // times ten and answer as a server error.
         if ((int)ResultType >= 400 && RunOption.Page.Context.Response.StatusCode == 200)
         {
+            if ((int)ResultType >= 10000)
+            {
+                return 500;
+            }
             if ((int)ResultType > 1000)
             {
                 return (int)ResultType / 10;
