@@ -401,7 +401,7 @@ public enum ResultType
     SystemFailed = 10357,
     Table = 10358,
     TaskCompleted = 10359,
-    True = 10360,
+    True = Success,
     UltraSqlError = 10361,
     UnCompleted = 10362,
     UnHandled = 10363,

@@ -323,7 +323,8 @@ namespace SmartPortal
         });
       }
 
-      string Action = Code.GetActionType(User, RunOption, Params.GetList(), "/");
+      // The page answers every address in Upgrade mode and /admin/upgrade/ in Run mode.
+      string Action = Code.GetActionType(User, RunOption, Params.GetList(), RunOption.ActionItem?.ActUrl ?? "/");
       switch (Action)
       {
         case "run":
