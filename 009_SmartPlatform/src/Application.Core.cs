@@ -126,7 +126,7 @@ public static partial class Application
 
     public static string DefaultPlatformUrl { get; set; } = "/platform/";
     public static string DefaultAdminUrl { get; set; } = "/admin/";
-    public static string DefaultUserUrl { get; set; } = "/user";
+    public static string DefaultUserUrl { get; set; } = "/user/";
     public static string DefaultWebAppUrl { get; set; } = "/app";
     public static string DefaultServiceUrl { get; set; } = "/services";
     public static string DefaultThemesUrl { get; set; } = "/themes/";
@@ -867,6 +867,7 @@ public static partial class Application
             return new ActionResult(Message.ResultType, Message.Note.ToString());
         }
         RunOption.ActionItem = Item;
+        RunOption.Access = ProgramAccessHandler.Load(User, RunOption, Item);
         RunOption.ThemesType = Item.ThemesType;
         return Item.ActRun(User, RunOption, BaseDetail) ?? new ActionResult(ResultType.Success);
     }
