@@ -2848,7 +2848,7 @@ namespace SmartPlatform.User
                 {
                     if (Data.Read())
                     {                        
-                        return Convert.ToBoolean(Data["TwoFactorEnabled"].ToString());
+                        return Code.CheckBoolean(Data["TwoFactorEnabled"].ToString());
                     }
                     else
                     {

@@ -75,6 +75,7 @@ namespace SmartPlatform.DataControl.User
                      Params.Add("UserId", BaseDetail["UserId"].ToString(), FieldType.NTL);
                      Params.Add("TokenProvider", SecurityThirdPartyType.GoogleAuthenticator.ToString(), FieldType.NVR);
                      Params.Add("TokenValue", BaseDetail["Token"].ToString(), FieldType.NVR);
+                     Params.Add("Deleted", false, FieldType.BLN);
 
                      using (SqlOption SqlPalOption = new SqlOption(SqlSource.Platform))
                      {
