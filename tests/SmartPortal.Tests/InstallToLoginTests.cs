@@ -28,5 +28,8 @@ public class InstallToLoginTests
         Assert.Contains("location.href=\"" + Portal.Url + "/admin/\"", Portal.LoginBody);
         Assert.NotNull(Portal.Cookies.GetCookies(new System.Uri(Portal.Url))["Cookie.token"]);
         Assert.Contains("sp-f-group\">" + PortalHost.AdminName + "<", await Portal.Client.GetStringAsync(Portal.Url + "/admin/user/search/"));
+        string UsersPage = await Portal.Client.GetStringAsync(Portal.Url + "/admin/user/");
+        Assert.Contains("/admin/user/search/", UsersPage);
+        Assert.DoesNotContain("ErrorFindElement", UsersPage);
     }
 }

@@ -19,7 +19,7 @@ public enum OrganismType
     ObjectDetail,
     ObjectLink,
     ObjectDiagram,
-    Content,
+    Content = 300,
     Filter,
     Form,
     Form8,

@@ -52,7 +52,7 @@ namespace SmartPlatform.BaseScript
 		/// must not reach 140.
 		/// </summary>
 		DayGrid = 140, Popup = 141, PopOver = 142,
-		Action, ActionBox, ActionLink, ActionLinks, ActionList, ActionPart, Actions, Activity, AddGrid, AdvBoolean,
+		Action = 1000, ActionBox, ActionLink, ActionLinks, ActionList, ActionPart, Actions, Activity, AddGrid, AdvBoolean,
 		AdvButton, AdvButtons, AdvCheckBoxColumn, AdvComboboxColumn, AdvControl, AdvData, AdvDiv, AdvDivision, AdvForm, AdvGrid,
 		AdvGridColumn, AdvHidden, AdvLabel, AdvLinkBar, AdvListView, AdvNone, AdvObject, AdvPage, AdvPageLinks, AdvSearchBox,
 		AdvSelect, AdvTextBox, AdvToolBar, AjaxButton, Anchor, Any, Area, Array, Article, Auto,
