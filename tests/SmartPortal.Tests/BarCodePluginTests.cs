@@ -4,8 +4,8 @@ namespace SmartPortal.Tests;
 
 /// <summary>
 /// Needs BarCode.dll beside the tests: tests/SmartPortal.Tests.csproj gets
-/// &lt;ProjectReference Include="../../007_BarcodeLib/BarCode.csproj" /&gt;. Drawing the image needs GDI+
-/// (Windows), and the encoders are the stand-in under stubs/BarcodeLib, so only the registration is tested.
+/// &lt;ProjectReference Include="../../007_BarcodeLib/BarCode.csproj" /&gt;. The encoders are the stand-in
+/// under stubs/BarcodeLib, so only the registration is tested.
 /// </summary>
 public class BarCodePluginTests
 {

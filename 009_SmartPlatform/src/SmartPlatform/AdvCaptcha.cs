@@ -77,7 +77,10 @@ namespace SmartPlatform
             };
                     Matrix matrix = new Matrix();
                     matrix.Translate(0f, 0f);
-                    path.Warp(pointF, rectangle, matrix, WarpMode.Perspective, 0f);
+                    // libgdiplus (off Windows) does not implement Warp and empties the path: there
+                    // the text stays unwarped.
+                    if (System.OperatingSystem.IsWindows())
+                        path.Warp(pointF, rectangle, matrix, WarpMode.Perspective, 0f);
                     // The first hatch brush is replaced here, so only this second brush is
                     // disposed in finally.
                     hatchBrush = new HatchBrush(HatchStyle.Percent10, Color.Black, placeholder);

@@ -229,7 +229,10 @@ namespace SmartPlatform
 
                 Matrix mtrx = new Matrix();
                 mtrx.Translate(0, 0);
-                gp.Warp(pnts, r, mtrx, System.Drawing.Drawing2D.WarpMode.Perspective, 0f);
+                // libgdiplus (off Windows) does not implement Warp and empties the path: there the
+                // text stays unwarped.
+                if (System.OperatingSystem.IsWindows())
+                    gp.Warp(pnts, r, mtrx, System.Drawing.Drawing2D.WarpMode.Perspective, 0f);
 
                 hb = new HatchBrush(System.Drawing.Drawing2D.HatchStyle.Percent10, System.Drawing.Color.Black, TextColor);
 
