@@ -16,12 +16,13 @@ public class PortalHost : IAsyncLifetime
     private IWebHost Host;
     public HttpStatusCode Status;
     public string Body;
+    public string Url;
 
     public async Task InitializeAsync()
     {
         var Listener = new TcpListener(IPAddress.Loopback, 0);
         Listener.Start();
-        string Url = "http://127.0.0.1:" + ((IPEndPoint)Listener.LocalEndpoint).Port;
+        Url = "http://127.0.0.1:" + ((IPEndPoint)Listener.LocalEndpoint).Port;
         Listener.Stop();
         Host = SmartPortal.Program.CreateHostBuilder(new string[0]).UseUrls(Url).Build();
         await Host.StartAsync();
