@@ -42,7 +42,7 @@ function UltraQuery(Url, Param, Extra) {
 
 // The fields of the element's form (else its dialog, else the page) as form data.
 function UltraFields(Element) {
-    var Scope = (Element && (Element.closest("form") || Element.closest(".sp-dialog"))) || document;
+    var Scope = (Element && (Element.closest("form,ultra-form,[form-action]") || Element.closest(".sp-dialog"))) || document;
     var Data = new URLSearchParams();
     Scope.querySelectorAll("input,select,textarea").forEach(function (Field) {
         var Name = Field.name || Field.id;
@@ -110,6 +110,11 @@ function UltraSize(Value, Whole) {
     return !Number ? "" : (Number <= 1 ? Math.round(Number * Whole) : Number) + "px";
 }
 
+// A field whose value goes with its own change, blur or send.
+function UltraIsField(Element) {
+    return !!Element && /^(INPUT|SELECT|TEXTAREA)$/.test(Element.tagName) && !!(Element.name || Element.id);
+}
+
 function UltraDialogOf(Element) {
     var Dialog = Element && Element.closest && Element.closest(".sp-dialog");
     return Dialog ? Dialog.id : "";
@@ -126,7 +131,7 @@ var UltraVerbs = {
     refresh: function () { return UltraVerbs.load.apply(null, arguments); },
     run: function (Element, Url, Target, Param) {
         var Extra = {};
-        if (Element && "value" in Element && (Element.name || Element.id)) Extra[Element.name || Element.id] = Element.value;
+        if (UltraIsField(Element)) Extra[Element.name || Element.id] = Element.value;
         return UltraRequest(Element, Url, Target ? UltraTarget(Target) : null, Param, null, Extra);
     },
     dialog: function (Element, Url, Width, Height, Param) { ShowDialog(UltraQuery(Url, Param), "", Width, Height, Element); },
@@ -139,10 +144,10 @@ var UltraVerbs = {
     download: function (Element, Url, Target, Param) { window.location.href = UltraQuery(Url, Param); },
     // submit('page','/url','target','param'); 'dialog' has width and height, 'quick' a width, in the
     // target's place: submit('dialog','/url',0.7,0.7,'param').
-    submit: function (Element, Type, Url, A, B, C) { UltraSend(Element, Type, Url, A, B, C, UltraFields(Element)); },
+    submit: function (Element, Type, Url, A, B, C) { UltraSend(Element, Type, UltraFormUrl(Element, Url), A, B, C, UltraFields(Element)); },
     send: function (Element, Type, Url, A, B, C) {
         var Data = new URLSearchParams();
-        if (Element && "value" in Element && (Element.name || Element.id)) Data.append(Element.name || Element.id, Element.value);
+        if (UltraIsField(Element)) Data.append(Element.name || Element.id, Element.value);
         UltraSend(Element, Type, Url, A, B, C, Data);
     },
     close: function (Element, Which) { CloseDialog(Which != null && String(Which) !== "" ? String(Which) : UltraDialogOf(Element)); },
@@ -202,6 +207,13 @@ var UltraVerbs = {
     validate: function (Element, Url, Target, Param) { return UltraVerbs.run(Element, Url, Target, Param); },
     page: function (Element, Url, Target, Param) { return UltraRequest(Element, Url, UltraTarget(Target || "divMain"), Param); }
 };
+
+// A form's form-submit (and a query alone, "/?a=1") is relative to its form-action.
+function UltraFormUrl(Element, Url) {
+    var Form = Element && Element.closest && Element.closest("[form-action]");
+    if (!Form || (Url && Url !== Form.getAttribute("form-submit") && !/^\/?\?/.test(Url))) return Url;
+    return Form.getAttribute("form-action").replace(/\/$/, "") + "/" + String(Url || "").replace(/^\//, "");
+}
 
 function UltraSend(Element, Type, Url, A, B, C, Data) {
     Type = String(Type || "").toLowerCase();
@@ -282,12 +294,12 @@ function UltraEvent(Event) {
 
 for (var Verb in UltraEvents) document.addEventListener(UltraEvents[Verb], UltraEvent);
 
-// A form with ultra-submit posts its fields there; the answer goes to its ultra-target or into the form.
+// A form with form-submit (Enter in a field) posts its fields there, as its form-type says.
 document.addEventListener("submit", function (Event) {
-    var Form = Event.target, Url = Form.getAttribute("ultra-submit");
-    if (!Url) return;
+    var Form = Event.target;
+    if (!Form.hasAttribute("form-submit")) return;
     Event.preventDefault();
-    UltraRequest(Form, Url, UltraTarget(Form.getAttribute("ultra-target")) || Form, "", UltraFields(Form.querySelector("input,select,textarea") || Form));
+    UltraVerbs.submit(Form, Form.getAttribute("form-type") || "page", Form.getAttribute("form-submit"), Form.getAttribute("form-target") || "");
 });
 
 /* ---- The functions that the server's answers call (JavaScript.cs). ---- */
