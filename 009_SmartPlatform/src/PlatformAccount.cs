@@ -32,7 +32,7 @@ internal static class PlatformAccount {
     }
 
     public static ActionResult User(AdvUser User, RunOption RunOption, Parameters BaseDetail) {
-        string action_type = Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultUserUrl);
+        string action_type = Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultUserUrl + "/");
         if (action_type.Contains('/')) {
             action_type = action_type.Substring(0, action_type.IndexOf('/'));
         }

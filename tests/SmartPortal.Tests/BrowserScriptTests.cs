@@ -53,4 +53,17 @@ public class BrowserScriptTests
             .Concat(Verbs.Where(Name => !Regex.IsMatch(Script, "[\\s{,]" + Name.ToLowerInvariant() + ": "))).ToList();
         Assert.Empty(Missing);
     }
+
+    [Fact]
+    public async Task LoginPageCaptchaImageIsDrawn()
+    {
+        // The address that the login form's captcha (AdvCaptcha.ShowCaptcha) gives its image.
+        using var Client = new HttpClient();
+        using HttpResponseMessage Image = await Client.GetAsync(Portal.Url + "/user/Captcha/?rand=1&type=num");
+        Assert.Equal("image/jpeg", Image.Content.Headers.ContentType?.MediaType);
+        // AdvCaptcha.Draw: 120 by 60 when the address names no size.
+        using var Drawn = System.Drawing.Image.FromStream(await Image.Content.ReadAsStreamAsync());
+        Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg.Guid, Drawn.RawFormat.Guid);
+        Assert.Equal((120, 60), (Drawn.Width, Drawn.Height));
+    }
 }
