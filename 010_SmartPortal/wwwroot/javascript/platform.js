@@ -77,13 +77,12 @@ function UltraPut(Target, Html) {
     Ultra.Current = Before;
 }
 
-// One request: GET Url (with Param), or POST Body; the answer goes to Target; then the element's
-// ultra-success or ultra-error, and ultra-close.
+// One request: a POST of Url (with Param) and Body (the server keeps GET answers in its cache for
+// a while); the answer goes to Target; then the element's ultra-success or ultra-error, and ultra-close.
 function UltraRequest(Element, Url, Target, Param, Body, Extra) {
     if (!Url) return;
     if (Element && Element.getAttribute("ultra-start") && UltraEval(Element, Element.getAttribute("ultra-start"), true) === false) return;
-    var Options = { credentials: "same-origin", headers: { "X-Requested-With": "XMLHttpRequest" } };
-    if (Body) { Options.method = "POST"; Options.body = Body; }
+    var Options = { method: "POST", body: Body || new URLSearchParams(), credentials: "same-origin", headers: { "X-Requested-With": "XMLHttpRequest" } };
     if (Target) Target.setAttribute("aria-busy", "true");
     return fetch(UltraQuery(Url, Param, Extra), Options).then(function (Response) {
         return Response.text().then(function (Text) {
