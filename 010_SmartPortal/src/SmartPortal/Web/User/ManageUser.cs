@@ -968,7 +968,7 @@ namespace SmartPortal.Web.User
                 return UltraPage.ShowAccess(User, RunOption, PlatformObject.Form, Titles.Access, Messages.AccessDelete, BaseUrl, BaseUrl + "/delete/", BaseDetail);
             }
 
-            if (User.UserName == Application.DefaultAdministrator)
+            if (UserHandler.Get(User, RunOption, UserId)?.UserName == Application.DefaultAdministrator)
             {
                 Application.Savelog(User, RunOption, LogType.Warning, ResultType.MissKey, Application.Title(Titles.Remove), Application.Message(Messages.AccessDelete), "User:" + User.UserName);
                 return UltraPage.ShowNote(User, RunOption, ResultType.NoRows, User.Title(Titles.Remove), User.Message(Messages.DeleteAdministratorForbidden), "", "", "");
