@@ -719,6 +719,7 @@ public static class ApplicationInitial
         SEO.Initial();
         PlatformTools.Initial();
         ThemesManage.Initial();
+        ThemesCompiler.initial();
         PlatformUpdate.Initial();
         BaseWebService.Initial();
         PlatformWebApp.Initial();

@@ -19,7 +19,7 @@ class UserSessionModel : PlatformModel
         // SQL Server converts the text to a GUID when comparing.
         Add("SessionCode", FieldType.UniqueIdentifier, true);
         Add("SessionPlatform", FieldType.Integer, true);
-        Add("SessionNote", FieldType.String, 50, true);
+        Add("SessionNote", FieldType.String, 100, true);
         Add("SessionStart", FieldType.DateTime, true);
         Add("SessionUpdate", FieldType.DateTime, true);
         Add("SessionIp", FieldType.String, 15, true);

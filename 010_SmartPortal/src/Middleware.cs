@@ -88,6 +88,17 @@ public static class Middleware
                     Result.Append(Page.ResultType, Page);
                 }
             }
+            // A page that the browser opens itself (the page's script names the _ActType of its own
+            // requests) goes out in the theme's page template, as AdvHttp sends its pages.
+            if (RunOption.ActType == ActType.Run && RunOption.ThemesType != ThemesType.Admin && RunOption.Page.ShowThemes && RunOption.Page.Stream == null && string.IsNullOrEmpty(RunOption.Page.ContentType))
+            {
+                string ActPath = "";
+                if (RunOption.ThemesType != ThemesType.UserThemes)
+                {
+                    ActPath = User.Themes(RunOption, RunOption.ThemesType).Replace(Application.DefaultThemesUrl, string.Empty);
+                }
+                Result = ThemesCompiler.Themes(User, RunOption, BaseDetail.GetList(), ActPath, Result, "");
+            }
             if (Application.OnComplete != null)
             {
                 Result.Append(Application.OnComplete(User, RunOption, BaseDetail));

@@ -55,6 +55,19 @@ public class BrowserScriptTests
     }
 
     [Fact]
+    public async Task APageTheBrowserOpensComesInTheThemeTemplateTheScriptsRequestsWithout()
+    {
+        using var Client = new HttpClient();
+        string Page = await Client.GetStringAsync(Portal.Url + "/user/login/");
+        Assert.Contains("<script src=\"/javascript/platform.js\"", Page);
+        Assert.Contains("/themes/base/css/platform.css", Page);
+        Assert.Contains("id=\"UserName\"", Page);
+        string Part = await (await Client.PostAsync(Portal.Url + "/user/login/?_ActType=Inline", null)).Content.ReadAsStringAsync();
+        Assert.Contains("id=\"UserName\"", Part);
+        Assert.DoesNotContain("<html", Part);
+    }
+
+    [Fact]
     public async Task LoginPageCaptchaImageIsDrawn()
     {
         // The address that the login form's captcha (AdvCaptcha.ShowCaptcha) gives its image.

@@ -44,6 +44,8 @@ public class PortalHost : IAsyncLifetime
     public async Task InitializeAsync()
     {
         Client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies });
+        // As a browser names itself: the session keeps the browser's name (UserSessions.SessionNote).
+        Client.DefaultRequestHeaders.UserAgent.ParseAdd("Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/156.0.0.0 Safari/537.36");
         Url = FreeUrl();
         using (IWebHost Install = SmartPortal.Program.CreateHostBuilder(new string[0]).UseUrls(Url).Build())
         {

@@ -135,7 +135,8 @@ public class Startup
             });
             services.AddOutputCache(options =>
             {
-                options.AddBasePolicy(builder => builder.Expire(TimeSpan.FromSeconds(10)));
+                // A page is kept for the session that asked for it (its cookies), not handed to another.
+                options.AddBasePolicy(builder => builder.Expire(TimeSpan.FromSeconds(10)).SetVaryByHeader(HeaderNames.Cookie));
                 options.AddPolicy("Expire20", builder => builder.Expire(TimeSpan.FromSeconds(20)));
                 options.AddPolicy("Expire30", builder => builder.Expire(TimeSpan.FromSeconds(30)));
             });

@@ -82,6 +82,9 @@ function UltraPut(Target, Html) {
 function UltraRequest(Element, Url, Target, Param, Body, Extra) {
     if (!Url) return;
     if (Element && Element.getAttribute("ultra-start") && UltraEval(Element, Element.getAttribute("ultra-start"), true) === false) return;
+    // The page's own requests name their _ActType, so the answer comes without the page template.
+    Extra = Extra || {};
+    if (!Extra._ActType) Extra._ActType = "Inline";
     var Options = { method: "POST", body: Body || new URLSearchParams(), credentials: "same-origin", headers: { "X-Requested-With": "XMLHttpRequest" } };
     if (Target) Target.setAttribute("aria-busy", "true");
     return fetch(UltraQuery(Url, Param, Extra), Options).then(function (Response) {
