@@ -733,6 +733,9 @@ public static class ApplicationInitial
         Colors.Initial();
         Elements.Initial();
         DataList.Initial();
+        PageLayouts.Initial();
+        ReportExports.Initial();
+        ProgramInitialCompiler.Initial();
         return new InitialResult(InitialStatus.Success);
     }
     /// <summary>
