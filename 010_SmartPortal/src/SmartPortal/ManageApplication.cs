@@ -8,10 +8,12 @@ public static class ManageApplication
 {
     private static string BaseUrl = "/admin/application/";
     /// <summary>
-    /// Registers ManageApplication under its URL; its Draw routes the sub-pages.
+    /// Registers ManageApplication under its URL; its Draw routes the sub-pages. ShowApplication's
+    /// search, restart and refresh pages come first; its own /admin/application/ entry is replaced here.
     /// </summary>
     public static void Initial()
     {
+        ShowApplication.Initial();
         ActionItem itm = Application.Add("platform.ManageApplication", "ManageApplication", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/application.png");
         itm.ActTitle = new AdvObjectPart("language.ManageApplication");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");

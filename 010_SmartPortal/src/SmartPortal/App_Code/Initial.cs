@@ -20,7 +20,6 @@ namespace SmartPortal.App_Code
                 // source is Local. Other sources get just the shared modules after this block.
                 if (Application.ApplicationSource == ApplicationSource.Local)
                 {
-                    ShowApplication.Initial();
                     ManageApplication.Initial();
 
                     AccountBusiness.Initial();
