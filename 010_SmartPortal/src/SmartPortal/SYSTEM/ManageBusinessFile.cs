@@ -14,6 +14,8 @@ namespace SmartPortal.SYSTEM
             var Action = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             switch (Action)
             {
+                // The business's detail page links to the bare address.
+                case "":
                 case "show":
                     return ShowModel(User, RunOption, BaseDetail, BusinessId);
 
