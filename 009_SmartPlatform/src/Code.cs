@@ -34,9 +34,9 @@ public static class Code
     public const string UltraContainer = "div";
     public const string UltraSkelton = "skn";
 
-    private static readonly FieldType[] NumberFields;
-    private static readonly FieldType[] DateFields;
-    private static readonly FieldType[] TimeFields;
+    // The date types carry a date; IsDateOrTime takes the time type too.
+    private static readonly FieldType[] DateFields = { FieldType.Date, FieldType.DateTime, FieldType.DateTime2 };
+    private static readonly FieldType[] TimeFields = { FieldType.Date, FieldType.Time, FieldType.DateTime, FieldType.DateTime2 };
     private static readonly string[] BaseActions;
     public static readonly int UserBusiness = Framework.UserBusiness;
     public static readonly int UserProgram = Framework.UserProgram;
@@ -964,7 +964,7 @@ public static class Code
 
     public static bool IsNumber(FieldType FieldType)
     {
-        return Array.IndexOf(Code.NumberFields, FieldType) >= 0;
+        return Framework.IsNumber(FieldType);
     }
 
     public static bool IsDateTime(FieldType FieldType)
