@@ -10,9 +10,9 @@ public enum ProgramVisible
     Hidden,
     AllPrograms,
     Both,
-    Hide,
-    InSystem,
-    Invisible,
+    Hide = Hidden,
+    InSystem = All,
+    Invisible = 7,
     Messages,
     NoErrors,
     NoMatter,
@@ -21,8 +21,8 @@ public enum ProgramVisible
     Password,
     Public,
     Result,
-    Show,
-    design,
+    Show = Visible,
+    design = 17,
     rev,
     Everything
 }
