@@ -1,6 +1,6 @@
 // Stand-in for DemoPublic of the UHF RFID reader's vendor SDK (UHF_Reader.Public), which no NuGet
-// package serves: the shared state of the reader's read loop. Only the members RfidUHF uses. No
-// reader is ever found (see PublicFunction), so the tag lists stay empty.
+// package serves: the shared state of the reader's read loop. Only the members RfidUHF uses. The
+// read loop of PublicFunction fills uiiList with the tags of the reader's file.
 using System.Collections.Generic;
 using System.Threading;
 
