@@ -1,126 +1,77 @@
-using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using SmsGatewayStandIn;
 using Xunit;
 
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Needs SmsZenmerio.dll beside the tests: tests/SmartPortal.Tests.csproj gets
-/// &lt;ProjectReference Include="../../003_part/SmsZenmerio.csproj" /&gt;.
+/// The SmsZenmerio provider against the SMS gateway stand-in (stubs/SmsGateway), started here.
 /// </summary>
 public class SmsZenmerioPluginTests
 {
     [Fact]
-    public void ConstructorRegistersZenmerioAsAMessageProvider()
+    public void ANumberGoesOutInItsInternationalFormAndAShortOneIsRefused()
     {
-        using (AdvUser User = new AdvUser())
-        using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
-        {
-            new SmsZenmerio(User, RunOption);
-
-            // AdvSms.SendSms picks the provider by the name given in "Provider".
-            MessageProvider Provider = Application.MessageProviders["Zenmerio"];
-            Assert.NotNull(Provider);
-            Assert.Equal("SendSms", Provider.ProviderAction.Method.Name);
-            Assert.Equal("SmsZenmerioService", Provider.ProviderAction.Method.DeclaringType.Name);
-        }
-    }
-
-    [Fact]
-    public async Task SmsIsPostedAsJsonToTheSettingAddressWithTheInternationalNumber()
-    {
-        // 127.0.0.1 and localhost are refused by AntiSsrf; 127.0.0.2 is loopback too on Linux.
         TcpListener Free = new TcpListener(IPAddress.Parse("127.0.0.2"), 0);
         Free.Start();
         int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
         Free.Stop();
-        string Server = "http://127.0.0.2:" + Port + "/Services/sms/send/";
-        Application.AppSettings.AddReplace("SmsZenmerioUrl", Server);
+        string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
 
         global::Business OldBusiness = Application.DefaultBusiness;
+        using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", Port, Folder))
         using (AdvUser User = new AdvUser())
         using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
         using (JsonList BusinessBase = new JsonObject())
-        using (HttpListener Listener = new HttpListener())
         {
+            Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
             BusinessBase.Add("BusinessCode", "B-42");
             // A user who is not signed in gets the default business.
             Application.DefaultBusiness = new global::Business(User, RunOption, 0, BusinessBase);
             try
             {
-                Listener.Prefixes.Add(Server);
-                Listener.Start();
                 new SmsZenmerio(User, RunOption);
+                foreach (string Phone in new[] { "09121234567", "9121234567", "00989121234567" })
+                    Assert.Equal(ResultType.Success, Send(User, RunOption, Phone, "Code 1234").ResultType);
 
-                string Method = null, ContentType = null;
-                JObject Body = null;
-                Task Answer = Task.Run(async () =>
+                string[] Sent = Directory.GetFiles(Folder);
+                Assert.Equal(3, Sent.Length);
+                foreach (string File in Sent)
                 {
-                    HttpListenerContext Context = await Listener.GetContextAsync();
-                    Method = Context.Request.HttpMethod;
-                    ContentType = Context.Request.ContentType;
-                    Body = JObject.Parse(new StreamReader(Context.Request.InputStream).ReadToEnd());
-                    byte[] Reply = System.Text.Encoding.UTF8.GetBytes("{\"Result\":{\"SmsResult\":\"ok\"},\"identifier\":\"77\"}");
-                    Context.Response.ContentType = "application/json";
-                    Context.Response.OutputStream.Write(Reply, 0, Reply.Length);
-                    Context.Response.Close();
-                });
-
-                using (JsonList Sms = new JsonArray())
-                {
-                    Sms.Add("SmsPhone", "09121234567");
-                    Sms.Add("SmsText", "Hello");
-                    ActionResult Result = Application.MessageProviders["Zenmerio"].ProviderAction(User, RunOption, Sms);
-                    await Answer;
-
-                    Assert.Equal("POST", Method);
-                    Assert.StartsWith("application/json", ContentType);
-                    Assert.Equal("B-42", (string)Body["BusinessGuid"]);
-                    Assert.Equal("00989121234567", (string)Body["SmsPhone"]);
-                    Assert.Equal("Hello", (string)Body["SmsText"]);
-
-                    Assert.Equal(ResultType.Success, Result.ResultType);
-                    Assert.Equal("77", (string)JObject.Parse(Result.ToString())["Identifier"]);
+                    JObject Message = JObject.Parse(System.IO.File.ReadAllText(File));
+                    Assert.Equal("00989121234567", (string)Message["phone"]);
+                    Assert.Equal("Code 1234", (string)Message["text"]);
+                    Assert.Equal("B-42", (string)Message["business"]);
                 }
+
+                // A number shorter than nine characters is refused before any request.
+                ActionResult Short = Send(User, RunOption, "0912", "Code 1234");
+                Assert.Equal(ResultType.Error, Short.ResultType);
+                Assert.Equal("Error", Short.ToString());
+                // The gateway's refusal comes back with the gateway's message.
+                ActionResult Empty = Send(User, RunOption, "09121234567", " ");
+                Assert.Equal(ResultType.Error, Empty.ResultType);
+                Assert.Equal("Empty message", Empty.ToString());
+                Assert.Equal(3, Directory.GetFiles(Folder).Length);
             }
             finally
             {
                 Application.DefaultBusiness = OldBusiness;
+                Directory.Delete(Folder, true);
             }
         }
     }
 
-    [Fact]
-    public void ANumberShorterThanNineDigitsIsRefusedWithoutARequest()
+    private static ActionResult Send(AdvUser User, RunOption RunOption, string Phone, string Text)
     {
-        // The number is checked before any request, so the plain "Error" comes back.
-        global::Business OldBusiness = Application.DefaultBusiness;
-        using (AdvUser User = new AdvUser())
-        using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
-        using (JsonList BusinessBase = new JsonObject())
+        using (JsonList Sms = new JsonArray())
         {
-            BusinessBase.Add("BusinessCode", "B-42");
-            Application.DefaultBusiness = new global::Business(User, RunOption, 0, BusinessBase);
-            try
-            {
-                new SmsZenmerio(User, RunOption);
-                using (JsonList Sms = new JsonArray())
-                {
-                    Sms.Add("SmsPhone", "0912");
-                    Sms.Add("SmsText", "Hello");
-                    ActionResult Result = Application.MessageProviders["Zenmerio"].ProviderAction(User, RunOption, Sms);
-                    Assert.Equal(ResultType.Error, Result.ResultType);
-                    Assert.Equal("Error", Result.ToString());
-                }
-            }
-            finally
-            {
-                Application.DefaultBusiness = OldBusiness;
-            }
+            Sms.Add("SmsPhone", Phone);
+            Sms.Add("SmsText", Text);
+            return Application.MessageProviders["Zenmerio"].ProviderAction(User, RunOption, Sms);
         }
     }
 }
