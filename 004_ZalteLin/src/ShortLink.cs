@@ -82,9 +82,8 @@ public class ShortLink : Plugin
 
             if (Application.Actions != null)
             {
-                // The key is spelled "Shotlink" and is used as written for both lookup and
-                // creation, so the two must stay the same.
-                const string ManageShotlink = "ManageShotlink";
+                // The action that ManageShortLink.Initial registers.
+                const string ManageShotlink = "ManageShortLink";
                 int ObjectId = 0;
                 if (!Application.Actions.ContainsKey(ManageShotlink))
                 {

@@ -86,7 +86,7 @@ public class Zenmerio : Plugin
                 }
             }
         }
-        return new InitialResult(InitialStatus.Successful, "");
+        return new InitialResult(InitialStatus.Success, "");
     }
 }
 
