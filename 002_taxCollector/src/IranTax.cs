@@ -760,6 +760,9 @@ public class IranTax : Plugin
                     // LoadInvoice.Message, which needs InvoiceId and InvoiceLogId in BaseDetail.
                     foreach (TaxCollectorINQUIRYModel Tax in CheckTask.Result.result)
                     {
+                        // As in CheckTax2, the log's status follows this result's own status.
+                        isSuccess = string.Equals(Tax.status, "SUCCESS", StringComparison.OrdinalIgnoreCase);
+
                         // Show Message
                         ar.Append("itemId:" + Tax.uid + " referenceNumber:" + Tax.referenceNumber + " fiscalId:" + Tax.fiscalId);
 
