@@ -252,7 +252,7 @@ namespace ZalteLin
     private static ActionResult Edit(AdvUser User, RunOption RunOption, Parameters BaseDetail,
       int BusinessId, int BusinessShortLinkId)
     {
-      if(!(RunOption.Access.CanEdit ?? false))
+      if(!RunOption.CheckAccess(User, AccessRole.CanEdit))
       {
         return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.Unaccess,
           "DeleteObject", User.Title(Titles.Deny), User.Message(Messages.UnaccessToEdit));

@@ -61,7 +61,7 @@ static class ShortLinkHandler
 
       using(AdvData DataSet = Application.Query.ExecSQL(User, RunOption, SqlBuilder.SqlOption, SqlBuilder.Create()))
       {
-        if(DataSet != null && DataSet.Count > 0)
+        if(DataSet != null && DataSet.Read())
         {
           return new AdvShortLink(DataSet.RowToDetail());
         }
