@@ -67,6 +67,8 @@ public class HtmlPortlet : ComponentElement
             HtmlTag vContent = vTag.Add(Item.Id.ToString(), "div");
             vContent.Class.Append("sp-portlet-body");
             vContent.InnerHtml.Append(vBody);
+            // As a division, a portlet without child items shows its Value (the setting pages' form).
+            if ((Item.GetItems() == null || Item.GetItems().Count == 0) && Item.Value != null) vContent.InnerHtml.Append(ShortCodes.Compile(User, RunOption, Item.Value, DataRow, BaseDetail));
             return new ActionResult(vTag.Draw(User, RunOption, DrawOption, DataRow, BaseDetail));
         }
         finally

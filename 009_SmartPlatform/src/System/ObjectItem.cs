@@ -786,8 +786,8 @@ namespace System
 
         /// <summary>
         /// Follows the same parent and container rules as the paging address, but inserts the draw
-        /// option's root URL and ends in "/Load/". The final branch reads RunOption.Object without
-        /// a null check, so an object must be set there.
+        /// option's root URL and ends in "/Load/". A page built in code (no RunOption.Object) gets
+        /// the root URL alone as its base.
         /// </summary>
         public string GetLodingUrl(RunOption RunOption, DrawOption DrawOption)
         {
@@ -805,7 +805,7 @@ namespace System
             }
             else
             {
-                return UltraUrl.Combine(RunOption.Object.ObjectUrl, DrawOption.RootUrl, "/" + ItemName + "/Load/");
+                return UltraUrl.Combine(RunOption.Object?.ObjectUrl, DrawOption.RootUrl, "/" + ItemName + "/Load/");
             }
         }
 
