@@ -232,9 +232,12 @@ namespace Advance.AdvanceData
                         Value = Code.Quote(Text.Trim(), "'");
                     }
                     break;
-                // A byte array comes as a binary literal (the password's "0X" + MD5 hex).
+                // A byte array comes as a binary literal (the password's "0X" + MD5 hex); a Custom or
+                // now value is an expression written as given (the SMS log's "getdate()").
                 case FieldType.ByteArray:
                 case FieldType.Version:
+                case FieldType.Custom:
+                case FieldType.now:
                     Value = Item.ToString();
                     break;
                 case FieldType.Field:
