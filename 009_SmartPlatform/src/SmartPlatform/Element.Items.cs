@@ -198,6 +198,9 @@ public static class Elements
         // the TilesSection of the users page (ManageUser) as labels and a section.
         Id = Id == (int)ComponentType.Value || Id == (int)ComponentType.Information ? (int)ComponentType.Label : Id == (int)ComponentType.Text ? (int)ComponentType.TextArea : Id == (int)ComponentType.Area ? (int)ComponentType.LabelValue : Id;
         Id = Id == (int)ComponentType.Panel || Id == (int)ComponentType.PlaceHolder ? (int)ComponentType.Division : Id == (int)ComponentType.HtmlProgressBar ? (int)ComponentType.ProgressBar : Id == (int)ComponentType.TilesSection ? (int)ComponentType.Section : Id;
+        // The short link form (an InputForm of fields and a submit) draws as a form; the object
+        // designer's pickers (MenuPortrait with a value and a display field) as a select.
+        Id = Id == (int)ComponentType.InputForm ? (int)ComponentType.Form : Id == (int)ComponentType.MenuPortrait ? (int)ComponentType.Select : Id;
         if (Items.ContainsKey(Id))
             return Items[Id];
         Id = ElementOfName(Id);
