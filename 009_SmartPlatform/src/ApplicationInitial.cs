@@ -176,6 +176,7 @@ public static class ApplicationInitial
     {
         try
         {
+            LanguagePlatform.Initial();
             Application.Languages.Clear();
             string vLanguageDirectory = string.Empty;
             if (!string.IsNullOrEmpty(Application.Option.LanguageDirectory))
@@ -207,7 +208,7 @@ public static class ApplicationInitial
         }
     }
     /// <summary>
-    /// Loads the base word file from /language/&lt;name&gt;.ini under PlatformPath. It then
+    /// Loads the base word file from /Language/&lt;name&gt;.ini under PlatformPath. It then
     /// overlays entries from the optional LanguageDirectory file, which replace base words that
     /// have the same name.
     /// </summary>
@@ -220,7 +221,7 @@ public static class ApplicationInitial
             {
                 vLanguageDirectory = Application.Option.LanguageDirectory;
             }
-            Language.Words = DictionaryCompiler.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, UltraUrl.Combine(Application.PlatformPath, "/language/" + Language.LanguageName + ".ini")));
+            Language.Words = DictionaryCompiler.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, UltraUrl.Combine(Application.PlatformPath, "/Language/" + Language.LanguageName + ".ini")));
             if (!string.IsNullOrEmpty(vLanguageDirectory))
             {
                 // The path is built by plain concatenation with no separator. LanguageDirectory
@@ -714,6 +715,9 @@ public static class ApplicationInitial
     {
         UltraWeb.Initial(User, RunOption);
         Country_Zone.Initial();
+        CountryHandler.Initial();
+        CurrencyHandler.Initial();
+        ZoneHandler.Initial();
         ShowCalendar.Initial();
         ShowLanguage.Initial();
         SEO.Initial();
