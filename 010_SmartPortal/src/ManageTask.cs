@@ -16,6 +16,24 @@ public static class ManageTask
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.System;
         InitialTaskSetting();
+        Application.OnTask = RunTasks;
+    }
+
+    /// <summary>
+    /// The business task timer's tick (Application.OnTask): runs each task that SpSelectTask finds due.
+    /// </summary>
+    private static ActionResult RunTasks(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        using (SqlOption SQLO = new SqlOption(SqlSource.Platform))
+        using (JsonList Detail = new JsonArray())
+        using (AdvData Items = User.Business(RunOption).Query().ExecPro(User, RunOption, SQLO, "SpSelectTask", Detail))
+        {
+            while (Items.Read())
+            {
+                RunTask(User, RunOption, BaseDetail, Items);
+            }
+        }
+        return new ActionResult(ResultType.Success);
     }
 
     #region :: RunTask ::
