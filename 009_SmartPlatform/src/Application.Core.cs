@@ -866,6 +866,7 @@ public static partial class Application
             return new ActionResult(Message.ResultType, Message.Note.ToString());
         }
         RunOption.ActionItem = Item;
+        RunOption.Access = User.GetAccess(RunOption, Item);
         RunOption.ThemesType = Item.ThemesType;
         return Item.ActRun(User, RunOption, BaseDetail) ?? new ActionResult(ResultType.Success);
     }
