@@ -2955,7 +2955,7 @@ namespace SmartPlatform.User
                 using (var sql = new SqlOption(SqlSource.Program))
                 {
                     SqlResult ExistPhone = CheckUserName(User, RunOption, Mobile);
-                    if (ExistPhone.ResultType != ResultType.Successful)
+                    if (ExistPhone.ResultType != ResultType.Successful && ExistPhone.ResultType != ResultType.EmptyData)
                     {
                         Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorInParser, "Internal Server Error",null);
                         return false;
@@ -2988,7 +2988,7 @@ namespace SmartPlatform.User
                 using (var sql = new SqlOption(SqlSource.Program))
                 {
                     SqlResult ExistEmail = CheckUserName(User, RunOption, Email);
-                    if (ExistEmail.ResultType != ResultType.Successful)
+                    if (ExistEmail.ResultType != ResultType.Successful && ExistEmail.ResultType != ResultType.EmptyData)
                     {
                         Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorInParser, "Internal Server Error",null);
                         return false;
