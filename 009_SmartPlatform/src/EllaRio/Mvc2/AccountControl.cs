@@ -170,7 +170,7 @@ namespace EllaRio.Mvc2;
                   Mail.Append(ElementCompiler.Compile(User, RunOption, Box, RunOption.DrawOption, new JsonArray()));
                 }
               }
-              string NewPassLink = "http://" + RunOption.Page.Context.Request.Host.Value.ToLower().Replace("www.", string.Empty) + UltraUrl.Combine(Application.DefaultUserUrl, "/recovery/password/?SecurityCode=" + Base64Date + SecurityCode + Code.GetGuid(16, ""));
+              string NewPassLink = "http://" + RunOption.Page.Context.Request.Host.Value.ToLower().Replace("www.", string.Empty) + UltraUrl.Combine(Application.DefaultUserUrl, "/recovery/password/?SecurityCode=" + Base64Date + SecurityCode);
               Mail.Replace("[NewPassLink]", NewPassLink);
               Mail.Replace("[UserName]", UserName);
 
@@ -276,7 +276,7 @@ namespace EllaRio.Mvc2;
       int Result;
       if (int.TryParse(TimeLine, out Result)) {
         TimeLine = TimeLine.Substring(0, 4) + "/" + TimeLine.Substring(4, 2) + "/" + TimeLine.Substring(6, 2);
-        if (DateTime.TryParse(TimeLine, out DateTime Dated)) {
+        if (AdvDate.TryParse(CalendarType.Hijry, TimeLine, out DateTime Dated)) {
           if ((DateTime.Now - Dated).TotalDays > 1) {
             return new ActionResult(User.Message(Messages.ForgotPasswordExpire));
           }
