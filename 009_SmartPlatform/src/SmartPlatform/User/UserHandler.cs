@@ -260,7 +260,7 @@ namespace SmartPlatform.User
             using (var SqlUser = new AdvSql(SqlSource.Platform, "Users"))
             {
                 SqlUser.Output = "top 1 UserId";
-                SqlUser.Append("UserPhone", UserPhone, FieldType.NVarChar, "=");
+                SqlUser.Append("UserMobile", UserPhone, FieldType.NVarChar, "=");
                 SqlUser.Append("UserModel", "1", FieldType.VarChar, "=");
                 SqlUser.Append("Deleted", false, FieldType.TrueFalse);
                 var aResult = Application.Query.ExecSQLScaler(User, RunOption, SqlUser.SqlOption, SqlUser.Create(), "UserId");
