@@ -1146,6 +1146,10 @@ public static class ApplicationInitial
             {
                 Application.IsSelectUserGroup = Code.CheckBoolean(Application.Settings.Get(SettingBase.AppIsSelectUserGroup).ToString());
             }
+            if (!Application.Settings.IsNullOrEmpty(SettingBase.AppIsSelectAuthorization))
+            {
+                Application.IsSelectAuthorization = Code.CheckBoolean(Application.Settings.Get(SettingBase.AppIsSelectAuthorization).ToString());
+            }
             if (!Application.Settings.IsNullOrEmpty(SettingBase.AppIsUserComplexPass))
             {
                 Application.IsUserComplexPass = Code.CheckBoolean(Application.Settings.Get(SettingBase.AppIsUserComplexPass).ToString());

@@ -188,6 +188,6 @@ public enum SettingBase
     ContentSecurityPolicyReportOnly,
     ContentSecurityPolicyReportUri,
     ContentSecurityPolicyReportTo,
-    StsMaxAgeSeconds
-
+    StsMaxAgeSeconds,
+    AppIsSelectAuthorization
 }

@@ -2268,6 +2268,8 @@ namespace SmartPortal.Web.User
             Detail.AddAttribute(ItemAttribute.ColumnNumber, "6");
             Detail = SettingPage.Add("AppLoginPageThemes", Titles.Source, ComponentType.Text);
             Detail.AddAttribute(ItemAttribute.ColumnNumber, "6");
+            Detail = SettingPage.Add("AppIsSelectAuthorization", Titles.Authorization, ComponentType.CheckBox);
+            Detail.AddAttribute(ItemAttribute.ColumnNumber, "6");
             SettingPage = Application.SettingPages.Add(SettingType.Group, ActionCategory.Application, "User", "Register", "RegisterPage");
             Detail = SettingPage.Add("AppRegisterDefaultGroup", Titles.LoginPageType, ComponentType.Select);
             Detail.ItemAction = "";
