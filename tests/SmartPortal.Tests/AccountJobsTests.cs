@@ -1,0 +1,292 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Microsoft.Data.SqlClient;
+using SmsGatewayStandIn;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// The account, users, groups and access jobs (jobs.md rows 4-15) on the running portal of the
+/// "Portal" collection: each posts what the page's form sends, as the administrator (Portal.Client)
+/// or as a visitor with a session of his own, and reads what the page or the database shows. Codes
+/// sent by SMS go to the SMS gateway stand-in started here.
+/// </summary>
+[Collection("Portal")]
+public class AccountJobsTests
+{
+    private readonly PortalHost Portal;
+
+    public AccountJobsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    [Fact]
+    public async Task TheAdministratorKeepsUsersAndGroupsAPlainUserIsRefused()
+    {
+        int Group = await NewGroup("clerks");
+        int Fay = await NewUser("fay", "09120000021", Group);
+        Assert.Contains(">fay<", await Get(Portal.Client, "/admin/user/search/?ParentId=" + Group));
+        await Post(Portal.Client, "/admin/user/save/", ("UserId", Fay.ToString()), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", "fay"), ("FirstName", "Faye"), ("LastName", "Test"));
+        Assert.Equal("Faye", Scalar("select FirstName from Users where UserId=" + Fay));
+        // The user's settings page (/admin/user/setting/ posts to /admin/user/property/).
+        Assert.Contains("SettingName", await Get(Portal.Client, "/admin/user/setting/?UserId=" + Fay));
+        await Post(Portal.Client, "/admin/user/property/save/", ("UserId", Fay.ToString()), ("UserSettingId", ""), ("ProgramId", "1"), ("ObjectId", "0"), ("SettingPlatform", "1"), ("SettingName", "Theme"), ("SettingValue", "dark"));
+        Assert.Equal("dark", Scalar("select SettingValue from UserSettings where UserId=" + Fay + " and SettingName='Theme'"));
+        // A group's access to an object (/admin/access/) is a row of the group.
+        Scalar("insert into Objects(ProgramId,ObjectParent,ObjectCode,ObjectType,ObjectName,ObjectTitle,ObjectQuery,ObjectBase,ObjectPlatform,Deleted) values(0,0,NEWID(),1,'Orders','Orders','select 1',0,0,0)");
+        string Object = Scalar("select ObjectId from Objects where ObjectName='Orders'").ToString();
+        await Post(Portal.Client, "/admin/access/save/", ("ObjectCount", "1"), ("GroupId", Group.ToString()), ("ProgramId", "0"), ("ObjectId_0", Object), ("CanView_0", "true"));
+        Assert.Equal(true, Scalar("select CanView from UserAccesses where UserId=" + Group + " and ObjectId=" + Object));
+
+        // Fay's group has no right to the users page: her insert is refused.
+        HttpClient Plain = NewClient();
+        Assert.Contains("location.href", await Portal.SignIn(Plain, "fay", "Pass-fay1"));
+        await Post(Plain, "/admin/user/save/", ("UserId", ""), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", "ghost"), ("FirstName", "G"), ("LastName", "H"));
+        Assert.Null(Scalar("select UserId from Users where UserName='ghost'"));
+
+        // The administrator account is never deleted; another user is.
+        await Get(Portal.Client, "/admin/user/delete/?Confirm=True&UserId=" + Scalar("select UserId from Users where UserName='administrator'"));
+        await Get(Portal.Client, "/admin/user/delete/?Confirm=True&UserId=" + Fay);
+        Assert.Equal(false, Scalar("select Deleted from Users where UserName='administrator'"));
+        Assert.Equal(true, Scalar("select Deleted from Users where UserId=" + Fay));
+    }
+
+    [Fact]
+    public async Task AUserSignsInAndOutDirectlyAndIsBlockedAfterFailures()
+    {
+        int Carl = await NewUser("carl", "09120000022", await NewGroup("staff"));
+        // The password is kept as its MD5 hash, which the log-in procedure compares.
+        Assert.Equal(MD5.HashData(Encoding.ASCII.GetBytes("Pass-carl1")), (byte[])Scalar("select UserPass from Users where UserId=" + Carl));
+        HttpClient Client = NewClient();
+        Assert.DoesNotContain("location.href", await Portal.SignIn(Client, "carl", "Pass-carl2"));
+        Assert.Contains(Portal.Url + "/admin/\"", await Portal.SignIn(Client, "carl", "Pass-carl1"));
+        Assert.Contains("OldPass", await Get(Client, "/user/password/"));
+        await Get(Client, "/user/logout/");
+        Assert.DoesNotContain("OldPass", await Get(Client, "/user/password/"));
+
+        // The direct address signs in by the user's security code and opens the path after it.
+        string Code = Scalar("select SecurityCode from Users where UserId=" + Carl).ToString();
+        Assert.Contains(Portal.Url + "/user/password/\"", await (await NewClient().GetAsync(Portal.Url + "/user/direct/" + Code + "/user/password/")).Content.ReadAsStringAsync());
+        Assert.DoesNotContain("location.href", await Get(NewClient(), "/user/direct/" + Guid.NewGuid() + "/"));
+
+        int Captcha = Application.UserCaptchaCount, Block = Application.UserBlockCount;
+        try
+        {
+            Application.UserCaptchaCount = 2;
+            Application.UserBlockCount = 4;
+            HttpClient Intruder = NewClient();
+            await Portal.SignIn(Intruder, "carl", "wrong");
+            Assert.Contains("id=\"Captcha\"", await Portal.SignIn(Intruder, "carl", "wrong"));
+            // Without the captcha even the right password is refused.
+            Assert.DoesNotContain("location.href", await Portal.SignIn(Intruder, "carl", "Pass-carl1"));
+            Application.UserCaptchaCount = 100;
+            await Portal.SignIn(Intruder, "carl", "wrong");
+            await Portal.SignIn(Intruder, "carl", "wrong");
+            Assert.DoesNotContain("location.href", await Portal.SignIn(Intruder, "carl", "Pass-carl1"));
+            Assert.Contains("location.href", await Portal.SignIn(NewClient(), "carl", "Pass-carl1"));
+        }
+        finally
+        {
+            Application.UserCaptchaCount = Captcha;
+            Application.UserBlockCount = Block;
+        }
+    }
+
+    [Fact]
+    public async Task AVisitorRegistersWithAnSmsCodeSignsInWithOneAndRecoversHisPassword()
+    {
+        string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
+        int Group = await NewGroup("members");
+        using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", FreePort(), Folder))
+        {
+            Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
+            Application.Settings.AddReplace("AppRegisterDefaultGroup", Group.ToString());
+            const string Phone = "09125550001";
+            HttpClient Visitor = NewClient();
+            await Get(Visitor, "/user/register/");
+            await SolveCaptcha(Visitor);
+            string Security = Value(await Post(Visitor, "/user/register/", ("PhoneNumber", Phone), ("Captcha", "true")), "SecurityCode");
+            await Post(Visitor, "/user/register/", ("PhoneNumber", Phone), ("SecurityCode", Security), ("UserCode", "1"));
+            Assert.Null(Scalar("select UserId from Users where UserName='" + Phone + "'"));
+            Assert.Contains("location.href", await Post(Visitor, "/user/register/", ("PhoneNumber", Phone), ("SecurityCode", Security), ("UserCode", LastCode(Folder))));
+            Assert.Equal(Group, Convert.ToInt32(Scalar("select ParentId from Users where UserName='" + Phone + "' and UserMobile='" + Phone + "'")));
+
+            // The one-time SMS code signs him in from another browser.
+            HttpClient Other = NewClient();
+            string Request = Value(await Post(Other, "/user/login/otp/send/", ("UserPhone", Phone)), "Security");
+            Assert.DoesNotContain("location.href", await Post(Other, "/user/login/otp/confirm/", ("UserPhone", Phone), ("Security", Request), ("UserCode", "1")));
+            Assert.Contains("location.href", await Post(Other, "/user/login/otp/confirm/", ("UserPhone", Phone), ("Security", Request), ("UserCode", LastCode(Folder))));
+
+            // Recovery: the code sent to his mobile leads to the page that sets a new password.
+            HttpClient Forgot = NewClient();
+            await Get(Forgot, "/user/recovery/");
+            await SolveCaptcha(Forgot);
+            await Post(Forgot, "/user/recovery/verify/", ("UserMobile", Phone), ("Captcha", "true"));
+            string Link = await Post(Forgot, "/user/recovery/confirm/", ("Mobile", Phone), ("ConfirmCode", LastCode(Folder)), ("Captcha", "true"));
+            string Code = Regex.Match(Link, "SecurityCode=([A-Z0-9-]+)").Groups[1].Value;
+            await Post(Forgot, "/user/recovery/change/", ("SecurityCode", Code), ("Password", "Mine-New1"), ("PasswordConfirm", "Mine-New1"));
+            Assert.Contains("location.href", await Portal.SignIn(NewClient(), Phone, "Mine-New1"));
+        }
+        Directory.Delete(Folder, true);
+    }
+
+    [Fact]
+    public async Task PasswordChangesOnItsPageOnlyWithTheOldOne()
+    {
+        await NewUser("erin", "09120000023", await NewGroup("staff"));
+        HttpClient Erin = NewClient();
+        await Portal.SignIn(Erin, "erin", "Pass-erin1");
+        await Post(Erin, "/user/password/", ("OldPass", "wrong"), ("NewPass", "Erin-New1"));
+        Assert.DoesNotContain("location.href", await Portal.SignIn(NewClient(), "erin", "Erin-New1"));
+        await Post(Erin, "/user/password/", ("OldPass", "Pass-erin1"), ("NewPass", "Erin-New1"));
+        Assert.Contains("location.href", await Portal.SignIn(NewClient(), "erin", "Erin-New1"));
+    }
+
+    [Fact]
+    public async Task TwoFactorTakesTheAuthenticatorCodeOfItsWindow()
+    {
+        int Dora = await NewUser("dora", "09120000024", await NewGroup("staff"));
+        string Secret = Value(await Get(Portal.Client, "/admin/user/twofa/?UserId=" + Dora), "Token");
+        var Authenticator = SmartPlatform.DataControl.User.UserTokensHandler.TwoFactorManager;
+        await Post(Portal.Client, "/admin/user/twofa/save/", ("UserId", Dora.ToString()), ("SetTwoFactorStatus", "true"), ("Token", Secret), ("GeneratedTokenFromUserApp", Authenticator.GetCode(Secret)));
+        Assert.Equal(true, Scalar("select TwoFactorEnabled from Users where UserId=" + Dora));
+
+        // The programs' default security asks the second step, by the authenticator.
+        var Programs = new List<ProgramBase>();
+        foreach (ProgramBase Program in Application.DefaultBusiness.Programs)
+            Programs.Add(Program);
+        var Saved = Programs.Select(P => new ProgramDefaults(P.Defaults)).ToList();
+        try
+        {
+            using (AdvUser User = new AdvUser())
+            using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
+                foreach (ProgramBase Program in Programs)
+                {
+                    Scalar("insert into ProgramDefaults(ProgramId,ApplicationClassId,DefaultSecurity,DefaultSecurityThirdParty,Deleted) values(" + Program.ProgramId + ",1,'Normal','GoogleAuthenticator',0)");
+                    Program.InitialDefault(User, RunOption);
+                }
+            HttpClient Client = NewClient();
+            Assert.Contains("UserCode", await Portal.SignIn(Client, "dora", "Pass-dora1"));
+            Assert.DoesNotContain("location.href", await Post(Client, "/user/verify/appkey/confirm/", ("UserCode", Authenticator.GetCode(Secret, DateTime.UtcNow.AddSeconds(-90)))));
+            Assert.DoesNotContain("OldPass", await Get(Client, "/user/password/"));
+            Assert.Contains("location.href", await Post(Client, "/user/verify/appkey/confirm/", ("UserCode", Authenticator.GetCode(Secret, DateTime.UtcNow.AddSeconds(-30)))));
+            Assert.Contains("OldPass", await Get(Client, "/user/password/"));
+        }
+        finally
+        {
+            Scalar("delete from ProgramDefaults");
+            for (int i = 0; i < Programs.Count; i++)
+                Programs[i].Defaults = Saved[i];
+        }
+    }
+
+    [Fact]
+    public async Task TheLogInPageOffersTheBusinesssOAuthProviders()
+    {
+        Scalar("insert into BusinessAuthorizations(BusinessId,AuthorizationProvider,AuthorizationClientID,AuthorizationRedirectURL,AuthorizationParentId,Deleted) values("
+            + Application.DefaultBusiness.BusinessId + ",'google','client-42','" + Portal.Url + "/user/oauth/google/',0,0)");
+        using (AdvUser User = new AdvUser())
+        using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
+            Application.DefaultBusiness.InitialAuthorization(User, RunOption);
+        try
+        {
+            Application.IsSelectAuthorization = true;
+            Assert.Contains("https://accounts.google.com/o/oauth2/v2/auth?client_id=client-42", await Get(NewClient(), "/user/login/"));
+            // Without the provider's code the OAuth address signs nobody in.
+            Assert.DoesNotContain("location.href", await Get(NewClient(), "/user/oauth/google/"));
+        }
+        finally
+        {
+            Application.IsSelectAuthorization = false;
+            Application.DefaultBusiness.Authorazations = null;
+        }
+    }
+
+    private HttpClient NewClient()
+    {
+        return new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+    }
+
+    private async Task<string> Post(HttpClient Client, string Path, params (string Name, string Value)[] Fields)
+    {
+        using HttpResponseMessage Answer = await Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Fields.Select(F => new KeyValuePair<string, string>(F.Name, F.Value))));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    /// <summary>A GET of its own address, so that no answer comes from the 10 s cache.</summary>
+    private async Task<string> Get(HttpClient Client, string Path)
+    {
+        using HttpResponseMessage Answer = await Client.GetAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_t=" + Guid.NewGuid().ToString("N"));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    private object Scalar(string Sql)
+    {
+        using SqlConnection Connection = new SqlConnection(Portal.ConnectionString);
+        Connection.Open();
+        using SqlCommand Command = new SqlCommand(Sql, Connection);
+        object Result = Command.ExecuteScalar();
+        return Result is DBNull ? null : Result;
+    }
+
+    private async Task<int> NewGroup(string Name)
+    {
+        object Id = Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0");
+        if (Id == null)
+        {
+            await Post(Portal.Client, "/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", Name), ("GroupTitle", Name));
+            Id = Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0");
+        }
+        return Convert.ToInt32(Id);
+    }
+
+    /// <summary>The users page's insert, then its password page; the password is "Pass-" + Name + "1".</summary>
+    private async Task<int> NewUser(string Name, string Mobile, int Group)
+    {
+        await Post(Portal.Client, "/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", Name), ("FirstName", Name), ("LastName", "Test"), ("UserEmail", Name + "@example.com"), ("UserMobile", Mobile));
+        int Id = Convert.ToInt32(Scalar("select UserId from Users where UserName='" + Name + "' and Deleted=0"));
+        await Post(Portal.Client, "/admin/user/password/?confirm=true", ("UserId", Id.ToString()), ("UserPass", "Pass-" + Name + "1"));
+        return Id;
+    }
+
+    /// <summary>The puzzle captcha as a visitor drags it: its piece's place, tried along the line.</summary>
+    private async Task SolveCaptcha(HttpClient Client)
+    {
+        for (int Left = 80; Left < 210; Left += 6)
+            if (await Get(Client, "/user/captcha/puzzle/?type=4&left=" + Left) == "true")
+                return;
+        Assert.Fail("the puzzle captcha was not solved");
+    }
+
+    private static string Value(string Page, string Name)
+    {
+        return Regex.Match(Page, "id=\"" + Name + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
+    }
+
+    /// <summary>The code in the newest message the SMS gateway stand-in wrote.</summary>
+    private static string LastCode(string Folder)
+    {
+        string Last = new DirectoryInfo(Folder).GetFiles().OrderBy(F => F.Name).Last().FullName;
+        return Regex.Match(File.ReadAllText(Last), "ConfirmCode:(\\d+)").Groups[1].Value;
+    }
+
+    private static int FreePort()
+    {
+        TcpListener Free = new TcpListener(IPAddress.Parse("127.0.0.2"), 0);
+        Free.Start();
+        int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
+        Free.Stop();
+        return Port;
+    }
+}
