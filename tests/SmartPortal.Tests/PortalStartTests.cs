@@ -100,6 +100,9 @@ public class PortalHost : IAsyncLifetime
         Url = FreeUrl();
         Host = SmartPortal.Program.CreateHostBuilder(new string[0]).UseContentRoot(Root).UseUrls(Url).Build();
         await Host.StartAsync();
+        // A person reads the log-in's captcha off its image (BrowserScriptTests draws it); the
+        // tests sign in without one.
+        Application.IsShowCaptcha = false;
         LoginBody = await SignIn(Client, AdminName, AdminPassword);
     }
 
