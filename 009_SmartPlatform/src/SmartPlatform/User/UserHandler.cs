@@ -260,7 +260,7 @@ namespace SmartPlatform.User
             using (var SqlUser = new AdvSql(SqlSource.Platform, "Users"))
             {
                 SqlUser.Output = "top 1 UserId";
-                SqlUser.Append("UserPhone", UserPhone, FieldType.NVarChar, "=");
+                SqlUser.Append("UserMobile", UserPhone, FieldType.NVarChar, "=");
                 SqlUser.Append("UserModel", "1", FieldType.VarChar, "=");
                 SqlUser.Append("Deleted", false, FieldType.TrueFalse);
                 var aResult = Application.Query.ExecSQLScaler(User, RunOption, SqlUser.SqlOption, SqlUser.Create(), "UserId");
@@ -2955,7 +2955,7 @@ namespace SmartPlatform.User
                 using (var sql = new SqlOption(SqlSource.Program))
                 {
                     SqlResult ExistPhone = CheckUserName(User, RunOption, Mobile);
-                    if (ExistPhone.ResultType != ResultType.Successful)
+                    if (ExistPhone.ResultType != ResultType.Successful && ExistPhone.ResultType != ResultType.EmptyData)
                     {
                         Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorInParser, "Internal Server Error",null);
                         return false;
@@ -2988,7 +2988,7 @@ namespace SmartPlatform.User
                 using (var sql = new SqlOption(SqlSource.Program))
                 {
                     SqlResult ExistEmail = CheckUserName(User, RunOption, Email);
-                    if (ExistEmail.ResultType != ResultType.Successful)
+                    if (ExistEmail.ResultType != ResultType.Successful && ExistEmail.ResultType != ResultType.EmptyData)
                     {
                         Message = new ActionMessage(ResultType.EmptyData, global::Smart.Messages.ErrorInParser, "Internal Server Error",null);
                         return false;
