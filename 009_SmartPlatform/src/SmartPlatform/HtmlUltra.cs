@@ -431,7 +431,10 @@ namespace SmartPlatform
                         }
                         break;
                     
+                    // A model with no call of its own (a button's Ajax, Button, Default ...) submits
+                    // as Form does, as HtmlButton's fallback to Form means.
                     case Ultra_Model.Form:
+                    default:
                         // Form and Send pass the lower-case type name as their first argument, for
                         // example submit('dialog','/x',...).
                         sbUltra.Append("submit('" + UltraType.ToString().ToLower() + "'," + Code.UltraQuote(Compile(User, RunOption, Action, DataRow, BaseDetail), "'") + ",");
@@ -439,10 +442,6 @@ namespace SmartPlatform
 
                     case Ultra_Model.Send:
                         sbUltra.Append("send('" + UltraType.ToString().ToLower() + "'," + Code.UltraQuote(Compile(User, RunOption, Action, DataRow, BaseDetail), "'") + ",");
-                        break;
-                    // Any other model writes no inner call, so the closing brackets below are left
-                    // without a matching opening.
-                    default:
                         break;
                 }
 
