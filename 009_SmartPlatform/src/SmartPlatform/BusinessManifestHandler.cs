@@ -77,16 +77,16 @@ namespace SmartPlatform
                 Manifest.ManifestCode = Code.GetGuid(0, "");
             Parameter.Add("BusinessId", Manifest.BusinessId, FieldType.Int);
             Parameter.Add("ManifestCode", Manifest.ManifestCode, FieldType.Nvarchar);
-            // ManifestDevice is stored as its underlying int value, so renumbering the enum would
-            // change how existing rows are read.
+            // ManifestDevice and ManifestDisplay are stored as their underlying int values, so
+            // renumbering the enums would change how existing rows are read; colours as HTML text.
             Parameter.Add("ManifestDevice", (int)Manifest.ManifestDevice, FieldType.Int);
             Parameter.Add("ManifestName", Manifest.ManifestName, FieldType.Nvarchar);
             Parameter.Add("ManifestShort", Manifest.ManifestShort, FieldType.Nvarchar);
             Parameter.Add("ManifestDescription", Manifest.ManifestDescription, FieldType.Nvarchar);
-            Parameter.Add("ManifestDisplay", Manifest.ManifestDisplay, FieldType.Nvarchar);
+            Parameter.Add("ManifestDisplay", (int)Manifest.ManifestDisplay, FieldType.Int);
             Parameter.Add("ManifestUrl", Manifest.ManifestUrl, FieldType.Nvarchar);
-            Parameter.Add("ManifestTheme", Manifest.ManifestTheme, FieldType.Nvarchar);
-            Parameter.Add("ManifestBackground", Manifest.ManifestBackground, FieldType.Nvarchar);
+            Parameter.Add("ManifestTheme", Colors.ToHtml(Manifest.ManifestTheme), FieldType.Nvarchar);
+            Parameter.Add("ManifestBackground", Colors.ToHtml(Manifest.ManifestBackground), FieldType.Nvarchar);
             Parameter.Add("ManifestDirectory", Manifest.ManifestDirectory, FieldType.Nvarchar);
             Parameter.Add("ManifestIdentity", Manifest.ManifestIdentity, FieldType.Nvarchar);
             Parameter.Add("ManifestLanguage", Manifest.ManifestLanguage, FieldType.Nvarchar);
