@@ -14,6 +14,9 @@ namespace Portal.Main {
             Int32 BusinessDefaultId;
             string vAction = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             switch (vAction) {
+                // The business's detail page links the bare address: the full page built by Show.
+                case "":
+                    return Show(User, RunOption, BaseDetail, BusinessId);
                 // "show" returns the grid alone through Search, not the full page built by Show.
                 case "show":
                     return Search(User, RunOption, BaseDetail, BusinessId);
