@@ -34,7 +34,7 @@ public static class PortalPage
     public static ActionResult ShowJson(AdvUser User, RunOption RunOption, string Text, Titles Title,
      string BaseUrl, string BackUrl, Parameters BaseDetail)
     {
-        using (AdvObjectItem Item = new AdvObjectItem("Form", ComponentType.Page))
+        using (AdvObjectItem Item = new AdvObjectItem("Form", ComponentType.Form))
         {
             Item.Items = new AdvObjectItems();
             Item.Action = User.CreateUrl(RunOption, BaseUrl);
@@ -93,7 +93,7 @@ public static class PortalPage
     public static ActionResult ShowImport(AdvUser User, RunOption RunOption, Titles Title,
      string BaseUrl, string BackUrl, Parameters Params)
     {
-        using (AdvObjectItem Item = new AdvObjectItem("Form", ComponentType.Page))
+        using (AdvObjectItem Item = new AdvObjectItem("Form", ComponentType.Form))
         {
             Item.Items = new AdvObjectItems();
             Item.Action = User.CreateUrl(RunOption, BaseUrl);
@@ -136,6 +136,8 @@ public static class PortalPage
         using (AdvObjectItem Item = new AdvObjectItem("Page", ComponentType.PlaceHolder))
         {
             Item.Items = new AdvObjectItems();
+            // The address of the file written, for the user to open.
+            Item.Value = new ActionResult(v);
             return UltraPage.ShowHtml(User, RunOption, "", ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, Params.GetList()));
         }
     }

@@ -12,8 +12,8 @@ namespace SmartPortal.SYSTEM
         static string BaseUrl = "/admin/business/export/";
 
         /// <summary>
-        /// Only the "show" action is routed here; any other action returns the invalid-action
-        /// message.
+        /// The "show" page and its two buttons' actions are routed here; any other action returns
+        /// the invalid-action message.
         /// </summary>
         internal static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId)
         {
@@ -25,6 +25,11 @@ namespace SmartPortal.SYSTEM
             {
                 case "show":
                     return show(User, RunOption, BaseDetail, SelectBusiness);
+                // The page's two buttons post to /Business/ and /All/.
+                case "business":
+                    return Business(User, RunOption, BaseDetail, SelectBusiness);
+                case "all":
+                    return All(User, RunOption, BaseDetail, SelectBusiness);
 
                 default:
                     return new ActionResult(User.Message(Messages.InvalidAction));
@@ -93,6 +98,7 @@ namespace SmartPortal.SYSTEM
             {
                 var Items = Json.Add("Businesses", "");
                 Items.Type = DataType.Array;
+                Items.Items = new JsonArray();
 
                 var _Items = Items.Items.Add("", "");
                 _Items.Type = DataType.Object;
