@@ -116,11 +116,12 @@ namespace SmartPlatform
         public static SqlResult Save(AdvUser User, RunOption RunOption, BusinessInfo Select)
         {
             using var SqlOption = new SqlOption(SqlSource.Platform);
+            // A blank code is replaced with a generated GUID before it is checked (the copy page
+            // sends none), so BusinessCode is always sent.
+            if (string.IsNullOrEmpty(Select.BusinessCode))
+                Select.BusinessCode = Code.GetGuid(0, "");
             using (var guidCode = new GuidCode("Businesses", Select.BusinessCode))
             {
-                // The code check runs before an empty BusinessCode is replaced by a new GUID
-                // further down. A new business without a code is therefore checked against its
-                // empty code.
                 if (!guidCode.CheckExist(User, RunOption, "BusinessId", Select.BusinessId, "BusinessCode", out ActionMessage actionMessage))
                 {
                     return new SqlResult(actionMessage.ResultType, User.Message(actionMessage.Message));
@@ -144,10 +145,6 @@ namespace SmartPlatform
                 }
             }
             using var Parameter = new JsonArray();
-            // A blank code is replaced with a generated GUID. The null check below then always
-            // passes, so BusinessCode is always sent.
-            if (string.IsNullOrEmpty(Select.BusinessCode))
-                Select.BusinessCode = Code.GetGuid(0, "");
             Parameter.Add("LanguageId", Select.LanguageId, FieldType.Int);
             Parameter.Add("ParentId", Select.ParentId, FieldType.Int);
             if (Select.BusinessCode != null)
