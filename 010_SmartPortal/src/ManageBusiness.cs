@@ -1056,7 +1056,7 @@ internal static class ManageBusiness
 
     public static ActionResult Refresh(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        if (ApplicationInitial.InitialBusiness(User, RunOption).Status == InitialStatus.Update)
+        if (ApplicationInitial.InitialBusiness(User, RunOption).Status == InitialStatus.Success)
             return JavaScript.ShowNotice(LogType.Hint, User.Title(Titles.deleteTitle), "Business is Update", "").Append(JavaScript.ShowPage(BaseUrl));
         else
             return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.deleteTitle), "Business is not Update", "");
