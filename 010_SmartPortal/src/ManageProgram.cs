@@ -29,7 +29,7 @@ internal static class ManageProgram
     }
     public static ActionResult _ManageProgram(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        if (Application.ApplicationMode != ApplicationMode.Normal && Application.ApplicationMode != ApplicationMode.Systemic)
+        if (Application.ApplicationMode != ApplicationMode.Run && Application.ApplicationMode != ApplicationMode.Develop)
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.ProgramProperty, Messages.NotNormalMode, new Enum[] { Suggestions.LanguageState }, "", "");
         }
