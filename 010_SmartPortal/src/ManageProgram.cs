@@ -377,6 +377,11 @@ internal static class ManageProgram
             {
                 programId.Value = new ActionResult(BaseDetail["ProgramId"].ToString());
             }
+            else
+            {
+                // A new program posts id 0, which Save requires and takes as an insert.
+                programId.Value = new ActionResult("0");
+            }
 
             AdvObjectItem left = regionProgram.Items.Add("Left", ComponentType.Division);
             left.Items = new AdvObjectItems();

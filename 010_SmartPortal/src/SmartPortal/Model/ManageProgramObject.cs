@@ -146,7 +146,7 @@ namespace SmartPortal.Model
                 {
                     // Lets set condition to search for the specific program type.
                     AdvObjectConditions Filters = new AdvObjectConditions();
-                    Filters.Add(User, RunOption, "ProgramId", SelectProgram.ProgramId, FieldType.StringType, "and");
+                    Filters.Add(User, RunOption, "ProgramId", SelectProgram.ProgramId, FieldType.StringType, "=");
 
                     // Define structure.
                     using (AdvObjectItem Structure = new AdvObjectItem("Page", ComponentType.Page, HtmlDivisionType.Division))
