@@ -565,11 +565,14 @@ public static partial class Application
             int.TryParse(Data["ObjectPlatform"]?.ToString(), out int ObjectPlatform);
             string ObjectName = Data["ObjectName"].ToString();
             ActionList List = GetObjectList(ObjectPlatform);
-            BaseOnPage Run = ObjectPlatform switch { 1 => OnShowWebService, 2 => OnShowWebApp, _ => OnShowObject };
+            BaseOnPage Show = ObjectPlatform switch { 1 => OnShowWebService, 2 => OnShowWebApp, _ => OnShowObject };
+            bool HasId = int.TryParse(Data["ObjectId"]?.ToString(), out int ObjectId);
+            // Opened by its own address, the object names itself to the handler, which reads ObjectId.
+            BaseOnPage Run = Show == null ? null : (User, RunOption, BaseDetail) => { if (BaseDetail.IsNullOrEmpty("ObjectId")) { BaseDetail.AddReplace("ObjectId", ObjectId); } return Show(User, RunOption, BaseDetail); };
             string Url = Data.IsNullOrEmpty("ObjectUrl") ? string.Empty : Data["ObjectUrl"].ToString();
             ActionItem Item = new ActionItem(ObjectName, ObjectName, Run, new ActionType[] { ActionType.Object }, SecurityType.High, ThemesType.UserThemes, Url, Data.IsNullOrEmpty("ObjectImg") ? string.Empty : Data["ObjectImg"].ToString());
             Item.ActProgram = ProgramId;
-            if (int.TryParse(Data["ObjectId"]?.ToString(), out int ObjectId))
+            if (HasId)
             {
                 Item.ActionId = ObjectId;
             }
