@@ -8,9 +8,9 @@ public static class WebAppManage
 
     public static void Initial()
     {
-        // Nothing is registered unless AppWebAppActive parses as true, so a missing setting leaves
-        // the web app off.
-        if (Application.Settings["AppWebAppActive"] != null && Code.CheckBoolean(Application.Settings["AppWebAppActive"].ToString()) == true)
+        // Nothing is registered unless AppWebAppActive is true (the database's settings, then
+        // appSettings.json, as PlatformWebApp reads it), so a missing setting leaves the web app off.
+        if (Application.Option.WebAppActive)
         {
             Application.WebApp = true;
             // "/app/" is the default root, and a non-empty AppWebAppUrl overrides it.
