@@ -854,7 +854,7 @@ internal static class BusinessDashboardDesign
             // The Edit button follows the user's Edit access. The Delete button below is added
             // only when delete is allowed.
             Row.SetAccess(User, RunOption, AccessRole.Edit);
-            if (RunOption.Access.CanDelete == true)
+            if (RunOption.CheckAccess(User, AccessRole.CanDelete))
             {
                 Row = Grid.Items.Add("Delete", ComponentType.Button);
                 Row.ItemWidth = 35;

@@ -193,7 +193,7 @@ class ManageProgramAccess
         Row.ItemWidth = 35;
         // The delete button is drawn only for users who hold delete access on this run;
         // DeleteAccess checks the same right again on the server.
-        if (RunOption.Access.CanDelete == true)
+        if (RunOption.CheckAccess(User, AccessRole.CanDelete))
         {
             Row = AccessList.Items.Add(Direction.Delete, ComponentType.Button, HtmlButtonType.Regular);
             Row.Title = new AdvObjectPart(User.Title(Titles.Delete));
@@ -207,7 +207,7 @@ class ManageProgramAccess
         // and only when they also hold delete access.
         if (User.IsAdminGroup)
         {
-            if (RunOption.Access.CanDelete == true)
+            if (RunOption.CheckAccess(User, AccessRole.CanDelete))
             {
                 Row = AccessList.Items.Add(Direction.Clear, ComponentType.Button, HtmlButtonType.Regular);
                 Row.Title = new AdvObjectPart(User.Title(Titles.ClearProgramAccess));

@@ -210,7 +210,7 @@ internal static class ManageProgramDefault
                     Edit.AddAttribute(ItemAttribute.StyleButton, Ultra_Type.Link);
                     // The Delete column is added only when the run options allow deletion.
                     // SetAccess below applies the per-user role on top of that.
-                    if (RunOption.Access.CanDelete == true)
+                    if (RunOption.CheckAccess(User, AccessRole.CanDelete))
                     {
                         // Delete
                         AdvObjectItem Delete = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.submit);
@@ -330,7 +330,7 @@ internal static class ManageProgramDefault
             DefaultKeyTime.ItemMinWidth = 100;
             DefaultKeyTime.ItemWidth = 100;
             DefaultKeyTime.ItemIsCompiled = false;
-            if (RunOption.Access.CanDelete == true)
+            if (RunOption.CheckAccess(User, AccessRole.CanDelete))
             {
                 // Delete
                 AdvObjectItem Delete = Columns.Add("Delete", ComponentType.Button, HtmlButtonType.submit);

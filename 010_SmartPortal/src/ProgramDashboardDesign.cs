@@ -661,7 +661,7 @@ internal static class ProgramDashboardDesign
             gEdit.AddAttribute(ItemAttribute.ModalWidth, 0.8);
             gEdit.AddAttribute(ItemAttribute.Height, 0.8);
             gEdit.SetAccess(User, RunOption, AccessRole.Save);
-            if (RunOption.Access.CanDelete == true)
+            if (RunOption.CheckAccess(User, AccessRole.CanDelete))
             {
                 var gDelete = gridItem.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Href);
                 gDelete.ItemWidth = 35;

@@ -148,9 +148,9 @@ namespace Portal.Main {
                 oItem.SetAccess(User, RunOption, AccessRole.View);
                 oItem.AddAttribute(ItemAttribute.Tag, Ultra_Type.Edit);
 
-                // The Delete column is added only when RunOption.Access.CanDelete is true.
-                // SetAccess below then applies the Delete role to the link as well.
-                if (RunOption.Access.CanDelete == true) {
+                // The Delete column is added only when the user may delete (administrators have no
+                // Access rows). SetAccess below then applies the Delete role to the link as well.
+                if (RunOption.CheckAccess(User, AccessRole.CanDelete)) {
                     oItem = oGrid.Items.Add("Delete", ComponentType.Link, HtmlButtonType.Link);
                     oItem.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?BusinessId=" + BusinessId.ToString() + "&BusinessDefaultId=[BusinessDefaultId]");
                     oItem.Title = new AdvObjectPart(User.Title(Titles.Delete));
