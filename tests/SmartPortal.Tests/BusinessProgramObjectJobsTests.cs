@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// Businesses, programs, designed objects, reports and data lists as the administrator runs them
+/// through the program's pages (jobs 16-26), and the rules they rest on.
+/// </summary>
+[Collection("Portal")]
+public class BusinessProgramObjectJobsTests
+{
+    private readonly PortalHost Portal;
+
+    public BusinessProgramObjectJobsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    // GET answers are cached for 10 s by address, so each GET asks a new one.
+    private Task<string> Get(string Path) =>
+        Portal.Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + Guid.NewGuid().ToString("N"));
+
+    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
+    {
+        var Form = new List<KeyValuePair<string, string>>();
+        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
+        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    [Fact]
+    public async Task BusinessIsCreatedListedCopiedExportedAndRefreshed()
+    {
+        Assert.Contains("AddOperationWasSuccessful", await Post("/admin/business/save/", ("BusinessCode", Guid.NewGuid().ToString()),
+            ("BusinessName", "ShopJob"), ("BusinessTitle", "Shop of the job"), ("LanguageId", "1")));
+        Assert.NotNull(Application.Businesses["ShopJob"]);
+        Assert.Contains("Shop of the job", await Get("/admin/business/list/"));
+        // The copy page sends no business code: one is made for the copy.
+        Assert.Contains("SuccessSave", await Post("/admin/business/copy/save/", ("BusinessId", "1"), ("BusinessName", "ShopJobCopy"), ("BusinessTitle", "Copy")));
+        Assert.Contains("{\"Businesses\":[{", await Post("/admin/business/export/Business/", ("BusinessId", "1")));
+        // The copy joins the running businesses when they are refreshed.
+        Assert.Contains("Business is Update", await Get("/admin/business/refresh/"));
+        Assert.NotNull(Application.Businesses["ShopJobCopy"]);
+    }
+
+    [Fact]
+    public async Task BusinessConfigurationPagesOpenFromTheDetailLinksAndSave()
+    {
+        Assert.Contains("/admin/business/program/save/?ProgramId=1&BusinessId=1", await Get("/admin/business/program/?BusinessId=1"));
+        Assert.DoesNotContain("ApplicationError", await Get("/admin/business/file/?BusinessId=1"));
+        string Defaults = await Get("/admin/business/default/?BusinessId=1");
+        Assert.DoesNotContain("NotFound", Defaults);
+        Assert.DoesNotContain("Exception", Defaults);
+        Assert.Contains("SuccessfullyEdit", await Post("/admin/business/manifest/save/", ("BusinessId", "1"), ("ManifestName", "Shop"),
+            ("ManifestDisplay", "1"), ("ManifestTheme", "#112233")));
+    }
+
+    [Fact]
+    public async Task ProgramIsCreatedFromItsFormAndOpensInRunMode()
+    {
+        string Form = await Get("/admin/program/insert/");
+        Assert.Contains("data-name=\"ProgramId\" value=\"0\"", Form);
+        Assert.Contains("SaveSuccessful", await Post("/admin/program/save/", ("ProgramId", "0"), ("ProgramName", "ShopProgram"),
+            ("ProgramCode", Guid.NewGuid().ToString()), ("ProgramTitle", "Shop program"), ("ProgramActive", "true"),
+            ("ProgramVisible", "true"), ("ProgramOrder", "2"), ("ProgramSchema", "Blue")));
+        Assert.Contains("Shop program", await Get("/admin/program/list/"));
+        Assert.DoesNotContain("NotNormalMode", await Get("/admin/program/detail/?ProgramId=1"));
+    }
+
+    [Fact]
+    public async Task ApplicationSearchPageIsRegistered()
+    {
+        Assert.DoesNotContain("ErrorNotFindAction", await Get("/admin/search/?keyword=business"));
+    }
+
+    [Fact]
+    public async Task DesignedObjectOpenedByItsAddressReachesItsTypesDraw()
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        using (var Page = new AdvObject())
+        {
+            ObjectTypeHandler.Initial(User, RunOption);
+            Page.ProgramId = 1;
+            Page.ObjectName = "JobPage";
+            Page.ObjectCode = Guid.NewGuid().ToString();
+            Page.ObjectTitle = new AdvObjectPart("Job page");
+            Page.ObjectUrl = "/jobpage/";
+            using (var Option = new SqlOption(SqlSource.Platform))
+            using (AdvData Type = Application.Query.ExecSQL(User, RunOption, Option, "Select ObjectTypeId from ObjectTypes where ObjectTypeName='Page'"))
+            {
+                Assert.True(Type.Read());
+                Page.ObjectType = Convert.ToInt32(Type["ObjectTypeId"]);
+            }
+            Page.ObjectStructure = "Html";
+            Page.ObjectValue = new ActionResult("<b>Hello from the page object</b>");
+            Assert.Equal(ResultType.Successful, ObjectHandler.SaveObject(User, RunOption, Page, true).ResultType);
+        }
+        Assert.Contains("Hello from the page object", await Get("/jobpage/"));
+        Assert.Contains("Hello from the page object", await Get("/platform/JobPage/"));
+        // A name that no object has is not found.
+        using HttpResponseMessage Missing = await Portal.Client.GetAsync(Portal.Url + "/platform/NoJobPage/");
+        Assert.Contains("ErrorNotFindAction", await Missing.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public void ReportLayoutsExportsDateTypesAndDataListsAreFilled()
+    {
+        Assert.Equal(297, PageLayouts.GetLayout("A3").Width);
+        Assert.Equal(210, PageLayouts.GetLayout("no such size").Width);
+        Assert.Contains(ReportExports.GetList(), Export => Export.Name == "Excel" && Export.Run != null);
+        Assert.True(Code.IsNumber(FieldType.Integer) && !Code.IsNumber(FieldType.DateTime));
+        Assert.True(Code.IsDateTime(FieldType.DateTime) && !Code.IsDateTime(FieldType.Time) && Code.IsDateOrTime(FieldType.Time));
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        {
+            Assert.True(DataList.GetData(User, RunOption, "Businesses", null, null, new JsonArray()).Read());
+            Assert.Equal(ResultType.NotfoundData, DataList.GetData(User, RunOption, "NoSuchList", null, null, new JsonArray()).SqlResult.ResultType);
+        }
+    }
+}
