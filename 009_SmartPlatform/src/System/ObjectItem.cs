@@ -786,8 +786,7 @@ namespace System
 
         /// <summary>
         /// Follows the same parent and container rules as the paging address, but inserts the draw
-        /// option's root URL and ends in "/Load/". A page with no object (the admin pages) has no
-        /// object address before the root URL.
+        /// option's root URL and ends in "/Load/"; a page without an object starts from the root URL.
         /// </summary>
         public string GetLodingUrl(RunOption RunOption, DrawOption DrawOption)
         {
