@@ -42,7 +42,8 @@ public static class JsonSerialize
     }
 
     /// <summary>
-    /// Object and its other names (JsonObject, Obj, JObject) ask for an object root.
+    /// Object and its other names (JsonObject, Obj, JObject, and Body: an answer's body, as the
+    /// upload answers) ask for an object root.
     /// </summary>
     public static bool IsObject(DataType Type)
     {
@@ -52,6 +53,7 @@ public static class JsonSerialize
             case "jsonobject":
             case "obj":
             case "jobject":
+            case "body":
                 return true;
         }
         return false;

@@ -52,7 +52,8 @@ public class DetailCompiler : JsonObject
     }
 
     /// <summary>
-    /// Any other object is written through its ToJson (Disposable) or its public properties.
+    /// Parameters are written as their list; any other object through its ToJson (Disposable) or
+    /// its public properties.
     /// </summary>
     public static string SaveToJson(object Base, DataType Type = DataType.None, char Quote = '"')
     {
@@ -66,6 +67,8 @@ public class DetailCompiler : JsonObject
                 return SaveToJson(Details, Type, Quote);
             case JsonItem Item:
                 return SaveToJson(Item, Type, Quote);
+            case Parameters Items:
+                return SaveToJson(Items.GetList(), Type, Quote);
             case Disposable Value:
                 return SaveJson(Value.ToJson(), Type, Quote);
         }

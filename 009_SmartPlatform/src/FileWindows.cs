@@ -262,9 +262,9 @@ public class FileWindows:FileSystem
             }
             OldPath = MapPath(User, OldPath);
             NewPath = MapPath(User, NewPath);
-            // A trailing backslash on the mapped source marks a folder. Anything else is moved as
+            // A trailing separator on the mapped source marks a folder. Anything else is moved as
             // a file.
-            if (OldPath.EndsWith('\\'))
+            if (OldPath.EndsWith(System.IO.Path.DirectorySeparatorChar))
             {
                 System.IO.Directory.Move(OldPath, NewPath);
             }
@@ -272,7 +272,7 @@ public class FileWindows:FileSystem
             {
                 // The target folder is created first so a file can be moved into a new folder, and
                 // an existing target file is overwritten.
-                String Directory = NewPath.Substring(0, NewPath.LastIndexOf('\\'));
+                String Directory = NewPath.Substring(0, NewPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
                 if (System.IO.Directory.Exists(Directory) == false)
                 {
                     System.IO.Directory.CreateDirectory(Directory);
@@ -299,9 +299,9 @@ public class FileWindows:FileSystem
             }
             OldPath = MapPath(User, OldPath);
             NewPath = MapPath(User, NewPath);
-            // A trailing backslash marks a folder, as in Move. The business record is renamed only
+            // A trailing separator marks a folder, as in Move. The business record is renamed only
             // after the disk rename succeeds.
-            if (OldPath.EndsWith("\\"))
+            if (OldPath.EndsWith(System.IO.Path.DirectorySeparatorChar))
             {
                 System.IO.Directory.Move(OldPath, NewPath);
             }

@@ -845,11 +845,11 @@ public static class ManageMedia
                 if (FileName.EndsWith("/"))
                 {
                     string oldName = FileName;
-                    oldName = oldName.Replace(MapAddress, "");
+                    oldName = ReplaceFirst(oldName, MapAddress, "");
                     oldName = "/" + MapAddress + "/" + oldName;
                     FileName = FileName.Substring(0, FileName.Length - 1);
                     string newName = FileName.Substring(0, FileName.LastIndexOf("/")) + "/" + BaseDetail["ToName"].ToString() + "/";
-                    newName = newName.Replace(MapAddress, "");
+                    newName = ReplaceFirst(newName, MapAddress, "");
                     newName = "/" + MapAddress + "/" + newName;
                     if (BaseSystem.DirectoryExists(User, RunOption, newName))
                         return new ActionResult(ResultType.OperationFailed, User.Message(Messages.FileAlreadyExists) + JavaScript.ShowNotice(LogType.Warring, User.Title(Titles.Warning), User.Message(Messages.FileAlreadyExists), ""));
@@ -863,13 +863,13 @@ public static class ManageMedia
                 else
                 {
                     string BasicName = FileName;
-                    BasicName = BasicName.Replace(MapAddress, "");
+                    BasicName = ReplaceFirst(BasicName, MapAddress, "");
                     BasicName = "/" + MapAddress + "/" + BasicName;
                     string nameFile = BaseDetail["ToName"].ToString();
                     if (BaseDetail["ToExtension"]!=null)
                         nameFile = nameFile + "." + BaseDetail["ToExtension"].ToString();
                     string newName = FileName.Substring(0, FileName.LastIndexOf("/")) + "/" + nameFile;
-                    newName = newName.Replace(MapAddress, "");
+                    newName = ReplaceFirst(newName, MapAddress, "");
                     newName = "/" + MapAddress + "/" + newName;
                     if (BaseSystem.Exists(User, RunOption, newName))
                         return new ActionResult(ResultType.OperationFailed, User.Message(Messages.FileAlreadyExists) + JavaScript.ShowNotice(LogType.Warring, User.Title(Titles.Warning), User.Message(Messages.FileAlreadyExists), ""));
@@ -901,7 +901,7 @@ public static class ManageMedia
                 if (!GetFileName(User, RunOption, BaseDetail, out MapAddress,ref FileName))
                     return new ActionResult(ResultType.OperationFailed, User.Message(Messages.CannotUpdatecontentinotherinstances));
                 string OldName = FileName;
-                    OldName = OldName.Replace(MapAddress, "");
+                    OldName = ReplaceFirst(OldName, MapAddress, "");
                     OldName = "/" + MapAddress + "/" + OldName;
                 try
                 {
@@ -948,8 +948,8 @@ public static class ManageMedia
                                 string CurrentDirectory = User.Directory(RunOption).ToLower();
                                 if (oldName.StartsWith(Application.DefaultThemesUrl))
                                     CurrentDirectory = Application.DefaultThemesUrl;
-                                string OldDir = "/" + CurrentDirectory + "/" + oldName.Replace(CurrentDirectory, "");
-                                string NewDir = "/" + CurrentDirectory + "/" + NewDirectory.Replace(CurrentDirectory, "");
+                                string OldDir = "/" + CurrentDirectory + "/" + ReplaceFirst(oldName, CurrentDirectory, "");
+                                string NewDir = "/" + CurrentDirectory + "/" + ReplaceFirst(NewDirectory, CurrentDirectory, "");
                                 using (AdvDirectories sub = BaseSystem.Directories(User, RunOption, OldDir, "", 1))
                                     {
                                     if (sub != null)
@@ -971,10 +971,10 @@ public static class ManageMedia
                                 string MapAddress;
                                 if (!GetFileName(User, RunOption, Detail.GetList(), out MapAddress, ref oldName))
                                     return new ActionResult(ResultType.OperationFailed, User.Message(Messages.CannotUpdatecontentinotherinstances));
-                                string sourceFile = oldName.Replace(MapAddress, "");
+                                string sourceFile = ReplaceFirst(oldName, MapAddress, "");
                                 sourceFile = "/" + MapAddress + "/" + sourceFile;
                                 string newFile = NewDirectory + oldName.Substring(oldName.LastIndexOf("/") + 1);
-                                newFile = "/" + MapAddress + "/" + newFile.Replace(MapAddress ?? "", "");
+                                newFile = "/" + MapAddress + "/" + ReplaceFirst(newFile, MapAddress ?? "", "");
                                 if (BaseSystem.Exists(User, RunOption, newFile))
                                     Result.Append(User.Message(Messages.FileAlreadyExists) + oldName);
                                 else

@@ -69,9 +69,14 @@ public static class BusinessFileHandler
 
     public static AdvResult Delete(AdvUser User, RunOption RunOption, string FileAddress, JsonList BaseDetail)
     {
+        // The file is already gone from disk: its record, if it has one, is marked deleted (the
+        // address as it was stored, with single slashes).
         using JsonList JObject = new JsonArray();
-
-        return new AdvResult(ResultType.NotFound, User.Message(Messages.ErrorFindFile));
+        JObject.Add("Deleted", true, FieldType.Boolean);
+        JObject.Add("FileAddress", System.Text.RegularExpressions.Regex.Replace(FileAddress, "/+", "/"));
+        using SqlOption BSqlOption = new(SqlSource.Platform);
+        Application.Query.ProUpdate(User, RunOption, BSqlOption, "BusinessFiles", JObject, "FileAddress");
+        return new AdvResult(ResultType.Success);
     }
 
     public static AdvResult DeleteFromDb(AdvUser User, RunOption RunOption, string FileAddress)
@@ -610,7 +615,8 @@ public static class BusinessFileHandler
             if (Action != null)
             {
                 using ProgramAccess Access = ProgramAccessHandler.Load(User, RunOption, Action);
-                if (Access.CanInsert != true)
+                // Administrators pass, as they pass RunOption.CheckAccess.
+                if (Access.CanInsert != true && !User.IsAdministrator)
                 {
                     Application.Savelog(User, RunOption, LogType.ModuleError, ResultType.BadRequest, Titles.Upload,
                         Messages.ErrorNotInsertAccess, RunOption.SaveToJson(User));
