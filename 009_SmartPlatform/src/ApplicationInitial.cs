@@ -737,6 +737,7 @@ public static class ApplicationInitial
         Colors.Initial();
         Elements.Initial();
         DataList.Initial();
+        ManageExtension.Initial();
         return new InitialResult(InitialStatus.Success);
     }
     /// <summary>
