@@ -98,6 +98,17 @@ public class ProgramSettingPages : Disposable
     }
   }
 
+  /// <summary>
+  /// The scope a page's form saves to: the registrations name program pages Program or
+  /// OnPageForProgram(Instance) and user pages User; every other type is a system page (OnPage).
+  /// </summary>
+  private static SettingType Scope(SettingType Type)
+  {
+    if (Type == SettingType.Program || Type == SettingType.OnPageForProgram || Type == SettingType.OnPageForProgramInstance)
+      return SettingType.OnPageForProgram;
+    return Type == SettingType.User ? SettingType.User : SettingType.OnPage;
+  }
+
   public ActionResult ShowCategory(AdvUser User, RunOption RunOption, Parameters BaseDetail)
   {
     Dictionary Peages = new Dictionary();
@@ -129,12 +140,12 @@ public class ProgramSettingPages : Disposable
       {
         if (User.Program(RunOption).ProgramId == 0)
         {
-          if (Page.SettingType == SettingType.OnPage)
+          if (Scope(Page.SettingType) == SettingType.OnPage)
             Peages.Add(Page.SettingName, Page.SettingTitle);
         }
         else
         {
-          if (Page.SettingType == SettingType.OnPageForProgram || Page.SettingType == SettingType.OnPageForProgramInstance)
+          if (Scope(Page.SettingType) == SettingType.OnPageForProgram)
             Peages.Add(Page.SettingName, Page.SettingTitle);
         }
       }
@@ -195,9 +206,9 @@ public class ProgramSettingPages : Disposable
               Form.Items = new AdvObjectItems();
               // The form posts to the system, program or user endpoint according to the setting
               // type.
-              if (SP.SettingType == SettingType.OnPage)
+              if (Scope(SP.SettingType) == SettingType.OnPage)
                 Form.Action = User.CreateUrl(RunOption, "/admin/setting/");
-              else if (SP.SettingType == SettingType.OnPageForProgram)
+              else if (Scope(SP.SettingType) == SettingType.OnPageForProgram)
                 Form.Action = User.CreateUrl(RunOption, "/admin/Program/setting/");
               else Form.Action = new ActionResult("/user/setting/");
               Form.ItemName = SP.SettingName + SP.SettingSection;
@@ -205,7 +216,7 @@ public class ProgramSettingPages : Disposable
 
               // Program pages carry the target ProgramId in a hidden field, taken from the request
               // when present and otherwise from the current program.
-              if (SP.SettingType == SettingType.OnPageForProgram)
+              if (Scope(SP.SettingType) == SettingType.OnPageForProgram)
               {
                 AdvObjectItem ProgramId = Form.Items.Add("ProgramId", ComponentType.Hidden);
                 if (BaseDetail["ProgramId"] != null)
@@ -237,7 +248,7 @@ public class ProgramSettingPages : Disposable
                 else
                 {
                   BaseSetting Setting;
-                  if (SP.SettingType == SettingType.OnPageForProgram)
+                  if (Scope(SP.SettingType) == SettingType.OnPageForProgram)
                   {
                     // A ProgramId that cannot be parsed falls back to the current program's
                     // settings.
@@ -262,7 +273,7 @@ public class ProgramSettingPages : Disposable
               CommandButton.Class.Append("sp-btn-save");
               // Only system and program pages get a save action; user pages keep the button's
               // default.
-              switch (SP.SettingType)
+              switch (Scope(SP.SettingType))
               {
                 case SettingType.OnPage: CommandButton.Action = new ActionResult("/save/"); break;
                 case SettingType.OnPageForProgram: CommandButton.Action = new ActionResult("/save/"); break;
