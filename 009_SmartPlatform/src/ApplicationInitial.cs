@@ -723,6 +723,7 @@ public static class ApplicationInitial
         SEO.Initial();
         PlatformTools.Initial();
         ThemesManage.Initial();
+        ThemesCompiler.initial();
         PlatformUpdate.Initial();
         BaseWebService.Initial();
         PlatformWebApp.Initial();
@@ -737,6 +738,9 @@ public static class ApplicationInitial
         Colors.Initial();
         Elements.Initial();
         DataList.Initial();
+        PageLayouts.Initial();
+        ReportExports.Initial();
+        ProgramInitialCompiler.Initial();
         ManageExtension.Initial();
         return new InitialResult(InitialStatus.Success);
     }

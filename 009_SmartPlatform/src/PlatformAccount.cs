@@ -32,7 +32,7 @@ internal static class PlatformAccount {
     }
 
     public static ActionResult User(AdvUser User, RunOption RunOption, Parameters BaseDetail) {
-        string action_type = Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultUserUrl);
+        string action_type = Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultUserUrl + "/");
         if (action_type.Contains('/')) {
             action_type = action_type.Substring(0, action_type.IndexOf('/'));
         }
@@ -148,7 +148,7 @@ internal static class PlatformAccount {
                 string security_code;
                 if (url.Contains('/')) {
                     security_code = url.Substring(0, url.IndexOf('/'));
-                    redirect_url = "/" + url.Substring(url.IndexOf('/'));
+                    redirect_url = url.Substring(url.IndexOf('/'));
                 } else {
                     security_code = url;
                 }
