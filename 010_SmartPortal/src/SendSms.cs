@@ -33,6 +33,8 @@ internal static class SendSms
             case "save": return SaveSms(User, RunOption, BaseDetail);
             case "setting": return SettingSms(User, RunOption, BaseDetail);
             case "clear": return ClearSms(User, RunOption, BaseDetail);
+            case "view":
+            case "delete": break;
             default: return new ActionResult(User.Message(Messages.ErrorActionType));
         }
         if (int.TryParse(BaseDetail["SmsLogId"] + "", out int SmsLogId))
@@ -230,6 +232,7 @@ internal static class SendSms
         using (var Row = SmsLogHandler.Load(User, RunOption, SmsLogId))
         using (var Page = new AdvObjectItem("Page", ComponentType.PageLabel))
         {
+            Row.Read();
             Page.Items = new AdvObjectItems();
             var Item = Page.Items.Add("SmsPhone", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.phrase_Phone));
