@@ -22,6 +22,10 @@ class UserMessageModel : PlatformModel
         Add("MessageShow", FieldType.Bool, true);
         Add("MessageActive", FieldType.Bool, true);
         Add("MessageTag", FieldType.Integer, true);
+        // The admin's messages (ManageMessage) are written and listed with these.
+        Add("Message", FieldType.Integer, true);
+        Add("MessageTitle", FieldType.String, 150, true);
+        Add("MessageTime", FieldType.Time, true);
         Add("Version", FieldType.Timestamp, true);
         Add("Deleted", FieldType.Bool, true);
     }

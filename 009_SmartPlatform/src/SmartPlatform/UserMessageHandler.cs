@@ -20,6 +20,7 @@ namespace SmartPlatform
                 Detail.Add("MessageText", BaseDetail["MessageText"].ToString());
                 Detail.Add("MessageActive", "true", FieldType.Boolean);
                 Detail.Add("MessageShow", "false", FieldType.Boolean);//default false
+                Detail.Add("Deleted", "false", FieldType.Boolean);
                 Detail.Add("MessageDate", AdvDate.ToString(User.Zone, CalendarType.Gregorian), FieldType.Date);
                 Detail.Add("MessageTime", AdvDate.TimeToString(User.CalendarType(RunOption), DateTime.Now, "HH:mm:ss"));//SysDate
                 using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))

@@ -131,7 +131,7 @@ namespace SmartPortal.Manage
                     Item.AddAttribute(ItemAttribute.DialogWidth, 0.6d);
                 }
 
-                using (AdvObjectItem Table = new("Grid", ComponentType.Table))
+                using (AdvObjectItem Table = new("Grid", ComponentType.Grid))
                 {
                     Table.AddAttribute(ItemAttribute.GridViewRowCount, Application.MaxRowCount);
                     Table.Items = Items;
