@@ -150,6 +150,7 @@ namespace SmartPlatform
                 {
                     Data.Add("EmailLogId", EmailLogId, FieldType.Guid);
                     Data.Add("SendDate", AdvDate.ToString(User.Zone, CalendarType.DateTime, DateTime.Now, true), FieldType.DateTime);
+                    Data.Add("Sended", Sended.ToString(), FieldType.Boolean);
                     using (SqlOption Option = new SqlOption(SqlSource.Platform))
                     {
                         Option.LogSave = User.CheckUser();
