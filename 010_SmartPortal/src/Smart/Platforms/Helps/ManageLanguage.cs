@@ -21,6 +21,7 @@ namespace Smart.Platforms.Helps
             switch (_ActionType)
             {
                 case "insert": return InsertLanguage(User, RunOption, BaseDetail);
+                case "save": return SaveLanguage(User, RunOption, BaseDetail, true);
                 case "delete": return DeleteLanguage(User, RunOption, BaseDetail);
                 case "refresh": return RefreshLanguage(User, RunOption, BaseDetail);
                 //-------------------------------------Manage
@@ -130,8 +131,8 @@ namespace Smart.Platforms.Helps
                 _OName.Title = new AdvObjectPart(User.Title(Titles.Name));
                 _OName.ItemIsRequired = true;
                 _OName.Data = LanguagePlatform.ToData(User, RunOption);
-                _OName.AddAttribute(ItemAttribute.DataKey, "Id");
-                _OName.AddAttribute(ItemAttribute.DataKey, "Title");
+                _OName.AddAttribute(ItemAttribute.Value, "Id");
+                _OName.AddAttribute(ItemAttribute.Title, "Title");
 
                 var _OSave = _Obj.Items.Add("Save", ComponentType.LinkButton, HtmlButtonType.Submit);
                 _OSave.Title = new AdvObjectPart(User.Title(Titles.Save));
@@ -156,6 +157,10 @@ namespace Smart.Platforms.Helps
         }
         private static ActionResult DeleteLanguage(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
+            if (!BaseDetail.IsNullOrEmpty("LanguageName"))
+            {
+                return SaveLanguage(User, RunOption, BaseDetail, false);
+            }
             using (var _Obj = new AdvObjectItem("Form", ComponentType.Form))
             {
                 _Obj.Items = new AdvObjectItems();
@@ -185,6 +190,36 @@ namespace Smart.Platforms.Helps
                     return UltraPage.ShowPage(User, RunOption, "/admin/language/delete/", User.Title(Titles.NewLanguage), ElementCompiler.Compile(User, RunOption, _Obj, RunOption.DrawOption, BaseDetail.GetList()), "Language", "", "", _Obj2, BaseDetail);
                 }
             }
+        }
+        /// <summary>
+        /// Adds (the chosen language's id) or removes (its name) a language in the Languages
+        /// setting, which names the languages the start loads, and loads them again.
+        /// </summary>
+        private static ActionResult SaveLanguage(AdvUser User, RunOption RunOption, Parameters BaseDetail, bool Add)
+        {
+            string Name = BaseDetail.Get("LanguageName");
+            if (Add)
+            {
+                Name = int.TryParse(Name, out int LanguageId) ? LanguagePlatform.GetById(LanguageId)?.LanguageName : null;
+            }
+            if (string.IsNullOrEmpty(Name) || (Application.Languages[Name] != null) == Add)
+            {
+                return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Language), User.Message(Messages.InputDataUnavailable), "");
+            }
+            var Names = new System.Collections.Generic.List<string>();
+            foreach (Language Item in Application.Languages)
+            {
+                if (!string.Equals(Item.LanguageName, Name, System.StringComparison.OrdinalIgnoreCase))
+                {
+                    Names.Add(Item.LanguageName);
+                }
+            }
+            if (Add)
+            {
+                Names.Add(Name);
+            }
+            ApplicationSettingHandler.SaveSetting(User, RunOption, PlatformSettingBase.Languages.ToString(), string.Join(",", Names), false);
+            return RefreshLanguage(User, RunOption, BaseDetail);
         }
         private static ActionResult RefreshLanguage(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
