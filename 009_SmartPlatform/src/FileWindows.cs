@@ -489,7 +489,9 @@ public class FileWindows:FileSystem
             {
                 FileAddress = OnValidateDirectory(User, RunOption, FileAddress);
             }
-            // Text is written as UTF-16 (Encoding.Unicode), not UTF-8.
+            // Text is written as UTF-16 (Encoding.Unicode), not UTF-8, into its folder, made first
+            // as Move makes it (a new language's word file).
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(MapPath(User, FileAddress)));
             System.IO.File.WriteAllText(MapPath(User, FileAddress), Data, Encoding.Unicode);
             return new AdvResult(ResultType.Success);
         }
