@@ -220,6 +220,12 @@ public class FileWindows:FileSystem
             {
                 FileAddress = OnValidateDirectory(User, RunOption, FileAddress);
             }
+            // A path ending in '/' is a folder, deleted with what it holds (as FileFtp deletes it).
+            if (FileAddress.EndsWith("/"))
+            {
+                System.IO.Directory.Delete(MapPath(User, FileAddress), true);
+                return new AdvResult(ResultType.Success);
+            }
             // The file is removed from disk before its business record. If the disk delete throws,
             // the record stays.
             System.IO.File.Delete(MapPath(User, FileAddress));
