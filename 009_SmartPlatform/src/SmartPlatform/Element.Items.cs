@@ -212,23 +212,27 @@ public static class Elements
     /// The item types that the pages name beside the element types (ComponentType.HtmlButton, Div,
     /// PageLinks, Column, SystemElementType.Link, LayoutElementType.Group ...) have no element of
     /// their own: each draws with the element whose work its name says (a button, a link, an input,
-    /// a label ...), the first part found in this order; one of any other name is a container and
-    /// draws as a division. An Id that no type names stays as it is.
+    /// a label ...), the first part found in this order (a part with ^ begins the name); one of any
+    /// other name is a container and draws as a division. An Id that no type names stays as it is.
     /// </summary>
     static readonly (string Part, ComponentType Element)[] NameParts =
     {
         ("hidden", ComponentType.Hidden), ("captcha", ComponentType.Captcha), ("button", ComponentType.Button),
-        ("submit", ComponentType.Button), ("links", ComponentType.Division), ("linkgroup", ComponentType.Division),
-        ("link", ComponentType.Link), ("url", ComponentType.Link), ("check", ComponentType.CheckBox),
-        ("switch", ComponentType.CheckBox), ("toggle", ComponentType.CheckBox), ("bool", ComponentType.CheckBox),
-        ("radio", ComponentType.Radio), ("combo", ComponentType.Select), ("dropdown", ComponentType.Select),
-        ("select", ComponentType.Select), ("date", ComponentType.DatePicker), ("time", ComponentType.TimePicker),
-        ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("input", ComponentType.TextBox),
-        ("textbox", ComponentType.TextBox), ("text_box", ComponentType.TextBox), ("edit", ComponentType.TextBox),
-        ("image", ComponentType.Image), ("picture", ComponentType.Image), ("logo", ComponentType.Image),
-        ("upload", ComponentType.File), ("file", ComponentType.File), ("column", ComponentType.Division),
-        ("cell", ComponentType.Division), ("row", ComponentType.Division), ("tablist", ComponentType.TabList),
+        ("submit", ComponentType.Button), ("links", ComponentType.Division),
+        ("linkgroup", ComponentType.Division), ("link", ComponentType.Link), ("url", ComponentType.Link),
+        ("check", ComponentType.CheckBox), ("switch", ComponentType.CheckBox),
+        ("bool", ComponentType.CheckBox), ("radio", ComponentType.Radio),
+        ("combo", ComponentType.Select), ("dropdown", ComponentType.Select), ("select", ComponentType.Select),
+        ("date", ComponentType.DatePicker), ("time", ComponentType.TimePicker),
+        ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("^text", ComponentType.TextBox),
+        ("input", ComponentType.TextBox), ("textbox", ComponentType.TextBox),
+        ("text_box", ComponentType.TextBox), ("edit", ComponentType.TextBox), ("image", ComponentType.Image),
+        ("picture", ComponentType.Image), ("logo", ComponentType.Image), ("upload", ComponentType.File),
+        ("file", ComponentType.File), ("column", ComponentType.Division), ("cell", ComponentType.Division),
+        ("row", ComponentType.Division), ("tablist", ComponentType.TabList),
         ("tabcontrol", ComponentType.TabList), ("tabs", ComponentType.TabList), ("tab", ComponentType.Tab),
+        ("recordlist", ComponentType.Grid), ("collectionlist", ComponentType.Grid),
+        ("datalist", ComponentType.Grid), ("list", ComponentType.Select), ("menuitem", ComponentType.Link),
         ("menu", ComponentType.Menu), ("tree", ComponentType.Tree), ("grid", ComponentType.Grid),
         ("table", ComponentType.Table), ("form", ComponentType.Form), ("progress", ComponentType.ProgressBar),
         ("card", ComponentType.Card), ("section", ComponentType.Section), ("chart", ComponentType.Chart),
@@ -244,7 +248,7 @@ public static class Elements
         Name = Name.ToLowerInvariant();
         foreach ((string Part, ComponentType Element) in NameParts)
         {
-            if (Name.Contains(Part))
+            if (Part[0] == '^' ? Name.StartsWith(Part.Substring(1)) : Name.Contains(Part))
                 return (int)Element;
         }
         return (int)ComponentType.Division;
