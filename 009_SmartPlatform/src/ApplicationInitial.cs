@@ -741,6 +741,7 @@ public static class ApplicationInitial
         PageLayouts.Initial();
         ReportExports.Initial();
         ProgramInitialCompiler.Initial();
+        ManageExtension.Initial();
         return new InitialResult(InitialStatus.Success);
     }
     /// <summary>
@@ -1145,6 +1146,10 @@ public static class ApplicationInitial
             if (!Application.Settings.IsNullOrEmpty(SettingBase.AppIsSelectUserGroup))
             {
                 Application.IsSelectUserGroup = Code.CheckBoolean(Application.Settings.Get(SettingBase.AppIsSelectUserGroup).ToString());
+            }
+            if (!Application.Settings.IsNullOrEmpty(SettingBase.AppIsSelectAuthorization))
+            {
+                Application.IsSelectAuthorization = Code.CheckBoolean(Application.Settings.Get(SettingBase.AppIsSelectAuthorization).ToString());
             }
             if (!Application.Settings.IsNullOrEmpty(SettingBase.AppIsUserComplexPass))
             {
