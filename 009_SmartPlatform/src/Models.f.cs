@@ -488,6 +488,7 @@ public class ProgramStateModel : PlatformModel
 
         // -------------------------------------------
         Add("ProgramStateId", FieldType.Int, false).ItemIdentity = 1; // First field
+        Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("StateCode", FieldType.VarChar, false);
         Add("StateName", FieldType.NVarChar, 100, false);
         Add("StateValue", FieldType.NVarChar, 500, true);

@@ -17,10 +17,10 @@ public static class ProgramStateHandler
     {
         using (SqlOption Option = new SqlOption(SqlSource.Platform))
         {
-            // ProgramId is not among the written fields, so saving never sets or moves a state's
-            // program.
+            // The state is kept under the user's program, by which Loads lists them.
             using (JsonList Arg = new JsonObject())
             {
+                Arg.Add("ProgramId", User.ProgramId, FieldType.Integer);
                 Arg.Add("StateCode", state.StateCode, FieldType.String);
                 Arg.Add("StateName", state.StateName, FieldType.String);
                 Arg.Add("StateValue", state.StateValue, FieldType.String);

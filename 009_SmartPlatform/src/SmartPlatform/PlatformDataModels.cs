@@ -223,6 +223,12 @@ namespace SmartPlatform
                 Add(new FnGetDetailUserModel());
                 Add(new FnGetElementCountModel());
                 Add(new FnGetItemCountModel());
+                Add(new SpSelectBoardingModel());
+                Add(new UserLogsInfoModel());
+                Add(new ProgramDocumentsInfoModel());
+                Add(new TablesModel());
+                Add(new PermissionRulesInfoModel());
+                Add(new ProgramStateModel());
                 // Set only after every Add has run; if a constructor throws part way, the flag
                 // stays false and a retry adds the already registered models again.
                 IsInitial = true;
