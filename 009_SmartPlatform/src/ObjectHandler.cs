@@ -2511,7 +2511,7 @@ public static class ObjectHandler
     {
         using (SqlOption Option = new SqlOption(SqlSource.Platform))
         {
-            return  Application.Query.ExecSQL(User,RunOption, Option, "Select ObjectTitle,ObjectName,ObjectImg from Objects where (ObjectType>0)and(Deleted=0)and(ObjectHidden=0)and(ObjectId in (Select ObjectId From ProgramAccessInfo where (UserId=" + User.ParentId + ")and(canview=1))) order by ObjectOrder");
+            return  Application.Query.ExecSQL(User,RunOption, Option, "Select ObjectTitle,ObjectName,ObjectImg from Objects where (ObjectType>0)and(Deleted=0)and(ObjectHidden=0)and(ObjectId in (Select ObjectId From UserAccesses where (UserId=" + User.ParentId + ")and(canview=1))) order by ObjectOrder");
         }
     }
     public static SqlResult SaveObjectText(AdvUser User, RunOption RunOption,int ProgramId, int ObjectId, string ObjectQuery, string ObjectValue)

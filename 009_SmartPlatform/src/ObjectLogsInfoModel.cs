@@ -10,11 +10,11 @@ public class ObjectLogsInfoModel : PlatformModel
     public ObjectLogsInfoModel()
     {
         ModelType = DataModelType.View;
-        ModelSchema = "dbo";
+        ModelSchema = "logs";
         ModelName = "ObjectLogsInfo";
 
         StringBuilder builder = new();
-        builder.AppendLine("CREATE   VIEW [dbo].[ObjectLogsInfo]");
+        builder.AppendLine("CREATE   VIEW [logs].[ObjectLogsInfo]");
         builder.AppendLine("AS");
         builder.AppendLine("SELECT        logs.ObjectLogs.ObjectLogId, logs.ObjectLogs.UserId, logs.ObjectLogs.ProgramId, logs.ObjectLogs.ObjectId, logs.ObjectLogs.ObjectOptionId, logs.ObjectLogs.LogDate, logs.ObjectLogs.LogTime, logs.ObjectLogs.LogSql, ");
         builder.AppendLine("                         logs.ObjectLogs.LogAction, logs.ObjectLogs.Deleted, logs.ObjectLogs.BusinessId, logs.ObjectLogs.LogText, logs.ObjectLogs.WebLogId, dbo.Objects.ObjectName, dbo.Objects.ObjectTitle, dbo.Objects.ObjectImg, ");

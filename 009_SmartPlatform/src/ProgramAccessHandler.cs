@@ -1044,8 +1044,7 @@ public static class ProgramAccessHandler
     {
         using (SqlOption option = new SqlOption(SqlSource.Platform))
         {
-            // The role id is compared against the UserId column.
-            return User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, option, "Select ProgramAccessId from ProgramAccesses where (ObjectId=" + ObjectId.ToString() + ")and(UserId=" + ApplicationRoleId.ToString() + ")and(ProgramId=" + SelectProgram.ProgramId.ToString() + ")", "ProgramAccessId");
+            return User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, option, "Select ProgramAccessId from ProgramAccess where (ObjectId=" + ObjectId.ToString() + ")and(ApplicationRoleId=" + ApplicationRoleId.ToString() + ")and(ProgramId=" + SelectProgram.ProgramId.ToString() + ")", "ProgramAccessId");
         }
     }
 
@@ -1054,7 +1053,7 @@ public static class ProgramAccessHandler
     {
         using (SqlOption option = new SqlOption(SqlSource.Platform))
         {
-            return User.Business(RunOption).Query().ProDelete(User, RunOption, option, "ProgramAccesses", DeleteList, "ProgramAccessId");
+            return User.Business(RunOption).Query().ProDelete(User, RunOption, option, "ProgramAccess", DeleteList, "ProgramAccessId");
         }
     }
 
@@ -1064,7 +1063,7 @@ public static class ProgramAccessHandler
         {
             // This is a soft delete: rows are flagged Deleted=1 rather than removed. A non-numeric
             // ObjectId becomes NULL and updates nothing.
-            return User.Business(RunOption).Query().RunSQL(User, RunOption, option, "update ProgramAccesses set Deleted = 1 where (ObjectId=" + SqlNumber(ObjectId) + ")and(deleted=0)");
+            return User.Business(RunOption).Query().RunSQL(User, RunOption, option, "update ProgramAccess set Deleted = 1 where (ObjectId=" + SqlNumber(ObjectId) + ")and(deleted=0)");
         }
     }
 
@@ -1121,7 +1120,7 @@ public static class ProgramAccessHandler
                 //AccessCode
                 Attrs.Add("AccessCode", AccessCode, FieldType.Char);
                 //Save to Database
-                return Application.Query.ProDelete(User, RunOption, Option, "ProgramAccesses", Attrs, "AccessCode");
+                return Application.Query.ProDelete(User, RunOption, Option, "ProgramAccess", Attrs, "AccessCode");
             }
         }
     }
@@ -1131,7 +1130,7 @@ public static class ProgramAccessHandler
     {
         using (SqlOption Option = new SqlOption(SqlSource.Platform))
         {
-            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, Option, "Select * from ProgramAccesses where (ObjectId=" + ObjectId.ToString() + ")and(Deleted=0)"))
+            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, Option, "Select * from ProgramAccess where (ObjectId=" + ObjectId.ToString() + ")and(Deleted=0)"))
             {
                 ProgramAccesses Result = new ProgramAccesses();
                 while (Data.Read())

@@ -20,9 +20,7 @@ public static class ProgramContentHandler
     }
     public static ProgramContent LoadContent(AdvUser User, RunOption RunOption, int ProgramContentId)
     {
-        // The query here uses the name "ProgramContent", while the other methods in this class use
-        // "ProgramContents".
-        using (AdvSql Sql = new AdvSql(SqlSource.Platform, "ProgramContent"))
+        using (AdvSql Sql = new AdvSql(SqlSource.Platform, "ProgramContents"))
         {
             Sql.Append("ProgramContentId", ProgramContentId, FieldType.Int, "=");
             Sql.Append("Deleted", false, FieldType.Boolean);

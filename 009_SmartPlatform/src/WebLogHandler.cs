@@ -18,7 +18,7 @@ public static class WebLogHandler
     
 	public static string Count(AdvUser User, RunOption RunOption) {
         using (SqlOption sqlOption = new SqlOption(SqlSource.Platform)) {
-            SqlResult SqlResult = Application.Query.ExecSQLScaler(User, RunOption, sqlOption, "Select count(1) as ACount From WebLogsInfo where Deleted=0", "ACount");
+            SqlResult SqlResult = Application.Query.ExecSQLScaler(User, RunOption, sqlOption, "Select count(1) as ACount From WebLogsInfo", "ACount");
             if (SqlResult.ResultType == ResultType.Successfully) {
                 return SqlResult.ToString();
             }

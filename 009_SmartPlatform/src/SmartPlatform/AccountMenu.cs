@@ -160,7 +160,7 @@ namespace SmartPlatform
                 // objects.
                 if (!string.IsNullOrEmpty(User.ParentName) && User.ParentName != Application.DefaultAdminGroup)
                 {
-                    Table = User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlDefault, "Select ObjectName,ObjectImg,ObjectUrl from Objects where (InputType > 0)and(Deleted = 0)and(ObjectHidden=0)and(ObjectCategory=" + ObjectCategoryId.ToString() + ")and(ObjectId in (Select ObjectId From ProgramAccessInfo where (UserId=" + User.ParentId + ")and(canview=1))) order by ObjectOrder");
+                    Table = User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlDefault, "Select ObjectName,ObjectImg,ObjectUrl from Objects where (InputType > 0)and(Deleted = 0)and(ObjectHidden=0)and(ObjectCategory=" + ObjectCategoryId.ToString() + ")and(ObjectId in (Select ObjectId From UserAccesses where (UserId=" + User.ParentId + ")and(canview=1))) order by ObjectOrder");
 
                 }
                 else

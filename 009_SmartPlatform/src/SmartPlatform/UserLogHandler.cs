@@ -112,7 +112,7 @@ namespace SmartPlatform
             long AUserId;
             long.TryParse(UserId, out AUserId);
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
-            return User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, ShortCodes.Compile(User, RunOption, "Select LogTypeId,Count(*) as LogTypeCount from UserLogsInfo where (UserId=" + AUserId.ToString() + ") Group by LogTypeId", ParentData, BaseDetail));
+            return User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, ShortCodes.Compile(User, RunOption, "Select LogTypeId,Count(*) as LogTypeCount from logs.UserLogsInfo where (UserId=" + AUserId.ToString() + ") Group by LogTypeId", ParentData, BaseDetail));
        }
     }
 }

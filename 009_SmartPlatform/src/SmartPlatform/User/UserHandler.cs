@@ -408,11 +408,11 @@ namespace SmartPlatform.User
         {
             using (JsonList Dic = new JsonArray())
             {
-                Dic.Add("UserNodeId", UserNodeId, FieldType.NA);
+                Dic.Add("UserNoteId", UserNodeId, FieldType.NA);
                 using (var SqlModel = new SqlOption(SqlSource.Platform))
                 {
                     SqlModel.LogSave = false;
-                        return Application.Query.ProDelete(User, RunOption, SqlModel, "UserNodes", Dic, "UserNodeId");
+                        return Application.Query.ProDelete(User, RunOption, SqlModel, "UserNotes", Dic, "UserNoteId");
                 }
             }
         }
@@ -1945,7 +1945,7 @@ namespace SmartPlatform.User
             using (var sql = new SqlOption(SqlSource.Platform))
             {
                 string Query = "and(UserId=" + User.UserId.ToString() + ")";
-                return Application.Query.ExecSQL(User, RunOption, sql, "select top " + SqlPaging?.ToString() + " * from UserLogsInfo where (Deleted=0)" + Query + " Order by LogDate desc");
+                return Application.Query.ExecSQL(User, RunOption, sql, "select top " + SqlPaging?.ToString() + " * from logs.UserLogsInfo where (Deleted=0)" + Query + " Order by LogDate desc");
             }
         }
         public static void SaveLog(AdvUser User, RunOption RunOption, UserLogType UserLogType, string ObjectName, string TableName, string TableField, string LogNote = "")
