@@ -229,6 +229,9 @@ namespace SmartPlatform
                 Add(new TablesModel());
                 Add(new PermissionRulesInfoModel());
                 Add(new ProgramStateModel());
+                Add(new PermissionsInfoModel());
+                Add(new UserPermissionsModel());
+                Add(new UserPermissionsInfoModel());
                 // Set only after every Add has run; if a constructor throws part way, the flag
                 // stays false and a retry adds the already registered models again.
                 IsInitial = true;
