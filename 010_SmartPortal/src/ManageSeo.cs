@@ -184,11 +184,8 @@ private static string BaseUrl = "/admin/seo/";
 
     private static ActionResult ShowSiteMap(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-      //Define the used variable
-      ActionResult Result = new ActionResult(ResultType.Property);
-
-
-      return Result;
+      // The site map as /sitemap.xml builds it (SEO.SiteMap).
+      return Application.Run(User, RunOption, "/sitemap.xml", BaseDetail);
     }
 
     private static ActionResult CreateSearch(AdvUser User, RunOption RunOption, Parameters BaseDetail )
