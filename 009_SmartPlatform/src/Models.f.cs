@@ -545,10 +545,11 @@ internal class ProgramTaskModel : PlatformModel
     {
         ModelType = DataModelType.Table;
         ModelSchema = "dbo";
-        ModelName = "ProgramTasks";
+        // The tasks' pages, their handler and SpSelectTask read and write it as Tasks by TaskId.
+        ModelName = "Tasks";
 
         // -------------------------------------------
-        Add("ProgramTaskId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("TaskId", FieldType.Int, false).ItemIdentity = 1; // First Field
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("TaskName", FieldType.NVarChar, 50, true);
         Add("TaskAction", FieldType.NVarChar, 50, true);

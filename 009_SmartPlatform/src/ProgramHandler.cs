@@ -300,7 +300,7 @@ public static class ProgramHandler
             pBusiness.Query().ExecSQL(User, RunOption, pOption, "Update ProgramInitials set deleted=1 where ProgramId=" + SelectProgram.ProgramId.ToString());
             pBusiness.Query().ExecSQL(User, RunOption, pOption, "Update ProgramBoards set deleted=1 where ProgramId=" + SelectProgram.ProgramId.ToString());
             pBusiness.Query().ExecSQL(User, RunOption, pOption, "Update ProgramDocuments set deleted=1 where ProgramId=" + SelectProgram.ProgramId.ToString());
-            pBusiness.Query().ExecSQL(User, RunOption, pOption, "Update ProgramTasks set deleted=1 where ProgramId=" + SelectProgram.ProgramId.ToString());
+            pBusiness.Query().ExecSQL(User, RunOption, pOption, "Update Tasks set deleted=1 where ProgramId=" + SelectProgram.ProgramId.ToString());
             pBusiness.Query().ExecSQL(User, RunOption, pOption, "Update ProgramPermissions set deleted=1 where ProgramId=" + SelectProgram.ProgramId.ToString());
             pBusiness.Query().ExecSQL(User, RunOption, pOption, "Update ProgramSettingPages set deleted=1 where ProgramId=" + SelectProgram.ProgramId.ToString());
             pBusiness.Query().ExecSQL(User, RunOption, pOption, "Update Tables set deleted=1 where ProgramId=" + SelectProgram.ProgramId.ToString());

@@ -27,8 +27,9 @@ public static class ProgramTaskHandler {
 
 	public static SqlResult Save(AdvUser User, RunOption RunOption, ProgramTask Item) {
 		using (JsonList JM = new JsonArray()) {
-			// A ProgramId of -1 means the task belongs to the user's current program.
-			if (Item.ProgramId != -1) {
+			// A ProgramId of Code.UserProgram (a new ProgramTask's) means the task belongs to the
+			// user's current program.
+			if (Item.ProgramId != Code.UserProgram) {
 				JM.Add("ProgramId", Item.ProgramId, FieldType.Number);
 			} else {
 				JM.Add("ProgramId", User.Program(RunOption).ProgramId.ToString(), FieldType.Number);
@@ -49,14 +50,14 @@ public static class ProgramTaskHandler {
 					// A new task starts with LastDate set to yesterday, so it is treated as
 					// already run one day earlier.
 					JM.Add("LastDate", "dateadd(day,-1,getdate())", FieldType.NoQuote);
-					SqlResult SRID = Application.Query.ProInsert(User, RunOption, SO, "ProgramTasks", JM, "ProgramTaskId");
+					SqlResult SRID = Application.Query.ProInsert(User, RunOption, SO, "Tasks", JM, "TaskId");
 					// The new id is written back to the item so the caller can use it after
 					// insert.
 					Item.ProgramTaskId = (int)SRID.ResultId;
 					return SRID;
 				} else {
 					JM.Add("TaskId", Item.ProgramTaskId.ToString(), FieldType.Where);
-					return Application.Query.ProUpdate(User, RunOption, SO, "ProgramTasks", JM, "ProgramTaskId");
+					return Application.Query.ProUpdate(User, RunOption, SO, "Tasks", JM, "TaskId");
 				}
 			}
 		}

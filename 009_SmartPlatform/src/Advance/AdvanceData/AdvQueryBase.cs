@@ -233,11 +233,13 @@ namespace Advance.AdvanceData
                     }
                     break;
                 // A byte array comes as a binary literal (the password's "0X" + MD5 hex); a Custom or
-                // now value is an expression written as given (the SMS log's "getdate()").
+                // now or NoQuote value is an expression written as given (the SMS log's "getdate()",
+                // a new task's LastDate).
                 case FieldType.ByteArray:
                 case FieldType.Version:
                 case FieldType.Custom:
                 case FieldType.now:
+                case FieldType.NoQuote:
                     Value = Item.ToString();
                     break;
                 case FieldType.Field:
