@@ -1110,7 +1110,8 @@ public class AdvQuerySQL : AdvQueryBase
             {
                 foreach (JsonItem Item in Detail)
                 {
-                    if (Item.FieldType != FieldType.Autoinc)
+                    // An identity key (Autoinc, or NA as SaveUser gives a new user's UserId) is left out.
+                    if (Item.FieldType != FieldType.Autoinc && Item.FieldType != FieldType.NA)
                     {
                         if (!CheckField(User, RunOption, Item, out Value))
                         {

@@ -523,7 +523,7 @@ public class Business:BusinessInfo
                 {
                     if ((Int32.TryParse(DataSet["UserId"].ToString(), out int UserId))&&(Int32.TryParse(DataSet["ParentId"].ToString(), out int ParentId)))
                     {
-                        if (TaskUser.SetUser(UserId,ParentId,"",true,true,DataSet.RowToDetail())) return true;
+                        if (TaskUser.SetUser(UserId,ParentId,DataSet["ParentName"]?.ToString() ?? "",true,true,DataSet.RowToDetail())) return true;
                         else Application.Savelog(this.TaskUser, RunOption,LogType.Error,ResultType.None,Titles.Task,Messages.ErrorSetUser,Application.DefaultSystemUser);
                     }
                     else Application.Savelog(this.TaskUser, RunOption,LogType.Error,ResultType.None,Titles.Task,Messages.ErrorSetUser,Application.DefaultSystemUser);

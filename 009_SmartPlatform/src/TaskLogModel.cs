@@ -2,15 +2,18 @@ using System;
 using System.Data.SqlClient;
 
 /// <summary>
-/// Describes the TaskLogs table; the column order and sizes here define the table's layout.
+/// Describes the logs.TaskLogs table (ManageTask writes a run's outcome to it); the column order
+/// and sizes here define the table's layout.
 /// </summary>
-internal class TaskLogModel : DataModel
+internal class TaskLogModel : PlatformModel
 {
     public TaskLogModel()
     {
         ModelName = "TaskLogs";
+        ModelSchema = "logs";
+        ModelType = DataModelType.Table;
         // TaskLogId is the only column added with false and the only one given ItemIdentity.
-        DataModelItem T = Add("TaskLogId", FieldType.Integer, false); T.ItemIdentity = 1;
+        Add("TaskLogId", FieldType.Integer, false).ItemIdentity = 1;
         Add("TaskId", FieldType.Integer, true);
         Add("LogState", FieldType.Integer, true);
         Add("LogDate", FieldType.DateTime, true);

@@ -98,7 +98,7 @@ public static class ManageTask
             {
                 TaskLog.Add("TaskId", Data["TaskId"].ToString());
                 TaskLog.Add("LogState", LogState);
-                TaskLog.Add("LogDate", "gtedate()", FieldType.None);
+                TaskLog.Add("LogDate", "getdate()", FieldType.NoQuote);
                 TaskLog.Add("LogNote", Response.ToString());
                 TaskLog.Add("Deleted", false, FieldType.Number);
 
@@ -827,6 +827,7 @@ public static class ManageTask
                     NewAdmin.UserConfirm = true;
                     NewAdmin.UserActive = true;
                     NewAdmin.UserName = Application.DefaultSystemUser;
+                    NewAdmin.FirstName = Application.DefaultSystemUser;
                     var Result = UserHandler.SaveUser(User, RunOption, NewAdmin);
                     if (Result.ResultType == ResultType.Success)
                     {

@@ -132,6 +132,7 @@ namespace SmartPlatform
                 Add(new UserTaskItemModel());
                 Add(new UserTaskModel());
                 Add(new UserTaskLogModel());
+                Add(new TaskLogModel());
                 Add(new UserTokenModel());
                 Add(new NotificationLogModel());                
                 Add(new UserLogModel());
