@@ -88,7 +88,7 @@ public static class UltraPlatformBackup
         // حال استخراج نام انگلیسی هر اتصال یا
         // database address
         // همچنین استخراح نام هر دیتابیس  که نام فایل می باشد
-        string BackupPath = @"\Files\Backup\";
+        string BackupPath = @"\files\backup\";
         foreach (UltraConnection Connection in Connections)
         {
             //جدا سازی رشته اتصال و مشخص سازی آدرس مسیر و نام پایگاه داده
@@ -109,7 +109,7 @@ public static class UltraPlatformBackup
 
                     // The date is used in the file name, so a second backup on the same day
                     // replaces that day's file.
-                    string DateString = AdvDate.ToString(User, RunOption, CalendarType.Gregorian, DateTime.Now, "yyyy-mm-dd");
+                    string DateString = AdvDate.ToString(User, RunOption, CalendarType.Gregorian, DateTime.Now, "yyyy-MM-dd");
 
                     Connection.DataBaseAddress = BackupPath + Connection.DataBaseName + "_" + DateString + ".bak";
                 }
@@ -177,7 +177,7 @@ public static class UltraPlatformBackup
         string filename = "File" + AdvDate.ToString(User, RunOption, CalendarType.Gregorian, DateTime.Now, "yyyy-mm-dd") + ".zip";
 
         //در اینجا تعیین می شود که فایل زیپ در کدام دایرکتوری ذخیره شود
-        string BackupPath = @"\Files\Backup\";
+        string BackupPath = @"\files\backup\";
 
         try
         {
