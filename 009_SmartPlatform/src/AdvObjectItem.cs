@@ -143,7 +143,9 @@ public class AdvObjectItem : ObjectItem
 		ItemName = Name;
 		ElementId = (int)componentType;
 
-		AddAttribute(ItemAttribute.Type, Type.ToString());
+		// A null Type (the calendar's items) gives the item no Type attribute.
+		if (Type != null)
+			AddAttribute(ItemAttribute.Type, Type.ToString());
 	}
 
 	/// <summary>
