@@ -233,6 +233,8 @@ namespace SmartPlatform
                 Add(new PermissionsInfoModel());
                 Add(new UserPermissionsModel());
                 Add(new UserPermissionsInfoModel());
+                Add(new SettingPagesModel());
+                Add(new SettingPageItemsModel());
                 // Set only after every Add has run; if a constructor throws part way, the flag
                 // stays false and a retry adds the already registered models again.
                 IsInitial = true;
