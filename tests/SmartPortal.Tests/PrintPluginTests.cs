@@ -1,58 +1,32 @@
 using System.Net;
-using System.Net.Sockets;
-using Smart;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Needs Print.dll beside the tests: tests/SmartPortal.Tests.csproj gets
-/// &lt;ProjectReference Include="../../011_part/Print.csproj" /&gt;.
-/// No printer is touched: the print request below fails in its download, before PrintDocument.
+/// The Print plugin. No printer is installed for the tests: a request for an unknown printer goes
+/// as far as the printer (the download and the image succeed) and fails there.
 /// </summary>
+[Collection("Portal")]
 public class PrintPluginTests
 {
-    [Fact]
-    public void ConstructorRegistersThePrintPages()
+    private readonly PortalHost Portal;
+
+    public PrintPluginTests(PortalHost Portal)
     {
-        using (AdvUser User = new AdvUser())
-        using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
-        {
-            new Print(User, RunOption);
-
-            ActionItem Url = Application.Actions.CheckUrl(0, "/platform/print/");
-            Assert.NotNull(Url);
-            Assert.Equal("Print", Url.ActName);
-            Assert.Equal(SecurityType.NoCheckin, Url.SecurityType);
-
-            ActionItem Image = Application.Actions.CheckUrl(0, "/platform/print/image/");
-            Assert.NotNull(Image);
-            Assert.Equal("PrintImage", Image.ActName);
-        }
+        this.Portal = Portal;
     }
 
     [Fact]
-    public void TheSameUrlIsNotPrintedTwiceInARow()
+    public async Task AnImageAddressIsFetchedForThePrinterAndTheSameAddressIsNotPrintedTwice()
     {
-        // A port nobody listens on: the download fails, so nothing reaches the printer.
-        TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
-        Free.Start();
-        int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
-        Free.Stop();
-        string Address = "http://127.0.0.1:" + Port + "/label-" + System.Guid.NewGuid().ToString("N") + ".png";
-
-        using (AdvUser User = new AdvUser())
-        using (RunOption RunOption = new RunOption("Print", ActType.NoParameter))
-        {
-            DetailList Detail = new DetailList();
-            Detail.Add("PrintUrl", Address);
-
-            ActionResult First = PrintUrl._Print(User, RunOption, Detail);
-            Assert.Equal("Error Print in Download", First.ToString());
-
-            // The second request for the same address is answered without downloading again.
-            ActionResult Second = PrintUrl._Print(User, RunOption, Detail);
-            Assert.NotEqual("Error Print in Download", Second.ToString());
-        }
+        string Image = Portal.Url + "/platform/barcode2d/?d=print-" + System.Guid.NewGuid().ToString("N");
+        Assert.Equal("Error Print", await PluginTests.Post(Portal, "/platform/print/", ("PrintUrl", Image), ("PrintName", "NoSuchPrinter"), ("PrintWidth", "300"), ("PrintHeight", "300")));
+        // The second request for the same address is answered without fetching or printing.
+        Assert.DoesNotContain("Print", await PluginTests.Post(Portal, "/platform/print/", ("PrintUrl", Image), ("PrintName", "NoSuchPrinter")));
+        // An address that does not answer stops before the printer.
+        string Nothing = "http://127.0.0.1:" + PluginTests.FreePort(IPAddress.Loopback) + "/label.png";
+        Assert.Equal("Error Print in Download", await PluginTests.Post(Portal, "/platform/print/", ("PrintUrl", Nothing), ("PrintName", "NoSuchPrinter")));
     }
 }

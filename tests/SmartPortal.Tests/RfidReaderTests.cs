@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
 using UHF_Reader.Public;
 using SmartPlatform;
 using Xunit;
@@ -6,39 +8,48 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The RfidReader plugin (012_part; the test project needs a ProjectReference to
-/// 012_part/RfidReader.csproj). No reader is attached here: the stand-ins under stubs/RFT230 and
-/// stubs/UHF_Reader find none.
+/// The RfidReader plugin as the program loads it, with the readers' stand-ins (stubs/RFT230,
+/// stubs/UHF_Reader): a Mifare reader is the file RFT230/&lt;port&gt; of the temp folder, a UHF
+/// reader any file of its UHF_Reader folder; the tags are the lines written there.
 /// </summary>
+[Collection("Portal")]
 public class RfidReaderTests
 {
-    /// <summary>
-    /// The plugin's construction registers its four routes and the RFID setting page, whose port
-    /// item is stored under the key that RfidMifare reads (AppRfidPort).
-    /// </summary>
-    [Fact]
-    public void ConstructionRegistersTheRoutesAndThePortSettingThatMifareReads()
+    private readonly PortalHost Portal;
+
+    public RfidReaderTests(PortalHost Portal)
     {
-        using (var User = new AdvUser())
-        using (var RunOption = new RunOption("Startup", ActType.Run))
-        {
-            new RfidReader(User, RunOption);
-        }
+        this.Portal = Portal;
+    }
 
-        foreach (string url in new[] { "/platform/rfid/", "/platform/rfid/mifare/", "/platform/rfid/uhf/", "/admin/rfid/" })
+    [Fact]
+    public async Task TheSettingsPageNamesTheMifarePortAndTheUhfReaderCollectsItsTags()
+    {
+        string Port = "sp-test-" + Path.GetRandomFileName();
+        string Card = Path.Combine(Path.GetTempPath(), "RFT230", Port);
+        string Reader = Path.Combine(Path.GetTempPath(), "UHF_Reader", Port);
+        Directory.CreateDirectory(Path.GetDirectoryName(Card));
+        Directory.CreateDirectory(Path.GetDirectoryName(Reader));
+        try
         {
-            ActionItem item = Application.Actions.CheckUrl(0, url);
-            Assert.True(item != null && item.ActRun != null, "no route for " + url);
-        }
+            Assert.Contains("AppRfidPort", await PluginTests.Post(Portal, "/admin/rfid/"));
+            await PluginTests.Post(Portal, "/admin/setting/save/", ("AppRfidType", "mifare"), ("AppRfidPort", Port));
+            Assert.Equal("N/A", await PluginTests.Post(Portal, "/platform/rfid/"));
+            File.WriteAllText(Card, "04A2B3C4D5\n");
+            Assert.Equal("04A2B3C4D5", await PluginTests.Post(Portal, "/platform/rfid/"));
 
-        List<ProgramSettingPage> pages = Application.SettingPages["RFID"];
-        Assert.NotNull(pages);
-        var keys = new List<string>();
-        foreach (ProgramSettingPage page in pages)
-            foreach (ProgramSettingPageItem item in page.Items)
-                keys.Add(item.ItemName);
-        Assert.Contains("AppRfidType", keys);
-        Assert.Contains("AppRfidPort", keys);
+            File.WriteAllText(Reader, "3000E28011606000020D8A1B2C3D\n");
+            Assert.Contains("\"Ok\"", await PluginTests.Post(Portal, "/platform/rfid/uhf/connect/"));
+            Assert.Contains("Inventory starts", await PluginTests.Post(Portal, "/platform/rfid/uhf/start/"));
+            await Task.Delay(500);
+            Assert.Contains("E28011606000020D8A1B2C3D", await PluginTests.Post(Portal, "/platform/rfid/uhf/stop/") + await PluginTests.Post(Portal, "/platform/rfid/uhf/scan/"));
+            await PluginTests.Post(Portal, "/platform/rfid/uhf/disconnect/");
+        }
+        finally
+        {
+            File.Delete(Card);
+            File.Delete(Reader);
+        }
     }
 
     /// <summary>
@@ -72,21 +83,6 @@ public class RfidReaderTests
                 Assert.Equal(new[] { "E2801160", "E2003412" }, Values(Result["Items"].Detail));
                 Assert.Empty(DemoPublic.uiiList);
             }
-        }
-    }
-
-    /// <summary>
-    /// With no Mifare reader the read gives the reader's error text, which the page answers as
-    /// "N/A" rather than as a card ID.
-    /// </summary>
-    [Fact]
-    public void MifareAnswersNotAvailableWhenTheReaderGivesAnError()
-    {
-        using (var User = new AdvUser())
-        using (var RunOption = new RunOption("RfidMifare", ActType.Run))
-        using (var Detail = new DetailList())
-        {
-            Assert.Equal("N/A", RfidMifare.GetRFID(User, RunOption, Detail).ToString());
         }
     }
 

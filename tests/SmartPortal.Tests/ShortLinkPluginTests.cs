@@ -1,43 +1,38 @@
-using System;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 using ZalteLin;
 
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Needs ShortLink.dll beside the tests: tests/SmartPortal.Tests.csproj gets
-/// &lt;ProjectReference Include="../../004_ZalteLin/ShortLink.csproj" /&gt;.
+/// The ShortLink plugin as the program loads it: a business's links managed from its page and
+/// followed at /platform/shortlink/&lt;code&gt;.
 /// </summary>
+[Collection("Portal")]
 public class ShortLinkPluginTests
 {
-    [Fact]
-    public void ConstructorRegistersBothPagesTheUltraListAndTheStartupCheck()
+    private readonly PortalHost Portal;
+
+    public ShortLinkPluginTests(PortalHost Portal)
     {
-        using (AdvUser User = new AdvUser())
-        using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
-        {
-            new ShortLink(User, RunOption);
+        this.Portal = Portal;
+    }
 
-            // The admin page answers at its BaseUrl and under its sub-pages.
-            ActionItem Manage = Application.Actions.CheckUrl(0, "/admin/shortlink/insert/");
-            Assert.NotNull(Manage);
-            Assert.Equal("ManageShortLink", Manage.ActRun.Method.DeclaringType.Name);
+    [Fact]
+    public async Task ASavedLinkGetsACodeThatRedirectsUntilItIsDeleted()
+    {
+        await PluginTests.Post(Portal, "/admin/ShortLink/save/", ("BusinessShortLinkId", "0"), ("BusinessId", "1"), ("LinkTitle", "Docs"), ("LinkUrl", "https://example.org/docs"));
+        string Row = PluginTests.Sql(Portal.ConnectionString, "SELECT CAST(BusinessShortLinkId AS nvarchar) + ':' + LinkCode FROM BusinessShortLinks WHERE LinkUrl = 'https://example.org/docs'");
+        string Id = Row.Split(':')[0], LinkCode = Row.Split(':')[1];
+        Assert.Matches("^[A-Za-z0-9]{6}$", LinkCode);
+        Assert.Contains(LinkCode, await PluginTests.Post(Portal, "/admin/ShortLink/"));
+        Assert.Contains("location.href=\"https://example.org/docs\"", await PluginTests.Post(Portal, "/platform/shortlink/" + LinkCode + "/"));
 
-            // A link code below the public address reaches the redirect page.
-            ActionItem Show = Application.Actions.CheckUrl(0, "/platform/shortlink/AbC123/");
-            Assert.NotNull(Show);
-            Assert.Equal("ShowShortLink", Show.ActRun.Method.DeclaringType.Name);
-
-            // The data list is known by its name (a missing name answers NotfoundData).
-            using (AdvData Data = DataList.GetData(User, RunOption, "shortlink", null, null, null))
-                Assert.NotEqual(ResultType.NotfoundData, Data.SqlResult.ResultType);
-
-            bool Checked = false;
-            foreach (ApplicationValidation Item in Application.Verifications)
-                Checked |= Item.ValidateName == "ShortLink" && Item.ValidateAction != null;
-            Assert.True(Checked);
-        }
+        await PluginTests.Post(Portal, "/admin/ShortLink/delete/", ("BusinessId", "1"), ("BusinessShortLinkId", Id), ("Confirm", "True"));
+        string Gone = await PluginTests.Post(Portal, "/platform/shortlink/", ("LinkCode", LinkCode));
+        Assert.DoesNotContain("example.org", Gone);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System.IO;
+using System.Linq;
 using System.Net;
-using System.Net.Sockets;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using SmsGatewayStandIn;
 using Xunit;
@@ -8,70 +9,39 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The SmsZenmerio provider against the SMS gateway stand-in (stubs/SmsGateway), started here.
+/// The SMS page of the program sends through the SmsZenmerio provider to the SMS gateway
+/// stand-in (stubs/SmsGateway), started here.
 /// </summary>
+[Collection("Portal")]
 public class SmsZenmerioPluginTests
 {
-    [Fact]
-    public void ANumberGoesOutInItsInternationalFormAndAShortOneIsRefused()
+    private readonly PortalHost Portal;
+
+    public SmsZenmerioPluginTests(PortalHost Portal)
     {
-        TcpListener Free = new TcpListener(IPAddress.Parse("127.0.0.2"), 0);
-        Free.Start();
-        int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
-        Free.Stop();
-        string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
-
-        global::Business OldBusiness = Application.DefaultBusiness;
-        using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", Port, Folder))
-        using (AdvUser User = new AdvUser())
-        using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
-        using (JsonList BusinessBase = new JsonObject())
-        {
-            Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
-            BusinessBase.Add("BusinessCode", "B-42");
-            // A user who is not signed in gets the default business.
-            Application.DefaultBusiness = new global::Business(User, RunOption, 0, BusinessBase);
-            try
-            {
-                new SmsZenmerio(User, RunOption);
-                foreach (string Phone in new[] { "09121234567", "9121234567", "00989121234567" })
-                    Assert.Equal(ResultType.Success, Send(User, RunOption, Phone, "Code 1234").ResultType);
-
-                string[] Sent = Directory.GetFiles(Folder);
-                Assert.Equal(3, Sent.Length);
-                foreach (string File in Sent)
-                {
-                    JObject Message = JObject.Parse(System.IO.File.ReadAllText(File));
-                    Assert.Equal("00989121234567", (string)Message["phone"]);
-                    Assert.Equal("Code 1234", (string)Message["text"]);
-                    Assert.Equal("B-42", (string)Message["business"]);
-                }
-
-                // A number shorter than nine characters is refused before any request.
-                ActionResult Short = Send(User, RunOption, "0912", "Code 1234");
-                Assert.Equal(ResultType.Error, Short.ResultType);
-                Assert.Equal("Error", Short.ToString());
-                // The gateway's refusal comes back with the gateway's message.
-                ActionResult Empty = Send(User, RunOption, "09121234567", " ");
-                Assert.Equal(ResultType.Error, Empty.ResultType);
-                Assert.Equal("Empty message", Empty.ToString());
-                Assert.Equal(3, Directory.GetFiles(Folder).Length);
-            }
-            finally
-            {
-                Application.DefaultBusiness = OldBusiness;
-                Directory.Delete(Folder, true);
-            }
-        }
+        this.Portal = Portal;
     }
 
-    private static ActionResult Send(AdvUser User, RunOption RunOption, string Phone, string Text)
+    [Fact]
+    public async Task TheSmsPageSendsANumberInItsInternationalFormAndAShortOneIsRefused()
     {
-        using (JsonList Sms = new JsonArray())
+        string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
+        using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", PluginTests.FreePort(IPAddress.Parse("127.0.0.2")), Folder))
         {
-            Sms.Add("SmsPhone", Phone);
-            Sms.Add("SmsText", Text);
-            return Application.MessageProviders["Zenmerio"].ProviderAction(User, RunOption, Sms);
+            Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
+            foreach (string Phone in new[] { "09121234567", "9121234567", "00989121234567" })
+                Assert.Equal("OK:SendData", await PluginTests.Post(Portal, "/admin/sms/save/", ("SmsPhone", Phone), ("SmsText", "Code 1234")));
+            JObject[] Sent = Directory.GetFiles(Folder).Select(F => JObject.Parse(File.ReadAllText(F))).ToArray();
+            Assert.Equal(3, Sent.Length);
+            Assert.All(Sent, Message => Assert.Equal("00989121234567", (string)Message["phone"]));
+            Assert.All(Sent, Message => Assert.Equal("Code 1234", (string)Message["text"]));
+
+            // A number shorter than nine characters is refused before any request; the gateway's
+            // own refusal comes back with its message.
+            Assert.StartsWith("ERROR:", await PluginTests.Post(Portal, "/admin/sms/save/", ("SmsPhone", "0912"), ("SmsText", "Code 1234")));
+            Assert.Contains("Empty message", await PluginTests.Post(Portal, "/admin/sms/save/", ("SmsPhone", "09121234567"), ("SmsText", " ")));
+            Assert.Equal(3, Directory.GetFiles(Folder).Length);
         }
+        Directory.Delete(Folder, true);
     }
 }

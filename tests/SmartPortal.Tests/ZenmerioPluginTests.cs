@@ -1,15 +1,24 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Needs Zenmerio.dll beside the tests: tests/SmartPortal.Tests.csproj gets
-/// &lt;ProjectReference Include="../../006_Zenmerio/Zenmerio.csproj" /&gt;.
+/// The Zenmerio plugin: its symbols' rules, its control panel as the program loads it, and its
+/// symbol functions in a template on the symbols of 006_Zenmerio/sql/Zenmerio.sql.
 /// </summary>
+[Collection("Portal")]
 public class ZenmerioPluginTests
 {
+    private readonly PortalHost Portal;
+
+    public ZenmerioPluginTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
     private static AdvData SymbolRows(params (int Id, int TypeId, int Decimals)[] Rows)
     {
         AdvData Data = new AdvData();
@@ -48,29 +57,15 @@ public class ZenmerioPluginTests
     }
 
     [Fact]
-    public void ConstructorRegistersItsPageFunctionsAndVerification()
+    public async Task ThePanelShowsItsSectionsAndATemplateRoundsAndListsTheSymbols()
     {
-        using (AdvUser User = new AdvUser())
-        using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
-        {
-            new Zenmerio(User, RunOption);
+        Assert.Contains("/admin/zenmerio/Desk/", await PluginTests.Post(Portal, "/admin/zenmerio/"));
+        Assert.Contains("Used Space", await PluginTests.Post(Portal, "/admin/zenmerio/desk/status/"));
 
-            // The admin page answers at its BaseUrl under the action the verification grants.
-            ActionItem Page = Application.Actions.CheckUrl(0, "/admin/zenmerio/");
-            Assert.NotNull(Page);
-            Assert.Equal("ManageZenmerio", Page.ActAction);
-
-            // The symbol lookups are registered with their parameters.
-            Function Round = Application.Functions["SymbolRound"];
-            Assert.NotNull(Round?.FunctionRun);
-            Assert.Equal(new[] { "SymbolId", "Price" }, Round.Params.Select(x => x.Name).ToArray());
-            Assert.NotNull(Application.WhileFunctions["SymbolInfo"]?.FunctionWhile);
-            Assert.NotNull(Application.WhileFunctions["Symbols"]?.FunctionWhile);
-
-            bool Verified = false;
-            foreach (ApplicationValidation Item in Application.Verifications)
-                Verified |= Item.ValidateName == "Zenmerio" && Item.ValidateAction != null;
-            Assert.True(Verified, "no Zenmerio verification");
-        }
+        PluginTests.RunScript(Portal.ConnectionString, "006_Zenmerio/sql/Zenmerio.sql");
+        PluginTests.Sql(Portal.ConnectionString, "INSERT INTO Common.Symbols (SymbolId, SymbolTitle, DecimalNumber, SymbolTypeId) VALUES (1, N'Gold', 2, 1), (2, N'Coin', 0, 2), (3, N'Silver', 3, 1)");
+        string Page = await PluginTests.Post(Portal, "/admin/studio/develop/shortcode/", ("Code", "R:[SymbolRound(1,12.345)] U:[SymbolRound(9,1.23455)] L:[FOR]Symbols(1)[DO][SymbolTitle]/[DecimalNumber];[/FOR]"));
+        // Two decimals for symbol 1, four for an unknown one; type 1 lists Gold and Silver.
+        Assert.Contains("R:12.35 U:1.2346 L:Gold/2;Silver/3;", Page);
     }
 }
