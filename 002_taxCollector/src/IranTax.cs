@@ -181,8 +181,8 @@ public class IranTax : Plugin
                 // The query string carries startDate as 30 days before now and endDate as now,
                 // both formatted in the user's calendar type. With a start date of 30 days back,
                 // the verify button asks for the last 30 days.
-                string END = "?startDate=" + AdvDate.ToString(User, RunOption, User.CalendarType(RunOption), DateTime.Now.AddDays(-30), "yyyymmdd");
-                string Start = "&endDate=" + AdvDate.ToString(User, RunOption, User.CalendarType(RunOption), DateTime.Now, "yyyymmdd");
+                string END = "?startDate=" + AdvDate.ToString(User, RunOption, User.CalendarType(RunOption), DateTime.Now.AddDays(-30), "yyyyMMdd");
+                string Start = "&endDate=" + AdvDate.ToString(User, RunOption, User.CalendarType(RunOption), DateTime.Now, "yyyyMMdd");
                 AdvObjectItem TokenButtonVerify = ButtonGroup.Items.Add("verifyTax", ComponentType.Button);
                 TokenButtonVerify.Title = new AdvObjectPart("اعتبارسنجی");
 

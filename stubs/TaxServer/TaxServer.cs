@@ -467,8 +467,15 @@ namespace TaxServerStandIn
             if (Digits.Length != 8)
                 throw new Refusal(400, "INVALID_DATE");
             int Year = int.Parse(Digits.Substring(0, 4)), Month = int.Parse(Digits.Substring(4, 2)), Date = int.Parse(Digits.Substring(6, 2));
-            DateTime Value = Year < 1700 ? new PersianCalendar().ToDateTime(Year, Month, Date, 0, 0, 0, 0) : new DateTime(Year, Month, Date);
-            return new DateTimeOffset(Value, TimeSpan.Zero).ToUnixTimeMilliseconds();
+            try
+            {
+                DateTime Value = Year < 1700 ? new PersianCalendar().ToDateTime(Year, Month, Date, 0, 0, 0, 0) : new DateTime(Year, Month, Date);
+                return new DateTimeOffset(Value, TimeSpan.Zero).ToUnixTimeMilliseconds();
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                throw new Refusal(400, "INVALID_DATE");
+            }
         }
 
         private static JToken Parse(string Text)

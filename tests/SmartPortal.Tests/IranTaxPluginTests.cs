@@ -70,6 +70,9 @@ public class IranTaxPluginTests
         Assert.Contains("TBILL", Check2);
         string Uid = (string)First["uid"];
         Assert.Contains("referenceNumber:" + First["referenceNumber"], await PluginTests.Post(Portal, "/Platform/IranTax/check/", ("Uid", Uid), ("InvoiceId", "1"), ("InvoiceLogId", "1")));
+        // The console's verify button asks for the last 30 days, which hold both.
+        string Verify = System.Text.RegularExpressions.Regex.Match(await PluginTests.Post(Portal, "/Platform/IranTax/"), "/Platform/IranTax/verify/[^'\"]*").Value;
+        Assert.Contains(Reference2, await Portal.Client.GetStringAsync(Portal.Url + Verify.Replace("&amp;", "&")));
         // The log keeps each answer: 3 an accepted invoice, 4 a refused one.
         Assert.Equal("3,4", PluginTests.Sql(Portal.ConnectionString, "SELECT InvoiceStatus FROM InvoiceLogs ORDER BY InvoiceLogId"));
     }
