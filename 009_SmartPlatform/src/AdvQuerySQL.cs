@@ -1644,7 +1644,7 @@ public class AdvQuerySQL : AdvQueryBase
                         }
                         Item.ItemScale = 0;
                     }
-                    Item.ItemIsNull = string.Equals(Data["IS_NULLABLE"].ToString(), "no", StringComparison.OrdinalIgnoreCase);
+                    Item.ItemIsNull = string.Equals(Data["IS_NULLABLE"].ToString(), "yes", StringComparison.OrdinalIgnoreCase);
                     Item.ItemCollation = Data["COLLATION_NAME"].ToString();
                     Item.ItemDefault = Data["COLUMN_DEFAULT"].ToString();
                     Item.ItemPosition = Data["ORDINAL_POSITION"].ToString();
@@ -1695,7 +1695,7 @@ public class AdvQuerySQL : AdvQueryBase
                     }
                     Item.ItemScale = 0;
                 }
-                Item.ItemIsNull = string.Equals(Data["IS_NULLABLE"].ToString(), "true", StringComparison.OrdinalIgnoreCase);
+                Item.ItemIsNull = string.Equals(Data["IS_NULLABLE"].ToString(), "yes", StringComparison.OrdinalIgnoreCase);
                 Item.ItemCollation = Data["COLLATION_NAME"].ToString();
                 Item.ItemDefault = Data["COLUMN_DEFAULT"].ToString();
                 Item.ItemPosition = Data["ORDINAL_POSITION"].ToString();
