@@ -589,7 +589,7 @@ static public class ManageSetting
     static ActionResult UpdateSetting(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         InitialResult Result = ApplicationInitial.InitialSetting(User, RunOption);
-        if (Result.Status == InitialStatus.Successful)
+        if (Result.Status == InitialStatus.Success)
         {
             return JavaScript.ShowNotice(LogType.Application, User.Title(Titles.Note), User.Message(Messages.SettingInitialSuccessfuly), "");
         }

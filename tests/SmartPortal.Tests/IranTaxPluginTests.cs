@@ -100,11 +100,12 @@ internal static class PluginTests
         return Port;
     }
 
-    /// <summary>The page's answer to a form posted by the signed-in administrator.</summary>
+    /// <summary>The page's answer to a form posted by the signed-in administrator, as the page's
+    /// script posts it (its _ActType: the answer without the page template).</summary>
     public static async Task<string> Post(PortalHost Portal, string Path, params (string Name, string Value)[] Fields)
     {
         using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path,
-            new FormUrlEncodedContent(Fields.Select(F => new KeyValuePair<string, string>(F.Name, F.Value))));
+            new FormUrlEncodedContent(Fields.Append((Name: "_ActType", Value: "Inline")).Select(F => new KeyValuePair<string, string>(F.Name, F.Value))));
         return await Answer.Content.ReadAsStringAsync();
     }
 

@@ -221,7 +221,7 @@ public static class Elements
         ("submit", ComponentType.Button), ("links", ComponentType.Division),
         ("linkgroup", ComponentType.Division), ("link", ComponentType.Link), ("url", ComponentType.Link),
         ("check", ComponentType.CheckBox), ("switch", ComponentType.CheckBox),
-        ("bool", ComponentType.CheckBox), ("radio", ComponentType.Radio),
+        ("bool", ComponentType.CheckBox), ("listradio", ComponentType.Select), ("radio", ComponentType.Radio),
         ("combo", ComponentType.Select), ("dropdown", ComponentType.Select), ("select", ComponentType.Select),
         ("date", ComponentType.DatePicker), ("time", ComponentType.TimePicker),
         ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("^text", ComponentType.TextBox),
