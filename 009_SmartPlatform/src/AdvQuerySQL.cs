@@ -1110,7 +1110,8 @@ public class AdvQuerySQL : AdvQueryBase
             {
                 foreach (JsonItem Item in Detail)
                 {
-                    if (Item.FieldType != FieldType.Autoinc)
+                    // An identity key (Autoinc, or NA as SaveUser gives a new user's UserId) is left out.
+                    if (Item.FieldType != FieldType.Autoinc && Item.FieldType != FieldType.NA)
                     {
                         if (!CheckField(User, RunOption, Item, out Value))
                         {
@@ -1644,7 +1645,7 @@ public class AdvQuerySQL : AdvQueryBase
                         }
                         Item.ItemScale = 0;
                     }
-                    Item.ItemIsNull = string.Equals(Data["IS_NULLABLE"].ToString(), "no", StringComparison.OrdinalIgnoreCase);
+                    Item.ItemIsNull = string.Equals(Data["IS_NULLABLE"].ToString(), "yes", StringComparison.OrdinalIgnoreCase);
                     Item.ItemCollation = Data["COLLATION_NAME"].ToString();
                     Item.ItemDefault = Data["COLUMN_DEFAULT"].ToString();
                     Item.ItemPosition = Data["ORDINAL_POSITION"].ToString();
@@ -1695,7 +1696,7 @@ public class AdvQuerySQL : AdvQueryBase
                     }
                     Item.ItemScale = 0;
                 }
-                Item.ItemIsNull = string.Equals(Data["IS_NULLABLE"].ToString(), "true", StringComparison.OrdinalIgnoreCase);
+                Item.ItemIsNull = string.Equals(Data["IS_NULLABLE"].ToString(), "yes", StringComparison.OrdinalIgnoreCase);
                 Item.ItemCollation = Data["COLLATION_NAME"].ToString();
                 Item.ItemDefault = Data["COLUMN_DEFAULT"].ToString();
                 Item.ItemPosition = Data["ORDINAL_POSITION"].ToString();

@@ -741,6 +741,7 @@ public static class ApplicationInitial
         PageLayouts.Initial();
         ReportExports.Initial();
         ProgramInitialCompiler.Initial();
+        ManageExtension.Initial();
         return new InitialResult(InitialStatus.Success);
     }
     /// <summary>

@@ -220,6 +220,12 @@ public class FileWindows:FileSystem
             {
                 FileAddress = OnValidateDirectory(User, RunOption, FileAddress);
             }
+            // A path ending in '/' is a folder, deleted with what it holds (as FileFtp deletes it).
+            if (FileAddress.EndsWith("/"))
+            {
+                System.IO.Directory.Delete(MapPath(User, FileAddress), true);
+                return new AdvResult(ResultType.Success);
+            }
             // The file is removed from disk before its business record. If the disk delete throws,
             // the record stays.
             System.IO.File.Delete(MapPath(User, FileAddress));
@@ -262,9 +268,9 @@ public class FileWindows:FileSystem
             }
             OldPath = MapPath(User, OldPath);
             NewPath = MapPath(User, NewPath);
-            // A trailing backslash on the mapped source marks a folder. Anything else is moved as
+            // A trailing separator on the mapped source marks a folder. Anything else is moved as
             // a file.
-            if (OldPath.EndsWith('\\'))
+            if (OldPath.EndsWith(System.IO.Path.DirectorySeparatorChar))
             {
                 System.IO.Directory.Move(OldPath, NewPath);
             }
@@ -272,7 +278,7 @@ public class FileWindows:FileSystem
             {
                 // The target folder is created first so a file can be moved into a new folder, and
                 // an existing target file is overwritten.
-                String Directory = NewPath.Substring(0, NewPath.LastIndexOf('\\'));
+                String Directory = NewPath.Substring(0, NewPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
                 if (System.IO.Directory.Exists(Directory) == false)
                 {
                     System.IO.Directory.CreateDirectory(Directory);
@@ -299,9 +305,9 @@ public class FileWindows:FileSystem
             }
             OldPath = MapPath(User, OldPath);
             NewPath = MapPath(User, NewPath);
-            // A trailing backslash marks a folder, as in Move. The business record is renamed only
+            // A trailing separator marks a folder, as in Move. The business record is renamed only
             // after the disk rename succeeds.
-            if (OldPath.EndsWith("\\"))
+            if (OldPath.EndsWith(System.IO.Path.DirectorySeparatorChar))
             {
                 System.IO.Directory.Move(OldPath, NewPath);
             }
@@ -489,7 +495,9 @@ public class FileWindows:FileSystem
             {
                 FileAddress = OnValidateDirectory(User, RunOption, FileAddress);
             }
-            // Text is written as UTF-16 (Encoding.Unicode), not UTF-8.
+            // Text is written as UTF-16 (Encoding.Unicode), not UTF-8, into its folder, made first
+            // as Move makes it (a new language's word file).
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(MapPath(User, FileAddress)));
             System.IO.File.WriteAllText(MapPath(User, FileAddress), Data, Encoding.Unicode);
             return new AdvResult(ResultType.Success);
         }

@@ -29,7 +29,7 @@ internal static class ManageProgram
     }
     public static ActionResult _ManageProgram(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        if (Application.ApplicationMode != ApplicationMode.Normal && Application.ApplicationMode != ApplicationMode.Systemic)
+        if (Application.ApplicationMode != ApplicationMode.Run && Application.ApplicationMode != ApplicationMode.Develop)
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, Titles.ProgramProperty, Messages.NotNormalMode, new Enum[] { Suggestions.LanguageState }, "", "");
         }
@@ -376,6 +376,11 @@ internal static class ManageProgram
             if (BaseDetail["ProgramId"] != null)
             {
                 programId.Value = new ActionResult(BaseDetail["ProgramId"].ToString());
+            }
+            else
+            {
+                // A new program posts id 0, which Save requires and takes as an insert.
+                programId.Value = new ActionResult("0");
             }
 
             AdvObjectItem left = regionProgram.Items.Add("Left", ComponentType.Division);

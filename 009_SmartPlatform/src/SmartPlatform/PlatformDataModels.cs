@@ -132,6 +132,7 @@ namespace SmartPlatform
                 Add(new UserTaskItemModel());
                 Add(new UserTaskModel());
                 Add(new UserTaskLogModel());
+                Add(new TaskLogModel());
                 Add(new UserTokenModel());
                 Add(new NotificationLogModel());                
                 Add(new UserLogModel());
@@ -223,6 +224,17 @@ namespace SmartPlatform
                 Add(new FnGetDetailUserModel());
                 Add(new FnGetElementCountModel());
                 Add(new FnGetItemCountModel());
+                Add(new SpSelectBoardingModel());
+                Add(new UserLogsInfoModel());
+                Add(new ProgramDocumentsInfoModel());
+                Add(new TablesModel());
+                Add(new PermissionRulesInfoModel());
+                Add(new ProgramStateModel());
+                Add(new PermissionsInfoModel());
+                Add(new UserPermissionsModel());
+                Add(new UserPermissionsInfoModel());
+                Add(new SettingPagesModel());
+                Add(new SettingPageItemsModel());
                 // Set only after every Add has run; if a constructor throws part way, the flag
                 // stays false and a retry adds the already registered models again.
                 IsInitial = true;
