@@ -1,7 +1,9 @@
 // Stand-in for Microsoft SQL Server (not the real server): INSERT, UPDATE and DELETE translated to
 // SQLite. Values written to a column convert to its type (SQL Server's implicit conversions and
 // errors), missing columns take their DEFAULT, rowversion columns take the next database-wide
-// value, UPDATE/DELETE TOP(n) work on rowid, and UPDATE ... FROM runs through a rowid join.
+// value, UPDATE/DELETE TOP(n) work on rowid, and UPDATE ... FROM runs through a rowid join. A view
+// is changed as SQL Server changes an updatable view: the rows of its one base table that the
+// statement's columns come from, through the view's FROM and WHERE.
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 namespace SqlServerStandIn.Engine;
@@ -18,6 +20,82 @@ public sealed partial class Translator
         };
         if (O.Type != "U") throw SqlError.NotSupported("changing rows through the view '" + O.Name + "'");
         return O;
+    }
+
+    /// <summary>The view a DML statement names (no FROM clause of its own), else null.</summary>
+    DbObject ViewOf(TableReference R) => R is NamedTableReference N
+        && S.ResolveObject(N.SchemaObject.DatabaseIdentifier?.Value, N.SchemaObject.SchemaIdentifier?.Value, N.SchemaObject.BaseIdentifier.Value, true) is DbObject O
+        && O.Type == "V" ? O : null;
+
+    /// <summary>The view's column names changed by the statement, mapped to their base columns (SetValue, Insert).</summary>
+    Dictionary<string, string> ViewColumns;
+
+    /// <summary>
+    /// Brings a view's FROM clause into scope, with the view as a source whose columns are their expressions there;
+    /// gives the FROM and WHERE text, the base source of each column that names a base column, and the base table
+    /// that Changed (the view columns the statement writes; null: every base table, DELETE) all come from.
+    /// </summary>
+    (string From, string Where, Source Base) OpenView(DbObject V, string Alias, List<string> Changed)
+    {
+        var Body = Session.Parse(V.Definition).Batches.SelectMany(B => B.Statements).OfType<ViewStatementBody>().First();
+        if (Body.SelectStatement.QueryExpression is not QuerySpecification Qs || Qs.FromClause == null || Qs.TopRowFilter != null)
+            throw SqlError.NotSupported("changing rows through the view '" + V.Name + "' (not one SELECT ... FROM without TOP)");
+        if (Qs.GroupByClause != null || Qs.HavingClause != null || Qs.UniqueRowFilter == UniqueRowFilter.Distinct)
+            throw new SqlError(4403, "Cannot update the view or function '" + V.Name + "' because it contains aggregates, or a DISTINCT or GROUP BY clause, or PIVOT or UNPIVOT operator.");
+        int First = Cur.Sources.Count;
+        string From = FromClause(Qs.FromClause);
+        var Bases = Cur.Sources.Skip(First).ToList();
+        string Where = Qs.WhereClause != null ? Bool(Qs.WhereClause.SearchCondition) : null;
+        var Exprs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        var Plain = new Dictionary<string, (Source Src, ColumnInfo Col)>(StringComparer.OrdinalIgnoreCase);
+        int I = 0;
+        foreach (SelectElement El in Qs.SelectElements)
+        {
+            if (El is SelectStarExpression Star)
+            {
+                var Ids = Star.Qualifier?.Identifiers.Select(Id => Id.Value).ToList();
+                foreach (Source Src in Bases.Where(X => Ids == null || X.Matches(Ids)))
+                    foreach (ColumnInfo Col in Src.Columns)
+                        if (I < V.Columns.Count)
+                        {
+                            Exprs[V.Columns[I].Name] = Src.SqlAlias + "." + Q(Col.Name);
+                            Plain[V.Columns[I++].Name] = (Src, Col);
+                        }
+            }
+            else if (El is SelectScalarExpression Se && I < V.Columns.Count)
+            {
+                Exprs[V.Columns[I].Name] = Expr(Se.Expression).S;
+                if (Se.Expression is ColumnReferenceExpression { ColumnType: ColumnType.Regular } Cr)
+                {
+                    var Parts = Cr.MultiPartIdentifier.Identifiers.Select(Id => Id.Value).ToList();
+                    foreach (Source Src in Bases.Where(X => Parts.Count == 1 || X.Matches(Parts.Take(Parts.Count - 1).ToList())))
+                        if (Src.Columns.FirstOrDefault(X => string.Equals(X.Name, Parts[^1], StringComparison.OrdinalIgnoreCase)) is ColumnInfo Col)
+                        {
+                            Plain[V.Columns[I].Name] = (Src, Col);
+                            break;
+                        }
+                }
+                I++;
+            }
+        }
+        Cur.Sources.RemoveRange(First, Cur.Sources.Count - First);
+        Cur.Sources.Add(new Source { Alias = Alias ?? V.Name, Schema = V.Schema, Table = V.Name, SqlAlias = Q(Alias ?? V.Name), Columns = V.Columns, Object = V, Exprs = Exprs });
+        ViewColumns = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        var Targets = new HashSet<Source>();
+        foreach (string Name in Changed ?? new List<string>())
+        {
+            if (V.Column(Name) == null) throw new SqlError(207, "Invalid column name '" + Name + "'.");
+            if (!Plain.TryGetValue(Name, out var P))
+                throw new SqlError(4406, "Update or insert of view or function '" + Display(V) + "' failed because it contains a derived or constant field.");
+            ViewColumns[Name] = P.Col.Name;
+            Targets.Add(P.Src);
+        }
+        if (Changed == null) Targets.UnionWith(Bases);
+        if (Targets.Count > 1)
+            throw new SqlError(4405, "View or function '" + Display(V) + "' is not updatable because the modification affects multiple base tables.");
+        Source Base = Targets.FirstOrDefault() ?? Bases[0];
+        if (Base.Object?.Type != "U") throw SqlError.NotSupported("changing rows through the view '" + V.Name + "' over " + (Base.Object?.Type == "V" ? "another view" : "this source"));
+        return (From, Where, Base);
     }
 
     static string Display(DbObject O) => O.Schema != null && O.Schema != "" ? O.Schema + "." + O.Name : O.Name;
@@ -53,11 +131,18 @@ public sealed partial class Translator
         InsertSpecification Spec = St.InsertSpecification;
         if (Spec.OutputClause != null || Spec.OutputIntoClause != null) throw SqlError.NotSupported("OUTPUT");
         string With = CteClause(St.WithCtesAndXmlNamespaces);
-        DbObject O = Target(Spec.Target);
+        DbObject O;
+        if (ViewOf(Spec.Target) is DbObject View)
+        {
+            Cur = new Scope();
+            var Named = Spec.Columns.Count > 0 ? Spec.Columns.Select(Cr => Cr.MultiPartIdentifier.Identifiers[^1].Value).ToList() : View.Columns.Select(Col => Col.Name).ToList();
+            O = OpenView(View, null, Named).Base.Object;
+        }
+        else O = Target(Spec.Target);
         C.InsertTarget = O;
-        List<ColumnInfo> Cols = Spec.Columns.Count > 0
-            ? Spec.Columns.Select(Cr => O.Column(Cr.MultiPartIdentifier.Identifiers[^1].Value)
-                ?? throw new SqlError(207, "Invalid column name '" + Cr.MultiPartIdentifier.Identifiers[^1].Value + "'.")).ToList()
+        List<ColumnInfo> Cols = Spec.Columns.Count > 0 || ViewColumns != null
+            ? (Spec.Columns.Count > 0 ? Spec.Columns.Select(Cr => Cr.MultiPartIdentifier.Identifiers[^1].Value) : ViewColumns.Keys).Select(Name => ViewColumns?[Name] ?? Name).Select(Name => O.Column(Name)
+                ?? throw new SqlError(207, "Invalid column name '" + Name + "'.")).ToList()
             : O.Columns.Where(Col => !Col.IsIdentity && Col.Type != SqlType.Timestamp).ToList();
         if (Cols.FirstOrDefault(Col => Col.IsIdentity) is ColumnInfo Id && !S.IdentityInsert.Contains(O.SqlName))
             throw new SqlError(544, "Cannot insert explicit value for identity column in table '" + O.Name + "' when IDENTITY_INSERT is set to OFF.");
@@ -147,6 +232,7 @@ public sealed partial class Translator
     {
         if (A.Variable != null) throw SqlError.NotSupported("SET @variable inside UPDATE");
         string Name = A.Column.MultiPartIdentifier.Identifiers[^1].Value;
+        if (ViewColumns != null) Name = ViewColumns[Name];
         ColumnInfo Col = O.Column(Name) ?? throw new SqlError(207, "Invalid column name '" + Name + "'.");
         if (Col.IsIdentity) throw new SqlError(8102, "Cannot update identity column '" + Col.Name + "'.");
         if (Col.Type == SqlType.Timestamp) throw new SqlError(272, "Cannot update a timestamp column.");
@@ -173,8 +259,16 @@ public sealed partial class Translator
         if (Spec.WhereClause?.Cursor != null) throw SqlError.NotSupported("WHERE CURRENT OF");
         string With = CteClause(St.WithCtesAndXmlNamespaces);
         Cur = new Scope();
-        string From = Spec.FromClause != null ? FromClause(Spec.FromClause) : null;
-        var (O, Src) = DmlTarget(Spec.Target, Spec.FromClause);
+        string From = Spec.FromClause != null ? FromClause(Spec.FromClause) : null, ViewWhere = null;
+        DbObject O;
+        Source Src = null;
+        if (From == null && ViewOf(Spec.Target) is DbObject View)
+        {
+            (From, ViewWhere, Src) = OpenView(View, ((NamedTableReference)Spec.Target).Alias?.Value,
+                Spec.SetClauses.OfType<AssignmentSetClause>().Where(A => A.Column != null).Select(A => A.Column.MultiPartIdentifier.Identifiers[^1].Value).ToList());
+            O = Src.Object;
+        }
+        else (O, Src) = DmlTarget(Spec.Target, Spec.FromClause);
         if (Src == null)
         {
             Src = new Source { Alias = Spec.Target is NamedTableReference Nt ? Nt.Alias?.Value ?? O.Name : ((VariableTableReference)Spec.Target).Variable.Name, Schema = O.Schema, Table = O.Name, Columns = O.Columns, Object = O };
@@ -189,7 +283,7 @@ public sealed partial class Translator
             if (Sc is not AssignmentSetClause A) throw SqlError.NotSupported("this SET clause");
             Values.Add(SetValue(A, O, Assigned));
         }
-        string Where = Spec.WhereClause != null ? Bool(Spec.WhereClause.SearchCondition) : null;
+        string Where = Both(ViewWhere, Spec.WhereClause != null ? Bool(Spec.WhereClause.SearchCondition) : null);
         string Limit = Spec.TopRowFilter != null ? " LIMIT " + Expr(Spec.TopRowFilter.Expression).S : "";
         if (Spec.TopRowFilter != null && (Spec.TopRowFilter.Percent || Spec.TopRowFilter.WithTies)) throw SqlError.NotSupported("TOP ... PERCENT");
         ColumnInfo Rv = O.Columns.FirstOrDefault(Col => Col.Type == SqlType.Timestamp);
@@ -213,6 +307,8 @@ public sealed partial class Translator
         return C;
     }
 
+    static string Both(string A, string B) => A == null ? B : B == null ? A : "(" + A + ") AND (" + B + ")";
+
     public Compiled Delete(DeleteStatement St)
     {
         DeleteSpecification Spec = St.DeleteSpecification;
@@ -220,15 +316,23 @@ public sealed partial class Translator
         if (Spec.WhereClause?.Cursor != null) throw SqlError.NotSupported("WHERE CURRENT OF");
         string With = CteClause(St.WithCtesAndXmlNamespaces);
         Cur = new Scope();
-        string From = Spec.FromClause != null ? FromClause(Spec.FromClause) : null;
-        var (O, Src) = DmlTarget(Spec.Target, Spec.FromClause);
+        string From = Spec.FromClause != null ? FromClause(Spec.FromClause) : null, ViewWhere = null;
+        DbObject O;
+        Source Src = null;
+        if (From == null && ViewOf(Spec.Target) is DbObject View)
+        {
+            (From, ViewWhere, Src) = OpenView(View, ((NamedTableReference)Spec.Target).Alias?.Value, null);
+            O = Src.Object;
+        }
+        else (O, Src) = DmlTarget(Spec.Target, Spec.FromClause);
         if (Src == null)
         {
             Src = new Source { Alias = Spec.Target is NamedTableReference Nt ? Nt.Alias?.Value ?? O.Name : ((VariableTableReference)Spec.Target).Variable.Name, Schema = O.Schema, Table = O.Name, Columns = O.Columns, Object = O };
             Src.SqlAlias = Q(Src.Alias);
             Cur.Sources.Add(Src);
         }
-        string Where = Spec.WhereClause != null ? " WHERE " + Bool(Spec.WhereClause.SearchCondition) : "";
+        string Where = Both(ViewWhere, Spec.WhereClause != null ? Bool(Spec.WhereClause.SearchCondition) : null);
+        Where = Where != null ? " WHERE " + Where : "";
         string Limit = Spec.TopRowFilter != null ? " LIMIT " + Expr(Spec.TopRowFilter.Expression).S : "";
         if (From == null && Limit == "")
             C.Sql = With + "DELETE FROM " + O.SqlName + " AS " + Src.SqlAlias + Where;

@@ -20,6 +20,8 @@ public sealed class Source
     public string Alias, Schema, Table, SqlAlias;
     public List<ColumnInfo> Columns;
     public DbObject Object;
+    /// <summary>A view changed by INSERT/UPDATE/DELETE: each column's expression over the view's FROM clause.</summary>
+    public Dictionary<string, string> Exprs;
 
     public bool Matches(IList<string> Prefix)
     {
@@ -578,7 +580,7 @@ public sealed partial class Translator
             {
                 if (Prefix.Count > 0 && !Src.Matches(Prefix)) continue;
                 ColumnInfo Col = Src.Columns.FirstOrDefault(X => string.Equals(X.Name, Name, StringComparison.OrdinalIgnoreCase));
-                if (Col != null) return new X(Src.SqlAlias + "." + Q(Col.Name), (int)Col.Type == -1 ? null : Col);
+                if (Col != null) return new X(Src.Exprs?[Col.Name] ?? Src.SqlAlias + "." + Q(Col.Name), (int)Col.Type == -1 ? null : Col);
             }
             if (Prefix.Count == 0 && Sc.Output != null && Sc.Output.FirstOrDefault(O => string.Equals(O.Name, Name, StringComparison.OrdinalIgnoreCase)) is ColumnInfo Out)
                 return new X(Q(Out.Name), (int)Out.Type == -1 ? null : Out);
