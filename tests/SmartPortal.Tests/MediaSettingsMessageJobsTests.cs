@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Microsoft.Data.SqlClient;
+using SmsGatewayStandIn;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// Media, languages, settings, themes, SEO, tasks, trash, messages, pickers and the template
+/// engine as the administrator runs them through the program's pages (jobs 27-42, 50-52), and the
+/// rules they rest on.
+/// </summary>
+[Collection("Portal")]
+public class MediaSettingsMessageJobsTests
+{
+    private readonly PortalHost Portal;
+
+    public MediaSettingsMessageJobsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    // GET answers are cached for 10 s by address, so each GET asks a new one.
+    private Task<string> Get(string Path) =>
+        Portal.Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + Guid.NewGuid().ToString("N"));
+
+    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
+    {
+        var Form = new List<KeyValuePair<string, string>> { new("_ActType", "Inline") };
+        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
+        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    private async Task<string> Upload(string FileName, string Directory, byte[] Bytes)
+    {
+        using var Body = new ByteArrayContent(Bytes);
+        Body.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/octet-stream");
+        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + "/user/upload/?FileName=" + FileName + "&Directory=" + Directory, Body);
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    private object Scalar(string Sql)
+    {
+        using var Connection = new SqlConnection(Portal.ConnectionString);
+        Connection.Open();
+        using var Command = new SqlCommand(Sql, Connection);
+        return Command.ExecuteScalar();
+    }
+
+    [Fact]
+    public async Task MediaManagerUploadsRenamesCopiesAndDeletesAndRefusesParentFolders()
+    {
+        string Files = Path.Combine(Portal.Root, "files");
+        Assert.Contains("DirectorywassuccessfullyCreated", await Post("/admin/media/createdirectory/", ("Directory", "/files/"), ("DirectoryName", "jobdocs")));
+        Assert.Contains("ErrorInCreatingDirectory", await Post("/admin/media/createdirectory/", ("Directory", "/files/"), ("DirectoryName", "../up")));
+        Assert.False(Directory.Exists(Path.Combine(Portal.Root, "up")));
+
+        string Uploaded = await Upload("note.txt", "/files/jobdocs/", Encoding.UTF8.GetBytes("media body"));
+        Assert.Contains("\"Status\":\"success\"", Uploaded);
+        string FileUrl = Uploaded.Split("\"FileUrl\":\"")[1].Split('"')[0];
+        Assert.Equal("media body", File.ReadAllText(Path.Combine(Portal.Root, FileUrl.TrimStart('/'))));
+        // A text file opens by its extension.
+        Assert.Contains("media body", await Get("/admin/media/open/?FileName=" + FileUrl));
+
+        Assert.Contains("RenamedSuccessfully", await Post("/admin/media/rename/", ("FileName", FileUrl), ("ToName", "renamed"), ("ToExtension", "txt")));
+        Assert.Contains("Copy", await Post("/admin/media/copy/", ("Address", "/files/"), ("FileNames", "/files/jobdocs/renamed.txt")));
+        Assert.True(File.Exists(Path.Combine(Files, "renamed.txt")));
+        Assert.Contains("DeletedSuccessfully", await Post("/admin/media/delete/", ("FileName", "/files/renamed.txt")));
+        Assert.False(File.Exists(Path.Combine(Files, "renamed.txt")));
+        // A path ending in '/' is a folder, deleted with what it holds.
+        Assert.Contains("DeletedSuccessfully", await Post("/admin/media/delete/", ("FileName", "/files/jobdocs/")));
+        Assert.False(Directory.Exists(Path.Combine(Files, "jobdocs")));
+    }
+
+    [Fact]
+    public async Task ImagesComeScaled()
+    {
+        // A 40 x 20 PNG.
+        byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAACgAAAAUCAIAAABwJOjsAAAAJElEQVR4nGM4YWQ0IIhh1OJRi0ctHrV41OJRi0ctHrV45FgMAAkCqa66Bn33AAAAAElFTkSuQmCC");
+        string Uploaded = await Upload("red.png", "/files/images/", Png);
+        string FileName = Uploaded.Split("\"FileUrl\":\"/files/images/")[1].Split('"')[0];
+        byte[] Scaled = await Portal.Client.GetByteArrayAsync(Portal.Url + "/images/images/20/" + FileName);
+        Assert.Equal(20, (Scaled[16] << 24) | (Scaled[17] << 16) | (Scaled[18] << 8) | Scaled[19]);
+    }
+
+    [Fact]
+    public async Task LanguageIsAddedAndItsWordsAreWrittenReadAndDeleted()
+    {
+        Assert.Contains("RefreshIsDone", await Post("/admin/language/save/", ("LanguageName", "41")));
+        Assert.NotNull(Application.Languages["Persian"]);
+        // A language already there, or no language, is refused.
+        Assert.Contains("InputDataUnavailable", await Post("/admin/language/save/", ("LanguageName", "41")));
+        Assert.Contains("InputDataUnavailable", await Post("/admin/language/save/", ("LanguageName", "0")));
+
+        Assert.Contains("RegisterSave", await Post("/admin/language/words/save/", ("Language", "Persian"), ("Word", "NewLanguage"), ("Translate", "زبان جدید"), ("formMode", "insert")));
+        Assert.Contains("RecordExists", await Post("/admin/language/words/save/", ("Language", "Persian"), ("Word", "NewLanguage"), ("Translate", "x"), ("formMode", "insert")));
+        // The editor writes the file the start reads, and the language is read again from it.
+        string WordFile = Path.Combine(Portal.Root, "platform", "Language", "Persian.ini");
+        Assert.Contains("NewLanguage=زبان جدید", File.ReadAllText(WordFile, Encoding.Unicode));
+        Assert.Equal("زبان جدید", Application.Languages["Persian"].GetString("NewLanguage"));
+        Assert.Contains("RegisterDelete", await Post("/admin/language/words/delete/", ("Language", "Persian"), ("Word", "NewLanguage")));
+        Assert.DoesNotContain("NewLanguage", File.ReadAllText(WordFile, Encoding.Unicode));
+        // A language name that is not a bare file name is refused.
+        using (HttpResponseMessage Refused = await Portal.Client.GetAsync(Portal.Url + "/admin/language/words/?Language=../Persian"))
+            Assert.Contains("MissingParameters", await Refused.Content.ReadAsStringAsync());
+
+        Assert.Contains("RefreshIsDone", await Post("/admin/language/delete/", ("LanguageName", "Persian")));
+        Assert.Null(Application.Languages["Persian"]);
+    }
+
+    [Fact]
+    public async Task SettingPagesSaveAndTheSeoFilesFollowThem()
+    {
+        string System = await Get("/admin/setting/System/");
+        Assert.Contains("data-name=\"AppEmailHost\"", System);
+        Assert.Contains("form-action=\"/admin/setting/\"", System);
+        Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppRobotText", "User-agent: *\nDisallow: /job/")));
+        Assert.Contains("Disallow: /job/", await Get("/robots.txt"));
+        Assert.Contains("<urlset", await Get("/sitemap.xml"));
+        Assert.Contains("<urlset", await Get("/admin/seo/sitemap/"));
+    }
+
+    [Fact]
+    public async Task ThemeIsCreatedEditedAndDeleted()
+    {
+        Assert.Contains("Successful", await Post("/admin/themes/save/", ("Type", "insert"), ("Themes", "jobtheme"), ("ThemesValue", "<p>[Page_Content]</p>")));
+        Assert.Contains("You_not_change", await Post("/admin/themes/save/", ("Themes", "base"), ("ThemesValue", "x")));
+        Assert.Contains("Successful", await Post("/admin/themes/delete/", ("Themes", "jobtheme"), ("Confirm", "True")));
+        Assert.False(Directory.Exists(Path.Combine(Portal.Root, "wwwroot", "themes", "jobtheme")));
+    }
+
+    [Fact]
+    public async Task TaskIsSavedWhereItsListReadsAndTheDueRuleChoosesIt()
+    {
+        Assert.Contains("RecordUpdated", await Post("/admin/task/save/", ("TaskName", "JobQueue"), ("TaskAction", "SendData"),
+            ("OccurTime", "00:00"), ("StartDate", "2000/01/01"), ("EndDate", "2999/12/31")));
+        string Id = Scalar("select TaskId from Tasks where TaskName='JobQueue'").ToString();
+        Assert.Equal(0, Convert.ToInt32(Scalar("select ProgramId from Tasks where TaskId=" + Id)));
+        string Due = "exec SpSelectTask";
+        // A new task counts as run yesterday: it is due today, once.
+        Assert.Equal(Id, Scalar(Due)?.ToString());
+        Scalar("update Tasks set LastDate=getdate() where TaskId=" + Id);
+        Assert.Null(Scalar(Due));
+        Assert.Contains("RecordUpdated", await Post("/admin/task/reset/", ("TaskId", Id)));
+        Assert.Equal(Id, Scalar(Due)?.ToString());
+        // A task past its end date is not due.
+        Scalar("update Tasks set EndDate=dateadd(day,-1,getdate()) where TaskId=" + Id);
+        Assert.Null(Scalar(Due));
+        Assert.NotNull(Application.OnTask);
+    }
+
+    [Fact]
+    public async Task MessagesAreListedDeletedAndTheTrashRestoresOnlyTheNamedRow()
+    {
+        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Job one"), ("MessageText", "First")));
+        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Job two"), ("MessageText", "Second")));
+        Assert.Contains("Job two", await Get("/admin/message/"));
+        string One = Scalar("select UserMessageId from UserMessages where MessageTitle='Job one'").ToString();
+        string Two = Scalar("select UserMessageId from UserMessages where MessageTitle='Job two'").ToString();
+        Scalar("update UserMessages set Deleted=1 where UserMessageId in (" + One + "," + Two + ")");
+        Assert.Contains("<grid-row", await Get("/admin/trash/show/?table=UserMessages"));
+
+        Assert.Contains("SaveSuccessful", await Post("/admin/trash/restore/", ("Table", "UserMessages"), ("BaseField", "UserMessageId"), ("UserMessageId", One)));
+        Assert.False((bool)Scalar("select Deleted from UserMessages where UserMessageId=" + One));
+        Assert.True((bool)Scalar("select Deleted from UserMessages where UserMessageId=" + Two));
+        Assert.Contains("NotFoundInformation", await Post("/admin/trash/restore/", ("BaseField", "UserMessageId"), ("UserMessageId", Two)));
+        Assert.Contains("DeleteSuccessful", await Post("/admin/trash/delete/", ("Table", "UserMessages"), ("BaseField", "UserMessageId"), ("UserMessageId", Two), ("Confirm", "True")));
+        Assert.Null(Scalar("select UserMessageId from UserMessages where UserMessageId=" + Two));
+    }
+
+    [Fact]
+    public async Task SmsGoesOutThroughTheGatewayAndIsViewed()
+    {
+        var Free = new TcpListener(IPAddress.Parse("127.0.0.2"), 0);
+        Free.Start();
+        int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
+        Free.Stop();
+        string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
+        using SmsGateway Gateway = SmsGateway.Start("127.0.0.2", Port, Folder);
+        Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
+        Assert.Contains("OK:SendData", await Post("/admin/sms/save/", ("SmsPhone", "09121234567"), ("SmsText", "Job text")));
+        Assert.Contains("Job text", File.ReadAllText(Directory.GetFiles(Folder)[0]));
+        string Id = Scalar("select max(SmsLogId) from logs.SmsLogs").ToString();
+        Assert.Contains("Job text", await Post("/admin/sms/view/", ("SmsLogId", Id)));
+        Directory.Delete(Folder, true);
+    }
+
+    [Fact]
+    public async Task PickersListTheirTablesAndTheKeyServiceGivesTheNextId()
+    {
+        Assert.Contains("Hawaii", await Get("/platform/Zone/?ActionType=select"));
+        Assert.Contains("Afghanistan", await Get("/platform/Country/?ActionType=select"));
+        Assert.Contains("Euro", await Get("/platform/Currency/?ActionType=select"));
+        Assert.Contains("Sunday", await Get("/platform/Calendar/"));
+        int Next = Convert.ToInt32(Scalar("select max(UserId) from Users")) + 1;
+        Assert.Equal(Next.ToString(), await Get("/api/nexttoken?t=Users&k=UserId&v=&n=1"));
+    }
+
+    [Fact]
+    public async Task ShortCodesAndFunctionsFillAPageTemplate()
+    {
+        // The calculator page compiles its template with the request's parameters.
+        string Template = Path.Combine(Portal.Root, "platform", "Pages", "Calendar", "ShowCalendar.htm");
+        Directory.CreateDirectory(Path.GetDirectoryName(Template));
+        File.WriteAllText(Template, "<i>[User.UserName]|[Added(2,3)]|[Detail.Name]|[Upper([Detail.Name])]|[Len(hello)]</i>");
+        try
+        {
+            Assert.Contains("<i>administrator|5|world|WORLD|5</i>", await Get("/platform/calculator/?Name=world"));
+        }
+        finally
+        {
+            Directory.Delete(Path.Combine(Portal.Root, "platform", "Pages"), true);
+        }
+    }
+}
