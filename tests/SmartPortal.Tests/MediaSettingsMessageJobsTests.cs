@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
+using MailServerStandIn;
 using SmsGatewayStandIn;
 using Xunit;
 
@@ -174,6 +175,25 @@ public class MediaSettingsMessageJobsTests
         Assert.Contains("NotFoundInformation", await Post("/admin/trash/restore/", ("BaseField", "UserMessageId"), ("UserMessageId", Two)));
         Assert.Contains("DeleteSuccessful", await Post("/admin/trash/delete/", ("Table", "UserMessages"), ("BaseField", "UserMessageId"), ("UserMessageId", Two), ("Confirm", "True")));
         Assert.Null(Scalar("select UserMessageId from UserMessages where UserMessageId=" + Two));
+    }
+
+    [Fact]
+    public async Task EmailGoesOutToTheMailServer()
+    {
+        var Free = new TcpListener(IPAddress.Loopback, 0);
+        Free.Start();
+        int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
+        Free.Stop();
+        string Folder = Path.Combine(Path.GetTempPath(), "sp-mail-" + Path.GetRandomFileName());
+        using (MailServer Server = MailServer.Start(Port, Folder))
+        {
+            Application.Settings.AddReplace("AppEmailPort", Port.ToString());
+            await Post("/admin/email/save/", ("EmailAddress", "reader@example.org"), ("EmailTitle", "Job mail"), ("EmailText", "Mail text"));
+            string Mail = File.ReadAllText(Assert.Single(Directory.GetFiles(Folder)));
+            Assert.Contains("reader@example.org", Mail);
+            Assert.Contains("Job mail", Mail);
+        }
+        Directory.Delete(Folder, true);
     }
 
     [Fact]

@@ -220,9 +220,9 @@ public static class Elements
         ("hidden", ComponentType.Hidden), ("captcha", ComponentType.Captcha), ("button", ComponentType.Button),
         ("submit", ComponentType.Button), ("links", ComponentType.Division),
         ("linkgroup", ComponentType.Division), ("link", ComponentType.Link), ("url", ComponentType.Link),
-        ("check", ComponentType.CheckBox), ("switch", ComponentType.CheckBox),
-        ("bool", ComponentType.CheckBox), ("listradio", ComponentType.Select), ("radio", ComponentType.Radio),
-        ("combo", ComponentType.Select), ("dropdown", ComponentType.Select), ("select", ComponentType.Select),
+        ("check", ComponentType.CheckBox), ("switch", ComponentType.CheckBox), ("bool", ComponentType.CheckBox),
+        ("listradio", ComponentType.Select), ("radio", ComponentType.Radio), ("combo", ComponentType.Select),
+        ("dropdown", ComponentType.Select), ("select", ComponentType.Select),
         ("date", ComponentType.DatePicker), ("time", ComponentType.TimePicker),
         ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("^text", ComponentType.TextBox),
         ("input", ComponentType.TextBox), ("textbox", ComponentType.TextBox),
@@ -230,15 +230,16 @@ public static class Elements
         ("picture", ComponentType.Image), ("logo", ComponentType.Image), ("upload", ComponentType.File),
         ("file", ComponentType.File), ("column", ComponentType.Division), ("cell", ComponentType.Division),
         ("row", ComponentType.Division), ("tablist", ComponentType.TabList),
-        ("tabcontrol", ComponentType.TabList), ("tabs", ComponentType.TabList), ("tab", ComponentType.Tab),
-        ("recordlist", ComponentType.Grid), ("collectionlist", ComponentType.Grid),
+        ("tab_list", ComponentType.TabList), ("tabcontrol", ComponentType.TabList),
+        ("tabs", ComponentType.TabList), ("sortable", ComponentType.Grid), ("table", ComponentType.Table),
+        ("tab", ComponentType.Tab), ("recordlist", ComponentType.Grid), ("collectionlist", ComponentType.Grid),
         ("datalist", ComponentType.Grid), ("list", ComponentType.Select), ("menuitem", ComponentType.Link),
         ("menu", ComponentType.Menu), ("tree", ComponentType.Tree), ("grid", ComponentType.Grid),
-        ("table", ComponentType.Table), ("form", ComponentType.Form), ("progress", ComponentType.ProgressBar),
-        ("card", ComponentType.Card), ("section", ComponentType.Section), ("chart", ComponentType.Chart),
-        ("label", ComponentType.Label), ("title", ComponentType.Label), ("text", ComponentType.Label),
-        ("string", ComponentType.Label), ("span", ComponentType.Label), ("info", ComponentType.Label),
-        ("message", ComponentType.Label), ("value", ComponentType.Label), ("tag", ComponentType.Label)
+        ("form", ComponentType.Form), ("progress", ComponentType.ProgressBar), ("card", ComponentType.Card),
+        ("section", ComponentType.Section), ("chart", ComponentType.Chart), ("label", ComponentType.Label),
+        ("title", ComponentType.Label), ("text", ComponentType.Label), ("string", ComponentType.Label),
+        ("span", ComponentType.Label), ("info", ComponentType.Label), ("message", ComponentType.Label),
+        ("value", ComponentType.Label), ("tag", ComponentType.Label)
     };
     static int ElementOfName(int Id)
     {
