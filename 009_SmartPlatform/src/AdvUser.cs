@@ -1212,11 +1212,13 @@ public class AdvUser : UserInfo
             }
         }
 
-        // A theme set through SetThemes overrides the business default; "Default/" is the last
-        // fallback.
-        if (!(String.IsNullOrEmpty(_ThemesName)))
+        // A theme set through SetThemes, or the user's theme that the session token brings back
+        // (UserThemes, the theme's name or address), overrides the business default; "Default/"
+        // is the last fallback.
+        string ThemesName = !String.IsNullOrEmpty(_ThemesName) ? _ThemesName : UserThemes?.Replace(Application.DefaultThemesUrl, "").Trim('/');
+        if (!(String.IsNullOrEmpty(ThemesName)))
         {
-            return Application.DefaultThemesUrl + _ThemesName + "/";
+            return Application.DefaultThemesUrl + ThemesName + "/";
         }
         else if (this.Business(RunOption) != null)
         {
