@@ -47,7 +47,7 @@ public class ManageMonitor
         var Businesses = User.Businesses(RunOption);
         if (Businesses != null && Businesses.Count > 0)
         {
-            var ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultPlatformUrl + "/monitor/");
+            var ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             Business Business;
             if (!string.IsNullOrEmpty(ActionType))
             {
