@@ -47,6 +47,8 @@ function UltraFields(Element) {
     Scope.querySelectorAll("input,select,textarea").forEach(function (Field) {
         var Name = Field.name || Field.id;
         if (!Name || Field.disabled || Field.type === "file" || Field.type === "button") return;
+        // A check box with no value of its own is a yes/no field: it sends true or false.
+        if (Field.type === "checkbox" && !Field.hasAttribute("value")) return Data.append(Name, Field.checked ? "true" : "false");
         if ((Field.type === "checkbox" || Field.type === "radio") && !Field.checked) return;
         Data.append(Name, Field.value);
     });
@@ -210,10 +212,11 @@ var UltraVerbs = {
     page: function (Element, Url, Target, Param) { return UltraRequest(Element, Url, UltraTarget(Target || "divMain"), Param); }
 };
 
-// A form's form-submit (and a query alone, "/?a=1") is relative to its form-action.
+// A form's form-submit, a query alone ("/?a=1") and a single step ("/save/", as the pages'
+// buttons name their action) are relative to its form-action.
 function UltraFormUrl(Element, Url) {
     var Form = Element && Element.closest && Element.closest("[form-action]");
-    if (!Form || (Url && Url !== Form.getAttribute("form-submit") && !/^\/?\?/.test(Url))) return Url;
+    if (!Form || (Url && Url !== Form.getAttribute("form-submit") && !/^\/?([^\/?]+\/?)?(\?.*)?$/.test(Url))) return Url;
     return Form.getAttribute("form-action").replace(/\/$/, "") + "/" + String(Url || "").replace(/^\//, "");
 }
 
@@ -288,7 +291,8 @@ function UltraEvent(Event) {
         return;
     }
     var Action = Event.target.closest("[ultra-action],[form-action],[send-action]");
-    if (Action && !/^(INPUT|SELECT|TEXTAREA)$/.test(Action.tagName) && (Action.getAttribute("ultra-action") || Action.getAttribute("form-action") || Action.getAttribute("send-action"))) {
+    // A click in a field, or anywhere in a form (which its buttons and Enter send), is no action.
+    if (Action && !/^(INPUT|SELECT|TEXTAREA|FORM)$/.test(Action.tagName) && !/^(INPUT|SELECT|TEXTAREA|OPTION|LABEL)$/.test(Event.target.tagName) && (Action.getAttribute("ultra-action") || Action.getAttribute("form-action") || Action.getAttribute("send-action"))) {
         Event.preventDefault();
         UltraAction(Action);
     }
