@@ -105,8 +105,9 @@ public static class JsonSerialize
     }
 
     /// <summary>
-    /// A string value is written bare when the item's type says it is a number, boolean or null
-    /// and the text really is one, so parsed values keep their kind on the way back out.
+    /// A string value is written bare when the item's type says it is a number, boolean, null,
+    /// object or array and the text really is one (ServiceJson's Result: a service's JSON answer),
+    /// so parsed values keep their kind on the way back out.
     /// </summary>
     public static void WriteValue(StringBuilder Text, object Value, DataType Type, char Quote)
     {
@@ -122,7 +123,7 @@ public static class JsonSerialize
                     Text.Append(Data.Trim().ToLowerInvariant());
                 else if (Type == DataType.Null && string.IsNullOrEmpty(Data))
                     Text.Append("null");
-                else if (Type == DataType.Raw)
+                else if (Type == DataType.Raw || (IsObject(Type) && Data.TrimStart().StartsWith('{')) || (IsArray(Type) && Data.TrimStart().StartsWith('[')))
                     Text.Append(Data);
                 else
                     WriteString(Text, Data, Quote);

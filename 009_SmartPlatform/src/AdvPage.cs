@@ -85,18 +85,20 @@ public class AdvPage : Disposable
     }
 
     /// <summary>
-    /// The request path ("/" for the root); without a request, the run's base path.
+    /// The run's base path: the request path that Middleware gives it, or the address that a run
+    /// of another page within the request names (RunOption's constructors, Page_load); without
+    /// one, the request path ("/" for the root).
     /// </summary>
     public string Path(BaseOption RunOption)
     {
+        if (RunOption != null && !string.IsNullOrEmpty(RunOption.BasePath))
+        {
+            return RunOption.BasePath;
+        }
         if (Context != null)
         {
             string Value = Context.Request.PathBase.Value + Context.Request.Path.Value;
             return string.IsNullOrEmpty(Value) ? "/" : Value;
-        }
-        if (RunOption != null && !string.IsNullOrEmpty(RunOption.BasePath))
-        {
-            return RunOption.BasePath;
         }
         return string.Empty;
     }
