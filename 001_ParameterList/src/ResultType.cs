@@ -114,7 +114,7 @@ public enum ResultType
     ERROR = Error,
     ERROR_CAP_ERROR = 10071,
     ERROR_PROVIDED = 10072,
-    ERROR_SUCCESSFUL = 10073,
+    ERROR_SUCCESSFUL = Success,
     ERROR_WRONG = 10074,
     E_EXCEPTION = 10075,
     EmailErorr = 10076,

@@ -57,6 +57,9 @@ public static class AppAccountLogin
                 RedirectUrl = RedirectUrl.Substring(RedirectUrl.IndexOf("redirect") + 9);
         }
 
+        // A log-in here (password or one-time code) opens a session of the web app, as GetSession
+        // reads it under DefaultWebAppUrl.
+        User.PlatformType = PlatformType.WebApp;
         using (ActionMessage Message = new ActionMessage(ResultType.NOTIFY_DEFAULT))
         {
             switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl).ToLower())
@@ -94,7 +97,7 @@ public static class AppAccountLogin
 
         // Draw Object
         // Create Login Workflow
-        using (AdvObjectItem oPage = new AdvObjectItem("Page", ComponentType.PAGE))
+        using (AdvObjectItem oPage = new AdvObjectItem("Page", ComponentType.FORM))
         {
             oPage.Action = new ActionResult(UltraUrl.Combine(Application.DefaultWebAppUrl, "/user/login/"));
             oPage.Items = new AdvObjectItems();
@@ -132,7 +135,7 @@ public static class AppAccountLogin
 
             // Password
             AdvObjectItem oPassword = oPage.Items.Add("Password", ComponentType.TEXT);
-            oPassword.AddAttribute(ItemAttribute.HTMLTYPE, HtmlTextType.PASSWORD.ToString());
+            oPassword.AddAttribute(ItemAttribute.Type, HtmlTextType.PASSWORD.ToString());
             oPassword.Title = new AdvObjectPart(User.Title(Titles.GENERAL_PASSWORD));
             oPassword.ItemIsRequired = true;
             oPassword.AddHint(ItemHint.DEFAULT, User.Message(Messages.USER_LOGIN_PASSWORD_PROMPT));
@@ -255,7 +258,7 @@ public static class AppAccountLogin
         }
         else
         {
-            sbPage.Append(Application.DefaultAdminUrl);
+            sbPage.Append(Application.DefaultWebAppUrl);
         }
         // Return Application PAge            
         return UltraPage.ShowRedirect(User, RunOption, Titles.MODULE_USER_LOGIN, Messages.ACTIVATED, sbPage.ToString(), new Parameters());
