@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// The mobile web app under /app/ (jobs.md row 43) on the running portal of the "Portal"
+/// collection. The administrator turns on AppWebAppActive and AppWebServiceActive at the settings
+/// page's save address; the start then registers the web services and the web app, as the steps
+/// of the next start do (BaseWebService, PlatformWebApp, WebAppManage). A visitor has a session of
+/// his own.
+/// </summary>
+[Collection("Portal")]
+public class WebAppJobsTests
+{
+    private static bool Started;
+    private readonly PortalHost Portal;
+
+    public WebAppJobsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+        if (Started) return;
+        Started = true;
+        Assert.Contains("SaveSetting:2", Post(Portal.Client, "/admin/setting/save/", ("AppWebAppActive", "true"), ("AppWebServiceActive", "true")).Result);
+        typeof(Application).Assembly.GetType("BaseWebService").GetMethod("Initial").Invoke(null, null);
+        PlatformWebApp.Initial();
+        WebAppManage.Initial();
+        // The admin page's template ships under the program's platform folder.
+        string Pages = Path.Combine(Portal.Root, "platform", "Pages", "webApp");
+        Directory.CreateDirectory(Pages);
+        File.Copy(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../010_SmartPortal/platform/Pages/webApp/Base.html")), Path.Combine(Pages, "Base.html"), true);
+    }
+
+    private HttpClient NewClient() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+
+    private Task<string> Get(HttpClient Client, string Path) =>
+        Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + Guid.NewGuid().ToString("N"));
+
+    private async Task<string> Post(HttpClient Client, string Path, params (string Name, string Value)[] Fields)
+    {
+        var Form = new List<KeyValuePair<string, string>> { new("_ActType", "Inline") };
+        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
+        using HttpResponseMessage Answer = await Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    [Fact]
+    public async Task AppLogInFromItsPageOpensASessionOfTheApp()
+    {
+        HttpClient Visitor = NewClient();
+        // A protected app page falls through to the log-in for a visitor.
+        string Page = await Get(Visitor, "/app/user/dashboard/");
+        Assert.Contains("form-action=\"/app/user/login/\"", Page);
+        Assert.Contains("<input type=\"password\" id=\"Password\"", Page);
+        // The button's "/?security=..." is relative to the form; a wrong password draws the form again.
+        Assert.DoesNotContain("location.href", await Post(Visitor, "/app/user/login/?security=1", ("UserName", PortalHost.AdminName), ("Password", "wrong")));
+        Assert.Contains("location.href=\"" + Portal.Url + "/app/\"", await Post(Visitor, "/app/user/login/?security=1", ("UserName", PortalHost.AdminName), ("Password", PortalHost.AdminPassword)));
+        // The session is the web app's: its pages read it, the log-in is not drawn again.
+        Page = await Get(Visitor, "/app/user/dashboard/");
+        Assert.DoesNotContain("id=\"Password\"", Page);
+        Assert.Contains("Dashboard", Page);
+        Assert.Contains("location.href=\"/app/\"", await Get(Visitor, "/app/user/logout/"));
+        Assert.Contains("id=\"Password\"", await Get(Visitor, "/app/user/dashboard/"));
+    }
+
+    [Fact]
+    public async Task AppStartShowsTheApplicationThatTheStartServiceGives()
+    {
+        // "/app/" of a visitor runs "/app/start/", which reads "/services/start/" within the request.
+        string Start = await Get(NewClient(), "/app/");
+        Assert.Contains("id=\"ApplicationTitle\" class=\"sp-r\" aria-disabled=\"false\" autocomplete=\"off\">SmartPortal<", Start);
+        Assert.Contains("/user/login/'", Start);
+        Assert.DoesNotContain("Error", Start);
+    }
+
+    [Fact]
+    public async Task AdminWebAppPageShowsTheAppInItsTemplate()
+    {
+        string Page = await Get(Portal.Client, "/Admin/WebApp/?_ActType=Inline");
+        Assert.Contains("<div class=\"sp-webapp\">", Page);
+        Assert.DoesNotContain("ErrorFindPage", Page);
+    }
+}
