@@ -364,7 +364,7 @@ public static class RepositoryApplication
                 ResultTag = "Result"
             }.Run(User, RunOption, InputParameters);
 
-            if (webServiceResult != null)
+            if (webServiceResult != null && webServiceResult.Result != null)
             {
                 ObjectSyncs objects = new ObjectSyncs();
                 // ObjectCount keeps its default when the field is missing or not an integer.
@@ -817,7 +817,7 @@ public static class RepositoryApplication
     {
         // Lowercased so the case labels below match whatever casing the caller sends. A Source
         // with no matching label changes nothing, but still returns true.
-        string Source = BaseDetail["Source"].ToString().ToLower();
+        string Source = BaseDetail.Get("_Source").ToLower();
 
         switch (Source)
         {

@@ -344,6 +344,8 @@ internal static class ManageProgram
         {
             if (setInformation.ProgramId <= 0)
             {
+                // The new row's id, so the program is found by it (its detail and configuration pages).
+                setInformation.ProgramId = Convert.ToInt32(result.ResultId);
                 Application.Programs.Add(setInformation);
             }
             else

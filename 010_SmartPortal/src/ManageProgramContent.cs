@@ -30,14 +30,19 @@ internal static class ManageProgramContent
 			case "save":
 				return SaveContent(User, RunOption, BaseDetail, SelectProgram);
 
-			case "export":
+			case "exportall":
 				return ExportAll(User, RunOption, BaseDetail);
 
 			// Commands that act on a single entry land here and need an integer ProgramContentId.
-			// If the id is missing or not a number, control breaks out to the invalid-command
+			// A content type's name (where save and delete send back to) shows the list. Otherwise,
+			// if the id is missing or not a number, control breaks out to the invalid-command
 			// notice below.
 			default: // Any other command
-				if (int.TryParse(BaseDetail["ProgramContentId"].ToString(), out int ProgramContentId))
+				if (Enum.TryParse(Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl), true, out ProgramContentType _))
+				{
+					return Show(User, RunOption, BaseDetail, SelectProgram);
+				}
+				if (int.TryParse(BaseDetail["ProgramContentId"]?.ToString(), out int ProgramContentId))
 				{
 					switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
 					{

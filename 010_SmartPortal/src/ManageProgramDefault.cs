@@ -122,8 +122,12 @@ internal static class ManageProgramDefault
         {
             Result.Items = new AdvObjectItems();
             // Defaults are taken from the program object held for this user, not read straight
-            // from the table. This is why save and delete call InitialDefault afterwards.
-            using(AdvData DSource = User.Program(RunOption, SelectProgram.ProgramId).Defaults.ToData(User, RunOption))
+            // from the table. This is why save and delete call InitialDefault afterwards. For a
+            // program the user does not hold, User.Program gives another program: the selected
+            // program's own defaults are read then.
+            ProgramInfo Held = User.Program(RunOption, SelectProgram.ProgramId);
+            if (Held == null || Held.ProgramId != SelectProgram.ProgramId) { SelectProgram.InitialDefault(User, RunOption); Held = SelectProgram; }
+            using(AdvData DSource = Held.Defaults.ToData(User, RunOption))
             {
                 if (!DSource.Empty())
                 {

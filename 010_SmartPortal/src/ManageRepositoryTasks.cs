@@ -176,10 +176,14 @@ static class ManageRepositoryTasks
             Page.Items = new AdvObjectItems();
 
             string TaskCode = BaseDetail.Get("TaskCode");
-            // UserTask is dereferenced below without a null check, so an unknown or missing
-            // TaskCode reaches those property reads directly.
+            // An unknown or missing TaskCode, or no answer from the repository, gives no task: its
+            // message is shown.
             using (UserTask UserTask = Repository.GetTask(User, RunOption, User.Business(RunOption), TaskCode, out ActionMessage ActionMessage))
             {
+                if (UserTask == null)
+                {
+                    return JavaScript.ShowNotice(User, RunOption, LogType.Warning, Titles.Error, ActionMessage);
+                }
                 AdvObjectItem ResultPage = Page.Items.Add("ResultPage", ComponentType.PLATFORM_RESULT_PAGE);
                 ResultPage.Items = new AdvObjectItems();
                 ResultPage.Class.Append("sp-page");

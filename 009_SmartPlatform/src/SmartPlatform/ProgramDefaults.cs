@@ -99,7 +99,7 @@ namespace SmartPlatform
 						}
 					}
 				}
-				Data.SqlResult.ResultType = ResultType.Information;
+				Data.SqlResult.ResultType = ResultType.Success;
 			}
 			catch (Exception ex)
 			{

@@ -341,11 +341,31 @@ namespace SmartPortal
         }
 
         /// <summary>
-        /// The initial-data page currently has no body content and returns an empty Ok result.
+        /// The program's initial actions (ProgramInitials) as a grid, as the document page lists its documents.
         /// </summary>
         internal static ActionResult Search(AdvUser User, RunOption RunOption, Parameters BaseDetail,ProgramInfo selectProgram)
 		{
-            return new ActionResult(ResultType.Ok);
+            using (AdvObjectItem ao = new AdvObjectItem("Grid", (ComponentType.Grid)))
+            {
+                ao.Items = new AdvObjectItems();
+                ao.Data = ProgramInitialHandler.Loads(User, RunOption, selectProgram.ProgramId);
+                AdvObjectItem Row = ao.Items.Add("Row", (ComponentType.Row));
+                Row.Title = new AdvObjectPart(User.Title(Titles.LINE));
+                Row.Value = new ActionResult("[inc(_index)]");
+                Row.Class.Append("sp-center");
+                Row.ItemWidth = 35;
+
+                Row = ao.Items.Add("InitialTitle", (ComponentType.Row));
+                Row.Title = new AdvObjectPart(User.Title(Titles.TITLE));
+
+                Row = ao.Items.Add("InitialAction", (ComponentType.Row));
+                Row.Title = new AdvObjectPart(User.Title(Titles.Action));
+
+                Row = ao.Items.Add("InitialCode", (ComponentType.Row));
+                Row.Title = new AdvObjectPart(User.Title(Titles.Code));
+
+                return ElementCompiler.Compile(User, RunOption, ao, RunOption.DrawOption, BaseDetail.GetList());
+            }
         }
     }
 }    

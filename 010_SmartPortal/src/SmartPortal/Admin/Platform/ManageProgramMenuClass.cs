@@ -188,9 +188,9 @@ namespace SmartPortal.Admin.Platform
         {
             // Detail
             string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl).ToLower();
-            // The lower-case action ("quick", "main", ...) is parsed into MenuType. Anything that
-            // does not parse falls back to QuickMenu.
-            MenuType MenuType = Code.ToEnum<MenuType>(ActionType, MenuType.QuickMenu);
+            // The lower-case action ("quick", "main", ...) names its menu type ("QuickMenu",
+            // "MainMenu", ...). Anything that does not parse falls back to QuickMenu.
+            MenuType MenuType = Code.ToEnum<MenuType>(ActionType + "menu", MenuType.QuickMenu);
 
             // Get
             using(AdvData Data = ProgramMenuCLassHandler.LoadMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuType, MenuClass.ApplicationClassId, 0))

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// A new program's configuration pages (job 19) as the administrator runs them from its detail
+/// page, with the browser script's requests (_ActType=Inline), and the repository pages (job 46),
+/// whose maker's site does not answer here.
+/// </summary>
+[Collection("Portal")]
+public class ProgramConfigurationJobsTests
+{
+    private readonly PortalHost Portal;
+
+    public ProgramConfigurationJobsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private Task<string> Get(string Path) =>
+        Portal.Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_ActType=Inline&_n=" + Guid.NewGuid().ToString("N"));
+
+    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
+    {
+        var Form = new List<KeyValuePair<string, string>> { new("_ActType", "Inline") };
+        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
+        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    // A program made from its form, as a new user makes it; its id is the one its detail page takes.
+    private async Task<string> NewProgram(string Name)
+    {
+        Assert.Contains("SaveSuccessful", await Post("/admin/program/save/", ("ProgramId", "0"), ("ProgramName", Name),
+            ("ProgramCode", Guid.NewGuid().ToString()), ("ProgramTitle", Name + " title"), ("ProgramActive", "true"),
+            ("ProgramVisible", "true"), ("ProgramOrder", "3"), ("ProgramSchema", "Blue")));
+        int Id = Application.Programs[Name].ProgramId;
+        Assert.True(Id > 1);
+        return Id.ToString();
+    }
+
+    [Fact]
+    public async Task NewProgramsDetailOpensEachConfigurationPage()
+    {
+        string Id = await NewProgram("CfgOpen");
+        string Detail = await Get("/admin/program/detail/?ProgramId=" + Id);
+        foreach (string Page in new[] { "Objects", "Parameter", "default", "Menu", "MenuClass", "access", "Policy", "setting", "document", "initial", "Model", "Permission" })
+        {
+            Assert.Contains("/admin/program/" + Page + "/?_Source=Detail&ProgramId=" + Id, Detail);
+            string Answer = await Get("/admin/program/" + Page + "/?_Source=Detail&ProgramId=" + Id);
+            Assert.DoesNotContain("ApplicationError", Answer);
+            Assert.DoesNotContain("NotEnoughInformation", Answer);
+        }
+        // The menus of a class open by their kind.
+        Assert.Contains("/admin/program/MenuClass/Insert/", await Get("/admin/program/MenuClass/Main/?ProgramId=" + Id + "&Platform=0&ApplicationClassId=1"));
+    }
+
+    [Fact]
+    public async Task ParameterDefaultMenuContentAndSettingAreSavedAndListed()
+    {
+        string Id = await NewProgram("CfgSave");
+        Assert.Contains("CloseDialog", await Post("/admin/program/parameter/save/", ("ProgramId", Id), ("ParameterCode", Guid.NewGuid().ToString()),
+            ("ParameterType", "Char"), ("ParameterName", "ShopColor"), ("ParameterTitle", "Shop colour"), ("ParameterValue", "blue")));
+        Assert.Contains("ShopColor", await Get("/admin/program/parameter/?ProgramId=" + Id));
+
+        var Default = new List<(string, string)> { ("ProgramDefaultId", "0"), ("ProgramId", Id), ("ApplicationClassId", "1"), ("DefaultSecurity", "0") };
+        foreach (string Name in new[] { "Themes", "Directory", "Page", "Object", "Browse", "Complete", "Login", "Alert" }) Default.Add(("Default" + Name, "/shop/" + Name));
+        Assert.Contains("SaveOk", await Post("/admin/program/default/save/", Default.ToArray()));
+        // The defaults of a program that the administrator's view does not hold are the program's own.
+        Assert.Contains("/admin/program/default/Edit/?ProgramId=" + Id + "&ProgramDefaultId=", await Get("/admin/program/default/?ProgramId=" + Id));
+
+        Assert.Contains("ActionOk", await Post("/admin/program/menu/save/", ("ProgramId", Id), ("MenuPlatform", "1"), ("MenuType", "2"),
+            ("MenuTitle", "Shop home"), ("MenuValue", "/shop/")));
+        Assert.Contains("Shop home", await Get("/admin/program/menu/main/?ProgramId=" + Id + "&Platform=1"));
+
+        string Saved = await Post("/admin/program/content/save/", ("ProgramId", Id), ("ContentName", "Welcome"), ("ContentType", "2"), ("ContentText", "Hello"));
+        Assert.Contains("/admin/program/content/Text/?ProgramId=" + Id, Saved);
+        // Where the save sends back to lists the content.
+        Assert.Contains("Welcome", await Get("/admin/program/content/Text/?ProgramId=" + Id));
+
+        Assert.Contains("SaveSetting:1", await Post("/admin/program/setting/save/", ("ProgramId", Id), ("AppShopColor", "blue")));
+        Assert.Contains("SaveCompleted", await Post("/admin/program/access/save/?Index=0&ObjectId=1&ProgramId=" + Id + "&ApplicationRoleId=1",
+            ("CanView_0", "true"), ("CanInsert_0", "true"), ("CanEdit_0", "false"), ("CanDelete_0", "false")));
+    }
+
+    [Fact]
+    public async Task ConfigurationRulesRefuseWhatTheyMust()
+    {
+        // A parameter needs its code (the form's "..." makes one) and no reserved name; a content
+        // command needs a content's id; one content's export is that content's.
+        Assert.DoesNotContain("CloseDialog", await Post("/admin/program/parameter/save/", ("ProgramId", "1"), ("ParameterType", "Char"),
+            ("ParameterName", "NoCode"), ("ParameterTitle", "t"), ("ParameterValue", "v")));
+        Assert.Contains("ErrorObjectIsBase", await Post("/admin/program/parameter/save/", ("ProgramId", "1"), ("ParameterCode", Guid.NewGuid().ToString()),
+            ("ParameterType", "Char"), ("ParameterName", "OrderBy"), ("ParameterTitle", "t"), ("ParameterValue", "v")));
+        Assert.Contains("InvalidCommand", await Get("/admin/program/content/edit/?ProgramId=1"));
+        Assert.Contains("InvalidParam", await Post("/admin/program/default/save/", ("ProgramId", "1"), ("ApplicationClassId", "1")));
+        string Saved = await Post("/admin/program/content/save/", ("ProgramId", "1"), ("ContentName", "Exported"), ("ContentType", "0"), ("ContentText", "x"), ("Output", "1"));
+        Assert.Contains("Exported", await Get("/admin/program/content/Export/?ProgramId=1&ProgramContentId=" + Saved));
+    }
+
+    [Fact]
+    public async Task RepositoryPagesOpenAndSaySoWhenTheMakersSiteDoesNotAnswer()
+    {
+        foreach (string Page in new[] { "", "platform/", "program/", "plugin/", "application/", "business/", "history/", "task/", "summary/",
+            "application/object/", "application/update/", "summary/application/", "task/run/?TaskCode=none" })
+        {
+            string Answer = await Get("/admin/repository/" + Page);
+            Assert.DoesNotContain("reference not set", Answer);
+            Assert.DoesNotContain("ApplicationError", Answer);
+        }
+    }
+}
