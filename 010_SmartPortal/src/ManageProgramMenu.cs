@@ -526,7 +526,7 @@ internal static class ManageProgramMenu
         // saved entry's menu type is reloaded. Anything else shows the result as a warning.
         if (Result.ResultId > 0)
         {
-            return JavaScript.ShowNotice(User, LogType.Notice, Titles.NoticeMessage, Messages.ActionOk, "", "").Append(JavaScript.CloseDialog("-1")).Append(JavaScript.ShowPage(BaseUrl + Menu.MenuType.ToString() + "/" + CreateUrl(SelectProgram.ProgramId, Platform), ""));
+            return JavaScript.ShowNotice(User, LogType.Notice, Titles.NoticeMessage, Messages.ActionOk, "", "").Append(JavaScript.CloseDialog("-1")).Append(JavaScript.ShowPage(BaseUrl + Menu.MenuType.ToString() + "/" + CreateUrl(SelectProgram.ProgramId, Menu.MenuPlatform), ""));
         }
         return JavaScript.ShowNotice(User, RunOption, LogType.Warning, Titles.Edit, Result);
     }

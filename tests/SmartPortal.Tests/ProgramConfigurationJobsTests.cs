@@ -73,9 +73,14 @@ public class ProgramConfigurationJobsTests
         // The defaults of a program that the administrator's view does not hold are the program's own.
         Assert.Contains("/admin/program/default/Edit/?ProgramId=" + Id + "&ProgramDefaultId=", await Get("/admin/program/default/?ProgramId=" + Id));
 
-        Assert.Contains("ActionOk", await Post("/admin/program/menu/save/", ("ProgramId", Id), ("MenuPlatform", "1"), ("MenuType", "2"),
+        // A saved menu sends back to its own platform's and kind's list, which shows it.
+        Assert.Contains("Platform=1", await Post("/admin/program/menu/save/", ("ProgramId", Id), ("MenuPlatform", "1"), ("MenuType", "2"),
             ("MenuTitle", "Shop home"), ("MenuValue", "/shop/")));
         Assert.Contains("Shop home", await Get("/admin/program/menu/main/?ProgramId=" + Id + "&Platform=1"));
+        string Class = "?ProgramId=" + Id + "&Platform=0&ApplicationClassId=1";
+        Assert.Contains("/MenuClass/MainMenu/", await Post("/admin/program/MenuClass/save/" + Class, ("ProgramId", Id), ("ApplicationClassId", "1"),
+            ("MenuPlatform", "0"), ("MenuType", "6"), ("MenuTitle", "Class home"), ("MenuValue", "/shop/")));
+        Assert.Contains("Class home", await Get("/admin/program/MenuClass/MainMenu/" + Class));
 
         string Saved = await Post("/admin/program/content/save/", ("ProgramId", Id), ("ContentName", "Welcome"), ("ContentType", "2"), ("ContentText", "Hello"));
         Assert.Contains("/admin/program/content/Text/?ProgramId=" + Id, Saved);
@@ -85,6 +90,33 @@ public class ProgramConfigurationJobsTests
         Assert.Contains("SaveSetting:1", await Post("/admin/program/setting/save/", ("ProgramId", Id), ("AppShopColor", "blue")));
         Assert.Contains("SaveCompleted", await Post("/admin/program/access/save/?Index=0&ObjectId=1&ProgramId=" + Id + "&ApplicationRoleId=1",
             ("CanView_0", "true"), ("CanInsert_0", "true"), ("CanEdit_0", "false"), ("CanDelete_0", "false")));
+    }
+
+    [Fact]
+    public async Task ProgramsObjectIsListedGivenAccessAndDeleted()
+    {
+        string Id = await NewProgram("CfgObjects");
+        string ObjectId;
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        using (var Page = new AdvObject())
+        {
+            ObjectTypeHandler.Initial(User, RunOption);
+            Page.ProgramId = int.Parse(Id);
+            Page.ObjectName = "CfgObjectPage";
+            Page.ObjectCode = Guid.NewGuid().ToString();
+            Page.ObjectTitle = new AdvObjectPart("Config object");
+            Page.ObjectType = 1;
+            Page.ObjectStructure = "Html";
+            Page.ObjectValue = new ActionResult("<b>x</b>");
+            Assert.Equal(ResultType.Successful, ObjectHandler.SaveObject(User, RunOption, Page, true).ResultType);
+            ObjectId = Page.ObjectId.ToString();
+        }
+        Assert.DoesNotContain("NoResults", await Get("/admin/program/objects/?ProgramId=" + Id));
+        Assert.Contains("SaveCompleted", await Post("/admin/program/access/save/?Index=0&ObjectId=" + ObjectId + "&ProgramId=" + Id + "&ApplicationRoleId=1",
+            ("CanView_0", "true"), ("CanInsert_0", "false"), ("CanEdit_0", "false"), ("CanDelete_0", "false")));
+        Assert.Contains("RecordIsRemoved", await Post("/admin/program/objects/delete/", ("Confirm", "true"), ("ObjectId", ObjectId), ("ProgramId", Id)));
+        Assert.Contains("NoResults", await Get("/admin/program/objects/?ProgramId=" + Id));
     }
 
     [Fact]

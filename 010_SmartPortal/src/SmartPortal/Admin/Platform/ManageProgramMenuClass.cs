@@ -70,7 +70,8 @@ namespace SmartPortal.Admin.Platform
                     case "": return Show(User, RunOption, BaseDetail, SelectProgram, MenuPlatform, ApplicationClass);
                     // All four menu kinds share one handler, which reads the action type again to
                     // pick the MenuType.
-                    case "quick": case "main": case "profile": case "application": return ShowMenu(User, RunOption, BaseDetail, SelectProgram, MenuPlatform, ApplicationClass);
+                    case "quick": case "main": case "profile": case "application":
+                    case "quickmenu": case "mainmenu": case "profilemenu": case "applicationmenu": return ShowMenu(User, RunOption, BaseDetail, SelectProgram, MenuPlatform, ApplicationClass);
 
                     case "insert": return Insert(User, RunOption, BaseDetail, SelectProgram, MenuPlatform, ApplicationClass);
                     case "save": return SaveMenu(User, RunOption, BaseDetail, SelectProgram, MenuPlatform, ApplicationClass);
@@ -188,9 +189,9 @@ namespace SmartPortal.Admin.Platform
         {
             // Detail
             string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl).ToLower();
-            // The lower-case action ("quick", "main", ...) names its menu type ("QuickMenu",
-            // "MainMenu", ...). Anything that does not parse falls back to QuickMenu.
-            MenuType MenuType = Code.ToEnum<MenuType>(ActionType + "menu", MenuType.QuickMenu);
+            // The lower-case action ("quick" or "quickmenu", where a save sends back to, ...) names
+            // its menu type ("QuickMenu", ...). Anything that does not parse falls back to QuickMenu.
+            MenuType MenuType = Code.ToEnum<MenuType>(ActionType.EndsWith("menu") ? ActionType : ActionType + "menu", MenuType.QuickMenu);
 
             // Get
             using(AdvData Data = ProgramMenuCLassHandler.LoadMenu(User, RunOption, SelectProgram.ProgramId, Platform, MenuType, MenuClass.ApplicationClassId, 0))
