@@ -739,6 +739,7 @@ public static class ApplicationInitial
         Elements.Initial();
         DataList.Initial();
         PageLayouts.Initial();
+        Advance.Layouts.Initial();
         ReportExports.Initial();
         ProgramInitialCompiler.Initial();
         ManageExtension.Initial();

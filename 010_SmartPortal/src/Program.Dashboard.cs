@@ -43,7 +43,7 @@ public static class ManageProgramDashboard
             case "refresh": return RefreshDashboard(User, RunOption, BaseDetail, _Board);
             case "active": return RefreshDashboard(User, RunOption, BaseDetail, _Board);
             case "inactive": return RefreshDashboard(User, RunOption, BaseDetail, _Board);
-            case "default": return RefreshDashboard(User, RunOption, BaseDetail, _Board);
+            case "default": return DefaultDashboard(User, RunOption, BaseDetail, _Board);
             case "option": return OptionDashboard(User, RunOption, BaseDetail, _Board);
         }
 
@@ -141,7 +141,7 @@ public static class ManageProgramDashboard
                 #region Board
 
                 AdvObjectItem _Board = _Dashboards.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
-                _Board.AddAttribute(ItemAttribute.Url, User.GetUrl(RunOption, BaseUrl, "/design/web/?ProgramId=[ProgramId]&ProgramBoardId=[ProgramBoardId]"));
+                _Board.AddAttribute(ItemAttribute.Ultra_Action, User.GetUrl(RunOption, BaseUrl, "/design/web/?ProgramId=[ProgramId]&ProgramBoardId=[ProgramBoardId]"));
                 _Board.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/dashboard.png"));
                 _Board.Footer = new AdvObjectPart("[BoardTitle]");
                 _Board.Items = new AdvObjectItems();
@@ -201,7 +201,7 @@ public static class ManageProgramDashboard
 
                 AdvObjectItem _AddDashboard = Dashboards.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
                 _AddDashboard.Class.Append("sp-bg-white sp-b-dashed sp-b-2 sp-b-dark");
-                _AddDashboard.AddAttribute(ItemAttribute.Url, User.GetUrl(RunOption, BaseUrl, "/insert/?ProgramId=[ProgramId]&ApplicationClassId=" + _ApplicationClassId + "&BoardType=" + ((int)PlatformType.Web).ToString()));
+                _AddDashboard.AddAttribute(ItemAttribute.Ultra_Action, User.GetUrl(RunOption, BaseUrl, "/insert/?ProgramId=[ProgramId]&ApplicationClassId=" + _ApplicationClassId + "&BoardType=" + ((int)PlatformType.Web).ToString()));
                 _AddDashboard.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/web.png"));
                 _AddDashboard.Footer = new AdvObjectPart(User.Title(Titles.AddWeb));
                 _AddDashboard.AddAttribute(ItemAttribute.Hide, Ultra_Type.Execute);
@@ -210,7 +210,7 @@ public static class ManageProgramDashboard
 
                 _AddDashboard = Dashboards.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
                 _AddDashboard.Class.Append("sp-bg-white sp-b-dashed sp-b-2 sp-b-dark");
-                _AddDashboard.AddAttribute(ItemAttribute.Url, User.GetUrl(RunOption, BaseUrl, "/insert/?ProgramId=[ProgramId]&ApplicationClassId=" + _ApplicationClassId + "&BoardType=" + ((int)PlatformType.WebService).ToString()));
+                _AddDashboard.AddAttribute(ItemAttribute.Ultra_Action, User.GetUrl(RunOption, BaseUrl, "/insert/?ProgramId=[ProgramId]&ApplicationClassId=" + _ApplicationClassId + "&BoardType=" + ((int)PlatformType.WebService).ToString()));
                 _AddDashboard.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/webservice.png"));
                 _AddDashboard.Footer = new AdvObjectPart(User.Title(Titles.AddWebService));
                 _AddDashboard.AddAttribute(ItemAttribute.Hide, Ultra_Type.Execute);
@@ -219,7 +219,7 @@ public static class ManageProgramDashboard
 
                 _AddDashboard = Dashboards.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
                 _AddDashboard.Class.Append("sp-bg-white sp-b-dashed sp-b-2 sp-b-dark");
-                _AddDashboard.AddAttribute(ItemAttribute.Url, User.GetUrl(RunOption, BaseUrl, "/insert/?ProgramId=[ProgramId]&ApplicationClassId=" + _ApplicationClassId + "&BoardType=" + ((int)PlatformType.WebApp).ToString()));
+                _AddDashboard.AddAttribute(ItemAttribute.Ultra_Action, User.GetUrl(RunOption, BaseUrl, "/insert/?ProgramId=[ProgramId]&ApplicationClassId=" + _ApplicationClassId + "&BoardType=" + ((int)PlatformType.WebApp).ToString()));
                 _AddDashboard.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/webApp.png"));
                 _AddDashboard.Footer = new AdvObjectPart(User.Title(Titles.AddWebApp));
                 _AddDashboard.AddAttribute(ItemAttribute.Hide, Ultra_Type.Execute);
@@ -336,19 +336,8 @@ public static class ManageProgramDashboard
                     _ScriptResult.Append(JavaScript.ShowScript("_('ProgramBoardId').value='" + _Result.ResultId.ToString() + "';"));
                 }
 
-                int _ProgramBoardId = _Board.ProgramBoardId;
-                if (_ProgramBoardId <= 0 && _Result.ResultType == ResultType.Success)
-                {
-                    _ProgramBoardId = Convert.ToInt32(_Result.ResultId);
-                }
-
-                using (ProgramDashboard _Desc = SelectProgram.Dashboards.GetById(_ProgramBoardId))
-                {
-                    if (_Desc != null)
-                    {
-                        _Desc.Load(User, RunOption);
-                    }
-                }
+                SelectProgram.InitialBoard(User, RunOption);
+                User.Program(RunOption, SelectProgram.ProgramId).InitialBoard(User, RunOption);
                 return _ScriptResult;
             }
             return JavaScript.ShowNotice(User, RunOption, LogType.Failed, Titles.Failed, _Result);
@@ -530,6 +519,19 @@ public static class ManageProgramDashboard
             return JavaScript.ShowNotice(LogType.Successful, User.Title(Titles.Update), User.Message(Messages.Refreshed), "");
         }
         return JavaScript.ShowNotice(LogType.Failed, User.Title(Titles.Failed), User.Message(Messages.Unupdated), "");
+    }
+    public static ActionResult DefaultDashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramDashboard Board)
+    {
+        foreach (ProgramDashboard _Item in Application.Programs[Board.ProgramId].Dashboards.Items)
+        {
+            if (_Item.BoardType == Board.BoardType && _Item.ApplicationClass == Board.ApplicationClass)
+            {
+                _Item.BoardDefault = _Item.ProgramBoardId == Board.ProgramBoardId;
+                ProgramDashboardHandler.Save(User, RunOption, _Item);
+            }
+        }
+        User.Program(RunOption, Board.ProgramId).InitialBoard(User, RunOption);
+        return RefreshDashboard(User, RunOption, BaseDetail, Board);
     }
     public static ActionResult OptionDashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramDashboard Board)
     {

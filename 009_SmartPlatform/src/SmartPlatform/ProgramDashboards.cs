@@ -42,7 +42,7 @@ namespace SmartPlatform
 
 		/// <summary>
 		/// The user's own class wins; the group class is consulted only when the user has no class.
-		/// Returns the first match or null.
+		/// Returns the default board of the class and type, else the first match, or null.
 		/// </summary>
 		public ProgramDashboard GetByUser(AdvUser User, RunOption RunOption, PlatformType Platform)
 		{
@@ -50,7 +50,8 @@ namespace SmartPlatform
 			{
 				if (User.UserClasses != null)
 				{
-					return Items.Find(q => q.ApplicationClass != null && q.ApplicationClass.ApplicationClassId == User.UserClasses.ApplicationClassId && q.BoardType == Platform);
+					return Items.Find(q => q.ApplicationClass != null && q.ApplicationClass.ApplicationClassId == User.UserClasses.ApplicationClassId && q.BoardType == Platform && q.BoardDefault)
+						?? Items.Find(q => q.ApplicationClass != null && q.ApplicationClass.ApplicationClassId == User.UserClasses.ApplicationClassId && q.BoardType == Platform);
 				}
 				else
 				{
@@ -59,7 +60,8 @@ namespace SmartPlatform
 					UserGroup Group = User.GetGroup(RunOption);
 					if (Group.GroupClass != null)
 					{
-						return Items.Find(q => q.ApplicationClass != null && q.ApplicationClass.ApplicationClassId == Group.GroupClass.ApplicationClassId && q.BoardType == Platform);
+						return Items.Find(q => q.ApplicationClass != null && q.ApplicationClass.ApplicationClassId == Group.GroupClass.ApplicationClassId && q.BoardType == Platform && q.BoardDefault)
+							?? Items.Find(q => q.ApplicationClass != null && q.ApplicationClass.ApplicationClassId == Group.GroupClass.ApplicationClassId && q.BoardType == Platform);
 					}
 				}
 				return null;

@@ -91,6 +91,7 @@ namespace SmartPlatform.framework.Operations.Items.Program
                 BaseFilter.Add("BoardType", (int)Base.BoardType, FieldType.Integer);
                 BaseFilter.Add("BoardThemes", Base.BoardThemes, FieldType.String);
                 BaseFilter.Add("BoardShowPage", Base.BoardShowPage, FieldType.Boolean);
+                BaseFilter.Add("BoardDefault", Base.BoardDefault, FieldType.Boolean);
 
                 // Every save writes Deleted as false, so saving a soft-deleted board makes it
                 // visible again.
