@@ -58,11 +58,8 @@ internal static class ServiceDashboard
 
     private static ActionResult _Dashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        using (Parameters textData = new Parameters())
-        {
-            textData.Add("UserId", CheckDashboard(User, RunOption).ToString());
-            return DrawDashboard(User, RunOption, textData);
-        }
+        BaseDetail.AddReplace("UserId", CheckDashboard(User, RunOption).ToString());
+        return DrawDashboard(User, RunOption, BaseDetail);
     }
 
     private static ActionResult DrawDashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail)

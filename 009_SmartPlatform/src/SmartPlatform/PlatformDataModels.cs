@@ -235,6 +235,8 @@ namespace SmartPlatform
                 Add(new UserPermissionsInfoModel());
                 Add(new SettingPagesModel());
                 Add(new SettingPageItemsModel());
+                Add(new BoardsModel());
+                Add(new BoardItemsModel());
                 // Set only after every Add has run; if a constructor throws part way, the flag
                 // stays false and a retry adds the already registered models again.
                 IsInitial = true;
