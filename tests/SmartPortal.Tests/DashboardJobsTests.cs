@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// Dashboards as the administrator makes and sees them (jobs 44, 45): a program dashboard made,
+/// designed and made the default on its pages, then seen on the user's dashboard; the dashboard
+/// services once web services are turned on.
+/// </summary>
+[Collection("Portal")]
+public class DashboardJobsTests
+{
+    private readonly PortalHost Portal;
+
+    public DashboardJobsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private Task<string> Get(string Path) =>
+        Portal.Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + Guid.NewGuid().ToString("N"));
+
+    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
+    {
+        var Form = new List<KeyValuePair<string, string>>();
+        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
+        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    // The save answers the new board's id into the form's ProgramBoardId.
+    private async Task<int> SaveBoard(int ProgramId, int BoardType, string Title)
+    {
+        string Saved = await Post("/admin/program/dashboard/save/?_ActType=Inline", ("ProgramId", ProgramId.ToString()), ("ProgramBoardId", ""),
+            ("ApplicationClassId", "1"), ("BoardType", BoardType.ToString()), ("BoardTitle", Title), ("BoardShowPage", "true"));
+        return int.Parse(Regex.Match(Saved, @"_\('ProgramBoardId'\)\.value='(\d+)'").Groups[1].Value);
+    }
+
+    [Fact]
+    public async Task ProgramDashboardIsMadeDesignedMadeDefaultAndShownOnTheUsersDashboard()
+    {
+        await SaveBoard(1, 0, "Other board");
+        int Id = await SaveBoard(1, 0, "Job board");
+        // The new board's card opens its designer, which offers the layouts.
+        Assert.Contains("load('/admin/program/dashboard/design/web/?ProgramId=1&ProgramBoardId=" + Id + "'",
+            await Get("/admin/program/dashboard/?ProgramId=1&ApplicationClassId=1&_ActType=Inline"));
+        string Design = "/admin/program/dashboard/design/";
+        Assert.Contains("_layout01", await Post(Design + "web/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString())));
+        Assert.Contains("SaveSuccessfull", await Post(Design + "Insert/?ProgramId=1&ProgramBoardId=" + Id + "&_ActType=Inline", ("Drag", "_layout01")));
+        await Post(Design + "list/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString()));
+        ProgramDashboardItem Cell = Application.Programs[1].Dashboards.GetById(Id).Items[0].Items[0];
+        // The layout's cell, edited on the item's form, becomes a text.
+        Assert.Contains("SaveSuccessfull", await Post(Design + "save/?_ActType=Inline", ("ProgramBoardItemId", Cell.BoardItemId.ToString()),
+            ("ProgramId", "1"), ("ProgramBoardId", Id.ToString()), ("ParentId", Cell.ParentId.ToString()), ("ItemType", "0"), ("ItemEvent", "3"),
+            ("ItemValue", "Welcome to the job board"), ("ItemLoading", "0"), ("ItemClass", "sp-c-12")));
+        Assert.Contains("Refreshed", await Post("/admin/program/dashboard/Default/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString())));
+        // Of the two boards of the user's class, the default one is the user's dashboard.
+        Assert.Contains("Welcome to the job board", await Get("/user/dashboard/Portal/?_ActType=Inline"));
+        // A board the program does not have is refused.
+        Assert.Contains("InvalidData", await Post(Design + "web/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", "999")));
+    }
+
+    [Fact]
+    public async Task DashboardServicesListAndDrawTheWebAppBoardsOfTheUsersProgram()
+    {
+        Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebServiceActive", "true")));
+        // The web services register at the start, which reads the setting.
+        typeof(Application).Assembly.GetType("BaseWebService").GetMethod("Initial").Invoke(null, null);
+        // The administrator's program is the application's own (0).
+        await SaveBoard(0, 2, "First service board");
+        int Id = await SaveBoard(0, 2, "Service board");
+        Assert.Contains("/services/dashboard/?dashboardId=" + Id, await Post("/services/dashboards/"));
+        // The list's address opens that board, not the first.
+        string Board = await Post("/services/dashboard/?dashboardId=" + Id);
+        Assert.Contains("ServicePage", Board);
+        Assert.Contains("\"Service board\"", Board);
+    }
+}
