@@ -217,12 +217,10 @@ namespace SmartPlatform
             if (!string.IsNullOrEmpty(BoardId) && int.TryParse(BoardId, out int ParseBoardId) && int.TryParse(ProgramBoardItemId, out int ParseBoardItemId))
             {
                 ProgramDashboards Boards = User.Program(RunOption).Dashboards;
-                // The item is looked up in a freshly constructed UserDashboard, not in Boards, so
-                // Board is never null at the check below.
-                UserDashboard Board = new UserDashboard();
+                ProgramDashboard Board = Boards.GetById(ParseBoardId);
                 if (Board != null)
                 {
-                    UserDashboardItem Item = Board.GetById(ParseBoardItemId);
+                    ProgramDashboardItem Item = Board.GetById(ParseBoardItemId);
                     if (Item != null)
                     {
                         // The item's stored value is compiled as Ultra markup against the request

@@ -178,7 +178,7 @@ namespace Advance.AdvanceData
                 ResultItem.Image = new AdvObjectImage(Item.ItemImage);
                 ResultItem.ItemLoading = Item.ItemLoading;
                 if (ResultItem.ItemLoading != DrawLoading.None)
-                    ResultItem.ItemLoadingUrl = "/User/dashboard/platform/?UserBoardId=" + Board.BoardId.ToString() + "&UserBoardItemId=" + Item.BoardItemId.ToString() + RunOption.Page.Query((JsonList)BaseDetail.GetList(), "?").Replace("?", "&");
+                    ResultItem.ItemLoadingUrl = "/User/dashboard/platform/?BoardId=" + Board.BoardId.ToString() + "&BoardItemId=" + Item.BoardItemId.ToString() + RunOption.Page.Query((JsonList)BaseDetail.GetList(), "?").Replace("?", "&");
                 ResultItem.AddAttribute(ItemAttribute.ClassContainer, Item.ItemClass);
                 if (Wizard)
                 {
