@@ -5,6 +5,5 @@ public enum LanguageChoise
 {
     All = 0,
     Active = 1,
-    DisActive = 2,
-    Language = 3
+    DisActive = 2
 }

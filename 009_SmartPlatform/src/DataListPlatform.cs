@@ -130,7 +130,7 @@ public static class DataListPlatform
     }
     private static AdvData LanguageToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
-        LanguageChoise _Status = LanguageChoise.Language;
+        LanguageChoise _Status = LanguageChoise.All;
         return User.Business(RunOption).Languages.ToData(User, RunOption, _Status);
     }
     private static AdvData ZoneToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
