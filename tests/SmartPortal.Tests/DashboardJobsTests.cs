@@ -41,6 +41,19 @@ public class DashboardJobsTests
         return int.Parse(Regex.Match(Saved, @"_\('ProgramBoardId'\)\.value='(\d+)'").Groups[1].Value);
     }
 
+    // On the designer: a layout dropped on the board, then its cell edited on the item's form into a
+    // text; answers the cell's id.
+    private async Task<int> AddTextCell(int ProgramId, int Id, string Value)
+    {
+        string Design = "/admin/program/dashboard/design/", Board = "ProgramId=" + ProgramId + "&ProgramBoardId=" + Id;
+        Assert.Contains("SaveSuccessfull", await Post(Design + "Insert/?" + Board + "&_ActType=Inline", ("Drag", "_layout01")));
+        await Post(Design + "list/?" + Board + "&_ActType=Inline");
+        ProgramDashboardItem Cell = Application.Programs[ProgramId].Dashboards.GetById(Id).Items[0].Items[0];
+        Assert.Contains("SaveSuccessfull", await Post(Design + "save/?" + Board + "&_ActType=Inline", ("ProgramBoardItemId", Cell.BoardItemId.ToString()),
+            ("ParentId", Cell.ParentId.ToString()), ("ItemType", "0"), ("ItemEvent", "3"), ("ItemValue", Value), ("ItemLoading", "0"), ("ItemClass", "sp-c-12")));
+        return Cell.BoardItemId;
+    }
+
     [Fact]
     public async Task ProgramDashboardIsMadeDesignedMadeDefaultAndShownOnTheUsersDashboard()
     {
@@ -51,13 +64,7 @@ public class DashboardJobsTests
             await Get("/admin/program/dashboard/?ProgramId=1&ApplicationClassId=1&_ActType=Inline"));
         string Design = "/admin/program/dashboard/design/";
         Assert.Contains("_layout01", await Post(Design + "web/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString())));
-        Assert.Contains("SaveSuccessfull", await Post(Design + "Insert/?ProgramId=1&ProgramBoardId=" + Id + "&_ActType=Inline", ("Drag", "_layout01")));
-        await Post(Design + "list/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString()));
-        ProgramDashboardItem Cell = Application.Programs[1].Dashboards.GetById(Id).Items[0].Items[0];
-        // The layout's cell, edited on the item's form, becomes a text.
-        Assert.Contains("SaveSuccessfull", await Post(Design + "save/?_ActType=Inline", ("ProgramBoardItemId", Cell.BoardItemId.ToString()),
-            ("ProgramId", "1"), ("ProgramBoardId", Id.ToString()), ("ParentId", Cell.ParentId.ToString()), ("ItemType", "0"), ("ItemEvent", "3"),
-            ("ItemValue", "Welcome to the job board"), ("ItemLoading", "0"), ("ItemClass", "sp-c-12")));
+        await AddTextCell(1, Id, "Welcome to the job board");
         Assert.Contains("Refreshed", await Post("/admin/program/dashboard/Default/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString())));
         // Of the two boards of the user's class, the default one is the user's dashboard.
         Assert.Contains("Welcome to the job board", await Get("/user/dashboard/Portal/?_ActType=Inline"));
@@ -79,5 +86,14 @@ public class DashboardJobsTests
         string Board = await Post("/services/dashboard/?dashboardId=" + Id);
         Assert.Contains("ServicePage", Board);
         Assert.Contains("\"Service board\"", Board);
+    }
+
+    [Fact]
+    public async Task ADashboardItemsAddressRunsTheListFunctionOnThePlatformsLists()
+    {
+        int Id = await SaveBoard(0, 0, "Lists board");
+        int Cell = await AddTextCell(0, Id, "[FOR]List(Languages)[DO][LanguageName];[/FOR]");
+        // The item's own address (a card loaded after the page) compiles its value for the user.
+        Assert.Contains("English;", await Get("/user/dashboard/platform/?BoardId=" + Id + "&BoardItemId=" + Cell + "&_ActType=Inline"));
     }
 }
