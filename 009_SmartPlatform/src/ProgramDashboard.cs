@@ -42,6 +42,7 @@ public class ProgramDashboard : BaseDashboard
         if (Base != null)
         {
             this.Copy(Base);
+            Items = new ProgramDashboardItems();
             foreach (ProgramDashboardItem sItem in Base)
             {
                 Items.Add(new ProgramDashboardItem(sItem));

@@ -25,6 +25,9 @@ public class ProgramDashboardItem : BaseDashboardItem
         if (Base != null)
         {
             Copy(Base);
+            // Copy leaves out the value and class (LoadIgnore); they are taken over here.
+            ItemValue = new ActionResult(Base.ItemValue.ToString());
+            ItemClass.Append(Base.ItemClass.ToString());
             // Enumerating Base gives its children, which are copied recursively into this item's
             // own collection.
             foreach (ProgramDashboardItem sItem in Base)

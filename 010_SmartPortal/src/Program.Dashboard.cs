@@ -487,6 +487,7 @@ public static class ManageProgramDashboard
         {
             ProgramDashboardItem _New = new ProgramDashboardItem(_Item);
             _New.BoardItemId = 0;
+            _New.ItemCode = null;
             _New.ProgramBoardId = Desc.ProgramBoardId;
             if (Parent != null) { _New.ParentId = Parent.BoardItemId; }
             SqlResult _Result = ProgramDashboardItemHandler.SaveItem(User, RunOption, Desc, _New);
@@ -507,7 +508,24 @@ public static class ManageProgramDashboard
             int.TryParse(BaseDetail["ApplicationClassId"].ToString(), out _ApplicationClassId);
         }
         string _Title = Board.BoardTitle; if (BaseDetail["BoardTitle"] != null) { _Title = BaseDetail["BoardTitle"].ToString(); }
-        return new ActionResult(ResultType.Success);
+        using (ProgramDashboard _Copy = new ProgramDashboard(Board))
+        {
+            _Copy.ProgramBoardId = 0;
+            _Copy.ProgramId = Board.ProgramId;
+            _Copy.BoardCode = null;
+            _Copy.BoardTitle = _Title;
+            _Copy.BoardDefault = false;
+            _Copy.ApplicationClass = _ApplicationClassId > 0 ? Application.ApplicationInfo.Classes[_ApplicationClassId] : Board.ApplicationClass;
+            SqlResult _Result = ProgramDashboardHandler.Save(User, RunOption, _Copy);
+            if (_Result.ResultType != ResultType.Success)
+            {
+                return JavaScript.ShowNotice(User, RunOption, LogType.Failed, Titles.Failed, _Result);
+            }
+            _Copy.ProgramBoardId = Convert.ToInt32(_Result.ResultId);
+            SaveCopyItems(User, RunOption, _Copy, null, Board.Items);
+            Application.Programs[Board.ProgramId].InitialBoard(User, RunOption);
+            return JavaScript.ShowNotice(User, LogType.Successful, Titles.Update, Messages.Saved, "", "");
+        }
     }
 
     public static ActionResult RefreshDashboard(AdvUser User, RunOption RunOption
