@@ -55,7 +55,7 @@ public class DashboardJobsTests
     }
 
     [Fact]
-    public async Task ProgramDashboardIsMadeDesignedMadeDefaultAndShownOnTheUsersDashboard()
+    public async Task ProgramDashboardIsMadeDesignedMadeDefaultShownOnTheUsersDashboardAndCopied()
     {
         await SaveBoard(1, 0, "Other board");
         int Id = await SaveBoard(1, 0, "Job board");
@@ -68,6 +68,11 @@ public class DashboardJobsTests
         Assert.Contains("Refreshed", await Post("/admin/program/dashboard/Default/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString())));
         // Of the two boards of the user's class, the default one is the user's dashboard.
         Assert.Contains("Welcome to the job board", await Get("/user/dashboard/Portal/?_ActType=Inline"));
+        // A copy takes the board's items.
+        Assert.Contains("Saved", await Post("/admin/program/dashboard/copy/save/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString()),
+            ("ApplicationClassId", "1"), ("BoardTitle", "Job board copy")));
+        ProgramDashboard Copy = Application.Programs[1].Dashboards.Items.Find(Board => Board.BoardTitle == "Job board copy");
+        Assert.Equal("Welcome to the job board", Copy.Items[0].Items[0].ItemValue.ToString());
         // A board the program does not have is refused.
         Assert.Contains("InvalidData", await Post(Design + "web/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", "999")));
     }
