@@ -304,6 +304,26 @@ document.addEventListener("submit", function (Event) {
     UltraVerbs.submit(Form, Form.getAttribute("form-type") || "page", Form.getAttribute("form-submit"), Form.getAttribute("form-target") || "");
 });
 
+// Drag and drop (the dashboard designer): an item's ultra-value dropped on an ultra-drop posts
+// that address with the value as Drag, then draws the board again.
+document.addEventListener("pointerdown", function (Event) {
+    var Item = Event.target.closest && Event.target.closest("[ultra-value]");
+    if (Item) Item.draggable = true;
+});
+document.addEventListener("dragstart", function (Event) {
+    var Item = Event.target.closest && Event.target.closest("[ultra-value]");
+    if (Item) Event.dataTransfer.setData("text/plain", Item.getAttribute("ultra-value"));
+});
+document.addEventListener("dragover", function (Event) {
+    if (Event.target.closest && Event.target.closest("[ultra-drop]")) Event.preventDefault();
+});
+document.addEventListener("drop", function (Event) {
+    var Drop = Event.target.closest && Event.target.closest("[ultra-drop]");
+    if (!Drop) return;
+    Event.preventDefault();
+    UltraRequest(Drop, Drop.getAttribute("ultra-drop"), null, "", null, { Drag: Event.dataTransfer.getData("text/plain") }).then(UpdateBoard);
+});
+
 /* ---- The functions that the server's answers call (JavaScript.cs). ---- */
 
 // A notice box of the kind Type ('error', 'success', ...); a click closes it.
@@ -327,6 +347,12 @@ function ShowNotice(Type, Title, Message, Detail) {
     Notice.onclick = function () { Notice.remove(); };
     List.appendChild(Notice);
     setTimeout(function () { Notice.remove(); }, 15000);
+}
+
+// The dashboard designer's answers: its board drawn again in the board's tab.
+function UpdateBoard() {
+    var Tab = document.querySelector("[ultra-target='GraphicTab'][ultra-action]");
+    if (Tab) UltraRequest(Tab, Tab.getAttribute("ultra-action"), _("GraphicTab"));
 }
 
 // Loads Url into Target; without a target, into the section that the current answer went to.
