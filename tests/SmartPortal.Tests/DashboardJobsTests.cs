@@ -64,6 +64,9 @@ public class DashboardJobsTests
             await Get("/admin/program/dashboard/?ProgramId=1&ApplicationClassId=1&_ActType=Inline"));
         string Design = "/admin/program/dashboard/design/";
         Assert.Contains("_layout01", await Post(Design + "web/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString())));
+        // A layout is dropped on the board's drop zone by the served script, whose UpdateBoard the answers call.
+        string Script = await Get("/javascript/platform.js");
+        Assert.True(Script.Contains("closest(\"[ultra-drop]\")") && Script.Contains("function UpdateBoard("));
         await AddTextCell(1, Id, "Welcome to the job board");
         Assert.Contains("Refreshed", await Post("/admin/program/dashboard/Default/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString())));
         // Of the two boards of the user's class, the default one is the user's dashboard.
