@@ -186,21 +186,21 @@ public static class DataListPlatform
     }
 
     /// <summary>
-    /// Positional parameters: 1 is the start, 2 is the end, 3 is the step (default "day") and 4 is
-    /// the calendar type. Start and end may be functions or short codes. If either does not parse
-    /// as a date, the result is NotFound.
+    /// Param1 is the start, Param2 the end, Param3 the step (default "day") and Param4 the calendar
+    /// type: the List function's arguments after the name. Start and end may be functions or short
+    /// codes. If either does not parse as a date, the result is NotFound.
     /// </summary>
     private static AdvData DateToDataList(AdvUser User, RunOption RunOption, SqlPaging SqlPaging, AdvDataRow DataRow, JsonList BaseDetail)
     {
-        string _Start = FunctionBase.GetValue(User, RunOption, BaseDetail, DataRow, BaseDetail, 1, "");
+        string _Start = BaseDetail.IsNullOrEmpty("Param1") ? "" : BaseDetail["Param1"].ToString();
         string _Param = Parser(User, RunOption, _Start, DataRow, BaseDetail);
 
-        string _End = FunctionBase.GetValue(User, RunOption, BaseDetail, DataRow, BaseDetail, 2, "");
+        string _End = BaseDetail.IsNullOrEmpty("Param2") ? "" : BaseDetail["Param2"].ToString();
         string _End2 = Parser(User, RunOption, _End, DataRow, BaseDetail);
 
-        string _Step = FunctionBase.GetValue(User, RunOption, BaseDetail, DataRow, BaseDetail, 3, "day");
+        string _Step = BaseDetail.IsNullOrEmpty("Param3") ? "day" : BaseDetail["Param3"].ToString();
 
-        string _Type = FunctionBase.GetValue(User, RunOption, BaseDetail, DataRow, BaseDetail, 4, "");
+        string _Type = BaseDetail.IsNullOrEmpty("Param4") ? "" : BaseDetail["Param4"].ToString();
 
         if (DateTime.TryParse(_Param, out DateTime _Start1) && DateTime.TryParse(_End2, out DateTime _End1))
         {
