@@ -100,8 +100,9 @@ public class DashboardJobsTests
     public async Task ADashboardItemsAddressRunsTheListFunctionOnThePlatformsLists()
     {
         int Id = await SaveBoard(0, 0, "Lists board");
-        int Cell = await AddTextCell(0, Id, "[FOR]List(Languages)[DO][LanguageName];[/FOR]");
-        // The item's own address (a card loaded after the page) compiles its value for the user.
-        Assert.Contains("English;", await Get("/user/dashboard/platform/?BoardId=" + Id + "&BoardItemId=" + Cell + "&_ActType=Inline"));
+        int Cell = await AddTextCell(0, Id, "[FOR]List(Languages)[DO][LanguageName];[/FOR]|[FOR]List(Date,2026-01-01,2026-01-02)[DO][_Index];[/FOR]");
+        // The item's own address (a card loaded after the page) compiles its value for the user;
+        // the list's arguments come after its name.
+        Assert.Contains("English;|0;1;", await Get("/user/dashboard/platform/?BoardId=" + Id + "&BoardItemId=" + Cell + "&_ActType=Inline"));
     }
 }
