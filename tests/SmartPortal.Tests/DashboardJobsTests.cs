@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// Dashboards as the administrator makes and sees them (jobs 44, 45): a program dashboard made,
+/// designed and made the default on its pages, then seen on the user's dashboard; the dashboard
+/// services once web services are turned on.
+/// </summary>
+[Collection("Portal")]
+public class DashboardJobsTests
+{
+    private readonly PortalHost Portal;
+
+    public DashboardJobsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private Task<string> Get(string Path) =>
+        Portal.Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + Guid.NewGuid().ToString("N"));
+
+    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
+    {
+        var Form = new List<KeyValuePair<string, string>>();
+        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
+        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    // The save answers the new board's id into the form's ProgramBoardId.
+    private async Task<int> SaveBoard(int ProgramId, int BoardType, string Title)
+    {
+        string Saved = await Post("/admin/program/dashboard/save/?_ActType=Inline", ("ProgramId", ProgramId.ToString()), ("ProgramBoardId", ""),
+            ("ApplicationClassId", "1"), ("BoardType", BoardType.ToString()), ("BoardTitle", Title), ("BoardShowPage", "true"));
+        return int.Parse(Regex.Match(Saved, @"_\('ProgramBoardId'\)\.value='(\d+)'").Groups[1].Value);
+    }
+
+    // On the designer: a layout dropped on the board, then its cell edited on the item's form into a
+    // text; answers the cell's id.
+    private async Task<int> AddTextCell(int ProgramId, int Id, string Value)
+    {
+        string Design = "/admin/program/dashboard/design/", Board = "ProgramId=" + ProgramId + "&ProgramBoardId=" + Id;
+        Assert.Contains("SaveSuccessfull", await Post(Design + "Insert/?" + Board + "&_ActType=Inline", ("Drag", "_layout01")));
+        await Post(Design + "list/?" + Board + "&_ActType=Inline");
+        ProgramDashboardItem Cell = Application.Programs[ProgramId].Dashboards.GetById(Id).Items[0].Items[0];
+        Assert.Contains("SaveSuccessfull", await Post(Design + "save/?" + Board + "&_ActType=Inline", ("ProgramBoardItemId", Cell.BoardItemId.ToString()),
+            ("ParentId", Cell.ParentId.ToString()), ("ItemType", "0"), ("ItemEvent", "3"), ("ItemValue", Value), ("ItemLoading", "0"), ("ItemClass", "sp-c-12")));
+        return Cell.BoardItemId;
+    }
+
+    [Fact]
+    public async Task ProgramDashboardIsMadeDesignedMadeDefaultShownOnTheUsersDashboardAndCopied()
+    {
+        await SaveBoard(1, 0, "Other board");
+        int Id = await SaveBoard(1, 0, "Job board");
+        // The new board's card opens its designer, which offers the layouts.
+        Assert.Contains("load('/admin/program/dashboard/design/web/?ProgramId=1&ProgramBoardId=" + Id + "'",
+            await Get("/admin/program/dashboard/?ProgramId=1&ApplicationClassId=1&_ActType=Inline"));
+        string Design = "/admin/program/dashboard/design/";
+        Assert.Contains("_layout01", await Post(Design + "web/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString())));
+        // A layout is dropped on the board's drop zone by the served script, whose UpdateBoard the answers call.
+        string Script = await Get("/javascript/platform.js");
+        Assert.True(Script.Contains("closest(\"[ultra-drop]\")") && Script.Contains("function UpdateBoard("));
+        await AddTextCell(1, Id, "Welcome to the job board");
+        Assert.Contains("Refreshed", await Post("/admin/program/dashboard/Default/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString())));
+        // Of the two boards of the user's class, the default one is the user's dashboard.
+        Assert.Contains("Welcome to the job board", await Get("/user/dashboard/Portal/?_ActType=Inline"));
+        // A copy takes the board's items.
+        Assert.Contains("Saved", await Post("/admin/program/dashboard/copy/save/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", Id.ToString()),
+            ("ApplicationClassId", "1"), ("BoardTitle", "Job board copy")));
+        ProgramDashboard Copy = Application.Programs[1].Dashboards.Items.Find(Board => Board.BoardTitle == "Job board copy");
+        Assert.Equal("Welcome to the job board", Copy.Items[0].Items[0].ItemValue.ToString());
+        // A board the program does not have is refused.
+        Assert.Contains("InvalidData", await Post(Design + "web/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", "999")));
+    }
+
+    [Fact]
+    public async Task DashboardServicesListAndDrawTheWebAppBoardsOfTheUsersProgram()
+    {
+        Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebServiceActive", "true")));
+        // The web services register at the start, which reads the setting.
+        typeof(Application).Assembly.GetType("BaseWebService").GetMethod("Initial").Invoke(null, null);
+        // The administrator's program is the application's own (0).
+        await SaveBoard(0, 2, "First service board");
+        int Id = await SaveBoard(0, 2, "Service board");
+        Assert.Contains("/services/dashboard/?dashboardId=" + Id, await Post("/services/dashboards/"));
+        // The list's address opens that board, not the first.
+        string Board = await Post("/services/dashboard/?dashboardId=" + Id);
+        Assert.Contains("ServicePage", Board);
+        Assert.Contains("\"Service board\"", Board);
+    }
+
+    [Fact]
+    public async Task ADashboardItemsAddressRunsTheListFunctionOnThePlatformsLists()
+    {
+        int Id = await SaveBoard(0, 0, "Lists board");
+        int Cell = await AddTextCell(0, Id, "[FOR]List(Languages)[DO][LanguageName];[/FOR]|[FOR]List(Date,2026-01-01,2026-01-02)[DO][_Index];[/FOR]");
+        // The item's own address (a card loaded after the page) compiles its value for the user;
+        // the list's arguments come after its name.
+        Assert.Contains("English;|0;1;", await Get("/user/dashboard/platform/?BoardId=" + Id + "&BoardItemId=" + Cell + "&_ActType=Inline"));
+    }
+}
