@@ -127,9 +127,10 @@ public class MediaSettingsMessageJobsTests
         Assert.Contains("Disallow: /job/", await Get("/robots.txt"));
         Assert.Contains("<urlset", await Get("/sitemap.xml"));
         Assert.Contains("<urlset", await Get("/admin/seo/sitemap/"));
-        // The settings list's grid heads its columns with their titles, not their values.
+        // The settings list's grid heads its columns with their titles, and its rows' buttons open their own row.
         string List = await Post("/admin/setting/list/");
         Assert.Contains("data-name=\"SettingName\" data-parent=\"0\" data-col=\"4\" data-row=\"0\"><span>Name</span>", List);
+        Assert.Matches("href=\"/admin/setting/edit/\\?ApplicationSettingId=\\d+\"", List);
     }
 
     [Fact]

@@ -414,7 +414,7 @@ namespace Smartstore
                                     ItemDiv.AddAttribute("", ShortCodes.Compile(User, RunOption, OnClick.ToString(), DataRow, BaseDetail));
                                 }
                             }
-                            ItemDiv.InnerHtml.Append(ElementCompiler.ParserWebList(User, RunOption, Item, OtherDrawOption, DataRow, BaseDetail));
+                            ItemDiv.InnerHtml.Append(ElementCompiler.ParserWebList(User, RunOption, Item, DrawOption, DataRow, BaseDetail));
                         }
                         index++;
                     }
