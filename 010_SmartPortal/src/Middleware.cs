@@ -16,7 +16,8 @@ public static class Middleware
             Application.Savelog(User, RunOption, LogType.Error, ResultType.Error, Titles.System, Messages.ErrorInParser, Status.ToString());
             return null;
         }
-        string Path = RunOption.Page.Path(RunOption);
+        // The pages join DefaultAdminUrl ("/admin/") with paths that begin with "/" too: one step, as a web server takes it.
+        string Path = RunOption.Page.Path(RunOption).Replace("//", "/");
         RunOption.BasePath = Path;
         ActionResult Result;
         switch (Application.ApplicationMode)

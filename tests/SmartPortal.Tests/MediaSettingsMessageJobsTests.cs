@@ -134,6 +134,14 @@ public class MediaSettingsMessageJobsTests
     }
 
     [Fact]
+    public async Task TheAdminHubsCardsLeadToTheSettingCategoriesAndTheirPages()
+    {
+        Assert.Contains("load('/admin/Setting/?_source=application','divMain','')", await Get("/admin/"));
+        Assert.Contains("load('/admin//setting/Platform/','divMain','')", await Post("/admin/Setting/"));
+        Assert.Contains("data-name=\"AppWebAppActive\"", await Post("/admin//setting/Platform/"));
+    }
+
+    [Fact]
     public async Task ThemeIsCreatedEditedAndDeleted()
     {
         Assert.Contains("Successful", await Post("/admin/themes/save/", ("Type", "insert"), ("Themes", "jobtheme"), ("ThemesValue", "<p>[Page_Content]</p>")));

@@ -262,6 +262,9 @@ namespace System
         {
             if (Attributes == null)
                 Attributes = new JsonObject();
+            // The pages name an item's link by this attribute; the elements read it as the item's Action.
+            if (Attribute == ItemAttribute.Action)
+                Action = new ActionResult(Value.ToString());
 
             Attributes.Add(AttributeToString(Attribute), Value);
         }
@@ -269,6 +272,8 @@ namespace System
         {
             if (Attributes == null)
                 Attributes = new JsonObject();
+            if (Attribute == ItemAttribute.Action)
+                Action = new ActionResult(Value.ToString());
 
             Attributes.Add(AttributeToString(Attribute), Value);
         }
