@@ -29,7 +29,7 @@ public static class App
             }
             if (Result.Length == 0)
                 Result.Append(Application.RunApp(User, RunOption, CurrentUri, RunOption.DeepLevel++, BaseDetail));
-            if (RunOption.ActType == ActType.Compile && RunOption.ThemesType != ThemesType.None && RunOption.Page.ShowThemes)
+            if ((RunOption.ActType == ActType.Compile || RunOption.ActType == ActType.Run) && RunOption.ThemesType != ThemesType.None && RunOption.Page.ShowThemes)
             {
                 string AppTheme = RunOption.Themes;
                 if (RunOption.Object != null && !string.IsNullOrEmpty(RunOption.Object.ObjectTheme))

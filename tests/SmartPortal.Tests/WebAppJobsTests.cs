@@ -57,6 +57,8 @@ public class WebAppJobsTests
         string Page = await Get(Visitor, "/app/user/dashboard/");
         Assert.Contains("form-action=\"/app/user/login/\"", Page);
         Assert.Contains("<input type=\"password\" id=\"Password\"", Page);
+        // The browser opens it in a page that carries the script its button needs.
+        Assert.Contains("/javascript/platform.js", Page);
         // The button's "/?security=..." is relative to the form; a wrong password draws the form again.
         Assert.DoesNotContain("location.href", await Post(Visitor, "/app/user/login/?security=1", ("UserName", PortalHost.AdminName), ("Password", "wrong")));
         Assert.Contains("location.href=\"" + Portal.Url + "/app/\"", await Post(Visitor, "/app/user/login/?security=1", ("UserName", PortalHost.AdminName), ("Password", PortalHost.AdminPassword)));
