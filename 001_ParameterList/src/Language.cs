@@ -60,6 +60,9 @@ public class Language : LanguageBase
         Row.Add("index", Index);
         Row.Add("Id", LanguageId);
         Row.Add("Name", LanguageName);
+        // The pages' lists name these two columns LanguageId and LanguageName.
+        Row.Add("LanguageId", LanguageId);
+        Row.Add("LanguageName", LanguageName);
         Row.Add("Title", LanguageTitle);
         Row.Add("Iso", LanguageCode);
         Row.Add("Code", LanguageCode);

@@ -957,6 +957,11 @@ public abstract class ComponentElement : Element
             FieldValue = Item.GetAttribute(ItemAttribute.Title);
             IsColumnSource = !Code.CheckShortCode(FieldValue);
         }
+        // The pages name the option's value and text columns DataValueField and DataTextField.
+        if (Item.CheckAttribute(ItemAttribute.DataValueField))
+            FieldTitle = Item.GetAttribute(ItemAttribute.DataValueField);
+        if (Item.CheckAttribute(ItemAttribute.DataTextField))
+            FieldValue = Item.GetAttribute(ItemAttribute.DataTextField);
         if (Item.CheckAttribute(ItemAttribute.Icon))
         {
             FieldIcon = Item.GetAttribute(ItemAttribute.Icon);

@@ -172,7 +172,7 @@ internal static class HtmlGridBase
 
                     using DrawOption ColDrawOption = new DrawOption(DrawOption);
                     ColDrawOption.Type = DrawType.Table;
-                    ColDrawOption.Position = DrawPosition.Button;
+                    ColDrawOption.Position = DrawPosition.Title;
                     if (Item.GetAttribute(ItemAttribute.Location).Contains("orderby", StringComparison.OrdinalIgnoreCase))
                     {
                         string Url;

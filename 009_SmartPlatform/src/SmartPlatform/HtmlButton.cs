@@ -151,9 +151,9 @@ namespace SmartPlatform
             {
                 case DrawPosition.ListEditor:
                 case DrawPosition.GridEditor:
+                case DrawPosition.Title:
                     return base.DrawList(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
                 case DrawPosition.GridProperty:
-                case DrawPosition.GridCell:
                     return new ActionResult() { };
                 default:
                     if (string.IsNullOrEmpty(Item.ItemVisible) || Item.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
