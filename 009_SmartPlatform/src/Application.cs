@@ -40,7 +40,7 @@ public class ApplicationInfo: Disposable, ICompare<ApplicationInfo> {
   [LoadIgnore, JsonIgnore]
   public AdvObjectTags ObjectTags { get; set; }
   [LoadIgnore, JsonIgnore]
-  public ApplicationPermissions Permissions { get; set; }
+  public ApplicationPermissions Permissions { get; set; } = new ApplicationPermissions();
   [LoadIgnore, JsonIgnore]
   public FunctionList Functions { get; set; } = new FunctionList();
   [LoadIgnore, JsonIgnore]

@@ -249,9 +249,7 @@ public static class ManageApplicationDetail
             _ao_form.Action      = User.CreateUrl(RunOption, BaseUrl);
             _ao_form.Class.Append(PlatformClass.Ajax);
             AdvObjectItem _ao_child  = _ao_form.Items.Add("ApplicationId"      , (ComponentType)34           );
-            // The hidden ApplicationId is filled with a result of type 200, not with an id taken
-            // from Application.
-            _ao_child.Value = new ActionResult((ResultType)200);
+            _ao_child.Value = new ActionResult(Application.ApplicationInfo.ApplicationId.ToString());
             // Code, name and title are prefilled here, and Save requires all three together with
             // ApplicationId. If one is dropped from this form, the save is always rejected.
             AdvObjectItem _ao_child1 = _ao_form.Items.Add("ApplicationCode"   , (ComponentType)1); _ao_child1.Title = User.Title((Titles)288); _ao_child1.Value = Application.ApplicationCode.Const(); _ao_child1.AddAttribute(ItemAttribute.ObjectClass, 6);

@@ -128,8 +128,13 @@ namespace lanvaRa.API
                     }
                     if (_result.ResultType == ResultType.Success)
                     {
-                        // The cached application record is rebuilt only after a successful write.
-                        ApplicationInitial.InitialApplication(User, RunOption);
+                        // The record is read again into the running application's info, which
+                        // keeps the classes, roles and lists that their own steps load.
+                        if (Application.ApplicationInfo == null)
+                            ApplicationInitial.InitialApplication(User, RunOption);
+                        else
+                            using (AdvData _row = Load(User, RunOption))
+                                if (_row.Read()) Application.ApplicationInfo.Load(_row.RowToDetail());
                     }
                     return _result;
                 }
