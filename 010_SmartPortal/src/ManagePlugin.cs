@@ -326,7 +326,7 @@ internal static class ManagePlugin
         string FileName = "/" + BaseDetail["FileName"].ToString();
 
         if (BaseDetail["FileName"].ToString().IndexOf(User.Directory(RunOption)) != 0)
-            FileName = (User.Directory(RunOption) + FileName).Replace("/", "\"");
+            FileName = (User.Directory(RunOption) + FileName).Replace("//", "/");
 
         using (AdvZip Zip = new AdvZip(Application.Files))
         {
@@ -359,7 +359,7 @@ internal static class ManagePlugin
         string FileName = "/" + BaseDetail["FileName"].ToString();
 
         if (BaseDetail["FileName"].ToString().IndexOf(User.Directory(RunOption)) != 0)
-            FileName = (User.Directory(RunOption) + FileName).Replace("/", "\"");
+            FileName = (User.Directory(RunOption) + FileName).Replace("//", "/");
 
         string PluginName = FileName.Substring(FileName.LastIndexOf("/")+1);
 
@@ -574,7 +574,7 @@ internal static class ManagePlugin
 
         string SettingValue = Application.GetSetting(PlatformSettingBase.AppPlugins);
 
-        if (SettingValue.Contains(PluginName.ToLower()))
+        if (SettingValue.Contains(PluginName))
         {
             if (SettingValue.EndsWith(PluginName))
                 SettingValue = SettingValue.Replace("," + PluginName, "");
