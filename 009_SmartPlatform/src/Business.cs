@@ -626,13 +626,13 @@ public class Business:BusinessInfo
     {
         try
         {   
-            using(AdvData DataSet = BusinessDashboardItemHandler.Loads(User,RunOption,BusinessId))
+            using(AdvData DataSet = BusinessDashboardHandler.Loads(User,RunOption,BusinessId,""))
             {
+                this.Dashboards = new BusinessDashboards();
                 if (DataSet.SqlResult.ResultType == ResultType.Error)
                     Application.Savelog(User, RunOption, LogType.Error, ResultType.None, Titles.Initial, Messages.ErrorInitialManifest, DataSet.SqlResult.Note);
-                else if (DataSet.Read())
+                else while (DataSet.Read())
                 {
-                    if (this.Dashboards == null) this.Dashboards = new BusinessDashboards();
                     this.Dashboards.Add(new BusinessDashboard(DataSet.RowToDetail()));
                 }
                 return true;

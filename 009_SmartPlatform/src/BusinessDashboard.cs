@@ -10,13 +10,13 @@ using System.Text.Json.Serialization;
 public class BusinessDashboard : BaseDashboard
 {
     /// <summary>
-    /// Items is not filled by Load here. It stays null until assigned elsewhere.
+    /// Filled by Load from the board's stored items.
     /// </summary>
     [JsonIgnore]
     public BusinessDashboardItems Items { get; set; }
 
     [JsonIgnore]
-    public int BusinessBoardId { get; set; }
+    public int BusinessBoardId { get { return this.BoardId; } set { this.BoardId = value; } }
 
     [JsonIgnore]
     public int BusinessId { get; set; }
@@ -29,6 +29,7 @@ public class BusinessDashboard : BaseDashboard
         if (Base != null)
         {
             Load(Base);
+            if (Base["ApplicationClassId"] != null && int.TryParse(Base["ApplicationClassId"].ToString(), out int ClassId)) ApplicationClass = Application.ApplicationInfo.Classes[ClassId];
         }
     }
 
@@ -76,8 +77,25 @@ public class BusinessDashboard : BaseDashboard
     /// </summary>
     public bool Load(AdvUser user, RunOption runOption)
     {
-        // Always returns false. Nothing is loaded.
-        return false;
+        // Rows come in ItemOrder; each item goes under its parent, or at the top when it has none.
+        Items = new BusinessDashboardItems();
+        var all = new List<BusinessDashboardItem>();
+        using (AdvData data = BusinessDashboardItemHandler.Loads(user, runOption, BusinessBoardId))
+        {
+            if (data.SqlResult.ResultType == ResultType.Error) return false;
+            while (data.Read()) all.Add(new BusinessDashboardItem(data.RowToDetail()));
+        }
+        foreach (var item in all)
+        {
+            var parent = all.Find(x => item.ParentId != 0 && x.BoardItemId == item.ParentId);
+            if (parent == null) Items.Add(item);
+            else
+            {
+                if (parent.Items == null) parent.Items = new BusinessDashboardItems();
+                parent.Items.Add(item);
+            }
+        }
+        return true;
     }
 
     /// <summary>

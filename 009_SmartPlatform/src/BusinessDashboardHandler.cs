@@ -22,8 +22,7 @@ public static class BusinessDashboardHandler
 	}
 
 	/// <summary>
-	/// The businessId and applicationClassId arguments are not used, so every non-deleted board is
-	/// returned.
+	/// The business's non-deleted boards; applicationClassId is not used.
 	/// </summary>
 	public static AdvData Loads(
 
@@ -34,7 +33,7 @@ public static class BusinessDashboardHandler
 	{
 		using (var container = new SqlOption(SqlSource.Platform))
 		{
-			string sql = @"Select * From BusinessBoards where (Deleted=0)";
+			string sql = @"Select * From BusinessBoards where (Deleted=0)and(BusinessId=" + container.AddParameter(businessId) + ")";
 			return Application.Query.ExecSQL(User, RunOption, container, sql);
 		}
 	}
@@ -49,7 +48,7 @@ public static class BusinessDashboardHandler
 		{
 			// A board with no code gets a new one, and the caller's object is updated too.
 			if (string.IsNullOrEmpty(Base.BoardCode)) Base.BoardCode = Code.GetGuid(0);
-			json.Add("ProgramId", Base.ProgramId, FieldType.Int);
+			json.Add("BusinessId", Base.BusinessId, FieldType.Int);
 			// ApplicationClassId is sent only when a class is set, so an update with no class
 			// keeps the stored value.
 			if (Base.ApplicationClass != null) json.Add("ApplicationClassId", Base.ApplicationClass.ApplicationClassId, FieldType.Int);

@@ -6,10 +6,10 @@ using System.Text.Json.Serialization;
 public class BusinessDashboardItem : BaseDashboardItem
 {
     [JsonIgnore]
-    public int BusinessBoardItemId { get; set; }
+    public int BusinessBoardItemId { get { return this.BoardItemId; } set { this.BoardItemId = value; } }
 
     [JsonIgnore]
-    public int BusinessBoardId { get; set; }
+    public int BusinessBoardId { get { return this.BoardId; } set { this.BoardId = value; } }
 
     /// <summary>
     /// LoadIgnore keeps Load from filling the child collection from JSON.
@@ -22,6 +22,9 @@ public class BusinessDashboardItem : BaseDashboardItem
         if (Base != null)
         {
             Load(Base);
+            // Load leaves out the value and class (LoadIgnore); they are taken here.
+            if (Base["ItemClass"] != null) ItemClass.Append(Base["ItemClass"].ToString());
+            if (Base["ItemValue"] != null) ItemValue = new ActionResult(Base["ItemValue"].ToString());
         }
     }
 

@@ -59,8 +59,14 @@ public static class BusinessDashboardItemHandler
 		return new SqlResult();
 	}
 
-	internal static AdvData Loads(AdvUser user, RunOption runOption, int businessId)
+	/// <summary>
+	/// The board's live items in ItemOrder.
+	/// </summary>
+	internal static AdvData Loads(AdvUser user, RunOption runOption, int businessBoardId)
 	{
-		return new AdvData();
+		using (var container = new SqlOption(SqlSource.Platform))
+		{
+			return Application.Query.ExecSQL(user, runOption, container, "Select * from BusinessBoardItems where (Deleted=0)and(BusinessBoardId=" + container.AddParameter(businessBoardId) + ") Order by ItemOrder");
+		}
 	}
 }

@@ -48,6 +48,11 @@ public class BusinessDashboardItems : BaseDashboardItems
         return Items?.Find(x => x != null && x.BoardItemId == Id) as BusinessDashboardItem;
     }
 
+    public void Add(BaseDashboardItem Item)
+    {
+        Items.Add(Item);
+    }
+
     public void Remove(BaseDashboardItem Item)
     {
         Items?.Remove(Item);

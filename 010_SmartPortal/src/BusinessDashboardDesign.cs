@@ -8,14 +8,14 @@ using SmartPortal.Business;
 /// </summary>
 internal static class BusinessDashboardDesign
 {
-    private static string BaseUrl = "/admin/business/dashboard/design/";
+    private static string BaseUrl = "/admin/business/board/design/";
 
 
     /// <summary>
-    /// Entry point. It needs a numeric BusinessBoardId in BaseDetail. A missing id and a
-    /// non-numeric id each return a different not-found note.
+    /// Entry point. It needs a numeric BusinessBoardId of one of SelectBusiness's boards in
+    /// BaseDetail. A missing id and a non-numeric id each return a different not-found note.
     /// </summary>
-    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, Business SelectBusiness)
     {
 
         if (BaseDetail["BusinessBoardId"] == null)
@@ -28,7 +28,7 @@ internal static class BusinessDashboardDesign
             return UltraPage.ShowNote(User, RunOption, ResultType.NotFoundId, Titles.Dashboard, Messages.NotFoundId_0, Suggestions.PageNotFound);
         }
 
-        BusinessDashboard Board = null;
+        BusinessDashboard Board = SelectBusiness.Dashboards?.GetById(BusinessBoardId);
 
         if (Board == null)
         {
@@ -71,7 +71,7 @@ internal static class BusinessDashboardDesign
         {
             PageLinks.Items = new AdvObjectItems();
             var back = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);
-            back.Action = User.CreateUrl(RunOption, BaseUrl, "/?ProgramId=" + Board.ProgramId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString());
+            back.Action = User.CreateUrl(RunOption, BaseUrl, "/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString());
             back.Title = new AdvObjectPart(User.Title(Titles.Back));
             back.Image = User.CreateIcon(RunOption, "/object/back.png");
             return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Dashboard), ShowWizard(User, RunOption, BaseDetail, ObjectPlatform.Web, Board), "Dashboard.png", "", "", PageLinks, BaseDetail);
@@ -247,7 +247,7 @@ internal static class BusinessDashboardDesign
             {
                 // The program's board is initialised before Board.Load. Board.Load is what decides
                 // whether success or failure is reported.
-                User.Business(RunOption, Board.ProgramId).InitialBoard(User, RunOption);
+                User.Business(RunOption, Board.BusinessId).InitialBoard(User, RunOption);
 
                 if (Board.Load(User, RunOption))
                 {
@@ -392,8 +392,8 @@ internal static class BusinessDashboardDesign
                 Confirm.Value = new ActionResult("true");
                 var BusinessBoardItemIdref = FormId.Items.Add("BusinessBoardItemId", ComponentType.Hidden);
                 BusinessBoardItemIdref.Value = new ActionResult(BusinessBoardItemId.ToString());
-                var ProgramId = FormId.Items.Add("ProgramId", ComponentType.Hidden);
-                ProgramId.Value = new ActionResult(Board.ProgramId.ToString());
+                var ProgramId = FormId.Items.Add("BusinessId", ComponentType.Hidden);
+                ProgramId.Value = new ActionResult(Board.BusinessId.ToString());
                 var BusinessBoardId = FormId.Items.Add("BusinessBoardId", ComponentType.Hidden);
                 BusinessBoardId.Value = new ActionResult(Board.BusinessBoardId.ToString());
                 var Delete = FormId.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Submit);
@@ -421,10 +421,10 @@ internal static class BusinessDashboardDesign
             Page.Items = new AdvObjectItems();
             var LeftTab = Page.Items.AddByDivision("LeftTab", ComponentType.Division, "sp-panel sp-bg-white");
             LeftTab.Items = new AdvObjectItems();
-            var ActionTab = LeftTab.Items.Add("ActionTab", ComponentType.Tab_Item);
+            var ActionTab = LeftTab.Items.Add("ActionTab", ComponentType.Tab);
             ActionTab.Title = new AdvObjectPart(User.Title(Titles.Actions));
             ActionTab.Items = new AdvObjectItems();
-            var ActionList = ActionTab.Items.Add("ActionList", ComponentType.LinkList);
+            var ActionList = ActionTab.Items.Add("ActionList", ComponentType.ListView);
             ActionList.Class.Append("sp-hn-12 sp-hm-12 sp-scroll-y");
 
             ActionList.Data = new AdvData();
@@ -465,40 +465,40 @@ internal static class BusinessDashboardDesign
             }
             ActionList.Data.SqlResult.ResultType = ResultType.Successful;
 
-            ActionList.AddAttribute(ItemAttribute.TextKey, "ActionTitle");
-            ActionList.AddAttribute(ItemAttribute.ValueKey, "ActionName");
+            ActionList.AddAttribute(ItemAttribute.Title, "ActionTitle");
+            ActionList.AddAttribute(ItemAttribute.Value, "ActionName");
 
             // The drag payload is the row's ActionName. On drop it comes back as the Drag value
             // that Insert reads.
-            ActionList.AddAttribute(ItemAttribute.DragData, "[ActionName]");
+            ActionList.AddAttribute(ItemAttribute.DragValue, "[ActionName]");
 
-            var LayoutTab = LeftTab.Items.Add("LayoutTab", ComponentType.Tab_Item);
+            var LayoutTab = LeftTab.Items.Add("LayoutTab", ComponentType.Tab);
             LayoutTab.Title = new AdvObjectPart(User.Title(Titles.Layouts));
             LayoutTab.Items = new AdvObjectItems();
 
-            var LayoutList = LayoutTab.Items.Add("LayoutList", ComponentType.LinkList, HtmlListViewType.ThumbnailLink);
+            var LayoutList = LayoutTab.Items.Add("LayoutList", ComponentType.ListView, HtmlListViewType.Icon);
             LayoutList.Class.Append("sp-hn-12 sp-hm-12 sp-scroll-y");
             LayoutList.Data = Layouts.ToData(User, RunOption);
 
-            LayoutList.AddAttribute(ItemAttribute.TextKey, "LayoutName");
-            LayoutList.AddAttribute(ItemAttribute.ValueKey, "LayoutName");
-            LayoutList.AddAttribute(ItemAttribute.IconKey, "LayoutIcon");
+            LayoutList.AddAttribute(ItemAttribute.Title, "LayoutName");
+            LayoutList.AddAttribute(ItemAttribute.Value, "LayoutName");
+            LayoutList.AddAttribute(ItemAttribute.Icon, "LayoutIcon");
             // Layouts drag their LayoutName in the same way.
-            LayoutList.AddAttribute(ItemAttribute.DragData, "[LayoutName]");
+            LayoutList.AddAttribute(ItemAttribute.DragValue, "[LayoutName]");
 
             var RightTab = Page.Items.AddByDivision("RightTab", ComponentType.Division, "sp-panel sp-bg-white");
             RightTab.Items = new AdvObjectItems();
 
-            var GraphicTab = RightTab.Items.Add("GraphicTab", ComponentType.Tab_Item);
+            var GraphicTab = RightTab.Items.Add("GraphicTab", ComponentType.Tab);
             GraphicTab.Title = new AdvObjectPart(User.Title(Titles.Boards));
             // The preview is rendered now. The Action URL lets the tab reload it on its own.
             GraphicTab.Value = ShowBoard(User, RunOption, BaseDetail, Board);
-            GraphicTab.Action = User.CreateUrl(RunOption, BaseUrl, "/show/?ProgramId=" + Board.ProgramId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString());
+            GraphicTab.Action = User.CreateUrl(RunOption, BaseUrl, "/show/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString());
             GraphicTab.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Self);
             GraphicTab.Class.Append("sp-hn-12");
-            var ListTab = RightTab.Items.Add("ListTab", ComponentType.Tab_Item);
+            var ListTab = RightTab.Items.Add("ListTab", ComponentType.Tab);
             ListTab.Title = new AdvObjectPart(User.Title(Titles.List));
-            ListTab.Action = User.CreateUrl(RunOption, BaseUrl, "/list/?ProgramId=" + Board.ProgramId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString());
+            ListTab.Action = User.CreateUrl(RunOption, BaseUrl, "/list/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString());
 
             using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.TreeLinks))
             {
@@ -513,13 +513,13 @@ internal static class BusinessDashboardDesign
                 if (BaseDetail["BoardId"] != null)
                 {
                     var Refresh = PageLinks.Items.Add("Refresh", ComponentType.Button, HtmlButtonType.Button);
-                    Refresh.Action = User.CreateUrl(RunOption, BaseUrl, MenuPlatform.ToString() + "/?ProgramId=" + Board.ProgramId.ToString() + "&BusinessBoardId=" + BaseDetail["BusinessBoardId"].ToString());
+                    Refresh.Action = User.CreateUrl(RunOption, BaseUrl, MenuPlatform.ToString() + "/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + BaseDetail["BusinessBoardId"].ToString());
                     Refresh.Title = new AdvObjectPart(User.Title(Titles.Refresh));
                     Refresh.Image = User.CreateIcon(RunOption, "/object/refresh.png");
                     Refresh.AddAttribute(ItemAttribute.LoadingTag, "GraphicTab");
                     Refresh.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Self);
                     var Update = PageLinks.Items.Add("Update", ComponentType.Button, HtmlButtonType.Button);
-                    Update.Action = User.CreateUrl(RunOption, BaseUrl + "/refresh/?ProgramId=" + Board.ProgramId.ToString() + "&BusinessBoardId=" + BaseDetail["BusinessBoardId"].ToString());
+                    Update.Action = User.CreateUrl(RunOption, BaseUrl + "/refresh/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + BaseDetail["BusinessBoardId"].ToString());
                     Update.Title = new AdvObjectPart(User.Title(Titles.Refreshed));
                     Update.Image = User.CreateIcon(RunOption, "/object/update.png");
                     Update.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Self);
@@ -723,7 +723,7 @@ internal static class BusinessDashboardDesign
                     var Delete = Buttons.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Button);
                     // The delete URL reuses the posted item id, so the first delete request shows
                     // the confirmation form.
-                    Delete.Action = new ActionResult(Page.Action + "/Delete/?ProgramId=" + Board.ProgramId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString() + "&BusinessBoardItemId=" + BaseDetail["BusinessBoardItemId"].ToString());
+                    Delete.Action = new ActionResult(Page.Action + "/Delete/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString() + "&BusinessBoardItemId=" + BaseDetail["BusinessBoardItemId"].ToString());
                     Delete.Title = new AdvObjectPart(User.Title(Titles.Delete));
                     Delete.Class.Append(PlatformClass.Danger);
                     Delete.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Self);
@@ -837,7 +837,7 @@ internal static class BusinessDashboardDesign
             Row.ItemWidth = 35;
             // "[BusinessBoardItemId]" is filled per row, so Detail reloads this tab showing the
             // children of that row.
-            Row.Action = User.CreateUrl(RunOption, BaseUrl, "/list/?ProgramId=" + Board.ProgramId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString() + "&ParentId=[BusinessBoardItemId]");
+            Row.Action = User.CreateUrl(RunOption, BaseUrl, "/list/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString() + "&ParentId=[BusinessBoardItemId]");
             Row.Title = new AdvObjectPart(User.Title(Titles.Row));
             Row.Image = User.CreateIcon(RunOption, "/object/Detail.png");
             Row.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Self);
@@ -845,7 +845,7 @@ internal static class BusinessDashboardDesign
 
             Row = Grid.Items.Add("Edit", ComponentType.Button);
             Row.ItemWidth = 35;
-            Row.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?ProgramId=" + Board.ProgramId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString() + "&BusinessBoardItemId=[BusinessBoardItemId]");
+            Row.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString() + "&BusinessBoardItemId=[BusinessBoardItemId]");
             Row.Title = new AdvObjectPart(User.Title(Titles.Edit));
             Row.Image = User.CreateIcon(RunOption, "/object/Edit.png");
             Row.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Modal.ToString());
@@ -858,7 +858,7 @@ internal static class BusinessDashboardDesign
             {
                 Row = Grid.Items.Add("Delete", ComponentType.Button);
                 Row.ItemWidth = 35;
-                Row.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramId=" + Board.ProgramId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString() + "&BusinessBoardItemId=[BusinessBoardItemId]");
+                Row.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString() + "&BusinessBoardItemId=[BusinessBoardItemId]");
                 Row.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 Row.Image = User.CreateIcon(RunOption, "/object/Delete.png");
                 Row.AddAttribute(ItemAttribute.LoadingType, Ultra_Type.Self);

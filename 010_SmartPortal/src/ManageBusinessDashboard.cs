@@ -5,21 +5,21 @@ using SmartPlatform.Objects;
 
 public static class ManageBusinessDashboard
 {
-    private static string BaseUrl = "/admin/business/dashboard/";
+    private static string BaseUrl = "/admin/business/board/";
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId)
     {
         string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
-        ProgramInfo SelectProgram = null;
+        Business SelectProgram = User.Business(RunOption, BusinessId);
         if (ActionType == "") return ShowDashboard(User, RunOption, SelectProgram, BaseDetail);
         else if ((ActionType == "show" || ActionType == "search") && RunOption.ActType != ActType.FormData) return ShowBoards(User, RunOption, SelectProgram, BaseDetail);
-        else if (ActionType == "design") return BusinessDashboardDesign.Draw(User, RunOption, BaseDetail);
+        else if (ActionType == "design") return BusinessDashboardDesign.Draw(User, RunOption, BaseDetail, SelectProgram);
         else if (ActionType == "insert") return InsertBoard(User, RunOption, SelectProgram, BaseDetail);
         else if (ActionType == "save") return SaveBoard(User, RunOption, SelectProgram, BaseDetail.GetList());
         else if (ActionType == "refresh") return RefreshBoard(User, RunOption, SelectProgram, BaseDetail.GetList());
-        if (BaseDetail["ProgramBoardId"] == null) return UltraPage.ShowNote(User, RunOption, ResultType.Info, Titles.Dashboard, Messages.NoDashboard, new System.Enum[] { Suggestions.TryAgain }, "", "");
+        if (BaseDetail["BusinessBoardId"] == null) return UltraPage.ShowNote(User, RunOption, ResultType.Info, Titles.Dashboard, Messages.NoDashboard, new System.Enum[] { Suggestions.TryAgain }, "", "");
         int ProgramBoardId;
-        if (!int.TryParse(BaseDetail["ProgramBoardId"].ToString(), out ProgramBoardId)) return UltraPage.ShowNote(User, RunOption, ResultType.Info, Titles.Dashboard, Messages.InValidBoardId, new System.Enum[] { Suggestions.TryAgain }, "", "");
-        ProgramDashboard Board = SelectProgram.Dashboards.GetById(ProgramBoardId);
+        if (!int.TryParse(BaseDetail["BusinessBoardId"].ToString(), out ProgramBoardId)) return UltraPage.ShowNote(User, RunOption, ResultType.Info, Titles.Dashboard, Messages.InValidBoardId, new System.Enum[] { Suggestions.TryAgain }, "", "");
+        BusinessDashboard Board = SelectProgram.Dashboards?.GetById(ProgramBoardId);
         if (Board == null) return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Dashboard), User.Message(Messages.NoDashboard), "", "", "");
         if (Board.Items == null || Board.Items.Count == 0) Board.Load(User, RunOption);
         string CardActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
@@ -32,9 +32,9 @@ public static class ManageBusinessDashboard
         else if (CardActionType == "option") return OptionDashboard(User, RunOption, BaseDetail, Board);
         else return new ActionResult(User.Message(Messages.Error));
     }
-    public static ActionResult ShowDashboard(AdvUser User, RunOption RunOption, ProgramInfo SelectProgram, Parameters BaseDetail)
+    public static ActionResult ShowDashboard(AdvUser User, RunOption RunOption, Business SelectProgram, Parameters BaseDetail)
     {
-        using (ActionResult View = new ActionResult(ResultType.View))
+        using (ActionResult View = new ActionResult(ResultType.Success))
         {
             if (BaseDetail.IsNullOrEmpty("ApplicationClassId")) View.Append(SelectClass(User, RunOption, SelectProgram, BaseDetail.GetList()));
             else View.Append(ShowBoards(User, RunOption, SelectProgram, BaseDetail));
@@ -44,13 +44,13 @@ public static class ManageBusinessDashboard
                 var LinkBackClassView = PageLinkItem.Items.Add("Back", ComponentType.Link, HtmlButtonType.View);
                 LinkBackClassView.Title = new AdvObjectPart(User.Title(Titles.ChooseApplication));
                 if (BaseDetail.IsNullOrEmpty("ApplicationClassId")) LinkBackClassView.Action = User.CreateUrl(RunOption, "/admin/application/");
-                else LinkBackClassView.Action = User.CreateUrl(RunOption, BaseUrl, "/?ProgramId=[ProgramId]&ApplicationClassId=" + BaseDetail["ApplicationClassId"].ToString());
+                else LinkBackClassView.Action = User.CreateUrl(RunOption, BaseUrl, "/?BusinessId=[BusinessId]&ApplicationClassId=" + BaseDetail["ApplicationClassId"].ToString());
                 LinkBackClassView.Image = User.CreateIcon(RunOption, "/object/back.png");
                 // Order Page
                 if (!BaseDetail.IsNullOrEmpty("ApplicationClassId"))
                 {
                     LinkBackClassView = PageLinkItem.Items.Add("Back", ComponentType.Link, HtmlButtonType.View);
-                    LinkBackClassView.Action = User.CreateUrl(RunOption, BaseUrl, "/Order/?ProgramId=[ProgramId]&ApplicationClassId=" + BaseDetail["ApplicationClassId"].ToString());
+                    LinkBackClassView.Action = User.CreateUrl(RunOption, BaseUrl, "/Order/?BusinessId=[BusinessId]&ApplicationClassId=" + BaseDetail["ApplicationClassId"].ToString());
                     LinkBackClassView.Title = new AdvObjectPart(User.Title(Titles.OrderPage));
                     LinkBackClassView.Image = User.CreateIcon(RunOption, "/object/Order.png");
                     LinkBackClassView.AddAttribute(ItemAttribute.CriteriaValue, "0.6");
@@ -60,10 +60,10 @@ public static class ManageBusinessDashboard
             }
         }
     }
-    private static ActionResult SelectClass(AdvUser User, RunOption RunOption, ProgramInfo SelectProgram, JsonList BaseDetail) { return Platform.SelectClass(User, RunOption, BaseUrl + "/?back=dashboard&ProgramId=" + SelectProgram.ProgramId.ToString(), BaseDetail); }
-    public static ActionResult ShowBoards(AdvUser User, RunOption RunOption, ProgramInfo SelectProgram, Parameters BaseDetail)
+    private static ActionResult SelectClass(AdvUser User, RunOption RunOption, Business SelectProgram, JsonList BaseDetail) { return Platform.SelectClass(User, RunOption, BaseUrl + "/?back=dashboard&BusinessId=" + SelectProgram.BusinessId.ToString(), BaseDetail); }
+    public static ActionResult ShowBoards(AdvUser User, RunOption RunOption, Business SelectProgram, Parameters BaseDetail)
     {
-        StringBuilder Criteria = new StringBuilder("where (Deleted=0)and(ProgramId=" + SelectProgram.ProgramId.ToString() + ")");
+        StringBuilder Criteria = new StringBuilder("where (Deleted=0)and(BusinessId=" + SelectProgram.BusinessId.ToString() + ")");
         ActionResult ResultMsg = new ActionResult(ResultType.View);
         string ApplicationClassId = (BaseDetail["ApplicationClassId"] == null ? "" : BaseDetail["ApplicationClassId"].ToString());
         if (!string.IsNullOrEmpty(ApplicationClassId))
@@ -77,7 +77,7 @@ public static class ManageBusinessDashboard
             Criteria.Append("and(ParentId=" + ParentId + ")");
             ResultMsg.Append("&ParentId=" + ParentId);
         }
-        using (AdvData Data = ProgramDashboardHandler.Loads(User, RunOption, SelectProgram.ProgramId, ApplicationClassId))
+        using (AdvData Data = BusinessDashboardHandler.Loads(User, RunOption, SelectProgram.BusinessId, ApplicationClassId))
         {
             using (AdvObjectItem View = new AdvObjectItem("Dashboards", ComponentType.Panel))
             {
@@ -87,20 +87,20 @@ public static class ManageBusinessDashboard
                 Section.Data = Data;
                 Section.Items = new AdvObjectItems();
                 var DashboardItem = Section.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
-                DashboardItem.AddAttribute(ItemAttribute.Query, User.GetUrl(RunOption, BaseUrl, "/design/web/?ProgramId=[ProgramId]&ProgramBoardId=[ProgramBoardId]"));
+                DashboardItem.AddAttribute(ItemAttribute.Ultra_Action, User.GetUrl(RunOption, BaseUrl, "/design/web/?BusinessId=[BusinessId]&BusinessBoardId=[BusinessBoardId]"));
                 DashboardItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/dashboard.png"));
                 DashboardItem.Footer = new AdvObjectPart("[BoardTitle]");
                 DashboardItem.Items = new AdvObjectItems();
                 var Menu = DashboardItem.Items.Add("Menu", ComponentType.Menu, HtmlMenuType.Vertical);
                 Menu.Items = new AdvObjectItems();
                 var LinkMenuItem = Menu.Items.Add("Default", ComponentType.MenuLink);
-                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Default/?ProgramId=[ProgramId]&ProgramBoardId=[ProgramBoardId]");
+                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Default/?BusinessId=[BusinessId]&BusinessBoardId=[BusinessBoardId]");
                 LinkMenuItem.Title = new AdvObjectPart(User.Title(Titles.Default));
                 LinkMenuItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/Default.png"));
                 LinkMenuItem.AddAttribute(ItemAttribute.Class, "sp-link-icon");
                 // Option
                 LinkMenuItem = Menu.Items.Add("Option", ComponentType.MenuLink);
-                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Option/?ProgramId=[ProgramId]&ProgramBoardId=[ProgramBoardId]");
+                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Option/?BusinessId=[BusinessId]&BusinessBoardId=[BusinessBoardId]");
                 LinkMenuItem.Title = new AdvObjectPart(User.Title(Titles.Option));
                 LinkMenuItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/Option.png"));
                 LinkMenuItem.AddAttribute(ItemAttribute.Class, "sp-link-icon");
@@ -108,21 +108,21 @@ public static class ManageBusinessDashboard
                 LinkMenuItem.AddAttribute(ItemAttribute.CriteriaValue, 0.6);
                 LinkMenuItem.AddAttribute(ItemAttribute.CriteriaMatchValue, 0.6);
                 LinkMenuItem = Menu.Items.Add("Active", ComponentType.MenuLink);
-                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Active/?ProgramId=[ProgramId]&ProgramBoardId=[ProgramBoardId]");
+                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Active/?BusinessId=[BusinessId]&BusinessBoardId=[BusinessBoardId]");
                 LinkMenuItem.Title = new AdvObjectPart(User.Title(Titles.Active));
                 LinkMenuItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/Active.png"));
                 LinkMenuItem.AddAttribute(ItemAttribute.Class, "sp-link-icon");
                 LinkMenuItem.AddAttribute(ItemAttribute.ShowStyle, Ultra_Type.Disabled);
                 // Refresh
                 LinkMenuItem = Menu.Items.Add("Refresh", ComponentType.MenuLink);
-                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Refresh/?ProgramId=[ProgramId]&ProgramBoardId=[ProgramBoardId]");
+                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Refresh/?BusinessId=[BusinessId]&BusinessBoardId=[BusinessBoardId]");
                 LinkMenuItem.Title = new AdvObjectPart(User.Title(Titles.Refresh));
                 LinkMenuItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/Refresh.png"));
                 LinkMenuItem.AddAttribute(ItemAttribute.Class, "sp-link-icon");
                 LinkMenuItem.AddAttribute(ItemAttribute.ShowStyle, Ultra_Type.Disabled);
                 // Copy
                 LinkMenuItem = Menu.Items.Add("Copy", ComponentType.MenuLink);
-                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Copy/?ProgramId=[ProgramId]&ProgramBoardId=[ProgramBoardId]");
+                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Copy/?BusinessId=[BusinessId]&BusinessBoardId=[BusinessBoardId]");
                 LinkMenuItem.Title = new AdvObjectPart(User.Title(Titles.Copy));
                 LinkMenuItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/Copy.png"));
                 LinkMenuItem.AddAttribute(ItemAttribute.Class, "sp-link-icon");
@@ -131,7 +131,7 @@ public static class ManageBusinessDashboard
                 LinkMenuItem.AddAttribute(ItemAttribute.CriteriaMatchValue, 0.6);
                 // Delete 
                 LinkMenuItem = Menu.Items.Add("Delete", ComponentType.MenuLink);
-                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?ProgramId=[ProgramId]&ProgramBoardId=[ProgramBoardId]");
+                LinkMenuItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?BusinessId=[BusinessId]&BusinessBoardId=[BusinessBoardId]");
                 LinkMenuItem.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 LinkMenuItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/Delete.png"));
                 LinkMenuItem.AddAttribute(ItemAttribute.Class, "sp-link-icon");
@@ -140,7 +140,7 @@ public static class ManageBusinessDashboard
                 LinkMenuItem.AddAttribute(ItemAttribute.CriteriaMatchValue, 0.6);
                 var CardHtml = View.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
                 CardHtml.Class.Append("sp-bg-white sp-b-dashed sp-b-2 sp-b-dark");
-                CardHtml.AddAttribute(ItemAttribute.Query, User.GetUrl(RunOption, BaseUrl, "/insert/?ProgramId=[ProgramId]&ApplicationClassId=" + ApplicationClassId + "&BoardType=" + 0.ToString()));
+                CardHtml.AddAttribute(ItemAttribute.Ultra_Action, User.GetUrl(RunOption, BaseUrl, "/insert/?BusinessId=[BusinessId]&ApplicationClassId=" + ApplicationClassId + "&BoardType=" + 0.ToString()));
                 CardHtml.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/web.png"));
                 CardHtml.Footer = new AdvObjectPart(User.Title(Titles.HtmlDashboard));
                 CardHtml.AddAttribute(ItemAttribute.ShowStyle, Ultra_Type.Criteria);
@@ -149,7 +149,7 @@ public static class ManageBusinessDashboard
 
                 var CardService = View.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
                 CardService.Class.Append("sp-bg-white sp-b-dashed sp-b-2 sp-b-dark");
-                CardService.AddAttribute(ItemAttribute.Query, User.GetUrl(RunOption, BaseUrl, "/insert/?ProgramId=[ProgramId]&ApplicationClassId=" + ApplicationClassId + "&BoardType=" + 1.ToString()));
+                CardService.AddAttribute(ItemAttribute.Ultra_Action, User.GetUrl(RunOption, BaseUrl, "/insert/?BusinessId=[BusinessId]&ApplicationClassId=" + ApplicationClassId + "&BoardType=" + 1.ToString()));
                 CardService.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/webservice.png"));
                 CardService.Footer = new AdvObjectPart(User.Title(Titles.ServiceDashboard));
                 CardService.AddAttribute(ItemAttribute.ShowStyle, Ultra_Type.Criteria);
@@ -158,7 +158,7 @@ public static class ManageBusinessDashboard
 
                 var CardApp = View.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
                 CardApp.Class.Append("sp-bg-white sp-b-dashed sp-b-2 sp-b-dark");
-                CardApp.AddAttribute(ItemAttribute.Query, User.GetUrl(RunOption, BaseUrl, "/insert/?ProgramId=[ProgramId]&ApplicationClassId=" + ApplicationClassId + "&BoardType=" + 2.ToString()));
+                CardApp.AddAttribute(ItemAttribute.Ultra_Action, User.GetUrl(RunOption, BaseUrl, "/insert/?BusinessId=[BusinessId]&ApplicationClassId=" + ApplicationClassId + "&BoardType=" + 2.ToString()));
                 CardApp.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/webApp.png"));
                 CardApp.Footer = new AdvObjectPart(User.Title(Titles.AppDashboard));
                 CardApp.AddAttribute(ItemAttribute.ShowStyle, Ultra_Type.Criteria);
@@ -169,7 +169,7 @@ public static class ManageBusinessDashboard
             }
         }
     }
-    public static ActionResult InsertBoard(AdvUser User, RunOption RunOption, ProgramInfo SelectProgram, Parameters BaseDetail)
+    public static ActionResult InsertBoard(AdvUser User, RunOption RunOption, Business SelectProgram, Parameters BaseDetail)
     {
         if (!RunOption.CheckAccess(User, AccessRole.Insert)) return UltraPage.ShowAccess(User, RunOption, PlatformObject.Dashboard, Titles.AddingDashboard, Messages.AccessLevelFormRetrieval, BaseUrl, BaseUrl + "/insert/", BaseDetail);
 
@@ -179,11 +179,11 @@ public static class ManageBusinessDashboard
             Form.Action = User.CreateUrl(RunOption, BaseUrl);
             Form.Class.Append(PlatformClass.AjaxForm);
             //ProgramId
-            var ProgramIdInput = Form.Items.Add("ProgramId", ComponentType.Hide);
-            if (BaseDetail["ProgramId"] != null) ProgramIdInput.Value = new ActionResult(BaseDetail["ProgramId"].ToString());
+            var ProgramIdInput = Form.Items.Add("BusinessId", ComponentType.Hide);
+            ProgramIdInput.Value = new ActionResult(SelectProgram.BusinessId.ToString());
             //ProgramBoardId
-            var ProgramBoardIdInput = Form.Items.Add("ProgramBoardId", ComponentType.Hide);
-            if (BaseDetail["ProgramBoardId"] != null) ProgramBoardIdInput.Value = new ActionResult(BaseDetail["ProgramBoardId"].ToString());
+            var ProgramBoardIdInput = Form.Items.Add("BusinessBoardId", ComponentType.Hide);
+            if (BaseDetail["BusinessBoardId"] != null) ProgramBoardIdInput.Value = new ActionResult(BaseDetail["BusinessBoardId"].ToString());
             //ClassId
             var ApplicationClassIdInput = Form.Items.Add("ApplicationClassId", ComponentType.Hide);
             if (BaseDetail["ApplicationClassId"] != null) ApplicationClassIdInput.Value = new ActionResult(BaseDetail["ApplicationClassId"].ToString());
@@ -228,36 +228,31 @@ public static class ManageBusinessDashboard
             }
         }
     }
-    public static ActionResult SaveBoard(AdvUser User, RunOption RunOption, ProgramInfo SelectProgram, JsonList BaseDetail)
+    public static ActionResult SaveBoard(AdvUser User, RunOption RunOption, Business SelectProgram, JsonList BaseDetail)
     {
-        using (ProgramDashboard Dashboard = new ProgramDashboard(BaseDetail))
+        using (BusinessDashboard Dashboard = new BusinessDashboard(BaseDetail))
         {
-            var DashboardAction = ProgramDashboardHandler.Save(User, RunOption, Dashboard);
+            var DashboardAction = BusinessDashboardHandler.Save(User, RunOption, Dashboard);
             if (DashboardAction.ResultType == ResultType.Successful)
             {
                 ActionResult ActionResult = new ActionResult(ResultType.Successful);
                 ActionResult.Append(JavaScript.ShowNotice(User, LogType.Successful, Titles.Successful, Messages.MessageSuccessful));
                 if (DashboardAction.ResultType == ResultType.Successful)
-                    ActionResult.Append(JavaScript.ShowScript("_('ProgramBoardId').value='" + DashboardAction.ResultId.ToString() + "';"));
-                int BoardId = Dashboard.ProgramBoardId;
-                if (BoardId <= 0 && DashboardAction.ResultType == ResultType.Successful) BoardId = Convert.ToInt32(DashboardAction.ResultId);
-                using (var Board = SelectProgram.Dashboards.GetById(BoardId))
-                {
-                    if (Board != null) Board.Load(User, RunOption);
-                }
+                    ActionResult.Append(JavaScript.ShowScript("_('BusinessBoardId').value='" + DashboardAction.ResultId.ToString() + "';"));
+                SelectProgram.InitialBoard(User, RunOption);
                 return ActionResult;
             }
             else
                 return JavaScript.ShowNotice(User, RunOption, LogType.Error, Titles.ErrorSave, DashboardAction);
         }
     }
-    public static ActionResult RefreshBoard(AdvUser User, RunOption RunOption, ProgramInfo SelectProgram, JsonList BaseDetail)
+    public static ActionResult RefreshBoard(AdvUser User, RunOption RunOption, Business SelectProgram, JsonList BaseDetail)
     {
         bool Result = SelectProgram.InitialBoard(User, RunOption);
         if (Result) return JavaScript.ShowNotice(LogType.Successful, User.Title(Titles.Successful), User.Message(Messages.RefreshSuccessful));
         else return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.ErrorSave), User.Message(Messages.InValidData));
     }
-    public static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramDashboard Board)
+    public static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         if (!RunOption.CheckAccess(User, AccessRole.Delete))
         {
@@ -267,7 +262,7 @@ public static class ManageBusinessDashboard
         if (BaseDetail["Confirm"] != null)
             if (Code.CheckBoolean(BaseDetail["Confirm"].ToString()))
             {
-                var Ret = ProgramDashboardHandler.Delete(User, RunOption, Board);
+                var Ret = BusinessDashboardHandler.Delete(User, RunOption, Board);
                 if (Ret.ResultType == ResultType.Successful) return JavaScript.ShowPage("/user/dashboard/design/", "").Append(JavaScript.CloseDialog("-1")).Append(JavaScript.ShowNotice(LogType.Successful, User.Title(Titles.Successful), User.Message(Messages.DeleteSuccessful), ""));
                 else
                 {
@@ -280,8 +275,8 @@ public static class ManageBusinessDashboard
         {
             Form.Items = new AdvObjectItems();
             Form.Class.Append("sp-p-flat");
-            var ProgramBoardId = Form.Items.Add("ProgramBoardId", ComponentType.Hide);
-            ProgramBoardId.Value = new ActionResult(Board.ProgramBoardId.ToString());
+            var ProgramBoardId = Form.Items.Add("BusinessBoardId", ComponentType.Hide);
+            ProgramBoardId.Value = new ActionResult(Board.BusinessBoardId.ToString());
             var BoardTitle = Form.Items.Add("BoardTitle");
             BoardTitle.Value = new ActionResult(Board.BoardTitle);
             BoardTitle.Title = new AdvObjectPart(User.Title(Titles.Title));
@@ -296,7 +291,7 @@ public static class ManageBusinessDashboard
             Save.Title = new AdvObjectPart(User.Title(Titles.Delete));
             Save.Class.Append(PlatformClass.Button);
             Save.Class.Append(PlatformClass.Danger);
-            Save.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramBoardId=" + Board.ProgramBoardId.ToString() + "&Confirm=true");
+            Save.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?BusinessId=" + Board.BusinessId.ToString() + "&BusinessBoardId=" + Board.BusinessBoardId.ToString() + "&Confirm=true");
             Save.AddAttribute(ItemAttribute.ShowStyle, Ultra_Type.Disabled);
             Save.AddAttribute(ItemAttribute.TargetDivId, "divDeleteBoard");
             var DivMessage = Form.Items.Add("divDeleteBoard", ComponentType.Division);
@@ -304,7 +299,7 @@ public static class ManageBusinessDashboard
             return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, null, BaseDetail.GetList());
         }
     }
-    public static ActionResult CopyDashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramDashboard Board)
+    public static ActionResult CopyDashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/copy/"));
         if (ActionType == "save") return SaveCopy(User, RunOption, BaseDetail, Board);
@@ -315,11 +310,11 @@ public static class ManageBusinessDashboard
             Form.Action = User.CreateUrl(RunOption, BaseUrl, "/copy/");
             Form.Class.Append(PlatformClass.AjaxForm);
             //BoardId
-            var BoardIdInput = Form.Items.Add("ProgramBoardId", ComponentType.Hide);
-            BoardIdInput.Value = new ActionResult(Board.ProgramBoardId.ToString());
+            var BoardIdInput = Form.Items.Add("BusinessBoardId", ComponentType.Hide);
+            BoardIdInput.Value = new ActionResult(Board.BusinessBoardId.ToString());
             //ProgramId
-            var ProgramIdInput = Form.Items.Add("ProgramId", ComponentType.Hide);
-            ProgramIdInput.Value = new ActionResult(Board.ProgramId.ToString());
+            var ProgramIdInput = Form.Items.Add("BusinessId", ComponentType.Hide);
+            ProgramIdInput.Value = new ActionResult(Board.BusinessId.ToString());
             //ClassId
             var ApplicationClassIdInput = Form.Items.Add("ApplicationClassId", ComponentType.Combobox);
             ApplicationClassIdInput.Title = new AdvObjectPart(User.Title(Titles.ApplicationClass));
@@ -364,7 +359,7 @@ public static class ManageBusinessDashboard
             }
         }
     }
-    public static ActionResult SaveCopy(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramDashboard Board)
+    public static ActionResult SaveCopy(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         int ApplicationClassId = 0;
         if (BaseDetail["ApplicationClassId"] != null) int.TryParse(BaseDetail["ApplicationClassId"].ToString(), out ApplicationClassId);
@@ -372,13 +367,13 @@ public static class ManageBusinessDashboard
         if (BaseDetail["BoardTitle"] != null) Title = BaseDetail["BoardTitle"].ToString();
         return new ActionResult(ResultType.Successful);
     }
-    public static ActionResult RefreshDashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramDashboard Board)
+    public static ActionResult RefreshDashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         bool Result = Board.Load(User, RunOption);
         if (Result) return JavaScript.ShowNotice(LogType.Successful, User.Title(Titles.Successful), User.Message(Messages.RefreshSuccessful));
         else return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.ErrorSave), User.Message(Messages.InValidData));
     }
-    public static ActionResult OptionDashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramDashboard Board)
+    public static ActionResult OptionDashboard(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/option/"));
         if (ActionType == "save") return SaveOption(User, RunOption, BaseDetail, Board);
@@ -389,11 +384,11 @@ public static class ManageBusinessDashboard
             Form.Action = User.CreateUrl(RunOption, BaseUrl, "/option/");
             Form.Class.Append(PlatformClass.AjaxForm);
             //BoardId
-            var BoardIdInput = Form.Items.Add("ProgramBoardId", ComponentType.Hide);
-            BoardIdInput.Value = new ActionResult(Board.ProgramBoardId.ToString());
+            var BoardIdInput = Form.Items.Add("BusinessBoardId", ComponentType.Hide);
+            BoardIdInput.Value = new ActionResult(Board.BusinessBoardId.ToString());
             //ProgramId
-            var ProgramIdInput = Form.Items.Add("ProgramId", ComponentType.Hide);
-            ProgramIdInput.Value = new ActionResult(Board.ProgramId.ToString());
+            var ProgramIdInput = Form.Items.Add("BusinessId", ComponentType.Hide);
+            ProgramIdInput.Value = new ActionResult(Board.BusinessId.ToString());
             //ClassId
             var ApplicationClassIdInput = Form.Items.Add("ApplicationClassId", ComponentType.Combobox);
             ApplicationClassIdInput.Title = new AdvObjectPart(User.Title(Titles.ApplicationClass));
@@ -428,7 +423,7 @@ public static class ManageBusinessDashboard
             return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList()); ;
         }
     }
-    public static ActionResult SaveOption(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramDashboard Board)
+    public static ActionResult SaveOption(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         int ApplicationClassId;
         if (BaseDetail["ApplicationClassId"] != null)
@@ -436,15 +431,10 @@ public static class ManageBusinessDashboard
         if (BaseDetail["BoardTitle"] != null) Board.BoardTitle = BaseDetail["BoardTitle"].ToString();
         if (BaseDetail["BoardThemes"] != null) Board.BoardThemes = BaseDetail["BoardThemes"].ToString();
         if (BaseDetail["BoardShowPage"] != null) Board.BoardShowPage = Code.CheckBoolean(BaseDetail["BoardShowPage"].ToString());
-        var SaveResult = ProgramDashboardHandler.SaveOption(User, RunOption, Board);
+        var SaveResult = BusinessDashboardHandler.SaveOption(User, RunOption, Board);
         if (SaveResult.ResultType == ResultType.Successful)
         {
-            ProgramInfo BoardProgram = Application.Programs[Board.ProgramId];
-            if (BoardProgram != null)
-            {
-                var DashboardInfo = BoardProgram.Dashboards.GetById(Board.ProgramBoardId);
-                if (DashboardInfo != null) DashboardInfo.Load(User, RunOption);
-            }
+            User.Business(RunOption, Board.BusinessId).InitialBoard(User, RunOption);
             return JavaScript.ShowNotice(User, LogType.Successful, Titles.Successful, Messages.MessageSuccessful);
         }
         else

@@ -9,7 +9,8 @@ namespace SmartPortal.Tests;
 
 /// <summary>
 /// Dashboards as the administrator makes and sees them (jobs 44, 45): a program dashboard made,
-/// designed and made the default on its pages, then seen on the user's dashboard; the dashboard
+/// designed and made the default on its pages, then seen on the user's dashboard; a business's
+/// board made and designed from the business's page; the dashboard
 /// services once web services are turned on.
 /// </summary>
 [Collection("Portal")]
@@ -78,6 +79,26 @@ public class DashboardJobsTests
         Assert.Equal("Welcome to the job board", Copy.Items[0].Items[0].ItemValue.ToString());
         // A board the program does not have is refused.
         Assert.Contains("InvalidData", await Post(Design + "web/?_ActType=Inline", ("ProgramId", "1"), ("ProgramBoardId", "999")));
+    }
+
+    [Fact]
+    public async Task BusinessBoardIsMadeFromTheBusinessPageDesignedAndShown()
+    {
+        string Page = "/admin/business/board/", Design = Page + "design/";
+        string Saved = await Post(Page + "save/?_ActType=Inline", ("BusinessId", "1"), ("BusinessBoardId", ""),
+            ("ApplicationClassId", "1"), ("BoardType", "0"), ("BoardTitle", "Business job board"));
+        string Board = "BusinessId=1&BusinessBoardId=" + Regex.Match(Saved, @"_\('BusinessBoardId'\)\.value='(\d+)'").Groups[1].Value;
+        Assert.Contains("load('" + Design + "web/?" + Board + "'", await Get(Page + "?BusinessId=1&ApplicationClassId=1&_ActType=Inline"));
+        // The designer offers the layouts and its board's drop zone; a layout dropped there gives a cell.
+        string Wizard = await Post(Design + "web/?" + Board + "&_ActType=Inline");
+        Assert.Contains("ultra-value=\"_layout01\"", Wizard);
+        Assert.Contains("ultra-drop=\"" + Design + "/Insert/?" + Board + "\"", Wizard);
+        Assert.Contains("Successful", await Post(Design + "/Insert/?" + Board + "&_ActType=Inline", ("Drag", "_layout01")));
+        string Cell = Regex.Match(await Post(Design + "show/?" + Board + "&_ActType=Inline"), @"ParentId=(\d+)").Groups[1].Value;
+        string Root = Regex.Match(await Post(Design + "list/?" + Board + "&_ActType=Inline"), @"BusinessBoardItemId=(\d+)").Groups[1].Value;
+        Assert.Contains("UpdateBoard", await Post(Design + "save/?" + Board + "&_ActType=Inline", ("BusinessBoardItemId", Cell), ("ParentId", Root),
+            ("ItemType", "0"), ("ItemEvent", "3"), ("ItemValue", "Welcome to the business board"), ("ItemLoading", "0"), ("ItemClass", "sp-c-12")));
+        Assert.Contains("Welcome to the business board", await Post(Design + "show/?" + Board + "&_ActType=Inline"));
     }
 
     [Fact]

@@ -77,11 +77,14 @@ namespace Advance.AdvanceData
                 }
                 Result.Items.Add(Child);
             }
-            Result.Action = new ActionResult(BaseUrl + "/[Action]/?ProgramId=" + Board.ProgramId.ToString() + "&ProgramBoardId=" + Board.BoardId.ToString());
+            // A business's board is reached by its business, a program's board by its program.
+            string Owner = Board is BusinessDashboard ? "Business" : "Program";
+            int OwnerId = Board is BusinessDashboard BusinessBoard ? BusinessBoard.BusinessId : Board.ProgramId;
+            Result.Action = new ActionResult(BaseUrl + "/[Action]/?" + Owner + "Id=" + OwnerId.ToString() + "&" + Owner + "BoardId=" + Board.BoardId.ToString());
             if (ParentId > 0)
                 Result.Action.Append("&ParentId=" + ParentId.ToString());
             if (BoardItemId > 0)
-                Result.Action.Append("&ProgramBoardItemId=" + BoardItemId.ToString());
+                Result.Action.Append("&" + Owner + "BoardItemId=" + BoardItemId.ToString());
             return Result;
         }
 
