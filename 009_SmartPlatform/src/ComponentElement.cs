@@ -957,11 +957,13 @@ public abstract class ComponentElement : Element
             FieldValue = Item.GetAttribute(ItemAttribute.Title);
             IsColumnSource = !Code.CheckShortCode(FieldValue);
         }
-        // The pages name the option's value and text columns DataValueField and DataTextField.
+        // The pages name the option's value and text columns DataValueField and DataTextField, the text's also Text.
         if (Item.CheckAttribute(ItemAttribute.DataValueField))
             FieldTitle = Item.GetAttribute(ItemAttribute.DataValueField);
         if (Item.CheckAttribute(ItemAttribute.DataTextField))
             FieldValue = Item.GetAttribute(ItemAttribute.DataTextField);
+        else if (Item.CheckAttribute(ItemAttribute.Text))
+            FieldValue = Item.GetAttribute(ItemAttribute.Text);
         if (Item.CheckAttribute(ItemAttribute.Icon))
         {
             FieldIcon = Item.GetAttribute(ItemAttribute.Icon);

@@ -561,6 +561,9 @@ public class HtmlTab : ComponentElement
 
     public override ActionResult Draw(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
+        // A tab that holds tabs (the pages' "TabList" and "FormTab" of this type, with TabPage items) is their tab list.
+        if (Item.GetItems() != null && System.Linq.Enumerable.Any(System.Linq.Enumerable.Cast<ObjectItem>(Item.GetItems()), x => SmartPlatform.Elements.getById(x.ElementId) is HtmlTab))
+            return SmartPlatform.Elements.getById((int)ComponentType.TabList).Draw(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
         if (Item.IsLoading(DrawOption))
         {
             // Before dispatching to a deferred mode, a tab without a loading URL is given one, so

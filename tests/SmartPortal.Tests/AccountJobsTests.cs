@@ -34,6 +34,10 @@ public class AccountJobsTests
     [Fact]
     public async Task TheAdministratorKeepsUsersAndGroupsAPlainUserIsRefused()
     {
+        // The new user's form shows its first tab and offers the classes and groups by their titles.
+        string Form = await Get(Portal.Client, "/admin/user/insert/");
+        Assert.Contains("<tab-body id=\"GlobalTab\" class=\"sp-tab-content sp-block\"", Form);
+        Assert.Contains("<option ultra-value=\"1\" value=\"1\">Administrator</option>", Form);
         int Group = await NewGroup("clerks");
         int Fay = await NewUser("fay", "09120000021", Group);
         Assert.Contains(">fay<", await Get(Portal.Client, "/admin/user/search/?ParentId=" + Group));

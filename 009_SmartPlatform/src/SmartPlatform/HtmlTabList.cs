@@ -11,7 +11,7 @@ namespace SmartPlatform
         //<Object Title="TabList" Member="HtmlTabList" Desc="Creat TabList" Param="" Return="ActionResult"/>
         public HtmlTabList() : base()
         {
-            // Registry id for this component; Draw relies on 26 being the id of a tab child.
+            // Registry id for this component; Draw takes as its tabs the children that HtmlTab draws (id 26, and the types drawn as it, e.g. TabPage).
             _Id = 24;
             _Name = ComponentType.TabList.ToString();
             _Category = ComponentCategory.Page;
@@ -109,7 +109,7 @@ namespace SmartPlatform
                     {
                         // Only the first tab child is taken here. Later matches are ignored
                         // because the string is no longer empty.
-                        if (string.IsNullOrEmpty(CheckTabActive) && CheckItem.ElementId == 26)
+                        if (string.IsNullOrEmpty(CheckTabActive) && Elements.getById(CheckItem.ElementId) is HtmlTab)
                             CheckTabActive = CheckItem.ItemName;
                     }
                     // The anchor is used only when a child of that name exists, so a stray anchor
@@ -131,7 +131,7 @@ namespace SmartPlatform
                     {
                         if (CheckItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
                         {
-                            if (CheckItem.ElementId == 26)
+                            if (Elements.getById(CheckItem.ElementId) is HtmlTab)
                             {
                                 HtmlTag HtmlTagItemHeader = HtmlTagHeader.Add(Item.Id.ToString(), "tab-header");
                                 HtmlTagItemHeader.Id = "divHeader" + CheckItem.ItemName;
@@ -206,7 +206,7 @@ namespace SmartPlatform
                     {
                         foreach (ObjectItem CheckItem in Item.GetItems())
                         {
-                            if (CheckItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && CheckItem.ElementId == 26)
+                            if (CheckItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && Elements.getById(CheckItem.ElementId) is HtmlTab)
                             {
                                 // The active flag is cleared and then set again on each render,
                                 // because the same item objects can be drawn more than once.
