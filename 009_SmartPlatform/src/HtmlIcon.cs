@@ -66,6 +66,10 @@ public class HtmlIcon : ComponentElement
         {
             case HtmlIconType.IconLabel:
                 return IconLabel(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
+            // Div, Fa and Class name a font icon by its classes as Font does (the admin hub's cards).
+            case HtmlIconType.Div:
+            case HtmlIconType.Fa:
+            case HtmlIconType.Class:
             case HtmlIconType.Font:
                 return Font(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
             default:

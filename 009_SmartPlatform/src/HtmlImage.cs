@@ -38,6 +38,13 @@ public class HtmlImage : ComponentElement
     /// </summary>
     public override ActionResult Draw(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
+        // An item typed for another element (an icon's HtmlIconType.Div, a picture's
+        // HtmlPictureType.Base64), or an untyped one that names its picture in Image, draws as
+        // that element: the icon, else the picture.
+        string OtherType = Item.GetAttribute(ItemAttribute.Type);
+        if (Item.CheckAttribute(ItemAttribute.Type) ? !Enum.TryParse(typeof(HtmlImageType), OtherType, true, out _) : Item.Image != null && !Item.Image.IsNullOrEmpty())
+            return Elements.getById(Enum.TryParse(typeof(HtmlIconType), OtherType, true, out _) ? (int)ComponentType.Icon : (int)ComponentType.Picture).Draw(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
+
         string Value = Item.GetValue(User, RunOption, DrawOption, DataRow, BaseDetail);
 
         HtmlImageType TypeValue = HtmlImageType.Normal;

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// The shared page drawing as the administrator's pages use it: item types drawn by the element
+/// their type or name says, and buttons that send their form's fields.
+/// </summary>
+[Collection("Portal")]
+public class PageElementsTests
+{
+    private readonly PortalHost Portal;
+
+    public PageElementsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
+    {
+        var Form = new List<KeyValuePair<string, string>> { new("_ActType", "Inline") };
+        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
+        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
+    [Fact]
+    public async Task ImageItemsTypedAsIconOrPictureDrawAsThemAndImageFieldsStayPathBoxes()
+    {
+        // The hub cards' status icons (HtmlIconType.Div with font classes).
+        string Hub = await Post("/admin/");
+        Assert.Contains("<i class=\"fa fa-suitcase fa-3x\">", Hub);
+        Assert.DoesNotContain("id=\"divPreview\"", Hub);
+        // The two-factor QR code (HtmlPictureType.Base64) and the repository's picture (Image set).
+        Assert.Contains("<picture id=\"QrCode\"", await Post("/admin/user/twofa/", ("UserId", "1")));
+        Assert.Contains("<picture id=\"SummaryImagePicture\"", await Post("/admin/repository/"));
+        Assert.Contains("<input type=\"text\" id=\"AppLogoImage\"", await Post("/admin//setting/Platform/"));
+    }
+}
