@@ -73,6 +73,10 @@ class HtmlLinkLabel : ComponentElement
                 // The class here is sp-Link, with a capital L, which differs from the sp-link used
                 // by the icon wrappers.
                 EscapeLink.Class.Append("sp-Link");
+                // A link typed as a button (HtmlButtonType.Button or Submit, as a form's Save) sends its
+                // form's fields, as HtmlButton's Form model does.
+                if (Item.CheckAttribute(ItemAttribute.Type) && Code.ToEnum(Item.GetAttribute(ItemAttribute.Type), HtmlButtonType.None) is HtmlButtonType.Button or HtmlButtonType.Submit)
+                    EscapeLink.UltraLink.UltraModel = Ultra_Model.Form;
                 if (Item.CheckAttribute(ItemAttribute.ClassLink))
                 {
                     EscapeLink.Class.Append(Item.GetAttribute(User, RunOption, ItemAttribute.ClassLink, DataRow, BaseDetail));

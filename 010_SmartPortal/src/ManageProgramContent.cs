@@ -135,11 +135,11 @@ internal static class ManageProgramContent
 			Form.Action = User.CreateUrl(RunOption, BaseUrl);
 			Form.Class.Append(PlatformClass.Width_100_Percent);
 
-			AdvObjectItem ContentName = Form.Items.Add("ContentName", ComponentType.Box);
+			AdvObjectItem ContentName = Form.Items.Add("ContentName", ComponentType.TextBox);
 			ContentName.Title = new(User.Title(Titles.Name));
 			ContentName.AddAttribute(ItemAttribute.TabIndex, 6);
 
-			AdvObjectItem ContentText = Form.Items.Add("ContentText", ComponentType.Box);
+			AdvObjectItem ContentText = Form.Items.Add("ContentText", ComponentType.TextBox);
 			ContentText.Title = new(User.Title(Titles.Text));
 			ContentText.AddAttribute(ItemAttribute.TabIndex, 6);
 
@@ -151,10 +151,10 @@ internal static class ManageProgramContent
 			AdvObjectItem Search = Form.Items.Add("Search", ComponentType.Link, HtmlButtonType.Button);
 			Search.Title = new(User.Title(Titles.Search));
 			// The relative "/search/" action is posted with the form fields. The returned grid
-			// replaces the contents of divResult, named by the ResultElement attribute.
+			// replaces the contents of divResult, named by the Ultra_Target attribute.
 			Search.Action = new("/search/");
 			Search.AddAttribute(ItemAttribute.UltraType, Ultra_Type.Program_Insert.ToString());
-			Search.AddAttribute(ItemAttribute.ResultElement, "divResult");
+			Search.AddAttribute(ItemAttribute.Ultra_Target, "divResult");
 			Search.Class.Append(PlatformClass.Portal_Ultra_Button_Animate);
 			Search.Class.Append(PlatformClass.Bottom_Margin_10);
 
@@ -250,7 +250,7 @@ internal static class ManageProgramContent
 				ProgramId.Value = new(BaseDetail["ProgramId"].ToString());
     		}
 
-    		AdvObjectItem ContentName = Form.Items.Add("ContentName", ComponentType.Box);
+    		AdvObjectItem ContentName = Form.Items.Add("ContentName", ComponentType.TextBox);
     		ContentName.Title = new(User.Title(Titles.Name));
     		if (BaseDetail["ContentName"] != null)
             {
@@ -292,7 +292,7 @@ internal static class ManageProgramContent
     		Save.AddAttribute(ItemAttribute.UltraType, Ultra_Type.Program_Save);
     		// The save response goes into divMessage, so errors show inside the form without
     		// leaving the page.
-    		Save.AddAttribute(ItemAttribute.ResultElement, "divMessage");
+    		Save.AddAttribute(ItemAttribute.Ultra_Target, "divMessage");
 
     		AdvObjectItem divMessage = Form.Items.Add("divMessage", ComponentType.Division);
 
@@ -419,7 +419,7 @@ internal static class ManageProgramContent
 					Delete.Title = new(User.Title(Titles.Delete));
 					Delete.Action = new("/delete/");
 					Delete.AddAttribute(ItemAttribute.UltraType, Ultra_Type.Program_Save);
-					Delete.AddAttribute(ItemAttribute.ResultElement, "Message");
+					Delete.AddAttribute(ItemAttribute.Ultra_Target, "Message");
 
 					// Message is added to Page, not Form, but the delete button still targets it
 					// by name for its result.

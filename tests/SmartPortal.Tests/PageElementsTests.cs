@@ -39,4 +39,23 @@ public class PageElementsTests
         Assert.Contains("<picture id=\"SummaryImagePicture\"", await Post("/admin/repository/"));
         Assert.Contains("<input type=\"text\" id=\"AppLogoImage\"", await Post("/admin//setting/Platform/"));
     }
+
+    [Fact]
+    public async Task ProgramMenuFormDrawsAFormOfTextBoxesAndASubmitButton()
+    {
+        string Menu = await Post("/admin/program/menu/Insert/", ("ProgramId", "1"), ("Platform", "0"), ("MenuType", "2"));
+        Assert.Contains("form-action=\"/admin/program/menu/\"", Menu);
+        Assert.Contains("<input type=\"text\" id=\"MenuTitle\"", Menu);
+        Assert.Contains("<input type=\"text\" id=\"MenuValue\"", Menu);
+        Assert.Matches("<button id=\"Submit\"[^>]* type=\"submit\" action=\"/Save/\"", Menu);
+    }
+
+    [Fact]
+    public async Task ProgramContentFormHasItsTextBoxesAndItsLinksSendTheFormToTheirTargets()
+    {
+        string Form = await Post("/admin/program/content/insert/", ("ProgramId", "1"));
+        Assert.Contains("<input type=\"text\" id=\"ContentName\"", Form);
+        Assert.Contains("click(submit('page','/save/','divMessage',''));", Form);
+        Assert.Contains("click(submit('page','/search/','divResult',''));", await Post("/admin/program/content/", ("ProgramId", "1")));
+    }
 }

@@ -201,6 +201,9 @@ public static class Elements
         // The short link form (an InputForm of fields and a submit) draws as a form; the object
         // designer's pickers (MenuPortrait with a value and a display field) as a select.
         Id = Id == (int)ComponentType.InputForm ? (int)ComponentType.Form : Id == (int)ComponentType.MenuPortrait ? (int)ComponentType.Select : Id;
+        // The program menu's form (ManageProgramMenu.FormMenu): a PortalSection of PortalText and
+        // PortalHtml fields draws as a form of text boxes; its Ultra items are its buttons.
+        Id = Id == (int)ComponentType.PortalSection ? (int)ComponentType.Form : Id == (int)ComponentType.PortalText || Id == (int)ComponentType.PortalHtml ? (int)ComponentType.TextBox : Id == (int)ComponentType.Ultra ? (int)ComponentType.Button : Id;
         if (Items.ContainsKey(Id))
             return Items[Id];
         Id = ElementOfName(Id);
