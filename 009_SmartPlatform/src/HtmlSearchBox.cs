@@ -67,8 +67,8 @@ public class HtmlSearchBox : ComponentElement
                     if (Item.CheckAttribute(ItemAttribute.Ultra_Type))
                         vItemClear.AddAttribute(ItemAttribute.Ultra_Type, Item.GetAttribute(ItemAttribute.Ultra_Type));
 
-                    if (Item.CheckAttribute(ItemAttribute.Ultra_Model))
-                        vItemClear.AddAttribute(ItemAttribute.Ultra_Model, Item.GetAttribute(ItemAttribute.Ultra_Model));
+                    // With no model of its own the icon sends the form's fields (the query) as Form does.
+                    vItemClear.AddAttribute(ItemAttribute.Ultra_Model, Item.CheckAttribute(ItemAttribute.Ultra_Model) ? Item.GetAttribute(ItemAttribute.Ultra_Model) : Ultra_Model.Form.ToString());
 
                     if (Item.CheckAttribute(ItemAttribute.Ultra_Param))
                         vItemClear.AddAttribute(ItemAttribute.Ultra_Param, Item.GetAttribute(ItemAttribute.Ultra_Param));

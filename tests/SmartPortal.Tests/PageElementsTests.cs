@@ -58,4 +58,10 @@ public class PageElementsTests
         Assert.Contains("click(submit('page','/save/','divMessage',''));", Form);
         Assert.Contains("click(submit('page','/search/','divResult',''));", await Post("/admin/program/content/", ("ProgramId", "1")));
     }
+
+    [Fact]
+    public async Task SettingSearchIconSendsTheQuery()
+    {
+        Assert.Contains("click(submit('page','/search/','divResultText',''));", await Post("/admin/Setting/"));
+    }
 }

@@ -278,7 +278,13 @@ function UltraEvent(Event) {
         if (Name === "click") Event.preventDefault();
         return UltraEval(Element, Element.getAttribute("ultra"), false, Name);
     }
+    // Enter in a search box (ultra-role search) sends its form's fields to its ultra-action, as its icon does.
+    var Search = Name === "search" && Event.target.closest && Event.target.closest("input[ultra-role=search][ultra-action]");
+    if (Search) { Event.preventDefault(); return UltraVerbs.submit(Search, "page", Search.getAttribute("ultra-action"), Search.getAttribute("ultra-target") || ""); }
     if (Name !== "click" || !Event.target.closest) return;
+    // A submit button with an action of its own (HtmlButton's Submit type) posts its form's fields there.
+    var Submit = Event.target.closest("button[type=submit][action]");
+    if (Submit) { Event.preventDefault(); return UltraVerbs.submit(Submit, "page", Submit.getAttribute("action"), ""); }
     var Role = Event.target.closest("[ultra-role]");
     if (Role && Role.getAttribute("ultra-role") === "captcha") {
         var Image = _(Role.getAttribute("ultra-target")) || Role;
@@ -359,9 +365,11 @@ function UpdateBoard() {
     if (Tab) UltraRequest(Tab, Tab.getAttribute("ultra-action"), _("GraphicTab"));
 }
 
-// Loads Url into Target; without a target, into the section that the current answer went to.
+// Loads Url into Target; without a target, into the section that the current answer went to: its
+// dialog, else the main page (not the form's message box that took the answer).
 function ShowPage(Url, Target) {
-    return UltraRequest(null, Url, (Target && UltraTarget(Target)) || Ultra.Current || UltraTarget("divMain"), "");
+    var Section = Ultra.Current && Ultra.Current.closest && Ultra.Current.closest(".sp-dialog-body");
+    return UltraRequest(null, Url, (Target && UltraTarget(Target)) || Section || UltraTarget("divMain"), "");
 }
 
 // Runs Url; its answer goes into Target, or, without one, its scripts run and its text is a notice.
