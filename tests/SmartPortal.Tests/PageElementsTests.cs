@@ -64,4 +64,10 @@ public class PageElementsTests
     {
         Assert.Contains("click(submit('page','/search/','divResultText',''));", await Post("/admin/Setting/"));
     }
+
+    [Fact]
+    public async Task GroupListIsAGridWhoseNoneColumnsShowTheirValues()
+    {
+        Assert.Matches("data-name=\"GroupName\"[^>]*data-row=\"1\">administrators<", await Post("/admin/group/"));
+    }
 }

@@ -242,7 +242,7 @@ public static class Elements
         ("section", ComponentType.Section), ("chart", ComponentType.Chart), ("label", ComponentType.Label),
         ("title", ComponentType.Label), ("text", ComponentType.Label), ("string", ComponentType.Label),
         ("span", ComponentType.Label), ("info", ComponentType.Label), ("message", ComponentType.Label),
-        ("value", ComponentType.Label), ("tag", ComponentType.Label)
+        ("value", ComponentType.Label), ("tag", ComponentType.Label), ("none", ComponentType.Label)
     };
     static int ElementOfName(int Id)
     {

@@ -78,7 +78,7 @@ static class ManageGroup
         if (!BaseDetail.IsNullOrEmpty("ParentId"))
             int.TryParse(((object)BaseDetail["ParentId"]).ToString(), out GroupParentID);
 
-        using (AdvObjectItem AdvObject = new AdvObjectItem("Grid", ComponentType.Data))
+        using (AdvObjectItem AdvObject = new AdvObjectItem("Grid", ComponentType.Grid))
         {
             AdvObject.AddAttribute(ItemAttribute.RowCount, Application.MaxRowCount);
             AdvObject.Items = new AdvObjectItems();
