@@ -62,10 +62,11 @@ function UltraPut(Target, Html) {
     Holder.innerHTML = Html;
     var Scripts = Array.prototype.slice.call(Holder.querySelectorAll("script"));
     Scripts.forEach(function (Script) { Script.parentNode.removeChild(Script); });
-    if (Target) {
+    // An answer of scripts alone (a save's notice) leaves its target's page as it is.
+    if (Target && (Holder.children.length || Holder.textContent.trim())) {
         Target.innerHTML = "";
         while (Holder.firstChild) Target.appendChild(Holder.firstChild);
-    } else if (Holder.textContent.trim()) {
+    } else if (!Target && Holder.textContent.trim()) {
         ShowNotice("info", "", Holder.textContent.trim(), "");
     }
     var Before = Ultra.Current;
@@ -295,6 +296,19 @@ function UltraEvent(Event) {
         var Next = _(Role.getAttribute("ultra-target")) || Role.nextElementSibling;
         if (Next) Next.hidden = !Next.hidden;
         return;
+    }
+    // A tab's header (ultra-role tab, HtmlTabList) shows its tab (ultra-target) in place of the
+    // others of its list; one with an ultra-action then loads it there, as below.
+    if (Role && Role.getAttribute("ultra-role") === "tab") {
+        var List = Role.closest("[ultra-role=tablist]") || document;
+        List.querySelectorAll("[ultra-role=tab]").forEach(function (Header) {
+            if ((Header.closest("[ultra-role=tablist]") || document) !== List) return;
+            Header.classList.remove("sp-tab-active");
+            if (_(Header.getAttribute("ultra-target"))) _(Header.getAttribute("ultra-target")).classList.add("sp-none");
+        });
+        Role.classList.add("sp-tab-active");
+        if (_(Role.getAttribute("ultra-target"))) _(Role.getAttribute("ultra-target")).classList.remove("sp-none");
+        if (!Role.getAttribute("ultra-action")) return;
     }
     var Action = Event.target.closest("[ultra-action],[form-action],[send-action]");
     // A click in a field, or anywhere in a form (which its buttons and Enter send), is no action.
