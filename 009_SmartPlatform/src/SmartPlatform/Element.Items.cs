@@ -201,6 +201,9 @@ public static class Elements
         // The short link form (an InputForm of fields and a submit) draws as a form; the object
         // designer's pickers (MenuPortrait with a value and a display field) as a select.
         Id = Id == (int)ComponentType.InputForm ? (int)ComponentType.Form : Id == (int)ComponentType.MenuPortrait ? (int)ComponentType.Select : Id;
+        // The program menu's form (ManageProgramMenu.FormMenu): a PortalSection of PortalText and
+        // PortalHtml fields draws as a form of text boxes; its Ultra items are its buttons.
+        Id = Id == (int)ComponentType.PortalSection ? (int)ComponentType.Form : Id == (int)ComponentType.PortalText || Id == (int)ComponentType.PortalHtml ? (int)ComponentType.TextBox : Id == (int)ComponentType.Ultra ? (int)ComponentType.Button : Id;
         if (Items.ContainsKey(Id))
             return Items[Id];
         Id = ElementOfName(Id);
@@ -239,7 +242,7 @@ public static class Elements
         ("section", ComponentType.Section), ("chart", ComponentType.Chart), ("label", ComponentType.Label),
         ("title", ComponentType.Label), ("text", ComponentType.Label), ("string", ComponentType.Label),
         ("span", ComponentType.Label), ("info", ComponentType.Label), ("message", ComponentType.Label),
-        ("value", ComponentType.Label), ("tag", ComponentType.Label)
+        ("value", ComponentType.Label), ("tag", ComponentType.Label), ("none", ComponentType.Label)
     };
     static int ElementOfName(int Id)
     {

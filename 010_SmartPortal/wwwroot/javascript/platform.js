@@ -62,10 +62,11 @@ function UltraPut(Target, Html) {
     Holder.innerHTML = Html;
     var Scripts = Array.prototype.slice.call(Holder.querySelectorAll("script"));
     Scripts.forEach(function (Script) { Script.parentNode.removeChild(Script); });
-    if (Target) {
+    // An answer of scripts alone (a save's notice) leaves its target's page as it is.
+    if (Target && (Holder.children.length || Holder.textContent.trim())) {
         Target.innerHTML = "";
         while (Holder.firstChild) Target.appendChild(Holder.firstChild);
-    } else if (Holder.textContent.trim()) {
+    } else if (!Target && Holder.textContent.trim()) {
         ShowNotice("info", "", Holder.textContent.trim(), "");
     }
     var Before = Ultra.Current;
@@ -278,7 +279,13 @@ function UltraEvent(Event) {
         if (Name === "click") Event.preventDefault();
         return UltraEval(Element, Element.getAttribute("ultra"), false, Name);
     }
+    // Enter in a search box (ultra-role search) sends its form's fields to its ultra-action, as its icon does.
+    var Search = Name === "search" && Event.target.closest && Event.target.closest("input[ultra-role=search][ultra-action]");
+    if (Search) { Event.preventDefault(); return UltraVerbs.submit(Search, "page", Search.getAttribute("ultra-action"), Search.getAttribute("ultra-target") || ""); }
     if (Name !== "click" || !Event.target.closest) return;
+    // A submit button with an action of its own (HtmlButton's Submit type) posts its form's fields there.
+    var Submit = Event.target.closest("button[type=submit][action]");
+    if (Submit) { Event.preventDefault(); return UltraVerbs.submit(Submit, "page", Submit.getAttribute("action"), ""); }
     var Role = Event.target.closest("[ultra-role]");
     if (Role && Role.getAttribute("ultra-role") === "captcha") {
         var Image = _(Role.getAttribute("ultra-target")) || Role;
@@ -289,6 +296,19 @@ function UltraEvent(Event) {
         var Next = _(Role.getAttribute("ultra-target")) || Role.nextElementSibling;
         if (Next) Next.hidden = !Next.hidden;
         return;
+    }
+    // A tab's header (ultra-role tab, HtmlTabList) shows its tab (ultra-target) in place of the
+    // others of its list; one with an ultra-action then loads it there, as below.
+    if (Role && Role.getAttribute("ultra-role") === "tab") {
+        var List = Role.closest("[ultra-role=tablist]") || document;
+        List.querySelectorAll("[ultra-role=tab]").forEach(function (Header) {
+            if ((Header.closest("[ultra-role=tablist]") || document) !== List) return;
+            Header.classList.remove("sp-tab-active");
+            if (_(Header.getAttribute("ultra-target"))) _(Header.getAttribute("ultra-target")).classList.add("sp-none");
+        });
+        Role.classList.add("sp-tab-active");
+        if (_(Role.getAttribute("ultra-target"))) _(Role.getAttribute("ultra-target")).classList.remove("sp-none");
+        if (!Role.getAttribute("ultra-action")) return;
     }
     var Action = Event.target.closest("[ultra-action],[form-action],[send-action]");
     // A click in a field, or anywhere in a form (which its buttons and Enter send), is no action.
@@ -359,9 +379,11 @@ function UpdateBoard() {
     if (Tab) UltraRequest(Tab, Tab.getAttribute("ultra-action"), _("GraphicTab"));
 }
 
-// Loads Url into Target; without a target, into the section that the current answer went to.
+// Loads Url into Target; without a target, into the section that the current answer went to: its
+// dialog, else the main page (not the form's message box that took the answer).
 function ShowPage(Url, Target) {
-    return UltraRequest(null, Url, (Target && UltraTarget(Target)) || Ultra.Current || UltraTarget("divMain"), "");
+    var Section = Ultra.Current && Ultra.Current.closest && Ultra.Current.closest(".sp-dialog-body");
+    return UltraRequest(null, Url, (Target && UltraTarget(Target)) || Section || UltraTarget("divMain"), "");
 }
 
 // Runs Url; its answer goes into Target, or, without one, its scripts run and its text is a notice.
