@@ -295,6 +295,9 @@ public abstract class ComponentElement : Element
                                 Value = UltraCompiler.Compile(User, RunOption, Value, DataRow, BaseDetail).ToString();
                             }
                         }
+                        // An item that is not compiled shows its row's value as it is, not its placeholder.
+                        else if (Item.Value == null || Item.Value.IsNullOrEmpty())
+                            Value = Item.GetValue(User, RunOption, DrawOption, DataRow, BaseDetail);
                         return DrawAppend(User, RunOption, Value, null, Item, DrawOption, DataRow, BaseDetail);
                     }
                     else

@@ -71,7 +71,9 @@ public class ProgramConfigurationJobsTests
         foreach (string Name in new[] { "Themes", "Directory", "Page", "Object", "Browse", "Complete", "Login", "Alert" }) Default.Add(("Default" + Name, "/shop/" + Name));
         Assert.Contains("SaveOk", await Post("/admin/program/default/save/", Default.ToArray()));
         // The defaults of a program that the administrator's view does not hold are the program's own.
-        Assert.Contains("/admin/program/default/Edit/?ProgramId=" + Id + "&ProgramDefaultId=", await Get("/admin/program/default/?ProgramId=" + Id));
+        string Defaults = await Get("/admin/program/default/?ProgramId=" + Id);
+        Assert.Contains("/admin/program/default/Edit/?ProgramId=" + Id + "&ProgramDefaultId=", Defaults);
+        Assert.Contains(">/shop/Themes<", Defaults);
 
         // A saved menu sends back to its own platform's and kind's list, which shows it.
         Assert.Contains("Platform=1", await Post("/admin/program/menu/save/", ("ProgramId", Id), ("MenuPlatform", "1"), ("MenuType", "2"),
