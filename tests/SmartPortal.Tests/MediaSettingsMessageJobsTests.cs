@@ -131,6 +131,9 @@ public class MediaSettingsMessageJobsTests
         string List = await Post("/admin/setting/list/");
         Assert.Contains("data-name=\"SettingName\" data-parent=\"0\" data-col=\"4\" data-row=\"0\"><span>Name</span>", List);
         Assert.Matches("href=\"/admin/setting/edit/\\?ApplicationSettingId=\\d+\"", List);
+        // The page comes in the platform's page template, with its title and its links (Insert).
+        Assert.StartsWith("<div class=\"sp-page\"><h3 class=\"sp-page-title\">AllSetting</h3>", List);
+        Assert.Contains("<a class=\"sp-link\" href=\"/admin/setting/insert/\" ultra=\"click(load('/admin/setting/insert/','divMain',''));\">Insert</a>", List);
     }
 
     [Fact]

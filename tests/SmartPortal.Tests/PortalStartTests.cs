@@ -58,14 +58,14 @@ public class PortalHost : IAsyncLifetime
         }
 
         // The content root of the installed program: its settings name a database of the stand-in;
-        // its install data, plugins and browser files are those of the build.
+        // its install data, page templates, plugins and browser files are those of the build.
         Root = Path.Combine(Path.GetTempPath(), "portal-" + System.Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(Root, "platform"));
         File.Copy(Path.Combine(System.AppContext.BaseDirectory, "platform", "install.json"), Path.Combine(Root, "platform", "install.json"));
         ConnectionString = SqlServerFixture.Shared.ConnectionString("Portal");
         File.WriteAllText(Path.Combine(Root, "appSettings.json"), File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "appSettings.json"))
             .Replace("\"ConnectionString\": \"\"", "\"ConnectionString\": \"" + ConnectionString + "\""));
-        foreach (string Folder in new[] { "plugins", "wwwroot" })
+        foreach (string Folder in new[] { "plugins", "wwwroot", Path.Combine("platform", "Pages") })
         {
             string Built = Path.Combine(System.AppContext.BaseDirectory, Folder);
             if (!Directory.Exists(Built))

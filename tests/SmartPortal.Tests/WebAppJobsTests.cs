@@ -30,10 +30,6 @@ public class WebAppJobsTests
         typeof(Application).Assembly.GetType("BaseWebService").GetMethod("Initial").Invoke(null, null);
         PlatformWebApp.Initial();
         WebAppManage.Initial();
-        // The admin page's template ships under the program's platform folder.
-        string Pages = Path.Combine(Portal.Root, "platform", "Pages", "webApp");
-        Directory.CreateDirectory(Pages);
-        File.Copy(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../010_SmartPortal/platform/Pages/webApp/Base.html")), Path.Combine(Pages, "Base.html"), true);
     }
 
     private HttpClient NewClient() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
