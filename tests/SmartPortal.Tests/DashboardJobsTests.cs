@@ -23,16 +23,9 @@ public class DashboardJobsTests
         this.Portal = Portal;
     }
 
-    private Task<string> Get(string Path) =>
-        Portal.Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + Guid.NewGuid().ToString("N"));
+    private Task<string> Get(string Path) => Portal.Get(Path);
 
-    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
-    {
-        var Form = new List<KeyValuePair<string, string>>();
-        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
-        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
-        return await Answer.Content.ReadAsStringAsync();
-    }
+    private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, false, null, Fields);
 
     // The save answers the new board's id into the form's ProgramBoardId.
     private async Task<int> SaveBoard(int ProgramId, int BoardType, string Title)

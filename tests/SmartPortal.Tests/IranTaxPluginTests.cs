@@ -102,12 +102,7 @@ internal static class PluginTests
 
     /// <summary>The page's answer to a form posted by the signed-in administrator, as the page's
     /// script posts it (its _ActType: the answer without the page template).</summary>
-    public static async Task<string> Post(PortalHost Portal, string Path, params (string Name, string Value)[] Fields)
-    {
-        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path,
-            new FormUrlEncodedContent(Fields.Append((Name: "_ActType", Value: "Inline")).Select(F => new KeyValuePair<string, string>(F.Name, F.Value))));
-        return await Answer.Content.ReadAsStringAsync();
-    }
+    public static Task<string> Post(PortalHost Portal, string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
     /// <summary>Runs SQL on the database; the first column of its rows, joined by ",".</summary>
     public static string Sql(string ConnectionString, string Text, params (string Name, object Value)[] Parameters)

@@ -29,16 +29,9 @@ public class MediaSettingsMessageJobsTests
     }
 
     // GET answers are cached for 10 s by address, so each GET asks a new one.
-    private Task<string> Get(string Path) =>
-        Portal.Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + Guid.NewGuid().ToString("N"));
+    private Task<string> Get(string Path) => Portal.Get(Path);
 
-    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
-    {
-        var Form = new List<KeyValuePair<string, string>> { new("_ActType", "Inline") };
-        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
-        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
-        return await Answer.Content.ReadAsStringAsync();
-    }
+    private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
     private async Task<string> Upload(string FileName, string Directory, byte[] Bytes)
     {

@@ -19,13 +19,7 @@ public class PageElementsTests
         this.Portal = Portal;
     }
 
-    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
-    {
-        var Form = new List<KeyValuePair<string, string>> { new("_ActType", "Inline") };
-        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
-        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
-        return await Answer.Content.ReadAsStringAsync();
-    }
+    private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
     [Fact]
     public async Task ImageItemsTypedAsIconOrPictureDrawAsThemAndImageFieldsStayPathBoxes()

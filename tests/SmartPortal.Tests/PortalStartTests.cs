@@ -32,6 +32,22 @@ public class PortalHost : IAsyncLifetime
     public readonly CookieContainer Cookies = new CookieContainer();
     public HttpClient Client;
 
+    /// <summary>A GET of its own address (answers are cached for 10 s by address), by the
+    /// administrator's Client or by With.</summary>
+    public Task<string> Get(string Path, HttpClient With = null) =>
+        (With ?? Client).GetStringAsync(Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + System.Guid.NewGuid().ToString("N"));
+
+    /// <summary>A form posted by the administrator's Client or by With; Inline as the page's script
+    /// posts it (its _ActType: the answer without the page template).</summary>
+    public async Task<string> Post(string Path, bool Inline, HttpClient With, IEnumerable<(string Name, string Value)> Fields)
+    {
+        var Form = new List<KeyValuePair<string, string>>();
+        if (Inline) Form.Add(new("_ActType", "Inline"));
+        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
+        using HttpResponseMessage Answer = await (With ?? Client).PostAsync(Url + Path, new FormUrlEncodedContent(Form));
+        return await Answer.Content.ReadAsStringAsync();
+    }
+
     private static string FreeUrl()
     {
         var Listener = new TcpListener(IPAddress.Loopback, 0);

@@ -21,16 +21,9 @@ public class ProgramConfigurationJobsTests
         this.Portal = Portal;
     }
 
-    private Task<string> Get(string Path) =>
-        Portal.Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_ActType=Inline&_n=" + Guid.NewGuid().ToString("N"));
+    private Task<string> Get(string Path) => Portal.Get(Path + (Path.Contains('?') ? "&" : "?") + "_ActType=Inline");
 
-    private async Task<string> Post(string Path, params (string Name, string Value)[] Fields)
-    {
-        var Form = new List<KeyValuePair<string, string>> { new("_ActType", "Inline") };
-        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
-        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
-        return await Answer.Content.ReadAsStringAsync();
-    }
+    private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
     // A program made from its form, as a new user makes it; its id is the one its detail page takes.
     private async Task<string> NewProgram(string Name)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -22,14 +23,10 @@ public class ReportDiagnosticJobsTests
     }
 
     // GET answers are cached for 10 s by address, so each GET asks a new one.
-    private Task<string> Get(string Path) =>
-        Portal.Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + Guid.NewGuid().ToString("N"));
+    private Task<string> Get(string Path) => Portal.Get(Path);
 
-    private async Task<string> Post(string Path, Dictionary<string, string> Fields)
-    {
-        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Fields));
-        return await Answer.Content.ReadAsStringAsync();
-    }
+    private Task<string> Post(string Path, Dictionary<string, string> Fields) =>
+        Portal.Post(Path, false, null, Fields.Select(Field => (Field.Key, Field.Value)));
 
     // The platform settings page's form (/admin/platform/application/) saves its App* fields here.
     private Task<string> SaveSetting(string Name, string Value) => Post("/admin/setting/save/", new() { [Name] = Value });

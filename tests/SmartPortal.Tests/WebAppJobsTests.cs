@@ -34,16 +34,9 @@ public class WebAppJobsTests
 
     private HttpClient NewClient() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
 
-    private Task<string> Get(HttpClient Client, string Path) =>
-        Client.GetStringAsync(Portal.Url + Path + (Path.Contains('?') ? "&" : "?") + "_n=" + Guid.NewGuid().ToString("N"));
+    private Task<string> Get(HttpClient Client, string Path) => Portal.Get(Path, Client);
 
-    private async Task<string> Post(HttpClient Client, string Path, params (string Name, string Value)[] Fields)
-    {
-        var Form = new List<KeyValuePair<string, string>> { new("_ActType", "Inline") };
-        foreach (var (Name, Value) in Fields) Form.Add(new KeyValuePair<string, string>(Name, Value));
-        using HttpResponseMessage Answer = await Client.PostAsync(Portal.Url + Path, new FormUrlEncodedContent(Form));
-        return await Answer.Content.ReadAsStringAsync();
-    }
+    private Task<string> Post(HttpClient Client, string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, Client, Fields);
 
     [Fact]
     public async Task AppLogInFromItsPageOpensASessionOfTheApp()
