@@ -303,11 +303,10 @@ function UltraEvent(Event) {
         var List = Role.closest("[ultra-role=tablist]") || document;
         List.querySelectorAll("[ultra-role=tab]").forEach(function (Header) {
             if ((Header.closest("[ultra-role=tablist]") || document) !== List) return;
-            Header.classList.remove("sp-tab-active");
-            if (_(Header.getAttribute("ultra-target"))) _(Header.getAttribute("ultra-target")).classList.add("sp-none");
+            var Tab = _(Header.getAttribute("ultra-target"));
+            Header.classList.toggle("sp-tab-active", Header === Role);
+            if (Tab) Tab.classList.toggle("sp-none", Header !== Role);
         });
-        Role.classList.add("sp-tab-active");
-        if (_(Role.getAttribute("ultra-target"))) _(Role.getAttribute("ultra-target")).classList.remove("sp-none");
         if (!Role.getAttribute("ultra-action")) return;
     }
     var Action = Event.target.closest("[ultra-action],[form-action],[send-action]");
