@@ -1,3 +1,5 @@
+using System;
+
 public static class BusinessDefaultHandler
 {
 	/// <summary>
@@ -19,7 +21,13 @@ public static class BusinessDefaultHandler
 			using (AdvData query = Application.Query.ExecSQL(User, RunOption, container, @"Select * From BusinessDefaults where (Deleted=0)and(BusinessDefaultId=" + BusinessDefaultId + ")"))
 			{
 				if (query.Read())
-					return new BusinessDefault(query.RowToDetail());
+				{
+					// The class is not filled from the row by BusinessDefault itself: it is set here.
+					BusinessDefault result = new BusinessDefault(query.RowToDetail());
+					if (int.TryParse(query["ApplicationClassId"]?.ToString(), out int applicationClassId))
+						result.ApplicationClass = Application.ApplicationInfo.Classes[applicationClassId];
+					return result;
+				}
 				else
 					return null;
 			};
@@ -52,7 +60,7 @@ public static class BusinessDefaultHandler
 	}
 
 	/// <summary>
-	/// businessId is not used, so defaults for every business are returned.
+	/// The live defaults of one business.
 	/// </summary>
 	public static AdvData Loads(
 
@@ -60,19 +68,73 @@ public static class BusinessDefaultHandler
 			RunOption runOption,
 			int businessId)
 	{
-		using (var container = new SqlOption(SqlSource.Platform))
+		using (AdvSql sql = new AdvSql(SqlSource.Platform, "BusinessDefaults"))
 		{
-			string sql = @"Select * From BusinessDefaults where (Deleted=0)";
-			return Application.Query.ExecSQL(user, runOption, container, sql);
+			sql.Append("BusinessId", businessId, FieldType.Int);
+			sql.Append("Deleted", false, FieldType.Boolean);
+			sql.OrderBy = "ApplicationClassId";
+			return Application.Query.ExecSQL(user, runOption, sql.SqlOption, sql.Create());
 		}
 	}
 
 	/// <summary>
-	/// Always returns DataFail with Id -1 and writes nothing.
+	/// Keeps one live default per business and application class, as the program defaults do: the
+	/// live row of the pair is updated, otherwise a row is inserted. A missing code gets a GUID.
 	/// </summary>
 	public static SqlResult Save(AdvUser user, RunOption runOption, BusinessDefault @default)
 	{
-		return new SqlResult(ResultType.DataFail, -1, "");
+		using (JsonList json = new JsonArray())
+		{
+			if (String.IsNullOrEmpty(@default.DefaultCode))
+			{
+				@default.DefaultCode = Code.GetGuid();
+			}
+			// ApplicationClass must not be null: its id is stored and looked up below.
+			json.Add("BusinessId", @default.BusinessId, FieldType.Int);
+			json.Add("ApplicationClassId", @default.ApplicationClass.ApplicationClassId, FieldType.Int);
+			json.Add("DefaultCode", @default.DefaultCode, FieldType.Text);
+			json.Add("DefaultThemes", @default.DefaultThemes, FieldType.Text);
+			json.Add("DefaultAppThemes", @default.DefaultAppThemes, FieldType.Text);
+			json.Add("DefaultDirectory", @default.DefaultDirectory, FieldType.Text);
+			json.Add("DefaultPage", @default.DefaultPage, FieldType.Text);
+			json.Add("DefaultWebApp", @default.DefaultWebApp, FieldType.Text);
+			json.Add("DefaultObject", @default.DefaultObject, FieldType.Text);
+			json.Add("DefaultBrowse", @default.DefaultBrowse, FieldType.Text);
+			json.Add("DefaultComplete", @default.DefaultComplete, FieldType.Text);
+			json.Add("DefaultLogin", @default.DefaultLogin, FieldType.Text);
+			json.Add("DefaultAlert", @default.DefaultAlert, FieldType.Text);
+			json.Add("DefaultService", @default.DefaultService, FieldType.Text);
+			json.Add("DefaultBegin", @default.DefaultBegin, FieldType.Text);
+			json.Add("DefaultNotification", @default.DefaultNotification, FieldType.Text);
+			json.Add("DefaultSecurity", @default.DefaultSecurity, FieldType.Text);
+			json.Add("DefaultQuickMenu", @default.DefaultQuickMenu, FieldType.Text);
+			json.Add("DefaultMainMenu", @default.DefaultMainMenu, FieldType.Text);
+			json.Add("DefaultProfileMenu", @default.DefaultProfileMenu, FieldType.Text);
+			json.Add("DefaultApplicationMenu", @default.DefaultApplicationMenu, FieldType.Text);
+			json.Add("DefaultKeyActive", @default.DefaultKeyActive, FieldType.Text);
+			json.Add("DefaultKeyTime", @default.DefaultKeyTime, FieldType.Text);
+			json.Add("DefaultSelectProgram", @default.DefaultSelectProgram, FieldType.Text);
+			json.Add("DefaultSelectBusiness", @default.DefaultSelectBusiness, FieldType.Text);
+			json.Add("DefaultSecurityThirdParty", @default.DefaultSecurityThirdParty, FieldType.Text);
+			json.Add("Deleted", "0", FieldType.Boolean);
+			using (AdvSql sql = new AdvSql(SqlSource.Platform, "BusinessDefaults"))
+			{
+				sql.Output = "top 1 BusinessDefaultId";
+				sql.Append("BusinessId", @default.BusinessId, FieldType.Int);
+				sql.Append("ApplicationClassId", @default.ApplicationClass.ApplicationClassId, FieldType.Int);
+				sql.Append("Deleted", false, FieldType.Boolean);
+				string businessDefaultId = Application.Query.ExecSQLScaler(user, runOption, sql.SqlOption, sql.Create(), "BusinessDefaultId").Result.ToString();
+				using (SqlOption option = new SqlOption(SqlSource.Platform))
+				{
+					if (!string.IsNullOrEmpty(businessDefaultId))
+					{
+						json.Add("BusinessDefaultId", businessDefaultId, FieldType.Auto);
+						return Application.Query.ProUpdate(user, runOption, option, "BusinessDefaults", json, "BusinessDefaultId");
+					}
+					return Application.Query.ProInsert(user, runOption, option, "BusinessDefaults", json, "BusinessDefaultId");
+				}
+			}
+		}
 	}
 
 	internal static BusinessDefault LoadFromJson(
@@ -96,10 +158,15 @@ public static class BusinessDefaultHandler
 	}
 
 	/// <summary>
-	/// Always returns DataFail with Id -1 and deletes nothing.
+	/// A soft delete: Deleted is set to 1 on the row.
 	/// </summary>
 	public static SqlResult Delete(AdvUser user, RunOption runOption, int businessDefaultId)
 	{
-		return new SqlResult(ResultType.DataFail, -1, "");
+		using (AdvSql sql = new AdvSql(SqlSource.Platform, "BusinessDefaults"))
+		{
+			sql.AddField("Deleted", true, FieldType.Boolean);
+			sql.Append("BusinessDefaultId", businessDefaultId, FieldType.Int);
+			return Application.Query.RunSQL(user, runOption, sql.SqlOption, sql.CreateUpdate());
+		}
 	}
 }

@@ -45,6 +45,30 @@ public class BusinessDefaultModel : PlatformModel
         Add("IsOpenGraphTag", FieldType.Switch, true);
         Add("IsTwitterTag", FieldType.Switch, true);
         Add("IsGooglePlusTag", FieldType.Switch, true);
+        // The defaults of one application class, the fields of BusinessDefault (BaseDefault) that
+        // the defaults page (/admin/business/default/) saves, as ProgramDefaults keeps them.
+        Add("ApplicationClassId", FieldType.Integer, true);
+        Add("DefaultAppThemes", FieldType.Text, 100, true);
+        Add("DefaultDirectory", FieldType.Text, 100, true);
+        Add("DefaultObject", FieldType.Text, 100, true);
+        Add("DefaultBrowse", FieldType.Text, 100, true);
+        Add("DefaultAlert", FieldType.Text, 100, true);
+        Add("DefaultService", FieldType.Text, 100, true);
+        Add("DefaultWebApp", FieldType.Text, 100, true);
+        Add("DefaultLogin", FieldType.Text, 100, true);
+        Add("DefaultBegin", FieldType.Text, 100, true);
+        Add("DefaultNotification", FieldType.Text, 100, true);
+        Add("DefaultQuickMenu", FieldType.Text, 150, true);
+        Add("DefaultMainMenu", FieldType.Text, 150, true);
+        Add("DefaultProfileMenu", FieldType.Text, 150, true);
+        Add("DefaultApplicationMenu", FieldType.Text, 150, true);
+        Add("DefaultSecurityThirdParty", FieldType.Text, 100, true);
+        Add("DefaultSecurity", FieldType.Text, 100, true);
+        Add("DefaultComplete", FieldType.Text, 100, true);
+        Add("DefaultKeyActive", FieldType.Text, 100, true);
+        Add("DefaultKeyTime", FieldType.Text, 100, true);
+        Add("DefaultSelectProgram", FieldType.Text, 100, true);
+        Add("DefaultSelectBusiness", FieldType.Text, 100, true);
         // The code comes after the flags, and the owning business comes right after the key.
         Add("DefaultCode", FieldType.Guid, true);
         Add("Version", FieldType.Version, true);

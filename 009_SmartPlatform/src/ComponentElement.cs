@@ -960,11 +960,16 @@ public abstract class ComponentElement : Element
             FieldValue = Item.GetAttribute(ItemAttribute.Title);
             IsColumnSource = !Code.CheckShortCode(FieldValue);
         }
-        // The pages name the option's value and text columns DataValueField and DataTextField, the text's also Text.
+        // The pages name the option's value and text columns DataValueField and DataTextField (or
+        // DataValue and DataText: the business defaults and start pages), the text's also Text.
         if (Item.CheckAttribute(ItemAttribute.DataValueField))
             FieldTitle = Item.GetAttribute(ItemAttribute.DataValueField);
+        else if (Item.CheckAttribute(ItemAttribute.DataValue))
+            FieldTitle = Item.GetAttribute(ItemAttribute.DataValue);
         if (Item.CheckAttribute(ItemAttribute.DataTextField))
             FieldValue = Item.GetAttribute(ItemAttribute.DataTextField);
+        else if (Item.CheckAttribute(ItemAttribute.DataText))
+            FieldValue = Item.GetAttribute(ItemAttribute.DataText);
         else if (Item.CheckAttribute(ItemAttribute.Text))
             FieldValue = Item.GetAttribute(ItemAttribute.Text);
         if (Item.CheckAttribute(ItemAttribute.Icon))

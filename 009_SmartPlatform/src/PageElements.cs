@@ -67,6 +67,8 @@ public class HtmlTable : ComponentElement
     {
         HtmlTableType _Type = HtmlTableType.Table;
         if (Item.CheckAttribute(ItemAttribute.Type)) _Type = Code.ToEnum<HtmlTableType>(Item.GetAttribute(User, RunOption, ItemAttribute.Type, DataRow, BaseDetail), HtmlTableType.Table);
+        // A table bound to rows (the pages' lists, e.g. the business defaults) draws a row for each.
+        else if (Item.Data != null) _Type = HtmlTableType.DataBase;
         switch (_Type)
         {
             case HtmlTableType.NoContainer:

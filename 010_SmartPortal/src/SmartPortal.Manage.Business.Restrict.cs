@@ -94,7 +94,7 @@ public static class ManageBusinessRestrict
 
     private static ActionResult Search(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId)
     {
-        using (AdvObjectItem Grid = new("Grid", ComponentType.AdvControl))
+        using (AdvObjectItem Grid = new("Grid", ComponentType.Grid))
         {
             Grid.Items = new AdvObjectItems();
 
@@ -134,7 +134,7 @@ public static class ManageBusinessRestrict
     /// </summary>
     public static ActionResult Search(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        using (AdvObjectItem Grid = new("Grid", ComponentType.AdvControl))
+        using (AdvObjectItem Grid = new("Grid", ComponentType.Grid))
         {
             // The loaded data is disposed when this block ends, so the grid must be compiled
             // inside it, as done below.

@@ -232,8 +232,9 @@ namespace Portal.Main {
 
             using (BusinessDefault vDefault = new BusinessDefault(BaseDetail.GetList())) {
                 // BusinessId comes from the routed argument and overwrites any BusinessId that the
-                // posted list put into the new BusinessDefault.
+                // posted list put into the new BusinessDefault; the class is the posted one.
                 vDefault.BusinessId = BusinessId;
+                vDefault.ApplicationClass = Application.ApplicationInfo.Classes[vApplicationClassId];
 
                 var vResult = BusinessDefaultHandler.Save(User, RunOption, vDefault);
                 if (vResult.ResultType == ResultType.Successful) {
