@@ -28,9 +28,15 @@ public static class ManageRole
             return new ActionResult(User.Message(Messages.InvalidProgram));
         }
         BaseDetail.AddReplace("ProgramId", programId.ToString(), FieldType.Int);
-        // The action type is computed but its result is ignored, so every request draws the same
-        // tab page.
-        Code.GetActionType(User, RunOption, BaseDetail.GetList(), ManageRole.BaseUrl);
+        // The tabs load their own addresses (/objects/, /users/): each answers its list alone,
+        // and any other address draws the tab page.
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), ManageRole.BaseUrl))
+        {
+            case "objects":
+                return SummaryRole(User, RunOption, BaseDetail);
+            case "users":
+                return UserRole(User, RunOption, BaseDetail);
+        }
         using (AdvObjectItem tabList = new AdvObjectItem("TabList", ComponentType.TabList))
         {
             tabList.Class.Append("sp-section");
@@ -77,7 +83,58 @@ public static class ManageRole
     /// </returns>
     public static ActionResult SummaryRole(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        // Returns success with no content, so the Objects tab renders empty.
-        return new ActionResult(ResultType.Successful);
+        // The application's roles, as the application's role page lists them; a failed load shows
+        // its note.
+        using (ApplicationRoles roles = ApplicationRoleHandler.Loads(User, RunOption, out ActionMessage message))
+        {
+            if (roles == null)
+            {
+                return UltraPage.ShowNote(User, RunOption, ResultType.Information, "Role", User.Message(Messages.NoDataFetch), message.Note.ToString());
+            }
+            using (AdvObjectItem grid = new AdvObjectItem("Grid", ComponentType.Grid))
+            {
+                grid.Items = new AdvObjectItems();
+                grid.Data = roles.ToData(User, RunOption);
+                AdvObjectItem column = grid.Items.Add("Row", ComponentType.Label);
+                column.Title = new AdvObjectPart(User.Title(Titles.Row));
+                column.Value = new ActionResult("[inc(_index)]");
+                column.ItemWidth = 35;
+                column.Class.Append("sp-center");
+                column = grid.Items.Add("RoleName", ComponentType.Label);
+                column.Title = new AdvObjectPart(User.Title(Titles.Name));
+                column = grid.Items.Add("RoleTitle", ComponentType.Label);
+                column.Title = new AdvObjectPart(User.Title(Titles.Title));
+                column = grid.Items.Add("RoleNote", ComponentType.Label);
+                column.Title = new AdvObjectPart(User.Title(Titles.Note));
+                return ElementCompiler.Compile(User, RunOption, grid, RunOption.DrawOption, BaseDetail.GetList());
+            }
+        }
+    }
+    /// <summary>
+    /// The Users tab: the users' roles (UserRoles), each with a link to that user's role page.
+    /// </summary>
+    private static ActionResult UserRole(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        using (AdvObjectItem grid = new AdvObjectItem("Grid", ComponentType.Grid))
+        {
+            grid.Items = new AdvObjectItems();
+            grid.Data = UserRoleHandler.Loads(User, RunOption);
+            AdvObjectItem column = grid.Items.Add("Row", ComponentType.Label);
+            column.Title = new AdvObjectPart(User.Title(Titles.Row));
+            column.Value = new ActionResult("[inc(_index)]");
+            column.ItemWidth = 35;
+            column.Class.Append("sp-center");
+            column = grid.Items.Add("UserId", ComponentType.Label);
+            column.Title = new AdvObjectPart(User.Title(Titles.User));
+            column = grid.Items.Add("RoleName", ComponentType.Label);
+            column.Title = new AdvObjectPart(User.Title(Titles.Name));
+            column = grid.Items.Add("RoleTitle", ComponentType.Label);
+            column.Title = new AdvObjectPart(User.Title(Titles.Title));
+            column = grid.Items.Add("Role", ComponentType.Button, HtmlButtonType.LinkButton);
+            column.Action = User.CreateUrl(RunOption, "/admin/user/role/?UserId=[UserId]");
+            column.Title = new AdvObjectPart(User.Title(Titles.Role));
+            column.ItemWidth = 35;
+            return ElementCompiler.Compile(User, RunOption, grid, RunOption.DrawOption, BaseDetail.GetList());
+        }
     }
 }

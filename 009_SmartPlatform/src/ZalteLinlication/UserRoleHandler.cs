@@ -24,6 +24,18 @@ from
 UserRolesInfo where (Deleted=0)and(UserId=" + UserId.ToString() + ")");
             }
         }
+        /// <summary>
+        /// The live roles of every user, in user order.
+        /// </summary>
+        public static AdvData Loads(AdvUser User, RunOption RunOption)
+        {
+            using (var Sql = new AdvSql(SqlSource.Platform, "UserRolesInfo"))
+            {
+                Sql.Append("Deleted", false, FieldType.Boolean);
+                Sql.OrderBy = "UserId";
+                return Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create());
+            }
+        }
         public static AdvData Load(AdvUser User, RunOption RunOption, int UserRoleId)
         {
             using (var Sql = new SqlOption(SqlSource.Platform))
