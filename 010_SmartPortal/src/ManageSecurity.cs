@@ -157,12 +157,23 @@ public static class ManageSecurity
         return Result.ToString();
     }
 
+    /// <summary>
+    /// The "Security" setting pages that InitialSecuritySetting registers (captcha, protection,
+    /// access, advanced), whose forms save their App... fields at /admin/setting/save/.
+    /// </summary>
     public static ActionResult OptionSecurity(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.PLATFORM_PAGE))
+        ActionResult Result = Application.SettingPages.ShowPage(User, RunOption, BaseDetail, "Security");
+        using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.PLATFORM_PAGE_LINKS))
         {
-            Page.Items = new AdvObjectItems();
-            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail.GetList());
+            PageLinks.Items = new AdvObjectItems();
+
+            AdvObjectItem ItemBack = PageLinks.Items.Add("Back", ComponentType.PLATFORM_BUTTON, HtmlButtonType.IMAGE_CIRCLE);
+            ItemBack.Action = User.CreateUrl(RunOption, "/admin/security/");
+            ItemBack.Title = new AdvObjectPart(User.Title(Titles.BACK));
+            ItemBack.Image = User.CreateIcon(RunOption, "/object/back.png");
+
+            return UltraPage.ShowPage(User, RunOption, "/admin/security/option/", User.Title(Titles.Setting), Result, "", "", "", PageLinks, BaseDetail);
         }
     }
 
