@@ -42,8 +42,8 @@ public static class JsonSerialize
     }
 
     /// <summary>
-    /// Object and its other names (JsonObject, Obj, JObject, and Body: an answer's body, as the
-    /// upload answers) ask for an object root.
+    /// Object and its other names (JsonObject, Json: a JSON document, as the services answer, Obj,
+    /// JObject, and Body: an answer's body, as the upload answers) ask for an object root.
     /// </summary>
     public static bool IsObject(DataType Type)
     {
@@ -51,6 +51,7 @@ public static class JsonSerialize
         {
             case "object":
             case "jsonobject":
+            case "json":
             case "obj":
             case "jobject":
             case "body":

@@ -630,7 +630,7 @@ public static partial class Application
         if (IsDefault) IsDefault = RunStep(User, RunOption, InitialStep.Business) == InitialStatus.Success;
         if (IsCache) { Cache.Clear(); }
         if (IsObject) IsObject = RunStep(User, RunOption, InitialStep.Object) == InitialStatus.Success;
-        if (IsService) { WebServices.Clear(); IsService = RunStep(User, RunOption, InitialStep.Object) == InitialStatus.Success; }
+        if (IsService) { WebServices.Clear(); BaseWebService.Initial(); IsService = RunStep(User, RunOption, InitialStep.Object) == InitialStatus.Success; }
         if (IsBlock) { UserBlock = null; }
     }
 

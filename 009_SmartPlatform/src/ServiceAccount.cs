@@ -151,7 +151,7 @@ public static class ServiceAccount
                     {
                         if (Data.Read())
                         {
-                            if (User.HasSettings("UserId") && User.HasSettings("ParentId"))
+                            if (!Data.IsNullOrEmpty("UserId") && !Data.IsNullOrEmpty("ParentId"))
                             {
                                 using (JsonList Node = new JsonArray())
                                 {
@@ -283,9 +283,13 @@ public static class ServiceAccount
         {
             string FirstName = "";
             string LastName = "";
-            if (User.HasSettings("FirstName"))
+            using (UserInfo Info = UserHandler.Load(User, RunOption, (int)User.UserId))
+            {
+                if (Info != null) { FirstName = Info.FirstName; LastName = Info.LastName; }
+            }
+            if (string.IsNullOrEmpty(FirstName) && User.HasSettings("FirstName"))
                 FirstName = User.GetSettings("FirstName");
-            if (User.HasSettings("LastName"))
+            if (string.IsNullOrEmpty(LastName) && User.HasSettings("LastName"))
                 LastName = User.GetSettings("LastName");
 
             Result.Add("UserName", User.UserName);

@@ -163,7 +163,7 @@ public static class ServiceApplication
             Programs.Type = DataType.Array;
             Programs.Items = new JsonArray();
             string ParentName = User.ParentName;
-            foreach (BusinessProgram Program in User.Programs(RunOption))
+            foreach (ProgramBase Program in User.Programs(RunOption))
             {
                 if (Program.ProgramVisible)
                 {

@@ -40,12 +40,12 @@ internal static class ServiceHelp
                 {
                     textData.Add("PageType", "ServiceHelp");
                     textData.Add("PageTitle", User.Title(Titles.Help));
+                    JsonItem mainItem = textData.Add("Items", null);
+                    mainItem.Type = DataType.Array;
+                    mainItem.Items = new JsonArray();
                     while (HelpData.Read())
                     {
                         #region Create Json
-                        JsonItem mainItem = textData.Add("Items", null);
-                        mainItem.Type = DataType.Array;
-                        mainItem.Items = new JsonArray();
                         JsonItem valuesItem = mainItem.Items.Append("", null);
                         valuesItem.Type = DataType.Json;
                         valuesItem.Items = new JsonArray();

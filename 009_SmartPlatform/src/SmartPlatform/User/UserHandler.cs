@@ -2490,7 +2490,7 @@ namespace SmartPlatform.User
             else
             {
                 UserGroup Group = User.GetGroup(RunOption);
-                if (Group.GroupRoles != null && Group.GroupRoles.Count > 0)
+                if (Group != null && Group.GroupRoles != null && Group.GroupRoles.Count > 0)
                 {
                     int RunLevelId = Group.GroupRoles.GetIndex(0).ApplicationRoleId;
                 }
