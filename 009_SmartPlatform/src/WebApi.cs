@@ -292,25 +292,25 @@ internal static class WebApi
         using (var FormItem = new AdvObjectItem("Form", ComponentType.Form))
         {
             FormItem.Items = new AdvObjectItems();
-            FormItem.Action = User.CreateUrl(RunOption, "/admin/platform/");
+            FormItem.Action = User.CreateUrl(RunOption, "/admin/platform/setting/");
 
             var FormTextItem = FormItem.Items.Add("AppWebServiceUpgradeVersion", ComponentType.TextBox);
             FormTextItem.ItemName = "AppWebServiceUpgradeVersion";
             FormTextItem.Title = new AdvObjectPart(User.Language.GetString("AppWebServiceUpgradeVersion"));
             FormTextItem.ItemMaxLength = 10;
-            var SettingItem = User.Business(RunOption).Settings["AppWebServiceUpgradeVersion"];
+            var SettingItem = Application.Settings.Get(SettingBase.AppWebServiceUpgradeVersion);
             if (SettingItem != null) FormTextItem.Value = new ActionResult(SettingItem.SettingValue);
 
             FormTextItem = FormItem.Items.Add("AppWebServiceUpgradeForce", ComponentType.CheckBox);
             FormTextItem.Title = new AdvObjectPart(User.Language.GetString("AppWebServiceUpgradeForce"));
             FormTextItem.ItemName = "AppWebServiceUpgradeForce";
-            SettingItem = User.Business(RunOption).Settings["AppWebServiceUpgradeForce"];
+            SettingItem = Application.Settings.Get(SettingBase.AppWebServiceUpgradeForce);
             if (SettingItem != null) FormTextItem.Value = new ActionResult(SettingItem.SettingValue);
 
             FormTextItem = FormItem.Items.Add("AppWebServiceUpgradeAddress", ComponentType.File);
             FormTextItem.Title = new AdvObjectPart(User.Language.GetString("AppWebServiceUpgradeAddress"));
             FormTextItem.ItemMaxLength = 150;
-            SettingItem = User.Business(RunOption).Settings["AppWebServiceUpgradeAddress"];
+            SettingItem = Application.Settings.Get(SettingBase.AppWebServiceUpgradeAddress);
             if (SettingItem != null) FormTextItem.Value = new ActionResult(SettingItem.SettingValue);
 
             FormTextItem = FormItem.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
@@ -339,7 +339,7 @@ internal static class WebApi
     {
         bool Allow = User.Program(RunOption).ProgramId == 0;
 
-        using (var List = new DetailList())
+        using (var List = new DetailList() { DetailType = DetailType.Array })
         {
 
             foreach (var Item in Application.WebServices)
@@ -582,7 +582,7 @@ internal static class WebApi
                 if (StatusCode == System.Net.HttpStatusCode.OK)
                     return Result;
                 else
-                    return new ActionResult("Error StatusCode" + StatusCode + ":" + Result);
+                    return new ActionResult("Error StatusCode" + StatusCode + ":" + Result + Response.Note);
             }
         }
     }
