@@ -13,7 +13,7 @@ public static class Country_Zone
     }
     private static ActionResult ShowZone(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList()))
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), "/platform/Zone/"))
         {
             case "list":
 
@@ -67,7 +67,7 @@ public static class Country_Zone
     }
     private static ActionResult ShowCountry(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList()))
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), "/platform/Country/"))
         {
             case "select":
 
@@ -167,7 +167,7 @@ public static class Country_Zone
     }
     private static ActionResult ShowCurrency(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList()))
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), "/platform/Currency/"))
         {
             case "select":
 
