@@ -21,10 +21,9 @@ namespace Smart.Platforms.Helps
             switch (_ActionType)
             {
                 case "search": return SearchHelp(User, RunOption, BaseDetail);
-                case "Object": return ShowObject(User, RunOption, BaseDetail);
+                case "object": return ShowObject(User, RunOption, BaseDetail);
                 case "boarding": return ShowBoarding(User, RunOption, BaseDetail);
-                case "": break;
-                default: return new ActionResult(User.Message(Messages.UnknownCommand));
+                default: break;
             }
 
             #region ObjectHelp
@@ -105,7 +104,7 @@ namespace Smart.Platforms.Helps
                                 _O1_2.InnerHtml.Append(_Data["HelpNote"].ToString());
                             }
 
-                            using (var _Obj2 = new AdvObjectItem("Page", ComponentType.Page))
+                            using (var _Obj2 = new AdvObjectItem("Page", ComponentType.Division))
                             {
                                 _Obj2.Items = new AdvObjectItems();
                                 _Obj2.Value = new ActionResult(_Div.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
@@ -158,7 +157,7 @@ namespace Smart.Platforms.Helps
                                 _O1_2.InnerHtml.Append(_Data["HelpNote"].ToString());
                             }
 
-                            using (var _Obj2 = new AdvObjectItem("Page", ComponentType.Page))
+                            using (var _Obj2 = new AdvObjectItem("Page", ComponentType.Division))
                             {
                                 _Obj2.Items = new AdvObjectItems();
                                 _Obj2.Value = new ActionResult(_Div.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
@@ -185,9 +184,9 @@ namespace Smart.Platforms.Helps
                             var _Item = _Obj.Items.Add("div", ComponentType.Page);
                             _Item.Items = new AdvObjectItems();
                             var _Item0 = _Item.Items.Add("h3", ComponentType.TextBox);
-                            _Item0.Value = new ActionResult(_Data["ObjectTitle"]?.ToString() + "--" + _Data["Subject"]?.ToString());
+                            _Item0.Value = new ActionResult(_Data["ObjectTitle"]?.ToString() + "--" + _Data["HelpTitle"]?.ToString());
                             var _Item1 = _Item.Items.Add("h3", ComponentType.TextBox);
-                            _Item1.Value = new ActionResult(_Data["Des"].ToString());
+                            _Item1.Value = new ActionResult(_Data["HelpNote"].ToString());
                         }
                     }
                     else
