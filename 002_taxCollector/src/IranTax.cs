@@ -210,9 +210,7 @@ public class IranTax : Plugin
                 Title.ItemIsRequired = true;
 
                 AdvObjectItem send = TestForm.Items.Add("Send", ComponentType.Button);
-                // The check form's button posts to "/code2/", separate from the
-                // "/Platform/IranTax/Code2/" route registered above.
-                send.Action = new ActionResult("/code2/");
+                send.Action = new ActionResult("/Platform/IranTax/Code2/");
                 send.Title = new AdvObjectPart(User.Title(Titles.SecurityNumber));
                 send.AddAttribute(ItemAttribute.HtmlType, HtmlButtonType.Post);
                 send.AddAttribute(ItemAttribute.UltraType, Ultra_Type.Both.ToString());
