@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Runtime.ConstrainedExecution;
 using System.Xml.Linq;
@@ -996,11 +997,35 @@ public static class ManageMedia
                     Result.Append("Error In " + Type + " Media");
                     }
                 }
+            else if (Detail["FileNames"] != null || Detail["FileName"] != null)
+                {
+                // Without an Address the names take the place of what the user's clipboard held,
+                // for a paste (PastMedia).
+                using (SqlPaging All = new SqlPaging(0, Application.MaxRowCount))
+                using (AdvData Held = UserHandler.Notes(User, RunOption, All, UserNoteType.ClipBoard, "Media"))
+                    while (Held.Read())
+                        UserHandler.DeleteNote(User, RunOption, Held["UserNoteId"].ToString());
+                UserNoteHandler.SaveNote(User, RunOption, UserNoteType.ClipBoard, "Media", Type, (Detail["FileNames"] ?? Detail["FileName"]).ToString(), "0");
+                return JavaScript.ShowNotice(LogType.Info, Type, User.Message(Messages.OperationSuccessful), "").Append(JavaScript.CloseDialog("-1"));
+                }
             return JavaScript.ShowNotice(LogType.Info, Type, Result.ToString(), "").Append(JavaScript.ShowPage(UltraUrl.Combine(BaseUrl, "/refresh/?directory=" + Directory), "divDirectory")).Append(JavaScript.CloseDialog("-1"));
         }
     private static ActionResult PastMedia(AdvUser User, RunOption RunOption, Parameters BaseDetail, string Directory)
         {
-            return new ActionResult(ResultType.Successfull);
+            // Pastes into Directory what a copy or move without an Address left in the user's
+            // clipboard; a moved item is pasted once.
+            using (SqlPaging Last = new SqlPaging(0, 1))
+            using (AdvData Clipboard = UserHandler.Notes(User, RunOption, Last, UserNoteType.ClipBoard, "Media"))
+                {
+                if (!Clipboard.Read())
+                    return JavaScript.ShowNotice(LogType.Warring, User.Title(Titles.Paste), User.Message(Messages.ErrorFindClipboard), "");
+                string Type = Clipboard["NoteName"].ToString();
+                BaseDetail.AddReplace("Address", Directory, FieldType.Text);
+                BaseDetail.AddReplace("FileNames", Clipboard["NoteText"].ToString(), FieldType.Text);
+                if (Type == "Move")
+                    UserHandler.DeleteNote(User, RunOption, Clipboard["UserNoteId"].ToString());
+                return TransferMedia(User, RunOption, BaseDetail, User.Program(RunOption).Files, Directory, Type);
+                }
         }
     
     
@@ -1199,60 +1224,55 @@ public static class ManageMedia
                 try
                 {
                     string FileNames = BaseDetail["FileNames"].ToString();
+                    // The zip is written in Address under the name of its first item: "/files/docs/" or
+                    // "/files/note.txt" give docs.zip or note.zip.
+                    string ZipFile = UltraUrl.Combine(NewDirectory, Path.GetFileNameWithoutExtension(FileNames.Split(',')[0].TrimEnd('/')) + ".zip");
+                    string MapAddress;
+                    if (!GetFileName(User, RunOption, BaseDetail.GetList(), out MapAddress, ref ZipFile))
+                        return new ActionResult(ResultType.OperationFailed, User.Message(Messages.CannotUpdatecontentinotherinstances));
+                    if (BaseSystem.Exists(User, RunOption, ZipFile))
+                        return JavaScript.ShowNotice(LogType.Warring, User.Title(Titles.Warning), User.Message(Messages.FileAlreadyExists) + ZipFile, "");
+                    using (MemoryStream Memory = new MemoryStream())
+                    {
+                    using (ZipArchive Zip = new ZipArchive(Memory, ZipArchiveMode.Create, true))
                     foreach (string bfile in FileNames.Split(','))
                     {
                         string oldName = bfile;
-                        if (HasParentSegment(oldName))
+                        if (HasParentSegment(oldName) || !GetFileName(User, RunOption, BaseDetail.GetList(), out MapAddress, ref oldName))
                             return new ActionResult(ResultType.OperationFailed, User.Message(Messages.CannotUpdatecontentinotherinstances));
-                        try
+                        // A folder goes in with all it holds under its own name, a file under its name.
+                        bool IsFolder = oldName.EndsWith("/");
+                        string Parent = IsFolder ? ParentDirectory(oldName) : oldName.Substring(0, oldName.LastIndexOf("/") + 1);
+                        using (AdvFiles sub = IsFolder ? BaseSystem.Files(User, RunOption, oldName, "*.*", SearchOption.AllDirectories)
+                            : BaseSystem.Files(User, RunOption, Parent, oldName.Substring(Parent.Length), SearchOption.TopDirectoryOnly))
                             {
-                            if (oldName.EndsWith("/"))
-                                {
-                                string CurrentDirectory = User.Directory(RunOption).ToLower();
-                                if (oldName.StartsWith(Application.DefaultThemesUrl))
-                                    CurrentDirectory = Application.DefaultThemesUrl;
-                                string OldDir = "/" + CurrentDirectory + "/" + oldName.Replace(CurrentDirectory, "");
-                                string NewDir = "/" + CurrentDirectory + "/" + NewDirectory.Replace(CurrentDirectory, "");
-                                using (AdvDirectories sub = BaseSystem.Directories(User, RunOption, OldDir, "", 1))
-                                    {
-                                    if (sub != null)
-                                        if (sub.Count > 0)
-                                            foreach (AdvDirectory subDirectory in sub)
-                                                BaseSystem.CreateDirectory(User, RunOption, subDirectory.Address.Replace(OldDir, NewDir));
-                                }
-                                using (AdvFiles sub = BaseSystem.Files(User, RunOption, OldDir, "*.*", System.IO.SearchOption.AllDirectories))
-                                    {
-                                    if (sub != null)
-                                        if (sub.Count > 0)
-                                            foreach (AdvFile File in sub)
-                                                BaseSystem.CopyDirectory(User, RunOption, File.FileAddress,
-                                                    File.FileAddress.Replace(OldDir, NewDir));
-                                    }
-                                }
+                            if (sub == null || sub.Count == 0)
+                                Result.Append(User.Message(Messages.NotExists) + oldName);
                             else
-                                {
-                                string MapAddress;
-                                if (!GetFileName(User, RunOption, BaseDetail.GetList(), out MapAddress, ref oldName))
-                                    return new ActionResult(ResultType.OperationFailed, User.Message(Messages.CannotUpdatecontentinotherinstances));
-                                string sourceFile = oldName.Replace(MapAddress, "");
-                                sourceFile = "/" + MapAddress + "/" + sourceFile;
-                                string newFile = NewDirectory + oldName.Substring(oldName.LastIndexOf("/") + 1);
-                                newFile = "/" + MapAddress + "/" + newFile.Replace(MapAddress ?? "", "");
-                                if (BaseSystem.Exists(User, RunOption, newFile))
-                                    Result.Append(User.Message(Messages.FileAlreadyExists) + oldName);
-
-                                }
-                            }
-                        catch (Exception)
-                            {
+                                foreach (AdvFile File in sub)
+                                    {
+                                    string FileAddress = UltraUrl.Combine(File.FileAddress, "");
+                                    ZipArchiveEntry Entry = Zip.CreateEntry(FileAddress.Substring(FileAddress.IndexOf(Parent, StringComparison.OrdinalIgnoreCase) + Parent.Length));
+                                    using (Stream Stream = Entry.Open())
+                                        {
+                                        byte[] Bytes = BaseSystem.ReadBytes(User, RunOption, FileAddress);
+                                        Stream.Write(Bytes, 0, Bytes.Length);
+                                        }
+                                    }
                             }
                         }
+                    AdvResult Written = BaseSystem.Write(User, RunOption, ZipFile, Memory.ToArray(), false);
+                    if (Written == null || Written.ResultType != ResultType.Successfull)
+                        return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Error), User.Message(Messages.OperationFailed) + ZipFile, "");
                     }
-                catch (Exception)
+                    }
+                catch (Exception Exp)
                     {
+                    Application.Savelog(User, RunOption, LogType.Error, ResultType.BusinessActionFailed, "Archive", Application.Message(Messages.OperationFailed), Exp.Message);
+                    return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Error), User.Message(Messages.OperationFailed), "");
                     }
                 }
-            return JavaScript.ShowPage(UltraUrl.Combine(BaseUrl, "/refresh/?directory=" + Directory), "divDirectory").Append(JavaScript.CloseDialog("-1"));
+            return JavaScript.ShowNotice(LogType.Info, User.Title(Titles.Successfull), Result.ToString(), "").Append(JavaScript.ShowPage(UltraUrl.Combine(BaseUrl, "/refresh/?directory=" + Directory), "divDirectory")).Append(JavaScript.CloseDialog("-1"));
         }
 
     private static ActionResult ShowDownload(AdvUser User, RunOption RunOption, FileSystem BaseSystem, Parameters BaseDetail, string Directory)
