@@ -110,13 +110,30 @@ public static class ManageCache
 
     private static ActionResult RefreshCache(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        
-        return new(ResultType.Success);
+        // The running application takes the cache settings as saved (the setting page) and drops
+        // what was cached under the old ones.
+        Application.IsCachingMemory = Code.CheckBoolean(Application.Settings.Get(SettingBase.AppIsCachingMemory)?.ToString() ?? "");
+        Application.IsCachingDataBase = Code.CheckBoolean(Application.Settings.Get(SettingBase.AppIsCachingDataBase)?.ToString() ?? "");
+        Application.Cache.Clear();
+        return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Information), User.Message(Messages.RefreshIsDone));
     }
     
     private static ActionResult SettingCache(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        return new(ResultType.Success);
+        ActionResult Result = Application.SettingPages.ShowPage(User, RunOption, BaseDetail, "Cache");
+        //PageLinks
+        using AdvObjectItem Page_Links = new("PageLinks", ComponentType.PageLinks);
+        Page_Links.Items = [];
+        AdvObjectItem Item = Page_Links.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Menu);
+        Item.Action = User.CreateUrl(RunOption, "/admin/cache/");
+        Item.Title = new AdvObjectPart(User.Title(Titles.Back));
+        Item.Image = User.CreateIcon(RunOption, "/object/back.png");
+        Item = Page_Links.Items.Add("Refresh", ComponentType.LinkButton, HtmlButtonType.Menu);
+        Item.Action = User.CreateUrl(RunOption, "/admin/cache/refresh/");
+        Item.Title = new AdvObjectPart(User.Title(Titles.Refresh));
+        Item.Image = User.CreateIcon(RunOption, "/object/Refresh.png");
+        return UltraPage.ShowPage(User, RunOption, "/admin/cache/setting/", User.Title(Titles.Setting), Result, "Cache",
+            "", "", Page_Links, BaseDetail);
     }
     
     private static ActionResult ClearCache(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -130,5 +147,8 @@ public static class ManageCache
     //Initial & Temp
     public static void InitialCacheSetting()
     {
+        ProgramSettingPage Page = Application.SettingPages.Add(SettingType.Platform, ActionCategory.Platform, "Cache", "Cache", "Cache");
+        Page.Add("AppIsCachingMemory", Titles.IsCachingMemory, ComponentType.CheckBox);
+        Page.Add("AppIsCachingDataBase", Titles.IsCachingDataBase, ComponentType.CheckBox);
     }
 }
