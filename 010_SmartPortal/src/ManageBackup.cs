@@ -142,7 +142,23 @@ internal static class ManageBackup
     {
         if (!RunOption.CheckAccess(User, AccessRole.Delete))
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.Backup, Titles.BackupManagement, Messages.DeleteRestricted, BaseUrl, BaseUrl + "delete/", BaseDetail);
-        return new(ResultType.Success);
+        // A backup of the log (BusinessBackupId) loses its file and is marked deleted.
+        long.TryParse(BaseDetail.Get("BusinessBackupId"), out long BusinessBackupId);
+        using AdvSql Sql = new(SqlSource.Platform, "BusinessBackups");
+        Sql.Append("BusinessBackupId", BusinessBackupId, FieldType.Integer);
+        Sql.Append("Deleted", false, FieldType.NotDelete);
+        using AdvData Backup = Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create());
+        if (!Backup.Read())
+            return new(User.Message(Messages.RecordNotDetail));
+        string Address = Backup["BackupAddress"].ToString().Replace('\\', '/');
+        if (Application.Files.Exists(User, RunOption, Address))
+            Application.Files.Delete(User, RunOption, Address);
+        using AdvSql Update = new(SqlSource.Platform, "BusinessBackups");
+        Update.AddField("Deleted", true, FieldType.Boolean);
+        Update.Append("BusinessBackupId", BusinessBackupId, FieldType.Integer);
+        if (Application.Query.RunSQL(User, RunOption, Update.SqlOption, Update.CreateUpdate()).ResultType != ResultType.Success)
+            return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Error), User.Message(Messages.DeleteFailed));
+        return JavaScript.ShowNotice(LogType.Information, User.Title(Titles.Delete), User.Message(Messages.DeletedSuccessfully)).Append(JavaScript.ShowPage(BaseUrl + "log/", ""));
     }
 
     public static ActionResult ListBackUp(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -182,24 +198,152 @@ internal static class ManageBackup
             ScheduleList(User, RunOption, BaseDetail), "", "backup", "", Page_Links, BaseDetail);
     }
 
+    /// <summary>
+    /// The backup schedules are the task scheduler's tasks whose action is this page's create.
+    /// </summary>
     public static ActionResult ScheduleList(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        return new(ResultType.Success);
+        using AdvSql Sql = new(SqlSource.Platform, "Tasks");
+        Sql.Append("TaskAction", BaseUrl + "create/", FieldType.Text);
+        Sql.Append("Deleted", false, FieldType.NotDelete);
+        using AdvObjectItem Grid = new("Grid", ComponentType.DataGrid);
+        Grid.Items = [];
+        Grid.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create());
+        AdvObjectItem Item = Grid.Items.Add("Row", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.No));
+        Item.Value = new("[inc(_Index)]");
+        Item = Grid.Items.Add("TaskName", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.Title));
+        Item = Grid.Items.Add("OccurTime", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.StartTime));
+        Item = Grid.Items.Add("StartDate", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.StartDate));
+        Item = Grid.Items.Add("EndDate", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.EndDate));
+        Item = Grid.Items.Add("LastDate", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.LastRun));
+        Item = Grid.Items.Add("Log", ComponentType.LinkButton, HtmlButtonType.Menu);
+        Item.Title = new AdvObjectPart(User.Title(Titles.Log));
+        Item.Action = User.CreateUrl(RunOption, "/admin/task/log/?TaskId=[TaskId]");
+        Item = Grid.Items.Add("Edit", ComponentType.LinkButton, HtmlButtonType.Menu);
+        Item.Title = new AdvObjectPart(User.Title(Titles.Edit));
+        Item.Action = User.CreateUrl(RunOption, "/admin/task/edit/?TaskId=[TaskId]");
+        return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList());
     }
 
+    /// <summary>
+    /// A new task that runs this page's create, saved by the tasks page (/admin/task/save/).
+    /// </summary>
     public static ActionResult ScheduleInsert(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        return new(ResultType.Success);
+        if (!RunOption.CheckAccess(User, AccessRole.Insert))
+            return UltraPage.ShowAccess(User, RunOption, PlatformObject.Backup, Titles.BackupManagement, Messages.AccessRestricted, BaseUrl, BaseUrl + "schedule/insert/", BaseDetail);
+        using (AdvObjectItem Form = new("Form", ComponentType.Form))
+        {
+            Form.Items = [];
+            Form.Action = User.CreateUrl(RunOption, "/admin/task/");
+            Form.Class.Append(PlatformClass.Lite);
+            //
+            AdvObjectItem Field = Form.Items.Add("TaskAction", ComponentType.Hidden);
+            Field.Value = new ActionResult(BaseUrl + "create/");
+            Field = Form.Items.Add("TaskName", ComponentType.Text);
+            Field.Title = new AdvObjectPart(User.Title(Titles.Name));
+            Field.Value = new ActionResult(User.Title(Titles.Backup));
+            Field = Form.Items.Add("OccurTime", ComponentType.Text);
+            Field.Title = new AdvObjectPart(User.Title(Titles.StartTime));
+            Field.Value = new ActionResult("00:00");
+            Field = Form.Items.Add("StartDate", ComponentType.Text);
+            Field.Title = new AdvObjectPart(User.Title(Titles.StartDate));
+            Field.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType(RunOption), AdvDate.FirstYear(User.CalendarType(RunOption), DateTime.Now), false));
+            Field = Form.Items.Add("EndDate", ComponentType.Text);
+            Field.Title = new AdvObjectPart(User.Title(Titles.EndDate));
+            Field.Value = new ActionResult(AdvDate.ToString(User.Zone, User.CalendarType(RunOption), AdvDate.LastYear(User.CalendarType(RunOption), DateTime.Now), false));
+            //
+            AdvObjectItem Button = Form.Items.Add("Save", ComponentType.LinkButton, HtmlButtonType.Submit);
+            Button.Title = new AdvObjectPart(User.Title(Titles.Save));
+            Button.Action = new ActionResult("/save/");
+            Button.Class.Append(PlatformClass.Main);
+            Button.AddAttribute(ItemAttribute.AddMode, Ultra_Type.Result);
+            Button.AddAttribute(ItemAttribute.Dest, "divScheduleMessage");
+            Form.Items.Add("divScheduleMessage", ComponentType.Division);
+            //
+            using AdvObjectItem Page_Links = new("PageLinks", ComponentType.PageLinks);
+            Page_Links.Items = [];
+            AdvObjectItem Link = Page_Links.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Menu);
+            Link.Action = User.CreateUrl(RunOption, "/admin/backup/");
+            Link.Title = new AdvObjectPart(User.Title(Titles.Back));
+            Link.Image = User.CreateIcon(RunOption, "/object/back.png");
+            return UltraPage.ShowPage(User, RunOption, BaseUrl + "schedule/insert/", User.Title(Titles.BackupSchedules),
+                ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList()), "", "backup", "", Page_Links, BaseDetail);
+        }
     }
 
+    /// <summary>
+    /// Takes now the backups whose schedules are due (SpSelectTask), and notes each as run in its
+    /// task and its task log, as the task scheduler does.
+    /// </summary>
     public static ActionResult ScheduleCheck(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        return new(ResultType.Success);
+        ActionResult Result = new(ResultType.Success);
+        using (SqlOption SQLO = new(SqlSource.Platform))
+        using (JsonList Detail = new JsonArray())
+        using (AdvData Items = User.Business(RunOption).Query().ExecPro(User, RunOption, SQLO, "SpSelectTask", Detail))
+        {
+            while (Items.Read())
+            {
+                if (!string.Equals(Items["TaskAction"].ToString(), BaseUrl + "create/", StringComparison.OrdinalIgnoreCase))
+                    continue;
+                ProgramTaskHandler.Update(User, RunOption, Items["TaskId"].ToString());
+                using FunctionResult Backup = UltraPlatformBackup.CreateDataBase(User, RunOption, User.Business(RunOption));
+                using JsonList TaskLog = new JsonArray();
+                TaskLog.Add("TaskId", Items["TaskId"].ToString());
+                TaskLog.Add("LogState", 1);
+                TaskLog.Add("LogDate", "getdate()", FieldType.NoQuote);
+                TaskLog.Add("LogNote", Backup.ToString());
+                TaskLog.Add("Deleted", false, FieldType.Number);
+                TaskLogHandler.InsertTaskLogsSp(User, RunOption, TaskLog);
+                Result.Append(Items["TaskName"] + ": " + Backup.ToString() + "<br/>");
+            }
+        }
+        if (Result.IsNullOrEmpty())
+            return new(User.Message(Messages.RecordNotDetail));
+        return Result;
     }
 
+    /// <summary>
+    /// The backups taken (BusinessBackups), each with its state and a delete link.
+    /// </summary>
     public static ActionResult LogBackUp(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        return new(ResultType.Success);
+        using AdvObjectItem Grid = new("Grid", ComponentType.DataGrid);
+        Grid.Items = [];
+        Grid.Data = BusinessBackupHandler.Loads(User, RunOption);
+        AdvObjectItem Item = Grid.Items.Add("Row", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.No));
+        Item.Value = new("[inc(_Index)]");
+        Item = Grid.Items.Add("BackupName", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.Name));
+        Item = Grid.Items.Add("BackupAddress", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.Address));
+        Item = Grid.Items.Add("BackupDate", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.Date));
+        Item = Grid.Items.Add("BackupStatus", ComponentType.ComboBox);
+        Item.Title = new AdvObjectPart(User.Title(Titles.State));
+        Item.Data = Code.ToData(User, RunOption, typeof(BackupStatus));
+        Item = Grid.Items.Add("BackupSize", ComponentType.Lable);
+        Item.Title = new AdvObjectPart(User.Title(Titles.Size));
+        Item.Value = new("[Converter(DigitalStorage,'auto',BackupSize)]");
+        Item = Grid.Items.Add("Delete", ComponentType.LinkButton, HtmlButtonType.Menu);
+        Item.Title = new AdvObjectPart(User.Title(Titles.Delete));
+        Item.Action = User.CreateUrl(RunOption, BaseUrl + "delete/?BusinessBackupId=[BusinessBackupId]");
+        using AdvObjectItem Page_Links = new("PageLinks", ComponentType.PageLinks);
+        Page_Links.Items = [];
+        AdvObjectItem Link = Page_Links.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Menu);
+        Link.Action = User.CreateUrl(RunOption, "/admin/backup/");
+        Link.Title = new AdvObjectPart(User.Title(Titles.Back));
+        Link.Image = User.CreateIcon(RunOption, "/object/back.png");
+        return UltraPage.ShowPage(User, RunOption, BaseUrl + "log/", User.Title(Titles.Logs),
+            ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), "", "backup", "", Page_Links, BaseDetail);
     }
     
     public static void InitialBackupSetting()
