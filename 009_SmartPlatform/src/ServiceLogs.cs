@@ -1,3 +1,4 @@
+using System;
 
 internal static class ServiceLogs
 {
@@ -14,6 +15,25 @@ internal static class ServiceLogs
         using (JsonList currentJson = new JsonArray())
         {
             currentJson.Add("Status", "Ok");
+            // The user's own log (logs.UserLogsInfo), newest first, one page.
+            using (SqlPaging Paging = new SqlPaging(0, Application.MaxRowCount))
+            using (AdvData Data = UserHandler.Logs(User, RunOption, Paging))
+            using (JsonList subJson = new JsonArray())
+            {
+                while (Data.Read())
+                {
+                    using (JsonList infoList = new JsonObject())
+                    {
+                        infoList.Add("LogId", Convert.ToString(Data["UserLogId"]));
+                        infoList.Add("LogType", Convert.ToString(Data["LogTypeName"]));
+                        infoList.Add("LogDate", Convert.ToString(Data["LogDate"]));
+                        infoList.Add("LogNote", Convert.ToString(Data["LogNote"]));
+                        infoList.Add("ProgramName", Convert.ToString(Data["ProgramName"]));
+                        subJson.Append("", null).Items = new JsonObject(infoList);
+                    }
+                }
+                currentJson.Add("Logs").Items = new JsonArray(subJson);
+            }
             return new(DetailCompiler.SaveToJson(currentJson, DataType.Json, '\"'));
         }
     }

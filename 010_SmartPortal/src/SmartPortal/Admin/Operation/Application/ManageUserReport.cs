@@ -27,7 +27,7 @@ namespace SmartPortal.Admin.Operation.Application
             switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
             {
                 case "show":
-                    return new ActionResult("Show");
+                    return Show(User, RunOption, BaseDetail);
 
                 case "summary":
                     return Summary(User, RunOption, BaseDetail);
@@ -78,9 +78,65 @@ namespace SmartPortal.Admin.Operation.Application
             }
         }
 
+        /// <summary>
+        /// The user log summed per user: entries and the last one, with a link to the user's own.
+        /// </summary>
         public static ActionResult Summary(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
-            return new ActionResult(ResultType.Successful);
+            using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
+            using (AdvObjectItem Grid = new AdvObjectItem("Grid", ComponentType.Grid))
+            using (Grid.Data = Application.Query.ExecSQL(User, RunOption, SqlOption, "Select UserId,UserName,FirstName,LastName,Count(*) as LogCount,Max(LogDate) as LastDate from logs.UserLogsInfo where (Deleted=0) Group by UserId,UserName,FirstName,LastName Order by LogCount desc"))
+            {
+                if (Grid.Data.Empty())
+                    return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Error), "Log is empty", "", "", "");
+                Grid.Items = new AdvObjectItems();
+                AdvObjectItem Item = Grid.Items.Add("UserName", ComponentType.Text);
+                Item.Title = new AdvObjectPart(User.Title(Titles.User_Name));
+                Item = Grid.Items.Add("LastName", ComponentType.Text);
+                Item.Title = new AdvObjectPart(User.Title(Titles.Last_Name));
+                Item = Grid.Items.Add("LogCount", ComponentType.Text);
+                Item.Title = new AdvObjectPart(User.Title(Titles.LogCount));
+                Item = Grid.Items.Add("LastDate", ComponentType.Text);
+                Item.Title = new AdvObjectPart(User.Title(Titles.Date));
+                Item = Grid.Items.Add("Show", ComponentType.Button, HtmlButtonType.Button);
+                Item.Title = new AdvObjectPart(User.Title(Titles.Detail));
+                Item.Action = User.CreateUrl(RunOption, BaseUrl, "/show/?UserId=[UserId]");
+                return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList());
+            }
+        }
+
+        /// <summary>
+        /// One user's activity (UserId): his log entries, newest first.
+        /// </summary>
+        public static ActionResult Show(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+        {
+            long.TryParse(BaseDetail.Get("UserId"), out long UserId);
+            using (AdvSql Sql = new AdvSql(SqlSource.Platform, "logs.UserLogsInfo"))
+            using (AdvObjectItem Grid = new AdvObjectItem("Grid", ComponentType.Grid))
+            {
+                Sql.Append("UserId", UserId, FieldType.Integer);
+                Sql.Append("Deleted", false, FieldType.NotDelete);
+                Sql.OrderBy = "UserLogId desc";
+                Grid.Data = Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create());
+                Grid.Items = new AdvObjectItems();
+                AdvObjectItem Item = Grid.Items.Add("LogTypeName", ComponentType.Text);
+                Item.Title = new AdvObjectPart(User.Title(Titles.Type));
+                Item = Grid.Items.Add("ProgramName", ComponentType.Text);
+                Item.Title = new AdvObjectPart(User.Title(Titles.Program));
+                Item = Grid.Items.Add("LogDate", ComponentType.Text);
+                Item.Title = new AdvObjectPart(User.Title(Titles.Date));
+                Item = Grid.Items.Add("LogNote", ComponentType.Text);
+                Item.Title = new AdvObjectPart(User.Title(Titles.Text));
+                using (AdvObjectItem Links = new AdvObjectItem("PageLinks", ComponentType.Links))
+                {
+                    Links.Items = new AdvObjectItems();
+                    Item = Links.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);
+                    Item.Action = User.CreateUrl(RunOption, BaseUrl);
+                    Item.Title = new AdvObjectPart(User.Title(Titles.Back));
+                    Item.Image = User.CreateIcon(RunOption, "/object/back.png");
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Report), ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), "report.png", "", "", Links, BaseDetail);
+                }
+            }
         }
     }
 }
