@@ -185,10 +185,39 @@ public static partial class ZenmerioBackup
     }
     private static ActionResult Status(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
+        using AdvFiles files = Application.Files.Files(User, RunOption, "/files/backup/", "*.*", System.IO.SearchOption.AllDirectories);
+
         using var DownloadPanel = new AdvObjectItem("DownloadPanel", ComponentType.Page)
         {
             Items = new AdvObjectItems()
         };
+
+        // The backups the list shows, summed up: how many, their size and the newest one.
+        int count = 0;
+        long totalBytes = 0;
+        AdvFile last = null;
+        if (files != null)
+            foreach (AdvFile file in files)
+            {
+                count++;
+                totalBytes += file.Length;
+                if (last == null || file.LastWriteTime > last.LastWriteTime) last = file;
+            }
+
+        var detail = DownloadPanel.Items.Add("BackupStatus", ComponentType.PanelFrameCell);
+        detail.Items = new AdvObjectItems();
+
+        var backups = detail.Items.Add("Count");
+        backups.Title = new AdvObjectPart("Backups");
+        backups.Value = new ActionResult(count.ToString());
+
+        var size = detail.Items.Add("Size");
+        size.Title = new AdvObjectPart("Total Size");
+        size.Value = new ActionResult($"{totalBytes / (1024.0 * 1024):F2} MB");
+
+        var newest = detail.Items.Add("Last");
+        newest.Title = new AdvObjectPart("Last Backup");
+        newest.Value = new ActionResult(last == null ? "-" : $"{last.FileName}, {last.LastWriteTime:yyyy-MM-dd HH:mm:ss}");
 
         using var PageLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks)
         {

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using Consts = SmartFramework.Engine.FuncHelps.Titles;
 public class ZenmerioFile
 {
@@ -51,12 +53,75 @@ public class ZenmerioFile
             }
         }
     }
+    /// <summary>
+    /// The application's files (its files root, as the backup list lists /files/backup/), each with
+    /// a delete button.
+    /// </summary>
     private static ActionResult List(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        return new ActionResult("List of files will be displayed here.");
+        using AdvFiles files = Application.Files.Files(User, RunOption, Application.DefaultFilesUrl, "*.*", System.IO.SearchOption.AllDirectories);
+
+        using var Panel = new AdvObjectItem("Panel", ComponentType.Page)
+        {
+            Items = new AdvObjectItems()
+        };
+
+        var Grid = Panel.Items.Add("Grid", ComponentType.Grid);
+        Grid.Items = new AdvObjectItems();
+        Grid.Data = BusinessFileHandler.ToData(User, RunOption, files ?? new AdvFiles());
+
+        var Row = Grid.Items.Add("Row", ComponentType.Text);
+        Row.Title = new AdvObjectPart(User.Title(Consts.RowNumber));
+        Row.Value = new ActionResult("[inc(_Index)]");
+
+        var FileName = Grid.Items.Add("FileAddress", ComponentType.Text);
+        FileName.Title = new AdvObjectPart(User.Title(Consts.Name));
+
+        var FileSize = Grid.Items.Add("FileLength", ComponentType.Text);
+        FileSize.Title = new AdvObjectPart(User.Title(Consts.Size));
+
+        var FileDate = Grid.Items.Add("FileLastWriteTime", ComponentType.Text);
+        FileDate.Title = new AdvObjectPart(User.Title(Consts.Date));
+
+        var Delete = Grid.Items.Add("Delete", ComponentType.Button);
+        Delete.Title = new AdvObjectPart(User.Title(Consts.Delete));
+        Delete.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?FilePath=[FileAddress]");
+
+        using var PageLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks)
+        {
+            Items = new AdvObjectItems()
+        };
+
+        var Back = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.BackForm);
+
+        Back.Action = User.CreateUrl(RunOption, BaseUrl);
+        Back.Title = new AdvObjectPart(User.Title(Consts.Back));
+        Back.Image = new AdvObjectImage("Back.png");
+
+        return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Consts.FileTitle),
+                                     ElementCompiler.Compile(User, RunOption, Panel, RunOption.DrawOption, BaseDetail.GetList()),
+                                     "ManageSecurity", "/admin/security/option/", "", PageLinks, BaseDetail);
     }
+    /// <summary>
+    /// Deletes the file named by FilePath (as the list's Delete button passes it), which must lie
+    /// under the files root, and shows the list again.
+    /// </summary>
     private static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        return new ActionResult("File deletion functionality will be implemented here.");
+        string filePath = BaseDetail.Get("FilePath") ?? "";
+        if (!filePath.StartsWith(Application.DefaultFilesUrl, StringComparison.OrdinalIgnoreCase) || filePath.Split('/', '\\').Contains(".."))
+        {
+            return new ActionResult(User.Message(Messages.InvalidRequest));
+        }
+        if (!Application.Files.Exists(User, RunOption, filePath))
+        {
+            return new ActionResult(User.Message(Messages.NoRow));
+        }
+        using AdvResult result = Application.Files.Delete(User, RunOption, filePath);
+        if (Application.Files.Exists(User, RunOption, filePath))
+        {
+            return new ActionResult(User.Message(Messages.ErrorInDelete) + " " + result?.Note);
+        }
+        return List(User, RunOption, BaseDetail);
     }
 }
