@@ -163,7 +163,7 @@ static class ManageObjectTransfer
                     string FileName=List["ObjectName"].ToString();
                     // Writes the export page result under the object name to the update folder; an
                     // object named X becomes "/Update/X.xml".
-                    Application.Files.SaveFile(User,RunOption,ExportObject(User,RunOption,BaseDetail),"/Update/" + FileName + ".xml",false,false,true,false);
+                    Application.Files.SaveFile(User,RunOption,ExportObject(User,RunOption,BaseDetail),"/Update/" + FileName + ".xml",true,false,true,false);
                     return new ActionResult("Publish OK");
                 }
                 return new ActionResult(User.Message(Messages.objectCanNotFound));
