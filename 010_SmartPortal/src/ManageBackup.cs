@@ -222,10 +222,10 @@ internal static class ManageBackup
         Item.Title = new AdvObjectPart(User.Title(Titles.EndDate));
         Item = Grid.Items.Add("LastDate", ComponentType.Lable);
         Item.Title = new AdvObjectPart(User.Title(Titles.LastRun));
-        Item = Grid.Items.Add("Log", ComponentType.LinkButton, HtmlButtonType.Menu);
+        Item = Grid.Items.Add("Log", ComponentType.Button, HtmlButtonType.Button);
         Item.Title = new AdvObjectPart(User.Title(Titles.Log));
         Item.Action = User.CreateUrl(RunOption, "/admin/task/log/?TaskId=[TaskId]");
-        Item = Grid.Items.Add("Edit", ComponentType.LinkButton, HtmlButtonType.Menu);
+        Item = Grid.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Button);
         Item.Title = new AdvObjectPart(User.Title(Titles.Edit));
         Item.Action = User.CreateUrl(RunOption, "/admin/task/edit/?TaskId=[TaskId]");
         return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList());
@@ -333,7 +333,7 @@ internal static class ManageBackup
         Item = Grid.Items.Add("BackupSize", ComponentType.Lable);
         Item.Title = new AdvObjectPart(User.Title(Titles.Size));
         Item.Value = new("[Converter(DigitalStorage,'auto',BackupSize)]");
-        Item = Grid.Items.Add("Delete", ComponentType.LinkButton, HtmlButtonType.Menu);
+        Item = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Button);
         Item.Title = new AdvObjectPart(User.Title(Titles.Delete));
         Item.Action = User.CreateUrl(RunOption, BaseUrl + "delete/?BusinessBackupId=[BusinessBackupId]");
         using AdvObjectItem Page_Links = new("PageLinks", ComponentType.PageLinks);
