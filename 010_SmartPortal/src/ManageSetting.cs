@@ -337,11 +337,12 @@ static public class ManageSetting
         {
             objectItem.Items = new AdvObjectItems();
 
-            objectItem.Action = User.CreateUrl(RunOption, BaseUrl, "/detail/");
+            objectItem.Action = User.CreateUrl(RunOption, BaseUrl, "/savesetting/");
             objectItem.Class.Append(PlatformClass.Form);
 
             //-- ApplicationSettingId ---------//
             AdvObjectItem item = objectItem.Items.Add("ApplicationSettingId", ComponentType.Hidden);
+            item.Value = new ActionResult("0");
             if (BaseDetail["ApplicationSettingId"] != null)
             {
                 item.Value = new ActionResult(BaseDetail["ApplicationSettingId"].ToString());
@@ -499,7 +500,7 @@ static public class ManageSetting
             return UltraPage.ShowNote(User, RunOption, ResultType.Warning, User.Title(Titles.Settings), User.Message(Messages.UserParamInvalid) + BaseMessage.Note.ToString(), "", "", "");
         }
 
-        using (var setAsAdv = ApplicationSettingHandler.Load(User, RunOption, BaseDetail["ApplicationSettingId"].ToString()).ToDetail())
+        using (var setAsAdv = ApplicationSettingHandler.Load(User, RunOption, BaseDetail["ApplicationSettingId"].ToString()).ToDetailByRead())
         {
             return DetailSetting(User, RunOption, new Parameters(setAsAdv));
         }
@@ -518,7 +519,7 @@ static public class ManageSetting
         string SettingId = BaseDetail["ApplicationSettingId"].ToString();
         if (BaseDetail["Confirm"] == null)
         {
-            using (var setAsAdv = ApplicationSettingHandler.Load(User, RunOption, BaseDetail["ApplicationSettingId"].ToString()).ToDetail())
+            using (var setAsAdv = ApplicationSettingHandler.Load(User, RunOption, BaseDetail["ApplicationSettingId"].ToString()).ToDetailByRead())
             {
                 using (AdvObjectItem objectItem = new("Form", ComponentType.Form))
                 {
