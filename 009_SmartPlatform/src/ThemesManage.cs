@@ -37,6 +37,7 @@ internal static class ThemesManage
         if (BaseDetail["Themes"] != null)
         {
             User.SetThemes(RunOption, BaseDetail["Themes"].ToString());
+            UserHandler.AddCookie(User, RunOption, "Themes", BaseDetail["Themes"].ToString(), "/", DateTime.Now.AddDays(30));
             return AdvThemes.DefaultPage(User, RunOption, BaseDetail);
         }
         RunOption.Page.CacheType = CacheType.NoCache;

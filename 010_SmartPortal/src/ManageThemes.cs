@@ -167,11 +167,11 @@ static class ManageThemes
                 oHyperLink.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/preview.png"));
                 oHyperLink.Title = new AdvObjectPart(User.Title(Titles.Preview));
                 oHyperLink.AddAttribute(ItemAttribute.LinkClass, "sp-link-icon");
-                oHyperLink.AddAttribute(ItemAttribute.LinkType, Ultra_Type.NewWindow.ToString());
+                oHyperLink.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Blank.ToString());
 
                 oHyperLink = oDropDown.Items.Add("delete", ComponentType.HyperLink);
                 oHyperLink.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?Themes=[Themes]");
-                oHyperLink.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/delete.png"));
+                oHyperLink.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/Delete.png"));
                 oHyperLink.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 oHyperLink.AddAttribute(ItemAttribute.LinkClass, "sp-link-icon");
                 oHyperLink.AddAttribute(ItemAttribute.LinkType, Ultra_Type.Popup);
@@ -376,7 +376,7 @@ static class ManageThemes
 
             ActionResult sValue;
             ActionMessage Message;
-            sValue = Application.Files.OpenFile(User, RunOption, Application.DefaultThemesUrl + Themes + "/Default.htm", ActionCache.Default, out Message);
+            sValue = Application.Files.OpenFile(User, RunOption, Application.DefaultThemesUrl + Themes + "/default.htm", ActionCache.Default, out Message);
             sValue.Replace("&", "&amp;").Replace("</textarea>", "&lt;/textarea&gt;");
 
             if (User.Business(RunOption) != null && User.Business(RunOption).Option.HtmlEditor)
@@ -707,11 +707,11 @@ static class ManageThemes
             oItem.Action = User.CreateUrl(RunOption, BaseUrl, "/preview/?Themes=[Themes]");
             oItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/preview.png"));
             oItem.Title = new AdvObjectPart(User.Title(Titles.Preview));
-            oItem.AddAttribute(ItemAttribute.LinkType, Ultra_Type.NewWindow.ToString());
+            oItem.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Blank.ToString());
 
             oItem = oButtons.Items.Add("delete", SystemElementType.HtmlLink);
             oItem.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?Themes=[Themes]");
-            oItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/delete.png"));
+            oItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/Delete.png"));
             oItem.Title = new AdvObjectPart(User.Title(Titles.Delete));
             oItem.AddAttribute(ItemAttribute.LinkType, Ultra_Type.Popup);
             oItem.AddAttribute(ItemAttribute.Width, .6);
@@ -808,7 +808,7 @@ static class ManageThemes
         string Themes = BaseDetail["Themes"].ToString();
         if (!IsThemeName(Themes) || string.Equals(Themes, "base", StringComparison.OrdinalIgnoreCase) || string.Equals(Themes, "program", StringComparison.OrdinalIgnoreCase) || string.Equals(Themes, "admin", StringComparison.OrdinalIgnoreCase))
             return JavaScript.ShowNotice(LogType.Warnning, User.Title(Titles.Theme_Manager), Application.Message(Messages.You_not_change), "");
-        string Path = Application.DefaultThemesUrl + Themes + "/Default.htm";
+        string Path = Application.DefaultThemesUrl + Themes + "/default.htm";
         if (Application.Cache.Contain(Path.ToLower()))
         {
             Application.Cache.Remove(Path.ToLower());

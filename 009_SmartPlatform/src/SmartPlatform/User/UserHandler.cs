@@ -2411,7 +2411,7 @@ namespace SmartPlatform.User
                                     {
                                         User.SetLanguage(RunOption, RunOption.Page.Cookies["language"].ToString());
                                     }
-                                    else if (RunOption.Page.Cookies["Themes"] != null)
+                                    if (RunOption.Page.Cookies["Themes"] != null)
                                     {
                                         User.SetThemes(RunOption, RunOption.Page.Cookies["Themes"].ToString());
                                     }
