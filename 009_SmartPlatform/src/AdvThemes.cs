@@ -303,9 +303,9 @@ public static class AdvThemes
         }
         // Records a web log once per visitor: only while WebLogId is 0, and only when the saved id
         // parses as an int.
-        if (Application.SaveWebLog != null && User.WebLogId == 0)
+        if (Application.StartWebLog != null && User.WebLogId == 0)
         {
-            SqlResult WebLog = Application.SaveWebLog.Invoke(User, RunOption, BaseDetail);
+            SqlResult WebLog = Application.StartWebLog.Invoke(User, RunOption, BaseDetail);
             if (WebLog.ResultType == ResultType.Success)
             {
                 int id;

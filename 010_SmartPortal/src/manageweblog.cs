@@ -850,10 +850,11 @@ internal static class ManageWebLog
                             var Row = new AdvDataRow();
                             Row.Add("Name", (Count * 10).ToString());
                             Row.Add("Value", Data["ACount"].ToString());
-                            Row.Add("Title", AdvDate.ToString(User.Zone, User.CalendarType(RunOption), Convert.ToDateTime(Data["ADate"]), false));
+                            Row.Add("Title", Data["ADate"].ToString());
                             ItemChart.Data.Table.Insert(0, Row);
                             Count++;
                         }
+                        ItemChart.Data.SqlResult.ResultType = ResultType.Success;
                         Result.Append(ElementCompiler.Compile(User, RunOption, ItemChart, RunOption.DrawOption, BaseDetail.GetList()));
                     }
                 }
@@ -879,7 +880,7 @@ internal static class ManageWebLog
             {
                 DateTime date1 = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), fromdate, out ActionMessage ErrorMessage);
                 DateTime date2 = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), todate, out ErrorMessage);
-                Where.Append("and (LogDate between " + Code.Quote(date1.ToShortDateString(), "'") + "' and '" + Code.Quote(date2.ToShortDateString(), "'") + ")");
+                Where.Append("and (LogDate between " + Code.Quote(date1.ToShortDateString(), "'") + " and " + Code.Quote(date2.ToShortDateString(), "'") + ")");
             }
         }
         using (ActionResult Result = new ActionResult(ResultType.Successful))
@@ -898,10 +899,11 @@ internal static class ManageWebLog
                                 var Row = new AdvDataRow();
                                 Row.Add("Name", (Count * 10).ToString());
                                 Row.Add("Value", Data["ACount"].ToString());
-                                Row.Add("Title", AdvDate.ToString(User.Zone, User.CalendarType(RunOption), Convert.ToDateTime(Data["ADate"]), false));
+                                Row.Add("Title", Data["ADate"].ToString());
                                 ItemChart.Data.Table.Insert(0, Row);
                                 Count++;
                             }
+                            ItemChart.Data.SqlResult.ResultType = ResultType.Success;
                             Result.Append(ElementCompiler.Compile(User, RunOption, ItemChart, RunOption.DrawOption, BaseDetail.GetList()));
                         }
                     }
