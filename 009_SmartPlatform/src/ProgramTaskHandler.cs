@@ -46,17 +46,17 @@ public static class ProgramTaskHandler {
 			JM.Add("Deleted", "false", FieldType.Boolean);
 
 			using (SqlOption SO = new SqlOption(SqlSource.Platform)) {
-				if (Item.ProgramTaskId == -1) {
+				if (Item.TaskId == -1) {
 					// A new task starts with LastDate set to yesterday, so it is treated as
 					// already run one day earlier.
 					JM.Add("LastDate", "dateadd(day,-1,getdate())", FieldType.NoQuote);
 					SqlResult SRID = Application.Query.ProInsert(User, RunOption, SO, "Tasks", JM, "TaskId");
 					// The new id is written back to the item so the caller can use it after
 					// insert.
-					Item.ProgramTaskId = (int)SRID.ResultId;
+					Item.TaskId = (int)SRID.ResultId;
 					return SRID;
 				} else {
-					JM.Add("TaskId", Item.ProgramTaskId.ToString(), FieldType.Where);
+					JM.Add("TaskId", Item.TaskId.ToString(), FieldType.Where);
 					return Application.Query.ProUpdate(User, RunOption, SO, "Tasks", JM, "TaskId");
 				}
 			}

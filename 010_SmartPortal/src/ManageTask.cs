@@ -158,7 +158,7 @@ public static class ManageTask
                 return Run(User, RunOption, BaseDetail);
         }
 
-        if (BaseDetail.IsNull("ProgramTaskId") == false && int.TryParse(BaseDetail["ProgramTaskId"].ToString(), out int ProgramTaskId))
+        if (BaseDetail.IsNull("TaskId") == false && int.TryParse(BaseDetail["TaskId"].ToString(), out int ProgramTaskId))
         {
             var Action = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             switch (Action)
@@ -503,7 +503,7 @@ public static class ManageTask
 
         using (JsonList TaskData = ProgramTaskHandler.Load(User, RunOption, BaseDetail).ToDetailByRead())
         {
-            var Detail = TaskForm(User, RunOption, BaseDetail);
+            var Detail = TaskForm(User, RunOption, new Parameters(TaskData));
             using (SmartPlatform.Ultra UItem = new SmartPlatform.Ultra(Detail.ToString()))
             {
                 using (var ProgramData = User.Business(RunOption).Programs.ToData(User, RunOption, ProgramChoice.None, ProgramVisible.Both))
@@ -567,7 +567,7 @@ public static class ManageTask
                 var Confirm = Form.Items.Add("Confirm", ComponentType.ControlHidden);
                 Confirm.Value = new ActionResult("true");
 
-                var UserId = Form.Items.Add("ProgramTaskId", ComponentType.ControlHidden);
+                var UserId = Form.Items.Add("TaskId", ComponentType.ControlHidden);
                 UserId.Value = new ActionResult(ProgramTaskId.ToString());
 
                 var Accept = Form.Items.Add("Delete", ComponentType.Panel_Link, HtmlButtonType.Button);

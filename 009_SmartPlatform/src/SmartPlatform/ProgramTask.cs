@@ -8,7 +8,7 @@ public class ProgramTask : Disposable
   /// <summary>
   /// -1 marks a task not yet given a stored id.
   /// </summary>
-  public int ProgramTaskId { get; set; } = -1;
+  public int TaskId { get; set; } = -1;
   public int ProgramId { get; set; } = Code.UserProgram;
   public string TaskName { get; set; }
   public string TaskAction { get; set; }
