@@ -58,13 +58,13 @@ internal static class ManageBackup
             Buttons.Items = [];
             Button = Buttons.Items.Add("list", SystemElementType.Menu);
             Button.Title = new AdvObjectPart(User.Title(Titles.List));
-            Button.Action = User.CreateUrl(RunOption, "/admin/schedule/list/");
+            Button.Action = User.CreateUrl(RunOption, "/admin/backup/schedule/list/");
             Button = Buttons.Items.Add("insert", SystemElementType.Menu);
             Button.Title = new AdvObjectPart(User.Title(Titles.Insert));
-            Button.Action = User.CreateUrl(RunOption, "/admin/schedule/insert/");
+            Button.Action = User.CreateUrl(RunOption, "/admin/backup/schedule/insert/");
             Button = Buttons.Items.Add("check", SystemElementType.Menu);
             Button.Title = new AdvObjectPart(User.Title(Titles.Check));
-            Button.Action = User.CreateUrl(RunOption, "/admin/schedule/check/");
+            Button.Action = User.CreateUrl(RunOption, "/admin/backup/schedule/check/");
             //
             F = Form.Items.Add("Log", LayoutElementType.PageSplit);
             F.Items = [];
@@ -150,6 +150,9 @@ internal static class ManageBackup
         using AdvFiles Files = Application.Files.Files(User, RunOption, "/files/backup/", "*.*", System.IO.SearchOption.AllDirectories);
         using AdvObjectItem Grid = new("Grid", ComponentType.DataGrid);
         Grid.Items = [];
+        Grid.Items.Add("FileName", ComponentType.Column).Title = new AdvObjectPart(User.Title(Titles.Name));
+        Grid.Items.Add("FileLength", ComponentType.Column).Title = new AdvObjectPart(User.Title(Titles.Size));
+        Grid.Items.Add("FileLastWriteTime", ComponentType.Column).Title = new AdvObjectPart(User.Title(Titles.Date));
         Grid.Data = BusinessFileHandler.ToData(User, RunOption, Files);
         using AdvObjectItem Page_Links = new("PageLinks", ComponentType.PageLinks);
         Page_Links.Items = [];

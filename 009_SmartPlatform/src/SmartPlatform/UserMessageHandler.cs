@@ -15,7 +15,7 @@ namespace SmartPlatform
             using (JsonList Detail = new JsonArray())
             {
                 Detail.Add("UserId", User.UserId.ToString());
-                Detail.Add("Message", "0", FieldType.Number);
+                Detail.Add("MessageType", "0", FieldType.Number);
                 Detail.Add("MessageTitle", BaseDetail["MessageTitle"].ToString());
                 Detail.Add("MessageText", BaseDetail["MessageText"].ToString());
                 Detail.Add("MessageActive", "true", FieldType.Boolean);
