@@ -40,7 +40,8 @@ public class Zenmerio : Plugin
         {
             string actionName = "ManageZenmerio";
             int actionId = 0;
-            if (!Application.Actions.ContainsKey(actionName))
+            using AdvData stored = ObjectHandler.GetByName(User, RunOption, -1, actionName);
+            if (!stored.Read())
             {
                 using (AdvObject action = new AdvObject())
                 {
@@ -48,6 +49,8 @@ public class Zenmerio : Plugin
                     action.ObjectTitle = new AdvObjectPart("ManageZenmerio");
                     action.ObjectType = -1;
                     action.ProgramId = -1;
+                    action.ObjectPlatform = ObjectPlatform.Action;
+                    action.ObjectCode = Code.GetGuid(0);
                     // On save failure the verification stops and reports the save note, and no
                     // access row is written.
                     SqlResult actionResult = ObjectHandler.SaveObject(User, RunOption, action, true);
@@ -59,8 +62,8 @@ public class Zenmerio : Plugin
                         return new InitialResult(InitialStatus.ApplicationMenu, actionResult.Note);
                 }
             }
-            else if (Application.Actions[0, actionName] is not null && Application.Actions[0, actionName].ActionId > 0)
-                actionId = Application.Actions[0, actionName].ActionId;
+            else
+                int.TryParse(stored["ObjectId"].ToString(), out actionId);
             if (actionId > 0)
             {
                 using (AdvData accessData = ProgramAccessHandler.LoadByObject(User, RunOption, actionId))

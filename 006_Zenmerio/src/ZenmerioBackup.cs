@@ -155,7 +155,8 @@ public static partial class ZenmerioBackup
             if (!BaseDetail.IsNullOrEmpty("UploadedBytes") && long.TryParse(BaseDetail.Get("UploadedBytes"), out long parsed))
                 uploadedBytes = parsed;
 
-
+            BaseDetail.AddReplace("FileName", Path.GetFileName(filePath));
+            BaseDetail.AddReplace("Directory", "backup");
             using (var fs = User.Business(RunOption).Files.Open(User, RunOption, filePath, FileMode.Open))
             {
                 fs.Seek(uploadedBytes, SeekOrigin.Begin);
@@ -166,7 +167,7 @@ public static partial class ZenmerioBackup
                 {
                     var res = User.Business(RunOption).Files.Upload(User, RunOption, buffer.Take(read).ToArray(), out string r, BaseDetail.GetList());
 
-                    if (res.ResultType != ResultType.OK)
+                    if (res.ResultType != ResultType.OK || !res.Contains("\"success\""))
                     {
                         return new ActionResult(User.Message(Messages.CommunicationError));
                     }

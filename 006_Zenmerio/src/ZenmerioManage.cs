@@ -7,7 +7,7 @@ public static class ZenmerioManage
     /// </summary>
     public static void Initial()
     {
-        Application.Add("Zenmerio.ManageZenmerio", "ManageZenmerio", new BaseOnPage(Draw), new ActionType[] { ActionType.Normal, ActionType.Protected, ActionType.Tools }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "");
+        Application.Add("Zenmerio.ManageZenmerio", "ManageZenmerio", new BaseOnPage(Draw), new ActionType[] { ActionType.Normal, ActionType.Base, ActionType.Protected, ActionType.Tools }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "");
     }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
