@@ -97,7 +97,7 @@ public static class ManageBusinessBackup
                 var Insert = Root.Items.Add("insert", ComponentType.ActionLink);
                 Insert.Action = User.CreateUrl(RunOption, BaseUrl, $"/insert/?BusinessId={BusinessId}");
                 Insert.Title = new AdvObjectPart(User.Title(Titles.Insert));
-                Insert.Image = User.CreateIcon(RunOption, "/object/insert.png");
+                Insert.Image = User.CreateIcon(RunOption, "/object/Insert.png");
                 Insert.SetAccess(User, RunOption, AccessRole.Add);
 
                 var Title = User.Title(Titles.Backups) + ":" + Code.GetBusinessTitle(BusinessId);

@@ -324,7 +324,7 @@ public static class ManageMedia
                                 Row.Add("FileTitle", User.Title(Titles.Parent));
                                 Row.Add("FileAddress", "/" + TypeD.ToString() + "/"+Code.ReplaceFirst(ParentDirectory(Directory),"/"+TypeD.ToString()+"/",""));
                                 Row.Add("DataType", "parent");
-                                Row.Add("FileImage", User.GetIcon(RunOption,"/images/extensions/parentdir.png"));
+                                Row.Add("FileImage", User.GetIcon(RunOption,"/images/extensions/ParentDir.png"));
                                 Data.Table.Add(Row);
                                 }
                         string BaseDirectory = BusinessFileHandler.ValidateDirectory(User, RunOption, BaseSystem, Directory);

@@ -101,7 +101,7 @@ internal static class ManageLanguageWord {
                         PointsItem = Points.Items.Add("insert", ComponentType.Button, HtmlButtonType.Action);
                         PointsItem.Action = User.CreateUrl(RunOption, "/admin/Language/words/insert/?Language=" + LanguageName);
                         PointsItem.Title = User.Title(Titles.Insert);
-                        PointsItem.Image = User.CreateIcon(RunOption, "/object/insert.png");
+                        PointsItem.Image = User.CreateIcon(RunOption, "/object/Insert.png");
                         PointsItem.AddAttribute(ItemAttribute.PostType, Ultra_Type.Large);
                         PointsItem.AddAttribute(ItemAttribute.Opacity, "0.8");
                         PointsItem.AddAttribute(ItemAttribute.HoverOpacity, "0.6");

@@ -100,7 +100,7 @@ namespace SmartPortal.Manage
                     Item.ItemWidth = 50m;
                     Item.Action = User.CreateUrl(RunOption, "/admin/message/view/?UserMessageId=[UserMessageId]");
                     Item.Title = new(User.Title(Titles.View));
-                    Item.Image = User.CreateIcon(RunOption, "/object/view.png");
+                    Item.Image = User.CreateIcon(RunOption, "/object/View.png");
                     Item.AddAttribute(ItemAttribute.DialogType, Ultra_Type.Popup.ToString());
                     Item.AddAttribute(ItemAttribute.DialogHeight, 0.8d);
                     Item.AddAttribute(ItemAttribute.DialogWidth, 0.8d);
