@@ -1,0 +1,184 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// The slips of issue 24 on the running portal of the "Portal" collection, through the pages that
+/// the administrator or a visitor opens: a new setting and its edit and delete forms, the theme
+/// editor, preview and a visitor's theme, the web log's visits and reports, the user log's date, a
+/// task's edit and delete, the backups and Zenmerio's send and verification, the message widget,
+/// and the images and page files that the pages name.
+/// </summary>
+[Collection("Portal")]
+public class SettingsThemesLogsSlipsTests
+{
+    private readonly PortalHost Portal;
+
+    public SettingsThemesLogsSlipsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
+
+    private object Scalar(string Sql)
+    {
+        using var Connection = new SqlConnection(Portal.ConnectionString);
+        Connection.Open();
+        using var Command = new SqlCommand(Sql, Connection);
+        object Result = Command.ExecuteScalar();
+        return Result is DBNull ? null : Result;
+    }
+
+    [Fact]
+    public async Task ANewSettingIsSavedFromItsFormAndItsEditAndDeleteFormsShowItsFields()
+    {
+        string Form = await Post("/admin/setting/insert/");
+        // The form's Save ("/save/") goes to the address that saves, with the id of a new row.
+        Assert.Contains("form-action=\"/admin/setting/savesetting/\"", Form);
+        Assert.Contains("data-name=\"ApplicationSettingId\" value=\"0\"", Form);
+        Assert.Contains("DataSaved", await Post("/admin/setting/savesetting/save/", ("ApplicationSettingId", "0"), ("LanguageId", "false"), ("SettingName", "SlipSetting"), ("SettingValue", "first")));
+        string Id = Scalar("select ApplicationSettingId from ApplicationSettings where SettingName='SlipSetting' and Deleted=0").ToString();
+        Assert.Contains("data-name=\"SettingValue\" value=\"first\"", await Post("/admin/setting/edit/?ApplicationSettingId=" + Id));
+        Assert.Contains("data-name=\"SettingName\">SlipSetting<", await Post("/admin/setting/delete/?ApplicationSettingId=" + Id));
+        await Post("/admin/setting/delete/", ("Confirm", "True"), ("ApplicationSettingId", Id));
+        Assert.True((bool)Scalar("select Deleted from ApplicationSettings where ApplicationSettingId=" + Id));
+    }
+
+    [Fact]
+    public async Task TheThemeEditorLoadsItsPageThePreviewOpensApartAndAVisitorKeepsHisTheme()
+    {
+        await Post("/admin/themes/save/", ("Themes", "slips"), ("Type", "insert"), ("ThemesValue", "<html><body>SLIPS [Page_Content]</body></html>"));
+        try
+        {
+            Assert.Contains("SLIPS [Page_Content]", await Post("/admin/themes/edit/?Themes=slips"));
+            Assert.Contains("load('/admin/themes/preview/?Themes=slips','','','_Blank')", await Post("/admin/themes/"));
+            Assert.StartsWith("<html><body>SLIPS", await Portal.Get("/admin/themes/preview/?Themes=slips"));
+            // The change keeps the choice in the cookie that a visitor's next request reads, a
+            // language cookie beside it.
+            using (HttpClient Visitor = new HttpClient())
+            using (HttpResponseMessage Change = await Visitor.GetAsync(Portal.Url + "/platform/themes/change/?Themes=slips"))
+                Assert.Contains(Change.Headers.GetValues("Set-Cookie"), C => C.StartsWith("Cookie.Themes=slips;"));
+            using (HttpClient Plain = new HttpClient(new HttpClientHandler { UseCookies = false }))
+            using (var Request = new HttpRequestMessage(HttpMethod.Get, Portal.Url + "/?_n=" + Guid.NewGuid().ToString("N")))
+            {
+                Request.Headers.Add("Cookie", "Cookie.language=English; Cookie.Themes=slips");
+                Assert.StartsWith("<html><body>SLIPS", await (await Plain.SendAsync(Request)).Content.ReadAsStringAsync());
+            }
+        }
+        finally
+        {
+            await Post("/admin/themes/delete/?Confirm=true&Themes=slips");
+        }
+    }
+
+    [Fact]
+    public async Task AVisitIsLoggedWithItsDateAndTheDetailAndReportsShowIt()
+    {
+        using (HttpClient Visitor = new HttpClient())
+        {
+            Visitor.DefaultRequestHeaders.Referrer = new Uri("https://www.google.com/search?q=slips");
+            await Visitor.GetStringAsync(Portal.Url + "/platform/splash/?_n=" + Guid.NewGuid().ToString("N"));
+        }
+        Assert.NotNull(Scalar("select max(LogDate) from WebLogs where UrlReferrer like '%q=slips%'"));
+        Assert.Contains("www.google.com", await Post("/admin/weblog/detail/"));
+        string Tomorrow = DateTime.Now.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
+        Assert.Contains("sp-chart-row", await Post("/admin/weblog/hourreport/?ToDate=" + Tomorrow));
+        Assert.Contains("sp-chart-row", await Post("/admin/weblog/monthreport/?ToDate=" + Tomorrow));
+    }
+
+    [Fact]
+    public async Task AUserLogRowHasItsDate()
+    {
+        await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", "1"), ("UserName", "sliplog"), ("FirstName", "Slip"), ("LastName", "Log"), ("UserEmail", "sliplog@example.com"), ("UserMobile", "09120000077"));
+        string Id = Scalar("select UserId from Users where UserName='sliplog' and Deleted=0").ToString();
+        Assert.NotEqual(0, Convert.ToInt32(Scalar("select count(*) from logs.UserLogs where UserId=" + Id)));
+        Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from logs.UserLogs where UserId=" + Id + " and LogDate is null")));
+        await Post("/admin/user/delete/?UserId=" + Id, ("Confirm", "true"));
+    }
+
+    [Fact]
+    public async Task ATaskIsEditedInPlaceAndDeletedFromItsListLink()
+    {
+        // Its dates are past, so the task timer never finds it due.
+        (string, string)[] Task(string Id, string Name) => new[] { ("TaskId", Id), ("TaskName", Name), ("TaskType", "1"), ("OccurDay", "*"), ("OccurTime", "01:00"), ("StartDate", "2000/01/01"), ("EndDate", "2000/12/31"), ("ProgramId", "0"), ("TaskAction", "/admin/cache/") };
+        await Post("/admin/task/save/", Task("", "SlipTask"));
+        string Id = Scalar("select TaskId from Tasks where TaskName='SlipTask' and Deleted=0").ToString();
+        Assert.Contains("data-name=\"TaskName\" value=\"SlipTask\"", await Post("/admin/task/edit/?TaskId=" + Id));
+        await Post("/admin/task/save/", Task(Id, "SlipTask2"));
+        Assert.Equal("SlipTask2", Scalar("select TaskName from Tasks where TaskId=" + Id));
+        Assert.Null(Scalar("select TaskId from Tasks where TaskName='SlipTask'"));
+        // The list's link names TaskId, and so does its confirmation.
+        Assert.Contains("data-name=\"TaskId\" value=\"" + Id + "\"", await Post("/admin/Task/Delete/?TaskId=" + Id));
+        await Post("/admin/task/delete/", ("Confirm", "true"), ("TaskId", Id));
+        Assert.True((bool)Scalar("select Deleted from Tasks where TaskId=" + Id));
+    }
+
+    [Fact]
+    public async Task BackupsAreListedAndZenmerioSendsOneAndStoresItsPanel()
+    {
+        string Backups = Path.Combine(Portal.Root, "files", "backup"), Sent = Path.Combine(Portal.Root, "backup");
+        Directory.CreateDirectory(Backups);
+        File.WriteAllText(Path.Combine(Backups, "slips.bak"), "slip backup");
+        File.WriteAllText(Path.Combine(Backups, "slips.exe"), "not a backup");
+        try
+        {
+            Assert.Contains("slips.bak", await Post("/admin/backup/list/"));
+            int Before = Directory.Exists(Sent) ? Directory.GetFiles(Sent).Length : 0;
+            Assert.Contains("Successful", await Post("/admin/zenmerio/backup/send/?FilePath=/files/backup/slips.bak"));
+            Assert.Contains(Directory.GetFiles(Sent), F => File.ReadAllText(F) == "slip backup");
+            Assert.Equal(Before + 1, Directory.GetFiles(Sent).Length);
+            // The upload's refusal (an extension it does not take) is reported, not Successful.
+            Assert.Contains("CommunicationError", await Post("/admin/zenmerio/backup/send/?FilePath=/files/backup/slips.exe"));
+        }
+        finally
+        {
+            File.Delete(Path.Combine(Backups, "slips.bak"));
+            File.Delete(Path.Combine(Backups, "slips.exe"));
+        }
+        // The verification stores the panel's object and its access once.
+        Assert.Contains("completed successfully", await Post("/admin/platform/verification/verify/"));
+        Assert.Contains("completed successfully", await Post("/admin/platform/verification/verify/"));
+        string Id = Scalar("select ObjectId from Objects where ObjectName='ManageZenmerio' and Deleted=0").ToString();
+        Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from Objects where ObjectName='ManageZenmerio'")));
+        Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from ProgramAccess where ObjectId=" + Id)));
+    }
+
+    [Fact]
+    public async Task TheMessageWidgetCountsAnUnreadMessage()
+    {
+        static int Count(string Widget) => int.Parse(Regex.Match(Widget, "\"Count\":\"(\\d+)\"").Groups[1].Value);
+        int Before = Count(await Post("/platform/Notification/Message/"));
+        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Slip"), ("MessageText", "Unread")));
+        Assert.Equal(Before + 1, Count(await Post("/platform/Notification/Message/")));
+    }
+
+    [Fact]
+    public void TheImagesAndPageFilesThatThePagesNameAreThere()
+    {
+        string Source = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../010_SmartPortal"));
+        string[] Files =
+        {
+            "platform/Pages/Calendar/ShowCalendar.htm", "platform/Pages/seo/Analyze.htm", "platform/Pages/WebApi/Setting",
+            "wwwroot/themes/default/Pages/PopupMenu.htm", "wwwroot/themes/admin/default.htm",
+            "wwwroot/themes/base/Images/refresh.png", "wwwroot/themes/base/Images/Notification/message.png", "wwwroot/themes/base/Images/Notification/prolog.png",
+            "wwwroot/themes/base/extension/css.png", "wwwroot/themes/base/extension/js.png", "wwwroot/themes/base/themes/Defaultthemes.png"
+        };
+        Files = Files.Concat("noimage Directory logo blob/default left Right DoubleLeft DoubleRight unChecked Color Edit File delete preview summary waiting extensions/ParentDir extensions/css extensions/dir extensions/js"
+                .Split(' ').Select(F => "wwwroot/themes/base/images/" + F + ".png"))
+            .Concat("CreateFile CreateFolder Delete Edit Refresh Upload".Split(' ').Select(F => "wwwroot/themes/base/Images/light/" + F + ".svg"))
+            .Concat(("Media Report Restart Studio Worker status Clear Color Delete Detail Edit Enter File GetData Insert Message Refresh Show Suggestion Title View Viewer "
+                + "back database import preview program summary website black/Text black/language").Split(' ').Select(F => "wwwroot/themes/base/object/" + F + ".png")).ToArray();
+        foreach (string File in Files)
+            Assert.True(System.IO.File.Exists(Path.Combine(Source, File)), File);
+    }
+}
