@@ -269,6 +269,7 @@ internal static class AccountLogin
                     AdvObjectItem Icon = Visibility.Items.Add("[Provider]", ComponentType.Icon);
                     Icon.Image = new AdvObjectImage("[Icon]");
                     Icon.Action = new ActionResult("[RequestURL]");
+                    Icon.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self.ToString());
                 }
                 
                 Box = PlatformAccount.LoginContainer(User, RunOption, Titles.Login, "", ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList()), BaseDetail.GetList());

@@ -510,9 +510,7 @@ internal static class AccountLoginOtp
                 // item logout
                 AdvObjectItem ItemLogout = ItemForm.Items.Add("Logout", ComponentType.Label, HtmlLabelType.Span);
                 ItemLogout.Value = new ActionResult(User.Title(Titles.Logout));
-                // The logout link uses the request's RequestCode, whereas the form fields use its
-                // RequestValue.
-                ItemLogout.Action = User.CreateUrl(RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/logout/?security=" + Request.RequestCode));
+                ItemLogout.Action = User.CreateUrl(RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/logout/?security=" + Request.RequestValue));
                 ItemLogout.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self.ToString());
 
                 // division login result

@@ -149,6 +149,7 @@ internal static class AccountRegister
                     var Template = AuthSection.Items.Add("[Provider]", ComponentType.Icon);
                     Template.Image = new AdvObjectImage("[Icon]");
                     Template.Action = new ActionResult("[RequestURL]");
+                    Template.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self.ToString());
 
                 }
 
@@ -204,6 +205,10 @@ internal static class AccountRegister
 
                 Form.Items.Add("PhoneNumber", ComponentType.Hidden).Value = new ActionResult(PhoneNumber);
                 Form.Items.Add("SecurityCode", ComponentType.Hidden).Value = new ActionResult(SecurityCode);
+                if (!string.IsNullOrEmpty(Message))
+                {
+                    Form.Items.Add("Message", ComponentType.Division, HtmlDivisionType.NoContainer).Value = new ActionResult(Message);
+                }
 
                 var Number = Form.Items.Add("UserCode", ComponentType.TextBox);
                 Number.Title = new AdvObjectPart(User.Title(Titles.Code));

@@ -189,14 +189,12 @@ internal static class AccountVerifySms
 
                 AdvObjectItem Selection = Container.Items.Add("selection", ComponentType.Label, HtmlLabelType.Span);
                 Selection.Value = new ActionResult(User.Title(Titles.TryAnotherWay));
-                // The "try another way" and logout links carry RequestCode, not the RequestValue
-                // used in the form.
-                Selection.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl), "/selection/?security=" + Request.RequestCode);
+                Selection.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl), "/selection/?security=" + Request.RequestValue);
                 Selection.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self.ToString());
 
                 AdvObjectItem LogoutAction = Container.Items.Add("Logout", ComponentType.Label, HtmlLabelType.Span);
                 LogoutAction.Value = new ActionResult(User.Title(Titles.Logout));
-                LogoutAction.Action = User.CreateUrl(RunOption, UltraUrl.Combine(Application.DefaultUserUrl,"/logout/?security="+Request.RequestCode));
+                LogoutAction.Action = User.CreateUrl(RunOption, UltraUrl.Combine(Application.DefaultUserUrl,"/logout/?security="+Request.RequestValue));
                 LogoutAction.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self.ToString());
 
                 AdvObjectItem Panel1 = Container.Items.Add("divLoginResult", ComponentType.Division, HtmlDivisionType.NoContainer);

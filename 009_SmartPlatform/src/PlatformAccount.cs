@@ -433,9 +433,9 @@ internal static class PlatformAccount {
         using (AdvObjectItem container = new AdvObjectItem("Page", ComponentType.Division, HtmlDivisionType.NoContainer)) {
             container.Items = new AdvObjectItems();
             //===================================================
-            container.Items.Add("UserName", ComponentType.Label);
+            container.Items.Add("UserName", ComponentType.Label).Value = new ActionResult(User.UserName);
             container.Items.Add("UserEmail", ComponentType.Label).Value = new ActionResult(User.Email);
-            container.Items.Add("LastLogin", ComponentType.Label).Value = new ActionResult(User.Email);
+            container.Items.Add("LastLogin", ComponentType.Label).Value = new ActionResult(UserHandler.GetLastLogin(User, RunOption, BaseDetail.GetList()));
             //===================================================
             return ElementCompiler.Compile(User, RunOption, container, RunOption.DrawOption, BaseDetail.GetList());
         }

@@ -154,7 +154,7 @@ public static class ManageBusinessAuthorization
             AuthorizationRedirectURL.ItemIsCompiled = false;
             AuthorizationRedirectURL.ItemIsRequired = true;
 
-            var SaveButton = Form.Items.Add("Save", ComponentType.ActionLink, HtmlButtonType.Action);
+            var SaveButton = Form.Items.Add("Save", ComponentType.ActionLink, HtmlButtonType.Submit);
             SaveButton.Title = new AdvObjectPart(User.Title(Titles.Save));
             SaveButton.Action = new ActionResult("/save/");
             SaveButton.Class.Append(PlatformClass.ButtonBlock);

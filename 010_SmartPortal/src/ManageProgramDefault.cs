@@ -531,6 +531,13 @@ internal static class ManageProgramDefault
             DefaultSecurity.AddAttribute(ItemAttribute.LabelWidth, 6);
             DefaultSecurity.Data = Code.ToData(User, RunOption, typeof(UserSecurity));
             DefaultSecurity.ItemIsCompiled = false;
+            AdvObjectItem DefaultSecurityThirdParty = GlobalFrame.Items.Add("DefaultSecurityThirdParty", ComponentType.TextList);
+            DefaultSecurityThirdParty.Title = new AdvObjectPart(User.Title(Titles.DefaultSecurityThirdParty));
+            DefaultSecurityThirdParty.Value = new ActionResult(((int)Default.DefaultSecurityThirdParty).ToString());
+            DefaultSecurityThirdParty.Class.Append("sp-ltr");
+            DefaultSecurityThirdParty.AddAttribute(ItemAttribute.LabelWidth, 6);
+            DefaultSecurityThirdParty.Data = Code.ToData(User, RunOption, typeof(SecurityThirdPartyType));
+            DefaultSecurityThirdParty.ItemIsCompiled = false;
             // Select Program Action
             AdvObjectItem DefaultSelectProgram = GlobalFrame.Items.Add("DefaultSelectProgram", ComponentType.Text);
             DefaultSelectProgram.Title = new AdvObjectPart(User.Title(Titles.SelectProgram));

@@ -63,7 +63,7 @@ namespace SmartPlatform
                     var stringForamt = new StringFormat();
                     stringForamt.Alignment = StringAlignment.Center;
                     stringForamt.LineAlignment = StringAlignment.Center;
-                    path.AddString(text, font.FontFamily, (int)font.Style, fontsize, rectangle, stringForamt);
+                    path.AddString(text, font.FontFamily, (int)font.Style, fontSize, rectangle, stringForamt);
                     float v = 4F;
                     Random R = new Random();
                     // Each corner of the text is moved inward by up to a quarter of the image

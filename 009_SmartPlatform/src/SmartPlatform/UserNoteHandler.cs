@@ -10,7 +10,7 @@ namespace SmartPlatform
         {
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
             using (SqlPaging Paging = new SqlPaging(PageIndex, Application.MaxRowCount))
-            return User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, Paging, "Select * From UserNotes where (Deleted=0) Order by NoteDate desc");
+            return User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, Paging, "Select * From UserNotes where (UserId=" + SqlOption.AddParameter(UserId) + ")and(Deleted=0) Order by NoteDate desc");
         }
 
         public static SqlResult SaveNote(AdvUser User,RunOption RunOption, UserNoteType NoteType, string NoteCategory, string NoteName, string NoteText,string NoteTag)

@@ -1282,7 +1282,7 @@ namespace SmartPlatform.User
                                 #region Save Log
                                 using (var LogDetail = new JsonObject())
                                 {
-                                    LogDetail.Add("LogTypeId", UserLogType.Login);
+                                    LogDetail.Add("LogTypeId", ((int)UserLogType.Login).ToString());
                                     UserLogHandler.SaveUserLog(User, RunOption, LogDetail);
                                 }
                                 #endregion

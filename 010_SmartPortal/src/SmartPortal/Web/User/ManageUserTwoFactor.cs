@@ -112,7 +112,7 @@ namespace SmartPortal.Web.User
 
 
                                 Back = PageLinks.Items.Add("Base", ComponentType.Button, HtmlButtonType.URL);
-                                Back.Action = User.CreateUrl(RunOption, BaseUrl, "/base/?userId=" + BaseDetail["UserId"].ToString());
+                                Back.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl), "/base/?userId=" + BaseDetail["UserId"].ToString());
                                 Back.Title = new AdvObjectPart(User.Title(Titles.UserBase));
                                 Back.Image = new AdvObjectImage("Base.png");
                             }
