@@ -81,6 +81,9 @@ public static class GroupHandler
                 SaveList.Add("UserName", Group.GroupName.Trim(), FieldType.Text);
                 SaveList.Add("FirstName", Group.GroupTitle, FieldType.Text);
                 SaveList.Add("LastName", Group.GroupTitle, FieldType.Text);
+                if (Group.GroupNote != null) {
+                    SaveList.Add("UserNote", Group.GroupNote, FieldType.Text);
+                }
                 if (Group.GroupImage != null) {
                     SaveList.Add("UserImg", Group.GroupImage, FieldType.Text);
                 }

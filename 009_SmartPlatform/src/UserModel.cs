@@ -38,6 +38,7 @@ public class UserModel : PlatformModel
         Add("LoginAddress", FieldType.String, 15, true);
         Add("LoginStatus", FieldType.Integer, true);
         Add("LoginMax", FieldType.Integer, true);
+        Add("LoginType", FieldType.Integer, true);
         Add("UserOnline", FieldType.DateTime, true);
         Add("UserZone", FieldType.Integer, true);
         Add("UserDateType", FieldType.Integer, true);

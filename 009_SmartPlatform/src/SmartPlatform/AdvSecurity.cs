@@ -8,7 +8,7 @@ namespace SmartPlatform
     {
         public static String Calculate(Int64 UserId)
         {
-            int H = DateTime.Now.Hour;
+            int H = Math.Max(DateTime.Now.Hour, 1);
             Int64 R;
             if (Int64.TryParse(DateTime.Now.Hour.ToString("00")
                 + DateTime.Now.Year.ToString()
@@ -44,7 +44,7 @@ namespace SmartPlatform
                     if (C % 10 != B)
                         return false;
 
-                    int H = DateTime.Now.Hour;
+                    int H = Math.Max(DateTime.Now.Hour, 1);
                     Int64 R;
                     if (Int64.TryParse(DateTime.Now.Hour.ToString("00")
                         + DateTime.Now.Year.ToString()

@@ -136,7 +136,7 @@ public class ProgramSettingPages : Disposable
 
     foreach (ProgramSettingPage Page in Pages)
     {
-      if (Page.SettingCategory == Category)
+      if (string.Equals(Page.SettingCategory.ToString(), Category.ToString(), StringComparison.OrdinalIgnoreCase))
       {
         if (User.Program(RunOption).ProgramId == 0)
         {

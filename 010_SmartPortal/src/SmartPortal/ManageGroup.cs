@@ -354,7 +354,7 @@ static class ManageGroup
             return JavaScript.ShowNotice(LogType.ERROR, User.Title(Titles.DELETE), User.Message(Messages.EXIST_RELATED), "");
 
         // Check UserGroups
-        int.TryParse(((object)GroupHandler.GetUserCountFromUserGroups(User, RunOption, groupId, sb).Result).ToString(), out count);
+        int.TryParse(((object)GroupHandler.GetUserCountFromUserGroups(User, RunOption, groupId, null).Result).ToString(), out count);
         if (count > 0)
         {
             Application.Savelog(User, RunOption, LogType.WARN, ResultType.InvalidParameter, "DeleteGroup", "Exist Related User", "Exist Related User");
@@ -382,7 +382,7 @@ static class ManageGroup
                     _AdvObject.Items = new AdvObjectItems();
                     ((ObjectItem)_AdvObject).Class.Append("sp-p-flat");
                     AdvObjectItem AdvObjectItem = _AdvObject.Items.Add("ParentName", ComponentType.None);
-                    AdvObjectItem.Value = new ActionResult(((UserBase)Detail).ParentName.ToString());
+                    AdvObjectItem.Value = new ActionResult(((UserBase)Detail).ParentName);
                     AdvObjectItem = _AdvObject.Items.Add("UserName", ComponentType.None);
                     AdvObjectItem.Value = new ActionResult(((UserBase)Detail).UserName.ToString());
                     AdvObjectItem = _AdvObject.Items.Add("FirstName", ComponentType.None);
@@ -390,7 +390,7 @@ static class ManageGroup
                     AdvObjectItem = _AdvObject.Items.Add("LastName", ComponentType.None);
                     AdvObjectItem.Value = new ActionResult(((UserInfo)Detail).LastName.ToString());
                     AdvObjectItem = _AdvObject.Items.Add("UserNote", ComponentType.None);
-                    AdvObjectItem.Value = new ActionResult(Detail.GroupNote.ToString());
+                    AdvObjectItem.Value = new ActionResult(Detail.GroupNote);
                     AdvObjectItem AdvObjectItem1 = _AdvObject.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Normal);
                     AdvObjectItem1.Title = new AdvObjectPart(User.Title(Titles.DELETE_));
                     AdvObjectItem1.Class.Append(PlatformClass.SPButton);

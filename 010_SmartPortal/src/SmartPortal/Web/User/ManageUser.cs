@@ -1733,14 +1733,14 @@ namespace SmartPortal.Web.User
                             {
                                 if (Row["ObjectRuleId"] != null && Row["ObjectRuleId"].ToString() == Data["ObjectRuleId"].ToString())
                                 {
-                                    Row.AddReplace("Selected", Data["CanUse"].ToString());
+                                    Row.AddReplace("CanUse", Data["CanUse"].ToString());
                                 }
                             }
                         }
                         using (AdvObjectItem Frame = new AdvObjectItem("Rule", ComponentType.Section))
                         {
                             Frame.Items = new AdvObjectItems();
-                            Frame.Data = Data;
+                            Frame.Data = ProgramData;
                             AdvObjectItem Frame1 = Frame.Items.AddByDivision("Rule_[GroupId]_[ObjectRuleId]", ComponentType.CheckBox, "sp-c-2");
                             Frame1.AddAttribute(ItemAttribute.Mode, HtmlCheckBoxType.Switch.ToString());
                             Frame1.Class.Append("sp-c-2 sp-center sp-p-2 sp-border sp-m-2 sp-bg-white");
@@ -2024,7 +2024,7 @@ namespace SmartPortal.Web.User
                                     {
                                         Parameter.Add("UserMobile", Data["UserMobile"].ToString());
                                     }
-                                    SaveUser(User, RunOption, Parameter);
+                                    Parameters.Add(Data["UserName"].ToString(), SaveUser(User, RunOption, Parameter).ToString());
                                 }
                             }
                             return new ActionResult(DetailCompiler.SaveToJson(Parameters, DataType.AllText, '"'));
@@ -2051,7 +2051,7 @@ namespace SmartPortal.Web.User
                 {
                     if (Data != null)
                     {
-                        if (!Data.ContainsKey("ParentId") || BaseDetail["ParentId"] == null)
+                        if (!Data.ContainsKey("ParentId") && BaseDetail["ParentId"] == null)
                         {
                             return new ActionResult(User.Message(Messages.ErrorNoGroupIdRequire));
                         }
@@ -2065,7 +2065,7 @@ namespace SmartPortal.Web.User
                             Page.Data = Data;
                             foreach (string Column in Data.Columns)
                             {
-                                AdvObjectItem Detail = Page.Items.Add(Column, Column, Column);
+                                AdvObjectItem Detail = Page.Items.Add(Column, "[" + Column + "]", Column);
                                 Detail.ItemWidth = 70;
                             }
                             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
@@ -2272,7 +2272,7 @@ namespace SmartPortal.Web.User
             Detail.AddAttribute(ItemAttribute.ColumnNumber, "6");
             SettingPage = Application.SettingPages.Add(SettingType.Group, ActionCategory.Application, "User", "Register", "RegisterPage");
             Detail = SettingPage.Add("AppRegisterDefaultGroup", Titles.LoginPageType, ComponentType.Select);
-            Detail.ItemAction = "";
+            Detail.ItemAction = "[DATABASE][TYPE]function[/TYPE][FUNCTION]List(Groups)[/FUNCTION][/DATABASE]";
             Detail.AddAttribute(ItemAttribute.Text, "GroupTitle");
             Detail.AddAttribute(ItemAttribute.Value, "GroupId");
             Detail.AddAttribute(ItemAttribute.ColumnNumber, "6");
