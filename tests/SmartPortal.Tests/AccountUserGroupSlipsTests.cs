@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Microsoft.Data.SqlClient;
+using SmsGatewayStandIn;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// The account, users, groups and access jobs of issue 22 through their pages on the running portal
+/// of the "Portal" collection: one-time code links, captcha, OAuth providers, register, two-factor,
+/// the user's own pages, users' base, import and rules, groups and the security setting pages.
+/// </summary>
+[Collection("Portal")]
+public class AccountUserGroupSlipsTests
+{
+    private readonly PortalHost Portal;
+
+    public AccountUserGroupSlipsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    [Fact]
+    public async Task TheOneTimeCodePageLinksItsRequestNotTheCodeSent()
+    {
+        await NewUser("olga", "09120000041", await NewGroup("staff"));
+        string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
+        using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", FreePort(), Folder))
+        {
+            Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
+            string Page = await Portal.Post("/user/login/otp/send/", false, NewClient(), new[] { ("UserPhone", "09120000041") });
+            string Request = Value(Page, "Security");
+            Assert.Contains("/user/logout/?security=" + Request, Page);
+            Assert.DoesNotContain("security=" + LastCode(Folder), Page);
+        }
+        Directory.Delete(Folder, true);
+    }
+
+    [Fact]
+    public async Task TheCaptchaImageHoldsItsWholeText()
+    {
+        // The text is sky blue on white and light grey: the rows and columns that hold it stay inside the image.
+        for (int i = 0; i < 5; i++)
+        {
+            using Stream Image = await NewClient().GetStreamAsync(Portal.Url + "/user/captcha/");
+            using Bitmap Captcha = new Bitmap(Image);
+            Func<int, int, bool> Blue = (X, Y) => { Color C = Captcha.GetPixel(X, Y); return C.B - C.R > 60; };
+            var Columns = Enumerable.Range(0, Captcha.Width).Where(X => Enumerable.Range(0, Captcha.Height).Count(Y => Blue(X, Y)) > 6).ToList();
+            var Rows = Enumerable.Range(0, Captcha.Height).Where(Y => Enumerable.Range(0, Captcha.Width).Count(X => Blue(X, Y)) > 6).ToList();
+            Assert.NotEmpty(Columns);
+            Assert.True(Columns.First() > 2 && Columns.Last() < Captcha.Width - 3 && Rows.First() > 2 && Rows.Last() < Captcha.Height - 3);
+        }
+    }
+
+    [Fact]
+    public async Task ABusinessOAuthProviderIsSavedFromItsFormAndItsIconLeavesThePage()
+    {
+        int Business = Application.DefaultBusiness.BusinessId;
+        // The form's Save sends the form to the page's own save address.
+        Assert.Contains("submit('page','/save/'", await Portal.Get("/admin/business/authorization/insert/?BusinessId=" + Business));
+        await Portal.Post("/admin/business/Authorization/save/", true, null, new[] { ("BusinessAuthorizationId", "0"), ("BusinessId", Business.ToString()),
+            ("AuthorizationParentId", (await NewGroup("staff")).ToString()), ("AuthorizationProvider", "yahoo"), ("AuthorizationClientID", "client-88"),
+            ("AuthorizationClientSecret", "secret-88"), ("AuthorizationRedirectURL", Portal.Url + "/user/oauth/yahoo/") });
+        Assert.Equal("secret-88", Scalar("select AuthorizationClientSecret from BusinessAuthorizations where AuthorizationClientID='client-88'"));
+        try
+        {
+            Application.IsSelectAuthorization = true;
+            // The provider's icon goes to the provider's address (_Self), on the log-in and register pages.
+            foreach (string Page in new[] { "/user/login/", "/user/register/" })
+                Assert.Matches("client_id=client-88[^\"]*','divMain','','_Self'", await Portal.Get(Page, NewClient()));
+        }
+        finally
+        {
+            Application.IsSelectAuthorization = false;
+            Scalar("delete from BusinessAuthorizations");
+            Application.DefaultBusiness.Authorazations = null;
+        }
+    }
+
+    [Fact]
+    public async Task ARegisterCodeJoinsTheGroupChosenOnTheSettingsPageAndAWrongOneSaysWhy()
+    {
+        int Group = await NewGroup("guests");
+        // The register settings offer the groups, a new one too.
+        Assert.Matches("id=\"AppRegisterDefaultGroup\"[^>]*>.*value=\"" + Group + "\"", await Portal.Get("/admin/setting/Application/"));
+        string Saved = Application.Settings.Get(SettingBase.AppRegisterDefaultGroup)?.SettingValue;
+        await Portal.Post("/admin/setting/save/", true, null, new[] { ("AppRegisterDefaultGroup", Group.ToString()) });
+        string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
+        try
+        {
+            using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", FreePort(), Folder))
+            {
+                Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
+                const string Phone = "09125550042";
+                HttpClient Visitor = NewClient();
+                await Portal.Get("/user/register/", Visitor);
+                await SolveCaptcha(Visitor);
+                string Security = Value(await Portal.Post("/user/register/", false, Visitor, new[] { ("PhoneNumber", Phone), ("Captcha", "true") }), "SecurityCode");
+                Assert.Contains("NoDataFound", await Portal.Post("/user/register/", false, Visitor, new[] { ("PhoneNumber", Phone), ("SecurityCode", Security), ("UserCode", "1") }));
+                Assert.Contains("location.href", await Portal.Post("/user/register/", false, Visitor, new[] { ("PhoneNumber", Phone), ("SecurityCode", Security), ("UserCode", LastCode(Folder)) }));
+                Assert.Equal(Group, Convert.ToInt32(Scalar("select ParentId from Users where UserName='" + Phone + "'")));
+            }
+        }
+        finally
+        {
+            Application.Settings.AddReplace("AppRegisterDefaultGroup", Saved ?? "");
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    [Fact]
+    public async Task TheAuthenticatorIsChosenOnTheDefaultsFormAndTheSecondStepLinksItsRequest()
+    {
+        // The two-factor page links the user's base page.
+        int Gina = await NewUser("gina", "09120000043", await NewGroup("staff"));
+        // The page links come in the page template, which another test may have taken from the host.
+        string Template = Path.Combine(Portal.Root, "platform", "Pages", "Default.htm");
+        Directory.CreateDirectory(Path.GetDirectoryName(Template));
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "platform", "Pages", "Default.htm"), Template, true);
+        Assert.Contains("/admin/user/base/?userId=" + Gina, await Portal.Post("/admin/user/twofa/?UserId=" + Gina, true, null, new (string, string)[0]));
+        Assert.Contains("id=\"LoginType\"", await Portal.Get("/admin/user/base/?userId=" + Gina));
+
+        // At the second step the SMS page's links carry the request, not the code sent.
+        string Secret = Value(await Portal.Get("/admin/user/twofa/?UserId=" + Gina), "Token");
+        await Portal.Post("/admin/user/twofa/save/", true, null, new[] { ("UserId", Gina.ToString()), ("SetTwoFactorStatus", "true"), ("Token", Secret),
+            ("GeneratedTokenFromUserApp", SmartPlatform.DataControl.User.UserTokensHandler.TwoFactorManager.GetCode(Secret)) });
+        var Programs = new List<ProgramBase>();
+        foreach (ProgramBase Program in Application.DefaultBusiness.Programs)
+            Programs.Add(Program);
+        var Saved = Programs.Select(P => new ProgramDefaults(P.Defaults)).ToList();
+        string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
+        try
+        {
+            // The program defaults' form sets the authenticator (DefaultSecurityThirdParty).
+            Assert.Contains("id=\"DefaultSecurityThirdParty\"", await Portal.Get("/admin/program/default/insert/?ProgramId=1"));
+            var Default = new List<(string, string)> { ("ProgramDefaultId", "0"), ("ProgramId", "1"), ("ApplicationClassId", "1"), ("DefaultSecurity", "2"), ("DefaultSecurityThirdParty", "1") };
+            foreach (string Name in new[] { "Themes", "Directory", "Page", "Object", "Browse", "Complete", "Login", "Alert" }) Default.Add(("Default" + Name, "/two/" + Name));
+            Assert.Contains("SaveOk", await Portal.Post("/admin/program/default/save/", true, null, Default));
+            Assert.Equal("GoogleAuthenticator", Scalar("select DefaultSecurityThirdParty from ProgramDefaults where DefaultThemes='/two/Themes'"));
+            Scalar("delete from ProgramDefaults");
+
+            using (AdvUser User = new AdvUser())
+            using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
+                foreach (ProgramBase Program in Programs)
+                {
+                    Scalar("insert into ProgramDefaults(ProgramId,ApplicationClassId,DefaultSecurity,Deleted) values(" + Program.ProgramId + ",1,'Normal',0)");
+                    Program.InitialDefault(User, RunOption);
+                }
+            using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", FreePort(), Folder))
+            {
+                Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
+                HttpClient Client = NewClient();
+                await Portal.SignIn(Client, "gina", "Pass-gina1");
+                string Page = await Portal.Get("/user/verify/smskey/", Client);
+                string Request = Value(Page, "Security");
+                Assert.Contains("/user/verify/selection/?security=" + Request, Page);
+                Assert.Contains("/user/logout/?security=" + Request, Page);
+            }
+        }
+        finally
+        {
+            Scalar("delete from ProgramDefaults");
+            for (int i = 0; i < Programs.Count; i++)
+                Programs[i].Defaults = Saved[i];
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    [Fact]
+    public async Task AUserSeesHisOwnInfoAndNotes()
+    {
+        int Hugo = await NewUser("hugo", "09120000044", await NewGroup("staff"));
+        HttpClient Client = NewClient();
+        await Portal.SignIn(Client, "hugo", "Pass-hugo1");
+        string Info = await Portal.Post("/user/info/", true, Client, new (string, string)[0]);
+        Assert.Contains(">hugo<", Info);
+        Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from logs.UserLogs where UserId=" + Hugo + " and LogTypeId=1")));
+
+        Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(" + Hugo + ",5,'hugos','mine',0)");
+        Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(1,5,'others','not mine',0)");
+        string Notes = await Portal.Post("/user/note/", true, Client, new (string, string)[0]);
+        Assert.Contains("hugos", Notes);
+        Assert.DoesNotContain("others", Notes);
+    }
+
+    [Fact]
+    public async Task UsersBaseImportAndRulesAreSavedAndShown()
+    {
+        int Group = await NewGroup("importers");
+        int Ivan = await NewUser("ivan", "09120000045", Group);
+        await Portal.Post("/admin/user/base/save/", true, null, new[] { ("UserId", Ivan.ToString()), ("LoginType", "1") });
+        Assert.Equal(1, Convert.ToInt32(Scalar("select LoginType from Users where UserId=" + Ivan)));
+
+        // A file without ParentId goes to the group chosen: its preview shows the values, its save each row's result.
+        using var Body = new ByteArrayContent(Encoding.UTF8.GetBytes("UserName,FirstName,LastName\njane,Jane,Roe\nkurt,Kurt,Roe\n"));
+        Body.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/octet-stream");
+        using HttpResponseMessage Upload = await Portal.Client.PostAsync(Portal.Url + "/user/upload/?FileName=users.csv&Directory=/import/", Body);
+        string File = Regex.Match(await Upload.Content.ReadAsStringAsync(), "\"FileUrl\":\"([^\"]+)\"").Groups[1].Value;
+        string Preview = await Portal.Post("/admin/user/import/revise/", true, null, new[] { ("FileName", File), ("ParentId", Group.ToString()) });
+        Assert.Contains("Jane", Preview);
+        Assert.Contains("kurt", Preview);
+        string Saved = await Portal.Post("/admin/user/import/save/", true, null, new[] { ("FileName", File), ("ParentId", Group.ToString()) });
+        Assert.Equal(2, Regex.Matches(Saved, "EditComplete").Count);
+        Assert.Equal(Group, Convert.ToInt32(Scalar("select ParentId from Users where UserName='kurt'")));
+
+        // The rule page shows the program's rules, a rule the group may use checked.
+        Scalar("insert into ObjectRules(ObjectId,ProgramId,RuleCode,RuleName,RuleTitle,Deleted) values(0,0,NEWID(),'CanExport','Can export',0)");
+        int Rule = Convert.ToInt32(Scalar("select ObjectRuleId from ObjectRules where RuleName='CanExport'"));
+        Assert.Contains("id=\"Rule_" + Group + "_" + Rule + "\"", await Portal.Get("/admin/user/rule/?GroupId=" + Group));
+        await Portal.Post("/admin/user/rule/save/", true, null, new[] { ("UserId", Group.ToString()), ("ObjectRuleId", Rule.ToString()), ("CanUse", "true") });
+        Assert.Matches("id=\"Rule_" + Group + "_" + Rule + "\"[^>]*checked", await Portal.Get("/admin/user/rule/?GroupId=" + Group));
+    }
+
+    [Fact]
+    public async Task AGroupKeepsItsNoteAndAnEmptyOneIsDeleted()
+    {
+        await Portal.Post("/admin/group/save/", true, null, new[] { ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"),
+            ("GroupName", "interns"), ("GroupTitle", "interns"), ("UserNote", "summer only") });
+        object Group = Scalar("select UserId from Users where UserName='interns' and ParentId=0 and Deleted=0");
+        Assert.Equal("summer only", Scalar("select UserNote from Users where UserId=" + Group));
+        Assert.Contains("summer only", await Portal.Get("/admin/group/delete/?GroupId=" + Group));
+        await Portal.Get("/admin/group/delete/?Confirm=True&GroupId=" + Group);
+        Assert.Equal(true, Scalar("select Deleted from Users where UserId=" + Group));
+    }
+
+    [Fact]
+    public async Task TheSecuritySettingPagesOpenUnderTheirCategory()
+    {
+        string Page = await Portal.Get("/admin/setting/USER/");
+        foreach (string Name in new[] { "AppCaptchaType", "AppHttpTagXSSProtection", "AppAccessControlAllowOrigin", "AppReferrerPolicy" })
+            Assert.Contains("id=\"" + Name + "\"", Page);
+    }
+
+    private static HttpClient NewClient()
+    {
+        return new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+    }
+
+    private object Scalar(string Sql)
+    {
+        using SqlConnection Connection = new SqlConnection(Portal.ConnectionString);
+        Connection.Open();
+        using SqlCommand Command = new SqlCommand(Sql, Connection);
+        object Result = Command.ExecuteScalar();
+        return Result is DBNull ? null : Result;
+    }
+
+    private async Task<int> NewGroup(string Name)
+    {
+        object Id = Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0 and Deleted=0");
+        if (Id == null)
+        {
+            await Portal.Post("/admin/group/save/", true, null, new[] { ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", Name), ("GroupTitle", Name) });
+            Id = Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0 and Deleted=0");
+        }
+        return Convert.ToInt32(Id);
+    }
+
+    /// <summary>The users page's insert, then its password page; the password is "Pass-" + Name + "1".</summary>
+    private async Task<int> NewUser(string Name, string Mobile, int Group)
+    {
+        await Portal.Post("/admin/user/save/", true, null, new[] { ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", Name),
+            ("FirstName", Name), ("LastName", "Test"), ("UserEmail", Name + "@example.com"), ("UserMobile", Mobile) });
+        int Id = Convert.ToInt32(Scalar("select UserId from Users where UserName='" + Name + "' and Deleted=0"));
+        await Portal.Post("/admin/user/password/?confirm=true", true, null, new[] { ("UserId", Id.ToString()), ("UserPass", "Pass-" + Name + "1") });
+        return Id;
+    }
+
+    /// <summary>The puzzle captcha as a visitor drags it: its piece's place, tried along the line.</summary>
+    private async Task SolveCaptcha(HttpClient Client)
+    {
+        for (int Left = 80; Left < 210; Left += 6)
+            if (await Portal.Get("/user/captcha/puzzle/?type=4&left=" + Left, Client) == "true")
+                return;
+        Assert.Fail("the puzzle captcha was not solved");
+    }
+
+    private static string Value(string Page, string Name)
+    {
+        return Regex.Match(Page, "id=\"" + Name + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
+    }
+
+    /// <summary>The code in the newest message the SMS gateway stand-in wrote.</summary>
+    private static string LastCode(string Folder)
+    {
+        string Last = new DirectoryInfo(Folder).GetFiles().OrderBy(F => F.Name).Last().FullName;
+        return Regex.Match(File.ReadAllText(Last), "ConfirmCode:(\\d+)").Groups[1].Value;
+    }
+
+    private static int FreePort()
+    {
+        TcpListener Free = new TcpListener(IPAddress.Parse("127.0.0.2"), 0);
+        Free.Start();
+        int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
+        Free.Stop();
+        return Port;
+    }
+}
