@@ -123,10 +123,6 @@ public class AccountUserGroupSlipsTests
     {
         // The two-factor page links the user's base page.
         int Gina = await NewUser("gina", "09120000043", await NewGroup("staff"));
-        // The page links come in the page template, which another test may have taken from the host.
-        string Template = Path.Combine(Portal.Root, "platform", "Pages", "Default.htm");
-        Directory.CreateDirectory(Path.GetDirectoryName(Template));
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "platform", "Pages", "Default.htm"), Template, true);
         Assert.Contains("/admin/user/base/?userId=" + Gina, await Portal.Post("/admin/user/twofa/?UserId=" + Gina, true, null, new (string, string)[0]));
         Assert.Contains("id=\"LoginType\"", await Portal.Get("/admin/user/base/?userId=" + Gina));
 

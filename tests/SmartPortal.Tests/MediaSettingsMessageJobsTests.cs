@@ -237,7 +237,7 @@ public class MediaSettingsMessageJobsTests
     {
         // The calculator page compiles its template with the request's parameters.
         string Template = Path.Combine(Portal.Root, "platform", "Pages", "Calendar", "ShowCalendar.htm");
-        Directory.CreateDirectory(Path.GetDirectoryName(Template));
+        string Shipped = File.ReadAllText(Template);
         File.WriteAllText(Template, "<i>[User.UserName]|[Added(2,3)]|[Detail.Name]|[Upper([Detail.Name])]|[Len(hello)]</i>");
         try
         {
@@ -245,7 +245,7 @@ public class MediaSettingsMessageJobsTests
         }
         finally
         {
-            Directory.Delete(Path.Combine(Portal.Root, "platform", "Pages"), true);
+            File.WriteAllText(Template, Shipped);
         }
     }
 }
