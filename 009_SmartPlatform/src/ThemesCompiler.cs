@@ -444,7 +444,7 @@ public static class ThemesCompiler
                                 // exists, placed after the base sheet.
                                 if (User.Language.IsRightToLeft == true)
                                     {
-                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultThemesBaseUrl + "css/righttoleft.css" + ver), "stylesheet", "text/css");
+                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultThemesBaseUrl + "/css/righttoleft.css" + ver), "stylesheet", "text/css");
                                     if (User.CheckLogin(RunOption) && Application.Files.Exists(User, RunOption, Themes + "css/righttoleft.css"))
                                         {
                                         headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, Themes + "css/righttoleft.css" + ver), "stylesheet", "text/css");
@@ -452,7 +452,7 @@ public static class ThemesCompiler
                                     }
                                 else
                                     {
-                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultThemesBaseUrl + "css/lefttoright.css" + ver), "stylesheet", "text/css");
+                                    headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, Application.DefaultThemesBaseUrl + "/css/lefttoright.css" + ver), "stylesheet", "text/css");
                                     if (User.CheckLogin(RunOption) && Application.Files.Exists(User, RunOption, Themes + "css/lefttoright.css"))
                                         {
                                         headerCss.Add(UltraUrl.Combine(Application.AppVirtualHost, Themes + "css/lefttoright.css" + ver), "stylesheet", "text/css");
