@@ -1145,10 +1145,11 @@ public class Business:BusinessInfo
     {
         if (Base!=null)
         {
-            // After copying, the connection strings are rebuilt from BusinessConnection and
-            // BusinessData. Each falls back to the application connection string when its name is
-            // empty.
-            this.Copy(Base);
+            // Only the record's fields (BusinessInfo) are copied: the running business keeps its
+            // branches, programs, groups, options and languages. After copying, the connection
+            // strings are rebuilt from BusinessConnection and BusinessData. Each falls back to the
+            // application connection string when its name is empty.
+            this.Copy(new BusinessInfo(Base));
             this.ConnectionString = Application.ConnectionString;
             if (!string.IsNullOrEmpty(this.BusinessConnection))
                 this.ConnectionString = Application.GetConnectionString(User,RunOption,this.BusinessConnection);

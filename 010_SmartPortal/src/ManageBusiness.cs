@@ -965,6 +965,7 @@ internal static class ManageBusiness
                 SqlResult Result = BusinessHandler.Delete(User, RunOption, BusinessId);
                 if (Result.ResultType == ResultType.Successful)
                 {
+                    Application.Businesses.Remove(BusinessId);
                     Return = JavaScript.ShowNotice(LogType.Accept, User.Title(Titles.deleteTitle), User.Message(Messages.AddOperationWasSuccessful), "");
                     Return.Append(JavaScript.ShowPage(User.GetUrl(RunOption, BaseUrl, "/List/")));
                     return Return;
@@ -997,7 +998,11 @@ internal static class ManageBusiness
             if (Result.ResultType == ResultType.Successful)
             {
                 if (Business.BusinessId <= 0)
+                {
+                    // The new row's id, so the business is found by it (its detail, edit and program pages).
+                    Business.BusinessId = Convert.ToInt32(Result.ResultId);
                     Application.Businesses.Add(Business);
+                }
                 Business App = Application.Businesses[Business.BusinessId];
                 if (App != null)
                     App.Update(User, RunOption, Business);

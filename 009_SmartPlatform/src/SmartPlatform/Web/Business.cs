@@ -35,6 +35,14 @@ namespace SmartPlatform.Web
             return Item;
         }
 
+        /// <summary>
+        /// Takes a deleted business out of the running ones.
+        /// </summary>
+        public void Remove(int BusinessId)
+        {
+            Items.RemoveAll(x => x != null && x.BusinessId == BusinessId);
+        }
+
         public Business this[int BusinessId]
         {
             // Returns the first match, or null when no business has this id.

@@ -12,8 +12,8 @@ namespace SmartPortal.SYSTEM
         static string BaseUrl = "/admin/business/export/";
 
         /// <summary>
-        /// The "show" page and its two buttons' actions are routed here; any other action returns
-        /// the invalid-action message.
+        /// The page (its own address or "show") and its two buttons' actions are routed here; any
+        /// other action returns the invalid-action message.
         /// </summary>
         internal static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId)
         {
@@ -23,6 +23,7 @@ namespace SmartPortal.SYSTEM
             var Action = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             switch (Action)
             {
+                case "":
                 case "show":
                     return show(User, RunOption, BaseDetail, SelectBusiness);
                 // The page's two buttons post to /Business/ and /All/.
@@ -127,7 +128,7 @@ namespace SmartPortal.SYSTEM
 
                 // The name is the business name followed directly by a Persian-calendar date, with
                 // no separator, then ".json". Two runs on the same day produce the same name.
-                var FileName = SelectBusiness.BusinessName + AdvDate.ToString(User, RunOption, CalendarType.Persia, DateTime.Now, "yyyy-mm-dd") + ".json";
+                var FileName = SelectBusiness.BusinessName + AdvDate.ToString(User, RunOption, CalendarType.Persia, DateTime.Now, "yyyy-MM-dd") + ".json";
                 var FileLocation = "/Files/Backup/";
 
                 // The save result is not checked, so the link is returned even when the save
