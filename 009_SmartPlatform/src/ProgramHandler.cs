@@ -514,15 +514,15 @@ public static class ProgramHandler
     }
 
     /// <summary>
-    /// Returns the stored version text of the program; no lookup of whether the row exists is done
-    /// before reading Result.
+    /// Returns the stored version of the program as AdvVersion writes it; a program with none
+    /// stored has the empty version (00.00.00).
     /// </summary>
     public static string GetVersion(AdvUser User, RunOption RunOption, ProgramInfo SelectProgram)
     {
         using (SqlOption pSqlOption = new SqlOption(SqlSource.Platform))
         {
-            return Application.Query.ExecSQLScaler(User, RunOption, pSqlOption,
-                "select top 1 ProgramVersion from Programs where (ProgramId=" + SelectProgram.ProgramId + ")and(Deleted=0)", "ProgramVersion").Result.ToString();
+            return new AdvVersion(Application.Query.ExecSQLScaler(User, RunOption, pSqlOption,
+                "select top 1 ProgramVersion from Programs where (ProgramId=" + SelectProgram.ProgramId + ")and(Deleted=0)", "ProgramVersion").Result?.ToString()).ToString();
         }
     }
 

@@ -96,6 +96,7 @@ public class ProgramInfo : Disposable
         else if (!Base.IsNull("Name")) ProgramName = Base["Name"].ToString();
         if (!Base.IsNull("ProgramTitle")) ProgramTitle = Base["ProgramTitle"].ToString();
         else if (!Base.IsNull("Title")) ProgramTitle = Base["Title"].ToString();
+        if (!Base.IsNull("ProgramOrder") && int.TryParse(Base["ProgramOrder"].ToString(), out iTemp)) ProgramOrder = iTemp;
         if (!Base.IsNull("ProgramIcon")) ProgramIcon = Base["ProgramIcon"].ToString();
         else if (!Base.IsNull("Icon")) ProgramIcon = Base["Icon"].ToString();
         // From here on, presence is tested with a null check instead of IsNull. A key that is
