@@ -590,10 +590,20 @@ static class ManagePlatform
         }
     }
 
+    /// <summary>
+    /// Saves the Develop Mode form of the advance page (DevelopCheck, DevelopAttack): the
+    /// application's develop mode (else Run) and attack mode. Opened without the form, the page
+    /// that holds it is shown.
+    /// </summary>
     static ActionResult Develop(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        // Returns an empty Done result, so the develop route renders no content.
-        return new ActionResult(ResultType.Done);
+        if (BaseDetail["DevelopCheck"] == null)
+            return ManagePlatformAdvance.Draw(User, RunOption, BaseDetail);
+        if (!User.IsAdministrator)
+            return UltraPage.ShowNote(User, RunOption, ResultType.AccessDeny, User.Title(Titles.Setting), User.Message(Messages.AccessDenied), "", "", "");
+        Application.ApplicationMode = Code.CheckBoolean(BaseDetail["DevelopCheck"].ToString()) ? ApplicationMode.Develop : ApplicationMode.Run;
+        Application.AttackMode = Code.CheckBoolean(BaseDetail.Get("DevelopAttack"));
+        return JavaScript.ShowNotice(User, LogType.Successful, Titles.Save, Messages.SaveSuccessful, "", "");
     }
     /// <summary>
     /// Registers three Platform setting pages: Base, Initial and Application. The first argument to

@@ -47,8 +47,8 @@ public class ManagePlatformAdvance
 
             var item_group = Group.Items.Add("Right", ComponentType.Form);
             item_group.Items = new AdvObjectItems();
-            // The form posts to the platform root rather than to BaseUrl, so the Draw method here
-            // never handles the saved toggles.
+            // The form posts to the platform root rather than to BaseUrl: its Save button's
+            // "/develop/" is the platform's develop page, which sets the two modes.
             item_group.Action = User.CreateUrl(RunOption, "/admin/Platform/");
             item_group.Class.Append(PlatformClass.AutoComplete);
 
@@ -66,8 +66,7 @@ public class ManagePlatformAdvance
 
             var item_Execute = item_group.Items.Add("DevelopSave", ComponentType.HtmlButton, HtmlButtonType.Submit);
             item_Execute.Title = new AdvObjectPart(User.Title(Titles.Save));
-            // The button value "/save/" is what gets submitted to identify the save request.
-            item_Execute.Value = new ActionResult("/save/");
+            item_Execute.Action = new ActionResult("/develop/");
 
             //Platform Control
             var _group = el.Items.Add("ActionLayout", LayoutElementType.ContentPane);
