@@ -81,6 +81,7 @@ public class ManageReport
         {
             using AdvObjectItem DeleteItem = new AdvObjectItem("Page", ComponentType.DeleteConfirmButton);
             {
+                DeleteItem.Items = new AdvObjectItems();
                 AdvObjectItem ConfirmButton = DeleteItem.Items.Add("Delete", ComponentType.Button, HtmlButtonType.page);
                 ConfirmButton.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 ConfirmButton.Class.Append(PlatformClass.PopupDelete);
@@ -92,10 +93,7 @@ public class ManageReport
                 // the Ajax popup result is placed there.
                 ConfirmButton.AddAttribute(ItemAttribute.PopupTarget, "divDeleteBusiness");
                 AdvObjectItem divMain = DeleteItem.Items.Add("divDeleteBusiness", ComponentType.Division);
-                // The confirm items are built inside a using block and are not part of the
-                // returned result. Only a plain success reaches the caller.
-                ActionResult result = new ActionResult(ResultType.Success);
-                return result;
+                return ElementCompiler.Compile(User, RunOption, DeleteItem, RunOption.DrawOption, BaseDetail.GetList());
             }
         }
     }

@@ -100,6 +100,8 @@ public static class ShowReport
         {
             using AdvObjectItem ListItem = new AdvObjectItem("List", ComponentType.List);
             ListItem.Data = Data;
+            // Choosing a report opens its page (the option's value, its address) in the page's main division.
+            ListItem.Ultra = new HtmlUltra("change(load(this.value,'divMain',''));");
             return ElementCompiler.Compile(User, RunOption, ListItem, RunOption.DrawOption, BaseDetail.GetList());
         }
     }
