@@ -821,13 +821,13 @@ static class FormClassicObject
                             // Any platform not listed here falls back to Application.Objects.
                             switch (PlatformId)
                             {
-                                case (int)PlatformType.Service:
+                                case (int)ObjectPlatform.WebService:
                                     CurrentObject = Application.ServiceObjects[Category];
                                     break;
-                                case (int)PlatformType.App:
+                                case (int)ObjectPlatform.WebApp:
                                     CurrentObject = Application.AppObjects[Category];
                                     break;
-                                case (int)PlatformType.Object:
+                                case (int)ObjectPlatform.WebFrame:
                                     CurrentObject = Application.FrameObjects[Category];
                                     break;
                                 default:

@@ -97,7 +97,7 @@ static class ProgramObjectType
     static ActionResult WizardType(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         var Result = ObjectTypeHandler.Initial(User, RunOption);
-        if (Result.ResultType != ResultType.SuccessCommand) return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.ErrorOccurred), User.Message(Code.Message(Result.ResultType)));
+        if (Result.ResultType != ResultType.Successful) return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.ErrorOccurred), User.Message(Code.Message(Result.ResultType)));
         return JavaScript.ShowNotice(LogType.Show, User.Title(Titles.Successful), User.Message(Messages.SavedSuccessful)).Append(JavaScript.ShowPage(BaseUrl));
     }
 

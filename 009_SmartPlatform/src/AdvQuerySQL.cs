@@ -1051,13 +1051,14 @@ public class AdvQuerySQL : AdvQueryBase
                     SqlOption.SetParameters(sqlCommand);
                     num = sqlCommand.ExecuteNonQuery();
                 }
+                // -1: a statement that counts no rows (DDL, SELECT) ran; a failed one throws.
                 if (num == -1)
                 {
                     if (Console != null)
                     {
-                        Application.SaveConsole(User, RunOption, Console, ResultType.Fail, RunOption.SaveToJson(User), SqlNote.ToString());
+                        Application.SaveConsole(User, RunOption, Console, ResultType.None, RunOption.SaveToJson(User), SqlNote.ToString());
                     }
-                    return new SqlResult(ResultType.Fail, num, SqlNote.ToString());
+                    return new SqlResult(ResultType.None, num, SqlNote.ToString());
                 }
                 else
                 {

@@ -95,7 +95,10 @@ public static class UltraWeb
                         using (RunOption rTemp = new RunOption(RunOption, ActType.ShowObject))
                         {
                             rTemp.RunType = RunType.RunSystem;
-                            UltraObjectItem _O = Application.Objects[_Data["ObjectTypeName"].ToString()];
+                            // The types of each entry are registered in their own list (web apps' and
+                            // web services' in AppObjects and ServiceObjects).
+                            string _TypeName = _Data["ObjectTypeName"].ToString();
+                            UltraObjectItem _O = Application.Objects[_TypeName] ?? Application.AppObjects[_TypeName] ?? Application.ServiceObjects[_TypeName];
                             if (_O != null)
                             {
                                 return _O.ObjectRun(User, rTemp, BaseDetail);
