@@ -11,13 +11,18 @@ internal static class ServiceDashboard
     #endregion
 
     #region Dash board
+    /// <summary>
+    /// The ids of the user's programs ("0,1"): his boards are those of his class in any of them.
+    /// </summary>
+    private static string Programs(AdvUser User, RunOption RunOption) => User.Programs(RunOption).ToList().TrimEnd(',');
+
     private static ActionResult CheckDashboard(AdvUser User, RunOption RunOption)
     {
         using (SqlOption SqlCon = new SqlOption(SqlSource.Platform))
         {
             if (User.Business(RunOption)
                     .Query()
-                        .ExecSQLScaler(User, RunOption, SqlCon, "Select Count(*)as Acount from Boards  where (ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")and(Deleted=0)and(BoardType=2)and(UserId =" + User.UserId.ToString() + ")", "Acount")
+                        .ExecSQLScaler(User, RunOption, SqlCon, "Select Count(*)as Acount from Boards  where (ProgramId in (" + Programs(User, RunOption) + "))and(Deleted=0)and(BoardType=2)and(UserId =" + User.UserId.ToString() + ")", "Acount")
                             .Result.ToString() != "0")
             {
                 return new(User.UserId.ToString());
@@ -34,7 +39,7 @@ internal static class ServiceDashboard
             {
                 using (AdvData gData = User.Business(RunOption)
                                           .Query()
-                                            .ExecSQL(User, RunOption, SqlCon, "Select * from Boards  where (ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")and(Deleted=0)and(BoardType=2)and(UserId =" + CheckDashboard(User, RunOption) + ")"))
+                                            .ExecSQL(User, RunOption, SqlCon, "Select * from Boards  where (ProgramId in (" + Programs(User, RunOption) + "))and(Deleted=0)and(BoardType=2)and(UserId =" + CheckDashboard(User, RunOption) + ")"))
                 {
                     using (JsonList subJson = new JsonArray())
                     {
@@ -79,7 +84,7 @@ internal static class ServiceDashboard
             {
                 BoardId = User.Business(RunOption)
                             .Query()
-                                .ExecSQLScaler(User, RunOption, SqlCon, "select top 1 BoardId from Boards where (ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")and(BoardType=2)", "BoardId")
+                                .ExecSQLScaler(User, RunOption, SqlCon, "select top 1 BoardId from Boards where (ProgramId in (" + Programs(User, RunOption) + "))and(BoardType=2)", "BoardId")
                                     .Result.ToString();
             }
             if (string.IsNullOrEmpty(BoardId))

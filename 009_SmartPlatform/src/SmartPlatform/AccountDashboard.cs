@@ -216,8 +216,10 @@ namespace SmartPlatform
             // An empty BoardItemId fails TryParse, so both ids are required.
             if (!string.IsNullOrEmpty(BoardId) && int.TryParse(BoardId, out int ParseBoardId) && int.TryParse(ProgramBoardItemId, out int ParseBoardItemId))
             {
-                ProgramDashboards Boards = User.Program(RunOption).Dashboards;
-                ProgramDashboard Board = Boards.GetById(ParseBoardId);
+                // The card's address names its board only: the board is found among the user's programs.
+                ProgramDashboard Board = null;
+                foreach (ProgramBase Program in User.Programs(RunOption))
+                    Board ??= User.Program(RunOption, Program.ProgramId).Dashboards.GetById(ParseBoardId);
                 if (Board != null)
                 {
                     ProgramDashboardItem Item = Board.GetById(ParseBoardItemId);
