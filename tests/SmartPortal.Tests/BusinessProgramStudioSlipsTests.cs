@@ -1,0 +1,157 @@
+using System;
+using System.Globalization;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// Businesses, programs, the platform console, reports, the studio, web app objects and dashboards
+/// (jobs 16-25, 43-45, 58-60) where a slip stopped the job: each through the page that runs it, as
+/// the administrator (Portal.Client) or a visitor with a client of his own.
+/// </summary>
+[Collection("Portal")]
+public class BusinessProgramStudioSlipsTests
+{
+    private readonly PortalHost Portal;
+
+    public BusinessProgramStudioSlipsTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private Task<string> Get(string Path, HttpClient With = null) => Portal.Get(Path, With);
+
+    private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
+
+    private HttpClient NewClient() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+
+    private object Scalar(string Sql)
+    {
+        using var Connection = new SqlConnection(Portal.ConnectionString);
+        Connection.Open();
+        using var Command = new SqlCommand(Sql, Connection);
+        return Command.ExecuteScalar();
+    }
+
+    [Fact]
+    public async Task ABusinessSavedKeepsTheSessionsANewOneOpensByItsIdADeletedOneLeavesAndTheExportIsDated()
+    {
+        global::Business Running = Application.Businesses[1];
+        Assert.Contains("AddOperationWasSuccessful", await Post("/admin/business/save/", ("BusinessId", "1"), ("BusinessCode", Running.BusinessCode),
+            ("BusinessName", Running.BusinessName), ("BusinessTitle", Running.BusinessTitle), ("LanguageId", Running.LanguageId.ToString())));
+        // The running business keeps its programs and groups: the session goes on, a new log-in passes.
+        Assert.Contains("/admin/business/Detail/?businessId=1", await Get("/admin/business/list/"));
+        Assert.Contains("location.href", await Portal.SignIn(NewClient(), PortalHost.AdminName, PortalHost.AdminPassword));
+
+        Assert.Contains("AddOperationWasSuccessful", await Post("/admin/business/save/", ("BusinessName", "SlipShop"), ("BusinessTitle", "Slip shop"), ("LanguageId", "9")));
+        string Id = Scalar("select BusinessId from Businesses where BusinessName='SlipShop' and Deleted=0").ToString();
+        Assert.Contains("Slip shop", await Get("/admin/business/detail/?BusinessId=" + Id));
+        // The monitor lists the running businesses (while ShowLogs is set): a deleted one leaves them.
+        Assert.Contains("SaveSetting:1", await Post("/admin/setting/save/", ("AppShowLogs", "true")));
+        try
+        {
+            Assert.Contains("/admin/monitor/SlipShop/", await Get("/admin/monitor/"));
+            Assert.Contains("AddOperationWasSuccessful", await Get("/admin/business/delete/?Confirm=True&BusinessId=" + Id));
+            Assert.DoesNotContain("/admin/monitor/SlipShop/", await Get("/admin/monitor/"));
+        }
+        finally
+        {
+            await Post("/admin/setting/save/", ("AppShowLogs", "false"));
+        }
+
+        // The export page at its own address; its file is named by the day (year-month-day, Persian).
+        Assert.DoesNotContain("InvalidAction", await Get("/admin/business/export/?BusinessId=1"));
+        PersianCalendar Persian = new PersianCalendar();
+        DateTime Today = DateTime.Now;
+        Assert.Contains("/Files/Backup/" + Running.BusinessName + Persian.GetYear(Today).ToString("0000") + "-" + Persian.GetMonth(Today).ToString("00") + "-"
+            + Persian.GetDayOfMonth(Today).ToString("00") + ".json", await Post("/admin/business/export/All/", ("BusinessId", "1")));
+    }
+
+    [Fact]
+    public async Task AProgramKeepsItsOrderAndAnswersTheEmptyVersion()
+    {
+        Assert.Contains("SaveSuccessful", await Post("/admin/program/save/", ("ProgramId", "0"), ("ProgramName", "SlipProgram"),
+            ("ProgramCode", Guid.NewGuid().ToString()), ("ProgramTitle", "Slip program"), ("ProgramActive", "true"),
+            ("ProgramVisible", "true"), ("ProgramOrder", "5"), ("ProgramSchema", "Blue")));
+        Assert.Equal(5, Convert.ToInt32(Scalar("select ProgramOrder from Programs where ProgramName='SlipProgram'")));
+        string Id = Scalar("select ProgramId from Programs where ProgramName='SlipProgram'").ToString();
+        Assert.Equal("00.00.00", await Get("/admin/program/version/?ProgramId=" + Id));
+    }
+
+    [Fact]
+    public async Task TheDevelopPageSavesTheDevelopModeFormOfTheConsole()
+    {
+        Assert.Contains("Develop Mode Platform", await Get("/admin/platform/develop/"));
+        Assert.Contains("action=\"/develop/\"", await Get("/admin/platform/advance/"));
+        Assert.Contains("SaveSuccessful", await Post("/admin/Platform/develop/", ("DevelopCheck", "true"), ("DevelopAttack", "false")));
+        Assert.True(Application.DevelopMode);
+        Assert.Contains("SaveSuccessful", await Post("/admin/Platform/develop/", ("DevelopCheck", "false"), ("DevelopAttack", "false")));
+        Assert.Equal(ApplicationMode.Run, Application.ApplicationMode);
+    }
+
+    [Fact]
+    public async Task AVisitorAtTheRootGetsTheLogInOfTheInstalledBegin()
+    {
+        using HttpResponseMessage Root = await NewClient().GetAsync(Portal.Url + "/?_n=" + Guid.NewGuid().ToString("N"));
+        Assert.Equal(HttpStatusCode.OK, Root.StatusCode);
+        Assert.Contains("form-action=\"/user/login/\"", await Root.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task TheReportListOpensTheChosenReportAndTheSettingDeleteAsksToConfirm()
+    {
+        Assert.Contains("ultra=\"change(load(this.value,'divMain',''));\"", await Get("/admin/report/"));
+        Assert.Contains("/admin/report/setting/delete/?Confirm=True", await Get("/admin/report/setting/delete/"));
+    }
+
+    [Fact]
+    public async Task TheStudioSavesTheTypesOffersAnAppTypesStructuresAndAnAppObjectOpens()
+    {
+        // The web services and the web app are on (as their jobs' tests turn them on, once).
+        _ = new WebAppJobsTests(Portal);
+        Assert.Contains("SavedSuccessful", await Post("/admin/studio/setting/type/wizard/"));
+        string Type = Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='AppPage' and Deleted=0").ToString();
+        Assert.Contains("value=\"Html\"", await Post("/admin/object/structure/", ("ObjectType", Type)));
+        Assert.Contains("SaveCompleted", await Post("/admin/object/save/", ("ProgramId", "1"), ("ObjectName", "SlipApp"), ("ObjectCode", Guid.NewGuid().ToString()),
+            ("ObjectTitle", "Slip app"), ("ObjectUrl", "/app/slipapp/"), ("ObjectType", Type), ("ObjectPlatform", "2"), ("ObjectStructure", "Html"),
+            ("ObjectValue", "<b>Hello from the app object</b>"), ("ObjectActive", "true")));
+        Assert.Contains("Hello from the app object", await Get("/app/slipapp/", NewClient()));
+    }
+
+    [Fact]
+    public async Task TheQueryPageRunsStatementsThatCountNoRows()
+    {
+        string Ran = await Post("/admin/studio/database/query/run/", ("ProgramId", "0"), ("Query", "CREATE TABLE SlipProbes (ProbeId int)\nGO\nSELECT ProbeId FROM SlipProbes"));
+        Assert.Contains("Query0:OK", Ran);
+        Assert.Contains("Query1:OK", Ran);
+    }
+
+    [Fact]
+    public async Task TheDashboardServicesAndACardsAddressReadTheBoardsOfTheUsersPrograms()
+    {
+        _ = new WebAppJobsTests(Portal);
+        int App = await SaveBoard(2, "Slip app board"), Web = await SaveBoard(0, "Slip web board");
+        // The administrator's program is the application's own (0); the boards are program 1's.
+        Assert.Contains("/services/dashboard/?dashboardId=" + App, await Post("/services/dashboards/"));
+        string Design = "/admin/program/dashboard/design/", Board = "ProgramId=1&ProgramBoardId=" + Web;
+        await Post(Design + "Insert/?" + Board, ("Drag", "_layout01"));
+        await Post(Design + "list/?" + Board);
+        ProgramDashboardItem Cell = Application.Programs[1].Dashboards.GetById(Web).Items[0].Items[0];
+        await Post(Design + "save/?" + Board, ("ProgramBoardItemId", Cell.BoardItemId.ToString()), ("ParentId", Cell.ParentId.ToString()),
+            ("ItemType", "0"), ("ItemEvent", "3"), ("ItemValue", "Slip card"), ("ItemLoading", "1"), ("ItemClass", "sp-c-12"));
+        Assert.Contains("Slip card", await Get("/user/dashboard/platform/?BoardId=" + Web + "&BoardItemId=" + Cell.BoardItemId + "&_ActType=Inline"));
+    }
+
+    // A board of program 1 for the administrator's class; its save answers the new id.
+    private async Task<int> SaveBoard(int BoardType, string Title)
+    {
+        string Saved = await Post("/admin/program/dashboard/save/", ("ProgramId", "1"), ("ProgramBoardId", ""), ("ApplicationClassId", "1"),
+            ("BoardType", BoardType.ToString()), ("BoardTitle", Title), ("BoardShowPage", "true"));
+        return int.Parse(Regex.Match(Saved, @"_\('ProgramBoardId'\)\.value='(\d+)'").Groups[1].Value);
+    }
+}
