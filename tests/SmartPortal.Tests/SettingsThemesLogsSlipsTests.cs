@@ -69,7 +69,7 @@ public class SettingsThemesLogsSlipsTests
             using (HttpResponseMessage Change = await Visitor.GetAsync(Portal.Url + "/platform/themes/change/?Themes=slips"))
                 Assert.Contains(Change.Headers.GetValues("Set-Cookie"), C => C.StartsWith("Cookie.Themes=slips;"));
             using (HttpClient Plain = new HttpClient(new HttpClientHandler { UseCookies = false }))
-            using (var Request = new HttpRequestMessage(HttpMethod.Get, Portal.Url + "/?_n=" + Guid.NewGuid().ToString("N")))
+            using (var Request = new HttpRequestMessage(HttpMethod.Get, Portal.Url + "/user/register/?_n=" + Guid.NewGuid().ToString("N")))
             {
                 Request.Headers.Add("Cookie", "Cookie.language=English; Cookie.Themes=slips");
                 Assert.StartsWith("<html><body>SLIPS", await (await Plain.SendAsync(Request)).Content.ReadAsStringAsync());
