@@ -100,7 +100,7 @@ public class BarCode : Plugin
                 AdvObjectItem BackBtn = DrawInfo.Items.Add("object", "/admin/barcode/", User.Title(Titles.Home));
                 BackBtn.Image = new AdvObjectImage("Back.png");
 
-                ActionResult ResultAction = new ActionResult("Help");
+                ActionResult ResultAction = ElementCompiler.Compile(User, RunOption, PageElement, RunOption.DrawOption, BaseDetail.GetList());
 
                 return UltraPage.ShowPage(User, RunOption, Application.DefaultAdminUrl + "barcode/", ((UserBase)User).Language.GetString("BarCode"), ResultAction, "BarCode", "/admin/barcode/help/", "", DrawInfo, new Parameters(BaseDetail));
             }

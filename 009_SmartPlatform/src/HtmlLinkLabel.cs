@@ -66,6 +66,13 @@ class HtmlLinkLabel : ComponentElement
             // null check.
             Value = UltraCompiler.Compile(User, RunOption, Item.Title.ToString(), DataRow, BaseDetail);
         }
+        // A link with no text that shows an image or a font icon (the media manager's buttons) is
+        // that icon, drawn with its action and titled by its name.
+        if (Value.IsNullOrEmpty() && (Item.Image != null && !Item.Image.IsNullOrEmpty() || Enum.TryParse<HtmlIconType>(Item.GetAttribute(ItemAttribute.Type), true, out _)))
+        {
+            Item.Title = new AdvObjectPart(Item.ItemName);
+            return SmartPlatform.Elements.getById((int)ComponentType.Icon).Draw(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
+        }
         if (!Value.IsNullOrEmpty())
         {
             using (HtmlTagA EscapeLink = new HtmlTagA(RunOption, Item, Item.Id.ToString(), Item.GetAction(User, RunOption, DrawOption, DataRow, BaseDetail)))
@@ -128,6 +135,8 @@ class HtmlLinkLabel : ComponentElement
         {
             case DrawPosition.Excel:
             case DrawPosition.Pdf:
+            // A grid's head shows a link column's title, not a link of no row.
+            case DrawPosition.Title:
                 return base.DrawList(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
             case DrawPosition.Print:
             case DrawPosition.Email:

@@ -77,6 +77,10 @@ public class HtmlSelect : HtmlSelectBase
     /// <returns>String Value of Html Code For ObjectItem in RunOption</returns>
     public override ActionResult Draw(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
+        // A list (ComponentType.List) of items with no data to choose from (the media manager's
+        // button bar, a theme's detail) is a list of those items, each drawn with its action.
+        if (Item.ElementId == (int)ComponentType.List && Item.GetItems() != null && Item.GetItems().Count > 0 && !Item.HasData())
+            return SmartPlatform.Elements.getById((int)ComponentType.Division).Draw(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
         // Lazy-loading modes are honoured only when the item reports it is loading for this draw
         // option. Otherwise the control renders directly.
         if (Item.IsLoading(DrawOption))

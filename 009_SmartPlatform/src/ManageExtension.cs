@@ -227,8 +227,8 @@ static class ManageExtension
                 BaseData.Table.Add(Property(User, "LastAccessTime", Info.LastAccessTime));
                 BaseData.Table.Add(Property(User, "LastWriteTime", Info.LastWriteTime));
                 BaseData.Table.Add(Property(User, "Length", Info.Length));
-                var AccessControl = Info.GetAccessControl();
-                AuthorizationRuleCollection AccessRules = AccessControl.GetAccessRules(true, true, typeof(System.Security.Principal.SecurityIdentifier));
+                // A file's access rules are read on Windows only (off Windows GetAccessControl throws).
+                AuthorizationRuleCollection AccessRules = System.OperatingSystem.IsWindows() ? Info.GetAccessControl().GetAccessRules(true, true, typeof(System.Security.Principal.SecurityIdentifier)) : null;
                 if (AccessRules != null)
                 {
                     foreach (FileSystemAccessRule rule in AccessRules)

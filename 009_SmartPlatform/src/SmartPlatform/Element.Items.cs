@@ -198,6 +198,9 @@ public static class Elements
         // the TilesSection of the users page (ManageUser) as labels and a section.
         Id = Id == (int)ComponentType.Value || Id == (int)ComponentType.Information ? (int)ComponentType.Label : Id == (int)ComponentType.Text ? (int)ComponentType.TextArea : Id == (int)ComponentType.Area ? (int)ComponentType.LabelValue : Id;
         Id = Id == (int)ComponentType.Panel || Id == (int)ComponentType.PlaceHolder ? (int)ComponentType.Division : Id == (int)ComponentType.HtmlProgressBar ? (int)ComponentType.ProgressBar : Id == (int)ComponentType.TilesSection ? (int)ComponentType.Section : Id;
+        // The media manager's list of folder and file rows (SystemElementType.List) is the directory
+        // browser; a file's Property (title-value rows) the property sheet.
+        Id = Id == (int)SystemElementType.List ? (int)SystemElementType.Directory : Id == (int)SystemElementType.Property ? (int)SystemElementType.PropertySheet : Id;
         // The short link form (an InputForm of fields and a submit) draws as a form; the object
         // designer's pickers (MenuPortrait with a value and a display field) as a select.
         Id = Id == (int)ComponentType.InputForm ? (int)ComponentType.Form : Id == (int)ComponentType.MenuPortrait ? (int)ComponentType.Select : Id;
@@ -226,6 +229,7 @@ public static class Elements
         ("check", ComponentType.CheckBox), ("switch", ComponentType.CheckBox), ("bool", ComponentType.CheckBox),
         ("listradio", ComponentType.Select), ("radio", ComponentType.Radio), ("combo", ComponentType.Select),
         ("dropdown", ComponentType.Select), ("select", ComponentType.Select),
+        ("htmlbox", ComponentType.Editor),
         ("date", ComponentType.DatePicker), ("time", ComponentType.TimePicker),
         ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("^text", ComponentType.TextBox),
         ("input", ComponentType.TextBox), ("textbox", ComponentType.TextBox),

@@ -218,9 +218,11 @@ namespace SmartPlatform
                 //
                 Role = Item.GetAttribute(ItemAttribute.Ultra_Role);
 
-                // Target
+                // Target (the media manager's items name it BusinessName)
                 if (Item.CheckAttribute(ItemAttribute.Ultra_Target))
                     Target = Item.GetAttribute(ItemAttribute.Ultra_Target);
+                else if (Item.CheckAttribute(ItemAttribute.BusinessName))
+                    Target = Item.GetAttribute(ItemAttribute.BusinessName);
 
                 //
                 Param = Item.GetAttribute(ItemAttribute.Ultra_Param);
