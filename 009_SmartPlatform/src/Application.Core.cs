@@ -816,7 +816,19 @@ public static partial class Application
             Savelog(User, RunOption, LogType.Warning, ResultType.NotFindAction, Titles.Platform, Messages.ErrorNotFindAction, Action);
             return Page_Error(User, RunOption, ResultType.NotFindAction, BaseDetail);
         }
-        return RunAction(User, RunOption, Item, RunOption.DeepLevel, BaseDetail);
+        // An address run within the request is the run's path while it runs, as Page_load's is, so
+        // that its page reads its own sub-page (a tab loading "/admin/Role/objects/" is not its page again).
+        string BasePath = RunOption.BasePath;
+        if (Action.StartsWith('/'))
+            RunOption.BasePath = Action.Trim();
+        try
+        {
+            return RunAction(User, RunOption, Item, RunOption.DeepLevel, BaseDetail);
+        }
+        finally
+        {
+            RunOption.BasePath = BasePath;
+        }
     }
 
     public static ActionResult Run(AdvUser User, RunOption RunOption, string Action, JsonList BaseDetail)

@@ -298,6 +298,9 @@ public abstract class ComponentElement : Element
                         // An item that is not compiled shows its row's value as it is, not its placeholder.
                         else if (Item.Value == null || Item.Value.IsNullOrEmpty())
                             Value = Item.GetValue(User, RunOption, DrawOption, DataRow, BaseDetail);
+                        // A column whose field its row does not hold is blank, not its placeholder.
+                        if ((Item.Value == null || Item.Value.IsNullOrEmpty()) && Value == "[" + Item.GetFieldName(User, RunOption, DataRow, BaseDetail) + "]")
+                            Value = string.Empty;
                         return DrawAppend(User, RunOption, Value, null, Item, DrawOption, DataRow, BaseDetail);
                     }
                     else
@@ -960,13 +963,18 @@ public abstract class ComponentElement : Element
             FieldValue = Item.GetAttribute(ItemAttribute.Title);
             IsColumnSource = !Code.CheckShortCode(FieldValue);
         }
-        // The pages name the option's value and text columns DataValueField and DataTextField, the text's also Text.
+        // The pages name the option's value and text columns DataValueField and DataTextField, the text's also Text;
+        // the studio's forms ValueField, and TitleField or TextField.
         if (Item.CheckAttribute(ItemAttribute.DataValueField))
             FieldTitle = Item.GetAttribute(ItemAttribute.DataValueField);
+        else if (Item.CheckAttribute(ItemAttribute.ValueField))
+            FieldTitle = Item.GetAttribute(ItemAttribute.ValueField);
         if (Item.CheckAttribute(ItemAttribute.DataTextField))
             FieldValue = Item.GetAttribute(ItemAttribute.DataTextField);
         else if (Item.CheckAttribute(ItemAttribute.Text))
             FieldValue = Item.GetAttribute(ItemAttribute.Text);
+        else if (Item.CheckAttribute(ItemAttribute.TitleField) || Item.CheckAttribute(ItemAttribute.TextField))
+            FieldValue = Item.GetAttribute(Item.CheckAttribute(ItemAttribute.TitleField) ? ItemAttribute.TitleField : ItemAttribute.TextField);
         if (Item.CheckAttribute(ItemAttribute.Icon))
         {
             FieldIcon = Item.GetAttribute(ItemAttribute.Icon);

@@ -28,9 +28,9 @@ public static class ManageRole
             return new ActionResult(User.Message(Messages.InvalidProgram));
         }
         BaseDetail.AddReplace("ProgramId", programId.ToString(), FieldType.Int);
-        // The action type is computed but its result is ignored, so every request draws the same
-        // tab page.
-        Code.GetActionType(User, RunOption, BaseDetail.GetList(), ManageRole.BaseUrl);
+        // The Objects tab's address answers its content, not the tab page again.
+        if (Code.GetActionType(User, RunOption, BaseDetail.GetList(), ManageRole.BaseUrl) == "objects")
+            return SummaryRole(User, RunOption, BaseDetail);
         using (AdvObjectItem tabList = new AdvObjectItem("TabList", ComponentType.TabList))
         {
             tabList.Class.Append("sp-section");

@@ -100,6 +100,8 @@ public static class ShowReport
         {
             using AdvObjectItem ListItem = new AdvObjectItem("List", ComponentType.List);
             ListItem.Data = Data;
+            ListItem.AddAttribute(ItemAttribute.DataValueField, "ActUrl");
+            ListItem.AddAttribute(ItemAttribute.DataTextField, "ActName");
             return ElementCompiler.Compile(User, RunOption, ListItem, RunOption.DrawOption, BaseDetail.GetList());
         }
     }
