@@ -361,11 +361,11 @@ public static class AdvThemes
             }
 
             StepError = "Header_Content";
-            // When no header handler is registered, [Header_Content] is left in the output as
-            // literal text. The same holds for [Footer_Content] below.
-            if (Application.ShowHeader != null)
+            // The page hooks OnShowHeader and OnShowFooter (as ThemesCompiler's pages) fill
+            // [Header_Content] and [Footer_Content]; without one the token is left as literal text.
+            if (Application.OnShowHeader != null)
             {
-                ThemeValue.Replace("[Header_Content]", Application.ShowHeader.Invoke(User, RunOption, ""));
+                ThemeValue.Replace("[Header_Content]", Application.OnShowHeader.Invoke(User, RunOption, "").ToString());
             }
             StepError = "Css_Content";
 
@@ -410,9 +410,9 @@ public static class AdvThemes
             StepError = "Platform_Content";
             ThemeValue.Replace("[Platform_Content]", RunOption.Page.ShowHeader());
             StepError = "Footer_Content";
-            if (Application.ShowFooter != null)
+            if (Application.OnShowFooter != null)
             {
-                ThemeValue.Replace("[Footer_Content]", Application.ShowFooter.Invoke(User, RunOption, ""));
+                ThemeValue.Replace("[Footer_Content]", Application.OnShowFooter.Invoke(User, RunOption, "").ToString());
             }
             StepError = "OnBrowseResult";
             // Without a [Browse_Content] slot the browse result is still emitted, appended after

@@ -358,6 +358,9 @@ public class HtmlDatePicker : HtmlDateBase
             case DrawPosition.Detail:
             case DrawPosition.List:
             case DrawPosition.ReportFilter:
+            // A grid's head and foot show the column's title and footer, not a date of no row.
+            case DrawPosition.Title:
+            case DrawPosition.Footer:
                 return base.DrawList(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
             case DrawPosition.Cell:
                 return new ActionResult(ResultType.DBNull);

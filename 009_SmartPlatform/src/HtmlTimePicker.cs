@@ -278,6 +278,9 @@ public class HtmlTimePicker : ComponentElement
             case DrawPosition.Cell:
             case DrawPosition.Editor:
             case DrawPosition.Excel:
+            // A grid's head and foot show the column's title and footer, not a time of no row.
+            case DrawPosition.Title:
+            case DrawPosition.Footer:
                 return base.DrawList(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
             case DrawPosition.Group:
                 return new ActionResult(ResultType.Ignore);

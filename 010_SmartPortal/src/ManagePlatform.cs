@@ -437,15 +437,15 @@ static class ManagePlatform
 
                 vSection.Data = vData;
                 // '----- Create Card -----
-                AdvObjectItem vItem2 = vBoard.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
+                AdvObjectItem vItem2 = vSection.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
 
                 // '----- logo -----
-                vItem2.ItemName = "[UserId]";
+                vItem2.ItemName = "[ObjectName]";
 
-                vItem2.Image = new AdvObjectImage(User.GetIcon(RunOption, "/Users/[GroupName]Group.png"));
+                vItem2.Image = new AdvObjectImage(User.GetIcon(RunOption, "[ObjectImg]"));
 
                 // '------- Title --------
-                vItem2.Title = new AdvObjectPart("[GroupTitle]");
+                vItem2.Title = new AdvObjectPart("[ObjectTitle]");
 
                     vItem2.Items=new AdvObjectItems();
 

@@ -181,7 +181,7 @@ public static class ManageTrash
                             }
                             if (Grid.Items.Count <= 8)
                             {
-                                Grid.Items.Add(NameOfView, NameOfView, NameOfView);
+                                Grid.Items.Add(NameOfView, "[" + AdvData.Columns[fcol] + "]", NameOfView);
                             }
                         }
                     }
@@ -263,12 +263,14 @@ public static class ManageTrash
         {
             Grid.Items = new AdvObjectItems();
             var itm = Grid.Items.Add("View", ComponentType.Content);
-            itm.Value = new ActionResult("[TrashView]");
+            itm.Value = backValue;
             var Link = Grid.Items.Add("Delete", ComponentType.Button);
-            Link.Action = User.CreateUrl(RunOption, "/admin/Trash/Delete/?IsPlatform=false&Table=[TableName]&BaseField=[BaseField]&[BaseField]=[BaseFieldId]");
+            Link.Action = User.CreateUrl(RunOption, "/admin/Trash/Delete/?IsPlatform=false&Table=" + TableName + "&BaseField=" + MainField + "&" + MainField + "=" + BaseDetail.Get(MainField));
+            Link.Title = new AdvObjectPart(User.Title(Titles.Delete));
             Link.AddAttribute(ItemAttribute.FormMethod, Ultra_Type.POST);
             Link = Grid.Items.Add("Restore", ComponentType.Button);
-            Link.Action = User.CreateUrl(RunOption, "/admin/Trash/Restore/?IsPlatform=false&Table=[TableName]&BaseField=[BaseField]&[BaseField]=[BaseFieldId]");
+            Link.Action = User.CreateUrl(RunOption, "/admin/Trash/Restore/?IsPlatform=false&Table=" + TableName + "&BaseField=" + MainField + "&" + MainField + "=" + BaseDetail.Get(MainField));
+            Link.Title = new AdvObjectPart(User.Title(Titles.RestoreTrash));
             Link.AddAttribute(ItemAttribute.FormMethod, Ultra_Type.POST);
             using (var PageLinks = new AdvObjectItem("PageLinks", ComponentType.Navigation))
             {

@@ -173,6 +173,7 @@ namespace Smart.Portal.Admin.Pages
                     ObjectData.Data = TempData;
                     ObjectData.Action = new ActionResult("[CategoryUrl]");
                     ObjectData.Image = new AdvObjectImage("[CategoryImage]");
+                    ObjectData.AddAttribute(ItemAttribute.Title, "CategoryTitle");
                     ObjectData.AddAttribute(ItemAttribute.Alt, "[CategoryTitle]");
                     ObjectData.AddAttribute(ItemAttribute.ToolTip, "[CategoryTitle]");
                     ObjectData.AddAttribute(ItemAttribute.UltraType, Ultra_Type.More);
