@@ -109,7 +109,7 @@ public static class AppAccountLogin
             if (Message.ResultType != ResultType.NOTIFY_DEFAULT)
             {
                 AdvObjectItem oMessage = oPage.Items.Add("Message", ComponentType.LABEL);
-                oMessage.Title = new AdvObjectPart(User.Message(Message.Message));
+                oMessage.Value = new ActionResult(User.Message(Message.Message));
             }
 
             // Tab Index

@@ -159,14 +159,14 @@ namespace EllaRio.Mvc2;
                 using (AdvObjectItem Box = new AdvObjectItem("Page", ComponentType.Division, HtmlDivisionType.NoContainer)) {
                   Box.Items = new AdvObjectItems();
 
-                  Box.Items.Add("Title", ComponentType.Label).Title = new AdvObjectPart("Hello");
-                  Box.Items.Add("follow", ComponentType.Label).Title = new AdvObjectPart("Click the following link to set a new password.");
-                  Box.Items.Add("follow", ComponentType.Label).Title = new AdvObjectPart("User Name: [UserName]");
+                  Box.Items.Add("Title", ComponentType.Label).Value = new ActionResult("Hello");
+                  Box.Items.Add("follow", ComponentType.Label).Value = new ActionResult("Click the following link to set a new password.");
+                  Box.Items.Add("follow", ComponentType.Label).Value = new ActionResult("User Name: [UserName]");
                   AdvObjectItem SubEle03 = Box.Items.Add("Link", ComponentType.Label);
                   SubEle03.Action = User.CreateUrl(RunOption, "[NewPassLink]");
-                  SubEle03.Title = new AdvObjectPart("[NewPassLink]");
-                  Box.Items.Add("Note", ComponentType.Label).Title = new AdvObjectPart("If clicking the link doesn't work you can copy the link into your browser window or type it there directly.");
-                  Box.Items.Add("Regards", ComponentType.Label).Title = new AdvObjectPart("Regards");
+                  SubEle03.Value = new ActionResult("[NewPassLink]");
+                  Box.Items.Add("Note", ComponentType.Label).Value = new ActionResult("If clicking the link doesn't work you can copy the link into your browser window or type it there directly.");
+                  Box.Items.Add("Regards", ComponentType.Label).Value = new ActionResult("Regards");
                   Mail.Append(ElementCompiler.Compile(User, RunOption, Box, RunOption.DrawOption, new JsonArray()));
                 }
               }

@@ -1795,11 +1795,11 @@ namespace SmartPortal.Web.User
                     Detail.Items = new AdvObjectItems();
                     Detail.Data = Data;
                     AdvObjectItem Detail1 = Detail.Items.Add("", ComponentType.Division);
-                    Detail1.Title = new AdvObjectPart("[WebLogId]");
+                    Detail1.Value = new ActionResult("[WebLogId]");
                     Detail1 = Detail.Items.Add("UserName", ComponentType.Division);
-                    Detail1.Title = new AdvObjectPart("[UserName]");
+                    Detail1.Value = new ActionResult("[UserName]");
                     Detail1 = Detail.Items.Add("BlockType", ComponentType.Division);
-                    Detail1.Title = new AdvObjectPart("[BlockType]");
+                    Detail1.Value = new ActionResult("[BlockType]");
                     using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Links))
                     {
                         PageLinks.Items = new AdvObjectItems();
