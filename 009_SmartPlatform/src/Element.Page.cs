@@ -45,9 +45,12 @@ public class HtmlPage : ComponentElement
 
             Output.AddAttribute(User, RunOption, Item, DrawOption, DataRow, BaseDetail, Attributes, _ReadOnlyAttribute);
 
-            // Children are rendered only when the item has any. Without children the tag is output
-            // empty.
-            if (Item.GetItems() != null && Item.GetItems().Count > 0)
+            // Children are rendered when the item has any. Without children the tag shows its Value.
+            if ((Item.GetItems() == null || Item.GetItems().Count == 0) && Item.Value != null)
+            {
+                Output.InnerHtml.Append(ShortCodes.Compile(User, RunOption, Item.Value, DataRow, BaseDetail));
+            }
+            else if (Item.GetItems() != null && Item.GetItems().Count > 0)
             {
                 using (DrawOption NewDrawOption = new DrawOption(DrawOption, DrawType.Render))
                 {

@@ -129,7 +129,7 @@ public class HtmlCard : ComponentElement
             string url = string.Empty;
             if (Item.HasUltra() || (Item.Action != null && !Item.Action.IsNullOrEmpty()))
             {
-                using (HtmlUltra pUltra = new HtmlUltra(RunOption, Item, string.Empty))
+                using (HtmlUltra pUltra = new HtmlUltra(RunOption, Item, Item.GetAction(User, RunOption, DrawOption, DataRow, BaseDetail)))
                 {
                     pUltra.UltraModel = Ultra_Model.Ultra;
                     url = pUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);

@@ -452,11 +452,17 @@ public partial class HtmlDivision : ComponentElement
     }
 
     /// <summary>
-    /// Draws the given child items one after another with no wrapping tag.
+    /// Draws the given child items one after another with no wrapping tag, once per row of the
+    /// item's data when it holds data (a container bound to data), else once with the caller's row.
     /// </summary>
     private ActionResult DrawNoTag(AdvUser User, RunOption RunOption, ObjectItem Item, ObjectItems Items, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
-        return ElementCompiler.Compiles(User, RunOption, Items, DrawOption, DataRow, BaseDetail);
+        if (Item.Data == null)
+            return ElementCompiler.Compiles(User, RunOption, Items, DrawOption, DataRow, BaseDetail);
+        ActionResult vResult = new ActionResult(ResultType.Success);
+        foreach (AdvDataRow vRow in Item.Data)
+            vResult.Append(ElementCompiler.Compiles(User, RunOption, Items, DrawOption, vRow, BaseDetail));
+        return vResult;
     }
 
     /// <summary>

@@ -82,11 +82,14 @@ public class HtmlSection : ComponentElement
     }
 
     /// <summary>
-    /// The children once per data row of the item, or once with the caller's row when it holds none.
+    /// The children once per data row of the item (none for no rows), or once with the caller's row
+    /// when it holds no data; a section without children shows its Value.
     /// </summary>
     private ActionResult DrawRows(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
-        if (Item.Data == null || Item.Data.Count == 0)
+        if ((Item.GetItems() == null || Item.GetItems().Count == 0) && Item.Value != null)
+            return ShortCodes.Compile(User, RunOption, Item.Value, DataRow, BaseDetail);
+        if (Item.Data == null)
             return ElementCompiler.Compiles(User, RunOption, Item.GetItems(), DrawOption, DataRow, BaseDetail);
         ActionResult vResult = new ActionResult(ResultType.Success);
         foreach (AdvDataRow vRow in Item.Data)

@@ -61,11 +61,12 @@ public class HtmlTable : ComponentElement
 
     /// <summary>
     /// A missing or unparsable Type attribute falls back to Table, which is drawn by Platform and
-    /// wrapped in a container when one applies.
+    /// wrapped in a container when one applies; a table bound to data (the studio's functions)
+    /// falls back to DataBase, one row per record.
     /// </summary>
     public ActionResult DrawWeb(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
-        HtmlTableType _Type = HtmlTableType.Table;
+        HtmlTableType _Type = Item.Data != null ? HtmlTableType.DataBase : HtmlTableType.Table;
         if (Item.CheckAttribute(ItemAttribute.Type)) _Type = Code.ToEnum<HtmlTableType>(Item.GetAttribute(User, RunOption, ItemAttribute.Type, DataRow, BaseDetail), HtmlTableType.Table);
         switch (_Type)
         {
@@ -561,8 +562,9 @@ public class HtmlTab : ComponentElement
 
     public override ActionResult Draw(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
-        // A tab that holds tabs (the pages' "TabList" and "FormTab" of this type, with TabPage items) is their tab list.
-        if (Item.GetItems() != null && System.Linq.Enumerable.Any(System.Linq.Enumerable.Cast<ObjectItem>(Item.GetItems()), x => SmartPlatform.Elements.getById(x.ElementId) is HtmlTab))
+        // A tab that holds tabs (the pages' "TabList" and "FormTab" of this type, with TabPage items, or
+        // titled Page or Section items: the IranTax console, the web log summary) is their tab list.
+        if (Item.GetItems() != null && System.Linq.Enumerable.Any(System.Linq.Enumerable.Cast<ObjectItem>(Item.GetItems()), x => SmartPlatform.HtmlTabList.IsTab(x)))
             return SmartPlatform.Elements.getById((int)ComponentType.TabList).Draw(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
         if (Item.IsLoading(DrawOption))
         {

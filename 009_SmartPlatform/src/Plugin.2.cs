@@ -181,6 +181,8 @@ public class Plugins : Disposable
                     Record.Add("index",Row);
                     Record.Add("PluginCode",Plugin.PluginCode);
                     Record.Add("PluginName",Plugin.PluginName);
+                    // A plugin has no title of its own; the cards and lists that show PluginTitle show its name.
+                    Record.Add("PluginTitle",Plugin.PluginName);
                     Record.Add("PluginVersion",Plugin.PluginVersion);
                     Record.Add("PluginLogo",Plugin.PluginLogo);
                     Record.Add("PluginStatus",Plugin.PluginStatus);

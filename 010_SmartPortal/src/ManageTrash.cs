@@ -83,7 +83,7 @@ public static class ManageTrash
                                         var it = Data.Append(ads["TABLE_NAME"].ToString(), null);
                                         it.Items = new JsonArray();
                                         var Id = "";
-                                        it.Items.Add("ModelName", ads["TABLE_NAME"].ToString());
+                                        it.Items.Add("TableName", ads["TABLE_NAME"].ToString());
                                         it.Items.Add("TableTitle", ProgramModelHandler.GetTableTitle(User, RunOption, false, ads["TABLE_NAME"].ToString(), out Id).ToString());
                                         it.Items.Add("TableId", Id);
                                         try
@@ -102,7 +102,7 @@ public static class ManageTrash
                                         }
                                     }
 
-                                    card.Data = JsonCompiler.ToData(User, RunOption, Data, Data.Count);
+                                    Section.Data = JsonCompiler.ToData(User, RunOption, Data, Data.Count);
                                 }
 
                                 backValue.Append(ElementCompiler.Compile(User, RunOption, board, RunOption.DrawOption, BaseDetail.GetList()));

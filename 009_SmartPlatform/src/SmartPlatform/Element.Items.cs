@@ -204,6 +204,9 @@ public static class Elements
         // The program menu's form (ManageProgramMenu.FormMenu): a PortalSection of PortalText and
         // PortalHtml fields draws as a form of text boxes; its Ultra items are its buttons.
         Id = Id == (int)ComponentType.PortalSection ? (int)ComponentType.Form : Id == (int)ComponentType.PortalText || Id == (int)ComponentType.PortalHtml ? (int)ComponentType.TextBox : Id == (int)ComponentType.Ultra ? (int)ComponentType.Button : Id;
+        // An Auto field (the studio's function form) is a text box, whose Type names its input;
+        // a ResponsivePanel (the trash board, the monitor, typed HtmlCardType) is a card.
+        Id = Id == (int)ComponentType.Auto ? (int)ComponentType.TextBox : Id == (int)ComponentType.ResponsivePanel ? (int)ComponentType.Card : Id;
         if (Items.ContainsKey(Id))
             return Items[Id];
         Id = ElementOfName(Id);

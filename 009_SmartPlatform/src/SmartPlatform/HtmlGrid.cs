@@ -338,8 +338,8 @@ namespace SmartPlatform
                             }
                             else
                             {
-                                // With neither attached data nor a query, each renderer is called
-                                // with null data and must draw an empty grid.
+                                // With neither attached data nor a query, each renderer but the
+                                // normal grid's is called with null data.
                                 switch (VType)
                                 {
                                     case HtmlGridType.Tree:
@@ -367,7 +367,14 @@ namespace SmartPlatform
                                         break;
 
                                     default:
-                                        VData.Append(HtmlGridNormal.Draw(User, RunOption, Item, null, VFilterOption, DataRow, BaseDetail, VPaging));
+                                        // The normal grid draws its items as one row, so columns that
+                                        // carry their values show them (the IranTax check's messages).
+                                        using (AdvData VRow = new AdvData())
+                                        {
+                                            VRow.Table.Add(new AdvDataRow());
+                                            VRow.SqlResult.ResultType = ResultType.Success;
+                                            VData.Append(HtmlGridNormal.Draw(User, RunOption, Item, VRow, VFilterOption, DataRow, BaseDetail, VPaging));
+                                        }
                                         break;
                                 }
                             }

@@ -11,7 +11,7 @@ namespace SmartPlatform
         //<Object Title="TabList" Member="HtmlTabList" Desc="Creat TabList" Param="" Return="ActionResult"/>
         public HtmlTabList() : base()
         {
-            // Registry id for this component; Draw takes as its tabs the children that HtmlTab draws (id 26, and the types drawn as it, e.g. TabPage).
+            // Registry id for this component; Draw takes as its tabs the children that HtmlTab draws (id 26, and the types drawn as it, e.g. TabPage), and titled Page and Section items.
             _Id = 24;
             _Name = ComponentType.TabList.ToString();
             _Category = ComponentCategory.Page;
@@ -54,6 +54,15 @@ namespace SmartPlatform
             {
                 return this.DrawWeb(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
             }
+        }
+
+        /// <summary>
+        /// A child drawn as a tab: an item that HtmlTab draws, or a titled Page or Section item (the
+        /// IranTax console's and the web log summary's tabs), whose body HtmlTab draws too.
+        /// </summary>
+        internal static bool IsTab(ObjectItem Item)
+        {
+            return Elements.getById(Item.ElementId) is HtmlTab || Elements.getById(Item.ElementId) is HtmlPage or HtmlSection && Item.HasTitle();
         }
 
         //<Object Title="DrawWeb" Member="DrawWeb" Desc="DrawWeb" Param="User|RunOption|Item|DrawOption|DataRow|BaseDetail" Return="ActionResult"/>
@@ -109,7 +118,7 @@ namespace SmartPlatform
                     {
                         // Only the first tab child is taken here. Later matches are ignored
                         // because the string is no longer empty.
-                        if (string.IsNullOrEmpty(CheckTabActive) && Elements.getById(CheckItem.ElementId) is HtmlTab)
+                        if (string.IsNullOrEmpty(CheckTabActive) && IsTab(CheckItem))
                             CheckTabActive = CheckItem.ItemName;
                     }
                     // The anchor is used only when a child of that name exists, so a stray anchor
@@ -131,7 +140,7 @@ namespace SmartPlatform
                     {
                         if (CheckItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
                         {
-                            if (Elements.getById(CheckItem.ElementId) is HtmlTab)
+                            if (IsTab(CheckItem))
                             {
                                 HtmlTag HtmlTagItemHeader = HtmlTagHeader.Add(Item.Id.ToString(), "tab-header");
                                 HtmlTagItemHeader.Id = "divHeader" + CheckItem.ItemName;
@@ -206,7 +215,7 @@ namespace SmartPlatform
                     {
                         foreach (ObjectItem CheckItem in Item.GetItems())
                         {
-                            if (CheckItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && Elements.getById(CheckItem.ElementId) is HtmlTab)
+                            if (CheckItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail) && IsTab(CheckItem))
                             {
                                 // The active flag is cleared and then set again on each render,
                                 // because the same item objects can be drawn more than once.
@@ -214,7 +223,7 @@ namespace SmartPlatform
                                     CheckItem.RemoveAttribute(CheckItem.GetAttribute(ItemAttribute._Active));
                                 if (!string.IsNullOrEmpty(CheckItem.ItemName) && string.Equals(CheckTabActive, CheckItem.ItemName, StringComparison.OrdinalIgnoreCase))
                                     CheckItem.AddAttribute(ItemAttribute._Active, "true");
-                                HtmlTagBody.InnerHtml.Append(ElementCompiler.ParserObject(User, RunOption, CheckItem, DrawOption, DataRow, BaseDetail));
+                                HtmlTagBody.InnerHtml.Append(Elements.getById(CheckItem.ElementId) is not HtmlTab ? Elements.getById((int)ComponentType.Tab).Draw(User, RunOption, CheckItem, DrawOption, DataRow, BaseDetail) : ElementCompiler.ParserObject(User, RunOption, CheckItem, DrawOption, DataRow, BaseDetail));
                             }
                         }
                     }

@@ -218,9 +218,11 @@ namespace SmartPlatform
                 //
                 Role = Item.GetAttribute(ItemAttribute.Ultra_Role);
 
-                // Target
+                // Target (pages also name it UltraTarget: the IranTax console's buttons)
                 if (Item.CheckAttribute(ItemAttribute.Ultra_Target))
                     Target = Item.GetAttribute(ItemAttribute.Ultra_Target);
+                else if (Item.CheckAttribute(ItemAttribute.UltraTarget))
+                    Target = Item.GetAttribute(ItemAttribute.UltraTarget);
 
                 //
                 Param = Item.GetAttribute(ItemAttribute.Ultra_Param);
