@@ -83,10 +83,12 @@ public class HtmlSection : ComponentElement
 
     /// <summary>
     /// The children once per data row of the item (none for no rows), or once with the caller's row
-    /// when it is bound to no data.
+    /// when it is bound to no data; a section without children shows its Value.
     /// </summary>
     private ActionResult DrawRows(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
+        if ((Item.GetItems() == null || Item.GetItems().Count == 0) && Item.Value != null)
+            return ShortCodes.Compile(User, RunOption, Item.Value, DataRow, BaseDetail);
         if (Item.Data == null)
             return ElementCompiler.Compiles(User, RunOption, Item.GetItems(), DrawOption, DataRow, BaseDetail);
         ActionResult vResult = new ActionResult(ResultType.Success);

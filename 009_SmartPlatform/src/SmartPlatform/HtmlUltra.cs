@@ -218,9 +218,12 @@ namespace SmartPlatform
                 //
                 Role = Item.GetAttribute(ItemAttribute.Ultra_Role);
 
-                // Target (the media manager's items name it BusinessName)
+                // Target (pages also name it UltraTarget: the IranTax console's buttons; the media
+                // manager's items BusinessName)
                 if (Item.CheckAttribute(ItemAttribute.Ultra_Target))
                     Target = Item.GetAttribute(ItemAttribute.Ultra_Target);
+                else if (Item.CheckAttribute(ItemAttribute.UltraTarget))
+                    Target = Item.GetAttribute(ItemAttribute.UltraTarget);
                 else if (Item.CheckAttribute(ItemAttribute.BusinessName))
                     Target = Item.GetAttribute(ItemAttribute.BusinessName);
 
