@@ -133,6 +133,10 @@ public class SettingsThemesLogsSlipsTests
         try
         {
             Assert.Contains("slips.bak", await Post("/admin/backup/list/"));
+            // The backup page's menu entries are links to its own cases.
+            string Menu = await Post("/admin/backup/");
+            Assert.Contains("load('/admin/backup/schedule/list/','divMain','')", Menu);
+            Assert.DoesNotContain("ErrorInProcess", Menu);
             int Before = Directory.Exists(Sent) ? Directory.GetFiles(Sent).Length : 0;
             Assert.Contains("Successful", await Post("/admin/zenmerio/backup/send/?FilePath=/files/backup/slips.bak"));
             Assert.Contains(Directory.GetFiles(Sent), F => File.ReadAllText(F) == "slip backup");
