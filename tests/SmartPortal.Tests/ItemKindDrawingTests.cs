@@ -80,7 +80,7 @@ public class ItemKindDrawingTests
         string Console = await Post("/Platform/IranTax/");
         Assert.Contains("<tab-header id=\"divHeaderBaseTab\" class=\"sp-tab-item sp-tab-active\"", Console);
         Assert.Contains("<tab-body id=\"Check\" class=\"sp-tab-content sp-none\"", Console);
-        Assert.Contains("click(load('/Platform/IranTax/Info/','divResult',''));", Console);
+        Assert.Contains("click(submit('page','/Platform/IranTax/Info/','divResult',''));", Console);
 
         // An invoice that the tax server refused, asked back by its reference: its error grid has a
         // row with the error's text under the error's code.

@@ -99,6 +99,7 @@ public class ServicesHelpToolsSlipsTests
     {
         // The tax settings and the server stand-in of the plugin's tests.
         _ = new IranTaxPluginTests(Portal);
-        Assert.Contains("load('/Platform/IranTax/Code2/'", await Post(null, "/Platform/IranTax/"));
+        // It sends its form (the code's field) to the look-up, whose answer shows under it.
+        Assert.Contains("submit('page','/Platform/IranTax/Code2/','divCheckResult',''", await Post(null, "/Platform/IranTax/"));
     }
 }

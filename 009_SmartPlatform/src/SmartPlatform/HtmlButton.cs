@@ -95,7 +95,9 @@ namespace SmartPlatform
                         {
                             using (HtmlUltra Ultra = new HtmlUltra(RunOption, Item, Action))
                             {
-                                Ultra.UltraModel = Code.ToEnum<Ultra_Model>(ButtonType.ToString(), Ultra_Model.Form);
+                                // A button that names its kind HtmlType (the IranTax console's Submit and
+                                // Post) sends its form's fields.
+                                Ultra.UltraModel = Code.ToEnum<Ultra_Model>(ButtonType == HtmlButtonType.Ultra && Item.CheckAttribute(ItemAttribute.HtmlType) ? Item.GetAttribute(ItemAttribute.HtmlType) : ButtonType.ToString(), Ultra_Model.Form);
                                 button.Ultra = Ultra.Create(User, RunOption, DrawOption, DataRow, BaseDetail);
                             }
 
