@@ -167,22 +167,23 @@ public class SettingsThemesLogsSlipsTests
     }
 
     [Fact]
-    public void TheImagesAndPageFilesThatThePagesNameAreThere()
+    public async Task TheImagesAndPageFilesThatThePagesNameAreThere()
     {
         string Source = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../010_SmartPortal"));
-        string[] Files =
-        {
-            "platform/Pages/Calendar/ShowCalendar.htm", "platform/Pages/seo/Analyze.htm", "platform/Pages/WebApi/Setting",
-            "wwwroot/themes/default/Pages/PopupMenu.htm", "wwwroot/themes/admin/default.htm",
-            "wwwroot/themes/base/Images/refresh.png", "wwwroot/themes/base/Images/Notification/message.png", "wwwroot/themes/base/Images/Notification/prolog.png",
-            "wwwroot/themes/base/extension/css.png", "wwwroot/themes/base/extension/js.png", "wwwroot/themes/base/themes/Defaultthemes.png"
-        };
-        Files = Files.Concat("noimage Directory logo blob/default left Right DoubleLeft DoubleRight unChecked Color Edit File delete preview summary waiting extensions/ParentDir extensions/css extensions/dir extensions/js"
-                .Split(' ').Select(F => "wwwroot/themes/base/images/" + F + ".png"))
-            .Concat("CreateFile CreateFolder Delete Edit Refresh Upload".Split(' ').Select(F => "wwwroot/themes/base/Images/light/" + F + ".svg"))
-            .Concat(("Media Report Restart Studio Worker status Clear Color Delete Detail Edit Enter File GetData Insert Message Refresh Show Suggestion Title View Viewer "
-                + "back database import preview program summary website black/Text black/language").Split(' ').Select(F => "wwwroot/themes/base/object/" + F + ".png")).ToArray();
-        foreach (string File in Files)
+        foreach (string File in new[] { "platform/Pages/Calendar/ShowCalendar.htm", "platform/Pages/seo/Analyze.htm", "platform/Pages/WebApi/Setting",
+            "wwwroot/themes/default/Pages/PopupMenu.htm", "wwwroot/themes/admin/default.htm" })
             Assert.True(System.IO.File.Exists(Path.Combine(Source, File)), File);
+        // Every icon that a page names by GetIcon or CreateIcon is in the base theme, in any case.
+        string[] Shipped = Directory.GetFiles(Path.Combine(Source, "wwwroot/themes/base"), "*", SearchOption.AllDirectories)
+            .Select(F => "/" + Path.GetRelativePath(Path.Combine(Source, "wwwroot/themes/base"), F).Replace('\\', '/').ToLowerInvariant()).ToArray();
+        var Named = Directory.GetFiles(Path.GetDirectoryName(Source), "*.cs", SearchOption.AllDirectories)
+            .Where(F => !F.Contains("/bin/") && !F.Contains("/obj/") && !F.Contains("/tests/"))
+            .SelectMany(F => Regex.Matches(File.ReadAllText(F), "(?:GetIcon|CreateIcon)\\([^;]*?\"(/[A-Za-z0-9_./-]+\\.(?:png|svg|gif|jpg))\"").Select(M => M.Groups[1].Value))
+            .Where(P => !P.StartsWith("/themes/")).Distinct().ToArray();
+        Assert.True(Named.Length > 300);
+        Assert.Empty(Named.Where(P => !Shipped.Contains(P.Replace("//", "/").ToLowerInvariant())));
+        // The browser asks for them as the pages name them, in another case than the file's.
+        using HttpResponseMessage Icon = await Portal.Client.GetAsync(Portal.Url + "/themes/base/OBJECT/delete.png");
+        Assert.Equal("image/png", Icon.Content.Headers.ContentType.MediaType);
     }
 }

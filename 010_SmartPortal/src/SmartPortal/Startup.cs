@@ -197,6 +197,28 @@ public class Startup
     #endregion
 
     #region  =============>>> Configure <<<======================================================================================
+    /// <summary>
+    /// The file under Folder whose path is Parts from At on in any letter case (of two folders
+    /// that differ in case, the first that holds it), or null.
+    /// </summary>
+    private static string FindIgnoringCase(string Folder, string[] Parts, int At)
+    {
+        if (At == Parts.Length)
+            return System.IO.File.Exists(Folder) ? Folder : null;
+        if (!System.IO.Directory.Exists(Folder))
+            return null;
+        foreach (string Entry in System.IO.Directory.EnumerateFileSystemEntries(Folder))
+        {
+            if (string.Equals(System.IO.Path.GetFileName(Entry), Parts[At], StringComparison.OrdinalIgnoreCase))
+            {
+                string Found = FindIgnoringCase(Entry, Parts, At + 1);
+                if (Found != null)
+                    return Found;
+            }
+        }
+        return null;
+    }
+
     public void Configure(IApplicationBuilder app, IWebHostEnvironment env)
     {
         using (var User = new AdvUser())
@@ -346,6 +368,20 @@ public class Startup
         {
             provider.Mappings.Add(".apk", "application/vnd.android.package-archive");
         }
+        // The pages name the browser's files in any letter case (object/Delete.png, Object/delete.png),
+        // as a file system that ignores it served them: a path that is not found as written is served
+        // under the case that its folders and file have.
+        app.Use(async (context, next) =>
+        {
+            string Request = context.Request.Path.Value;
+            if (!string.IsNullOrEmpty(env.WebRootPath) && !string.IsNullOrEmpty(Request) && Request.Length > 1 && !System.IO.File.Exists(System.IO.Path.Combine(env.WebRootPath, Request.TrimStart('/'))))
+            {
+                string Found = FindIgnoringCase(env.WebRootPath, Request.Trim('/').Split('/'), 0);
+                if (Found != null)
+                    context.Request.Path = "/" + System.IO.Path.GetRelativePath(env.WebRootPath, Found).Replace('\\', '/');
+            }
+            await next();
+        });
         app.UseStaticFiles(new StaticFileOptions
         {
             ServeUnknownFileTypes = false,
