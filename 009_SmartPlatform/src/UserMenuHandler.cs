@@ -74,6 +74,8 @@ public static class UserMenuHandler
             NewDetail.Add("ParentId", ParentId.ToString());
             NewDetail.Add("ProgramId", User.Program(RunOption).ProgramId.ToString());
             NewDetail.Add("MenuType", ((int)MenuType).ToString());
+            // The platform that the menus are read under (Menus, SpSelectUserMenu).
+            NewDetail.Add("MenuPlatform", ((int)User.PlatformType).ToString());
             // An empty title falls back to MenuName so the entry is never saved without a title.
             if (!string.IsNullOrEmpty(MenuTitle))
             {

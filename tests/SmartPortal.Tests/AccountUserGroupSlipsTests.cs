@@ -190,6 +190,18 @@ public class AccountUserGroupSlipsTests
     }
 
     [Fact]
+    public async Task AFavoriteIsListedWhereItIsSavedAndDeleted()
+    {
+        var None = new (string, string)[0];
+        int Before = Regex.Matches(await Portal.Post("/user/favorite/", true, null, None), "href=\"/admin/user/\"").Count;
+        string Listed = await Portal.Post("/user/favorite/insert/?Target=ManageUser", true, null, None);
+        Assert.Equal(Before + 1, Regex.Matches(Listed, "href=\"/admin/user/\"").Count);
+        string Id = Regex.Matches(Listed, "UserMenuId=(\\d+)'").Last().Groups[1].Value;
+        string Left = await Portal.Post("/user/favorite/delete/?MenuId=" + Id + "&UserMenuId=" + Id, true, null, None);
+        Assert.Equal(Before, Regex.Matches(Left, "href=\"/admin/user/\"").Count);
+    }
+
+    [Fact]
     public async Task UsersBaseImportAndRulesAreSavedAndShown()
     {
         int Group = await NewGroup("importers");

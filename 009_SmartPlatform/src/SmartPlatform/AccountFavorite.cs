@@ -56,6 +56,8 @@ namespace SmartPlatform
         /// </summary>
         public static ActionResult ShowFavorite(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
+            // The list is a fragment with no themes, after an insert or a delete as well.
+            RunOption.ThemesType = ThemesType.NoneThemes;
 
             ActionMessage Control;
             if (Application.Files.Exists(User, RunOption, User.Themes(RunOption,RunOption.ThemesType) + "Pages/Favorite.htm"))
@@ -64,9 +66,8 @@ namespace SmartPlatform
                 // The file content is cached fully in memory after the first read.
                 using (ActionResult Result = Application.Files.OpenFile(User, RunOption, User.Themes(RunOption, RunOption.ThemesType) + "/Pages/Favorite.htm", Caching, out Control))
                 {
-                    // Loads the program's favourite menus. Program id 0 is passed here as the
-                    // second argument.
-                    using (AdvData Menus = ProgramMenuHandler.LoadMenu(User, RunOption, User.Program(RunOption).ProgramId, 0, PlatformType.Web, MenuType.Favorite))
+                    // The user's favourite menus, as InsertFavorite saves them.
+                    using (AdvData Menus = UserMenuHandler.LoadMenu(User, RunOption, User.Program(RunOption).ProgramId, User.ParentId, User.UserId, User.PlatformType, MenuType.Favorite))
                     {
                         using (Ultra Compiler = new Ultra(Result.ToString(), null))
                         {
