@@ -42,28 +42,28 @@ public class AccountJobsTests
         int Fay = await NewUser("fay", "09120000021", Group);
         Assert.Contains(">fay<", await Get(Portal.Client, "/admin/user/search/?ParentId=" + Group));
         await Post(Portal.Client, "/admin/user/save/", ("UserId", Fay.ToString()), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", "fay"), ("FirstName", "Faye"), ("LastName", "Test"));
-        Assert.Equal("Faye", Scalar("select FirstName from Users where UserId=" + Fay));
+        Assert.Equal("Faye", Portal.Scalar("select FirstName from Users where UserId=" + Fay));
         // The user's settings page (/admin/user/setting/ posts to /admin/user/property/).
         Assert.Contains("SettingName", await Get(Portal.Client, "/admin/user/setting/?UserId=" + Fay));
         await Post(Portal.Client, "/admin/user/property/save/", ("UserId", Fay.ToString()), ("UserSettingId", ""), ("ProgramId", "1"), ("ObjectId", "0"), ("SettingPlatform", "1"), ("SettingName", "Theme"), ("SettingValue", "dark"));
-        Assert.Equal("dark", Scalar("select SettingValue from UserSettings where UserId=" + Fay + " and SettingName='Theme'"));
+        Assert.Equal("dark", Portal.Scalar("select SettingValue from UserSettings where UserId=" + Fay + " and SettingName='Theme'"));
         // A group's access to an object (/admin/access/) is a row of the group.
-        Scalar("insert into Objects(ProgramId,ObjectParent,ObjectCode,ObjectType,ObjectName,ObjectTitle,ObjectQuery,ObjectBase,ObjectPlatform,Deleted) values(0,0,NEWID(),1,'Orders','Orders','select 1',0,0,0)");
-        string Object = Scalar("select ObjectId from Objects where ObjectName='Orders'").ToString();
+        Portal.Scalar("insert into Objects(ProgramId,ObjectParent,ObjectCode,ObjectType,ObjectName,ObjectTitle,ObjectQuery,ObjectBase,ObjectPlatform,Deleted) values(0,0,NEWID(),1,'Orders','Orders','select 1',0,0,0)");
+        string Object = Portal.Scalar("select ObjectId from Objects where ObjectName='Orders'").ToString();
         await Post(Portal.Client, "/admin/access/save/", ("ObjectCount", "1"), ("GroupId", Group.ToString()), ("ProgramId", "0"), ("ObjectId_0", Object), ("CanView_0", "true"));
-        Assert.Equal(true, Scalar("select CanView from UserAccesses where UserId=" + Group + " and ObjectId=" + Object));
+        Assert.Equal(true, Portal.Scalar("select CanView from UserAccesses where UserId=" + Group + " and ObjectId=" + Object));
 
         // Fay's group has no right to the users page: her insert is refused.
         HttpClient Plain = NewClient();
         Assert.Contains("location.href", await Portal.SignIn(Plain, "fay", "Pass-fay1"));
         await Post(Plain, "/admin/user/save/", ("UserId", ""), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", "ghost"), ("FirstName", "G"), ("LastName", "H"));
-        Assert.Null(Scalar("select UserId from Users where UserName='ghost'"));
+        Assert.Null(Portal.Scalar("select UserId from Users where UserName='ghost'"));
 
         // The administrator account is never deleted; another user is.
-        await Get(Portal.Client, "/admin/user/delete/?Confirm=True&UserId=" + Scalar("select UserId from Users where UserName='administrator'"));
+        await Get(Portal.Client, "/admin/user/delete/?Confirm=True&UserId=" + Portal.Scalar("select UserId from Users where UserName='administrator'"));
         await Get(Portal.Client, "/admin/user/delete/?Confirm=True&UserId=" + Fay);
-        Assert.Equal(false, Scalar("select Deleted from Users where UserName='administrator'"));
-        Assert.Equal(true, Scalar("select Deleted from Users where UserId=" + Fay));
+        Assert.Equal(false, Portal.Scalar("select Deleted from Users where UserName='administrator'"));
+        Assert.Equal(true, Portal.Scalar("select Deleted from Users where UserId=" + Fay));
     }
 
     [Fact]
@@ -71,7 +71,7 @@ public class AccountJobsTests
     {
         int Carl = await NewUser("carl", "09120000022", await NewGroup("staff"));
         // The password is kept as its MD5 hash, which the log-in procedure compares.
-        Assert.Equal(MD5.HashData(Encoding.ASCII.GetBytes("Pass-carl1")), (byte[])Scalar("select UserPass from Users where UserId=" + Carl));
+        Assert.Equal(MD5.HashData(Encoding.ASCII.GetBytes("Pass-carl1")), (byte[])Portal.Scalar("select UserPass from Users where UserId=" + Carl));
         HttpClient Client = NewClient();
         Assert.DoesNotContain("location.href", await Portal.SignIn(Client, "carl", "Pass-carl2"));
         Assert.Contains(Portal.Url + "/admin/\"", await Portal.SignIn(Client, "carl", "Pass-carl1"));
@@ -80,7 +80,7 @@ public class AccountJobsTests
         Assert.DoesNotContain("OldPass", await Get(Client, "/user/password/"));
 
         // The direct address signs in by the user's security code and opens the path after it.
-        string Code = Scalar("select SecurityCode from Users where UserId=" + Carl).ToString();
+        string Code = Portal.Scalar("select SecurityCode from Users where UserId=" + Carl).ToString();
         Assert.Contains(Portal.Url + "/user/password/\"", await (await NewClient().GetAsync(Portal.Url + "/user/direct/" + Code + "/user/password/")).Content.ReadAsStringAsync());
         Assert.DoesNotContain("location.href", await Get(NewClient(), "/user/direct/" + Guid.NewGuid() + "/"));
 
@@ -119,12 +119,12 @@ public class AccountJobsTests
             const string Phone = "09125550001";
             HttpClient Visitor = NewClient();
             await Get(Visitor, "/user/register/");
-            await SolveCaptcha(Visitor);
+            await SolveCaptcha(Portal, Visitor);
             string Security = Value(await Post(Visitor, "/user/register/", ("PhoneNumber", Phone), ("Captcha", "true")), "SecurityCode");
             await Post(Visitor, "/user/register/", ("PhoneNumber", Phone), ("SecurityCode", Security), ("UserCode", "1"));
-            Assert.Null(Scalar("select UserId from Users where UserName='" + Phone + "'"));
+            Assert.Null(Portal.Scalar("select UserId from Users where UserName='" + Phone + "'"));
             Assert.Contains("location.href", await Post(Visitor, "/user/register/", ("PhoneNumber", Phone), ("SecurityCode", Security), ("UserCode", LastCode(Folder))));
-            Assert.Equal(Group, Convert.ToInt32(Scalar("select ParentId from Users where UserName='" + Phone + "' and UserMobile='" + Phone + "'")));
+            Assert.Equal(Group, Convert.ToInt32(Portal.Scalar("select ParentId from Users where UserName='" + Phone + "' and UserMobile='" + Phone + "'")));
 
             // The one-time SMS code signs him in from another browser.
             HttpClient Other = NewClient();
@@ -135,7 +135,7 @@ public class AccountJobsTests
             // Recovery: the code sent to his mobile leads to the page that sets a new password.
             HttpClient Forgot = NewClient();
             await Get(Forgot, "/user/recovery/");
-            await SolveCaptcha(Forgot);
+            await SolveCaptcha(Portal, Forgot);
             await Post(Forgot, "/user/recovery/verify/", ("UserMobile", Phone), ("Captcha", "true"));
             string Link = await Post(Forgot, "/user/recovery/confirm/", ("Mobile", Phone), ("ConfirmCode", LastCode(Folder)), ("Captcha", "true"));
             string Code = Regex.Match(Link, "SecurityCode=([A-Z0-9-]+)").Groups[1].Value;
@@ -164,7 +164,7 @@ public class AccountJobsTests
         string Secret = Value(await Get(Portal.Client, "/admin/user/twofa/?UserId=" + Dora), "Token");
         var Authenticator = SmartPlatform.DataControl.User.UserTokensHandler.TwoFactorManager;
         await Post(Portal.Client, "/admin/user/twofa/save/", ("UserId", Dora.ToString()), ("SetTwoFactorStatus", "true"), ("Token", Secret), ("GeneratedTokenFromUserApp", Authenticator.GetCode(Secret)));
-        Assert.Equal(true, Scalar("select TwoFactorEnabled from Users where UserId=" + Dora));
+        Assert.Equal(true, Portal.Scalar("select TwoFactorEnabled from Users where UserId=" + Dora));
 
         // The programs' default security asks the second step, by the authenticator.
         var Programs = new List<ProgramBase>();
@@ -177,7 +177,7 @@ public class AccountJobsTests
             using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
                 foreach (ProgramBase Program in Programs)
                 {
-                    Scalar("insert into ProgramDefaults(ProgramId,ApplicationClassId,DefaultSecurity,DefaultSecurityThirdParty,Deleted) values(" + Program.ProgramId + ",1,'Normal','GoogleAuthenticator',0)");
+                    Portal.Scalar("insert into ProgramDefaults(ProgramId,ApplicationClassId,DefaultSecurity,DefaultSecurityThirdParty,Deleted) values(" + Program.ProgramId + ",1,'Normal','GoogleAuthenticator',0)");
                     Program.InitialDefault(User, RunOption);
                 }
             HttpClient Client = NewClient();
@@ -189,7 +189,7 @@ public class AccountJobsTests
         }
         finally
         {
-            Scalar("delete from ProgramDefaults");
+            Portal.Scalar("delete from ProgramDefaults");
             for (int i = 0; i < Programs.Count; i++)
                 Programs[i].Defaults = Saved[i];
         }
@@ -198,7 +198,7 @@ public class AccountJobsTests
     [Fact]
     public async Task TheLogInPageOffersTheBusinesssOAuthProviders()
     {
-        Scalar("insert into BusinessAuthorizations(BusinessId,AuthorizationProvider,AuthorizationClientID,AuthorizationRedirectURL,AuthorizationParentId,Deleted) values("
+        Portal.Scalar("insert into BusinessAuthorizations(BusinessId,AuthorizationProvider,AuthorizationClientID,AuthorizationRedirectURL,AuthorizationParentId,Deleted) values("
             + Application.DefaultBusiness.BusinessId + ",'google','client-42','" + Portal.Url + "/user/oauth/google/',0,0)");
         using (AdvUser User = new AdvUser())
         using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
@@ -235,22 +235,13 @@ public class AccountJobsTests
         return await Answer.Content.ReadAsStringAsync();
     }
 
-    private object Scalar(string Sql)
-    {
-        using SqlConnection Connection = new SqlConnection(Portal.ConnectionString);
-        Connection.Open();
-        using SqlCommand Command = new SqlCommand(Sql, Connection);
-        object Result = Command.ExecuteScalar();
-        return Result is DBNull ? null : Result;
-    }
-
     private async Task<int> NewGroup(string Name)
     {
-        object Id = Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0");
+        object Id = Portal.Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0");
         if (Id == null)
         {
             await Post(Portal.Client, "/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", Name), ("GroupTitle", Name));
-            Id = Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0");
+            Id = Portal.Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0");
         }
         return Convert.ToInt32(Id);
     }
@@ -259,33 +250,33 @@ public class AccountJobsTests
     private async Task<int> NewUser(string Name, string Mobile, int Group)
     {
         await Post(Portal.Client, "/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", Name), ("FirstName", Name), ("LastName", "Test"), ("UserEmail", Name + "@example.com"), ("UserMobile", Mobile));
-        int Id = Convert.ToInt32(Scalar("select UserId from Users where UserName='" + Name + "' and Deleted=0"));
+        int Id = Convert.ToInt32(Portal.Scalar("select UserId from Users where UserName='" + Name + "' and Deleted=0"));
         await Post(Portal.Client, "/admin/user/password/?confirm=true", ("UserId", Id.ToString()), ("UserPass", "Pass-" + Name + "1"));
         return Id;
     }
 
     /// <summary>The puzzle captcha as a visitor drags it: its piece's place, tried along the line.</summary>
-    private async Task SolveCaptcha(HttpClient Client)
+    internal static async Task SolveCaptcha(PortalHost Portal, HttpClient Client)
     {
         for (int Left = 80; Left < 210; Left += 6)
-            if (await Get(Client, "/user/captcha/puzzle/?type=4&left=" + Left) == "true")
+            if (await Portal.Get("/user/captcha/puzzle/?type=4&left=" + Left, Client) == "true")
                 return;
         Assert.Fail("the puzzle captcha was not solved");
     }
 
-    private static string Value(string Page, string Name)
+    internal static string Value(string Page, string Name)
     {
         return Regex.Match(Page, "id=\"" + Name + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
     }
 
     /// <summary>The code in the newest message the SMS gateway stand-in wrote.</summary>
-    private static string LastCode(string Folder)
+    internal static string LastCode(string Folder)
     {
         string Last = new DirectoryInfo(Folder).GetFiles().OrderBy(F => F.Name).Last().FullName;
         return Regex.Match(File.ReadAllText(Last), "ConfirmCode:(\\d+)").Groups[1].Value;
     }
 
-    private static int FreePort()
+    internal static int FreePort()
     {
         TcpListener Free = new TcpListener(IPAddress.Parse("127.0.0.2"), 0);
         Free.Start();

@@ -35,13 +35,13 @@ public class AccountUserGroupSlipsTests
     {
         await NewUser("olga", "09120000041", await NewGroup("staff"));
         string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
-        using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", FreePort(), Folder))
+        using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", AccountJobsTests.FreePort(), Folder))
         {
             Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
             string Page = await Portal.Post("/user/login/otp/send/", false, NewClient(), new[] { ("UserPhone", "09120000041") });
-            string Request = Value(Page, "Security");
+            string Request = AccountJobsTests.Value(Page, "Security");
             Assert.Contains("/user/logout/?security=" + Request, Page);
-            Assert.DoesNotContain("security=" + LastCode(Folder), Page);
+            Assert.DoesNotContain("security=" + AccountJobsTests.LastCode(Folder), Page);
         }
         Directory.Delete(Folder, true);
     }
@@ -71,7 +71,7 @@ public class AccountUserGroupSlipsTests
         await Portal.Post("/admin/business/Authorization/save/", true, null, new[] { ("BusinessAuthorizationId", "0"), ("BusinessId", Business.ToString()),
             ("AuthorizationParentId", (await NewGroup("staff")).ToString()), ("AuthorizationProvider", "yahoo"), ("AuthorizationClientID", "client-88"),
             ("AuthorizationClientSecret", "secret-88"), ("AuthorizationRedirectURL", Portal.Url + "/user/oauth/yahoo/") });
-        Assert.Equal("secret-88", Scalar("select AuthorizationClientSecret from BusinessAuthorizations where AuthorizationClientID='client-88'"));
+        Assert.Equal("secret-88", Portal.Scalar("select AuthorizationClientSecret from BusinessAuthorizations where AuthorizationClientID='client-88'"));
         try
         {
             Application.IsSelectAuthorization = true;
@@ -82,7 +82,7 @@ public class AccountUserGroupSlipsTests
         finally
         {
             Application.IsSelectAuthorization = false;
-            Scalar("delete from BusinessAuthorizations");
+            Portal.Scalar("delete from BusinessAuthorizations");
             Application.DefaultBusiness.Authorazations = null;
         }
     }
@@ -98,17 +98,17 @@ public class AccountUserGroupSlipsTests
         string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
         try
         {
-            using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", FreePort(), Folder))
+            using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", AccountJobsTests.FreePort(), Folder))
             {
                 Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
                 const string Phone = "09125550042";
                 HttpClient Visitor = NewClient();
                 await Portal.Get("/user/register/", Visitor);
-                await SolveCaptcha(Visitor);
-                string Security = Value(await Portal.Post("/user/register/", false, Visitor, new[] { ("PhoneNumber", Phone), ("Captcha", "true") }), "SecurityCode");
+                await AccountJobsTests.SolveCaptcha(Portal, Visitor);
+                string Security = AccountJobsTests.Value(await Portal.Post("/user/register/", false, Visitor, new[] { ("PhoneNumber", Phone), ("Captcha", "true") }), "SecurityCode");
                 Assert.Contains("NoDataFound", await Portal.Post("/user/register/", false, Visitor, new[] { ("PhoneNumber", Phone), ("SecurityCode", Security), ("UserCode", "1") }));
-                Assert.Contains("location.href", await Portal.Post("/user/register/", false, Visitor, new[] { ("PhoneNumber", Phone), ("SecurityCode", Security), ("UserCode", LastCode(Folder)) }));
-                Assert.Equal(Group, Convert.ToInt32(Scalar("select ParentId from Users where UserName='" + Phone + "'")));
+                Assert.Contains("location.href", await Portal.Post("/user/register/", false, Visitor, new[] { ("PhoneNumber", Phone), ("SecurityCode", Security), ("UserCode", AccountJobsTests.LastCode(Folder)) }));
+                Assert.Equal(Group, Convert.ToInt32(Portal.Scalar("select ParentId from Users where UserName='" + Phone + "'")));
             }
         }
         finally
@@ -127,7 +127,7 @@ public class AccountUserGroupSlipsTests
         Assert.Contains("id=\"LoginType\"", await Portal.Get("/admin/user/base/?userId=" + Gina));
 
         // At the second step the SMS page's links carry the request, not the code sent.
-        string Secret = Value(await Portal.Get("/admin/user/twofa/?UserId=" + Gina), "Token");
+        string Secret = AccountJobsTests.Value(await Portal.Get("/admin/user/twofa/?UserId=" + Gina), "Token");
         await Portal.Post("/admin/user/twofa/save/", true, null, new[] { ("UserId", Gina.ToString()), ("SetTwoFactorStatus", "true"), ("Token", Secret),
             ("GeneratedTokenFromUserApp", SmartPlatform.DataControl.User.UserTokensHandler.TwoFactorManager.GetCode(Secret)) });
         var Programs = new List<ProgramBase>();
@@ -142,30 +142,30 @@ public class AccountUserGroupSlipsTests
             var Default = new List<(string, string)> { ("ProgramDefaultId", "0"), ("ProgramId", "1"), ("ApplicationClassId", "1"), ("DefaultSecurity", "2"), ("DefaultSecurityThirdParty", "1") };
             foreach (string Name in new[] { "Themes", "Directory", "Page", "Object", "Browse", "Complete", "Login", "Alert" }) Default.Add(("Default" + Name, "/two/" + Name));
             Assert.Contains("SaveOk", await Portal.Post("/admin/program/default/save/", true, null, Default));
-            Assert.Equal("GoogleAuthenticator", Scalar("select DefaultSecurityThirdParty from ProgramDefaults where DefaultThemes='/two/Themes'"));
-            Scalar("delete from ProgramDefaults");
+            Assert.Equal("GoogleAuthenticator", Portal.Scalar("select DefaultSecurityThirdParty from ProgramDefaults where DefaultThemes='/two/Themes'"));
+            Portal.Scalar("delete from ProgramDefaults");
 
             using (AdvUser User = new AdvUser())
             using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
                 foreach (ProgramBase Program in Programs)
                 {
-                    Scalar("insert into ProgramDefaults(ProgramId,ApplicationClassId,DefaultSecurity,Deleted) values(" + Program.ProgramId + ",1,'Normal',0)");
+                    Portal.Scalar("insert into ProgramDefaults(ProgramId,ApplicationClassId,DefaultSecurity,Deleted) values(" + Program.ProgramId + ",1,'Normal',0)");
                     Program.InitialDefault(User, RunOption);
                 }
-            using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", FreePort(), Folder))
+            using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", AccountJobsTests.FreePort(), Folder))
             {
                 Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
                 HttpClient Client = NewClient();
                 await Portal.SignIn(Client, "gina", "Pass-gina1");
                 string Page = await Portal.Get("/user/verify/smskey/", Client);
-                string Request = Value(Page, "Security");
+                string Request = AccountJobsTests.Value(Page, "Security");
                 Assert.Contains("/user/verify/selection/?security=" + Request, Page);
                 Assert.Contains("/user/logout/?security=" + Request, Page);
             }
         }
         finally
         {
-            Scalar("delete from ProgramDefaults");
+            Portal.Scalar("delete from ProgramDefaults");
             for (int i = 0; i < Programs.Count; i++)
                 Programs[i].Defaults = Saved[i];
             Directory.Delete(Folder, true);
@@ -180,10 +180,10 @@ public class AccountUserGroupSlipsTests
         await Portal.SignIn(Client, "hugo", "Pass-hugo1");
         string Info = await Portal.Post("/user/info/", true, Client, new (string, string)[0]);
         Assert.Contains(">hugo<", Info);
-        Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from logs.UserLogs where UserId=" + Hugo + " and LogTypeId=1")));
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Hugo + " and LogTypeId=1")));
 
-        Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(" + Hugo + ",5,'hugos','mine',0)");
-        Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(1,5,'others','not mine',0)");
+        Portal.Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(" + Hugo + ",5,'hugos','mine',0)");
+        Portal.Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(1,5,'others','not mine',0)");
         string Notes = await Portal.Post("/user/note/", true, Client, new (string, string)[0]);
         Assert.Contains("hugos", Notes);
         Assert.DoesNotContain("others", Notes);
@@ -207,7 +207,7 @@ public class AccountUserGroupSlipsTests
         int Group = await NewGroup("importers");
         int Ivan = await NewUser("ivan", "09120000045", Group);
         await Portal.Post("/admin/user/base/save/", true, null, new[] { ("UserId", Ivan.ToString()), ("LoginType", "1") });
-        Assert.Equal(1, Convert.ToInt32(Scalar("select LoginType from Users where UserId=" + Ivan)));
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select LoginType from Users where UserId=" + Ivan)));
 
         // A file without ParentId goes to the group chosen: its preview shows the values, its save each row's result.
         using var Body = new ByteArrayContent(Encoding.UTF8.GetBytes("UserName,FirstName,LastName\njane,Jane,Roe\nkurt,Kurt,Roe\n"));
@@ -219,11 +219,11 @@ public class AccountUserGroupSlipsTests
         Assert.Contains("kurt", Preview);
         string Saved = await Portal.Post("/admin/user/import/save/", true, null, new[] { ("FileName", File), ("ParentId", Group.ToString()) });
         Assert.Equal(2, Regex.Matches(Saved, "EditComplete").Count);
-        Assert.Equal(Group, Convert.ToInt32(Scalar("select ParentId from Users where UserName='kurt'")));
+        Assert.Equal(Group, Convert.ToInt32(Portal.Scalar("select ParentId from Users where UserName='kurt'")));
 
         // The rule page shows the program's rules, a rule the group may use checked.
-        Scalar("insert into ObjectRules(ObjectId,ProgramId,RuleCode,RuleName,RuleTitle,Deleted) values(0,0,NEWID(),'CanExport','Can export',0)");
-        int Rule = Convert.ToInt32(Scalar("select ObjectRuleId from ObjectRules where RuleName='CanExport'"));
+        Portal.Scalar("insert into ObjectRules(ObjectId,ProgramId,RuleCode,RuleName,RuleTitle,Deleted) values(0,0,NEWID(),'CanExport','Can export',0)");
+        int Rule = Convert.ToInt32(Portal.Scalar("select ObjectRuleId from ObjectRules where RuleName='CanExport'"));
         Assert.Contains("id=\"Rule_" + Group + "_" + Rule + "\"", await Portal.Get("/admin/user/rule/?GroupId=" + Group));
         await Portal.Post("/admin/user/rule/save/", true, null, new[] { ("UserId", Group.ToString()), ("ObjectRuleId", Rule.ToString()), ("CanUse", "true") });
         Assert.Matches("id=\"Rule_" + Group + "_" + Rule + "\"[^>]*checked", await Portal.Get("/admin/user/rule/?GroupId=" + Group));
@@ -234,11 +234,11 @@ public class AccountUserGroupSlipsTests
     {
         await Portal.Post("/admin/group/save/", true, null, new[] { ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"),
             ("GroupName", "interns"), ("GroupTitle", "interns"), ("UserNote", "summer only") });
-        object Group = Scalar("select UserId from Users where UserName='interns' and ParentId=0 and Deleted=0");
-        Assert.Equal("summer only", Scalar("select UserNote from Users where UserId=" + Group));
+        object Group = Portal.Scalar("select UserId from Users where UserName='interns' and ParentId=0 and Deleted=0");
+        Assert.Equal("summer only", Portal.Scalar("select UserNote from Users where UserId=" + Group));
         Assert.Contains("summer only", await Portal.Get("/admin/group/delete/?GroupId=" + Group));
         await Portal.Get("/admin/group/delete/?Confirm=True&GroupId=" + Group);
-        Assert.Equal(true, Scalar("select Deleted from Users where UserId=" + Group));
+        Assert.Equal(true, Portal.Scalar("select Deleted from Users where UserId=" + Group));
     }
 
     [Fact]
@@ -254,22 +254,13 @@ public class AccountUserGroupSlipsTests
         return new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
     }
 
-    private object Scalar(string Sql)
-    {
-        using SqlConnection Connection = new SqlConnection(Portal.ConnectionString);
-        Connection.Open();
-        using SqlCommand Command = new SqlCommand(Sql, Connection);
-        object Result = Command.ExecuteScalar();
-        return Result is DBNull ? null : Result;
-    }
-
     private async Task<int> NewGroup(string Name)
     {
-        object Id = Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0 and Deleted=0");
+        object Id = Portal.Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0 and Deleted=0");
         if (Id == null)
         {
             await Portal.Post("/admin/group/save/", true, null, new[] { ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", Name), ("GroupTitle", Name) });
-            Id = Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0 and Deleted=0");
+            Id = Portal.Scalar("select UserId from Users where UserName='" + Name + "' and ParentId=0 and Deleted=0");
         }
         return Convert.ToInt32(Id);
     }
@@ -279,38 +270,8 @@ public class AccountUserGroupSlipsTests
     {
         await Portal.Post("/admin/user/save/", true, null, new[] { ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", Name),
             ("FirstName", Name), ("LastName", "Test"), ("UserEmail", Name + "@example.com"), ("UserMobile", Mobile) });
-        int Id = Convert.ToInt32(Scalar("select UserId from Users where UserName='" + Name + "' and Deleted=0"));
+        int Id = Convert.ToInt32(Portal.Scalar("select UserId from Users where UserName='" + Name + "' and Deleted=0"));
         await Portal.Post("/admin/user/password/?confirm=true", true, null, new[] { ("UserId", Id.ToString()), ("UserPass", "Pass-" + Name + "1") });
         return Id;
-    }
-
-    /// <summary>The puzzle captcha as a visitor drags it: its piece's place, tried along the line.</summary>
-    private async Task SolveCaptcha(HttpClient Client)
-    {
-        for (int Left = 80; Left < 210; Left += 6)
-            if (await Portal.Get("/user/captcha/puzzle/?type=4&left=" + Left, Client) == "true")
-                return;
-        Assert.Fail("the puzzle captcha was not solved");
-    }
-
-    private static string Value(string Page, string Name)
-    {
-        return Regex.Match(Page, "id=\"" + Name + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
-    }
-
-    /// <summary>The code in the newest message the SMS gateway stand-in wrote.</summary>
-    private static string LastCode(string Folder)
-    {
-        string Last = new DirectoryInfo(Folder).GetFiles().OrderBy(F => F.Name).Last().FullName;
-        return Regex.Match(File.ReadAllText(Last), "ConfirmCode:(\\d+)").Groups[1].Value;
-    }
-
-    private static int FreePort()
-    {
-        TcpListener Free = new TcpListener(IPAddress.Parse("127.0.0.2"), 0);
-        Free.Start();
-        int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
-        Free.Stop();
-        return Port;
     }
 }

@@ -27,20 +27,12 @@ public class ApplicationConsoleJobsTests
 
     private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
-    private object Scalar(string Sql)
-    {
-        using var Connection = new SqlConnection(Portal.ConnectionString);
-        Connection.Open();
-        using var Command = new SqlCommand(Sql, Connection);
-        return Command.ExecuteScalar();
-    }
-
     [Fact]
     public async Task ApplicationParameterIsSavedListedWithItsEditLinkAndDeleted()
     {
         Assert.Contains("SaveWasSuccessful", await Post("/admin/application/parameter/save/", ("ApplicationParameterId", ""), ("ProgramId", "1"),
             ("ParameterCode", Guid.NewGuid().ToString()), ("ParameterType", "String"), ("ParameterName", "ShopColor"), ("ParameterValue", "blue")));
-        string Id = Scalar("select ApplicationParameterId from ApplicationParameters where ParameterName='ShopColor' and Deleted=0").ToString();
+        string Id = Portal.Scalar("select ApplicationParameterId from ApplicationParameters where ParameterName='ShopColor' and Deleted=0").ToString();
         // The grid's head shows the columns' titles, each row its own buttons.
         string List = await Get("/admin/application/parameter/");
         Assert.Contains("<span>Name</span>", List);
@@ -50,7 +42,7 @@ public class ApplicationConsoleJobsTests
         // A code that is no GUID is refused by the database.
         Assert.Contains("ShowNotice('error'", await Post("/admin/application/parameter/save/", ("ApplicationParameterId", ""), ("ProgramId", "1"), ("ParameterCode", "abc"),
             ("ParameterType", "String"), ("ParameterName", "Bad"), ("ParameterValue", "x")));
-        Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from ApplicationParameters where ParameterName='Bad'")));
+        Assert.Equal(0, Convert.ToInt32(Portal.Scalar("select count(*) from ApplicationParameters where ParameterName='Bad'")));
     }
 
     [Fact]
@@ -63,7 +55,7 @@ public class ApplicationConsoleJobsTests
             ("ApplicationCode", Application.ApplicationCode), ("ApplicationName", Application.ApplicationName), ("ApplicationTitle", Application.ApplicationTitle),
             ("ApplicationVersion", "1.00.00"), ("ApplicationSlogon", "Sell more")));
         Assert.Contains("ErrorNotEnoughParam", await Post("/admin/application/detail/save/", ("ApplicationId", ""), ("ApplicationCode", Application.ApplicationCode)));
-        Assert.Equal("Sell more", Scalar("select ApplicationSlogon from Application"));
+        Assert.Equal("Sell more", Portal.Scalar("select ApplicationSlogon from Application"));
         // The running application takes the new record and keeps its classes and roles.
         Assert.Equal("Sell more", Application.ApplicationSlogon);
         Assert.True(Application.ApplicationInfo.Roles.Count > 0);

@@ -30,14 +30,6 @@ public class BusinessProgramStudioSlipsTests
 
     private HttpClient NewClient() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
 
-    private object Scalar(string Sql)
-    {
-        using var Connection = new SqlConnection(Portal.ConnectionString);
-        Connection.Open();
-        using var Command = new SqlCommand(Sql, Connection);
-        return Command.ExecuteScalar();
-    }
-
     [Fact]
     public async Task ABusinessSavedKeepsTheSessionsANewOneOpensByItsIdADeletedOneLeavesAndTheExportIsDated()
     {
@@ -49,7 +41,7 @@ public class BusinessProgramStudioSlipsTests
         Assert.Contains("location.href", await Portal.SignIn(NewClient(), PortalHost.AdminName, PortalHost.AdminPassword));
 
         Assert.Contains("AddOperationWasSuccessful", await Post("/admin/business/save/", ("BusinessName", "SlipShop"), ("BusinessTitle", "Slip shop"), ("LanguageId", "9")));
-        string Id = Scalar("select BusinessId from Businesses where BusinessName='SlipShop' and Deleted=0").ToString();
+        string Id = Portal.Scalar("select BusinessId from Businesses where BusinessName='SlipShop' and Deleted=0").ToString();
         Assert.Contains("Slip shop", await Get("/admin/business/detail/?BusinessId=" + Id));
         // The monitor lists the running businesses (while ShowLogs is set): a deleted one leaves them.
         Assert.Contains("SaveSetting:1", await Post("/admin/setting/save/", ("AppShowLogs", "true")));
@@ -78,8 +70,8 @@ public class BusinessProgramStudioSlipsTests
         Assert.Contains("SaveSuccessful", await Post("/admin/program/save/", ("ProgramId", "0"), ("ProgramName", "SlipProgram"),
             ("ProgramCode", Guid.NewGuid().ToString()), ("ProgramTitle", "Slip program"), ("ProgramActive", "true"),
             ("ProgramVisible", "true"), ("ProgramOrder", "5"), ("ProgramSchema", "Blue")));
-        Assert.Equal(5, Convert.ToInt32(Scalar("select ProgramOrder from Programs where ProgramName='SlipProgram'")));
-        string Id = Scalar("select ProgramId from Programs where ProgramName='SlipProgram'").ToString();
+        Assert.Equal(5, Convert.ToInt32(Portal.Scalar("select ProgramOrder from Programs where ProgramName='SlipProgram'")));
+        string Id = Portal.Scalar("select ProgramId from Programs where ProgramName='SlipProgram'").ToString();
         Assert.Equal("00.00.00", await Get("/admin/program/version/?ProgramId=" + Id));
     }
 
@@ -115,7 +107,7 @@ public class BusinessProgramStudioSlipsTests
         // The web services and the web app are on (as their jobs' tests turn them on, once).
         _ = new WebAppJobsTests(Portal);
         Assert.Contains("SavedSuccessful", await Post("/admin/studio/setting/type/wizard/"));
-        string Type = Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='AppPage' and Deleted=0").ToString();
+        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='AppPage' and Deleted=0").ToString();
         Assert.Contains("value=\"Html\"", await Post("/admin/object/structure/", ("ObjectType", Type)));
         Assert.Contains("SaveCompleted", await Post("/admin/object/save/", ("ProgramId", "1"), ("ObjectName", "SlipApp"), ("ObjectCode", Guid.NewGuid().ToString()),
             ("ObjectTitle", "Slip app"), ("ObjectUrl", "/app/slipapp/"), ("ObjectType", Type), ("ObjectPlatform", "2"), ("ObjectStructure", "Html"),

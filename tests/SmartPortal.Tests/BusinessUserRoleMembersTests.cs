@@ -25,15 +25,6 @@ public class BusinessUserRoleMembersTests
 
     private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
-    private object Scalar(string Sql)
-    {
-        using SqlConnection Connection = new SqlConnection(Portal.ConnectionString);
-        Connection.Open();
-        using SqlCommand Command = new SqlCommand(Sql, Connection);
-        object Result = Command.ExecuteScalar();
-        return Result is DBNull ? null : Result;
-    }
-
     [Fact]
     public async Task BusinessDefaultIsSavedListedEditedAndDeleted()
     {
@@ -61,7 +52,7 @@ public class BusinessUserRoleMembersTests
         // A role of the administrators' group (UserId 1), given on the group's role page and taken
         // away again: a group made from the form would be left behind in the business.
         await Post("/admin/group/role/save/?GroupId=1", ("GroupId", "1"), ("ApplicationRoleId", "1"));
-        string UserRoleId = Scalar("select max(UserRoleId) from UserRoles where UserId=1 and Deleted=0").ToString();
+        string UserRoleId = Portal.Scalar("select max(UserRoleId) from UserRoles where UserId=1 and Deleted=0").ToString();
         try
         {
             string Page = await Get("/admin/Role/");
@@ -75,7 +66,7 @@ public class BusinessUserRoleMembersTests
         {
             await Post("/admin/group/role/delete/?GroupId=1&UserRoleId=" + UserRoleId);
         }
-        Assert.Null(Scalar("select UserRoleId from UserRoles where Deleted=0 and UserRoleId=" + UserRoleId));
+        Assert.Null(Portal.Scalar("select UserRoleId from UserRoles where Deleted=0 and UserRoleId=" + UserRoleId));
     }
 
     [Fact]

@@ -23,14 +23,6 @@ public class ListsPlaceholdersDrawingTests
 
     private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
-    private object Scalar(string Sql)
-    {
-        using var Connection = new SqlConnection(Portal.ConnectionString);
-        Connection.Open();
-        using var Command = new SqlCommand(Sql, Connection);
-        return Command.ExecuteScalar();
-    }
-
     [Fact]
     public async Task ListsOfItemsDrawTheirItemsEachWithItsAction()
     {
@@ -63,7 +55,7 @@ public class ListsPlaceholdersDrawingTests
         using (var User = new AdvUser())
         using (var RunOption = new RunOption("Test", ActType.Run))
             ObjectTypeHandler.Initial(User, RunOption);
-        string Page = Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Page'").ToString();
+        string Page = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Page'").ToString();
         Assert.Contains("value=\"" + Page + "\">Page</option>", await Post("/admin/object/type/", ("ObjectPlatform", "0")));
         Assert.Contains("value=\"/admin/report/\">platform.ShowReport</option>", await Post("/admin/report/"));
     }
@@ -85,21 +77,21 @@ public class ListsPlaceholdersDrawingTests
         Assert.DoesNotContain("[Header_Content]", await Portal.Get("/platform/splash/"));
         // The trash's row view shows the row and its buttons name it.
         await Post("/admin/message/save/", ("MessageTitle", "Trashed view"), ("MessageText", "Row text"));
-        string Id = Scalar("select UserMessageId from UserMessages where MessageTitle='Trashed view'").ToString();
-        Scalar("update UserMessages set Deleted=1 where UserMessageId=" + Id);
+        string Id = Portal.Scalar("select UserMessageId from UserMessages where MessageTitle='Trashed view'").ToString();
+        Portal.Scalar("update UserMessages set Deleted=1 where UserMessageId=" + Id);
         string View = await Post("/admin/trash/view/", ("Table", "UserMessages"), ("BaseField", "UserMessageId"), ("UserMessageId", Id));
         Assert.Contains("<label class=\"sp-f-value\">Row text</label>", View);
         Assert.Contains("/admin/Trash/Restore/?IsPlatform=false&Table=UserMessages&BaseField=UserMessageId&UserMessageId=" + Id, View);
         Assert.Matches("data-name=\"messagetext\"[^>]*data-row=\"\\d+\">Row text<", await Post("/admin/trash/show/", ("table", "UserMessages")));
-        Scalar("delete from UserMessages where UserMessageId=" + Id);
+        Portal.Scalar("delete from UserMessages where UserMessageId=" + Id);
     }
 
     [Fact]
     public async Task DateColumnsHeadsShowTheirTitles()
     {
-        Scalar("insert into logs.EmailLogs(BusinessId,EmailSender,EmailAddress,EmailTitle,SendDate,Deleted) values(1,'portal@localhost','head@example.org','Dated head',getdate(),0)");
+        Portal.Scalar("insert into logs.EmailLogs(BusinessId,EmailSender,EmailAddress,EmailTitle,SendDate,Deleted) values(1,'portal@localhost','head@example.org','Dated head',getdate(),0)");
         string Mails = await Post("/admin/email/search/");
-        Scalar("delete from logs.EmailLogs where EmailTitle='Dated head'");
+        Portal.Scalar("delete from logs.EmailLogs where EmailTitle='Dated head'");
         Assert.DoesNotContain("ERROR:DATE:PARSER", Mails);
         Assert.Matches("data-name=\"SendDate\"[^>]*data-row=\"0\"><span>", Mails);
     }

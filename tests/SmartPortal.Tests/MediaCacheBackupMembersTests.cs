@@ -26,14 +26,6 @@ public class MediaCacheBackupMembersTests
 
     private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
-    private object Scalar(string Sql)
-    {
-        using var Connection = new SqlConnection(Portal.ConnectionString);
-        Connection.Open();
-        using var Command = new SqlCommand(Sql, Connection);
-        return Command.ExecuteScalar();
-    }
-
     [Fact]
     public async Task MediaPastesWhatACopyOrCutLeftAndArchivesFoldersAndFilesIntoAZip()
     {
@@ -90,32 +82,32 @@ public class MediaCacheBackupMembersTests
         Assert.Contains("value=\"/admin/backup/create/\"", await Post("/admin/backup/schedule/insert/"));
         Assert.Contains("RecordUpdated", await Post("/admin/task/save/", ("TaskAction", "/admin/backup/create/"), ("TaskName", "NightlyJob"),
             ("OccurTime", "00:00"), ("StartDate", "2000/01/01"), ("EndDate", "2999/12/31")));
-        string Task = Scalar("select TaskId from Tasks where TaskName='NightlyJob'").ToString();
+        string Task = Portal.Scalar("select TaskId from Tasks where TaskName='NightlyJob'").ToString();
         Assert.Contains("NightlyJob", await Post("/admin/backup/schedule/"));
         // A new task is due: check runs it once and notes the run in its task log.
         Assert.Contains("NightlyJob: ", await Post("/admin/backup/schedule/check/"));
-        Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from logs.TaskLogs where TaskId=" + Task)));
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from logs.TaskLogs where TaskId=" + Task)));
         Assert.Contains("RecordNotDetail", await Post("/admin/backup/schedule/check/"));
 
         // The log lists the backups taken; delete takes the file and the row away.
         string File = Path.Combine(Portal.Root, "files", "backup", "Job_2000-01-01.bak");
         Directory.CreateDirectory(Path.GetDirectoryName(File));
         System.IO.File.WriteAllText(File, "bak");
-        Scalar("insert into BusinessBackups(BusinessId,ProgramId,UserId,BackupType,BackupName,BackupAddress,BackupDate,BackupStatus,BackupSize,Deleted) " +
+        Portal.Scalar("insert into BusinessBackups(BusinessId,ProgramId,UserId,BackupType,BackupName,BackupAddress,BackupDate,BackupStatus,BackupSize,Deleted) " +
             "values(1,0,1,1,'JobBackup','\\files\\backup\\Job_2000-01-01.bak',getdate(),1,3,0)");
-        string Backup = Scalar("select BusinessBackupId from BusinessBackups where BackupName='JobBackup'").ToString();
+        string Backup = Portal.Scalar("select BusinessBackupId from BusinessBackups where BackupName='JobBackup'").ToString();
         Assert.Contains("/admin/backup/delete/?BusinessBackupId=" + Backup, await Post("/admin/backup/log/"));
         Assert.Contains("DeletedSuccessfully", await Post("/admin/backup/delete/", ("BusinessBackupId", Backup)));
         Assert.False(System.IO.File.Exists(File));
-        Assert.Equal(true, Scalar("select Deleted from BusinessBackups where BusinessBackupId=" + Backup));
+        Assert.Equal(true, Portal.Scalar("select Deleted from BusinessBackups where BusinessBackupId=" + Backup));
         Assert.Contains("RecordNotDetail", await Post("/admin/backup/delete/", ("BusinessBackupId", Backup)));
     }
 
     [Fact]
     public async Task UserReportSumsTheUserLogPerUserAndTheLogServiceGivesTheUsersOwn()
     {
-        string Admin = Scalar("select UserId from Users where UserName='administrator'").ToString();
-        Scalar("insert into logs.UserLogs(UserId,BusinessId,ProgramId,WebLogId,LogTypeId,LogNote,LogDate,Deleted) values(" + Admin + ",1,0,0,1,'report job entry',getdate(),0)");
+        string Admin = Portal.Scalar("select UserId from Users where UserName='administrator'").ToString();
+        Portal.Scalar("insert into logs.UserLogs(UserId,BusinessId,ProgramId,WebLogId,LogTypeId,LogNote,LogDate,Deleted) values(" + Admin + ",1,0,0,1,'report job entry',getdate(),0)");
         Assert.Contains("/admin/user/report/show/?UserId=" + Admin, await Post("/admin/user/report/summary/"));
         Assert.Contains("report job entry", await Post("/admin/user/report/show/", ("UserId", Admin)));
 
@@ -163,11 +155,11 @@ public class MediaCacheBackupMembersTests
             Object.ObjectName = "PublishJob";
             Object.ObjectCode = Guid.NewGuid().ToString();
             Object.ObjectTitle = new AdvObjectPart("Publish job");
-            Object.ObjectType = Convert.ToInt32(Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Page'"));
+            Object.ObjectType = Convert.ToInt32(Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Page'"));
             Object.ObjectStructure = "Html";
             Object.ObjectValue = new ActionResult("<b>published</b>");
             Assert.Equal(ResultType.Successful, ObjectHandler.SaveObject(User, RunOption, Object, true).ResultType);
-            Id = Scalar("select ObjectId from Objects where ObjectName='PublishJob'").ToString();
+            Id = Portal.Scalar("select ObjectId from Objects where ObjectName='PublishJob'").ToString();
         }
         Assert.Contains("/admin/object/transfer/publish/?ObjectId=" + Id, await PluginTests.Post(Portal, "/admin/studio/publish/"));
         Assert.Contains("Publish OK", await PluginTests.Post(Portal, "/admin/object/transfer/publish/", ("ObjectId", Id)));

@@ -41,14 +41,6 @@ public class MediaSettingsMessageJobsTests
         return await Answer.Content.ReadAsStringAsync();
     }
 
-    private object Scalar(string Sql)
-    {
-        using var Connection = new SqlConnection(Portal.ConnectionString);
-        Connection.Open();
-        using var Command = new SqlCommand(Sql, Connection);
-        return Command.ExecuteScalar();
-    }
-
     [Fact]
     public async Task MediaManagerUploadsRenamesCopiesAndDeletesAndRefusesParentFolders()
     {
@@ -151,18 +143,18 @@ public class MediaSettingsMessageJobsTests
     {
         Assert.Contains("RecordUpdated", await Post("/admin/task/save/", ("TaskName", "JobQueue"), ("TaskAction", "SendData"),
             ("OccurTime", "00:00"), ("StartDate", "2000/01/01"), ("EndDate", "2999/12/31")));
-        string Id = Scalar("select TaskId from Tasks where TaskName='JobQueue'").ToString();
-        Assert.Equal(0, Convert.ToInt32(Scalar("select ProgramId from Tasks where TaskId=" + Id)));
+        string Id = Portal.Scalar("select TaskId from Tasks where TaskName='JobQueue'").ToString();
+        Assert.Equal(0, Convert.ToInt32(Portal.Scalar("select ProgramId from Tasks where TaskId=" + Id)));
         string Due = "exec SpSelectTask";
         // A new task counts as run yesterday: it is due today, once.
-        Assert.Equal(Id, Scalar(Due)?.ToString());
-        Scalar("update Tasks set LastDate=getdate() where TaskId=" + Id);
-        Assert.Null(Scalar(Due));
+        Assert.Equal(Id, Portal.Scalar(Due)?.ToString());
+        Portal.Scalar("update Tasks set LastDate=getdate() where TaskId=" + Id);
+        Assert.Null(Portal.Scalar(Due));
         Assert.Contains("RecordUpdated", await Post("/admin/task/reset/", ("TaskId", Id)));
-        Assert.Equal(Id, Scalar(Due)?.ToString());
+        Assert.Equal(Id, Portal.Scalar(Due)?.ToString());
         // A task past its end date is not due.
-        Scalar("update Tasks set EndDate=dateadd(day,-1,getdate()) where TaskId=" + Id);
-        Assert.Null(Scalar(Due));
+        Portal.Scalar("update Tasks set EndDate=dateadd(day,-1,getdate()) where TaskId=" + Id);
+        Assert.Null(Portal.Scalar(Due));
         Assert.NotNull(Application.OnTask);
     }
 
@@ -172,17 +164,17 @@ public class MediaSettingsMessageJobsTests
         Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Job one"), ("MessageText", "First")));
         Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Job two"), ("MessageText", "Second")));
         Assert.Contains("Job two", await Get("/admin/message/"));
-        string One = Scalar("select UserMessageId from UserMessages where MessageTitle='Job one'").ToString();
-        string Two = Scalar("select UserMessageId from UserMessages where MessageTitle='Job two'").ToString();
-        Scalar("update UserMessages set Deleted=1 where UserMessageId in (" + One + "," + Two + ")");
+        string One = Portal.Scalar("select UserMessageId from UserMessages where MessageTitle='Job one'").ToString();
+        string Two = Portal.Scalar("select UserMessageId from UserMessages where MessageTitle='Job two'").ToString();
+        Portal.Scalar("update UserMessages set Deleted=1 where UserMessageId in (" + One + "," + Two + ")");
         Assert.Contains("<grid-row", await Get("/admin/trash/show/?table=UserMessages"));
 
         Assert.Contains("SaveSuccessful", await Post("/admin/trash/restore/", ("Table", "UserMessages"), ("BaseField", "UserMessageId"), ("UserMessageId", One)));
-        Assert.False((bool)Scalar("select Deleted from UserMessages where UserMessageId=" + One));
-        Assert.True((bool)Scalar("select Deleted from UserMessages where UserMessageId=" + Two));
+        Assert.False((bool)Portal.Scalar("select Deleted from UserMessages where UserMessageId=" + One));
+        Assert.True((bool)Portal.Scalar("select Deleted from UserMessages where UserMessageId=" + Two));
         Assert.Contains("NotFoundInformation", await Post("/admin/trash/restore/", ("BaseField", "UserMessageId"), ("UserMessageId", Two)));
         Assert.Contains("DeleteSuccessful", await Post("/admin/trash/delete/", ("Table", "UserMessages"), ("BaseField", "UserMessageId"), ("UserMessageId", Two), ("Confirm", "True")));
-        Assert.Null(Scalar("select UserMessageId from UserMessages where UserMessageId=" + Two));
+        Assert.Null(Portal.Scalar("select UserMessageId from UserMessages where UserMessageId=" + Two));
     }
 
     [Fact]
@@ -216,7 +208,7 @@ public class MediaSettingsMessageJobsTests
         Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
         Assert.Contains("OK:SendData", await Post("/admin/sms/save/", ("SmsPhone", "09121234567"), ("SmsText", "Job text")));
         Assert.Contains("Job text", File.ReadAllText(Directory.GetFiles(Folder)[0]));
-        string Id = Scalar("select max(SmsLogId) from logs.SmsLogs").ToString();
+        string Id = Portal.Scalar("select max(SmsLogId) from logs.SmsLogs").ToString();
         Assert.Contains("Job text", await Post("/admin/sms/view/", ("SmsLogId", Id)));
         Directory.Delete(Folder, true);
     }
@@ -228,7 +220,7 @@ public class MediaSettingsMessageJobsTests
         Assert.Contains("Afghanistan", await Get("/platform/Country/?ActionType=select"));
         Assert.Contains("Euro", await Get("/platform/Currency/?ActionType=select"));
         Assert.Contains("Sunday", await Get("/platform/Calendar/"));
-        int Next = Convert.ToInt32(Scalar("select max(UserId) from Users")) + 1;
+        int Next = Convert.ToInt32(Portal.Scalar("select max(UserId) from Users")) + 1;
         Assert.Equal(Next.ToString(), await Get("/api/nexttoken?t=Users&k=UserId&v=&n=1"));
     }
 

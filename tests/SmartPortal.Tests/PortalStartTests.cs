@@ -48,6 +48,16 @@ public class PortalHost : IAsyncLifetime
         return await Answer.Content.ReadAsStringAsync();
     }
 
+    /// <summary>The first value that a query of the installed database answers (null for none or NULL).</summary>
+    public object Scalar(string Sql)
+    {
+        using var Connection = new Microsoft.Data.SqlClient.SqlConnection(ConnectionString);
+        Connection.Open();
+        using var Command = new Microsoft.Data.SqlClient.SqlCommand(Sql, Connection);
+        object Result = Command.ExecuteScalar();
+        return Result is System.DBNull ? null : Result;
+    }
+
     private static string FreeUrl()
     {
         var Listener = new TcpListener(IPAddress.Loopback, 0);

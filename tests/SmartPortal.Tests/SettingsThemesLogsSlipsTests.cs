@@ -30,15 +30,6 @@ public class SettingsThemesLogsSlipsTests
 
     private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
-    private object Scalar(string Sql)
-    {
-        using var Connection = new SqlConnection(Portal.ConnectionString);
-        Connection.Open();
-        using var Command = new SqlCommand(Sql, Connection);
-        object Result = Command.ExecuteScalar();
-        return Result is DBNull ? null : Result;
-    }
-
     [Fact]
     public async Task ANewSettingIsSavedFromItsFormAndItsEditAndDeleteFormsShowItsFields()
     {
@@ -47,11 +38,11 @@ public class SettingsThemesLogsSlipsTests
         Assert.Contains("form-action=\"/admin/setting/savesetting/\"", Form);
         Assert.Contains("data-name=\"ApplicationSettingId\" value=\"0\"", Form);
         Assert.Contains("DataSaved", await Post("/admin/setting/savesetting/save/", ("ApplicationSettingId", "0"), ("LanguageId", "false"), ("SettingName", "SlipSetting"), ("SettingValue", "first")));
-        string Id = Scalar("select ApplicationSettingId from ApplicationSettings where SettingName='SlipSetting' and Deleted=0").ToString();
+        string Id = Portal.Scalar("select ApplicationSettingId from ApplicationSettings where SettingName='SlipSetting' and Deleted=0").ToString();
         Assert.Contains("data-name=\"SettingValue\" value=\"first\"", await Post("/admin/setting/edit/?ApplicationSettingId=" + Id));
         Assert.Contains("data-name=\"SettingName\">SlipSetting<", await Post("/admin/setting/delete/?ApplicationSettingId=" + Id));
         await Post("/admin/setting/delete/", ("Confirm", "True"), ("ApplicationSettingId", Id));
-        Assert.True((bool)Scalar("select Deleted from ApplicationSettings where ApplicationSettingId=" + Id));
+        Assert.True((bool)Portal.Scalar("select Deleted from ApplicationSettings where ApplicationSettingId=" + Id));
     }
 
     [Fact]
@@ -89,7 +80,7 @@ public class SettingsThemesLogsSlipsTests
             Visitor.DefaultRequestHeaders.Referrer = new Uri("https://www.google.com/search?q=slips");
             await Visitor.GetStringAsync(Portal.Url + "/platform/splash/?_n=" + Guid.NewGuid().ToString("N"));
         }
-        Assert.NotNull(Scalar("select max(LogDate) from WebLogs where UrlReferrer like '%q=slips%'"));
+        Assert.NotNull(Portal.Scalar("select max(LogDate) from WebLogs where UrlReferrer like '%q=slips%'"));
         Assert.Contains("www.google.com", await Post("/admin/weblog/detail/"));
         string Tomorrow = DateTime.Now.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
         Assert.Contains("sp-chart-row", await Post("/admin/weblog/hourreport/?ToDate=" + Tomorrow));
@@ -100,9 +91,9 @@ public class SettingsThemesLogsSlipsTests
     public async Task AUserLogRowHasItsDate()
     {
         await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", "1"), ("UserName", "sliplog"), ("FirstName", "Slip"), ("LastName", "Log"), ("UserEmail", "sliplog@example.com"), ("UserMobile", "09120000077"));
-        string Id = Scalar("select UserId from Users where UserName='sliplog' and Deleted=0").ToString();
-        Assert.NotEqual(0, Convert.ToInt32(Scalar("select count(*) from logs.UserLogs where UserId=" + Id)));
-        Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from logs.UserLogs where UserId=" + Id + " and LogDate is null")));
+        string Id = Portal.Scalar("select UserId from Users where UserName='sliplog' and Deleted=0").ToString();
+        Assert.NotEqual(0, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Id)));
+        Assert.Equal(0, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Id + " and LogDate is null")));
         await Post("/admin/user/delete/?UserId=" + Id, ("Confirm", "true"));
     }
 
@@ -112,15 +103,15 @@ public class SettingsThemesLogsSlipsTests
         // Its dates are past, so the task timer never finds it due.
         (string, string)[] Task(string Id, string Name) => new[] { ("TaskId", Id), ("TaskName", Name), ("TaskType", "1"), ("OccurDay", "*"), ("OccurTime", "01:00"), ("StartDate", "2000/01/01"), ("EndDate", "2000/12/31"), ("ProgramId", "0"), ("TaskAction", "/admin/cache/") };
         await Post("/admin/task/save/", Task("", "SlipTask"));
-        string Id = Scalar("select TaskId from Tasks where TaskName='SlipTask' and Deleted=0").ToString();
+        string Id = Portal.Scalar("select TaskId from Tasks where TaskName='SlipTask' and Deleted=0").ToString();
         Assert.Contains("data-name=\"TaskName\" value=\"SlipTask\"", await Post("/admin/task/edit/?TaskId=" + Id));
         await Post("/admin/task/save/", Task(Id, "SlipTask2"));
-        Assert.Equal("SlipTask2", Scalar("select TaskName from Tasks where TaskId=" + Id));
-        Assert.Null(Scalar("select TaskId from Tasks where TaskName='SlipTask'"));
+        Assert.Equal("SlipTask2", Portal.Scalar("select TaskName from Tasks where TaskId=" + Id));
+        Assert.Null(Portal.Scalar("select TaskId from Tasks where TaskName='SlipTask'"));
         // The list's link names TaskId, and so does its confirmation.
         Assert.Contains("data-name=\"TaskId\" value=\"" + Id + "\"", await Post("/admin/Task/Delete/?TaskId=" + Id));
         await Post("/admin/task/delete/", ("Confirm", "true"), ("TaskId", Id));
-        Assert.True((bool)Scalar("select Deleted from Tasks where TaskId=" + Id));
+        Assert.True((bool)Portal.Scalar("select Deleted from Tasks where TaskId=" + Id));
     }
 
     [Fact]
@@ -152,9 +143,9 @@ public class SettingsThemesLogsSlipsTests
         // The verification stores the panel's object and its access once.
         Assert.Contains("completed successfully", await Post("/admin/platform/verification/verify/"));
         Assert.Contains("completed successfully", await Post("/admin/platform/verification/verify/"));
-        string Id = Scalar("select ObjectId from Objects where ObjectName='ManageZenmerio' and Deleted=0").ToString();
-        Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from Objects where ObjectName='ManageZenmerio'")));
-        Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from ProgramAccess where ObjectId=" + Id)));
+        string Id = Portal.Scalar("select ObjectId from Objects where ObjectName='ManageZenmerio' and Deleted=0").ToString();
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from Objects where ObjectName='ManageZenmerio'")));
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from ProgramAccess where ObjectId=" + Id)));
     }
 
     [Fact]
