@@ -88,10 +88,10 @@ public static partial class ZenmerioBackup
         var FileName = Grid.Items.Add("FileName");
         FileName.Title = new AdvObjectPart(User.Title(Consts.Name));
 
-        var FileSize = Grid.Items.Add("FileSize");
+        var FileSize = Grid.Items.Add("FileLength");
         FileSize.Title = new AdvObjectPart(User.Title(Consts.Size));
 
-        var FileDate = Grid.Items.Add("FileDate");
+        var FileDate = Grid.Items.Add("FileLastWriteTime");
         FileDate.Title = new AdvObjectPart(User.Title(Consts.Date));
 
         var Send = Grid.Items.Add("Send", ComponentType.Button);
@@ -162,14 +162,26 @@ public static partial class ZenmerioBackup
                 fs.Seek(uploadedBytes, SeekOrigin.Begin);
                 byte[] buffer = new byte[chunkSize];
                 int read;
+                string r = null;
+                long first = uploadedBytes;
 
                 while ((read = fs.Read(buffer, 0, buffer.Length)) > 0)
                 {
-                    var res = User.Business(RunOption).Files.Upload(User, RunOption, buffer.Take(read).ToArray(), out string r, BaseDetail.GetList());
-
-                    if (res.ResultType != ResultType.OK || !res.Contains("\"success\""))
+                    // The first piece makes the file; each next piece is written after it in that file.
+                    if (r != null)
                     {
-                        return new ActionResult(User.Message(Messages.CommunicationError));
+                        using var piece = User.Business(RunOption).Files.Open(User, RunOption, r, FileMode.Open);
+                        piece.Seek(uploadedBytes - first, SeekOrigin.Begin);
+                        piece.Write(buffer, 0, read);
+                    }
+                    else
+                    {
+                        var res = User.Business(RunOption).Files.Upload(User, RunOption, buffer.Take(read).ToArray(), out r, BaseDetail.GetList());
+
+                        if (res.ResultType != ResultType.OK || !res.Contains("\"success\""))
+                        {
+                            return new ActionResult(User.Message(Messages.CommunicationError));
+                        }
                     }
 
                     uploadedBytes += read;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -67,5 +68,28 @@ public class ZenmerioPluginTests
         string Page = await PluginTests.Post(Portal, "/admin/studio/develop/shortcode/", ("Code", "R:[SymbolRound(1,12.345)] U:[SymbolRound(9,1.23455)] L:[FOR]Symbols(1)[DO][SymbolTitle]/[DecimalNumber];[/FOR]"));
         // Two decimals for symbol 1, four for an unknown one; type 1 lists Gold and Silver.
         Assert.Contains("R:12.35 U:1.2346 L:Gold/2;Silver/3;", Page);
+    }
+
+    [Fact]
+    public async Task TheBackupListShowsSizeAndDateAndABackupOfThreePiecesArrivesAsOneFile()
+    {
+        string Backups = Path.Combine(Portal.Root, "files", "backup"), Sent = Path.Combine(Portal.Root, "backup");
+        byte[] Backup = new byte[2621440];
+        new Random(31).NextBytes(Backup);
+        Directory.CreateDirectory(Backups);
+        File.WriteAllBytes(Path.Combine(Backups, "pieces.bak"), Backup);
+        try
+        {
+            string List = await PluginTests.Post(Portal, "/admin/zenmerio/backup/list/");
+            Assert.Contains("data-name=\"FileLength\" value=\"2621440\"", List);
+            Assert.Matches("data-name=\"FileLastWriteTime\" value=\"[^\"]+\"", List);
+            string[] Before = Directory.Exists(Sent) ? Directory.GetFiles(Sent) : new string[0];
+            Assert.Contains("Successful", await PluginTests.Post(Portal, "/admin/zenmerio/backup/send/?FilePath=/files/backup/pieces.bak"));
+            Assert.Equal(Backup, File.ReadAllBytes(Assert.Single(Directory.GetFiles(Sent).Except(Before))));
+        }
+        finally
+        {
+            File.Delete(Path.Combine(Backups, "pieces.bak"));
+        }
     }
 }
