@@ -7,19 +7,20 @@ static class ManageObjectTransfer
     //create admin page in admin mode
     public static ActionResult Show(AdvUser User,RunOption RunOption,StudioType StudioType,Parameters BaseDetail)
     {    
-        // Action types other than these four return a plain success result.
+        // Action types other than these five return a plain success result.
         switch(Code.GetActionType(User,RunOption,BaseDetail.GetList(),BaseUrl))
 		{
 		case "export": return ExportObject(User,RunOption,BaseDetail);
 		case "import": return ImportObject(User,RunOption,BaseDetail);
         case "preview": return PreviewObject(User,RunOption,BaseDetail);
 		case "publish": return PublishObject(User,RunOption,BaseDetail);
+		case "update": return UpdateObject(User,RunOption,BaseDetail);
 		}
         return new ActionResult(ResultType.Success);        
     }
 
     //eport data of object
-    private static ActionResult ExportObject(AdvUser User,RunOption RunOption,Parameters BaseDetail)
+    private static ActionResult ExportObject(AdvUser User,RunOption RunOption,Parameters BaseDetail,bool Data=false)
     {
         // Stops with the result from CheckAbility when the object id or the user's rights are
         // refused.
@@ -46,6 +47,7 @@ static class ManageObjectTransfer
                     item2.Type=DataType.Object;
                     item2.Items=json.ToArray();
 
+                if(Data) return new ActionResult(obj.ToString());
                 return BaseStudio.ShowJson(User, RunOption,obj.ToString(),Titles.TranferData,"/admin/object/transfer/","/admin/object/?ObjectId=" + ObjectId.ToString(),BaseDetail.GetList() );
             }
             return UltraPage.ShowError(User,RunOption,new ActionMessage(ResultType.NoContent,Messages.objectCanNotFound,User.Title(Titles.Export)));
@@ -161,9 +163,9 @@ static class ManageObjectTransfer
                 if(List.Count>0)
                 {
                     string FileName=List["ObjectName"].ToString();
-                    // Writes the export page result under the object name to the update folder; an
+                    // Writes the export's data under the object name to the update folder; an
                     // object named X becomes "/Update/X.xml".
-                    Application.Files.SaveFile(User,RunOption,ExportObject(User,RunOption,BaseDetail),"/Update/" + FileName + ".xml",true,false,true,false);
+                    Application.Files.SaveFile(User,RunOption,ExportObject(User,RunOption,BaseDetail,true),"/Update/" + FileName + ".xml",true,false,true,false);
                     return new ActionResult("Publish OK");
                 }
                 return new ActionResult(User.Message(Messages.objectCanNotFound));

@@ -163,6 +163,8 @@ public class MediaCacheBackupMembersTests
         }
         Assert.Contains("/admin/object/transfer/publish/?ObjectId=" + Id, await PluginTests.Post(Portal, "/admin/studio/publish/"));
         Assert.Contains("Publish OK", await PluginTests.Post(Portal, "/admin/object/transfer/publish/", ("ObjectId", Id)));
-        Assert.Contains("PublishJob", File.ReadAllText(Path.Combine(Portal.Root, "Update", "PublishJob.xml")));
+        // The file is the export's data, which the update reads back.
+        Assert.StartsWith("{\"Objects\":[{\"Object\":{", File.ReadAllText(Path.Combine(Portal.Root, "Update", "PublishJob.xml")));
+        Assert.Contains("Publish OK", await PluginTests.Post(Portal, "/admin/object/transfer/update/", ("ObjectId", Id)));
     }
 }
