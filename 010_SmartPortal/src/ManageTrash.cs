@@ -58,7 +58,7 @@ public static class ManageTrash
                         card.Title = new AdvObjectPart("[RowCount]");
                         card.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/database.png"));
                         card.Footer = new AdvObjectPart("[TableTitle]");
-                        card.AddAttribute(ItemAttribute.Action, "/admin/trash/view/?Table=[TableName]");
+                        card.AddAttribute(ItemAttribute.Action, "/admin/trash/show/?table=[TableName]");
 
                         StringBuilder err = new StringBuilder();
                         backValue = new ActionResult(ResultType.Successful);

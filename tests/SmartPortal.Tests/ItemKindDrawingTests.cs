@@ -106,10 +106,10 @@ public class ItemKindDrawingTests
     [Fact]
     public async Task ContainersBoundToDataDrawOncePerRow()
     {
-        // The trash board: a card per table, linked to its view; the plugins: a card per plugin.
+        // The trash board: a card per table, linked to its list; the plugins: a card per plugin.
         string Trash = await Post("/admin/trash/");
         Assert.Contains("<card-body class=\"sp-card-footer\">Users</card-body>", Trash);
-        Assert.Contains("click(load('/admin/trash/view/?Table=Users','divMain',''));", Trash);
+        Assert.Contains("click(load('/admin/trash/show/?table=Users','divMain',''));", Trash);
         string Plugins = await Post("/admin/plugin/list/");
         foreach (string Name in new[] { "IranTax", "Zenmerio", "SmartStudio" })
             Assert.Contains("<card-body class=\"sp-card-footer\">" + Name + "</card-body>", Plugins);
