@@ -158,6 +158,10 @@ public class FileWindows:FileSystem
     {
         try
         {
+            if (OnValidateDirectory != null)
+            {
+                Url = OnValidateDirectory(User, RunOption, Url);
+            }
             AdvFiles Files = new AdvFiles();
             DirectoryInfo files;
             files = new DirectoryInfo(MapPath(User, Url));

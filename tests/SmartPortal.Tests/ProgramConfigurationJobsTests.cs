@@ -28,9 +28,11 @@ public class ProgramConfigurationJobsTests
     // A program made from its form, as a new user makes it; its id is the one its detail page takes.
     private async Task<string> NewProgram(string Name)
     {
+        // A colour scheme that the form offers (the theme's color/*.css).
+        string Scheme = System.Text.RegularExpressions.Regex.Match(await Post("/admin/program/insert/"), "data-name=\"ProgramSchema\"[^>]*><option ultra-value=\"\\w+\" value=\"(\\w+)\"").Groups[1].Value;
         Assert.Contains("SaveSuccessful", await Post("/admin/program/save/", ("ProgramId", "0"), ("ProgramName", Name),
             ("ProgramCode", Guid.NewGuid().ToString()), ("ProgramTitle", Name + " title"), ("ProgramActive", "true"),
-            ("ProgramVisible", "true"), ("ProgramOrder", "3"), ("ProgramSchema", "Blue")));
+            ("ProgramVisible", "true"), ("ProgramOrder", "3"), ("ProgramSchema", Scheme)));
         int Id = Application.Programs[Name].ProgramId;
         Assert.True(Id > 1);
         return Id.ToString();
