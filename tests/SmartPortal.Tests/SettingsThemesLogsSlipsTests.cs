@@ -70,6 +70,7 @@ public class SettingsThemesLogsSlipsTests
         {
             await Post("/admin/themes/delete/?Confirm=true&Themes=slips");
         }
+        Assert.False(Directory.Exists(Path.Combine(Portal.Root, "wwwroot", "themes", "slips")));
     }
 
     [Fact]
