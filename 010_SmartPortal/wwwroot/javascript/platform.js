@@ -62,8 +62,12 @@ function UltraPut(Target, Html) {
     Holder.innerHTML = Html;
     var Scripts = Array.prototype.slice.call(Holder.querySelectorAll("script"));
     Scripts.forEach(function (Script) { Script.parentNode.removeChild(Script); });
-    // An answer of scripts alone (a save's notice) leaves its target's page as it is.
-    if (Target && (Holder.children.length || Holder.textContent.trim())) {
+    // An answer that holds the target's own element (a select drawn again) takes its place; a
+    // field's answer is its value; an answer of scripts alone (a save's notice) leaves the page.
+    var Same = Target && Target.id && Holder.querySelector("#" + CSS.escape(Target.id));
+    if (Same) { Target.replaceWith(Same); Target = Same; }
+    else if (Target && /^(INPUT|TEXTAREA)$/.test(Target.tagName)) Target.value = Holder.textContent.trim() || Target.value;
+    else if (Target && (Holder.children.length || Holder.textContent.trim())) {
         Target.innerHTML = "";
         while (Holder.firstChild) Target.appendChild(Holder.firstChild);
     } else if (!Target && Holder.textContent.trim()) {
@@ -285,8 +289,15 @@ function UltraEvent(Event) {
     if (Name !== "click" || !Event.target.closest) return;
     // A submit button with an action of its own (HtmlButton's Submit type) posts its form's fields there.
     var Submit = Event.target.closest("button[type=submit][action]");
-    if (Submit) { Event.preventDefault(); return UltraVerbs.submit(Submit, "page", Submit.getAttribute("action"), ""); }
+    if (Submit) { Event.preventDefault(); return UltraVerbs.submit(Submit, "page", Submit.getAttribute("action"), Submit.getAttribute("ultra-target") || ""); }
     var Role = Event.target.closest("[ultra-role]");
+    // An entry of a clickable list (ultra-role list, HtmlListBox) is its field's value (ultra-target).
+    var Entry = Role && Role.getAttribute("ultra-role") === "list" && Event.target.closest("[ultra-value]");
+    if (Entry && _(Role.getAttribute("ultra-target"))) {
+        Role.querySelectorAll("[ultra-value]").forEach(function (Item) { Item.classList.toggle("sp-list-select", Item === Entry); });
+        SetValue(Role.getAttribute("ultra-target"), Entry.getAttribute("ultra-value"));
+        return _(Role.getAttribute("ultra-target")).dispatchEvent(new window.Event("change", { bubbles: true }));
+    }
     if (Role && Role.getAttribute("ultra-role") === "captcha") {
         var Image = _(Role.getAttribute("ultra-target")) || Role;
         Image.src = Image.src.replace(/([?&]rand=)[^&]*/, "$1" + Date.now());
@@ -326,6 +337,20 @@ document.addEventListener("submit", function (Event) {
     Event.preventDefault();
     UltraVerbs.submit(Form, Form.getAttribute("form-type") || "page", Form.getAttribute("form-submit"), Form.getAttribute("form-target") || "");
 });
+
+// A right click on an element with ultra-popup (the media items) shows that address's menu at the
+// pointer; the next click closes it.
+document.addEventListener("contextmenu", function (Event) {
+    var Item = Event.target.closest && Event.target.closest("[ultra-popup]");
+    if (!Item) return;
+    Event.preventDefault();
+    var Menu = _("spPopup") || document.body.appendChild(document.createElement("div"));
+    Menu.id = "spPopup";
+    Menu.style.left = Event.pageX + "px";
+    Menu.style.top = Event.pageY + "px";
+    UltraRequest(null, Item.getAttribute("ultra-popup"), Menu);
+});
+document.addEventListener("click", function () { if (_("spPopup")) _("spPopup").remove(); });
 
 // Drag and drop (the dashboard designer): an item's ultra-value dropped on an ultra-drop posts
 // that address with the value as Drag, then draws the board again.
@@ -377,6 +402,11 @@ function UpdateBoard() {
     var Tab = document.querySelector("[ultra-target='GraphicTab'][ultra-action]");
     if (Tab) UltraRequest(Tab, Tab.getAttribute("ultra-action"), _("GraphicTab"));
 }
+
+// The object save's answers: the save ended (FinishSave) or failed (ErrorSave); the answer's
+// notice and page follow.
+function FinishSave() { }
+function ErrorSave() { }
 
 // Loads Url into Target; without a target, into the section that the current answer went to: its
 // dialog, else the main page (not the form's message box that took the answer).
