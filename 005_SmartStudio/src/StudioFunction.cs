@@ -237,7 +237,10 @@ public static class StudioFunction
                     Application.Functions.Remove(FunctionName);
                 }
                 Application.Functions.Add(FunctionSource.Database, FunctionType.Code, FunctionName, BaseDetail["FunctionValue"].ToString(), null, new string[0], "");
-                return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Function), User.Message(Messages.SaveAccept));
+                ActionResult Saved = JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Function), User.Message(Messages.SaveAccept));
+                if (BaseDetail["Back"] != null && Code.CheckBoolean(BaseDetail["Back"].ToString()))
+                    Saved.Append(JavaScript.ShowPage(BaseUrl, ""));
+                return Saved;
             }
             else return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Error), User.Message(Code.Message(Result.ResultType)));
         }

@@ -230,6 +230,15 @@ public class AccountUserGroupSlipsTests
     }
 
     [Fact]
+    public async Task TheImportsButtonsAnswerInItsMessageBoxAndItsSampleIsTheImportPages()
+    {
+        string Form = await Portal.Get("/admin/user/import/");
+        Assert.Matches("id=\"Revise\"[^>]*ultra-target=\"divUserMessage\"", Form);
+        Assert.Contains("href=\"/admin/user/import/sample/\"", Form);
+        Assert.Contains("UserMobile", await Portal.Get("/admin/user/import/sample/"));
+    }
+
+    [Fact]
     public async Task AGroupKeepsItsNoteAndAnEmptyOneIsDeleted()
     {
         await Portal.Post("/admin/group/save/", true, null, new[] { ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"),

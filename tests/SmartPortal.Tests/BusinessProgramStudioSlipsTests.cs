@@ -116,6 +116,14 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
+    public async Task TheFunctionFormsCodeButtonFillsCodeAndOnlyItsSaveAndBackGoesBack()
+    {
+        Assert.Contains("submit('page','/platform/guid/?result=FunctionCode','FunctionCode','')", await Get("/admin/studio/function/insert/"));
+        Assert.Contains("ShowPage('/admin/studio/function/'", await Post("/admin/studio/function/save/?Back=true", ("FunctionName", "SlipBack"), ("FunctionValue", "1")));
+        Assert.DoesNotContain("ShowPage", await Post("/admin/studio/function/save/", ("FunctionName", "SlipStay"), ("FunctionValue", "1")));
+    }
+
+    [Fact]
     public async Task TheQueryPageRunsStatementsThatCountNoRows()
     {
         string Ran = await Post("/admin/studio/database/query/run/", ("ProgramId", "0"), ("Query", "CREATE TABLE SlipProbes (ProbeId int)\nGO\nSELECT ProbeId FROM SlipProbes"));

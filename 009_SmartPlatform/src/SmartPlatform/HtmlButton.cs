@@ -77,6 +77,9 @@ namespace SmartPlatform
                     if (!button.Disabled)
                     {
                         button.AddAttribute("action", Item.GetAction(User, RunOption, DrawOption, DataRow, BaseDetail));
+                        using (HtmlUltra Ultra = new HtmlUltra(RunOption, Item, ""))
+                            if (!string.IsNullOrEmpty(Ultra.Target))
+                                button.AddAttribute("ultra-target", Ultra.Target);
                     }
 
                 }

@@ -219,13 +219,18 @@ namespace SmartPlatform
                 Role = Item.GetAttribute(ItemAttribute.Ultra_Role);
 
                 // Target (pages also name it UltraTarget: the IranTax console's buttons; the media
-                // manager's items BusinessName)
+                // manager's items BusinessName; the user import's buttons AjaxId; the studio
+                // function form's buttons Output)
                 if (Item.CheckAttribute(ItemAttribute.Ultra_Target))
                     Target = Item.GetAttribute(ItemAttribute.Ultra_Target);
                 else if (Item.CheckAttribute(ItemAttribute.UltraTarget))
                     Target = Item.GetAttribute(ItemAttribute.UltraTarget);
                 else if (Item.CheckAttribute(ItemAttribute.BusinessName))
                     Target = Item.GetAttribute(ItemAttribute.BusinessName);
+                else if (Item.CheckAttribute(ItemAttribute.AjaxId))
+                    Target = Item.GetAttribute(ItemAttribute.AjaxId);
+                else if (Item.CheckAttribute(ItemAttribute.Output))
+                    Target = Item.GetAttribute(ItemAttribute.Output);
 
                 //
                 Param = Item.GetAttribute(ItemAttribute.Ultra_Param);

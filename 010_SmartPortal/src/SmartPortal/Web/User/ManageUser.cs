@@ -1936,7 +1936,7 @@ namespace SmartPortal.Web.User
                         Detail = Page.Items.Add("Type", ComponentType.Select);
                         Detail.Title = new AdvObjectPart(User.Title(Titles.Type));
                         Detail = Page.Items.Add("Sample", ComponentType.Information);
-                        Detail.Action = new ActionResult("/sample/");
+                        Detail.Action = User.CreateUrl(RunOption, BaseUrl, "/import/sample/");
                         Detail.Title = new AdvObjectPart(User.Title(Titles.ImportExample));
                         AdvObjectItem Buttons = Page.Items.Add("Buttons", ComponentType.Buttons);
                         Buttons.Items = new AdvObjectItems();
