@@ -662,7 +662,10 @@ public static partial class Application
                     IFormCollection Form = Request.ReadFormAsync().GetAwaiter().GetResult();
                     foreach (var Item in Form)
                     {
-                        Result.AddReplace(Item.Key, Item.Value.ToString());
+                        // An empty field keeps the value that the address names (a grid row's link
+                        // sends the page's fields with its own ?UserSettingId=...).
+                        if (Item.Value.ToString() != "" || Result[Item.Key] == null)
+                            Result.AddReplace(Item.Key, Item.Value.ToString());
                     }
                 }
                 else if (!string.IsNullOrEmpty(Request.ContentType) && Request.ContentType.Contains("json", StringComparison.OrdinalIgnoreCase))

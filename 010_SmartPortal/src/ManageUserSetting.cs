@@ -70,6 +70,9 @@ static class ManageUserSetting
 						AdvObjectItem SettingValue = Form.Items.Add("SettingValue", ComponentType.Text);
 						AdvObjectItem Buttons = Form.Items.Add("Buttons", ComponentType.LayoutGroup);
 						Buttons.Items = new AdvObjectItems();
+						AdvObjectItem Save = Buttons.Items.Add("Save", ComponentType.HtmlButton, HtmlButtonType.Submit);
+						Save.Title = new AdvObjectPart(User.Title(Titles.Save));
+						Save.Action = new ActionResult("/save/");
 
 						AdvObjectItem Item = Page.Items.Add("divUserProperty", ComponentType.Page);
 						// The grid is rendered eagerly to a string and embedded as a value, so it
@@ -145,36 +148,25 @@ static class ManageUserSetting
 	/// </summary>
 	private static ActionResult DeleteProperty(AdvUser User, RunOption RunOption, Parameters BaseDetail, string UserId)
 	{
-		// PropertyId is read without a null check, so a request that lacks it fails here before
-		// Confirm is examined.
-		string PropertyId = BaseDetail["PropertyId"].ToString();
+		string UserSettingId = BaseDetail["UserSettingId"].ToString();
 		if (BaseDetail["Confirm"] != null)
 		{
 			if (Code.CheckBoolean(BaseDetail["Confirm"].ToString()))
 			{
-				int ObjectId;
-				// The record deleted is the object named by ObjectId, opened through
-				// ObjectHandler. A non-numeric ObjectId reports the delete as failed without
-				// attempting it.
-				if ( int.TryParse(BaseDetail["ObjectId"].ToString(), out ObjectId))
+				// The setting's row is deleted (Deleted=1) through its key.
+				using (JsonList JsonList = new JsonArray())
+				using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
 				{
-					using (AdvObject Object = ObjectHandler.Open(User, RunOption, ObjectId, false, false))
+					JsonList.Add("UserSettingId", UserSettingId, FieldType.Keys);
+					SqlResult Result = Application.Query.ProDelete(User, RunOption, SqlOption, "UserSettings", JsonList, "UserSettingId");
+					if (Result.ResultType == ResultType.Success)
 					{
-						SqlResult Result = ObjectHandler.DeleteObject(User, RunOption, Object);
-						if (Result.ResultType == ResultType.Success)
-						{
-							return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Success), User.Message(Messages.SuccessDelete)).Append(JavaScript.ShowPage("/admin/program/objects/?PropertyId=" + Uri.EscapeDataString(PropertyId), ""));
-						}
-						else
-						{
-							return JavaScript.ShowNotice(LogType.Critical, User.Title(Titles.Failed), User.Message(Messages.FailedDeleteObject));
-						}
+						return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Success), User.Message(Messages.SuccessDelete)).Append(JavaScript.ShowPage("/admin/user/property/?UserId=" + Uri.EscapeDataString(UserId), ""));
 					}
-				}
-				else
-				{
-					return JavaScript.ShowNotice(LogType.Critical, User.Title(Titles.Failed), User.Message(Messages.FailedDeleteObject));
-
+					else
+					{
+						return JavaScript.ShowNotice(LogType.Critical, User.Title(Titles.Failed), User.Message(Messages.FailedDelete));
+					}
 				}
 			}
 			else
@@ -192,10 +184,10 @@ static class ManageUserSetting
 				Form.Action = User.CreateUrl(RunOption, BaseUrl);
 				AdvObjectItem Item = Form.Items.Add("Confirm", ComponentType.HiddenField);
 				Item.Value = new ActionResult("true");
-				// Only Confirm and UserId are posted back. ObjectId and PropertyId must already
-				// arrive with the confirming request for the delete above to succeed.
 				Item = Form.Items.Add("UserId", ComponentType.HiddenField);
 				Item.Value = new ActionResult(UserId.ToString());
+				Item = Form.Items.Add("UserSettingId", ComponentType.HiddenField);
+				Item.Value = new ActionResult(UserSettingId);
 				Item = Form.Items.Add("Delete", ComponentType.HtmlButton, HtmlButtonType.Submit);
 				Item.Title = new AdvObjectPart(User.Title(Titles.Delete));
 				Item.Action = new ActionResult("/delete/");
