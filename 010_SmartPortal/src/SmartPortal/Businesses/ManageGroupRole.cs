@@ -138,7 +138,7 @@ namespace SmartPortal.Businesses
             AdvObjectItem Inputs = Form.Items.Add(Direction.Form, ComponentType.InputList);
             Inputs.Items = new AdvObjectItems();
 
-            Inputs.Action = User.CreateUrl(RunOption, BaseUrl);
+            Form.Action = User.CreateUrl(RunOption, BaseUrl);
             Inputs.Class.Append(PlatformClass.FormDefault);
 
 
@@ -155,10 +155,10 @@ namespace SmartPortal.Businesses
             AdvObjectItem ApplicationRoleId = Inputs.Items.Add(AdvColumnNames.ApplicationRoleId, ComponentType.InputDropDown);
             ApplicationRoleId.Title = new AdvObjectPart(User.Title(Titles.ApplicationRole));
             ApplicationRoleId.Data = Application.ApplicationInfo.Roles.ToData(User, RunOption);
-            // The option value comes from the RoleName column and the shown text from the
-            // ApplicationRoleId column.
-            ApplicationRoleId.AddAttribute(ItemAttribute.DdValue, "RoleName");
-            ApplicationRoleId.AddAttribute(ItemAttribute.DdDisplay, AdvColumnNames.ApplicationRoleId);
+            // The option value comes from the ApplicationRoleId column and the shown text from the
+            // RoleName column.
+            ApplicationRoleId.AddAttribute(ItemAttribute.DataTextField, "RoleName");
+            ApplicationRoleId.AddAttribute(ItemAttribute.DataValueField, AdvColumnNames.ApplicationRoleId);
 
             // A posted or loaded role is preselected. Without one, the dropdown has no set value.
             if (BaseDetail[AdvColumnNames.ApplicationRoleId] != null)
@@ -223,7 +223,7 @@ namespace SmartPortal.Businesses
 
                 // After an accepted save, each initial business with groups rebuilds the roles of
                 // its matching group. The message from that rebuild is discarded.
-                if (sqlResult.ResultType == ResultType.Accept)
+                if (sqlResult.ResultType == ResultType.Success)
                 {
                     foreach (var business in Application.Businesses)
                     {
@@ -254,7 +254,7 @@ namespace SmartPortal.Businesses
         {
             using var sqlResult = UserRoleHandler.Delete(User, RunOption, UserRoleId);
             // Roles are rebuilt only after the delete is accepted.
-            if (sqlResult.ResultType == ResultType.Accept)
+            if (sqlResult.ResultType == ResultType.Success)
             {
                 foreach (var business in Application.Businesses)
                 {
