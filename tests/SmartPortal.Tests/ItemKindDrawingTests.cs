@@ -48,7 +48,7 @@ public class ItemKindDrawingTests
     {
         string Page = await Post("/admin/group/member/", ("GroupId", "1"));
         Assert.Matches("<page id=\"Header\" [^>]*>administrators</page>", Page);
-        Assert.Matches("<page id=\"MemberName\" [^>]*>\\S+ \\S+</page>", Page);
+        Assert.Matches("<page id=\"UserImage\" [^>]*>Administrator</page>", Page);
     }
 
     [Fact]

@@ -25,6 +25,18 @@ namespace SmartPlatform
             }
         }
 
+        /// <summary>
+        /// The members of a group (UserGroupsInfo by GroupId).
+        /// </summary>
+        static public AdvData LoadsByGroup(AdvUser User, RunOption RunOption, String GroupId)
+        {
+            using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
+            {
+                long.TryParse(GroupId, out long Id);
+                return Application.Query.ExecSQL(User, RunOption, SqlOption, "Select * from UserGroupsInfo where (Deleted=0)and(GroupId=" + SqlOption.AddParameter(Id) + ")");
+            }
+        }
+
         static public AdvData GetGroupIdByUserId(AdvUser User, RunOption RunOption, int UserId)
         {
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))

@@ -468,18 +468,19 @@ static class ManageGroup
                     AdvObjectItemR1.Items = new AdvObjectItems();
                     AdvObjectItemR1.Title = new AdvObjectPart(User.Title(Titles.MEMBER));
 
-                    AdvObjectItem AdvObjectItemS1 = AdvObjectItemR.Items.AddByDivision("Section", ComponentType.Section, "sp-r");
-                    AdvObjectItemS1.Data = UserGroupHandler.Loads(User, RunOption, ((object)BaseDetail["GroupId"]).ToString());
+                    AdvObjectItem AdvObjectItemS1 = AdvObjectItemR1.Items.AddByDivision("Section", ComponentType.Section, "sp-r");
+                    AdvObjectItemS1.Data = UserGroupHandler.LoadsByGroup(User, RunOption, ((object)BaseDetail["GroupId"]).ToString());
                     AdvObjectItemS1.Items = new AdvObjectItems();
 
-                    AdvObjectItem AdvObjectItemRow1 = AdvObjectItemS.Items.Add("MemberDetail", ComponentType.Page);
+                    AdvObjectItem AdvObjectItemRow1 = AdvObjectItemS1.Items.Add("MemberDetail", ComponentType.Page);
                     AdvObjectItemRow1.Class.Append("sp-c-1");
+                    AdvObjectItemRow1.Items = new AdvObjectItems();
 
-                    AdvObjectItem AdvObjectItemCell1 = AdvObjectItemRow.Items.Add("MemberImage", ComponentType.Image);
+                    AdvObjectItem AdvObjectItemCell1 = AdvObjectItemRow1.Items.Add("MemberImage", ComponentType.Image);
                     AdvObjectItemCell1.Image = new AdvObjectImage("[UserImg]");
                     AdvObjectItemCell1.Class.Append("sp-icon-large");
 
-                    AdvObjectItem AdvObjectItem1 = AdvObjectItemRow.Items.Add("MemberName", ComponentType.Page);
+                    AdvObjectItem AdvObjectItem1 = AdvObjectItemRow1.Items.Add("MemberName", ComponentType.Page);
                     AdvObjectItem1.Value = new ActionResult("[FirstName] [LastName]");
 
                     ActionResult.Append(ElementCompiler.Compile(User, RunOption, (ObjectItem)AdvObject, RunOption.DrawOption, (AdvDataRow)null, (JsonList)BaseDetail.GetList()));
