@@ -28,6 +28,18 @@ public static class AccountNote
             default:
                 {
                     PageContent = new ActionResult(ResultType.Result200);
+                    // A new note's name and text, sent to the save below.
+                    using (AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.Form))
+                    {
+                        Form.Items = new AdvObjectItems();
+                        Form.Action = new ActionResult("/user/note/");
+                        Form.Items.Add("NoteName", ComponentType.Text).Title = new AdvObjectPart(User.Title(Titles.Name));
+                        Form.Items.Add("NoteText", ComponentType.Text).Title = new AdvObjectPart(User.Title(Titles.Text));
+                        var Save = Form.Items.Add("Save", ComponentType.HtmlButton, HtmlButtonType.Submit);
+                        Save.Title = new AdvObjectPart(User.Title(Titles.Save));
+                        Save.Action = new ActionResult("/save/");
+                        PageContent.Append(ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList()));
+                    }
                     using (var withBlock = new AdvObjectItems())
                     {
                         {
@@ -84,7 +96,7 @@ public static class AccountNote
                         {
                             var withBlock6 = withBlock.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
                             withBlock6.Title = new AdvObjectPart(User.Title(Titles.Delete));
-                            withBlock6.Action = new ActionResult("/user/note/delete/?UserId=[UserId]");
+                            withBlock6.Action = new ActionResult("/user/note/delete/?UserNoteId=[UserNoteId]");
                             withBlock6.Image = User.CreateIcon(RunOption, "/object/Delete.png");
                             withBlock6.Title = new AdvObjectPart(User.Title(Titles.Delete));
                             withBlock6.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog.ToString());
@@ -156,13 +168,25 @@ public static class AccountNote
         }
     }
 
+    /// <summary>
+    /// A note of the signed-in user, written to UserNotes as the sticky note and the clipboard write theirs.
+    /// </summary>
     public static ActionResult SaveNote(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        return new ActionResult(ResultType.Result200);
+        SqlResult Result = UserNoteHandler.SaveNote(User, RunOption, UserNoteType.StickyNote, BaseDetail["NoteCategory"]?.ToString(), BaseDetail["NoteName"]?.ToString(), BaseDetail["NoteText"]?.ToString(), BaseDetail["NoteTag"]?.ToString());
+        if (Result.ResultType == ResultType.Success)
+            return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Success), User.Message(Messages.SuccessSave)).Append(JavaScript.ShowPage("/user/note/", ""));
+        return JavaScript.ShowNotice(User, RunOption, LogType.Error, Titles.Save, Result);
     }
 
+    /// <summary>
+    /// Deletes the note named by UserNoteId, as the sticky note and the clipboard delete theirs.
+    /// </summary>
     public static ActionResult DeleteNote(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        return new ActionResult(ResultType.Result200);
+        SqlResult Result = UserHandler.DeleteNote(User, RunOption, BaseDetail["UserNoteId"]?.ToString());
+        if (Result.ResultType == ResultType.Success)
+            return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Success), User.Message(Messages.SuccessDelete)).Append(JavaScript.CloseDialog("-1")).Append(JavaScript.ShowPage("/user/note/", "divMain"));
+        return JavaScript.ShowNotice(User, RunOption, LogType.Error, Titles.Delete, Result);
     }
 }
