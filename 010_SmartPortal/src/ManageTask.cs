@@ -387,7 +387,13 @@ public static class ManageTask
             {
                 Item.Value = new ActionResult(BaseDetail["TaskType"].ToString());
             }
-            Item.Data = UltraData.Create(User, RunOption, new string[] { "Base", "Action" });
+            // The type is kept as its number (the Tasks column and the save): Base 0, Action 1.
+            using (JsonList Types = new JsonArray())
+            {
+                Types.Add("0", "Base");
+                Types.Add("1", "Action");
+                Item.Data = UltraData.Create(User, RunOption, Types);
+            }
 
             Item = Form.Items.Add("OccurDay", ComponentType.Text_Box);
             Item.Title = new AdvObjectPart(User.Title(Titles.Day));
@@ -408,14 +414,16 @@ public static class ManageTask
             Item.Title = new AdvObjectPart(User.Title(Titles.StartDate));
             if (BaseDetail["StartDate"] != null)
             {
-                Item.Value = new ActionResult(BaseDetail["StartDate"].ToString());
+                // A stored date shows as the user's calendar writes it, as the save reads it.
+                Item.Value = new ActionResult(DateTime.TryParse(BaseDetail["StartDate"].ToString(), out DateTime StartDateValue) ? AdvDate.ToString(User.Zone, User.CalendarType(RunOption), StartDateValue, false) : BaseDetail["StartDate"].ToString());
             }
 
             Item = Form.Items.Add("EndDate", ComponentType.Cell_DateTime);
             Item.Title = new AdvObjectPart(User.Title(Titles.EndDate));
             if (BaseDetail["EndDate"] != null)
             {
-                Item.Value = new ActionResult(BaseDetail["EndDate"].ToString());
+                // A stored date shows as the user's calendar writes it, as the save reads it.
+                Item.Value = new ActionResult(DateTime.TryParse(BaseDetail["EndDate"].ToString(), out DateTime EndDateValue) ? AdvDate.ToString(User.Zone, User.CalendarType(RunOption), EndDateValue, false) : BaseDetail["EndDate"].ToString());
             }
 
             Item = Form.Items.Add("ProgramId", ComponentType.List);
@@ -461,9 +469,9 @@ public static class ManageTask
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.TaskInsert, Titles.Task, Messages.UserAccessNew, BaseUrl, BaseUrl + "/insert/", BaseDetail);
         }
 
-        var Detail = TaskForm(User, RunOption, BaseDetail);
         BaseDetail.Add("StartDate", AdvDate.FirstYear(User.CalendarType(RunOption), DateTime.Now));
         BaseDetail.Add("EndDate", AdvDate.LastYear(User.CalendarType(RunOption), DateTime.Now));        
+        var Detail = TaskForm(User, RunOption, BaseDetail);
         using (SmartPlatform.Ultra UItem = new SmartPlatform.Ultra(Detail.ToString()))
         {
             using (var ProgramData = User.Business(RunOption).Programs.ToData(User, RunOption, ProgramChoice.None, ProgramVisible.Both))
