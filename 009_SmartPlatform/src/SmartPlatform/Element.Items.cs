@@ -210,8 +210,9 @@ public static class Elements
         // PortalHtml fields draws as a form of text boxes; its Ultra items are its buttons.
         Id = Id == (int)ComponentType.PortalSection ? (int)ComponentType.Form : Id == (int)ComponentType.PortalText || Id == (int)ComponentType.PortalHtml ? (int)ComponentType.TextBox : Id == (int)ComponentType.Ultra ? (int)ComponentType.Button : Id;
         // An Auto field (the studio's function form) is a text box, whose Type names its input;
-        // a ResponsivePanel (the trash board, the monitor, typed HtmlCardType) is a card.
-        Id = Id == (int)ComponentType.Auto ? (int)ComponentType.TextBox : Id == (int)ComponentType.ResponsivePanel ? (int)ComponentType.Card : Id;
+        // a ResponsivePanel (the trash board, the monitor, typed HtmlCardType) and a ButtonItem (the
+        // themes' cards, with their Footer) are cards.
+        Id = Id == (int)ComponentType.Auto ? (int)ComponentType.TextBox : Id == (int)ComponentType.ResponsivePanel || Id == (int)ComponentType.ButtonItem ? (int)ComponentType.Card : Id;
         if (Items.ContainsKey(Id))
             return Items[Id];
         Id = ElementOfName(Id);
@@ -237,7 +238,7 @@ public static class Elements
         ("htmlbox", ComponentType.Editor),
         ("date", ComponentType.DatePicker), ("time", ComponentType.TimePicker),
         ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("^text", ComponentType.TextBox),
-        ("input", ComponentType.TextBox), ("textbox", ComponentType.TextBox),
+        ("input", ComponentType.TextBox), ("textbox", ComponentType.TextBox), ("alia", ComponentType.TextBox),
         ("text_box", ComponentType.TextBox), ("edit", ComponentType.TextBox), ("image", ComponentType.Image),
         ("picture", ComponentType.Image), ("logo", ComponentType.Image), ("upload", ComponentType.File),
         ("file", ComponentType.File), ("column", ComponentType.Division), ("cell", ComponentType.Division),

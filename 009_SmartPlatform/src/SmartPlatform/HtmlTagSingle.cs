@@ -50,8 +50,9 @@ namespace SmartPlatform
             {
                 foreach (HtmlAttribute HA in Attributes)
                 {
+                    // The value's quotes are written as &quot; so the browser reads it whole.
                     if (!string.IsNullOrEmpty(HA.Key))
-                        sb.Append(" " + HA.Key + "=" + Code.Quote(HA.Value, "\""));
+                        sb.Append(" " + HA.Key + "=\"" + HA.Value?.Replace("\"", "&quot;") + "\"");
                     else
                         sb.Append(" " + HA.Value);
                 }
