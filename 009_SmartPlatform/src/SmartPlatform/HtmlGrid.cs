@@ -367,11 +367,13 @@ namespace SmartPlatform
                                         break;
 
                                     default:
-                                        // The normal grid draws its items as one row, so columns that
-                                        // carry their values show them (the IranTax check's messages).
+                                        // The normal grid draws its items as one row where they carry
+                                        // texts of their own (the IranTax check's messages), not a row's
+                                        // placeholders; else no rows.
                                         using (AdvData VRow = new AdvData())
                                         {
-                                            VRow.Table.Add(new AdvDataRow());
+                                            if (Item.GetItems() != null && Item.GetItems().Cast<ObjectItem>().Any(VItem => VItem.Value != null && !VItem.Value.IsNullOrEmpty() && !Code.CheckShortCode(VItem.Value.ToString())))
+                                                VRow.Table.Add(new AdvDataRow());
                                             VRow.SqlResult.ResultType = ResultType.Success;
                                             VData.Append(HtmlGridNormal.Draw(User, RunOption, Item, VRow, VFilterOption, DataRow, BaseDetail, VPaging));
                                         }
