@@ -674,7 +674,7 @@ static public class ManageSetting
             AdvObjectItem.ItemWidth = 35;
             AdvObjectItem.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?ApplicationSettingId=[ApplicationSettingId]");
             AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.Edit));
-            AdvObjectItem.Image = new AdvObjectImage("Edit.png");
+            AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/Edit.png");
             AdvObjectItem.AddAttribute(ItemAttribute.Type, Ultra_Type.Dialog.ToString());
             AdvObjectItem.AddAttribute(ItemAttribute.Width, 0.8);
             AdvObjectItem.AddAttribute(ItemAttribute.Height, 0.8);
@@ -767,7 +767,7 @@ static public class ManageSetting
             AdvObjectItem.ItemWidth = 35;
             AdvObjectItem.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?ApplicationSettingId=[ApplicationSettingId]");
             AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.Edit));
-            AdvObjectItem.Image = new AdvObjectImage("Edit.png");
+            AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/Edit.png");
             AdvObjectItem.AddAttribute(ItemAttribute.Type, Ultra_Type.Dialog.ToString());
             AdvObjectItem.AddAttribute(ItemAttribute.Width, 0.8);
             AdvObjectItem.AddAttribute(ItemAttribute.Height, 0.8);
@@ -859,7 +859,7 @@ static public class ManageSetting
             AdvObjectItem.ItemWidth = 35;
             AdvObjectItem.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?ApplicationSettingId=[ApplicationSettingId]");
             AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.Edit));
-            AdvObjectItem.Image = new AdvObjectImage("Edit.png");
+            AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/Edit.png");
             AdvObjectItem.AddAttribute(ItemAttribute.Type, Ultra_Type.Form);
             AdvObjectItem.SetAccess(User, RunOption, AccessRole.Edit);
 

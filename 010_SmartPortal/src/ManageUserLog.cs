@@ -82,7 +82,7 @@ internal static class ManageUserLog
                     AdvObjectItem Command = Body.Items.Add("summary", SystemElementType.NavigateButton);
                     Command.Action = User.CreateUrl(RunOption, BaseUrl, "/summary/");
                     Command.Title = new AdvObjectPart(User.Title(Titles.Summary));
-                    Command.Image = new AdvObjectImage("summary.png");
+                    Command.Image = User.CreateIcon(RunOption, "/object/summary.png");
                     Command.AddAttribute(ItemAttribute.Type, Ultra_Type.Replace);
 
                     //Show Setting

@@ -69,7 +69,7 @@ internal static class ManageWebLog
             var ItemSubmenu = ItemBody.Items.Add("summary", SystemElementType.MediaButton);
             ItemSubmenu.Action = User.CreateUrl(RunOption, BaseUrl, "/summary/");
             ItemSubmenu.Title = new AdvObjectPart(User.Title(Titles.Summary));
-            ItemSubmenu.Image = new AdvObjectImage("summary.png");
+            ItemSubmenu.Image = User.CreateIcon(RunOption, "/object/summary.png");
             ItemSubmenu.AddAttribute(ItemAttribute.UltraType, Ultra_Type.MediaButton);
             ItemDiv = Item.Items.Add("Detail", LayoutElementType.Card);
             ItemDiv.Items = new AdvObjectItems();
@@ -82,17 +82,17 @@ internal static class ManageWebLog
             ItemSubmenu = ItemBody.Items.Add("detail", SystemElementType.MediaButton);
             ItemSubmenu.Action = User.CreateUrl(RunOption, BaseUrl, "/detail/");
             ItemSubmenu.Title = new AdvObjectPart(User.Title(Titles.Detail));
-            ItemSubmenu.Image = new AdvObjectImage("Detail.png");
+            ItemSubmenu.Image = User.CreateIcon(RunOption, "/object/Detail.png");
             ItemSubmenu.AddAttribute(ItemAttribute.UltraType, Ultra_Type.MediaButton);
             ItemSubmenu = ItemBody.Items.Add("hourreport", SystemElementType.MediaButton);
             ItemSubmenu.Action = User.CreateUrl(RunOption, BaseUrl, "/hourreport/");
             ItemSubmenu.Title = new AdvObjectPart(User.Title(Titles.WeblogHourReport));
-            ItemSubmenu.Image = new AdvObjectImage("report.png");
+            ItemSubmenu.Image = User.CreateIcon(RunOption, "/object/Report.png");
             ItemSubmenu.AddAttribute(ItemAttribute.UltraType, Ultra_Type.MediaButton);
             ItemSubmenu = ItemBody.Items.Add("monthreport", SystemElementType.MediaButton);
             ItemSubmenu.Action = User.CreateUrl(RunOption, BaseUrl, "/monthreport/");
             ItemSubmenu.Title = new AdvObjectPart(User.Title(Titles.WeblogmonthReport));
-            ItemSubmenu.Image = new AdvObjectImage("report.png");
+            ItemSubmenu.Image = User.CreateIcon(RunOption, "/object/Report.png");
             ItemSubmenu.AddAttribute(ItemAttribute.UltraType, Ultra_Type.MediaButton);
             ItemDiv = Item.Items.Add("Setting", LayoutElementType.Card);
             ItemDiv.Items = new AdvObjectItems();
@@ -437,7 +437,7 @@ internal static class ManageWebLog
                             ItemSubMenu.ItemWidth = new decimal(35);
                             ItemSubMenu.Action = User.CreateUrl(RunOption, BaseUrl, "/view/?WebLogId=[WebLogId]");
                             ItemSubMenu.Title = new AdvObjectPart(User.Title(Titles.Show));
-                            ItemSubMenu.Image = new AdvObjectImage("Show.png");
+                            ItemSubMenu.Image = User.CreateIcon(RunOption, "/object/Show.png");
                             ItemSubMenu.AddAttribute(ItemAttribute.UltraType, Ultra_Type.Link.ToString());
                             ItemSubMenu.AddAttribute(ItemAttribute.Opacity, 0.6);
                             ItemSubMenu.AddAttribute(ItemAttribute.Transition, 0.6);
@@ -445,7 +445,7 @@ internal static class ManageWebLog
                             ItemSubMenu.ItemWidth = new decimal(35);
                             ItemSubMenu.Action = User.CreateUrl(RunOption, BaseUrl, "/action/?WebLogId=[WebLogId]");
                             ItemSubMenu.Title = new AdvObjectPart(User.Title(Titles.Show));
-                            ItemSubMenu.Image = new AdvObjectImage("Detail.png");
+                            ItemSubMenu.Image = User.CreateIcon(RunOption, "/object/Detail.png");
                             ItemSubMenu.AddAttribute(ItemAttribute.UltraType, Ultra_Type.Link.ToString());
                             ItemSubMenu.AddAttribute(ItemAttribute.Opacity, 0.6);
                             ItemSubMenu.AddAttribute(ItemAttribute.Transition, 0.6);

@@ -211,6 +211,8 @@ namespace SmartPlatform
                                     _Img.Title = Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail);
                                 }
 
+                                // An icon, as a link of an icon alone: its title shows (the placeholder art is blank).
+                                _Img.Class.Append("sp-icon");
                                 _A.Add(_Img);
 
                                 Item.ItemWidth = 50;
