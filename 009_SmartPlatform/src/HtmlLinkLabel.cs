@@ -60,10 +60,15 @@ class HtmlLinkLabel : ComponentElement
         {
             Value = UltraCompiler.Compile(User, RunOption, Item.Value.ToString(), DataRow, BaseDetail);
         }
+        // A grid's link column with no value shows its row's field (the web log's dates).
+        else if (DataRow != null && DataRow.ContainsKey(Item.GetFieldName(User, RunOption, DataRow, BaseDetail)))
+        {
+            Value = new ActionResult(Item.GetValue(User, RunOption, DrawOption, DataRow, BaseDetail));
+        }
         else
         {
-            // Reached when there are no children and no value. The title is compiled without a
-            // null check.
+            // Reached when there are no children, no value and no field. The title is compiled
+            // without a null check.
             Value = UltraCompiler.Compile(User, RunOption, Item.Title.ToString(), DataRow, BaseDetail);
         }
         // A link with no text that shows an image or a font icon (the media manager's buttons) is

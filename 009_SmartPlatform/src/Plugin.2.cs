@@ -184,6 +184,7 @@ public class Plugins : Disposable
                     // A plugin has no title of its own; the cards and lists that show PluginTitle show its name.
                     Record.Add("PluginTitle",Plugin.PluginName);
                     Record.Add("PluginVersion",Plugin.PluginVersion);
+                    Record.Add("PluginDate",Plugin.PluginDate);
                     Record.Add("PluginLogo",Plugin.PluginLogo);
                     Record.Add("PluginStatus",Plugin.PluginStatus);
                     Data.Table.Add(Record);

@@ -57,6 +57,11 @@ public static class PluginHandler
         }
 
         Result.Files = FileSystem.Files(User, RunOption, PluginAddress, "*.*", System.IO.SearchOption.AllDirectories);
+        // The plugin's date is its files' latest write.
+        if (Result.Files != null)
+            foreach (AdvFile File in Result.Files)
+                if (File.LastWriteTime > Result.PluginDate)
+                    Result.PluginDate = File.LastWriteTime;
         return Result;
     }
     public static SqlResult Install(AdvUser User, RunOption RunOption, string InstallAddress)
