@@ -113,8 +113,10 @@ public class ProgramList : Disposable
         switch (ProgramChoise)
         {
             case ProgramChoice.All:
+            case ProgramChoice.Default:
                 return true;
             case ProgramChoice.Program:
+            case ProgramChoice.OnlyProgram:
                 return !Item.ProgramSystemic;
             case ProgramChoice.Systemic:
                 return Item.ProgramSystemic;

@@ -97,8 +97,8 @@ public class Programs : Disposable, ICompare<Programs>
     {
         switch (ProgramChoise)
         {
-            case ProgramChoice.All: return true;
-            case ProgramChoice.Program: return !Item.ProgramSystemic;
+            case ProgramChoice.All: case ProgramChoice.Default: return true;
+            case ProgramChoice.Program: case ProgramChoice.OnlyProgram: return !Item.ProgramSystemic;
             case ProgramChoice.Systemic: return Item.ProgramSystemic;
             default: return false;
         }

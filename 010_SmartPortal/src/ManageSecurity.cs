@@ -206,9 +206,9 @@ public static class ManageSecurity
         // stored name must stay equal to that enum member's text.
         ProgramSettingPageItem XframeOption = ProtectionPage.Add(SettingBase.AppHttpTagXFrameOptions.ToString(), Titles.X_FRAME_OPTIONS, ComponentType.PLATFORM_TEXTBOX);
         XframeOption.AddNote("X-Frame-Options: DENY | X-Frame-Options: SAMEORIGIN");
-        ProgramSettingPageItem ItemContentTypeOption = ProtectionPage.Add("AppHttpTagXContent", Titles.X_CONTENT_PROTECTION, ComponentType.PLATFORM_ITEM);
+        ProgramSettingPageItem ItemContentTypeOption = ProtectionPage.Add("AppHttpTagXContent", Titles.X_CONTENT_PROTECTION, ComponentType.CheckBox);
         ItemContentTypeOption.AddNote("X-Content-Type-Options: nosniff");
-        ProgramSettingPageItem ContentSecurity = ProtectionPage.Add("AppHttpTagContentSecurity", Titles.CONTENT_SECURITY, ComponentType.PLATFORM_ITEM);
+        ProgramSettingPageItem ContentSecurity = ProtectionPage.Add("AppHttpTagContentSecurity", Titles.CONTENT_SECURITY, ComponentType.CheckBox);
         ContentSecurity.AddNote("Enable Content-Security-Policy");
         ProgramSettingPageItem ItemContentSecurityPolicy = ProtectionPage.Add("AppHttpTagContentSecurityPolicy", Titles.CONTENT_SECURITY_POLICY, ComponentType.PLATFORM_TEXTBOX);
         // The notes hold example header values shown beside each field; they are not applied as

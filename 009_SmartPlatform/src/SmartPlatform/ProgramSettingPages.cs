@@ -228,8 +228,9 @@ public class ProgramSettingPages : Disposable
               {
                 AdvObjectItem FElement = Form.Items.Add(Item.ItemName, Item.ItemType);
                 FElement.Title = new AdvObjectPart(Item.ItemTitle);
+                // A copy: the form disposes its items' data after drawing, the page's stays.
                 if (Item.Data != null)
-                  FElement.Data = Item.Data;
+                  FElement.Data = new AdvData(Item.Data);
                 if (Item.Attributes != null)
                   FElement.Attributes = new JsonObject(Item.Attributes);
 
