@@ -90,7 +90,7 @@ internal static class AccountLogin
                             Item.Items = new AdvObjectItems();
                             AdvObjectItem Label = Item.Items.Add("Message", ComponentType.Label);
                             Label.Title = new AdvObjectPart(User.Title(Titles.TwoFactorAuthenticationStatus));
-                            Label.Value = new ActionResult("");
+                            Label.Value = new ActionResult(User.Title(Titles.TwoFactorAuthenticationStatus));
                             return UltraPage.ShowPage(User, RunOption, "", User.Title(Titles.Insert), ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, BaseDetail.GetList()), "user", "", "", (AdvObjectItem)null, BaseDetail);
                         }
                     }
@@ -122,7 +122,7 @@ internal static class AccountLogin
             // Only the first failure for this WebLogId creates the entry; later failures leave it
             // unchanged. Since the entry is not "confirm", the visitor is refused once ShowLogin
             // reaches UserBlockCount.
-            if (Application.UserBlock[User.WebLogId.ToString()] == null) { Application.UserBlock.Add(User.WebLogId.ToString(), UserName); }
+            if (Application.UserBlock[User.WebLogId.ToString()] == null) { Application.UserBlock.Add(User.WebLogId.ToString(), "Login", UserName); }
             // Web service callers get the bare result instead of an HTML page.
             if (User.PlatformType == PlatformType.WebService) { return new ActionResult(Login.ResultType, Login.ToString()); }
             return LoginPage(User, RunOption, BaseDetail, RedirectUrl, IsShowCaptcha, new ActionMessage(ResultType.Unauthorized, Messages.ErrorInLogin, Login.ToString())).Append(JavaScript.ShowNotice(LogType.Log, User.Title(Titles.Error), Login.ToString(), ""));
