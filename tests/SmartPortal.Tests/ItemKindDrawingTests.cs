@@ -36,6 +36,12 @@ public class ItemKindDrawingTests
             string Page = await Post("/admin/user/block/");
             Assert.Contains(">77</div>", Page);
             Assert.Contains("<div id=\"BlockType\" class=\"sp-r\" aria-disabled=\"false\" autocomplete=\"off\">block</div>", Page);
+            // A refused log-in's visit: its name under UserName, its kind under BlockType.
+            Application.UserBlock = new JsonObject();
+            await Portal.SignIn(new System.Net.Http.HttpClient(), "nobody-blocked", "Wrong-pass1");
+            Page = await Post("/admin/user/block/");
+            Assert.Contains("<div id=\"UserName\" class=\"sp-r\" aria-disabled=\"false\" autocomplete=\"off\">nobody-blocked</div>", Page);
+            Assert.Contains("<div id=\"BlockType\" class=\"sp-r\" aria-disabled=\"false\" autocomplete=\"off\">Login</div>", Page);
         }
         finally
         {
@@ -96,6 +102,8 @@ public class ItemKindDrawingTests
         {
             string Check = await Post("/Platform/IranTax/check2/", ("InvoiceReference", Reference), ("InvoiceId", "0"), ("InvoiceLogId", "0"));
             Assert.Matches("data-name=\"KINDS\"[^>]*data-row=\"1\">The kinds differ<", Check);
+            // A list with no rows and only its rows' placeholders draws no row.
+            Assert.DoesNotContain("[ApplicationSettingId]", await Post("/admin/setting/reviewuser/"));
         }
         finally
         {
@@ -113,6 +121,8 @@ public class ItemKindDrawingTests
         string Plugins = await Post("/admin/plugin/list/");
         foreach (string Name in new[] { "IranTax", "Zenmerio", "SmartStudio" })
             Assert.Contains("<card-body class=\"sp-card-footer\">" + Name + "</card-body>", Plugins);
+        // The themes' cards (ButtonItem) name their theme in their Footer.
+        Assert.Contains("<card-body class=\"sp-card-footer\">admin</card-body>", await Post("/admin/themes/"));
         // The Zenmerio backup list: a row per file, its buttons naming it.
         string Backup = Path.Combine(Portal.Root, "files", "backup", "kind-" + Guid.NewGuid().ToString("N") + ".zip");
         Directory.CreateDirectory(Path.GetDirectoryName(Backup));

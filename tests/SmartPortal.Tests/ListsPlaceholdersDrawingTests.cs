@@ -58,6 +58,26 @@ public class ListsPlaceholdersDrawingTests
         string Page = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Page'").ToString();
         Assert.Contains("value=\"" + Page + "\">Page</option>", await Post("/admin/object/type/", ("ObjectPlatform", "0")));
         Assert.Contains("value=\"/admin/report/\">platform.ShowReport</option>", await Post("/admin/report/"));
+        // A setting page's options, again on the second showing; the programs' selects.
+        for (int i = 0; i < 2; i++)
+            Assert.Contains("value=\"reCaptcha\">reCaptcha</option>", await Post("/admin/security/option/"));
+        Assert.Contains("value=\"1\">Portal</option>", await Post("/admin/studio/database/query/"));
+        Assert.Contains("value=\"1\">Portal</option>", await Post("/admin/object/enter/"));
+    }
+
+    [Fact]
+    public async Task AttributeValuesAndIconButtonsDrawWhole()
+    {
+        // A theme with quotes is in its editor's field whole, beside its name's field that the save reads.
+        string Folder = Path.Combine(Portal.Root, "wwwroot", "themes", "quoted");
+        Directory.CreateDirectory(Folder);
+        File.WriteAllText(Path.Combine(Folder, "default.htm"), "<html><body class=\"q1\"></body></html>");
+        string Edit = await Post("/admin/themes/edit/", ("Themes", "quoted"));
+        Assert.Contains("value=\"<html><body class=&quot;q1&quot;></body></html>\"", Edit);
+        Assert.Contains("<input type=\"text\" id=\"Themes\"", Edit);
+        Directory.Delete(Folder, true);
+        // A grid's icon buttons show their titles, their icons answer.
+        Assert.Contains("<img src=\"/themes/base/object/Edit.png\" alt=\"Edit\" class=\"sp-icon\"/>", await Post("/admin/setting/list/"));
     }
 
     [Fact]
@@ -94,5 +114,11 @@ public class ListsPlaceholdersDrawingTests
         Portal.Scalar("delete from logs.EmailLogs where EmailTitle='Dated head'");
         Assert.DoesNotContain("ERROR:DATE:PARSER", Mails);
         Assert.Matches("data-name=\"SendDate\"[^>]*data-row=\"0\"><span>", Mails);
+        // Date cells: the plugins' dates, a visit's date in its link column.
+        Assert.Matches("data-name=\"PluginDate\"[^>]*data-row=\"1\">\\d{4}/\\d\\d/\\d\\d<", await Post("/admin/plugin/installed/"));
+        Portal.Scalar("insert into WebLogs(WebLogTypeId,WebLogBrowerId,WebLogVersionId,WebLogLanguageId,LogDate,UrlHost,UrlReferrer,UserHostAddress,IsMobileDevice,IsCrawler,BusinessId) values(1,1,1,1,getdate(),'dated-host','','127.0.0.1',0,0," + Application.DefaultBusiness.BusinessId + ")");
+        string Visits = await Post("/admin/weblog/detail/");
+        Portal.Scalar("delete from WebLogs where UrlHost='dated-host'");
+        Assert.Matches("data-name=\"LogDate\"[^>]*data-row=\"1\"><a [^>]*><span>[0-9/]+ [0-9:]+</span>", Visits);
     }
 }
