@@ -256,6 +256,8 @@ public class AccountUserGroupSlipsTests
         string Page = await Portal.Get("/admin/setting/USER/");
         foreach (string Name in new[] { "AppCaptchaType", "AppHttpTagXSSProtection", "AppAccessControlAllowOrigin", "AppReferrerPolicy" })
             Assert.Contains("id=\"" + Name + "\"", Page);
+        // The security page's PLATFORM_ items (label, division) draw as what follows the prefix, no form.
+        Assert.DoesNotContain("<form", await Portal.Get("/admin/security/"));
     }
 
     private static HttpClient NewClient()

@@ -259,7 +259,8 @@ public static class Elements
         string Name = Enum.GetName(typeof(ComponentType), Id) ?? Enum.GetName(typeof(LayoutElementType), Id) ?? Enum.GetName(typeof(SystemElementType), Id) ?? Enum.GetName(typeof(OrganismType), Id);
         if (Name == null)
             return Id;
-        Name = Name.ToLowerInvariant();
+        // The PLATFORM_ types (PLATFORM_LABEL, PLATFORM_DIV ...) are read by what follows the prefix.
+        Name = Name.ToLowerInvariant().Replace("platform_", "");
         foreach ((string Part, ComponentType Element) in NameParts)
         {
             if (Part[0] == '^' ? Name.StartsWith(Part.Substring(1)) : Name.Contains(Part))
