@@ -44,8 +44,8 @@ internal class SpInsertUserLogsModel : PlatformModel {
         CreateStr.AppendLine("\tif(@LogTypeId=2)");
         CreateStr.AppendLine("\t  Update Users set UserOnline=0 where UserId=@UserId");
         CreateStr.AppendLine("");
-        CreateStr.AppendLine("    INSERT INTO Logs.UserLogs(UserId,ProgramId,WebLogId,ObjectId,TableId,TableField,LogTypeId,LogNote,LogDate)");
-        CreateStr.AppendLine("    VALUES(@UserId,@ProgramId,@WebLogId,@ObjectId,@TableId,@TableField,@LogTypeId,@LogNote,getdate())");
+        CreateStr.AppendLine("    INSERT INTO Logs.UserLogs(UserId,ProgramId,WebLogId,ObjectId,TableId,TableField,LogTypeId,LogNote,LogDate,Deleted)");
+        CreateStr.AppendLine("    VALUES(@UserId,@ProgramId,@WebLogId,@ObjectId,@TableId,@TableField,@LogTypeId,@LogNote,getdate(),0)");
         CreateStr.AppendLine("");
         CreateStr.AppendLine("     Select @@IDENTITY as UserLogId");
         CreateStr.AppendLine("END");

@@ -106,14 +106,16 @@ public class MediaCacheBackupMembersTests
     [Fact]
     public async Task UserReportSumsTheUserLogPerUserAndTheLogServiceGivesTheUsersOwn()
     {
+        // A real log-in writes the row that the report and the service list.
+        await Portal.SignIn(new HttpClient(), PortalHost.AdminName, PortalHost.AdminPassword);
         string Admin = Portal.Scalar("select UserId from Users where UserName='administrator'").ToString();
-        Portal.Scalar("insert into logs.UserLogs(UserId,BusinessId,ProgramId,WebLogId,LogTypeId,LogNote,LogDate,Deleted) values(" + Admin + ",1,0,0,1,'report job entry',getdate(),0)");
+        string Log = Portal.Scalar("select max(UserLogId) from logs.UserLogs where LogTypeId=1 and UserId=" + Admin).ToString();
         Assert.Contains("/admin/user/report/show/?UserId=" + Admin, await Post("/admin/user/report/summary/"));
-        Assert.Contains("report job entry", await Post("/admin/user/report/show/", ("UserId", Admin)));
+        Assert.Contains(Convert.ToDateTime(Portal.Scalar("select LogDate from logs.UserLogs where UserLogId=" + Log)).ToString(), await Post("/admin/user/report/show/", ("UserId", Admin)));
 
         Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebServiceActive", "true")));
         typeof(Application).Assembly.GetType("BaseWebService").GetMethod("Initial").Invoke(null, null);
-        Assert.Contains("\"LogNote\":\"report job entry\"", await Post("/services/logs/"));
+        Assert.Contains("\"LogId\":\"" + Log + "\"", await Post("/services/logs/"));
     }
 
     [Fact]
