@@ -1124,6 +1124,7 @@ public class AdvUser : UserInfo
 
             if (!(UserData.IsNullOrEmpty("FirstName"))) { this.FirstName = UserData["FirstName"].ToString(); }
             if (!(UserData.IsNullOrEmpty("LastName"))) { this.LastName = UserData["LastName"].ToString(); }
+            if (!(UserData.IsNullOrEmpty("UserEmail"))) { this.Email = UserData["UserEmail"].ToString(); }
             if (!(UserData.IsNullOrEmpty("TwoFactorEnabled"))) { this.TwoFactorEnabled = Code.CheckBoolean(UserData["TwoFactorEnabled"].ToString()); }
         }
         else

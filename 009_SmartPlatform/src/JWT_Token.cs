@@ -53,6 +53,8 @@ public static class JWT_Token
                 claims.Add(new Claim(TokenTypeToString(TokenTypes.UserName), User.UserName));
             if (!string.IsNullOrEmpty(User.LastName))
                 claims.Add(new Claim(TokenTypeToString(TokenTypes.UserTitle), User.LastName));
+            if (!string.IsNullOrEmpty(User.Email))
+                claims.Add(new Claim(TokenTypeToString(TokenTypes.UserEmail), User.Email));
             if (!string.IsNullOrEmpty(User.ParentName))
                 claims.Add(new Claim(TokenTypeToString(TokenTypes.ParentName), User.ParentName));
             if (!string.IsNullOrEmpty(User.GetUserImage(RunOption)))

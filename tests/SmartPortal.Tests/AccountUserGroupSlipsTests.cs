@@ -177,10 +177,15 @@ public class AccountUserGroupSlipsTests
     {
         int Hugo = await NewUser("hugo", "09120000044", await NewGroup("staff"));
         HttpClient Client = NewClient();
+        await Portal.SignIn(NewClient(), "hugo", "Pass-hugo1");
+        Portal.Scalar("update logs.UserLogs set LogDate='2001-01-01' where UserId=" + Hugo);
         await Portal.SignIn(Client, "hugo", "Pass-hugo1");
+        // The user's e-mail, and his last log-in before this one.
         string Info = await Portal.Post("/user/info/", true, Client, new (string, string)[0]);
         Assert.Contains(">hugo<", Info);
-        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Hugo + " and LogTypeId=1")));
+        Assert.Contains(">hugo@example.com<", Info);
+        Assert.Contains("2001", Info);
+        Assert.Equal(2, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Hugo + " and LogTypeId=1")));
 
         Portal.Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(" + Hugo + ",5,'hugos','mine',0)");
         Portal.Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(1,5,'others','not mine',0)");

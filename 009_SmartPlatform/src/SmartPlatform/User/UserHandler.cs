@@ -349,6 +349,7 @@ namespace SmartPlatform.User
             using (var sqlquery = new AdvSql(SqlSource.Platform, "logs.UserLogsInfo"))
             {
                 sqlquery.Output = "top 2 * ";
+                sqlquery.OrderBy = "UserLogId desc";
                 sqlquery.Append("UserId", User.UserId, FieldType.Number, "=");
                 sqlquery.Append("LogTypeId", (int)UserLogType.Login, FieldType.Number, "=");
                 using (var Data = Application.Query.ExecSQL(User, RunOption, sqlquery.SqlOption, sqlquery.Create()))

@@ -128,10 +128,13 @@ namespace SmartFramework.Engine.SmartPlatform
         Url = 34,
 
         /// <summary>
-        /// The last value is 35. Keep each new text short, because it becomes a claim name in every
+        /// The last value is 36. Keep each new text short, because it becomes a claim name in every
         /// token.
         /// </summary>
         [AbvAttribute("us")]
-        UserStatus = 35
+        UserStatus = 35,
+
+        [AbvAttribute("ue")]
+        UserEmail = 36
     }
 }
