@@ -68,7 +68,7 @@ public static class AppAccountLogin
                     return AppAccountLoginOtp.Draw(User, RunOption, BaseDetail, RedirectUrl, IsCaptcha, Message);
                 default:
                     // ParametersCheck
-                    if (BaseDetail == null || BaseDetail.Count == 0)
+                    if (BaseDetail == null || BaseDetail.Count == 0 || BaseDetail.IsNullOrEmpty("UserName"))
                         return Showlogin(User, RunOption, BaseDetail, RedirectUrl, IsCaptcha, Message);
 
                     return Login(User, RunOption, BaseDetail, RedirectUrl, IsCaptcha);

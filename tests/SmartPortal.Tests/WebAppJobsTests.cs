@@ -42,6 +42,8 @@ public class WebAppJobsTests
     public async Task AppLogInFromItsPageOpensASessionOfTheApp()
     {
         HttpClient Visitor = NewClient();
+        // A plain visit to the log-in is no failed log-in.
+        Assert.DoesNotContain("USER_LOGIN_ERROR", await Get(Visitor, "/app/user/login/"));
         // A protected app page falls through to the log-in for a visitor.
         string Page = await Get(Visitor, "/app/user/dashboard/");
         Assert.Contains("form-action=\"/app/user/login/\"", Page);
