@@ -670,6 +670,7 @@ public class Business:BusinessInfo
     {
         try
         {   
+            Authorazations = null;
             using(AdvData DataSet = BusinessAuthorizationHandler.Loads(User,RunOption,BusinessId))
             {
                 if (DataSet.SqlResult.ResultType == ResultType.Error)

@@ -78,6 +78,11 @@ public class AccountUserGroupSlipsTests
             // The provider's icon goes to the provider's address (_Self), on the log-in and register pages.
             foreach (string Page in new[] { "/user/login/", "/user/register/" })
                 Assert.Matches("client_id=client-88[^\"]*','divMain','','_Self'", await Portal.Get(Page, NewClient()));
+            // An edited provider's client id is offered at once, in place of the old one.
+            await Portal.Post("/admin/business/Authorization/save/", true, null, new[] { ("BusinessAuthorizationId", Portal.Scalar("select BusinessAuthorizationId from BusinessAuthorizations where AuthorizationClientID='client-88'").ToString()),
+                ("BusinessId", Business.ToString()), ("AuthorizationParentId", (await NewGroup("staff")).ToString()), ("AuthorizationProvider", "yahoo"), ("AuthorizationClientID", "client-89"),
+                ("AuthorizationClientSecret", "secret-88"), ("AuthorizationRedirectURL", Portal.Url + "/user/oauth/yahoo/") });
+            Assert.Contains("client_id=client-89", await Portal.Get("/user/login/", NewClient()));
         }
         finally
         {
