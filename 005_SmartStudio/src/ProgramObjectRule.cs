@@ -216,7 +216,7 @@ static class ProgramObjectRule
         {
             using (AdvData Data = Application.Query.ExecSQL(User, RunOption, SqlParameter, "Select * from ObjectRules where (Deleted=0)" + Where))
             {
-                using (AdvObjectItem GridItem = new AdvObjectItem("Grid"))
+                using (AdvObjectItem GridItem = new AdvObjectItem("Grid", ComponentType.Grid))
                 {
                     // The grid shows at most Application.MaxRowCount rows.
                     GridItem.AddAttribute(ItemAttribute.MaxRow, Application.MaxRowCount);

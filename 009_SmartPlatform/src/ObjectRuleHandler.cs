@@ -73,7 +73,7 @@ public static class ObjectRuleHandler
         }
         using (GuidCode code = new GuidCode("ObjectRules", ObjectRule.RuleCode))
         {
-            if (!code.CheckExist(User, RunOption, "ObjectRules", ObjectRule.ObjectRuleId, "RuleCode", out ActionMessage m))
+            if (!code.CheckExist(User, RunOption, "ObjectRuleId", ObjectRule.ObjectRuleId, "RuleCode", out ActionMessage m))
             {
                 r.ResultType = m.ResultType;
                 r.Note = User.Message(m.Message);
@@ -105,6 +105,7 @@ public static class ObjectRuleHandler
                 ObjectRule.RuleCode = Code.GetGuid(0, "");
             }
             jl.Add("ObjectId", ObjectRule.ObjectId, FieldType.Number);
+            jl.Add("ProgramId", ObjectRule.ProgramId, FieldType.Number);
             jl.Add("RuleCode", ObjectRule.RuleCode, FieldType.Key);
             jl.Add("RuleName", ObjectRule.RuleName.Trim());
             jl.Add("RuleTitle", ObjectRule.RuleTitle.Trim());

@@ -231,10 +231,15 @@ public class AccountUserGroupSlipsTests
         Assert.Equal(2, Regex.Matches(Saved, "EditComplete").Count);
         Assert.Equal(Group, Convert.ToInt32(Portal.Scalar("select ParentId from Users where UserName='kurt'")));
 
-        // The rule page shows the program's rules, a rule the group may use checked.
-        Portal.Scalar("insert into ObjectRules(ObjectId,ProgramId,RuleCode,RuleName,RuleTitle,Deleted) values(0,0,NEWID(),'CanExport','Can export',0)");
+        // A program rule made in the studio is listed there; the rule page shows it by its title, a switch that sends its change.
+        Assert.Contains("Saved", await Portal.Post("/admin/studio/setting/rules/Save/", true, null, new[] { ("ObjectRuleId", ""), ("ProgramId", "0"), ("RuleName", "CanExport"),
+            ("RuleTitle", "Can export"), ("RuleCode", Guid.NewGuid().ToString()), ("RuleValue", "1"), ("RuleNote", "") }));
+        Assert.Contains(">CanExport<", await Portal.Post("/admin/studio/setting/rules/", true, null, new (string, string)[0]));
         int Rule = Convert.ToInt32(Portal.Scalar("select ObjectRuleId from ObjectRules where RuleName='CanExport'"));
-        Assert.Contains("id=\"Rule_" + Group + "_" + Rule + "\"", await Portal.Get("/admin/user/rule/?GroupId=" + Group));
+        string Rules = await Portal.Get("/admin/user/rule/?GroupId=" + Group);
+        Assert.Contains("id=\"Rule_" + Group + "_" + Rule + "\"", Rules);
+        Assert.Contains(">Can export<", Rules);
+        Assert.Contains("change(run('/admin/user/rule/save/?UserId=" + Group + "&ObjectRuleId=" + Rule + "&CanUse='+this.checked))", Rules);
         await Portal.Post("/admin/user/rule/save/", true, null, new[] { ("UserId", Group.ToString()), ("ObjectRuleId", Rule.ToString()), ("CanUse", "true") });
         Assert.Matches("id=\"Rule_" + Group + "_" + Rule + "\"[^>]*checked", await Portal.Get("/admin/user/rule/?GroupId=" + Group));
     }

@@ -1746,6 +1746,8 @@ namespace SmartPortal.Web.User
                             Frame1.Class.Append("sp-c-2 sp-center sp-p-2 sp-border sp-m-2 sp-bg-white");
                             Frame1.ItemMode = InputMode.Update;
                             Frame1.FieldName = "CanUse";
+                            Frame1.Title = new AdvObjectPart("[RuleTitle]");
+                            Frame1.Ultra = new HtmlUltra("change(run('" + BaseUrl + "rule/save/?UserId=[UserId]&ObjectRuleId=[ObjectRuleId]&CanUse='+this.checked));");
                             return ElementCompiler.Compile(User, RunOption, Frame, RunOption.DrawOption, BaseDetail.GetList());
                         }
                     }
