@@ -78,6 +78,11 @@ public class AccountUserGroupSlipsTests
             // The provider's icon goes to the provider's address (_Self), on the log-in and register pages.
             foreach (string Page in new[] { "/user/login/", "/user/register/" })
                 Assert.Matches("client_id=client-88[^\"]*','divMain','','_Self'", await Portal.Get(Page, NewClient()));
+            // An edited provider's client id is offered at once, in place of the old one.
+            await Portal.Post("/admin/business/Authorization/save/", true, null, new[] { ("BusinessAuthorizationId", Portal.Scalar("select BusinessAuthorizationId from BusinessAuthorizations where AuthorizationClientID='client-88'").ToString()),
+                ("BusinessId", Business.ToString()), ("AuthorizationParentId", (await NewGroup("staff")).ToString()), ("AuthorizationProvider", "yahoo"), ("AuthorizationClientID", "client-89"),
+                ("AuthorizationClientSecret", "secret-88"), ("AuthorizationRedirectURL", Portal.Url + "/user/oauth/yahoo/") });
+            Assert.Contains("client_id=client-89", await Portal.Get("/user/login/", NewClient()));
         }
         finally
         {
@@ -177,10 +182,15 @@ public class AccountUserGroupSlipsTests
     {
         int Hugo = await NewUser("hugo", "09120000044", await NewGroup("staff"));
         HttpClient Client = NewClient();
+        await Portal.SignIn(NewClient(), "hugo", "Pass-hugo1");
+        Portal.Scalar("update logs.UserLogs set LogDate='2001-01-01' where UserId=" + Hugo);
         await Portal.SignIn(Client, "hugo", "Pass-hugo1");
+        // The user's e-mail, and his last log-in before this one.
         string Info = await Portal.Post("/user/info/", true, Client, new (string, string)[0]);
         Assert.Contains(">hugo<", Info);
-        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Hugo + " and LogTypeId=1")));
+        Assert.Contains(">hugo@example.com<", Info);
+        Assert.Contains("2001", Info);
+        Assert.Equal(2, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Hugo + " and LogTypeId=1")));
 
         Portal.Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(" + Hugo + ",5,'hugos','mine',0)");
         Portal.Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,Deleted) values(1,5,'others','not mine',0)");
@@ -221,10 +231,15 @@ public class AccountUserGroupSlipsTests
         Assert.Equal(2, Regex.Matches(Saved, "EditComplete").Count);
         Assert.Equal(Group, Convert.ToInt32(Portal.Scalar("select ParentId from Users where UserName='kurt'")));
 
-        // The rule page shows the program's rules, a rule the group may use checked.
-        Portal.Scalar("insert into ObjectRules(ObjectId,ProgramId,RuleCode,RuleName,RuleTitle,Deleted) values(0,0,NEWID(),'CanExport','Can export',0)");
+        // A program rule made in the studio is listed there; the rule page shows it by its title, a switch that sends its change.
+        Assert.Contains("Saved", await Portal.Post("/admin/studio/setting/rules/Save/", true, null, new[] { ("ObjectRuleId", ""), ("ProgramId", "0"), ("RuleName", "CanExport"),
+            ("RuleTitle", "Can export"), ("RuleCode", Guid.NewGuid().ToString()), ("RuleValue", "1"), ("RuleNote", "") }));
+        Assert.Contains(">CanExport<", await Portal.Post("/admin/studio/setting/rules/", true, null, new (string, string)[0]));
         int Rule = Convert.ToInt32(Portal.Scalar("select ObjectRuleId from ObjectRules where RuleName='CanExport'"));
-        Assert.Contains("id=\"Rule_" + Group + "_" + Rule + "\"", await Portal.Get("/admin/user/rule/?GroupId=" + Group));
+        string Rules = await Portal.Get("/admin/user/rule/?GroupId=" + Group);
+        Assert.Contains("id=\"Rule_" + Group + "_" + Rule + "\"", Rules);
+        Assert.Contains(">Can export<", Rules);
+        Assert.Contains("change(run('/admin/user/rule/save/?UserId=" + Group + "&ObjectRuleId=" + Rule + "&CanUse='+this.checked))", Rules);
         await Portal.Post("/admin/user/rule/save/", true, null, new[] { ("UserId", Group.ToString()), ("ObjectRuleId", Rule.ToString()), ("CanUse", "true") });
         Assert.Matches("id=\"Rule_" + Group + "_" + Rule + "\"[^>]*checked", await Portal.Get("/admin/user/rule/?GroupId=" + Group));
     }
