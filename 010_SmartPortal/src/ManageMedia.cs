@@ -23,7 +23,7 @@ public static class ManageMedia
         {
         FileSystem BaseSystem = User.Program(RunOption).Files;
         string BaseDirectory = "";
-        string RequestUrl = RunOption.Page.Path(RunOption).ToLower();
+        string RequestUrl = RunOption.Page.Path(RunOption);
         string Action = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
         switch (Action)
             {
@@ -247,15 +247,15 @@ public static class ManageMedia
                             linkUpload.AddAttribute(ItemAttribute.ActionType, Ultra_Type.PopupAjax);
                     
                         AdvObjectItem linkCreFile = Buttons.Items.Add("CreateFile", ComponentType.Link);
-                        linkCreFile.Action = User.CreateUrl(RunOption, BaseUrl, "/createdirectory/?Directory=" + Directory + URLList);
-                        linkCreFile.Image = new AdvObjectImage(User.GetIcon(RunOption, "/Images/light/CreateFolder.svg"));
+                        linkCreFile.Action = User.CreateUrl(RunOption, BaseUrl, "/createfile/?Directory=" + Directory + URLList);
+                        linkCreFile.Image = new AdvObjectImage(User.GetIcon(RunOption, "/Images/light/CreateFile.svg"));
                             linkCreFile.Class.Append("sp-icon");
                             linkCreFile.AddAttribute(ItemAttribute.ParentClass, "sp-group");
                             linkCreFile.AddAttribute(ItemAttribute.ActionType, Ultra_Type.PopupAjax);
 
                         AdvObjectItem linkCreFolder = Buttons.Items.Add("CreateFolder", ComponentType.Link);
-                        linkCreFolder.Action = User.CreateUrl(RunOption, BaseUrl, "/createfile/?Directory=" + Directory + URLList);
-                        linkCreFolder.Image = new AdvObjectImage(User.GetIcon(RunOption, "/Images/light/CreateFile.svg"));
+                        linkCreFolder.Action = User.CreateUrl(RunOption, BaseUrl, "/createdirectory/?Directory=" + Directory + URLList);
+                        linkCreFolder.Image = new AdvObjectImage(User.GetIcon(RunOption, "/Images/light/CreateFolder.svg"));
                             linkCreFolder.Class.Append("sp-icon");
                             linkCreFolder.AddAttribute(ItemAttribute.ParentClass, "sp-group");
                             linkCreFolder.AddAttribute(ItemAttribute.ActionType, Ultra_Type.PopupAjax);
@@ -316,6 +316,8 @@ public static class ManageMedia
                                 }
                             }
 
+                        // A tile's address is its kind and the folder under the kind's root (the file root for Files).
+                        string TypeRoot = TypeD == DirectoryType.Files ? BaseSystem.RootDirectory : "/" + TypeD.ToString() + "/";
                         if (!string.IsNullOrEmpty(Directory) && Directory.Contains("/"))
                             if (!string.IsNullOrEmpty(ReplaceFirst(Directory, Directory.Substring(0, Directory.IndexOf("/", 1) + 1), "")))
                                 {
@@ -323,7 +325,7 @@ public static class ManageMedia
                                 Row.Add("FileType", "Directory");
                                 Row.Add("FileName", "Parent");
                                 Row.Add("FileTitle", User.Title(Titles.Parent));
-                                Row.Add("FileAddress", "/" + TypeD.ToString() + "/"+Code.ReplaceFirst(ParentDirectory(Directory),"/"+TypeD.ToString()+"/",""));
+                                Row.Add("FileAddress", "/" + TypeD.ToString() + "/"+Code.ReplaceFirst(ParentDirectory(Directory),TypeRoot,""));
                                 Row.Add("DataType", "parent");
                                 Row.Add("FileImage", User.GetIcon(RunOption,"/images/extensions/ParentDir.png"));
                                 Data.Table.Add(Row);
@@ -346,7 +348,7 @@ public static class ManageMedia
                                                 Row.Add("FileType", "Directory");
                                                 Row.Add("FileName", BaseSubDirectory.Name);
                                                 Row.Add("FileTitle", ShortName);
-                                                Row.Add("FileAddress", "/" + TypeD.ToString() + "/" +  Code.ReplaceFirst(Directory, "/" + TypeD.ToString() + "/", "") +BaseSubDirectory.Name+"/");
+                                                Row.Add("FileAddress", "/" + TypeD.ToString() + "/" +  Code.ReplaceFirst(Directory, TypeRoot, "") +BaseSubDirectory.Name+"/");
                                                 Row.Add("FileImage", User.GetIcon(RunOption, "/images/extensions/dir.png"));
                                                 Data.Table.Add(Row);
                                                 }
@@ -949,8 +951,10 @@ public static class ManageMedia
                                 string CurrentDirectory = User.Directory(RunOption).ToLower();
                                 if (oldName.StartsWith(Application.DefaultThemesUrl))
                                     CurrentDirectory = Application.DefaultThemesUrl;
-                                string OldDir = "/" + CurrentDirectory + "/" + ReplaceFirst(oldName, CurrentDirectory, "");
-                                string NewDir = "/" + CurrentDirectory + "/" + ReplaceFirst(NewDirectory, CurrentDirectory, "");
+                                // The folder goes into the destination under its own name, as a file does.
+                                string OldDir = UltraUrl.Combine(CurrentDirectory, ReplaceFirst(oldName, CurrentDirectory, ""));
+                                string NewDir = UltraUrl.Combine(CurrentDirectory, ReplaceFirst(NewDirectory, CurrentDirectory, "") + "/" + Path.GetFileName(oldName.TrimEnd('/')) + "/");
+                                BaseSystem.CreateDirectory(User, RunOption, NewDir);
                                 using (AdvDirectories sub = BaseSystem.Directories(User, RunOption, OldDir, "", 1))
                                     {
                                     if (sub != null)
@@ -963,7 +967,7 @@ public static class ManageMedia
                                     if (sub != null)
                                         if (sub.Count > 0)
                                             foreach (AdvFile File in sub)
-                                                BaseSystem.CopyDirectory(User, RunOption, File.FileAddress,
+                                                BaseSystem.Copy(User, RunOption, File.FileAddress,
                                                     File.FileAddress.Replace(OldDir, NewDir));
                                     }
                                 }

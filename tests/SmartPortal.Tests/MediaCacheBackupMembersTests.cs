@@ -35,6 +35,10 @@ public class MediaCacheBackupMembersTests
         File.WriteAllText(Path.Combine(Files, "from", "a.txt"), "copied");
         File.WriteAllText(Path.Combine(Files, "from", "deep", "b.txt"), "deep");
 
+        // A folder is pasted with what it holds, under its own name.
+        await Post("/admin/media/copy/", ("FileName", "/files/clipjob/from/"));
+        await Post("/admin/media/past/", ("Directory", "/files/clipjob/to/"));
+        Assert.Equal("deep", File.ReadAllText(Path.Combine(Files, "to", "from", "deep", "b.txt")));
         // A copy without a destination waits in the clipboard; each paste copies it again.
         Assert.Contains("OperationSuccessful", await Post("/admin/media/copy/", ("FileName", "/files/clipjob/from/a.txt")));
         await Post("/admin/media/past/", ("Directory", "/files/clipjob/to/"));

@@ -66,15 +66,35 @@ public class MediaSettingsMessageJobsTests
         Assert.False(Directory.Exists(Path.Combine(Files, "jobdocs")));
     }
 
+    // A 40 x 20 PNG.
+    private static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAACgAAAAUCAIAAABwJOjsAAAAJElEQVR4nGM4YWQ0IIhh1OJRi0ctHrV41OJRi0ctHrV45FgMAAkCqa66Bn33AAAAAElFTkSuQmCC");
+
     [Fact]
     public async Task ImagesComeScaled()
     {
-        // A 40 x 20 PNG.
-        byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAACgAAAAUCAIAAABwJOjsAAAAJElEQVR4nGM4YWQ0IIhh1OJRi0ctHrV41OJRi0ctHrV45FgMAAkCqa66Bn33AAAAAElFTkSuQmCC");
         string Uploaded = await Upload("red.png", "/files/images/", Png);
         string FileName = Uploaded.Split("\"FileUrl\":\"/files/images/")[1].Split('"')[0];
         byte[] Scaled = await Portal.Client.GetByteArrayAsync(Portal.Url + "/images/images/20/" + FileName);
         Assert.Equal(20, (Scaled[16] << 24) | (Scaled[17] << 16) | (Scaled[18] << 8) | Scaled[19]);
+    }
+
+    [Fact]
+    public async Task MediaFolderTilesOpenTheirFolderWhoseUploadsAreServedAndEachCreateLinkOpensItsForm()
+    {
+        string FileUrl = (await Upload("red.png", "/files/tilejob/", Png)).Split("\"FileUrl\":\"")[1].Split('"')[0];
+        Directory.CreateDirectory(Path.Combine(Portal.Root, "files", "tilejob", "inner"));
+        // A folder's tile opens the folder under the file root; Parent goes back up one.
+        Assert.Contains("load('/admin/media/Files/files/tilejob/','divDirectory'", await Post("/admin/media/Files/files/"));
+        string Folder = await Post("/admin/media/Files/files/tilejob/");
+        Assert.Contains("load('/admin/media/Files/files/tilejob/inner/','divDirectory'", Folder);
+        Assert.Contains("load('/admin/media/Files/files/','divDirectory'", Folder);
+        // The upload and its tile's thumbnail are served where the page names them.
+        string Thumb = FileUrl.Replace("/tilejob/", "/tilejob/__thumb/");
+        Assert.Contains("<img src=\"" + Thumb + "\"", Folder);
+        Assert.Equal(Png, await Portal.Client.GetByteArrayAsync(Portal.Url + FileUrl));
+        Assert.NotEmpty(await Portal.Client.GetByteArrayAsync(Portal.Url + Thumb));
+        Assert.Contains("load('/admin/media/createfile/?Directory=/files/tilejob/','divMain',''));\" title=\"CreateFile\"", Folder);
+        Assert.Contains("load('/admin/media/createdirectory/?Directory=/files/tilejob/','divMain',''));\" title=\"CreateFolder\"", Folder);
     }
 
     [Fact]

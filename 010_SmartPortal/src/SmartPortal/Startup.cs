@@ -398,6 +398,14 @@ public class Startup
             },
             ContentTypeProvider = provider
         });
+        // Uploads are written under the content root's files/ (the program's file root is the
+        // content root), and the pages name them at /files/...: they are served from there.
+        app.UseStaticFiles(new StaticFileOptions
+        {
+            FileProvider = new PhysicalFileProvider(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(env.ContentRootPath, "files")).FullName),
+            RequestPath = "/files",
+            ContentTypeProvider = provider
+        });
         app.UseAntiforgery();
         app.UseRequestTimeouts();
         app.UseRouting();

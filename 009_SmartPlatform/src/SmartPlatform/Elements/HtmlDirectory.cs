@@ -112,7 +112,7 @@ namespace SmartPlatform
                         {
                             // In picker mode, a folder click reloads the "divDirectory" panel and
                             // passes Result along, so selection still works one level deeper.
-                            ui.Action = "/admin/media/" + FileAddress + "?Result=" + Target;
+                            ui.Action = "/admin/media" + FileAddress + "?Result=" + Target;
                             Li.Ultra = ui.Create(User, RunOption, DrawOption, DataRow, BaseDetail);
                         }
                     }
@@ -120,7 +120,7 @@ namespace SmartPlatform
                     {
                         using (HtmlUltra ui = new HtmlUltra(Ultra_Model.Ultra, Ultra_Type.Page, "divDirectory", "", 0, 0))
                         {
-                            ui.Action = "/admin/media/" + FileAddress;
+                            ui.Action = "/admin/media" + FileAddress;
                             ui.Popup = "/admin/media/popup/?directory=" + FileAddress;
                             Li.Ultra = ui.Create(User, RunOption, DrawOption, DataRow, BaseDetail);
                         }
