@@ -98,6 +98,26 @@ public class MediaSettingsMessageJobsTests
     }
 
     [Fact]
+    public async Task AVisitorsThemeNamedWithCapitalsIsDrawn()
+    {
+        string Theme = Path.Combine(Portal.Root, "wwwroot", "themes", "CaseJob");
+        Directory.CreateDirectory(Theme);
+        try
+        {
+            foreach (string Page in new[] { "default.htm", "empty.htm" })
+                File.WriteAllText(Path.Combine(Theme, Page), "<html><body>CASEJOB [Page_Content]</body></html>");
+            // The cookie, read beside the change's token, names the theme as it is written.
+            using HttpClient Visitor = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+            await Visitor.GetAsync(Portal.Url + "/platform/themes/change/?Themes=CaseJob");
+            Assert.StartsWith("<html><body>CASEJOB", await Visitor.GetStringAsync(Portal.Url + "/?_n=" + Guid.NewGuid().ToString("N")));
+        }
+        finally
+        {
+            Directory.Delete(Theme, true);
+        }
+    }
+
+    [Fact]
     public async Task LanguageIsAddedAndItsWordsAreWrittenReadAndDeleted()
     {
         Assert.Contains("RefreshIsDone", await Post("/admin/language/save/", ("LanguageName", "41")));

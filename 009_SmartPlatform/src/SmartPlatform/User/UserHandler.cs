@@ -2390,6 +2390,9 @@ namespace SmartPlatform.User
                                 Message = JWT_Token.ReadToken(User, RunOption, User.GetToken(), Platform);
                                 if (Message.ResultType == ResultType.Successful)
                                 {
+                                    // The token keeps the theme lower-cased; the cookie keeps it as it is written.
+                                    if (RunOption.Page.Cookies is not null && RunOption.Page.Cookies["Themes"] != null)
+                                        User.SetThemes(RunOption, RunOption.Page.Cookies["Themes"].ToString());
                                     if (Path.StartsWith(Application.DefaultThemesUrl) || Path.StartsWith(Application.DefaultFilesUrl))
                                         return true;
                                     return SetProgramByPath(User, RunOption, Path, out Message);
