@@ -231,6 +231,8 @@ public class AccountUserGroupSlipsTests
         Assert.Equal(2, Regex.Matches(Saved, "EditComplete").Count);
         Assert.Equal(Group, Convert.ToInt32(Portal.Scalar("select ParentId from Users where UserName='kurt'")));
 
+        // The rule form's "..." answers in its Code field (TargetId).
+        Assert.Contains("load('/platform/guid/?result=RuleCode','RuleCode','')", await Portal.Get("/admin/studio/setting/rules/insert/?ProgramId=1"));
         // A program rule made in the studio is listed there; the rule page shows it by its title, a switch that sends its change.
         Assert.Contains("Saved", await Portal.Post("/admin/studio/setting/rules/Save/", true, null, new[] { ("ObjectRuleId", ""), ("ProgramId", "0"), ("RuleName", "CanExport"),
             ("RuleTitle", "Can export"), ("RuleCode", Guid.NewGuid().ToString()), ("RuleValue", "1"), ("RuleNote", "") }));

@@ -220,7 +220,7 @@ namespace SmartPlatform
 
                 // Target (pages also name it UltraTarget: the IranTax console's buttons; the media
                 // manager's items BusinessName; the user import's buttons AjaxId; the studio
-                // function form's buttons Output)
+                // function form's buttons Output; the studio's rule form, the access pages TargetId)
                 if (Item.CheckAttribute(ItemAttribute.Ultra_Target))
                     Target = Item.GetAttribute(ItemAttribute.Ultra_Target);
                 else if (Item.CheckAttribute(ItemAttribute.UltraTarget))
@@ -231,6 +231,8 @@ namespace SmartPlatform
                     Target = Item.GetAttribute(ItemAttribute.AjaxId);
                 else if (Item.CheckAttribute(ItemAttribute.Output))
                     Target = Item.GetAttribute(ItemAttribute.Output);
+                else if (Item.CheckAttribute(ItemAttribute.TargetId))
+                    Target = Item.GetAttribute(ItemAttribute.TargetId);
 
                 //
                 Param = Item.GetAttribute(ItemAttribute.Ultra_Param);
