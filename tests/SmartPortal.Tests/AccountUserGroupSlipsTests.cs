@@ -252,6 +252,7 @@ public class AccountUserGroupSlipsTests
         string Form = await Portal.Get("/admin/user/import/");
         Assert.Matches("id=\"Revise\"[^>]*ultra-target=\"divUserMessage\"", Form);
         Assert.Contains("href=\"/admin/user/import/sample/\"", Form);
+        Assert.Matches("title=\"ImportExample\"><label[^>]*>ImportExample</label>", Form);
         Assert.Contains("UserMobile", await Portal.Get("/admin/user/import/sample/"));
     }
 

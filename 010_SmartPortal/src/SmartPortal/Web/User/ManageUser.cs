@@ -1940,6 +1940,7 @@ namespace SmartPortal.Web.User
                         Detail = Page.Items.Add("Sample", ComponentType.Information);
                         Detail.Action = User.CreateUrl(RunOption, BaseUrl, "/import/sample/");
                         Detail.Title = new AdvObjectPart(User.Title(Titles.ImportExample));
+                        Detail.Value = new ActionResult(User.Title(Titles.ImportExample));
                         AdvObjectItem Buttons = Page.Items.Add("Buttons", ComponentType.Buttons);
                         Buttons.Items = new AdvObjectItems();
                         Detail = Buttons.Items.Add("Revise", ComponentType.Button, HtmlButtonType.Submit);
