@@ -377,7 +377,6 @@ static class ManageThemes
             ActionResult sValue;
             ActionMessage Message;
             sValue = Application.Files.OpenFile(User, RunOption, Application.DefaultThemesUrl + Themes + "/default.htm", ActionCache.Default, out Message);
-            sValue.Replace("&", "&amp;").Replace("</textarea>", "&lt;/textarea&gt;");
 
             if (User.Business(RunOption) != null && User.Business(RunOption).Option.HtmlEditor)
                 oItem = oRight.Items.Add("ThemesValue", ComponentType.EditHtml, HtmlEditorType.Html);

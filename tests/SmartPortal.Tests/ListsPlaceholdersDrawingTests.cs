@@ -68,13 +68,17 @@ public class ListsPlaceholdersDrawingTests
     [Fact]
     public async Task AttributeValuesAndIconButtonsDrawWhole()
     {
-        // A theme with quotes is in its editor's field whole, beside its name's field that the save reads.
+        // An attribute value keeps its quotes; a theme with quotes and lines is in its editor's
+        // field (a MultiLineTextBox: a text area) whole, beside its name's field that the save reads;
+        // its Save answers in its message box (Alert).
+        Assert.Contains("value=\"say &quot;hi&quot;\"", await Post("/admin/studio/function/insert/", ("FunctionTitle", "say \"hi\"")));
         string Folder = Path.Combine(Portal.Root, "wwwroot", "themes", "quoted");
         Directory.CreateDirectory(Folder);
-        File.WriteAllText(Path.Combine(Folder, "default.htm"), "<html><body class=\"q1\"></body></html>");
+        File.WriteAllText(Path.Combine(Folder, "default.htm"), "<html><body class=\"q1\">\n&amp;</body></html>");
         string Edit = await Post("/admin/themes/edit/", ("Themes", "quoted"));
-        Assert.Contains("value=\"<html><body class=&quot;q1&quot;></body></html>\"", Edit);
+        Assert.Matches("<textarea [^>]*id=\"ThemesValue\"[^>]*><html><body class=\"q1\">\n&amp;amp;</body></html></textarea>", Edit);
         Assert.Contains("<input type=\"text\" id=\"Themes\"", Edit);
+        Assert.Matches("id=\"Save\"[^>]*ultra-target=\"divSaveMessage\"", Edit);
         Directory.Delete(Folder, true);
         // A grid's icon buttons show their titles, their icons answer.
         Assert.Contains("<img src=\"/themes/base/object/Edit.png\" alt=\"Edit\" class=\"sp-icon\"/>", await Post("/admin/setting/list/"));

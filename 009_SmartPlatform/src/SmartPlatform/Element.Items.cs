@@ -237,7 +237,7 @@ public static class Elements
         ("dropdown", ComponentType.Select), ("select", ComponentType.Select),
         ("htmlbox", ComponentType.Editor),
         ("date", ComponentType.DatePicker), ("time", ComponentType.TimePicker),
-        ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("^text", ComponentType.TextBox),
+        ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("multiline", ComponentType.TextArea), ("^text", ComponentType.TextBox),
         ("input", ComponentType.TextBox), ("textbox", ComponentType.TextBox), ("alia", ComponentType.TextBox),
         ("text_box", ComponentType.TextBox), ("edit", ComponentType.TextBox), ("image", ComponentType.Image),
         ("picture", ComponentType.Image), ("logo", ComponentType.Image), ("upload", ComponentType.File),

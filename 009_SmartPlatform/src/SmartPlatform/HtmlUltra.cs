@@ -220,7 +220,8 @@ namespace SmartPlatform
 
                 // Target (pages also name it UltraTarget: the IranTax console's buttons; the media
                 // manager's items BusinessName; the user import's buttons AjaxId; the studio
-                // function form's buttons Output; the studio's rule form, the access pages TargetId)
+                // function form's buttons Output; the studio's rule form, the access pages TargetId;
+                // the theme editor's Save and Refresh Alert)
                 if (Item.CheckAttribute(ItemAttribute.Ultra_Target))
                     Target = Item.GetAttribute(ItemAttribute.Ultra_Target);
                 else if (Item.CheckAttribute(ItemAttribute.UltraTarget))
@@ -233,6 +234,8 @@ namespace SmartPlatform
                     Target = Item.GetAttribute(ItemAttribute.Output);
                 else if (Item.CheckAttribute(ItemAttribute.TargetId))
                     Target = Item.GetAttribute(ItemAttribute.TargetId);
+                else if (Item.CheckAttribute(ItemAttribute.Alert))
+                    Target = Item.GetAttribute(ItemAttribute.Alert);
 
                 //
                 Param = Item.GetAttribute(ItemAttribute.Ultra_Param);
