@@ -204,13 +204,13 @@ static class ProgramObjectRule
     static ActionResult ShowObjectRules(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramId)
     {
         // Only integer ids are joined into this filter, so the concatenation adds digits alone.
-        string Where = "and(ObjectId=0)and(ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")";
+        string Where = "and(ObjectId=0)and(ProgramId=" + ProgramId.ToString() + ")";
 
         // A missing ObjectId, or ObjectId "0", adds another program clause. Any other value limits
         // the list to ObjectId=-1 on top of the ObjectId=0 clause already in place.
         if (BaseDetail["ObjectId"] != null && BaseDetail["ObjectId"].ToString() != "0")
             Where += "and(ObjectId=-1)";
-        else Where += "and(ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")";
+        else Where += "and(ProgramId=" + ProgramId.ToString() + ")";
 
         using (SqlOption SqlParameter = new SqlOption())
         {
@@ -281,7 +281,7 @@ static class ProgramObjectRule
         SqlResult Result = ObjectRuleHandler.SaveObjectRule(User, RunOption, new AdvObjectRule(BaseDetail.GetList()));
         if (Result.ResultType == ResultType.Success)
         {
-            return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Saved), User.Message(Messages.Saved)).Append(JavaScript.ShowPage(User.GetUrl(RunOption, BaseUrl)));
+            return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Saved), User.Message(Messages.Saved)).Append(JavaScript.ShowPage(User.GetUrl(RunOption, BaseUrl, "/?ProgramId=" + ProgramId)));
         }
         else
         {

@@ -237,6 +237,10 @@ public class AccountUserGroupSlipsTests
         Assert.Contains("Saved", await Portal.Post("/admin/studio/setting/rules/Save/", true, null, new[] { ("ObjectRuleId", ""), ("ProgramId", "0"), ("RuleName", "CanExport"),
             ("RuleTitle", "Can export"), ("RuleCode", Guid.NewGuid().ToString()), ("RuleValue", "1"), ("RuleNote", "") }));
         Assert.Contains(">CanExport<", await Portal.Post("/admin/studio/setting/rules/", true, null, new (string, string)[0]));
+        // A rule of the program that the form names is listed under that program, where its save goes back to.
+        Assert.Contains("ShowPage('/admin/studio/setting/rules/?ProgramId=1'", await Portal.Post("/admin/studio/setting/rules/Save/", true, null, new[] { ("ObjectRuleId", ""), ("ProgramId", "1"),
+            ("RuleName", "CanSend"), ("RuleTitle", "Can send"), ("RuleCode", Guid.NewGuid().ToString()), ("RuleValue", "1"), ("RuleNote", "") }));
+        Assert.Contains(">CanSend<", await Portal.Post("/admin/studio/setting/rules/", true, null, new[] { ("ProgramId", "1") }));
         int Rule = Convert.ToInt32(Portal.Scalar("select ObjectRuleId from ObjectRules where RuleName='CanExport'"));
         string Rules = await Portal.Get("/admin/user/rule/?GroupId=" + Group);
         Assert.Contains("id=\"Rule_" + Group + "_" + Rule + "\"", Rules);
