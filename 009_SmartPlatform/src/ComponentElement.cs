@@ -965,13 +965,15 @@ public abstract class ComponentElement : Element
         }
         // The pages name the option's value and text columns DataValueField and DataTextField (or
         // DataValue and DataText: the business defaults and start pages), the text's also Text;
-        // the studio's forms ValueField, and TitleField or TextField.
+        // the studio's forms ValueField, and TitleField or TextField; the group form ComboValue and ComboTitle.
         if (Item.CheckAttribute(ItemAttribute.DataValueField))
             FieldTitle = Item.GetAttribute(ItemAttribute.DataValueField);
         else if (Item.CheckAttribute(ItemAttribute.DataValue))
             FieldTitle = Item.GetAttribute(ItemAttribute.DataValue);
         else if (Item.CheckAttribute(ItemAttribute.ValueField))
             FieldTitle = Item.GetAttribute(ItemAttribute.ValueField);
+        else if (Item.CheckAttribute(ItemAttribute.ComboValue))
+            FieldTitle = Item.GetAttribute(ItemAttribute.ComboValue);
         if (Item.CheckAttribute(ItemAttribute.DataTextField))
             FieldValue = Item.GetAttribute(ItemAttribute.DataTextField);
         else if (Item.CheckAttribute(ItemAttribute.DataText))
@@ -980,6 +982,8 @@ public abstract class ComponentElement : Element
             FieldValue = Item.GetAttribute(ItemAttribute.Text);
         else if (Item.CheckAttribute(ItemAttribute.TitleField) || Item.CheckAttribute(ItemAttribute.TextField))
             FieldValue = Item.GetAttribute(Item.CheckAttribute(ItemAttribute.TitleField) ? ItemAttribute.TitleField : ItemAttribute.TextField);
+        else if (Item.CheckAttribute(ItemAttribute.ComboTitle))
+            FieldValue = Item.GetAttribute(ItemAttribute.ComboTitle);
         if (Item.CheckAttribute(ItemAttribute.Icon))
         {
             FieldIcon = Item.GetAttribute(ItemAttribute.Icon);
@@ -1070,6 +1074,9 @@ public abstract class ComponentElement : Element
                     Objects.Insert(0, emptyValue, emptyTitle);
                 }
             }
+            // The group form names its empty option AllowEmpty, its title ComboEmpty and its value ComboCode.
+            else if (Item.CheckAttribute(ItemAttribute.AllowEmpty) && Code.CheckBoolean(Item.GetAttribute(ItemAttribute.AllowEmpty)))
+                Objects.Insert(0, Item.GetAttribute(ItemAttribute.ComboCode), Item.GetAttribute(ItemAttribute.ComboEmpty));
             if (Data != null && !Data.Empty())
             {
                 if (IsColumnSource && Data.Columns != null)

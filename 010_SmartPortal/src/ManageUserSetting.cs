@@ -232,7 +232,7 @@ static class ManageUserSetting
 				Item.ItemWidth = 35;
 				Item.Action = User.CreateUrl(RunOption, "/admin/user/property/detail/?UserSettingId=[UserSettingId]");
 				Item.Title = new AdvObjectPart(User.Title(Titles.Edit));
-				Item.Image = new AdvObjectImage("edit.png");
+				Item.Image = User.CreateIcon(RunOption, "/object/Edit.png");
 				Item.AddAttribute(ItemAttribute.Confirm, Ultra_Type.Delete);
 				Item.SetAccess(User, RunOption, AccessRole.Edit);
 				Item = Columns.Add("Delete", ComponentType.HtmlButton, HtmlButtonType.Action);

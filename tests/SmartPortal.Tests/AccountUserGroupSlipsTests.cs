@@ -263,6 +263,8 @@ public class AccountUserGroupSlipsTests
     [Fact]
     public async Task AGroupKeepsItsNoteAndAnEmptyOneIsDeleted()
     {
+        // The form offers the classes and no parent (0) under the names it gives (ComboValue, ComboTitle, AllowEmpty).
+        Assert.Matches("id=\"GroupClass\".*value=\"1\">Administrator<.*id=\"ParentId\"[^>]*><option ultra-value=\"0\" value=\"0\">", await Portal.Get("/admin/group/insert/"));
         await Portal.Post("/admin/group/save/", true, null, new[] { ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"),
             ("GroupName", "interns"), ("GroupTitle", "interns"), ("UserNote", "summer only") });
         object Group = Portal.Scalar("select UserId from Users where UserName='interns' and ParentId=0 and Deleted=0");
