@@ -238,7 +238,7 @@ public static class Elements
         ("htmlbox", ComponentType.Editor),
         ("date", ComponentType.DatePicker), ("time", ComponentType.TimePicker),
         ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("^text", ComponentType.TextBox),
-        ("input", ComponentType.TextBox), ("textbox", ComponentType.TextBox), ("alia", ComponentType.TextBox),
+        ("inputfile", ComponentType.File), ("input", ComponentType.TextBox), ("textbox", ComponentType.TextBox), ("alia", ComponentType.TextBox),
         ("text_box", ComponentType.TextBox), ("edit", ComponentType.TextBox), ("image", ComponentType.Image),
         ("picture", ComponentType.Image), ("logo", ComponentType.Image), ("upload", ComponentType.File),
         ("file", ComponentType.File), ("column", ComponentType.Division), ("cell", ComponentType.Division),
