@@ -92,6 +92,8 @@ public class UserInfo : UserBase
             // The base load runs first; its result is what this method returns, whatever the
             // lookups below resolve to.
             var _return = base.Load(Base);
+            // The user form and the Users row name the image UserImg.
+            if (Base["UserImg"] is not null) UserImage = Base["UserImg"].ToString();
             // UserLanguage wins over Language; if neither holds a parsable integer, the platform
             // language is used. A present but non-numeric value falls through the same way as a
             // missing one.

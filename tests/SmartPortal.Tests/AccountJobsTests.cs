@@ -41,8 +41,9 @@ public class AccountJobsTests
         int Group = await NewGroup("clerks");
         int Fay = await NewUser("fay", "09120000021", Group);
         Assert.Contains(">fay<", await Get(Portal.Client, "/admin/user/search/?ParentId=" + Group));
-        await Post(Portal.Client, "/admin/user/save/", ("UserId", Fay.ToString()), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", "fay"), ("FirstName", "Faye"), ("LastName", "Test"));
+        await Post(Portal.Client, "/admin/user/save/", ("UserId", Fay.ToString()), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", "fay"), ("FirstName", "Faye"), ("LastName", "Test"), ("UserImg", "/files/fay.png"));
         Assert.Equal("Faye", Portal.Scalar("select FirstName from Users where UserId=" + Fay));
+        Assert.Equal("/files/fay.png", Portal.Scalar("select UserImg from Users where UserId=" + Fay));
         // The user's settings page (/admin/user/setting/ posts to /admin/user/property/).
         Assert.Contains("SettingName", await Get(Portal.Client, "/admin/user/setting/?UserId=" + Fay));
         await Post(Portal.Client, "/admin/user/property/save/", ("UserId", Fay.ToString()), ("UserSettingId", ""), ("ProgramId", "1"), ("ObjectId", "0"), ("SettingPlatform", "1"), ("SettingName", "Theme"), ("SettingValue", "dark"));

@@ -95,6 +95,11 @@ public class MediaSettingsMessageJobsTests
         Assert.NotEmpty(await Portal.Client.GetByteArrayAsync(Portal.Url + Thumb));
         Assert.Contains("load('/admin/media/createfile/?Directory=/files/tilejob/','divMain',''));\" title=\"CreateFile\"", Folder);
         Assert.Contains("load('/admin/media/createdirectory/?Directory=/files/tilejob/','divMain',''));\" title=\"CreateFolder\"", Folder);
+        // The Upload form's File is a file input; an upload without a folder (a profile image) goes under /files/, which is served.
+        Assert.Contains("type=\"file\" id=\"Filefile\"", await Post("/admin/media/upload/", ("Directory", "/files/tilejob/")));
+        string Face = (await Upload("face.png", "", Png)).Split("\"FileUrl\":\"")[1].Split('"')[0];
+        Assert.StartsWith("/files/", Face);
+        Assert.Equal(Png, await Portal.Client.GetByteArrayAsync(Portal.Url + Face));
     }
 
     [Fact]

@@ -714,6 +714,8 @@ public static class BusinessFileHandler
                     folder = folder.Replace("//", "/");
                 }
             }
+            // Without a folder an upload goes under the files folder that is served (/files/), not the content root.
+            else if (folder == "/") folder = Application.DefaultFilesUrl;
 
             if (folder.Contains('['))
             {
