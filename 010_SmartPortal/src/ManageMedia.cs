@@ -1684,18 +1684,6 @@ public static class ManageMedia
                         MoveTitle.AddAttribute(ItemAttribute.ActionType, Ultra_Type.PopupAjax);
                         MoveTitle.AddAttribute(ItemAttribute.Width, "0.8");
                         MoveTitle.AddAttribute(ItemAttribute.Height, "0.8");
-                    if (FileName.EndsWith("/"))
-                        {
-                        // A folder's menu pastes into it what a copy or move left in the clipboard (PastMedia).
-                        AdvObjectItem PastMain = FilePopup.Items.Add("Past", ComponentType.Layout, HtmlDivisionType.Division);
-                        PastMain.Items = new AdvObjectItems();
-                        AdvObjectItem PastTitle = PastMain.Items.Add("PastTitle", ComponentType.Label, HtmlLabelType.Text);
-                        PastTitle.Title = new AdvObjectPart(User.Title(Titles.Paste));
-                        PastTitle.Value = new ActionResult(User.Title(Titles.Paste));
-                        PastTitle.Action = User.CreateUrl(RunOption, BaseUrl, "/past/?Directory=" + FileName);
-                        PastTitle.AddAttribute(ItemAttribute.Model, Ultra_Model.Self.ToString());
-                        PastTitle.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Ajax);
-                        }
                     }
                 if (RunOption.Access.CanDelete==true)
                     {

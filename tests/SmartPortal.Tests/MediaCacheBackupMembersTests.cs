@@ -35,9 +35,8 @@ public class MediaCacheBackupMembersTests
         File.WriteAllText(Path.Combine(Files, "from", "a.txt"), "copied");
         File.WriteAllText(Path.Combine(Files, "from", "deep", "b.txt"), "deep");
 
-        // A folder is pasted with what it holds, under its own name, by the Copy and Paste of the folders' menus.
+        // A folder is pasted with what it holds, under its own name; a folder's menu copies that folder.
         Assert.Contains("load('/admin/media/copy/?Directory=/Files/files/clipjob/from/&FileName=/files/clipjob/from/'", await Post("/admin/media/popup/", ("directory", "/Files/files/clipjob/from/")));
-        Assert.Contains("load('/admin/media/past/?Directory=/files/clipjob/to/'", await Post("/admin/media/popup/", ("directory", "/Files/files/clipjob/to/")));
         await Post("/admin/media/copy/", ("FileName", "/files/clipjob/from/"));
         await Post("/admin/media/past/", ("Directory", "/files/clipjob/to/"));
         Assert.Equal("deep", File.ReadAllText(Path.Combine(Files, "to", "from", "deep", "b.txt")));
