@@ -410,20 +410,21 @@ public static class ManageTask
                 Item.Value = new ActionResult(BaseDetail["OccurTime"].ToString());
             }
 
+            // A stored date shows as the user's calendar writes it, as the save reads it.
+            string ShownDate(string Name) => DateTime.TryParse(BaseDetail[Name].ToString(), out DateTime Value) ? AdvDate.ToString(User.Zone, User.CalendarType(RunOption), Value, false) : BaseDetail[Name].ToString();
+
             Item = Form.Items.Add("StartDate", ComponentType.Cell_DateTime);
             Item.Title = new AdvObjectPart(User.Title(Titles.StartDate));
             if (BaseDetail["StartDate"] != null)
             {
-                // A stored date shows as the user's calendar writes it, as the save reads it.
-                Item.Value = new ActionResult(DateTime.TryParse(BaseDetail["StartDate"].ToString(), out DateTime StartDateValue) ? AdvDate.ToString(User.Zone, User.CalendarType(RunOption), StartDateValue, false) : BaseDetail["StartDate"].ToString());
+                Item.Value = new ActionResult(ShownDate("StartDate"));
             }
 
             Item = Form.Items.Add("EndDate", ComponentType.Cell_DateTime);
             Item.Title = new AdvObjectPart(User.Title(Titles.EndDate));
             if (BaseDetail["EndDate"] != null)
             {
-                // A stored date shows as the user's calendar writes it, as the save reads it.
-                Item.Value = new ActionResult(DateTime.TryParse(BaseDetail["EndDate"].ToString(), out DateTime EndDateValue) ? AdvDate.ToString(User.Zone, User.CalendarType(RunOption), EndDateValue, false) : BaseDetail["EndDate"].ToString());
+                Item.Value = new ActionResult(ShownDate("EndDate"));
             }
 
             Item = Form.Items.Add("ProgramId", ComponentType.List);
