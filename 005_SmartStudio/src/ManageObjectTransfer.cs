@@ -7,11 +7,13 @@ static class ManageObjectTransfer
     //create admin page in admin mode
     public static ActionResult Show(AdvUser User,RunOption RunOption,StudioType StudioType,Parameters BaseDetail)
     {    
-        // Action types other than these five return a plain success result.
+        // The export page's Save posts its Import here (its form's address); other action types
+        // return a plain success result.
         switch(Code.GetActionType(User,RunOption,BaseDetail.GetList(),BaseUrl))
 		{
 		case "export": return ExportObject(User,RunOption,BaseDetail);
 		case "import": return ImportObject(User,RunOption,BaseDetail);
+		case "": if(BaseDetail["Import"]!=null) return ImportObject(User,RunOption,BaseDetail); break;
         case "preview": return PreviewObject(User,RunOption,BaseDetail);
 		case "publish": return PublishObject(User,RunOption,BaseDetail);
 		case "update": return UpdateObject(User,RunOption,BaseDetail);

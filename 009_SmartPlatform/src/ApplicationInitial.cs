@@ -743,6 +743,7 @@ public static class ApplicationInitial
         ReportExports.Initial();
         ProgramInitialCompiler.Initial();
         ManageExtension.Initial();
+        PlatformTransfer.Initail();
         return new InitialResult(InitialStatus.Success);
     }
     /// <summary>
