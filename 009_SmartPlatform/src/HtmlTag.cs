@@ -173,9 +173,9 @@ public class HtmlTag : Disposable
                     }
                     else
                     {
-                        // Only double quotes are escaped; other characters in the value are
-                        // written unchanged.
-                        Result.Append(" " + ItemAttribute.Key + "=" + Code.Quote(ItemAttribute.Value.Replace("\"", "&quot;"), "\""));
+                        // & is escaped first, then double quotes; other characters in the value
+                        // are written unchanged.
+                        Result.Append(" " + ItemAttribute.Key + "=" + Code.Quote(ItemAttribute.Value.Replace("&", "&amp;").Replace("\"", "&quot;"), "\""));
                     }
                 }
                 else

@@ -85,7 +85,7 @@ public class DashboardJobsTests
         // The designer offers the layouts and its board's drop zone; a layout dropped there gives a cell.
         string Wizard = await Post(Design + "web/?" + Board + "&_ActType=Inline");
         Assert.Contains("ultra-value=\"_layout01\"", Wizard);
-        Assert.Contains("ultra-drop=\"" + Design + "/Insert/?" + Board + "\"", Wizard);
+        Assert.Contains("ultra-drop=\"" + Design + "/Insert/?" + Board.Replace("&", "&amp;") + "\"", Wizard);
         Assert.Contains("Successful", await Post(Design + "/Insert/?" + Board + "&_ActType=Inline", ("Drag", "_layout01")));
         string Cell = Regex.Match(await Post(Design + "show/?" + Board + "&_ActType=Inline"), @"ParentId=(\d+)").Groups[1].Value;
         string Root = Regex.Match(await Post(Design + "list/?" + Board + "&_ActType=Inline"), @"BusinessBoardItemId=(\d+)").Groups[1].Value;

@@ -40,4 +40,10 @@ public class ObjectImportEscapeTests
         await Post("/admin/object/transfer/", ("Import", File.ReadAllText(Published).Replace("from file", "from export")));
         Assert.Equal("<b>from export</b>", Portal.Scalar("select ObjectValue from Objects where ObjectId=" + Id));
     }
+
+    [Fact]
+    public async Task AnAttributeValueWritesItsAmpersandBeforeItsQuotes()
+    {
+        Assert.Contains("value=\"a &amp;amp; &quot;b&quot;\"", await Post("/admin/studio/function/insert/", ("FunctionTitle", "a &amp; \"b\"")));
+    }
 }

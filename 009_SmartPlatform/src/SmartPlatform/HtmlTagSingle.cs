@@ -50,9 +50,10 @@ namespace SmartPlatform
             {
                 foreach (HtmlAttribute HA in Attributes)
                 {
-                    // The value's quotes are written as &quot; so the browser reads it whole.
+                    // The value's & is written as &amp; (first) and its quotes as &quot;, so the
+                    // browser reads it whole and as it is.
                     if (!string.IsNullOrEmpty(HA.Key))
-                        sb.Append(" " + HA.Key + "=\"" + HA.Value?.Replace("\"", "&quot;") + "\"");
+                        sb.Append(" " + HA.Key + "=\"" + HA.Value?.Replace("&", "&amp;").Replace("\"", "&quot;") + "\"");
                     else
                         sb.Append(" " + HA.Value);
                 }
