@@ -46,4 +46,13 @@ public class ObjectImportEscapeTests
     {
         Assert.Contains("value=\"a &amp;amp; &quot;b&quot;\"", await Post("/admin/studio/function/insert/", ("FunctionTitle", "a &amp; \"b\"")));
     }
+
+    [Fact]
+    public async Task TheUserImportsSampleIsADownloadWithTheColumnsTheImportReads()
+    {
+        Assert.Contains("click(download('/admin/user/import/sample/'", await Post("/admin/user/import/"));
+        string Sample = await Portal.Get("/admin/user/import/sample/");
+        Assert.Contains("<th>ParentId</th>", Sample);
+        Assert.Contains("<th>UserActive</th>", Sample);
+    }
 }

@@ -1941,6 +1941,7 @@ namespace SmartPortal.Web.User
                         Detail.Action = User.CreateUrl(RunOption, BaseUrl, "/import/sample/");
                         Detail.Title = new AdvObjectPart(User.Title(Titles.ImportExample));
                         Detail.Value = new ActionResult(User.Title(Titles.ImportExample));
+                        Detail.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Download);
                         AdvObjectItem Buttons = Page.Items.Add("Buttons", ComponentType.Buttons);
                         Buttons.Items = new AdvObjectItems();
                         Detail = Buttons.Items.Add("Revise", ComponentType.Button, HtmlButtonType.Submit);
@@ -2092,7 +2093,7 @@ namespace SmartPortal.Web.User
             {
                 Table.Items = new AdvObjectItems();
                 AdvObjectItem Detail = Table.Items.Add("ParentId", ComponentType.Information);
-                Detail.Title = new AdvObjectPart(User.Title(Titles.GroupId));
+                Detail.Title = new AdvObjectPart(User.Title(Titles.ParentId));
                 Detail = Table.Items.Add("UserName", ComponentType.Information);
                 Detail.Title = new AdvObjectPart(User.Title(Titles.UserName));
                 Detail = Table.Items.Add("FirstName", ComponentType.Information);
@@ -2100,7 +2101,7 @@ namespace SmartPortal.Web.User
                 Detail = Table.Items.Add("LastName", ComponentType.Information);
                 Detail.Title = new AdvObjectPart(User.Title(Titles.LastName));
                 Detail = Table.Items.Add("UserActive", ComponentType.Information);
-                Detail.Title = new AdvObjectPart(User.Title(Titles.Active));
+                Detail.Title = new AdvObjectPart(User.Title(Titles.UserActive));
                 Detail = Table.Items.Add("UserEmail", ComponentType.Information);
                 Detail.Title = new AdvObjectPart(User.Title(Titles.UserEmail));
                 Detail = Table.Items.Add("UserMobile", ComponentType.Information);
