@@ -579,7 +579,8 @@ using (AdvData Data=ObjectHandler.GetByName(User,RunOption,ProgramId,BaseDetail[
                 else
                     Result = JavaScript.ShowNotice(LogType.Alert, User.Title(Titles.Object), User.Message(Messages.SaveCompleted));
                 
-                if(ObjectId==0)
+                // A new object (its form's hidden ObjectId is -1) opens its edit page.
+                if(ObjectId<=0)
                 {
                     if(!BaseDetail.IsNullOrEmpty("ReturnURL"))
                     Result.Append(JavaScript.ShowPage(BaseDetail["ReturnURL"].ToString(), ""));

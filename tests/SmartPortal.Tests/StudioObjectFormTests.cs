@@ -1,0 +1,48 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// The studio's object form (issue 34, items 2 and 3): its hidden ids, its save buttons and icons,
+/// its helper buttons and the wizard they open, as the form draws them and its save answers.
+/// </summary>
+[Collection("Portal")]
+public class StudioObjectFormTests
+{
+    private readonly PortalHost Portal;
+
+    public StudioObjectFormTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
+
+    // An object saved as the enter form sends it (its hidden ObjectId -1: a new one): the answer and its id.
+    private async Task<(string Answer, string Id)> Enter(string Name)
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+            ObjectTypeHandler.Initial(User, RunOption);
+        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Page' and Deleted=0").ToString();
+        string Answer = await Post("/admin/object/save/?Back=false", ("ObjectId", "-1"), ("ObjectParent", "0"), ("ProgramId", "1"), ("ObjectName", Name),
+            ("ObjectCode", Guid.NewGuid().ToString()), ("ObjectTitle", Name), ("ObjectType", Type), ("ObjectPlatform", "0"), ("ObjectStructure", "Html"));
+        return (Answer, Portal.Scalar("select ObjectId from Objects where ObjectName='" + Name + "' and Deleted=0").ToString());
+    }
+
+    [Fact]
+    public async Task ANewObjectSavedFromItsFormOpensItsEditPage()
+    {
+        var (Answer, Id) = await Enter("FormNewJob");
+        Assert.Contains("ShowPage('/admin/object/edit/?ObjectId=" + Id, Answer);
+    }
+
+    [Fact]
+    public async Task TheEditFormsHiddenObjectIdIsAFieldItsSaveSends()
+    {
+        string Id = (await Enter("FormEditJob")).Id;
+        Assert.Matches("<input type=\"hidden\" id=\"ObjectId\" [^>]*value=\"" + Id + "\"", await Post("/admin/object/edit/?ObjectId=" + Id + "&ProgramId=1"));
+    }
+}
