@@ -683,7 +683,7 @@ static class FormClassicObject
             SaveFix.Items = new AdvObjectItems();
             SaveFix.Class.Append("sp-f-fixed");
 
-            AdvObjectItem SaveIcon = SaveFix.Items.Add("SaveIcon", ComponentType.Link);
+            AdvObjectItem SaveIcon = SaveFix.Items.Add("SaveIcon", ComponentType.Link, HtmlButtonType.Submit);
             SaveIcon.Title = new AdvObjectPart(User.Title(Titles.Save));
             SaveIcon.Image = User.CreateIcon(RunOption, "/object/save.png");
             SaveIcon.Action = new ActionResult("/save/?Back=false");
@@ -692,7 +692,7 @@ static class FormClassicObject
             SaveIcon.AddAttribute(ItemAttribute.Name, "divSaveObjects");
             SaveIcon.AddAttribute(ItemAttribute.AjaxMode, Ultra_Type.Dialog);
 
-            AdvObjectItem SaveIconBack = SaveFix.Items.Add("SaveIconBack", ComponentType.Link);
+            AdvObjectItem SaveIconBack = SaveFix.Items.Add("SaveIconBack", ComponentType.Link, HtmlButtonType.Submit);
             SaveIconBack.Title = new AdvObjectPart(User.Title(Titles.SaveAndBack));
             SaveIconBack.Image = User.CreateIcon(RunOption, "/object/Send.png");
             SaveIconBack.Action = new ActionResult("/save/?Back=true");

@@ -32,6 +32,8 @@ public class StudioObjectFormTests
         return (Answer, Portal.Scalar("select ObjectId from Objects where ObjectName='" + Name + "' and Deleted=0").ToString());
     }
 
+    private async Task<string> EditForm(string Name) => await Post("/admin/object/edit/?ObjectId=" + (await Enter(Name)).Id + "&ProgramId=1");
+
     [Fact]
     public async Task ANewObjectSavedFromItsFormOpensItsEditPage()
     {
@@ -44,5 +46,31 @@ public class StudioObjectFormTests
     {
         string Id = (await Enter("FormEditJob")).Id;
         Assert.Matches("<input type=\"hidden\" id=\"ObjectId\" [^>]*value=\"" + Id + "\"", await Post("/admin/object/edit/?ObjectId=" + Id + "&ProgramId=1"));
+    }
+
+    [Fact]
+    public async Task TheSaveButtonsAnswerInTheSaveBoxAndTheCodeButtonFillsTheCode()
+    {
+        string Form = await EditForm("FormBoxJob");
+        Assert.Contains("action=\"/save/?Back=false\" ultra-target=\"divSaveObjects\"", Form);
+        Assert.Contains("submit('page','/platform/guid/?result=ObjectCode','ObjectCode','')", Form);
+    }
+
+    [Fact]
+    public async Task TheSaveIconsSendTheForm()
+    {
+        Assert.Contains("ultra=\"click(submit('page','/save/?Back=true','divSaveObjects',''));\"", await EditForm("FormIconJob"));
+    }
+
+    [Fact]
+    public async Task TheLanguageButtonOpensItsDialog()
+    {
+        Assert.Contains("submit('dialog','/admin/studio/design/wizard/Language/?Result=ObjectTitle',", await EditForm("FormLangJob"));
+    }
+
+    [Fact]
+    public async Task ThePlatformWizardsEntriesShowAndSetTheField()
+    {
+        Assert.Contains("ultra=\"click(set('ObjectName','Login',''));\" title=\"Login\"><span>Login</span>", await Post("/admin/studio/design/wizard/platform/?Result=ObjectName"));
     }
 }

@@ -221,7 +221,7 @@ namespace SmartPlatform
                 // Target (pages also name it UltraTarget: the IranTax console's buttons; the media
                 // manager's items BusinessName; the user import's buttons AjaxId; the studio
                 // function form's buttons Output; the studio's rule form, the access pages TargetId;
-                // the theme editor's Save and Refresh Alert)
+                // the theme editor's Save and Refresh Alert; the object form's buttons Name)
                 if (Item.CheckAttribute(ItemAttribute.Ultra_Target))
                     Target = Item.GetAttribute(ItemAttribute.Ultra_Target);
                 else if (Item.CheckAttribute(ItemAttribute.UltraTarget))
@@ -236,6 +236,12 @@ namespace SmartPlatform
                     Target = Item.GetAttribute(ItemAttribute.TargetId);
                 else if (Item.CheckAttribute(ItemAttribute.Alert))
                     Target = Item.GetAttribute(ItemAttribute.Alert);
+                else if (Item.CheckAttribute(ItemAttribute.Name))
+                    Target = Item.GetAttribute(ItemAttribute.Name);
+                // The object form's buttons name their type AjaxMode where they name no place (a
+                // Slide, a panel over the page, is the script's dialog).
+                if (!Item.CheckAttribute(ItemAttribute.Ultra_Type) && string.IsNullOrEmpty(Target) && Item.CheckAttribute(ItemAttribute.AjaxMode))
+                    _UltraType = Item.GetAttribute(ItemAttribute.AjaxMode).Replace("Slide", "Dialog");
 
                 //
                 Param = Item.GetAttribute(ItemAttribute.Ultra_Param);
