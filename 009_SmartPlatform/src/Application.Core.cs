@@ -1346,7 +1346,8 @@ public static partial class Application
     }
 
     /// <summary>
-    /// True when the object can be opened for the user's program.
+    /// True when the object can be opened for the user's program: a designed object of that name
+    /// (an action loaded from an object row, or the row itself), not a built-in page.
     /// </summary>
     public static bool CheckObject(AdvUser User, RunOption RunOption, string ObjectName)
     {
@@ -1355,7 +1356,7 @@ public static partial class Application
             return false;
         }
         ActionItem Item = FindAction(Actions, CurrentProgram(User, RunOption), ObjectName);
-        if (Item != null && Item != RunOption.ActionItem)
+        if (Item != null && Item != RunOption.ActionItem && Item.ActType != null && Array.IndexOf(Item.ActType, ActionType.Object) >= 0)
         {
             return true;
         }
