@@ -210,29 +210,31 @@ public static class ManageBusinessAuthorization
         switch (ActionType)
         {
             case "message":
-                return DeleteMessage(User, RunOption, BaseDetail, BusinessAuthorizationId);
+                return DeleteMessage(User, RunOption, BaseDetail, BusinessId, BusinessAuthorizationId);
             case "confirm":
-                return DeleteConfirm(User, RunOption, BaseDetail, BusinessAuthorizationId);
+                return DeleteConfirm(User, RunOption, BaseDetail, BusinessId, BusinessAuthorizationId);
             default:
-                return JavaScript.ShowMessage(User, LogType.Warning, BaseUrl + "/delete/message/?BusinessAuthorizationId=" + BusinessAuthorizationId, "800", "300");
+                return JavaScript.ShowMessage(User, LogType.Warning, BaseUrl + "/delete/message/?BusinessId=" + BusinessId + "&BusinessAuthorizationId=" + BusinessAuthorizationId, "800", "300");
         }
     }
 
-    public static ActionResult DeleteMessage(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessAuthorizationId)
+    public static ActionResult DeleteMessage(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId, int BusinessAuthorizationId)
     {
-        using (var ButtonYes = new HtmlUltra())
+        using (var ButtonYes = new HtmlUltra(Ultra_Model.Ultra, Ultra_Type.Run, "", "", 0.0F, 0.0F))
         {
-            ButtonYes.Action = BaseUrl + "/delete/confirm/?BusinessAuthorizationId=" + BusinessAuthorizationId;
+            ButtonYes.Action = BaseUrl + "/delete/confirm/?BusinessId=" + BusinessId + "&BusinessAuthorizationId=" + BusinessAuthorizationId;
             return UltraPage.ShowMessage(User, RunOption, Titles.Delete, Messages.DeleteConfirm, ButtonYes, BaseDetail.GetList());
         }
     }
 
-    public static ActionResult DeleteConfirm(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessAuthorizationId)
+    public static ActionResult DeleteConfirm(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId, int BusinessAuthorizationId)
     {
         var Result = BusinessAuthorizationHandler.Delete(User, RunOption, BusinessAuthorizationId);
 
         if (Result.ResultType == ResultType.Successful)
         {
+            // As the save does, the business's sign-in providers are loaded again.
+            User.Business(RunOption, BusinessId).InitialAuthorization(User, RunOption);
             // The reload message is appended on a new line because this notice replaces no page
             // content; the list refreshes only when the user reloads it.
             return JavaScript.ShowNotice(LogType.Delete, User.Title(Titles.Information),
