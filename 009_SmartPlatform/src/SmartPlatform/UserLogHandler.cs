@@ -54,11 +54,13 @@ namespace SmartPlatform
                 SqlOption.LogSave = false;
                 using (JsonList ADetail = new JsonObject())
                 {
+                    ADetail.Append("UserLogTypeId", ((int)Value).ToString(), FieldType.Number);
                     ADetail.Add("LogTypeName", Value.ToString());
                     object AId = Application.Query.ExecSQLScaler(User, RunOption, SqlOption, "Select UserLogTypeId from logs.UserLogTypes where UserLogTypeId=" + ((int)Value).ToString(), "UserLogTypeId").Result;
                     if (string.IsNullOrEmpty(AId.ToString()))
                     {
-                        return Application.Query.ProInsert(User, RunOption, SqlOption, "logs.UserLogTypes", ADetail, "UserLogTypeId");
+                        // Each type is stored under its own value, which the log rows' LogTypeId hold.
+                        return Application.Query.RunSQL(User, RunOption, SqlOption, "SET IDENTITY_INSERT logs.UserLogTypes ON; insert into logs.UserLogTypes (UserLogTypeId,LogTypeName) Values(" + SqlOption.AddParameter((int)Value) + "," + SqlOption.AddParameter(Value.ToString()) + "); SET IDENTITY_INSERT logs.UserLogTypes OFF");
                     }
                     else
                     {
