@@ -23,6 +23,7 @@ namespace SmartPlatform
                 ADetail.Add("NoteName", NoteName);
                 ADetail.Add("NoteText", NoteText);
                 ADetail.Add("NoteTag", NoteTag);
+                ADetail.Add("NoteDate", "getdate()", FieldType.NoQuote);
                 ADetail.Add("Deleted", false, FieldType.Boolean);
                 using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
                 {
