@@ -186,7 +186,7 @@ namespace SmartPortal.Businesses
             Header.Items = new AdvObjectItems();
 
             AdvObjectItem linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
-            linkBack.Action = User.CreateUrl(RunOption, BaseUrl);
+            linkBack.Action = User.CreateUrl(RunOption, BaseUrl, $"?GroupId={Group.GroupId}");
             linkBack.Title = new AdvObjectPart(User.Title(Titles.Back));
             linkBack.Image = User.CreateIcon(RunOption, "/object/back.png");
 
@@ -205,7 +205,7 @@ namespace SmartPortal.Businesses
             Header.Items = new AdvObjectItems();
 
             AdvObjectItem linkBack = Header.Items.Add(Direction.Back, ComponentType.ConsoleButton, HtmlButtonType.Button);
-            linkBack.Action = User.CreateUrl(RunOption, BaseUrl);
+            linkBack.Action = User.CreateUrl(RunOption, BaseUrl, $"?GroupId={Group.GroupId}");
             linkBack.Title = new AdvObjectPart(User.Title(Titles.Back));
             linkBack.Image = User.CreateIcon(RunOption, "/object/back.png");
 
