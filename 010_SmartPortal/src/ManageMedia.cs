@@ -596,7 +596,7 @@ public static class ManageMedia
                         CheckFile.Title = new AdvObjectPart(User.Title(Titles.OverWrite));
                         AdvObjectItem Commit = FormUpload.Items.Add("Send", ComponentType.Button,HtmlButtonType.Submit);
                         Commit.Title = new AdvObjectPart(User.Title(Titles.Upload)+" "+User.Title(Titles.From)+" "+User.Title(Titles.Computer));
-                        Commit.Action = new ActionResult("/save/");
+                        Commit.Action = new ActionResult("/save/?Directory=" + Directory);
                         Commit.Class.Append(PlatformClass.Default);
                         Commit.Class.Append("sp-btn-upload");
                         Commit.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Ajax);
@@ -665,7 +665,8 @@ public static class ManageMedia
         {
             if (!BaseDetail.IsNullOrEmpty("Result"))
                 return JavaScript.SetValue(BaseDetail["Result"].ToString(), BaseDetail["File"].ToString()).Append(JavaScript.CloseDialog("all"));
-            return JavaScript.CloseDialog("all");
+            // The folder's list is drawn again (where the form is not in a dialog, in its place).
+            return JavaScript.ShowPage(UltraUrl.Combine(BaseUrl, "/refresh/?directory=" + Directory), "divDirectory").Append(JavaScript.CloseDialog("all"));
             }
         
     private static ActionResult CheckUpload(AdvUser User, RunOption RunOption, Parameters BaseDetail, string Directory)
@@ -1065,6 +1066,9 @@ public static class ManageMedia
                 return UltraPage.ShowNote(User, RunOption, ResultType.OperationFailed, User.Title(Titles.Open),
                     User.Message(Messages.ThereisNoOperationDefinedbasedontheselecteditems),
                     "","","");
+            // A folder has no extension's properties: its detail (ShowDetail's folder) stands for them.
+            if (CurFile.EndsWith("/"))
+                return ShowDetail(User, RunOption, User.Program(RunOption).Files, BaseDetail.GetList(), BaseDetail["Directory"].ToString());
             ExtensionItem Extension = Extensions.GetByFile(CurFile);
             if (Extension!=null && Extension.PropertyRun!=null)
                 {
@@ -1551,7 +1555,7 @@ public static class ManageMedia
                         _open = Header.Items.Add("Past", ComponentType.Link);
                         _open.AddAttribute(ItemAttribute.Type, HtmlIconType.Class.ToString());
                         _open.Class.Append("fa-fw fa-pase");
-                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/Past/?Directory=" + Directory);
+                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/Past/?Directory=" + FileName);
                         _open.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Ajax);
                         }
                     if (RunOption.Access.CanDelete==true)

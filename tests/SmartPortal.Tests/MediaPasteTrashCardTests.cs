@@ -1,0 +1,37 @@
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// Issue 35, items 6 and 7, through the pages: a folder's Properties and its paste
+/// and the Upload form's Send.
+/// </summary>
+[Collection("Portal")]
+public class MediaPasteTrashCardTests
+{
+    private readonly PortalHost Portal;
+
+    public MediaPasteTrashCardTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
+
+    [Fact]
+    public async Task AFoldersPropertiesShowItsDetailWhosePasteNamesThatFolder()
+    {
+        // As the folder's menu names its Properties: the folder's detail, not an error page.
+        string Detail = await Post("/admin/media/Property/", ("Directory", "/Files/files/pastejob/"), ("FileName", "/files/pastejob/"));
+        Assert.Contains("load('/admin/media/Past/?Directory=/files/pastejob/'", Detail);
+    }
+
+    [Fact]
+    public async Task TheUploadFormsSendDrawsItsFoldersListAgain()
+    {
+        Assert.Contains("action=\"/save/?Directory=/files/upjob/\"", await Post("/admin/media/upload/", ("Directory", "/files/upjob/")));
+        Assert.Contains("ShowPage('/admin/media/refresh/?directory=/files/upjob/','divDirectory')",
+            await Post("/admin/media/upload/save/?Directory=/files/upjob/", ("File", "/files/upjob/a.txt")));
+    }
+}
