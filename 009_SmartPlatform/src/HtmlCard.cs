@@ -211,6 +211,8 @@ public class HtmlCard : ComponentElement
                     {
                         media.Title = User.Title(Titles.Image);
                     }
+                    // An icon, as a link of an icon alone: its title shows (the placeholder art is blank).
+                    img.Class.Append("sp-icon");
                     media.Add(img);
                 }
                 else

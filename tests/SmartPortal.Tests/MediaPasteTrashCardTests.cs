@@ -4,8 +4,8 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 35, items 6 and 7, through the pages: a folder's Properties and its paste
-/// and the Upload form's Send.
+/// Issue 35, items 6 and 7, through the pages: a folder's Properties and its paste, the Upload
+/// form's Send, and the trash's cards.
 /// </summary>
 [Collection("Portal")]
 public class MediaPasteTrashCardTests
@@ -33,5 +33,11 @@ public class MediaPasteTrashCardTests
         Assert.Contains("action=\"/save/?Directory=/files/upjob/\"", await Post("/admin/media/upload/", ("Directory", "/files/upjob/")));
         Assert.Contains("ShowPage('/admin/media/refresh/?directory=/files/upjob/','divDirectory')",
             await Post("/admin/media/upload/save/?Directory=/files/upjob/", ("File", "/files/upjob/a.txt")));
+    }
+
+    [Fact]
+    public async Task ATrashCardsLinkIsAnIconThatShowsItsCount()
+    {
+        Assert.Matches("table=UserMessages','divMain',''\\)\\);\" title=\"\\d+\"><img [^>]*class=\"sp-icon\"", await Post("/admin/trash/"));
     }
 }
