@@ -105,18 +105,21 @@ public class ProgramList : Disposable
         return this[ProgramName] != null && Items.Remove(this[ProgramName]);
     }
     /// <summary>
-    /// Program keeps only non-systemic items, Systemic only systemic ones, and All keeps
-    /// everything. Any other value filters every item out.
+    /// Program (Yes) keeps only non-systemic items, Systemic only systemic ones, Member the
+    /// user's programs, and All keeps everything. Any other value filters every item out.
     /// </summary>
-    private bool ProgramChoiser(ProgramInfo Item, ProgramChoice ProgramChoise)
+    private bool ProgramChoiser(AdvUser User, RunOption RunOption, ProgramInfo Item, ProgramChoice ProgramChoise)
     {
         switch (ProgramChoise)
         {
             case ProgramChoice.All:
             case ProgramChoice.Default:
                 return true;
+            case ProgramChoice.Member:
+                return User.Programs(RunOption)[Item.ProgramId] != null;
             case ProgramChoice.Program:
             case ProgramChoice.OnlyProgram:
+            case ProgramChoice.Yes:
                 return !Item.ProgramSystemic;
             case ProgramChoice.Systemic:
                 return Item.ProgramSystemic;
@@ -129,6 +132,7 @@ public class ProgramList : Disposable
         switch (ProgramVisible)
         {
             case global::Smart.ProgramVisible.All:
+            case global::Smart.ProgramVisible.Normal:
                 return true;
             case global::Smart.ProgramVisible.Visible:
                 return Item.ProgramVisible;
@@ -151,7 +155,7 @@ public class ProgramList : Disposable
         {
             foreach (var item in this)
             {
-                if (item != null && ProgramChoiser(item, ProgramChoise) && ProgramVisibler(item, ProgramVisible))
+                if (item != null && ProgramChoiser(User, RunOption, item, ProgramChoise) && ProgramVisibler(item, ProgramVisible))
                 {
                     AdvDataRow Base = new AdvDataRow();
                     Base.Add("ProgramId", item.ProgramId);

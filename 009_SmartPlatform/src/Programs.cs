@@ -98,7 +98,7 @@ public class Programs : Disposable, ICompare<Programs>
         switch (ProgramChoise)
         {
             case ProgramChoice.All: case ProgramChoice.Default: return true;
-            case ProgramChoice.Program: case ProgramChoice.OnlyProgram: return !Item.ProgramSystemic;
+            case ProgramChoice.Program: case ProgramChoice.OnlyProgram: case ProgramChoice.Yes: return !Item.ProgramSystemic;
             case ProgramChoice.Systemic: return Item.ProgramSystemic;
             default: return false;
         }
@@ -108,7 +108,7 @@ public class Programs : Disposable, ICompare<Programs>
     {
         switch (ProgramVisible)
         {
-            case ProgramVisible.All: return true;
+            case ProgramVisible.All: case ProgramVisible.Normal: return true;
             case ProgramVisible.Visible: return Item.ProgramVisible;
             case ProgramVisible.Hidden: return !Item.ProgramVisible;
             default: return false;
