@@ -56,6 +56,8 @@ public static class ManageTask
                     ActionMessage Message = null;
                     if (User.SetProgram(RunOption, User.UserId, User.ParentId, ProgramId, out Message))
                     {
+                        // A task runs without a web request; the page it runs reads its path from the run's page (Code.GetActionType).
+                        RunOption.Page ??= new AdvPage(null);
                         Response = Application.Run(User, RunOption, TaskAction, BaseDetail);
                         LogState = 1;
                     }
