@@ -1520,17 +1520,17 @@ public static class ManageMedia
                         _open = Header.Items.Add("New", ComponentType.Link);
                         _open.AddAttribute(ItemAttribute.Type, HtmlIconType.Class.ToString());
                         _open.Class.Append("fa-fw fa-edit");
-                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/createDirectory/?Directory=" + Directory);
+                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/createDirectory/?Directory=" + FileName);
 
                         _open = Header.Items.Add("NewFile", ComponentType.Link);
                         _open.AddAttribute(ItemAttribute.Type, HtmlIconType.Class.ToString());
                         _open.Class.Append("fa-fw fa-edit");
-                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/createfile/?Directory=" + Directory);
+                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/createfile/?Directory=" + FileName);
                         }
                     _open = Header.Items.Add("Refresh", ComponentType.Link);
                     _open.AddAttribute(ItemAttribute.Type, HtmlIconType.Class.ToString());
                     _open.Class.Append("fa-fw fa-folder-open");
-                    _open.Action = User.CreateUrl(RunOption, BaseUrl, "/Refresh/?Directory=" + Directory);
+                    _open.Action = User.CreateUrl(RunOption, BaseUrl, "/Refresh/?Directory=" + FileName);
                     _open.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Self);
                     if (RunOption.CheckAccess(User,AccessRole.Writer))
                         {

@@ -25,6 +25,7 @@ public class MediaPasteTrashCardTests
         // As the folder's menu names its Properties: the folder's detail, not an error page.
         string Detail = await Post("/admin/media/Property/", ("Directory", "/Files/files/pastejob/"), ("FileName", "/files/pastejob/"));
         Assert.Contains("load('/admin/media/Past/?Directory=/files/pastejob/'", Detail);
+        Assert.Contains("load('/admin/media/createDirectory/?Directory=/files/pastejob/'", Detail);
     }
 
     [Fact]
