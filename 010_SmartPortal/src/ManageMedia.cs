@@ -1537,19 +1537,19 @@ public static class ManageMedia
                         _open = Header.Items.Add("Rename", ComponentType.Link);
                         _open.AddAttribute(ItemAttribute.Type, HtmlIconType.Class.ToString());
                         _open.Class.Append("fa-fw fa-edit");
-                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/rename/?Directory=" + Directory);
+                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/rename/?Directory=" + Directory + "&FileName=" + FileName);
                         _open.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Self);
 
                         _open = Header.Items.Add("Copy", ComponentType.Link);
                         _open.AddAttribute(ItemAttribute.Type, HtmlIconType.Class.ToString());
                         _open.Class.Append("fa-fw fa-copy");
-                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/copy/?Directory=" + Directory);
+                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/copy/?Directory=" + Directory + "&FileName=" + FileName);
                         _open.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Self);
 
                         _open = Header.Items.Add("Move", ComponentType.Link);
                         _open.AddAttribute(ItemAttribute.Type, HtmlIconType.Class.ToString());
                         _open.Class.Append("fa-fw fa-copy");
-                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/move/?Directory=" + Directory);
+                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/move/?Directory=" + Directory + "&FileName=" + FileName);
                         _open.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Self);
 
                         _open = Header.Items.Add("Past", ComponentType.Link);
@@ -1563,7 +1563,7 @@ public static class ManageMedia
                         _open = Header.Items.Add("Delete", ComponentType.Link);
                         _open.AddAttribute(ItemAttribute.Type, HtmlIconType.Class.ToString());
                         _open.Class.Append("fa-fw fa-trash-alt");
-                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?Directory=" + Directory);
+                        _open.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?Directory=" + Directory + "&FileName=" + FileName);
                         _open.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Ajax);
                         }
                     _open = Header.Items.Add("Download", ComponentType.Link);

@@ -26,6 +26,7 @@ public class MediaPasteTrashCardTests
         string Detail = await Post("/admin/media/Property/", ("Directory", "/Files/files/pastejob/"), ("FileName", "/files/pastejob/"));
         Assert.Contains("load('/admin/media/Past/?Directory=/files/pastejob/'", Detail);
         Assert.Contains("load('/admin/media/createDirectory/?Directory=/files/pastejob/'", Detail);
+        Assert.Contains("load('/admin/media/copy/?Directory=/Files/files/pastejob/&FileName=/files/pastejob/'", Detail);
     }
 
     [Fact]
