@@ -98,7 +98,7 @@ static class ManageObjectTransfer
             _Save.Class.Append(  PlatformClass.Button);
             _Save.Class.Append(  "sp-btn-save" );
             _Save.AddAttribute(ItemAttribute.target, Ultra_Type.Modal );
-            _Save.AddAttribute(ItemAttribute.rel, "divSaveMessage" );
+            _Save.AddAttribute(ItemAttribute.Ultra_Target, "divSaveMessage" );
           
             AdvObjectItem _Preview2 = _Buttons.Items.Add("Preview", ComponentType.Button,HtmlButtonType.Save);
             _Preview2.Title = new AdvObjectPart(User.Title(Titles.Preview));
@@ -106,7 +106,7 @@ static class ManageObjectTransfer
             _Preview2.Class.Append(PlatformClass.Button);
             _Preview2.Class.Append("sp-btn-preview");
             _Preview2.AddAttribute(ItemAttribute.target, Ultra_Type.SaveAs );
-            _Preview2.AddAttribute(ItemAttribute.rel, "divSaveMessage" );
+            _Preview2.AddAttribute(ItemAttribute.Ultra_Target, "divSaveMessage" );
           
             AdvObjectItem divSaveMessage = _Form.Items.Add("divSaveMessage", ComponentType.Message);
             using AdvObjectItem _PageLinks=new AdvObjectItem("PageLinks", ComponentType.PageLinks);

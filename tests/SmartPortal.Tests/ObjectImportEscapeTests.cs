@@ -36,9 +36,17 @@ public class ObjectImportEscapeTests
         File.WriteAllText(Published, File.ReadAllText(Published).Replace("first", "from file"));
         await Post("/admin/object/transfer/update/", ("ObjectId", Id));
         Assert.Equal("<b>from file</b>", Portal.Scalar("select ObjectValue from Objects where ObjectId=" + Id));
-        // The export page's Save posts its Import to its form's address, the transfer's own.
+        // The export page's Save posts its Import to its form's address, the transfer's own, and
+        // answers in its message box (UpdateTarget).
+        Assert.Contains("submit('page','/','divSaveMessage','')", await Post("/admin/object/transfer/export/", ("ObjectId", Id)));
         await Post("/admin/object/transfer/", ("Import", File.ReadAllText(Published).Replace("from file", "from export")));
         Assert.Equal("<b>from export</b>", Portal.Scalar("select ObjectValue from Objects where ObjectId=" + Id));
+    }
+
+    [Fact]
+    public async Task TheImportPagesOkAnswersInItsMessageBox()
+    {
+        Assert.Contains("submit('page','/import/','divSaveMessage','')", await Post("/admin/object/transfer/import/"));
     }
 
     [Fact]

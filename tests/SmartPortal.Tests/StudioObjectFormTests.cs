@@ -69,6 +69,12 @@ public class StudioObjectFormTests
     }
 
     [Fact]
+    public async Task TheLanguageHelpersButtonsAnswerInItsContainer()
+    {
+        Assert.Contains("action=\"/search/\" ultra-target=\"LanguageSearch\"", await Post("/admin/studio/design/wizard/Language/?Result=ObjectTitle"));
+    }
+
+    [Fact]
     public async Task ThePlatformWizardsEntriesShowAndSetTheField()
     {
         Assert.Contains("ultra=\"click(set('ObjectName','Login',''));\" title=\"Login\"><span>Login</span>", await Post("/admin/studio/design/wizard/platform/?Result=ObjectName"));

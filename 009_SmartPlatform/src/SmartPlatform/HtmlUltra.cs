@@ -221,7 +221,9 @@ namespace SmartPlatform
                 // Target (pages also name it UltraTarget: the IranTax console's buttons; the media
                 // manager's items BusinessName; the user import's buttons AjaxId; the studio
                 // function form's buttons Output; the studio's rule form, the access pages TargetId;
-                // the theme editor's Save and Refresh Alert; the object form's buttons Name)
+                // the theme editor's Save and Refresh Alert; the export page's and the program
+                // permission forms' buttons UpdateTarget; the language helper's HtmlContainer; the
+                // object form's buttons Name)
                 if (Item.CheckAttribute(ItemAttribute.Ultra_Target))
                     Target = Item.GetAttribute(ItemAttribute.Ultra_Target);
                 else if (Item.CheckAttribute(ItemAttribute.UltraTarget))
@@ -236,6 +238,10 @@ namespace SmartPlatform
                     Target = Item.GetAttribute(ItemAttribute.TargetId);
                 else if (Item.CheckAttribute(ItemAttribute.Alert))
                     Target = Item.GetAttribute(ItemAttribute.Alert);
+                else if (Item.CheckAttribute(ItemAttribute.UpdateTarget))
+                    Target = Item.GetAttribute(ItemAttribute.UpdateTarget);
+                else if (Item.CheckAttribute(ItemAttribute.HtmlContainer))
+                    Target = Item.GetAttribute(ItemAttribute.HtmlContainer);
                 else if (Item.CheckAttribute(ItemAttribute.Name))
                     Target = Item.GetAttribute(ItemAttribute.Name);
                 // The object form's buttons name their type AjaxMode where they name no place (a
