@@ -637,8 +637,8 @@ static class FormClassicObject
 
             AdvObjectItem CodeGen = ObjectCode.Items.Add("CodeGen", ComponentType.Button, HtmlButtonType.Button);
             CodeGen.Title = new AdvObjectPart("...");
-            // result=ObjectCode tells the GUID dialog which field to fill. It matches the Name
-            // attribute set below.
+            // /platform/guid/ answers a new GUID, which goes into the field that Name names
+            // (ObjectCode).
             CodeGen.Action = new ActionResult("/platform/guid/?result=ObjectCode");
             CodeGen.AddAttribute(ItemAttribute.AjaxMode, Ultra_Type.Dialog);
             CodeGen.AddAttribute(ItemAttribute.Name, "ObjectCode");
