@@ -31,6 +31,14 @@ namespace SmartPlatform
         /// ID of the target-content of a rule Ultra.
         /// </summary>
         public string Target { get; set; }
+        /// <summary>
+        /// The names a page gives a button's target, in the order they are read (see the item constructor).
+        /// </summary>
+        static readonly ItemAttribute[] TargetNames =
+        {
+            ItemAttribute.Ultra_Target, ItemAttribute.UltraTarget, ItemAttribute.BusinessName, ItemAttribute.AjaxId, ItemAttribute.Output,
+            ItemAttribute.TargetId, ItemAttribute.Alert, ItemAttribute.UpdateTarget, ItemAttribute.HtmlContainer, ItemAttribute.Name
+        };
 
         /// <summary>
         /// Ultra Framework Entity
@@ -224,26 +232,14 @@ namespace SmartPlatform
                 // the theme editor's Save and Refresh Alert; the export page's and the program
                 // permission forms' buttons UpdateTarget; the language helper's HtmlContainer; the
                 // object form's buttons Name)
-                if (Item.CheckAttribute(ItemAttribute.Ultra_Target))
-                    Target = Item.GetAttribute(ItemAttribute.Ultra_Target);
-                else if (Item.CheckAttribute(ItemAttribute.UltraTarget))
-                    Target = Item.GetAttribute(ItemAttribute.UltraTarget);
-                else if (Item.CheckAttribute(ItemAttribute.BusinessName))
-                    Target = Item.GetAttribute(ItemAttribute.BusinessName);
-                else if (Item.CheckAttribute(ItemAttribute.AjaxId))
-                    Target = Item.GetAttribute(ItemAttribute.AjaxId);
-                else if (Item.CheckAttribute(ItemAttribute.Output))
-                    Target = Item.GetAttribute(ItemAttribute.Output);
-                else if (Item.CheckAttribute(ItemAttribute.TargetId))
-                    Target = Item.GetAttribute(ItemAttribute.TargetId);
-                else if (Item.CheckAttribute(ItemAttribute.Alert))
-                    Target = Item.GetAttribute(ItemAttribute.Alert);
-                else if (Item.CheckAttribute(ItemAttribute.UpdateTarget))
-                    Target = Item.GetAttribute(ItemAttribute.UpdateTarget);
-                else if (Item.CheckAttribute(ItemAttribute.HtmlContainer))
-                    Target = Item.GetAttribute(ItemAttribute.HtmlContainer);
-                else if (Item.CheckAttribute(ItemAttribute.Name))
-                    Target = Item.GetAttribute(ItemAttribute.Name);
+                foreach (ItemAttribute TargetName in TargetNames)
+                {
+                    if (Item.CheckAttribute(TargetName))
+                    {
+                        Target = Item.GetAttribute(TargetName);
+                        break;
+                    }
+                }
                 // The object form's buttons name their type AjaxMode where they name no place (a
                 // Slide, a panel over the page, is the script's dialog).
                 if (!Item.CheckAttribute(ItemAttribute.Ultra_Type) && string.IsNullOrEmpty(Target) && Item.CheckAttribute(ItemAttribute.AjaxMode))
