@@ -27,7 +27,7 @@ public static class ManageAccess
         }
         // Draw is the single entry point for every sub-page under BaseUrl, and the action needs a
         // login and uses the admin theme.
-        ActionItem itm = Application.Add("platform.ManageAccess", "ManageAccess", Draw, AccTypes.ToArray(), SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/access.png");
+        ActionItem itm = Application.Add("platform.ManageAccess", "ManageAccess", Draw, AccTypes.ToArray(), SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/access.png");
         itm.ActTitle = new AdvObjectPart("language.ManageAccess");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Admin;

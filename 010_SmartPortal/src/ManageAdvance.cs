@@ -35,7 +35,7 @@ public static class ManageAdvance
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageAdvance", "ManageAdvance", Draw, new ActionType[] { ActionType.View, ActionType.Edit }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/advance.png");
+        ActionItem itm = Application.Add("platform.ManageAdvance", "ManageAdvance", Draw, new ActionType[] { ActionType.View, ActionType.Edit }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/advance.png");
         itm.ActTitle = new AdvObjectPart("language.ManageAdvance");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Advanced;

@@ -8,7 +8,7 @@ internal static class ManageBackup
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageBackup", "ManageBackup", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/backup.png");
+        ActionItem itm = Application.Add("platform.ManageBackup", "ManageBackup", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/backup.png");
         itm.ActTitle = new AdvObjectPart("language.ManageBackup");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.System;
@@ -99,6 +99,7 @@ internal static class ManageBackup
         using (AdvObjectItem Form = new("Form", ComponentType.Form))
         {
             Form.Items = [];
+            Form.Action = User.CreateUrl(RunOption, BaseUrl);
             Form.Class.Append(PlatformClass.Lite);
             //
             AdvObjectItem IsFile = Form.Items.Add("IsFiles", ComponentType.CheckBox);

@@ -25,7 +25,7 @@ internal static class ManageBusiness
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageBusiness", "ManageBusiness", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/business.png");
+        ActionItem itm = Application.Add("platform.ManageBusiness", "ManageBusiness", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/business.png");
         itm.ActTitle = new AdvObjectPart("language.ManageBusiness");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Platform;

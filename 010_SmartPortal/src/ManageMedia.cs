@@ -13,7 +13,7 @@ public static class ManageMedia
     /// </summary>
     public static void Initial()
         {
-        ActionItem itm = Application.Add("platform.ManageMedia", "ManageMedia", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/media.png");
+        ActionItem itm = Application.Add("platform.ManageMedia", "ManageMedia", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/media.png");
         itm.ActTitle = new AdvObjectPart("language.ManageMedia");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Admin;

@@ -8,7 +8,7 @@ public class ManageMonitor
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageMonitor", "ManageMonitor", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/monitor.png");
+        ActionItem itm = Application.Add("platform.ManageMonitor", "ManageMonitor", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/monitor.png");
         itm.ActTitle = new AdvObjectPart("language.ManageMonitor");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.System;

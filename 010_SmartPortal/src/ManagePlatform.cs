@@ -27,7 +27,7 @@ static class ManagePlatform
     /// </summary>
     public static void Initial(AdvUser User, RunOption RunOption)
     {
-        ActionItem itm = Application.Add("platform.ManagePlatform", "ManagePlatform", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/platform.png");
+        ActionItem itm = Application.Add("platform.ManagePlatform", "ManagePlatform", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/platform.png");
         itm.ActTitle = new AdvObjectPart("language.ManagePlatform");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Platform;

@@ -12,7 +12,7 @@ internal static class ManagePlugin
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManagePlugin", "ManagePlugin", _ManagePlugin, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/plugin.png");
+        ActionItem itm = Application.Add("platform.ManagePlugin", "ManagePlugin", _ManagePlugin, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/plugin.png");
         itm.ActTitle = new AdvObjectPart("language.ManagePlugin");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Extentions;

@@ -21,7 +21,7 @@ internal static class ManageProgram
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageProgram", "ManageProgram", _ManageProgram, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/program.png");
+        ActionItem itm = Application.Add("platform.ManageProgram", "ManageProgram", _ManageProgram, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/program.png");
         itm.ActTitle = new AdvObjectPart("language.ManageProgram");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Platform;

@@ -9,7 +9,7 @@ internal static class ManageProgramLog
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageProgramLog", "ManageProgramLog", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/prolog.png");
+        ActionItem itm = Application.Add("platform.ManageProgramLog", "ManageProgramLog", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/prolog.png");
         itm.ActTitle = new AdvObjectPart("language.ManageProgramLog");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.LogManager;

@@ -11,7 +11,7 @@ public class ManageReport
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageReport", "ManageReport", _Manage, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/report.png");
+        ActionItem itm = Application.Add("platform.ManageReport", "ManageReport", _Manage, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/report.png");
         itm.ActTitle = new AdvObjectPart("language.ManageReport");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Setting;

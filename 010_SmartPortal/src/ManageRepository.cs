@@ -12,7 +12,7 @@ public static class ManageRepository
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageRepository", "ManageRepository", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/repository.png");
+        ActionItem itm = Application.Add("platform.ManageRepository", "ManageRepository", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/repository.png");
         itm.ActTitle = new AdvObjectPart("language.ManageRepository");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Platform;

@@ -9,7 +9,7 @@ public static class ManageRole
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageRole", "ManageRole", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Write, ThemesType.Admin, BaseUrl, "/object/role.png");
+        ActionItem itm = Application.Add("platform.ManageRole", "ManageRole", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Write, ThemesType.AdminThemes, BaseUrl, "/object/role.png");
         itm.ActTitle = new AdvObjectPart("language.ManageRole");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Security;

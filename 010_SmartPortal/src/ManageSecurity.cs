@@ -13,7 +13,7 @@ public static class ManageSecurity
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageSecurity", "ManageSecurity", Draw, new ActionType[] { ActionType.View, ActionType.Edit }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/security.png");
+        ActionItem itm = Application.Add("platform.ManageSecurity", "ManageSecurity", Draw, new ActionType[] { ActionType.View, ActionType.Edit }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/security.png");
         itm.ActTitle = new AdvObjectPart("language.ManageSecurity");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Security;

@@ -16,7 +16,7 @@ private static string BaseUrl = "/admin/seo/";
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageSeo", "ManageSeo", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Import }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/seo.png");
+        ActionItem itm = Application.Add("platform.ManageSeo", "ManageSeo", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Import }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/seo.png");
         itm.ActTitle = new AdvObjectPart("language.ManageSeo");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Setting;

@@ -10,7 +10,7 @@ static public class ManageSetting
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageSetting", "ManageSetting", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/setting.png");
+        ActionItem itm = Application.Add("platform.ManageSetting", "ManageSetting", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/setting.png");
         itm.ActTitle = new AdvObjectPart("language.ManageSetting");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Setting;

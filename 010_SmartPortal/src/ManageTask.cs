@@ -11,7 +11,7 @@ public static class ManageTask
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageTask", "ManageTask", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/task.png");
+        ActionItem itm = Application.Add("platform.ManageTask", "ManageTask", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/task.png");
         itm.ActTitle = new AdvObjectPart("language.ManageTask");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.System;

@@ -12,7 +12,7 @@ static class ManageThemes
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageThemes", "ManageThemes", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/themes.png");
+        ActionItem itm = Application.Add("platform.ManageThemes", "ManageThemes", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/themes.png");
         itm.ActTitle = new AdvObjectPart("language.ManageThemes");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Theme;

@@ -10,7 +10,7 @@ public static class ManageTrash
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageTrash", "ManageTrash", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/trash.png");
+        ActionItem itm = Application.Add("platform.ManageTrash", "ManageTrash", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/trash.png");
         itm.ActTitle = new AdvObjectPart("language.ManageTrash");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.System;

@@ -21,7 +21,7 @@ internal static class ManageUserLog
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageUserLog", "ManageUserLog", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/userlog.png");
+        ActionItem itm = Application.Add("platform.ManageUserLog", "ManageUserLog", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/userlog.png");
         itm.ActTitle = new AdvObjectPart("language.ManageUserLog");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.LogManager;

@@ -13,7 +13,7 @@ public static class ManageWorker
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageWorker", "ManageWorker", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/worker.png");
+        ActionItem itm = Application.Add("platform.ManageWorker", "ManageWorker", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/worker.png");
         itm.ActTitle = new AdvObjectPart("language.ManageWorker");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.System;

@@ -91,7 +91,7 @@ public static class Middleware
             }
             // A page that the browser opens itself (the page's script names the _ActType of its own
             // requests) goes out in the page template of its theme, as AdvHttp sends its pages; a
-            // page of no theme (NoneThemes, the admin pages' Admin, the plugins' answers) as it is.
+            // page of no theme (NoneThemes, Admin, the plugins' answers) as it is.
             if (RunOption.ActType == ActType.Run && RunOption.ThemesType is >= ThemesType.UserThemes and <= ThemesType.EmptyThemes && RunOption.Page.ShowThemes && RunOption.Page.Stream == null && string.IsNullOrEmpty(RunOption.Page.ContentType))
             {
                 string ActPath = "";

@@ -12,7 +12,7 @@ public static class ShowReport
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ShowReport", "ShowReport", Report, new ActionType[] { ActionType.View, ActionType.Report }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/report.png");
+        ActionItem itm = Application.Add("platform.ShowReport", "ShowReport", Report, new ActionType[] { ActionType.View, ActionType.Report }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/report.png");
         itm.ActTitle = new AdvObjectPart("language.ShowReport");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Admin;

@@ -9,7 +9,7 @@ internal static class ManageWebLog
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageWebLog", "ManageWebLog", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/weblog.png");
+        ActionItem itm = Application.Add("platform.ManageWebLog", "ManageWebLog", Draw, new ActionType[] { ActionType.View, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/weblog.png");
         itm.ActTitle = new AdvObjectPart("language.ManageWebLog");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.LogManager;

@@ -72,7 +72,7 @@ public class BusinessProgramStudioSlipsTests
             ("ProgramVisible", "true"), ("ProgramOrder", "5"), ("ProgramSchema", "Blue")));
         Assert.Equal(5, Convert.ToInt32(Portal.Scalar("select ProgramOrder from Programs where ProgramName='SlipProgram'")));
         string Id = Portal.Scalar("select ProgramId from Programs where ProgramName='SlipProgram'").ToString();
-        Assert.Equal("00.00.00", await Get("/admin/program/version/?ProgramId=" + Id));
+        Assert.Equal("00.00.00", await Get("/admin/program/version/?_ActType=Inline&ProgramId=" + Id));
     }
 
     [Fact]

@@ -12,7 +12,7 @@ namespace ZalteLin
     /// </summary>
     public static void Initial(AdvUser User, RunOption RunOption)
     {
-      Application.Add("platform.ManageShortLink", "ManageShortLink", new BaseOnPage(Draw), new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "Platform.png");
+      Application.Add("platform.ManageShortLink", "ManageShortLink", new BaseOnPage(Draw), new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "Platform.png");
     }
 
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)

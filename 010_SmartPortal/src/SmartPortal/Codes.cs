@@ -289,7 +289,7 @@ namespace SmartPortal
     /// </summary>
     public static void Initial()
     {
-      ActionItem itm = Application.Add("platform.ManageUpgrade", "ManageUpgrade", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, "/admin/upgrade/", "/object/upgrade.png");
+      ActionItem itm = Application.Add("platform.ManageUpgrade", "ManageUpgrade", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.AdminThemes, "/admin/upgrade/", "/object/upgrade.png");
       itm.ActTitle = new AdvObjectPart("language.ManageUpgrade");
       itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
       itm.ActionCategory = ActionCategory.Platform;

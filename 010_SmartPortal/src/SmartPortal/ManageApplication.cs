@@ -14,7 +14,7 @@ public static class ManageApplication
     public static void Initial()
     {
         ShowApplication.Initial();
-        ActionItem itm = Application.Add("platform.ManageApplication", "ManageApplication", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/application.png");
+        ActionItem itm = Application.Add("platform.ManageApplication", "ManageApplication", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/application.png");
         itm.ActTitle = new AdvObjectPart("language.ManageApplication");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Application;

@@ -15,7 +15,7 @@ namespace SmartPortal
         /// </summary>
         public static void Initial()
         {
-            ActionItem itm = Application.Add("platform.ManageEmail", "ManageEmail", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/email.png");
+            ActionItem itm = Application.Add("platform.ManageEmail", "ManageEmail", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/email.png");
             itm.ActTitle = new AdvObjectPart("language.ManageEmail");
             itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
             itm.ActionCategory = ActionCategory.System;

@@ -14,7 +14,7 @@ static class ManageGroup
     /// </summary>
     public static void Initial()
     {
-        ActionItem itm = Application.Add("platform.ManageGroup", "ManageGroup", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/group.png");
+        ActionItem itm = Application.Add("platform.ManageGroup", "ManageGroup", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/group.png");
         itm.ActTitle = new AdvObjectPart("language.ManageGroup");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.USER;

@@ -11,7 +11,7 @@ internal static class ManageActions {
     /// Registers ManageActions under its URL; its Draw routes the sub-pages.
     /// </summary>
     public static void Initial() {
-        ActionItem itm = Application.Add("platform.ManageActions", "ManageActions", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/action.png");
+        ActionItem itm = Application.Add("platform.ManageActions", "ManageActions", Draw, new ActionType[] { ActionType.View }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/action.png");
         itm.ActTitle = new AdvObjectPart("language.ManageActions");
         itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
         itm.ActionCategory = ActionCategory.Platform;

@@ -16,7 +16,7 @@ namespace SmartPortal.Web.User
         /// </summary>
         public static void Initial(AdvUser User, RunOption RunOption)
         {
-            ActionItem itm = Application.Add("platform.ManageUser", "ManageUser", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete, ActionType.Import }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/user.png");
+            ActionItem itm = Application.Add("platform.ManageUser", "ManageUser", Draw, new ActionType[] { ActionType.View, ActionType.Edit, ActionType.Save, ActionType.Delete, ActionType.Import }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/user.png");
             itm.ActTitle = new AdvObjectPart("language.ManageUser");
             itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
             itm.ActionCategory = ActionCategory.USER;

@@ -17,7 +17,7 @@ namespace SmartPortal.Admin.Operation.Application
         /// </summary>
         public static void Initial()
         {
-            ActionItem itm = Application.Add("platform.ManageUserReport", "ManageUserReport", Draw, new ActionType[] { ActionType.View, ActionType.Report }, SecurityType.Login, ThemesType.Admin, BaseUrl, "/object/report.png");
+            ActionItem itm = Application.Add("platform.ManageUserReport", "ManageUserReport", Draw, new ActionType[] { ActionType.View, ActionType.Report }, SecurityType.Login, ThemesType.AdminThemes, BaseUrl, "/object/report.png");
             itm.ActTitle = new AdvObjectPart("language.ManageUserReport");
             itm.SetHelp(HelpType.Text, "", BoardingType.None, "");
             itm.ActionCategory = ActionCategory.USER;
