@@ -579,12 +579,12 @@ using (AdvData Data=ObjectHandler.GetByName(User,RunOption,ProgramId,BaseDetail[
                 else
                     Result = JavaScript.ShowNotice(LogType.Alert, User.Title(Titles.Object), User.Message(Messages.SaveCompleted));
                 
-                // A new object (its form's hidden ObjectId is -1) opens its edit page.
+                // A new object (its form's hidden ObjectId is -1) opens its edit page where its save does not go back.
                 if(ObjectId<=0)
                 {
                     if(!BaseDetail.IsNullOrEmpty("ReturnURL"))
                     Result.Append(JavaScript.ShowPage(BaseDetail["ReturnURL"].ToString(), ""));
-                else                
+                else if (BaseDetail["Back"] != null && BaseDetail["Back"].ToString().ToLower() == "false")
                     Result.Append(JavaScript.ShowPage($"/admin/object/edit/?ObjectId={Entered.ObjectId.ToString()}&ProgramId={Entered.ProgramId.ToString()}", ""));
                 }
                     

@@ -17,6 +17,9 @@ public class HtmlTextArea : ComponentElement
     }
     public override ActionResult Draw(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
+        // A Text item of Password kind (the admin password page) is the text box's password input.
+        if (Item.GetAttribute(ItemAttribute.Type).Equals(HtmlTextType.Password.ToString(), StringComparison.OrdinalIgnoreCase))
+            return SmartPlatform.Elements.getById((int)ComponentType.TextBox).Draw(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
         if (Item.ItemLoading == DrawLoading.None)
         {
             return DrawNone(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
