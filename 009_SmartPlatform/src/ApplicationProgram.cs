@@ -29,7 +29,7 @@ public class ApplicationProgram: ProgramBase {
     // Keeps storage already set by the base; otherwise any type other than Windows or Ftp falls
     // back to database storage.
     if (Files == null) {
-      if (ProgramFile == FileSystemType.Windows) Files = new FileWindows(Application.PhysicalPath, Application.ApplicationPath);
+      if (ProgramFile == FileSystemType.Windows) Files = new FileWindows(Application.PhysicalPath, Application.ApplicationPath) { OnValidateDirectory = Platform.OnValidateDirectory };
       else if (ProgramFile == FileSystemType.Ftp) Files = new FileFtp(this, "", Application.ApplicationPath);
       else Files = new FileDataBase("", Application.ApplicationPath);
     }

@@ -59,10 +59,9 @@ static class ManageExtension
         AdvObjectItem Items;
 
         Items = BaseItems.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-        Items.Action = User.CreateUrl(RunOption, "/admin/media/" + GetAddress(User, FileAddress));
+        Items.Action = User.CreateUrl(RunOption, "/admin/media/?Directory=" + GetAddress(User, FileAddress));
         Items.Title = new() { Value = User.Title(Titles.Back) };
         Items.Image = User.CreateIcon(RunOption, "/object/back.png");
-        Items.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self);
 
         Items = BaseItems.Add("info", ComponentType.Button, HtmlButtonType.Ultra);
         Items.Action = User.CreateUrl(RunOption, "/admin/media/info/?FileName=" + FileAddress);

@@ -955,6 +955,11 @@ public static class ManageMedia
                                 // The folder goes into the destination under its own name, as a file does.
                                 string OldDir = UltraUrl.Combine(CurrentDirectory, ReplaceFirst(oldName, CurrentDirectory, ""));
                                 string NewDir = UltraUrl.Combine(CurrentDirectory, ReplaceFirst(NewDirectory, CurrentDirectory, "") + "/" + Path.GetFileName(oldName.TrimEnd('/')) + "/");
+                                if (Type == "Move")
+                                    {
+                                    BaseSystem.Move(User, RunOption, OldDir, NewDir);
+                                    continue;
+                                    }
                                 BaseSystem.CreateDirectory(User, RunOption, NewDir);
                                 using (AdvDirectories sub = BaseSystem.Directories(User, RunOption, OldDir, "", 1))
                                     {
@@ -1047,6 +1052,12 @@ public static class ManageMedia
                 return UltraPage.ShowNote(User, RunOption, ResultType.OperationFailed, User.Title(Titles.Open),
                     User.Message(Messages.ThereisNoOperationDefinedbasedontheselecteditems),
                     "","","");
+            // A folder opens as its list, as its tile does.
+            if (CurFile.EndsWith("/"))
+                {
+                BaseDetail.Remove("FileName");
+                return ShowFiles(User, RunOption, User.Program(RunOption).Files, BaseDetail, CurFile);
+                }
             ExtensionItem Extension = Extensions.GetByFile(CurFile);
             if (Extension!=null && Extension.BaseRun!=null)
                 return Extension.BaseRun(User, RunOption,BaseDetail);

@@ -196,21 +196,21 @@ static class ManageThemes
             oGroup.Items = new AdvObjectItems();
             oGroup.Title = new AdvObjectPart("[ProgramName]");
             oGroup.Image = new AdvObjectImage(User.GetIcon(RunOption, "/themes/[Type]themes.png"));
-            oGroup.AddAttribute(ItemAttribute.Url, User.GetUrl(RunOption, "/admin/media/themes/Program/[ProgramName]/", Code.SetBackUrl(RunOption, BaseUrl)));
+            oGroup.AddAttribute(ItemAttribute.Url, User.GetUrl(RunOption, "/admin/media/themes/Program/[ProgramName]/?" + Code.SetBackUrl(RunOption, BaseUrl)));
             oGroup.AddAttribute(ItemAttribute.LinkType, Ultra_Type.Internal);
 
             oGroup.Footer.Items = new AdvObjectItems();
             ObjectItem oIItem = oGroup.Footer.Items.Add("css", ComponentType.HyperLink);
             oIItem.Class.Append("sp-icon");
             oIItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/extensions/css.png"));
-            oIItem.Action = User.CreateUrl(RunOption, "/admin/media/themes/Program/[ProgramName]/css/", Code.SetBackUrl(RunOption, BaseUrl));
+            oIItem.Action = User.CreateUrl(RunOption, "/admin/media/themes/Program/[ProgramName]/css/?" + Code.SetBackUrl(RunOption, BaseUrl));
             oIItem.Title = new AdvObjectPart(User.Title(Titles.CascadingStyleSheet));
             oIItem.AddAttribute(ItemAttribute.LinkType, Ultra_Type.Internal);
 
             oIItem = oGroup.Footer.Items.Add("Js", ComponentType.HyperLink);
             oIItem.Class.Append("sp-icon");
             oIItem.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/extensions/js.png"));
-            oIItem.Action = User.CreateUrl(RunOption, "/admin/media/themes/Program/[ProgramName]/js/", Code.SetBackUrl(RunOption, BaseUrl));
+            oIItem.Action = User.CreateUrl(RunOption, "/admin/media/themes/Program/[ProgramName]/js/?" + Code.SetBackUrl(RunOption, BaseUrl));
             oIItem.Title = new AdvObjectPart(User.Title(Titles.JavaScript));
             oIItem.AddAttribute(ItemAttribute.LinkType, Ultra_Type.Internal);
 
