@@ -63,7 +63,7 @@ static class ManagePlatform
                  vLogoItem.Class.Append("sp-logotype");
                  vLogoItem.Class.Append("sp-mt-12");
                  vLogoItem.Class.Append("sp-mb-12");
-                AdvObjectItem vOwner = vLogoItem.Items.Add("text", ComponentType.Logo);
+                AdvObjectItem vOwner = vLogoItem.Items.Add("text", ComponentType.UrlAction);
                  vOwner.Class.Append("text");
                  vOwner.Items=new AdvObjectItems();
                  vOwner.AddAttribute(ItemAttribute.Destination, "/admin/platform/advance/");

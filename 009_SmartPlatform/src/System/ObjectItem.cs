@@ -262,8 +262,8 @@ namespace System
         {
             if (Attributes == null)
                 Attributes = new JsonObject();
-            // The pages name an item's link by this attribute; the elements read it as the item's Action.
-            if (Attribute == ItemAttribute.Action)
+            // The pages name an item's link by this attribute (the platform page's cards by Destination); the elements read it as the item's Action.
+            if (Attribute == ItemAttribute.Action || Attribute == ItemAttribute.Destination)
                 Action = new ActionResult(Value.ToString());
 
             Attributes.Add(AttributeToString(Attribute), Value);
@@ -272,7 +272,7 @@ namespace System
         {
             if (Attributes == null)
                 Attributes = new JsonObject();
-            if (Attribute == ItemAttribute.Action)
+            if (Attribute == ItemAttribute.Action || Attribute == ItemAttribute.Destination)
                 Action = new ActionResult(Value.ToString());
 
             Attributes.Add(AttributeToString(Attribute), Value);
