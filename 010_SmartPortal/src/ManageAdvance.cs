@@ -86,14 +86,14 @@ public static class ManageAdvance
                     Button.Action=User.CreateUrl(RunOption,"/admin/update/");
                 }
                 
-                if(Application.IsObject("Backup"))
+                if(Application.IsObject("ManageBackup"))
                 {                            
                     Button=Buttons.Items.Add("Backup",SystemElementType.ButtonGray);
                     Button.Title=new AdvObjectPart(User.Title(Titles.Backups));
                     Button.Action=User.CreateUrl(RunOption,"/admin/backup/");
                 }
 
-                if(Application.IsObject("Security"))
+                if(Application.IsObject("ManageSecurity"))
                 {            
                     Button=Buttons.Items.Add("Security",SystemElementType.ButtonGray);
                     Button.Title=new AdvObjectPart(User.Title(Titles.Security));
@@ -118,14 +118,14 @@ public static class ManageAdvance
                     Button.Action=User.CreateUrl(RunOption,"/admin/rewriting/");
                 }
 
-                if(Application.IsObject("Seo"))
+                if(Application.IsObject("ManageSeo"))
                 {            
                     Button=Buttons.Items.Add("seo",SystemElementType.ButtonGray);
                     Button.Title=new AdvObjectPart(User.Title(Titles.Seo));
                     Button.Action=User.CreateUrl(RunOption,"/admin/seo/");
                 }
 
-                if(Application.IsObject("Cache"))
+                if(Application.IsObject("ManageCache"))
                 {            
                     Button=Buttons.Items.Add("Cache",SystemElementType.ButtonGray);
                     Button.Title=new AdvObjectPart(User.Title(Titles.Caches));
@@ -134,7 +134,7 @@ public static class ManageAdvance
                 
                 Button=Buttons.Items.Add("Javascript",SystemElementType.ButtonGray);
                 Button.Title=new AdvObjectPart(User.Title(Titles.Javascripts));
-                Button.Action=User.CreateUrl(RunOption,"/admin/javascript/");
+                Button.Action=User.CreateUrl(RunOption,"/admin/studio/javascript/");
 
                 Split = Page.Items.Add("Report",LayoutElementType.Split12);
                 Split.Items = new AdvObjectItems();
@@ -145,21 +145,21 @@ public static class ManageAdvance
                 Buttons=Split.Items.Add("Buttons",ComponentType.ButtonGroup);
                 Buttons.Items=new AdvObjectItems();
 
-                if(Application.IsObject("Action"))
+                if(Application.IsObject("ManageActions"))
                 {        
                     Button=Buttons.Items.Add("Actions",SystemElementType.ButtonGray);
                     Button.Title=new AdvObjectPart(User.Title(Titles.Actions));
                     Button.Action=User.CreateUrl(RunOption,"/admin/action/");
                 }
 
-                if(Application.IsObject("object"))
+                if(Application.IsObject("ManageObject"))
                 {   
                     Button=Buttons.Items.Add("Objects",SystemElementType.ButtonGray);
                     Button.Title=new AdvObjectPart(User.Title(Titles.Objects));
                     Button.Action=User.CreateUrl(RunOption,BaseUrl,"/objects/");
                 }
                 
-                if(Application.IsObject("objlog"))
+                if(Application.IsObject("ManageObjLog"))
                 {   
                     Button=Buttons.Items.Add("objlog",SystemElementType.ButtonGray);
                     Button.Title=new AdvObjectPart(User.Title(Titles.LogUpdates));
