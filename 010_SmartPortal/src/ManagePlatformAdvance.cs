@@ -144,10 +144,11 @@ public class ManagePlatformAdvance
     /// </summary>
     public static ActionResult Config(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        // Message is set by the open call and is only shown when the content comes back empty.
+        // Message is set by the open call and is only shown when the file is not read (a missing
+        // file comes back as NotFound, its text an HTML comment) or its content comes back empty.
         using (ActionResult rContent = Platform.PlatformFiles.OpenFile(User, RunOption, "/SmartPortal.dll.config", ActionCache.Default, out ActionMessage Message))
         {
-            if (!rContent.IsNullOrEmpty())
+            if (rContent.ResultType == ResultType.Success && !rContent.IsNullOrEmpty())
             {
                 // A file that is not valid XML fails here instead of reaching the warning branch.
                 using (DetailCompiler Detail = DetailCompiler.LoadFromXml(rContent.ToString(), false, false))
