@@ -481,6 +481,10 @@ public class FileWindows:FileSystem
     {
         try
         {
+            if (OnValidateDirectory != null)
+            {
+                FileAddress = OnValidateDirectory(User, RunOption, FileAddress);
+            }
             System.IO.File.WriteAllBytesAsync(MapPath(User, FileAddress), Data);
             return new AdvResult(ResultType.Success);
         }

@@ -108,6 +108,11 @@ static class ManageExtension
         if (FileName.Contains("/"))
         {
             var BaseDirectory = FileName.Substring(0, FileName.LastIndexOf('/') + 1);
+            if (BaseDirectory.StartsWith("/wwwroot" + Application.DefaultThemesUrl))
+            {
+                // A theme folder lists its files under wwwroot (Platform.OnValidateDirectory): Back shows the theme folder.
+                BaseDirectory = BaseDirectory.Substring("/wwwroot".Length);
+            }
             if (BaseDirectory.StartsWith(Application.DefaultFilesUrl))
             {
                 return new(Application.DefaultFilesUrl + BaseDirectory.Substring(Application.DefaultFilesUrl.Length));

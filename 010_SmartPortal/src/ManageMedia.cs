@@ -1623,6 +1623,9 @@ public static class ManageMedia
             else if (Directory.StartsWith("/Files/"))
                 // A folder's tile names its address (/Files/<folder under the file root>/): its menu names the folder.
                 FileName = User.Program(RunOption).Files.RootDirectory + Directory.Substring("/Files/".Length);
+            else if (Directory.StartsWith("/Themes/"))
+                // A theme folder's tile names its address (/Themes/<folder under the themes root>/): its menu names the folder.
+                FileName = Application.DefaultThemesUrl + Directory.Substring("/Themes/".Length);
             using (AdvObjectItem FilePopup = new AdvObjectItem("Menu",ComponentType.Menu,HtmlMenuType.Popup))
                 {
                 FilePopup.Items = new AdvObjectItems();

@@ -1,0 +1,55 @@
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// Issue 41, item 4, through the pages: media in theme folders (under wwwroot), its upload, a
+/// theme folder's menu and an opened theme file's Back.
+/// </summary>
+[Collection("Portal")]
+public class ThemeFolderMediaTests
+{
+    private readonly PortalHost Portal;
+
+    public ThemeFolderMediaTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
+
+    [Fact]
+    public async Task AnUploadIntoAThemeFolderIsListedInIt()
+    {
+        using var Body = new ByteArrayContent(Encoding.UTF8.GetBytes("body{}"));
+        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + "/user/upload/?FileName=up.css&Directory=/themes/default/color/", Body);
+        string FileUrl = (await Answer.Content.ReadAsStringAsync()).Split("\"FileUrl\":\"")[1].Split('"')[0];
+        try
+        {
+            Assert.Contains(Path.GetFileName(FileUrl), await Post("/admin/media/themes/default/color/"));
+        }
+        finally
+        {
+            File.Delete(Path.Combine(Portal.Root, "wwwroot", FileUrl.TrimStart('/')));
+            File.Delete(Path.Combine(Portal.Root, FileUrl.TrimStart('/')));
+        }
+    }
+
+    [Fact]
+    public async Task AThemeFoldersMenuOpensTheFolder()
+    {
+        Assert.Contains("/admin/media/open/?Directory=/Themes/default/color/&FileName=/themes/default/color/",
+            await Post("/admin/media/popup/", ("Directory", "/Themes/default/color/")));
+    }
+
+    [Fact]
+    public async Task AnOpenedThemeFilesBackShowsItsFolder()
+    {
+        Assert.Contains("click(load('/admin/media/?Directory=/themes/default/color/','divMain',''));",
+            await Post("/admin/media/open/", ("FileName", "/wwwroot/themes/default/color/blue.css")));
+    }
+}
