@@ -26,16 +26,16 @@ public class ThemeFolderMediaTests
     public async Task AnUploadIntoAThemeFolderIsListedInIt()
     {
         using var Body = new ByteArrayContent(Encoding.UTF8.GetBytes("body{}"));
-        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + "/user/upload/?FileName=up.css&Directory=/themes/default/color/", Body);
+        using HttpResponseMessage Answer = await Portal.Client.PostAsync(Portal.Url + "/user/upload/?FileName=up.css&Directory=/themes/Program/Portal/css/", Body);
         string FileUrl = (await Answer.Content.ReadAsStringAsync()).Split("\"FileUrl\":\"")[1].Split('"')[0];
         try
         {
-            Assert.Contains(Path.GetFileName(FileUrl), await Post("/admin/media/themes/default/color/"));
+            Assert.Contains(Path.GetFileName(FileUrl), await Post("/admin/media/themes/Program/Portal/css/"));
         }
         finally
         {
-            File.Delete(Path.Combine(Portal.Root, "wwwroot", FileUrl.TrimStart('/')));
-            File.Delete(Path.Combine(Portal.Root, FileUrl.TrimStart('/')));
+            foreach (string Folder in new[] { Path.Combine(Portal.Root, "wwwroot", "themes", "Program"), Path.Combine(Portal.Root, "themes", "Program") })
+                if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
         }
     }
 

@@ -722,9 +722,11 @@ public static class BusinessFileHandler
                 folder = ShortCodes.Compile(User, RunOption, folder, null, BaseDetail);
             }
 
-            if (!Directory.Exists(FileSys.MapPath(User, folder)))
+            // The folder is made where the file is written (a theme folder under wwwroot, FileSys.OnValidateDirectory).
+            var writtenFolder = FileSys.OnValidateDirectory != null ? FileSys.OnValidateDirectory(User, RunOption, folder) : folder;
+            if (!Directory.Exists(FileSys.MapPath(User, writtenFolder)))
             {
-                Directory.CreateDirectory(FileSys.MapPath(User, folder));
+                Directory.CreateDirectory(FileSys.MapPath(User, writtenFolder));
             }
 
             if (BaseDetail["Naming"] != null &&
