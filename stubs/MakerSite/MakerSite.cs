@@ -73,6 +73,7 @@ namespace MakerSiteStandIn
         {
             Data = JsonNode.Parse(File.ReadAllText(DataFile)).AsObject();
             AddRepository();
+            AddPrograms();
             AddSupport();
             Address = "http://" + Host + ":" + Port + "/";
             Listener.Prefixes.Add(Address);
@@ -80,9 +81,11 @@ namespace MakerSiteStandIn
             Task.Run(Serve);
         }
 
-        // The calls of the repository pages (MakerSite.Repository.cs) and of the licence and the
-        // support sign-in (MakerSite.Support.cs) add their routes here.
+        // The calls of the repository pages (MakerSite.Repository.cs: business, platform, application,
+        // plugins; MakerSite.Programs.cs: programs and tasks) and of the licence and the support
+        // sign-in (MakerSite.Support.cs) add their routes here.
         partial void AddRepository();
+        partial void AddPrograms();
         partial void AddSupport();
 
         /// <summary>
