@@ -23,15 +23,15 @@ public class BarCodeService
 
             default:
 
-                if (BaseDetail["d"] != null)
+                if (!BaseDetail.IsNullOrEmpty("d"))
                 {
                     string Data = BaseDetail["d"].ToString();
-                    int Height = BaseDetail["h"] != null ? Convert.ToInt32(BaseDetail["h"].ToString()) : 75;
-                    int Width = BaseDetail["w"] != null ? Convert.ToInt32(BaseDetail["w"].ToString()) : 250;
+                    int Height = !BaseDetail.IsNullOrEmpty("h") ? Convert.ToInt32(BaseDetail["h"].ToString()) : 75;
+                    int Width = !BaseDetail.IsNullOrEmpty("w") ? Convert.ToInt32(BaseDetail["w"].ToString()) : 250;
                     String ForeColor = BaseDetail["fc"] != null ? BaseDetail["fc"].ToString() : "";
                     String BackColor = BaseDetail["bc"] != null ? BaseDetail["bc"].ToString() : "";
                     Boolean IncludeLabel = BaseDetail["il"] != null ? BaseDetail["il"].ToString().ToLower().Trim() == "true" : true;
-                    string ImageFormat = BaseDetail["if"] != null ? BaseDetail["if"].ToString().ToLower().Trim() : "png";
+                    string ImageFormat = !BaseDetail.IsNullOrEmpty("if") ? BaseDetail["if"].ToString().ToLower().Trim() : "png";
                     String Alignment = BaseDetail["align"] != null ? BaseDetail["align"].ToString().ToLower().Trim() : "c";
                     
                     // Get Encoding
@@ -220,35 +220,35 @@ public class BarCodeService
             Form1.Items = new AdvObjectItems();
             Form1.Action = new ActionResult(BaseUrl);
 
-            AdvObjectItem ItemA = Form1.Items.Add("Data", ComponentType.TextBox);
+            AdvObjectItem ItemA = Form1.Items.Add("d", ComponentType.TextBox);
             ItemA.Title = new AdvObjectPart("Data");
             ItemA.FieldName = "d";
 
-            AdvObjectItem ItemF = Form1.Items.Add("Height", ComponentType.TextBox);
+            AdvObjectItem ItemF = Form1.Items.Add("h", ComponentType.TextBox);
             ItemF.Title = new AdvObjectPart("Height");
             ItemF.FieldName = "h";
 
-            AdvObjectItem ItemE = Form1.Items.Add("Width", ComponentType.TextBox);
+            AdvObjectItem ItemE = Form1.Items.Add("w", ComponentType.TextBox);
             ItemE.Title = new AdvObjectPart("Width");
             ItemE.FieldName = "w";
 
-            AdvObjectItem ItemB = Form1.Items.Add("Forecolor", ComponentType.TextBox);
+            AdvObjectItem ItemB = Form1.Items.Add("fc", ComponentType.TextBox);
             ItemB.Title = new AdvObjectPart("Forecolor");
             ItemB.FieldName = "fc";
 
-            AdvObjectItem ItemC = Form1.Items.Add("Backcolor", ComponentType.TextBox);
+            AdvObjectItem ItemC = Form1.Items.Add("bc", ComponentType.TextBox);
             ItemC.Title = new AdvObjectPart("Backcolor");
             ItemC.FieldName = "bc";
 
-            AdvObjectItem ItemH = Form1.Items.Add("IncludeLabel", ComponentType.CheckBox);
+            AdvObjectItem ItemH = Form1.Items.Add("il", ComponentType.CheckBox);
             ItemH.Title = new AdvObjectPart("Include Label");
             ItemH.FieldName = "il";
 
-            AdvObjectItem ItemD = Form1.Items.Add("ImageFormat", ComponentType.DropDown);
+            AdvObjectItem ItemD = Form1.Items.Add("if", ComponentType.DropDown);
             ItemD.Title = new AdvObjectPart("Image Format");
             ItemD.FieldName = "if";
 
-            AdvObjectItem ItemG = Form1.Items.Add("Alignment", ComponentType.DropDown);
+            AdvObjectItem ItemG = Form1.Items.Add("align", ComponentType.DropDown);
             ItemG.Title = new AdvObjectPart("Alignment");
             ItemG.FieldName = "align";
 
@@ -259,7 +259,7 @@ public class BarCodeService
             AddButton.AddAttribute(ItemAttribute.FormId, "ResultImage");
 
 
-            AdvObjectItem Image = ShowElement.Items.Add("ResultImage", ComponentType.Image);
+            AdvObjectItem Image = ShowElement.Items.Add("ResultImage", ComponentType.Picture);
 
             return ElementCompiler.Compile(User, RunOption, ShowElement, RunOption.DrawOption, BaseDetail.GetList());
         }

@@ -37,7 +37,7 @@ namespace SmartPlatform
         static readonly ItemAttribute[] TargetNames =
         {
             ItemAttribute.Ultra_Target, ItemAttribute.UltraTarget, ItemAttribute.BusinessName, ItemAttribute.AjaxId, ItemAttribute.Output,
-            ItemAttribute.TargetId, ItemAttribute.Alert, ItemAttribute.UpdateTarget, ItemAttribute.HtmlContainer, ItemAttribute.Dest, ItemAttribute.Name
+            ItemAttribute.TargetId, ItemAttribute.Alert, ItemAttribute.UpdateTarget, ItemAttribute.HtmlContainer, ItemAttribute.Dest, ItemAttribute.Name, ItemAttribute.FormId
         };
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace SmartPlatform
                 // function form's buttons Output; the studio's rule form, the access pages TargetId;
                 // the theme editor's Save and Refresh Alert; the export page's and the program
                 // permission forms' buttons UpdateTarget; the language helper's HtmlContainer; the
-                // backup forms' buttons Dest; the object form's buttons Name)
+                // backup forms' buttons Dest; the object form's buttons Name; the barcode help's Draw FormId)
                 foreach (ItemAttribute TargetName in TargetNames)
                 {
                     if (Item.CheckAttribute(TargetName))

@@ -95,7 +95,9 @@ function UltraRequest(Element, Url, Target, Param, Body, Extra) {
     var Options = { method: "POST", body: Body || new URLSearchParams(), credentials: "same-origin", headers: { "X-Requested-With": "XMLHttpRequest" } };
     if (Target) Target.setAttribute("aria-busy", "true");
     return fetch(UltraQuery(Url, Param, Extra), Options).then(function (Response) {
-        return Response.text().then(function (Text) {
+        // An image's answer (the barcode services') is that image in the target.
+        var Image = /^image\//.test(Response.headers.get("Content-Type")) && Response.blob().then(function (Blob) { return "<img src='" + URL.createObjectURL(Blob) + "'>"; });
+        return (Image || Response.text()).then(function (Text) {
             if (Target) Target.removeAttribute("aria-busy");
             UltraPut(Target, Text);
             UltraDone(Element, Response.ok);
