@@ -31,6 +31,7 @@ public static class StudioJavaScript
 
                     row = RowColumn.Add("Address", ComponentType.Label);
                     row.Title = new AdvObjectPart(User.Language.GetString("Address"));
+                    row.Value = new ActionResult("/javascript/[Name]");
                     row.ItemMinWidth = 75;
                     row.ItemWidth = 100;
 
@@ -48,9 +49,10 @@ public static class StudioJavaScript
                         {
                             List.Class.Append("sp-g-thumb");
                             List.AddAttribute(ItemAttribute.DataLimit, Application.MaxRowCount);
-                            List.AddEvent(ItemEvent.DoubleClick, "/admin/javascript/");
-                            List.AddEvent(ItemEvent.LeftClick, "/admin/javascript/quick/?Name=[Name]");
-                            List.Items = RowColumn;
+                            List.AddEvent(ItemEvent.DoubleClick, BaseUrl);
+                            List.AddEvent(ItemEvent.LeftClick, "/admin/studio/javascript/quick/?Name=[Name]");
+                            // The file grid below takes RowColumn; this grid's using disposes its own copy.
+                            List.Items = new AdvObjectItems(RowColumn);
                             if (Directories != null && Directories.Count > 0)
                             {
                                 List.Data = DirectoryHandler.ToData(User, RunOption, Directories);
@@ -66,6 +68,9 @@ public static class StudioJavaScript
                             List.AddAttribute(ItemAttribute.DataLimit, Application.MaxRowCount);
                             List.AddEvent(ItemEvent.DoubleClick, BaseUrl);
                             List.AddEvent(ItemEvent.LeftClick, "/admin/studio/javascript/quick/?Name=[Name]");
+                            // A file's row names it FileName (BusinessFileHandler.ToData); its address is where the browser gets it.
+                            RowColumn["Address"].Value = new ActionResult("/javascript/[FileName]");
+                            RowColumn["Name"].Value = new ActionResult("[FileName]");
                             List.Items = RowColumn;
                             if (Files != null && Files.Count > 0)
                             {
@@ -131,10 +136,9 @@ public static class StudioJavaScript
         {
             string Path = BaseDetail["FileName"].ToString();
             string FileName = Path.Substring(Path.LastIndexOf("/"));
-            string From = Application.Files.MapPath(User, Path);
             string To = Application.Files.MapPath(User, "/javascript/" + FileName);
             if (!IsInFolder(To, Application.Files.MapPath(User, "/javascript/"))) { return new ActionResult("false"); }
-            AdvResult Result = Application.Files.Move(User, RunOption, From, To);
+            AdvResult Result = Application.Files.Move(User, RunOption, Path, "/javascript/" + FileName);
             if (Result.ResultType == ResultType.Successful) { return new ActionResult("true"); } else { return new ActionResult("false"); }
         }
         else { return new ActionResult(string.Empty); }
@@ -147,7 +151,7 @@ public static class StudioJavaScript
             string Path = BaseDetail["FileName"].ToString();
             string FileName = Application.Files.MapPath(User, Path);
             if (!IsInFolder(FileName, Application.Files.MapPath(User, "/javascript/"))) { return new ActionResult("false"); }
-            AdvResult Result = Application.Files.Delete(User, RunOption, FileName);
+            AdvResult Result = Application.Files.Delete(User, RunOption, Path);
             if (Result.ResultType == ResultType.Successful) { return new ActionResult("true"); } else { return new ActionResult("false"); }
 
         }

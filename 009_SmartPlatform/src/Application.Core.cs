@@ -265,7 +265,7 @@ public static partial class Application
             PhysicalPath = ContentRootPath;
             RootPath = ContentRootPath;
             Files = new FileWindows(ContentRootPath, "/");
-            // Theme addresses are served from wwwroot (Platform.OnValidateDirectory).
+            // Theme and /javascript/ addresses are served from wwwroot (Platform.OnValidateDirectory).
             Files.OnValidateDirectory = Platform.OnValidateDirectory;
             Platform.PlatformFiles = new FileWindows(ContentRootPath, "/");
             Platform.Initial();

@@ -29,7 +29,7 @@ public static class DirectoryHandler
                     Data.Table.Add(RowItem);
                 }
             }
-            Data.SqlResult.ResultType = ResultType.ListInfo;
+            Data.SqlResult.ResultType = ResultType.Success;
         }
         catch (System.Exception ex)
         {

@@ -218,9 +218,9 @@ public static class Platform
     }
     public static string OnValidateDirectory(AdvUser User, RunOption RunOption, string Directory)
     {
-        // Theme paths, matched case-insensitively, get the "/wwwroot/" prefix; any other directory
-        // is returned unchanged.
-        if (Directory.StartsWith(Application.DefaultThemesUrl, System.StringComparison.OrdinalIgnoreCase))
+        // Theme and /javascript/ paths, matched case-insensitively, get the "/wwwroot/" prefix (where
+        // the browser gets them); any other directory is returned unchanged.
+        if (Directory.StartsWith(Application.DefaultThemesUrl, System.StringComparison.OrdinalIgnoreCase) || Directory.StartsWith("/javascript/", System.StringComparison.OrdinalIgnoreCase))
         {
             Directory = "/wwwroot/" + Directory;
         }
