@@ -1680,7 +1680,8 @@ public class AdvUser : UserInfo
                 // The password in BaseDetail is masked before the failed attempt is logged.
                 if (!(BaseDetail.IsNullOrEmpty("password"))) { BaseDetail["password"].Value = "*---*"; }
                 Application.Savelog(this, RunOption, LogType.MessageError, ResultType.Error409, Titles.Login, Messages.ErrorUserNamePassword, RunOption.SaveToJson(this, BaseDetail));
-                return new ActionResult(LoginNote.ResultType, Message(LoginNote.Message));
+                // The handler's note is the text for the user (the support or web service site's own message).
+                return new ActionResult(LoginNote.ResultType, LoginNote.ToString());
             }
         }
         finally
