@@ -268,6 +268,8 @@ internal static class AccountLogin
                     // data.
                     AdvObjectItem Icon = Visibility.Items.Add("[Provider]", ComponentType.Icon);
                     Icon.Image = new AdvObjectImage("[Icon]");
+                    // Titled by the provider's name, which the link shows (the theme's icon art is blank).
+                    Icon.Title = new AdvObjectPart("[Provider]");
                     Icon.Action = new ActionResult("[RequestURL]");
                     Icon.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type._Self.ToString());
                 }

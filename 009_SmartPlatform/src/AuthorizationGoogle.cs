@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// Builds the authorization-code sign-in flow against the Google endpoints set in the constructor.
+/// Builds the authorization-code sign-in flow against the Google endpoints set in the constructor,
+/// each replaced by its setting (OAuthGoogleAuthUrl, OAuthGoogleTokenUrl, OAuthGoogleInfoUrl).
 /// Each call opens its own AdvWeb and disposes it before returning.
 /// </summary>
 public class AuthorizationGoogle : AuthorizationProvider
@@ -24,7 +25,7 @@ public class AuthorizationGoogle : AuthorizationProvider
 		Query.Add("scope", "email profile");
 		// UltraUrl.Create with "?" yields the query string, which is appended directly to the
 		// endpoint.
-		return _authURL + UltraUrl.Create(Query, "?");
+		return Setting("OAuthGoogleAuthUrl", _authURL) + UltraUrl.Create(Query, "?");
 	}
 
 	public override string GetAccessToken(AdvUser User, RunOption RunOption, BaseAuthorization Base, string Code, out ActionMessage Message)
@@ -38,7 +39,7 @@ public class AuthorizationGoogle : AuthorizationProvider
 		using (AdvWeb web = new AdvWeb())
 		{
 			// The token request sends the encoded query as the body and waits up to 120 seconds.
-			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query, ""), TimeSpan.FromSeconds(120), new JsonObject());
+			WebResult result = web.Load(User, RunOption, new Uri(Setting("OAuthGoogleTokenUrl", _tokenURL)), UltraUrl.Create(Query, ""), TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);
@@ -59,7 +60,7 @@ public class AuthorizationGoogle : AuthorizationProvider
 		using (AdvWeb web = new AdvWeb())
 		{
 			web.Header.Add("Authorization", "Bearer " + AccessToken);
-			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120), new JsonObject());
+			WebResult result = web.Load(User, RunOption, new Uri(Setting("OAuthGoogleInfoUrl", _InfoURL)), "", TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);

@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>
 /// Base for one outside sign-in service. Subclasses set Name, Icon and the three endpoint URLs in
-/// their constructor.
+/// their constructor; a setting named for each address (Setting) replaces it.
 /// </summary>
 public abstract class AuthorizationProvider
 {
@@ -14,6 +14,19 @@ public abstract class AuthorizationProvider
 	protected AuthorizationProvider()
 	{
 		// This is a base class.  It shouldn't do anything.
+	}
+
+	/// <summary>
+	/// The address in the setting SettingName (e.g. OAuthGoogleTokenUrl), read from the database
+	/// settings first, then from appSettings.json; without it Address, the provider's own.
+	/// </summary>
+	protected static string Setting(string SettingName, string Address)
+	{
+		if (Application.Settings != null && !Application.Settings.IsNullOrEmpty(SettingName))
+			return Application.Settings.GetString(SettingName);
+		if (Application.AppSettings != null && !Application.AppSettings.IsNullOrEmpty(SettingName))
+			return Application.AppSettings.GetString(SettingName);
+		return Address;
 	}
 
 	public abstract string GetRequestURL(BaseAuthorization Base);

@@ -1,6 +1,7 @@
 using System;
 /// <summary>
-/// Registered under "yahoo" in Authorizations.Initial.
+/// Registered under "yahoo" in Authorizations.Initial. Its endpoints are replaced by the settings
+/// OAuthYahooAuthUrl, OAuthYahooTokenUrl and OAuthYahooInfoUrl.
 /// </summary>
 internal class AuthorizationYahoo : AuthorizationProvider
 {
@@ -24,7 +25,7 @@ internal class AuthorizationYahoo : AuthorizationProvider
 		using (AdvWeb web = new AdvWeb())
 		{
 			// The token request posts the encoded query and waits up to 120 seconds.
-			WebResult result = web.Load(User, RunOption, new Uri(_tokenURL), UltraUrl.Create(Query, ""), TimeSpan.FromSeconds(120), new JsonObject());
+			WebResult result = web.Load(User, RunOption, new Uri(Setting("OAuthYahooTokenUrl", _tokenURL)), UltraUrl.Create(Query, ""), TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);
@@ -47,7 +48,7 @@ internal class AuthorizationYahoo : AuthorizationProvider
 		Query.Add("response_type", "code");
 		Query.Add("scope", "email profile");
 		// The query is built with a leading "?" and appended to the auth endpoint.
-		return _authURL + UltraUrl.Create(Query, "?");
+		return Setting("OAuthYahooAuthUrl", _authURL) + UltraUrl.Create(Query, "?");
 	}
 
 	public override UserInfo GetUserInfo(AdvUser User, RunOption RunOption, string AccessToken, out ActionMessage Message)
@@ -56,7 +57,7 @@ internal class AuthorizationYahoo : AuthorizationProvider
 		{
 			// A Bearer header carries the token returned by GetAccessToken.
 			web.Header.Add("Authorization", "Bearer " + AccessToken);
-			WebResult result = web.Load(User, RunOption, new Uri(_InfoURL), "", TimeSpan.FromSeconds(120), new JsonObject());
+			WebResult result = web.Load(User, RunOption, new Uri(Setting("OAuthYahooInfoUrl", _InfoURL)), "", TimeSpan.FromSeconds(120), new JsonObject());
 			if (result.ResultType != ResultType.Success)
 			{
 				Message = new ActionMessage(result);

@@ -82,8 +82,10 @@ public class BusinessAuthorization : BaseAuthorization
                 UserInfo UserInfo = Provider.GetUserInfo(User, RunOption, AccessToken, out message);
                 if (UserInfo != null)
                 {
-                    // Users from an outside provider are placed under the configured parent and
+                    // Users from an outside provider are named by their email (as a mobile
+                    // registration is by its number), placed under the configured parent and
                     // marked active with a confirmed email.
+                    UserInfo.UserName = UserInfo.UserEmail;
                     UserInfo.ParentId = AuthorizationParentId;
                     UserInfo.UserActive = true;
                     UserInfo.UserConfirmEmail = true;
