@@ -344,8 +344,8 @@ public static class ComparePage
                 CompareTab.Items = new AdvObjectItems();
                 // Each field reported as modified between the two objects becomes one plain
                 // division showing the field name. The empty item name means these divisions carry
-                // no fixed name of their own.
-                foreach (AdvCompareItem Item in Source.Equals(Desc).Modifies)
+                // no fixed name of their own. With no destination object Equals gives null: no rows.
+                foreach (AdvCompareItem Item in Source.Equals(Desc)?.Modifies ?? new AdvCompareItems())
                 {
                     AdvObjectItem Compare = CompareTab.Items.Add("", ComponentType.Division);
                     Compare.Value = (ActionResult)(String)Item.FieldName;

@@ -50,7 +50,7 @@ public static class RepositoryApplication
                 {
                     IsCompile = false,
                     ResultTag = "Result"
-                }.Run(User, RunOption, null);
+                }.Run(User, RunOption, new JsonObject());
 
 
                 if (webServiceResult != null)
@@ -248,7 +248,7 @@ public static class RepositoryApplication
                     // The tag points at the item list, so Result can be enumerated directly as one
                     // entry per model.
                     webservice.ResultTag = "Result.Items";
-                    using (WebServiceResult webServiceResult = webservice.Run(User, RunOption, null))
+                    using (WebServiceResult webServiceResult = webservice.Run(User, RunOption, new JsonObject()))
                     {
                         if (webServiceResult != null)
                         {
@@ -300,7 +300,7 @@ public static class RepositoryApplication
                 {
                     IsCompile = false,
                     ResultTag = "Result"
-                }.Run(User, RunOption, null);
+                }.Run(User, RunOption, new JsonObject());
 
                 if (webServiceResult != null)
                 {
@@ -414,7 +414,7 @@ public static class RepositoryApplication
                 {
                     IsCompile = false,
                     ResultTag = "Result"
-                }.Run(User, RunOption, null);
+                }.Run(User, RunOption, new JsonObject());
 
                 if (webServiceResult != null && webServiceResult.ResultType == ResultType.Success)
                 {

@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using MakerSiteStandIn;
+using Xunit;
+
+namespace SmartPortal.Tests;
+
+/// <summary>
+/// Issue 45: the repository pages' business, platform, application and plugin calls answered by the
+/// maker's site stand-in (stubs/MakerSite), started at the address the program reads (WebSiteApp),
+/// and the application repository's own calls (release, database, objects) that now go out.
+/// </summary>
+[Collection("Portal")]
+public class MakerSiteRepositoryTests
+{
+    private readonly PortalHost Portal;
+
+    public MakerSiteRepositoryTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
+    private static MakerSite StartSite()
+    {
+        Uri Address = new Uri(PlatformDefault.WebSiteApp);
+        return MakerSite.Start(Address.Host, Address.Port, Path.Combine(AppContext.BaseDirectory, "MakerSite.json"));
+    }
+
+    private Task<string> Page(string Path) => PluginTests.Post(Portal, Path);
+
+    [Fact]
+    public async Task TheRepositoryPagesShowTheSitesBusinessPlatformApplicationAndPlugins()
+    {
+        using (StartSite())
+        {
+            string Repository = await Page("/admin/repository/");
+            Assert.Contains("StandInBusiness", Repository);
+            Assert.Contains(Portal.Scalar("select BusinessCode from Businesses where BusinessId=1").ToString(), Repository, StringComparison.OrdinalIgnoreCase);
+            Assert.Contains("16.00.03", await Page("/admin/repository/platform/"));
+            Assert.Contains("16.0.3.0", await Page("/admin/repository/platform/release/"));
+            Assert.Contains("1.00.01", await Page("/admin/repository/application/"));
+            Assert.Contains("SmartStudio", await Page("/admin/repository/plugin/"));
+        }
+        Assert.Contains("Result is Null", await Page("/admin/repository/application/"));
+    }
+
+    [Fact]
+    public async Task TheApplicationsSyncListsTheSitesReleaseAndItsUpdateSavesIt()
+    {
+        using (StartSite())
+        {
+            Assert.Contains("Functions", await Page("/admin/repository/application/sync/?_Source=Detail"));
+            await Page("/admin/repository/application/update/?_Source=Functions");
+            Assert.Equal("StandInFunction", Portal.Scalar("select FunctionName from ApplicationFunctions where FunctionCode='5E0C9A2B-3D4F-4E61-8A7B-9C0D1E2F3A4B'"));
+        }
+    }
+
+    [Fact]
+    public async Task TheApplicationsDatabaseListsAndComparesTheSitesModel()
+    {
+        using (StartSite())
+        {
+            Assert.Contains("StandInNotes", await Page("/admin/repository/application/database/"));
+            Assert.Contains("NoteText", await Page("/admin/repository/application/database/compare/?ModelSchema=dbo&ModelName=StandInNotes"));
+        }
+    }
+
+    [Fact]
+    public async Task TheApplicationsObjectsListAndCompareTheSitesObject()
+    {
+        using (StartSite())
+        {
+            Assert.Contains("StandInNotice", await Page("/admin/repository/application/object/"));
+            Assert.Contains("From the maker's site", await Page("/admin/repository/application/object/compare/?ObjectCode=9B8A7C6D-5E4F-4A3B-8C2D-1E0F9A8B7C6D"));
+        }
+    }
+}
