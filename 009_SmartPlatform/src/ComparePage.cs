@@ -344,8 +344,9 @@ public static class ComparePage
                 CompareTab.Items = new AdvObjectItems();
                 // Each field reported as modified between the two objects becomes one plain
                 // division showing the field name. The empty item name means these divisions carry
-                // no fixed name of their own.
-                foreach (AdvCompareItem Item in Source.Equals(Desc).Modifies)
+                // no fixed name of their own. Without one of the two (an object not yet received)
+                // there is nothing to list: Equals answers null.
+                foreach (AdvCompareItem Item in Source.Equals(Desc)?.Modifies ?? new AdvCompareItems())
                 {
                     AdvObjectItem Compare = CompareTab.Items.Add("", ComponentType.Division);
                     Compare.Value = (ActionResult)(String)Item.FieldName;

@@ -97,7 +97,7 @@ public class Programs : Disposable, ICompare<Programs>
     {
         switch (ProgramChoise)
         {
-            case ProgramChoice.All: case ProgramChoice.Default: return true;
+            case ProgramChoice.All: case ProgramChoice.Default: case ProgramChoice.NoMatter: return true;
             case ProgramChoice.Program: case ProgramChoice.OnlyProgram: case ProgramChoice.Yes: return !Item.ProgramSystemic;
             case ProgramChoice.Systemic: return Item.ProgramSystemic;
             default: return false;
@@ -108,7 +108,7 @@ public class Programs : Disposable, ICompare<Programs>
     {
         switch (ProgramVisible)
         {
-            case ProgramVisible.All: case ProgramVisible.Normal: return true;
+            case ProgramVisible.All: case ProgramVisible.Normal: case ProgramVisible.NoMatter: return true;
             case ProgramVisible.Visible: return Item.ProgramVisible;
             case ProgramVisible.Hidden: return !Item.ProgramVisible;
             default: return false;

@@ -48,11 +48,13 @@ namespace SmartFramework.Sys.Common.Sync
         public string ObjectCode
         {
             get { return SyncCode; }
+            set { SyncCode = value; }
         }
 
         public string ObjectName
         {
             get { return SyncName; }
+            set { SyncName = value; }
         }
 
         public string ObjectHash
