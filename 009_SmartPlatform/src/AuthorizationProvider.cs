@@ -22,11 +22,8 @@ public abstract class AuthorizationProvider
 	/// </summary>
 	protected static string Setting(string SettingName, string Address)
 	{
-		if (Application.Settings != null && !Application.Settings.IsNullOrEmpty(SettingName))
-			return Application.Settings.GetString(SettingName);
-		if (Application.AppSettings != null && !Application.AppSettings.IsNullOrEmpty(SettingName))
-			return Application.AppSettings.GetString(SettingName);
-		return Address;
+		string Value = Application.GetSetting(SettingName);
+		return Value != "" ? Value : Address;
 	}
 
 	public abstract string GetRequestURL(BaseAuthorization Base);
