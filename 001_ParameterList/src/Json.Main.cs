@@ -409,15 +409,29 @@ public class Json : Disposable, IEnumerable<JsonItem>
     /// </summary>
     public JsonItem Add(string Name)
     {
-        JsonItem Item = List().Add(Name, string.Empty);
+        JsonItem Item = Add(Name, string.Empty);
         if (Item != null && Item.Items == null)
             Item.Items = new JsonObject();
         return Item;
     }
 
+    /// <summary>
+    /// An unnamed entry, or a name the root holds already, makes the document an ordered list
+    /// (Type Array, its items kept in their order) and is appended to it, as UserGroups and
+    /// UserMenu build theirs; any other name is added to the root list as it is.
+    /// </summary>
     public JsonItem Add(string Name, object Value)
     {
-        return List().Add(Name, Value);
+        if (!string.IsNullOrEmpty(Name) && !ContainsKey(Name))
+            return List().Add(Name, Value);
+        if (!(Items is JsonArray))
+        {
+            DisposableList<JsonItem> Ordered = new DisposableList<JsonItem>();
+            Ordered.AddRange(this);
+            Items = new JsonArray { Items = Ordered };
+        }
+        Type = DataType.Array;
+        return Items.Append(Name, Value);
     }
 
     public JsonItem Add(string Name, object Value, FieldType FieldType)

@@ -41,6 +41,18 @@ public class BusinessProgramObjectJobsTests
     }
 
     [Fact]
+    public async Task BusinessExportHoldsEveryTopLevelGroupInItsOrder()
+    {
+        await Post("/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", "exporters"), ("GroupTitle", "exporters"));
+        object Group = Portal.Scalar("select UserId from Users where UserName='exporters' and ParentId=0 and Deleted=0");
+        await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()), ("UserName", "exporter"), ("FirstName", "Ex"), ("LastName", "Porter"));
+        // Each top-level group is an unnamed entry of the business's Groups list (UserGroups.ToJson).
+        Assert.Matches("\"Groups\":\\[\\{\"GroupName\":\"administrators\".*?\\},\\{\"GroupName\":\"exporters\"", await Post("/admin/business/export/Business/", ("BusinessId", "1")));
+        string File = System.Text.RegularExpressions.Regex.Match(await Post("/admin/business/export/All/", ("BusinessId", "1")), "/Files/Backup/[^<]+\\.json").Value;
+        Assert.Contains("\"GroupName\":\"exporters\"", System.IO.File.ReadAllText(Portal.Root + File));
+    }
+
+    [Fact]
     public async Task BusinessConfigurationPagesOpenFromTheDetailLinksAndSave()
     {
         Assert.Contains("/admin/business/program/save/?ProgramId=1&BusinessId=1", await Get("/admin/business/program/?BusinessId=1"));

@@ -90,11 +90,6 @@ public class OAuthRoundTripTests
             foreach (string Name in Names)
                 foreach (string Address in new[] { "AuthUrl", "TokenUrl", "InfoUrl" })
                     Application.AppSettings.Remove("OAuth" + Name + Address);
-            // The group and its users go: a second group leaves the business's export refusing
-            // (UserGroups.ToJson), which other tests run.
-            for (object Id; (Id = Portal.Scalar("select top 1 UserId from Users where ParentId=" + Group + " and Deleted=0")) != null;)
-                await Portal.Get("/admin/user/delete/?Confirm=True&UserId=" + Id);
-            await Portal.Get("/admin/group/delete/?Confirm=True&GroupId=" + Group);
         }
     }
 
