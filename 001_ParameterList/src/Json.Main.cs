@@ -416,13 +416,13 @@ public class Json : Disposable, IEnumerable<JsonItem>
     }
 
     /// <summary>
-    /// An unnamed entry, or a name the root holds already, makes the document an ordered list
-    /// (Type Array, its items kept in their order) and is appended to it, as UserGroups and
-    /// UserMenu build theirs; any other name is added to the root list as it is.
+    /// An unnamed entry makes the document an ordered list (Type Array, its items kept in their
+    /// order) and is appended to it, as UserGroups and UserInitials build theirs; a named one is
+    /// added to the root list as it is.
     /// </summary>
     public JsonItem Add(string Name, object Value)
     {
-        if (!string.IsNullOrEmpty(Name) && !ContainsKey(Name))
+        if (!string.IsNullOrEmpty(Name))
             return List().Add(Name, Value);
         if (!(Items is JsonArray))
         {
