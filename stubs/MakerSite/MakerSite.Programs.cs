@@ -3,8 +3,6 @@
 // from the data file's "Programs" and "Tasks". A program is found by the ProgramCode the program
 // sends (its local program's code); the program list call sends only the BusinessGuid, so it lists
 // the data file's programs, whose codes are the local programs' codes (platform/install.json).
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace MakerSiteStandIn
@@ -61,7 +59,7 @@ namespace MakerSiteStandIn
                     ["ObjectCode"] = Item["ObjectCode"]?.DeepClone(),
                     ["ObjectName"] = Item["ObjectName"]?.DeepClone(),
                     // The hash of the object as the site holds it (MD5 of its JSON).
-                    ["ObjectHash"] = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Item["ObjectJson"]?.ToJsonString() ?? "")))
+                    ["ObjectHash"] = Hash(Item["ObjectJson"])
                 }).ToArray())
             }));
             Route("/Services/Repository/Program/object/detail/", Request => AnswerFound(FindProgram(Request), Program =>

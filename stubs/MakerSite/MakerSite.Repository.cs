@@ -21,8 +21,6 @@ namespace MakerSiteStandIn
                 JsonNode Node = Request.Body is JsonArray List ? (Index < List.Count ? List[Index] : null) : Request.Body?[Name];
                 return Node?.ToString() ?? "";
             }
-            JsonObject Result(JsonNode Answer) => new JsonObject { ["Result"] = Answer };
-            string Hash(JsonNode Node) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Node.ToJsonString())));
             // The platform or the application of the data file, when the code sent is its own.
             JsonObject Own(string Key, string CodeName, string Code) =>
                 string.Equals(Data[Key]?[CodeName]?.ToString(), Code, StringComparison.OrdinalIgnoreCase) ? Data[Key].AsObject() : null;
@@ -46,21 +44,21 @@ namespace MakerSiteStandIn
             {
                 JsonObject Business = Data["Business"].DeepClone().AsObject();
                 Business["BusinessCode"] = Value(Request, "BusinessGuid", 0);
-                return Result(Business);
+                return InResult(Business);
             });
             Route("/Services/Repository/Business/platform/", Request =>
             {
                 JsonObject Platform = Own("Platform", "PlatformCode", Value(Request, "PlatformCode", 1));
                 if (Platform == null)
-                    return Result(new JsonObject { ["Status"] = "Error", ["Message"] = "No platform " + Value(Request, "PlatformCode", 1) });
+                    return InResult(new JsonObject { ["Status"] = "Error", ["Message"] = "No platform " + Value(Request, "PlatformCode", 1) });
                 JsonObject Answer = Fields(Platform);
                 Answer["Status"] = "OK";
-                return Result(Answer);
+                return InResult(Answer);
             });
             Route("/Services/Repository/platform/detail/", Request =>
             {
                 JsonObject Platform = Own("Platform", "PlatformCode", Value(Request, "PlatformCode", 0));
-                return Platform == null ? null : Result(Fields(Platform));
+                return Platform == null ? null : InResult(Fields(Platform));
             });
             Route("/Services/Repository/platform/file/list/", Request =>
             {
@@ -68,22 +66,22 @@ namespace MakerSiteStandIn
                 if (Platform == null)
                     return null;
                 string Type = Value(Request, "FileType", 2);
-                return Result(new JsonObject { ["Files"] = new JsonArray(Platform["Files"].AsArray().Where(File => File["FileType"]?.ToString() == Type).Select(File => File.DeepClone()).ToArray()) });
+                return InResult(new JsonObject { ["Files"] = new JsonArray(Platform["Files"].AsArray().Where(File => File["FileType"]?.ToString() == Type).Select(File => File.DeepClone()).ToArray()) });
             });
-            Route("/Services/Repository/platform/Plugin/", Request => Result(new JsonObject { ["Items"] = Data["Plugins"].DeepClone() }));
+            Route("/Services/Repository/platform/Plugin/", Request => InResult(new JsonObject { ["Items"] = Data["Plugins"].DeepClone() }));
             Route("/Services/Repository/platform/plugin/detail/", Request =>
             {
                 JsonNode Plugin = Data["Plugins"].AsArray().FirstOrDefault(Item => string.Equals(Item["PluginName"]?.ToString(), Value(Request, "PluginName", 4), StringComparison.OrdinalIgnoreCase));
                 if (Plugin == null)
                     return null;
-                return Result(new JsonObject { ["PluginCode"] = Value(Request, "PluginCode", 3), ["PluginName"] = Plugin["PluginName"]?.DeepClone(), ["PluginVersion"] = Plugin["PluginVersion"]?.DeepClone() });
+                return InResult(new JsonObject { ["PluginCode"] = Value(Request, "PluginCode", 3), ["PluginName"] = Plugin["PluginName"]?.DeepClone(), ["PluginVersion"] = Plugin["PluginVersion"]?.DeepClone() });
             });
 
             Route("/Services/Repository/Business/Application/", Request =>
             {
                 JsonObject Answer = Fields(Data["Application"].AsObject());
                 Answer["Status"] = "OK";
-                return Result(Answer);
+                return InResult(Answer);
             });
             Route("/Services/Repository/Application/release/", Request =>
             {
@@ -93,14 +91,14 @@ namespace MakerSiteStandIn
                 // The release: the application's fields and its sections (Settings, Parameters, ...).
                 JsonObject Release = Application["Release"].DeepClone().AsObject();
                 Release["Application"] = Fields(Application);
-                return Result(new JsonObject { ["Status"] = "ok", ["ReleaseJson"] = Release });
+                return InResult(new JsonObject { ["Status"] = "ok", ["ReleaseJson"] = Release });
             });
             Route("/Services/Repository/Application/database/list/", Request =>
             {
                 JsonObject Application = Own("Application", "ApplicationCode", Value(Request, "ApplicationCode", 0));
                 if (Application == null)
                     return null;
-                return Result(new JsonObject { ["Items"] = new JsonArray(Application["Models"].AsArray().Select(Model).ToArray()) });
+                return InResult(new JsonObject { ["Items"] = new JsonArray(Application["Models"].AsArray().Select(Model).ToArray()) });
             });
             Route("/Services/Repository/Application/database/detail/", Request =>
             {
@@ -109,10 +107,10 @@ namespace MakerSiteStandIn
                     string.Equals(Item["ModelSchema"]?.ToString(), Value(Request, "ModelSchema", 2), StringComparison.OrdinalIgnoreCase) &&
                     string.Equals(Item["ModelName"]?.ToString(), Value(Request, "ModelName", 3), StringComparison.OrdinalIgnoreCase));
                 if (Found == null)
-                    return Result(new JsonObject { ["Message"] = "No model " + Value(Request, "ModelSchema", 2) + "." + Value(Request, "ModelName", 3) });
+                    return InResult(new JsonObject { ["Message"] = "No model " + Value(Request, "ModelSchema", 2) + "." + Value(Request, "ModelName", 3) });
                 JsonObject Answer = Model(Found);
                 Answer["Message"] = "Ok";
-                return Result(Answer);
+                return InResult(Answer);
             });
             Route("/Services/Repository/Application/Object/list/", Request =>
             {
@@ -128,14 +126,22 @@ namespace MakerSiteStandIn
                     ["ObjectName"] = Item["Object"]["ObjectName"]?.DeepClone(),
                     ["ObjectHash"] = Hash(Item)
                 });
-                return Result(new JsonObject { ["ObjectCount"] = Objects.Count, ["Items"] = new JsonArray(Items.ToArray()) });
+                return InResult(new JsonObject { ["ObjectCount"] = Objects.Count, ["Items"] = new JsonArray(Items.ToArray()) });
             });
             Route("/Services/Repository/Application/Object/detail/", Request =>
             {
                 JsonObject Application = Own("Application", "ApplicationCode", Value(Request, "ApplicationCode", 0));
                 JsonNode Found = Application?["Objects"].AsArray().FirstOrDefault(Item => string.Equals(Item["Object"]["ObjectCode"]?.ToString(), Value(Request, "ObjectCode", 2), StringComparison.OrdinalIgnoreCase));
-                return Found == null ? null : Result(new JsonObject { ["ObjectJson"] = Found.DeepClone() });
+                return Found == null ? null : InResult(new JsonObject { ["ObjectJson"] = Found.DeepClone() });
             });
+        }
+
+        /// <summary>
+        /// The MD5 (upper hex) of a model's or object's JSON, as the program hashes its own.
+        /// </summary>
+        private static string Hash(JsonNode Node)
+        {
+            return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Node?.ToJsonString() ?? "")));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Threading.Tasks;
 using MakerSiteStandIn;
 using Xunit;
@@ -32,8 +31,7 @@ public class MakerSiteProgramsTests
     private async Task<MakerSite> StartSite()
     {
         await Portal.Post("/admin/studio/setting/type/wizard/", true, null, Array.Empty<(string, string)>());
-        Uri Address = new Uri(PlatformDefault.WebSiteApp);
-        return MakerSite.Start(Address.Host, Address.Port, Path.Combine(AppContext.BaseDirectory, "MakerSite.json"));
+        return MakerSiteRepositoryTests.StartSite();
     }
 
     [Fact]

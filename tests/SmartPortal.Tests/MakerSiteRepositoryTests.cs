@@ -21,7 +21,7 @@ public class MakerSiteRepositoryTests
         this.Portal = Portal;
     }
 
-    private static MakerSite StartSite()
+    internal static MakerSite StartSite()
     {
         Uri Address = new Uri(PlatformDefault.WebSiteApp);
         return MakerSite.Start(Address.Host, Address.Port, Path.Combine(AppContext.BaseDirectory, "MakerSite.json"));
