@@ -703,6 +703,14 @@ public class FileWindows:FileSystem
                 }
             }
 
+            // Pages name their files in any letter case (Object/, object/), as a file system that
+            // ignores it read them: an address not found as written is read under its files' case.
+            if (!Exists(User, RunOption, FileAddress))
+            {
+                string Found = SmartPortal.Startup.FindIgnoringCase(BaseAddress.FullName, FileAddress.Trim('/').Split('/'), 0);
+                if (Found != null)
+                    FileAddress = "/" + System.IO.Path.GetRelativePath(BaseAddress.FullName, Found).Replace('\\', '/');
+            }
             if (Exists(User, RunOption, FileAddress))
             {
                 if (User.Business(RunOption) != null)

@@ -201,7 +201,7 @@ public class Startup
     /// The file under Folder whose path is Parts from At on in any letter case (of two folders
     /// that differ in case, the first that holds it), or null.
     /// </summary>
-    private static string FindIgnoringCase(string Folder, string[] Parts, int At)
+    internal static string FindIgnoringCase(string Folder, string[] Parts, int At)
     {
         if (At == Parts.Length)
             return System.IO.File.Exists(Folder) ? Folder : null;
