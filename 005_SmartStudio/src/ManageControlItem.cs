@@ -68,6 +68,7 @@ internal static class ManageControlItem
 
 			//--Grid--
 			AdvObjectItem Grid=Objects.Items.Add("Grid",ComponentType.Grid);
+			Grid.Items=new AdvObjectItems();
 			Grid.AddAttribute(ItemAttribute.Allow,true);
 			Grid.AddEvent(ItemEvent.Select,"/admin/object/control/details/");
 			Grid.AddEvent(ItemEvent.Double,"[DETAIL]EditorType[DATA][DetailOption][/DATA][/DETAIL]");

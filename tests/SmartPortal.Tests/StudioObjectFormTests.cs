@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -78,5 +80,22 @@ public class StudioObjectFormTests
     public async Task ThePlatformWizardsEntriesShowAndSetTheField()
     {
         Assert.Contains("ultra=\"click(set('ObjectName','Login',''));\" title=\"Login\"><span>Login</span>", await Post("/admin/studio/design/wizard/platform/?Result=ObjectName"));
+    }
+
+    [Fact]
+    public async Task TheObjectControlsDetailsListTheProgramsDetailsSearchedByText()
+    {
+        foreach (string Name in new[] { "CtrlDetailJobA", "CtrlDetailJobB" })
+            Assert.StartsWith("Saved", await Post("/admin/object/detail/save/", ("ObjectDetailId", ""), ("ObjectId", (await Enter(Name)).Id), ("ParentId", "0"),
+                ("DetailLocation", "54"), ("DetailCode", Guid.NewGuid().ToString()), ("DetailName", Name + "Field"), ("DetailTitle", Name), ("FieldName", Name), ("DetailType", "1")));
+        using HttpClient Admin = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+        await Portal.SignIn(Admin, PortalHost.AdminName, PortalHost.AdminPassword);
+        await Portal.Get("/user/program/Portal/", Admin);
+        string Details = await Portal.Post("/admin/object/control/Details/", true, Admin, new (string, string)[0]);
+        Assert.Contains("CtrlDetailJobAField", Details);
+        Assert.Contains("CtrlDetailJobBField", Details);
+        Details = await Portal.Post("/admin/object/control/Details/search/", true, Admin, new[] { ("Text", "CtrlDetailJobB") });
+        Assert.DoesNotContain("CtrlDetailJobAField", Details);
+        Assert.Contains("CtrlDetailJobBField", Details);
     }
 }
