@@ -1,8 +1,9 @@
 // Stand-in for the maker's site (the program's WebSiteApp setting), written from the program's calls
 // to it: the repository pages' JSON posts under /Services/Repository/, the licence check
-// /services/apps/?RegKey= and the support sign-in /Services/Support/Login/. It is not the maker's
-// site rebuilt: it answers each call from its data file (MakerSite.json: a business, the platform,
-// programs, an application, plugins, releases, database models, objects, tasks, support users),
+// /services/apps/?RegKey=, the support sign-in /Services/Support/Login/ and the news feed
+// /platform/rss/ (RSS, the one answer that is not JSON). It is not the maker's site rebuilt: it
+// answers each call from its data file (MakerSite.json: a business, the platform, programs, an
+// application, plugins, releases, database models, objects, tasks, support users, news),
 // taking the codes that the program matches to its own (BusinessGuid, a local ProgramCode) from the
 // request. The licence check always refuses.
 //
@@ -16,6 +17,7 @@ using System.Net;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Xml.Linq;
 
 namespace MakerSiteStandIn
 {
@@ -33,6 +35,7 @@ namespace MakerSiteStandIn
     {
         private readonly HttpListener Listener = new HttpListener();
         private readonly Dictionary<string, Func<SiteRequest, JsonNode>> Routes = new Dictionary<string, Func<SiteRequest, JsonNode>>();
+        private readonly Dictionary<string, Func<SiteRequest, XElement>> Feeds = new Dictionary<string, Func<SiteRequest, XElement>>();
 
         /// <summary>
         /// The shipped data (MakerSite.json).
@@ -75,6 +78,7 @@ namespace MakerSiteStandIn
             AddRepository();
             AddPrograms();
             AddSupport();
+            AddNews();
             Address = "http://" + Host + ":" + Port + "/";
             Listener.Prefixes.Add(Address);
             Listener.Start();
@@ -83,10 +87,11 @@ namespace MakerSiteStandIn
 
         // The calls of the repository pages (MakerSite.Repository.cs: business, platform, application,
         // plugins; MakerSite.Programs.cs: programs and tasks) and of the licence and the support
-        // sign-in (MakerSite.Support.cs) add their routes here.
+        // sign-in (MakerSite.Support.cs) and the news feed (MakerSite.News.cs) add their routes here.
         partial void AddRepository();
         partial void AddPrograms();
         partial void AddSupport();
+        partial void AddNews();
 
         /// <summary>
         /// Answers a path (as the program writes it, any case, slashes doubled or not) with Answer.
@@ -94,6 +99,14 @@ namespace MakerSiteStandIn
         private void Route(string Path, Func<SiteRequest, JsonNode> Answer)
         {
             Routes[Normalize(Path)] = Answer;
+        }
+
+        /// <summary>
+        /// Answers a path with an XML document (a feed) in place of JSON.
+        /// </summary>
+        private void Route(string Path, Func<SiteRequest, XElement> Answer)
+        {
+            Feeds[Normalize(Path)] = Answer;
         }
 
         private static string Normalize(string Path)
@@ -134,6 +147,15 @@ namespace MakerSiteStandIn
                 Path = Normalize(Mark < 0 ? Raw : Raw.Substring(0, Mark)),
                 Query = System.Web.HttpUtility.ParseQueryString(Mark < 0 ? "" : Raw.Substring(Mark + 1))
             };
+            if (Feeds.TryGetValue(Request.Path, out Func<SiteRequest, XElement> FoundFeed))
+            {
+                // An element's text is indented, one element a line, as feeds are written.
+                byte[] Xml = Encoding.UTF8.GetBytes(FoundFeed(Request).ToString());
+                Context.Response.ContentType = "application/rss+xml; charset=utf-8";
+                Context.Response.OutputStream.Write(Xml, 0, Xml.Length);
+                Context.Response.Close();
+                return;
+            }
             try
             {
                 string Text = new StreamReader(Context.Request.InputStream, Encoding.UTF8).ReadToEnd();

@@ -223,6 +223,19 @@ public class MediaSettingsMessageJobsTests
     }
 
     [Fact]
+    public async Task TheMessagesNewsListsTheSupportSitesFeed()
+    {
+        using (var Site = MakerSiteRepositoryTests.StartSite())
+        {
+            Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppSupportSite", new Uri(Site.Address).Authority)));
+            string News = await Post("/admin/message/GetData/");
+            Assert.Contains(">SmartPortal 16.00.03 released<", News);
+            Assert.Contains("<td>Fri, 20 Nov 2026 14:30:00 GMT</td><td>studio@smartportal.example (SmartStudio team)</td>", News);
+        }
+        Assert.DoesNotContain("SmartPortal 16.00.03 released", await Post("/admin/message/GetData/"));
+    }
+
+    [Fact]
     public async Task EmailGoesOutToTheMailServer()
     {
         var Free = new TcpListener(IPAddress.Loopback, 0);

@@ -529,10 +529,26 @@ namespace SmartPortal.Manage
                 }
             }
 
-            // The table gets no column setup of its own. It renders from the list of feed entries
-            // passed in.
+            // The table is bound to the feed's entries, one row each: its title (a link to the
+            // entry), its date and its author.
             using (AdvObjectItem Item = new("table", ComponentType.FixedTable))
             {
+                Item.Data = new AdvData();
+                foreach (JsonItem Entry in BaseDetail)
+                {
+                    AdvDataRow Row = new AdvDataRow();
+                    Row.Add("title", Entry.Name);
+                    Row.Add("link", Entry.Value);
+                    Row.Add("pubDate", Entry.Attribute("pubDate"));
+                    Row.Add("author", Entry.Attribute("author"));
+                    Item.Data.Table.Add(Row);
+                }
+                Item.Items = new AdvObjectItems();
+                AdvObjectItem Column = Item.Items.Add("title", ComponentType.Link);
+                Column.Title = new AdvObjectPart(User.Title(Titles.Title));
+                Column.Action = new ActionResult("[link]");
+                Item.Items.Add("pubDate", ComponentType.Label).Title = new AdvObjectPart(User.Title(Titles.Date));
+                Item.Items.Add("author", ComponentType.Label).Title = new AdvObjectPart(User.Title(Titles.Author));
                 return ElementCompiler.Compile(User, RunOption, (ObjectItem)Item, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
             }
         }
