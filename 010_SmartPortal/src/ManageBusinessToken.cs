@@ -55,7 +55,7 @@ public static class ManageBusinessToken
       AdvObjectItem advObjectItem = PageLinks.Items.Add("Back", (ComponentType)7, (Enum)(HtmlButtonType)0);
       // Back goes to the detail page only when _Source is "detail", compared without regard to
       // case; otherwise it goes to the list.
-      advObjectItem.Action = !string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase) ? User.CreateUrl(RunOption, ManageBusinessToken.BaseUrl, "/list/") : User.CreateUrl(RunOption, ManageBusinessToken.BaseUrl, "/Detail/?businessId=" + BusinessId.ToString());
+      advObjectItem.Action = !string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase) ? User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessToken.BaseUrl), "/list/") : User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessToken.BaseUrl), "/Detail/?businessId=" + BusinessId.ToString());
       advObjectItem.Title = new AdvObjectPart(User.Title((Enum)(Titles)213));
       advObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
       string title = User.Title((Enum)(Titles)935) + ":" + Code.GetBusinessTitle(BusinessId);

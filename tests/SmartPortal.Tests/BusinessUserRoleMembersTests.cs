@@ -47,6 +47,13 @@ public class BusinessUserRoleMembersTests
     }
 
     [Fact]
+    public async Task TheTokenPagesBackLeadsToTheBusinessDetailOrTheBusinessList()
+    {
+        Assert.Contains("load('/admin/business/Detail/?businessId=1','divMain','')", await Get("/admin/business/token/?businessId=1&_Source=Detail"));
+        Assert.Contains("load('/admin/business/list/','divMain','')", await Get("/admin/business/token/?businessId=1"));
+    }
+
+    [Fact]
     public async Task RolesPageTabsAndAUsersRolePageListTheRoles()
     {
         // A role of the administrators' group (UserId 1), given on the group's role page and taken
