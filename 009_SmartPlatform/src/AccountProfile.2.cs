@@ -38,7 +38,7 @@ internal static class AccountProfile
 
                 default:
                     {
-                        PageContent = new ActionResult(ResultType.Result200);
+                        PageContent = new ActionResult(ResultType.OK);
                         using (AdvObjectItem page = new AdvObjectItem("Page", ComponentType.Division, HtmlDivisionType.NoContainer))
                         {
                             {

@@ -722,12 +722,9 @@ public class AdvObjectItems : ObjectItems, ICompare<AdvObjectItems>
         }
         return null;
     }
-    /// <summary>
-    /// Unlike the int indexer, this throws when the index is out of range.
-    /// </summary>
     public override ObjectItem GetByIndex(int Index)
     {
-        return Items[Index];
+        return this[Index];
     }
     public override ObjectItem GetByName(string Name)
     {

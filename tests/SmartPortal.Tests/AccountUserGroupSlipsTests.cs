@@ -200,6 +200,14 @@ public class AccountUserGroupSlipsTests
     }
 
     [Fact]
+    public async Task TheProfilePageDrawsItsActionsNoteUnderItsTabs()
+    {
+        // By its address (an answer other than HTTP 200 throws): the note of one child is its title and text.
+        Assert.Matches(new Regex("</app-tab>.*<split id=\"ActionLayout\"[^>]*><split-left[^>]*><h2 class=\"sp-split-title\">Actions</h2><p class=\"sp-split-note\">program Setting List</p></split-left></split>",
+            RegexOptions.Singleline), await Portal.Get("/user/profile/"));
+    }
+
+    [Fact]
     public async Task AFavoriteIsListedWhereItIsSavedAndDeleted()
     {
         var None = new (string, string)[0];
