@@ -346,7 +346,7 @@ internal static class AccountProfile
 
                         // A default SqlResult is used when no update ran, so whether that case
                         // counts as success depends on the default ResultType.
-                        if (saveResult.ResultType == ResultType.Result200)
+                        if (saveResult.ResultType == ResultType.OK)
                         {
                             return JavaScript.ShowNotice(LogType.LogSuccess, User.Title(Titles.Result), User.Message(Messages.SuccessSave)).Append(User.Message(Messages.SuccessSave)).Append(Script);
                         }

@@ -16,7 +16,7 @@ public class GroupsModel : PlatformModel
         // The column list is fixed. Columns added to Users later, such as TwoFactorEnabled, do not
         // appear here until this text is changed.
         SqlText.AppendLine("SELECT        UserId, ParentId, UserModel, UserName, UserActive, UserPass, FirstName, LastName, UserEmail, UserMobile, UserNote, UserImg, SecurityCode, UpdatePass, UserConfirm, UserConfirmMobile, UserConfirmEmail, LoginCount, ");
-        SqlText.AppendLine("                         LoginDate, LoginAddress, LoginStatus, LoginMax, UserOnline, UserZone, UserDateType, UserCountry, UserCurrency, UserSessionTime, UserKeyActive, UserKey, Deleted, UserLanguage, UserProgram, UserMobileCode, ");
+        SqlText.AppendLine("                         LoginDate, LoginAddress, LoginStatus, LoginMax, UserOnline, UserZone, UserCalendarType, UserCountry, UserCurrency, UserSessionTime, UserKeyActive, UserKey, Deleted, UserLanguage, UserProgram, UserMobileCode, ");
         SqlText.AppendLine("                         ProgramDefault, BusinessId, UserClass");
         SqlText.AppendLine("FROM            dbo.Users");
         // Deleted groups are left out, so code that reads this view never sees them.

@@ -119,8 +119,11 @@ public class UserInfo : UserBase
 
             // Calendar ids resolve through CalendarTypes, not through an Application collection
             // like the other settings, but still fall back to the platform calendar type.
-            if (Base["UserCalendar"] is not null && int.TryParse(Base["UserCalendar"].ToString(), out var CalendarTypeId))
+            if (Base["UserCalendarType"] is not null && int.TryParse(Base["UserCalendarType"].ToString(), out var CalendarTypeId))
+            {
+                UserCalendar = CalendarTypeId;
                 Calendar = CalendarTypes.GetById(CalendarTypeId);
+            }
             else Calendar = Application.CalendarType;
             return _return;
         }

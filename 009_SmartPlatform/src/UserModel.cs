@@ -41,7 +41,7 @@ public class UserModel : PlatformModel
         Add("LoginType", FieldType.Integer, true);
         Add("UserOnline", FieldType.DateTime, true);
         Add("UserZone", FieldType.Integer, true);
-        Add("UserDateType", FieldType.Integer, true);
+        Add("UserCalendarType", FieldType.Integer, true);
         // UserCountry and UserCurrency are fixed to 2 and 3 characters, the sizes of ISO country
         // and currency codes.
         Add("UserCountry", FieldType.String, 2, true);
@@ -58,5 +58,6 @@ public class UserModel : PlatformModel
         // Version is a timestamp column, so the database changes it on every row update.
         Add("Version", FieldType.Timestamp, true);
         Add("Deleted", FieldType.Bool, true);
+        AddMigration("UserDateType", "UserCalendarType").Script = "exec sp_rename 'dbo.Users.UserDateType','UserCalendarType'";
     }
 }

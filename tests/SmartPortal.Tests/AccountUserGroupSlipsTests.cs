@@ -208,6 +208,23 @@ public class AccountUserGroupSlipsTests
     }
 
     [Fact]
+    public async Task TheCalendarOfTheUserFormIsStoredAndShownAndTheProfileSavesIt()
+    {
+        int Group = await NewGroup("staff");
+        int Vera = await NewUser("vera", "09120000046", Group);
+        await Portal.Post("/admin/user/save/", true, null, new[] { ("UserId", Vera.ToString()), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group.ToString()),
+            ("UserName", "vera"), ("FirstName", "vera"), ("LastName", "Test"), ("UserEmail", "vera@example.com"), ("UserMobile", "09120000046"), ("UserCalendarType", "3") });
+        Assert.Equal(3, Convert.ToInt32(Portal.Scalar("select UserCalendarType from Users where UserId=" + Vera)));
+        Assert.Matches("id=\"UserCalendarType\".*value=\"3\" selected=\"selected\"", await Portal.Get("/admin/user/edit/?UserId=" + Vera));
+        Assert.Matches("id=\"UserCalendarType\"[^>]*>3<", await Portal.Get("/admin/user/summary/?UserId=" + Vera));
+        // The user's own profile saves his calendar.
+        HttpClient Client = NewClient();
+        await Portal.SignIn(Client, "vera", "Pass-vera1");
+        Assert.Contains("SuccessSave", await Portal.Post("/user/profile/save/", true, Client, new[] { ("UserCalendarType", "1"), ("UserZone", "1") }));
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select UserCalendarType from Users where UserId=" + Vera)));
+    }
+
+    [Fact]
     public async Task AFavoriteIsListedWhereItIsSavedAndDeleted()
     {
         var None = new (string, string)[0];

@@ -25,7 +25,7 @@ namespace SmartPlatform.Models
             sb.AppendLine("AS");
             sb.AppendLine("SELECT        dbo.Users.UserId, dbo.Users.ParentId, dbo.Users.BusinessId, dbo.Users.UserModel, dbo.Users.UserName, dbo.Users.UserActive, dbo.Users.UserPass, dbo.Users.FirstName, dbo.Users.LastName, dbo.Users.UserEmail, ");
             sb.AppendLine("                         dbo.Users.UserMobile, dbo.Users.UserNote, dbo.Users.UserImg, dbo.Users.SecurityCode, dbo.Users.UpdatePass, dbo.Users.UserConfirm, dbo.Users.UserConfirmMobile, dbo.Users.UserConfirmEmail, dbo.Users.LoginCount, ");
-            sb.AppendLine("                         dbo.Users.LoginDate, dbo.Users.LoginAddress, dbo.Users.LoginStatus, dbo.Users.LoginMax, dbo.Users.UserOnline, dbo.Users.UserZone, dbo.Users.UserDateType, dbo.Users.UserCountry, dbo.Users.UserCurrency, ");
+            sb.AppendLine("                         dbo.Users.LoginDate, dbo.Users.LoginAddress, dbo.Users.LoginStatus, dbo.Users.LoginMax, dbo.Users.UserOnline, dbo.Users.UserZone, dbo.Users.UserCalendarType, dbo.Users.UserCountry, dbo.Users.UserCurrency, ");
             sb.AppendLine("                         dbo.Users.UserSessionTime, dbo.Users.UserKeyActive, dbo.Users.UserKey, dbo.Users.Deleted, dbo.Users.UserLanguage, dbo.Users.UserProgram, dbo.Users.UserMobileCode, dbo.Users.ProgramDefault, ");
             // ParentTitle concatenates with N' ', so a null first or last name makes the title
             // null under default SQL Server null concatenation.
