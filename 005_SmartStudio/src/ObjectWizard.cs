@@ -115,7 +115,7 @@ public static class ObjectWizard
 		ActionResult mResult;
 		if (!ObjectHandler.CheckAbility(User, RunOption, BaseDetail, out ObjectId, out mResult))
 			return mResult;
-		switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
+		switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), "/admin/object/wizard/object/"))
 		{
 			case "show":
 				return BaseStudio.ShowWizard(User, RunOption, BaseDetail.GetList());
@@ -161,7 +161,7 @@ public static class ObjectWizard
 					string ObjectTypeName = "";
 					if (mObjects["ObjectTypeName"] != null && mObjects["ObjectTypeName"].ToString() != "")
 						ObjectTypeName = mObjects["ObjectTypeName"].ToString();
-					string TableName = mObjects["TableName"].ToString();
+					string TableName = mObjects["ObjectQuery"].ToString();
 					if (TableName.ToLower().IndexOf("select ") == -1)
 						TableName = "Select top 1 * from " + TableName;
 

@@ -419,8 +419,8 @@ using (AdvData Data=ObjectHandler.GetByName(User,RunOption,ProgramId,BaseDetail[
         {
             String ObjectValue = Objects["ObjectValue"].ToString().Replace("&", "&amp;").Replace("</textarea>", "&lt;/textarea&gt;");
             Objects.Remove("ObjectValue");
-            string TableName = Objects["TableName"].ToString();
-            Objects.Remove("TableName");
+            string TableName = Objects["ObjectQuery"].ToString();
+            Objects.Remove("ObjectQuery");
             Result = ShortCodes.Compile(User, RunOption, Result, null, Objects,0,false);
             Result.Replace("[ObjectValue]", ObjectValue);
             Result.Replace("[TableName]", TableName);

@@ -100,7 +100,7 @@ using System;
 		{
 			if (BaseDetail["Query"] != null)
 			{
-				string HTML = "[SECTION][DATA]<li>[FieldName]</li>[/DATA][/SECTION]";
+				string HTML = "[SECTION][DATA]<li>[ItemName]</li>[/DATA][/SECTION]";
 				using (SqlOption Option = new SqlOption(SqlSource.BaseSQL))
 				using (BaseModelItems ResultList = User.Program(RunOption).Query(User, RunOption).Fields(User, RunOption, Option, "", BaseDetail["Query"].ToString()))
 				{
