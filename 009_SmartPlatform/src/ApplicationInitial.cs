@@ -730,6 +730,7 @@ public static class ApplicationInitial
         PlatformAccount.Initial();
         ShortCodes.Initial();
         UltraCodes.Initial();
+        UltraFunctions.Initial();
         UltraPlatform.Initial();
         ShortFunction.Initial();
         ListFunction.Initial();

@@ -45,10 +45,11 @@ public class HtmlPage : ComponentElement
 
             Output.AddAttribute(User, RunOption, Item, DrawOption, DataRow, BaseDetail, Attributes, _ReadOnlyAttribute);
 
-            // Children are rendered when the item has any. Without children the tag shows its Value.
+            // Children are rendered when the item has any. Without children the tag shows its Value,
+            // compiled unless the item is marked not compiled.
             if ((Item.GetItems() == null || Item.GetItems().Count == 0) && Item.Value != null)
             {
-                Output.InnerHtml.Append(ShortCodes.Compile(User, RunOption, Item.Value, DataRow, BaseDetail));
+                Output.InnerHtml.Append(Item.ItemIsCompiled ? ShortCodes.Compile(User, RunOption, Item.Value, DataRow, BaseDetail) : Item.Value);
             }
             else if (Item.GetItems() != null && Item.GetItems().Count > 0)
             {

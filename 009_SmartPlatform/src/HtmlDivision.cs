@@ -142,8 +142,8 @@ public partial class HtmlDivision : ComponentElement
             // afterwards in their own nested div.
             if (vItems != null && vItems.Count > 0) vItems = vItems.Except(new int[] { 39 });
             vTagElement.InnerHtml.Append(DrawNoTag(User, RunOption, Item, vItems, DrawOption, DataRow, BaseDetail));
-            // As in DrawApp, a division without child items shows its Value.
-            if ((Item.GetItems() == null || Item.GetItems().Count == 0) && Item.Value != null) vTagElement.InnerHtml.Append(ShortCodes.Compile(User, RunOption, Item.Value, DataRow, BaseDetail));
+            // As in DrawApp, a division without child items shows its Value (compiled unless the item is marked not compiled).
+            if ((Item.GetItems() == null || Item.GetItems().Count == 0) && Item.Value != null) vTagElement.InnerHtml.Append(Item.ItemIsCompiled ? ShortCodes.Compile(User, RunOption, Item.Value, DataRow, BaseDetail) : Item.Value);
             // The item list is reread because the first filter replaced the local variable with
             // the excluded set.
             vItems = Item.GetItems();

@@ -5,7 +5,7 @@ namespace SmartPortal.Tests;
 
 /// <summary>
 /// The SmartStudio plugin as the program loads it: its query page runs a script and a query on
-/// the stand-in database, and its short-code page compiles a template.
+/// the stand-in database, its short-code page compiles a template, and its forms hold the wizard.
 /// </summary>
 [Collection("Portal")]
 public class SmartStudioPluginTests
@@ -25,5 +25,16 @@ public class SmartStudioPluginTests
             ("Query", "CREATE TABLE StudioProbes (ProbeId int, ProbeName nvarchar(20))\nGO\nINSERT INTO StudioProbes VALUES (41, N'forty-one')"));
         Assert.Contains("forty-one", await PluginTests.Post(Portal, "/admin/studio/database/query/show/", ("ProgramId", "0"), ("Query", "SELECT ProbeName FROM StudioProbes WHERE ProbeId = 41")));
         Assert.Contains("Multi:42", await PluginTests.Post(Portal, "/admin/studio/develop/shortcode/", ("Code", "Multi:[Multi(6,7)]")));
+    }
+
+    [Fact]
+    public async Task AStudioFormHoldsTheWizardsFunctionsUltraFunctionsAndShortCodesAsWritten()
+    {
+        // Files/Pages/Object/Wizard.htm: each entry's note is the call to insert, shown as written.
+        string Form = await PluginTests.Post(Portal, "/admin/studio/Develop/ShortCode/");
+        Function Multi = Application.Functions["Multi"];
+        Assert.Contains("<label>" + Multi.FunctionName + "</label><help>" + Multi.FunctionNote + "</help><note>[" + Multi.FunctionName + "(", Form);
+        Assert.Contains("<label>Sql</label><help></help><note>[FUNCTION]Sql[DATA]", Form);
+        Assert.Contains("<label>Business</label><help>Business Detail</help></div>", Form);
     }
 }
