@@ -112,7 +112,7 @@ internal static class StudioDataModel {
   /// builds the designer page from Diagram.htm.
   /// </summary>
   static ActionResult Diagram(AdvUser User, RunOption RunOption, Parameters BaseDetail) {
-    switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultAdminUrl + "datamodel/diagram/")) {
+    switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultAdminUrl + "studio/datamodel/diagram/")) {
       case "show":
         // The show action renders only when RunOption.ActType is non-zero. Otherwise control falls
         // through to the full diagram page below, so a plain request to show gets the designer

@@ -1,12 +1,21 @@
 using System.Linq;
+using System.Threading.Tasks;
 using SmartPlatform;
 using SmartFramework.Engine.SmartPlatform;
 using Xunit;
 
 namespace SmartPortal.Tests;
 
+[Collection("Portal")]
 public class HandOnAndFileCheckTests
 {
+    private readonly PortalHost Portal;
+
+    public HandOnAndFileCheckTests(PortalHost Portal)
+    {
+        this.Portal = Portal;
+    }
+
     // A DetailList-based page takes what a JsonList handler returns: names, values and nested lists.
     [Fact]
     public void DetailListTakesTheItemsOfAJsonList()
@@ -43,5 +52,21 @@ public class HandOnAndFileCheckTests
         Assert.Equal(SyncType.Equal, Syncs["/a.js"].SyncType);
         Assert.Equal(SyncType.Change, Syncs["/b.js"].SyncType);
         Assert.Equal(SyncType.Lack, Syncs["/c.js"].SyncType);
+    }
+
+    // A page whose whole body is its file: the data model diagram's Diagram.htm lists the programs,
+    // and its show (Show.htm) a program's tables, each with the position form that its save reads.
+    [Fact]
+    public async Task TheDataModelDiagramListsTheProgramsAndAProgramsTables()
+    {
+        await PluginTests.Post(Portal, "/admin/studio/datamodel/table/save/", ("ModelName", "DiagramProbes"), ("ModelSchema", "dbo"),
+            ("ModelTitle", "DiagramProbes"), ("ProgramId", "1"), ("ModelTypeId", "1"));
+        string Diagram = await PluginTests.Post(Portal, "/admin/studio/datamodel/diagram/");
+        Assert.DoesNotContain("ErrorFindPage", Diagram);
+        Assert.Contains("<option value=\"1\">Portal</option>", Diagram);
+        string Show = await PluginTests.Post(Portal, "/admin/studio/datamodel/diagram/show/", ("Source", "1"));
+        Assert.Contains("<b>dbo.DiagramProbes</b>", Show);
+        Assert.Contains("name=\"TableTop\"", Show);
+        Assert.Contains("action=\"/admin/studio/datamodel/diagram/save/\"", Show);
     }
 }
