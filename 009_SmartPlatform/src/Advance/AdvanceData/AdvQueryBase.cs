@@ -124,15 +124,15 @@ namespace Advance.AdvanceData
         /// <returns>ساختار جزئیات</returns>
         public JsonList FillData(AdvUser User, RunOption RunOption, SqlOption SqlOption, string SqlString)
         {
-            using (AdvData Source = ExecSQL(User, RunOption, SqlOption, SqlString))
+            // The list's rows are Source's own rows, which Source's disposal would empty: Source
+            // is disposed only when no rows are returned.
+            AdvData Source = ExecSQL(User, RunOption, SqlOption, SqlString);
+            if (!Source.Empty())
             {
-                if (!Source.Empty())
-                {
-                    return Source.Table.ToDetail();
-                }
-                else
-                    return null;
+                return Source.Table.ToDetail();
             }
+            Source.Dispose();
+            return null;
         }
 
         /// <summary>
