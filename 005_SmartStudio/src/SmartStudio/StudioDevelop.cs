@@ -147,7 +147,7 @@ public static class StudioDevelop
             Page.Items = new AdvObjectItems();
         }
 
-        ActionResult TemplateResult = Application.Files.OpenFile(User, RunOption, "/SmartStudio/Files/Pages/Tips/" + User.Language.ToString() + "/default.htm", ActionCache.Default, out ActionMessage TemplateMessage);
+        ActionResult TemplateResult = Application.Files.OpenFile(User, RunOption, Application.DefaultPluginUrl + "/SmartStudio/Files/Pages/Tips/" + User.Language.ToString() + "/default.htm", ActionCache.Default, out ActionMessage TemplateMessage);
 
         TemplateResult = ShortCodes.Compile(User, RunOption, TemplateResult, null, Application.Settings.GetDetail(), 0);
         return TemplateResult;
