@@ -163,7 +163,9 @@ public class SettingsThemesLogsSlipsTests
     {
         string Source = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../010_SmartPortal"));
         foreach (string File in new[] { "platform/Pages/Calendar/ShowCalendar.htm", "platform/Pages/seo/Analyze.htm", "platform/Pages/WebApi/Setting",
-            "wwwroot/themes/default/Pages/PopupMenu.htm", "wwwroot/themes/admin/default.htm" })
+            "platform/Pages/WebApi/SettingLogs", "platform/Pages/Logs/ClearUserLog.html", "platform/Pages/Object/AdvanceSearch.htm", "platform/Pages/Object/DeleteData.htm",
+            "platform/Pages/webApp/Program.html", "platform/Pages/webApp/Setting.html", "wwwroot/themes/admin/Pages/FooterMenu.htm",
+            "wwwroot/themes/default/Pages/FooterMenu.htm", "wwwroot/themes/default/Pages/PopupMenu.htm", "wwwroot/themes/admin/default.htm" })
             Assert.True(System.IO.File.Exists(Path.Combine(Source, File)), File);
         // Every icon that a page names by GetIcon or CreateIcon is in the base theme, in any case.
         string[] Shipped = Directory.GetFiles(Path.Combine(Source, "wwwroot/themes/base"), "*", SearchOption.AllDirectories)
