@@ -9,7 +9,7 @@ internal static class AccountMessage
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         {
-            ActionResult withBlock = new ActionResult(ResultType.Result200);
+            ActionResult withBlock = new ActionResult(ResultType.OK);
             ActionResult PageMenu;
             ActionMessage PageMessage;
             // The footer menu template comes from the user's current theme folder, so it is opened

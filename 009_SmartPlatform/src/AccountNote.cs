@@ -27,7 +27,7 @@ public static class AccountNote
 
             default:
                 {
-                    PageContent = new ActionResult(ResultType.Result200);
+                    PageContent = new ActionResult(ResultType.OK);
                     // A new note's name and text, sent to the save below.
                     using (AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.Form))
                     {

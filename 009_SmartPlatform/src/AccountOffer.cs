@@ -28,7 +28,7 @@ internal static class AccountOffer
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         {
-            ActionResult withBlock = new ActionResult(ResultType.Result200);
+            ActionResult withBlock = new ActionResult(ResultType.OK);
             ActionResult PageMenu;
             ActionMessage PageMessage;
             // Same template and data as the short-code form, but wrapped in the admin page shell
