@@ -52,9 +52,8 @@ public static class ProgramSettingPageHandler
         {
             using (AdvData Data = Application.Query.ExecSQL(User, RunOption, Option, "select top 1 * from ProgramSettingPages where ProgramSettingPageId=" + ProgramSettingPageId.ToString()))
             {
-                // The page is built even when no row matched; it comes from whatever ToDetail
-                // yields for an empty result.
-                ProgramSettingPage Item = new ProgramSettingPage(Data.ToDetail());
+                // The page is built even when no row matched, then with none of its fields loaded.
+                ProgramSettingPage Item = new ProgramSettingPage(Data.ToDetailByRead());
                 if (LoadItems)
                 {
                     Item.Items = ProgramSettingPageItemHandler.LoadItems(User, RunOption, ProgramSettingPageId);
@@ -164,7 +163,7 @@ public static class ProgramSettingPageHandler
     public static Json SaveToJson(AdvUser User, RunOption RunOption, ProgramSettingPage SettingPage, out ActionMessage message)
     {
         Json Json = SettingPage.ToJson();
-        JsonItem JsonItem = Json.Add("Items", "");
+        JsonItem JsonItem = Json["Items"];
 
         JsonItem.Type = DataType.Array;
         // Items is always emitted as an array, so SettingPage.Items must not be null here.
