@@ -24,6 +24,7 @@ public class AdvObjectElement : Disposable, ICompare<AdvObjectElement>
     [Equal]
     public string ElementClass { get; set; }
     [Equal]
+    [JsonIgnore]
     [LoadIgnore]
     public ObjectElementItems Items { get; set; }
     /// <summary>

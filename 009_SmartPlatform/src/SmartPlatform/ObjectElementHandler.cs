@@ -29,7 +29,7 @@ namespace SmartPlatform
             {
                 using (AdvData D = Application.Query.ExecSQL(User, RunOption, O, "Select top 1 * from ObjectElements where (ObjectElementId=" + ObjectElementId.ToString() + ")and(Deleted=0)"))
                 {
-                    AdvObjectElement E = new AdvObjectElement(D.ToDetail());
+                    AdvObjectElement E = new AdvObjectElement(D.ToDetailByRead());
                     if (LoadItems)
                     {
                         E.Items = ObjectElementItemHandler.LoadItems(User, RunOption, ObjectElementId);
@@ -50,7 +50,7 @@ namespace SmartPlatform
                     ObjectElements Tables = new();
                     while (D.Read())
                     {
-                        AdvObjectElement Table = new(D.ToDetail());
+                        AdvObjectElement Table = new(D.RowToDetail());
                         if (LoadItems)
                         {
                             Table.Items = ObjectElementItemHandler.LoadItems(User, RunOption, Table.ObjectElementId);
@@ -259,11 +259,8 @@ namespace SmartPlatform
         /// <returns>Json Section</returns>
         public static Json SaveToJson(AdvUser user, RunOption runOption, AdvObjectElement Component, out ActionMessage message)
         {
-            Json R = Component.ToJson();
+            Json R = Component.ToJson(user, runOption, out _);
             R.Type = DataType.Section;
-            JsonItem J = R.Add("Items", "");
-            J.Type = DataType.Tag;
-            J.Items = Component.Items.ToJson().ToArray();
             message = new ActionMessage(ResultType.Successful, Messages.Success);
             return R;
         }
