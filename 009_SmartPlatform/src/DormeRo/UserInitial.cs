@@ -92,7 +92,7 @@ namespace DormeRo
                 {
                     JsonItem User = UserInitials.Add(string.Empty);
                     User.Type = DataType.Single;
-                    User.Items = new JsonArray();
+                    User.Items = new JsonObject();
                     User.Items.Add("BId", Item.BusinessId);
                     User.Items.Add("PId", Item.ProgramId);
                     JsonItem Items = User.Items.Add("Ims");
