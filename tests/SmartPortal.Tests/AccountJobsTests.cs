@@ -197,6 +197,31 @@ public class AccountJobsTests
     }
 
     [Fact]
+    public async Task AProfileObjectsInitialRowReachesTheUserShortCodesOfLaterRequestsInEachProgram()
+    {
+        Assert.Contains("SavedSuccessful", await Post(Portal.Client, "/admin/studio/setting/type/wizard/"));
+        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Profile' and Deleted=0").ToString();
+        Assert.Contains("SaveSuccessful", await Post(Portal.Client, "/admin/program/save/", ("_ActType", "Inline"), ("ProgramId", "0"), ("ProgramName", "InitialSecond"), ("ProgramCode", Guid.NewGuid().ToString()),
+            ("ProgramTitle", "Initial second"), ("ProgramActive", "true"), ("ProgramVisible", "true"), ("ProgramOrder", "6"), ("ProgramSchema", "Blue")));
+        string Second = Portal.Scalar("select ProgramId from Programs where ProgramName='InitialSecond'").ToString();
+        // A Profile object's Initial step per program; the echo's query asks the user short code of program 1's row.
+        foreach (var (Program, Name, Query) in new[] { ("1", "InitColor", "select 'teal' as InitColor"), (Second, "InitShade", "select 'navy' as InitShade"),
+            ("1", "InitEcho", "select '[User.InitColor]' as Echo") })
+            await Post(Portal.Client, "/admin/object/save/", ("ProgramId", Program), ("ObjectName", Name), ("ObjectCode", Guid.NewGuid().ToString()), ("ObjectTitle", Name),
+                ("ObjectUrl", "/" + Name.ToLower() + "/"), ("ObjectType", Type), ("ObjectPlatform", "0"), ("ObjectStructure", "Initial"), ("ObjectQuery", Query));
+
+        // Each run keeps its row for its program in the "initial" cookie; program 1's outlives program 2's run.
+        HttpClient Admin = NewClient();
+        await Portal.SignIn(Admin, PortalHost.AdminName, PortalHost.AdminPassword);
+        await Get(Admin, "/user/program/Portal/");
+        Assert.Contains("\"teal\"", await Get(Admin, "/initcolor/"));
+        await Get(Admin, "/user/program/InitialSecond/");
+        Assert.Contains("\"navy\"", await Get(Admin, "/initshade/"));
+        await Get(Admin, "/user/program/Portal/");
+        Assert.Contains("\"teal\"", await Get(Admin, "/initecho/"));
+    }
+
+    [Fact]
     public async Task TheLogInPageOffersTheBusinesssOAuthProviders()
     {
         Portal.Scalar("insert into BusinessAuthorizations(BusinessId,AuthorizationProvider,AuthorizationClientID,AuthorizationRedirectURL,AuthorizationParentId,Deleted) values("

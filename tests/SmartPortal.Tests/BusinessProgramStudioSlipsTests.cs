@@ -116,6 +116,37 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
+    public async Task ASettingPageExportsItsFieldsAndItsItemOnceAloneAndWithItsProgramsPages()
+    {
+        string Code = Guid.NewGuid().ToString();
+        Assert.Contains("SuccessSave", await Post("/admin/studio/settingpage/save/", ("ProgramSettingPageId", "0"), ("ProgramId", "1"), ("SettingCode", Code), ("SettingName", "SlipPage"),
+            ("SettingTitle", "Slip Page"), ("SettingSection", "Main"), ("SettingUrl", "/slippage/"), ("SettingCategory", "1"), ("SettingType", "1")));
+        string Id = Portal.Scalar("select ProgramSettingPageId from ProgramSettingPages where SettingCode='" + Code + "'").ToString();
+        await Post("/admin/studio/settingpage/item/save/?ProgramSettingPageId=" + Id, ("ProgramSettingPageId", Id), ("ItemName", "SlipColor"), ("ItemTitle", "Colour"), ("ItemTypeId", "1"), ("ItemData", "red"));
+        foreach (string Export in new[] { "export/?ProgramSettingPageId=" + Id, "exportall/?ProgramId=1" })
+        {
+            string Json = WebUtility.HtmlDecode(await Post("/admin/studio/settingpage/" + Export));
+            Assert.Single(Regex.Matches(Json, "\"SettingName\":\"SlipPage\",[^\\[]*\"SettingUrl\":\"/slippage/\",[^\\[]*\"Items\":\\[\\{[^\\]]*\"ItemName\":\"SlipColor\""));
+            Assert.Single(Regex.Matches(Json, "\"ItemName\":\"SlipColor\""));
+        }
+    }
+
+    [Fact]
+    public async Task AComponentExportsItsFieldsAndItsItemOnceAloneAndWithItsProgramsComponents()
+    {
+        string Code = Guid.NewGuid().ToString();
+        Assert.Contains("Saved", await Post("/admin/studio/Component/save/", ("ObjectElementId", "0"), ("ProgramId", "1"), ("ElementCategory", "1"), ("ElementCode", Code), ("ElementName", "SlipComp")));
+        string Id = Portal.Scalar("select ObjectElementId from ObjectElements where ElementCode='" + Code + "'").ToString();
+        Assert.Contains("SaveSuccessful", await Post("/admin/studio/Component/item/save/?ObjectElementId=" + Id, ("ItemType", "1"), ("ItemName", "SlipField"), ("ItemTitle", "Field")));
+        foreach (string Export in new[] { "export/?ObjectElementId=" + Id, "exportall/?ProgramId=1" })
+        {
+            string Json = WebUtility.HtmlDecode(await Post("/admin/studio/Component/" + Export));
+            Assert.Single(Regex.Matches(Json, "\"ElementName\":\"SlipComp\",[^\\[]*\"Items\":\\[\\{[^\\]]*\"ItemName\":\"SlipField\""));
+            Assert.Single(Regex.Matches(Json, "\"ItemName\":\"SlipField\""));
+        }
+    }
+
+    [Fact]
     public async Task TheFunctionFormsCodeButtonFillsCodeAndOnlyItsSaveAndBackGoesBack()
     {
         Assert.Contains("submit('page','/platform/guid/?result=FunctionCode','FunctionCode','')", await Get("/admin/studio/function/insert/"));
