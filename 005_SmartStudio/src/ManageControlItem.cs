@@ -200,7 +200,7 @@ internal static class ManageControlItem
 				Item.Action=User.CreateUrl(RunOption,"/admin/studio/setting/");
 				Item.Title=new AdvObjectPart(User.Title(Titles.Back));
 				Item.Image=User.CreateIcon(RunOption,"/object/back.png");
-				return UltraPage.ShowPage(User,RunOption,"/admin/object/control/Details/","Details",ElementCompiler.Compile(User,RunOption,Grid,RunOption.DrawOption,BaseDetail.GetList()),"","","",Links,BaseDetail);
+				return UltraPage.ShowPage(User,RunOption,"/admin/object/control/Details/","Details",ElementCompiler.Compile(User,RunOption,Objects,RunOption.DrawOption,BaseDetail.GetList()),"","","",Links,BaseDetail);
 			}
 		}
 	}
