@@ -37,12 +37,4 @@ public class SmartStudioPluginTests
         Assert.Contains("<label>Sql</label><help></help><note>[FUNCTION]Sql[DATA]", Form);
         Assert.Contains("<label>Business</label><help>Business Detail</help></div>", Form);
     }
-
-    [Fact]
-    public async Task TheObjectControlsDetailsPageDrawsItsTextSearch()
-    {
-        string Page = await PluginTests.Post(Portal, "/admin/object/control/Details/");
-        Assert.Contains("action=\"/admin/object/control/details/\" method=\"POST\"", Page);
-        Assert.Contains("data-name=\"Text\"", Page);
-    }
 }

@@ -94,6 +94,8 @@ public class StudioObjectFormTests
         string Details = await Portal.Post("/admin/object/control/Details/", true, Admin, new (string, string)[0]);
         Assert.Contains("CtrlDetailJobAField", Details);
         Assert.Contains("CtrlDetailJobBField", Details);
+        Assert.Contains("action=\"/admin/object/control/details/\" method=\"POST\"", Details);
+        Assert.Contains("data-name=\"Text\"", Details);
         Details = await Portal.Post("/admin/object/control/Details/search/", true, Admin, new[] { ("Text", "CtrlDetailJobB") });
         Assert.DoesNotContain("CtrlDetailJobAField", Details);
         Assert.Contains("CtrlDetailJobBField", Details);
