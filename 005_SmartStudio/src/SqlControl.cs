@@ -56,7 +56,10 @@ public static class SqlControl
     {
         using (SqlOption SqlOption = new SqlOption(SqlSource.DataBase))
         {
-            return User.Program(RunOption, ProgramId).Query(User, RunOption).RunSQL(User, RunOption, SqlOption, Script);
+            SqlResult Result = User.Program(RunOption, ProgramId).Query(User, RunOption).RunSQL(User, RunOption, SqlOption, Script);
+            // RunSQL answers OK or ErrorMissing; the studio's insert forms read Succeed and Error.
+            Result.ResultType = Result.ResultType == ResultType.OK ? ResultType.Succeed : ResultType.Error;
+            return Result;
         }
     }
 

@@ -69,4 +69,15 @@ public class HandOnAndFileCheckTests
         Assert.Contains("name=\"TableTop\"", Show);
         Assert.Contains("action=\"/admin/studio/datamodel/diagram/save/\"", Show);
     }
+
+    // The studio's new view form (Database/InsertView.htm) posts to insertview/: a new view is
+    // answered Insert_Completed, the same name again with the database's error.
+    [Fact]
+    public async Task TheNewViewFormAnswersItsCreateAndItsError()
+    {
+        (string, string)[] View = { ("ProgramId", "1"), ("SchemaName", "dbo"), ("TableName", "FG_InsertViewProbe"), ("FieldName", "ProbeName") };
+        Assert.Contains("name=\"TableName\"", await PluginTests.Post(Portal, "/admin/studio/database/insertview/?ProgramId=1"));
+        Assert.Contains("Insert_Completed", await PluginTests.Post(Portal, "/admin/studio/database/insertview/", View));
+        Assert.Contains("ShowNotice('error'", await PluginTests.Post(Portal, "/admin/studio/database/insertview/", View));
+    }
 }
