@@ -77,6 +77,7 @@ public partial class ObjectItemHandler {
         }
         using (SqlOption Opt = new SqlOption())
         {
+            if (string.IsNullOrEmpty(Item.ItemCode)) Item.ItemCode = Code.GetGuid(0,"");
             using (GuidCode CodeCheck = new GuidCode(Table, Item.ItemCode))
             {
                 ActionMessage Message;
@@ -102,7 +103,6 @@ public partial class ObjectItemHandler {
             
 			using (JsonList DetailInf = new JsonObject())
 			{
-                if (string.IsNullOrEmpty(Item.ItemCode)) Item.ItemCode = Code.GetGuid(0,"");
 				DetailInf.Add("ObjectId", Item.ObjectId, FieldType.Integer);
 				DetailInf.Add("ParentId", Item.ParentId, FieldType.Integer);
 				DetailInf.Add(Prefix + "Code", Item.ItemCode, FieldType.nvarchar);

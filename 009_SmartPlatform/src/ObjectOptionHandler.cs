@@ -135,6 +135,10 @@ public static class ObjectOptionHandler
             }
         }
 
+        if (string.IsNullOrEmpty(ObjectOption.OptionCode))
+        {
+            ObjectOption.OptionCode = Code.GetGuid();
+        }
         using (GuidCode Guid = new GuidCode("ObjectOptions", ObjectOption.OptionCode))
         {
             if (!Guid.CheckExist(User, RunOption, "ObjectOptionId", ObjectOption.ObjectOptionId, "OptionCode", out ActionMessage Message))
@@ -160,10 +164,6 @@ public static class ObjectOptionHandler
 
         using (JsonList Json = new JsonArray())
         {
-            if (string.IsNullOrEmpty(ObjectOption.OptionCode))
-            {
-                ObjectOption.OptionCode = Code.GetGuid();
-            }
 
             Json.Add("ObjectId", ObjectOption.ObjectId, FieldType.Int);
             Json.Add("ObjectDetailId", ObjectOption.ObjectDetailId, FieldType.Int);
