@@ -47,8 +47,10 @@ public partial class ObjectItemHandler
     /// <summary>
     /// One object per item, named like the columns of its table: FieldId holds the item's id,
     /// FieldObject its owner's id, and each "Item..." property is written as Prefix + the rest of
-    /// its name (ItemName under Prefix "Detail" gives DetailName). Child items go, the same way,
-    /// into an "Items" array. Properties marked JsonIgnore or LoadIgnore are left out.
+    /// its name (ItemName under Prefix "Detail" gives DetailName); the title, footer and note are
+    /// their text under Prefix + their name (DetailTitle), as the item reads them back. Child items
+    /// go, the same way, into an "Items" array. Other properties marked JsonIgnore or LoadIgnore
+    /// are left out.
     /// </summary>
     public static Json ToJson(AdvUser User, RunOption RunOption, ObjectItem Item, ObjectItemType ItemType, string Prefix, string FieldId, string FieldObject)
     {
@@ -67,6 +69,13 @@ public partial class ObjectItemHandler
                 continue;
             if (Property.Name == "Id" || Property.Name == "ParentId" || Property.Name == "ObjectId" || Property.Name == "Parent" || Property.Name == "Items" || Property.Name == "Data")
                 continue;
+            if (Property.PropertyType == typeof(AdvObjectPart))
+            {
+                JsonItem Part = new JsonItem(Prefix + Property.Name, null);
+                Json.SetValue(Part, ((AdvObjectPart)Property.GetValue(Item))?.Value);
+                Result.Add(Part);
+                continue;
+            }
             if (Property.GetCustomAttributes(true).Any(x => x.GetType().Name == "JsonIgnoreAttribute" || x.GetType().Name == "LoadIgnoreAttribute"))
                 continue;
             if (typeof(ObjectItem).IsAssignableFrom(Property.PropertyType) || typeof(ObjectItems).IsAssignableFrom(Property.PropertyType))
