@@ -212,7 +212,7 @@ namespace SmartPlatform
                 }
 
                 ActionResult HintData = new ActionResult(ResultType.Success);
-                using (JsonList Item = User.Query(RunOption).ExecSQL(User, RunOption, Option, "Select * from " + ItemQuery + " where " + Where).ToDetail()) {
+                using (JsonList Item = User.Query(RunOption).ExecSQL(User, RunOption, Option, "Select * from " + ItemQuery + " where " + Where).ToDetailByRead()) {
                     if (RunOption.Object != null && RunOption.Object.Items != null && RunOption.Object.Items.Count > 0) {
                         foreach (AdvObjectItem OI in RunOption.Object.Items) {
                             String ItemValue = "";
