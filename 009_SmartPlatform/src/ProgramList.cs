@@ -105,7 +105,7 @@ public class ProgramList : Disposable
         return this[ProgramName] != null && Items.Remove(this[ProgramName]);
     }
     /// <summary>
-    /// Program (Yes) keeps only non-systemic items, Systemic only systemic ones, Member the
+    /// Program (Yes) keeps only non-systemic items, Systemic only systemic ones, Member (User) the
     /// user's programs, and All keeps everything. Any other value filters every item out.
     /// </summary>
     private bool ProgramChoiser(AdvUser User, RunOption RunOption, ProgramInfo Item, ProgramChoice ProgramChoise)
@@ -116,6 +116,7 @@ public class ProgramList : Disposable
             case ProgramChoice.Default:
                 return true;
             case ProgramChoice.Member:
+            case ProgramChoice.User:
                 return User.Programs(RunOption)[Item.ProgramId] != null;
             case ProgramChoice.Program:
             case ProgramChoice.OnlyProgram:
@@ -135,6 +136,7 @@ public class ProgramList : Disposable
             case global::Smart.ProgramVisible.Normal:
                 return true;
             case global::Smart.ProgramVisible.Visible:
+            case global::Smart.ProgramVisible.Result:
                 return Item.ProgramVisible;
             case global::Smart.ProgramVisible.Hidden:
                 return !Item.ProgramVisible;
