@@ -180,4 +180,49 @@ public class SettingsThemesLogsSlipsTests
         using HttpResponseMessage Icon = await Portal.Client.GetAsync(Portal.Url + "/themes/base/OBJECT/delete.png");
         Assert.Equal("image/png", Icon.Content.Headers.ContentType.MediaType);
     }
+
+    // A designed object of the type named, saved as the studio's enter form sends it, with one item: its id.
+    private async Task<string> SaveObject(string Name, string Type, string Url, string Platform, string Query, string Field, string Title, string Location, string Option)
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+            ObjectTypeHandler.Initial(User, RunOption);
+        string TypeId = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='" + Type + "' and Deleted=0").ToString();
+        Assert.Contains("SaveCompleted", await Post("/admin/object/save/?Back=false", ("ObjectId", "-1"), ("ObjectParent", "0"), ("ProgramId", "1"), ("ObjectName", Name),
+            ("ObjectCode", Guid.NewGuid().ToString()), ("ObjectTitle", Name), ("ObjectUrl", Url), ("ObjectType", TypeId), ("ObjectPlatform", Platform), ("ObjectStructure", "Data"), ("ObjectQuery", Query)));
+        string Id = Portal.Scalar("select ObjectId from Objects where ObjectName='" + Name + "' and Deleted=0").ToString();
+        Assert.StartsWith("Saved", await Post("/admin/object/detail/save/", ("ObjectDetailId", ""), ("ObjectId", Id), ("ParentId", "0"), ("DetailLocation", Location),
+            ("DetailCode", Guid.NewGuid().ToString()), ("DetailName", Field), ("DetailTitle", Title), ("FieldName", Field), ("DetailType", "1"), ("DetailOption", Option)));
+        return Id;
+    }
+
+    [Fact]
+    public async Task AListsAdvancedSearchShowsItsSearchItemsByTitle()
+    {
+        string Id = await SaveObject("AdvSearchSlip", "List", "/advsearchslip/", "0", "select UserId, UserName from Users", "UserName", "User name", "4", "Location:=search");
+        // The list's search type (the studio's SearchType, saved as the option _SearchType).
+        Portal.Scalar("insert into ObjectOptions(ObjectId,OptionCode,OptionType,OptionName,OptionValue,OptionRule,Deleted) values(" + Id + ",'" + Guid.NewGuid() + "',1,'_SearchType','Advance',0,0)");
+        Assert.Contains("<label>User name <input type=\"text\" name=\"UserName\"", await Post("/advsearchslip/"));
+    }
+
+    [Fact]
+    public async Task AServiceEntersDeletePageShowsTheRowsValues()
+    {
+        Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebServiceActive", "true")));
+        typeof(Application).Assembly.GetType("BaseWebService").GetMethod("Initial").Invoke(null, null);
+        string Id = await SaveObject("EnterSlip", "ServiceEnter", "/services/enterslip/", "1", "UserMessages", "MessageTitle", "Title", "0", "");
+        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Enter slip"), ("MessageText", "To delete")));
+        string Page = await Post("/services/enterslip/delete/?MessageTitle=Enter%20slip");
+        Assert.Contains("Title:Enter slip</div>", Page);
+        Assert.Contains("<input type=\"hidden\" name=\"ObjectId\" value=\"" + Id + "\" />", Page);
+    }
+
+    [Fact]
+    public async Task TheWebAppsSettingListsTheUsersPrograms()
+    {
+        Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebAppActive", "true")));
+        WebAppManage.Initial();
+        string Program = Portal.Scalar("select ProgramName from Programs where ProgramId=1").ToString();
+        Assert.Contains("href=\"/admin/webApp/setting/" + Program + "/\"", await Post("/admin/webApp/setting/"));
+    }
 }
