@@ -144,6 +144,11 @@ public class BusinessProgramStudioSlipsTests
             Assert.Single(Regex.Matches(Json, "\"ElementName\":\"SlipComp\",[^\\[]*\"Items\":\\[\\{[^\\]]*\"ItemName\":\"SlipField\""));
             Assert.Single(Regex.Matches(Json, "\"ItemName\":\"SlipField\""));
         }
+        // The program's component list offers the export as its button (an Html item of HtmlButtonType).
+        using HttpClient Admin = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+        await Portal.SignIn(Admin, PortalHost.AdminName, PortalHost.AdminPassword);
+        await Get("/user/program/Portal/", Admin);
+        Assert.Contains("href=\"/admin/studio/Component/Export/?ObjectElementId=" + Id + "\"", await Portal.Post("/admin/studio/Component/", true, Admin, new (string, string)[0]));
     }
 
     [Fact]

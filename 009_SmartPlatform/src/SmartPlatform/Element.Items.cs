@@ -236,7 +236,7 @@ public static class Elements
         ("check", ComponentType.CheckBox), ("switch", ComponentType.CheckBox), ("bool", ComponentType.CheckBox),
         ("listradio", ComponentType.Select), ("radio", ComponentType.Radio), ("combo", ComponentType.Select),
         ("dropdown", ComponentType.Select), ("select", ComponentType.Select),
-        ("htmlbox", ComponentType.Editor),
+        ("htmlbox", ComponentType.Editor), ("htmleditor", ComponentType.Editor),
         ("date", ComponentType.DatePicker), ("time", ComponentType.TimePicker),
         ("area", ComponentType.TextArea), ("memo", ComponentType.TextArea), ("multiline", ComponentType.TextArea), ("^text", ComponentType.TextBox),
         ("inputfile", ComponentType.File), ("input", ComponentType.TextBox), ("textbox", ComponentType.TextBox), ("alia", ComponentType.TextBox),
