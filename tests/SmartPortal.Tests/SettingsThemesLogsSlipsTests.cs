@@ -203,6 +203,10 @@ public class SettingsThemesLogsSlipsTests
         // The list's search type (the studio's SearchType, saved as the option _SearchType).
         Portal.Scalar("insert into ObjectOptions(ObjectId,OptionCode,OptionType,OptionName,OptionValue,OptionRule,Deleted) values(" + Id + ",'" + Guid.NewGuid() + "',1,'_SearchType','Advance',0,0)");
         Assert.Contains("<label>User name <input type=\"text\" name=\"UserName\"", await Post("/advsearchslip/"));
+        // Its form posts to /search/, which answers with the rows that the posted value narrows.
+        string Rows = await Post("/advsearchslip/search/", ("UserName", "administrators"));
+        Assert.Contains(">administrators</grid-cell>", Rows);
+        Assert.DoesNotContain(">administrator</grid-cell>", Rows);
     }
 
     [Fact]

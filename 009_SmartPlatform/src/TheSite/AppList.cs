@@ -88,11 +88,12 @@ namespace TheSite
                     AdvObjectItems Header = new AdvObjectItems();
                     if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
                     {
-                        Header = RunOption.Object.Items.GetByLocation(new DrawPosition[] { DrawPosition.Header }, false, false);
+                        Header = RunOption.Object.Items.GetByLocation(new DrawPosition[] { DrawPosition.Header, DrawPosition.Search }, false, false);
                     }
 
-                    // Conditions are built from the header items before LoadAndAction so that
-                    // action handling can read them.
+                    // Conditions are built from the header items and the search items (the fields
+                    // that the list's search form posts) before LoadAndAction so that action
+                    // handling can read them.
                     using (AdvObjectConditions Condition = RunOption.Object.Condition = new AdvObjectConditions(User, RunOption, Header, RunOption.DrawOption, null, BaseDetail.GetList()))
                     {
                         string CurrentAction;
