@@ -705,13 +705,17 @@ public class FileWindows:FileSystem
 
             // Pages name their files in any letter case (Object/, object/), as a file system that
             // ignores it read them: an address not found as written is read under its files' case.
-            if (!Exists(User, RunOption, FileAddress))
+            bool Found = Exists(User, RunOption, FileAddress);
+            if (!Found)
             {
-                string Found = SmartPortal.Startup.FindIgnoringCase(BaseAddress.FullName, FileAddress.Trim('/').Split('/'), 0);
-                if (Found != null)
-                    FileAddress = "/" + System.IO.Path.GetRelativePath(BaseAddress.FullName, Found).Replace('\\', '/');
+                string Match = SmartPortal.Startup.FindIgnoringCase(BaseAddress.FullName, FileAddress.Trim('/').Split('/'), 0);
+                if (Match != null)
+                {
+                    FileAddress = "/" + System.IO.Path.GetRelativePath(BaseAddress.FullName, Match).Replace('\\', '/');
+                    Found = Exists(User, RunOption, FileAddress);
+                }
             }
-            if (Exists(User, RunOption, FileAddress))
+            if (Found)
             {
                 if (User.Business(RunOption) != null)
                 {
