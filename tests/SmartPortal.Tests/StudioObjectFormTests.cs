@@ -114,4 +114,21 @@ public class StudioObjectFormTests
         Assert.Equal("Ok", await Post("/admin/object/wizard/object/cancel/?ObjectId=" + Id, ("MenuValue", "/wizardformjob/")));
         Assert.Equal("OnCancel", Portal.Scalar("select OptionName from ObjectOptions where ObjectId=" + Id));
     }
+
+    [Fact]
+    public async Task TheOptionPagesAppendShowsAListsOptionsAndSavesThem()
+    {
+        await Enter("AppendTypesJob");
+        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='List' and Deleted=0").ToString();
+        await Post("/admin/object/save/?Back=false", ("ObjectId", "-1"), ("ObjectParent", "0"), ("ProgramId", "1"), ("ObjectName", "AppendListJob"),
+            ("ObjectCode", Guid.NewGuid().ToString()), ("ObjectTitle", "AppendListJob"), ("ObjectType", Type), ("ObjectPlatform", "0"), ("ObjectStructure", "Html"));
+        string Id = Portal.Scalar("select ObjectId from Objects where ObjectName='AppendListJob' and Deleted=0").ToString();
+        Assert.Contains("/admin/object/append/?ObjectType=", await Post("/admin/object/option/?ObjectId=" + Id));
+        Assert.Contains("CloseDialog", await Post("/admin/object/append/save/?ObjectId=" + Id, ("ObjectType", "ShowList"), ("PagingCount", "15")));
+        Assert.Equal("15", Portal.Scalar("select OptionValue from ObjectOptions where ObjectId=" + Id + " and OptionName='PagingCount'"));
+        string Form = await Post("/admin/object/append/?ObjectId=" + Id);
+        Assert.Contains("action=\"/admin/object/append/save/?ObjectId=" + Id + "\"", Form);
+        Assert.Contains("name=\"PagingCount\" class=\"sp-f-input sp-value\" value=\"15\"", Form);
+        Assert.Contains("name=\"ListType\" class=\"sp-f-input sp-value\" value=\"\"", Form);
+    }
 }
