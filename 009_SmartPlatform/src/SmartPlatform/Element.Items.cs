@@ -202,8 +202,9 @@ public static class Elements
         // browser; a file's Property (title-value rows) the property sheet.
         Id = Id == (int)SystemElementType.List ? (int)SystemElementType.Directory : Id == (int)SystemElementType.Property ? (int)SystemElementType.PropertySheet : Id;
         // A SystemElementType.Menu entry (the backup page's: a title and an action) is a link, as
-        // an Item (the studio wizards' entries, a title that sets a field).
-        Id = Id == (int)SystemElementType.Menu || Id == (int)SystemElementType.Item ? (int)ComponentType.Link : Id;
+        // an Item (the studio wizards' entries, a title that sets a field) and a Select (the object
+        // wizard's steps).
+        Id = Id == (int)SystemElementType.Menu || Id == (int)SystemElementType.Item || Id == (int)SystemElementType.Select ? (int)ComponentType.Link : Id;
         // The short link form (an InputForm of fields and a submit) draws as a form; the object
         // designer's pickers (MenuPortrait with a value and a display field) as a select.
         Id = Id == (int)ComponentType.InputForm ? (int)ComponentType.Form : Id == (int)ComponentType.MenuPortrait ? (int)ComponentType.Select : Id;
