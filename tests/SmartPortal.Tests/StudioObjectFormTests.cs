@@ -109,6 +109,7 @@ public class StudioObjectFormTests
         await Post("/admin/object/save/?Back=false", ("ObjectId", "-1"), ("ObjectParent", "0"), ("ProgramId", "1"), ("ObjectName", "WizardFormJob"),
             ("ObjectCode", Guid.NewGuid().ToString()), ("ObjectTitle", "WizardFormJob"), ("ObjectType", Type), ("ObjectPlatform", "0"), ("ObjectStructure", "Detail"), ("ObjectQuery", "Users"));
         string Id = Portal.Scalar("select ObjectId from Objects where ObjectName='WizardFormJob' and Deleted=0").ToString();
+        Assert.Contains("href=\"/admin/object/wizard/database/\"", await Post("/admin/object/wizard/"));
         Assert.Equal("Save", await Post("/admin/object/wizard/object/field/?ObjectId=" + Id));
         Assert.Equal("UserName", Portal.Scalar("select DetailName from ObjectDetails where ObjectId=" + Id + " and DetailName='UserName'"));
         Assert.Equal("Ok", await Post("/admin/object/wizard/object/cancel/?ObjectId=" + Id, ("MenuValue", "/wizardformjob/")));
