@@ -129,6 +129,8 @@ public class BusinessProgramStudioSlipsTests
             Assert.Single(Regex.Matches(Json, "\"SettingName\":\"SlipPage\",[^\\[]*\"SettingUrl\":\"/slippage/\",[^\\[]*\"Items\":\\[\\{[^\\]]*\"ItemName\":\"SlipColor\""));
             Assert.Single(Regex.Matches(Json, "\"ItemName\":\"SlipColor\""));
         }
+        // The insert form sends the program (a ClientSource item is a hidden field).
+        Assert.Matches("<input type=\"hidden\" id=\"ProgramId\"[^>]*value=\"1\"", await Post("/admin/studio/settingpage/insert/?ProgramId=1"));
     }
 
     [Fact]

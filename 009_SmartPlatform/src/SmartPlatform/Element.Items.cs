@@ -230,7 +230,7 @@ public static class Elements
     /// </summary>
     static readonly (string Part, ComponentType Element)[] NameParts =
     {
-        ("hidden", ComponentType.Hidden), ("hide", ComponentType.Hidden), ("captcha", ComponentType.Captcha), ("button", ComponentType.Button), ("array", ComponentType.ListView),
+        ("hidden", ComponentType.Hidden), ("hide", ComponentType.Hidden), ("clientsource", ComponentType.Hidden), ("captcha", ComponentType.Captcha), ("button", ComponentType.Button), ("array", ComponentType.ListView),
         ("submit", ComponentType.Button), ("links", ComponentType.Division),
         ("linkgroup", ComponentType.Division), ("link", ComponentType.Link), ("url", ComponentType.Link),
         ("check", ComponentType.CheckBox), ("switch", ComponentType.CheckBox), ("bool", ComponentType.CheckBox),
