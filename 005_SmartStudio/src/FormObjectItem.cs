@@ -21,8 +21,9 @@ public static class FormObjectItem
             // attributes.
             ObjectItem.AddAttribute(ItemAttribute.Message, "divSaveMessage");
             // The ObjectId hidden input is emitted only for a non-zero id. Zero is treated as "no
-            // object", so the post carries no ObjectId at all rather than a literal 0.
-            if (ObjectId != 0)
+            // object", so the post carries no ObjectId at all rather than a literal 0. A detail's
+            // parent field is its ObjectId: that one field carries it (a second sent "2,2").
+            if (ObjectId != 0 && ParentField != "ObjectId")
             {
                 var ObjectIdHidden = ObjectItem.Items.Add("ObjectId", ComponentType.Hidden);
                 ObjectIdHidden.Value = new ActionResult(ObjectId.ToString());

@@ -142,8 +142,8 @@ public class AdvObjectItem : ObjectItem
 	{
 		ItemName = Name;
 		ElementId = (int)componentType;
-		// An Html item is the element that its Type's kind names (HtmlButtonType: an HtmlButton).
-		if (componentType == ComponentType.Html && Type is Enum && Enum.TryParse(Type.GetType().Name.Replace("Type", ""), out ComponentType Kind))
+		// An Html (or HTML) item is the element that its Type's kind names (HtmlButtonType: an HtmlButton).
+		if ((componentType == ComponentType.Html || componentType == ComponentType.HTML) && Type is Enum && Enum.TryParse(Type.GetType().Name.Replace("Type", ""), out ComponentType Kind))
 			ElementId = (int)Kind;
 
 		// A null Type (the calendar's items) gives the item no Type attribute.

@@ -85,6 +85,8 @@ public class StudioObjectFormTests
     [Fact]
     public async Task TheObjectControlsDetailsListTheProgramsDetailsSearchedByText()
     {
+        // The detail form sends its ObjectId once.
+        Assert.Equal(2, (await Post("/admin/object/detail/insert/?ObjectId=" + (await Enter("CtrlDetailJobC")).Id + "&ParentId=0&DetailLocation=54")).Split("data-name=\"ObjectId\"").Length);
         foreach (string Name in new[] { "CtrlDetailJobA", "CtrlDetailJobB" })
             Assert.StartsWith("Saved", await Post("/admin/object/detail/save/", ("ObjectDetailId", ""), ("ObjectId", (await Enter(Name)).Id), ("ParentId", "0"),
                 ("DetailLocation", "54"), ("DetailCode", Guid.NewGuid().ToString()), ("DetailName", Name + "Field"), ("DetailTitle", Name), ("FieldName", Name), ("DetailType", "1")));
@@ -96,6 +98,7 @@ public class StudioObjectFormTests
         Assert.Contains("CtrlDetailJobBField", Details);
         Assert.Contains("action=\"/admin/object/control/details/\" method=\"POST\"", Details);
         Assert.Contains("data-name=\"Text\"", Details);
+        Assert.Contains("<button id=\"Search\"", Details);
         Details = await Portal.Post("/admin/object/control/Details/search/", true, Admin, new[] { ("Text", "CtrlDetailJobB") });
         Assert.DoesNotContain("CtrlDetailJobAField", Details);
         Assert.Contains("CtrlDetailJobBField", Details);
