@@ -22,13 +22,13 @@ public class StudioObjectFormTests
 
     private Task<string> Post(string Path, params (string Name, string Value)[] Fields) => Portal.Post(Path, true, null, Fields);
 
-    // An object saved as the enter form sends it (its hidden ObjectId -1: a new one): the answer and its id.
-    private async Task<(string Answer, string Id)> Enter(string Name)
+    // An object (a Page unless named) saved as the enter form sends it (its hidden ObjectId -1: a new one): the answer and its id.
+    private async Task<(string Answer, string Id)> Enter(string Name, string TypeName = "Page")
     {
         using (var User = new AdvUser())
         using (var RunOption = new RunOption("Test", ActType.Run))
             ObjectTypeHandler.Initial(User, RunOption);
-        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Page' and Deleted=0").ToString();
+        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='" + TypeName + "' and Deleted=0").ToString();
         string Answer = await Post("/admin/object/save/?Back=false", ("ObjectId", "-1"), ("ObjectParent", "0"), ("ProgramId", "1"), ("ObjectName", Name),
             ("ObjectCode", Guid.NewGuid().ToString()), ("ObjectTitle", Name), ("ObjectType", Type), ("ObjectPlatform", "0"), ("ObjectStructure", "Html"));
         return (Answer, Portal.Scalar("select ObjectId from Objects where ObjectName='" + Name + "' and Deleted=0").ToString());
@@ -122,11 +122,7 @@ public class StudioObjectFormTests
     [Fact]
     public async Task TheOptionPagesAppendShowsAListsOptionsAndSavesThem()
     {
-        await Enter("AppendTypesJob");
-        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='List' and Deleted=0").ToString();
-        await Post("/admin/object/save/?Back=false", ("ObjectId", "-1"), ("ObjectParent", "0"), ("ProgramId", "1"), ("ObjectName", "AppendListJob"),
-            ("ObjectCode", Guid.NewGuid().ToString()), ("ObjectTitle", "AppendListJob"), ("ObjectType", Type), ("ObjectPlatform", "0"), ("ObjectStructure", "Html"));
-        string Id = Portal.Scalar("select ObjectId from Objects where ObjectName='AppendListJob' and Deleted=0").ToString();
+        string Id = (await Enter("AppendListJob", "List")).Id;
         Assert.Contains("/admin/object/append/?ObjectType=", await Post("/admin/object/option/?ObjectId=" + Id));
         Assert.Contains("CloseDialog", await Post("/admin/object/append/save/?ObjectId=" + Id, ("ObjectType", "ShowList"), ("PagingCount", "15")));
         Assert.Equal("15", Portal.Scalar("select OptionValue from ObjectOptions where ObjectId=" + Id + " and OptionName='PagingCount'"));
