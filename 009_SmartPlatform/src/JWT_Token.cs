@@ -92,6 +92,8 @@ public static class JWT_Token
                 claims.Add(new Claim(TokenTypeToString(TokenTypes.Zone), User.Zone.Id.ToString()));
             if (User.Currency.Id != Business.Currency.Id)
                 claims.Add(new Claim(TokenTypeToString(TokenTypes.Currency), User.Currency.Id.ToString()));
+            if (User.UserCalendar > 0 && User.UserCalendar != (int)Business.CalendarType)
+                claims.Add(new Claim(TokenTypeToString(TokenTypes.Calendar), User.UserCalendar.ToString()));
             if (User.Language.LanguageId != Business.Language.LanguageId)
                 claims.Add(new Claim(TokenTypeToString(TokenTypes.Language), User.Language.LanguageId.ToString()));
             BaseBegin Begin = User.Begin(RunOption);
@@ -267,6 +269,12 @@ public static class JWT_Token
                                 {
                                     if (int.TryParse(c.Value, out int n))
                                         nCurrencyId = n;
+                                    break;
+                                }
+                            case TokenTypes.Calendar:
+                                {
+                                    if (int.TryParse(c.Value, out int n))
+                                        User.SetCalendar(RunOption, n);
                                     break;
                                 }
                             case TokenTypes.Language:

@@ -220,6 +220,8 @@ public class AccountUserGroupSlipsTests
         // The user's own profile saves his calendar.
         HttpClient Client = NewClient();
         await Portal.SignIn(Client, "vera", "Pass-vera1");
+        // The sign-in takes it: the session's later pages show it.
+        Assert.Matches("id=\"CalendarType\"[^>]*>Persian<", await Portal.Get("/user/profile/", Client));
         Assert.Contains("SuccessSave", await Portal.Post("/user/profile/save/", true, Client, new[] { ("UserCalendarType", "1"), ("UserZone", "1") }));
         Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select UserCalendarType from Users where UserId=" + Vera)));
     }

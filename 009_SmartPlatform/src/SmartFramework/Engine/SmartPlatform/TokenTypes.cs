@@ -128,13 +128,16 @@ namespace SmartFramework.Engine.SmartPlatform
         Url = 34,
 
         /// <summary>
-        /// The last value is 36. Keep each new text short, because it becomes a claim name in every
+        /// The last value is 37. Keep each new text short, because it becomes a claim name in every
         /// token.
         /// </summary>
         [AbvAttribute("us")]
         UserStatus = 35,
 
         [AbvAttribute("ue")]
-        UserEmail = 36
+        UserEmail = 36,
+
+        [AbvAttribute("ca")]
+        Calendar = 37
     }
 }
