@@ -190,7 +190,7 @@ public class BarCodeService
 
                                 // Convert memory Stream into Binary Data
                                 RunOption.Page.Context.Response.ContentType = "image/" + ImageFormat;
-                                RunOption.Page.Context.Response.Body.WriteAsync(ms.ToArray(), 0, Convert.ToInt32(ms.Length));
+                                Application.WriteBody(User, RunOption, ms.ToArray());
 
                             }
                             return new ActionResult(string.Empty);
@@ -359,7 +359,7 @@ public class BarCodeService2
 
 
                                     RunOption.Page.Context.Response.ContentType = "image/" + Format;
-                                    RunOption.Page.Context.Response.Body.WriteAsync(ms.ToArray(), 0, Convert.ToInt32(ms.Length));
+                                    Application.WriteBody(User, RunOption, ms.ToArray());
                                 }
                             }
                         }

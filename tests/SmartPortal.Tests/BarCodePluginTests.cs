@@ -32,6 +32,17 @@ public class BarCodePluginTests
         Assert.StartsWith("text/html", Bad.Content.Headers.ContentType.ToString());
     }
 
+    [Fact]
+    public async Task ImageBodyEndsAtItsIendChunk()
+    {
+        // The answer is the image alone: nothing (the host's error text) follows the PNG's IEND chunk.
+        foreach (string Address in new[] { "/platform/barcode/?d=5901234123457&t=EAN-13", "/platform/barcode2d/?d=123456789" })
+        {
+            byte[] Body = await Portal.Client.GetByteArrayAsync(Portal.Url + Address + "&_n=" + System.Guid.NewGuid().ToString("N"));
+            Assert.Equal("IEND", System.Text.Encoding.ASCII.GetString(Body, Body.Length - 8, 4));
+        }
+    }
+
     private async Task<string> Read(string Address, BarcodeFormat Format)
     {
         using HttpResponseMessage Answer = await Portal.Client.GetAsync(Portal.Url + Address);
