@@ -201,7 +201,7 @@ internal static class StudioComponent
 
             CopyName.AddAttribute(ItemAttribute.Role, Ultra_Role.Text);
 
-            CopyName.AddAttribute(ItemAttribute.Value, "[ElementName]");
+            CopyName.Value = new ActionResult("[ElementName]");
 
             AdvObjectItem ElementCategory = Grid.Items.Add("ElementCategory", ComponentType.Link);
 

@@ -154,6 +154,18 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
+    public async Task TheComponentListShowsEachNameAsTheLinkToItsEditForm()
+    {
+        string Code = Guid.NewGuid().ToString();
+        Assert.Contains("Saved", await Post("/admin/studio/Component/save/", ("ObjectElementId", "0"), ("ProgramId", "1"), ("ElementCode", Code), ("ElementName", "NamedComp")));
+        string Id = Portal.Scalar("select ObjectElementId from ObjectElements where ElementCode='" + Code + "'").ToString();
+        using HttpClient Admin = NewClient();
+        await Portal.SignIn(Admin, PortalHost.AdminName, PortalHost.AdminPassword);
+        await Get("/user/program/Portal/", Admin);
+        Assert.Matches("href=\"/admin/studio/Component/Edit/\\?ObjectElementId=" + Id + "\"[^>]*>(<[^>]*>)*NamedComp<", await Portal.Post("/admin/studio/Component/", true, Admin, new (string, string)[0]));
+    }
+
+    [Fact]
     public async Task TheFunctionFormsCodeButtonFillsCodeAndOnlyItsSaveAndBackGoesBack()
     {
         Assert.Contains("submit('page','/platform/guid/?result=FunctionCode','FunctionCode','')", await Get("/admin/studio/function/insert/"));
