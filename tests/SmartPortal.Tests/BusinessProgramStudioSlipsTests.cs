@@ -162,6 +162,13 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
+    public async Task TheSettingPageAndComponentFormsCodeButtonsFillTheirCode()
+    {
+        Assert.Contains("submit('page','/platform/guid/?result=SettingCode','SettingCode','')", await Get("/admin/studio/settingpage/insert/"));
+        Assert.Contains("submit('page','/platform/guid/','ElementCode','')", await Get("/admin/studio/Component/insert/"));
+    }
+
+    [Fact]
     public async Task TheQueryPageRunsStatementsThatCountNoRows()
     {
         string Ran = await Post("/admin/studio/database/query/run/", ("ProgramId", "0"), ("Query", "CREATE TABLE SlipProbes (ProbeId int)\nGO\nSELECT ProbeId FROM SlipProbes"));

@@ -37,7 +37,9 @@ namespace SmartPlatform
         static readonly ItemAttribute[] TargetNames =
         {
             ItemAttribute.Ultra_Target, ItemAttribute.UltraTarget, ItemAttribute.BusinessName, ItemAttribute.AjaxId, ItemAttribute.Output,
-            ItemAttribute.TargetId, ItemAttribute.Alert, ItemAttribute.UpdateTarget, ItemAttribute.HtmlContainer, ItemAttribute.Dest, ItemAttribute.Name, ItemAttribute.FormId
+            ItemAttribute.TargetId, ItemAttribute.Alert, ItemAttribute.UpdateTarget, ItemAttribute.HtmlContainer, ItemAttribute.Dest, ItemAttribute.Name, ItemAttribute.FormId,
+            ItemAttribute.Result_Script, ItemAttribute.OnClickId, ItemAttribute.Message, ItemAttribute.Div_Id, ItemAttribute.DivAttribute, ItemAttribute.ClickOutputName,
+            ItemAttribute.ResultTo, ItemAttribute.Div, ItemAttribute.action_result, ItemAttribute.ItemForResult
         };
 
         /// <summary>
@@ -231,7 +233,11 @@ namespace SmartPlatform
                 // function form's buttons Output; the studio's rule form, the access pages TargetId;
                 // the theme editor's Save and Refresh Alert; the export page's and the program
                 // permission forms' buttons UpdateTarget; the language helper's HtmlContainer; the
-                // backup forms' buttons Dest; the object form's buttons Name; the barcode help's Draw FormId)
+                // backup forms' buttons Dest; the object form's buttons Name; the barcode help's Draw FormId;
+                // the studio's setting page form Result_Script, component form OnClickId, detail form
+                // Message, option and rule forms Div_Id, parameter and help forms DivAttribute, initial
+                // page ClickOutputName, tag form ResultTo, option event form Div, detail event form
+                // action_result, object type form ItemForResult)
                 foreach (ItemAttribute TargetName in TargetNames)
                 {
                     if (Item.CheckAttribute(TargetName))
