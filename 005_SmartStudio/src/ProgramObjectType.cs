@@ -107,7 +107,7 @@ static class ProgramObjectType
     /// </summary>
     static ActionResult FromObjectType(AdvUser User, RunOption RunOption, JsonList BaseDetail)
     {
-        using (var Data = new AdvObjectItem("Page", ComponentType.Grid, HtmlDivisionType.Row))
+        using (var Data = new AdvObjectItem("Page", ComponentType.Division, HtmlDivisionType.Row))
         {
             Data.Items = new AdvObjectItems();
             var Form = Data.Items.Add("Form", ComponentType.Form);
@@ -181,7 +181,7 @@ static class ProgramObjectType
             Save.Class.Append("sp-btn-save");
             Save.AddAttribute(ItemAttribute.HtmlFormType, Ultra_Type.AsyncPost);
             Save.AddAttribute(ItemAttribute.ItemForResult, "divMessage");
-            var Message = Form.Items.Add("divMessage", ComponentType.Grid);
+            var Message = Form.Items.Add("divMessage", ComponentType.Division);
 
             return ElementCompiler.Compile(User, RunOption, Data, RunOption.DrawOption, BaseDetail);
         }
@@ -251,7 +251,7 @@ static class ProgramObjectType
         // The whole request detail becomes an AdvObjectType, so the field names in the form must
         // match what that constructor reads.
         var Result = ObjectTypeHandler.Save(User, RunOption, new AdvObjectType((JsonList)BaseDetail.GetList()));
-        if (Result.ResultType == ResultType.SuccessCommand)
+        if (Result.ResultType == ResultType.Successful)
         {
             // On success the notice is followed by a reload of the list URL, so the grid shows the
             // saved change.

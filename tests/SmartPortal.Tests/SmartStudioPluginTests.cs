@@ -37,4 +37,16 @@ public class SmartStudioPluginTests
         Assert.Contains("<label>Sql</label><help></help><note>[FUNCTION]Sql[DATA]", Form);
         Assert.Contains("<label>Business</label><help>Business Detail</help></div>", Form);
     }
+
+    [Fact]
+    public async Task AnObjectTypeSavedFromItsFormReloadsTheListAndItsEditFormShowsIt()
+    {
+        Assert.Contains("id=\"ObjectTypeCode\"", await PluginTests.Post(Portal, "/admin/studio/setting/type/insert/"));
+        string Answer = await PluginTests.Post(Portal, "/admin/studio/setting/type/save/", ("ObjectTypeId", ""), ("ObjectPlatform", "1"),
+            ("ObjectTypeCode", System.Guid.NewGuid().ToString()), ("ObjectTypeName", "VcType"), ("ObjectTypeOrder", ""));
+        Assert.Contains("SavedSuccessful", Answer);
+        Assert.Contains("ShowPage('/admin/studio/setting/type/'", Answer);
+        string Id = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='VcType' and Deleted=0").ToString();
+        Assert.Contains(">VcType</textarea>", await PluginTests.Post(Portal, "/admin/studio/setting/type/edit/?ObjectTypeId=" + Id));
+    }
 }
