@@ -323,7 +323,7 @@ static class ProgramObjectType
                 if (Code.CheckBoolean(BaseDetail["Confirm"].ToString()) == true)
                 {
                     var Result = ObjectTypeHandler.Delete(User, RunOption, ObjectTypeId);
-                    if (Result.ResultType == ResultType.SuccessCommand)
+                    if (Result.ResultType == ResultType.Successful)
                         return JavaScript.ShowNotice(LogType.Show, User.Title(Titles.Successful), User.Message(Messages.SavedSuccessful)).Append(JavaScript.ShowPage(BaseUrl));
 
                     return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.ErrorOccurred), User.Message(Code.Message(Result.ResultType)));
@@ -333,7 +333,7 @@ static class ProgramObjectType
 
             // Confirmation form. Confirm is fixed to True, and the id is sent again so the second
             // request passes the same id check in Draw.
-            using (var Data = new AdvObjectItem("Page", ComponentType.Grid))
+            using (var Data = new AdvObjectItem("Page", ComponentType.Division))
             {
                 Data.Items = new AdvObjectItems();
 
@@ -352,7 +352,7 @@ static class ProgramObjectType
                 Delete.Action = new ActionResult("/Delete/");
                 Delete.AddAttribute(ItemAttribute.HtmlFormType, Ultra_Type.AsyncPost);
                 Delete.AddAttribute(ItemAttribute.ItemForResult, "Message");
-                var Message = Form.Items.Add("Message", ComponentType.Grid);
+                var Message = Form.Items.Add("Message", ComponentType.Division);
 
                 return ElementCompiler.Compile(User, RunOption, Data, RunOption.DrawOption, new JsonObject());
             }

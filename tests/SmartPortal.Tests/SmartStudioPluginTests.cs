@@ -39,7 +39,7 @@ public class SmartStudioPluginTests
     }
 
     [Fact]
-    public async Task AnObjectTypeSavedFromItsFormReloadsTheListAndItsEditFormShowsIt()
+    public async Task AnObjectTypeSavedFromItsFormReloadsTheListItsEditFormShowsItAndItsDeleteConfirms()
     {
         Assert.Contains("id=\"ObjectTypeCode\"", await PluginTests.Post(Portal, "/admin/studio/setting/type/insert/"));
         string Answer = await PluginTests.Post(Portal, "/admin/studio/setting/type/save/", ("ObjectTypeId", ""), ("ObjectPlatform", "1"),
@@ -48,5 +48,7 @@ public class SmartStudioPluginTests
         Assert.Contains("ShowPage('/admin/studio/setting/type/'", Answer);
         string Id = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='VcType' and Deleted=0").ToString();
         Assert.Contains(">VcType</textarea>", await PluginTests.Post(Portal, "/admin/studio/setting/type/edit/?ObjectTypeId=" + Id));
+        Assert.Contains("id=\"Confirm\"", await PluginTests.Post(Portal, "/admin/studio/setting/type/delete/?ObjectTypeId=" + Id));
+        Assert.Contains("SavedSuccessful", await PluginTests.Post(Portal, "/admin/studio/setting/type/delete/", ("ObjectTypeId", Id), ("Confirm", "True")));
     }
 }
