@@ -131,10 +131,9 @@ internal static class DataWizard
 
                     foreach (BaseModel model in Models)
                     {
-                        // Keys are built as "schema.name", so a model matches only when the stored
-                        // ModelName holds the schema prefix in the same form; a bare name never
-                        // matches and the model keeps its default id.
-                        JsonItem checkExist = programModels[model.ModelSchema + "." + model.ModelName];
+                        // Keys are the stored models' names; a table with no stored model keeps its
+                        // default id.
+                        JsonItem checkExist = programModels[model.ModelName];
                         // A missing key or a stored id that does not parse as an int leaves
                         // ModelId untouched rather than failing the page.
                         if (checkExist != null && int.TryParse(checkExist.ToString(), out int modelId))
@@ -161,17 +160,17 @@ internal static class DataWizard
                 Column.Class.Append(PlatformClass.TableSequence);
 
                 // Schema
-                Column = RunPage.Items.Add("Schema", ComponentType.Sequence);
+                Column = RunPage.Items.Add("ModelSchema", ComponentType.Sequence);
                 Column.ItemWidth = 150;
                 Column.Title = new AdvObjectPart(User.Title(Titles.Schema));
 
                 // Name
-                Column = RunPage.Items.Add("Name", ComponentType.Sequence);
+                Column = RunPage.Items.Add("ModelName", ComponentType.Sequence);
                 Column.ItemWidth = 150;
                 Column.Title = new AdvObjectPart(User.Title(Titles.Name));
 
                 // Table Id
-                Column = RunPage.Items.Add("Id", ComponentType.Sequence);
+                Column = RunPage.Items.Add("ModelId", ComponentType.Sequence);
                 Column.ItemWidth = 150;
                 Column.Title = new AdvObjectPart(User.Title(Titles.Id));
 
@@ -183,9 +182,9 @@ internal static class DataWizard
                 // Save
                 Column = RunPage.Items.Add("Save", ComponentType.HtmlButton, HtmlButtonType.Button);
                 Column.ItemWidth = 30;
-                // The [Name] and [Schema] placeholders are filled per row from the grid data, so
-                // each Save button posts the one table of its row.
-                Column.Action = User.CreateUrl(RunOption, @"/admin/studio/datamodel/wizard/Save/?TableName=[Name]&Schema=[Schema]");
+                // The [ModelName] and [ModelSchema] placeholders are filled per row from the grid
+                // data, so each Save button posts the one table of its row.
+                Column.Action = User.CreateUrl(RunOption, @"/admin/studio/datamodel/wizard/Save/?ProgramId=" + User.Program(RunOption).ProgramId + "&ModelName=[ModelName]&ModelSchema=[ModelSchema]");
                 Column.Title = new AdvObjectPart(User.Title(Titles.Save));
                 Column.Image = User.CreateIcon(RunOption, @"/object/Save.png");
                 #endregion
@@ -229,17 +228,17 @@ internal static class DataWizard
                 Column.Class.Append(PlatformClass.TableSequence);
 
                 // Schema
-                Column = RunPage.Items.Add("Schema", ComponentType.Sequence);
+                Column = RunPage.Items.Add("ModelSchema", ComponentType.Sequence);
                 Column.ItemWidth = 150;
                 Column.Title = new AdvObjectPart(User.Title(Titles.Schema));
 
                 // Name
-                Column = RunPage.Items.Add("Name", ComponentType.Sequence);
+                Column = RunPage.Items.Add("ModelName", ComponentType.Sequence);
                 Column.ItemWidth = 150;
                 Column.Title = new AdvObjectPart(User.Title(Titles.Name));
 
                 // Exist
-                Column = RunPage.Items.Add("Exist", ComponentType.Sequence);
+                Column = RunPage.Items.Add("ModelId", ComponentType.Sequence);
                 Column.ItemWidth = 150;
                 Column.Title = new AdvObjectPart(User.Title(Titles.Id));
 
@@ -253,7 +252,7 @@ internal static class DataWizard
                 Column.ItemWidth = 30;
                 // TableType=2 is the only difference from the table Save link, marking the saved
                 // model as a view.
-                Column.Action = User.CreateUrl(RunOption, @"/admin/studio/datamodel/wizard/Save/?TableName=[Name]&Schema=[Schema]&TableType=2");
+                Column.Action = User.CreateUrl(RunOption, @"/admin/studio/datamodel/wizard/Save/?ProgramId=" + User.Program(RunOption).ProgramId + "&ModelName=[ModelName]&ModelSchema=[ModelSchema]&TableType=2");
                 Column.Title = new AdvObjectPart(User.Title(Titles.Save));
                 Column.Image = User.CreateIcon(RunOption, @"/object/Save.png");
                 #endregion
@@ -297,17 +296,17 @@ internal static class DataWizard
                 Column.Class.Append(PlatformClass.TableSequence);
 
                 // Schema
-                Column = RunPage.Items.Add("Schema", ComponentType.Sequence);
+                Column = RunPage.Items.Add("ModelSchema", ComponentType.Sequence);
                 Column.ItemWidth = 150;
                 Column.Title = new AdvObjectPart(User.Title(Titles.Schema));
 
                 // Name
-                Column = RunPage.Items.Add("Name", ComponentType.Sequence);
+                Column = RunPage.Items.Add("ModelName", ComponentType.Sequence);
                 Column.ItemWidth = 150;
                 Column.Title = new AdvObjectPart(User.Title(Titles.Name));
 
                 // Exist
-                Column = RunPage.Items.Add("Exist", ComponentType.Sequence);
+                Column = RunPage.Items.Add("ModelId", ComponentType.Sequence);
                 Column.ItemWidth = 150;
                 Column.Title = new AdvObjectPart(User.Title(Titles.Id));
 
@@ -322,7 +321,7 @@ internal static class DataWizard
                 // This row action goes to a separate "Scirpt" route with a ScirptName parameter,
                 // not to the save route used by tables and views; the spelling must match the
                 // route and parameter the receiving side reads.
-                Column.Action = User.CreateUrl(RunOption, @"/admin/studio/datamodel/wizard/Scirpt/?ScirptName=[Name]&Schema=[Schema]");
+                Column.Action = User.CreateUrl(RunOption, @"/admin/studio/datamodel/wizard/Scirpt/?ScirptName=[ModelName]&Schema=[ModelSchema]");
                 Column.Title = new AdvObjectPart(User.Title(Titles.Save));
                 Column.Image = User.CreateIcon(RunOption, @"/object/Save.png");
                 #endregion

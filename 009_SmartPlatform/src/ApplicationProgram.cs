@@ -25,6 +25,9 @@ public class ApplicationProgram: ProgramBase {
     return null;
   }
 
+  // As the Platform program's: the application's own tables, views and procedures carry no prefix.
+  public override DatabaseSetting DatabaseSetting => new DatabaseSetting("", "dbo", "", "", "", "");
+
   public ApplicationProgram(AdvUser User, RunOption RunOption, ProgramInfo Base, int BusinessId): base(Base, BusinessId) {
     // Keeps storage already set by the base; otherwise any type other than Windows or Ftp falls
     // back to database storage.

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -25,6 +26,16 @@ public class SmartStudioPluginTests
             ("Query", "CREATE TABLE StudioProbes (ProbeId int, ProbeName nvarchar(20))\nGO\nINSERT INTO StudioProbes VALUES (41, N'forty-one')"));
         Assert.Contains("forty-one", await PluginTests.Post(Portal, "/admin/studio/database/query/show/", ("ProgramId", "0"), ("Query", "SELECT ProbeName FROM StudioProbes WHERE ProbeId = 41")));
         Assert.Contains("Multi:42", await PluginTests.Post(Portal, "/admin/studio/develop/shortcode/", ("Code", "Multi:[Multi(6,7)]")));
+    }
+
+    [Fact]
+    public async Task TheDataWizardListsTheTablesAndARowsSaveRegistersItsTable()
+    {
+        string Row = "<label id=\"ModelSchema\"[^>]*>dbo</label>.{0,300}<label id=\"ModelName\"[^>]*>Objects</label>.{0,300}<label id=\"ModelId\"[^>]*>";
+        string Save = Regex.Match(await PluginTests.Post(Portal, "/admin/studio/datamodel/wizard/table/"), Row + "\\d+</label>.*?submit\\('page','([^']*)'").Groups[1].Value;
+        Assert.Contains("AddModelSuccessfully", await PluginTests.Post(Portal, Save));
+        object Id = Portal.Scalar("select ProgramModelId from ProgramModels where ModelSchema='dbo' and ModelName='Objects' and Deleted=0");
+        Assert.Matches(Row + Id + "</label>", await PluginTests.Post(Portal, "/admin/studio/datamodel/wizard/table/"));
     }
 
     [Fact]

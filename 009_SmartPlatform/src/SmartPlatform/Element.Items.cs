@@ -195,8 +195,9 @@ public static class Elements
         // Value, Text and Area items (the install, upgrade and verification pages) draw as a label,
         // a text area and a title-value pair; the Panel, PlaceHolder and HtmlProgressBar of their
         // steps (PortalPage.ShowStep) as a division and a progress bar; the Information columns and
-        // the TilesSection of the users page (ManageUser) as labels and a section.
-        Id = Id == (int)ComponentType.Value || Id == (int)ComponentType.Information ? (int)ComponentType.Label : Id == (int)ComponentType.Text ? (int)ComponentType.TextArea : Id == (int)ComponentType.Area ? (int)ComponentType.LabelValue : Id;
+        // the TilesSection of the users page (ManageUser) as labels and a section; the Sequence
+        // columns of a row (the studio's data wizard and object analysis) as labels of its fields.
+        Id = Id == (int)ComponentType.Value || Id == (int)ComponentType.Information || Id == (int)ComponentType.Sequence ? (int)ComponentType.Label : Id == (int)ComponentType.Text ? (int)ComponentType.TextArea : Id == (int)ComponentType.Area ? (int)ComponentType.LabelValue : Id;
         Id = Id == (int)ComponentType.Panel || Id == (int)ComponentType.PlaceHolder ? (int)ComponentType.Division : Id == (int)ComponentType.HtmlProgressBar ? (int)ComponentType.ProgressBar : Id == (int)ComponentType.TilesSection ? (int)ComponentType.Section : Id;
         // The media manager's list of folder and file rows (SystemElementType.List) is the directory
         // browser; a file's Property (title-value rows) the property sheet.
