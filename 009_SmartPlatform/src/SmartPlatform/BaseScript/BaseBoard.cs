@@ -52,7 +52,9 @@ namespace SmartPlatform.BaseScript
 		/// must not reach 140.
 		/// </summary>
 		DayGrid = 140, Popup = 141, PopOver = 142,
-		Action = 1000, ActionBox, ActionLink, ActionLinks, ActionList, ActionPart, Actions, Activity, AddGrid, AdvBoolean,
+		// The names that pages use beside the element types stand far above 1000 + ObjectElementId,
+		// the ids of the program's stored components (HtmlComponent), so that no component takes one's place.
+		Action = 1000000, ActionBox, ActionLink, ActionLinks, ActionList, ActionPart, Actions, Activity, AddGrid, AdvBoolean,
 		AdvButton, AdvButtons, AdvCheckBoxColumn, AdvComboboxColumn, AdvControl, AdvData, AdvDiv, AdvDivision, AdvForm, AdvGrid,
 		AdvGridColumn, AdvHidden, AdvLabel, AdvLinkBar, AdvListView, AdvNone, AdvObject, AdvPage, AdvPageLinks, AdvSearchBox,
 		AdvSelect, AdvTextBox, AdvToolBar, AjaxButton, Anchor, Any, Area, Array, Article, Auto,
