@@ -134,7 +134,7 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
-    public async Task AComponentExportsItsFieldsAndItsItemOnceAloneAndWithItsProgramsComponents()
+    public async Task AComponentExportsItsFieldsAndItsItemOnceAloneAndWithItsProgramsComponentsAndItsListLinksItsName()
     {
         string Code = Guid.NewGuid().ToString();
         Assert.Contains("Saved", await Post("/admin/studio/Component/save/", ("ObjectElementId", "0"), ("ProgramId", "1"), ("ElementCategory", "1"), ("ElementCode", Code), ("ElementName", "SlipComp")));
@@ -146,23 +146,14 @@ public class BusinessProgramStudioSlipsTests
             Assert.Single(Regex.Matches(Json, "\"ElementName\":\"SlipComp\",[^\\[]*\"Items\":\\[\\{[^\\]]*\"ItemName\":\"SlipField\""));
             Assert.Single(Regex.Matches(Json, "\"ItemName\":\"SlipField\""));
         }
-        // The program's component list offers the export as its button (an Html item of HtmlButtonType).
+        // The program's component list offers the export as its button (an Html item of HtmlButtonType),
+        // and shows the component's name as the link to its edit form.
         using HttpClient Admin = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
         await Portal.SignIn(Admin, PortalHost.AdminName, PortalHost.AdminPassword);
         await Get("/user/program/Portal/", Admin);
-        Assert.Contains("href=\"/admin/studio/Component/Export/?ObjectElementId=" + Id + "\"", await Portal.Post("/admin/studio/Component/", true, Admin, new (string, string)[0]));
-    }
-
-    [Fact]
-    public async Task TheComponentListShowsEachNameAsTheLinkToItsEditForm()
-    {
-        string Code = Guid.NewGuid().ToString();
-        Assert.Contains("Saved", await Post("/admin/studio/Component/save/", ("ObjectElementId", "0"), ("ProgramId", "1"), ("ElementCode", Code), ("ElementName", "NamedComp")));
-        string Id = Portal.Scalar("select ObjectElementId from ObjectElements where ElementCode='" + Code + "'").ToString();
-        using HttpClient Admin = NewClient();
-        await Portal.SignIn(Admin, PortalHost.AdminName, PortalHost.AdminPassword);
-        await Get("/user/program/Portal/", Admin);
-        Assert.Matches("href=\"/admin/studio/Component/Edit/\\?ObjectElementId=" + Id + "\"[^>]*>(<[^>]*>)*NamedComp<", await Portal.Post("/admin/studio/Component/", true, Admin, new (string, string)[0]));
+        string List = await Portal.Post("/admin/studio/Component/", true, Admin, new (string, string)[0]);
+        Assert.Contains("href=\"/admin/studio/Component/Export/?ObjectElementId=" + Id + "\"", List);
+        Assert.Matches("href=\"/admin/studio/Component/Edit/\\?ObjectElementId=" + Id + "\"[^>]*>(<[^>]*>)*SlipComp<", List);
     }
 
     [Fact]
