@@ -38,7 +38,9 @@ public static class AnalyzeData
                             _Detail.Add("TableName", Table.ModelSchema + "." + Table.ModelName);
                             // Strips the table-name prefix in its configured case and in lower
                             // case, so both spellings are removed from the model name.
-                            string _BaseName = Table.ModelName.Replace(_Database.BeforeTableName, "").Replace(_Database.BeforeTableName.ToLower(), "");
+                            string _BaseName = Table.ModelName;
+                            if (_Database.BeforeTableName != "")
+                                _BaseName = _BaseName.Replace(_Database.BeforeTableName, "").Replace(_Database.BeforeTableName.ToLower(), "");
                             _Detail.Add("BaseName", _BaseName);
                             // A name ending in "s" also gets a singular form with the last letter
                             // dropped, e.g. "Users" gives "Users" and "User".

@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
@@ -36,6 +38,19 @@ public class SmartStudioPluginTests
         Assert.Contains("AddModelSuccessfully", await PluginTests.Post(Portal, Save));
         object Id = Portal.Scalar("select ProgramModelId from ProgramModels where ModelSchema='dbo' and ModelName='Objects' and Deleted=0");
         Assert.Matches(Row + Id + "</label>", await PluginTests.Post(Portal, "/admin/studio/datamodel/wizard/table/"));
+    }
+
+    [Fact]
+    public async Task TheObjectAnalysisPageDrawsOnTheApplicationPlatformAndPortalPrograms()
+    {
+        // The Application and Platform programs give their tables no name prefix (BeforeTableName "").
+        using HttpClient Admin = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+        await Portal.SignIn(Admin, PortalHost.AdminName, PortalHost.AdminPassword);
+        foreach (string Program in new[] { "application", "platform", "Portal" })
+        {
+            await Portal.Get("/user/program/" + Program + "/", Admin);
+            Assert.Contains("BackToLastPage", await Portal.Post("/admin/object/Analyze/", true, Admin, new (string, string)[0]));
+        }
     }
 
     [Fact]
