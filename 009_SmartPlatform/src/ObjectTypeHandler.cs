@@ -76,6 +76,7 @@ public static class ObjectTypeHandler
         using (JsonList jList = new JsonObject())
         {
             jList.Add("ObjectPlatform", (int)ObjectType.ObjectPlatform, FieldType.Integer);
+            jList.Add("ObjectTypeCode", ObjectType.ObjectTypeCode, FieldType.Guid);
             jList.Add("ObjectTypeName", ObjectType.ObjectTypeName, FieldType.Text);
             jList.Add("ObjectTypeOption", ObjectType.ObjectTypeOption, FieldType.Text);
             jList.Add("ObjectTypeOrder", ObjectType.ObjectTypeOrder, FieldType.Text);

@@ -53,12 +53,16 @@ public class SmartStudioPluginTests
     public async Task AnObjectTypeSavedFromItsFormReloadsTheListItsEditFormShowsItAndItsDeleteConfirms()
     {
         Assert.Contains("id=\"ObjectTypeCode\"", await PluginTests.Post(Portal, "/admin/studio/setting/type/insert/"));
+        System.Guid Code = System.Guid.NewGuid();
         string Answer = await PluginTests.Post(Portal, "/admin/studio/setting/type/save/", ("ObjectTypeId", ""), ("ObjectPlatform", "1"),
-            ("ObjectTypeCode", System.Guid.NewGuid().ToString()), ("ObjectTypeName", "VcType"), ("ObjectTypeOrder", ""));
+            ("ObjectTypeCode", Code.ToString()), ("ObjectTypeName", "VcType"), ("ObjectTypeOrder", ""));
         Assert.Contains("SavedSuccessful", Answer);
         Assert.Contains("ShowPage('/admin/studio/setting/type/'", Answer);
         string Id = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='VcType' and Deleted=0").ToString();
-        Assert.Contains(">VcType</textarea>", await PluginTests.Post(Portal, "/admin/studio/setting/type/edit/?ObjectTypeId=" + Id));
+        Assert.Equal(Code, Portal.Scalar("select ObjectTypeCode from ObjectTypes where ObjectTypeId=" + Id));
+        string Edit = await PluginTests.Post(Portal, "/admin/studio/setting/type/edit/?ObjectTypeId=" + Id);
+        Assert.Contains(">VcType</textarea>", Edit);
+        Assert.Contains(">" + Code + "</textarea>", Edit);
         Assert.Contains("id=\"Confirm\"", await PluginTests.Post(Portal, "/admin/studio/setting/type/delete/?ObjectTypeId=" + Id));
         Assert.Contains("SavedSuccessful", await PluginTests.Post(Portal, "/admin/studio/setting/type/delete/", ("ObjectTypeId", Id), ("Confirm", "True")));
     }
