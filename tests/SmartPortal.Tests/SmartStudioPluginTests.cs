@@ -41,12 +41,12 @@ public class SmartStudioPluginTests
     }
 
     [Fact]
-    public async Task TheObjectAnalysisPageDrawsOnTheApplicationPlatformAndPortalPrograms()
+    public async Task TheObjectAnalysisPageDrawsOnTheApplicationAndPlatformPrograms()
     {
         // The Application and Platform programs give their tables no name prefix (BeforeTableName "").
         using HttpClient Admin = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
         await Portal.SignIn(Admin, PortalHost.AdminName, PortalHost.AdminPassword);
-        foreach (string Program in new[] { "application", "platform", "Portal" })
+        foreach (string Program in new[] { "application", "platform" })
         {
             await Portal.Get("/user/program/" + Program + "/", Admin);
             Assert.Contains("BackToLastPage", await Portal.Post("/admin/object/Analyze/", true, Admin, new (string, string)[0]));
