@@ -66,7 +66,7 @@ public class ActionResult : BaseResult
     {
     }
 
-    public ActionResult(FunctionResult Base) : base(Base.ToString())
+    public ActionResult(FunctionResult Base) : base(Base?.ToString() ?? string.Empty)
     {
         if (Base is not null)
             ResultType= Base.ResultType;
