@@ -111,8 +111,8 @@ public class AdvCompare: Disposable
                 }
                 else
                 {
-                    // == on object is reference equality for all other types.
-                    if (!(prop.GetValue(Base) == prop.GetValue(Desc)))
+                    // Value types compare by value; == on object is reference equality for all other types.
+                    if (!(prop.PropertyType.IsValueType ? Equals(prop.GetValue(Base), prop.GetValue(Desc)) : prop.GetValue(Base) == prop.GetValue(Desc)))
                     {
                         Modifies.Add(new AdvCompareItem(prop.Name, prop.GetValue(Base), prop.GetValue(Desc)));
                     }
