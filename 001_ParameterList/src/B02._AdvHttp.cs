@@ -140,13 +140,13 @@ public class AdvHttpBase : Disposable
     }
     /// <summary>
     /// Builds only the status line and headers, ending with a blank line. SendData writes the body.
-    /// Content-Length starts as Html.Length in characters and is replaced by the file size in bytes
-    /// when a served file can be read.
+    /// Content-Length starts as the page stream length or the UTF-8 byte count of Html and is
+    /// replaced by the file size in bytes when a served file can be read.
     /// </summary>
     public virtual string CreateHttp(AdvPage Page, NumberFormat NumberFormat, string FileName, string Html, JsonList Cookie, int PageStatus = 200)
     {
         StringBuilder Builder = new StringBuilder();
-        long contentLength = Html.Length;
+        long contentLength = (Page != null && !string.IsNullOrEmpty(Page.ContentType) && Page.Stream != null) ? Page.Stream.Length : Encoding.UTF8.GetByteCount(Html);
         // The reason phrase is always "OK", whatever PageStatus is.
         Builder.AppendLine("HTTP/1.0 " + PageStatus.ToString() + " OK");
         // The CORS and keep-alive headers are sent only with status 200.
@@ -202,7 +202,7 @@ public class AdvHttpBase : Disposable
                 {
                     try
                     {
-                        // If reading file info fails, contentLength stays at Html.Length and
+                        // If reading file info fails, contentLength keeps its starting value and
                         // Last-Modified is left out.
                         FileInfo fileInfo = new FileInfo(FileName);
                         contentLength = fileInfo.Length;

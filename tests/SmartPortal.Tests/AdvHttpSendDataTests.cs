@@ -56,4 +56,14 @@ public class AdvHttpSendDataTests
 
         Assert.Equal("HTTP/1.1 200 OK\r\n\r\n<html></html>", Received);
     }
+
+    [Fact]
+    public void ContentLengthCountsTheBytesOfTheText()
+    {
+        using (var Sender = new AdvHttpBase())
+        {
+            // Four Persian letters are eight bytes in UTF-8, the bytes SendData writes.
+            Assert.Contains("Content-Length:8", Sender.CreateHttp(null, null, "", "سلام", null));
+        }
+    }
 }
