@@ -72,14 +72,14 @@ public class DetailList : Disposable
     }
 
     /// <summary>
-    /// Splits each entry at the first occurrence of Split; the value starts one character after it,
-    /// so Split is treated as one character. Entries without Split are skipped.
+    /// Splits each entry at the first occurrence of Split; the value starts after it. Entries
+    /// without Split, or all entries when Split is empty, are skipped.
     /// </summary>
     public DetailList(string[] Base, string Split = "")
     {
         foreach (string Value in Base)
-            if (Value.Contains(Split))
-                this.Add(Value.Substring(0,Value.IndexOf(Split)), Value.Substring(Value.IndexOf(Split) + 1));
+            if (!string.IsNullOrEmpty(Split) && Value.Contains(Split))
+                this.Add(Value.Substring(0,Value.IndexOf(Split)), Value.Substring(Value.IndexOf(Split) + Split.Length));
     }
 
     public int Count => (Items != null) ? Items.Count : 0;
@@ -165,7 +165,7 @@ public class DetailList : Disposable
     public DetailItem this[string Name, string Title]
     {
         get { if (Items != null) return Items.Find(x => x != null && x.DetailName != null && string.Equals(x.DetailName, Name, StringComparison.OrdinalIgnoreCase) && string.Equals(x.DetailTitle, Title, StringComparison.OrdinalIgnoreCase)); else return null; }
-        set { if (Items != null) { DetailItem item = this[Name, Title]; if (item != null) item = value; } }
+        set { if (Items != null) { DetailItem item = this[Name, Title]; if (item != null) Items[Items.IndexOf(item)] = value; } }
     }
 
     public string GetItem(string DetailName)
@@ -318,7 +318,7 @@ public class DetailList : Disposable
             return this[DetailName];
         }
         else
-            return this.Add(DetailName, DetailValue, null);
+            return this.Add(DetailName, DetailValue, null, FieldType);
     }
 
     public DetailItem Add(string DetailName, bool DetailValue)
@@ -475,8 +475,18 @@ public class DetailList : Disposable
         {
             if (Item.Detail != null) Item.Detail.Dispose();
             if (Item.Attributes != null) Item.Attributes.Dispose();
-            this.Remove(Item);
+            this.RemoveNested(Item);
         }
+    }
+
+    private bool RemoveNested(DetailItem Item)
+    {
+        if (Items == null) return false;
+        if (Items.Contains(Item)) { this.Remove(Item); return true; }
+        foreach (DetailItem x in Items)
+            if (x != null && x.Detail != null && x.Detail.RemoveNested(Item))
+                return true;
+        return false;
     }
 
     public void Remove(DetailItem Item)
