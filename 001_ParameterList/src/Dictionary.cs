@@ -169,7 +169,7 @@ public class Dictionary : Disposable
         foreach (KeyValuePair<string, object> Item in Items)
         {
             Result.Append(Item.Key + ":");
-            Result.Append(Item.Value.ToString() + ";");
+            Result.Append(Item.Value?.ToString() + ";");
         }
         return Result.ToString();
     }
