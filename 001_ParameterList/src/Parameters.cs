@@ -107,11 +107,11 @@ public class Parameters : Disposable
             Items = new JsonArray();
             foreach (string item in Base)
             {
-                if (item.Contains(Split))
+                if (!string.IsNullOrEmpty(Split) && item.Contains(Split))
                 {
                     // Add skips a name already present, so only the first "key=value" per key is
                     // kept, e.g. {"a=1","a=2"} yields a=1.
-                    Add(item.Substring(0, item.IndexOf(Split)), item.Substring(item.IndexOf(Split) + 1));
+                    Add(item.Substring(0, item.IndexOf(Split)), item.Substring(item.IndexOf(Split) + Split.Length));
                 }
             }
             DetailType = DataType.Array;
@@ -448,6 +448,7 @@ public class Parameters : Disposable
                 // SourceType.
                 ReturnResult.SourceType = Base.SourceType;
                 ReturnResult.Type = Base.Type;
+                ReturnResult.FieldType = Base.FieldType;
 
                 return ReturnResult;
             }

@@ -664,6 +664,7 @@ public abstract class JsonList : Disposable, System.Collections.IEnumerable
 
                 M.SourceType = Base.SourceType;
                 M.Type = Base.Type;
+                M.FieldType = Base.FieldType;
                 return M;
             }
             else
