@@ -615,7 +615,7 @@ public abstract class JsonList : Disposable, System.Collections.IEnumerable
         // A non-empty Title is stored as the "_Title" attribute, which the Title property reads
         // back.
         var M = Add(Name, Value);
-        if (!string.IsNullOrEmpty(Title))
+        if (M != null && !string.IsNullOrEmpty(Title))
             M.AddAttribute("_Title", Title);
         return M;
     }
