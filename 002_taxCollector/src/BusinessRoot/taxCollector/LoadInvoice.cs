@@ -440,7 +440,7 @@ namespace BusinessRoot.taxCollector
                             taxCollectorInvoicePayment.pid = data["PaymentPid"].ToString();
                             DateTime pdt;
                             if (DateTime.TryParse(data["PaymentPdt"].ToString(), out pdt))
-                                taxCollectorInvoicePayment.pdt = Convert.ToInt64(pdt.ToFileTime().ToString().Substring(0, 14));
+                                taxCollectorInvoicePayment.pdt = new DateTimeOffset(pdt).ToUnixTimeMilliseconds();
                             double pv;
                             if (double.TryParse(data["PaymentPv"].ToString(), out pv))
                                 taxCollectorInvoicePayment.pv = pv;
