@@ -311,6 +311,21 @@ namespace ZalteLin
     {
       using(AdvShortLink ShortLink = new AdvShortLink(BaseDetail.GetList()))
       {
+        ShortLink.BusinessId = BusinessId;
+        if(ShortLink.BusinessShortLinkId > 0)
+        {
+          if(!RunOption.CheckAccess(User, AccessRole.CanEdit))
+            return JavaScript.ShowNotice(LogType.Notice, User.Title(Titles.Deny),
+              User.Message(Messages.UnaccessToEdit), "");
+
+          using(AdvShortLink Stored = ShortLinkHandler.Load(User, RunOption, ShortLink.BusinessShortLinkId))
+          {
+            if(Stored == null || Stored.BusinessId != BusinessId)
+              return JavaScript.ShowNotice(LogType.Notice, User.Title(Titles.Error),
+                User.Message(Messages.NoRowSelected), "");
+          }
+        }
+
         using(AdvShortLink Existing = ShortLinkHandler.GetByUrl(User, RunOption, BusinessId, ShortLink.LinkUrl))
         {
           if(Existing != null)
