@@ -36,6 +36,21 @@ public class ShortLinkPluginTests
     }
 
     [Fact]
+    public async Task TheBusinessEditsItsOwnLinksAndListsNoOtherBusinesssLinks()
+    {
+        PluginTests.Sql(Portal.ConnectionString, "INSERT INTO BusinessShortLinks (BusinessId, UserId, LinkCode, LinkUrl, LinkTitle, LinkVisit, Deleted) VALUES (2, 0, 'Else22', 'https://example.org/elsewhere', 'Else', 0, 0)");
+        await PluginTests.Post(Portal, "/admin/ShortLink/save/", ("BusinessShortLinkId", "0"), ("BusinessId", "1"), ("LinkTitle", "Old"), ("LinkUrl", "https://example.org/old"));
+        string Id = PluginTests.Sql(Portal.ConnectionString, "SELECT BusinessShortLinkId FROM BusinessShortLinks WHERE LinkUrl = 'https://example.org/old'");
+
+        await PluginTests.Post(Portal, "/admin/ShortLink/save/", ("BusinessShortLinkId", Id), ("BusinessId", "1"), ("LinkTitle", "New"), ("LinkUrl", "https://example.org/new"));
+
+        string List = await PluginTests.Post(Portal, "/admin/ShortLink/");
+        Assert.Contains("https://example.org/new", List);
+        Assert.DoesNotContain("https://example.org/old", List);
+        Assert.DoesNotContain("https://example.org/elsewhere", List);
+    }
+
+    [Fact]
     public void RandomCodesHaveTheAskedLengthAndOnlyLettersAndDigits()
     {
         string[] Codes = Enumerable.Range(0, 50).Select(_ => ShortLinkCode.GenerateRandomCode(8)).ToArray();

@@ -48,7 +48,7 @@ static class ShortLinkHandler
   {
     using(SqlOption SqlOption = new SqlOption(SqlSource.UserManagement))
     {
-      return Application.Query.ExecSQL(User, RunOption, SqlOption, "Select * from BusinessShortLinks Where Deleted = 0");
+      return Application.Query.ExecSQL(User, RunOption, SqlOption, "Select * from BusinessShortLinks Where BusinessId = " + SqlOption.AddParameter(businessId) + " And Deleted = 0");
     }
   }
 
