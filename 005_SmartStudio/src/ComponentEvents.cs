@@ -367,8 +367,8 @@ internal static class ComponentEvents
         }
         else
         {
-            // The confirmation form posts Confirm=True back to BaseUrl with the element and item
-            // ids. ObjectElementItemId is added twice.
+            // The confirmation form posts Confirm=True back to BaseUrl with the element, item and
+            // event ids.
             using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.Box))
             {
                 Page.Items = new AdvObjectItems();
@@ -379,8 +379,8 @@ internal static class ComponentEvents
                 ObjectElementId1.Value = new ActionResult(ObjectElementId.ToString());
                 AdvObjectItem ObjectElementItemId1 = Form.Items.Add("ObjectElementItemId", ComponentType.Hidden);
                 ObjectElementItemId1.Value = new ActionResult(ObjectElementItemId.ToString());
-                AdvObjectItem ObjectElementItemId2 = Form.Items.Add("ObjectElementItemId", ComponentType.Hidden);
-                ObjectElementItemId2.Value = new ActionResult(ObjectElementItemId.ToString());
+                AdvObjectItem ObjectElementItemId2 = Form.Items.Add("ObjectElementEventId", ComponentType.Hidden);
+                ObjectElementItemId2.Value = new ActionResult(ObjectElementEventId.ToString());
                 AdvObjectItem Confirm = Form.Items.Add("Confirm", ComponentType.Hidden);
                 Confirm.Value = new ActionResult("True");
                 AdvObjectItem Delete = Form.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Submit);
