@@ -124,11 +124,11 @@ static class ComponentItem
             Item.Class.Append(PlatformClass.Numeric);
             Item = ObjectItems.Add("ItemIsRequired", ComponentType.CheckBox);
             Item.Title = new AdvObjectPart("Required");
-            Item.AddEvent(ItemEvent.OnChange, "ShowRun('" + BaseUrl + "/Save/?SpecialSave=True&ObjectElementId=" + ObjectElementId.ToString() + "&ObjectElementItemId=[ObjectElementItemId]&DetailIsRequired=[ItemIsRequired]','divScript');return false");
+            Item.AddEvent(ItemEvent.OnChange, "ShowRun('" + BaseUrl + "/Save/?SpecialSave=True&ObjectElementId=" + ObjectElementId.ToString() + "&ObjectElementItemId=[ObjectElementItemId]&ItemIsRequired=[ItemIsRequired]','divScript');return false");
             Item.ItemWidth = new Decimal(35);
             Item = ObjectItems.Add("ItemIsHidden", ComponentType.CheckBox);
             Item.Title = new AdvObjectPart("Hidden");
-            Item.AddEvent(ItemEvent.OnChange, "ShowRun('" + BaseUrl + "/Save/?SpecialSave=True&ObjectElementId=" + ObjectElementId.ToString() + "&ObjectElementItemId=[ObjectElementItemId]&DetailIsHidden=[ItemIsHidden]','divScript');return false");
+            Item.AddEvent(ItemEvent.OnChange, "ShowRun('" + BaseUrl + "/Save/?SpecialSave=True&ObjectElementId=" + ObjectElementId.ToString() + "&ObjectElementItemId=[ObjectElementItemId]&ItemIsHidden=[ItemIsHidden]','divScript');return false");
             Item.ItemWidth = new Decimal(35);
             Item = ObjectItems.Add("ItemCount", ComponentType.LinkButton);
             Item.Title = new AdvObjectPart("Sub Detail");
@@ -528,7 +528,7 @@ static class ComponentItem
                 }
                 else 
                     return new ActionResult(User.Message(Messages.SaveSuccessful) + ActionBack
-                                                    + (JavaScript.ShowDialog(BaseUrl + "/edit/?ObjectElementId=" + ObjectElementId.ToString(), "", "0.8", "0.7"))
+                                                    + (JavaScript.ShowDialog(BaseUrl + "/insert/?ObjectElementId=" + ObjectElementId.ToString(), "", "0.8", "0.7"))
                                                     + (JavaScript.CloseDialog("-1")));
             }
 
