@@ -269,10 +269,10 @@ internal static class DataBaseQuery
                                             {
                                                 if (Timeout > 120)
                                                     ResultField0.TimeOut = Timeout;
-                                                // With the platform selected, field listing goes
-                                                // through the current program's query object, not
-                                                // Application.Query as preview and export do.
-                                                using (AdvData Field = User.Program(RunOption).Query(User, RunOption).ExecSQL(User, RunOption, ResultField0, QueryStr))
+                                                // With the platform selected, field listing runs
+                                                // directly on Application.Query, as preview and
+                                                // export do.
+                                                using (AdvData Field = Application.Query.ExecSQL(User, RunOption, ResultField0, QueryStr))
                                                     ResultScroll.Value = ShowField(User, RunOption, Field);
                                                 break;
                                             }
@@ -587,8 +587,13 @@ internal static class DataBaseQuery
         {
             if (Tables != null)
             {
+                bool FirstTable = true;
                 foreach (BaseModel Table in Tables)
                 {
+                    // A comma is written between table entries but not before the first one.
+                    if (!FirstTable)
+                        Result.Append(",");
+                    FirstTable = false;
                     Result.Append("\"" + Table.ModelSchema + "." + Table.ModelName + "\":[");
                     using BaseModelItems Items = SelectProgram.Query(User, RunOption).Fields(User, RunOption, SqlSetting, Table.ModelSchema, Table.ModelName);
                     if (Items != null)

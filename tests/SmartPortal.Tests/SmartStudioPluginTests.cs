@@ -31,6 +31,13 @@ public class SmartStudioPluginTests
     }
 
     [Fact]
+    public async Task TheQueryEditorsHintsListEveryTableInOneJsonObject()
+    {
+        using var Hints = System.Text.Json.JsonDocument.Parse(await PluginTests.Post(Portal, "/admin/studio/database/query/hint/", ("ProgramId", "0")));
+        Assert.True(Hints.RootElement.GetProperty("tables").GetProperty("dbo.Application").GetArrayLength() > 0);
+    }
+
+    [Fact]
     public async Task TheDataWizardListsTheTablesAndARowsSaveRegistersItsTable()
     {
         string Row = "<label id=\"ModelSchema\"[^>]*>dbo</label>.{0,300}<label id=\"ModelName\"[^>]*>Objects</label>.{0,300}<label id=\"ModelId\"[^>]*>";
