@@ -233,6 +233,7 @@ internal static class DataBaseSearch
                         SqlWhere.Append("(" + Field[I].Name + " like N'%" + SafeText + "%')");
                     }
                 }
+                else SqlWhere.Append("(1=0)");
                 using (AdvData ViewTable = SelectProgram.Query(User, RunOption).ExecSQL(User, RunOption, SqlOption, "Select top 20 * from " + TableName + " where " + DeletedWhere + "and(" + SqlWhere + ")"))
                 {
                     using (var PageLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
