@@ -231,7 +231,7 @@ static class DataTable
         // An unparsable ProgramId becomes 0 in the address.
         int.TryParse(BaseDetail["ProgramId"].ToString(), out ProgramId);
         
-        return JavaScript.ShowPage(BaseUrl, "/?ProgramId=" + ProgramId.ToString() + "&Schema=" + Schema + "&table=" + TableName);
+        return JavaScript.ShowPage(BaseUrl + "?ProgramId=" + ProgramId.ToString() + "&Schema=" + Uri.EscapeDataString(Schema) + "&table=" + Uri.EscapeDataString(TableName));
     }
     static ActionResult SaveTable(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
