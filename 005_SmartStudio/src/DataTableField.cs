@@ -199,12 +199,12 @@ static class DataTableField
                 {
                     SqlResult Result = ProgramModelHandler.Delete(User, RunOption, BaseDetail["ProgramModelItemId"].ToString());
                     if (Result.ResultType == ResultType.OK)
-                        return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Save), User.Message(Messages.SaveMessage));
-                    else return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.ProgramModel), User.Message(Messages.DeleteSuccess));
+                        return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.ProgramModel), User.Message(Messages.DeleteSuccess));
+                    else return JavaScript.ShowNotice(LogType.Failed, User.Message(Code.Message(Result.ResultType)), Result.Note);
                 }
                 else return JavaScript.ShowNotice(LogType.Warning, User.Message(Messages.Warning), User.Message(Messages.Cancel));
             }
-            else return JavaScript.ShowConfirm(BaseUrl + "/Delete/?Confirm=True&ProgramModelItemId=" + BaseDetail["ProgramModelItemId"].ToString());
+            else return JavaScript.ShowConfirm(BaseUrl + "/Delete/?Confirm=True&ProgramModelItemId=" + BaseDetail["ProgramModelItemId"].ToString() + "&ProgramModelId=" + ProgramModelId);
         }
         else return JavaScript.ShowNotice(LogType.Warning, User.Message(Messages.Warning), User.Message(Messages.NotFound));
     }
