@@ -35,9 +35,9 @@ static class DataViewField
             case "save":
                 return SaveField(User, RunOption, BaseDetail);
             default:
-                // The default page requires a "table" parameter; it is read before the toolbar is
+                // The optional "table" parameter is read before the toolbar is
                 // built.
-                string table = BaseDetail["table"].ToString();
+                string table = BaseDetail["table"] != null ? BaseDetail["table"].ToString() : null;
                 using (AdvObjectItem Items = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
                 {
                     Items.Items = new AdvObjectItems();
