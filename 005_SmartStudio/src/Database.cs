@@ -14,6 +14,19 @@ public static class Database
     #region "Private"
     private static string BaseUrl = "/admin/studio/database/";
 
+    private static string ScriptText(string Value)
+    {
+        StringBuilder Result = new StringBuilder();
+        foreach (char C in Value)
+        {
+            if (char.IsLetterOrDigit(C) || C == '.' || C == '_')
+                Result.Append(C);
+            else
+                Result.Append("\\u" + ((int)C).ToString("x4"));
+        }
+        return Result.ToString();
+    }
+
     private static ActionResult ManageDataBase(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         int ProgramId = User.Program(RunOption).ProgramId;
@@ -416,7 +429,7 @@ public static class Database
                     {
                         string TemplateName = T.FileName.ToLower().Replace(".sql", "");
                         AdvObjectItem BTN = Buttons.Items.Add(TemplateName, SystemElementType.PlatformButton);
-                        BTN.Ultra = new HtmlUltra("click(javascript:RunTemplate('" + TemplateName + "','" + BaseDetail["Table"].ToString() + "'));");
+                        BTN.Ultra = new HtmlUltra("click(javascript:RunTemplate('" + ScriptText(TemplateName) + "','" + ScriptText(BaseDetail["Table"].ToString()) + "'));");
                         BTN.Title = new AdvObjectPart(TemplateName);
                     }
                 }
@@ -594,7 +607,7 @@ public static class Database
                                         Sql.Append(",");
                                 }
                                 Sql.Append(")");
-                                SqlResult CreateResult = User.Program(RunOption).Query(User, RunOption).RunSQL(User, RunOption, SqlBaseOption, Sql.ToString());
+                                SqlResult CreateResult = SelectProgram.Query(User, RunOption).RunSQL(User, RunOption, SqlBaseOption, Sql.ToString());
                                 if (CreateResult.ResultType == ResultType.Error)
                                 {
                                     PageValue.Append("Error in Create Table" + CreateResult.Note);
@@ -621,7 +634,7 @@ public static class Database
                                                 Sql.Append(",");
                                         }
                                         Sql.Append(")");
-                                        SqlResult InsertResult = User.Program(RunOption).Query(User, RunOption).RunSQL(User, RunOption, SqlBaseOption, Sql.ToString());
+                                        SqlResult InsertResult = SelectProgram.Query(User, RunOption).RunSQL(User, RunOption, SqlBaseOption, Sql.ToString());
                                         if (InsertResult.ResultType == ResultType.Succeed)
                                             Succeed++;
                                         else
@@ -673,16 +686,25 @@ public static class Database
             Page.Items = new AdvObjectItems();
             Page.Class.Append("sp-page");
 
+            if (Array.IndexOf(BaseDetail["FileName"].ToString().Split('/', '\\'), "..") >= 0)
+                return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.BreakAccess, "Export", User.Message(Messages.ValueIsInvalid), "FileName");
             ActionResult PageValue = Application.Files.OpenFile(User, RunOption, "/" + User.Directory(RunOption) + "/" + BaseDetail["FileName"].ToString(), ActionCache.Memory, out ActionMessage ResultMessage);
             try
             {
                 using (SqlOption SqlBaseOption = new SqlOption(SqlSource.DataBase))
                 {
                     List<string> Query = SqlParser2.Parse(PageValue.ToString(), out ActionMessage Result);
+                    StringBuilder Errors = new StringBuilder();
+                    if (Result != null && !string.IsNullOrEmpty(Result.Note))
+                        Errors.Append(Result.Note + "\n");
                     for (int i = 0; i < Query.Count; i++)
-                        User.Program(RunOption).Query(User, RunOption).RunSQL(User, RunOption, SqlBaseOption, Query[i]);
+                    {
+                        SqlResult RunResult = User.Program(RunOption).Query(User, RunOption).RunSQL(User, RunOption, SqlBaseOption, Query[i]);
+                        if (RunResult.ResultType != ResultType.OK)
+                            Errors.Append(RunResult.Note + "\n");
+                    }
+                    return new ActionResult(Errors.ToString());
                 }
-                return new ActionResult(string.Empty);
             }
             catch (Exception ex)
             {
@@ -902,7 +924,7 @@ public static class Database
         using (ProgramModelItems CreateTableItem = new ProgramModelItems())
         {
             CreateTableItem.Add(0, FieldName, FieldType.String, 0, 0, false, "", "", true, 1, "");
-            SqlResult CreateTableResult = SqlControl.CreateTable(User, RunOption, User.Program(RunOption).ProgramId, SchemaName, TableName, CreateTableItem);
+            SqlResult CreateTableResult = SqlControl.CreateTable(User, RunOption, SelectProgram.ProgramId, SchemaName, TableName, CreateTableItem);
             if (CreateTableResult.ResultType == ResultType.Error)
                 return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Error), CreateTableResult.Note, "");
             else
@@ -947,14 +969,14 @@ public static class Database
         string TableName = BaseDetail["TableName"].ToString();
         string FieldName = BaseDetail["FieldName"].ToString();
         DatabaseSetting Setting = User.Program(RunOption).DatabaseSetting;
-        if (!TableName.ToLower().StartsWith(Setting.BeforeTableName.ToLower()))
-            return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.BreakAccess, "InsertTable", "New Name bad Name", "does not start " + Setting.BeforeTableName);
+        if (!TableName.ToLower().StartsWith(Setting.BeforeViewName.ToLower()))
+            return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.BreakAccess, "InsertTable", "New Name bad Name", "does not start " + Setting.BeforeViewName);
 
 
         using (ProgramModelItems CreateTableItem = new ProgramModelItems())
         {
             CreateTableItem.Add(0, FieldName, FieldType.String, 0, 0, false, "", "", true, 1, "");
-            SqlResult CreateTableResult = SqlControl.CreateView(User, RunOption, User.Program(RunOption).ProgramId, SchemaName, TableName, CreateTableItem);
+            SqlResult CreateTableResult = SqlControl.CreateView(User, RunOption, SelectProgram.ProgramId, SchemaName, TableName, CreateTableItem);
             if (CreateTableResult.ResultType == ResultType.Succeed)
                 return JavaScript.ShowNotice(LogType.Succeed, User.Title(Titles.Notice), User.Message(Messages.Insert_Completed), "").Append(JavaScript.ShowPage(BaseUrl + "/design/?table=" + SchemaName + "." + TableName, ""));
             else
@@ -1013,6 +1035,7 @@ public static class Database
         Code.Append("--Description: \n");
         Code.AppendLine("-- =============================================");
         Code.Append("CREATE Trigger dbo." + Setting.BeforeStoreName + "\n");
+        BaseDetail.Add("Query", Code.ToString());
         return DataBaseQuery.ShowQuery(User, RunOption, BaseDetail, SelectProgram);
     }
 
