@@ -83,7 +83,7 @@ internal static class DatabaseCompare
                         Check.AddAttribute(ItemAttribute.Ultra_Option, "divCheck");
 
                         // Container that receives the compare tabs returned by Check.
-                        AdvObjectItem divCheck = section.Items.Add("DivCheck", ComponentType.Div);
+                        AdvObjectItem divCheck = section.Items.Add("divCheck", ComponentType.Div);
                         divCheck.Items = new AdvObjectItems();
 
                         AdvObjectItem divSource = divCheck.Items.Add("divSource", ComponentType.Div);
