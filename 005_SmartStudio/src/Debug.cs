@@ -65,7 +65,7 @@ internal static class Debug
 
             var Refresh = Buttons.Items.Add("Refresh", ComponentType.Button, HtmlButtonType.Link);
             Refresh.Title = new AdvObjectPart(User.Title(Titles.Reload));
-            Refresh.Action = new ActionResult("/show/");
+            Refresh.Action = new ActionResult(UltraUrl.Combine(Debug.BaseUrl, "/show/"));
             Refresh.AddAttribute(ItemAttribute.UltraType, Ultra_Type.Submit);
             Refresh.AddAttribute(ItemAttribute.Model, Ultra_Model.Normal);
             Refresh.AddAttribute(ItemAttribute.Updates, "Body");
