@@ -138,6 +138,8 @@ public static class DesignApi
             ServiceOutput = Code.ToEnum<WebServiceOutput>((BaseDetail["OutputType"]).ToString(), WebServiceOutput.Data);
         if (!BaseDetail.IsNullOrEmpty("WebSite"))
             Site = (BaseDetail["WebSite"]).ToString();
+        if (!BaseDetail.IsNullOrEmpty("Action"))
+            Action = (BaseDetail["Action"]).ToString();
         if (!BaseDetail.IsNullOrEmpty("ResultTag"))
             ResultTag = (BaseDetail["ResultTag"]).ToString();
         if (!BaseDetail.IsNullOrEmpty("ContentType"))
@@ -168,6 +170,8 @@ public static class DesignApi
                             key = line.Substring(0, line.IndexOf('='));
                             val = line.Substring(line.IndexOf('=') + 1);
                         }
+                        key = key.Trim();
+                        val = val.Trim();
                         if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(val))
                             NewHeader.Add(key, val);
                     }
