@@ -15,7 +15,7 @@ class DesignObjectTransfer : DesignObject {
   public override ActionResult Draw(AdvUser User, RunOption RunOption, AdvObject Object, Parameters BaseDetail) {
     // Anything other than "import", matched regardless of case, is treated as an export, and that
     // includes an empty structure.
-    switch (Object.ObjectStructure.ToLower()) {
+    switch (Object.ObjectStructure.ToLowerInvariant()) {
     case "import":
       return ShowImport(User, RunOption, Object, BaseDetail);
     default:

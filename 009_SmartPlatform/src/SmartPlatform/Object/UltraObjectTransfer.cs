@@ -28,7 +28,7 @@ namespace SmartPlatform.Object
         {
             using (RunOption.Object = new AdvObject(User, RunOption, BaseDetail.GetList()))
             {
-                if (RunOption.Object.ObjectStructure.ToLower() == "import")
+                if (RunOption.Object.ObjectStructure.ToLowerInvariant() == "import")
                 {
                     return ShowImport(User, RunOption, BaseDetail);
                 }
