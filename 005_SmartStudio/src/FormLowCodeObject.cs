@@ -127,7 +127,8 @@ internal static class FormLowCodeObject
     {
         using (AdvObjectItem Output = new AdvObjectItem("Page", ComponentType.Page))
         {
-            // Items are added to Output.Items here without it being assigned first.
+            // Items are added to Output.Items here after it is assigned.
+            Output.Items = new AdvObjectItems();
             AdvObjectItem Search = Output.Items.Add("search", ComponentType.Form);
             Search.Items = new AdvObjectItems();
             // The search form posts to the search address under the object base address.
