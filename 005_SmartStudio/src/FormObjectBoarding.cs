@@ -18,23 +18,23 @@ internal static class FormObjectBoarding
             Form.AddAttribute(ItemAttribute.UltraUrl, "/save/");
             Form.AddAttribute(ItemAttribute.Complete, Ultra_Type.One);
             Form.AddAttribute(ItemAttribute.Target, "divMessage");
-            // These fields are added to Page, not Form, so they sit outside the form element. Only
-            // the Save button and divMessage are children of Form.
-            AdvObjectItem ObjectHelpId = Page.Items.Add("ObjectHelpId", ComponentType.Hidden);
+            // These fields are added to Form, so they sit inside the form element along with
+            // the Save button and divMessage.
+            AdvObjectItem ObjectHelpId = Form.Items.Add("ObjectHelpId", ComponentType.Hidden);
             ObjectHelpId.Value = new ActionResult(ObjectHelp.ObjectHelpId.ToString());
-            AdvObjectItem ObjectId = Page.Items.Add("ObjectId", ComponentType.Hidden);
+            AdvObjectItem ObjectId = Form.Items.Add("ObjectId", ComponentType.Hidden);
             ObjectId.Value = new ActionResult(ObjectHelp.ObjectId.ToString());
-            AdvObjectItem HelpType = Page.Items.Add("HelpType", ComponentType.Hidden);
+            AdvObjectItem HelpType = Form.Items.Add("HelpType", ComponentType.Hidden);
             // HelpType is sent as its integer value, not its name.
             HelpType.Value = new ActionResult(((int)ObjectHelp.HelpType).ToString());
 
-            AdvObjectItem ObjectName = Page.Items.Add("ObjectTitle", ComponentType.Label);
+            AdvObjectItem ObjectName = Form.Items.Add("ObjectTitle", ComponentType.Label);
             ObjectName.Title = new AdvObjectPart(User.Title(Titles.Object));
             ObjectName.Value = new ActionResult(ObjectHandler.GetName(User, RunOption, ObjectHelp.ObjectId));
-            AdvObjectItem HelpCode = Page.Items.Add("HelpCode", ComponentType.Text);
+            AdvObjectItem HelpCode = Form.Items.Add("HelpCode", ComponentType.Text);
             HelpCode.Title = new AdvObjectPart(User.Title(Titles.Code));
             HelpCode.Value = new ActionResult(ObjectHelp.HelpCode);
-            AdvObjectItem HelpTitle = Page.Items.Add("HelpTitle", ComponentType.Text);
+            AdvObjectItem HelpTitle = Form.Items.Add("HelpTitle", ComponentType.Text);
             HelpTitle.Title = new AdvObjectPart(User.Title(Titles.Object));
             HelpTitle.Value = new ActionResult(ObjectHelp.HelpTitle);
             // The title and the note are not compiled, so bracketed text, such as a language token
@@ -47,7 +47,7 @@ internal static class FormObjectBoarding
             SelectLanguage.AddAttribute(ItemAttribute.Complete, Ultra_Type.Two);
             SelectLanguage.AddAttribute(ItemAttribute.SizeX, 0.8);
             SelectLanguage.AddAttribute(ItemAttribute.SizeY, 0.8);
-            AdvObjectItem HelpNote = Page.Items.Add("HelpNote", ComponentType.TextMulti);
+            AdvObjectItem HelpNote = Form.Items.Add("HelpNote", ComponentType.TextMulti);
             // The note's title comes from the default Titles value.
             HelpNote.Title = new AdvObjectPart(User.Title(default(Titles)));
             HelpNote.Value = new ActionResult(ObjectHelp.HelpNote);
