@@ -175,7 +175,7 @@ internal static class FormObjectHelp
 
             var HelpImage = Form.Items.Add("HelpImage", ComponentType.ImageView);
             HelpImage.Title = new AdvObjectPart(User.Title(Titles.Image));
-            HelpImage.Value = new ActionResult(ObjectHelp.HelpImage.ToString());
+            HelpImage.Value = new ActionResult(ObjectHelp.HelpImage?.ToString());
             HelpImage.AddAttribute(ItemAttribute.ColumnSpan, 12);
 
             var HelpCode = Form.Items.Add("HelpCode", ComponentType.Label);
@@ -186,7 +186,7 @@ internal static class FormObjectHelp
 
             var HelpTitle = Form.Items.Add("HelpTitle", ComponentType.Label);
             HelpTitle.Title = new AdvObjectPart(User.Title(Titles.Title));
-            HelpTitle.Value = new ActionResult(ObjectHelp.HelpTitle.ToString());
+            HelpTitle.Value = new ActionResult(ObjectHelp.HelpTitle?.ToString());
             HelpTitle.AddAttribute(ItemAttribute.ColumnSpan, 6);
 
             var HelpType = Form.Items.Add("HelpType", ComponentType.Label);
@@ -197,7 +197,7 @@ internal static class FormObjectHelp
 
             var HelpNote = Form.Items.Add("HelpNote", ComponentType.Label);
             HelpNote.Title = new AdvObjectPart(User.Title(Titles.Note));
-            HelpNote.Value = new ActionResult(ObjectHelp.HelpNote.ToString());
+            HelpNote.Value = new ActionResult(ObjectHelp.HelpNote?.ToString());
             HelpNote.ItemIsCompiled = false;
 
             var Delete = Form.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Save);
