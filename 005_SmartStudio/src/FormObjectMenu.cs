@@ -185,7 +185,7 @@ internal static class FormObjectMenu
             Cancel.ItemTabIndex = -1;
             var Delete = Buttons.Items.Add("Delete", ComponentType.AjaxButton, HtmlButtonType.Button);
             Delete.Title = new AdvObjectPart("[language.Delete]");
-            Delete.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectItemId=[ObjectItemId]&ObjectId=" + ObjectId.ToString());
+            Delete.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectMenuId=[ObjectMenuId]&ObjectId=" + ObjectId.ToString());
             Delete.AddAttribute(ItemAttribute.Target, "divObjectMenu");
             Delete.Class.Append(PlatformClass.General);
             Delete.Class.Append("sp-btn-delete");
