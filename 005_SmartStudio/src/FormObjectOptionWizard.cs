@@ -36,7 +36,7 @@ internal static class FormObjectOptionWizard
   Link.Value=new ActionResult("ColCount:=10;");
   
   
-  AdvObjectItem Line2=item.Items.Add("Line1",  ComponentType.Div );
+  AdvObjectItem Line2=Line1=item.Items.Add("Line1",  ComponentType.Div );
   Line1.Items = new AdvObjectItems();
   
   Link=Line1.Items.Add("Link",  ComponentType.String);
@@ -97,7 +97,7 @@ internal static class FormObjectOptionWizard
   Link.Title=new AdvObjectPart( " Condition <=" );
   
   
-  AdvObjectItem Line3=item.Items.Add("Line1",  ComponentType.Div );
+  AdvObjectItem Line3=Line1=item.Items.Add("Line1",  ComponentType.Div );
   Line1.Items = new AdvObjectItems();
   
   Link=Line1.Items.Add("Link",  ComponentType.String);
@@ -132,7 +132,7 @@ internal static class FormObjectOptionWizard
   Link.Title=new AdvObjectPart( " Language ");
   
   
-  AdvObjectItem Line4=item.Items.Add("Line1",  ComponentType.Div );
+  AdvObjectItem Line4=Line1=item.Items.Add("Line1",  ComponentType.Div );
   Line1.Items = new AdvObjectItems();
   
   Link=Line1.Items.Add("Link",  ComponentType.String);
@@ -162,7 +162,7 @@ internal static class FormObjectOptionWizard
   Link.Title=new AdvObjectPart( "Focus - Visible ");
   
   
-  AdvObjectItem Line5=item.Items.Add("Line1",  ComponentType.Div );
+  AdvObjectItem Line5=Line1=item.Items.Add("Line1",  ComponentType.Div );
   Line1.Items = new AdvObjectItems();
   
   Link=Line1.Items.Add("Link",  ComponentType.String);
@@ -227,7 +227,7 @@ internal static class FormObjectOptionWizard
   Link.Title=new AdvObjectPart( "Ultra Field");
   
   
-  AdvObjectItem Line6=item.Items.Add("Line1",  ComponentType.Div );
+  AdvObjectItem Line6=Line1=item.Items.Add("Line1",  ComponentType.Div );
   Line1.Items = new AdvObjectItems();
   
   Link=Line1.Items.Add("Link",  ComponentType.String);
