@@ -30,14 +30,16 @@ internal static class ManageApplicationPermission
             case "save": return ManageApplicationPermission.Save(User, RunOption, BaseDetail);
             case "exportall": return ManageApplicationPermission.ExportAll(User, RunOption, BaseDetail);
         }
-        // Only the id-bound actions (edit, delete, export, script) reach this branch. They need
+        // Only the id-bound actions (edit, item, detail, delete, export, script) reach this branch. They need
         // ApplicationPermissionId to be present and to parse as an int. A missing or non-numeric
         // id falls through to the summary note below instead of the page-not-exist message.
         if (BaseDetail.IsNullOrEmpty("ApplicationPermissionId") == false && int.TryParse(BaseDetail["ApplicationPermissionId"].ToString(), out int ApplicationPermissionId))
         {
             switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), ManageApplicationPermission.BaseUrl))
             {
-                case "edit": return ManageApplicationPermission.Edit(User, RunOption, BaseDetail, ApplicationPermissionId);
+                case "edit":
+                case "item":
+                case "detail": return ManageApplicationPermission.Edit(User, RunOption, BaseDetail, ApplicationPermissionId);
                 case "delete": return ManageApplicationPermission.Delete(User, RunOption, BaseDetail, ApplicationPermissionId);
                 case "export": return ManageApplicationPermission.Export(User, RunOption, BaseDetail, ApplicationPermissionId);
                 case "script": return ManageApplicationPermission.Script(User, RunOption, BaseDetail, ApplicationPermissionId);
@@ -542,6 +544,9 @@ internal static class ManageApplicationPermission
     /// </summary>
     private static ActionResult Save(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
+        if (RunOption.CheckAccess(User, AccessRole.Edit) == false)
+            return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Output), User.Message(Messages.NotAccess), "");
+
         // All three fields must be present before anything is built or saved.
         // ApplicationPermissionId is among them, so the insert form's hidden id field still has to
         // be posted even for a new entry. The missing names are appended to the notice.

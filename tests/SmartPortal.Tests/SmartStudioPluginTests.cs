@@ -88,4 +88,12 @@ public class SmartStudioPluginTests
         Assert.Contains("id=\"Confirm\"", await PluginTests.Post(Portal, "/admin/studio/setting/type/delete/?ObjectTypeId=" + Id));
         Assert.Contains("SavedSuccessful", await PluginTests.Post(Portal, "/admin/studio/setting/type/delete/", ("ObjectTypeId", Id), ("Confirm", "True")));
     }
+
+    [Fact]
+    public async Task AnApplicationPermissionOpensFromTheListsDetailAddress()
+    {
+        Portal.Scalar("insert into ApplicationPermissions(PermissionCode,PermissionActive,PermissionName,PermissionTitle,PermissionOrder,Deleted) values(NEWID(),1,'VcPermission','Vc Permission',1,0)");
+        string Id = Portal.Scalar("select ApplicationPermissionId from ApplicationPermissions where PermissionName='VcPermission'").ToString();
+        Assert.Contains("VcPermission", await PluginTests.Post(Portal, "/admin/studio/permission/application/detail/?ApplicationPermissionId=" + Id));
+    }
 }
