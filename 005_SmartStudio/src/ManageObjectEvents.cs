@@ -177,7 +177,7 @@ internal static class ManageObjectEvents
 
     public static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ObjectId, int ObjectEventId)
     {
-        if (RunOption.CheckAccess(User, AccessRole.Sales) == false)
+        if (RunOption.CheckAccess(User, AccessRole.Design) == false)
         {
             return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.Blank, "DeleteObject", User.Title(Titles.AccessDenied), User.Message(Messages.YouDontHaveAccessToDelete));
         }

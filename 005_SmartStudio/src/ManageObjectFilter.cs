@@ -246,7 +246,7 @@ internal static class ManageObjectFilter
 
     private static ActionResult DeleteObjectFilter(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ObjectId, int ObjectFilterId)
     {
-        if (RunOption.CheckAccess(User, AccessRole.Sales) == false)
+        if (RunOption.CheckAccess(User, AccessRole.Design) == false)
         {
             return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.Blank, "DeleteObject", User.Title(Titles.AccessDenied), User.Message(Messages.YouDontHaveAccessToDelete));
         }
