@@ -122,7 +122,7 @@ public static class ManageObjectHelp
             Card.Image = User.CreateIcon(RunOption, "/object/business.png");
             // The card URL uses the [ProgramId] placeholder, unlike the footer links, which embed
             // the ProgramId argument directly.
-            Card.AddAttribute(ItemAttribute.Ultra_Url, UltraUrl.Combine(BaseUrl, "/detail/?ProgramId=[ProgramId]"));
+            Card.AddAttribute(ItemAttribute.Ultra_Url, UltraUrl.Combine(BaseUrl, "/detail/?ProgramId=[ProgramId]&ObjectHelpId=[ObjectHelpId]"));
             Card.Image = User.CreateIcon(RunOption, "/object/[HelpImage]");
             Card.Title = new AdvObjectPart();
             Card.Title.Items = new AdvObjectItems();
