@@ -133,9 +133,9 @@ internal class ManageObjectHistory
         int.TryParse(BaseDetail["ObjectHistoryId"].ToString(), out HistoryId);
         using (SqlOption Option = new SqlOption(SqlSource.Local))
         {
-            // The SQL is concatenated only from the parsed integer. Rows flagged Deleted are
+            // The SQL is concatenated only from integers. Rows flagged Deleted are
             // excluded, and top 1 limits the result to a single row.
-            using (JsonList HistoryDetail = Application.Query.ExecSQL(User, RunOption, Option, "Select top 1 * from logs.ObjectHistories where (ObjectHistoryId=" + HistoryId.ToString() + ")and(Deleted=0)").ToDetailByRead())
+            using (JsonList HistoryDetail = Application.Query.ExecSQL(User, RunOption, Option, "Select top 1 * from logs.ObjectHistories where (ObjectHistoryId=" + HistoryId.ToString() + ")and(ObjectId=" + OId.ToString() + ")and(Deleted=0)").ToDetailByRead())
             {
                 // A null result and an empty result are treated alike, as not found.
                 if (HistoryDetail != null && HistoryDetail.Count > 0)
