@@ -601,7 +601,7 @@ public static class ManageObjectItem {
                 using (DrawOption BaseDrawOption = new DrawOption(RunOption.DrawOption)) {
 
                     BaseDrawOption.DesignType = DesignType.SelectObject;
-                    return ElementCompiler.Compile(User, RunOption, MainObjectItem, RunOption.DrawOption, BaseDetail.GetList());
+                    return ElementCompiler.Compile(User, RunOption, MainObjectItem, BaseDrawOption, BaseDetail.GetList());
 
                 }
             }
