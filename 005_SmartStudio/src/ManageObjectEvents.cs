@@ -193,7 +193,7 @@ internal static class ManageObjectEvents
                         return new("1");
                     }
                     return BaseStudio.RenewNotice(User, RunOption, ObjectId, User.Message(Messages.DeletedSuccessfully))
-                        .Append(JavaScript.ShowPage(BaseUrl, "/?ObjectId=" + ObjectId));
+                        .Append(JavaScript.ShowPage(BaseUrl + "?ObjectId=" + ObjectId));
                 }
                 else
                 {

@@ -183,7 +183,7 @@ internal static class ManageObjectMenu
             if (SqlResult.ResultType == ResultType.Successful)
             {
                 return BaseStudio.RenewNotice(User, RunOption, ObjectId, User.Message(Messages.SuccessfullSave))
-                    .Append(JavaScript.ShowPage(BaseUrl + "/?ObjectId=" + ObjectId.ToString(), ""))
+                    .Append(JavaScript.ShowPage(BaseUrl + "?ObjectId=" + ObjectId.ToString()))
                     .Append(JavaScript.CloseDialog("-1"));
             }
             else
@@ -303,7 +303,7 @@ internal static class ManageObjectMenu
                 if (SqlResult.ResultType == ResultType.Successful)
                 {
                     return BaseStudio.RenewNotice(User, RunOption, ObjectId, User.Message(Messages.SuccessfullDelete))
-                        .Append(JavaScript.ShowPage(BaseUrl, "/?ObjectId=" + ObjectId.ToString()))
+                        .Append(JavaScript.ShowPage(BaseUrl + "?ObjectId=" + ObjectId.ToString()))
                         .Append(JavaScript.CloseDialog("-1"));
                 }
                 else

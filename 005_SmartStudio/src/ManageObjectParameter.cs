@@ -216,7 +216,7 @@ internal static class ManageObjectParameter
             {
                 // On success the notice is renewed, the dialog is closed and the listing is
                 // redrawn. On failure the dialog stays open and shows the error.
-                return BaseStudio.RenewNotice(User, RunOption, ObjectId, User.Message(Messages.MessageSaveDone)).Append(JavaScript.CloseDialog("-1")).Append(JavaScript.ShowPage(BaseUrl, "/?ObjectId=" + ObjectId));
+                return BaseStudio.RenewNotice(User, RunOption, ObjectId, User.Message(Messages.MessageSaveDone)).Append(JavaScript.CloseDialog("-1")).Append(JavaScript.ShowPage(BaseUrl + "?ObjectId=" + ObjectId));
             }
             else
                 return JavaScript.ShowNotice(LogType.Error, User.Message(Code.Message(SqlResult.ResultType)), SqlResult.Note, "");
@@ -247,7 +247,7 @@ internal static class ManageObjectParameter
                     if (BaseDetail["ReturnURL"] != null)
                         return new ActionResult("1");
                     else
-                        return BaseStudio.RenewNotice(User, RunOption, ObjectId, User.Message(Messages.MessageDeleteDone)).Append(JavaScript.ShowPage(BaseUrl, "/?ObjectId=" + ObjectId)).Append(JavaScript.CloseDialog("-1"));
+                        return BaseStudio.RenewNotice(User, RunOption, ObjectId, User.Message(Messages.MessageDeleteDone)).Append(JavaScript.ShowPage(BaseUrl + "?ObjectId=" + ObjectId)).Append(JavaScript.CloseDialog("-1"));
                 }
                 else
                     return JavaScript.ShowNotice(LogType.Error, User.Message(Messages.MessageDeleteFailed), User.Message(Code.Message(SqlResult.ResultType)), "");
