@@ -175,8 +175,8 @@ internal static class ManageObjectParameter
 
         using (var Data = ObjectParameterHandler.Load(User, RunOption, ObjectParameterId))
         {
-            // This first Read positions the reader on the row and selects the branch. The page
-            // body below reads again before building the form.
+            // This Read positions the reader on the row and selects the branch. The page body
+            // below uses the same row to build the form.
             if (Data.Read())
             {
                 using (var Items = ObjectBase.ShowPageLinks(User, RunOption, "Parameter", ProgramId, ObjectId))
@@ -188,10 +188,7 @@ internal static class ManageObjectParameter
                     item.Image = User.CreateIcon(RunOption, "/object/Back.png");
                     item.AddAttribute(ItemAttribute.Method, Ultra_Type.Body);
 
-                    // The second Read decides between the form and a not-found notice. The form is
-                    // built only if that Read succeeds, and it uses the row that Read leaves
-                    // current.
-                    return UltraPage.ShowPage(User, RunOption, BaseUrl, "ObjectParameter " + sObject, !Data.Read() ? JavaScript.ShowNotice(LogType.Warning, User.Message(Messages.MessageSaveFailed), User.Message(Messages.MessageRecordNotFound), "") : FormObjectParameter.Show(User, RunOption, StudioType, Data.RowToDetail(), ObjectId), "Parameter", "", "", Items, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl, "ObjectParameter " + sObject, FormObjectParameter.Show(User, RunOption, StudioType, Data.RowToDetail(), ObjectId), "Parameter", "", "", Items, BaseDetail);
                 }
             }
             else

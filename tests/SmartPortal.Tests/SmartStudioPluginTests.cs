@@ -90,6 +90,23 @@ public class SmartStudioPluginTests
     }
 
     [Fact]
+    public async Task AnObjectsParameterOpensInItsEditFormAndItsMenuIsDeletedFromItsEditForm()
+    {
+        Portal.Scalar("insert into Objects(ProgramId,ObjectParent,ObjectCode,ObjectType,ObjectName,ObjectTitle,ObjectQuery,ObjectBase,ObjectPlatform,Deleted) values(0,0,NEWID(),1,'VcStudio','VcStudio','select 1',0,0,0)");
+        string ObjectId = Portal.Scalar("select ObjectId from Objects where ObjectName='VcStudio' and Deleted=0").ToString();
+        Portal.Scalar("insert into ObjectParameters(ObjectId,ParameterCode,ParameterName,ParameterValue,ParameterType,Deleted) values(" + ObjectId + ",NEWID(),'VcParameter','one',0,0)");
+        string ParameterId = Portal.Scalar("select ObjectParameterId from ObjectParameters where ParameterName='VcParameter'").ToString();
+        Assert.Contains(">VcParameter</textarea>", await PluginTests.Post(Portal, "/admin/object/parameter/edit/?ObjectId=" + ObjectId + "&ObjectParameterId=" + ParameterId));
+
+        Portal.Scalar("insert into ObjectMenus(ObjectId,MenuCode,MenuType,MenuKind,MenuName,MenuTitle,MenuOrder,Deleted) values(" + ObjectId + ",NEWID(),0,0,'VcMenu','VcMenu',1,0)");
+        string MenuId = Portal.Scalar("select ObjectMenuId from ObjectMenus where MenuName='VcMenu'").ToString();
+        string Edit = await PluginTests.Post(Portal, "/admin/object/menu/edit/?ObjectId=" + ObjectId + "&ObjectMenuId=" + MenuId);
+        string Delete = Regex.Match(Edit, "submit\\('page','([^']*/delete/[^']*)'").Groups[1].Value;
+        Assert.Contains("ShowPage('/admin/object/menu/?ObjectId=" + ObjectId + "'", await PluginTests.Post(Portal, Delete, ("Confirm", "true")));
+        Assert.Null(Portal.Scalar("select ObjectMenuId from ObjectMenus where ObjectMenuId=" + MenuId + " and Deleted=0"));
+    }
+
+    [Fact]
     public async Task AnApplicationPermissionOpensFromTheListsDetailAddress()
     {
         Portal.Scalar("insert into ApplicationPermissions(PermissionCode,PermissionActive,PermissionName,PermissionTitle,PermissionOrder,Deleted) values(NEWID(),1,'VcPermission','Vc Permission',1,0)");
