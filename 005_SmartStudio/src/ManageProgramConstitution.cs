@@ -147,7 +147,7 @@ internal static class ManageProgramConstitution
                     {
                         Item.Items = new AdvObjectItems();
                         AdvObjectItem ElementItem = Item.Items.Add("Back", ComponentType.Buttom, HtmlButtonType.Text);
-                        ElementItem.Action = User.CreateUrl(RunOption, BaseUrl, UltraUrl.ParentUrl(BaseUrl));
+                        ElementItem.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
                         ElementItem.Title = new AdvObjectPart(User.Title(Titles.ConstitutionPermissions));
                         ElementItem.Image = User.CreateIcon(RunOption, "/object/Permission.png");
                         ElementItem = Item.Items.Add("Back", ComponentType.Buttom, HtmlButtonType.Text);

@@ -144,7 +144,7 @@ static class PermissionItem
                         {
                             PageLinks.Items = new AdvObjectItems();
                             AdvObjectItem lButton = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);
-                            lButton.Action = User.CreateUrl(RunOption, BaseUrl, UltraUrl.ParentUrl(BaseUrl));
+                            lButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
                             lButton.Title = new AdvObjectPart(User.Title(Titles.Permission));
                             lButton.Image = new AdvObjectImage("Permission.png");
                             lButton = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);
