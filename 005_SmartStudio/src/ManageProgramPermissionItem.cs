@@ -152,7 +152,7 @@ internal static class ManageProgramPermissionItem
                 {
                     PageLinks.Items = [];
                     AdvObjectItem Button = PageLinks.Items.Add("Back", ComponentType.Button);
-                    Button.Action = User.CreateUrl(RunOption, BaseUrl, UltraUrl.ParentUrl(BaseUrl));
+                    Button.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
                     Button.Title = new AdvObjectPart(User.Title(Titles.PermitItemTitle));
                     Button.Image = User.CreateIcon(RunOption, "/object/Permission.png");
 
