@@ -191,7 +191,7 @@ public static class ObjectControlHistory
 
                 OGrid.ItemName = "ObjectHistory";
 
-                OGrid.AddEvent(ItemEvent.OnLoad, BaseUrl + "/search/");
+                OGrid.AddEvent(ItemEvent.OnLoad, BaseUrl + "/search/" + Conditions.FilterUrl(true));
                 // The grid shows at most Application.MaxRowCount rows. For page 3 with a max of
                 // 50, the offset is 50 * 2 = 100; pages 0 and 1 get no offset.
                 OGrid.AddAttribute(ItemAttribute.Top, Application.MaxRowCount);
@@ -1043,6 +1043,8 @@ public static class ObjectControlHistory
 
         using (JsonList HistoryInfo = JsonParser.Parser(Value, User.NumberFormat(RunOption), out ActionMessage Error))
         {
+            if (HistoryInfo is null || HistoryInfo.IsNullOrEmpty("HistoryValue"))
+                return UltraPage.ShowNote(User, RunOption, ResultType.Error, "ShowHistory", "Json is not Valid", "", "", "");
             ObjectHistoryType HistoryType = ObjectHistoryType.Nothing;
             if (HistoryInfo["HistoryType"] is not null)
             {
