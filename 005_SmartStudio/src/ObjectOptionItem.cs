@@ -192,14 +192,14 @@ internal static class ObjectOptionItem
             AdvOIDetail.Title = new AdvObjectPart("Required");
             // The checkbox sends its value from before the click. SaveOptionItem stores the
             // opposite, so each click toggles the flag.
-            AdvOIDetail.AddEvent(ItemEvent.OnClick, "ShowRun('/admin/Object/Option/Item/Save/?ObjectId=" + ObjectId.ToString() + "&SpecialSave=True&ObjectOptionId=[ObjectOptionId]&ObjectOptionItemId=[ObjectOptionItemId]&DetailIsRequired=[ItemIsRequired]','divScript');return false");
+            AdvOIDetail.AddEvent(ItemEvent.OnClick, "ShowRun('/admin/Object/Option/Item/Save/?ObjectId=" + ObjectId.ToString() + "&SpecialSave=True&ObjectOptionId=[ObjectOptionId]&ObjectOptionItemId=[ObjectOptionItemId]&ItemIsRequired=[ItemIsRequired]','divScript');return false");
             AdvOIDetail.ItemWidth = 35;
 
             // Hidden follows the same rule as Required: the value sent is the state before the
             // click, and the save inverts it.
             AdvOIDetail = AdvObjectItem.Items.Add("ItemIsHidden", ComponentType.CheckBox);
             AdvOIDetail.Title = new AdvObjectPart("Hidden");
-            AdvOIDetail.AddEvent(ItemEvent.OnClick, "ShowRun('/admin/Object/Option/Item/Save/?ObjectId=" + ObjectId.ToString() + "&SpecialSave=True&ObjectOptionId=[ObjectOptionId]&ObjectOptionItemId=[ObjectOptionItemId]&DetailIsHidden=[ItemIsHidden]','divScript');return false");
+            AdvOIDetail.AddEvent(ItemEvent.OnClick, "ShowRun('/admin/Object/Option/Item/Save/?ObjectId=" + ObjectId.ToString() + "&SpecialSave=True&ObjectOptionId=[ObjectOptionId]&ObjectOptionItemId=[ObjectOptionItemId]&ItemIsHidden=[ItemIsHidden]','divScript');return false");
             AdvOIDetail.ItemWidth = 35;
 
             AdvOIDetail = AdvObjectItem.Items.Add("ItemCount", ComponentType.Detail);
@@ -685,7 +685,7 @@ internal static class ObjectOptionItem
                             else
                                 return new ActionResult(
                                     User.Message(Messages.P00007) + RenewNoticeValue +
-                                    JavaScript.ShowDialog(User.GetUrl(RunOption, BaseUrl, "/edit/?ObjectId=" + ObjectId.ToString() + "&ObjectOptionId=" + ObjectOptionId.ToString()), "", "0.8", "0.7") +
+                                    JavaScript.ShowDialog(User.GetUrl(RunOption, BaseUrl, "/insert/?ObjectId=" + ObjectId.ToString() + "&ObjectOptionId=" + ObjectOptionId.ToString()), "", "0.8", "0.7") +
                                     JavaScript.CloseDialog("-1")
                                 );
                         }
@@ -799,6 +799,9 @@ internal static class ObjectOptionItem
                     AdvOIMessage2.ItemIsRequired = true;
                     if (BaseDetail["ObjectOptionId"] != null)
                         AdvOIMessage2.Value = new ActionResult(BaseDetail["ObjectOptionId"].ToString());
+                    AdvObjectItem AdvOIMessage3 = AdvObjectItem.Items.Add("ObjectOptionItemId", ComponentType.Message);
+                    AdvOIMessage3.ItemIsRequired = true;
+                    AdvOIMessage3.Value = new ActionResult(BaseDetail["ObjectOptionItemId"].ToString());
                     AdvObjectItem AdvOISelectionBox = AdvObjectItem.Items.Add("ParentId", ComponentType.Listbox, HtmlListBoxType.DropDown);
                     AdvOISelectionBox.ItemIsRequired = true;
                     AdvOISelectionBox.AddAttribute(ItemAttribute.TextField, "[ItemName]([ItemTitle])");
@@ -884,7 +887,7 @@ internal static class ObjectOptionItem
                 int Order = 0;
                 while (posData.Read())
                 {
-                    Application.Query.RunSQL(User, RunOption, SqlOption, "Update top(1) ObjectElements set DetailOrder=" + Order.ToString() + "where (ObjectOptionId=" + ObjectOptionId.ToString() + ")and(Deleted=0)");
+                    Application.Query.RunSQL(User, RunOption, SqlOption, "Update ObjectElements set DetailOrder=" + Order.ToString() + " where (ObjectElementId=" + Convert.ToInt32(posData["ObjectElementId"].ToString()).ToString() + ")and(ObjectOptionId=" + ObjectOptionId.ToString() + ")and(Deleted=0)");
                     Order++;
                 }
             }
