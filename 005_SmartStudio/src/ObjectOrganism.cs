@@ -153,16 +153,16 @@ public static class ObjectOrganism
                     // Ampersands are escaped first and closing textarea tags second, so the stored
                     // text cannot end its textarea early and the added entities are not escaped
                     // twice.
-                    string DetailValue=List["DetailValue"].ToString().Replace("&","&amp;").Replace("</textarea>","&lt;/textarea&gt;"); List.Remove("DetailValue");
-                    string DetailAction=List["DetailAction"].ToString().Replace("&","&amp;").Replace("</textarea>","&lt;/textarea&gt;"); List.Remove("DetailAction");
-                    string DetailOption=List["DetailOption"].ToString().Replace("&","&amp;").Replace("</textarea>","&lt;/textarea&gt;"); List.Remove("DetailOption");
+                    string DetailValue=(List["DetailValue"]?.ToString()??"").Replace("&","&amp;").Replace("</textarea>","&lt;/textarea&gt;"); List.Remove("DetailValue");
+                    string DetailAction=(List["DetailAction"]?.ToString()??"").Replace("&","&amp;").Replace("</textarea>","&lt;/textarea&gt;"); List.Remove("DetailAction");
+                    string DetailOption=(List["DetailOption"]?.ToString()??"").Replace("&","&amp;").Replace("</textarea>","&lt;/textarea&gt;"); List.Remove("DetailOption");
                     // These script fields are taken out of the list so the shortcode compile step
                     // leaves them alone; they are inserted raw afterwards.
-                    string DetailOnShow=List["DetailOnShow"].ToString(); List.Remove("DetailOnShow");
-                    string DetailOnChange=List["DetailOnChange"].ToString(); List.Remove("DetailOnChange");
-                    string DetailValidate=List["DetailValidate"].ToString(); List.Remove("DetailValidate");
-                    string DetailReadOnly=List["DetailReadOnly"].ToString(); List.Remove("DetailReadOnly");
-                    string DetailVisible=List["DetailVisible"].ToString(); List.Remove("DetailVisible");
+                    string DetailOnShow=List["DetailOnShow"]?.ToString()??""; List.Remove("DetailOnShow");
+                    string DetailOnChange=List["DetailOnChange"]?.ToString()??""; List.Remove("DetailOnChange");
+                    string DetailValidate=List["DetailValidate"]?.ToString()??""; List.Remove("DetailValidate");
+                    string DetailReadOnly=List["DetailReadOnly"]?.ToString()??""; List.Remove("DetailReadOnly");
+                    string DetailVisible=List["DetailVisible"]?.ToString()??""; List.Remove("DetailVisible");
 
                     // Compiling before the manual replacements keeps the detail text from being
                     // read as shortcodes.
