@@ -500,9 +500,9 @@ internal static class ManageProgramConstitution
             return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.NoRows, "DeletePermission", "Error", "Cannot find Permission");
         }
 
-        // A false result from HasObject stops the delete here, before the confirmation form is
+        // A true result from HasObject (no live constitution has the id) stops the delete here, before the confirmation form is
         // shown and before anything is removed.
-        if (!ProgramConstitutionHandler.HasObject(User, RunOption, ProgramConstitutionId))
+        if (ProgramConstitutionHandler.HasObject(User, RunOption, ProgramConstitutionId))
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.Information, User.Title(Titles.Delete), "Can not Delete Permission because Exist Object");
         }

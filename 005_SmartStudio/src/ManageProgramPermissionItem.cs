@@ -500,9 +500,9 @@ internal static class ManageProgramPermissionItem
             return Application.ShowProlog(User, RunOption, LogType.Alert, ResultType.Fail, "DeletePermission", "Error", "Cannot find Permission");
         }
 
-        // Deletion stops here when HasObject returns false. This check runs before both the
+        // Deletion stops here when HasObject returns true (no live item has the id). This check runs before both the
         // confirmation form and the actual delete.
-        if (!ProgramPermissionItemHandler.HasObject(User, RunOption, ProgramPermissionItemId))
+        if (ProgramPermissionItemHandler.HasObject(User, RunOption, ProgramPermissionItemId))
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, User.Title(Titles.PermitDelete)
                                      , "Can not Delete Permission because Exist Object");

@@ -456,7 +456,7 @@ static class PermissionItem
         if (string.IsNullOrEmpty(ProgramPermissionItemId))
             return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.ParameterError, "DeletePermission", "Error", "Cannot find Permission");
 
-        if (!ProgramPermissionItemHandler.HasObject(User, RunOption, ProgramPermissionItemId))
+        if (ProgramPermissionItemHandler.HasObject(User, RunOption, ProgramPermissionItemId))
             return UltraPage.ShowNote(User, RunOption, ResultType.Note, User.Title(Titles.Delete), "Can not Delete Permission because Exist Object", "", "", "");
 
 
