@@ -71,7 +71,7 @@ internal static class PermissionSet
             Item.Title = User.Title(Titles.Details);
             Item.MinWidth = 35;
             Item.Width = 35;
-            Item.AddAttribute(ItemAttribute.Href, "/admin/studio/Permission/set/Detail/?ParentId=[PermissionSetId]");
+            Item.AddAttribute(ItemAttribute.Href, "/admin/studio/Permission/set/Detail/?ParentId=[ProgramPermissionSetId]");
             Item.Image = new AdvObjectImage("Edit.png");
 
             if (RunOption.Access.CanEdit == true)
@@ -187,13 +187,17 @@ internal static class PermissionSet
     {
         ActionMessage Message;
 
+        if ((BaseDetail.IsNullOrEmpty("ProgramPermissionSetId") ? RunOption.Access.CanInsert : RunOption.Access.CanEdit) != true) return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.WrongRequest), User.Message(Messages.AccessDenied));
+
         if (!Application.CheckParam(BaseDetail, new string[] { "SetName", "ProgramId", "ParentId" }, out Message)) return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.WrongRequest), User.Message(Messages.BadRequest), Message.Note.ToString());
 
         if (BaseDetail.IsNullOrEmpty("SetName")) return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.EmptyField));
 
         StringBuilder Filter = new StringBuilder("and(SetName=" + Code.Quote(BaseDetail["SetName"].ToString().ToLower(), "'") + ")");
 
-        if (BaseDetail["ProgramId"].ToString() != "" && BaseDetail["ProgramId"].ToString() != "-1" && int.TryParse(BaseDetail["ProgramId"].ToString(), out int ProgramId)) Filter.Append("and(ProgramId<>" + ProgramId.ToString() + ")");
+        if (BaseDetail["ProgramId"].ToString() != "" && BaseDetail["ProgramId"].ToString() != "-1" && int.TryParse(BaseDetail["ProgramId"].ToString(), out int ProgramId)) Filter.Append("and(ProgramId=" + ProgramId.ToString() + ")");
+
+        if (!BaseDetail.IsNullOrEmpty("ProgramPermissionSetId") && int.TryParse(BaseDetail["ProgramPermissionSetId"].ToString(), out int CurrentSetId)) Filter.Append("and(ProgramPermissionSetId<>" + CurrentSetId.ToString() + ")");
 
         using (SqlOption SqlOption = new SqlOption(SqlSource.ProgramDatabase))
         {
