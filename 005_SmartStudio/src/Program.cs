@@ -140,7 +140,7 @@ static class ManageProgramPermissionSet
             Item.ItemWidth = 35;
             // Placeholders in square brackets, such as [PermissionSetId], are filled per row from
             // the grid's data columns.
-            Item.AddAttribute(ItemAttribute.LinkType, UltraUrl.Combine(BaseUrl, "/Detail/?ParentId=[PermissionSetId]"));
+            Item.AddAttribute(ItemAttribute.LinkType, UltraUrl.Combine(BaseUrl, "/Detail/?ParentId=[ProgramPermissionSetId]"));
             Item.Image = User.CreateIcon(RunOption, "/object/Edit.png");
 
             // The Edit and Delete columns are added only when the current access allows them.
@@ -224,7 +224,7 @@ static class ManageProgramPermissionSet
                                 // with MaxRowCount 20 on page 3, the offset is 20 * 2 = 40, so the
                                 // first row shows 41.
                                 if (Page > 1) Grid_Item.AddAttribute(ItemAttribute.IntervalCount, Application.MaxRowCount * (Page - 1));
-                                Grid_Item.AddEvent(ItemEvent.ChangePage, UltraUrl.Combine(UltraUrl.ParentUrl(BaseUrl), "/Detail/?ProgramPermissionSetId=[ProgramPermissionSetId]"));
+                                Grid_Item.AddEvent(ItemEvent.ChangePage, UltraUrl.Combine(BaseUrl, "/Detail/?ParentId=" + ParentId.ToString()));
                                 Grid_Item.Items = Items;
                                 Grid_Item.Data = Item_Data;
                                 Result.Append(ElementCompiler.Compile(User, RunOption, Grid_Item, RunOption.DrawOption, BaseDetail.GetList()));
@@ -274,6 +274,8 @@ static class ManageProgramPermissionSet
         // Validates the posted form, rejects duplicate names, then saves. It answers with
         // JavaScript notices, because the form posts through an ajax panel.
         ActionMessage WM;
+        if (!(RunOption.CheckAccess(User, BaseDetail.IsNullOrEmpty("ProgramPermissionSetId") ? AccessRole.CanInsert : AccessRole.CanEdit)))
+            return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Save), User.Message(Messages.AccessDenied), "");
         // The first check needs only the fields used by the duplicate lookup. The full field list
         // is checked after the lookup.
         if (!(Application.CheckParam(BaseDetail.GetList(), new string[] { "SetName", "ProgramId", "ParentId" }, out WM)))
@@ -290,7 +292,10 @@ static class ManageProgramPermissionSet
         // The ProgramId condition is added only when ProgramId is non-empty, is not "-1" and
         // parses. Otherwise the lookup covers sets of all programs.
         if ((BaseDetail["ProgramId"].ToString() != "") && (BaseDetail["ProgramId"].ToString() != "-1") && int.TryParse(BaseDetail["ProgramId"].ToString(), out ProgramId))
-            Where.Append("and(ProgramId<>" + ProgramId.ToString() + ")");
+            Where.Append("and(ProgramId=" + ProgramId.ToString() + ")");
+        int ProgramPermissionSetId;
+        if (!(BaseDetail.IsNullOrEmpty("ProgramPermissionSetId")) && int.TryParse(BaseDetail["ProgramPermissionSetId"].ToString(), out ProgramPermissionSetId))
+            Where.Append("and(ProgramPermissionSetId<>" + ProgramPermissionSetId.ToString() + ")");
 
         using (SqlOption SqlOption = new SqlOption(SqlSource.SmartStudio))
         {

@@ -195,6 +195,17 @@ public class BusinessProgramStudioSlipsTests
         Assert.Contains("Slip card", await Get("/user/dashboard/platform/?BoardId=" + Web + "&BoardItemId=" + Cell.BoardItemId + "&_ActType=Inline"));
     }
 
+    [Fact]
+    public async Task APermissionSetsNameIsRefusedTwiceInItsProgramAndTheSetItselfSavesAgain()
+    {
+        string Name = "set" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        (string, string)[] Set(string Id) => new[] { ("ProgramPermissionSetId", Id), ("SetName", Name), ("SetTitle", "Slip set"), ("ProgramId", "1"), ("ParentId", "0"), ("SetActive", "true"), ("SetOrder", "1") };
+        Assert.Contains("SuccessSave", await Post("/admin/studio/permission/program/set/save/", Set("0")));
+        Assert.Contains("DuplicateName", await Post("/admin/studio/permission/program/set/save/", Set("0")));
+        string Id = Portal.Scalar("select ProgramPermissionSetId from ProgramPermissionSets where SetName='" + Name + "'").ToString();
+        Assert.Contains("SuccessSave", await Post("/admin/studio/permission/program/set/save/", Set(Id)));
+    }
+
     // A board of program 1 for the administrator's class; its save answers the new id.
     private async Task<int> SaveBoard(int BoardType, string Title)
     {
