@@ -358,8 +358,8 @@ internal static class ProgramObjectTag
           DBObjects.Items=new JsonArray();
           JsonItem DBCollection=DBObjects.Items.Add("","");
           DBCollection.Type=DataType.Object;
-          DBCollection.Items=Object.ToArray();
-          if(DBObject!=null) return BaseStudio.ShowJson(User,RunOption,DBObject.ToString(),Titles.Export,BaseUrl,BaseUrl,BaseDetail.GetList());
+          if(Object!=null) DBCollection.Items=Object.ToArray();
+          if(Object!=null) return BaseStudio.ShowJson(User,RunOption,DBObject.ToString(),Titles.Export,BaseUrl,BaseUrl,BaseDetail.GetList());
           return Application.ShowProlog(User,RunOption,LogType.Error,ResultType.Unknown,"ExportSettingPage","Can not Find Object","");
         }
         finally
