@@ -72,7 +72,7 @@ internal class ReportObjectAnalyze
 
                     // _Filter=true is put back into the click URL so following a grid link stays
                     // on the report instead of dropping to the filter form.
-                    Grid.AddEvent(ItemEvent.Click, BaseUrl + @"/analyze/_Filter=true&" + Conditions.FilterUrl(true));
+                    Grid.AddEvent(ItemEvent.Click, BaseUrl + @"analyze/?_Filter=true" + Conditions.FilterUrl(true).Replace("?", "&"));
 
                     #region Grid
 
