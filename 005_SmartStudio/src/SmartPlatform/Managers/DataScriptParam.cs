@@ -29,7 +29,7 @@ namespace SmartPlatform.Managers
                 case "save":
                     return SaveView(User, RunOption, BaseDetail);
             }
-            var SourceName = BaseDetail["table"].ToString();
+            var SourceName = Convert.ToString(BaseDetail["table"]);
             
             using (var Links = new AdvObjectItem("PageLinks", ComponentType.LinkGroup))
             {
