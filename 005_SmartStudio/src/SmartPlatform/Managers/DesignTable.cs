@@ -225,10 +225,10 @@ namespace SmartPlatform.Managers
                 DataType = "bit";
             using (SqlOption SQLOption = new SqlOption(SqlSource.Database))
             {
-                SelectProgram.Query(User, RunOption).RunSQL(User, RunOption, SQLOption, "Alter Table " + QuoteName(TableName) + " Add " + QuoteName(BaseDetail["FieldName"].ToString()) + " " + DataType);
+                SelectProgram.Query(User, RunOption).RunSQL(User, RunOption, SQLOption, "Alter Table " + QuoteTable(SchemaName, TableName) + " Add " + QuoteName(BaseDetail["FieldName"].ToString()) + " " + DataType);
                 if (!BaseDetail.IsNullOrEmpty("FieldDefault"))
                 {
-                    User.Program(RunOption).Query(User, RunOption).RunSQL(User, RunOption, SQLOption, "Alter Table  " + QuoteName(TableName) + " add constraint " + QuoteName("DF_" + TableName + "_" + BaseDetail["FieldName"].ToString()) + " default " + BaseDetail["FieldDefault"].ToString() + " for " + QuoteName(BaseDetail["FieldName"].ToString()));
+                    User.Program(RunOption).Query(User, RunOption).RunSQL(User, RunOption, SQLOption, "Alter Table  " + QuoteTable(SchemaName, TableName) + " add constraint " + QuoteName("DF_" + TableName + "_" + BaseDetail["FieldName"].ToString()) + " default " + BaseDetail["FieldDefault"].ToString() + " for " + QuoteName(BaseDetail["FieldName"].ToString()));
                 }
                 return JavaScript.ShowNotice(LogType.Note, User.Title(Titles.DataBase), User.Message(Messages.SuccessSave), "").Append(JavaScript.ShowPage("/admin/studio/database/tab/Design/?table=" + SchemaName + "." + TableName, ""));
             }
@@ -272,6 +272,8 @@ namespace SmartPlatform.Managers
                     DataType = DataType + "(" + BaseDetail["FieldSize"].ToString() + ")";
                 if (DataType == "decimal" || DataType == "numeric")
                     DataType = DataType + "(" + BaseDetail["FieldSize"].ToString() + "," + BaseDetail["FieldDecimal"].ToString() + ")";
+                if (DataType == "boolean")
+                    DataType = "bit";
                 if (NewFieldName != FieldName)
                     SelectProgram.Query(User, RunOption).RunSQL(User, RunOption, SQLOption, "EXEC sp_rename N'" + QuoteLiteral(QuoteName(SchemaName) + "." + QuoteName(TableName) + "." + QuoteName(FieldName)) + "', N'" + QuoteLiteral(NewFieldName) + "', 'COLUMN';");
                 SelectProgram.Query(User, RunOption).RunSQL(User, RunOption, SQLOption, "ALTER TABLE " + QuoteName(SchemaName) + "." + QuoteName(TableName) + " ALTER COLUMN " + QuoteName(NewFieldName) + " " + DataType + ";");
@@ -311,7 +313,7 @@ namespace SmartPlatform.Managers
             var FieldName = BaseDetail["FieldName"].ToString();
             using (SqlOption SQLOption = new SqlOption(SqlSource.Database))
             {
-                SelectProgram.Query(User, RunOption).RunSQL(User, RunOption, SQLOption, "Alter Table  " + QuoteName(TableName) + " add constraint " + QuoteName("DF_" + SchemaName + "_" + TableName + "_" + FieldName) + " default " + BaseDetail["DefaultValue"].ToString() + " for " + QuoteName(BaseDetail["FieldName"].ToString()));
+                SelectProgram.Query(User, RunOption).RunSQL(User, RunOption, SQLOption, "Alter Table  " + QuoteTable(SchemaName, TableName) + " add constraint " + QuoteName("DF_" + SchemaName + "_" + TableName + "_" + FieldName) + " default " + BaseDetail["DefaultValue"].ToString() + " for " + QuoteName(BaseDetail["FieldName"].ToString()));
             }
             return JavaScript.ShowNotice(LogType.Note, User.Title(Titles.DataBase), User.Message(Messages.SuccessSave), "").Append(JavaScript.ShowPage(BaseUrl + "/?table=" + TableName, ""));
         }
@@ -322,6 +324,10 @@ namespace SmartPlatform.Managers
         private static string QuoteLiteral(string Value)
         {
             return (Value ?? "").Replace("'", "''");
+        }
+        private static string QuoteTable(string SchemaName, string TableName)
+        {
+            return (string.IsNullOrEmpty(SchemaName) ? "" : QuoteName(SchemaName) + ".") + QuoteName(TableName);
         }
     }
 }
