@@ -84,7 +84,7 @@ namespace SmartPlatform.Studio.Appearances
             using (AdvObjectItem LinkBox = ObjectBase.ShowPageLinks(User, RunOption, "setting", ProgramId, ObjectId, 0))
             {
                 // فیلد ها بارگزاری می شوند
-                LinkBox.Items = new AdvObjectItems();
+                LinkBox.Items = LinkBox.Items ?? new AdvObjectItems();
 
                 // دکمه درج جدید
                 AdvObjectItem LinkOption = LinkBox.Items.Add("Insert", ComponentType.HtmlButton, HtmlButtonType.ActionButton);
