@@ -1,5 +1,7 @@
 using System;
 using System.Data.SqlTypes;
+using System.Globalization;
+using System.Linq;
 using System.Text;
 using Microsoft.Data.SqlClient;
 
@@ -29,7 +31,7 @@ public static class DataBaseScript
             case FieldType.Decimal:
                 if(string.IsNullOrWhiteSpace(_Value)) return false;
                 else if(string.Equals(_Value.Trim(), "null", StringComparison.OrdinalIgnoreCase)) Value = "null";
-                else if(AdvNumber.TryParse(User.NumberFormat(RunOption), _Value.Trim(), out float N)) Value = Item.ToString();
+                else if(AdvNumber.TryParse(User.NumberFormat(RunOption), _Value.Trim(), out decimal N)) Value = N.ToString(CultureInfo.InvariantCulture);
                 else return false;
                 break;
             case FieldType.Bool:
@@ -46,7 +48,9 @@ public static class DataBaseScript
                 else Value = Code.Quote(_Value.Trim(), "'");
                 break;
             case FieldType.BigBinary:
-                Value = Item.ToString();
+                if(string.Equals(_Value?.Trim(), "null", StringComparison.OrdinalIgnoreCase)) Value = "null";
+                else if(_Value != null && _Value.Trim().StartsWith("0x", StringComparison.OrdinalIgnoreCase) && _Value.Trim().Substring(2).All(Uri.IsHexDigit)) Value = _Value.Trim();
+                else return false;
                 break;
             case FieldType.BigString:
                 if(_Value == null) Value = "null";
@@ -94,7 +98,7 @@ public static class DataBaseScript
                         if(Value != null)
                         {
                             if(!SqlItem.IsNullOrEmpty()) SqlItem.Append(",");
-                            SqlItem.Append("[" + Item.Name + "]");
+                            SqlItem.Append("[" + Item.Name.Replace("]", "]]") + "]");
                             if(!SqlValue.IsNullOrEmpty()) SqlValue.Append(",");
                             SqlValue.Append(Value);
                         }
