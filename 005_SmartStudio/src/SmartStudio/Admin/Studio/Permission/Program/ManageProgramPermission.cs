@@ -221,7 +221,7 @@ using System;
              // with MaxRowCount 20 and Page 3, the first row starts at 40. Page 0 or 1, including
              // a missing or unparsable Page, leaves the default start.
              if (Page>1) GridData.AddAttribute(ItemAttribute.RowNumberStart,  Application.MaxRowCount*(Page - 1));
-             GridData.AddEvent(ItemEvent.Click,BaseUrl+"/detail/?ProgramPermissionId=[ProgramPermissionId]");
+             GridData.AddEvent(ItemEvent.Click,BaseUrl+"/item/?ProgramPermissionId=[ProgramPermissionId]");
              GridData.Items = OColumns;
              GridData.Data = Result;
              D=ElementCompiler.Compile(User,RunOption,GridData, RunOption.DrawOption,BaseDetail.GetList());
