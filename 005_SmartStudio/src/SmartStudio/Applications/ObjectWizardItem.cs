@@ -124,6 +124,7 @@ using SmartPlatform.Objects;
                 using (AdvObjectItem ObjectItem = new AdvObjectItem("Row", ComponentType.Content))
                 {
                     ObjectItem.ObjectId = ObjectId;
+                    ObjectItem.ParentId = ParentId;
                     ObjectItem.Title = new AdvObjectPart(User.Title(Titles.NumberingRow));
                     ObjectItem.ItemCode = Code.GetGuid();
                     ObjectItem.FieldName = "Row";
@@ -163,6 +164,7 @@ using SmartPlatform.Objects;
                     using (AdvObjectItem ObjectItem = new AdvObjectItem(ButtonName, ComponentType.Button, HtmlButtonType.Button))
                     {
                         ObjectItem.ObjectId = ObjectId;
+                        ObjectItem.ParentId = ParentId;
                         ObjectItem.Title = new AdvObjectPart(ButtonName);
                         // The button's value is its action URL under the object's URL, for example
                         // "/sales" and "Print" give "/sales/Print/".
