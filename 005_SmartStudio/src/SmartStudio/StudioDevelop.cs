@@ -357,6 +357,7 @@ public static class StudioDevelop
     /// <returns></returns>
     private static ActionResult Compile(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
+        int ProgramId = Code.UserProgram;
         if (BaseDetail["Code"] == null)
         {
             //---
@@ -375,9 +376,11 @@ public static class StudioDevelop
         {
             string Code = BaseDetail["Code"].ToString();
             ActionResult Result = new ActionResult(ResultType.Ok);
+            if (User.Program(RunOption) != null)
+                ProgramId = User.Program(RunOption).ProgramId;
 
 
-            using (AdvObjectAction ActionCode = new AdvObjectAction(0, "Develop", Code, AdvObjectActionType.Template, "", 0, User.Program(RunOption).ProgramId))
+            using (AdvObjectAction ActionCode = new AdvObjectAction(0, "Develop", Code, AdvObjectActionType.Template, "", 0, ProgramId))
             {
                 using (Json HistoryDetail = new Json(ActionCode))
                 {
