@@ -179,7 +179,9 @@ using System.Text.Json;
 			// This reads "Type" from the request and lower-cases it, so later links carry it as
 			// "business", "database", "object" or "maintenance".
 			string Type = BaseDetail["Type"].ToString().ToLower();
-			DocumentType Type1 = DocumentType.Program;
+			DocumentType Type1;
+			if (Type == "business") Type1 = DocumentType.Bussiness;
+			else if (!Enum.TryParse(Type, true, out Type1)) Type1 = DocumentType.Program;
 			ActionResult AResult = new ActionResult(ResultType.Success);
 			using (SqlOption SqlOption = new SqlOption(SqlSource.ConnectionString))
 			{
@@ -194,10 +196,11 @@ using System.Text.Json;
 						Item = Div.Items.Add("DocumentDate", ComponentType.Label);
 						Item.Title = new AdvObjectPart(User.Language.GetString("DocumentDate"));
 						Item.FieldType = FieldType.DateTime;
-						// Only Program and Object grids get a third column. Bussiness rows show
+						// Only Program, Database and Object grids get a third column. Bussiness rows show
 						// just the title and date.
 						switch (Type1)
 						{
+							case DocumentType.Database:
 							case DocumentType.Program:
 								Item = Div.Items.Add("TableName", ComponentType.Label);
 								Item.Title = new AdvObjectPart(User.Language.GetString("TableName"));
