@@ -690,6 +690,7 @@ internal static class StudioComponent
                 Columns.Add("ElementCode", Component.ElementCode);
                 Columns.Add("ElementCategory", Component.ElementCategory, FieldType.Integer);
                 Columns.Add("ElementIcon", Component.ElementIcon, FieldType.String);
+                Columns.Add("ElementClass", Component.ElementClass, FieldType.String);
                 Columns.Add("ElementOnDraw", Component.ElementOnDraw, FieldType.String);
                 Columns.Add("Deleted", "false", FieldType.Boolean);
 

@@ -157,6 +157,15 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
+    public async Task AComponentsScriptKeepsItsClass()
+    {
+        string Code = Guid.NewGuid().ToString();
+        await Post("/admin/studio/Component/save/", ("ObjectElementId", "0"), ("ProgramId", "1"), ("ElementCategory", "1"), ("ElementCode", Code), ("ElementName", "ScriptComp"), ("ElementClass", "script-class"));
+        string Id = Portal.Scalar("select ObjectElementId from ObjectElements where ElementCode='" + Code + "'").ToString();
+        Assert.Contains("N'script-class'", WebUtility.HtmlDecode(await Post("/admin/studio/Component/script/?ObjectElementId=" + Id)));
+    }
+
+    [Fact]
     public async Task TheFunctionFormsCodeButtonFillsCodeAndOnlyItsSaveAndBackGoesBack()
     {
         Assert.Contains("submit('page','/platform/guid/?result=FunctionCode','FunctionCode','')", await Get("/admin/studio/function/insert/"));
