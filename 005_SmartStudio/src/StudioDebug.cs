@@ -257,9 +257,9 @@ internal static class StudioDebug
                 #region ==== Property ====
                 Result.Items = new AdvObjectItems();
 
-                // Application.Consoles is not checked for null here, unlike in All, Query and
+                // Application.Consoles is checked for null here, as in All, Query and
                 // Clear.
-                var Console = Application.Consoles[User.UserId];
+                var Console = Application.Consoles != null ? Application.Consoles[User.UserId] : null;
                 if (Console != null)
                 {
                     // A null row covers an index with no entry, which can happen after Clear has
