@@ -8,8 +8,8 @@ internal class StudioDeveloper
 
     public static ActionResult ManageDeveloper(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        // Only insert and edit are routed from here. The delete, save and list cases, like an
-        // empty action, fall through to the start page below.
+        // Insert, edit, delete and list are routed from here. The save case, like an
+        // empty action, falls through to the start page below.
         switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
         {
             case "":
@@ -19,11 +19,11 @@ internal class StudioDeveloper
             case "edit":
                 return EditDeveloper(User, RunOption, BaseDetail);
             case "delete":
-                break;
+                return DeleteDeveloper(User, RunOption, BaseDetail);
             case "save":
                 break;
             case "list":
-                break;
+                return ListDeveloper(User, RunOption, BaseDetail);
         }
 
         using (AdvObjectItem PageContent = new AdvObjectItem("Page", ComponentType.Message))
@@ -102,7 +102,7 @@ internal class StudioDeveloper
                     // The Index attribute points to the item that receives the button's result, so
                     // it must name an existing item if renamed.
                     Guid.AddAttribute(ItemAttribute.Type, Ultra_Type.Integer);
-                    Guid.AddAttribute(ItemAttribute.Index, "BusinessCode");
+                    Guid.AddAttribute(ItemAttribute.Index, "DeveloperCode");
                 }
 
                 AdvObjectItem DeveloperName = PostForm.Items.Add("DeveloperName", ComponentType.TextLine);

@@ -181,6 +181,12 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
+    public async Task TheDevelopersListButtonShowsTheirList()
+    {
+        Assert.Contains("id=\"divGrid\"", await Post("/admin/studio/developer/list/"));
+    }
+
+    [Fact]
     public async Task TheQueryPageRunsStatementsThatCountNoRows()
     {
         string Ran = await Post("/admin/studio/database/query/run/", ("ProgramId", "0"), ("Query", "CREATE TABLE SlipProbes (ProbeId int)\nGO\nSELECT ProbeId FROM SlipProbes"));
