@@ -307,7 +307,7 @@ internal static class StudioObjectControl
             Item.ItemHeight = 35;
             Item.ItemMinWidth = 25;
             Item.ElementId = 68;
-            Item.Action = User.CreateUrl(RunOption, "/admin/object/detail/delete/?ObjectId=[ObjectId]&ObjectDetailId=[ObjectDetailId]");
+            Item.Action = User.CreateUrl(RunOption, "/admin/object/Filter/edit/?ObjectId=[ObjectId]&ObjectFilterId=[ObjectFilterId]");
             Item.Title = new AdvObjectPart(User.Language.GetString("Image"));
             // The icon path holds a per-row placeholder that is resolved for each grid row.
             Item.Image = User.CreateIcon(RunOption, @"/object/[image(Filterimage]");
