@@ -369,7 +369,7 @@ public static class StudioSettingPage
                 sAdd.Add("SettingTitle", Component.SettingTitle, FieldType.Text);
                 sAdd.Add("SettingUrl", Component.SettingUrl, FieldType.Text);
                 sAdd.Add("Deleted", "false", FieldType.Boolean);
-                Script.Append(DataBaseScript.ProInsert(User, RunOption, "ObjectElements", sAdd, "ObjectElementId"));
+                Script.Append(DataBaseScript.ProInsert(User, RunOption, "ProgramSettingPages", sAdd, "ProgramSettingPageId"));
             }
             if (Component.Items != null && Component.Items.Count > 0)
             {

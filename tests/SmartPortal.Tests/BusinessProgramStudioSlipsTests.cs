@@ -134,6 +134,16 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
+    public async Task ASettingPagesScriptInsertsIntoTheSettingPages()
+    {
+        string Code = Guid.NewGuid().ToString();
+        await Post("/admin/studio/settingpage/save/", ("ProgramSettingPageId", "0"), ("ProgramId", "1"), ("SettingCode", Code), ("SettingName", "ScriptPage"),
+            ("SettingTitle", "Script Page"), ("SettingSection", "Main"), ("SettingUrl", "/scriptpage/"), ("SettingCategory", "1"), ("SettingType", "1"));
+        string Id = Portal.Scalar("select ProgramSettingPageId from ProgramSettingPages where SettingCode='" + Code + "'").ToString();
+        Assert.Contains("insert into ProgramSettingPages ([ProgramId],[SettingCode]", WebUtility.HtmlDecode(await Post("/admin/studio/settingpage/script/?ProgramSettingPageId=" + Id)));
+    }
+
+    [Fact]
     public async Task AComponentExportsItsFieldsAndItsItemOnceAloneAndWithItsProgramsComponentsAndItsListLinksItsName()
     {
         string Code = Guid.NewGuid().ToString();
