@@ -368,6 +368,7 @@ internal class StudioSettingPageItem
         if (result.ResultId <= 0)
             return JavaScript.ShowNotice(LogType.SERROR, User.Title(Titles.Saving), User.Message(Code.Message(result.ResultType)), "").Append(User.Message(Code.Message(result.ResultType)));
 
+        ((ProgramInfo)User.Program(RunOption)).InitialSettingPage(User, RunOption);
         return JavaScript.ShowNotice(LogType.INFORMATION, User.Title(Titles.Management), User.Message(Messages.RecordSaved), "");
     }
 }
