@@ -141,6 +141,10 @@ public static partial class ZenmerioBackup
         try
         {
             string filePath = BaseDetail.Get("FilePath");
+            if (string.IsNullOrEmpty(filePath) || !filePath.StartsWith("/files/backup/", StringComparison.OrdinalIgnoreCase) || filePath.Contains(".."))
+            {
+                return new ActionResult(User.Message(Messages.NoRow));
+            }
             int chunkSize = 1024 * 1024;
             var fileInfo = User.Business(RunOption).Files.FileInfo(User, RunOption, filePath);
             long totalBytes = fileInfo.Length;
@@ -306,6 +310,10 @@ public static partial class ZenmerioBackup
         try
         {
             string filePath = BaseDetail.Get("FilePath");
+            if (string.IsNullOrEmpty(filePath) || !filePath.StartsWith("/files/backup/", StringComparison.OrdinalIgnoreCase) || filePath.Contains(".."))
+            {
+                return new ActionResult(User.Message(Messages.NoRow));
+            }
             if (!Application.Files.Exists(User, RunOption, filePath))
             {
                 return new ActionResult(User.Message(Messages.NoRow));
