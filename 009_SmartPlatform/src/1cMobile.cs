@@ -28,16 +28,18 @@ public class TwoFactor
         //
         // Authenticate
         TwoFactorAuthenticator tfa = new TwoFactorAuthenticator();
-        User.TwoFactorEnabled = true;
-        return tfa.ValidateTwoFactorPIN(TwoFactorKey(User), inputCode);
+        bool valid = tfa.ValidateTwoFactorPIN(TwoFactorKey(User), inputCode);
+        if (valid) User.TwoFactorEnabled = true;
+        return valid;
     }
     public bool Disable(AdvUser User, string inputCode)
     {
         //
         // Authenticate
         TwoFactorAuthenticator tfa = new TwoFactorAuthenticator();
-        User.TwoFactorEnabled = false;
-        return tfa.ValidateTwoFactorPIN(TwoFactorKey(User), inputCode);
+        bool valid = tfa.ValidateTwoFactorPIN(TwoFactorKey(User), inputCode);
+        if (valid) User.TwoFactorEnabled = false;
+        return valid;
     }
     public bool Authorize(AdvUser User, string inputCode)
     {
