@@ -159,6 +159,7 @@ public static class AccessManage
                     if (String.IsNullOrEmpty(GroupId))
                     {
                         GroupId = User.Business(RunOption).Groups.GetIndex(0).GroupId.ToString();
+                        BaseDetail.AddReplace("GroupId", GroupId, FieldType.nvarchar);
                     }
                     foreach (var Group in User.Business(RunOption).Groups)
                     {
@@ -172,7 +173,7 @@ public static class AccessManage
                             Project.Value = ShowUserAccess(User, RunOption, BaseDetail, ProgramId);
                             Project.AddAttribute(ItemAttribute._Active, true);
                         }
-                        Project.Action = User.CreateUrl(RunOption, "/search/?GroupId=" + GroupId + "&ProgramId=" + User.Program(RunOption).ProgramId.ToString());
+                        Project.Action = User.CreateUrl(RunOption, "/search/?GroupId=" + Group.GroupId.ToString() + "&ProgramId=" + User.Program(RunOption).ProgramId.ToString());
                         Project.AddAttribute(ItemAttribute.Type, HtmlTabType.Form);
 
                     }
@@ -884,8 +885,8 @@ public static class AccessManage
             return new ActionResult(User.Message(Messages.ErrorNotEnoughParam) + JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorNotEnoughParam), "")?.ToString());
         }
         /// <summary>
-        /// Deletes one group's rights row on the object named by ObjectId_{Index}, using the group
-        /// in GroupId_{Index} and the given program.
+        /// Deletes one group's rights row on the object named by ObjectId (else ObjectId_{Index}),
+        /// using the group in GroupId (else GroupId_{Index}) and the given program.
         /// </summary>
         public static ActionResult DeleteQuickAccess(AdvUser User, RunOption RunOption, DetailList BaseDetail, int ProgramId)
         {
@@ -903,7 +904,8 @@ public static class AccessManage
                 if (Int32.TryParse(BaseDetail["Index"].ToString(FieldType.Integer),out Index))
                 {
                     int ObjectId;
-                    if (BaseDetail["ObjectId_" + Index.ToString()]!=null && Int32.TryParse(BaseDetail["ObjectId_" + Index.ToString()].ToString(FieldType.Integer),out ObjectId))
+                    string _ObjectId = !BaseDetail.IsNullOrEmpty("ObjectId") ? BaseDetail["ObjectId"].ToString(FieldType.Integer) : BaseDetail["ObjectId_" + Index.ToString()]?.ToString(FieldType.Integer);
+                    if (_ObjectId != null && Int32.TryParse(_ObjectId, out ObjectId))
                     {
                         using (SqlOption CmdText = new SqlOption())
                         {
@@ -914,7 +916,7 @@ public static class AccessManage
                                 if (Data.Read())
                                 {
                                     int UserAccessId = 0;
-                                    Int32.TryParse(BaseDetail["GroupId_" + Index.ToString()].ToString(), out UserAccessId);
+                                    Int32.TryParse(!BaseDetail.IsNullOrEmpty("GroupId") ? BaseDetail["GroupId"].ToString() : BaseDetail["GroupId_" + Index.ToString()]?.ToString(), out UserAccessId);
 
                                     // Looks up the row id by object, group and program, then
                                     // deletes it by that id.
@@ -1007,7 +1009,9 @@ public static class AccessManage
 
             // Check All Input
             ActionMessage _ActionMessage;
-            // This handler expects the group in UserId, not GroupId.
+            // This handler reads the group from UserId, which takes the posted GroupId when absent.
+            if (BaseDetail.IsNullOrEmpty("UserId") && !BaseDetail.IsNullOrEmpty("GroupId"))
+                BaseDetail.AddReplace("UserId", BaseDetail["GroupId"].ToString(), FieldType.nvarchar);
             if (!Application.CheckParam(BaseDetail, new string[] { "ObjectCount", "UserId" }, out _ActionMessage))
             {
                 return JavaScript.ShowNotice(User, LogType.Warning, Titles.Warning, Messages.ErrorNotEnoughParam, _ActionMessage.Note.ToString(), "");
@@ -1041,8 +1045,8 @@ public static class AccessManage
             {
                 if (BaseDetail[n].DetailName.StartsWith("Rule"))
                 {
-                    // Only the "Rule" prefix is removed here. For example, "Rule12" gives "12".
-                    string _RuleId = BaseDetail[n].DetailName.Replace("Rule", "");
+                    // The "Rule_{UserId}_" prefix is removed here. For example, "Rule_5_12" with UserId 5 gives "12".
+                    string _RuleId = BaseDetail[n].DetailName.Replace("Rule_" + UserId.ToString() + "_", "");
                     SaveRules(User, RunOption, UserId, _RuleId, BaseDetail[n].ToString(), BaseDetail);
                 }
             }
@@ -1371,6 +1375,11 @@ public static class AccessManage
         /// </summary>
         public static ActionResult DeleteAccess(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
+            if (RunOption.Access.CanDelete != true)
+            {
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "SaveAccess", Application.Message(Messages.ErrorNotDeleteAccess, null), "User:" + User.UserId.ToString());
+                return JavaScript.ShowNotice(User, LogType.Information, Titles.Error, Messages.ErrorNotDeleteAccess, "", "");
+            }
             if (BaseDetail["UserAccessId"]==null)
             {
                 return JavaScript.ShowNotice(User,LogType.Warning, Titles.Access, Messages.ErrorNotEnoughParam, "", "");

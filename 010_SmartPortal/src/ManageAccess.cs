@@ -735,12 +735,12 @@ public static class ManageAccess
             Res[i] = UserAccessHandler.SaveAccess(User, RunOption, obj);
         }
         // Rule fields are saved whatever the object results were, and they do not count toward the
-        // message below. For example, "Rule_3_17" passes "_3_17" as the RuleId.
+        // message below. For example, "Rule_3_17" with GroupId 3 passes "17" as the RuleId.
         for (int i=0;i<BaseDetail.Count;i++)
         {
             if (BaseDetail[i].Name.StartsWith("Rule"))
             {
-                string RuleId = BaseDetail[i].Name.Replace("Rule", "");
+                string RuleId = BaseDetail[i].Name.Replace("Rule_" + GroupId + "_", "");
                 UserAccessHandler.SaveRules(User, RunOption, GroupId, RuleId, BaseDetail[i].ToString(), BaseDetail.GetList());
             }
         }

@@ -51,8 +51,10 @@ public class AccountJobsTests
         // A group's access to an object (/admin/access/) is a row of the group.
         Portal.Scalar("insert into Objects(ProgramId,ObjectParent,ObjectCode,ObjectType,ObjectName,ObjectTitle,ObjectQuery,ObjectBase,ObjectPlatform,Deleted) values(0,0,NEWID(),1,'Orders','Orders','select 1',0,0,0)");
         string Object = Portal.Scalar("select ObjectId from Objects where ObjectName='Orders'").ToString();
-        await Post(Portal.Client, "/admin/access/save/", ("ObjectCount", "1"), ("GroupId", Group.ToString()), ("ProgramId", "0"), ("ObjectId_0", Object), ("CanView_0", "true"));
+        await Post(Portal.Client, "/admin/access/save/", ("ObjectCount", "1"), ("GroupId", Group.ToString()), ("ProgramId", "0"), ("ObjectId_0", Object), ("CanView_0", "true"), ("Rule_" + Group + "_7", "true"));
         Assert.Equal(true, Portal.Scalar("select CanView from UserAccesses where UserId=" + Group + " and ObjectId=" + Object));
+        // Its rule boxes, named Rule_{GroupId}_{RuleId}, are rows of the group by their rule id.
+        Assert.Equal(true, Portal.Scalar("select CanUse from UserRules where UserId=" + Group + " and ObjectRuleId=7"));
 
         // Fay's group has no right to the users page: her insert is refused.
         HttpClient Plain = NewClient();
