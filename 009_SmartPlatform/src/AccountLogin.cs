@@ -209,7 +209,7 @@ internal static class AccountLogin
                 ItemPassword.ItemTabIndex = ItemTabIndex; ItemPassword.ItemDataIndex = ItemTabIndex++;
                 if (Business != null && Application.IsSelectProgram)
                 {
-                    AdvObjectItem ItemProgram = new AdvObjectItem("ProgramId", ComponentType.Select);
+                    AdvObjectItem ItemProgram = Form.Items.Add("ProgramId", ComponentType.Select);
                     ItemProgram.AddAttribute(ItemAttribute.EmptyOption, true);
                     ItemProgram.AddAttribute(ItemAttribute.EmptyTitle, "");
                     ItemProgram.AddAttribute(ItemAttribute.EmptyValue, "");
@@ -217,7 +217,7 @@ internal static class AccountLogin
                     ItemProgram.AddAttribute(ItemAttribute.Title, "ProgramTitle");
                     ItemProgram.Data = Business.Programs.ToData(User, RunOption, ProgramChoice.Program, ProgramVisible.Visible);
                     ItemProgram.ItemTabIndex = ItemTabIndex; ItemProgram.ItemDataIndex = ItemTabIndex++;
-                    Content.Append(" " + User.Title(Titles.Program) + ":" + User.Program(RunOption).ProgramName);
+                    if (User.Program(RunOption) != null) { Content.Append(" " + User.Title(Titles.Program) + ":" + User.Program(RunOption).ProgramName); }
                 }
                 if (Business != null && Application.IsSelectUserGroup)
                 {

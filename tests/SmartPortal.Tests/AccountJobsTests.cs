@@ -245,6 +245,20 @@ public class AccountJobsTests
         }
     }
 
+    [Fact]
+    public async Task TheLogInPageOffersThePrograms()
+    {
+        try
+        {
+            Application.IsSelectProgram = true;
+            Assert.Contains("name=\"ProgramId\"", await Get(NewClient(), "/user/login/"));
+        }
+        finally
+        {
+            Application.IsSelectProgram = false;
+        }
+    }
+
     private HttpClient NewClient()
     {
         return new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
