@@ -585,7 +585,7 @@ internal static class AccountManager
 
                 if (business != null && Application.IsSelectProgram) //انتخاب برنامه نمایش داده شود
                 {
-                    AdvObjectItem iProgramIdInput = new AdvObjectItem("ProgramId", ComponentType.Select);
+                    AdvObjectItem iProgramIdInput = UserBody.Items.Add("ProgramId", ComponentType.Select);
                     iProgramIdInput.AddAttribute(ItemAttribute.EmptyOption, true);
                     iProgramIdInput.AddAttribute(ItemAttribute.EmptyTitle, "");
                     iProgramIdInput.AddAttribute(ItemAttribute.EmptyValue, "");
@@ -594,7 +594,7 @@ internal static class AccountManager
                     iProgramIdInput.Data = business.Programs.ToData(User, RunOption, ProgramChoice.Program, ProgramVisible.Visible);
                     iProgramIdInput.ItemTabIndex = TabIndex;
                     iProgramIdInput.ItemDataIndex = TabIndex++;
-                    Result.Append(" " + User.Title(Titles.Program) + ":" + User.Program(RunOption).ProgramName);
+                    if (User.Program(RunOption) != null) { Result.Append(" " + User.Title(Titles.Program) + ":" + User.Program(RunOption).ProgramName); }
                 }
 
                 if (business != null && Application.IsSelectUserGroup) //انتخاب گروه کاربران با دسترسی به قفل ایی از برنامه
@@ -693,7 +693,7 @@ internal static class AccountManager
                 return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, Messages.PleaseWait, Url, BaseDetail);
             }
         }
-        if (User.IsAdministrator)
+        if (User.IsAdministrator && User.IsSecure)
         {
             User.IsSecure = true;
             string Url = "/admin/";
@@ -961,7 +961,7 @@ internal static class AccountManager
                 SqlResult Result = User.Business(RunOption).Query().RunPro(User, RunOption, Option, "SpSaveUserSetting", Detail);
                 if (Result.ResultType == ResultType.Success)
                 {
-                    if (string.Equals(ObjectId, "0", StringComparison.OrdinalIgnoreCase) && User.HasSettings(BaseDetail["SettingName"].ToString()))
+                    if (string.Equals(ObjectId, "0", StringComparison.OrdinalIgnoreCase))
                     {
                         User.AddReplaceSettings(0, BaseDetail["SettingName"].ToString(), BaseDetail["SettingValue"].ToString());
                     }

@@ -418,7 +418,7 @@ internal static class PlatformAccount {
             using (SqlOption option = new SqlOption(SqlSource.Platform)) {
                 SqlResult Resulted = User.Business(RunOption).Query().RunPro(User, RunOption, option, "SpSaveUserSetting", _pars);
                 if (Resulted.ResultType == ResultType.Successful) {
-                    if (string.Equals(objectId, "0", StringComparison.OrdinalIgnoreCase) && User.HasSettings(BaseDetail["SettingName"].ToString())) {
+                    if (string.Equals(objectId, "0", StringComparison.OrdinalIgnoreCase)) {
                         User.AddReplaceSettings(0, BaseDetail["SettingName"].ToString(), BaseDetail["SettingValue"].ToString());
                     }
                     return JavaScript.ShowNotice(LogType.Information, User.Title(Titles.Result), User.Message(Messages.SuccessSave), "");

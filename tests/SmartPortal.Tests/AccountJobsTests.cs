@@ -149,6 +149,18 @@ public class AccountJobsTests
     }
 
     [Fact]
+    public async Task TheNightModeSwitchesOnAndBackOff()
+    {
+        int Hal = await NewUser("hal", "09120000025", await NewGroup("staff"));
+        HttpClient Client = NewClient();
+        Assert.Contains("location.href", await Portal.SignIn(Client, "hal", "Pass-hal1"));
+        await Get(Client, "/user/night/");
+        Assert.Equal("dark", Portal.Scalar("select SettingValue from UserSettings where UserId=" + Hal + " and SettingName='UserSchema'"));
+        await Get(Client, "/user/night/");
+        Assert.Equal("", Portal.Scalar("select SettingValue from UserSettings where UserId=" + Hal + " and SettingName='UserSchema'"));
+    }
+
+    [Fact]
     public async Task PasswordChangesOnItsPageOnlyWithTheOldOne()
     {
         await NewUser("erin", "09120000023", await NewGroup("staff"));
