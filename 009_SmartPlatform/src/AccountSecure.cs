@@ -88,9 +88,18 @@ public static class AccountSecure
 
     }
 
+    private static bool IsLocalUrl(string Url)
+    {
+        if (string.IsNullOrEmpty(Url) || Url[0] != '/' || Url.StartsWith("//") || Url.StartsWith("/\\"))
+        {
+            return false;
+        }
+        return !Url.Any(c => c == '"' || c == '\'' || c == '<' || c == '>' || c == '\\' || char.IsControl(c));
+    }
+
     private static ActionResult Redirect(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        if (!BaseDetail.IsNullOrEmpty("redirect"))
+        if (!BaseDetail.IsNullOrEmpty("redirect") && IsLocalUrl(BaseDetail["redirect"].ToString()))
         {
             if (RunOption.ActType == ActType.Box)
             {
