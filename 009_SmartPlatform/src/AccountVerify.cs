@@ -74,7 +74,7 @@ internal static class AccountVerify
         }
 
         // administrator
-        if (User.IsAdministrator)
+        if (User.IsAdministrator && User.IsSecure)
         {
             // change session
             User.IsSecure = true;
