@@ -5,7 +5,7 @@ public static class ActionCompiler
 {
     public static AdvDataRow ToDataRow(ActionItem Data) {
         AdvDataRow Row = new();
-        Row.Add("ActType",Data.ActType.ToString());
+        Row.Add("ActType",string.Join(",",Data.ActType));
         Row.Add("ActName",Data.ActName);
         Row.Add("ActAction",Data.ActAction);
         if (Data.ActTitle != null)
