@@ -93,8 +93,8 @@ public class AdvAccess : AdvBase
                     // falls back to the access table.
                     Message = LoadPermission(User, RunOption, User.UserId, User.ParentId, ActionItem);
                     // LoadPermission returns Success even when no row is found, never NotExist, so
-                    // this fallback to LoadAccess does not run for that case.
-                    if (Message.ResultType == ResultType.NotExist && Application.AccessType == AccessType.PermissionAccess)
+                    // IsRead tells that case apart for the fallback to LoadAccess.
+                    if ((Message.ResultType == ResultType.NotExist || (Message.ResultType == ResultType.Success && !IsRead)) && Application.AccessType == AccessType.PermissionAccess)
                     {
                         Message = LoadAccess(User, RunOption, User.UserId, User.ParentId, ActionItem);
                     }
@@ -243,6 +243,15 @@ public class AdvAccess : AdvBase
     /// </summary>
     private ActionMessage LoadPermission(AdvUser User, RunOption RunOption, long UserId, long ParentId, ActionItem ActionItem)
     {
+        if (ActionItem.ActionId == -1)
+        {
+            ActionMessage Message;
+            ActionItem.GetActionId(User, RunOption, out Message);
+            if (Message.ResultType != ResultType.Success)
+            {
+                return new ActionMessage(ResultType.NotFindAction);
+            }
+        }
         using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
         {
             using (DetailList DetailList = new DetailList())
