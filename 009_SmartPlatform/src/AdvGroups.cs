@@ -163,7 +163,7 @@ public class AdvGroups : AdvBase
         {
             if (Items[index].ParentId != 0)
             {
-                AdvGroup? pGroup = this[Items[index].ParentId];
+                AdvGroup? pGroup = FindGroup(Items[index].ParentId);
                 if (pGroup != null)
                 {
                     if (pGroup.Groups == null) pGroup.Groups = new AdvGroups(Business);
@@ -176,6 +176,20 @@ public class AdvGroups : AdvBase
         }
         return false;
         }
+    private AdvGroup? FindGroup(Int64 GroupId)
+    {
+        foreach (AdvGroup Item in this)
+        {
+            if (Item == null) continue;
+            if (Item.GroupId == GroupId) return Item;
+            if (Item.Groups != null)
+            {
+                AdvGroup? Found = Item.Groups.FindGroup(GroupId);
+                if (Found != null) return Found;
+            }
+        }
+        return null;
+    }
         #endregion
         #region ToData
         /// <summary>
@@ -221,7 +235,7 @@ public class AdvGroups : AdvBase
                             Row.Add("GroupTitle", RowGroup.GroupTitle);
                             Row.Add("GroupActive", RowGroup.GroupActive);
                             string ImageUrl = Application.CheckImageUrl(User, RunOption, RowGroup.GroupImage, "", "");
-                            if (ImageUrl == "" || ImageUrl == Application.NoImageAddress || !Application.Files.Exists(User, RunOption, ImageUrl))
+                            if (ImageUrl != "" && ImageUrl != Application.NoImageAddress && Application.Files.Exists(User, RunOption, ImageUrl))
                                 Row.Add("GroupImage", ImageUrl);
                             //
                             Data.Table.Add(Row);
