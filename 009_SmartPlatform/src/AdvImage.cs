@@ -135,14 +135,15 @@ public static class AdvImage
 
 	public static System.Drawing.Image RotateImage(System.Drawing.Image img, float angle)
 	{
-		using (Graphics g = Graphics.FromImage(img))
+		System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(img.Width, img.Height);
+		using (Graphics g = Graphics.FromImage(bmp))
 		{
 			g.TranslateTransform((float)img.Width / 2, (float)img.Height / 2);
 			g.RotateTransform(angle);
 			g.TranslateTransform(-(float)img.Width / 2, -(float)img.Height / 2);
 			g.DrawImage(img, new System.Drawing.Point(0, 0));
 		}
-		return img;
+		return bmp;
 	}
 
 	public static System.Drawing.Image RotateImage1(System.Drawing.Image img, float rotationAngle)
