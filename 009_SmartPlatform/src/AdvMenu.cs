@@ -14,6 +14,11 @@ public class AdvMenu : AdvBase
     private DisposeList<AdvMenuItem> Items = new DisposeList<AdvMenuItem>();
 
     /// <summary>
+    /// False when the items are shared with the menu this one was copied from.
+    /// </summary>
+    private bool OwnsItems = true;
+
+    /// <summary>
     /// ایجاد منو
     /// </summary>
     public AdvMenu()
@@ -30,6 +35,7 @@ public class AdvMenu : AdvBase
         // empty menu.
         if (Base != null && Base.Items != null)
         {
+            OwnsItems = false;
             foreach (AdvMenuItem Item in Base.Items)
                 Items.Add(Item);
         }
@@ -149,12 +155,13 @@ public class AdvMenu : AdvBase
     {
         if (!this.disposed)
         {
-            // Items are disposed only on an explicit Dispose; setting Items to null keeps Count
-            // and GetEnumerator working afterwards.
+            // Items are disposed only on an explicit Dispose and only when this menu owns them;
+            // setting Items to null keeps Count and GetEnumerator working afterwards.
             if (disposing)
                 if (Items != null)
                 {
-                    Items.Dispose();
+                    if (OwnsItems)
+                        Items.Dispose();
                     Items = null;
                 }
             this.disposed = true;
