@@ -130,7 +130,7 @@ public class AdvObject : ObjectInfo, ICompare<AdvObject>
                         {
                             // This fallback is not capped by MaxDataCount.
                             _PagingCount = Application.MaxRowCount;
-                        } else if (_PagingCount > MaxDataCount)
+                        } else if (MaxDataCount != -1 && _PagingCount > MaxDataCount)
                         {
                             _PagingCount = MaxDataCount;
                         }
