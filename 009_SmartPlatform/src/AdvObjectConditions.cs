@@ -290,6 +290,7 @@ public class AdvObjectConditions : Disposable
     public AdvObjectCondition Add(AdvUser User, RunOption RunOption, string FieldName, object FieldValue, FieldType FieldType, string Condition = "and")
     {
         ActionResult result = new ActionResult(ResultType.Successful);
+        if (string.Equals(Condition, "and", StringComparison.OrdinalIgnoreCase)) { Condition = null; }
         if (FieldType == FieldType.date || FieldType == FieldType.datetime)
         {
             if (string.IsNullOrEmpty(Condition)) { Condition = "="; }
