@@ -103,7 +103,7 @@ public abstract class AdvObjectEvent : Disposable
     }
     public override string ToString()
     {
-        // Throws when EventValue is null.
-        return EventValue.ToString();
+        // Returns an empty string when EventValue is null.
+        return EventValue?.ToString() ?? String.Empty;
     }
 }
