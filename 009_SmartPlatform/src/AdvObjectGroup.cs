@@ -36,7 +36,7 @@ public class AdvObjectGroup:AdvBase
     }
     /// <summary>
     /// Failed integer or boolean parses leave the field at zero or false rather than throwing.
-    /// GroupStatus is not read here, so Status stays 0.
+    /// A missing or null GroupStatus leaves Status at 0.
     /// </summary>
     public AdvObjectGroup(DetailList DataObject)
     {
@@ -57,6 +57,10 @@ public class AdvObjectGroup:AdvBase
         Title = DataObject["GroupTitle"].ToString();
         Order = DataObject["GroupOrder"].ToString();
         bool.TryParse(DataObject["Deleted"].ToString(), out Deleted);
+        if (!DataObject.IsNull("GroupStatus"))
+        {
+            int.TryParse(DataObject["GroupStatus"].ToString(), out Status);
+        }
     }
     public AdvObjectGroup(int Id, string Name, int ProgramId, int ParentId, int Status, string Title, string Order, string Code,DateTime UpdateDate)
     {
