@@ -16,7 +16,7 @@ public class AdvObjectGroups:AdvBase
     }
 
     /// <summary>
-    /// References from the base are shared, not cloned, so both collections point at the same group
+    /// Each group from the base is cloned, so each collection owns its own group
     /// objects.
     /// </summary>
     public AdvObjectGroups(AdvObjectGroups Base)
@@ -25,7 +25,7 @@ public class AdvObjectGroups:AdvBase
         {
             foreach (AdvObjectGroup ObjectGroup in Base)
             {
-                Items.Add(ObjectGroup);
+                Items.Add(new AdvObjectGroup(ObjectGroup));
             }
         }
     }
