@@ -134,8 +134,8 @@ public class AdvObjectFilters : Disposable
                 }
             }
 
-            // A successful conversion, including an empty one, is marked NoConfigSystem.
-            ret.SqlResult.ResultType = ResultType.NoConfigSystem;
+            // A successful conversion, including an empty one, is marked Success.
+            ret.SqlResult.ResultType = ResultType.Success;
         }
         catch (Exception e)
         {

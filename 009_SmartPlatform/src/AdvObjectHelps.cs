@@ -106,7 +106,7 @@ public class AdvObjectHelps : Disposable
 			}
 
 			// An empty list still counts as success and yields an empty table.
-			Data.SqlResult.ResultType = ResultType.NoConfigSystem;
+			Data.SqlResult.ResultType = ResultType.Success;
 		}
 		catch (Exception e)
 		{
