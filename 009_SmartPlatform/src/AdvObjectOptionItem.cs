@@ -238,17 +238,21 @@ public class AdvObjectOptionItem : ObjectItem
 
     #region Overrides
     /// <summary>
-    /// Assumes Items already exists; unlike AddEvent this does not create the list.
+    /// Like AddEvent, this creates the list when Items does not exist yet.
     /// </summary>
     public override ObjectItem AddItem(string ItemName, ComponentType ComponentType)
     {
         AdvObjectOptionItem _Add = new AdvObjectOptionItem(ItemName, ComponentType);
+        if (Items == null)
+            Items = new AdvObjectOptionItems();
         Items.Add(_Add);
         return _Add;
     }
     public override ObjectItem AddItem(string ItemName, ComponentType ComponentType, Enum ElementStr)
     {
         AdvObjectOptionItem _Add = new AdvObjectOptionItem(ItemName, ComponentType, ElementStr);
+        if (Items == null)
+            Items = new AdvObjectOptionItems();
         Items.Add(_Add);
         return _Add;
     }
