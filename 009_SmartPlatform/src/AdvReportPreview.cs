@@ -321,7 +321,7 @@ public static class AdvReportPreview
                 Refresh.Title = new AdvObjectPart(User.Title(Titles.Refresh));
                 // Refresh reloads only the frame with the print URL. That URL holds the setting
                 // that was resolved when this screen was drawn.
-                Refresh.Action = new ActionResult(UltraUrl.Combine("/print/", Setting.ToString()));
+                Refresh.Action = User.CreateUrl(RunOption, ReportUrl, UltraUrl.Combine("/print/", Setting.ToString()));
                 Refresh.Class.Append(PlatformClass.sp_btn);
                 Refresh.Class.Append("sp-btn-refresh");
                 Refresh.AddAttribute(ItemAttribute.Ultra_Target, "ReportMain");
