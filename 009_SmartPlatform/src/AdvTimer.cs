@@ -36,6 +36,12 @@ public class AdvTimer : Disposable
     {
         if (!disposed)
         {
+            if (Time != null)
+            {
+                Time.Stop();
+                Time.Dispose();
+                Time = null;
+            }
             disposed = true;
         }
         base.Dispose(true);
