@@ -1819,9 +1819,9 @@ public class AdvUser : UserInfo
             }
             if (UserClasses != null)
             {
-                // DefaultStart and Default are cached on first use and are not refreshed when the
-                // class or program changes.
-                if (DefaultStart == null) { DefaultStart = Application.ApplicationInfo.Starts[UserClasses.ApplicationClassId]; }
+                // DefaultStart and Default are read again on each check, so they follow the
+                // current class and program.
+                DefaultStart = Application.ApplicationInfo.Starts[UserClasses.ApplicationClassId];
                 // If the class start needs security, the login counts only when IsSecure is set;
                 // the program default is not consulted.
                 if ((DefaultStart != null) && (DefaultStart.StartSecurity != UserSecurity.None))
@@ -1832,7 +1832,7 @@ public class AdvUser : UserInfo
 
             if (_Program != null)
             {
-                if (Default == null) { Default = _Program.Default(this, RunOption); }
+                Default = _Program.Default(this, RunOption);
                 // With no program default, or one without security, being signed in is enough.
                 if ((Default == null) || (Default.DefaultSecurity == UserSecurity.None || IsSecure)) { return true; } else { return false; }
             }
