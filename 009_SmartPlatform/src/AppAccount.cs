@@ -117,7 +117,7 @@ internal static class AppAccount
         if (Url.Contains("/"))
         {
                 SecurityCode = Url.Substring(0, Url.IndexOf("/"));
-                RedirectUrl = "/" + Url.Substring(Url.IndexOf("/"));
+                RedirectUrl = "/" + Url.Substring(Url.IndexOf("/")).TrimStart('/', '\\');
         }
         else
             SecurityCode = Url;

@@ -148,7 +148,7 @@ internal static class PlatformAccount {
                 string security_code;
                 if (url.Contains('/')) {
                     security_code = url.Substring(0, url.IndexOf('/'));
-                    redirect_url = url.Substring(url.IndexOf('/'));
+                    redirect_url = url.Substring(url.IndexOf('/')).TrimStart('/', '\\');
                 } else {
                     security_code = url;
                 }
