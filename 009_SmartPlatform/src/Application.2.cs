@@ -209,9 +209,9 @@ public class ApplicationManifest : BaseManifest
     {
       Load(Base);
 
-      // ManifestOverride holds comma-separated integers, for example "2,3", and each one becomes a
-      // display mode. Pieces that are not integers are skipped, and Code.ToEnum is given browser
-      // as its fallback.
+      // ManifestOverride holds comma-separated integers or enum names, for example "2,3" or
+      // "standalone,browser", and each one becomes a display mode. Pieces that are neither are
+      // skipped, and Code.ToEnum is given browser as its fallback.
       if (!Base.IsNull("ManifestOverride"))
       {
         foreach (string hen in Base["ManifestOverride"].ToString().Split(','))
@@ -219,6 +219,10 @@ public class ApplicationManifest : BaseManifest
           if (int.TryParse(hen, out int h))
           {
             display_override.Add(Code.ToEnum(h, ManifestDisplay.browser));
+          }
+          else if (Enum.TryParse(hen.Trim(), true, out ManifestDisplay d))
+          {
+            display_override.Add(d);
           }
         }
       }
@@ -231,9 +235,8 @@ public class ApplicationManifest : BaseManifest
 
     if (display_override != null)
     {
-      // Writes the enum names joined by commas, for example "standalone,browser", while the
-      // constructor parses only integers. A value written here does not read back through the
-      // constructor.
+      // Writes the enum names joined by commas, for example "standalone,browser", which the
+      // constructor reads back by name.
       string data = "";
       foreach (ManifestDisplay display in display_override)
       {
@@ -808,10 +811,9 @@ public class ApplicationPermissions : Disposable
         {
           if (Item != null)
           {
-            // The filter is case-sensitive, and a null PermissionTitle or PermissionName throws
-            // here. That exception is caught below and turns the whole result into
-            // ErrorConvertData.
-            if (Item.PermissionTitle.Contains(Text) || Item.PermissionName.Contains(Text))
+            // The filter is case-sensitive, and a null PermissionTitle or PermissionName does not
+            // match.
+            if ((Item.PermissionTitle != null && Item.PermissionTitle.Contains(Text)) || (Item.PermissionName != null && Item.PermissionName.Contains(Text)))
             {
               Result.Table.Add(Item.ToDataRow(User));
             }
