@@ -315,6 +315,16 @@ public class ApplicationInfo: Disposable, ICompare<ApplicationInfo> {
         Node.Items = Item.ToJson().ToArray();
       }
     }
+    if (Permissions != null && Permissions.Count > 0) {
+      JsonItem PermissionsNode = result.Add("Permissions", "");
+      PermissionsNode.Type = DataType.List;
+      PermissionsNode.Items = new JsonArray();
+      foreach (ApplicationPermission Item in Permissions) {
+        JsonItem Node = PermissionsNode.Items.Append("", "");
+        Node.Type = DataType.Object;
+        Node.Items = Item.ToJson().ToArray();
+      }
+    }
     return result;
   }
 
