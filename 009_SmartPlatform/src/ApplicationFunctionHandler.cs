@@ -26,7 +26,7 @@ public static class ApplicationFunctionHandler
         using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
         {
             string SqlCommand = "Select top 1 * from ApplicationFunctions where FunctionCode='" + (FunctionCode ?? "").Replace("'", "''") + "' And Deleted=0";
-            AdvData Data = Application.Query.ExecSQL(User, RunOption, SqlOption, SqlCommand);
+            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, SqlOption, SqlCommand))
 
             if (Data.Read())
                 return new Function(Data.RowToDetail());
@@ -55,7 +55,7 @@ public static class ApplicationFunctionHandler
         string SqlCommand = "Select top 1 * from ApplicationFunctions where ApplicationFunctionId=" + FunctionId.ToString() + " and Deleted=0";
         using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
         {
-            AdvData Data = Application.Query.ExecSQL(User, RunOption, SqlOption, SqlCommand);
+            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, SqlOption, SqlCommand))
 
             if (Data.Read())
                 return new Function(Data.RowToDetail());
