@@ -86,8 +86,8 @@ public static class ApplicationInfoMapper
             function.FunctionValue = item.FunctionValue;
             function.ApplicationFunctionId = item.ApplicationFunctionId;
 
-            // Parameter DTOs are built into paramDtos, but that list is never assigned to the
-            // function. A null Params throws.
+            // Parameter DTOs are built into paramDtos, which is assigned to the function.
+            // A null Params throws.
             foreach (var param in item.Params)
             {
                 paramDtos.Add(new FunctionParamDto
@@ -97,6 +97,7 @@ public static class ApplicationInfoMapper
                     Type=param.Type
                 });
             }
+            function.Params = paramDtos;
             list.Add(function);
         }
         return list;
