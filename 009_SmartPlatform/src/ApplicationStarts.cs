@@ -128,9 +128,20 @@ public class ApplicationStarts : BaseStarts, ICompare<ApplicationStarts>
     public AdvCompare Equals(ApplicationStarts Other)
     {
         AdvCompare compare = new AdvCompare();
+        int idx = 0;
         foreach (var query in Items)
         {
-            compare.Equals(query.Equals(Other));
+            // Each start is compared with the start at the same place in Other; one that Other
+            // lacks is recorded as Extra.
+            ApplicationStart OtherStart = Other?.Items.ElementAtOrDefault(idx++);
+            if (OtherStart != null)
+            {
+                compare.Append(query.Equals(OtherStart));
+            }
+            else
+            {
+                compare.Extra(new AdvCompareItem(query.ToString(), query, null));
+            }
         }
         return compare;
     }

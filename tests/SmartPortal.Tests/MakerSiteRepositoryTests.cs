@@ -57,6 +57,23 @@ public class MakerSiteRepositoryTests
     }
 
     [Fact]
+    public void TheReleasesStartsAreComparedEachWithItsCounterpart()
+    {
+        using (var Release = new ApplicationStarts())
+        using (var Local = new ApplicationStarts())
+        {
+            Release.Add(new ApplicationStart { StartAction = "/admin/" });
+            Release.Add(new ApplicationStart { StartAction = "/shop/" });
+            Local.Add(new ApplicationStart { StartAction = "/admin/" });
+            Local.Add(new ApplicationStart { StartAction = "/shop/" });
+            Assert.Equal(0, Release.Equals(Local).Modifies.Count);
+            Local.Add(new ApplicationStart { StartAction = "/more/" });
+            Release.Add(new ApplicationStart { StartAction = "/news/" });
+            Assert.NotEqual(0, Release.Equals(Local).Modifies.Count);
+        }
+    }
+
+    [Fact]
     public async Task TheApplicationsDatabaseListsAndComparesTheSitesModel()
     {
         using (StartSite())
