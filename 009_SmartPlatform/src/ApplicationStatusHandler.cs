@@ -12,10 +12,10 @@ public static class ApplicationStatusHandler
     {
         using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
         {
-            // The date is formatted as yyyy/MM/dd and placed into the statement without quotes.
+            // The date is formatted as yyyy/MM/dd and placed into the statement as a quoted literal.
             string D = AdvDate.ToString(User, RunOption, CalendarType.Gregorian, System.DateTime.Now, "yyyy/MM/dd");
             return Application.Query.ExistSQL(User, RunOption, SqlOption, "Select top 1 * from ApplicationStatus" +
-                                                                " where (StatusDate=" + D + ")" +
+                                                                " where (StatusDate='" + D + "')" +
                                                                 "and(Deleted=0)", "StatusDate");
         }
     }
