@@ -76,9 +76,9 @@ public abstract class BaseManifest : Disposable
                 Area.Items = new JsonArray();
                 foreach (ManifestDisplay Iten in display_override)
                 {
-                    // Unlike display, these values are written without the underscore-to-hyphen
+                    // As with display, these values are written with the underscore-to-hyphen
                     // change.
-                    Area.Items.Add("", Iten.ToString());
+                    Area.Items.Add("", Iten.ToString().Replace("_", "-"));
                 }
             }
 
