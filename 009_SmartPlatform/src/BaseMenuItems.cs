@@ -68,6 +68,7 @@ public class BaseMenuItems : Disposable
                 foreach (ProgramMenuItem item in Items)
                 {
                     result.Table.Add(item.ToDataRow(User, RunOption, count));
+                    count++;
                 }
             }
 
