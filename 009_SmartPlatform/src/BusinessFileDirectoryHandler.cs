@@ -61,7 +61,7 @@ public static class BusinessFileDirectoryHandler
             {
                 // Path.Combine may use '\\' on Windows, so it is replaced to keep the stored paths
                 // comparable.
-                string directoryPath = Path.Combine(path, directoryName).Replace("\\", "/") + "/";
+                string directoryPath = Path.Combine(path.Trim().TrimStart('/'), directoryName).Replace("\\", "/") + "/";
                 using (JsonList fieldsAndData = new JsonArray())
                 {
                     fieldsAndData.Add("DirectoryPath", directoryPath, FieldType.String);
@@ -112,8 +112,8 @@ public static class BusinessFileDirectoryHandler
         using SqlOption Option = new SqlOption(SqlSource.Platform);
 
         using JsonList Values = new JsonArray();
-        Values.Add("DirectoryId", 1);
-        Values.Add("DirLevel", deepLevel);
+        Values.Add("BusinessDirectoryId", 1);
+        Values.Add("DeepLevel", deepLevel);
         using AdvData result = Application.Query.ExecPro(user, runOption, Option, "GetRecursiveDirectories", Values);
         if (result.SqlResult.ResultType == ResultType.SuccessOperation)
         {
@@ -403,7 +403,7 @@ public static class BusinessFileDirectoryHandler
                 {
                     // Each new path is NewPath plus the stored path with "files/" removed. For
                     // example, "files/a/b/" copied to "files/x/" gives "files/x/a/b/".
-                    string desPath = NewPath + item.DirectoryPath.Replace("files/", "");
+                    string desPath = NewPath.Trim().TrimStart('/') + (item.DirectoryPath.StartsWith("files/") ? item.DirectoryPath.Substring("files/".Length) : item.DirectoryPath);
                     if (item.DirectoryId == sourceDirId)
                     {
                         SqlResult sqlResult = CreateDirectoryForCopy(User, RunOption, item.DirectoryName, desPath, desDirId);
@@ -413,9 +413,10 @@ public static class BusinessFileDirectoryHandler
                         continue;
                     }
 
-                    // Every non-root folder is created under the new root, so nested levels end up
-                    // flat under it even though their paths keep the nesting.
-                    var sqlResult1 = CreateDirectoryForCopy(User, RunOption, item.DirectoryName, desPath, newDirId);
+                    // Every non-root folder is created under the copy of its own parent, falling
+                    // back to the new root when that copy is not found.
+                    int newParentId = newDirIdsWithPath.FirstOrDefault(t => t.Item1 == item.ParentDirectoryId)?.Item2 ?? newDirId;
+                    var sqlResult1 = CreateDirectoryForCopy(User, RunOption, item.DirectoryName, desPath, newParentId);
                     var dirId = (int)sqlResult1.ResultId;
                     newDirIdsWithPath.Add(Tuple.Create(item.DirectoryId, dirId, desPath));
                     result.ResultType = sqlResult1.ResultType;
