@@ -222,9 +222,13 @@ internal static class BusinessIconManage
             MainForm.Items = new AdvObjectItems();
             MainForm.Action = new ActionResult(BaseUrl);
 
-            // No value is set on the BusinessIconId field here. Left empty, it makes SaveIcon take
+            // The BusinessIconId field carries the edited row's id. Left empty, it makes SaveIcon take
             // the insert path.
             AdvObjectItem Item = MainForm.Items.Add("BusinessIconId", ComponentType.Hidden);
+            if (!BaseDetail.IsNullOrEmpty("BusinessIconId"))
+            {
+                Item.Value = new ActionResult(BaseDetail["BusinessIconId"].ToString());
+            }
             Item = MainForm.Items.Add("BusinessId", ComponentType.Hidden);
             // BusinessId always comes from the caller, so a save stays on the business the form
             // was opened for.
@@ -363,14 +367,16 @@ internal static class BusinessIconManage
         // If the posted BusinessId does not parse, TryParse leaves 0, and the query then looks for
         // icons of business 0.
         int.TryParse(BaseDetail["BusinessId"].ToString(), out int IconBusinessId);
+        int.TryParse(BaseDetail["BusinessIconId"].ToString(), out int IconId);
 
         using (SqlOption Option = new SqlOption())
         {
-            // "top 1" returns at most one non-deleted icon for that business, and its values fill
-            // the form.
+            // "top 1" returns at most one non-deleted icon with that id for that business, and its
+            // values fill the form.
             using (DetailList Detail = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option,
                  "Select top 1 * from BusinessIcons where " +
-                 "(BusinessId=" + IconBusinessId.ToString() + ")and(Deleted=0)").ToRowDetail())
+                 "(BusinessId=" + IconBusinessId.ToString() + ")and(BusinessIconId=" + IconId.ToString() +
+                 ")and(Deleted=0)").ToRowDetail())
             {
                 // No matching row shows a warning that names the BusinessId passed in, not the
                 // parsed one.
