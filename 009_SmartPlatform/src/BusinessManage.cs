@@ -200,7 +200,7 @@ internal static class BusinessManage
                         }
                         // A logo that fails image validation is replaced with the default business
                         // icon, so no card renders a broken image.
-                        if (!Validation.IsValidImage(User, RunOption, Businesses["BusinessLogo"].ToString()))
+                        if (Businesses["BusinessLogo"] == null || !Validation.IsValidImage(User, RunOption, Businesses["BusinessLogo"].ToString()))
                         {
                             Businesses["BusinessLogo"] = User.GetIcon(RunOption, "/object/business.png");
                         }
