@@ -16,8 +16,8 @@ public class BusinessManifest : BaseManifest
     #region Span Constructor"
 
     /// <summary>
-    /// ManifestOverride is a comma list of enum numbers; parts that do not parse are skipped, and
-    /// numbers that are not enum members become browser. For example "1,x" adds one entry.
+    /// ManifestOverride is a comma list of enum numbers or names; parts that do not parse are skipped,
+    /// and numbers that are not enum members become browser. For example "1,x" adds one entry.
     /// </summary>
     public BusinessManifest(JsonList Base)
     {
@@ -35,6 +35,10 @@ public class BusinessManifest : BaseManifest
                         // This assumes the base class has already created display_override.
                         display_override.Add(Code.ToEnum<ManifestDisplay>(ovi, ManifestDisplay.browser));
                     }
+                    else if (Enum.TryParse(ov.Trim(), true, out ManifestDisplay ovd))
+                    {
+                        display_override.Add(ovd);
+                    }
                 }
             }
         }
@@ -50,8 +54,7 @@ public class BusinessManifest : BaseManifest
         if (display_override != null)
         {
             string display = "";
-            // The values are written as enum names, not as the numbers that the constructor
-            // parses.
+            // The values are written as enum names, which the constructor reads back by name.
             foreach(ManifestDisplay s in display_override)
             {
                 if (! String.IsNullOrEmpty(display))
