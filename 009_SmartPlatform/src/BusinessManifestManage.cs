@@ -240,13 +240,13 @@ internal static class BusinessManifestManage
 
                         Item = Page.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Edit));
-                        Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Edit/?businessId=" + BusinessId.ToString());
+                        Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Edit/?businessId=" + BusinessId.ToString() + "&BusinessManifestId=" + BaseDetail["BusinessManifestId"].ToString());
                         Item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page.ToString());
                         Item.SetAccess(User, RunOption, AccessRole.CanEdit);
 
                         Item = Page.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
                         Item.Title = new AdvObjectPart(User.Title(Titles.Delete));
-                        Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?businessId=" + BusinessId.ToString());
+                        Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?businessId=" + BusinessId.ToString() + "&BusinessManifestId=" + BaseDetail["BusinessManifestId"].ToString());
                         Item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page.ToString());
                         Item.SetAccess(User, RunOption, AccessRole.CanDelete);
                     }
@@ -316,12 +316,14 @@ internal static class BusinessManifestManage
             AdvObjectItem Item;
 
             Item = Form.Items.Add("BusinessManifestId", ComponentType.Hidden);
+            if (!BaseDetail.IsNullOrEmpty("BusinessManifestId")) { Item.Value = new ActionResult(BaseDetail["BusinessManifestId"].ToString()); }
 
             Item = Form.Items.Add("BusinessId", ComponentType.Hidden);
             Item.Value = new ActionResult(BusinessId.ToString());
 
             Item = Form.Items.Add("ManifestDevice", ComponentType.Select);
             Item.Title = new AdvObjectPart(User.Language.GetString("Device"));
+            if (!BaseDetail.IsNullOrEmpty("ManifestDevice")) { Item.Value = new ActionResult(BaseDetail["ManifestDevice"].ToString()); }
             Item.ItemIsRequired = true;
             Item.Data = Code.ToData(User, RunOption, typeof(DeviceMode));
             Item.AddAttribute(ItemAttribute.ColCount, 6);
