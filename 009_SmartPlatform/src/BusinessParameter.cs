@@ -186,7 +186,7 @@ public class BusinessParameters : BaseParameters
                 var Index = 0;
                 foreach (Disposable item in Items.Values)
                 {
-                    Data.Table.Add(item.ToData(Index));
+                    Data.Table.Add(item.ToData(Index++));
                 }
             }
             Data.SqlResult.ResultType = ResultType.Success;

@@ -82,13 +82,12 @@ public class ProgramPermissionSets : Disposable
         {
             if (string.IsNullOrEmpty(Text))
             {
-                // Index is never incremented, so every row is built with index 0.
                 var Index = 0;
                 foreach (ProgramPermissionSet Item in this)
                 {
                     if (Item != null)
                     {
-                        Data.Table.Add(Item.ToData(Index));
+                        Data.Table.Add(Item.ToData(Index++));
                     }
                 }
             }
@@ -101,7 +100,7 @@ public class ProgramPermissionSets : Disposable
                     {
                         if (Item.SetTitle.Contains(Text) || Item.SetName.Contains(Text))
                         {
-                            Data.Table.Add(Item.ToData(Index));
+                            Data.Table.Add(Item.ToData(Index++));
                         }
                     }
                 }

@@ -132,8 +132,7 @@ namespace SmartPlatform.Web
                     {
                         if (Item != null)
                         {
-                            // The index passed is always zero, so every row gets the same index.
-                            AdvDataRow BusinessRow = Item.ToData(index);
+                            AdvDataRow BusinessRow = Item.ToData(index++);
                             // Title, logo, cover and background are replaced with display values
                             // resolved for this user.
                             BusinessRow.AddReplace("BusinessTitle", User.Language.GetString(Item.BusinessTitle));
