@@ -297,6 +297,10 @@ static class BusinessPrograms
     /// </summary>
     public static ActionResult ReSetProgram(AdvUser User, RunOption RunOption, DetailList BaseDetail, int BusinessId)
     {
+        if (RunOption.Access.CanDelete == false)
+        {
+            return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.NotAccess, "ReSetProgram", ResultType.NotAccess.ToString(), User.Message(Messages.ErrorNotDeleteAccess));
+        }
 
         using (SqlOption sqloption = new SqlOption())
         {
