@@ -59,7 +59,7 @@ public static class BusinessRestrictHandler
     }
 
     /// <summary>
-    /// Returns at most one row for the business, with no Deleted filter.
+    /// Returns the rows of the business that are not soft-deleted.
     /// </summary>
     public static AdvData Loads(AdvUser User, RunOption RunOption, Business SelectBusiness)
     {
@@ -68,7 +68,7 @@ public static class BusinessRestrictHandler
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
             {
                 return Application.Query.ExecSQL(User, RunOption, SqlOption,
-                        "Select top 1 * from BusinessRestricts where BusinessId=" + SelectBusiness.BusinessId.ToString());
+                        "Select * from BusinessRestricts where (Deleted = 0) and BusinessId=" + SelectBusiness.BusinessId.ToString());
             }
         }
         else
