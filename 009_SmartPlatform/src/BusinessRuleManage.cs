@@ -120,6 +120,7 @@ public static class BusinessRuleManage
                 {
 
                     SqlResult result = new SqlResult();
+                    bool failed = false;
 
                     foreach (AdvObjectRule objr in ObjectRules)
                     {
@@ -147,13 +148,14 @@ public static class BusinessRuleManage
                                 {
                                     result = User.Business(RunOption).Query().ProInsert(User, RunOption, sqloption, "BusinessRules", BusinessRule, "BusinessRuleId");
                                 }
+                                if (result.ResultType != ResultType.Success) failed = true;
                             }
                         }
                     }
 
                     // The result holds only the last write's outcome. If no rule field was posted,
                     // it is still the fresh SqlResult created above.
-                    if (result.ResultType == ResultType.Success)
+                    if (!failed && result.ResultType == ResultType.Success)
                     {
                         return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Result), User.Message(Messages.SuccessSave)).Append(JavaScript.ShowPage("/admin/business/setting/"));
                     }
