@@ -94,8 +94,8 @@ public static class BusinessSettingHandler
     }
 
     /// <summary>
-    /// SettingName is not used; every setting row of the business goes through ProDelete, keyed by
-    /// BusinessId.
+    /// SettingName carries the id of the setting row to delete (callers pass SettingId); ProDelete
+    /// is keyed by BusinessSettingId.
     /// </summary>
     public static SqlResult Delete(AdvUser User, RunOption RunOption, int BusinessId, int SettingName)
     {
@@ -108,6 +108,7 @@ public static class BusinessSettingHandler
                 using (JsonList Values = new JsonArray())
                 {
                     Values.Add("BusinessId", BusinessId);
+                    Values.Add("BusinessSettingId", SettingName);
                     return User.Business(RunOption).Query().ProDelete(User, RunOption, SqlOption, "BusinessSettings", Values, "BusinessSettingId");
                 }
             }

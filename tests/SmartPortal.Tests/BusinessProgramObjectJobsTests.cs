@@ -65,6 +65,26 @@ public class BusinessProgramObjectJobsTests
     }
 
     [Fact]
+    public void DeletingABusinessSettingRemovesThatSettingAlone()
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        {
+            // Two settings of business 1; the one saved first is kept, the second is deleted.
+            using (var Kept = new BusinessSetting("JobKept", "1") { BusinessId = 1 })
+            using (var Gone = new BusinessSetting("JobGone", "2") { BusinessId = 1 })
+            {
+                Assert.Equal(ResultType.Success, BusinessSettingHandler.Save(User, RunOption, null, Kept).ResultType);
+                Assert.Equal(ResultType.Success, BusinessSettingHandler.Save(User, RunOption, null, Gone).ResultType);
+            }
+            int GoneId = Convert.ToInt32(Portal.Scalar("select BusinessSettingId from BusinessSettings where SettingName='JobGone' and Deleted=0"));
+            BusinessSettingHandler.Delete(User, RunOption, 1, GoneId);
+            Assert.Null(Portal.Scalar("select BusinessSettingId from BusinessSettings where SettingName='JobGone' and Deleted=0"));
+            Assert.NotNull(Portal.Scalar("select BusinessSettingId from BusinessSettings where SettingName='JobKept' and Deleted=0"));
+        }
+    }
+
+    [Fact]
     public async Task ProgramIsCreatedFromItsFormAndOpensInRunMode()
     {
         string Form = await Get("/admin/program/insert/");
