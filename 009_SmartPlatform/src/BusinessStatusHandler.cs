@@ -111,7 +111,7 @@ public static class BusinessStatusHandler
 
     /// <summary>
     /// Re-entry guard shared by every caller in the process. It is a plain static bool with no
-    /// lock, and the finally block always resets it.
+    /// lock, and the finally block of the call that set it resets it.
     /// </summary>
     private static bool _notificationSavingStatus;
 
@@ -120,11 +120,13 @@ public static class BusinessStatusHandler
     /// </summary>
     public static SqlResult GetAndSavePublicBusinessNotifications(AdvUser user, RunOption runOption, Business Business)
     {
+        bool ownsFlag = false;
         try
         {
             if (!_notificationSavingStatus)
             {
                 _notificationSavingStatus = true;
+                ownsFlag = true;
 
                 (bool HasSyncData, int SyncId, string LastSyncDate) = GetSyncDate(user, runOption);
                 // HasSyncData is false both when no sync row exists and when the query layer is
@@ -170,9 +172,12 @@ public static class BusinessStatusHandler
         }
         finally
         {
-            // The flag is reset even on early returns and exceptions, so a failed run never blocks
-            // later calls.
-            _notificationSavingStatus = false;
+            // The call that set the flag resets it even on early returns and exceptions, so a
+            // failed run never blocks later calls.
+            if (ownsFlag)
+            {
+                _notificationSavingStatus = false;
+            }
         }
     }
 
@@ -233,7 +238,7 @@ public static class BusinessStatusHandler
     {
         using SqlOption? option = new SqlOption(SqlSource.Platform);
         string Query = $"Select top 1 * from [dbo].[UserBusinessNotifications] where BusinessNotificationServerId= '{id}' and Deleted=0 and IsExecuted=0";
-        AdvData result = Application.Query.ExecSQL(user, runOption, option, Query);
+        using AdvData result = Application.Query.ExecSQL(user, runOption, option, Query);
         if (result.Read())
         {
             int serverId = int.Parse(result["BusinessNotificationUserId"].ToString() ?? "-1");
