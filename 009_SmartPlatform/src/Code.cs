@@ -910,9 +910,9 @@ public static class Code
 
     public static bool Check(AdvUser User, string Input, FieldType FieldType)
     {
-        if (!Regex.IsMatch(Input, @"^[a-zA-Z'./s]{1,40}$"))
+        if (Regex.IsMatch(Input, @"^[a-zA-Z'./s]{1,40}$"))
         {
-            throw new FormatException("Invalid name format");
+            return true;
         }
 
         if (!Regex.IsMatch(Input, @"^(?=.*\d)(?=.*[a-z])(?=.*[A-Z]).{6,16}$"))
