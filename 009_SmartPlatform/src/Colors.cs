@@ -107,7 +107,7 @@ public static class Colors {
     /// 5%. Convert.ToInt32 rounds halves to even rather than truncating.
     /// </summary>
     public static Color GetPersent(decimal Index) {
-        return Change(IndexColor[Convert.ToInt32(Index % 10)], (Convert.ToInt32(new decimal(90) - (Index / new decimal(10)) * new decimal(10))));
+        return Change(IndexColor[Convert.ToInt32(Index % 10) % 10], (Convert.ToInt32(new decimal(90) - (Index / new decimal(10)) * new decimal(10))));
     }
 
     /// <summary>

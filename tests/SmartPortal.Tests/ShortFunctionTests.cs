@@ -70,6 +70,12 @@ public class ShortFunctionTests
     }
 
     [Fact]
+    public void ColorPercentRoundsToTheNearestEntry()
+    {
+        Assert.Equal(Run(ShortFunction.Color, "20", "percent"), Run(ShortFunction.Color, "19.6", "percent"));
+    }
+
+    [Fact]
     public void ConditionsChooseTheirArgument()
     {
         Assert.Equal("yes", Run(ShortFunction.If, "true", "yes", "no"));
