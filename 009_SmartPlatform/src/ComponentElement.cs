@@ -1040,7 +1040,7 @@ public abstract class ComponentElement : Element
                         Data = new AdvData();
                         if (Source.Contains('\n'))
                         {
-                            Source = Source.Replace('\n', ',').Replace('\r', '\0');
+                            Source = Source.Replace('\n', ',').Replace("\r", "");
                         }
                         foreach (var part in Source.Split(','))
                         {
