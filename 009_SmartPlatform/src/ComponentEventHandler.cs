@@ -81,7 +81,7 @@ public static class ComponentEventHandler
                 }
             }
             string _ExistId = Application.Query.ExecSQLScaler(User, RunOption, _Option,
-                "Select ObjectElementEventId from ObjectElementEvents where (ObjectElementId=" + ObjectOption.ObjectId.ToString() + ")and(ObjectElementEventId=" + ObjectOption.ObjectDetailId.ToString() + ")and(Deleted=0)" + _Parent, "ObjectElementEventId").Result.ToString();
+                "Select ObjectElementEventId from ObjectElementEvents where (ObjectElementId=" + ObjectOption.ObjectId.ToString() + ")and(ObjectElementItemId=" + ObjectOption.ObjectDetailId.ToString() + ")and(Deleted=0)" + _Parent, "ObjectElementEventId").Result.ToString();
 
             if (!string.IsNullOrEmpty(_ExistId))
             {

@@ -98,7 +98,7 @@ namespace SmartPlatform
                         return R;
                     }
                 }
-                if (!String.IsNullOrEmpty(Application.Query.ExecSQLScaler(User, RunOption, O, "Select ObjectElementEventId from ObjectElementEvents where (ObjectElementId=" + ObjectOption.ObjectElementId.ToString() + ")and(ObjectElementEventId=" + ObjectOption.ObjectElementEventId.ToString() + ")and(Deleted=0)" + FilterClause.ToString(), "ObjectElementEventId").Result.ToString()))
+                if (!String.IsNullOrEmpty(Application.Query.ExecSQLScaler(User, RunOption, O, "Select ObjectElementEventId from ObjectElementEvents where (ObjectElementId=" + ObjectOption.ObjectElementId.ToString() + ")and(ObjectElementItemId=" + ObjectOption.ObjectElementItemId.ToString() + ")and(Deleted=0)" + FilterClause.ToString(), "ObjectElementEventId").Result.ToString()))
                 {
                     R.ResultType = ResultType.DuplicateValue;
                     R.Note = User.Message(Messages.ErrorExistData);
