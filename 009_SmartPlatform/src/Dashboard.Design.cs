@@ -198,6 +198,9 @@ internal static class DesignDashboard
     /// </summary>
     public static ActionResult Save(AdvUser User, RunOption RunOption, DetailList BaseDetail, Dashboard Board)
     {
+        if (!RunOption.Access.CanEdit)
+            return JavaScript.ShowNotice(LogType.Error, User.Title(Titles.Access), User.Message(Messages.ErrorInSave));
+
         using (DashboardItem Item = new DashboardItem(BaseDetail))
         {
             SqlResult sResult = BoardItemControl.SaveItem(User, RunOption, Item);
@@ -432,9 +435,8 @@ internal static class DesignDashboard
                 if (BaseDetail["BoardId"] != null)
                 {
                     aItem = LinkItem.Items.Add("Refresh", ComponentType.Button, HtmlButtonType.Ultra);
-                    // MenuPlatform.ToString() becomes the action segment, so it has to match a
-                    // case in show. The WebApp value does not match "app".
-                    aItem.Action = User.CreateUrl(RunOption, "/admin/dashboard/design/" + MenuPlatform.ToString() + "/?BoardId=" + BaseDetail["BoardId"].ToString());
+                    // Refresh uses the "show" action, the same one the graphic tab redraws from.
+                    aItem.Action = User.CreateUrl(RunOption, "/admin/dashboard/design/show/?BoardId=" + BaseDetail["BoardId"].ToString());
                     aItem.Title = new AdvObjectPart(User.Title(Titles.Refresh));
                     aItem.Image = new AdvObjectImage("refresh.png");
                     // Refresh redraws only the graphic tab, not the whole page.
