@@ -495,6 +495,7 @@ public static class DashboardForm
                     //----------------------------------------------
                     User.Business(RunOption).Query().RunSQL(User, RunOption, TSqlOption, "update BoardItems set Deleted=1 where BoardId=" + Board.BoardId.ToString());
                     User.Business(RunOption).Query().ProDelete(User, RunOption, TSqlOption, "Boards", TDetail, "BoardId");
+                    User.Program(RunOption).Dashboards.Remove(Board);
                 }
 
                 using (ActionResult TResult = JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Result), User.Message(Messages.SuccessDelete), ""))
