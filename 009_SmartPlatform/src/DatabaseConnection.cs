@@ -92,10 +92,9 @@ public class DatabaseConnection : Disposable {
             // are skipped.
             foreach (string s in ConnectionString.Split(';')) {
                 if (!string.IsNullOrEmpty(s)) {
-                    // A segment with no '=' or with more than one gives a length other than 2, so
-                    // it is ignored entirely. For example "Password=a=b" splits into three parts
-                    // and Password stays unset.
-                    string[] s1 = s.Split('=');
+                    // A segment is split at its first '=' only, so a value may itself contain '='.
+                    // A segment with no '=' gives a length other than 2, so it is ignored entirely.
+                    string[] s1 = s.Split(new char[] { '=' }, 2);
                     if (s1.Length == 2) {
                         // Keys are matched case-insensitively but exactly, so spaces around the
                         // key or around '=' prevent a match. Values are kept as written, including
