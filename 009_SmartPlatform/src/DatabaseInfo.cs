@@ -97,7 +97,7 @@ public class DatabaseInfo : Disposable {
             if (!string.IsNullOrEmpty(Name)) {
                 // The name is quoted with single quotes before being placed into the SQL text. The
                 // loop keeps the values of the last row returned.
-                using (AdvData databaseDetail = User.Program(RunOption, ProgramId).Query(User, RunOption).ExecSQL(User, RunOption, sqlOption, "select * from sys.databases where name=" + Code.Quote(Name, "'"))) {
+                using (AdvData databaseDetail = User.Program(RunOption, ProgramId).Query(User, RunOption).ExecSQL(User, RunOption, sqlOption, "select d.*, owner = SUSER_SNAME(d.owner_sid), status = d.state_desc, db_size = (select CAST(SUM(mf.size) * 8. / 1024 AS DECIMAL(8, 2)) from sys.master_files mf WHERE mf.database_id = d.database_id) from sys.databases d where d.name=" + Code.Quote(Name, "'"))) {
                     while (databaseDetail.Read()) {
                         // These null checks only skip missing columns. A DBNull value still passes
                         // and becomes its ToString() text.
