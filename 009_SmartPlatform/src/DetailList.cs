@@ -43,9 +43,8 @@ public class DetailList : Disposable {
 
     public DetailList(string[] Base, string Split = "") {
         foreach (string item in Base) {
-            // Only one character after the separator is skipped, so the separator is expected to
-            // be one character long; e.g. "a=1" with "=" gives a with value "1".
-            if (item.Contains(Split)) this.Add(item.Substring(0, item.IndexOf(Split)), item.Substring(item.IndexOf(Split) + 1));
+            // The value starts after the separator; e.g. "a=1" with "=" gives a with value "1".
+            if (!string.IsNullOrEmpty(Split) && item.Contains(Split)) this.Add(item.Substring(0, item.IndexOf(Split)), item.Substring(item.IndexOf(Split) + Split.Length));
         }
     }
     public int Count {
@@ -118,8 +117,8 @@ public class DetailList : Disposable {
         set {
             if (Items != null) {
                 DetailItem Result = this[name];
-                // This assigns the local variable only, so the list is left unchanged.
-                if (Result != null) Result = value;
+                // Replaces the stored item at its position in this list.
+                if (Result != null) Items[Items.FindIndex(x => x == Result)] = value;
                 else {
                     if (SaveError) {
                         using (RunOption RunOption = new RunOption("DetailList", ActType.none)) { Application.Savelog(null, RunOption, LogType.Error, ResultType.UnKnown, "Detail", "Can not Found Detail " + name, ""); }
@@ -138,8 +137,8 @@ public class DetailList : Disposable {
         set {
             if (Items != null) {
                 DetailItem Result = this[Name, Title];
-                // This assigns the local variable only, so the list is left unchanged.
-                if (Result != null) { Result = value; }
+                // Replaces the stored item at its position in this list.
+                if (Result != null) { Items[Items.FindIndex(x => x == Result)] = value; }
             }
         }
     }
@@ -234,7 +233,7 @@ public class DetailList : Disposable {
             Result.DetailValue = DetailValue;
             return Result;
         } else {
-            return Add(DetailName, DetailValue, null);
+            return Add(DetailName, DetailValue, null, FieldType);
         }
     }
     public DetailItem Add(string DetailName, bool DetailValue) { return Add(DetailName, DetailValue, null, FieldType.Boolean); }
@@ -403,7 +402,7 @@ public class DetailList : Disposable {
                             if (!string.IsNullOrEmpty(item.ToString())) Result.Append("'" + item.ToString().Replace("'", "''") + "',"); else Result.Append("'',");
                             break;
                         case FieldType.nvarchar: if (!string.IsNullOrEmpty(item.ToString())) Result.Append("N'" + item.ToString().Replace("'", "''") + "',"); else Result.Append("'',"); break;
-                        default: Result.Append(item.ToString() + ","); break;
+                        default: Result.Append("'" + item.ToString().Replace("'", "''") + "',"); break;
                     }
                 }
             }
