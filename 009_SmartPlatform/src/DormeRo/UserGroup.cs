@@ -110,6 +110,14 @@ namespace DormeRo
             return null;
         }
         public void Clear(){ if (Items != null) Items.Clear(); }
+        private UserGroup FindGroup(long GroupId)
+        {
+            UserGroup Found = this[GroupId];
+            if (Found != null || Items == null) return Found;
+            foreach (UserGroup Item in Items)
+                if (Item != null && Item.Groups != null && (Found = Item.Groups.FindGroup(GroupId)) != null) return Found;
+            return null;
+        }
         /// <summary>
         /// Moves every group whose parent is in this list into that parent's Groups. The index
         /// advances only when nothing is removed, because removal shifts the next item into the
@@ -123,7 +131,7 @@ namespace DormeRo
                 // ParentId 0 marks a top-level group, which stays in this list.
                 if (Items[Index].ParentId != 0)
                 {
-                    UserGroup ParentUserGroup = this[Items[Index].ParentId];
+                    UserGroup ParentUserGroup = FindGroup(Items[Index].ParentId);
                     if (ParentUserGroup != null)
                     {
                         if (ParentUserGroup.Groups == null) ParentUserGroup.Groups = new UserGroups();
