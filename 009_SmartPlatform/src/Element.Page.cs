@@ -216,6 +216,7 @@ public class HtmlPager : ComponentElement
                 // The link target is chosen in this order: the item's Action, then the PagingUrl
                 // attribute, then the current page's path and query.
                 string PagingUrl = Item.Action.ToString();
+                bool IsRequestUrl = false;
                 if (string.IsNullOrEmpty(PagingUrl) && Item.CheckAttribute(ItemAttribute.PagingUrl))
                 {
                     PagingUrl = Item.GetAttribute(ItemAttribute.PagingUrl);
@@ -223,10 +224,12 @@ public class HtmlPager : ComponentElement
                 else if (string.IsNullOrEmpty(PagingUrl))
                 {
                     PagingUrl = RunOption.Page.PathAndQuery(RunOption, BaseDetail);
+                    IsRequestUrl = true;
                 }
 
-                // Shortcodes are compiled only when the URL contains both '[' and ']'.
-                if (PagingUrl.Contains('[') && PagingUrl.Contains(']'))
+                // Shortcodes are compiled only when the URL contains both '[' and ']' and does not
+                // come from the current request.
+                if (!IsRequestUrl && PagingUrl.Contains('[') && PagingUrl.Contains(']'))
                 {
                     PagingUrl = ShortCodes.Compile(User, RunOption, PagingUrl, DataRow, BaseDetail);
                 }
@@ -250,22 +253,22 @@ public class HtmlPager : ComponentElement
                 }
 
                 // The page size is chosen in this order: the item attribute, then the run-option
-                // attribute, then Application.MaxRowCount. A value that does not parse falls
-                // through to the next source.
+                // attribute, then Application.MaxRowCount. A value that does not parse, or is 0,
+                // falls through to the next source.
                 int PagingCount = Application.MaxRowCount;
-                if (Item.CheckAttribute(ItemAttribute.PagingCount) && int.TryParse(Item.GetAttribute(User, RunOption, ItemAttribute.PagingCount, DataRow, BaseDetail), out int X_PagingCount))
+                if (Item.CheckAttribute(ItemAttribute.PagingCount) && int.TryParse(Item.GetAttribute(User, RunOption, ItemAttribute.PagingCount, DataRow, BaseDetail), out int X_PagingCount) && X_PagingCount != 0)
                 {
                     PagingCount = X_PagingCount;
                 }
-                else if (RunOption.CheckAttribute(ItemAttribute.PagingCount) && int.TryParse(RunOption.GetAttribute(User, RunOption, ItemAttribute.PagingCount, DataRow, BaseDetail), out int M_PagingCount))
+                else if (RunOption.CheckAttribute(ItemAttribute.PagingCount) && int.TryParse(RunOption.GetAttribute(User, RunOption, ItemAttribute.PagingCount, DataRow, BaseDetail), out int M_PagingCount) && M_PagingCount != 0)
                 {
                     PagingCount = M_PagingCount;
                 }
 
                 // Total is the page count, rounded up. For example, 95 rows at 20 per page gives
                 // 95 / 20 = 4.75, so Total is 5. The float division keeps the remainder, where int
-                // division would drop the last partial page. A PagingCount of 0 divides by zero in
-                // float and gives infinity, not an exception.
+                // division would drop the last partial page. A PagingCount of 0 is never used here,
+                // since it falls through to the next source above.
                 int Total = Convert.ToInt32(Math.Ceiling(RowCount / Convert.ToSingle(PagingCount)));
                 // The window reaches five pages either side of the current page. For example, with
                 // PageIndex 12 the window starts at 7 and ends at 17. For pages 1 to 5 it starts
