@@ -904,7 +904,7 @@ public static class ElementCompiler
 					}
 					// With widths 300, 300 and 400 the sum is 1000, giving 30, 30 and 40. The
 					// ItemShow condition is evaluated again here, once per item in each pass.
-					Item.RealWidth = decimal.Round((Item.ItemWidth * 100) / sumItemWidth, 2);
+					Item.RealWidth = decimal.Round(((Item.ItemWidth <= 1 ? decimal.Round(Item.ItemWidth * 1000, 2) : Item.ItemWidth) * 100) / sumItemWidth, 2);
 					sumCalc += Item.RealWidth;
 				}
 			}
