@@ -430,9 +430,9 @@ internal static class UserDashboardItemHandler {
   public static SqlResult Delete(AdvUser User, RunOption RunOption, UserDashboard Board) {
     using (SqlOption Option = new SqlOption(SqlSource.Platform)) {
       using (JsonList Items = new JsonArray()) {
-        Items.Add("BoardId", Board.UserBoardId);
-        Application.Query.RunSQL(User, RunOption, Option, "update BoardItems set delete=1 where BoardId=" + Board.UserBoardId.ToString());
-        return Application.Query.ProDelete(User, RunOption, Option, "Boards", Items, "BoardId");
+        Items.Add("UserBoardId", Board.UserBoardId);
+        Application.Query.RunSQL(User, RunOption, Option, "update UserBoardItems set Deleted=1 where UserBoardId=" + Board.UserBoardId.ToString());
+        return Application.Query.ProDelete(User, RunOption, Option, "UserBoards", Items, "UserBoardId");
       }
     }
   }
