@@ -285,9 +285,8 @@ public class FieldList : Disposable
                 Base.Add(Item);
             }
         }
-        // The sort compares FieldPosition as strings, so "10" comes before "9" in descending order
-        // ("9" > "10" as text).
-        return Base.GetFieldItem().OrderByDescending(x => x.FieldPosition).ToList();
+        // The sort follows FieldOrder, the FieldPosition as a number, in ascending order.
+        return Base.GetFieldItem().OrderBy(x => x.FieldOrder).ToList();
     }
 
     /// <summary>
