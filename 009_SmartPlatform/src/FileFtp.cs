@@ -103,7 +103,7 @@ public class FileFtp : FileSystem
                         Directories = new AdvDirectories();
                     }
                     AdvDirectory directory = new AdvDirectory(info.Name, path + info.Name, "");
-                    directory.Items = this.Directories(User, RunOption, path + info.Name + "/", SearchPattern, Level = Level - 1);
+                    directory.Items = this.Directories(User, RunOption, path + info.Name + "/", SearchPattern, Level - 1);
                     Directories.Add(directory);
                 }
             }
@@ -165,6 +165,7 @@ public class FileFtp : FileSystem
                     FileAddress = "";
                     return new ActionResult(Message1.ToString());
                 }
+                IsCompileCaptcha1 = true;
             }
             if (IsShowCaptcha && !IsCompileCaptcha1)
             {
@@ -237,6 +238,22 @@ public class FileFtp : FileSystem
             case ".asp":
             case ".exe":
             case ".aspx":
+            case ".ashx":
+            case ".asmx":
+            case ".axd":
+            case ".asa":
+            case ".cer":
+            case ".cshtml":
+            case ".vbhtml":
+            case ".config":
+            case ".svc":
+            case ".shtml":
+            case ".phtml":
+            case ".jspx":
+            case ".cgi":
+            case ".pl":
+            case ".bat":
+            case ".cmd":
                 FileAddress = "";
                 return new ActionResult("Error:Can not support this Extension");
             default:
@@ -310,7 +327,8 @@ public class FileFtp : FileSystem
                 PData = new byte[(int)RunOption.Page.Context.Request.Form.Files["Data"].Length];
                 using (System.IO.BinaryReader reader = new System.IO.BinaryReader(RunOption.Page.Context.Request.Form.Files["Data"].OpenReadStream()))
                 {
-                    reader.Read(PData, 0, PData.Length);
+                    int total = 0, count;
+                    while (total < PData.Length && (count = reader.Read(PData, total, PData.Length - total)) > 0) total += count;
                 }
             }
             catch (Exception ex)
@@ -325,7 +343,8 @@ public class FileFtp : FileSystem
             {
                 PData = new byte[(int)RunOption.Page.Context.Request.ContentLength];
                 using System.IO.BinaryReader reader = new System.IO.BinaryReader(RunOption.Page.Context.Request.Body);
-                reader.Read(PData, 0, PData.Length);
+                int total = 0, count;
+                while (total < PData.Length && (count = reader.Read(PData, total, PData.Length - total)) > 0) total += count;
             }
             catch (Exception ex)
             {

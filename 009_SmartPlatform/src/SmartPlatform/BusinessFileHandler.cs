@@ -681,6 +681,22 @@ public static class BusinessFileHandler
             case ".asp":
             case ".exe":
             case ".aspx":
+            case ".ashx":
+            case ".asmx":
+            case ".axd":
+            case ".asa":
+            case ".cer":
+            case ".cshtml":
+            case ".vbhtml":
+            case ".config":
+            case ".svc":
+            case ".shtml":
+            case ".phtml":
+            case ".jspx":
+            case ".cgi":
+            case ".pl":
+            case ".bat":
+            case ".cmd":
                 Message = "Error:Can not support this Extension";
                 FileAddress = "";
                 return false;
