@@ -120,9 +120,9 @@ public static class FunctionBase
 	public static string GetParam(JsonList Detail, int Index, string DefaultValue = "")
 	{
 		string Param = (Detail[Index] == null ? DefaultValue : Detail[Index].ToString());
-		if (Param.StartsWith('\'') && Param.EndsWith('\''))
+		if (Param.Length > 1 && Param.StartsWith('\'') && Param.EndsWith('\''))
 			Param = Param.Substring(1, Param.Length - 2);
-		else if (Param.StartsWith('"') && Param.EndsWith('"'))
+		else if (Param.Length > 1 && Param.StartsWith('"') && Param.EndsWith('"'))
 			Param = Param.Substring(1, Param.Length - 2);
 		return Param;
 	}
@@ -141,9 +141,9 @@ public static class FunctionBase
 			string Param = Detail[Index].ToString();
 			if (!string.IsNullOrEmpty(Param))
 			{
-				if (Param.StartsWith('\'') && Param.EndsWith('\''))
+				if (Param.Length > 1 && Param.StartsWith('\'') && Param.EndsWith('\''))
 					Param = Param.Substring(1, Param.Length - 2);
-				else if (Param.StartsWith('"') && Param.EndsWith('"'))
+				else if (Param.Length > 1 && Param.StartsWith('"') && Param.EndsWith('"'))
 					Param = Param.Substring(1, Param.Length - 2);
 
 				if (!string.IsNullOrEmpty(Param))
@@ -175,9 +175,9 @@ public static class FunctionBase
 			string Param = Detail[Index].ToString();
 			if (!string.IsNullOrEmpty(Param))
 			{
-				if (Param.StartsWith('\'') && Param.EndsWith('\''))
+				if (Param.Length > 1 && Param.StartsWith('\'') && Param.EndsWith('\''))
 					Param = Param.Substring(1, Param.Length - 2);
-				else if (Param.StartsWith('"') && Param.EndsWith('"'))
+				else if (Param.Length > 1 && Param.StartsWith('"') && Param.EndsWith('"'))
 					Param = Param.Substring(1, Param.Length - 2);
 
 				// A quoted empty value such as '' resolves to the empty string rather than to a

@@ -67,6 +67,7 @@ public class ShortFunctionTests
         Assert.Equal("\\u00E9t\\u00E9", Run(ShortFunction.ToUnicode, "été"));
         Assert.Equal("été", Run(ShortFunction.Unicode, "\\u00E9t\\u00E9"));
         Assert.Equal("a%2Cb", Run(ShortFunction.Ultra, "'a,b'"));
+        Assert.Equal("'", Run(ShortFunction.Unicode, "'"));
     }
 
     [Fact]
