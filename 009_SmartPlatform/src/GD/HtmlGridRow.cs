@@ -119,6 +119,8 @@ namespace GD {
                         return Header(User, RunOption, Item, Parent, DrawOption, DataRow, BaseDetail);
                     case DrawPosition.Footer:
                         return Footer(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
+                    case DrawPosition.Filter:
+                        return Filter(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
                     case DrawPosition.Main:
                     default:
                         return Main(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
