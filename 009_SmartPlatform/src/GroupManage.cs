@@ -416,6 +416,14 @@ internal static class GroupManage
 
     private static ActionResult SaveGroup(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
+        if (BaseDetail.IsNullOrEmpty("GroupId") && RunOption.Access.CanInsert != true)
+        {
+            return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorNotInsertAccess), "");
+        }
+        if (!BaseDetail.IsNullOrEmpty("GroupId") && RunOption.Access.CanEdit != true)
+        {
+            return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorNotEditAccess), "");
+        }
         StringBuilder sBusinessCondition = new StringBuilder("and(BusinessId=" + User.BusinessId + " or BusinessId = 0)");
 
         using (SqlOption Are = new SqlOption())
