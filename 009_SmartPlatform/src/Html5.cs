@@ -27,9 +27,9 @@ public class Html5 : Disposable
                 {
                     string value = attr[i].Substring(attr[i].IndexOf('=') + 1);
                     // Surrounding double quotes are stripped only when the value is longer than
-                    // two characters; single quotes are stripped at any length. Remaining double
+                    // two characters, single quotes when it has two or more. Remaining double
                     // quotes become single quotes so Save can wrap values in double quotes.
-                    if (value.Length > 2 && value.StartsWith('\"') && value.EndsWith('\"') || value.StartsWith('\'') && value.EndsWith('\''))
+                    if ((value.Length > 2 && value.StartsWith('\"') && value.EndsWith('\"')) || (value.Length > 1 && value.StartsWith('\'') && value.EndsWith('\'')))
                     {
                         value = value.Substring(1, value.Length - 2);
                     }
@@ -203,7 +203,7 @@ public class Html5 : Disposable
                         {
                             if (tmp.Attributes != null
                                 && !string.IsNullOrEmpty(tmp.Attribute("class"))
-                                && tmp.Attribute("class").Contains(Parameters[i].Replace(".", "")))
+                                && Array.IndexOf(tmp.Attribute("class").Split(' '), Parameters[i].Replace(".", "")) > -1)
                             {
                                 selector(tmp);
                             }
@@ -232,6 +232,10 @@ public class Html5 : Disposable
         {
             i = Html.IndexOf("<div", i);
             string DetailValue = Code.GetTagBetween(Html, "<div", "</div>", i, out i);
+            if (i == -1)
+            {
+                i = Html.Length;
+            }
             DetailItem item = details.Append("div", ("<div" + DetailValue + "</div>"));
             if (DetailValue.Contains("<div"))
             {
