@@ -98,7 +98,7 @@ public class HtmlAccordion : ComponentElement
             {
                 using (AdvObjectItems containerItems = new AdvObjectItems())
                 {
-                    AdvObjectItem AccordionItem = containerItems.Add($"{Name}body[_Index]", ComponentType.Division);
+                    AdvObjectItem AccordionItem = containerItems.Add(Item.Id.ToString(), ComponentType.Division);
                     AccordionItem.Class.Append("sp-accordion-item");
 
                     AccordionItem.Items = new AdvObjectItems();
@@ -108,9 +108,9 @@ public class HtmlAccordion : ComponentElement
                     HeaderItem.AddAttribute(ItemAttribute.Ultra_Role, "toggle");
                     HeaderItem.AddAttribute(ItemAttribute.Ultra_Target, $"{Name}body[_Index]");
 
-                    // The header and body share the parent item's id; only the body name is used
-                    // for the toggle target.
-                    AdvObjectItem BodyItem = AccordionItem.Items.Add(Item.Id.ToString(), ComponentType.Division);
+                    // The header takes the parent item's id; the body name is used for the toggle
+                    // target.
+                    AdvObjectItem BodyItem = AccordionItem.Items.Add($"{Name}body[_Index]", ComponentType.Division);
                     BodyItem.Class.Append("sp-accordion-body");
                     BodyItem.Class.Append("sp-none");
                     // The body takes the accordion's child items as its content.
