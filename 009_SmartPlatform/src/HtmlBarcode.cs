@@ -49,18 +49,18 @@ public class HtmlBarcode : ComponentElement
             switch (BarcodeType.ToLower())
             {
                 case "code39":
-                    // The value is appended to the URL as is, so characters such as "&" or "#"
-                    // would change the query string.
-                    WebUrl = "/platform/barcode/?d=" + BarcodeValue;
+                    // The value is escaped before it is appended to the URL, so characters such as
+                    // "&" or "#" stay part of the value.
+                    WebUrl = "/platform/barcode/?d=" + Uri.EscapeDataString(BarcodeValue ?? "");
                     break;
                 case "code128":
-                    WebUrl = "/platform/barcode/?d=" + BarcodeValue;
+                    WebUrl = "/platform/barcode/?d=" + Uri.EscapeDataString(BarcodeValue ?? "");
                     break;
                 case "qr_code":
-                    WebUrl = "/platform/barcode2d/?d=" + BarcodeValue;
+                    WebUrl = "/platform/barcode2d/?d=" + Uri.EscapeDataString(BarcodeValue ?? "");
                     break;
                 default:
-                    WebUrl = "/platform/barcode/?d=" + BarcodeValue;
+                    WebUrl = "/platform/barcode/?d=" + Uri.EscapeDataString(BarcodeValue ?? "");
                     break;
             }
             int _Id = Item.Id;
