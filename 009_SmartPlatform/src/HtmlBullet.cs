@@ -68,9 +68,9 @@ internal class HtmlBullet : ComponentElement
     #region Options
     public override JsonList Options()
     {
-        using (JsonList Options = new JsonArray())
+        JsonList Options = new JsonArray();
         {
-            // The list is returned after the using block disposes it, so callers get a disposed
+            // The list is returned without being disposed, so callers get a usable
             // object.
             return Options;
         }
