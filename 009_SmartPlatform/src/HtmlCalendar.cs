@@ -147,7 +147,7 @@ public class HtmlCalendar:ComponentElement
         HtmlTag Title = Tag.Add(Item.Id.ToString(), "div");
         Title.Class.Append("sp-calendar-title");
         HtmlTag TitleA = Title.Add(Item.Id.ToString(), "a");
-        TitleA.AddAttribute("calendar-url", Url + "/months/?Month=" + AdvDate.ToString(User.Zone, CalendarType, Date, false) + ReturnUrl);
+        TitleA.AddAttribute("calendar-url", Url + "/months/?Month=" + AdvDate.Year(CalendarType, Date) + "/" + AdvDate.Month(CalendarType, Date) + ReturnUrl);
         TitleA.AddAttribute("calendar-target", "div" + Name);
         TitleA.AddAttribute("ultra-value", "");
         TitleA.InnerHtml.Append(AdvDate.ToString(User.Zone, CalendarType, Date, false));
@@ -182,7 +182,7 @@ public class HtmlCalendar:ComponentElement
         HtmlTag SelectorMonth = Selector.Add(Item.Id.ToString(), "div");
         SelectorMonth.Class.Append("sp-calendar-month");
         HtmlTag SelectorMonthA = SelectorMonth.Add(Item.Id.ToString(), "a");
-        SelectorMonthA.AddAttribute("calendar-url", Url + "/months/?Month=" + AdvDate.ToString(User.Zone, CalendarType, Date, false) + ReturnUrl);
+        SelectorMonthA.AddAttribute("calendar-url", Url + "/months/?Month=" + AdvDate.Year(CalendarType, Date) + "/" + AdvDate.Month(CalendarType, Date) + ReturnUrl);
         SelectorMonthA.AddAttribute("calendar-target", "div" + Name);
         SelectorMonthA.AddAttribute("ultra-value", "");
         // Adding zero months leaves the date unchanged; the label is the current year/month.
@@ -262,16 +262,15 @@ public class HtmlCalendar:ComponentElement
                     A.AddAttribute("ultra-value", AdvDate.ToString(User.Zone, CalendarType, _date, false));
                     if(CalendarMode == CalendarMode.Dialog)
                         A.AddAttribute("ultra-close", "true");
-                    // The day number uses the user's own calendar type, not the CalendarType
-                    // passed in, so the two can differ when BaseDetail overrides the type.
-                    A.InnerHtml.Append(AdvDate.ToString(User, RunOption, User.CalendarType(RunOption), _date, "dd"));
+                    // The day number uses the CalendarType passed in, the same as the grid.
+                    A.InnerHtml.Append(AdvDate.ToString(User, RunOption, CalendarType, _date, "dd"));
                 }
                 else
                 {
                     HtmlTag A = Day.Add(Item.Id.ToString(), "span");
                     A.AddAttribute("title", AdvDate.ToString(User.Zone, CalendarType, _date, false));
                     A.AddAttribute("ultra-value", AdvDate.ToString(User.Zone, CalendarType, _date, false));
-                    A.InnerHtml.Append(AdvDate.ToString(User, RunOption, User.CalendarType(RunOption), _date, "dd"));
+                    A.InnerHtml.Append(AdvDate.ToString(User, RunOption, CalendarType, _date, "dd"));
 
                 }
               // The cursor moves forward one day per cell, seven per row across the whole grid.
@@ -299,7 +298,7 @@ public class HtmlCalendar:ComponentElement
         HtmlTag Title = Tag.Add(Item.Id.ToString(), "div");
         Title.Class.Append("sp-calendar-title");
         HtmlTag TitleA = Title.Add(Item.Id.ToString(), "a");
-        TitleA.AddAttribute("calendar-url", Url + "/months/?Month=" + AdvDate.ToString(User.Zone, CalendarType, Date, false) + ReturnUrl);
+        TitleA.AddAttribute("calendar-url", Url + "/months/?Month=" + AdvDate.Year(CalendarType, Date) + "/" + AdvDate.Month(CalendarType, Date) + ReturnUrl);
         TitleA.AddAttribute("calendar-target", "div" + Name);
         TitleA.AddAttribute("ultra-value", "");
         TitleA.InnerHtml.Append(AdvDate.ToString(User.Zone, CalendarType, Date, false));
@@ -311,7 +310,7 @@ public class HtmlCalendar:ComponentElement
         SelectorUp.Class.Append("sp-calendar-up");
         HtmlTag SelectorUpA = SelectorUp.Add(Item.Id.ToString(), "a");
         SelectorUpA.Class.Append("sp-calendar-arrow");
-        SelectorUpA.AddAttribute("calendar-url", Url + "/?Month=" + AdvDate.Year(CalendarType, AdvDate.AddYear(CalendarType, Date, 1)) + "/" + AdvDate.Month(CalendarType, AdvDate.AddYear(CalendarType, Date, 1)) + ReturnUrl);
+        SelectorUpA.AddAttribute("calendar-url", Url + "/months/?Month=" + AdvDate.Year(CalendarType, AdvDate.AddYear(CalendarType, Date, 1)) + "/" + AdvDate.Month(CalendarType, AdvDate.AddYear(CalendarType, Date, 1)) + ReturnUrl);
         SelectorUpA.AddAttribute("calendar-target", "div" + Name);
         SelectorUpA.AddAttribute("ultra-value", "");
         SelectorUpA.AddAttribute("title", User.Title(Titles.NextMonth) + ":" + AdvDate.Year(CalendarType, AdvDate.AddYear(CalendarType, Date, 1)) + "/" + AdvDate.Month(CalendarType, AdvDate.AddYear(CalendarType, Date, 1)));
@@ -323,7 +322,7 @@ public class HtmlCalendar:ComponentElement
         HtmlTag SelectorMonth = Selector.Add(Item.Id.ToString(), "div");
         SelectorMonth.Class.Append("sp-calendar-month");
         HtmlTag SelectorMonthA = SelectorMonth.Add(Item.Id.ToString(), "a");
-        SelectorMonthA.AddAttribute("calendar-url", Url + "/year/?Month=" + AdvDate.ToString(User.Zone, CalendarType, Date, false) + ReturnUrl);
+        SelectorMonthA.AddAttribute("calendar-url", Url + "/year/?Month=" + AdvDate.Year(CalendarType, Date) + "/" + AdvDate.Month(CalendarType, Date) + ReturnUrl);
         SelectorMonthA.AddAttribute("calendar-target", "div" + Name);
         SelectorMonthA.AddAttribute("ultra-value", "");
         // The middle label shows only the year and links to the year view.
@@ -333,7 +332,7 @@ public class HtmlCalendar:ComponentElement
         SelectorDM.Class.Append("sp-calendar-down");
         HtmlTag SelectorDMA = SelectorDM.Add(Item.Id.ToString(), "a");
         SelectorDMA.Class.Append("sp-calendar-arrow");
-        SelectorDMA.AddAttribute("calendar-url", Url + "/?Month=" + AdvDate.Year(CalendarType, AdvDate.AddYear(CalendarType, Date, -1)) + "/" + AdvDate.Month(CalendarType, AdvDate.AddYear(CalendarType, Date, -1)) + ReturnUrl);
+        SelectorDMA.AddAttribute("calendar-url", Url + "/months/?Month=" + AdvDate.Year(CalendarType, AdvDate.AddYear(CalendarType, Date, -1)) + "/" + AdvDate.Month(CalendarType, AdvDate.AddYear(CalendarType, Date, -1)) + ReturnUrl);
         SelectorDMA.AddAttribute("calendar-target", "div" + Name);
         SelectorDMA.AddAttribute("ultra-value", "");
         SelectorDMA.AddAttribute("title", User.Title(Titles.PrevMonth) + ":" + AdvDate.Year(CalendarType, AdvDate.AddYear(CalendarType, Date, -1)) + "/" + AdvDate.Month(CalendarType, AdvDate.AddYear(CalendarType, Date, -1)));
@@ -388,7 +387,7 @@ public class HtmlCalendar:ComponentElement
         HtmlTag Title = Tag.Add(Item.Id.ToString(), "div");
         Title.Class.Append("sp-calendar-title");
         HtmlTag TitleA = Title.Add(Item.Id.ToString(), "a");
-        // This view's links name their parameters year, Year and day, not the Month key that
+        // This view's links name their parameters year and Year, not the Month key that
         // DrawWeb reads.
         TitleA.AddAttribute("calendar-url", Url + "/year/?year=" + AdvDate.ToString(User.Zone, CalendarType, Date, false) + ReturnUrl);
         TitleA.AddAttribute("calendar-target", "div" + Name);
@@ -411,7 +410,7 @@ public class HtmlCalendar:ComponentElement
         HtmlTag SelectorMonth = Selector.Add(Item.Id.ToString(), "div");
         SelectorMonth.Class.Append("sp-calendar-month");
         HtmlTag SelectorMonthA = SelectorMonth.Add(Item.Id.ToString(), "a");
-        SelectorMonthA.AddAttribute("calendar-url", Url + "/months/?day=" + AdvDate.ToString(User.Zone, CalendarType, Date, false) + ReturnUrl);
+        SelectorMonthA.AddAttribute("calendar-url", Url + "/months/?Year=" + AdvDate.Year(CalendarType, Date).ToString() + ReturnUrl);
         SelectorMonthA.AddAttribute("calendar-target", "div" + Name);
         SelectorMonthA.AddAttribute("ultra-value", "");
         SelectorMonthA.InnerHtml.Append(AdvDate.Year(CalendarType, AdvDate.AddMonths(CalendarType, Date, 0)).ToString());

@@ -278,6 +278,9 @@ public class MediaSettingsMessageJobsTests
         Assert.Contains("Afghanistan", await Get("/platform/Country/?ActionType=select"));
         Assert.Contains("Euro", await Get("/platform/Currency/?ActionType=select"));
         Assert.Contains("Sunday", await Get("/platform/Calendar/"));
+        // The day view's title opens the months of the shown year.
+        string Months = System.Text.RegularExpressions.Regex.Match(await Get("/platform/Calendar/?Value=2010/05/17"), "calendar-url=\"([^\"]*/months/[^\"]*)\"").Groups[1].Value;
+        Assert.Contains(">2010/05/01<", await Get(Months));
         int Next = Convert.ToInt32(Portal.Scalar("select max(UserId) from Users")) + 1;
         Assert.Equal(Next.ToString(), await Get("/api/nexttoken?t=Users&k=UserId&v=&n=1"));
     }
