@@ -92,9 +92,9 @@ public class HtmlClock : ComponentElement
 				if ((bool)Item.HasUltra())
 				{
 						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
-						// Here the ultra markup is set on the item, not on the wrapper tag, and it
-						// is built in addition to the one set on the inner clock tag.
-						Item.Ultra = new HtmlUltra(htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true));
+						// Here the ultra markup is set on the wrapper tag, and it is built in
+						// addition to the one set on the inner clock tag.
+						htmlTag.Ultra = htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);
 				}
 				htmlTag.InnerHtml.Append(actionResult);
 
