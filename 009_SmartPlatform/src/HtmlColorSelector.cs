@@ -64,8 +64,8 @@ internal class HtmlColorSelector : ComponentElement {
 			HtmlTagSingle Hidden = Tag.AddSingle(Item.Id.ToString(), "input", "text");
 			Hidden.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
 			Hidden.Class.Append("sp-none");
-			if ((Item.Ultra != null) && (!Item.Ultra.IsNullOrEmpty())) {
-				Hidden.Ultra = Attribute("ultra", Item.Ultra.ToString());
+			if (Changes.Length > 0) {
+				Hidden.Ultra = Attribute("ultra", Changes.ToString());
 			}
 			Hidden.Style.Append("display:none");
 			Hidden.AddAttribute("data-name", Name);
