@@ -164,7 +164,7 @@ public class HtmlComponent : ComponentElement
                 foreach (AdvObjectEvent E in BaseItem.GetEvents()) Item.AddReplaceEvent(E);
             }
 
-            if (Code.CheckShortCode(Item.Ultra.ToString())) Item.Ultra = new HtmlUltra(Item.Ultra.ToString());
+            if (Item.Ultra != null && Code.CheckShortCode(Item.Ultra.ToString())) Item.Ultra = new HtmlUltra(Item.Ultra.ToString());
 
             // The recursion passes the original base item, so every level inherits from the
             // top-level item and not from its direct parent.
