@@ -127,9 +127,8 @@ internal class HtmlDateBoard : HtmlDateBase {
             YearColTag.Class.Append("sp-c-6");
             HtmlTag YearTag = YearColTag.Add(Item.Id.ToString(), "select");
             YearTag.AddAttribute("ultra-data", "year");
-            // The guard only requires 2 characters while the substring reads 4, so a value of
-            // length 2 or 3 throws here.
-            if(Value.Length >= 2) {
+            // The guard requires all 4 characters that the substring reads.
+            if(Value.Length >= 4) {
                 YearTag.AddAttribute("ultra-select", Value.Substring(0, 4));
             }
             // The list covers 110 years, from 100 years back up to 9 years ahead, each converted
@@ -143,9 +142,8 @@ internal class HtmlDateBoard : HtmlDateBase {
             MonthColTag.Class.Append("sp-c-3");
             HtmlTag MonthTag = MonthColTag.Add(Item.Id.ToString(), "select");
             MonthTag.AddAttribute("ultra-data", "month");
-            // A value of length 5 or 6 passes this guard but is too short to take 2 characters
-            // from position 5.
-            if (Value.Length >= 5) {
+            // The guard requires the 7 characters needed to take 2 characters from position 5.
+            if (Value.Length >= 7) {
                 MonthTag.AddAttribute("ultra-select", Value.Substring(5, 2));
             }
             for (int a = 1; a <= 12; a++) {
@@ -322,7 +320,7 @@ internal class HtmlDateBoard : HtmlDateBase {
             YearColTag.Class.Append("sp-c-6");
             HtmlTag YearTag = YearColTag.Add(Item.Id.ToString(), "select");
             YearTag.AddAttribute("ultra-data", "year");
-            if (Value.Length >= 2) {
+            if (Value.Length >= 4) {
                 YearTag.AddAttribute("ultra-select", Value.Substring(0, 4));
             }
             // With EmptyOption on, both selects get their own empty entry carrying the same
@@ -339,7 +337,7 @@ internal class HtmlDateBoard : HtmlDateBase {
             MonthColTag.Class.Append("sp-c-6");
             HtmlTag MonthTag = MonthColTag.Add(Item.Id.ToString(), "select");
             MonthTag.AddAttribute("ultra-data", "month");
-            if (Value.Length >= 5) {
+            if (Value.Length >= 7) {
                 MonthTag.AddAttribute("ultra-select", Value.Substring(5, 2));
             }
             if (EmptyOption) {
@@ -479,9 +477,9 @@ internal class HtmlDateBoard : HtmlDateBase {
             } else {
                 Value = "01/01";
             }
-        } else if(Value.Length >= 5) {
+        } else if(Value.Length > 5) {
             // Everything after the first five characters is kept, so "2024/03/15" becomes "03/15".
-            // A 5-character value that is already "MM/dd" is cut to an empty string here.
+            // A 5-character value that is already "MM/dd" is kept as it is.
             Value = Value.Substring(5);
         }
 
