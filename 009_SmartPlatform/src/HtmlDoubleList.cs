@@ -147,7 +147,7 @@ public class HtmlDoubleList : ComponentElement
             }
 
             //- Compile options
-            ObjectItems optionItems = Item.GetItems().Where(new int[] { (int)ComponentType.Option });
+            ObjectItems optionItems = Item.GetItems()?.Where(new int[] { (int)ComponentType.Option });
 
 			doubleTag.InnerHtml = Compile(User, RunOption, Item, liTag.Draw(User, RunOption, DrawOption, DataRow, BaseDetail), ElementCompiler.ParserObjects(User, RunOption, optionItems, DrawOption, DataRow, BaseDetail), DataRow, BaseDetail);
 
