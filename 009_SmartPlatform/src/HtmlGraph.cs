@@ -102,14 +102,14 @@ internal class HtmlGraph : ComponentElement
 				Ul.AddText("[LEAF]");
 
 				// An empty list item used as a spacer before the folder icon.
-				Li.Add(Item.Id.ToString(), "li");//Space
-				HtmlTagImg img = Li.AddImage(Item.Id.ToString());
+				Ul.Add(Item.Id.ToString(), "li");//Space
+				HtmlTagImg img = Ul.AddImage(Item.Id.ToString());
 				img.Class.Append("sp-tree-icon");
 				img.Source = "/plugins/smartstudio/files/images/plus.png";
 				img.AddAttribute("ultra-role", "tree-collection");
 				img.AddAttribute("ultra-target", "div[Name]");
 
-				HtmlTag tuple = Li.Add(Item.Id.ToString(), "a");
+				HtmlTag tuple = Ul.Add(Item.Id.ToString(), "a");
 				img.Source = "/plugins/smartstudio/files/images/plus.png";
 				tuple.AddAttribute("href", "[Address]");
 				tuple.AddAttribute("onclick", "javascript:Media.BrowseDirectory('[Address]', ''); return false");
