@@ -15,11 +15,11 @@ internal class HtmlGridPro
             using (DrawOption NewDrawOption = new DrawOption(DrawType.Web))
             using (AdvObjectItem ResultItem = new AdvObjectItem("Error", SystemElementType.ErrorPage))
             {
-                ResultItem.Title = new AdvObjectPart(User.Message(Code.Message(Data.SqlResult.ResultType)));
+                ResultItem.Title = new AdvObjectPart(User.Message(Code.Message(Data == null ? ResultType.Error : Data.SqlResult.ResultType)));
                 ResultItem.Footer = new AdvObjectPart(User.Message(Messages.ErrorBadData) + ":" + Name);
                 // Only admin-group users get the raw SQL note as the page value; other users see
                 // just the title and footer messages.
-                if (User.IsAdminGroup) { ResultItem.Value = new ActionResult(Data.SqlResult.Note); }
+                if (User.IsAdminGroup && Data != null) { ResultItem.Value = new ActionResult(Data.SqlResult.Note); }
                 return ElementCompiler.Compile(User, RunOption, ResultItem, NewDrawOption, DataRow, BaseDetail);
             }
         }
