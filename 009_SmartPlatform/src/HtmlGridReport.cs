@@ -410,10 +410,10 @@ internal static class HtmlGridReport
                     int RowCountItem = 1;
                     if (Item.CheckEvent(ObjectEvent.OnDrawRow))
                     {
-                        // In the nested branch the OnDrawRow call is given BaseDetail, not
-                        // DetailList, so handlers do not see the parent row's details here.
+                        // In the nested branch the OnDrawRow call is given DetailList, so
+                        // handlers see the parent row's details here.
                         // _RowCount is ignored and every row is one line high.
-                        using (JsonList vData = ElementCompiler.OnDrawRow(User, RunOption, Item, curRow, BaseDetail))
+                        using (JsonList vData = ElementCompiler.OnDrawRow(User, RunOption, Item, curRow, DetailList))
                         {
                             output.Append(ReportCode(User, RunOption, Item, Items, RowCountItem, DrawOption, curRow, vData));
                             continue;
