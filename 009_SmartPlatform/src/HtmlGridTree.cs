@@ -35,11 +35,11 @@ internal static class HtmlGridTree
             {
                 using (AdvObjectItem errorItem = new AdvObjectItem("Error", SystemElementType.ErrorPage, HtmlErrorPageType.ErrorPage))
                 {
-                    errorItem.Title = new AdvObjectPart(User.Message(Code.Message(Data.SqlResult.ResultType)));
+                    errorItem.Title = Data == null ? new AdvObjectPart(User.Message(Messages.ErrorBadData)) : new AdvObjectPart(User.Message(Code.Message(Data.SqlResult.ResultType)));
                     errorItem.Footer = new AdvObjectPart(User.Message(Messages.ErrorBadData) + ":" + name);
                     // Only admin-group users see the raw SqlResult note; everyone else gets the
                     // translated message and the grid name.
-                    if (User.IsAdminGroup) errorItem.Value = new ActionResult(Data.SqlResult.Note);
+                    if (User.IsAdminGroup && Data != null) errorItem.Value = new ActionResult(Data.SqlResult.Note);
                     return ElementCompiler.Compile(User, RunOption, errorItem, _DrawOption, DataRow, BaseDetail);
                 }
         }
