@@ -49,7 +49,7 @@ internal class HtmlLinkIcon : SystemElement
                     u.Action = Item.Action.ToString();
                 else if (Item.Value != null)
                     u.Action = Item.Value.ToString();
-                u.Action = ShortCodes.Compile(User, RunOption, u.Action, DataRow, BaseDetail).Replace("//", "/");
+                u.Action = System.Text.RegularExpressions.Regex.Replace(ShortCodes.Compile(User, RunOption, u.Action, DataRow, BaseDetail), "(?<!:)//", "/");
                 u.UltraModel = Ultra_Model.Ultra;
                 var e = m.Add(Item.Id.ToString(), "link-icon");
                 e.Class.Append("sp-linkicon-icon");
