@@ -273,9 +273,9 @@ public class HtmlListBox : HtmlSelectBase
                 // browser. Only one can be checked at a time.
                 radio.AddAttribute("name", Name);
                 radio.AddAttribute("data-group", Name);
-                radio.AddAttribute("value", AttrText);
+                radio.AddAttribute("value", AttrValue);
                 // Each option is checked when its entry name equals the whole selected value. The
-                // option's own value attribute is set to the display text instead.
+                // option's own value attribute is set to the entry name as well.
                 if (SelectValue == AttrValue)
                     radio.AddAttribute("checked", "true");
             }
@@ -325,10 +325,10 @@ public class HtmlListBox : HtmlSelectBase
                 check.Class.Append("sp-f-check");
                 check.AddAttribute("name", Name);
                 check.AddAttribute("data-group", Name);
-                check.AddAttribute("value", AttrText);
-                // The comparison is with the whole value, as in Choice, so a comma-separated value
-                // checks none of the boxes.
-                if (SelectValue == AttrValue)
+                check.AddAttribute("value", AttrValue);
+                // The value is split on commas, as in MultiIcon, so each listed name checks its
+                // box.
+                if (SelectValue != null && Array.IndexOf(SelectValue.Split(','), AttrValue) != -1)
                     check.AddAttribute("checked", "true");
             }
 
