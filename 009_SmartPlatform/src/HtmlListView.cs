@@ -199,7 +199,7 @@ public class HtmlListView : ComponentElement
                         {
                             // The action is passed with ToString. This branch can also be reached
                             // through HasUltra when the action is null.
-                            using (HtmlUltra ultra = new HtmlUltra(RunOption, Item, Item.Action.ToString()))
+                            using (HtmlUltra ultra = new HtmlUltra(RunOption, Item, Item.Action != null ? Item.Action.ToString() : ""))
                             {
                                 EscapeLi.Ultra = ultra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);
                             }
