@@ -27,8 +27,8 @@ public class HtmlObjectForm : OrganismElement
 
         string ObjectQuery = String.Empty;
 
-        // With no bound object the query stays empty; the edit, delete and save branches still
-        // read RunOption.Object.Options directly.
+        // With no bound object the query stays empty; the edit, delete and save events then
+        // return an error result.
         if (RunOption.Object != null)
         {
             ObjectQuery = RunOption.Object.ObjectQuery;
@@ -37,6 +37,10 @@ public class HtmlObjectForm : OrganismElement
         if (!string.IsNullOrEmpty(DrawOption.Event))
         {
             string ErrorMessage;
+            if (RunOption.Object == null && (DrawOption.Event.Equals("edit", StringComparison.OrdinalIgnoreCase) || DrawOption.Event.Equals("delete", StringComparison.OrdinalIgnoreCase) || DrawOption.Event.Equals("save", StringComparison.OrdinalIgnoreCase)))
+            {
+                return new ActionResult(User.Message(Messages.ObjectNotFound));
+            }
             switch (DrawOption.Event.ToLower())
             {
                 case "insert":
