@@ -63,10 +63,10 @@ public class HtmlObjectItem
                 {
                     AdvObjectItem Label = Tab.Items.Add("Id", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.Type));
-                    // The lookup uses the new label's ElementId, not a value read from Item. When
+                    // The lookup uses the ElementId read from Item. When
                     // it returns null the label keeps no value and renders with a title only. This
                     // label also gets no ColCount.
-                    Element Type = Elements.getById(Label.ElementId);
+                    Element Type = Elements.getById(Item.ElementId);
                     if (Type != null)
                     {
                         Label.Value = new ActionResult(Type.ToString());
@@ -135,80 +135,79 @@ public class HtmlObjectItem
                     Label.AddAttribute(ItemAttribute.ColCount, 6);
                 }
             }
-            // The ConfirmTab gets its own Items collection, but the checkbox and labels in this
-            // section are added to Page.Items. They render beside the tab list, not inside
-            // ConfirmTab, which stays empty.
+            // The ConfirmTab gets its own Items collection, and the checkbox and labels in this
+            // section are added to ConfirmTab.Items, so they render inside ConfirmTab.
             AdvObjectItem ConfirmTab = TabList.Items.Add("ConfirmTab", ComponentType.Tab);
             ConfirmTab.Items = new AdvObjectItems();
             ConfirmTab.Title = new AdvObjectPart(User.Title(Titles.Confirm));
             {
                 // This is the only control here built as an icon checkbox. The other flags are
                 // shown as plain labels holding the bool as text.
-                AdvObjectItem Label = Page.Items.Add("IsCompiled", ComponentType.CheckBox, HtmlCheckBoxType.Icon);
+                AdvObjectItem Label = ConfirmTab.Items.Add("IsCompiled", ComponentType.CheckBox, HtmlCheckBoxType.Icon);
                 Label.Title = new AdvObjectPart(User.Title(Titles.IsCompiled));
                 Label.Value = new ActionResult(Item.ItemIsCompiled.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("IsReadOnly", ComponentType.Label);
+                AdvObjectItem Label = ConfirmTab.Items.Add("IsReadOnly", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.ReadOnly));
                 Label.Value = new ActionResult(Item.ItemIsReadOnly.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("IsDisabled", ComponentType.Label);
+                AdvObjectItem Label = ConfirmTab.Items.Add("IsDisabled", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Disabled));
                 Label.Value = new ActionResult(Item.ItemIsDisabled.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("IsRequired", ComponentType.Label);
+                AdvObjectItem Label = ConfirmTab.Items.Add("IsRequired", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Required));
                 Label.Value = new ActionResult(Item.ItemIsRequired.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("IsHidden", ComponentType.Label);
+                AdvObjectItem Label = ConfirmTab.Items.Add("IsHidden", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Hidden));
                 Label.Value = new ActionResult(Item.ItemIsHidden.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Matter", ComponentType.Label);
+                AdvObjectItem Label = ConfirmTab.Items.Add("Matter", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Matter));
                 Label.Value = new ActionResult(Item.ItemMatter.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
-            // Like ConfirmTab, StyleTab stays empty. Its fields are added to Page.Items.
+            // Like ConfirmTab, StyleTab holds its own fields. They are added to StyleTab.Items.
             AdvObjectItem StyleTab = TabList.Items.Add("StyleTab", ComponentType.Tab);
             StyleTab.Items = new AdvObjectItems();
             StyleTab.Title = new AdvObjectPart(User.Title(Titles.Style));
             {
-                AdvObjectItem Label = Page.Items.Add("MinLength", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("MinLength", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.MinLength));
                 Label.Value = new ActionResult(Item.ItemMinLength.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("MaxLength", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("MaxLength", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.MaxLength));
                 Label.Value = new ActionResult(Item.ItemMaxLength.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("MinValue", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("MinValue", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.MinValue));
                 Label.Value = new ActionResult(Item.ItemMinValue);
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("MaxValue", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("MaxValue", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.MaxValue));
                 Label.Value = new ActionResult(Item.ItemMaxValue);
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("MinWidth", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("MinWidth", ComponentType.Label);
                 // Both MinWidth and Width use the Width title, so two fields show the same
                 // caption.
                 Label.Title = new AdvObjectPart(User.Title(Titles.Width));
@@ -216,55 +215,55 @@ public class HtmlObjectItem
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Left", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Left", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Left));
                 Label.Value = new ActionResult(Item.ItemLeft.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Right", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Right", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Right));
                 Label.Value = new ActionResult(Item.ItemRight.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Width", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Width", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Width));
                 Label.Value = new ActionResult(Item.ItemWidth.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Height", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Height", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Height));
                 Label.Value = new ActionResult(Item.ItemHeight.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Format", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Format", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Format));
                 Label.Value = new ActionResult(Item.ItemFormat);
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Rule", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Rule", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Rule));
                 Label.Value = new ActionResult(Item.ItemRule.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Order", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Order", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Order));
                 Label.Value = new ActionResult(Item.ItemOrder.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("TabIndex", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("TabIndex", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.TabIndex));
                 Label.Value = new ActionResult(Item.ItemTabIndex.ToString());
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Hint", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Hint", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Hint));
                 if (Item.Hint != null)
                 {
@@ -273,7 +272,7 @@ public class HtmlObjectItem
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Note", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Note", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Note));
                 if (Item.Note != null)
                 {
@@ -282,13 +281,13 @@ public class HtmlObjectItem
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("PlaceHolder", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("PlaceHolder", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.PlaceHolder));
                 Label.Value = new ActionResult(Item.ItemPlaceHolder);
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Class", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Class", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Class));
                 if (Item.Class != null)
                 {
@@ -297,7 +296,7 @@ public class HtmlObjectItem
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Style", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Style", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Style));
                 if (Item.Style != null)
                 {
@@ -306,7 +305,7 @@ public class HtmlObjectItem
                 Label.AddAttribute(ItemAttribute.ColCount, 6);
             }
             {
-                AdvObjectItem Label = Page.Items.Add("Image", ComponentType.Label);
+                AdvObjectItem Label = StyleTab.Items.Add("Image", ComponentType.Label);
                 Label.Title = new AdvObjectPart(User.Title(Titles.Image));
                 if (Item.Image != null)
                 {
