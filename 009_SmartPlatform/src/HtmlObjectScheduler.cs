@@ -23,19 +23,19 @@ public class HtmlObjectScheduler : OrganismElement
 
         if (BaseDetail["CalendarType"] != null)
         {
-            // A calendar type in the detail changes the month and weekend checks, while the grid
-            // start and row count still use the user's calendar type.
+            // A calendar type in the detail replaces the user's calendar type for the grid start,
+            // row count, month and weekend checks.
             Clt = Application.GetCalendarType(BaseDetail["CalendarType"].ToString());
         }
 
         DateTime CurrentDate = DateTime.Now;
         DateTime SelectDate = DateTime.Now;
-        DateTime TempDate = AdvDate.FirstWeek(AdvDate.FirstMonth(User.CalendarType(RunOption), DateTime.Now), AdvDate.FirstDayOfWeek(User.CalendarType(RunOption)));
+        DateTime TempDate = AdvDate.FirstWeek(AdvDate.FirstMonth(Clt, DateTime.Now), AdvDate.FirstDayOfWeek(Clt));
 
         // Five weeks cover the month unless day 35 from the grid start still falls in the month;
         // for example a 31-day month starting on the last weekday needs 6 rows.
         int Rows = 5;
-        if (TempDate.AddDays(35) <= AdvDate.LastMonth(User.CalendarType(RunOption), CurrentDate))
+        if (TempDate.AddDays(35) <= AdvDate.LastMonth(Clt, CurrentDate))
         {
             Rows = 6;
         }
