@@ -371,9 +371,9 @@ public class HtmlSelect : HtmlSelectBase
 
             Li.AddAttribute("value", Value);
 
-            // Preselection compares case-insensitively and only against a single value, so an
-            // option whose Name is null is never marked selected.
-            if (Value != null && string.Equals(Value, Base, StringComparison.OrdinalIgnoreCase))
+            // Preselection compares case-insensitively against the whole value and each of its
+            // comma-separated entries, so an option whose Name is null is never marked selected.
+            if (Value != null && (string.Equals(Value, Base, StringComparison.OrdinalIgnoreCase) || (Base != null && Base.Split(',').Any(Part => string.Equals(Value, Part.Trim(), StringComparison.OrdinalIgnoreCase)))))
             {
                 Li.AddAttribute("selected", "selected");
             }
