@@ -183,7 +183,7 @@ public abstract class HtmlSelectBase : ComponentElement
                 {
                     inputTag.AddAttribute("checked", "checked");
                 }
-                else if (Base.Contains(name + ",", StringComparison.OrdinalIgnoreCase) || Base.Contains("," + name, StringComparison.OrdinalIgnoreCase))
+                else if (Base.Split(',').Any(v => string.Equals(v, name, StringComparison.OrdinalIgnoreCase)))
                     {
                         inputTag.AddAttribute("checked", "checked");
                     }
@@ -253,7 +253,7 @@ public abstract class HtmlSelectBase : ComponentElement
                 string newSub = Sub + "_" + Index.ToString();
                 foreach (JsonItem Child in Detail.Items)
                 {
-                    uTag.InnerHtml.Append(this.CreateLi(User, RunOption, Item, DrawOption, Child, newSub, i++, name, Attributes, BaseClass, Multiple, DataRow, BaseDetail));
+                    uTag.InnerHtml.Append(this.CreateLi(User, RunOption, Item, DrawOption, Child, newSub, i++, Base, Attributes, BaseClass, Multiple, DataRow, BaseDetail));
                 }
             }
 
