@@ -31,7 +31,7 @@ public class HtmlSidebar : SystemElement
                 o.Class.Append("[MenuClass]");
                 o.AddAttribute("ultra", "[MenuUltra]");
                 o.AddAttribute("title", "[MenuTitle]");
-                var u = r.Add(Item.Id.ToString(), "div");
+                var u = o.Add(Item.Id.ToString(), "div");
                 u.Class.Append("sp-sidebar-icon");
                 u.AddAttribute("name", "[UserMenuId]");
                 var t = u.Add(Item.Id.ToString(), "a");
@@ -42,7 +42,7 @@ public class HtmlSidebar : SystemElement
                 i.Source = "[image(MenuImg)]";
                 i.AddAttribute("name", "[UserMenuId]");
                 i.AddAttribute("href", "[MenuTitle]");
-                var a = r.Add(Item.Id.ToString(), "div");
+                var a = o.Add(Item.Id.ToString(), "div");
                 a.Class.Append("sp-sidebar-title");
                 a.AddAttribute("name", "[UserMenuId]");
                 var l = a.Add(Item.Id.ToString(), "a");
