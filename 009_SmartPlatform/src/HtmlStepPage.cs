@@ -57,9 +57,8 @@ public class HtmlStepPage : SystemElement
                 }
 
                 var ActiveItem = "";
-                // Unlike the checks above, this has no null guard, so a null child list throws
-                // here.
-                if (Item.GetItems().Count > 0)
+                // Like the checks above, a null child list is skipped here.
+                if (Item.GetItems() != null && Item.GetItems().Count > 0)
                 {
                     // The first child by index is the default active step, whether or not it is
                     // visible.
@@ -67,7 +66,7 @@ public class HtmlStepPage : SystemElement
                 }
                 // The page anchor replaces the default only when it names an existing child; an
                 // unknown anchor keeps the first child.
-                if (!string.IsNullOrEmpty(RunOption.Page.Anchor(BaseDetail)) && Item.GetItems()[RunOption.Page.Anchor(BaseDetail)] != null)
+                if (!string.IsNullOrEmpty(RunOption.Page.Anchor(BaseDetail)) && Item.GetItems() != null && Item.GetItems()[RunOption.Page.Anchor(BaseDetail)] != null)
                 {
                     ActiveItem = RunOption.Page.Anchor(BaseDetail);
                 }
