@@ -62,11 +62,11 @@ public class HtmlTextArea : ComponentElement
             {
                 area.InnerHtml.Replace("&", "&amp;");
             }
-            // A stored "</textarea>" would end the element early, so it is escaped to keep the
-            // remaining text inside the field.
-            if (area.InnerHtml.Contains("</textarea>"))
+            // A stored "</textarea" in any letter case would end the element early, so its '<' is
+            // escaped to keep the remaining text inside the field.
+            if (area.InnerHtml.Contains("</textarea", StringComparison.OrdinalIgnoreCase))
             {
-                area.InnerHtml.Replace("</textarea>", "&lt;/textarea&gt;");
+                area.InnerHtml = new ActionResult(System.Text.RegularExpressions.Regex.Replace(area.InnerHtml.ToString(), "<(?=/textarea)", "&lt;", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
             }
             return DrawAppend(User, RunOption, area.Draw(User, RunOption, DrawOption, DataRow, BaseDetail), Item, DrawOption, DataRow, BaseDetail);
         }

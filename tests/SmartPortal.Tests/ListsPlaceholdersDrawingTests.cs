@@ -79,6 +79,9 @@ public class ListsPlaceholdersDrawingTests
         Assert.Matches("<textarea [^>]*id=\"ThemesValue\"[^>]*><html><body class=\"q1\">\n&amp;amp;</body></html></textarea>", Edit);
         Assert.Contains("<input type=\"text\" id=\"Themes\"", Edit);
         Assert.Matches("id=\"Save\"[^>]*ultra-target=\"divSaveMessage\"", Edit);
+        // A theme's own text area, in capitals, stays inside the field.
+        File.WriteAllText(Path.Combine(Folder, "default.htm"), "<form><TEXTAREA name=\"q2\"></TEXTAREA></form>");
+        Assert.Matches("id=\"ThemesValue\"[^>]*><form><TEXTAREA name=\"q2\">&lt;/TEXTAREA></form></textarea>", await Post("/admin/themes/edit/", ("Themes", "quoted")));
         Directory.Delete(Folder, true);
         // A grid's icon buttons show their titles, their icons answer.
         Assert.Contains("<img src=\"/themes/base/object/Edit.png\" alt=\"Edit\" class=\"sp-icon\"/>", await Post("/admin/setting/list/"));

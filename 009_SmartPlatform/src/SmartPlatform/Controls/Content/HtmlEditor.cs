@@ -80,9 +80,9 @@ namespace SmartPlatform.Controls.Content
                 {
                     ((BaseResult)ElementTag.InnerHtml).Replace("&", "&amp;");
                 }
-                if (((BaseResult)ElementTag.InnerHtml).Contains("</textarea>"))
+                if (((BaseResult)ElementTag.InnerHtml).Contains("</textarea", StringComparison.OrdinalIgnoreCase))
                 {
-                    ((BaseResult)ElementTag.InnerHtml).Replace("</textarea>", "&lt;/textarea&gt;");
+                    ElementTag.InnerHtml = new ActionResult(System.Text.RegularExpressions.Regex.Replace(ElementTag.InnerHtml.ToString(), "<(?=/textarea)", "&lt;", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
                 }
                 return DrawAppend(User, RunOption, ElementTag.Draw(User, RunOption, DrawOption, DataRow, BaseDetail), Item, DrawOption, DataRow, BaseDetail);
             }
