@@ -68,7 +68,7 @@ internal class HtmlWarningPage : SystemElement
                 using (JsonList Data = new JsonArray())
                 {
                     Data.Add("Page_Title", Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
-                    Data.Add("Page_Note", Item.Value.ToString());
+                    Data.Add("Page_Note", Item.Value?.ToString() ?? "");
                     // An image that is null or fails validation is replaced by the user's unknown
                     // icon in the template branch.
                     if (Item.Image != null && ValidationCompiler.IsValidImage(User, RunOption, Item.Image.ToString()))
