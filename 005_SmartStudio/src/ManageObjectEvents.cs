@@ -177,7 +177,7 @@ internal static class ManageObjectEvents
 
     public static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ObjectId, int ObjectEventId)
     {
-        if (RunOption.CheckAccess(User, AccessRole.Sales) == false)
+        if (RunOption.CheckAccess(User, AccessRole.Design) == false)
         {
             return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.Blank, "DeleteObject", User.Title(Titles.AccessDenied), User.Message(Messages.YouDontHaveAccessToDelete));
         }
@@ -193,7 +193,7 @@ internal static class ManageObjectEvents
                         return new("1");
                     }
                     return BaseStudio.RenewNotice(User, RunOption, ObjectId, User.Message(Messages.DeletedSuccessfully))
-                        .Append(JavaScript.ShowPage(BaseUrl, "/?ObjectId=" + ObjectId));
+                        .Append(JavaScript.ShowPage(BaseUrl + "?ObjectId=" + ObjectId));
                 }
                 else
                 {

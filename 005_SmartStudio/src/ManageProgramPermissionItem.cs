@@ -152,7 +152,7 @@ internal static class ManageProgramPermissionItem
                 {
                     PageLinks.Items = [];
                     AdvObjectItem Button = PageLinks.Items.Add("Back", ComponentType.Button);
-                    Button.Action = User.CreateUrl(RunOption, BaseUrl, UltraUrl.ParentUrl(BaseUrl));
+                    Button.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
                     Button.Title = new AdvObjectPart(User.Title(Titles.PermitItemTitle));
                     Button.Image = User.CreateIcon(RunOption, "/object/Permission.png");
 
@@ -500,9 +500,9 @@ internal static class ManageProgramPermissionItem
             return Application.ShowProlog(User, RunOption, LogType.Alert, ResultType.Fail, "DeletePermission", "Error", "Cannot find Permission");
         }
 
-        // Deletion stops here when HasObject returns false. This check runs before both the
+        // Deletion stops here when HasObject returns true (no live item has the id). This check runs before both the
         // confirmation form and the actual delete.
-        if (!ProgramPermissionItemHandler.HasObject(User, RunOption, ProgramPermissionItemId))
+        if (ProgramPermissionItemHandler.HasObject(User, RunOption, ProgramPermissionItemId))
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, User.Title(Titles.PermitDelete)
                                      , "Can not Delete Permission because Exist Object");

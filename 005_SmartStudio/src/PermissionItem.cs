@@ -144,7 +144,7 @@ static class PermissionItem
                         {
                             PageLinks.Items = new AdvObjectItems();
                             AdvObjectItem lButton = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);
-                            lButton.Action = User.CreateUrl(RunOption, BaseUrl, UltraUrl.ParentUrl(BaseUrl));
+                            lButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
                             lButton.Title = new AdvObjectPart(User.Title(Titles.Permission));
                             lButton.Image = new AdvObjectImage("Permission.png");
                             lButton = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Button);
@@ -456,7 +456,7 @@ static class PermissionItem
         if (string.IsNullOrEmpty(ProgramPermissionItemId))
             return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.ParameterError, "DeletePermission", "Error", "Cannot find Permission");
 
-        if (!ProgramPermissionItemHandler.HasObject(User, RunOption, ProgramPermissionItemId))
+        if (ProgramPermissionItemHandler.HasObject(User, RunOption, ProgramPermissionItemId))
             return UltraPage.ShowNote(User, RunOption, ResultType.Note, User.Title(Titles.Delete), "Can not Delete Permission because Exist Object", "", "", "");
 
 

@@ -51,8 +51,10 @@ public class AccountJobsTests
         // A group's access to an object (/admin/access/) is a row of the group.
         Portal.Scalar("insert into Objects(ProgramId,ObjectParent,ObjectCode,ObjectType,ObjectName,ObjectTitle,ObjectQuery,ObjectBase,ObjectPlatform,Deleted) values(0,0,NEWID(),1,'Orders','Orders','select 1',0,0,0)");
         string Object = Portal.Scalar("select ObjectId from Objects where ObjectName='Orders'").ToString();
-        await Post(Portal.Client, "/admin/access/save/", ("ObjectCount", "1"), ("GroupId", Group.ToString()), ("ProgramId", "0"), ("ObjectId_0", Object), ("CanView_0", "true"));
+        await Post(Portal.Client, "/admin/access/save/", ("ObjectCount", "1"), ("GroupId", Group.ToString()), ("ProgramId", "0"), ("ObjectId_0", Object), ("CanView_0", "true"), ("Rule_" + Group + "_7", "true"));
         Assert.Equal(true, Portal.Scalar("select CanView from UserAccesses where UserId=" + Group + " and ObjectId=" + Object));
+        // Its rule boxes, named Rule_{GroupId}_{RuleId}, are rows of the group by their rule id.
+        Assert.Equal(true, Portal.Scalar("select CanUse from UserRules where UserId=" + Group + " and ObjectRuleId=7"));
 
         // Fay's group has no right to the users page: her insert is refused.
         HttpClient Plain = NewClient();
@@ -144,6 +146,18 @@ public class AccountJobsTests
             Assert.Contains("location.href", await Portal.SignIn(NewClient(), Phone, "Mine-New1"));
         }
         Directory.Delete(Folder, true);
+    }
+
+    [Fact]
+    public async Task TheNightModeSwitchesOnAndBackOff()
+    {
+        int Hal = await NewUser("hal", "09120000025", await NewGroup("staff"));
+        HttpClient Client = NewClient();
+        Assert.Contains("location.href", await Portal.SignIn(Client, "hal", "Pass-hal1"));
+        await Get(Client, "/user/night/");
+        Assert.Equal("dark", Portal.Scalar("select SettingValue from UserSettings where UserId=" + Hal + " and SettingName='UserSchema'"));
+        await Get(Client, "/user/night/");
+        Assert.Equal("", Portal.Scalar("select SettingValue from UserSettings where UserId=" + Hal + " and SettingName='UserSchema'"));
     }
 
     [Fact]
@@ -240,6 +254,20 @@ public class AccountJobsTests
         {
             Application.IsSelectAuthorization = false;
             Application.DefaultBusiness.Authorazations = null;
+        }
+    }
+
+    [Fact]
+    public async Task TheLogInPageOffersThePrograms()
+    {
+        try
+        {
+            Application.IsSelectProgram = true;
+            Assert.Contains("name=\"ProgramId\"", await Get(NewClient(), "/user/login/"));
+        }
+        finally
+        {
+            Application.IsSelectProgram = false;
         }
     }
 

@@ -134,6 +134,16 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
+    public async Task ASettingPagesScriptInsertsIntoTheSettingPages()
+    {
+        string Code = Guid.NewGuid().ToString();
+        await Post("/admin/studio/settingpage/save/", ("ProgramSettingPageId", "0"), ("ProgramId", "1"), ("SettingCode", Code), ("SettingName", "ScriptPage"),
+            ("SettingTitle", "Script Page"), ("SettingSection", "Main"), ("SettingUrl", "/scriptpage/"), ("SettingCategory", "1"), ("SettingType", "1"));
+        string Id = Portal.Scalar("select ProgramSettingPageId from ProgramSettingPages where SettingCode='" + Code + "'").ToString();
+        Assert.Contains("insert into ProgramSettingPages ([ProgramId],[SettingCode]", WebUtility.HtmlDecode(await Post("/admin/studio/settingpage/script/?ProgramSettingPageId=" + Id)));
+    }
+
+    [Fact]
     public async Task AComponentExportsItsFieldsAndItsItemOnceAloneAndWithItsProgramsComponentsAndItsListLinksItsName()
     {
         string Code = Guid.NewGuid().ToString();
@@ -157,6 +167,15 @@ public class BusinessProgramStudioSlipsTests
     }
 
     [Fact]
+    public async Task AComponentsScriptKeepsItsClass()
+    {
+        string Code = Guid.NewGuid().ToString();
+        await Post("/admin/studio/Component/save/", ("ObjectElementId", "0"), ("ProgramId", "1"), ("ElementCategory", "1"), ("ElementCode", Code), ("ElementName", "ScriptComp"), ("ElementClass", "script-class"));
+        string Id = Portal.Scalar("select ObjectElementId from ObjectElements where ElementCode='" + Code + "'").ToString();
+        Assert.Contains("N'script-class'", WebUtility.HtmlDecode(await Post("/admin/studio/Component/script/?ObjectElementId=" + Id)));
+    }
+
+    [Fact]
     public async Task TheFunctionFormsCodeButtonFillsCodeAndOnlyItsSaveAndBackGoesBack()
     {
         Assert.Contains("submit('page','/platform/guid/?result=FunctionCode','FunctionCode','')", await Get("/admin/studio/function/insert/"));
@@ -169,6 +188,12 @@ public class BusinessProgramStudioSlipsTests
     {
         Assert.Contains("submit('page','/platform/guid/?result=SettingCode','SettingCode','')", await Get("/admin/studio/settingpage/insert/"));
         Assert.Contains("submit('page','/platform/guid/','ElementCode','')", await Get("/admin/studio/Component/insert/"));
+    }
+
+    [Fact]
+    public async Task TheDevelopersListButtonShowsTheirList()
+    {
+        Assert.Contains("id=\"divGrid\"", await Post("/admin/studio/developer/list/"));
     }
 
     [Fact]
@@ -193,6 +218,17 @@ public class BusinessProgramStudioSlipsTests
         await Post(Design + "save/?" + Board, ("ProgramBoardItemId", Cell.BoardItemId.ToString()), ("ParentId", Cell.ParentId.ToString()),
             ("ItemType", "0"), ("ItemEvent", "3"), ("ItemValue", "Slip card"), ("ItemLoading", "1"), ("ItemClass", "sp-c-12"));
         Assert.Contains("Slip card", await Get("/user/dashboard/platform/?BoardId=" + Web + "&BoardItemId=" + Cell.BoardItemId + "&_ActType=Inline"));
+    }
+
+    [Fact]
+    public async Task APermissionSetsNameIsRefusedTwiceInItsProgramAndTheSetItselfSavesAgain()
+    {
+        string Name = "set" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        (string, string)[] Set(string Id) => new[] { ("ProgramPermissionSetId", Id), ("SetName", Name), ("SetTitle", "Slip set"), ("ProgramId", "1"), ("ParentId", "0"), ("SetActive", "true"), ("SetOrder", "1") };
+        Assert.Contains("SuccessSave", await Post("/admin/studio/permission/program/set/save/", Set("0")));
+        Assert.Contains("DuplicateName", await Post("/admin/studio/permission/program/set/save/", Set("0")));
+        string Id = Portal.Scalar("select ProgramPermissionSetId from ProgramPermissionSets where SetName='" + Name + "'").ToString();
+        Assert.Contains("SuccessSave", await Post("/admin/studio/permission/program/set/save/", Set(Id)));
     }
 
     // A board of program 1 for the administrator's class; its save answers the new id.
