@@ -17,6 +17,36 @@ public static class JWT_Token
     {
         return Code.ToEnum(Type, TokenTypes.None);
     }
+    private static bool TryValidateToken(JwtSecurityTokenHandler Handler, string Token, out JwtSecurityToken Validated)
+    {
+        Validated = null;
+        JwtOptions o = new JwtOptions();
+        o.issuer = "2af4ff57-4ca0-4b3a-804b-178ad27aaf88";
+        o.key = "YOUR_JWT_SIGNING_KEY_PLACEHOLDER_32CHARS_MIN";
+        TokenValidationParameters p = new TokenValidationParameters
+        {
+            ValidateIssuer = true,
+            ValidIssuer = o.issuer,
+            ValidateAudience = true,
+            ValidAudience = o.issuer,
+            // The token's 20 minutes are not checked: its cookie keeps 30 days and each answer
+            // writes a new token (SetSession); the session's own SecurityCode is checked in ReadToken.
+            ValidateLifetime = false,
+            RequireSignedTokens = true,
+            ValidateIssuerSigningKey = true,
+            IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(o.key))
+        };
+        try
+        {
+            Handler.ValidateToken(Token, p, out SecurityToken st);
+            Validated = st as JwtSecurityToken;
+            return Validated != null;
+        }
+        catch (Exception)
+        {
+            return false;
+        }
+    }
     #endregion "Functions"
     #endregion "Private"
     #region "Methods"
@@ -129,9 +159,9 @@ public static class JWT_Token
     public static ActionMessage ReadToken(AdvUser User, RunOption RunOption, string Token, PlatformType PlatformType)
     {
         JwtSecurityTokenHandler tokenS = new JwtSecurityTokenHandler();
-        if (tokenS.CanReadToken(Token))
+        if (tokenS.CanReadToken(Token) && TryValidateToken(tokenS, Token, out JwtSecurityToken validatedToken))
         {
-            JwtSecurityToken token = tokenS.ReadToken(Token) as JwtSecurityToken;
+            JwtSecurityToken token = validatedToken;
             IEnumerable<Claim> claims = token.Claims;
             int nUserId = -1;
             int nParentId = -1;
@@ -334,9 +364,9 @@ public static class JWT_Token
         if (!string.IsNullOrEmpty(Initial))
         {
             JwtSecurityTokenHandler tokenS = new JwtSecurityTokenHandler();
-            if (tokenS.CanReadToken(Initial))
+            if (tokenS.CanReadToken(Initial) && TryValidateToken(tokenS, Initial, out JwtSecurityToken validatedToken))
             {
-                JwtSecurityToken token = tokenS.ReadToken(Initial) as JwtSecurityToken;
+                JwtSecurityToken token = validatedToken;
                 IEnumerable<Claim> claims = token.Claims;
                 using (new JsonArray())
                 {

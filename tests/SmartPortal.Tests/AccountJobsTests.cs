@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IdentityModel.Tokens.Jwt;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -10,6 +11,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
+using Microsoft.IdentityModel.Tokens;
 using SmsGatewayStandIn;
 using Xunit;
 
@@ -170,6 +172,26 @@ public class AccountJobsTests
         Assert.DoesNotContain("location.href", await Portal.SignIn(NewClient(), "erin", "Erin-New1"));
         await Post(Erin, "/user/password/", ("OldPass", "Pass-erin1"), ("NewPass", "Erin-New1"));
         Assert.Contains("location.href", await Portal.SignIn(NewClient(), "erin", "Erin-New1"));
+    }
+
+    [Fact]
+    public async Task TheSessionTokenIsReadOnlyWithThePortalsSignatureAndOutlivesItsTwentyMinutes()
+    {
+        await NewUser("hank", "09120000026", await NewGroup("staff"));
+        var Jar = new CookieContainer();
+        await Portal.SignIn(new HttpClient(new HttpClientHandler { CookieContainer = Jar }), "hank", "Pass-hank1");
+        var Token = new JwtSecurityTokenHandler().ReadJwtToken(Jar.GetCookies(new Uri(Portal.Url))["Cookie.token"].Value);
+        async Task<string> PasswordPage(string Key, DateTime Expires)
+        {
+            var Signed = new JwtSecurityToken(Token.Issuer, Token.Issuer, Token.Claims.Where(C => C.Type is not ("exp" or "iss" or "aud")), expires: Expires,
+                signingCredentials: new SigningCredentials(new SymmetricSecurityKey(Encoding.UTF8.GetBytes(Key)), "HS256"));
+            var Cookies = new CookieContainer();
+            Cookies.Add(new Uri(Portal.Url), new Cookie("Cookie.token", new JwtSecurityTokenHandler().WriteToken(Signed)));
+            return await Get(new HttpClient(new HttpClientHandler { CookieContainer = Cookies }), "/user/password/");
+        }
+        // A token that the portal signed an hour ago still carries the session; one signed with another key does not.
+        Assert.Contains("OldPass", await PasswordPage("YOUR_JWT_SIGNING_KEY_PLACEHOLDER_32CHARS_MIN", DateTime.Now.AddHours(-1)));
+        Assert.DoesNotContain("OldPass", await PasswordPage(new string('k', 44), DateTime.Now.AddMinutes(20)));
     }
 
     [Fact]
