@@ -278,7 +278,7 @@ namespace JaldeRa
         /// </summary>
         public ActionResult Draw(AdvUser User, RunOption RunOption, DetailList BaseDetail, bool Wizard)
         {
-            using (ActionResult Result = this.Parser(User, RunOption, Items, BaseDetail, Wizard))
+            ActionResult Result = this.Parser(User, RunOption, Items, BaseDetail, Wizard);
             {
                 if (Wizard)
                 {
@@ -313,7 +313,7 @@ namespace JaldeRa
         /// </summary>
         private ActionResult Parser(AdvUser User, RunOption RunOption, DashboardItems Items, DetailList BaseDetail, bool Wizard)
         {
-            using (ActionResult Result = new ActionResult(ResultType.Success))
+            ActionResult Result = new ActionResult(ResultType.Success);
             {
                 if (Wizard == false)
                 {
