@@ -44,6 +44,7 @@ namespace JaldeRa
         public DashboardItems Items { get; set; }
         public string BoardType = "";
         public bool ItemWizard = false;
+        private ActionResult sharedValue;
         /// <summary>
         /// Deep-copies Items, but ItemClass and ItemValue are shared references with the source.
         /// </summary>
@@ -67,6 +68,7 @@ namespace JaldeRa
             this.ItemStyle = Base.ItemStyle;
             this.ItemClass = Base.ItemClass;
             this.ItemValue = Base.ItemValue;
+            this.sharedValue = Base.ItemValue;
             if (Base.Items != null && Base.Items.Count > 0)
             {
                 this.Items = new DashboardItems();
@@ -263,7 +265,7 @@ namespace JaldeRa
                         }
                     }
                     this.Items = null;
-                    if (this.ItemValue != null)
+                    if (this.ItemValue != null && !ReferenceEquals(this.ItemValue, this.sharedValue))
                     {
                         this.ItemValue.Dispose();
                     }
