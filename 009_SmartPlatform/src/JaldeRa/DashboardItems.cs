@@ -26,14 +26,14 @@ namespace JaldeRa
             }
         }
         /// <summary>
-        /// This indexer reads Items.Count with no null check, so the inner list must exist before
-        /// it is used.
+        /// This indexer reads Count, so it returns null (and ignores writes) before the inner list
+        /// exists.
         /// </summary>
         public DashboardItem this[int Index]
         {
             get
             {
-                if (Index >= 0 && Index < this.Items.Count)
+                if (Index >= 0 && Index < this.Count)
                 {
                     return this.Items[Index];
                 }
@@ -44,7 +44,7 @@ namespace JaldeRa
             }
             set
             {
-                if (Index >= 0 && Index < this.Items.Count)
+                if (Index >= 0 && Index < this.Count)
                 {
                     this.Items[Index] = value;
                 }
