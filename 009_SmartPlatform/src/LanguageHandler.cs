@@ -49,9 +49,9 @@ public static class LanguageHandler
 
             JsonList LanguagesList = new JsonArray();
             if (string.IsNullOrEmpty(Directory) == false) {
-                LanguagesList = DetailCompiler.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, Application.DefaultPlatformUrl + Directory + LanguageName + ".ini"));
+                LanguagesList = DetailCompiler.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, Application.DefaultPlatformUrl + "/" + Directory + LanguageName + ".ini"));
             } else {
-                LanguagesList = DetailCompiler.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, Application.DefaultPlatformUrl + "Language/" + LanguageName + ".ini"));
+                LanguagesList = DetailCompiler.LoadFromText(User, RunOption, Platform.PlatformFiles.ReadText(User, RunOption, Application.DefaultPlatformUrl + "/Language/" + LanguageName + ".ini"));
             }
             if (LanguagesList != null) {
                 if (string.IsNullOrEmpty(Text) == false) {
