@@ -13,7 +13,7 @@ public static class LanguagePlatform
         // throws.
         Add(1, "Arabic", "العربية", "ar", true, CalendarType.Gregorian);
         Add(9, "English", "English", "en", false, CalendarType.Standard);
-        Add(10, "Spanish", "español", "sp", false, CalendarType.Standard);
+        Add(10, "Spanish", "español", "es", false, CalendarType.Standard);
         Add(12, "French", "français", "fr", false, CalendarType.Standard);
         Add(25, "Russian", "русский", "ru", false, CalendarType.Standard);
         Add(31, "Turkish", "Türkçe", "tr", false, CalendarType.Standard);
