@@ -372,8 +372,8 @@ public static class ListFunction
     }
     public static AdvData Where(AdvUser User, RunOption RunOption, JsonList Detail,AdvData Data, AdvDataRow DataRow,JsonList BaseDetail)
     {
-        string Name = FunctionBase.GetParam(Detail, 1, "");
-        string Base = FunctionBase.GetValue(User, RunOption,Detail, DataRow, BaseDetail,  0, "");
+        string Name = FunctionBase.GetParam(Detail, 0, "");
+        string Base = FunctionBase.GetValue(User, RunOption,Detail, DataRow, BaseDetail,  1, "");
         AdvData Result = new AdvData();
         try
         {
@@ -397,14 +397,14 @@ public static class ListFunction
         return Result;
     }
     /// <summary>
-    /// Groups rows by the compiled value of GroupName, with fields separated by "|". Each output
-    /// group gets the group id under every group alias, plus one running value per result
+    /// Groups rows by the compiled values of GroupName's fields, separated by "|". Each output
+    /// group gets each field's value under its alias, plus one running value per result
     /// expression. Example: GroupName "City as Town" and GroupResult "sum(Price) as
     /// Total|count(Id)" give the fields Town, Total and Result1 for each distinct city.
     /// </summary>
     public static JsonList GroupBy(AdvUser User, RunOption RunOption, JsonList Data, string GroupName, string GroupResult, JsonList BaseDetail)
     {
-        using (JsonList Result = new JsonArray())
+        JsonList Result = new JsonArray();
         {
             string[] Groups = GroupName.Split('|');
             string[] GroupReplace = new string[Groups.Length];
@@ -433,10 +433,10 @@ public static class ListFunction
 
             for (int index = 0; index < Data.Count; index++)
             {
-                // The whole GroupName, including "|" and any "as" part, is compiled as one short
-                // code against the row. So the group key is that compiled string, not the
-                // individual fields.
-                string GroupId = ShortCodes.Compile(User, RunOption, "[" + GroupName + "]", new AdvDataRow("", Data[index].Items), BaseDetail);
+                // Each group field, without its "as" part, is compiled as a short code against the
+                // row, and the values are joined with "|" to form the group key.
+                string[] GroupValues = Array.ConvertAll(Groups, g => ShortCodes.Compile(User, RunOption, "[" + g.Trim() + "]", new AdvDataRow("", Data[index].Items), BaseDetail));
+                string GroupId = string.Join("|", GroupValues);
                 JsonItem Group = Result.Add(GroupId, "");
                 if (Group.Items == null)
                 {
@@ -444,7 +444,7 @@ public static class ListFunction
                 }
                 for (int groupIndex = 0; groupIndex < GroupReplace.Length; groupIndex++)
                 {
-                    Group.Items.Add(GroupReplace[groupIndex], GroupId);
+                    Group.Items.Add(GroupReplace[groupIndex], GroupValues[groupIndex]);
                 }
                 for (int groupIndex = 0; groupIndex < Results.Length; groupIndex++)
                 {
