@@ -241,9 +241,9 @@ public class TaskItem : AdvBase
     public string EndDate;
     public TaskItem(DetailList BaseDetail)
     {
-        // TryParse writes 0 to ProgramId when the value is not a number, so the Code.UserProgram
-        // default only survives when parsing succeeds.
-        int.TryParse(BaseDetail["ProgramId"].ToString(), out ProgramId);
+        // A value that is not a number leaves the Code.UserProgram default in place.
+        if (int.TryParse(BaseDetail["ProgramId"].ToString(), out int ParsedProgramId))
+            ProgramId = ParsedProgramId;
         TaskName = BaseDetail["TaskName"].ToString();
         TaskAction = BaseDetail["TaskAction"].ToString();
         TaskType = BaseDetail["TaskType"].ToString();
@@ -254,8 +254,9 @@ public class TaskItem : AdvBase
     {
         using (DetailList Prm = new DetailList())
         {
-            // Save falls back to the user's current program only when ProgramId is -1.
-            if (ProgramId != -1)
+            // Save falls back to the user's current program when ProgramId is -1 or the
+            // Code.UserProgram default.
+            if (ProgramId != -1 && ProgramId != Code.UserProgram)
                 Prm.Add("ProgramId", ProgramId, FieldType.Integer);
             else Prm.Add("ProgramId", User.Program(RunOption).ProgramId.ToString(), FieldType.Integer);
             Prm.Add("TaskName", TaskName);
