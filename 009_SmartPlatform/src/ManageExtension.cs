@@ -26,7 +26,7 @@ static class ManageExtension
         Extensions.Add(".scss|.cass|", ExtensionType.Document, ShowHtmlFile, ShowHtmlFile, PropertyFile, ParserStyle, ThumbnailStyle, ValidateFile);
         Extensions.Add(".htm|.html|.xml", ExtensionType.Document, ShowHtmlFile, ShowHtmlFile, PropertyFile, ParserHtml, ThumbnailHtml, ValidateFile);
         Extensions.Add(".ini|.txt", ExtensionType.Document, ShowTextFile, ShowTextFile, PropertyFile, ParserHtml, ThumbnailDocument, ValidateFile);
-        Extensions.Add(".doc|.docx", ExtensionType.Document, ShowTextFile, ShowTextFile, PropertyFile, ParserHtml, ThumbnailDocument, ValidateFile);
+        Extensions.Add(".doc|.docx", ExtensionType.Document, ShowDownload, ShowUnknown, PropertyFile, ParserHtml, ThumbnailDocument, ValidateFile);
 
         // Compress Files
         Extensions.Add(".zip", ExtensionType.Other, ShowZipFile, ShowZipFile, PropertyFile, ParserCompress, ThumbnailZip, ValidateFile);
@@ -179,9 +179,8 @@ static class ManageExtension
                 {
                     RunOption.Page.ShowThemes = false;
                     Stream httpStream = RunOption.Page.Context.Request.Body;
-                    byte[] RequestData = new byte[httpStream.Length];
-                    httpStream.Read(RequestData, 0, Convert.ToInt32(httpStream.Length));
-                    string Content = Encoding.Default.GetString(RequestData);
+                    using StreamReader BodyReader = new(httpStream, Encoding.Default);
+                    string Content = BodyReader.ReadToEndAsync().GetAwaiter().GetResult();
                     using MemoryStream memoryStream = new(Convert.FromBase64String(Content));
                     using Image image = Image.FromStream(memoryStream);
                     image.Save(User.Program(RunOption).Files.MapPath(User, FileName));
@@ -276,10 +275,10 @@ static class ManageExtension
         {
             return null;
         }
-        using Image image = Image.FromFile(User.Program(RunOption).Files.MapPath(User, FileName));
         AdvData BaseData = PropertyFile(User, RunOption, BaseDetail);
         try
         {
+            using Image image = Image.FromFile(User.Program(RunOption).Files.MapPath(User, FileName));
             BaseData.Table.Add(Property(User, "Size", image.Width.ToString() + "*" + image.Height.ToString()));
             BaseData.Table.Add(Property(User, "Resolution", image.VerticalResolution.ToString() + "*" + image.HorizontalResolution.ToString()));
             string PropertyName = "";
@@ -431,6 +430,7 @@ static class ManageExtension
         byte[] Jpeg = new byte[] { 255, 216, 255, 224 }; // jpeg
         byte[] Jpeg2 = new byte[] { 255, 216, 255, 225 }; // jpeg canon
         byte[] WebP = Encoding.ASCII.GetBytes("RIFF");
+        byte[] Ico = new byte[] { 0, 0, 1, 0 }; // ICO
         switch (Code.GetExtension(Path))
         {
             case ".bmp":
@@ -453,10 +453,18 @@ static class ManageExtension
                 break;
             case ".jpg":
             case ".jpeg":
+            case ".jpe":
+            case ".jif":
+            case ".jfif":
+            case ".jfi":
                 if ((Jpeg.SequenceEqual(bytes.Take(Jpeg.Length))))
                     return new(ResultType.Success, Messages.Succussed, ImageFormat.Jpeg.ToString());
                 else if ((Jpeg2.SequenceEqual(bytes.Take(Jpeg2.Length))))
                     return new(ResultType.Success, Messages.Succussed, ImageFormat.Jpeg.ToString());
+                break;
+            case ".ico":
+                if ((Ico.SequenceEqual(bytes.Take(Ico.Length))))
+                    return new(ResultType.Success, Messages.Succussed, ImageFormat.Icon.ToString());
                 break;
             case ".webp":
                 if ((WebP.SequenceEqual(bytes.Take(WebP.Length))))
