@@ -453,7 +453,7 @@ public static class MediaManage
                 User.Program(RunOption).Files.Upload(User, RunOption, Content, out MapAddress, BaseDetail);
 
                 User.Program(RunOption).FileControl.Insert(User, RunOption, MapAddress, BaseDetail["LinkCode"].ToString());
-                return JavaScript.ShowScript("UltraCode.setValue(null,'" + BaseDetail["Result"].ToString() + "','" + MapAddress + "');")
+                return JavaScript.ShowScript("UltraCode.setValue(null,'" + System.Web.HttpUtility.JavaScriptStringEncode(BaseDetail["Result"].ToString()) + "','" + MapAddress + "');")
                 .Append(JavaScript.ShowScript("CloseDialog(-1);"));
 
             }
@@ -608,18 +608,18 @@ public static class MediaManage
                         FormClipboardItem.Items = new AdvObjectItems();
                         FormClipboardItem.Action = User.CreateUrl(RunOption, MediaManage.BaseUrl, "/download/");
 
-                        AdvObjectItem Clipboard = TabClipboardItem.Items.Add("Clipboard", ComponentType.Division);
+                        AdvObjectItem Clipboard = FormClipboardItem.Items.Add("Clipboard", ComponentType.Division);
                         Clipboard.AddAttribute(ItemAttribute.Ultra_Role, "clipboard");
                         Clipboard.Value = new ActionResult("Please Select and Enter CTRL+V");
 
-                        AdvObjectItem SaveButton = TabClipboardItem.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
+                        AdvObjectItem SaveButton = FormClipboardItem.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
                         SaveButton.Title = new AdvObjectPart(User.Title(Titles.Download));
                         SaveButton.Action = new ActionResult("/save/");
                         SaveButton.Class.Append("sp-btn-save");
                         SaveButton.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                         SaveButton.AddAttribute(ItemAttribute.Ultra_Target, "divClipboardMessage");
 
-                        FormDowloadItem.Items.Add("divClipboardMessage", ComponentType.Division);
+                        FormClipboardItem.Items.Add("divClipboardMessage", ComponentType.Division);
 
                         if (!BaseDetail.IsNullOrEmpty("Result"))
                         {
@@ -762,7 +762,7 @@ public static class MediaManage
         if (!RunOption.Access.CanEdit)
             return new ActionResult(User.Message(Messages.ErrorEditAccess) + JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorEditAccess), "").ToString());
 
-        string sFileName = BaseDetail["FileName"].ToString();
+        string sFileName = BaseDetail["FileName"] != null ? BaseDetail["FileName"].ToString() : Directory;
 
         /// Prepare new file name
         if (BaseDetail["ToName"] == null)
@@ -973,6 +973,8 @@ public static class MediaManage
                                         foreach (AdvFile File in Files)
                                             User.Program(RunOption).Files.CopyDirectory(User, RunOption, File.Address, File.Address.Replace(MapAddressSource, MapAddressDestination));
                             }
+                            if (Type == "Move")
+                                User.Program(RunOption).Files.Delete(User, RunOption, MapAddressSource);
                         }
                         else
                         {
