@@ -75,8 +75,10 @@ public class PlatformModel : BaseModel
             IndexType = IndexType,
             IndexUnique = IndexUnique
         };
+        if (Indexes[ItemName] != null)
+            return _Item;
         Indexes.Add(_Item);
-        return _Item;
+        return (PlatformModelIndex)Indexes[ItemName];
     }
 
     public PlatformModelMigration AddMigration(string SourceField, string TargetField)
