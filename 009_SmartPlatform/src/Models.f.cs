@@ -790,7 +790,7 @@ internal class SpCheckUserModel : PlatformModel
         var mySource = new StringBuilder();
         mySource.AppendLine("CREATE PROCEDURE [dbo].[SpCheckUser]");
         mySource.AppendLine("    @UserName nvarchar(50),");
-        mySource.AppendLine("	@UserPass varchar(16)");
+        mySource.AppendLine("	@UserPass varchar(max)");
         mySource.AppendLine("AS");
         mySource.AppendLine("BEGIN");
         mySource.AppendLine("	SET NOCOUNT ON;");

@@ -175,6 +175,15 @@ public class AccountJobsTests
     }
 
     [Fact]
+    public async Task APasswordLongerThanSixteenCharactersSignsIn()
+    {
+        int Gus = await NewUser("gus", "09120000027", await NewGroup("staff"));
+        await Post(Portal.Client, "/admin/user/password/?confirm=true", ("UserId", Gus.ToString()), ("UserPass", "Gus-Long-Password-20"));
+        Assert.DoesNotContain("location.href", await Portal.SignIn(NewClient(), "gus", "Gus-Long-Password"));
+        Assert.Contains("location.href", await Portal.SignIn(NewClient(), "gus", "Gus-Long-Password-20"));
+    }
+
+    [Fact]
     public async Task TheSessionTokenIsReadOnlyWithThePortalsSignatureAndOutlivesItsTwentyMinutes()
     {
         await NewUser("hank", "09120000026", await NewGroup("staff"));
