@@ -35,7 +35,7 @@ public class NumberFormat
     {
         // The group separators are removed before parsing. Text that cannot be parsed is returned
         // unchanged.
-        if (AdvNumber.TryParse(User, RunOption, ClearSeparator(Text), out decimal v))
+        if (AdvNumber.TryParse(User, RunOption, ClearSeparator(Text, Format), out decimal v))
         {
             // d is the absolute fractional part. For 12.345, d is 0.345, whose text "0.345" has
             // length 5, so the format becomes N3 and keeps three decimals.
