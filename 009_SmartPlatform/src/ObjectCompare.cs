@@ -90,7 +90,10 @@ public class ObjectCompare : AdvCompare
         if (Base.ObjectTitle.Items != null)
         {
             ObjectCompareItems Temp = new ObjectCompareItems(Base.ObjectTitle.Items, Desc.ObjectTitle.Items);
-            Result.Append("-ObjectTitle(" + Temp.Message + ")");
+            if (!string.IsNullOrEmpty(Temp.Message))
+            {
+                Result.Append("-ObjectTitle(" + Temp.Message + ")");
+            }
         }
         else if (Desc.ObjectTitle.ToString() != Base.ObjectTitle.ToString())
         {
