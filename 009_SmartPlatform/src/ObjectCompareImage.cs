@@ -44,8 +44,8 @@ public class ObjectCompareImage : AdvCompare
             else
             {
                 // Both sides have zero entries here, so they are compared by their text form. Base
-                // or Desc may be null at this point, and ToString on null throws.
-                if (!String.Equals(Base.ToString(), Desc.ToString(), StringComparison.OrdinalIgnoreCase))
+                // or Desc may be null at this point; a null side counts as an empty set.
+                if (Base != null && Desc != null && !String.Equals(Base.ToString(), Desc.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
                     Result.Append("Item not Equal");
                 }
