@@ -69,7 +69,7 @@ public class ObjectCompareItems : AdvCompare
             return "Null";
         }
         ActionResult Result = new ActionResult(ResultType.Success);
-        if (Base.GetItems() != null)
+        if (Base.GetItems() != null || Desc.GetItems() != null)
         {
             // In Base.GetItems() and Desc.GetItems() the arguments are swapped to (Desc, Base).
             // The Sync marks from this nested call land on Base's child items, not on Desc's.
