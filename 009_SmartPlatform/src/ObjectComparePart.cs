@@ -47,9 +47,9 @@ public class ObjectComparePart : AdvCompare
             }
             else
             {
-                // Reaching here means both counts are zero. A null Base or Desc throws on
-                // ToString.
-                if (!String.Equals(Base.ToString(), Desc.ToString(), StringComparison.OrdinalIgnoreCase))
+                // Reaching here means both counts are zero. A null Base or Desc compares as
+                // null text.
+                if (!String.Equals(Base == null ? null : Base.ToString(), Desc == null ? null : Desc.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
                     Result.Append("Item not Equal");
                 }
