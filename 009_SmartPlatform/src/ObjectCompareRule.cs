@@ -50,8 +50,8 @@ public class ObjectCompareRule : AdvCompare
             else
             {
                 // With no rules on either side, the sets are compared by their text form, ignoring
-                // case. A null side throws.
-                if (!String.Equals(Base.ToString(), Desc.ToString(), StringComparison.OrdinalIgnoreCase))
+                // case. A null side counts as different from a non-null side.
+                if (!String.Equals(Base == null ? null : Base.ToString(), Desc == null ? null : Desc.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
                     Result.Append("Item not Equal");
                 }
