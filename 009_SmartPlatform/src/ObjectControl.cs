@@ -9,6 +9,24 @@ using System.Collections.Generic;
 
 public static class ObjectControl {
 
+	/// <summary>
+	/// Joins Filter to the query's own where clause, the first one outside parentheses, so a
+	/// subquery's where is left as it is; a query without one gets " where " + Filter at its end.
+	/// </summary>
+	internal static string AddFilter(string Sql,string Filter) {
+		int iDepth=0;
+		for (int i=0;i<Sql.Length;i++) {
+			if (Sql[i]=='(') {
+				iDepth++;
+			} else if (Sql[i]==')') {
+				iDepth--;
+			} else if (iDepth==0 && string.Compare(Sql,i,"where ",0,6,StringComparison.OrdinalIgnoreCase)==0 && (i==0 || !(char.IsLetterOrDigit(Sql[i-1]) || Sql[i-1]=='_'))) {
+				return Sql.Substring(0,i) + " where " + Filter + " and " + Sql.Substring(i+6);
+			}
+		}
+		return Sql + " where " + Filter;
+	}
+
 	public static AdvData GetData(AdvUser User, RunOption RunOption, int ObjectId) {
 		using (SqlOption oOption=new SqlOption()) {
 			return User.Business(RunOption).Query().ExecSQL(User,RunOption,oOption,"Select top 1 ObjectType from ObjectsInfo where (ObjectId=" + ObjectId + ")and(Deleted=0)and(ProgramId=0)");
@@ -331,11 +349,7 @@ public static class ObjectControl {
 						} else {
 							if (!oSql.IsNullOrEmpty()) {
 								if (!string.IsNullOrEmpty(QueryStr)) {
-									if (oSql.ToString().Contains("where",StringComparison.OrdinalIgnoreCase)) {
-										oSql.Replace("where "," where " + QueryStr + " and ",StringComparison.OrdinalIgnoreCase);
-									} else {
-										oSql.Append(" where " + QueryStr);
-									}
+									oSql=new ActionResult(AddFilter(oSql.ToString(),QueryStr));
 								}
 								if (!string.IsNullOrEmpty(sOrder) && oSql.Contains("order by",StringComparison.OrdinalIgnoreCase)) {
 									oSql=new ActionResult(oSql.ToString().Substring(0,oSql.ToString().LastIndexOf("order by",StringComparison.OrdinalIgnoreCase)) + " " + sOrder);
@@ -587,6 +601,9 @@ public static class ObjectControl {
 			oSql.SqlOption.MaxCount=-1;
 			oSql.Output="ObjectId,ObjectName,ObjectTitle,ObjectGroup as ParentId";
 			oSql.Append("ProgramId",ProgramId,FieldType.Integer,"=");
+			if (objectGroupId>0) {
+				oSql.Append("ObjectGroup",objectGroupId,FieldType.Integer,"=");
+			}
 			oSql.AppendQuery("(ObjectType>0)and(ObjectBase=0)and(Deleted=0)","and");
 			oSql.OrderBy="ObjectTitle";
 			return Application.Query.ExecSQL(User,RunOption,oSql.SqlOption,oSql.Create());

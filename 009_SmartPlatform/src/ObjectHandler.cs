@@ -453,14 +453,7 @@ public static class ObjectHandler
                                 {
                                     if(!string.IsNullOrEmpty(FilterQuery))
                                     {
-                                        if(_QueryData.ToString().Contains("where",StringComparison.OrdinalIgnoreCase))
-                                        {
-                                            _QueryData.Replace("where "," where "+FilterQuery +" and ",StringComparison.OrdinalIgnoreCase);
-                                        }
-                                        else
-                                        {
-                                            _QueryData.Append( " where "+FilterQuery );
-                                        }
+                                        _QueryData=new ActionResult(ObjectControl.AddFilter(_QueryData.ToString(),FilterQuery));
                                     
                                     }
                                     

@@ -210,20 +210,10 @@ namespace SmartPlatform
                         // configured and the filter is still sent to the client below.
                         if (VQuery.Length > 0 && !VQuery.ToString().Contains("[DATABASE]") && VQuery.ToString().IndexOf("exec ", StringComparison.OrdinalIgnoreCase) == -1 && !string.IsNullOrEmpty(VCondition.FilterQuery))
                         {
-                            if (VQuery.ToString().IndexOf("where ", StringComparison.OrdinalIgnoreCase) > -1)
-                            {
-                                // Every "where " in the query, in any case, is replaced, so a
-                                // subquery's where clause also receives the filter. For example,
-                                // "select * from T where A=1" with filter "B=2" becomes "select *
-                                // from T  where B=2 and A=1".
-                                VQuery = new StringBuilder(VQuery.ToString().Replace("where ", " where " + VCondition.FilterQuery + " and ", StringComparison.OrdinalIgnoreCase));
-                            }
-                            else
-                            {
-                                // With no where clause, the filter is added at the end, so "select
-                                // * from T" with filter "B=2" becomes "select * from T where B=2".
-                                VQuery.Append(" where " + VCondition.FilterQuery);
-                            }
+                            // The filter joins the query's own where clause, not a subquery's:
+                            // "select * from T where A=1" with filter "B=2" becomes "select * from
+                            // T  where B=2 and A=1", and "select * from T" ends with " where B=2".
+                            VQuery = new StringBuilder(ObjectControl.AddFilter(VQuery.ToString(), VCondition.FilterQuery));
                         }
                     }
 
