@@ -98,9 +98,9 @@ static class ObjectDetailCompiler
             return new ActionResult(User.Message(Messages.ErrorNotSetColumn));
         }
 
-        // An empty table name is rejected here only when OnSave is configured. Without OnSave, the
+        // An empty table name is rejected here only when OnSave is not configured. With OnSave, the
         // method continues with the empty name.
-        if (string.IsNullOrEmpty(TableName) && CheckEvent(RunOption, Options, ObjectEvent.OnSave))
+        if (string.IsNullOrEmpty(TableName) && !CheckEvent(RunOption, Options, ObjectEvent.OnSave))
         {
             string ObjectName = string.Empty;
             if (RunOption.Object != null)
