@@ -73,9 +73,8 @@ internal class ObjectElementItemModel : PlatformModel
         Add("Version", FieldType.TimeStamp, true);
         Add("Deleted", FieldType.Boolean, true);
 
-        // This index names ObjectId, but this model declares no ObjectId column; its element key
-        // column is ObjectElementId.
-        AddIndex("ObjectId", FieldType.Int, DataModelIndex.NonClusteredIndex, false).IndexName = "IX_ObjectElementItems_ObjectId";
+        // Non-unique index on the element key column ObjectElementId.
+        AddIndex("ObjectElementId", FieldType.Int, DataModelIndex.NonClusteredIndex, false).IndexName = "IX_ObjectElementItems_ObjectId";
         // Unique index on ItemCode; ItemCode is nullable, so how NULLs behave here depends on SQL
         // Server's unique-index rules.
         AddIndex("ItemCode", FieldType.Code, DataModelIndex.NonClusteredIndex, true).IndexName = "IX_ObjectElementItems_ItemCode";
