@@ -190,8 +190,8 @@ public static class AdvObjectControl
                 Details.Add("DetailName", Item.DetailName.Trim());
                 Details.Add("DetailTitle", Item.DetailTitle.Trim());
                 Details.Add("DetailType", Item.ElementId, FieldType.Integer);
-                Details.Add("DetailAction", Item.DetailValue);
-                Details.Add("DetailValue", Item.DetailAction);
+                Details.Add("DetailAction", Item.DetailAction);
+                Details.Add("DetailValue", Item.DetailValue);
                 Details.Add("Deleted", "false", FieldType.Boolean);
                 if (Item.ObjectDetailId != 0)
                 {

@@ -792,7 +792,7 @@ public static class ObjectHandler
                         {
                             Json.Add("ObjectPlatform",ObjectPlatform);
                             Json.Add("ObjectTypeName",ObjectType);
-                            return Convert.ToInt32(Application.Query.ProInsert(User, RunOption, Option,"ObjectTypes", Json,"ObjectTypeId"));
+                            return Convert.ToInt32(Application.Query.ProInsert(User, RunOption, Option,"ObjectTypes", Json,"ObjectTypeId").ResultId);
                         }
                    
                  }
@@ -869,8 +869,8 @@ public static class ObjectHandler
                 _Data.Add("DetailName", Code.Trim(Item.DetailName));
                 _Data.Add("DetailTitle", Code.Trim(Item.DetailTitle));
                 _Data.Add("DetailType", Item.ElementId, FieldType.int4);
-                _Data.Add("DetailAction", Item.DetailValue);
-                _Data.Add("DetailValue", Item.DetailAction);
+                _Data.Add("DetailAction", Item.DetailAction);
+                _Data.Add("DetailValue", Item.DetailValue);
                 _Data.Add("Deleted", "false", FieldType.Boolean);
                 if (Item.ObjectDetailId != 0)
                 {
@@ -2241,7 +2241,7 @@ public static class ObjectHandler
             SqlResult _ObjectId= Application.Query.ExecSQLScaler(User,RunOption, Option, "Select top 1 * from Objects where (ObjectCode=" + Code.Quote(ObjectCode, "'") + ")and(Deleted=0)","ObjectId");
             if(_ObjectId.ResultType== ResultType.Success)
             {
-                return Open(User,RunOption,Convert.ToInt32(_ObjectId.ResultId),false,false);
+                return Open(User,RunOption,Convert.ToInt32(_ObjectId.ResultId),HasPermission,HasAccess);
             }
             return null;
         }
@@ -2496,7 +2496,7 @@ public static class ObjectHandler
         {
             using (SqlPaging Paging = new SqlPaging(PageIndex, PagingCount))
             {
-                return Application.Query.ExecSQL(User, RunOption,Option, "Select ObjectId,ObjectName,ObjectTitle,ObjectUrl from Objects where (programId=" + ProgramId + ")and(Deleted=0)" + Query);
+                return Application.Query.ExecSQL(User, RunOption,Option, Paging, "Select ObjectId,ObjectName,ObjectTitle,ObjectUrl from Objects where (programId=" + ProgramId + ")and(Deleted=0)" + Query);
             }
         }
     }

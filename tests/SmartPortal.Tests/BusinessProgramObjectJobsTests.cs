@@ -147,4 +147,17 @@ public class BusinessProgramObjectJobsTests
             Assert.Equal(ResultType.NotfoundData, DataList.GetData(User, RunOption, "NoSuchList", null, null, new JsonArray()).SqlResult.ResultType);
         }
     }
+
+    [Fact]
+    public void AnOrganismDetailKeepsItsActionAndItsValueInTheirOwnColumns()
+    {
+        // The organism page edits a stored detail: its row is there before the save.
+        int Id = Convert.ToInt32(Portal.Scalar("insert into ObjectDetails (ObjectId,ParentId,DetailCode,DetailName,Deleted) values (1,0,'" + Guid.NewGuid() + "','OrganismJob',0); select max(ObjectDetailId) from ObjectDetails"));
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        using (var Item = new AdvObjectOrganism { ObjectDetailId = Id, ObjectId = 1, DetailName = "OrganismJob", DetailAction = "the action", DetailValue = "the value" })
+            ObjectHandler.SaveObjectOrganism(User, RunOption, Item);
+        Assert.Equal("the action", Portal.Scalar("select DetailAction from ObjectDetails where DetailName='OrganismJob' and Deleted=0"));
+        Assert.Equal("the value", Portal.Scalar("select DetailValue from ObjectDetails where DetailName='OrganismJob' and Deleted=0"));
+    }
 }
