@@ -179,14 +179,14 @@ public partial class ObjectItemHandler {
 					SResult = User.Business(RunOption).Query().ProInsert(User,RunOption,Opt, "ObjectDetails", DetailInf, "ObjectDetailId");
 					if (SResult.ResultType == ResultType.Success) Item.Id = Convert.ToInt32(SResult.ResultId);
                 }
-                if (Item.Title.Items != null) {
+                if (Item.Title != null && Item.Title.Items != null) {
                     foreach (AdvObjectItem T in Item.Title.Items) {
                         T.ParentId = Item.Id;
                         T.ItemLocation = DrawPosition.Header;
                         SaveObjectItem(User, RunOption, T, Prefix, Table, FieldId, FieldObject);
                     }
                 }
-                if (Item.Footer.Items != null) {
+                if (Item.Footer != null && Item.Footer.Items != null) {
                     foreach (AdvObjectItem T in Item.Footer.Items) {
                         T.ParentId = Item.Id;
                         T.ItemLocation = DrawPosition.Footer;
@@ -220,6 +220,7 @@ public partial class ObjectItemHandler {
 	}
 
     public static bool SaveObjectItems(AdvUser User, RunOption RunOption,AdvObjectItems Items, int ObjectId, int ParentId, bool Replace) {
+        bool Saved = true;
         if (Items != null && Items.Count>0) {
             foreach (AdvObjectItem Item in Items) {
                 SqlResult SResult;
@@ -233,10 +234,11 @@ public partial class ObjectItemHandler {
                 Item.ObjectId = ObjectId;
                 Item.ParentId = ParentId;
                 SResult = SaveObjectItem(User, RunOption, Item,"Detail");
-                if (Item.Items!=null && Item.Items.Count>0) SaveObjectItems(User, RunOption, Item.Items, ObjectId, Item.Id, Replace);
+                if (SResult.ResultType != ResultType.Success) { Saved = false; continue; }
+                if (Item.Items!=null && Item.Items.Count>0 && !SaveObjectItems(User, RunOption, Item.Items, ObjectId, Item.Id, Replace)) Saved = false;
             }
         }
-        return true;
+        return Saved;
 	}
 
 	public static AdvData Loads(AdvUser User,RunOption RunOption,int ObjectId,int ParentId,DrawPosition Position,JsonList BaseDetail)
