@@ -128,7 +128,7 @@ public static class ObjectItemEventHandler
         // which may be saved empty.
         if (ItemEvent.EventStructure == ObjectOptionStructure.None
             && !ItemEvent.EventName.StartsWith("_")
-            && String.IsNullOrEmpty(ItemEvent.ToString()))
+            && String.IsNullOrEmpty(Convert.ToString(ItemEvent.EventValue)))
         {
             Result.ResultType = ResultType.ErrorExist;
             Result.Note = User.Message(Messages.ErrorValueIsEmpty);
