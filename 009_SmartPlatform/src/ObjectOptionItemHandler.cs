@@ -239,7 +239,11 @@ public static class ObjectOptionItemHandler
                     {
                         Item1.ParentId = Item.ObjectOptionItemId;
                         Item1.ItemLocation = DrawPosition.Header;
-                        ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        SqlResult ChildResult = ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        if (ChildResult.ResultType != ResultType.Success)
+                        {
+                            Result = ChildResult;
+                        }
                     }
                 }
 
@@ -249,7 +253,11 @@ public static class ObjectOptionItemHandler
                     {
                         Item1.ParentId = Item.ObjectOptionItemId;
                         Item1.ItemLocation = DrawPosition.Footer;
-                        ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        SqlResult ChildResult = ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        if (ChildResult.ResultType != ResultType.Success)
+                        {
+                            Result = ChildResult;
+                        }
                     }
                 }
                 if (Item.Items != null)
@@ -257,7 +265,11 @@ public static class ObjectOptionItemHandler
                     foreach (AdvObjectOptionItem Item1 in Item.Items)
                     {
                         Item1.ParentId = Item.ObjectOptionItemId;
-                        ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        SqlResult ChildResult = ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        if (ChildResult.ResultType != ResultType.Success)
+                        {
+                            Result = ChildResult;
+                        }
                     }
                 }
                 if (Item.Events != null)
