@@ -107,6 +107,10 @@ public static class ObjectOptionItemHandler
 
         using (JsonList Json = new JsonArray())
         {
+            if (Item.ObjectOptionItemId == 0 && string.IsNullOrEmpty(Item.ItemCode))
+            {
+                Item.ItemCode = Code.GetGuid(0, "");
+            }
             Json.Add("ObjectOptionId", Item.ObjectOptionId, FieldType.Int);
             Json.Add("ParentId", Item.ParentId, FieldType.Int);
 
