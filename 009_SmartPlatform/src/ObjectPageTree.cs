@@ -48,7 +48,7 @@ public static class ObjectPageTree
                             return UltraPage.ShowNote(User, RunOption, ResultType.Error, RunOption.Object.ObjectTitle.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()), User.Message(Messages.ErrorEmptyData), "", "", "");
 
                         if (RunOption.CheckEvent(ObjectEvent.OnDrawRow))
-                            MainItem.AddEvent(ItemEvent.OnDrawRow, MainItem.GetEvent(ObjectEvent.OnDrawRow).ToString());
+                            MainItem.AddEvent(ItemEvent.OnDrawRow, RunOption.GetEvent(ObjectEvent.OnDrawRow).ToString());
 
                         if (RunOption.CheckEvent(ObjectEvent.OnNoSection))
                             MainItem.AddEvent(new AdvObjectItemEvent(RunOption.Object.Options[ObjectEvent.OnNoSection.ToString()]));
