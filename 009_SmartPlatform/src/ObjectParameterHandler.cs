@@ -20,7 +20,11 @@ public static class ObjectParameterHandler
                 item.ParameterCode = Code.GetGuid(0, "");
             }
             item.ObjectId = ObjectId;
-            SaveObjectParameter(User, RunOption, item);
+            var sr = SaveObjectParameter(User, RunOption, item);
+            if (sr.ResultType != ResultType.Success)
+            {
+                r = sr;
+            }
         }
         return r;
     }
