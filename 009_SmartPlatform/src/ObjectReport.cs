@@ -160,8 +160,10 @@ public class ObjectReport : ObjectListBase
         using (DrawOption DrawOption = new DrawOption(RunOption, DrawType.Report))
         using (AdvObjectConditions Condition = RunOption.Object.Condition = new AdvObjectConditions(User, RunOption, Search, DrawOption, null, BaseDetail))
         {
-            // Unlike CreateReport, ObjectTitle is read without a null check here.
-            string Title = RunOption.Object.ObjectTitle.ToString(User, RunOption, DrawOption, null, BaseDetail);
+            // As in CreateReport, ObjectTitle is read only when it is set.
+            string Title = "";
+            if (RunOption.Object.ObjectTitle != null)
+                Title = RunOption.Object.ObjectTitle.ToString(User, RunOption, DrawOption, null, BaseDetail);
 
             string FilterTitle = RunOption.Object.Condition.FilterTitle(User);
             if (RunOption.CheckAttribute(ObjectAttribute._FilterTitle))
