@@ -22,7 +22,7 @@ public class ObjectReport : ObjectListBase
         if (TmpResult != null)
             return TmpResult;
 
-        using (ActionResult Result = UltraPage.PageHeader(User, RunOption, BaseDetail))
+        ActionResult Result = UltraPage.PageHeader(User, RunOption, BaseDetail);
         {
             switch (Action)
             {

@@ -8,7 +8,7 @@ internal class ObjectReportGrid : ObjectListBase
   {
     // The page header opens the result; the print or export body is appended after it, so the
     // header always comes first in the output.
-    using (ActionResult Result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList()))
+    ActionResult Result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
     {
       switch (ActionType)
       {

@@ -7,7 +7,7 @@ internal class ObjectReportSection : ObjectListBase
 {
   public ActionResult Draw(AdvUser User, RunOption RunOption, string ActionType, Parameters BaseDetail)
   {
-    using (ActionResult Result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList()))
+    ActionResult Result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
     {
       switch (ActionType)
       {
