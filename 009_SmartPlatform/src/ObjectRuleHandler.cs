@@ -179,7 +179,7 @@ public static class ObjectRuleHandler
     {
         using (SqlOption so = new SqlOption(SqlSource.Platform))
         {
-            string s = "select ObjectRuleId,RuleTitle from ObjectRules where (ObjectId=-1)or(ObjectId=" + ObjectId.ToString() + ")or((ObjectId=0)and(ProgramId=" + User.Program(RunOption).ProgramId.ToString() + "))and(Deleted=0)";
+            string s = "select ObjectRuleId,RuleTitle from ObjectRules where ((ObjectId=-1)or(ObjectId=" + ObjectId.ToString() + ")or((ObjectId=0)and(ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")))and(Deleted=0)";
             return Application.Query.ExecSQL(User, RunOption, so, s);
         }
     }
