@@ -46,10 +46,10 @@ public static class ObjectSyncHandler
             }
         }
         ObjectSyncs TempObjects = new ObjectSyncs();
-        IEnumerable<Sync> Objects1 = Application.ObjectSyncs.Except(TempObject);
+        IEnumerable<Sync> Objects1 = Application.ObjectSyncs.Where(x => TempObject.GetByCode(((ObjectSync)x).ObjectCode) == null);
         foreach (ObjectSync Object in Objects1)
             TempObjects.Add(Object);
-        IEnumerable<Sync> Objects2 = Application.ObjectSyncs.Intersect(TempObject);
+        IEnumerable<Sync> Objects2 = TempObject.Where(x => Application.ObjectSyncs.GetByCode(((ObjectSync)x).ObjectCode) == null);
         foreach (ObjectSync Object in Objects2)
             TempObjects.Add(Object).SyncType = SyncType.Addition;
         // Objects present on both sides are flagged Change when their hashes differ; the
