@@ -158,7 +158,7 @@ public static class ObjectTagHandler
     {
         using (AdvSql Sql = new AdvSql(SqlSource.Platform, "ObjectTags"))
         {
-            Sql.Output = "ObjectTagId";
+            Sql.Output = "*";
             Sql.Append("TagCode", TagCode, FieldType.Text, "=");
             Sql.Append("Deleted", false, FieldType.Boolean);
             using (AdvData TagData = Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create()))
