@@ -46,7 +46,7 @@ public static class ObjectTree
                     return UltraPage.ShowNote(User, RunOption, ResultType.Error, RunOption.Object.ObjectTitle.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail), User.Message(Messages.ErrorEmptyData), "", "", "");
 
                 if (RunOption.CheckEvent(ObjectEvent.OnDrawRow))
-                    TreeItem.AddEvent(ItemEvent.OnDrawRow, TreeItem.GetEvent(ObjectEvent.OnDrawRow).ToString());
+                    TreeItem.AddEvent(ItemEvent.OnDrawRow, RunOption.GetEvent(ObjectEvent.OnDrawRow).ToString());
 
                 if (RunOption.CheckEvent(ObjectEvent.OnNoSection))
                     TreeItem.AddEvent(new AdvObjectItemEvent(RunOption.Object.Options[ObjectEvent.OnNoSection.ToString()]));
