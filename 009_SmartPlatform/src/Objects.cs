@@ -1094,13 +1094,13 @@ public class AdvObjectRules : Disposable
     public AdvObjectRules(AdvObjectRules Base)
     {
         // Items stays null when Base is null or empty. Count and the enumerator handle that state.
-        // The rule instances are shared with Base, not copied.
+        // Each rule is copied from Base, so the copy does not share rule instances with Base.
         if (Base != null && Base.Count > 0)
         {
             Items = new DisposableList<AdvObjectRule>();
             foreach (AdvObjectRule Local in Base)
             {
-                Items.Add(Local);
+                Items.Add(Local != null ? new AdvObjectRule(Local) : null);
             }
         }
     }
@@ -1219,8 +1219,8 @@ public class AdvObjectRules : Disposable
                 if (Items != null)
                 {
                     // Disposing the list disposes the contained rules as well. The copy
-                    // constructor shares instances with its Base, so those rules become unusable
-                    // for the Base collection too.
+                    // constructor holds its own rule instances, so the Base collection is not
+                    // affected.
                     Items.Dispose();
                     Items = null;
                 }
