@@ -313,10 +313,10 @@ public class HtmlTable : ComponentElement
         {
             using (SqlOption _Option = new(SqlSource.Program))
             {
-                using (User.Query(RunOption).ExecSQL(User, RunOption, _Option, _Action))
+                using (var _Data = User.Query(RunOption).ExecSQL(User, RunOption, _Option, _Action))
                 {
                     Item.GetItems().ToDetail();
-                    _Cell.Append("Data", "").Items = new JsonArray(Item.Data.ToDetail());
+                    _Cell.Append("Data", "").Items = new JsonArray(_Data.ToDetail());
                 }
             }
         }
