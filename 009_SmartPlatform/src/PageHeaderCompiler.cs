@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Threading.Channels;
 
@@ -303,11 +304,11 @@ public static class PageHeaderCompiler
                 {
                     Result.Append("<meta itemprop=\"isFamilyFriendly\" content=\"true\">"+newLine);
 
-                    Result.Append("<meta itemprop=\"name\" content=\""+pageTitle+"\">"+newLine);
+                    Result.Append("<meta itemprop=\"name\" content=\""+WebUtility.HtmlEncode(pageTitle)+"\">"+newLine);
                 
                 
                 
-                    Result.Append("<meta itemprop=\"description\" content=\""+pageDescription+"\">"+newLine);
+                    Result.Append("<meta itemprop=\"description\" content=\""+WebUtility.HtmlEncode(pageDescription)+"\">"+newLine);
 
                     if(!string.IsNullOrEmpty(RunOption.Page.Header.Image))
                     {
@@ -384,7 +385,7 @@ public static class PageHeaderCompiler
                 Result.Append("<meta property=\"og:type\" content=\"website\">"+newLine);
                 if(!string.IsNullOrEmpty(pageTitle))
                 {
-                    Result.Append("<meta property=\"og:title\" content=\""+pageTitle+"\">"+newLine);
+                    Result.Append("<meta property=\"og:title\" content=\""+WebUtility.HtmlEncode(pageTitle)+"\">"+newLine);
                 }
                 if(!string.IsNullOrEmpty(pageUrl))
                 {
@@ -392,7 +393,7 @@ public static class PageHeaderCompiler
                 }
                 if(!string.IsNullOrEmpty(pageDescription))
                 {
-                    Result.Append("<meta property=\"og:description\" content=\""+pageDescription+"\">"+newLine);
+                    Result.Append("<meta property=\"og:description\" content=\""+WebUtility.HtmlEncode(pageDescription)+"\">"+newLine);
                 }
                 if(!string.IsNullOrEmpty(RunOption.Page.Header.Image))
                 {
