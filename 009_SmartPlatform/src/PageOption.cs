@@ -281,7 +281,7 @@ internal static class PageOption
                 }
             case "filter":
                 {
-                    if (RunOption.Object.Condition != null)
+                    if (RunOption.Object != null && RunOption.Object.Condition != null)
                     {
                         string FilterContent = RunOption.Object.Condition.FilterUrl(true);
                         return new ActionResult(FilterContent);
@@ -290,7 +290,7 @@ internal static class PageOption
                 }
             case "filtertitle":
                 {
-                    if (RunOption.Object.Condition != null)
+                    if (RunOption.Object != null && RunOption.Object.Condition != null)
                     {
                         return new ActionResult(RunOption.Object.Condition.FilterTitle(User));
                     }
@@ -298,7 +298,7 @@ internal static class PageOption
                 }
             case "filterquery":
                 {
-                    if (RunOption.Object.Condition != null)
+                    if (RunOption.Object != null && RunOption.Object.Condition != null)
                     {
                         string FilterQuery = RunOption.Object.Condition.FilterQuery;
                         // The "Start" detail is prefixed only when there is a filter. For example,
