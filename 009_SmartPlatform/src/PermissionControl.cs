@@ -207,7 +207,6 @@ public static class PermissionControl
             BaseList.Add("SetCode", BaseResult, FieldType.nvarchar);
             BaseList.Add("SetName", BaseDetail["SetName"].ToString().Trim(), FieldType.nvarchar);
             BaseList.Add("SetTitle", BaseDetail["SetTitle"].ToString(), FieldType.nvarchar);
-            BaseList.Add("SetCode", BaseDetail["SetCode"].ToString(), FieldType.nvarchar);
             BaseList.Add("SetActive", BaseDetail["SetActive"].ToString(), FieldType.Boolean);
             BaseList.Add("SetOrder", BaseDetail["SetOrder"].ToString().Trim(), FieldType.Integer);
             BaseList.Add("Deleted", "0", FieldType.Boolean);
