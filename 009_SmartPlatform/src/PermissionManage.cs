@@ -85,15 +85,19 @@ public static class PermissionManage
         }
     }
     /// <summary>
-    /// Grid of all non-deleted permissions for the user's own program, with one checkbox column per
-    /// group. It reads User.Program directly, so the ProgramId an admin chose in ManagePermission
-    /// is not used here.
+    /// Grid of all non-deleted permissions for the program in the ProgramId field, or the user's own
+    /// program when that field is missing or not a number, with one checkbox column per group.
     /// </summary>
     public static ActionResult PermissionSummaryGroup(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         using (SqlOption DataRenderOption = new SqlOption())
         {
-            using (AdvData Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, DataRenderOption, "Select * from PermissionsInfo where (ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")and(Deleted=0)"))
+            int SelectedProgramId;
+            if ((BaseDetail["ProgramId"] == null) || !int.TryParse(BaseDetail["ProgramId"].ToString(), out SelectedProgramId))
+            {
+                SelectedProgramId = User.Program(RunOption).ProgramId;
+            }
+            using (AdvData Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, DataRenderOption, "Select * from PermissionsInfo where (ProgramId=" + SelectedProgramId.ToString() + ")and(Deleted=0)"))
             {
                 if (Data.Count > 0)
                 {
@@ -147,7 +151,7 @@ public static class PermissionManage
                             item.FieldName = Group.GroupName;
                             item.ItemMode = InputMode.Editable;
                             item.ItemWidth = new decimal(35);
-                            item.Action = User.CreateUrl(RunOption, "/admin/Permission/Group/Change/?PermissionId=[PermissionId]&GroupId=[GroupId]");
+                            item.Action = User.CreateUrl(RunOption, "/admin/Permission/Group/Change/?PermissionId=[PermissionId]&GroupId=" + Group.GroupId.ToString());
                             item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                         }
                         item = Grid.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form);
@@ -211,7 +215,7 @@ public static class PermissionManage
     {
         if (BaseDetail.IsNullOrEmpty("UserId", FieldType.Integer))
         {
-            return Platform.SelectUser(User, RunOption, "/admin/Permission/User/", BaseDetail);
+            return Platform.SelectUser(User, RunOption, "/admin/Permission/users/", BaseDetail);
         }
         string UserId = BaseDetail["UserId"].ToString();
         UltraUser SelectedUser = new UltraUser(User, RunOption, UserId);
