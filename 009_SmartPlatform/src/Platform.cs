@@ -379,16 +379,16 @@ public static class Platform
         }
         AdvObjectItem advOBICard = advOBISection.Items.AddByDivision("Card", ComponentType.Card, "sp-c-2");
         advOBICard.ItemName = "[UserId]";
-        advOBICard.Image = User.CreateIcon(RunOption, "/Users/[GroupName]Group.png");
+        advOBICard.Image = new AdvObjectImage("[UserImg]");
         if (Action.Contains('?'))
         {
-            advOBICard.AddAttribute(ItemAttribute.Ultra_Action, Action + "&GroupId=[GroupId]");
+            advOBICard.AddAttribute(ItemAttribute.Ultra_Action, Action + "&UserId=[UserId]");
         }
         else
         {
-            advOBICard.AddAttribute(ItemAttribute.Ultra_Action, Action + "?GroupId=[GroupId]");
+            advOBICard.AddAttribute(ItemAttribute.Ultra_Action, Action + "?UserId=[UserId]");
         }
-        advOBICard.Footer = new AdvObjectPart("[GroupTitle]");
+        advOBICard.Footer = new AdvObjectPart("[FirstName] [LastName]");
         return ElementCompiler.Compile(User, RunOption, advOBI, RunOption.DrawOption, BaseDetail: BaseDetail);
     }
     /// <summary>
@@ -409,7 +409,7 @@ public static class Platform
                     // An item without a name is labelled by its index.
                     if (!string.IsNullOrEmpty(items.Name))
                     {
-                        result.Append(items.Name);
+                        result.Append(HttpUtility.HtmlEncode(items.Name));
                     }
                     else
                     {

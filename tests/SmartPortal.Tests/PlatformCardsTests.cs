@@ -37,4 +37,14 @@ public class PlatformCardsTests
         Assert.Matches("<a class=\"sp-Link text\" href=\"/admin/platform/advance/\" ultra=\"click\\(load\\('/admin/platform/advance/','divMain',''\\)\\);\"[^>]*>.*>Smart</",
             await Post("/admin/platform/"));
     }
+
+    [Fact]
+    public void ATreesItemNamesAreWrittenAsText()
+    {
+        using (JsonList Detail = new JsonArray())
+        {
+            Detail.Add("<b>name</b>", "value");
+            Assert.Contains("-title\">&lt;b&gt;name&lt;/b&gt;</div>", global::Platform.ShowTree(Detail, "tree", false));
+        }
+    }
 }
