@@ -153,9 +153,11 @@ using static System.Collections.Specialized.BitVector32;
                         menu.MenuCode = Code.GetGuid();
                     }
                     menu.ObjectId = ObjectId;
-                    // The result of each save is not collected, and the returned result stays the
-                    // empty one created above.
-                    SaveObjectMenu(User, RunOption, menu);
+                    // A save that does not succeed is kept as the result; the other menus are
+                    // still saved.
+                    SqlResult saveResult = SaveObjectMenu(User, RunOption, menu);
+                    if (saveResult.ResultType != ResultType.Success)
+                        result = saveResult;
                 }
             }
             return result;
