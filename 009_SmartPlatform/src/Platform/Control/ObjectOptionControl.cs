@@ -73,10 +73,10 @@ using System.Web;
                 {
                     foreach (AdvObjectItem item in Items)
                     {
-                        // Both Id and ObjectId are set to the option id here; SaveObjectOptionItem
-                        // writes ObjectId into ObjectOptionId and treats a non-zero Id as an
-                        // update.
-                        item.Id = Convert.ToInt32(ObjectOptionId);
+                        // Id is cleared so each item is inserted, and ObjectId is set to the option
+                        // id; SaveObjectOptionItem writes ObjectId into ObjectOptionId and treats a
+                        // non-zero Id as an update.
+                        item.Id = 0;
                         item.ObjectId = ObjectOptionId;
                         SqlResult importResult = SaveObjectOptionItem(User, RunOption, item);
                         result.Append(importResult.ResultMessage);
