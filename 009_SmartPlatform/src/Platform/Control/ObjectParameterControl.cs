@@ -37,9 +37,13 @@ using System.Security;
                     parameter.ParameterCode = Code.GetGuid();
                 }
                 parameter.ObjectId = ObjectId;
-                // Each save result is discarded; the method always returns the empty result
-                // created above.
+                // The first failed save result is returned; otherwise the method returns the
+                // empty result created above.
                 SqlResult saveResult = SaveObjectParameter(User, RunOption, parameter);
+                if (saveResult.ResultType != ResultType.Success)
+                {
+                    return saveResult;
+                }
             }
             return result;
         }
