@@ -169,8 +169,8 @@ namespace Platform.Managment
             string ObjectId = BaseDetail["ObjectId"] == null ? "" : BaseDetail["ObjectId"].ToString();
             if (!string.IsNullOrEmpty(ObjectId) && long.TryParse(ObjectId, out long ObjectIdValue))
             {
-                Query.Append("and(UserId=" + ObjectIdValue.ToString() + ")");
-                Url.Append("&UserId=" + ObjectIdValue.ToString() + "");
+                Query.Append("and(ObjectId=" + ObjectIdValue.ToString() + ")");
+                Url.Append("&ObjectId=" + ObjectIdValue.ToString() + "");
             }
 
             string FromDate = (BaseDetail["FromDate"] == null) ? "" : BaseDetail["FromDate"].ToString();
@@ -461,7 +461,7 @@ namespace Platform.Managment
                                 }
                             }
 
-                            return ElementCompiler.Compile(User, RunOption, Detail1, RunOption.DrawOption, null, BaseDetail);
+                            return ElementCompiler.Compile(User, RunOption, Content, RunOption.DrawOption, null, BaseDetail);
                         }
                     }
                     else
