@@ -232,7 +232,8 @@ internal class PlatformDataList
         int UserId = -1;
         if (BaseDetail["UserId"] != null)
         {
-            int.TryParse(BaseDetail["UserId"].ToString(), out UserId);
+            if (!int.TryParse(BaseDetail["UserId"].ToString(), out UserId))
+                UserId = -1;
             // When only a user is given, the group comes from that user's ParentId.
             if (GroupId == -1 && UserId != -1)
             {
