@@ -45,13 +45,13 @@ public class PlatformModels : BaseModels
 
     public override BaseModel Add(string ModelSchema, string ModelName, string ModelScript, DataModelType ModelType)
     {
-        return new PlatformModel
+        return Add(new PlatformModel
         {
             ModelSchema = ModelSchema,
             ModelName = ModelName,
             ModelScript = ModelScript,
             ModelType = ModelType
-        };
+        });
     }
 
     public override void Clear()

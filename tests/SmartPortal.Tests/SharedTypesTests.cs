@@ -63,4 +63,27 @@ public class SharedTypesTests
                 Assert.Equal(0, After.Count);
         }
     }
+
+    [Fact]
+    public void AddReplaceEventOnAPageElementKeepsTheNewValue()
+    {
+        PlatformSmart.ObjectElementItem Item = new PlatformSmart.ObjectElementItem("Field", ComponentType.Division);
+        Item.AddReplaceEvent(new PlatformSmart.ObjectElementEvent("OnChange", "Old()", ObjectOptionType.Event, ObjectOptionStructure.Script));
+        Item.AddReplaceEvent(new PlatformSmart.ObjectElementEvent("OnChange", "New()", ObjectOptionType.Event, ObjectOptionStructure.Script));
+
+        Assert.Equal(1, Item.Events.Count);
+        Assert.Equal("New()", Item.Events["OnChange"].EventValue.ToString());
+    }
+
+    [Fact]
+    public void PlatformModelsAddByNameRegistersTheModel()
+    {
+        using (PlatformModels Models = new PlatformModels())
+        {
+            BaseModel Added = Models.Add("dbo", "Shops", "", DataModelType.Table);
+
+            Assert.Equal(1, Models.Count);
+            Assert.Same(Added, Models["Shops"]);
+        }
+    }
 }
