@@ -172,6 +172,16 @@ namespace PlatformSmart
             Items.Add(EventName, Item);
             return Item;
         }
+
+        internal ObjectElementEvent AddReplace(ObjectElementEvent Base)
+        {
+            if (Items.ContainsKey(Base.EventName))
+            {
+                Items.Remove(Base.EventName);
+            }
+            Items.Add(Base.EventName, Base);
+            return Base;
+        }
     }
     #endregion
 
@@ -532,8 +542,7 @@ namespace PlatformSmart
             return this.Events.AddReplace(Event.ToString(), Value);
         }
         /// <summary>
-        /// Despite the name, this does not replace: Events.Add keeps an existing event with the
-        /// same name and returns the new copy even when it was not stored.
+        /// Stores a copy of the event, replacing any existing event with the same name.
         /// </summary>
         public override AdvObjectEvent AddReplaceEvent(AdvObjectEvent Event)
         {
@@ -541,9 +550,7 @@ namespace PlatformSmart
             {
                 this.Events = new ObjectElementEvents();
             }
-            ObjectElementEvent Item = new ObjectElementEvent(Event);
-            this.Events.Add(Item);
-            return Item;
+            return this.Events.AddReplace(new ObjectElementEvent(Event));
         }
         #endregion
 
