@@ -130,6 +130,7 @@ static class PlatformUpdateProgram
             using (AdvFiles tFiles = Platform.PlatformFiles.Files(User, RunOption, tDesc, "*.*", SearchOption.AllDirectories))
             {
                 SqlResults tSqlResults = new SqlResults();
+                bool tFailed = false;
                 foreach (Business sItem in tBusiness)
                 {
                     // Businesses that are not yet initialized are initialized here, so Program()
@@ -146,15 +147,22 @@ static class PlatformUpdateProgram
                         {
                             //更新DataModel
                             ActionResult vBase = Platform.PlatformFiles.OpenFile(User, RunOption, sItem2.FileAddress, ActionCache.None, out ActionMessage sMessage);
-                            // Each call replaces tSqlResults, so only the last file of the last
-                            // business decides the final status.
+                            // Each call replaces tSqlResults; any non-True result is remembered
+                            // in tFailed.
                             tSqlResults = PlatformUpdate.RunSql(User, RunOption, sItem.Program(User, RunOption).Query(User,RunOption), sItem2.FileName, vBase.ToString());
+                            if (tSqlResults.ResultType != ResultType.True)
+                            {
+                                tFailed = true;
+                            }
                         }
                     }
                 }
-                // A non-True last result does not downgrade ret, which is still RanToCompletion
-                // from the unpack.
-                if (tSqlResults.ResultType == ResultType.True)
+                // Any failed file for any business downgrades ret to Faulted.
+                if (tFailed)
+                {
+                    ret.TaskStatus = TaskStatus.Faulted;
+                }
+                else if (tSqlResults.ResultType == ResultType.True)
                 {
                     ret.TaskStatus = TaskStatus.RanToCompletion;
                 }
