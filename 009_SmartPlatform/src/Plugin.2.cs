@@ -84,11 +84,12 @@ public class PluginInfo : Disposable
             {
                 foreach (JsonItem item in File)
                 {
-                    // Key matching is case-sensitive and the two keys differ in case
-                    // ("pluginCode", "pluginversion"); other keys are ignored.
+                    // Key matching is case-sensitive and the keys differ in case
+                    // ("pluginCode", "pluginName", "pluginversion"); other keys are ignored.
                     switch (item.Name.ToString())
                     {
                         case "pluginCode":PluginCode=item.Value.ToString();break;
+                        case "pluginName":PluginName=item.Value.ToString();break;
                         case "pluginversion":PluginVersion= item.Value.ToString();break;
                     }
                 }
