@@ -356,6 +356,10 @@ internal static class ProgramManage
 
     // Get Business Value
     Program SelectProgram = new(BaseDetail);
+    if (SelectProgram.ProgramId <= 0 ? !RunOption.Access.CanInsert : !RunOption.Access.CanEdit)
+    {
+      return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(SelectProgram.ProgramId <= 0 ? Messages.ErrorInsertAccess : Messages.ErrorEditAccess), "");
+    }
     SqlResult Result = ProgramControl.Save(User, RunOption, SelectProgram);
     if (Result.ResultType == ResultType.Success)
     {
