@@ -292,7 +292,7 @@ public static class ProgramCompiler
                 else
                     Info.Menus.Clear();
 
-                foreach (var i in Base["QuickMenus"].Items)
+                foreach (var i in Base["Menus"].Items)
                     if (i.Items != null)
                     {
                         var Menu = new ProgramMenu(i.Items);
@@ -302,14 +302,14 @@ public static class ProgramCompiler
                     }
             }
 
-            if (!Base.IsNull("MenuClasses") && Base["MenuClasses"].Items != null)
+            if (!Base.IsNull("ClassMenus") && Base["ClassMenus"].Items != null)
             {
                 if (Info.MenuClasses == null)
                     Info.MenuClasses = new ProgramMenuClasses();
                 else
                     Info.MenuClasses.Clear();
 
-                foreach (var i in Base["MenuClasses"].Items)
+                foreach (var i in Base["ClassMenus"].Items)
                     if (i.Items != null)
                     {
                         var Menu = new ProgramMenuClass(i.Items);
