@@ -10,7 +10,7 @@ public static class ProgramDefaultControl
             }
 
             Part.Add("UserId", Default.UserId, FieldType.Integer);
-            Part.Add("BusinessId", BusinessId, FieldType.Integer);
+            Part.Add("BusinessId", Application.IsCheckBusiness == false ? 0 : BusinessId, FieldType.Integer);
             Part.Add("ProgramId", ProgramId, FieldType.Integer);
             Part.Add("DefaultCode", Default.DefaultCode, FieldType.nvarchar);
             Part.Add("DefaultThemes", Default.DefaultThemes, FieldType.nvarchar);
