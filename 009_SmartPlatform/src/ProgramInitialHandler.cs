@@ -74,10 +74,10 @@ public static class ProgramInitialHandler
         using (JsonList pList = new JsonArray())
         {
             pList.Add("ProgramInitialId", Initial.ProgramInitialId, FieldType.NChar);
-            pList.Add("InitialName", Initial.InitialName, FieldType.Int);
+            pList.Add("InitialName", Initial.InitialName, FieldType.Char);
             pList.Add("InitialTitle", Initial.InitialTitle, FieldType.Char);
             pList.Add("InitialUrl", Initial.InitialUrl, FieldType.Char);
-            pList.Add("InitialAction", Initial.InitialAction, FieldType.Bool);
+            pList.Add("InitialAction", Initial.InitialAction, FieldType.Char);
             pList.Add("Deleted", "false", FieldType.Bool);
 
             using (SqlOption pSqlOption = new SqlOption(SqlSource.Platform))
