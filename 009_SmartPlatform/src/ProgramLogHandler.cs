@@ -58,7 +58,7 @@ public static class ProgramLogHandler
     {
         using (JsonList pList = new JsonArray())
         {
-            pList.Add("LogText", LogTitle);
+            pList.Add("LogTitle", LogTitle);
             pList.Add("LogNote", LogNote);
 
             using (SqlOption pSqlOption = new SqlOption(SqlSource.Platform))
