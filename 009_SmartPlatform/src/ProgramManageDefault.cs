@@ -207,8 +207,8 @@ internal static class ProgramManageDefault
             GridItem = GridItems.Add("UserId", ComponentType.SelectLabel);
             GridItem.Title = new AdvObjectPart(User.Title(Titles.UserId));
             GridItem.Data = Application.Groups.ToData(User, RunOption, 0, true);
-            GridItem.AddAttribute(ItemAttribute.Title, "UserName");
-            GridItem.AddAttribute(ItemAttribute.Value, "UserId");
+            GridItem.AddAttribute(ItemAttribute.Title, "GroupName");
+            GridItem.AddAttribute(ItemAttribute.Value, "GroupId");
             GridItem.ItemMinWidth = 75;
             GridItem.ItemWidth = 100;
 
