@@ -79,8 +79,8 @@ public static class ProgramMenuHandler
             AdvData advData = Application.Query.ExecPro(User, RunOption, sqlOption, "SpSelectProgramMenu", Parameters);
             foreach (AdvDataRow advDataRow in advData)
             {
-              // Only Main and Application menus get a second level; each row's own record is
-              // loaded again by id and attached as its Detail, which Loads turns into child items.
+              // Only Main and Application menus get a second level; each row's children are
+              // loaded by parent id and attached as its Detail, which Loads turns into child items.
               if (MenuType == MenuType.Main || MenuType == MenuType.Application)
               {
                 int result;
@@ -88,7 +88,7 @@ public static class ProgramMenuHandler
                 // items.
                 if (int.TryParse(advDataRow[ "ProgramMenuId"].ToString(), out result))
                 {
-                  AdvData advData1 = ProgramMenuHandler.Load(User, RunOption, result);
+                  AdvData advData1 = ProgramMenuHandler.LoadByParent(User, RunOption, result.ToString());
                   if (advData1 != null)
                     advDataRow.Detail = advData1.Table;
                 }
@@ -246,7 +246,8 @@ public static class ProgramMenuHandler
         menuItem.ProgramId = Menu.ProgramId;
         // Items are saved one at a time, with no rollback across them; a failure is recorded in
         // the results and the loop goes on with the next item.
-        sqlResults.Add(menuItem.MenuCode, ProgramMenuHandler.Save(User, RunOption, menuItem));
+        SqlResult sqlResult = ProgramMenuHandler.Save(User, RunOption, menuItem);
+        sqlResults.Add(menuItem.MenuCode, sqlResult);
       }
       return sqlResults;
     }
