@@ -273,6 +273,7 @@ public static class ProgramModelHandler
     {
         using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
         {
+            SqlOption.ProgramId = SelectProgram.ProgramId;
             // Only the first sys.objects row for the schema and name is read. The schema name is
             // resolved to an id on the target database, not the platform one.
             using (AdvData ModelTypeData = SelectProgram.Query(User, RunOption).ExecSQL(User, RunOption, SqlOption, @"select top 1 * from sys.objects where name = " + Code.Quote(ModelName,"'") + " and schema_id = SCHEMA_ID(" + Code.Quote(ModelSchema,"'") + ")"))
@@ -493,7 +494,7 @@ public static class ProgramModelHandler
                 if (ModelId == -1)
                 {
                     SqlResult SqlResult = Application.Query.ProInsert(User, RunOption, SqlOption, "ProgramModels", Form, "ProgramModelId");
-                    if (RetVal.ResultType == ResultType.Success)
+                    if (SqlResult.ResultType == ResultType.Success)
                     {
                         ModelId = Convert.ToInt32(SqlResult.ResultId);
                     }
