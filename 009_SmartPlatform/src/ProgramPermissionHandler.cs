@@ -25,9 +25,9 @@ public static class ProgramPermissionHandler
 
         using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
         {
-            // Any live row with the same name under a different ProgramId blocks the save, so a
-            // name is unique across programs but may repeat within the same program.
-            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, SqlOption, "Select top 1 * from ProgramPermissions where (Deleted=0)and(PermissionName=" + Code.Quote(Base.PermissionName, "'") + ")and(ProgramId <> " + Base.ProgramId + ")"))
+            // Any other live row with the same name under the same ProgramId blocks the save, so a
+            // name is unique within a program but may repeat across programs.
+            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, SqlOption, "Select top 1 * from ProgramPermissions where (Deleted=0)and(PermissionName=" + Code.Quote(Base.PermissionName, "'") + ")and(ProgramId=" + Base.ProgramId + ")and(ProgramPermissionId <> " + Base.ProgramPermissionId + ")"))
             {
                 if (!Data.Empty())
                 {
