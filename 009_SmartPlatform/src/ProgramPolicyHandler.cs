@@ -25,14 +25,16 @@ public static class ProgramPolicyHandler
     {
         using (SqlOption Option = new SqlOption(SqlSource.Platform))
         {
-            AdvData Data = Application.Query.ExecSQL(User, RunOption, Option, "Select * From ProgramPoliciesInfo where (ProgramPermissionId=" + ProgramPermissionId.ToString() + ")and(Deleted=0)");
-            if (Data.Read())
+            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, Option, "Select * From ProgramPoliciesInfo where (ProgramPermissionId=" + ProgramPermissionId.ToString() + ")and(Deleted=0)"))
             {
-                return new ProgramPolicy(Data.RowToDetail());
-            }
-            else
-            {
-                return null;
+                if (Data.Read())
+                {
+                    return new ProgramPolicy(Data.RowToDetail());
+                }
+                else
+                {
+                    return null;
+                }
             }
         }
     }
