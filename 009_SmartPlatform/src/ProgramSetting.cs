@@ -337,7 +337,7 @@ public abstract class ProgramBase : ProgramInfo
                 case "candelete":
                     return RunOption.Access.CanDelete ?? false;
                 default:
-                    if (RunOption.Object != null && RunOption.Access.Rules != null)
+                    if (RunOption.Object != null && RunOption.Object.Rules != null && RunOption.Access.Rules != null)
                     {
                         var ObjectRule = RunOption.Object.Rules[RuleName];
                         if (ObjectRule != null)
@@ -448,7 +448,7 @@ public abstract class ProgramBase : ProgramInfo
     //دریافت مقدار قانون
     public string CheckRule(AdvUser User, RunOption RunOption, string RuleName)
     {
-        if (RunOption.Access != null && RunOption.Object != null)
+        if (RunOption.Access != null && RunOption.Object != null && RunOption.Object.Rules != null)
         {
             var ObjectRule = RunOption.Object.Rules[RuleName];
             if (ObjectRule != null)
