@@ -29,8 +29,8 @@ public class ProgramStates : Disposable
 
     public void UpdateState(string stateCode, string newValue)
     {
-        // The argument is looked up as a state name, not as a StateCode.
-        var state = GetState(stateCode);
+        // The argument is looked up as a StateCode.
+        var state = _states.FirstOrDefault(s => s.StateCode == stateCode);
         if (state != null)
         {
             state.UpdateStateValue(newValue);
@@ -38,11 +38,13 @@ public class ProgramStates : Disposable
     }
     public void DeleteState(string stateCode)
     {
-        var state = GetState(stateCode);
+        var state = _states.FirstOrDefault(s => s.StateCode == stateCode);
         if (state != null)
         {
-            // Only the modified time is set here; the state stays in the list.
+            // The state is marked inactive and taken out of the list.
             state.StateModified = DateTime.UtcNow;
+            state.StateIsActive = false;
+            _states.Remove(state);
         }
     }
 }
