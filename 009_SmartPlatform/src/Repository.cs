@@ -146,8 +146,8 @@ public static class Repository
     }
 
     /// <summary>
-    /// Lists the tasks for this installation. Unlike CheckUpdate, it builds the list whenever a
-    /// result exists, even if it is unsuccessful.
+    /// Lists the tasks for this installation. Like CheckUpdate, it builds the list only when the
+    /// result is successful.
     /// </summary>
     public static UserTasks GetTasks(AdvUser User, RunOption RunOption, Business Business, out ActionMessage Message)
     {
@@ -156,7 +156,7 @@ public static class Repository
             using (JsonList JsonData = GetData(User, RunOption, Business))
             {
                 WebServiceResult WebResult = new WebService(WebServiceType.JSON, UltraUrl.Combine(BaseUrl, "/tasks/"), "", DetailCompiler.SaveToJson(JsonData, DataType.Object, '\"')) { IsCompile = false, ResultTag = "Result" }.Run(User, RunOption, new JsonObject());
-                if (WebResult != null)
+                if (WebResult != null && WebResult.ResultType == ResultType.Successful)
                 {
                     var Tasks = new UserTasks();
 
