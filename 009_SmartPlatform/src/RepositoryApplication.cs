@@ -101,10 +101,9 @@ public static class RepositoryApplication
                             Message = new ActionMessage(ResultType.Fail, Messages.ErrorInParser);
                         }
 
-                        // When the status is not ok, this still returns a non-null object built
-                        // from the response, together with a Fail message. Callers must check
-                        // Message, not just null.
-                        return new ApplicationInfo(webServiceResult.Result);
+                        // When the status is not ok, this returns null together with a Fail
+                        // message.
+                        return null;
                     }
                     else
                     {
@@ -1129,10 +1128,10 @@ public static class RepositoryApplication
                 {
 
                     Console.WriteLine("Upsert AppInfo");
-                    using (JsonObject jsonObject = new JsonObject())
+                    foreach (AppInfoDto item in Differences.Upsert.AppInfoList)
                     {
 
-                        foreach (AppInfoDto item in Differences.Upsert.AppInfoList)
+                        using (JsonObject jsonObject = new JsonObject())
                         {
                             if (!string.IsNullOrEmpty(item.ApplicationCode))
                             {
@@ -1569,10 +1568,11 @@ public static class RepositoryApplication
                             {
                                 Console.WriteLine("Updating Parameter");
                                 jsonObject.AddReplace("ApplicationParameterId", clientItem.ApplicationParameterId,FieldType.Number);
-                                continue;
                             }
-
-                            Console.WriteLine("inserting Parameter");
+                            else
+                            {
+                                Console.WriteLine("inserting Parameter");
+                            }
                             jsonObject.AddReplace("ParameterCode", item.ParameterCode);
                             jsonObject.AddReplace("ParameterName", item.ParameterName);
                             jsonObject.AddReplace("ParameterType", item.ParameterType);
