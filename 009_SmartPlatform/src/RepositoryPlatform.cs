@@ -279,8 +279,9 @@ public static class RepositoryPlatform {
                     IsCompile = false,
                     ResultTag = "Result"
                 };
-                // Any non-null result is treated as success, whatever its result type.
-                if ((Result = WebService.Run(User, RunOption, new JsonObject())) != null) {
+                // Only a non-null result of type Successful is treated as success.
+                if ((Result = WebService.Run(User, RunOption, new JsonObject())) != null &&
+                    Result.ResultType == ResultType.Successful) {
                     Message = new ActionMessage(ResultType.Successful, Messages.Success);
                     return new PluginInfo(Result.Result);
                 } else {
@@ -448,7 +449,8 @@ public static class RepositoryPlatform {
         return new Syncs(new ActionMessage(ResultType.UnSuccessful, Messages.ComingSoon));
     }
     /// <summary>
-    /// Fetches the Javascript repository list but scans the local themes folder.
+    /// Compares the Javascript repository list with the local javascript folder; Check stores it
+    /// under "Javascript".
     /// </summary>
     public static FileSyncs CheckThemes(AdvUser User, RunOption RunOption) {
         using (AdvFiles RepositoryPlatformFile = GetFiles(User, RunOption, AdvFileType.Javascript, out ActionMessage Message)) {
@@ -467,7 +469,8 @@ public static class RepositoryPlatform {
         }
     }
     /// <summary>
-    /// Fetches the Themes repository list but scans the local javascript folder.
+    /// Compares the Themes repository list with the local themes folder; Check stores it under
+    /// "Themes".
     /// </summary>
     public static FileSyncs CheckJavascript(AdvUser User, RunOption RunOption) {
         using (AdvFiles RepositoryPlatformFile = GetFiles(User, RunOption, AdvFileType.Themes, out ActionMessage Message)) {
@@ -506,11 +509,11 @@ public static class RepositoryPlatform {
         }
 
         if (!SyncResult.ContainsKey("Themes")) {
-            SyncResult.Add("Themes", CheckThemes(User, RunOption));
+            SyncResult.Add("Themes", CheckJavascript(User, RunOption));
         }
 
         if (!SyncResult.ContainsKey("Javascript")) {
-            SyncResult.Add("Javascript", CheckJavascript(User, RunOption));
+            SyncResult.Add("Javascript", CheckThemes(User, RunOption));
         }
 
         if (!SyncResult.ContainsKey("Language")) {
