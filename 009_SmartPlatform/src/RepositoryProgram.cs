@@ -654,42 +654,47 @@ public static class RepositoryProgram
     public static SyncResult Check(AdvUser User, RunOption RunOption, ProgramBase SelectProgram)
     {
         SyncResult Result;
-        // The cache key is ProgramName, compared ignoring case, so two programs whose names differ
-        // only in case share one entry.
-        if (!SyncResult.ContainsKey(SelectProgram.ProgramName))
+        lock (SyncResultLock)
         {
-            Result = new SyncResult();
-            SyncResult.Add(SelectProgram.ProgramName, Result);
-        }
-        else
-        {
-            Result = SyncResult[SelectProgram.ProgramName];
-        }
+            // The cache key is ProgramName, compared ignoring case, so two programs whose names differ
+            // only in case share one entry.
+            if (!SyncResult.ContainsKey(SelectProgram.ProgramName))
+            {
+                Result = new SyncResult();
+                SyncResult.Add(SelectProgram.ProgramName, Result);
+            }
+            else
+            {
+                Result = SyncResult[SelectProgram.ProgramName];
+            }
 
-        // A part already present is never recomputed. Remote or local changes made after the first
-        // check stay unseen until the entry is removed from SyncResult.
-        if (!Result.ContainsKey("Release"))
-        {
-            Result.Add("Release", SyncRelease(User, RunOption, SelectProgram));
-        }
-        if (!Result.ContainsKey("DataBase"))
-        {
-            Result.Add("DataBase", SyncDataBase(User, RunOption, SelectProgram));
-        }
-        if (!Result.ContainsKey("Objects"))
-        {
-            Result.Add("Objects", SyncObjects(User, RunOption, SelectProgram));
-        }
-        if (!Result.ContainsKey("Content"))
-        {
-            Result.Add("Content", SyncContent(User, RunOption, SelectProgram));
+            // A part already present is never recomputed. Remote or local changes made after the first
+            // check stay unseen until the entry is removed from SyncResult.
+            if (!Result.ContainsKey("Release"))
+            {
+                Result.Add("Release", SyncRelease(User, RunOption, SelectProgram));
+            }
+            if (!Result.ContainsKey("DataBase"))
+            {
+                Result.Add("DataBase", SyncDataBase(User, RunOption, SelectProgram));
+            }
+            if (!Result.ContainsKey("Objects"))
+            {
+                Result.Add("Objects", SyncObjects(User, RunOption, SelectProgram));
+            }
+            if (!Result.ContainsKey("Content"))
+            {
+                Result.Add("Content", SyncContent(User, RunOption, SelectProgram));
+            }
         }
         return Result;
     }
 
+    private static readonly object SyncResultLock = new object();
+
     /// <summary>
-    /// Shared by all users and calls. Nothing in this class removes entries, and Dictionary is not
-    /// safe for concurrent writes.
+    /// Shared by all users and calls. Nothing in this class removes entries; Check writes it under
+    /// SyncResultLock, since Dictionary is not safe for concurrent writes.
     /// </summary>
     public static Dictionary<string, SyncResult> SyncResult = new Dictionary<string, SyncResult>(StringComparer.OrdinalIgnoreCase);
 
@@ -710,7 +715,7 @@ public static class RepositoryProgram
             SyncResult MyResult = SyncResult[ProgramName];
             if (MyResult != null)
             {
-                var Result = MyResult[Action];
+                var Result = MyResult[FunctionAction ?? Action];
                 if (Result != null)
                 {
                     return new FunctionResult(Result.Check().ToString());
