@@ -69,7 +69,7 @@ public static class ResponseHeaders
 
 		if (!Application.Settings.IsNullOrEmpty(SettingBase.AppHttpTagContentSecurityPolicy))
 		{
-			Content_Security_Policy = Application.Settings.Get(SettingBase.AppHttpTagContentSecurityPolicy).ToString().ToLower();
+			Content_Security_Policy = Application.Settings.Get(SettingBase.AppHttpTagContentSecurityPolicy).ToString();
 		}
 
 		if (!Application.Settings.IsNullOrEmpty(SettingBase.AppAccessControlAllowOrigin))
