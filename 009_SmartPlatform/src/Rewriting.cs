@@ -92,7 +92,7 @@ public static class Rewriting
             RowColumn.Title = new AdvObjectPart(User.Title(Titles.Type));
             RowColumn.ItemWidth = 100;
 
-            RowColumn = ItemColumns.Add("RewritingTitle", ComponentType.Label);
+            RowColumn = ItemColumns.Add("RewritingName", ComponentType.Label);
             RowColumn.Title = new AdvObjectPart(User.Title(Titles.Title));
             RowColumn.ItemWidth = 100;
 
@@ -145,6 +145,13 @@ public static class Rewriting
 
     private static ActionResult Save(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
+        bool IsEditSave = !BaseDetail.IsNullOrEmpty("RewritingId");
+        if ((IsEditSave ? RunOption.Access.CanEdit : RunOption.Access.CanInsert) != true)
+        {
+            return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access,
+                IsEditSave ? Messages.ErrorNotEditAccess : Messages.ErrorNotInsertAccess, BaseUrl,
+                BaseUrl + "/save/", BaseDetail);
+        }
         using (DetailList SqlDetail = new DetailList())
         {
             #region Check Empty
