@@ -336,7 +336,7 @@ public static class UltraCodes {
                 } else {
                     U.Paging.PagingCount = Application.MaxDataCount;
                 }
-                Compiled.Append(U.Compile(User, RunOption, Base.Data, DataRow, BaseDetail));
+                Compiled.Append(U.Compile(User, RunOption, Base?.Data, DataRow, BaseDetail));
             }
         } else {
             using (Ultra U = new Ultra(PageHeader + Page + PageFooter, null, 1, 1)) {
@@ -345,7 +345,7 @@ public static class UltraCodes {
                 } else {
                     U.Paging.PagingCount = Application.MaxDataCount;
                 }
-                Compiled.Append(U.Compile(User, RunOption, Base.Data, DataRow, BaseDetail));
+                Compiled.Append(U.Compile(User, RunOption, Base?.Data, DataRow, BaseDetail));
             }
         }
 
@@ -595,7 +595,7 @@ public static class UltraCodeMath {
         // through ParserOperation, so a half that still contains operators is evaluated
         // recursively. For example, "2+3*4" splits at "*" into "2+3" and "4", which gives 5*4 =
         // 20.
-        if (Code.Contains(Operation, Operations)) {
+        if (Code.Contains(Operation, Operations) && !(Operation.StartsWith("-") && AdvNumber.TryParse(User.NumberFormat(RunOption), Operation, out decimal _))) {
             var OperationStr = "*";
             var Start = Operation.IndexOf("*");
             if (Start == -1) {
@@ -608,7 +608,7 @@ public static class UltraCodeMath {
             }
             if (Start == -1) {
                 OperationStr = "-";
-                Start = Operation.IndexOf("-");
+                Start = Operation.IndexOf("-", 1);
             }
             if (Start == -1) {
                 OperationStr = "%";

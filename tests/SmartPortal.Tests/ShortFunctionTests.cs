@@ -104,4 +104,13 @@ public class ShortFunctionTests
         Assert.Equal("2024-02-17 14:00:00", Run(ShortFunction.CeilingDate, "2024-02-17 13:47:00", "00:15:00"));
         Assert.Equal("2024-02-17 13:45:00", Run(ShortFunction.RoundDate, "2024-02-17 13:47:00", "00:15:00"));
     }
+
+    [Fact]
+    public void MathReadsANegativeOperandAsANumber()
+    {
+        using var User = new AdvUser();
+        using var Option = new RunOption("Test", ActType.None);
+        Assert.Equal(1m, UltraCodeMath.Compile(User, Option, "-2+3", null, 0, null));
+        Assert.Equal(-4m, UltraCodeMath.Compile(User, Option, "(1-3)*2", null, 0, null));
+    }
 }
