@@ -332,7 +332,7 @@ case "option": return OptionSecurity(User, RunOption, BaseDetail);case "restrict
                 if (BaseDetail["RestrictId"] != null)
                 { colSubService.Value = new ActionResult(BaseDetail["RestrictId"].ToString()); }
 
-                AdvObjectItem colSubService1 = Form.Items.Add("RestrictIPAddress", ComponentType.Select);
+                AdvObjectItem colSubService1 = Form.Items.Add("RestrictIPAddress", ComponentType.TextBox);
                 if (BaseDetail["RestrictIPAddress"] != null)
                 { colSubService1.Value = new ActionResult(BaseDetail["RestrictIPAddress"].ToString()); }
                 colSubService1.Title = new AdvObjectPart(User.Title(Titles.IpAddress));
