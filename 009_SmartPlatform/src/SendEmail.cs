@@ -56,11 +56,11 @@ internal static class SendEmail
                 ActionResult Output = new ActionResult(ResultType.Success);
                 using (AdvObjectItems Items = new AdvObjectItems())
                 {
-                    var itmSearchEmailAddress = Items.Add("EmailAddress", ComponentType.Label);
+                    var itmSearchEmailAddress = Items.Add("EmailAddress", ComponentType.TextBox);
                     itmSearchEmailAddress.Title = new AdvObjectPart(User.Title(Titles.Email));
                     itmSearchEmailAddress.ItemWidth = 200;
 
-                    itmSearchEmailAddress = Items.Add("EmailTitle", ComponentType.Label);
+                    itmSearchEmailAddress = Items.Add("EmailTitle", ComponentType.TextBox);
                     itmSearchEmailAddress.Title = new AdvObjectPart(User.Title(Titles.Title));
                     itmSearchEmailAddress.ItemWidth = 300;
 
@@ -240,7 +240,7 @@ internal static class SendEmail
                                 GridHouse.AddAttribute(ItemAttribute.IsShowFooter, true);
                                 // PageData carries the active filters into the paging URL, so
                                 // moving between pages keeps the same search.
-                                GridHouse.AddEvent(ItemEvent.OnPaging, BaseUrl + PageData);
+                                GridHouse.AddEvent(ItemEvent.OnPaging, BaseUrl + "search/?" + PageData.TrimStart('&'));
                                 GridHouse.AddAttribute(ItemAttribute.PagingCount, Application.MaxRowCount);
                                 int PageIndex = Code.GetPageIndex(BaseDetail);
                                 if (PageIndex > 1)
@@ -369,9 +369,9 @@ internal static class SendEmail
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotInsertAccess, BaseUrl, BaseUrl + "/insert/", BaseDetail);
         }
-        // With no Confirm value at all, only the upload form is shown. Any Confirm value at all
-        // goes on to queue the file.
-        if (BaseDetail["Confirm"] == null)
+        // With no Confirm value and no file name, only the upload form is shown. Any Confirm
+        // value or a posted file name goes on to queue the file.
+        if (BaseDetail["Confirm"] == null && BaseDetail.IsNullOrEmpty("FileName"))
         {
             using (AdvObjectItem Page = new AdvObjectItem("Form", ComponentType.Form))
             {
@@ -412,9 +412,23 @@ internal static class SendEmail
             return new ActionResult(User.Message(Messages.ErrorEmptyData));
         }
 
+        // A name without a leading separator gets one, so it stays under the "/Files" folder.
+        if (!FileName.StartsWith("/") && !FileName.StartsWith("\\"))
+        {
+            FileName = "/" + FileName;
+        }
         // Each line of the uploaded file is taken as one address. Trim below removes a trailing
         // '\r' from CRLF files.
-        var rows = Application.Files.OpenFile(User, RunOption, "/Files" + FileName, ActionCache.None, out ActionMessage AvdMessage).ToString().Split('\n');
+        var FileContent = Application.Files.OpenFile(User, RunOption, "/Files" + FileName, ActionCache.None, out ActionMessage AvdMessage)?.ToString();
+        if (AvdMessage?.ResultType != ResultType.Success && !string.IsNullOrEmpty(AvdMessage?.Note))
+        {
+            return new ActionResult(AvdMessage.Note);
+        }
+        if (AvdMessage?.ResultType != ResultType.Success || string.IsNullOrEmpty(FileContent))
+        {
+            return new ActionResult(User.Message(Messages.ErrorEmptyData));
+        }
+        var rows = FileContent.Split('\n');
         // Every element of the split is inserted, including an empty one after a final newline.
         // The count reported at the end is the number of elements.
         for(int i = 0; i< rows.Length; i++)
@@ -442,7 +456,7 @@ internal static class SendEmail
     }
     /// <summary>
     /// Reports whether a user-supplied file name may be opened under the "/Files" folder. The
-    /// caller prefixes "/Files", so the name is expected to start with a slash.
+    /// caller prefixes "/Files", after a slash when the name has none.
     /// </summary>
     private static bool IsInsideFilesFolder(string FileName)
     {

@@ -360,7 +360,7 @@ namespace SmartPortal
             {
                 return UltraPage.ShowAccess(User, RunOption, PlatformObject.Email, Titles.Create, Messages.CreateAccess, BaseUrl, BaseUrl + "/insert/", BaseDetail);
             }
-            if (BaseDetail["Confirm"] == null)
+            if (BaseDetail["Confirm"] == null && BaseDetail.IsNullOrEmpty("FileName"))
             {
                 using (AdvObjectItem aoForm = new AdvObjectItem("Form", ComponentType.Form))
                 {
@@ -409,7 +409,20 @@ namespace SmartPortal
 
             String[] saFiles;
             ActionMessage amResult;
-            saFiles = Application.Files.OpenFile(User, RunOption, "/Files" + sSendFile, ActionCache.None, out amResult).ToString().Split('\n');
+            if (!sSendFile.StartsWith("/") && !sSendFile.StartsWith("\\"))
+            {
+                sSendFile = "/" + sSendFile;
+            }
+            String sContent = Application.Files.OpenFile(User, RunOption, "/Files" + sSendFile, ActionCache.None, out amResult)?.ToString();
+            if (amResult?.ResultType != ResultType.Success && !string.IsNullOrEmpty(amResult?.Note))
+            {
+                return new ActionResult(amResult.Note);
+            }
+            if (amResult?.ResultType != ResultType.Success || string.IsNullOrEmpty(sContent))
+            {
+                return new ActionResult(User.Message(Messages.ErrorEmptyData));
+            }
+            saFiles = sContent.Split('\n');
             for (int ii = 0; ii < saFiles.Length; ii++)
             {
                 EmailLogHandler.Save(User, RunOption,
