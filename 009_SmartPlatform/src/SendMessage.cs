@@ -448,10 +448,12 @@ internal static class SendMessage
         reader.XmlResolver = null;
 
         bool bItem = false;
+        bool bSkip = false;
         RssItem item = new RssItem();
         BaseDetail.Clear();
-        while (reader.Read())
+        while (bSkip || reader.Read())
         {
+            bSkip = false;
             if (reader.NodeType == System.Xml.XmlNodeType.Element)
             {
                 if (reader.Name == "item")
@@ -460,15 +462,15 @@ internal static class SendMessage
                     bItem = true;
                 }
                 else
-                    if (reader.Name == "title" & bItem) item.title = reader.ReadElementContentAsString();
+                    if (reader.Name == "title" & bItem) { item.title = reader.ReadElementContentAsString(); bSkip = true; }
                 else
-                    if (reader.Name == "link" & bItem) item.link = reader.ReadElementContentAsString();
+                    if (reader.Name == "link" & bItem) { item.link = reader.ReadElementContentAsString(); bSkip = true; }
                 else
-                    if (reader.Name == "description" & bItem) item.description = reader.ReadElementContentAsString();
+                    if (reader.Name == "description" & bItem) { item.description = reader.ReadElementContentAsString(); bSkip = true; }
                 else
-                    if (reader.Name == "pubDate" & bItem) item.pubDate = reader.ReadElementContentAsString();
+                    if (reader.Name == "pubDate" & bItem) { item.pubDate = reader.ReadElementContentAsString(); bSkip = true; }
                 else
-                    if (reader.Name == "author" & bItem) item.author = reader.ReadElementContentAsString();
+                    if (reader.Name == "author" & bItem) { item.author = reader.ReadElementContentAsString(); bSkip = true; }
             }
             else
                 if (reader.NodeType == System.Xml.XmlNodeType.EndElement && reader.Name == "item" & bItem)
