@@ -375,7 +375,7 @@ static class  SendSms
 				// This is a soft delete. The row stays in the table, and the list and view hide it
 				// through Deleted=0.
 				User.Business(RunOption).Query().RunSQL(User, RunOption, option, "Update SendSmses Set Deleted = 1 where SendSmsId=" + deleteId);
-				return new ActionResult(User.Message(Messages.SuccessSave) + "<script type='text/javascrip'>ShowPage('/admin/Sms/','divMain');CloseDialog();</script>");
+				return new ActionResult(User.Message(Messages.SuccessSave) + "<script type='text/javascript'>ShowPage('/admin/Sms/','divMain');CloseDialog();</script>");
 			}
 			return new ActionResult(User.Message(Messages.UserCancel));
 		}
