@@ -194,7 +194,7 @@ public static class ServiceAccount
         }
         string Password = BaseDetail["Password"] != null ? BaseDetail["Password"].ToString() : "";
         string NewPass = BaseDetail["NewPass"] != null ? BaseDetail["NewPass"].ToString() : "";
-        if (string.IsNullOrEmpty(NewPass))
+        if (string.IsNullOrEmpty(NewPass) || string.IsNullOrEmpty(Password))
         {
             Application.Savelog(User, RunOption, LogType.UserAction, ResultType.ErrorInSecure, "ServicePass",
                 Application.Message(Messages.ErrorNotEnoughParam), DetailCompiler.SaveToJson(BaseDetail, DataType.JsonObject));
