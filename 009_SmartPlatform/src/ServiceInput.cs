@@ -90,35 +90,35 @@ public class ServiceInput : Disposable
 
         if (String.Equals(MyType, "DateBox", StringComparison.OrdinalIgnoreCase) || String.Equals(MyType, "TimeBox", StringComparison.OrdinalIgnoreCase))
         {
-            if (Result["source"] != null)
+            if (ObjectItem.Attributes["source"] != null)
             {
-                Result.Add("Source", Result["source"].ToString().ToLower());
+                Result.Add("Source", ObjectItem.Attributes["source"].ToString().ToLower());
             }
         }
         else if (String.Equals(MyType, "Camera", StringComparison.OrdinalIgnoreCase) || String.Equals(MyType, "Image", StringComparison.OrdinalIgnoreCase))
         {
-            if (Result["dir"] != null)
+            if (ObjectItem.Attributes["dir"] != null)
             {
-                Result.Add("directory", Result["dir"].ToString().ToLower());
+                Result.Add("directory", ObjectItem.Attributes["dir"].ToString().ToLower());
             }
 
-            if (Result["directory"] != null)
+            if (ObjectItem.Attributes["directory"] != null)
             {
-                Result.Add("directory", Result["directory"].ToString().ToLower());
+                Result.Add("directory", ObjectItem.Attributes["directory"].ToString().ToLower());
             }
         }
         else if (String.Equals(MyType, "Choice", StringComparison.OrdinalIgnoreCase))
         {
-            if (Result["column"] != null)
+            if (ObjectItem.Attributes["column"] != null)
             {
-                Result.Add("Column", Result["column"].ToString().ToLower());
+                Result.Add("Column", ObjectItem.Attributes["column"].ToString().ToLower());
             }
         }
         else if (String.Equals(MyType, "Text", StringComparison.OrdinalIgnoreCase))
         {
-            if (Result["language"] != null)
+            if (ObjectItem.Attributes["language"] != null)
             {
-                Result.Add("Language", Result["language"].ToString().ToLower());
+                Result.Add("Language", ObjectItem.Attributes["language"].ToString().ToLower());
             }
         }
         else if (String.Equals(MyType, "AutoComplete", StringComparison.OrdinalIgnoreCase))
