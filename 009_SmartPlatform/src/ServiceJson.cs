@@ -43,7 +43,7 @@ public static class ServiceJson
             else
             {
                 Rest.Append("Status", ResultType.Error);
-                if (Code.CheckJson(Result))
+                if (Result != null && Code.CheckJson(Result))
                 {
                     JsonItem item = Rest.Append("Message", Result);
                     if (Result.StartsWith("[") && Result.EndsWith("]"))
@@ -78,7 +78,7 @@ public static class ServiceJson
             }
 
             Rest.Append("Date", AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now, false));
-            Rest.Append("CheckSum", Result.Length.ToString(), FieldType.Number1);
+            Rest.Append("CheckSum", (Result ?? String.Empty).Length.ToString(), FieldType.Number1);
             Rest.Append("SecurityCode", "");
 
             return DetailCompiler.SaveToJson(Rest, DataType.Obj);
@@ -105,7 +105,7 @@ public static class ServiceJson
             else
             {
                 Rest.Append("Status", ResultType.Error);
-                if (Code.CheckJson(Result))
+                if (Result != null && Code.CheckJson(Result))
                 {
                     JsonItem item = Rest.Append("Message", Result);
                     if (Result.StartsWith("[") && Result.EndsWith("]"))
@@ -140,7 +140,7 @@ public static class ServiceJson
             }
 
             Rest.Append("Date", AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now, false));
-            Rest.Append("CheckSum", Result.Length.ToString(), FieldType.Number1);
+            Rest.Append("CheckSum", (Result ?? String.Empty).Length.ToString(), FieldType.Number1);
             Rest.Append("SecurityCode", "");
 
             return DetailCompiler.SaveToJson(Rest, DataType.Obj);
