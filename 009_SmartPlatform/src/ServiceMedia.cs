@@ -60,7 +60,7 @@ internal static class ServiceMedia
             {
                 int fileStart = filePart * fileBuffer;
                 byte[] fileData = new byte[fileBuffer];
-                using (FileStream readStream = new(filePath, FileMode.Open))
+                using (FileStream readStream = new(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     readStream.Seek(fileStart, SeekOrigin.Begin);
                     int realBytes = readStream.Read(fileData, 0, fileBuffer);
