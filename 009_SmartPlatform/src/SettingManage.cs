@@ -524,6 +524,10 @@ public static class SettingManage
 
     private static ActionResult DeleteSetting(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
+        if (!RunOption.Access.CanDelete)
+        {
+            return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.UnKnown, "DeleteSetting", User.Message(Messages.ErrorNotDeleteAccess), User.Message(Messages.ErrorNotDeleteAccess));
+        }
         string SettingId = BaseDetail["SettingId"].ToString();
 
         if (BaseDetail["Confirm"] == null)
@@ -999,7 +1003,10 @@ public static class SettingManage
             return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.UnKnown, "SaveSetting", User.Message(Messages.ErrorNotEditAccess), User.Message(Messages.ErrorNotEditAccess));
         }
         int ProgramId = User.Program(RunOption).ProgramId;
-        int.TryParse(BaseDetail["ProgramId"].ToString(), out ProgramId);
+        if (!BaseDetail.IsNullOrEmpty("ProgramId") && int.TryParse(BaseDetail["ProgramId"].ToString(), out int ParsedProgramId))
+        {
+            ProgramId = ParsedProgramId;
+        }
 
         SqlResults Results = new SqlResults();
         foreach (DetailItem Item in BaseDetail)
@@ -1029,7 +1036,18 @@ public static class SettingManage
 
     private static ActionResult GetSetting(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        return JavaScript.ShowScript("_('SettingValue').value=" + Code.Quote(BaseDetail["SettingName"].ToString(), "'") + ";");
+        string SettingValue = "";
+        using (SqlOption Option = new SqlOption())
+        {
+            using (AdvData Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, "Select top 1 * from Settings where (SettingName=" + Option.AddParameter(BaseDetail["SettingName"].ToString()) + ")and(Deleted=0)"))
+            {
+                if (Data.Read() && Data["SettingValue"] != null)
+                {
+                    SettingValue = Data["SettingValue"].ToString();
+                }
+            }
+        }
+        return JavaScript.ShowScript("_('SettingValue').value=" + Code.Quote(SettingValue, "'") + ";");
     }
 
     #endregion
