@@ -236,9 +236,8 @@ internal static class ShortCodePage
             case "target":
                 return new FunctionResult(RunOption.Page.PageTarget);
             case "filter":
-                // The filter branches read RunOption.Object directly, with no null check on the
-                // object itself, unlike ispaging.
-                if (RunOption.Object.Condition != null)
+                // The filter branches return Code200 when the run has no object or no condition.
+                if (RunOption.Object?.Condition != null)
                 {
                     return new FunctionResult(RunOption.Object.Condition.FilterUrl(true));
                 }
@@ -247,7 +246,7 @@ internal static class ShortCodePage
                     return new FunctionResult(ResultType.Code200);
                 }
             case "filtertitle":
-                if (RunOption.Object.Condition != null)
+                if (RunOption.Object?.Condition != null)
                 {
                     return new FunctionResult(RunOption.Object.Condition.FilterTitle(User));
                 }
@@ -256,7 +255,7 @@ internal static class ShortCodePage
                     return new FunctionResult(ResultType.Code200);
                 }
             case "filterquery":
-                if (RunOption.Object.Condition != null)
+                if (RunOption.Object?.Condition != null)
                 {
                     string _filterQueryValue = RunOption.Object.Condition.FilterQuery;
                     // A "Start" detail is put before the filter query only when the query is not
