@@ -134,9 +134,9 @@ public static class ShortCodeUser
       case "useractive": return new FunctionResult(Code.ToBoolean(UserInfo.UserActive));
       case "active": return new FunctionResult(Code.ToBoolean(UserInfo.UserActive));
       case "isadmin": return new FunctionResult(Code.ToBoolean(User.IsAdminGroup));
-      // Unlike the settings lookup further down, this and the other program codes dereference
-      // User.Program without a null check.
-      case "programid": return new FunctionResult(User.Program(RunOption).ProgramId.ToString());
+      // Like the settings lookup further down, this and the other program codes check
+      // User.Program for null and return an empty string when there is no current program.
+      case "programid": return new FunctionResult(User.Program(RunOption)?.ProgramId.ToString() ?? string.Empty);
       case "userid": return new FunctionResult(UserInfo.UserId.ToString());
       case "captchadate":
       // The captcha codes never expose a value. They always return the fixed error text.
@@ -154,8 +154,8 @@ public static class ShortCodeUser
       case "isadministrator": return new FunctionResult(Code.ToBoolean(User.IsAdministrator));
       case "url": return new FunctionResult(User.CreateUrl(RunOption, string.Empty));
       case "servicelogid": return new FunctionResult(User.ServiceLogId.ToString());
-      case "programname": return new FunctionResult(User.Program(RunOption).ProgramName);
-      case "programtitle": return new FunctionResult(User.Language.GetString(User.Program(RunOption).ProgramTitle));
+      case "programname": return new FunctionResult(User.Program(RunOption)?.ProgramName ?? string.Empty);
+      case "programtitle": return (User.Program(RunOption) is { } TitleProgram) ? new FunctionResult(User.Language.GetString(TitleProgram.ProgramTitle)) : new FunctionResult(string.Empty);
       case "directory": return new FunctionResult(User.Directory(RunOption));
       case "host": return new FunctionResult(RunOption.Page.Host.ToString());
       case "port": return new FunctionResult(RunOption.Page.Port.ToString());
