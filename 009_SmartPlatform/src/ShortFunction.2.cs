@@ -122,7 +122,7 @@ public static partial class ShortFunction
             // before the cut.
             if (!string.IsNullOrEmpty(tCheck) && Str.Substring(0, (Str.Length - Pos)).Contains(tCheck))
             {
-                Pos = Str.Substring(0, (Str.Length - Pos)).LastIndexOf(tCheck) + 1;
+                Pos = Str.Length - (Str.Substring(0, (Str.Length - Pos)).LastIndexOf(tCheck) + 1);
             }
             return new FunctionResult(Str.Substring(Str.Length - Pos));
         }
@@ -194,7 +194,7 @@ public static partial class ShortFunction
         if (!int.TryParse(tPos2, out Pos2))
         {
             if (Pos1 != -1)
-                Pos2 = Str.IndexOf(tPos2, Pos1) - Pos1 + tPos2.Length;
+                Pos2 = Str.IndexOf(tPos2, Pos1) == -1 ? -1 : Str.IndexOf(tPos2, Pos1) - Pos1 + tPos2.Length;
         }
         if (Pos1 != -1 && Pos2 != -1)
         {
@@ -417,10 +417,10 @@ public static partial class ShortFunction
         string tStr = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 0, "");
         string aPat = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 1, "");
 
-        // The result is the number of characters removed, not the number of matches. "abab" with
-        // "ab" gives 4, and "abab" with "b" gives 2. An empty pattern makes string.Replace throw
+        // The result is the number of non-overlapping matches. "abab" with "ab" gives 2, and
+        // "abab" with "b" gives 2. An empty pattern makes string.Replace throw
         // ArgumentException.
-        return new FunctionResult(((tStr.Length - (tStr.Replace(aPat, string.Empty, StringComparison.OrdinalIgnoreCase)).Length)).ToString());
+        return new FunctionResult(((tStr.Length - (tStr.Replace(aPat, string.Empty, StringComparison.OrdinalIgnoreCase)).Length) / aPat.Length).ToString());
     }
 
     // Gets a Boolean value if the string starts with a specific substring

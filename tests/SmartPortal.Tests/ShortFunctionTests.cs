@@ -91,6 +91,14 @@ public class ShortFunctionTests
     }
 
     [Fact]
+    public void TextCutsAndCountsFollowTheirHelp()
+    {
+        Assert.Equal("c-d", Run(ShortFunction.Right, "a/bb/c-d", "-", "/"));
+        Assert.Equal("ab[cd", Run(ShortFunction.SubString, "ab[cd", "[", "]"));
+        Assert.Equal("2", Run(ShortFunction.StringCount, "abab", "ab"));
+    }
+
+    [Fact]
     public void DateFunctionsWorkInTheGivenCalendar()
     {
         Assert.Equal("2024-02-01", Run(ShortFunction.FirstMonth, "2024-02-17", "gregorian"));
