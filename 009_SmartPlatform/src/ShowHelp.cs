@@ -245,7 +245,7 @@ internal static class ShowHelp
         using (SqlOption RunSql=new SqlOption())
         {
             using(AdvData Data=User.Business(RunOption).Query().ExecSQL(User,RunOption,RunSql,
-                                                                        "select * from ObjectHelpsInfo where Subject like N'%"+Text+"%' or Des Like N'%"+Text+"%' or [ObjectTitle] Like N'%"+Text+"%' "))
+                                                                        "select * from ObjectHelpsInfo where (Deleted=0)and(Subject like N'%"+Text+"%' or Des Like N'%"+Text+"%' or [ObjectTitle] Like N'%"+Text+"%') "))
             {
 
                 using (AdvObjectItem Accordion=new AdvObjectItem("accordion",ComponentType.Accordion))
@@ -289,7 +289,7 @@ internal static class ShowHelp
         if(!BaseDetail["TipName"].ToString().Contains("/"))
         {
             ActionMessage Message;
-            Value=Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl+"/tips"+BaseDetail["TipName"].ToString()+"/default.htm",ActionCache.Full_Memory,out Message);
+            Value=Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl+"/tips/"+BaseDetail["TipName"].ToString()+"/default.htm",ActionCache.Full_Memory,out Message);
         }
         else
         {

@@ -159,7 +159,7 @@ namespace SmartFramework.v16.Platform
         {
             using (SqlOption Sql = new SqlOption(SqlSource.Platform))
             {
-                return Application.Query.ExecSQL(User, RunOption, Sql, "select * from ObjectHelpsInfo where HelpTitle like N'%" + Text?.Replace("'", "''") + "%' or HelpNote Like N'%" + Text?.Replace("'", "''") + "%' or [ObjectTitle] Like N'%" + Text?.Replace("'", "''") + "%' ");
+                return Application.Query.ExecSQL(User, RunOption, Sql, "select * from ObjectHelpsInfo where (Deleted=0)and(HelpTitle like N'%" + Text?.Replace("'", "''") + "%' or HelpNote Like N'%" + Text?.Replace("'", "''") + "%' or [ObjectTitle] Like N'%" + Text?.Replace("'", "''") + "%') ");
             }
         }
         public static AdvData Load(AdvUser User, RunOption RunOption, int ObjectHelpId)
