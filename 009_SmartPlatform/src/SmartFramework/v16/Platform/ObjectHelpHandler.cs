@@ -132,7 +132,7 @@ namespace SmartFramework.v16.Platform
         {
             using (AdvSql Sql = new AdvSql(SqlSource.Platform, "ObjectHelpsInfo"))
             {
-                Sql.Append("ObjectId", ObjectId, FieldType.Bool, "=");
+                Sql.Append("ObjectId", ObjectId, FieldType.Numeric, "=");
                 if (HelpTypes.Length != 0)
                 {
                     StringBuilder types = new StringBuilder();
