@@ -624,7 +624,7 @@ public static class StudioDevelop
         using (SqlOption Option = new SqlOption())
         {
 
-            using (AdvData _result = Application.Query.ExecSQL(User, RunOption, Option, "select top 30 * from ObjectHistories where (UserId=" + User.UserId + ")and(HistoryType=" + (int)ObjectHistoryType.Code + ")and(Deleted=0) order by ObjectHistoryId desc"))
+            using (AdvData _result = Application.Query.ExecSQL(User, RunOption, Option, "select top 30 * from logs.ObjectHistories where (UserId=" + User.UserId + ")and(HistoryType=" + (int)ObjectHistoryType.Code + ")and(Deleted=0) order by ObjectHistoryId desc"))
             {
                 if (!_result.Empty())
                 {

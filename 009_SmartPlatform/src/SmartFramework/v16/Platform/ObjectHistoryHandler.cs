@@ -62,7 +62,7 @@ namespace SmartFramework.v16.Platform
         {
             using (SqlOption Sql = new SqlOption(SqlSource.Platform))
             {
-                return Application.Query.ExecSQL(User, RunOption, Sql, "select top 30 * from ObjectHistories where (UserId=" + User.UserId.ToString() + ")and(HistoryType=" + ((int)ActionType).ToString() + ")and(ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")and(Deleted=0) order by ObjectHistoryId desc");
+                return Application.Query.ExecSQL(User, RunOption, Sql, "select top 30 * from logs.ObjectHistories where (UserId=" + User.UserId.ToString() + ")and(HistoryType=" + ((int)ActionType).ToString() + ")and(ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")and(Deleted=0) order by ObjectHistoryId desc");
             }
         }
         public static AdvData Loads(AdvUser User, RunOption RunOption, AdvObjectConditions Condition, int PageIndex)
