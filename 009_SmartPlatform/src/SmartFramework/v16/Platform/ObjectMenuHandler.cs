@@ -124,7 +124,11 @@ namespace SmartFramework.v16.Platform
                         item.MenuCode = Code.GetGuid(0, "");
                     }
                     item.ObjectId = ObjectId;
-                    ObjectMenuHandler.SaveObjectMenu(User, RunOption, item);
+                    SqlResult SaveResult = ObjectMenuHandler.SaveObjectMenu(User, RunOption, item);
+                    if (SaveResult.ResultType != ResultType.Success)
+                    {
+                        Result = SaveResult;
+                    }
                 }
             }
             return Result;
