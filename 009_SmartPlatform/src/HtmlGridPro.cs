@@ -112,7 +112,7 @@ internal class HtmlGridPro
 
             if (Item.CheckAttribute(ItemAttribute._ResponsiveType) && !String.IsNullOrEmpty(Item.GetAttribute(ItemAttribute._ResponsiveType)))
             {
-                MyDiv.Class.Append("sp-g-" + RunOption.GetAttribute(ObjectAttribute._ResponsiveType));
+                MyDiv.Class.Append("sp-g-" + Item.GetAttribute(ItemAttribute._ResponsiveType));
             }
             if (Item.CheckAttribute(ItemAttribute._IsMultiLine) && Code.CheckBoolean(Item.GetAttribute(ItemAttribute._IsMultiLine)))
             {
@@ -345,7 +345,7 @@ internal class HtmlGridPro
 
             if (BaseItem.CheckAttribute(ItemAttribute._ResponsiveType) && !String.IsNullOrEmpty(BaseItem.GetAttribute(ItemAttribute._ResponsiveType)))
             {
-                Result.Class.Append(GridClass + "-" + RunOption.GetAttribute(ObjectAttribute._ResponsiveType));
+                Result.Class.Append(GridClass + "-" + BaseItem.GetAttribute(ItemAttribute._ResponsiveType));
             }
             if (BaseItem.CheckAttribute(ItemAttribute._IsMultiLine) && Code.CheckBoolean(BaseItem.GetAttribute(ItemAttribute._IsMultiLine)))
             {

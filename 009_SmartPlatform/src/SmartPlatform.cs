@@ -30,11 +30,10 @@ internal static class HtmlGridBase
         oTag.Id = BaseItem.ItemName;
 
         oTag.Class.Append(GridClass);
-        // The presence test reads the item attribute, but the class suffix comes from RunOption's
-        // attribute of the same kind.
+        // The presence test and the class suffix both read the item attribute.
         if (BaseItem.CheckAttribute(ItemAttribute._ResponsiveType) && !string.IsNullOrEmpty(BaseItem.GetAttribute(ItemAttribute._ResponsiveType)))
         {
-            oTag.Class.Append(GridClass+"-" + RunOption.GetAttribute(ObjectAttribute._ResponsiveType));
+            oTag.Class.Append(GridClass+"-" + BaseItem.GetAttribute(ItemAttribute._ResponsiveType));
         }
 
         if (BaseItem.CheckAttribute(ItemAttribute._IsMultiLine) && Code.CheckBoolean(BaseItem.GetAttribute(ItemAttribute._IsMultiLine)))
@@ -796,12 +795,12 @@ internal static class HtmlGridCard
                     // Each section row is a 12-column grid; a cell whose width would push the
                     // running total past 12 starts a new row. Example: widths 6, 4, 4 give 6 then
                     // 10, and the third cell (10+4=14) opens a new row. The running total is reset
-                    // to 0 rather than to the overflowing cell's width, so the next cell on the
-                    // new row is measured as if this one took no space.
+                    // to the overflowing cell's width, so the next cell on the new row is
+                    // measured after the space this one takes.
                     if (CurWidth + Width > 12)
                     {
                         NewRow = true;
-                        CurWidth = 0;
+                        CurWidth = Width;
 
                     }
                     else

@@ -141,10 +141,10 @@ namespace SmartPlatform
             {
                 VData.Class.Append("sp-d-grid");
                 // The responsive class is added only when the item has a non-empty responsive
-                // type, but its suffix is read from the page's run option.
+                // type, and its suffix is that type.
                 if (Item.CheckAttribute(ItemAttribute._ResponsiveType) && !string.IsNullOrEmpty(Item.GetAttribute(ItemAttribute._ResponsiveType)))
                 {
-                    VData.Class.Append("sp-g-" + RunOption.GetAttribute(ObjectAttribute._ResponsiveType));
+                    VData.Class.Append("sp-g-" + Item.GetAttribute(ItemAttribute._ResponsiveType));
                 }
 
                 if (Item.CheckAttribute(ItemAttribute.ClassContainer))

@@ -125,7 +125,7 @@ namespace Smartstore
                 if (User.Language.IsRightToLeft)
                     MainHtml.Class.Append(GridClass + "-rtl");
                 if (Item.CheckAttribute(ItemAttribute._ResponsiveType) && !string.IsNullOrEmpty(Item.GetAttribute(ItemAttribute._ResponsiveType)))
-                    MainHtml.Class.Append("sp-g-" + RunOption.GetAttribute(ObjectAttribute._ResponsiveType));
+                    MainHtml.Class.Append("sp-g-" + Item.GetAttribute(ItemAttribute._ResponsiveType));
                 if (Item.CheckAttribute(ItemAttribute._IsMultiLine) && Code.CheckBoolean(Item.GetAttribute(ItemAttribute._IsMultiLine)))
                     MainHtml.Class.Append("sp-g-multi");
 
