@@ -153,7 +153,7 @@ namespace SmartPlatform
                 SuggestionPage.Items = new AdvObjectItems();
                 AdvObjectItem Insert = SuggestionPage.Items.Add("Insert", ComponentType.Button, HtmlButtonType.Ultra);
                 Insert.Title = new AdvObjectPart(User.Title(Titles.Insert));
-                Insert.Action = User.CreateUrl(RunOption, BaseUrl, "/user/dashboard/design/");
+                Insert.Action = User.CreateUrl(RunOption, BaseUrl, "/design/");
                 Insert.Class.Append(PlatformClass.sp_btn);
                 Insert.Class.Append("sp-btn-insert");
                 Insert.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page.ToString());
