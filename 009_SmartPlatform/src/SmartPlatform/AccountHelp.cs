@@ -30,9 +30,8 @@ namespace SmartPlatform
 
                             RunOption.ThemesType = ThemesType.AdminThemes;
                             ActionResult Body = ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
-                            // The URL, title and page key are the same ones the favourites page
-                            // uses.
-                            return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/Favorite/"), User.Title(Titles.Blog), Body, "Favorite", "", "", "", PageLinks, BaseDetail);
+                            // The URL, title and page key are those of the help page.
+                            return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/help/"), User.Title(Titles.Help), Body, "Help", "", "", "", PageLinks, BaseDetail);
                         }
                     }
             }
