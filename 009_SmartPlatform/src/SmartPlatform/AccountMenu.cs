@@ -139,7 +139,7 @@ namespace SmartPlatform
         {
             using (SqlOption SqlDefault = new SqlOption(SqlSource.Platform))
             {
-                using (AdvObjectCategories ObjectCategories = ObjectCategoryHandler.Loads(User, RunOption, User.Program(RunOption).ProgramId))
+                using (AdvObjectCategories ObjectCategories = ObjectCategoryHandler.Loads(User, RunOption, User.Program(RunOption) != null ? User.Program(RunOption).ProgramId : Code.UserProgram))
                 {
                     foreach (AdvObjectCategory Category in ObjectCategories)
                     {
@@ -181,7 +181,7 @@ namespace SmartPlatform
                             {
                                 // This call passes one more argument than the other SaveMenu
                                 // calls.
-                                UserMenuHandler.SaveMenu(User, RunOption, MenuType.Quick, MenuResult.ResultId, Table["ObjectName"].ToString(), Table["ObjectImg"].ToString(), Table["ObjectName"].ToString(), Table["ObjectUrl"].ToString());
+                                UserMenuHandler.SaveMenu(User, RunOption, MenuType.Quick, MenuResult.ResultId, Table["ObjectName"].ToString(), Table["ObjectName"].ToString(), Table["ObjectImg"].ToString(), Table["ObjectUrl"].ToString());
                             }
                         }
                     }
