@@ -100,8 +100,8 @@ namespace SmartPlatform
                     {
                         if (User.Program(RunOption).Files.Exists(User, RunOption, Files[i]))
                         {
-                            using (var MemStream = User.Program(RunOption).Files.Open(User, RunOption, Files[i], System.IO.FileMode.Open))
-                            { Message.Attachments.Add(new Attachment(MemStream, Files[i])); }
+                            var MemStream = User.Program(RunOption).Files.Open(User, RunOption, Files[i], System.IO.FileMode.Open);
+                            Message.Attachments.Add(new Attachment(MemStream, Files[i]));
                         }
                         else
                             Application.Savelog(User, RunOption, LogType.Normal, ResultType.Unknown, "SendEmail", "Attach Email"
@@ -117,6 +117,7 @@ namespace SmartPlatform
                 smtp.UseDefaultCredentials = EmailCredential;
                 smtp.DeliveryMethod = SmtpDeliveryMethod.Network;
                 smtp.Send(Message);
+                Message.Dispose();
 
                 if (SaveEmail)
                     Save(User, RunOption, true);
