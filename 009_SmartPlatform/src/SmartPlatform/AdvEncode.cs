@@ -29,6 +29,7 @@ namespace SmartPlatform
                                                                     dataLength - maxLength * i];
                 Buffer.BlockCopy(bytes, maxLength * i, tempBytes, 0, tempBytes.Length);
                 byte[] encryptedBytes = rsaCryptoServiceProvider.Encrypt(tempBytes, true);
+                Array.Reverse(encryptedBytes);
                 Text.Append(Convert.ToBase64String(encryptedBytes));
             }
             return Text.ToString();
