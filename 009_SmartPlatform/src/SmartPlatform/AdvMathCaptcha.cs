@@ -59,7 +59,7 @@ namespace SmartPlatform
                 TagA.AddAttribute("ultra-type", "num");
                 TagA.Title = User.Title(Titles.Refresh);
 
-                DivCaptcha.AddImage(Item.Id.ToString());
+                ImgCaptcha = DivCaptcha.AddImage(Item.Id.ToString());
                 ImgCaptcha.Source = User.GetIcon(RunOption, "/Images/refresh.png");
                 ImgCaptcha.Style.Append("max-height:30px;max-width:30px;");
 
