@@ -92,8 +92,9 @@ public class AdvWeb : WebBase
 			}
 			// A 3xx can still arrive here when it had no Location header or the 50-hop limit was
 			// reached. In that case the call retries through Content-Location, which repeats the
-			// SSRF check at the top. A null Content-Location lands in the general catch.
-			if ((int)httpResponseMessage.StatusCode >= 300 && (int)httpResponseMessage.StatusCode <= 399)
+			// SSRF check at the top. A null Content-Location lands in the general catch. A
+			// Content-Location equal to the current URL is not retried, and the 3xx is returned.
+			if ((int)httpResponseMessage.StatusCode >= 300 && (int)httpResponseMessage.StatusCode <= 399 && httpResponseMessage.Content.Headers.ContentLocation != URL)
 			{
 				return Load(User, RunOption, httpResponseMessage.Content.Headers.ContentLocation, Parameter, timeout, BaseDetail);
 			}
@@ -286,11 +287,11 @@ public class AdvWeb : WebBase
 				return Refused;
 			}
 			// A 3xx remaining after the redirect loop makes the call retry through Upload again
-			// with the same SourceUrl.
-			if ((int)httpResponseMessage.StatusCode >= 300 && (int)httpResponseMessage.StatusCode <= 399)
+			// with its Content-Location, when that is present and differs from the current URL.
+			Uri contentLocation = httpResponseMessage.Content.Headers.ContentLocation == null ? null : new Uri(fulluri, httpResponseMessage.Content.Headers.ContentLocation);
+			if ((int)httpResponseMessage.StatusCode >= 300 && (int)httpResponseMessage.StatusCode <= 399 && contentLocation != null && contentLocation != fulluri)
 			{
-				_ = httpResponseMessage.Content.Headers.ContentLocation;
-				return Upload(User, RunOption, SourceUrl, File, ContentType);
+				return Upload(User, RunOption, contentLocation.ToString(), File, ContentType);
 			}
 			string result = httpResponseMessage.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 			WebResult webResult = ((!httpResponseMessage.IsSuccessStatusCode) ? new WebResult(Code.ToEnum((int)httpResponseMessage.StatusCode, ResultType.Exception), result, Application.Message(Messages.ErrorInProcess)) : new WebResult(ResultType.Successful, result, ""));
