@@ -345,8 +345,8 @@ namespace SmartPlatform
             {
                 if (!Items.ContainsKey(FieldName))
                 {
-                    // The IsNull argument is handed to the constructor, but that constructor does
-                    // not store it, so ItemIsNull keeps its default of true.
+                    // The IsNull argument is handed to the constructor, which stores it in
+                    // ItemIsNull.
                     DataModelItem Model = new DataModelItem(FieldName, FieldType, IsNull);
                     Model.ItemLength = ItemLength;
                     Model.Index = Items.Count;
@@ -466,13 +466,13 @@ namespace SmartPlatform
         public int ItemOrder { set; get; }
         public string ItemCollation { set; get; }
         /// <summary>
-        /// IsNull is accepted but never stored, so items built this way always have ItemIsNull
-        /// equal to true.
+        /// IsNull is stored in ItemIsNull.
         /// </summary>
         public DataModelItem(string ItemName, FieldType ItemType, bool IsNull)
         {
             this.ItemName = ItemName;
             this.ItemType = ItemType;
+            this.ItemIsNull = IsNull;
         }
         /// <summary>
         /// Reads one item from a detail record. A missing ItemDefault becomes an empty string
@@ -516,6 +516,14 @@ namespace SmartPlatform
                 {
                     // An unknown ItemType number falls back to nvarchar.
                     this.ItemType = (FieldType)Code.ToEnum<FieldType>(T, FieldType.nvarchar);
+                }
+                else
+                {
+                    FieldType FT;
+                    if (Enum.TryParse<FieldType>(DataDetail["ItemType"].ToString(), true, out FT))
+                    {
+                        this.ItemType = FT;
+                    }
                 }
             }
             if (DataDetail["ItemLength"] != null)
@@ -610,9 +618,8 @@ namespace SmartPlatform
             jSon.Add("ItemCode", ItemCode);
             jSon.Add("ItemName", ItemName);
             jSon.Add("ItemTitle", ItemTitle);
-            // ItemType is written as a name, while the detail constructor reads it back with
-            // int.TryParse. A name such as "nvarchar" therefore fails to parse, and the type is
-            // left at its default.
+            // ItemType is written as a name; the detail constructor reads it back either as a
+            // number or as a name such as "nvarchar".
             jSon.Add("ItemType", ItemType.ToString());
             jSon.Add("ItemIsNull", ItemIsNull);
             jSon.Add("ItemIdentity", ItemIdentity);
