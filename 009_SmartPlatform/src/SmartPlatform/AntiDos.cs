@@ -12,6 +12,7 @@ namespace SmartPlatform
 
         private static Dictionary<string, short> _IpAdresses = new Dictionary<string, short>(StringComparer.OrdinalIgnoreCase);
         private static Stack<string> _Banned = new Stack<string>();
+        private static readonly object _Lock = new object();
         private static System.Timers.Timer _Timer = CreateTimer();
         private static System.Timers.Timer _BannedTimer = CreateBanningTimer();
 
@@ -21,17 +22,20 @@ namespace SmartPlatform
             try
             {
                 int Index = 0;
-                foreach (String Key in _IpAdresses.Keys)
+                lock (_Lock)
                 {
-                    if (_IpAdresses.ContainsKey(Key))
+                    foreach (String Key in _IpAdresses.Keys)
                     {
-                        AdvDataRow Row = new AdvDataRow();
-                        Row.Add("Index", Index);
-                        Row.Add("IpAddress", Key);
-                        Row.Add("Count", _IpAdresses[Key]);
-                        Data.Table.Add(Row);
+                        if (_IpAdresses.ContainsKey(Key))
+                        {
+                            AdvDataRow Row = new AdvDataRow();
+                            Row.Add("Index", Index);
+                            Row.Add("IpAddress", Key);
+                            Row.Add("Count", _IpAdresses[Key]);
+                            Data.Table.Add(Row);
+                        }
+                        Index += 1;
                     }
-                    Index += 1;
                 }
                 Data.SqlResult.ResultType = ResultType.Normal;
             }
@@ -49,16 +53,19 @@ namespace SmartPlatform
             try
             {
                 int Index = 0;
-                foreach (String Key in _Banned)
+                lock (_Lock)
                 {
-                    if (_IpAdresses.ContainsKey(Key))
+                    foreach (String Key in _Banned)
                     {
-                        AdvDataRow Row = new AdvDataRow();
-                        Row.Add("Index", Index);
-                        Row.Add("IpAddress", Key);
-                        Data.Table.Add(Row);
+                        if (Key != null)
+                        {
+                            AdvDataRow Row = new AdvDataRow();
+                            Row.Add("Index", Index);
+                            Row.Add("IpAddress", Key);
+                            Data.Table.Add(Row);
+                        }
+                        Index += 1;
                     }
-                    Index += 1;
                 }
                 Data.SqlResult.ResultType = ResultType.Normal;
             }
@@ -76,19 +83,22 @@ namespace SmartPlatform
             string IpAddress = User.IpAddress(RunOption);
             try
             {
-                Boolean Bl;
-                if (_Banned != null && _Banned.Contains(IpAddress))
+                lock (_Lock)
                 {
-                    Bl = false;
+                    Boolean Bl;
+                    if (_Banned != null && _Banned.Contains(IpAddress))
+                    {
+                        Bl = false;
+                    }
+                    else
+                    {
+                        Bl = CheckIpAddress(User, RunOption, IpAddress, out Status);
+                    }
+                    if (_IpAdresses.Count > 0 || _Banned.Count > 0)
+                        if (_Timer.Enabled == false)
+                            _Timer.Enabled = true;
+                    return Bl;
                 }
-                else
-                {
-                    Bl = CheckIpAddress(User, RunOption, IpAddress, out Status);
-                }
-                if (_IpAdresses.Count > 0 || _Banned.Count > 0)
-                    if (_Timer.Enabled == false)
-                        _Timer.Enabled = true;
-                return Bl;
             }
             catch (Exception ex)
             {
@@ -134,8 +144,16 @@ namespace SmartPlatform
             var tm = GetTimer(RELEASE_INTERVAL);
             tm.Elapsed += (sender, e) =>
             {
-                if (_Banned.Count > 0)
-                    _Banned.Pop();
+                lock (_Lock)
+                {
+                    if (_Banned.Count > 0)
+                    {
+                        string[] Items = _Banned.ToArray();             // newest first, oldest last
+                        _Banned.Clear();
+                        for (int i = Items.Length - 2; i >= 0; i--)     // release the oldest ban
+                            _Banned.Push(Items[i]);
+                    }
+                }
             };
             return tm;
         }
@@ -149,20 +167,23 @@ namespace SmartPlatform
 
         private static void TimerElapsed(object sender, ElapsedEventArgs e)
         {
-            if (_IpAdresses.Count > 0)
+            lock (_Lock)
             {
-                foreach (String Key in _IpAdresses.Keys)
+                if (_IpAdresses.Count > 0)
                 {
-                    if (Key != null && _IpAdresses.ContainsKey(Key))
+                    foreach (String Key in new List<string>(_IpAdresses.Keys))
                     {
-                        _IpAdresses[Key]--;
-                        if (_IpAdresses[Key] == 0)
-                            _IpAdresses.Remove(Key);
+                        if (Key != null && _IpAdresses.ContainsKey(Key))
+                        {
+                            _IpAdresses[Key]--;
+                            if (_IpAdresses[Key] == 0)
+                                _IpAdresses.Remove(Key);
+                        }
                     }
                 }
+                else
+                    _Timer.Enabled = false;
             }
-            else
-                _Timer.Enabled = false;
         }
     }
 }
