@@ -97,7 +97,7 @@ internal static class ManageBusinessCopy
                                 SqlResult ItemResult = BusinessProgramHandler.Save(User, RunOption, (int)Result.ResultId, PInfo);
                                 if (ItemResult.ResultType == ResultType.Success)
                                 {
-                                    BusinessProgramHandler.SaveConnection(User, RunOption, (int)Result.ResultId, BaseDetail.Get("ProgramDataType"), BaseDetail.Get("ProgramDataVersion"), BaseDetail.Get("ProgramConnection"));
+                                    BusinessProgramHandler.SaveConnection(User, RunOption, (int)ItemResult.ResultId, BaseDetail.Get("ProgramDataType"), BaseDetail.Get("ProgramDataVersion"), BaseDetail.Get("ProgramConnection"));
                                 }
                             }
                         }

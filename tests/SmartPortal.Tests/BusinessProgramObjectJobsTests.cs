@@ -41,6 +41,19 @@ public class BusinessProgramObjectJobsTests
     }
 
     [Fact]
+    public async Task BusinessCopyGivesEachCopiedProgramThePostedDataType()
+    {
+        // One more business first, so that the copy's id differs from the ids of its program rows.
+        await Post("/admin/business/save/", ("BusinessCode", Guid.NewGuid().ToString()), ("BusinessName", "TypedFirst"), ("BusinessTitle", "First"), ("LanguageId", "1"));
+        Assert.Contains("SuccessSave", await Post("/admin/business/copy/save/", ("BusinessId", "1"), ("BusinessName", "TypedCopy"), ("BusinessTitle", "Copy"),
+            ("ProgramDataType", "JobType"), ("ProgramDataVersion", "1"), ("ProgramConnection", "")));
+        // Each program row of the copy, found by its own id, holds the posted values.
+        object Copied = Portal.Scalar("select count(1) from BusinessPrograms where Deleted=0 and BusinessId=(select BusinessId from Businesses where BusinessName='TypedCopy')");
+        Assert.NotEqual(0, Convert.ToInt32(Copied));
+        Assert.Equal(Copied, Portal.Scalar("select count(1) from BusinessPrograms where Deleted=0 and ProgramDataType='JobType' and BusinessId=(select BusinessId from Businesses where BusinessName='TypedCopy')"));
+    }
+
+    [Fact]
     public async Task BusinessExportHoldsEveryTopLevelGroupInItsOrder()
     {
         await Post("/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", "exporters"), ("GroupTitle", "exporters"));

@@ -120,7 +120,7 @@ namespace SmartPlatform
                                 {
                                     // Every copied program receives the same posted connection
                                     // values. None of the source row's own values are used.
-                                    BusinessProgramControl.SaveConnection(User, RunOption, (int)Result.ResultId, BaseDetail["ProgramDataType"].ToString(), BaseDetail["ProgramDataVersion"].ToString(), BaseDetail["ProgramConnection"].ToString());
+                                    BusinessProgramControl.SaveConnection(User, RunOption, (int)resultProgram.ResultId, BaseDetail["ProgramDataType"].ToString(), BaseDetail["ProgramDataVersion"].ToString(), BaseDetail["ProgramConnection"].ToString());
                                 }
                             }
                         }
