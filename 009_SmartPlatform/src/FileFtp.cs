@@ -232,8 +232,23 @@ public class FileFtp : FileSystem
             case ".ogg":
                 folder = "Wav";
                 break;
+            case ".htm":
+            case ".html":
+            case ".xhtml":
+                // Markup is taken from an administrator only (theme pages are .htm files).
+                if (User.IsAdminGroup)
+                {
+                    folder = "File";
+                    break;
+                }
+                FileAddress = "";
+                return new ActionResult("Error:Can not support this Extension");
             case ".jsp":
             case ".php":
+            case ".asax":
+            case ".ascx":
+            case ".htaccess":
+            case ".ps1":
             case ".dll":
             case ".asp":
             case ".exe":

@@ -482,7 +482,7 @@ public static class BusinessFileHandler
         {
             while (data.Read())
             {
-                bytes = (byte[])data["FileStream"];
+                bytes = data["FileStream"] != DBNull.Value ? (byte[])data["FileStream"] : null;
             }
         }
 
@@ -499,7 +499,7 @@ public static class BusinessFileHandler
         {
             while (data.Read())
             {
-                source.FileStream = (byte[])data["FileStream"];
+                source.FileStream = data["FileStream"] != DBNull.Value ? (byte[])data["FileStream"] : null;
                 source.Deleted = bool.Parse(data["Deleted"].ToString());
                 source.FileCode = data["FileCode"].ToString();
                 source.FileId = int.Parse(data["BusinessFileId"].ToString());
@@ -517,7 +517,7 @@ public static class BusinessFileHandler
             {
                 using SqlOption BSqlOption = new(SqlSource.Platform);
                 var res = Application.Query.ExecSQLScaler(user, runOption, BSqlOption,
-                    "Select Count(1) as ACount from Businesses where Deleted=0", "ACount");
+                    "Select Count(1) as ACount from BusinessFiles where Deleted=0", "ACount");
                 if (res.ResultType == ResultType.Success) return (int)res.ResultId;
             }
 
@@ -675,8 +675,24 @@ public static class BusinessFileHandler
             case ".ogg":
                 type = "Wav";
                 break;
+            case ".htm":
+            case ".html":
+            case ".xhtml":
+                // Markup is taken from an administrator only (theme pages are .htm files).
+                if (User.IsAdminGroup)
+                {
+                    type = "File";
+                    break;
+                }
+                Message = "Error:Can not support this Extension";
+                FileAddress = "";
+                return false;
             case ".jsp":
             case ".php":
+            case ".asax":
+            case ".ascx":
+            case ".htaccess":
+            case ".ps1":
             case ".dll":
             case ".asp":
             case ".exe":
@@ -717,6 +733,12 @@ public static class BusinessFileHandler
             if (!BaseDetail.IsNullOrEmpty("Directory"))
             {
                 var newFolder = BaseDetail["Directory"].ToString();
+                if (Array.IndexOf(newFolder.Replace('\\', '/').Split('/'), "..") >= 0)
+                {
+                    Message = "Error:Invalid Directory";
+                    FileAddress = "";
+                    return false;
+                }
                 if (newFolder.StartsWith(Application.DefaultThemesUrl) && User.IsAdminGroup)
                 {
                     folder = newFolder;
@@ -750,7 +772,7 @@ public static class BusinessFileHandler
             {
                 FileAddress = folder +
                               FileName.Replace("\\", "/")
-                                  .Substring(FileName.LastIndexOf('/') + 1);
+                                  .Substring(FileName.Replace("\\", "/").LastIndexOf('/') + 1);
             }
             else
             {
