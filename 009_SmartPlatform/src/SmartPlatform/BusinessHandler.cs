@@ -39,15 +39,15 @@ namespace SmartPlatform
             return Application.Query.ExecPro(User, RunOption, SqlOption, "SpSelectBusinesses", Parameter);
         }
         /// <summary>
-        /// The ParentId argument is never passed on. The procedure always receives "0" as a string
-        /// typed Int, the same value as the overload above.
+        /// The ParentId argument is passed on to the procedure typed Int, unlike the overload
+        /// above, which always sends 0.
         /// </summary>
         public static AdvData Loads(AdvUser User, RunOption RunOption, string BusinessName, int ParentId)
         {
             using var SqlOption = new SqlOption(SqlSource.Platform);
             using var Parameter = new JsonArray();
             Parameter.Add("BusinessName", BusinessName, FieldType.Nvarchar);
-            Parameter.Add("ParentId", "0", FieldType.Int);
+            Parameter.Add("ParentId", ParentId, FieldType.Int);
             return Application.Query.ExecPro(User, RunOption, SqlOption, "SpSelectBusinesses", Parameter);
         }
         /// <summary>
