@@ -16,8 +16,8 @@ namespace SmartPlatform
 
         }
         /// <summary>
-        /// Returns null for an id that does not parse or a row that does not exist. Unlike the icon
-        /// version, the reader here is not disposed by this method.
+        /// Returns null for an id that does not parse or a row that does not exist. As in the icon
+        /// version, the reader here is disposed by this method.
         /// </summary>
         public static BusinessManifest LoadById(AdvUser User, RunOption RunOption, string BusinessManifestId)
         {
@@ -25,7 +25,7 @@ namespace SmartPlatform
                 return null;
             string Sql = "Select top 1 * from BusinessManifests where BusinessManifestId=" + manifestId.ToString() + " and Deleted=0";
             using var SqlOption = new SqlOption(SqlSource.Platform, -1);
-            var data = Application.Query.ExecSQL(User, RunOption, SqlOption, Sql);
+            using var data = Application.Query.ExecSQL(User, RunOption, SqlOption, Sql);
             if (data.Read())
                 return new BusinessManifest(data.RowToDetail());
             else
