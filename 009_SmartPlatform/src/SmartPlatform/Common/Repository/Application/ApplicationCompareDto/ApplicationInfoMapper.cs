@@ -74,7 +74,7 @@ public static class ApplicationInfoMapper
             var item = new List<FunctionParamDto>();
             tmp.FunctionCode = x.FunctionCode;
             tmp.FunctionName = x.FunctionName;
-            tmp.FunctionNote = x.FunctionName;
+            tmp.FunctionNote = x.FunctionNote;
             tmp.FunctionSource = x.FunctionSource;
             tmp.FunctionTitle = x.FunctionTitle;
             tmp.FunctionType = x.FunctionType;
@@ -88,6 +88,7 @@ public static class ApplicationInfoMapper
                     Name = item1.Name,
                     Type = item1.Type
                 });
+            tmp.Params = item;
             list.Add(tmp);
         }
 
