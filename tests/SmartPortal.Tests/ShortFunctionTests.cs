@@ -99,6 +99,18 @@ public class ShortFunctionTests
     }
 
     [Fact]
+    public void MixedConditionsRunLeftToRight()
+    {
+        using var User = new AdvUser();
+        using var Option = new RunOption("Test", ActType.None);
+        // (true OR false) AND false, then (false AND true) OR true.
+        Assert.False(SmartPlatform.ConditionCompiler.Parser(User, Option, "1=1[OR]1=2[AND]1=2", null, null));
+        Assert.True(SmartPlatform.ConditionCompiler.Parser(User, Option, "1=2[AND]1=1[OR]1=1", null, null));
+        Assert.True(SmartPlatform.ConditionCompiler.Parser(User, Option, "1=1[OR]1=2", null, null));
+        Assert.False(SmartPlatform.ConditionCompiler.Parser(User, Option, "1=2[AND]1=1", null, null));
+    }
+
+    [Fact]
     public void DateFunctionsWorkInTheGivenCalendar()
     {
         Assert.Equal("2024-02-01", Run(ShortFunction.FirstMonth, "2024-02-17", "gregorian"));

@@ -173,11 +173,11 @@ namespace SmartPlatform
                     var TagEndPos = IndexOf(Condition, OrAndTokens, 0, out FieldIndex);
                     var ItemResult = ParserItem(User, RunOption, Condition.Substring(0, TagEndPos), DataRow, BaseDetail);
                     // Called with OrAndTokens, FieldIndex 1 means "[OR]" follows and 2 means
-                    // "[AND]" follows; a false item before AND or a true item before OR ends
-                    // evaluation at once.
-                    if (FieldIndex == 2 && !ItemResult)
+                    // "[AND]" follows; evaluation ends at once only when the result so far is
+                    // settled and only the same token remains.
+                    if (FieldIndex == 2 && !ItemResult && PrevFieldIndex != 1 && !Condition.Contains("[OR]"))
                         return false;
-                    if (FieldIndex == 1 && ItemResult)
+                    if (FieldIndex == 1 && ItemResult && PrevFieldIndex != 2 && !Condition.Contains("[AND]"))
                         return true;
 
                     if (PrevFieldIndex == 0)
