@@ -13,7 +13,7 @@ public static class TaskLogHandler
     public static SqlResult Update(AdvUser User, RunOption RunOption, JsonList BaseDetail) {
         using (SqlOption sqlOption = new SqlOption(SqlSource.Platform)) {
             long TaskId = long.TryParse(BaseDetail["TaskId"]?.ToString(), out long ParsedId) ? ParsedId : 0;
-            return User.Business(RunOption).Query().RunSQL(User, RunOption, sqlOption, "update TaskLogs set Deleted=1 where (TaskId=" + TaskId + ")and(Deleted=0)");
+            return User.Business(RunOption).Query().RunSQL(User, RunOption, sqlOption, "update logs.TaskLogs set Deleted=1 where (TaskId=" + TaskId + ")and(Deleted=0)");
         }
     }
     public static AdvData LoadsByTaskId(AdvUser User, RunOption RunOption, JsonList BaseDetail, int PageIndex) {
@@ -21,7 +21,7 @@ public static class TaskLogHandler
             using (SqlPaging SqlPaging = new SqlPaging(PageIndex, Application.MaxRowCount)) {
                 string OrderBy = BaseDetail["OrderBy"] == null ? "TaskLogId desc" : OrderByOrDefault(BaseDetail["OrderBy"].ToString(), "TaskLogId desc");
                 long TaskId = long.TryParse(BaseDetail["TaskId"]?.ToString(), out long ParsedId) ? ParsedId : 0;
-                return User.Business(RunOption).Query().ExecSQL(User, RunOption, sqlOption, SqlPaging, "Select * from TaskLogs where (Deleted=0)and(TaskId=" + TaskId + ") Order by " + OrderBy);
+                return User.Business(RunOption).Query().ExecSQL(User, RunOption, sqlOption, SqlPaging, "Select * from logs.TaskLogs where (Deleted=0)and(TaskId=" + TaskId + ") Order by " + OrderBy);
             }
         }
     }

@@ -521,7 +521,7 @@ namespace SmartPlatform
                     {
                         using (SqlPaging Paging = new SqlPaging(Page, Application.MaxRowCount))
                         {
-                            using (AdvData Data = List.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, Paging, "Select * from TaskLogs where (Deleted=0)and(TaskId=" + BaseDetail["TaskId"]?.ToString(FieldType.Integer) + ") Order by " + OrderBy))
+                            using (AdvData Data = List.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, Paging, "Select * from logs.TaskLogs where (Deleted=0)and(TaskId=" + BaseDetail["TaskId"]?.ToString(FieldType.Integer) + ") Order by " + OrderBy))
                             {
                                 List.AddAttribute(ItemAttribute.PagingCount, Application.MaxRowCount);
                                 List.AddEvent(ItemEvent.OnPaging, "/admin/Task/log/?TaskId=" + BaseDetail["TaskId"]?.ToString());
@@ -554,7 +554,7 @@ namespace SmartPlatform
         {
             using (SqlOption Option = new SqlOption())
             {
-                SqlResult Delete = User.Business(RunOption).Query().RunSQL(User, RunOption, Option, "update TaskLogs set Deleted=1 where (TaskId=" + BaseDetail["TaskId"]?.ToString(FieldType.Integer) + ")and(Deleted=0)");
+                SqlResult Delete = User.Business(RunOption).Query().RunSQL(User, RunOption, Option, "update logs.TaskLogs set Deleted=1 where (TaskId=" + BaseDetail["TaskId"]?.ToString(FieldType.Integer) + ")and(Deleted=0)");
                 if (Delete.ResultType == ResultType.Success)
                     return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Result), User.Message(Messages.SuccessSave));
                 else

@@ -38,7 +38,7 @@ namespace SmartPlatform.DataControl.Log
         {
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
             {
-                return User.Business(RunOption).Query().RunSQL(User, RunOption, SqlOption, "update TaskLogs set Deleted=1 where (TaskId=" + TaskIdOf(BaseDetail) + ")and(Deleted=0)");
+                return User.Business(RunOption).Query().RunSQL(User, RunOption, SqlOption, "update logs.TaskLogs set Deleted=1 where (TaskId=" + TaskIdOf(BaseDetail) + ")and(Deleted=0)");
             }
         }
 
@@ -51,7 +51,7 @@ namespace SmartPlatform.DataControl.Log
                 {
                     // Falls back to newest first when OrderBy is absent or fails the pattern.
                     var OrderBy = (BaseDetail["OrderBy"] == null || !OrderByPattern.IsMatch(BaseDetail["OrderBy"].ToString())) ? "TaskLogId desc" : BaseDetail["OrderBy"].ToString();
-                    return User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, SqlPaging, "Select * from TaskLogs where (Deleted=0)and(TaskId=" + TaskIdOf(BaseDetail) + ") Order by " + OrderBy);
+                    return User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, SqlPaging, "Select * from logs.TaskLogs where (Deleted=0)and(TaskId=" + TaskIdOf(BaseDetail) + ") Order by " + OrderBy);
                 }
             }
         }
