@@ -513,7 +513,7 @@ public static class Trash
             string Sql;
             // DBCC SHRINKDATABASE on the current database with a 10 percent free-space target. The
             // final select gives the scalar call a value to return.
-            Sql = @" declare @Name nvarchar(20) 
+            Sql = @" declare @Name sysname 
   set @Name = DB_NAME() 
   DBCC SHRINKDATABASE(@Name, 10); 
   Select @Name as DataName";

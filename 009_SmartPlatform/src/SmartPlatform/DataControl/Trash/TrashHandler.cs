@@ -114,7 +114,7 @@ namespace SmartPlatform.DataControl.Trash
             // Shrinks the current database with DBCC SHRINKDATABASE, leaving 10 percent free
             // space, then returns its name.
             string SQLQuery = """
-                 declare @Name nvarchar(20) 
+                 declare @Name sysname 
                   set @Name = DB_NAME() 
                   DBCC SHRINKDATABASE(@Name, 10); 
                   Select @Name as DataName
