@@ -14,9 +14,9 @@ namespace SmartPlatform.DraWord
         /// </summary>
         public ActionResult Draw(AdvUser User, RunOption RunOption, UltraObject Object, string ActionName, Parameters BaseDetail)
         {
-            // The page header is created first, and every branch appends to it. The using block
-            // disposes it on exit, including when the cached copy is returned instead.
-            using (ActionResult result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList()))
+            // The page header is created first, and every branch appends to it. It is returned
+            // to the caller, which owns it.
+            ActionResult result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
             {
                 // Action names are compared case-insensitively, so "Print", "PRINT" and "print"
                 // all take this path.
@@ -300,9 +300,9 @@ namespace SmartPlatform.DraWord
                                 {
                                     ultra.Paging.OnPaging = new BaseOnString(RunOption.Object.OnPaging);
                                 }
-                                // This dereferences ActionItem without a null check. The caching
-                                // check in Draw treats a null ActionItem as possible.
-                                ultra.Paging.PagingDivName = RunOption.ActionItem.ActAction;
+                                // ActionItem may be null, as the caching check in Draw allows.
+                                // The paging div name then keeps its default.
+                                ultra.Paging.PagingDivName = RunOption.ActionItem?.ActAction ?? ultra.Paging.PagingDivName;
                                 ultra.Paging.PagingCount = maxPaging;
 
                                 // The page path is preferred as the paging URL. The action name is
@@ -313,7 +313,7 @@ namespace SmartPlatform.DraWord
                                 }
                                 else
                                 {
-                                    ultra.Paging.PagingUrl = RunOption.ActionItem.ActAction;
+                                    ultra.Paging.PagingUrl = RunOption.ActionItem?.ActAction ?? ultra.Paging.PagingUrl;
                                 }
                             }
 
