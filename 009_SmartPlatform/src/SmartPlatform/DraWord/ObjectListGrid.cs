@@ -14,9 +14,9 @@ namespace SmartPlatform.DraWord
         /// </summary>
         public new ActionResult Draw(AdvUser User, RunOption RunOption, UltraObject Object, string ActionName, Parameters BaseDetail)
         {
-            // The page header is created first, and every branch appends to it. The using block
-            // disposes it when the method returns.
-            using (ActionResult result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList()))
+            // The page header is created first, and every branch appends to it. It is returned
+            // to the caller, which owns it.
+            ActionResult result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
             {
                 if (string.Equals(ActionName, "print", StringComparison.OrdinalIgnoreCase))
                 {
@@ -374,8 +374,8 @@ namespace SmartPlatform.DraWord
                                 {
                                     ultra.Paging.OnPaging = new BaseOnString(RunOption.Object.OnPaging);
                                 }
-                                // This dereferences ActionItem without a null check.
-                                ultra.Paging.PagingDivName = RunOption.ActionItem.ActAction;
+                                // The div name keeps its default when there is no ActionItem.
+                                ultra.Paging.PagingDivName = RunOption.ActionItem?.ActAction ?? ultra.Paging.PagingDivName;
                                 ultra.Paging.PagingCount = maxPaging;
 
                                 // The page path is preferred as the paging URL, with the action
@@ -386,7 +386,7 @@ namespace SmartPlatform.DraWord
                                 }
                                 else
                                 {
-                                    ultra.Paging.PagingUrl = RunOption.ActionItem.ActAction;
+                                    ultra.Paging.PagingUrl = RunOption.ActionItem?.ActAction ?? ultra.Paging.PagingUrl;
                                 }
                             }
 
