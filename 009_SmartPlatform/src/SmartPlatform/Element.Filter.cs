@@ -154,7 +154,10 @@ public class HtmlObjectFilter : OrganismElement
                     objectItem.AddAttribute(ItemAttribute.Location, "search");
                     objectItem.ItemMatter = 1;
                 }
-                RunOption.Object.Condition = new AdvObjectConditions(User, RunOption, Item.GetItems(),DrawOption,DataRow,BaseDetail);
+                if (RunOption.Object != null)
+                {
+                    RunOption.Object.Condition = new AdvObjectConditions(User, RunOption, Item.GetItems(),DrawOption,DataRow,BaseDetail);
+                }
                 if (Item.GetEvents() != null && Item.GetEvents()[DrawOption.Event] != null)
                 {
                     return ObjectCompiler.RunObjectEvent(User, RunOption, Item.GetEvents(), DrawOption.Event, DataRow, BaseDetail, true);
