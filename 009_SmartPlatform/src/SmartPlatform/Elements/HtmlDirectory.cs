@@ -105,7 +105,7 @@ namespace SmartPlatform
                     DirectoryBoxImage.Source = FileImage;
                     DirectoryBoxImage.Title = FileName;
                     HtmlTag DirectoryBoxLabel = DirectoryBox.Add(Parent.Id.ToString(), "label");
-                    DirectoryBoxLabel.InnerHtml.Append(FileName);
+                    DirectoryBoxLabel.InnerHtml.Append(System.Net.WebUtility.HtmlEncode(FileName));
                     if (!String.IsNullOrEmpty(Target))
                     {
                         using (HtmlUltra ui = new HtmlUltra(Ultra_Model.Ultra, Ultra_Type.Run, "divDirectory", "", 0, 0))
@@ -179,7 +179,7 @@ namespace SmartPlatform
                         DirectoryBoxImage.Title = FileName;
                     }
                     HtmlTag DirectoryBoxLabel = DirectoryBox.Add(Parent.Id.ToString(), "label");
-                    DirectoryBoxLabel.InnerHtml.Append(FileName);
+                    DirectoryBoxLabel.InnerHtml.Append(System.Net.WebUtility.HtmlEncode(FileName));
                     HtmlTag DirectoryBoxList = DirectoryBox.Add(Parent.Id.ToString(), "ul");
                     DirectoryBoxList.Class.Append("sp-directory-popup");
                     // Each file detail is listed only when its column is present, so the popup can
