@@ -140,11 +140,10 @@ namespace SmartPlatform
                 string fileName = GetFileNameFormPath(OldPath);
                 int FileId = BusinessFileHandler.GetFileIdByFileName(User, RunOption, fileName);
 
-                // A target without a trailing '/' is turned into its folder path, but
-                // GetDirectoryPathFormFilePath returns "" for such input.
+                // A target without a trailing '/' is cut back to its folder path.
                 if (!NewPath.EndsWith("/"))
                 {
-                    NewPath = GetDirectoryPathFormFilePath(NewPath);
+                    NewPath = NewPath.Substring(0, NewPath.LastIndexOf('/') + 1);
                 }
 
                 int Did = BusinessFileDirectoryHandler.GetDirectoryIdByPath(User, RunOption, NewPath);
@@ -460,11 +459,12 @@ namespace SmartPlatform
                 byte[] result = Encoding.UTF8.GetBytes(Data);
                 if (result.Length != 0)
                 {
-                    int DirectoryId = BusinessFileDirectoryHandler.GetDirectoryIdByPath(User, RunOption, Path);
-                    if (DirectoryId == -1)
+                    // The directory is looked up by the folder part of the path, up to the last '/'.
+                    int DirectoryId = BusinessFileDirectoryHandler.GetDirectoryIdByPath(User, RunOption, Path.Substring(0, Path.LastIndexOf('/') + 1));
+                    if (DirectoryId != -1)
                     {
-                        // Insertion happens only when the directory lookup returned -1; an
-                        // existing directory makes the write return Failed.
+                        // Insertion happens only when the directory lookup found the directory; a
+                        // missing directory makes the write return Failed.
                         return BusinessFileHandler.InsertInDb(User, RunOption, Code.GetGuid(), DirectoryId, FileNameGeneratorInDb(FileExtension(Path)), ".txt", Path, result);
                     }
                 }
@@ -494,16 +494,16 @@ namespace SmartPlatform
                 String extension = "";
                 if (!Path.EndsWith("/"))
                 {
-                    // For "docs/a.png" the extension becomes "png" and the path "docs/"; Replace
-                    // removes every occurrence of that segment text.
-                    extension = FileExtension(GetDirectoryNameFromPath(Path)).ToLower();
-                    Path = Path.Replace(GetDirectoryNameFromPath(Path), "");
+                    // For "docs/a.png" the extension becomes "png" and the path "docs/"; the file
+                    // name after the last '/' is cut off.
+                    extension = FileExtension(GetFileNameFormPath(Path)).ToLower();
+                    Path = Path.Substring(0, Path.LastIndexOf('/') + 1);
                     if (!Path.EndsWith("/")) Path += "/";
                 }
 
                 int DirectoryId = BusinessFileDirectoryHandler.GetDirectoryIdByPath(User, RunOption, Path);
 
-                if (DirectoryId == -1)
+                if (DirectoryId != -1)
                 {
                     // The generated name uses the extension of the folder path, normally empty,
                     // while the real extension is passed separately.
@@ -538,14 +538,14 @@ namespace SmartPlatform
                 String extension = "";
                 if (!Path.EndsWith("/"))
                 {
-                    extension = FileExtension(GetDirectoryNameFromPath(Path)).ToLower();
-                    Path = Path.Replace(GetDirectoryNameFromPath(Path), "");
+                    extension = FileExtension(GetFileNameFormPath(Path)).ToLower();
+                    Path = Path.Substring(0, Path.LastIndexOf('/') + 1);
                     if (!Path.EndsWith("/")) Path += "/";
                 }
 
                 int DirectoryId = BusinessFileDirectoryHandler.GetDirectoryIdByPath(User, RunOption, Path);
 
-                if (DirectoryId == -1)
+                if (DirectoryId != -1)
                 {
                     return BusinessFileHandler.InsertInDb(User, RunOption, Code.GetGuid(), DirectoryId, FileNameGeneratorInDb(FileExtension(Path)), extension, Path, Data);
                 }
