@@ -64,7 +64,7 @@ namespace SmartPlatform
             {
                 VType = Code.ToEnum(Item.GetAttribute(User, RunOption, ItemAttribute.Type, DataRow, BaseDetail), HtmlGridType.Grid);
             }
-            // The three NoContainer types skip the container check entirely. Every other type,
+            // The four NoContainer types skip the container check entirely. Every other type,
             // including any type not listed, goes through DrawGrid, where the draw option decides
             // whether to wrap the result.
             switch (VType)
@@ -76,6 +76,9 @@ namespace SmartPlatform
                     return DrawNoContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
 
                 case HtmlGridType.ProNoContainer:
+                    return DrawNoContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
+
+                case HtmlGridType.CardNoContainer:
                     return DrawNoContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
 
                 case HtmlGridType.Tree:
