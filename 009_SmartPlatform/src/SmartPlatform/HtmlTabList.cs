@@ -220,7 +220,7 @@ namespace SmartPlatform
                                 // The active flag is cleared and then set again on each render,
                                 // because the same item objects can be drawn more than once.
                                 if (CheckItem.CheckAttribute(ItemAttribute._Active))
-                                    CheckItem.RemoveAttribute(CheckItem.GetAttribute(ItemAttribute._Active));
+                                    CheckItem.RemoveAttribute(ItemAttribute._Active);
                                 if (!string.IsNullOrEmpty(CheckItem.ItemName) && string.Equals(CheckTabActive, CheckItem.ItemName, StringComparison.OrdinalIgnoreCase))
                                     CheckItem.AddAttribute(ItemAttribute._Active, "true");
                                 HtmlTagBody.InnerHtml.Append(Elements.getById(CheckItem.ElementId) is not HtmlTab ? Elements.getById((int)ComponentType.Tab).Draw(User, RunOption, CheckItem, DrawOption, DataRow, BaseDetail) : ElementCompiler.ParserObject(User, RunOption, CheckItem, DrawOption, DataRow, BaseDetail));
