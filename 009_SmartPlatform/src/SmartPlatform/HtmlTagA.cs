@@ -98,6 +98,8 @@ namespace SmartPlatform
                 if (!Class.IsNullOrEmpty())
                     sb.Append(" class=" + Code.Quote(Class.ToString(), "\""));
 
+                string DownloadName = Download;
+
                 if (!string.IsNullOrEmpty(UltraLink.Action))
                 {
                     string Link_Action = UltraLink.Action;
@@ -116,12 +118,12 @@ namespace SmartPlatform
                     if (Rel != HtmlRelation.None)
                         sb.Append(" rel=\"" + Rel.ToString() + "\" ");
 
-                    if (!string.IsNullOrEmpty(Download))
+                    if (!string.IsNullOrEmpty(DownloadName))
                     {
                         // The literal value "download" means "use the file name from the URL".
                         // That only succeeds for a file URI; otherwise the name becomes empty and
                         // the bare download attribute lets the browser choose.
-                        if (Download.Equals("download", StringComparison.OrdinalIgnoreCase))
+                        if (DownloadName.Equals("download", StringComparison.OrdinalIgnoreCase))
                         {
                             string Name = "";
                             // Check URL file
@@ -130,13 +132,13 @@ namespace SmartPlatform
                             if (uriResult != null && uriResult.IsFile)
                                 Name = Path.GetFileName(uriResult.LocalPath);
 
-                            // Overwriting Download changes later behaviour: once it is empty the
-                            // generated ultra attribute is written again below, and a second Draw
-                            // no longer sees the literal "download".
-                            Download = Name;
+                            // Only the local copy is replaced, so later draws still see the literal
+                            // "download"; an empty name lets the generated ultra attribute be
+                            // written below.
+                            DownloadName = Name;
                         }
 
-                        sb.Append(" download=\"" + HttpUtility.HtmlAttributeEncode(Download) + "\" ");
+                        sb.Append(" download=\"" + HttpUtility.HtmlAttributeEncode(DownloadName) + "\" ");
                     }
 
                     if (!string.IsNullOrEmpty(Media))
@@ -149,7 +151,7 @@ namespace SmartPlatform
                 //Ultra attribute
                 if (!string.IsNullOrEmpty(Ultra))
                     sb.Append(" " + Ultra.Trim());
-                else if (string.IsNullOrEmpty(Download))
+                else if (string.IsNullOrEmpty(DownloadName))
                     sb.Append(UltraLink.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true));
 
                 // Ultra framework ==============================
