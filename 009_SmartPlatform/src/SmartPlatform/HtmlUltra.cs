@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net.Mail;
 using System.Text;
 
@@ -498,9 +499,9 @@ namespace SmartPlatform
                             Width = 0.8f;//For Mobile
                     }
 
-                    // The number is formatted with the user's number format, so a format using a
-                    // decimal comma would write 0,7 into the script's argument list.
-                    sbUltra.Append(Width.ToString(User.NumberFormat(RunOption).Format) + ",");
+                    // The number is written with invariant separators, so the script's argument
+                    // list keeps one value per size.
+                    sbUltra.Append(Width.ToString(CultureInfo.InvariantCulture) + ",");
 
 
                     //Height
@@ -513,7 +514,7 @@ namespace SmartPlatform
                             Height = 0.7f;
                     }
 
-                    sbUltra.Append(Height.ToString(User.NumberFormat(RunOption).Format) + ",");
+                    sbUltra.Append(Height.ToString(CultureInfo.InvariantCulture) + ",");
                 }else if (UltraType == Ultra_Type.Quick)
                 {
                     //Width
@@ -522,7 +523,7 @@ namespace SmartPlatform
                     else
                         Width = 0.3f;
 
-                    sbUltra.Append(Width.ToString(User.NumberFormat(RunOption).Format) + ",");
+                    sbUltra.Append(Width.ToString(CultureInfo.InvariantCulture) + ",");
                 }
 
                 //Param
