@@ -126,7 +126,7 @@ namespace SmartPlatform
 
                         xElement = xMenu.Items.Add("analyze", ComponentType.Picture);
                         xElement.AddAttribute(ItemAttribute.Type, HtmlPictureType.Image);
-                        xElement.Action = User.CreateUrl(RunOption, BaseUrl, "/analyze/?ProgramCode=[ProgramCode]");
+                        xElement.Action = User.CreateUrl(RunOption, BaseUrl, "/database/?ProgramCode=[ProgramCode]");
                         xElement.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/analyze.png"));
                         xElement.Title = new AdvObjectPart(User.Title(Titles.Analyze));
                         xElement.Class.Append("sp-icon");
@@ -334,7 +334,7 @@ namespace SmartPlatform
                         xItem.Title = new AdvObjectPart("[ReleaseName]");
                         // The card and its detail icon both lead to the single-release page, keyed
                         // by ProgramReleaseId.
-                        xItem.AddAttribute(ItemAttribute.Ultra_Action, BaseUrl + "/release/?ProgramReleaseId=[ProgramReleaseId]");
+                        xItem.AddAttribute(ItemAttribute.Ultra_Action, BaseUrl + "/release/?ProgramReleaseId=[ProgramReleaseId]&ProgramCode=" + SelectProgram.ProgramCode);
                         xItem.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page);
 
                         xItem.Items = new AdvObjectItems();
@@ -346,7 +346,7 @@ namespace SmartPlatform
 
                         xElement = xMenu.Items.Add("detail", ComponentType.Picture);
                         xElement.AddAttribute(ItemAttribute.Type, HtmlPictureType.Image);
-                        xElement.Action = User.CreateUrl(RunOption, BaseUrl, "/release/?ProgramReleaseId=[ProgramReleaseId]");
+                        xElement.Action = User.CreateUrl(RunOption, BaseUrl, "/release/?ProgramReleaseId=[ProgramReleaseId]&ProgramCode=" + SelectProgram.ProgramCode);
                         xElement.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/detail.png"));
                         xElement.Title = new AdvObjectPart(User.Title(Titles.Detail));
                         xElement.Class.Append("sp-icon");
