@@ -207,7 +207,7 @@ namespace SmartPlatform.Object
 
 
             string _FullPath = "/" + _FileName;
-            if (_FileName.ToString().IndexOf(User.Directory(RunOption)) != 0)
+            if (!StartsWithDirectory(_FileName.ToString(), User.Directory(RunOption)))
                 _FullPath = (User.Directory(RunOption) + _FullPath).Replace("/", "\\");
 
             /// <summary>
@@ -243,7 +243,6 @@ namespace SmartPlatform.Object
                     {
                         AdvCsv _AdvCsv = new AdvCsv();
                         _DataBase = _AdvCsv.ParseFile(User, RunOption, _FullPath);
-                        return UltraPage.ShowWarning(User, RunOption, "", "", Titles.Revise, Messages.ErrorFindFile, new Enum[] { Suggestions.SetCurrentData }, $"Table/Page Name ->{_FullPath} Row Count ->{_DataBase.Count}", "", null, BaseDetail);
                     }
                     else
                     {
@@ -338,7 +337,7 @@ namespace SmartPlatform.Object
             /// Make File Path
             /// </summary>
             string _FullPath = $"/{_FileName}";
-            if (_FileName.ToString().IndexOf(User.Directory(RunOption)) != 0)
+            if (!StartsWithDirectory(_FileName.ToString(), User.Directory(RunOption)))
                 _FullPath = (User.Directory(RunOption) + _FullPath).Replace("/", "\\");
 
             /// <summary>
@@ -535,7 +534,7 @@ namespace SmartPlatform.Object
                 return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.ErrorEnoughParam, "Save", User.Title(Titles.Warning), User.Message(Messages.ErrorNotEnoughParam));
             }
             string _FullPath = "/" + _FileName;
-            if (_FileName.ToString().IndexOf(User.Directory(RunOption)) != 0)
+            if (!StartsWithDirectory(_FileName.ToString(), User.Directory(RunOption)))
                 _FullPath = (User.Directory(RunOption) + _FullPath).Replace("/", "\\");
 
             /// <summary>
@@ -924,14 +923,7 @@ namespace SmartPlatform.Object
                 {
                     if (!string.IsNullOrEmpty(RunOption.Object.Condition.FilterQuery))
                     {
-                        if (_SqlQuery.IndexOf("where ", StringComparison.OrdinalIgnoreCase) > -1)
-                        {
-                            _SqlQuery = _SqlQuery.Replace("where ", " where " + RunOption.Object.Condition.FilterQuery + " and ", StringComparison.OrdinalIgnoreCase);
-                        }
-                        else
-                        {
-                            _SqlQuery = $"{_SqlQuery} where {RunOption.Object.Condition.FilterQuery}";
-                        }
+                        _SqlQuery = ObjectControl.AddFilter(_SqlQuery, RunOption.Object.Condition.FilterQuery);
                     }
                 }
                 /// <summary>
@@ -975,6 +967,14 @@ namespace SmartPlatform.Object
                     return _AdvExcel.Create(User, RunOption, RunOption.Object.ObjectName);
                 }
             }
+        }
+
+        private static bool StartsWithDirectory(string _Path, string _Directory)
+        {
+            if (_Path.IndexOf(_Directory) != 0) return false;
+            if (_Directory.EndsWith("/") || _Directory.EndsWith("\\") || _Path.Length == _Directory.Length) return true;
+            char _Next = _Path[_Directory.Length];
+            return _Next == '/' || _Next == '\\';
         }
 
         /// <summary>
