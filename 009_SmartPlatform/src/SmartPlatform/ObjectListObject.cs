@@ -340,8 +340,8 @@ namespace SmartPlatform
     {
         public ActionResult Draw(AdvUser User, RunOption RunOption, UltraObject Object, string ActionType, Parameters BaseDetail)
         {
-            // The header result is disposed on leaving, including the cached return path.
-            using (var Result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList()))
+            // The header result is handed to the caller, including on the cached return path.
+            var Result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
             {
                 if (String.Equals(ActionType, "print", StringComparison.OrdinalIgnoreCase))
                 {
