@@ -232,10 +232,6 @@ namespace SmartPlatform
             /// </summary>
             Add("ObjectStructure", FieldType.String,20,true);
             /// <summary>
-            /// دسته بندی
-            /// </summary>
-            Add("ObjectCategory", FieldType.Integer,true);
-            /// <summary>
             /// عمومی
             /// </summary>
             Add("ObjectGlobal", FieldType.Boolean,true);
