@@ -51,7 +51,7 @@ namespace SmartPlatform.Objects.UltraApp
             using (var objUltra = new Ultra(objReturn.ToString()))
             {
                 // When no items are present this compiles an empty success result.
-                return objUltra.Compile(User, RunOption, new AdvData(User, RunOption, BaseDetail["Items"].Detail, BaseDetail["Items"].Detail.Count), null, BaseDetail);
+                return objUltra.Compile(User, RunOption, new AdvData(User, RunOption, BaseDetail["Items"].Detail, BaseDetail["Items"].Detail != null ? BaseDetail["Items"].Detail.Count : 0), null, BaseDetail);
             }
         }
 
