@@ -219,7 +219,7 @@ namespace SmartPlatform.Objects.UltraApp
         /// </summary>
         public AdvObjectItem ToObjectItem(AdvUser User, RunOption RunOption, DetailList DataDetail)
         {
-            using (AdvObjectItem objItem = new AdvObjectItem(DataDetail["Name"].ToString(), ComponentType.TextBox))
+            AdvObjectItem objItem = new AdvObjectItem(DataDetail["Name"].ToString(), ComponentType.TextBox);
             {
 
                 objItem.Title = new AdvObjectPart(DataDetail["Title"].ToString());
@@ -407,7 +407,7 @@ namespace SmartPlatform.Objects.UltraApp
                     {
                         // Each child is wrapped in a new AdvObjectItem built from the result of
                         // the recursive call.
-                        using (AdvObjectItem objItem1 = new AdvObjectItem(ToObjectItem(User, RunOption, Item.Detail)))
+                        AdvObjectItem objItem1 = new AdvObjectItem(ToObjectItem(User, RunOption, Item.Detail));
                         {
                             objItem.Items.Add(objItem1);
                         }
