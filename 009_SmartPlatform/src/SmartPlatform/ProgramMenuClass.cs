@@ -140,5 +140,10 @@ namespace SmartPlatform
 		{
 			return new AdvCompare(this, Other);
 		}
+
+		public AdvCompare Equals(ProgramMenuClass Other)
+		{
+			return new AdvCompare(this, Other);
+		}
 	}
 }
