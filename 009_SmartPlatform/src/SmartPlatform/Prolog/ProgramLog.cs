@@ -387,14 +387,17 @@ namespace SmartPlatform.Prolog
                         case "User":
                             where.Append("and(UserId Is Not null)");
                             break;
-                        // Both age limits count days back from the database server's current time,
-                        // not the web server's. For example, "Week" removes entries older than now
+                        // The age limits count back from the database server's current time, not
+                        // the web server's. For example, "Week" removes entries older than now
                         // minus 7 days.
                         case "Week":
                             where.Append("and(logDate<DATEADD(day,-7,getdate()))");
                             break;
                         case "Month":
                             where.Append("and(logDate<DATEADD(day,-30,getdate()))");
+                            break;
+                        case "year":
+                            where.Append("and(logDate<DATEADD(year,-1,getdate()))");
                             break;
                         case "Unknown":
                             where.Append("and(UserId Is null)");
@@ -828,8 +831,8 @@ namespace SmartPlatform.Prolog
             AdvSet.AddAttribute(ItemAttribute.ColCount, "6");
 
             AdvSet = SetPage.Add("DeleteYear", Titles.DeleteYear, ComponentType.Button);
-            // "year" matches no case in ClearProLog's switch, so this button adds no age
-            // condition. It removes every row that matches the base Deleted and ProgramId
+            // "year" adds an age condition in ClearProLog's switch, so this button removes only
+            // entries older than one year that also match the base Deleted and ProgramId
             // conditions.
             AdvSet.AddData("ultra-action", "/admin/prolog/clear/?ClearType=year&Confirm=True");
             AdvSet.AddData("ultra-type", "run");
