@@ -216,7 +216,7 @@ private static string BaseUrl = "/admin/seo/";
       {
         using (AdvObjectItem Panel = new AdvObjectItem("Form", ComponentType.Form))
         {
-          Panel.Action = User.CreateUrl(RunOption, "/admin/Language/");
+          Panel.Action = User.CreateUrl(RunOption, "/admin/seo/import/");
           Panel.Items = new AdvObjectItems();
 
           Panel.Class.Append(PlatformClass.Box);

@@ -333,7 +333,7 @@ namespace SmartPlatform
         private static ActionResult Import(AdvUser User, RunOption RunOption, DetailList BaseDetail) {
             if (BaseDetail["FileName"] == null) {
                 using AdvObjectItem _Form = new AdvObjectItem("Form", ComponentType.Form);
-                _Form.Action = User.CreateUrl(RunOption, "/admin/Language/");
+                _Form.Action = User.CreateUrl(RunOption, "/admin/seo/import/");
                 _Form.Items = new AdvObjectItems();
                 var _xFile = _Form.Items.Add("FileName", ComponentType.File);
                 _xFile.Title = new AdvObjectPart(User.Title(Titles.Import));
@@ -376,7 +376,7 @@ namespace SmartPlatform
                         User.Business(RunOption).Query().ProInsert(User, RunOption, _SqlOption, "WebRanges", _DataSql, "");
                     }
                 }
-                return new ActionResult(User.Message(Messages.ErrorInSave));
+                return new ActionResult(User.Message(Messages.SuccessSave));
             }
             catch (Exception X) {
                 return new ActionResult(User.Title(Titles.Row) + ":" + _Row + User.Message(Messages.ErrorInSave) + ":" + X.Message);
@@ -403,7 +403,7 @@ namespace SmartPlatform
                         DateTime _Now = DateTime.Now;
                         using (AdvWeb _WebLoader = new AdvWeb()) {
                             _WebLoader.Cookie.Add("cookie.Debug", _Debug);
-                            if (BaseDetail["Logined"] != null && BaseDetail["Logined"].ToString() == "true") {
+                            if (BaseDetail["Logined"] != null && BaseDetail["Logined"].ToString() == "true" && String.Equals(new Uri(_Url).Host, RunOption.Page.Context.Request.Host.Host, StringComparison.OrdinalIgnoreCase)) {
                                 foreach (string _Key in RunOption.Page.Context.Request.Cookies.Keys) {
                                     _WebLoader.Cookie.Add(_Key, RunOption.Page.Context.Request.Cookies[_Key].ToString());
                                 }
