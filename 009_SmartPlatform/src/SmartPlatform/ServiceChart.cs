@@ -97,11 +97,7 @@ namespace SmartPlatform
                     ItemQuery = ShortCodes.Compile(User, RunOption, ItemQuery, null, BaseDetail.GetList());
 
                     if (!WhereItem.IsNullOrEmpty()) {
-                        if (ItemQuery.IndexOf("where ", StringComparison.OrdinalIgnoreCase) > -1) {
-                            ItemQuery = ItemQuery.Replace("where ", " where " + WhereItem + " and ");
-                        } else {
-                            ItemQuery = ItemQuery + " where " + WhereItem;
-                        }
+                        ItemQuery = ObjectControl.AddFilter(ItemQuery, WhereItem.ToString());
                     }
                     using (SqlOption option = new SqlOption(SqlSource.Program)) {
                         using (SqlPaging Page = new SqlPaging(Code.GetPageIndex(BaseDetail.GetList()), Application.MaxRowCount)) {
@@ -124,6 +120,7 @@ namespace SmartPlatform
                 }
 
                 // Set Query Data
+                string ChartValue;
                 using (JsonList json = new JsonArray()) {
                     if (RunOption.Object.Items.Count > 1 && TableData != null) {
                         while (TableData.Read()) {
@@ -134,7 +131,7 @@ namespace SmartPlatform
                         item.Items = new AdvObjectItems();
                         item.Title = new AdvObjectPart(RunOption.Object.ObjectTitle);
                         item.Data = JsonCompiler.ToData(User, RunOption, json, json.Count);
-                        ElementCompiler.Compiles(User, RunOption, item.Items, RunOption.DrawOption, BaseDetail.GetList());
+                        ChartValue = ElementCompiler.Compile(User, RunOption, item, RunOption.DrawOption, BaseDetail.GetList()).ToString();
                     }
                 }
 
@@ -156,6 +153,7 @@ namespace SmartPlatform
                         ChartAction = RunOption.GetAttribute(ObjectAttribute.ChartAction);
                     }
                     Menus.Add("ItemAction", ChartAction);
+                    Menus.Add("ItemValue", ChartValue);
 
                     using (ObjectHandler.CreateObjectMenu(User,RunOption,BaseDetail.GetList(), new int[] { 1, 2 }))
                     { 
