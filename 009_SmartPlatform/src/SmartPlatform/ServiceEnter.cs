@@ -112,8 +112,12 @@ namespace SmartPlatform
                                     }
 
                                     using (SqlOption option1 = new SqlOption(SqlSource.Program)) {
-                                        if (User.Query(RunOption).ExecSQL(User, RunOption, option1, LoadQuery).ToDetail().Count == 0) {
+                                        ItemData = User.Query(RunOption).ExecSQL(User, RunOption, option1, LoadQuery).ToDetail();
+                                        if (ItemData.Count == 0) {
                                             return new ActionResult(User.Message(Messages.ErrorNotFindData));
+                                        }
+                                        foreach (JsonItem item in ItemData[0].Items) {
+                                            BaseDetail.Append(item);
                                         }
                                     }
                                 }
