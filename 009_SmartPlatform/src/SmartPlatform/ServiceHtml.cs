@@ -66,12 +66,6 @@ public static class ServiceHtml
                         ObjectCompiler.RunAction(User, RunOption, ObjectEvent.OnExit, null, BaseDetail.GetList(), false);
                     }
 
-                    if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
-                    {
-                        // The cache is written after OnExit so that any output that hook appends
-                        // to ResultData is cached too.
-                        UltraPage.SetPageCache(User, RunOption, BaseDetail.GetList(), ResultData);
-                    }
                     using (JsonList JsonObject = new JsonArray())
                     {
                         JsonObject.Add("PageType", "ServiceHtml");
@@ -81,17 +75,24 @@ public static class ServiceHtml
                         JsonObject.Add("PageValue", ResultData.ToString().Replace("\n", "").Replace("\"", "").Replace("\t", "").Replace("\r", "")
                             );
 
-                        // ActionItem is dereferenced here without the null check used above, so
-                        // this path expects an action item to be present.
-                        if (RunOption.ActionItem.ActHelpType != 0)
+                        // ActionItem is checked for null here as above, so this path also works
+                        // without an action item.
+                        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
                         {
                             JsonObject.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                         }
-                        if (RunOption.ActionItem.ActBoardingType != 0)
+                        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
                         {
                             JsonObject.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                         }
-                        return new ActionResult(DetailCompiler.SaveToJson(JsonObject, DataType.Json, '\"'));
+                        ActionResult PageResult = new ActionResult(DetailCompiler.SaveToJson(JsonObject, DataType.Json, '\"'));
+                        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
+                        {
+                            // The cache is written after OnExit so that any output that hook appends
+                            // to ResultData is cached too.
+                            UltraPage.SetPageCache(User, RunOption, BaseDetail.GetList(), PageResult);
+                        }
+                        return PageResult;
                     }
                 }
             }
