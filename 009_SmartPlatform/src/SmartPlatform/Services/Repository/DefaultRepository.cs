@@ -498,7 +498,7 @@ public static class RepositoryBusiness
                                 // Each task is fetched again by code before it runs; the list
                                 // response supplies only the codes.
                                 var itask = global::Repository.GetTask(user, runOption, Business, TaskCode, out var _);
-                                if (itask.TaskValue != "-1" || itask.TaskCode.Trim().ToLower() != "error")
+                                if (itask.TaskValue != "-1" && itask.TaskCode.Trim().ToLower() != "error")
                                 {
                                     PlatformUpdate.RunTask(user, runOption, itask);
                                 }
