@@ -301,4 +301,20 @@ public class MediaSettingsMessageJobsTests
             File.WriteAllText(Template, Shipped);
         }
     }
+
+    [Fact]
+    public async Task TwoIfBlocksSideBySideAreBothEvaluated()
+    {
+        string Template = Path.Combine(Portal.Root, "platform", "Pages", "Calendar", "ShowCalendar.htm");
+        string Shipped = File.ReadAllText(Template);
+        File.WriteAllText(Template, "<i>[IF]true[THEN]a[/IF][IF]true[THEN]b[/IF]</i>");
+        try
+        {
+            Assert.Contains("<i>ab</i>", await Get("/platform/calculator/"));
+        }
+        finally
+        {
+            File.WriteAllText(Template, Shipped);
+        }
+    }
 }

@@ -292,6 +292,8 @@ public static class ShortCodes
         // DeepLevel is raised before any nested compile, so Platform.Ready can stop runaway
         // recursion.
         RunOption.DeepLevel++;
+        try
+        {
         if (Code.CheckShortCode(Action))
         {
             Action = Code.Trim(Compile(User, RunOption, Action, DataRow, BaseDetail));
@@ -318,6 +320,11 @@ public static class ShortCodes
         }
         return new FunctionResult(ObjectCompiler.RunObjectAction(User, RunOption, RunOption.Object.Options, Action.ToLower(),
             DataRow, BaseDetail, false, false));
+        }
+        finally
+        {
+            RunOption.DeepLevel--;
+        }
     }
 
     private static FunctionResult ShortObject(AdvUser User, RunOption RunOption, string ShortCode,
@@ -547,6 +554,7 @@ public static class ShortCodes
         {
             result = new FunctionResult(Application.Run(User, newRunOption, Action, new Parameters(BaseDetail)));
         }
+        RunOption.DeepLevel--;
 
 
         // Parameter changes made by the child run are copied back into the caller.
@@ -1397,7 +1405,7 @@ public static class ShortCodes
                     {
                         // Skip over the inserted result so that [IF] text it produced is not
                         // reprocessed.
-                        ifPos += Newhtml.Length;
+                        ifPos += Newhtml.Length - 1;
                     }
                 }
 
