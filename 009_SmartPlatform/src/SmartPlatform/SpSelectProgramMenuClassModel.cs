@@ -14,8 +14,8 @@ namespace SmartPlatform
             ModelType = DataModelType.StoreProcedure;
             ModelSchema = "dbo";
             ModelName = "SpSelectProgramMenuClass";
-            // The temp table declares MenuTitle as nvarchar(50) though the column holds 150, so
-            // longer titles do not fit. Only the final select's ORDER BY fixes the row order.
+            // The temp table declares MenuTitle as nvarchar(150) to match the column.
+            // Only the final select's ORDER BY fixes the row order.
             ModelScript = @"-- =============================================
 -- Author:		Sample Author
 -- Create date: 2025/08/25
@@ -31,7 +31,7 @@ AS
 BEGIN
 	SET NOCOUNT ON;
 
-    declare @Result table (ProgramMenuClassId int,ApplicationClassId int,MenuTitle nvarchar(50),MenuValue nvarchar(150),
+    declare @Result table (ProgramMenuClassId int,ApplicationClassId int,MenuTitle nvarchar(150),MenuValue nvarchar(150),
                       MenuImg nvarchar(250),MenuOption nvarchar(500),MenuIcon nvarchar(2000),MenuVisible nvarchar(500),MenuSource nvarchar(10),MenuOrder int)
         
 
