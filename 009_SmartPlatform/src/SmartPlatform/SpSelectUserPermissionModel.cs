@@ -30,9 +30,10 @@ namespace SmartPlatform
             builder.AppendLine("  ");
             builder.AppendLine("    Select top 1 * From UserPolicies");
             // Only parent and group policies are checked here, not policies held by the user
-            // directly; top 1 with no order by means the chosen row is not fixed when several
-            // match.
+            // directly; when several match, the parent's policy is taken first, then the
+            // lowest group id.
             builder.AppendLine("	where (ProgramPermissionId=@ProgramPermissionId)and((UserId = @ParentId)or(UserId in (Select GroupId from UserGroups where UserId = @UserId)))and Deleted = 0");
+            builder.AppendLine("	order by case when UserId = @ParentId then 0 else 1 end, UserId");
             builder.AppendLine("END");
             builder.AppendLine();
             builder.AppendLine();
