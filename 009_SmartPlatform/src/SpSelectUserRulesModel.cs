@@ -32,7 +32,7 @@ class SpSelectUserRulesModel : PlatformModel
         // user belongs to. So one call can return several rows for the same ObjectRuleId.
         SqlText.AppendLine("    Select * from UserRules");
         SqlText.AppendLine("	where (ObjectRuleId in (Select ObjectRuleId from ObjectRules where ObjectId = @ObjectId))and(ProgramId=@ProgramId)and");
-        SqlText.AppendLine("          ((UserId=@UserId)or(UserId=@ParentId)or(UserId in(Select GroupId from UserGroups where UserId=@UserId)))");
+        SqlText.AppendLine("          ((UserId=@UserId)or(UserId=@ParentId)or(UserId in(Select GroupId from UserGroups where UserId=@UserId and Deleted=0)))");
         SqlText.AppendLine("END");
         SqlText.AppendLine("");
         SqlText.AppendLine("");

@@ -32,7 +32,7 @@ namespace SmartPlatform
             // Only parent and group policies are checked here, not policies held by the user
             // directly; when several match, the parent's policy is taken first, then the
             // lowest group id.
-            builder.AppendLine("	where (ProgramPermissionId=@ProgramPermissionId)and((UserId = @ParentId)or(UserId in (Select GroupId from UserGroups where UserId = @UserId)))and Deleted = 0");
+            builder.AppendLine("	where (ProgramPermissionId=@ProgramPermissionId)and((UserId = @ParentId)or(UserId in (Select GroupId from UserGroups where UserId = @UserId and Deleted = 0)))and Deleted = 0");
             builder.AppendLine("	order by case when UserId = @ParentId then 0 else 1 end, UserId");
             builder.AppendLine("END");
             builder.AppendLine();

@@ -45,7 +45,7 @@ namespace SmartPlatform
             builder.AppendLine("	  Select UserPolicyId,UserId,ProgramPermissionId,PermissionName,PermissionTitle,CanView,CanInsert,CanEdit,CanDelete,CanUse From UserPoliciesInfo");
             // Parent and group rows may overlap, so duplicate permissions can appear in the
             // output.
-            builder.AppendLine("	  where (ObjectId=@ObjectId)and((UserId = @ParentId)or(UserId in (Select GroupId from UserGroups where UserId = @UserId)))and Deleted = 0 ");
+            builder.AppendLine("	  where (ObjectId=@ObjectId)and((UserId = @ParentId)or(UserId in (Select GroupId from UserGroups where UserId = @UserId and Deleted = 0)))and Deleted = 0 ");
             builder.AppendLine("      order by CanUse desc,CanView desc");
             builder.AppendLine("	end");
             builder.AppendLine("  ");
