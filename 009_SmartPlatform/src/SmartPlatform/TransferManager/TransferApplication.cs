@@ -7,13 +7,12 @@ internal class TransferApplication
         SqlResults result = new();
         if (BaseDetail != null)
         {
-            // The whole BaseDetail is one application, not a list; the action message is ignored
-            // here.
+            // The whole BaseDetail is one application, not a list.
             var Item = ApplicationHandler.LoadFromJson(User, RunOption, BaseDetail, out ActionMessage action);
+            if (Item == null)
+                return new SqlResult(action.ResultType, action.Note);
             try
             {
-                // If loading returns null, Item.ApplicationName throws before Save runs, and the
-                // finally block still disposes nothing.
                 result.Add(Item.ApplicationName, ApplicationHandler.Save(User, RunOption, Item));
             }
             finally

@@ -10,10 +10,15 @@ internal class TransferBusinessBegin
             foreach (JsonItem Detail in BaseDetail)
             {
                 var Item = BusinessBeginHandler.LoadFromJson(User, RunOption, Detail.Items, out ActionMessage action);
+                if (Item == null)
+                {
+                    result.Add("Begin", new SqlResult(action.ResultType, action.Note));
+                    continue;
+                }
 
                 try
                 {
-                    // Unlike TransferBegin, there is no lookup by code and no null guard before
+                    // Unlike TransferBegin, there is no lookup by code before
                     // Save.
                     result.Add(Item.BeginName, BusinessBeginHandler.Save(User, RunOption, Item));
                 }

@@ -10,9 +10,13 @@ internal class TransferManifest
             foreach (JsonItem Detail in BaseDetail)
             {
                 var Item = ApplicationManifestHandler.LoadFromJson(User, RunOption, Detail.Items, out ActionMessage action);
+                if (Item == null)
+                {
+                    result.Add("Manifest", new SqlResult(action.ResultType, action.Note));
+                    continue;
+                }
                 try
                 {
-                    // There is no null check here, so a failed load throws on Item.ManifestName.
                     result.Add(Item.ManifestName, ApplicationManifestHandler.Save(User, RunOption, Item));
                 }
                 finally

@@ -10,9 +10,14 @@ internal class TransferParameter
             foreach (JsonItem Detail in BaseDetail)
             {
                 var Item = ApplicationParameterHandler.LoadFromJson(User, RunOption, Detail.Items, out ActionMessage action);
+                if (Item == null)
+                {
+                    result.Add("Parameter", new SqlResult(action.ResultType, action.Note));
+                    continue;
+                }
                 try
                 {
-                    // Results are keyed by ParameterName; a null item throws at that access.
+                    // Results are keyed by ParameterName.
                     result.Add(Item.ParameterName, ApplicationParameterHandler.Save(User, RunOption, Item));
                 }
                 finally

@@ -10,9 +10,14 @@ internal class TransferRole
             foreach (JsonItem Detail in BaseDetail)
             {
                 var Item = ApplicationRoleHandler.LoadFromJson(User, RunOption, Detail.Items, out ActionMessage action);
+                if (Item == null)
+                {
+                    result.Add("Role", new SqlResult(action.ResultType, action.Note));
+                    continue;
+                }
                 try
                 {
-                    // Results are keyed by RoleName, and this path has no null guard.
+                    // Results are keyed by RoleName.
                     result.Add(Item.RoleName, ApplicationRoleHandler.Save(User, RunOption, Item));
                 }
                 finally
