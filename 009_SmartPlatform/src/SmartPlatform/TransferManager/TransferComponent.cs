@@ -10,6 +10,11 @@ public static class TransferComponent
             foreach (JsonItem Detail in BaseDetail)
             {
                 var Item = ObjectElementHandler.LoadFromJson(User, RunOption, Detail.Items, out ActionMessage action);
+                if (Item == null)
+                {
+                    result.Add("Component", new SqlResult(action.ResultType, action.Note));
+                    continue;
+                }
                 try
                 {
                     // The element is saved first so that its items below are written after their
