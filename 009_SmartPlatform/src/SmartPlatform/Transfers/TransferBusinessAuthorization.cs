@@ -10,9 +10,14 @@ internal class TransferBusinessAuthorization
             foreach (JsonItem Detail in BaseDetail)
             {
                 var Item = BusinessAuthorizationHandler.LoadFromJson(User, RunOption, Detail.Items, out ActionMessage action);
+                if (Item == null)
+                {
+                    result.Add("Authorization", new SqlResult(action.ResultType, action.Note));
+                    continue;
+                }
                 try
                 {
-                    // Results are keyed by AuthorizationProvider, and a null item throws there.
+                    // Results are keyed by AuthorizationProvider.
                     result.Add(Item.AuthorizationProvider, BusinessAuthorizationHandler.Save(User, RunOption, Item));
                 }
                 finally

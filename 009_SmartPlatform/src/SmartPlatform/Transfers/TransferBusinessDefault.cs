@@ -10,6 +10,11 @@ internal class TransferBusinessDefault
             foreach (JsonItem Detail in BaseDetail)
             {
                 var Item = BusinessDefaultHandler.LoadFromJson(User, RunOption, Detail.Items, out ActionMessage action);
+                if (Item == null)
+                {
+                    result.Add("Default", new SqlResult(action.ResultType, action.Note));
+                    continue;
+                }
                 try
                 {
                     // The key needs Item.ApplicationClass to be loaded, because it reads the class
