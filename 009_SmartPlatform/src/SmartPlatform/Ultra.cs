@@ -219,7 +219,8 @@ namespace SmartPlatform
         // base.
         Paging = new UltraPaging(Base.Paging);
         BaseItem = Base.BaseItem;
-        // ProgramId is not copied and stays at its default.
+        // ProgramId is copied along with QuerySource.
+        ProgramId = Base.ProgramId;
         QuerySource = Base.QuerySource;
         OnDetail = Base.OnDetail;
         OnNoSection = Base.OnNoSection;
