@@ -187,7 +187,7 @@ namespace SmartPlatform.UltraApp
          RunOption RunOption,
          DetailList DataDetail)
         {
-            using (AdvObjectItem Item = new AdvObjectItem(DataDetail["Name"].ToString(), ComponentType.TextBox))
+            AdvObjectItem Item = new AdvObjectItem(DataDetail["Name"].ToString(), ComponentType.TextBox);
             {
                 Item.Title = new AdvObjectPart(DataDetail["Title"].ToString());
                 Item.FieldName = DataDetail["Name"].ToString();
@@ -224,7 +224,7 @@ namespace SmartPlatform.UltraApp
                     int.TryParse(DataDetail["minlength"].ToString(), out Item.MinLength);
 
                 if (!DataDetail.IsNullOrEmpty("Source"))
-                    Item.AddAttribute(ItemAttribute._Source, DataDetail["source"].ToString());
+                    Item.AddAttribute(ItemAttribute._Source, DataDetail["Source"].ToString());
                 if (!DataDetail.IsNullOrEmpty("directory"))
                     Item.AddAttribute(ItemAttribute._Directory, DataDetail["directory"].ToString());
                 if (!DataDetail.IsNullOrEmpty("Column"))
@@ -341,7 +341,7 @@ namespace SmartPlatform.UltraApp
                     Item.Items = new AdvObjectItems();
                     foreach (DetailItem X in DataDetail["Items"].Detail)
                     {
-                        using (AdvObjectItem Child = new AdvObjectItem(ToObjectItem(User, RunOption, X.Detail)))
+                        AdvObjectItem Child = new AdvObjectItem(ToObjectItem(User, RunOption, X.Detail));
                         {
                             Item.Items.Add(Child);
                         }
