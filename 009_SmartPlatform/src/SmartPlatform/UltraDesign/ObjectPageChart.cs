@@ -20,7 +20,7 @@ namespace SmartPlatform.UltraDesign
             //Page Header
             using (ActionResult Out = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList()))
             {
-                ActionResult AllItem = RunOption.Object.ObjectValue;
+                ActionResult AllItem = new ActionResult(ResultType.Result200);
                 string Type = "Bar";
                 if (RunOption.CheckAttribute(ObjectAttribute.ChartType))
                 {
@@ -113,14 +113,7 @@ namespace SmartPlatform.UltraDesign
                         Query = ShortCodes.Compile(User, RunOption, Query.ToLower(), null, BaseDetail.GetList());
                         if (!Var.IsNullOrEmpty())
                         {
-                            if (Query.ToLower().IndexOf("where") > -1)
-                            {
-                                Query = Query.Replace("where ", " where " + Var + " and ");
-                            }
-                            else
-                            {
-                                Query = Query + " where " + Var;
-                            }
+                            Query = ObjectControl.AddFilter(Query, Var.ToString());
                         }
 
                         // اجرای فرمان دستوری مورد نظر
@@ -148,11 +141,11 @@ namespace SmartPlatform.UltraDesign
                     }
                 }
 
-                if (AllItem.Length == 0)
+                if (RunOption.Object.ObjectValue.Length == 0)
                 {
                     using (JsonList JsonList = new JsonArray())
                     {
-                        if (RunOption.Object.Items.Count > 1 && Row != null)
+                        if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 1 && Row != null)
                         {
                             while (Row.Read())
                             {
@@ -190,7 +183,7 @@ namespace SmartPlatform.UltraDesign
                 }
                 else
                 {
-                    using (Ultra Grid = new Ultra(AllItem.ToString(), RunOption.Object, RunOption.Object.ColCount, RunOption.Object.RowCount, 0, 0))
+                    using (Ultra Grid = new Ultra(RunOption.Object.ObjectValue.ToString(), RunOption.Object, RunOption.Object.ColCount, RunOption.Object.RowCount, 0, 0))
                     {
                         using (ActionResult Result1 = Grid.Compile(User, RunOption, Row, null, BaseDetail.GetList()))
                         {
