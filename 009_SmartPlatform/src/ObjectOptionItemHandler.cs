@@ -107,6 +107,10 @@ public static class ObjectOptionItemHandler
 
         using (JsonList Json = new JsonArray())
         {
+            if (Item.ObjectOptionItemId == 0 && string.IsNullOrEmpty(Item.ItemCode))
+            {
+                Item.ItemCode = Code.GetGuid(0, "");
+            }
             Json.Add("ObjectOptionId", Item.ObjectOptionId, FieldType.Int);
             Json.Add("ParentId", Item.ParentId, FieldType.Int);
 
@@ -239,7 +243,11 @@ public static class ObjectOptionItemHandler
                     {
                         Item1.ParentId = Item.ObjectOptionItemId;
                         Item1.ItemLocation = DrawPosition.Header;
-                        ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        SqlResult ChildResult = ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        if (ChildResult.ResultType != ResultType.Success)
+                        {
+                            Result = ChildResult;
+                        }
                     }
                 }
 
@@ -249,7 +257,11 @@ public static class ObjectOptionItemHandler
                     {
                         Item1.ParentId = Item.ObjectOptionItemId;
                         Item1.ItemLocation = DrawPosition.Footer;
-                        ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        SqlResult ChildResult = ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        if (ChildResult.ResultType != ResultType.Success)
+                        {
+                            Result = ChildResult;
+                        }
                     }
                 }
                 if (Item.Items != null)
@@ -257,7 +269,11 @@ public static class ObjectOptionItemHandler
                     foreach (AdvObjectOptionItem Item1 in Item.Items)
                     {
                         Item1.ParentId = Item.ObjectOptionItemId;
-                        ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        SqlResult ChildResult = ObjectOptionItemHandler.Save(User, RunOption, Item1);
+                        if (ChildResult.ResultType != ResultType.Success)
+                        {
+                            Result = ChildResult;
+                        }
                     }
                 }
                 if (Item.Events != null)

@@ -41,6 +41,19 @@ public class BusinessProgramObjectJobsTests
     }
 
     [Fact]
+    public async Task BusinessCopyGivesEachCopiedProgramThePostedDataType()
+    {
+        // One more business first, so that the copy's id differs from the ids of its program rows.
+        await Post("/admin/business/save/", ("BusinessCode", Guid.NewGuid().ToString()), ("BusinessName", "TypedFirst"), ("BusinessTitle", "First"), ("LanguageId", "1"));
+        Assert.Contains("SuccessSave", await Post("/admin/business/copy/save/", ("BusinessId", "1"), ("BusinessName", "TypedCopy"), ("BusinessTitle", "Copy"),
+            ("ProgramDataType", "JobType"), ("ProgramDataVersion", "1"), ("ProgramConnection", "")));
+        // Each program row of the copy, found by its own id, holds the posted values.
+        object Copied = Portal.Scalar("select count(1) from BusinessPrograms where Deleted=0 and BusinessId=(select BusinessId from Businesses where BusinessName='TypedCopy')");
+        Assert.NotEqual(0, Convert.ToInt32(Copied));
+        Assert.Equal(Copied, Portal.Scalar("select count(1) from BusinessPrograms where Deleted=0 and ProgramDataType='JobType' and BusinessId=(select BusinessId from Businesses where BusinessName='TypedCopy')"));
+    }
+
+    [Fact]
     public async Task BusinessExportHoldsEveryTopLevelGroupInItsOrder()
     {
         await Post("/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", "exporters"), ("GroupTitle", "exporters"));
@@ -146,5 +159,18 @@ public class BusinessProgramObjectJobsTests
             Assert.True(DataList.GetData(User, RunOption, "Businesses", null, null, new JsonArray()).Read());
             Assert.Equal(ResultType.NotfoundData, DataList.GetData(User, RunOption, "NoSuchList", null, null, new JsonArray()).SqlResult.ResultType);
         }
+    }
+
+    [Fact]
+    public void AnOrganismDetailKeepsItsActionAndItsValueInTheirOwnColumns()
+    {
+        // The organism page edits a stored detail: its row is there before the save.
+        int Id = Convert.ToInt32(Portal.Scalar("insert into ObjectDetails (ObjectId,ParentId,DetailCode,DetailName,Deleted) values (1,0,'" + Guid.NewGuid() + "','OrganismJob',0); select max(ObjectDetailId) from ObjectDetails"));
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        using (var Item = new AdvObjectOrganism { ObjectDetailId = Id, ObjectId = 1, DetailName = "OrganismJob", DetailAction = "the action", DetailValue = "the value" })
+            ObjectHandler.SaveObjectOrganism(User, RunOption, Item);
+        Assert.Equal("the action", Portal.Scalar("select DetailAction from ObjectDetails where DetailName='OrganismJob' and Deleted=0"));
+        Assert.Equal("the value", Portal.Scalar("select DetailValue from ObjectDetails where DetailName='OrganismJob' and Deleted=0"));
     }
 }

@@ -91,6 +91,26 @@ public class ShortFunctionTests
     }
 
     [Fact]
+    public void TextCutsAndCountsFollowTheirHelp()
+    {
+        Assert.Equal("c-d", Run(ShortFunction.Right, "a/bb/c-d", "-", "/"));
+        Assert.Equal("ab[cd", Run(ShortFunction.SubString, "ab[cd", "[", "]"));
+        Assert.Equal("2", Run(ShortFunction.StringCount, "abab", "ab"));
+    }
+
+    [Fact]
+    public void MixedConditionsRunLeftToRight()
+    {
+        using var User = new AdvUser();
+        using var Option = new RunOption("Test", ActType.None);
+        // (true OR false) AND false, then (false AND true) OR true.
+        Assert.False(SmartPlatform.ConditionCompiler.Parser(User, Option, "1=1[OR]1=2[AND]1=2", null, null));
+        Assert.True(SmartPlatform.ConditionCompiler.Parser(User, Option, "1=2[AND]1=1[OR]1=1", null, null));
+        Assert.True(SmartPlatform.ConditionCompiler.Parser(User, Option, "1=1[OR]1=2", null, null));
+        Assert.False(SmartPlatform.ConditionCompiler.Parser(User, Option, "1=2[AND]1=1", null, null));
+    }
+
+    [Fact]
     public void DateFunctionsWorkInTheGivenCalendar()
     {
         Assert.Equal("2024-02-01", Run(ShortFunction.FirstMonth, "2024-02-17", "gregorian"));
@@ -103,5 +123,14 @@ public class ShortFunctionTests
         Assert.Equal("2024-02-17 13:00:00", Run(ShortFunction.FloorDate, "2024-02-17 13:47:00", "hour"));
         Assert.Equal("2024-02-17 14:00:00", Run(ShortFunction.CeilingDate, "2024-02-17 13:47:00", "00:15:00"));
         Assert.Equal("2024-02-17 13:45:00", Run(ShortFunction.RoundDate, "2024-02-17 13:47:00", "00:15:00"));
+    }
+
+    [Fact]
+    public void MathReadsANegativeOperandAsANumber()
+    {
+        using var User = new AdvUser();
+        using var Option = new RunOption("Test", ActType.None);
+        Assert.Equal(1m, UltraCodeMath.Compile(User, Option, "-2+3", null, 0, null));
+        Assert.Equal(-4m, UltraCodeMath.Compile(User, Option, "(1-3)*2", null, 0, null));
     }
 }

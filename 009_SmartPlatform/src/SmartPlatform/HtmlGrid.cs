@@ -64,7 +64,7 @@ namespace SmartPlatform
             {
                 VType = Code.ToEnum(Item.GetAttribute(User, RunOption, ItemAttribute.Type, DataRow, BaseDetail), HtmlGridType.Grid);
             }
-            // The three NoContainer types skip the container check entirely. Every other type,
+            // The four NoContainer types skip the container check entirely. Every other type,
             // including any type not listed, goes through DrawGrid, where the draw option decides
             // whether to wrap the result.
             switch (VType)
@@ -76,6 +76,9 @@ namespace SmartPlatform
                     return DrawNoContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
 
                 case HtmlGridType.ProNoContainer:
+                    return DrawNoContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
+
+                case HtmlGridType.CardNoContainer:
                     return DrawNoContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail);
 
                 case HtmlGridType.Tree:
@@ -141,10 +144,10 @@ namespace SmartPlatform
             {
                 VData.Class.Append("sp-d-grid");
                 // The responsive class is added only when the item has a non-empty responsive
-                // type, but its suffix is read from the page's run option.
+                // type, and its suffix is that type.
                 if (Item.CheckAttribute(ItemAttribute._ResponsiveType) && !string.IsNullOrEmpty(Item.GetAttribute(ItemAttribute._ResponsiveType)))
                 {
-                    VData.Class.Append("sp-g-" + RunOption.GetAttribute(ObjectAttribute._ResponsiveType));
+                    VData.Class.Append("sp-g-" + Item.GetAttribute(ItemAttribute._ResponsiveType));
                 }
 
                 if (Item.CheckAttribute(ItemAttribute.ClassContainer))
@@ -210,20 +213,10 @@ namespace SmartPlatform
                         // configured and the filter is still sent to the client below.
                         if (VQuery.Length > 0 && !VQuery.ToString().Contains("[DATABASE]") && VQuery.ToString().IndexOf("exec ", StringComparison.OrdinalIgnoreCase) == -1 && !string.IsNullOrEmpty(VCondition.FilterQuery))
                         {
-                            if (VQuery.ToString().IndexOf("where ", StringComparison.OrdinalIgnoreCase) > -1)
-                            {
-                                // Every "where " in the query, in any case, is replaced, so a
-                                // subquery's where clause also receives the filter. For example,
-                                // "select * from T where A=1" with filter "B=2" becomes "select *
-                                // from T  where B=2 and A=1".
-                                VQuery = new StringBuilder(VQuery.ToString().Replace("where ", " where " + VCondition.FilterQuery + " and ", StringComparison.OrdinalIgnoreCase));
-                            }
-                            else
-                            {
-                                // With no where clause, the filter is added at the end, so "select
-                                // * from T" with filter "B=2" becomes "select * from T where B=2".
-                                VQuery.Append(" where " + VCondition.FilterQuery);
-                            }
+                            // The filter joins the query's own where clause, not a subquery's:
+                            // "select * from T where A=1" with filter "B=2" becomes "select * from
+                            // T  where B=2 and A=1", and "select * from T" ends with " where B=2".
+                            VQuery = new StringBuilder(ObjectControl.AddFilter(VQuery.ToString(), VCondition.FilterQuery));
                         }
                     }
 

@@ -74,11 +74,11 @@ namespace SmartPlatform
                                 Menus.Add("PageName", RunOption.Object.ObjectName);
                                 Menus.Add("PageStyle", "");
                                 Menus.Add("PageResult", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/save/"));
-                                if (RunOption.ActionItem.ActHelpType != HelpType.None) {
+                                if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != HelpType.None) {
                                     Menus.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                                 }
 
-                                if (RunOption.ActionItem.ActBoardingType != BoardingType.None) {
+                                if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != BoardingType.None) {
                                     Menus.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                                 }
 
@@ -112,8 +112,12 @@ namespace SmartPlatform
                                     }
 
                                     using (SqlOption option1 = new SqlOption(SqlSource.Program)) {
-                                        if (User.Query(RunOption).ExecSQL(User, RunOption, option1, LoadQuery).ToDetail().Count == 0) {
+                                        ItemData = User.Query(RunOption).ExecSQL(User, RunOption, option1, LoadQuery).ToDetail();
+                                        if (ItemData.Count == 0) {
                                             return new ActionResult(User.Message(Messages.ErrorNotFindData));
+                                        }
+                                        foreach (JsonItem item in ItemData[0].Items) {
+                                            BaseDetail.Append(item);
                                         }
                                     }
                                 }
