@@ -200,6 +200,11 @@ public class FileFtp : FileSystem
         {
             Extension = ".zip";
         }
+        if (BusinessFileHandler.IsRefusedExtension(User, Extension))
+        {
+            FileAddress = "";
+            return new ActionResult("Error:Can not support this Extension");
+        }
         string folder;
         switch (Extension)
         {
@@ -232,45 +237,6 @@ public class FileFtp : FileSystem
             case ".ogg":
                 folder = "Wav";
                 break;
-            case ".htm":
-            case ".html":
-            case ".xhtml":
-                // Markup is taken from an administrator only (theme pages are .htm files).
-                if (User.IsAdminGroup)
-                {
-                    folder = "File";
-                    break;
-                }
-                FileAddress = "";
-                return new ActionResult("Error:Can not support this Extension");
-            case ".jsp":
-            case ".php":
-            case ".asax":
-            case ".ascx":
-            case ".htaccess":
-            case ".ps1":
-            case ".dll":
-            case ".asp":
-            case ".exe":
-            case ".aspx":
-            case ".ashx":
-            case ".asmx":
-            case ".axd":
-            case ".asa":
-            case ".cer":
-            case ".cshtml":
-            case ".vbhtml":
-            case ".config":
-            case ".svc":
-            case ".shtml":
-            case ".phtml":
-            case ".jspx":
-            case ".cgi":
-            case ".pl":
-            case ".bat":
-            case ".cmd":
-                FileAddress = "";
-                return new ActionResult("Error:Can not support this Extension");
             default:
                 folder = "File";
                 break;

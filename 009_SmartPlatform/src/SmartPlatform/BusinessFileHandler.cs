@@ -7,6 +7,50 @@ namespace SmartPlatform;
 
 public static class BusinessFileHandler
 {
+    /// <summary>
+    /// An extension that no upload takes: server-run types, and markup from users outside the
+    /// administrators' group (theme pages are .htm files). FileFtp's upload checks the same list.
+    /// </summary>
+    internal static bool IsRefusedExtension(AdvUser User, string Extension)
+    {
+        switch (Extension)
+        {
+            case ".htm":
+            case ".html":
+            case ".xhtml":
+                return !User.IsAdminGroup;
+            case ".jsp":
+            case ".php":
+            case ".asax":
+            case ".ascx":
+            case ".htaccess":
+            case ".ps1":
+            case ".dll":
+            case ".asp":
+            case ".exe":
+            case ".aspx":
+            case ".ashx":
+            case ".asmx":
+            case ".axd":
+            case ".asa":
+            case ".cer":
+            case ".cshtml":
+            case ".vbhtml":
+            case ".config":
+            case ".svc":
+            case ".shtml":
+            case ".phtml":
+            case ".jspx":
+            case ".cgi":
+            case ".pl":
+            case ".bat":
+            case ".cmd":
+                return true;
+            default:
+                return false;
+        }
+    }
+
     public static AdvResult Insert(AdvUser User, RunOption RunOption, FileSystem BaseSystem, string FileAddress,
         string FileCode)
     {
@@ -640,6 +684,12 @@ public static class BusinessFileHandler
         var FileName = BaseDetail["FileName"].ToString();
         var extension = Path.GetExtension(FileName).ToLower();
         if (string.IsNullOrEmpty(extension)) extension = ".zip";
+        if (IsRefusedExtension(User, extension))
+        {
+            Message = "Error:Can not support this Extension";
+            FileAddress = "";
+            return false;
+        }
         string type;
         switch (extension)
         {
@@ -675,47 +725,6 @@ public static class BusinessFileHandler
             case ".ogg":
                 type = "Wav";
                 break;
-            case ".htm":
-            case ".html":
-            case ".xhtml":
-                // Markup is taken from an administrator only (theme pages are .htm files).
-                if (User.IsAdminGroup)
-                {
-                    type = "File";
-                    break;
-                }
-                Message = "Error:Can not support this Extension";
-                FileAddress = "";
-                return false;
-            case ".jsp":
-            case ".php":
-            case ".asax":
-            case ".ascx":
-            case ".htaccess":
-            case ".ps1":
-            case ".dll":
-            case ".asp":
-            case ".exe":
-            case ".aspx":
-            case ".ashx":
-            case ".asmx":
-            case ".axd":
-            case ".asa":
-            case ".cer":
-            case ".cshtml":
-            case ".vbhtml":
-            case ".config":
-            case ".svc":
-            case ".shtml":
-            case ".phtml":
-            case ".jspx":
-            case ".cgi":
-            case ".pl":
-            case ".bat":
-            case ".cmd":
-                Message = "Error:Can not support this Extension";
-                FileAddress = "";
-                return false;
             default:
                 type = "File";
                 break;
