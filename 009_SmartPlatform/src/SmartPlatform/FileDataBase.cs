@@ -143,7 +143,7 @@ namespace SmartPlatform
                 // A target without a trailing '/' is cut back to its folder path.
                 if (!NewPath.EndsWith("/"))
                 {
-                    NewPath = NewPath.Substring(0, NewPath.LastIndexOf('/') + 1);
+                    NewPath = GetDirectoryPathFormFilePath(NewPath);
                 }
 
                 int Did = BusinessFileDirectoryHandler.GetDirectoryIdByPath(User, RunOption, NewPath);
@@ -460,7 +460,7 @@ namespace SmartPlatform
                 if (result.Length != 0)
                 {
                     // The directory is looked up by the folder part of the path, up to the last '/'.
-                    int DirectoryId = BusinessFileDirectoryHandler.GetDirectoryIdByPath(User, RunOption, Path.Substring(0, Path.LastIndexOf('/') + 1));
+                    int DirectoryId = BusinessFileDirectoryHandler.GetDirectoryIdByPath(User, RunOption, GetDirectoryPathFormFilePath(Path));
                     if (DirectoryId != -1)
                     {
                         // Insertion happens only when the directory lookup found the directory; a
@@ -497,7 +497,7 @@ namespace SmartPlatform
                     // For "docs/a.png" the extension becomes "png" and the path "docs/"; the file
                     // name after the last '/' is cut off.
                     extension = FileExtension(GetFileNameFormPath(Path)).ToLower();
-                    Path = Path.Substring(0, Path.LastIndexOf('/') + 1);
+                    Path = GetDirectoryPathFormFilePath(Path);
                     if (!Path.EndsWith("/")) Path += "/";
                 }
 
@@ -539,7 +539,7 @@ namespace SmartPlatform
                 if (!Path.EndsWith("/"))
                 {
                     extension = FileExtension(GetFileNameFormPath(Path)).ToLower();
-                    Path = Path.Substring(0, Path.LastIndexOf('/') + 1);
+                    Path = GetDirectoryPathFormFilePath(Path);
                     if (!Path.EndsWith("/")) Path += "/";
                 }
 
@@ -734,24 +734,12 @@ namespace SmartPlatform
         }
 
         /// <summary>
-        /// Only paths ending in '/' are handled; Path.GetDirectoryName drops the last segment, so
-        /// "a/b/" gives "a/b/" again and others give "".
+        /// The folder part of a path, up to and including its last '/': "a/b/c.txt" and "a/b/"
+        /// both give "a/b/".
         /// </summary>
         public static string GetDirectoryPathFormFilePath(string fullPathFileName)
         {
-            if (fullPathFileName.EndsWith('/'))
-            {
-                string directorypath = Path.GetDirectoryName(fullPathFileName);
-                if (!directorypath.EndsWith('/'))
-                {
-                    return directorypath + "/";
-                }
-                return directorypath;
-            }
-            else
-            {
-                return "";
-            }
+            return fullPathFileName.Substring(0, fullPathFileName.LastIndexOf('/') + 1);
         }
 
         /// <summary>
