@@ -37,12 +37,12 @@ using System.Security;
                     parameter.ParameterCode = Code.GetGuid();
                 }
                 parameter.ObjectId = ObjectId;
-                // The first failed save result is returned; otherwise the method returns the
-                // empty result created above.
+                // A save that does not succeed is kept as the result; the other parameters are
+                // still saved.
                 SqlResult saveResult = SaveObjectParameter(User, RunOption, parameter);
                 if (saveResult.ResultType != ResultType.Success)
                 {
-                    return saveResult;
+                    result = saveResult;
                 }
             }
             return result;
