@@ -179,8 +179,6 @@ namespace SmartPlatform
                         {
                             while (Table.Read())
                             {
-                                // This call passes one more argument than the other SaveMenu
-                                // calls.
                                 UserMenuHandler.SaveMenu(User, RunOption, MenuType.Quick, MenuResult.ResultId, Table["ObjectName"].ToString(), Table["ObjectName"].ToString(), Table["ObjectImg"].ToString(), Table["ObjectUrl"].ToString());
                             }
                         }
