@@ -288,29 +288,14 @@ public class MediaSettingsMessageJobsTests
     [Fact]
     public async Task ShortCodesAndFunctionsFillAPageTemplate()
     {
-        // The calculator page compiles its template with the request's parameters.
+        // The calculator page compiles its template with the request's parameters; two [IF]
+        // blocks side by side are both evaluated.
         string Template = Path.Combine(Portal.Root, "platform", "Pages", "Calendar", "ShowCalendar.htm");
         string Shipped = File.ReadAllText(Template);
-        File.WriteAllText(Template, "<i>[User.UserName]|[Added(2,3)]|[Detail.Name]|[Upper([Detail.Name])]|[Len(hello)]</i>");
+        File.WriteAllText(Template, "<i>[User.UserName]|[Added(2,3)]|[Detail.Name]|[Upper([Detail.Name])]|[Len(hello)]|[IF]true[THEN]a[/IF][IF]true[THEN]b[/IF]</i>");
         try
         {
-            Assert.Contains("<i>administrator|5|world|WORLD|5</i>", await Get("/platform/calculator/?Name=world"));
-        }
-        finally
-        {
-            File.WriteAllText(Template, Shipped);
-        }
-    }
-
-    [Fact]
-    public async Task TwoIfBlocksSideBySideAreBothEvaluated()
-    {
-        string Template = Path.Combine(Portal.Root, "platform", "Pages", "Calendar", "ShowCalendar.htm");
-        string Shipped = File.ReadAllText(Template);
-        File.WriteAllText(Template, "<i>[IF]true[THEN]a[/IF][IF]true[THEN]b[/IF]</i>");
-        try
-        {
-            Assert.Contains("<i>ab</i>", await Get("/platform/calculator/"));
+            Assert.Contains("<i>administrator|5|world|WORLD|5|ab</i>", await Get("/platform/calculator/?Name=world"));
         }
         finally
         {
