@@ -45,6 +45,30 @@ public class ReportDiagnosticJobsTests
     }
 
     [Fact]
+    public async Task ReportPageExportsItsBodyAsExcel()
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        using (var Page = new AdvObject())
+        {
+            ObjectTypeHandler.Initial(User, RunOption);
+            Page.ProgramId = 1;
+            Page.ObjectName = "ExportJobReport";
+            Page.ObjectType = int.Parse(Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Page' and Deleted=0").ToString());
+            Page.ObjectCode = Guid.NewGuid().ToString();
+            Page.ObjectTitle = new AdvObjectPart("Export job report");
+            Page.ObjectUrl = "/exportjobreport/";
+            Page.ObjectStructure = "Report";
+            Page.ObjectValue = new ActionResult("<b>ExportJobBody</b>");
+            Assert.Equal(ResultType.Successful, ObjectHandler.SaveObject(User, RunOption, Page, true).ResultType);
+        }
+        // The export is the workbook with the report's body (#69), not the page header alone.
+        string Export = await Get("/exportjobreport/export/");
+        Assert.Contains("urn:schemas-microsoft-com:office:excel", Export);
+        Assert.Contains("ExportJobBody", Export);
+    }
+
+    [Fact]
     public async Task MonitorAndClientLogsAnswerOnlyWhileShowLogsIsSet()
     {
         Assert.Contains("SaveSetting:1", await SaveSetting("AppShowLogs", "false"));

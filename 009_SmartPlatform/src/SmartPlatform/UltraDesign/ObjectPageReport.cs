@@ -17,7 +17,7 @@ namespace SmartPlatform.UltraDesign
                 return Result;
 
             //Page Header
-            using (ActionResult Output = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList()))
+            ActionResult Output = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
             {
                 switch (ActionN)
                 {
@@ -150,7 +150,11 @@ namespace SmartPlatform.UltraDesign
             {
                 using (AdvObjectConditions Conditions = RunOption.Object.Condition = new AdvObjectConditions(User, RunOption, Items, DrawOption, null, BaseDetail.GetList()))
                 {
-                    string ObjectTitle = RunOption.Object.ObjectTitle.ToString(User, RunOption, DrawOption, null, BaseDetail.GetList());
+                    string ObjectTitle = "";
+                    if (RunOption.Object.ObjectTitle != null)
+                    {
+                        ObjectTitle = RunOption.Object.ObjectTitle.ToString(User, RunOption, DrawOption, null, BaseDetail.GetList());
+                    }
 
                     string FilterTitle = RunOption.Object.Condition.FilterTitle(User);
                     if (RunOption.CheckAttribute(ObjectAttribute._FilterTitle))
@@ -219,7 +223,11 @@ namespace SmartPlatform.UltraDesign
             {
                 FilterTitle = UltraCompiler.Compile(User, RunOption, FilterTitle, null, BaseDetail).ToString();
             }
-            string ObjectTitle = RunOption.Object.ObjectTitle.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail);
+            string ObjectTitle = "";
+            if (RunOption.Object.ObjectTitle != null)
+            {
+                ObjectTitle = RunOption.Object.ObjectTitle.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail);
+            }
 
             using (JsonList BaseDetail1 = new JsonArray(BaseDetail))
             {
