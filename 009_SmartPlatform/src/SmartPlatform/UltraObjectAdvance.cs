@@ -63,9 +63,9 @@ public class UltraObjectAdvance : UltraObject
 
                 Item.Items = RunOption.Object.Items;
 
-                // ObjectStructure is lower-cased without a null check, so a null structure throws
-                // here, while Setting does check for empty.
-                switch (RunOption.Object.ObjectStructure.ToLower())
+                // ObjectStructure is lower-cased with a null structure treated as empty, so it
+                // reaches the default branch, as Setting also checks for empty.
+                switch ((RunOption.Object.ObjectStructure ?? "").ToLower())
                 {
                     case "diagram":
                         if ((object)ObjectDiagram == null)
