@@ -76,7 +76,7 @@ namespace SmartPlatform
                             int UserProgramPolicyId;
                             if (Data["ProgramPolicyId"] != null)
                             {
-                                if (int.TryParse(Data["UserPolicyBaseId"].ToString(), out UserProgramPolicyId))
+                                if (int.TryParse(Data["ProgramPolicyId"].ToString(), out UserProgramPolicyId))
                                 {
                                     Access.PolicyId = UserProgramPolicyId;
                                 }
