@@ -30,7 +30,7 @@ namespace SmartPlatform
                 // The live row for this user, object and name is looked up first because the
                 // delete goes through its key; an empty result means there is nothing to delete.
                 string UserSettingId = Application.Query.ExecSQLScaler(User, RunOption, SqlOption,
-                    "Select UserSettingId from UserSettings where (UserId=" + User.UserId.ToString() + ")" +
+                    "Select UserSettingId from UserSettings where (UserId=" + UserId.ToString() + ")" +
                     "and(ObjectId=" + ObjectId.ToString() + ")and(SettingName=N" + Code.Quote(SettingName, "'") + ")and(Deleted=0)", "UserSettingId").Result.ToString();
 
                 if (!string.IsNullOrEmpty(UserSettingId))
