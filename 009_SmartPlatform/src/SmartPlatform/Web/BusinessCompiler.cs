@@ -27,11 +27,10 @@ namespace SmartPlatform.Web
                         if (rewriteValue.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || rewriteValue.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                         {
                             // RedirectUrl still holds the path here, so a key that is a full
-                            // address is cut by its own length from the path, not from the full
-                            // address; the suffix is only right when the key and path lengths line
-                            // up.
+                            // address is cut by its own length from the full address, not from
+                            // the path.
                             if (requestPath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || requestPath.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
-                                RedirectUrl = Rewrite.RewritingValue + RedirectUrl.Substring(requestPath.Length);
+                                RedirectUrl = Rewrite.RewritingValue + Url.AbsoluteUri.Substring(requestPath.Length);
                             else
                                 RedirectUrl = Rewrite.RewritingValue + relativePath.Substring(requestPath.Length);
                             // Returning false when the result equals the incoming path keeps a
@@ -41,7 +40,7 @@ namespace SmartPlatform.Web
                         else if (rewriteValue.StartsWith('/'))
                         {
                             if (requestPath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || requestPath.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
-                                RedirectUrl = Rewrite.RewritingValue + RedirectUrl.Substring(requestPath.Length);
+                                RedirectUrl = Rewrite.RewritingValue + Url.AbsoluteUri.Substring(requestPath.Length);
                             else
                                 RedirectUrl = Rewrite.RewritingValue + relativePath.Substring(requestPath.Length);
                             return RedirectUrl != relativePath;
@@ -54,9 +53,9 @@ namespace SmartPlatform.Web
                             relativePath = relativePath.Substring(requestPath.Length);
                             if (!string.IsNullOrEmpty(relativePath))
                                 relativePath = "&path=" + relativePath;
-                            // The original query string keeps its leading "?" and is appended
+                            // The original query string drops its leading "?" and is appended
                             // after "&", so the rewritten address carries it along.
-                            string queryString = Context.Request.QueryString.ToString() == string.Empty ? string.Empty : "&" + Context.Request.QueryString.ToString();
+                            string queryString = Context.Request.QueryString.ToString() == string.Empty ? string.Empty : "&" + Context.Request.QueryString.ToString().Substring(1);
                             Application.RewriteContext(User, RunOption, Context, Application.DefaultPlatformUrl + Rewrite.RewritingValue + relativePath + queryString);
                             // An empty RedirectUrl with true tells the caller the request was
                             // rewritten in place and no redirect page is needed.
