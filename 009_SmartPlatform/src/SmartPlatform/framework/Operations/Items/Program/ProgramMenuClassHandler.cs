@@ -77,7 +77,7 @@ namespace SmartPlatform.framework.Operations.Items.Program
         }
         /// <summary>
         /// Runs the SpSelectProgramMenuClass procedure for one program, platform, menu type, class
-        /// and parent; for Main and Application menus each row also gets its own record attached as
+        /// and parent; for Main and Application menus each row also gets its child records attached as
         /// Detail.
         /// </summary>
         public static AdvData LoadMenu(AdvUser User, RunOption RunOption, int ProgramId, PlatformType MenuPlatform, MenuType MenuType, int ApplicationClassId, int ParentId)
@@ -100,9 +100,9 @@ namespace SmartPlatform.framework.Operations.Items.Program
                             {
                                 if (int.TryParse(nRow["ProgramMenuClassId"].ToString(), out int nMenuId) == true)
                                 {
-                                    // Load returns the menu entry by its own id, not its children,
-                                    // so Detail holds that single row.
-                                    AdvData nMenuClassItems = Load(User, RunOption, nMenuId);
+                                    // LoadByParent returns the live children of this menu entry,
+                                    // so Detail holds its sub-items.
+                                    AdvData nMenuClassItems = LoadByParent(User, RunOption, nMenuId.ToString());
                                     if (nMenuClassItems != null)
                                     {
                                         nRow.Detail = nMenuClassItems.Table;
