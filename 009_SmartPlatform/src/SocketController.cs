@@ -111,6 +111,11 @@ public class SocketClient : Disposable
 					Array.Copy(_buffer, array, num);
 					text += Encoding.ASCII.GetString(array);
 				}
+				else
+				{
+					socket.Close();
+					return;
+				}
 			}
 			catch (Exception ex)
 			{
@@ -153,7 +158,14 @@ public class SocketClient : Disposable
 
 	private void SendCallback(IAsyncResult AR)
 	{
-		((Socket)AR.AsyncState).EndSend(AR);
+		try
+		{
+			((Socket)AR.AsyncState).EndSend(AR);
+		}
+		catch (Exception ex)
+		{
+			Console.WriteLine(ex.ToString());
+		}
 	}
 
 	protected override void Dispose(bool disposing)
