@@ -9,6 +9,6 @@ internal class SpSelectManifestModel : PlatformModel {
         ModelType = DataModelType.StoreProcedure;
         ModelName = "SpSelectManifest";
         // Returns every ApplicationManifests row with Deleted = 0, in no set order.
-        ModelScript = "-- =============================================\r\n-- Author:\t\tSam Porter\r\n-- Create date: 2024/08/30\r\n-- Description:\tSelect Aplication Manifest\r\n-- =============================================\r\nCREATE   PROCEDURE [dbo].[SpSelectManifests]\r\nAS\r\nBEGIN\r\n\tSET NOCOUNT ON;\r\n    Select * from ApplicationManifests\r\n\twhere Deleted = 0  \r\nEND";
+        ModelScript = "-- =============================================\r\n-- Author:\t\tSam Porter\r\n-- Create date: 2024/08/30\r\n-- Description:\tSelect Aplication Manifest\r\n-- =============================================\r\nCREATE   PROCEDURE [dbo].[SpSelectManifest]\r\nAS\r\nBEGIN\r\n\tSET NOCOUNT ON;\r\n    Select * from ApplicationManifests\r\n\twhere Deleted = 0  \r\nEND";
     }
 }
