@@ -37,7 +37,7 @@ class SpShowWebLogsModel : PlatformModel
         mBody.AppendLine("");
         // This is a sliding 24-hour window from now, not the current calendar day.
         mBody.AppendLine("\tSELECT @TodayVisite = sum(LogCount) from WeblogStatus where LogDate > dateadd(HOUR,-24,GETDATE())");
-        mBody.AppendLine("\tSELECT @YesterdayVisite = sum(LogCount) from WeblogStatus where (LogDate > dateadd(DAY,-1,GETDATE())) and (LogDate < dateadd(DAY,1,GETDATE()))");
+        mBody.AppendLine("\tSELECT @YesterdayVisite = sum(LogCount) from WeblogStatus where (LogDate > dateadd(DAY,-2,GETDATE())) and (LogDate <= dateadd(DAY,-1,GETDATE()))");
         mBody.AppendLine("\tSELECT @beforeWeekVisite = sum(LogCount) from WeblogStatus where LogDate > dateadd(WEEK,-1,GETDATE())");
         mBody.AppendLine("\tSELECT @beforeMonthVisite = sum(LogCount) from WeblogStatus where LogDate > dateadd(MONTH,-1,GETDATE())");
         mBody.AppendLine("\tSELECT @TotalVisite = sum(LogCount) from WeblogStatus");
