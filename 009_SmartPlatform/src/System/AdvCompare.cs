@@ -69,7 +69,7 @@ namespace System
                             this.Modifies.Add(new AdvCompareItem(Property.Name, Property.GetValue(Base), Property.GetValue(Desc)));
                         }
                     }
-                    else if (Property.GetValue(Base) != Property.GetValue(Desc))
+                    else if (!Property.GetValue(Base).Equals(Property.GetValue(Desc)))
                     {
                         this.Modifies.Add(new AdvCompareItem(Property.Name, Property.GetValue(Base), Property.GetValue(Desc)));
                     }
