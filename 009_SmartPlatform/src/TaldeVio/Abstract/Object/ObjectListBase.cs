@@ -276,7 +276,7 @@ public abstract class ObjectListBase : Disposable
             // The group-by content is built first and decides whether the toggle and popup are
             // added.
             var objectGroupBy = new ActionResult(ObjectHandler.CreateFilter(User, RunOption, "", FilterType.GroupBy, BaseDetail.GetList()));
-            if (objectGroupBy.IsNullOrEmpty())
+            if (!objectGroupBy.IsNullOrEmpty())
             {
                 var itemGroupBy = itemSearchRow.Items.Add("GroupBy", ComponentType.Division);
                 itemGroupBy.Class.Append("sp-group-item sp-ml-1");
