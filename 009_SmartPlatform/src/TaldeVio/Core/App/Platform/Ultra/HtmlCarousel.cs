@@ -129,8 +129,8 @@ public class HtmlCarousel : ComponentElement
                 vSlide.Class.Append("sp-carousel-slide");
                 foreach (ObjectItem vItem in Item.GetItems()!)
                 {
-                    // Hidden children are skipped here, but the indicator loop below still counts
-                    // every child, so the number of indicators can exceed the number of slides.
+                    // Hidden children are skipped here, and the indicator loop below skips them
+                    // too, so there is one indicator per slide.
                     if (vItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
                     {
                         var vCarousel = vSlide.Add(Item.Id.ToString(), "carousel-item");
@@ -145,6 +145,10 @@ public class HtmlCarousel : ComponentElement
                 var vIndex = 0;
                 foreach (ObjectItem vItem in Item.GetItems()!)
                 {
+                    if (!vItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
+                    {
+                        continue;
+                    }
                     var vIndicator = vIndicators.Add(Item.Id.ToString(), "carousel-item");
                     vIndicator.Class.Append("sp-carousel-item");
                     vIndicator.AddAttribute("data-index", vIndex.ToString());
