@@ -126,8 +126,7 @@ namespace TaldeVio.SmartPlatform.Classes
         }
 
         /// <summary>
-        /// Compares ordinally against the lowercased argument, so a stored name is only found if it
-        /// is already lowercase. A null SettingName throws.
+        /// Compares the name ordinally, ignoring case. A null SettingName throws.
         /// </summary>
         public UserSettingItem this[Int32 ProgramId, String SettingName]
         {
@@ -135,7 +134,7 @@ namespace TaldeVio.SmartPlatform.Classes
             {
                 if (Items != null && Items.Count > 0)
                 {
-                    return Items.Find(x => x != null && x.ProgramId == ProgramId && x.SettingName == SettingName.ToLower());
+                    return Items.Find(x => x != null && x.ProgramId == ProgramId && String.Equals(x.SettingName, SettingName.ToLower(), StringComparison.OrdinalIgnoreCase));
                 }
                 return null;
             }
