@@ -103,13 +103,12 @@ public static class ThemesCompiler
             {
             if (line[i].Contains(';'))
                 {
-                // Each line that holds ';' has its semicolons swapped for NUL characters and is
-                // then split on ':'. Only a line with exactly one colon is kept. For "  --primary:
-                // #123;" the key is "--primary" and the value is " #123" followed by a NUL, so the
-                // value keeps its leading space and a trailing NUL.
-                string[] lineval = line[i].Trim().Replace(';', '\0').Split(':');
+                // Each line that holds ';' has its semicolons removed and is then split on ':'.
+                // Only a line with exactly one colon is kept, and its key and value are trimmed.
+                // For "  --primary: #123;" the key is "--primary" and the value is "#123".
+                string[] lineval = line[i].Trim().Replace(";", "").Split(':');
                 if (lineval.Length == 2)
-                    colors.Add(lineval[0], lineval[1]);
+                    colors.Add(lineval[0].Trim(), lineval[1].Trim());
                 }
             }
         return colors;
@@ -268,23 +267,23 @@ public static class ThemesCompiler
             if (Application.OnShowHeader != null)
                 ThemeValue.Replace("[Header_Content]", Application.OnShowHeader(User, RunOption, "").ToString());
             Section = "Css_Content";
+            List<string> pageCss = new List<string>(BaseCss);
             if (RunOption.DevelopMode != DevelopMode.None)
                 {
-                // Each call with a develop mode appends another entry to the shared static BaseCss
-                // list and never removes it, so the list grows with every such request; a file
-                // name added this way is emitted on this call and every later one.
-                if (RunOption.DevelopMode == DevelopMode.Develop || RunOption.DevelopMode == DevelopMode.Design) BaseCss.Add("developCss"); else BaseCss.Add("debugCss");
+                // Each call with a develop mode adds its entry to a copy of the shared static
+                // BaseCss list, so the file name is emitted on this call only.
+                if (RunOption.DevelopMode == DevelopMode.Develop || RunOption.DevelopMode == DevelopMode.Design) pageCss.Add("developCss"); else pageCss.Add("debugCss");
                 }
-            ThemeValue.Replace("[Css_Content]", ShowGetFile(User, RunOption, BaseCss.ToArray()).ToString());
+            ThemeValue.Replace("[Css_Content]", ShowGetFile(User, RunOption, pageCss.ToArray()).ToString());
             Section = "Javascript_Content";
+            List<string> pageJavaScript = new List<string>(BaseJavaScript);
             if (RunOption.DevelopMode != DevelopMode.None)
                 {
-                // Same as the stylesheet step: the develop or debug script name is appended to the
-                // shared static BaseJavaScript list, so it stays for every later page, including
-                // pages rendered with DevelopMode None.
-                if (RunOption.DevelopMode == DevelopMode.Develop || RunOption.DevelopMode == DevelopMode.Design) BaseJavaScript.Add("develop"); else BaseJavaScript.Add("debug");
+                // Same as the stylesheet step: the develop or debug script name is added to a
+                // copy of the shared static BaseJavaScript list, so it applies to this page only.
+                if (RunOption.DevelopMode == DevelopMode.Develop || RunOption.DevelopMode == DevelopMode.Design) pageJavaScript.Add("develop"); else pageJavaScript.Add("debug");
                 }
-            ThemeValue.Replace("[Javascript_Content]", ShowGetFile(User, RunOption, BaseJavaScript.ToArray()).ToString());
+            ThemeValue.Replace("[Javascript_Content]", ShowGetFile(User, RunOption, pageJavaScript.ToArray()).ToString());
             Section = "Platform_Content";
             ThemeValue.Replace("[Platform_Content]", ShowHeader(RunOption.Page));
             Section = "Footer_Content";
