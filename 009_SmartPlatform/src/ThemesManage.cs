@@ -558,6 +558,9 @@ internal static class ThemesManage
             return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Result), User.Message(Messages.SuccessSave));
         }
 
+        if (RunOption.Access.CanEdit != true)
+            return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Edit), User.Message(Messages.ErrorNotEditAccess), "", "", "");
+
         // Save History
         string Url = UltraUrl.Combine(Application.DefaultThemesUrl, Caption, "/default.htm");
         if (Application.Files.SaveHistory(User, RunOption, Url).ResultType != ResultType.Success)

@@ -607,6 +607,8 @@ static class ManageThemes
                 return JavaScript.ShowNotice(User, LogType.Error, Titles.Unsuccessful, Messages.NotSuccessful, Result.Note);
             return JavaScript.ShowNotice(User, LogType.Error, Titles.Unsuccessful, Messages.NotSuccessful);
         }
+        if (!RunOption.CheckAccess(User, AccessRole.Update))
+            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, User.Title(Titles.Manage), User.Message(Messages.Update_Access_Denied), "", "", "");
         string TPath = UltraUrl.Combine(Application.DefaultThemesUrl, Themes, "/default.htm");
         AdvResult ResultHistory = Application.Files.SaveHistory(User, RunOption, TPath);
         if (ResultHistory.ResultType != ResultType.Successfully)
