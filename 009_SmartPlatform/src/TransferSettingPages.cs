@@ -34,8 +34,8 @@ internal static class TransferSettingPages
                             // Every item is attached to the page just saved, whatever page id the
                             // JSON carried.
                             Item1.ProgramSettingPageId = Records.ProgramSettingPageId;
-                            // Item save results are not added to the reported results.
-                            ProgramSettingPageItemHandler.Save(User, RunOption, Item1);
+                            // Item save results are added to the reported results.
+                            Results.Add(Item1.ItemCode, ProgramSettingPageItemHandler.Save(User, RunOption, Item1));
                         }
                     }
                 }
