@@ -92,9 +92,9 @@ public static class Trash
                     card.Title = new AdvObjectPart("[RowCount]");
                     card.Image = new AdvObjectImage(User.GetIcon(RunOption, path: "/object/database.png"));
                     card.Footer = new AdvObjectPart("[TableTitle]");
-                    // Each card opens the view action for its own table through the TableName
+                    // Each card opens the show action for its own table through the TableName
                     // placeholder.
-                    card.AddAttribute(ItemAttribute.Ultra_Action, "/admin/trash/view/?TableName=[TableName]");
+                    card.AddAttribute(ItemAttribute.Ultra_Action, "/admin/trash/show/?table=[TableName]");
                     System.Text.StringBuilder cd = new System.Text.StringBuilder();
                     ActionResult action;
                     action = new ActionResult(ResultType.Success);
@@ -348,19 +348,20 @@ public static class Trash
                 }
             }
         }
+        string keyValue = (BaseField != "" && BaseDetail[key: BaseField] != null) ? Uri.EscapeDataString(BaseDetail[key: BaseField].ToString()) : "";
         using (AdvObjectItem view = new AdvObjectItem("View", ComponentType.Division))
         {
             view.Items = new AdvObjectItems();
             AdvObjectItem item;
             item = view.Items.Add("View", ComponentType.Label);
-            item.Value = new ActionResult(value: "[TrashView]");
+            item.Value = action;
             AdvObjectItem delete;
             delete = view.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-            delete.Action = User.CreateUrl(RunOption, path: "/admin/Trash/Delete/?IsPlatform=false&Table=[TableName]&BaseField=[BaseField]&[BaseField]=[BaseFieldId]");
+            delete.Action = User.CreateUrl(RunOption, path: "/admin/Trash/Delete/?IsPlatform=false&Table=" + table + "&BaseField=" + BaseField + "&" + BaseField + "=" + keyValue);
             delete.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
             AdvObjectItem Restore;
             Restore = view.Items.Add("Restore", ComponentType.Button, HtmlButtonType.Ultra);
-            Restore.Action = User.CreateUrl(RunOption, path: "/admin/Trash/Restore/?IsPlatform=false&Table=[TableName]&BaseField=[BaseField]&[BaseField]=[BaseFieldId]");
+            Restore.Action = User.CreateUrl(RunOption, path: "/admin/Trash/Restore/?IsPlatform=false&Table=" + table + "&BaseField=" + BaseField + "&" + BaseField + "=" + keyValue);
             Restore.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
             using (AdvObjectItem PageLink = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
             {
@@ -475,9 +476,9 @@ public static class Trash
                 {
                     ActionResult result;
                     result = new ActionResult(ResultType.Success);
-                    // Clearing covers every table that has a Deleted column, with no table-prefix
-                    // filter as in the listing.
-                    using (AdvData data = SelectQuery(User, RunOption).ExecSQL(User, RunOption, sqlOption, "Select TABLE_NAME from information_schema.columns where column_name ='Deleted' and (TABLE_NAME in (select Name from sys.tables))" + " order by table_name"))
+                    // Clearing covers every table that has a Deleted column, with the same
+                    // table-prefix filter as in the listing.
+                    using (AdvData data = SelectQuery(User, RunOption).ExecSQL(User, RunOption, sqlOption, "Select TABLE_NAME from information_schema.columns where column_name ='Deleted' and (TABLE_NAME in (select Name from sys.tables))" + (User.Program(RunOption).ProgramId != 0 ? " and (TABLE_NAME like " + SqlValue(User.Program(RunOption).DatabaseSetting.BeforeTableName + "%") + ")" : "") + " order by table_name"))
                     {
                         result.Append("<div>" + User.Title(Titles.Data) + "</div>");
                         while (data.Read())

@@ -96,8 +96,8 @@ namespace SmartPlatform.DataControl.Trash
             using (SqlOption SqlPalOption = new SqlOption(SqlSource.Platform))
             {
                 // Lists only base tables that have a Deleted column, which are the tables the
-                // trash calls act on.
-                return SelectQuery(User, RunOption).ExecSQL(User, RunOption, SqlPalOption, "Select TABLE_NAME from information_schema.columns where column_name ='Deleted' and (TABLE_NAME in (select Name from sys.tables)) order by table_name");
+                // trash calls act on, with the same table-prefix filter as the trash listing.
+                return SelectQuery(User, RunOption).ExecSQL(User, RunOption, SqlPalOption, "Select TABLE_NAME from information_schema.columns where column_name ='Deleted' and (TABLE_NAME in (select Name from sys.tables))" + (User.Program(RunOption).ProgramId != 0 ? " and (TABLE_NAME like " + SqlValue(User.Program(RunOption).DatabaseSetting.BeforeTableName + "%") + ")" : "") + " order by table_name");
             }
         }
 
