@@ -69,11 +69,11 @@ using System.Data;
 					}
 
 					// Integer division runs before the result widens to decimal, so the percentage
-					// truncates: value 1 with max 3 gives 33, not 33.33. A maximum of 0 throws
-					// DivideByZeroException, and values above the maximum produce widths over
+					// truncates: value 1 with max 3 gives 33, not 33.33. A maximum of 0 gives
+					// 0%, and values above the maximum produce widths over
 					// 100%.
 					decimal result = 0;
-					result = Number * 100 / MaxVal;
+					result = MaxVal == 0 ? 0 : Number * 100 / MaxVal;
 					Span.Style.Append("width:" + result + "%");
 					Span.InnerHtml.Append(result + "%");
 				}
