@@ -49,8 +49,10 @@ public static class UltraBackup
         string BackupFolder = "";
         string DatabaseName = "";
         string ConnectionString = Application.GetDecryptConnection(User.Business(RunOption).ConnectionString);
-        int ConnectionPosition = ConnectionString.IndexOf("database");
+        int ConnectionPosition = ConnectionString.IndexOf("database", StringComparison.OrdinalIgnoreCase);
+        if (ConnectionPosition < 0) return new ActionResult(ResultType.Error, User.Message(Messages.ErrorInBackup));
         int ConnectionEndPosition = ConnectionString.IndexOf(";", ConnectionPosition);
+        if (ConnectionEndPosition < 0) ConnectionEndPosition = ConnectionString.Length;
         DatabaseName = ConnectionString.Substring(9 + ConnectionPosition, ConnectionEndPosition - ConnectionPosition - 9);
         string BackupName = "Data" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-mm-dd");
         BackupFolder = @"\Files\Backup\";
