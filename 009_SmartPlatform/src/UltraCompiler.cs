@@ -65,8 +65,8 @@ public static class UltraCompiler
         while (!string.IsNullOrEmpty(Params))
         {
             // If an argument starts with a double quote, its value is taken from between single
-            // quotes and wrapped back in single quotes. Params is only shortened when a closing
-            // mark is found. Otherwise Params stays the same and the loop runs again.
+            // quotes and wrapped back in single quotes. Without a closing mark, the rest of
+            // Params is taken as the last argument.
             if (Params[0].Equals('"'))
             {
                 int SPointIndex = 0;
@@ -78,6 +78,11 @@ public static class UltraCompiler
                         Params = Params.Substring(Param.Length + 1);
                     else
                         Params = Params.Substring(Param.Length);
+                }
+                else
+                {
+                    Param = Params;
+                    Params = string.Empty;
                 }
             }
             else if (Params.Contains(','))
@@ -126,11 +131,18 @@ public static class UltraCompiler
                         {
                             // The nesting level goes up before the nested calls run.
                             // Platform.Ready checks this value elsewhere to stop runaway
-                            // recursion. The shown code never lowers it again.
+                            // recursion. It is lowered again after the nested calls finish.
                             RunOption.DeepLevel++;
-                            foreach (JsonItem ResultParam in ParamList)
-                                if (!string.IsNullOrEmpty(ResultParam.Name))
-                                    ResultParam.Value = CompileFunction(User, RunOption, Base, UltraItem, ResultParam.Name, ResultParam.Items, DataRow, BaseDetail).ToString();
+                            try
+                            {
+                                foreach (JsonItem ResultParam in ParamList)
+                                    if (!string.IsNullOrEmpty(ResultParam.Name))
+                                        ResultParam.Value = CompileFunction(User, RunOption, Base, UltraItem, ResultParam.Name, ResultParam.Items, DataRow, BaseDetail).ToString();
+                            }
+                            finally
+                            {
+                                RunOption.DeepLevel--;
+                            }
                         }
                 }
                 else

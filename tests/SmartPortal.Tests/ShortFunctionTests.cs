@@ -37,6 +37,14 @@ public class ShortFunctionTests
     }
 
     [Fact]
+    public void WhileFunctionArgumentWithoutClosingQuoteEndsTheList()
+    {
+        var Parse = System.Threading.Tasks.Task.Run(() => UltraCompiler.ParserParam("\"abc"));
+        Assert.True(Parse.Wait(5000));
+        Assert.Equal("'abc", Parse.Result["Item0"].ToString());
+    }
+
+    [Fact]
     public void ArithmeticFoldsEveryArgumentLeftToRight()
     {
         Assert.Equal("24", Run(ShortFunction.Multi, "2", "3", "4"));
