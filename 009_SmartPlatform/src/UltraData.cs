@@ -598,16 +598,16 @@ public static class UltraData
         }
         else if (SqlQuery.Contains("[QUERY]"))
         {
-            // SqlQuery is replaced by the inner query here. Because of this, the TABLEINDEX and
-            // NULLABLE lookups further down read the inner text, not the outer body.
-            SqlQuery = Code.GetTagBetween(SqlQuery, "[QUERY]", "[/QUERY]");
-            if (Code.CheckShortCode(SqlQuery))
+            // The inner query is kept apart from SqlQuery, so the TABLEINDEX and NULLABLE lookups
+            // further down read the outer body.
+            string InnerQuery = Code.GetTagBetween(SqlQuery, "[QUERY]", "[/QUERY]");
+            if (Code.CheckShortCode(InnerQuery))
             {
-                SqlQuery = UltraCompiler.Compile(User, RunOption, SqlQuery, DataRow, BaseDetail).ToString();
+                InnerQuery = UltraCompiler.Compile(User, RunOption, InnerQuery, DataRow, BaseDetail).ToString();
             }
             AdvQueryBase Query = GetQueryBase(User, RunOption, SqlOption);
             if (Query != null)
-                CompileData = Query.ExecSQL(User, RunOption, SqlOption, SqlPaging, SqlQuery);
+                CompileData = Query.ExecSQL(User, RunOption, SqlOption, SqlPaging, InnerQuery);
             else
                 CompileData = new AdvData(ResultType.Error, -1, "NOTFOUNDQUERY");
         }
