@@ -73,7 +73,7 @@ public class UltraEventBefore : UltraEvent {
 
         Result = new ActionResult(ShortCodes.Compile(User, RunOption, Html, DataRow, Json));
       }
-    } else if (DataRow.Index == 0 || (DataRow.Index - FirstCount) % RowCount == 0) {
+    } else if (DataRow.Index == 0 || (!FirstPage && (DataRow.Index - FirstCount) % RowCount == 0)) {
       // Situates Before
       using (JsonList Json = new JsonArray(BaseDetail)) {
         int dataCount = Convert.ToInt32(Math.Ceiling(Data.DataCount / Convert.ToSingle(RowCount)));
@@ -127,7 +127,7 @@ public class UltraEventAfter : UltraEvent {
 
         Result = new ActionResult(ShortCodes.Compile(User, RunOption, Html, DataRow, Json));
       }
-    } else if (DataRow.Index > 0 && (DataRow.Index - FirstCount + 1) % RowCount == 0) {
+    } else if (!FirstPage && DataRow.Index > 0 && (DataRow.Index - FirstCount + 1) % RowCount == 0) {
       // Situates After
       using (JsonList Json = new JsonArray(BaseDetail)) {
         int dataCount = Convert.ToInt32(Math.Ceiling(Data.DataCount / Convert.ToSingle(RowCount)));
