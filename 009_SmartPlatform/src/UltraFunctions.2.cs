@@ -483,7 +483,7 @@ public static partial class UltraFunctions
         try
         {
             // Each header line is split as "key: value" or "key=value". When a line has both, the
-            // '=' split runs second and wins. Lines with an empty key or value are skipped.
+            // separator that comes first is used. Lines with an empty key or value are skipped.
             string[] headers = HeaderEncode.Split('\n');
             using JsonObject headerObject = new JsonObject();
 
@@ -497,7 +497,7 @@ public static partial class UltraFunctions
                     key = headers[i].Substring(0, headers[i].IndexOf(':'));
                     value = headers[i].Substring(headers[i].IndexOf(':') + 1);
                 }
-                if (headers[i].Contains('='))
+                if (headers[i].Contains('=') && (!headers[i].Contains(':') || headers[i].IndexOf('=') < headers[i].IndexOf(':')))
                 {
                     key = headers[i].Substring(0, headers[i].IndexOf('='));
                     value = headers[i].Substring(headers[i].IndexOf('=') + 1);
