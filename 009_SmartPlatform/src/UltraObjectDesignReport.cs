@@ -127,7 +127,7 @@ internal static class UltraObjectDesignReport
         }
         else
         {
-            return new ActionResult(ResultType.Success);
+            return JavaScript.ShowNotice(User, RunOption, LogType.Warning, Titles.Warning, SqlResult);
         }
     }
     public static ActionResult List(AdvUser User, RunOption RunOption, UltraObject BaseObject, Parameters BaseDetail)
@@ -340,7 +340,7 @@ internal static class UltraObjectDesignReport
     }
     public static ActionResult Preview(AdvUser User, RunOption RunOption, UltraObject Object, Parameters BaseDetail, int BusinessObjectId)
     {
-        using ActionResult Result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
+        ActionResult Result = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
 
         bool IsPreview = true;
         if(RunOption.Object.ObjectValue != null)
@@ -504,7 +504,7 @@ internal static class UltraObjectDesignReport
         {
             return JavaScript.ShowRedirect(User, RunOption, User.GetUrl(RunOption, RunOption.Object.ObjectUrl, "/design/?BusinessObjectId=" + BusinessObjectId.ToString()));
         }
-        return new ActionResult(ResultType.Success);
+        return JavaScript.ShowNotice(User, RunOption, LogType.Warning, Titles.Warning, SqlResult);
     }
     public static ActionResult ChangeItem(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessObjectId, int BusinessObjectItemId)
     {
@@ -535,7 +535,7 @@ internal static class UltraObjectDesignReport
         {
             return JavaScript.ShowRedirect(User, RunOption, User.GetUrl(RunOption, RunOption.Object.ObjectUrl, "/design/?BusinessObjectId=" + BusinessObjectId.ToString()));
         }
-        return new ActionResult(ResultType.Success);
+        return JavaScript.ShowNotice(User, RunOption, LogType.Warning, Titles.Warning, SqlResult);
     }
 
 }
