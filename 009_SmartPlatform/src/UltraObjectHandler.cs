@@ -380,7 +380,7 @@ public static class UltraObjectHandler
             if (!BaseDetail.IsNullOrEmpty("_TargetId") && int.TryParse(BaseDetail["_TargetId"].ToString(), out int TargetId))
             {
                 ActionName = TargetId.ToString();
-                DrawOption.Container = RunOption.Object.Items.GetById(TargetId);
+                DrawOption.Container = RunOption.Object.Items?.GetById(TargetId);
             }
 
             if (DrawOption.Container == null && RunOption.Object.Items != null)
