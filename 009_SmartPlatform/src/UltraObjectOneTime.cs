@@ -95,7 +95,7 @@ internal static class UltraObjectOneTime
             Form.Items = new AdvObjectItems();
             Form.Action = new ActionResult(RunOption.Object.GetObjectUrl(RunOption, false));
 
-            Item.Items.Add("Mobile", ComponentType.TextBox).Title = new AdvObjectPart(User.Title(Titles.Mobile));
+            Form.Items.Add("Mobile", ComponentType.TextBox).Title = new AdvObjectPart(User.Title(Titles.Mobile));
 
             AdvObjectItem Send = Form.Items.Add("Send", ComponentType.Button, HtmlButtonType.Form);
             Send.Title = new AdvObjectPart(User.Title(Titles.Send));
@@ -167,7 +167,8 @@ internal static class UltraObjectOneTime
         string Mobile = BaseDetail["Mobile"].ToString();
         string Code = BaseDetail["Code"].ToString();
         int loginGroup = 0;
-        if (!RunOption.CheckAttribute(ObjectAttribute._LoginType) && !int.TryParse(RunOption.GetAttribute(ObjectAttribute._LoginGroup), out loginGroup))
+        string _LoginGroup = RunOption.GetAttribute(ObjectAttribute._LoginGroup);
+        if (!RunOption.CheckAttribute(ObjectAttribute._LoginType) || !(int.TryParse(_LoginGroup, out loginGroup) || int.TryParse(GroupHandler.CheckGroupName(User, RunOption, _LoginGroup), out loginGroup)))
         {
             return new ActionResult("Error");
         }
