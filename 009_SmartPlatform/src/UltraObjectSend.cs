@@ -91,6 +91,7 @@ public class UltraObjectSend : UltraObject
 							Row.Items.Add(Table.Columns[Col], value);
 						}
 					}
+					Table.Dispose();
 				}
 				using (Ultra Tag = new Ultra(RunOption.Object.ObjectValue.ToString(), RunOption.Object))
 				{
@@ -103,6 +104,7 @@ public class UltraObjectSend : UltraObject
 				}
 			}
 			TempResult = new ActionResult(ResultType.OK);
+			ResultType SendType = ResultType.Error;
 			// "ToEmail" takes precedence over "Email"; only when neither is given does the
 			// program-wide AppBaseEmail setting apply.
 			JsonItem EmailTo = RunOption.SelectDetail("ToEmail", null, BaseDetail.GetList());
@@ -129,6 +131,7 @@ public class UltraObjectSend : UltraObject
 						{
 							SqlResult Status = Email.SendEmail(User, RunOption, EmailParams);
 							TempResult.Append(Status.Note);
+							SendType = Status.ResultType;
 						}
 					}
 				}
@@ -154,12 +157,13 @@ public class UltraObjectSend : UltraObject
 					{
 						SqlResult Status = Email.SendEmail(User, RunOption, EmailParams);
 						TempResult.Append(Status.Note);
+						SendType = Status.ResultType;
 					}
 				}
 			}
-			// Success is judged by text only: if any status note contains "ok" in any letter case,
-			// the OnExit path runs; otherwise OnError runs when configured.
-			if (TempResult.ToString().Contains("ok", StringComparison.OrdinalIgnoreCase))
+			// Success is judged by the send result type: when it is OK the OnExit path runs;
+			// otherwise OnError runs when configured.
+			if (SendType == ResultType.OK)
 			{
 				if (ObjectCompiler.CheckOption(RunOption, ObjectEvent.OnExit))
 				{
