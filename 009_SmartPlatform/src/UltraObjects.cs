@@ -178,6 +178,13 @@ public class UltraObjects : Disposable
 						}
 					}
 				}
+				else
+				{
+					JsonItem aa = List.Add(Item.ObjectName, Item.ObjectName);
+					aa.Items = new JsonArray();
+					aa.Items.Add("ObjectName", Item.ObjectName);
+					aa.Items.Add("ObjectTitle", User.Language.GetString(Item.ObjectName));
+				}
 			}
 		}
 		catch (Exception ex)
