@@ -1086,7 +1086,7 @@ public static class UltraPage
     public static ActionResult ShowNote(AdvUser User, RunOption RunOption, ResultType ResultType, Titles Title, ActionMessage Message, Enum[] Suggestion, string Image = "", string Background = "")
     {
 
-        return ShowNote(User, RunOption, ResultType, User.Title(Title), User.Message(Message.Message), Message.Note.ToString(), CreateSuggestion(User, RunOption, Suggestion).ToString(), Image, Background);
+        return ShowNote(User, RunOption, ResultType, User.Title(Title), User.Message(Message.Message), Message.Note.ToString(), CreateSuggestion(User, RunOption, Suggestion)?.ToString() ?? string.Empty, Image, Background);
     }
     public static ActionResult ShowNote(AdvUser User, RunOption RunOption, ResultType ResultType, Titles Title, Enum Message, Enum Suggestion, string Image = "", string Background = "")
     {
@@ -1094,7 +1094,7 @@ public static class UltraPage
     }
     public static ActionResult ShowNote(AdvUser User, RunOption RunOption, ResultType ResultType, Titles Title, Enum Message, Enum[] Suggestion, string Image = "", string Background = "")
     {
-        return ShowNote(User, RunOption, ResultType, User.Title(Title), User.Message(Message), CreateSuggestion(User, RunOption, Suggestion).ToString(), Image, Background);
+        return ShowNote(User, RunOption, ResultType, User.Title(Title), User.Message(Message), CreateSuggestion(User, RunOption, Suggestion)?.ToString() ?? string.Empty, Image, Background);
     }
     public static ActionResult ShowNote(AdvUser User, RunOption RunOption, ResultType ResultType, string Title, string Message, string Suggestion = "", string Image = "", string Background = "")
     {
@@ -1335,7 +1335,7 @@ public static class UltraPage
     /// <returns></returns>
     public static ActionResult PreviewPage(AdvUser User, RunOption RunOption, UltraObject Object, Parameters BaseDetail, bool ShowSetting)
     {
-        using (ActionResult _Result = PageHeader(User, RunOption, BaseDetail.GetList()))
+        ActionResult _Result = PageHeader(User, RunOption, BaseDetail.GetList());
         {
             // Without a condition the preview uses the request's query; with one it uses the
             // condition's filter URL.
@@ -1361,9 +1361,8 @@ public static class UltraPage
     }
     public static ActionResult SetPageCache(AdvUser User, RunOption RunOption, JsonList BaseDetail, ActionResult Html)
     {
-        // Only runs whose status is Success are cached. ActionItem is read without a null test
-        // here, so callers must supply one whenever the status is Success.
-        if (RunOption.RunStatus == RunStatus.Success)
+        // Only runs whose status is Success and that have an action item are cached.
+        if (RunOption.RunStatus == RunStatus.Success && RunOption.ActionItem != null)
         {
             switch (RunOption.ActionItem.ActionCache)
             {
