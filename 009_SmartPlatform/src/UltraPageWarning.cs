@@ -14,7 +14,10 @@ internal static class UltraPageWarning
                 // The suggestions become the main value here, while ShowPage uses the message text
                 // and puts suggestions in the note.
                 Item.Value = UltraPage.CreateSuggestion(User, RunOption, Message.Suggestions);
-                Item.Note = new AdvObjectPart(Message.Note.ToString());
+                if (Message.Note != null)
+                {
+                    Item.Note = new AdvObjectPart(Message.Note.ToString());
+                }
 
                 Item.ItemIsCompiled = false;
 
