@@ -94,10 +94,10 @@ public static class UltraPlatformBackup
             //جدا سازی رشته اتصال و مشخص سازی آدرس مسیر و نام پایگاه داده
             string DataBaseConnection = Connection.Connection;
 
-            // The search for "database" is case-sensitive and takes the 9 characters after its
+            // The search for "database" ignores case and takes the 9 characters after its
             // start as "database=". For example "database=Shop;" gives "Shop". Without a following
             // ';' the name and address stay null.
-            int idbname = DataBaseConnection.IndexOf("database");
+            int idbname = DataBaseConnection.IndexOf("database", StringComparison.OrdinalIgnoreCase);
 
             if (idbname > -1)
             {
