@@ -30,13 +30,18 @@ class UltraPlatformConsole
         FunctionResult Result = new FunctionResult("console.log(`\n");
         foreach (JsonItem JsonItem in BaseDetail)
         {
-            Result.Append(JsonItem.Name + ":" + JsonItem.Value + "\n");
+            Result.Append(JsonItem.Name + ":" + EscapeTemplateText(Convert.ToString(JsonItem.Value)) + "\n");
         }
         Result.Append("`");
         // The closing parenthesis is added here to finish the console.log call opened above.
         return new FunctionResult(JavaScript.ShowScript(Result.ToString() + ")"));
     }
 
+
+    private static string EscapeTemplateText(string Text)
+    {
+        return (Text ?? "").Replace("\\", "\\\\").Replace("`", "\\`").Replace("$", "\\$");
+    }
 
     public static FunctionResult ConsoleSave(AdvUser User, RunOption RunOption, string UltraCode, AdvDataRow DataRow, JsonList BaseDetail)
     {
