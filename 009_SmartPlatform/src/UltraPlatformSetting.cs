@@ -101,13 +101,13 @@ internal static class UltraPlatformSetting
         string ProgramId = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[PROGRAMID]", "[/PROGRAMID]"), DataRow, BaseDetail);
         string SettingName = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[SETTINGNAME]", "[/SETTINGNAME]"), DataRow, BaseDetail);
 
-        // The parsed [PROGRAMID] or Code.UserProgram ends up as the argument used to resolve the
-        // business below.
+        // The parsed [PROGRAMID] or Code.UserProgram is kept as the program. The business below
+        // is the user's own business.
         int BusinessProgramId = Code.UserProgram;
         if (!string.IsNullOrEmpty(ProgramId) && int.TryParse(ProgramId, out int ProgramValue))
             BusinessProgramId = ProgramValue;
 
-        Business Business = User.Business(RunOption, BusinessProgramId);
+        Business Business = User.Business(RunOption, User.BusinessId);
         if (Business == null)
         {
             RunOption.RunStatus = RunStatus.Warning;
