@@ -57,6 +57,7 @@ namespace UltraTask_Api.Controllers.User
 					case "search":
 					case "show":
 						return ListMessage(User, RunOption, BaseDetail, UserId);
+					case "quick":
 					case "view":
 						return ShowMessage(User, RunOption, BaseDetail, UserId);
 					case "insert":
