@@ -58,6 +58,7 @@ namespace UltraTask_Api.Controllers.User
 					case "search":
 					case "show":
 						return ListNote(User, RunOption, BaseDetail, UserId);
+					case "quick":
 					case "view":
 						return ShowNote(User, RunOption, BaseDetail, UserId);
 					case "insert":
