@@ -100,7 +100,7 @@ public static class UltraUrl
             {
                 stringBuilder.Append("&");
             }
-            stringBuilder.Append(item.Key + "=" + item.Value?.ToString());
+            stringBuilder.Append(HttpUtility.UrlEncode(item.Key) + "=" + HttpUtility.UrlEncode(item.Value?.ToString()));
         }
 
         return StartKey + stringBuilder.ToString();
