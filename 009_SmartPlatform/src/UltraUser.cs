@@ -188,6 +188,7 @@ public class UltraUser : AdvBase
         // Update
         else
         {
+            details.Add("UserId", UserId, FieldType.Decimal);
             using (SqlOption sqlOption = new SqlOption())
             {
                 SqlResult = User.Business(RunOption).Query().ProUpdate(User, RunOption, sqlOption, "Users", details, "UserId");
