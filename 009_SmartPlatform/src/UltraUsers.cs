@@ -175,10 +175,15 @@ internal static class UltraUsers
 
 
         MenuType menu = MenuType.Quick;
+        if (Enum.TryParse(menuType, true, out MenuType parsedType))
+        {
+            menu = parsedType;
+        }
 
 
         string MenuParentId = Code.GetTagBetween(UltraCode, "[MENUPARENT]", "[/MENUPARENT]");
-        SqlResult Result = UserMenuHandler.SaveMenu(User, RunOption, menu, 0, string.Empty, title, image, url);
+        int.TryParse(MenuParentId, out int parentId);
+        SqlResult Result = UserMenuHandler.SaveMenu(User, RunOption, menu, parentId, string.Empty, title, image, url);
         if (Result.ResultType == ResultType.Success)
         {
             if (RunOption.DebugMode != DebugMode.Off)
