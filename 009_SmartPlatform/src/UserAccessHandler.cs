@@ -13,7 +13,7 @@ public static class UserAccessHandler
         {
             Id = -1;
         }
-        using (SqlOption SQLO = new SqlOption( SqlSource.Program))
+        using (SqlOption SQLO = new SqlOption( SqlSource.Platform))
         {
             return Application.Query.ExecSQL(User, RunOption, SQLO, "Select top 1 CanView,CanInsert,CanEdit,CanDelete from UserAccesses where (ObjectId=" + Id.ToString() + ")and(UserId=" + UserId.ToString() + ")and(ProgramId=" + ProgramId.ToString() + ")and(Deleted=0)");
         }
@@ -70,7 +70,8 @@ public static class UserAccessHandler
             {
                 // The lookup ignores Deleted, so a soft-deleted row for the same program, user and
                 // object is updated and revived by Deleted=0 instead of duplicated.
-                SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, SQLO, "Select UserAccessId from UserAccesses where (ProgramId=" + Access.ProgramId.ToString() + ")and(UserId=" + Access.UserId.ToString() + ")and(ObjectId=" + Access.ObjectId.ToString() + ")", "UserAccessId");
+                long SqlObjectId = long.TryParse(Access.ObjectId.ToString(), out long ParsedObjectId) ? ParsedObjectId : -1;
+                SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, SQLO, "Select UserAccessId from UserAccesses where (ProgramId=" + Access.ProgramId.ToString() + ")and(UserId=" + Access.UserId.ToString() + ")and(ObjectId=" + SqlObjectId.ToString() + ")", "UserAccessId");
                 // An empty scalar result means no existing row, so a new one is inserted.
                 if (string.IsNullOrEmpty(Result.Result.ToString()))
                 {
