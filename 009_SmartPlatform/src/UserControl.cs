@@ -385,7 +385,7 @@ public static class UserControl
             }
             if (!string.IsNullOrEmpty(NoteCategory))
             {
-                Sql.Append("NoteCategory", Code.Quote(NoteCategory, "'"), FieldType.nvarchar);
+                Sql.Append("NoteCategory", NoteCategory, FieldType.nvarchar);
             }
             Sql.Append("deleted", false, FieldType.Boolean);
             Sql.OrderBy = "UserNoteId desc";
@@ -753,7 +753,7 @@ public static class UserControl
         using (var BaseDetail = new DetailList())
         {
             String UrlParm;
-            UrlParm = "Username=" + UserName + "&UserPass=" + UserPass;
+            UrlParm = "Username=" + Uri.EscapeDataString(UserName ?? string.Empty) + "&UserPass=" + Uri.EscapeDataString(UserPass ?? string.Empty);
             string MyLink = Application.AppSourceDomain + "/Services/Login/";
             var W = new WebService(WebServiceType.JSON, MyLink,"", UrlParm);
             var R = W.Run(User, RunOption, BaseDetail);
@@ -1286,7 +1286,7 @@ public static class UserControl
             {
                 if (bus.IsNeedUserProgram)
                 {
-                    lProgram = GetUserPrograms(User, RunOption, UserId, ParentId);
+                    lProgram = GetUserPrograms(User, RunOption, UserId, ParentId) ?? new ProgramList();
                 }
                 if (lProgram == null || lProgram.Count == 0)
                 {
@@ -1753,7 +1753,7 @@ public static class UserControl
         using (var Op = new SqlOption())
         {
             string xF = "and(UserId=" + User.UserId.ToString() + ")";
-            return User.Business(RunOption).Query().ExecSQL(User,  RunOption , Op ,"select top " + SqlPaging?.ToString() + " * from UserLogsInfo where (Deleted=0)" + xF + " Order by LogDate desc");
+            return User.Business(RunOption).Query().ExecSQL(User,  RunOption , Op ,"select " + (SqlPaging != null ? "top " + SqlPaging.PagingCount.ToString() + " " : "") + "* from UserLogsInfo where (Deleted=0)" + xF + " Order by LogDate desc");
         }
     }
 
@@ -1889,6 +1889,7 @@ public static class UserControl
             {
                 Note = "";
                 User.RemoveSettings("Captcha");
+                RunOption.Page.Context.Session.Remove("Captcha");
                 return true;
             }
             Note = User.Message(global::Smart.Messages.ErrorCaptcha);
@@ -2094,7 +2095,7 @@ public static class UserControl
                             User.SetUser(UserId, ParentId, "", true, true, Detail);
                             if (Detail["IsSecure"] != null)
                             {
-                                User.IsSecure = Detail["IsSecure"].ToString() == "true";
+                                User.IsSecure = string.Equals(Detail["IsSecure"].ToString(), "true", StringComparison.OrdinalIgnoreCase);
                             }
                         }
                         foreach (DetailItem item in Detail)
