@@ -79,7 +79,7 @@ public static class UserDefaultControl
 
     public static AdvGroupDefault Get(AdvUser User, RunOption RunOption, int GroupId, int BusinessId)
     {
-        if (CheckSetting(User, RunOption, 0, User.Business(RunOption).BusinessId, out var UserDefaultId))
+        if (CheckSetting(User, RunOption, GroupId, BusinessId, out var UserDefaultId))
         {
             return Get(User, RunOption, UserDefaultId);
         }
