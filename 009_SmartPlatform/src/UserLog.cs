@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -201,7 +202,7 @@ static class UserLog
             // BETWEEN is inclusive and the bounds are dates without a time, so a ToDate of day D
             // matches only entries at midnight of D; the default ToDate of tomorrow in ShowLog
             // covers all of today.
-            Where.Append("and(LogDate between " + Code.Quote(dt.ToShortDateString(), "'") + " and " + Code.Quote(dt2.ToShortDateString(), "'") + ")");
+            Where.Append("and(LogDate between " + Code.Quote(dt.ToString("yyyyMMdd", CultureInfo.InvariantCulture), "'") + " and " + Code.Quote(dt2.ToString("yyyyMMdd", CultureInfo.InvariantCulture), "'") + ")");
             // Vari rebuilds the active filters as a query string so that the grid's order and
             // paging links keep them.
             Vari.Append("&FromDate=" + FromDate + "&ToDate=" + ToDate + "");
@@ -275,8 +276,8 @@ static class UserLog
                                 Item.AddAttribute(ItemAttribute.Ultra_Height, 0.6);
 
                                 Page2.AddAttribute(ItemAttribute.PagingCount, Application.MaxRowCount);
-                                Page2.AddEvent(ItemEvent.OnOrder, BaseUrl + Vari + "");
-                                Page2.AddEvent(ItemEvent.OnPaging, BaseUrl + Vari + "");
+                                Page2.AddEvent(ItemEvent.OnOrder, BaseUrl + "search/?" + Vari + "");
+                                Page2.AddEvent(ItemEvent.OnPaging, BaseUrl + "search/?" + Vari + "");
                                 // The grid's row numbering starts after the rows of earlier pages;
                                 // with 50 rows per page, page 3 starts at 100.
                                 if (Page > 1)
@@ -510,6 +511,7 @@ static class UserLog
                 SqlOption.LogSave = false;
                 using (DetailList Det = new DetailList())
                 {
+                    Det.Add("UserLogTypeId", ((int)item).ToString());
                     Det.Add("LogTypeName", item.ToString());
                     // The enum value is used as the row key, so the table's ids match UserLogType
                     // values. An empty result means the row is missing and gets inserted;

@@ -229,13 +229,13 @@ internal static class ManageUserLog
         string FromDate = BaseDetail["FromDate"] == null ? "" : BaseDetail["FromDate"].ToString();
         string ToDate = BaseDetail["ToDate"] == null ? "" : BaseDetail["ToDate"].ToString();
         // The date filter applies only when both ends are given. A single FromDate or ToDate is
-        // ignored. Both are parsed with the user's calendar, then written as short date strings
+        // ignored. Both are parsed with the user's calendar, then written as yyyyMMdd strings
         // between quotes.
         if (FromDate != "" && ToDate != "")
         {
             DateTime MyFromDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), FromDate, out ActionMessage NoteFromDate);
             DateTime MyToDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), ToDate, out ActionMessage NoteToDate);
-            Query.Append("and(LogDate between " + Code.Quote(MyFromDate.ToShortDateString(), "'") + " and " + Code.Quote(MyToDate.ToShortDateString(), "'") + ")");
+            Query.Append("and(LogDate between " + Code.Quote(MyFromDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), "'") + " and " + Code.Quote(MyToDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), "'") + ")");
             // The raw request strings are passed on for paging, not the parsed dates, so the next
             // page parses them again in the same calendar.
             paging.Append("&FromDate=" + FromDate + "&ToDate=" + ToDate);
