@@ -605,6 +605,7 @@ public static class UserManage
     }
     private static ActionResult ResetMember(AdvUser User, RunOption RunOption, DetailList BaseDetail, int UserId)
     {
+        if (!RunOption.Access.CanEdit || !RunOption.Access.CanDelete) return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.UnKnown, "ResetMember", ResultType.NotAccess.ToString(), User.Message(Messages.ErrorNotDeleteAccess));
         using (SqlOption Option = new SqlOption())
         {
             SqlResult _Result = User.Business(RunOption).Query().RunSQL(User, RunOption, Option, "Update UserGroups set Deleted=1 where UserId=" + UserId.ToString());
@@ -821,7 +822,7 @@ public static class UserManage
             {
                 _Links.Items = new AdvObjectItems();
                 AdvObjectItem _Button = _Links.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-                _Button.Action = User.CreateUrl(RunOption, BaseUrl, "/summary/?UserId=" + BaseDetail["UserId"].ToString());
+                _Button.Action = User.CreateUrl(RunOption, BaseUrl, "/summary/?UserId=" + BaseDetail["UserId"]);
                 _Button.Title = new AdvObjectPart(User.Title(Titles.Back));
                 _Button.Image = new AdvObjectImage("Back.png");
                 return UltraPage.ShowWarning(User, RunOption, BaseUrl + "/summary/", "User.png", Titles.User, Messages.ErrorFindParameter, Suggestions.TryAgain, _ErrMessage.Note.ToString(), "", _Links, BaseDetail);
@@ -924,11 +925,6 @@ public static class UserManage
     private static ActionResult DeleteUser(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         if (!RunOption.Access.CanDelete) return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotDeleteAccess, BaseUrl, BaseUrl + "/delete/", BaseDetail);
-        if (User.UserName == Application.DefaultAdministrator)
-        {
-            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, Application.Title(Titles.DeleteUser), Application.Message(Messages.ErrorNotDeleteAccess), "User:" + User.UserName);
-            return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.DeleteUser), User.Message(Messages.ErrorDeleteAdministrator), "", "", "");
-        }
         int _UserId;
         if (BaseDetail["UserId"] == null || !int.TryParse(BaseDetail["UserId"].ToString(), out _UserId))
         {
@@ -939,6 +935,11 @@ public static class UserManage
         {
             Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, Application.Title(Titles.DeleteUser), Application.Message(Messages.ErrorNotDeleteAccess), "User:" + User.UserName);
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.DeleteUser), User.Message(Messages.ErrorDeleteCurrentUser), "", "", "");
+        }
+        if (IsDefaultAdministrator(User, RunOption, _UserId))
+        {
+            Application.Savelog(User, RunOption, LogType.Warning, ResultType.UnKnown, Application.Title(Titles.DeleteUser), Application.Message(Messages.ErrorNotDeleteAccess), "User:" + User.UserName);
+            return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.DeleteUser), User.Message(Messages.ErrorDeleteAdministrator), "", "", "");
         }
         if (BaseDetail["Confirm"] != null)
         {
@@ -1013,6 +1014,13 @@ public static class UserManage
                 }
 
             }
+        }
+    }
+    private static bool IsDefaultAdministrator(AdvUser User, RunOption RunOption, int UserId)
+    {
+        using (AdvData _Data = UserControl.GetData(User, RunOption, UserId))
+        {
+            return _Data.Read() && _Data["UserName"] != null && _Data["UserName"].ToString().ToLower() == Application.DefaultAdministrator.ToLower();
         }
     }
     private static ActionResult SaveUser(AdvUser User, RunOption RunOption, DetailList BaseDetail)
@@ -1586,7 +1594,7 @@ public static class UserManage
                         using (AdvObjectItem _Section = new AdvObjectItem("Rule", ComponentType.Section))
                         {
                             _Section.Items = new AdvObjectItems();
-                            _Section.Data = _Data;
+                            _Section.Data = _Rule;
                             AdvObjectItem _Item = _Section.Items.AddByDivision("Rule_[GroupId]_[ObjectRuleId]", ComponentType.CheckBox, "sp-c-2");
 
                             _Item.AddAttribute(ItemAttribute.Type, HtmlCheckBoxType.Triple.ToString());
@@ -1695,7 +1703,7 @@ public static class UserManage
                 if (BaseDetail["UserEmail"] != null && BaseDetail["UserEmail"].ToString().Contains("@")) _SqlValue.Add("UserEmail", BaseDetail["UserEmail"].ToString());
                 float _UserMobile;
                 if (BaseDetail["UserMobile"] != null && AdvNumber.TryParse(User, RunOption, BaseDetail["UserMobile"].ToString(), out _UserMobile)) _SqlValue.Add("UserMobile", BaseDetail["UserMobile"].ToString());
-                if (BaseDetail["UserActive"] != null) _SqlValue.Add("UserActive", BaseDetail["UserActive"].ToString(), FieldType.Boolean);
+                if (BaseDetail["UserActive"] != null && User.IsAdminGroup) _SqlValue.Add("UserActive", BaseDetail["UserActive"].ToString(), FieldType.Boolean);
                 else _SqlValue.Add("UserActive", "0", FieldType.Boolean);
                 _SqlValue.Add("UserImg", User.GetIcon(RunOption, "/profile/unknown.jpg"), FieldType.nvarchar);
                 _SqlValue.Add("LoginMax", "1000", FieldType.Integer);
@@ -1832,7 +1840,7 @@ public static class UserManage
                                 else _NewUser.Add("UserActive", "true", FieldType.Boolean);
                                 if (_Data["UserEmail"] != null) _NewUser.Add("UserEmail", _Data["UserEmail"].ToString());
                                 if (_Data["UserMobile"] != null) _NewUser.Add("UserMobile", _Data["UserMobile"].ToString());
-                                SaveUser(User, RunOption, _NewUser);
+                                _Result.Add(_Data["UserName"].ToString(), SaveUser(User, RunOption, _NewUser).ToString());
                             }
                         }
                         return new ActionResult(DetailCompiler.SaveToJson(_Result, DetailType.Object, '"'));
