@@ -42,7 +42,7 @@ public static class UserMenuHandler
             ProgramBase Program =  User.Program(RunOption);
             // User.ParentId is passed in the GroupId position, so menus are looked up under the
             // user's parent.
-            return Load(User, RunOption, Program.ProgramId, User.ParentId, User.UserId, User.PlatformType, MenuType );
+            return Load(User, RunOption, Program.ProgramId, User.UserId, User.ParentId, User.PlatformType, MenuType );
         }
         catch (Exception e)
         {
