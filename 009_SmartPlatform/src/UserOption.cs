@@ -120,9 +120,9 @@ static class UserOption
             case "parentname":
                 return new ActionResult(User.ParentName);
             case "programid":
-                return new ActionResult(User.Program(RunOption).ProgramId.ToString());
+                return new ActionResult(User.Program(RunOption)?.ProgramId.ToString() ?? string.Empty);
             case "programtitle":
-                return new ActionResult(User.Language.GetString(User.Program(RunOption).ProgramTitle));
+                return new ActionResult(User.Program(RunOption) != null ? User.Language.GetString(User.Program(RunOption).ProgramTitle) : string.Empty);
             case "isadmin":
                 return new ActionResult(User.IsAdminGroup.ToString());
             case "isadministrator":
@@ -147,7 +147,7 @@ static class UserOption
             case "lastlogin":
                 return new ActionResult(UserControl.GetLastLogin(User, RunOption, BaseDetail));
             case "programname":
-                return new ActionResult(User.Program(RunOption).ProgramName);
+                return new ActionResult(User.Program(RunOption)?.ProgramName ?? string.Empty);
             case "countrycode":
                 return new ActionResult(User.Country.IsoName);
             case "setcurrency":
