@@ -218,6 +218,14 @@ public static class UserProgram
 
   private static ActionResult ResetProgram(AdvUser User, RunOption RunOption, DetailList BaseDetail, string UserId)
   {
+    if (RunOption.Access.CanEdit != true)
+    {
+      return UltraPage.ShowAccess(User, RunOption, PlatformObject.ManageUser, Titles.Access, Messages.ErrorNotEditAccess, "/admin/business/edit/", "/admin/business/", BaseDetail);
+    }
+    if (RunOption.Access.CanDelete != true)
+    {
+      return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.NotAccess, Titles.Delete, Messages.ErrorNotDeleteAccess, User.Message(Messages.ErrorNotDeleteAccess));
+    }
     using (SqlOption Option = new SqlOption())
     {
       // Reset soft-deletes every row for this id rather than removing it, so a later save

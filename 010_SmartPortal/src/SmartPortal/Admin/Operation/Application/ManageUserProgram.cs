@@ -149,6 +149,10 @@ namespace SmartPortal.Admin.Operation.Application
 
         private static ActionResult ResetProgram(AdvUser User, RunOption RunOption, Parameters BaseDetail, int UserId)
         {
+            if (!(RunOption.CheckAccess(User, AccessRole.CanEdit) && RunOption.CheckAccess(User, AccessRole.CanDelete)))
+            {
+                return UltraPage.ShowAccess(User, RunOption, PlatformObject.Information, Titles.AccessDenied, Messages.Access_Denied, "/admin/business/edit/", "/admin/business/", BaseDetail);
+            }
             SqlResult sqlResult = UserProgramHandler.Reset(User, RunOption, UserId);
             if (sqlResult.ResultType == ResultType.Successful)
             {
