@@ -43,8 +43,8 @@ internal static class UserSummary
 					long.TryParse(Data["ParentId"].ToString(), out long intParentId);
 					var strActionType = Code.GetActionType(User, RunOption, BaseDetail, BaseUrl + "/summary/");
 					// A null action type becomes "", so it falls to the default branch and gives
-					// the full page. Cases are matched as exact strings.
-					switch (strActionType ?? "")
+					// the full page. Cases are matched after lowercasing the action type.
+					switch ((strActionType ?? "").ToLowerInvariant())
 					{
 						case "overview":
 							{
@@ -138,7 +138,8 @@ internal static class UserSummary
 	{
 		using (var SqlOption = new SqlOption())
 		{
-			using (DetailList objRow = UserControl.GetData(User, RunOption, UserId).ToRowDetail())
+			using (AdvData objUserData = UserControl.GetData(User, RunOption, UserId))
+			using (DetailList objRow = objUserData.ToRowDetail())
 			{
 				// When a UserSummary platform object is registered, it replaces this built-in
 				// layout completely and the code below is not reached.
