@@ -7,7 +7,8 @@ using System.Text.RegularExpressions;
 public static class ValidationCompiler
 {
     public const string motif = "^([+]\\d{2})?\\d{10}$";
-    static bool invalid = false;
+    [ThreadStatic]
+    static bool invalid;
 
     static string DomainMapper(Match match)
     {
