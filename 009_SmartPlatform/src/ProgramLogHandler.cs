@@ -145,6 +145,10 @@ public static class ProgramLogHandler
             case ClearType.Month:
                 pWhere.Append("and(logDate<DATEADD(day,-30,getdate()))");
                 break;
+
+            case ClearType.Year:
+                pWhere.Append("and(logDate<DATEADD(year,-1,getdate()))");
+                break;
         }
 
         using (SqlOption pSqlOption = new SqlOption(SqlSource.Platform))

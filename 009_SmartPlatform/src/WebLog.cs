@@ -117,9 +117,8 @@ static class WebLog
                         Item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                         Item = Body.Items.Add("DeleteYear", SystemElementType.LinkIcon);
                         Item.Title = new AdvObjectPart(User.Title(Titles.DeleteYear));
-                        // ClearType is compared case-sensitively against "Week" and "Month" only.
-                        // This "year" value matches neither, so ClearWebLog runs the delete with
-                        // no date clause.
+                        // ClearType is compared case-sensitively. This "year" value keeps the
+                        // visits of the last year.
                         Item.Action = User.CreateUrl(RunOption, BaseUrl, "/clear/?ClearType=year&Confirm=True");
                         Item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
 
@@ -416,7 +415,7 @@ static class WebLog
                     Item.AddAttribute(ItemAttribute.ColCount, "6");
                     Item = SearchBox.Items.Add("Search", ComponentType.Button, HtmlButtonType.Form);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Search));
-                    Item.Action = new ActionResult("/search/");
+                    Item.Action = new ActionResult("/detail/");
                     Item.Class.Append("sp-btn-search");
                     Item.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Page.ToString());
                     Item.AddAttribute(ItemAttribute.Ultra_Target, JavaScript.SectionMain);
@@ -579,8 +578,8 @@ static class WebLog
                             Item.AddAttribute(ItemAttribute.Ultra_Height, 0.6);
 
                             Grid.AddAttribute(ItemAttribute.IsShowFooter, true);
-                            Grid.AddEvent(ItemEvent.Firstpage, BaseUrl + Url);
-                            Grid.AddEvent(ItemEvent.NextPage, BaseUrl + Url);
+                            Grid.AddEvent(ItemEvent.Firstpage, BaseUrl + "/detail/?" + Url);
+                            Grid.AddEvent(ItemEvent.NextPage, BaseUrl + "/detail/?" + Url);
                             // The page size here must match the SqlPaging size above. Otherwise
                             // the footer pages would not line up with the rows that were fetched.
                             Grid.AddAttribute(ItemAttribute.PagingCount, Application.MaxRowCount);
@@ -660,6 +659,7 @@ static class WebLog
                             Option.Replace("[BeforeMonthVisite]", LogData["BeforeMonthVisite"].ToString());
                             Option.Replace("[TotalVisite]", LogData["TotalVisite"].ToString());
                             Option.Replace("[MaxDayVisite]", LogData["MaxDayVisite"].ToString());
+                            Page.Value = Option;
                             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
                         }
                 }
@@ -859,7 +859,7 @@ static class WebLog
     }
     /// <summary>
     /// Deletes visit rows older than a cutoff. It needs delete access and Confirm=True. ClearType
-    /// Week keeps 7 days and Month keeps 30. Any other value leaves the clause empty, so every row
+    /// Week keeps 7 days, Month keeps 30 and year keeps one year. Any other value leaves the clause empty, so every row
     /// in WebLogs is deleted.
     /// </summary>
     static ActionResult ClearWebLog(AdvUser User, RunOption RunOption, DetailList BaseDetail)
@@ -877,6 +877,8 @@ static class WebLog
                     Clause = "where (logDate < DATEADD(day,-7,getdate()))";
                 else if (BaseDetail["ClearType"].ToString() == "Month")
                     Clause = "where (logDate < DATEADD(day,-30,getdate()))";
+                else if (BaseDetail["ClearType"].ToString() == "year")
+                    Clause = "where (logDate < DATEADD(year,-1,getdate()))";
 
                 // A ResultId above 0 is treated as success. Deleting zero rows therefore reports
                 // an error message.
@@ -1022,9 +1024,8 @@ static class WebLog
             ActionMessage ERR;
             DateTime Fromdate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), FromDateText, out ERR);
             DateTime Todate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), ToDateText, out ERR);
-            // LogDate is not cast to date here. The end date compares as midnight, so visits later
-            // on the last day are left out.
-            Where.Append("and (LogDate between '" + Fromdate.ToShortDateString() + "' and '" + Todate.ToShortDateString() + "')");
+            // LogDate is cast to date here, so both ends include the whole day.
+            Where.Append("and (cast(LogDate as date) between '" + Fromdate.ToShortDateString() + "' and '" + Todate.ToShortDateString() + "')");
         }
 
         ActionResult Option = new ActionResult(ResultType.Success);

@@ -10,6 +10,8 @@ public static class WebLogHandler
             Query = "where (logDate < DATEADD(day,-7,getdate()))";
         } else if (ClearType == ClearType.Month) {
             Query = "where (logDate < DATEADD(day,-30,getdate()))";
+        } else if (ClearType == ClearType.Year) {
+            Query = "where (logDate < DATEADD(year,-1,getdate()))";
         }
         using (SqlOption sqlOption = new SqlOption(SqlSource.Platform)) {
             return Application.Query.RunSQL(User, RunOption, sqlOption, "Delete From WebLogs " + Query);

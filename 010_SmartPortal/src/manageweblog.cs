@@ -450,8 +450,8 @@ internal static class ManageWebLog
                             ItemSubMenu.AddAttribute(ItemAttribute.Opacity, 0.6);
                             ItemSubMenu.AddAttribute(ItemAttribute.Transition, 0.6);
                             ItemGrid.AddAttribute(ItemAttribute.HaveFooter, true);
-                            ItemGrid.AddEvent(ItemEvent.Set, $"{BaseUrl}{Parameters}");
-                            ItemGrid.AddEvent(ItemEvent.Change, $"{BaseUrl}{Parameters}");
+                            ItemGrid.AddEvent(ItemEvent.Set, $"{BaseUrl}detail/?{Parameters}");
+                            ItemGrid.AddEvent(ItemEvent.Change, $"{BaseUrl}detail/?{Parameters}");
                             ItemGrid.AddAttribute(ItemAttribute.MaxRow, Application.MaxRowCount);
                             Resault.Append(ElementCompiler.Compile(User, RunOption, ItemGrid, RunOption.DrawOption, BaseDetail.GetList()));
                         }
@@ -831,7 +831,7 @@ internal static class ManageWebLog
             {
                 DateTime date1 = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), fromdate, out ActionMessage ErrorMessage);
                 DateTime date2 = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), todate, out ErrorMessage);
-                Where.Append("and (LogDate between '" + date1.ToShortDateString() + "' and '" + date2.ToShortDateString() + "')");
+                Where.Append("and (cast(LogDate as date) between '" + date1.ToShortDateString() + "' and '" + date2.ToShortDateString() + "')");
             }
         }
         ActionResult Result = new ActionResult(ResultType.Successful);
@@ -880,7 +880,7 @@ internal static class ManageWebLog
             {
                 DateTime date1 = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), fromdate, out ActionMessage ErrorMessage);
                 DateTime date2 = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), todate, out ErrorMessage);
-                Where.Append("and (LogDate between " + Code.Quote(date1.ToShortDateString(), "'") + " and " + Code.Quote(date2.ToShortDateString(), "'") + ")");
+                Where.Append("and (cast(LogDate as date) between " + Code.Quote(date1.ToShortDateString(), "'") + " and " + Code.Quote(date2.ToShortDateString(), "'") + ")");
             }
         }
         using (ActionResult Result = new ActionResult(ResultType.Successful))

@@ -89,6 +89,16 @@ public class SettingsThemesLogsSlipsTests
     }
 
     [Fact]
+    public async Task DeleteYearKeepsTheVisitsOfTheLastYear()
+    {
+        foreach (string Date in new[] { "getdate()", "dateadd(year,-2,getdate())" })
+            Portal.Scalar("insert into WebLogs(WebLogTypeId,LogDate,UrlHost,UserHostAddress,IsMobileDevice,IsCrawler,BusinessId) values(1," + Date + ",'year-host','127.0.0.1',0,0," + Application.DefaultBusiness.BusinessId + ")");
+        await Post("/admin/weblog/clear/?ClearType=year&Confirm=True");
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from WebLogs where UrlHost='year-host'")));
+        Portal.Scalar("delete from WebLogs where UrlHost='year-host'");
+    }
+
+    [Fact]
     public async Task AUserLogRowHasItsDate()
     {
         await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", "1"), ("UserName", "sliplog"), ("FirstName", "Slip"), ("LastName", "Log"), ("UserEmail", "sliplog@example.com"), ("UserMobile", "09120000077"));

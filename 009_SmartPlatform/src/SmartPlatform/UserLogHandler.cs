@@ -15,6 +15,10 @@ namespace SmartPlatform
             {
                 Query = "where (logDate < DATEADD(day,-30,getdate()))";
             }
+            else if (ClearType == ClearType.Year)
+            {
+                Query = "where (logDate < DATEADD(year,-1,getdate()))";
+            }
 
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform)) return Application.Query.RunSQL(User, RunOption, SqlOption, "update logs.UserLogs set deleted=1 " + Query);
         }

@@ -13,7 +13,7 @@ namespace SmartPlatform.BaseScript
 	public enum ClearType
 	{
 		All, Week, Month,
-		Other, Period
+		Other, Period, Year
 	}
 	public enum ComponentAttribute
 	{
