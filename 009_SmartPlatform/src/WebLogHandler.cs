@@ -58,7 +58,7 @@ public static class WebLogHandler
 		string OrderBy = BaseDetail["OrderBy"] == null ? "WebLogId" : OrderByOrDefault(BaseDetail["OrderBy"].ToString(), "WebLogId");
         using (SqlOption sqlOption = new SqlOption(SqlSource.Platform)) {
 	        using (SqlPaging SqlPaging = new SqlPaging(PageIndex, Application.MaxRowCount)) {
-                return User.Business(RunOption).Query().ExecSQL(User, RunOption, sqlOption, SqlPaging, "Select *,dbo.GetCountryName(UserHostAddress) as Location from WebLogsInfo " + Query + " order by " + OrderBy + " desc");
+                return User.Business(RunOption).Query().ExecSQL(User, RunOption, sqlOption, SqlPaging, "Select *,dbo.GetCountryName(UserHostAddress) as Location from WebLogsInfo " + Query + " order by " + OrderBy + (Regex.IsMatch(OrderBy, @"\s(asc|desc)\s*$", RegexOptions.IgnoreCase) ? "" : " desc"));
 	        }
         }
     }
