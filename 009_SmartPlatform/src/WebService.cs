@@ -73,8 +73,7 @@ public class WebService : WebBase
 			httpRequestMessage.Headers.Add("SOAPAction", Action);
 		}
 		httpRequestMessage.Headers.Add("Accept-Encoding", "gzip,deflate");
-		// Every entry in Header is added here. RunJson2 adds them a second time, so a JSON2
-		// request carries each custom header twice.
+		// Every entry in Header is added here.
 		for (int i = 0; i < ((JsonList)base.Header).Count; i++)
 		{
 			httpRequestMessage.Headers.Add(((JsonList)base.Header)[i].Name, ((object)((JsonList)base.Header)[i]).ToString());
@@ -219,7 +218,7 @@ public class WebService : WebBase
 		WebServiceResult webServiceResult;
 		if (!ResultData.IsNullOrEmpty())
 		{
-			using JsonList jsonList = JsonParser.Parser(ResultData.Content.ToString(), User.NumberFormat(RunOption), out var _);
+			JsonList jsonList = JsonParser.Parser(ResultData.Content.ToString(), User.NumberFormat(RunOption), out var _);
 			if (jsonList != null)
 			{
 				if (!string.IsNullOrEmpty(this.ResultTag))
@@ -318,11 +317,8 @@ public class WebService : WebBase
 			using HttpClient httpClient = CreateClient(TimeSpan.FromSeconds(120.0));
 			using HttpRequestMessage httpRequestMessage = CreateWebRequest(WebSite, Action, ContentType, SecurityProtocol);
 			httpRequestMessage.Method = Method;
-			for (int i = 0; i < ((JsonList)base.Header).Count; i++)
-			{
-				httpRequestMessage.Headers.Add(((JsonList)base.Header)[i].Name, ((object)((JsonList)base.Header)[i]).ToString());
-			}
 			httpRequestMessage.Content = new ByteArrayContent(bytes, 0, bytes.Length);
+			httpRequestMessage.Content.Headers.TryAddWithoutValidation("Content-Type", ContentType);
 			using HttpResponseMessage httpResponseMessage = httpClient.SendAsync(httpRequestMessage).Result;
 			// Only 200 counts as success. Any other status returns early with a status mapped from
 			// the HTTP code, and is never parsed.
@@ -379,7 +375,7 @@ public class WebService : WebBase
 		WebServiceResult webServiceResult;
 		if (!ResultData.IsNullOrEmpty())
 		{
-			using JsonObject jsonObject = DetailCompiler.LoadFromXml(ResultData.ToString(), IgnoreCase: true, IgnoreMarkSigh: true);
+			JsonObject jsonObject = DetailCompiler.LoadFromXml(ResultData.ToString(), IgnoreCase: true, IgnoreMarkSigh: true);
 			JsonItem jsonItem = jsonObject.Lookup("soap:body");
 			if (jsonItem is null)
 			{
@@ -458,6 +454,7 @@ public class WebService : WebBase
 			using HttpRequestMessage httpRequestMessage = CreateWebRequest(URL, Action, ContentType, SecurityProtocol);
 			httpRequestMessage.Method = Method;
 			httpRequestMessage.Content = new ByteArrayContent(Encoding.UTF8.GetBytes(Data));
+			httpRequestMessage.Content.Headers.TryAddWithoutValidation("Content-Type", ContentType);
 			using HttpResponseMessage httpResponseMessage = httpClient.SendAsync(httpRequestMessage).Result;
 			if (httpResponseMessage.StatusCode == HttpStatusCode.OK)
 			{
