@@ -97,11 +97,13 @@ namespace lanvaRa.API
             string _sql = "Select * from ApplicationClasses where ApplicationClassId=" + _id.ToString() + " and Deleted=0";
             using (SqlOption _option = new SqlOption(SqlSource.Platform))
             {
-                // This reader is not disposed here, unlike the other lookups.
-                AdvData _data = Application.Query.ExecSQL(User, RunOption, _option, _sql);
-                if (_data.Read())
-                    return new ApplicationClass(_data.RowToDetail());
-                return null;
+                // This reader is disposed here, like the other lookups.
+                using (AdvData _data = Application.Query.ExecSQL(User, RunOption, _option, _sql))
+                {
+                    if (_data.Read())
+                        return new ApplicationClass(_data.RowToDetail());
+                    return null;
+                }
             }
         }
         /// <summary>
