@@ -200,9 +200,14 @@ namespace lanvaRa.API
                 _parameter.Add("ApplicationParameterId", ApplicationParameterId, FieldType.Identity);
                 using (SqlOption _option = new SqlOption(SqlSource.Platform))
                 {
-                    // The delete skips the reserved-name check and does not rebuild the parameter
-                    // cache.
-                    return Application.Query.ProDelete(User, RunOption, _option, "ApplicationParameters", _parameter, "ApplicationParameterId");
+                    // The delete skips the reserved-name check; the parameter cache is rebuilt
+                    // only after a successful delete.
+                    SqlResult _result = Application.Query.ProDelete(User, RunOption, _option, "ApplicationParameters", _parameter, "ApplicationParameterId");
+                    if (_result.ResultType == ResultType.Success)
+                    {
+                        ApplicationInitial.InitialAplicationParameter(User, RunOption);
+                    }
+                    return _result;
                 }
             }
         }
