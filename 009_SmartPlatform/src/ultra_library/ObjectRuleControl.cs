@@ -218,11 +218,11 @@ namespace ultra_library
             using (var sqlOption = new SqlOption())
             {
                 // Returns rules of this object, global rules (ObjectId -1) and program-wide rules
-                // (ObjectId 0 of the user's program); the Deleted filter binds only to the last OR
-                // branch as written.
+                // (ObjectId 0 of the user's program); the Deleted filter applies to every OR
+                // branch.
                 return User.Business(RunOption).Query().ExecSQL(User, RunOption, sqlOption,
-                    "select ObjectRuleId,RuleTitle from ObjectRules where (ObjectId=-1)or(ObjectId=" + ObjectId +
-                    ")or((ObjectId=0)and(ProgramId=" + User.Program(RunOption).ProgramId + "))and(Deleted=0)");
+                    "select ObjectRuleId,RuleTitle from ObjectRules where ((ObjectId=-1)or(ObjectId=" + ObjectId +
+                    ")or((ObjectId=0)and(ProgramId=" + User.Program(RunOption).ProgramId + ")))and(Deleted=0)");
             }
         }
 
@@ -265,7 +265,7 @@ namespace ultra_library
             using (var Sql = new AdvSql("ObjectRules"))
             {
                 Sql.Output = "ObjectRuleId";
-                Sql.Append("RuleCode", RuleCode, FieldType.Integer);
+                Sql.Append("RuleCode", RuleCode);
                 Sql.Append("Deleted", false, FieldType.Boolean);
                 var SqlResult = Application.Query.ExecSQLScaler(User, RunOption, Sql.SqlOption, Sql.Create(),
                     "ObjectRuleId");
