@@ -44,14 +44,14 @@ public static class ObjectSyncControl
         var ResultItem = new ObjectSyncs();
 
         //همه حذف شده ها
-        var Compare = Application.ObjectSyncs.Except(newItem);
+        var Compare = Application.ObjectSyncs.Where(x => newItem.GetByCode(((ObjectSync)x).ObjectCode) == null);
         foreach (var Item in Compare)
         {
             ResultItem.Add(Item);
         }
 
         //همه اصافه شده
-        Compare = Application.ObjectSyncs.Intersect(newItem);
+        Compare = newItem.Where(x => Application.ObjectSyncs.GetByCode(((ObjectSync)x).ObjectCode) == null);
         foreach (var Item in Compare)
         {
             var ResultSync = ResultItem.Add(Item);
@@ -60,9 +60,9 @@ public static class ObjectSyncControl
 
         foreach (ObjectSync Item in Application.ObjectSyncs)
         {
-            // New entries are looked up by the old entry's ObjectName; the hash comparison ignores
+            // New entries are looked up by the old entry's ObjectCode; the hash comparison ignores
             // case, so hex case differences do not count as a change.
-            var OldResult = newItem.GetByCode(Item.ObjectName);
+            var OldResult = newItem.GetByCode(Item.ObjectCode);
             if (OldResult != null &&
                 !string.Equals(Item.ObjectHash, OldResult.ObjectHash, StringComparison.OrdinalIgnoreCase))
             {
