@@ -43,7 +43,7 @@ public static class UserNotification
                     
                     AdvObjectItem tabItem = Divisioninfo.Items.Add("ALL", ComponentType.Tab);
                     tabItem.Title = new AdvObjectPart(User.Title(Titles.All));
-                    tabItem.Action = User.CreateUrl(RunOption, "/admin/notification/search/");
+                    tabItem.Action = User.CreateUrl(RunOption, "/admin/user/notification/search/");
                     // Only the ALL tab is rendered up front. The other tabs carry just an Action
                     // URL, so their content is fetched through the search route when they are
                     // opened.
@@ -51,15 +51,15 @@ public static class UserNotification
                     
                     tabItem = Divisioninfo.Items.Add("UnRead", ComponentType.Tab);
                     tabItem.Title = new AdvObjectPart(User.Title(Titles.UnRead));
-                    tabItem.Action = User.CreateUrl(RunOption, "/admin/notification/search/?Type=unread");
+                    tabItem.Action = User.CreateUrl(RunOption, "/admin/user/notification/search/?Type=unread");
                     
                     tabItem = Divisioninfo.Items.Add("Mentioned", ComponentType.Tab);
                     tabItem.Title = new AdvObjectPart(User.Title(Titles.Mentioned));
-                    tabItem.Action = User.CreateUrl(RunOption, "/admin/notification/search/?Type=mentioned");
+                    tabItem.Action = User.CreateUrl(RunOption, "/admin/user/notification/search/?Type=mentioned");
                     
                     tabItem = Divisioninfo.Items.Add("Assigned", ComponentType.Tab);
                     tabItem.Title = new AdvObjectPart(User.Title(Titles.Assigned));
-                    tabItem.Action = User.CreateUrl(RunOption, "/admin/notification/search/?Type=Assigned");
+                    tabItem.Action = User.CreateUrl(RunOption, "/admin/user/notification/search/?Type=Assigned");
                     
                     // The toolbar is built while Content is still in scope, because ShowPage
                     // compiles Content and receives Links in the same call.
@@ -73,19 +73,19 @@ public static class UserNotification
                         linkItem.Image = new AdvObjectImage("Back.png");
 
                         linkItem = Links.Items.Add("Users", ComponentType.Button, HtmlButtonType.Ultra);
-                        linkItem.Action = User.CreateUrl(RunOption, "/admin/notification/user/");
+                        linkItem.Action = User.CreateUrl(RunOption, "/admin/user/notification/user/");
                         linkItem.Title = new AdvObjectPart(User.Title(Titles.Users));
                         linkItem.Image = new AdvObjectImage("User.png");
 
                         linkItem = Links.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-                        linkItem.Action = User.CreateUrl(RunOption, "/admin/notification/insert/");
+                        linkItem.Action = User.CreateUrl(RunOption, "/admin/user/notification/insert/");
                         linkItem.Title = new AdvObjectPart(User.Title(Titles.Insert));
                         linkItem.Image = new AdvObjectImage("Insert.png");
 
-                        return UltraPage.ShowPage(User, RunOption, "/admin/notification/",
+                        return UltraPage.ShowPage(User, RunOption, "/admin/user/notification/",
                             User.Title(Titles.Notification),
                             ElementCompiler.Compile(User, RunOption, Content, RunOption.DrawOption, BaseDetail),
-                            "Notification", "/admin/notification/setting/", "", Links, BaseDetail);
+                            "Notification", "/admin/user/notification/setting/", "", Links, BaseDetail);
                     }
                 }
         }
@@ -167,7 +167,7 @@ public static class UserNotification
         using (AdvObjectItem Content = new AdvObjectItem("Form", ComponentType.Form))
         {
             Content.Items = new AdvObjectItems();
-            Content.Action = User.CreateUrl(RunOption, "/admin/notification/");
+            Content.Action = User.CreateUrl(RunOption, "/admin/user/notification/");
             Content.Class.Append("sp-f-flat");
             
             AdvObjectItem InputData = Content.Items.Add("NotificationType", ComponentType.Select);
@@ -211,10 +211,10 @@ public static class UserNotification
         {
             Links.Items = new AdvObjectItems();
             AdvObjectItem Item = Links.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-            Item.Action = User.CreateUrl(RunOption, "/admin/notification/");
+            Item.Action = User.CreateUrl(RunOption, "/admin/user/notification/");
             Item.Title = new AdvObjectPart(User.Title(Titles.Back));
             Item.Image = new AdvObjectImage("Back.png");
-            return UltraPage.ShowPage(User, RunOption, "/admin/notification/insert/", User.Title(Titles.Insert), Result,
+            return UltraPage.ShowPage(User, RunOption, "/admin/user/notification/insert/", User.Title(Titles.Insert), Result,
                 "Notification", "", "", Links, BaseDetail);
         }
     }
@@ -243,7 +243,7 @@ public static class UserNotification
         // The nested action is resolved against the setting URL, not BaseUrl. Any value not
         // matched below, including an empty one, falls through to the option grid wrapped in a
         // Page division.
-        string ActionType = Code.GetActionType(User, RunOption, BaseDetail, "/admin/notification/setting/");
+        string ActionType = Code.GetActionType(User, RunOption, BaseDetail, "/admin/user/notification/setting/");
 
         switch (ActionType)
         {
