@@ -223,12 +223,12 @@ public static class AppDashboard
 
         if (!string.IsNullOrEmpty(BoardId) && int.TryParse(BoardId, out Value) && int.TryParse(BoardItemId, out Value2))
         {
-            BaseDashboards Dashboards = User.Program(RunOption).Dashboards;
+            ProgramDashboards Dashboards = User.Program(RunOption).Dashboards;
 
-            UserDashboard Board = new UserDashboard();
+            ProgramDashboard Board = Dashboards.GetById(Value);
             if (Board != null)
             {
-                UserDashboardItem BoardItem = (UserDashboardItem)Board.GetById(Value2);
+                ProgramDashboardItem BoardItem = Board.GetById(Value2);
                 if (BoardItem != null)
                 {
                     // The item's stored value is compiled as page markup with the request
