@@ -28,19 +28,13 @@ public class ImagesMiddleware
             {
                 StringValues requestEtag = context.Request.Headers["If-None-Match"];
                 string s_requestEtag = requestEtag.ToString();
-                // Any non-empty If-None-Match ends the request here without a body, whether or not
-                // it matches.
+                // A non-empty If-None-Match that matches ends the request here without a body;
+                // otherwise the image is served.
                 if (!string.IsNullOrEmpty(s_requestEtag))
                 {
                     // Compared as one exact string, so a list of tags or a weak tag does not
                     // match.
-                    if (s_requestEtag != result.etag)
-                    {
-                        context.Response.StatusCode = 403; // Forbidden
-                        await context.Response.WriteAsync("Forbidden: ETag does not match.");
-                        return;
-                    }
-                    else
+                    if (s_requestEtag == result.etag)
                     {
                         context.Response.StatusCode = 304; // Not Modified
                         await context.Response.WriteAsync("");
