@@ -431,6 +431,11 @@ internal static class ManageRepositoryApplication
             // The server object is fetched for the business, application code and version held in
             // RepositoryApplication.Application, not from request parameters.
             AdvObject ModelDataObject = RepositoryApplication.GetObject(User, RunOption, User.Business(RunOption).BusinessCode, Application.ApplicationCode, Application.ApplicationVersion, ObjectCode, out ActionMessage Message);
+            if (ModelDataObject == null)
+            {
+                Result.Append(UltraPage.ShowNote(User, RunOption, ResultType.InvalidData, User.Title(Titles.DataObject), Message.Note.ToString()));
+            }
+            else
             using (ModelDataObject)
             {
                 // This overwrites Message from GetObject with the result of the JSON save.
@@ -476,6 +481,10 @@ internal static class ManageRepositoryApplication
     {
         string ObjectCode = BaseDetail.Get("ObjectCode");
         AdvObject ModelDataObject = RepositoryApplication.GetObject(User, RunOption, User.Business(RunOption).BusinessCode, Application.ApplicationCode, Application.ApplicationVersion, ObjectCode, out ActionMessage Message);
+        if (ModelDataObject == null)
+        {
+            return UltraPage.ShowNote(User, RunOption, ResultType.InvalidData, User.Title(Titles.DataObject), User.Message(Messages.InvalidData));
+        }
         using (ModelDataObject)
         {
             string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/source/"));
