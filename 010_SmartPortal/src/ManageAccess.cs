@@ -145,7 +145,7 @@ public static class ManageAccess
                     search_btn.Title = new AdvObjectPart(User.Title(Titles.Find));
                     // The Find button keeps the current GroupId, so a search stays on the selected
                     // group's tab.
-                    search_btn.Action = User.CreateUrl(RunOption, "/search/?GroupId=" + GroupId);
+                    search_btn.Action = User.CreateUrl(RunOption, BaseUrl, "/search/?GroupId=" + GroupId);
                     search_btn.AddAttribute(ItemAttribute.Width, 2);
                     search_btn.AddAttribute(ItemAttribute.Displaytype, Ultra_Type.Update.ToString());
                     search_btn.Class.Append(PlatformClass.Info);
@@ -166,7 +166,7 @@ public static class ManageAccess
                             // Each tab reloads only the "Accesses" card through TargetId and
                             // Replace, and carries ProgramId so the program choice survives
                             // switching groups.
-                            obj_G.Action = User.CreateUrl(RunOption, "/search/?GroupId=" + ug.GroupId + "&ProgramId=" + ProgramId);
+                            obj_G.Action = User.CreateUrl(RunOption, BaseUrl, "/search/?GroupId=" + ug.GroupId + "&ProgramId=" + ProgramId);
                             obj_G.AddAttribute(ItemAttribute.Displaytype, Ultra_Type.Replace);
                             obj_G.AddAttribute(ItemAttribute.TargetId, "Accesses");
                         }
@@ -459,7 +459,7 @@ public static class ManageAccess
                 Row.Items = new AdvObjectItems();
                 // Program Id number
                 var nm_Program = Row.Items.Add("ProgramId", ComponentType.Number);
-                nm_Program.Value = new ActionResult(User.Program(RunOption).ProgramId.ToString());
+                nm_Program.Value = new ActionResult(ProgramId.ToString());
                 nm_Program.ItemIsRequired = true;
                 // Group Id number
                 var nm_Group = Row.Items.Add("GroupId", ComponentType.Number);
@@ -472,7 +472,7 @@ public static class ManageAccess
                 nm_ObjCount.Value = new ActionResult(Data.Count.ToString());
                 nm_ObjCount.ItemIsRequired = true;
                 // The paging URL keeps GroupId, so moving between pages stays on the same group.
-                using (UltraPaging UP = new UltraPaging(true, Application.MaxRowCount, UltraUrl.Combine(BaseUrl,"/search/?GroupId="+GroupId),"","",Data.DataCount))
+                using (UltraPaging UP = new UltraPaging(true, Application.MaxRowCount, UltraUrl.Combine(BaseUrl,"/search/?GroupId="+GroupId+"&ProgramId="+ProgramId),"","",Data.DataCount))
                 {
                     Row.Items.Add(AccessGrid(User, RunOption, UP, Data,true));
                     return ElementCompiler.Compile(User, RunOption, Row, RunOption.DrawOption,BaseDetail.GetList());
@@ -623,19 +623,19 @@ public static class ManageAccess
                             Use = "Error";
                         }
                         itm.Add("CanUse", Use);
-                        using (var rl = new AdvObjectItem("Rule", ComponentType.Repeater))
-                        {
-                            rl.Items = new AdvObjectItems();
-                            rl.Data = Data;
-                            // The field is named Rule_{GroupId}_{RuleId}. SaveUserAccess finds it
-                            // by the "Rule" prefix, so this naming and the save must match.
-                            var rl_0 = rl.Items.AddByDivision("Rule_" + GroupId + "_" + RuleId, ComponentType.CheckBox, "sp-c-2");
-                            rl_0.AddAttribute(ItemAttribute.DataType, HtmlCheckBoxType.OnOff.ToString());
-                            rl_0.Class.Append("sp-c-2 sp-center sp-p-2 sp-border sp-m-2 sp-bg-white");
-                            rl_0.ItemMode = InputMode.Add;
-                            rl_0.FieldName = "CanUse";
-                            Result.Append(ElementCompiler.Compile(User, RunOption, rl, RunOption.DrawOption, BaseDetail.GetList()));
-                        }
+                    }
+                    using (var rl = new AdvObjectItem("Rule", ComponentType.Repeater))
+                    {
+                        rl.Items = new AdvObjectItems();
+                        rl.Data = Data;
+                        // The field is named Rule_{GroupId}_{RuleId}. SaveUserAccess finds it
+                        // by the "Rule" prefix, so this naming and the save must match.
+                        var rl_0 = rl.Items.AddByDivision("Rule_" + GroupId + "_[ObjectRuleId]", ComponentType.CheckBox, "sp-c-2");
+                        rl_0.AddAttribute(ItemAttribute.DataType, HtmlCheckBoxType.OnOff.ToString());
+                        rl_0.Class.Append("sp-c-2 sp-center sp-p-2 sp-border sp-m-2 sp-bg-white");
+                        rl_0.ItemMode = InputMode.Add;
+                        rl_0.FieldName = "CanUse";
+                        Result.Append(ElementCompiler.Compile(User, RunOption, rl, RunOption.DrawOption, BaseDetail.GetList()));
                     }
                 }
                 return Result;

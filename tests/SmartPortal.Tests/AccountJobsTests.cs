@@ -57,6 +57,8 @@ public class AccountJobsTests
         Assert.Equal(true, Portal.Scalar("select CanView from UserAccesses where UserId=" + Group + " and ObjectId=" + Object));
         // Its rule boxes, named Rule_{GroupId}_{RuleId}, are rows of the group by their rule id.
         Assert.Equal(true, Portal.Scalar("select CanUse from UserRules where UserId=" + Group + " and ObjectRuleId=7"));
+        // The grid of another program posts that program's id with its rights.
+        Assert.Contains("id=\"ProgramId\" class=\"sp-r\" aria-disabled=\"false\" autocomplete=\"off\">1<", await Get(Portal.Client, "/admin/access/search/?GroupId=" + Group + "&ProgramId=1"));
 
         // Fay's group has no right to the users page: her insert is refused.
         HttpClient Plain = NewClient();
