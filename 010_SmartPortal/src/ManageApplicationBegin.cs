@@ -591,8 +591,12 @@ internal static class ManageApplicationBegin
     {
         using (ApplicationBegin applicationBegin = ApplicationBeginHandler.Load(User, RunOption, ApplicationBeginId))
         {
+            if (applicationBegin == null)
+                return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Page), User.Message(Messages.IdNotFound), String.Empty);
             using (Json jBegin = ApplicationBeginHandler.SaveToJson(User, RunOption, applicationBegin, out ActionMessage objResult))
             {
+                if (jBegin == null)
+                    return UltraPage.ShowError(User, RunOption, objResult);
                 Json jResult = new Json();
                 JsonItem objRun = jResult.Add("Begins", "");
                 objRun.Type = DataType.List;
