@@ -497,12 +497,22 @@ public static class ManageApplicationClass
             ActionMessage ActionMessage;
             Json JsonClass;
 
+            if (Class == null)
+            {
+                return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.Error, "ExportClass", User.Message(Messages.DataExportFail), "");
+            }
+
             // SaveToJson reports problems through ActionMessage. JsonClass is disposed in the
             // finally block whatever the outcome.
             JsonClass = ApplicationClassHandler.SaveToJson(User, RunOption, Class, out ActionMessage);
 
             try
             {
+                if (JsonClass == null)
+                {
+                    return UltraPage.ShowError(User, RunOption, ActionMessage);
+                }
+
                 Json Json = new Json();
 
                 JsonItem ItemClasses = Json.Add("Classes");
