@@ -81,14 +81,14 @@ public static class ManageApplicationExport
 
     internal static ActionResult All(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        // xJson is used at Add before its null check further down. The check further down only
+        // xJson is checked before Add and again further down. The check further down only
         // guards the file write.
         Json? xJson = Application.ApplicationInfo.ToJson();
         // The four true flags are passed straight through to ObjectHandler.Loads. If no objects
         // load, the export is written without an "Objects" entry and no error is shown.
         AdvObjects? xObjects = ObjectHandler.Loads(User, RunOption, Application.ApplicationProgram, true, true, true, true);
 
-        if (xObjects.IsNotNull())
+        if (xObjects.IsNotNull() && xJson.IsNotNull())
         {
             JsonItem _ji_item = xJson.Add("Objects", "");
             // The entry is created with an empty value. Its type is then set and its items filled
