@@ -92,7 +92,7 @@ internal static class ManageApplicationManifest
 		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.backPage));
 		advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
 		advObjectItem2 = advObjectItem.Items.Add("Export", ComponentType.Button);
-		advObjectItem2.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl), "/ExportAll/");
+		advObjectItem2.Action = User.CreateUrl(RunOption, BaseUrl, "/ExportAll/");
 		advObjectItem2.Title = new AdvObjectPart(User.Language.GetString("Export"));
 		advObjectItem2.Image = User.CreateIcon(RunOption, "/object/Export.png");
 		advObjectItem2 = advObjectItem.Items.Add("insert", ComponentType.Button);
@@ -154,12 +154,12 @@ internal static class ManageApplicationManifest
 				advObjectItem12.Title = new AdvObjectPart(User.Title(Titles.Edit));
 				// The bracketed name is filled from each row's column of the same name when the
 				// grid is rendered.
-				advObjectItem12.Action = User.CreateUrl(RunOption, BaseUrl, "/Edit/?BusinessManifestId=[BusinessManifestId]");
+				advObjectItem12.Action = User.CreateUrl(RunOption, BaseUrl, "/Edit/?ApplicationManifestId=[ApplicationManifestId]");
 				advObjectItem12.SetAccess(User, RunOption, AccessRole.Admin);
 				advObjectItem12.ItemWidth = 35m;
 				advObjectItem12 = advObjectItem2.Items.Add("Delete", ComponentType.Button);
 				advObjectItem12.Title = new AdvObjectPart(User.Title(Titles.Delete));
-				advObjectItem12.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?BusinessManifestId=[BusinessManifestId]");
+				advObjectItem12.Action = User.CreateUrl(RunOption, BaseUrl, "/Delete/?ApplicationManifestId=[ApplicationManifestId]");
 				advObjectItem12.SetAccess(User, RunOption, AccessRole.Admin);
 				advObjectItem12.ItemWidth = 35m;
 			}
