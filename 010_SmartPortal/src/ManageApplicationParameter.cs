@@ -461,6 +461,8 @@ public static class ManageApplicationParameter
             // The output keeps the same shape as ExportAll, an array under "Parameters", here with
             // a single object.
             Json Json = ApplicationParameterHandler.SaveToJson(User, RunOption, Obj, out ActionMessage Message);
+            if (Json == null)
+                return UltraPage.ShowError(User, RunOption, Message);
             try
             {
                 Json Data = new();
