@@ -92,6 +92,12 @@ public class ManageApplicationPolicy
     /// </summary>
     public static ActionResult SaveRowPolicy(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Edit))
+        {
+            Application.Savelog(User, RunOption, LogType.Alert, ResultType.NoAccess,
+                Titles.PagePermission, Messages.NoAccess, User.Message(Messages.NoAccess));
+            return UltraPage.ShowError(User, RunOption, Messages.NoAccess, User.Message(Messages.NoAccess), Suggestions.ContactYoursystemsAdministrator);
+        }
         if (BaseDetail["ApplicationPermissionId"] != null)
         {
             ApplicationRoles Roles = Application.ApplicationInfo.Roles;
@@ -132,6 +138,12 @@ public class ManageApplicationPolicy
     /// </summary>
     public static ActionResult Save(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Edit))
+        {
+            Application.Savelog(User, RunOption, LogType.Alert, ResultType.NoAccess,
+                Titles.PagePermission, Messages.NoAccess, User.Message(Messages.NoAccess));
+            return UltraPage.ShowError(User, RunOption, Messages.NoAccess, User.Message(Messages.NoAccess), Suggestions.ContactYoursystemsAdministrator);
+        }
         using (AdvData Policies = Application.ApplicationInfo.Permissions.ToData(User, RunOption, ""))
         {
             ApplicationRoles Roles = Application.ApplicationInfo.Roles;
@@ -184,7 +196,7 @@ public class ManageApplicationPolicy
                     Form.Action = User.CreateUrl(RunOption, BaseUrl);
                     Form.Class.Append(PlatformClass.AjaxForm);
 
-                    AdvObjectItem PolicyGrid = Page.Items.Add("Grid", ComponentType.Grid);
+                    AdvObjectItem PolicyGrid = Form.Items.Add("Grid", ComponentType.Grid);
                     PolicyGrid.Items = new AdvObjectItems();
                     PolicyGrid.Data = Policies;
                     PolicyGrid.ItemMode = InputMode.ReadOnly;
