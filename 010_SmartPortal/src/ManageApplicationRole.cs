@@ -388,8 +388,16 @@ public static class ManageApplicationRole
     {
         using (ApplicationRole _ApplicationRole = ApplicationRoleHandler.LoadById(User, RunOption, ApplicationRoleId.ToString()))
         {
+            if (_ApplicationRole == null)
+            {
+                return UltraPage.ShowNote(User, RunOption, ResultType.Warning, Titles.Warning, Messages.ObjectNotFound, new Enum[] { Suggestions.ReviewActionData });
+            }
             ActionMessage _ActionMessage;
             Json _Content = ApplicationRoleHandler.SaveToJson(User, RunOption, _ApplicationRole,out _ActionMessage);
+            if (_Content == null)
+            {
+                return UltraPage.ShowError(User, RunOption, _ActionMessage);
+            }
             Json _Json;
             try
             {
@@ -431,6 +439,10 @@ public static class ManageApplicationRole
             _JsonElement = _Json.Add("Roles", "");
             _JsonElement.Type = DataType.Array;
             _JsonElement.Items = new JsonArray();
+            if (_ApplicationRoles == null)
+            {
+                return UltraPage.ShowError(User, RunOption, _ActionMessage);
+            }
             foreach (ApplicationRole _ApplicationRole in _ApplicationRoles)
             {
                 using (Json _Content = ApplicationRoleHandler.SaveToJson(User, RunOption, _ApplicationRole, out _ActionMessage))

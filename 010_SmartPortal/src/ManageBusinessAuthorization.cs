@@ -356,6 +356,9 @@ public static class ManageBusinessAuthorization
     {
         using (var Authorization = BusinessAuthorizationHandler.Load(User, RunOption, BusinessId, BusinessAuthorizationId))
         {
+            if (Authorization == null)
+                return UltraPage.ShowNote(User, RunOption, ResultType.Warning, Titles.Warning, Messages.ObjectNotFound, new Enum[] { Suggestions.ReviewActionData });
+
             var Data = BusinessAuthorizationHandler.SaveToJson(User, RunOption, Authorization, out var Message);
 
             try
