@@ -416,7 +416,7 @@ static class ManageApplicationStart
             btnSave.AddAttribute(ItemAttribute.Image, Ultra_Type.Right);
             AdvObjectItem btnDelete = Buttons.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Action);
             btnDelete.Title = new AdvObjectPart(User.Title(Titles.Delete));
-            btnDelete.Action = new ActionResult("/delete/");
+            btnDelete.Action = new ActionResult("/delete/?ApplicationStartId=" + Start.ApplicationStartId.ToString());
             btnDelete.Class.Append(PlatformClass.Save);
             btnDelete.Class.Append(PlatformClass.Delete);
             btnDelete.AddAttribute(ItemAttribute.AttributeNameTarget, "divFormGlobal");
