@@ -136,6 +136,9 @@ internal static class ManageBackup
 
     public static ActionResult Create(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
+        // A backup task (TaskAction /admin/backup/create/) runs as the business's task user, the system user.
+        if (!User.IsSystemUser && !RunOption.CheckAccess(User, AccessRole.Insert))
+            return UltraPage.ShowAccess(User, RunOption, PlatformObject.Backup, Titles.BackupManagement, Messages.AccessRestricted, BaseUrl, BaseUrl + "create/", BaseDetail);
         return new(UltraPlatformBackup.CreateDataBase(User, RunOption, User.Business(RunOption)));
     }
 
