@@ -54,7 +54,14 @@ public static class ManageBusinesSetting
                         case "delete":
                             return ManageBusinesSetting.DeleteSetting(User, RunOption, BaseDetail, BusinessSettingId);
                         case "export":
-                            return Export(User, RunOption, BaseDetail, BusinessId, "SettingName");
+                            using (BusinessSetting ExportSetting = BusinessSettingHandler.Load(User, RunOption, BusinessSettingId))
+                            {
+                                if (ExportSetting == null)
+                                {
+                                    return UltraPage.ShowNote(User, RunOption, ResultType.WrongInput, Titles.Event, Messages.BusinessSettingNotFound, new Enum[] { Suggestions.SelectOrInsert });
+                                }
+                                return Export(User, RunOption, BaseDetail, BusinessId, ExportSetting.SettingName);
+                            }
                         default:
                             return new ActionResult(User.Message(Messages.ActionNotFound));
                     }
@@ -445,6 +452,10 @@ public static class ManageBusinesSetting
     }
     private static ActionResult Save(AdvUser User, RunOption RunOption, Parameters BaseDetail,int BusinessId)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Edit))
+        {
+            return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.AccessError, "DetailSetting", User.Message(Messages.DataAccessError), User.Message(Messages.DataAccessError));
+        }
         ActionMessage ActionMessage;
         if (!Application.CheckParam(BaseDetail.GetList(), new string[] { "BusinessSettingId", "ProgramId", "LanguageId", "SettingName", "SettingValue" }, out ActionMessage))
         {
@@ -480,8 +491,12 @@ public static class ManageBusinesSetting
             {
                 return UltraPage.ShowNote(User, RunOption, ResultType.FormatInvalid, User.Title(Titles.Event), User.Message(Messages.CheckRequiredFailed) + ActionMessage.Note.ToString(), "", "", "");
             }
-            using (JsonList Detail = BusinessSettingHandler.Load(User, RunOption, BusinessSettingId).ToDetail())
+            using (JsonList Detail = BusinessSettingHandler.Load(User, RunOption, BusinessSettingId)?.ToDetail())
             {
+                if (Detail == null)
+                {
+                    return UltraPage.ShowNote(User, RunOption, ResultType.WrongInput, Titles.Event, Messages.BusinessSettingNotFound, new Enum[] { Suggestions.SelectOrInsert });
+                }
                 return DetailSetting(User, RunOption, new Parameters(Detail));
             }
         }
@@ -491,8 +506,12 @@ public static class ManageBusinesSetting
         string KeyValue= BaseDetail["BusinessSettingId"].ToString();
         if (BaseDetail["Confirm"] == null)
         {
-            using (JsonList BusinessSetting = BusinessSettingHandler.Load(User, RunOption, BusinessSettingId).ToDetail())
+            using (JsonList BusinessSetting = BusinessSettingHandler.Load(User, RunOption, BusinessSettingId)?.ToDetail())
             {
+                if (BusinessSetting == null)
+                {
+                    return UltraPage.ShowNote(User, RunOption, ResultType.WrongInput, Titles.Event, Messages.BusinessSettingNotFound, new Enum[] { Suggestions.SelectOrInsert });
+                }
                 using (AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.AdvForm))
                 {
                     Form.Items = new AdvObjectItems();
