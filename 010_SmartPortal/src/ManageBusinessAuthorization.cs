@@ -361,6 +361,9 @@ public static class ManageBusinessAuthorization
 
             var Data = BusinessAuthorizationHandler.SaveToJson(User, RunOption, Authorization, out var Message);
 
+            if (Data == null)
+                return UltraPage.ShowError(User, RunOption, Message);
+
             try
             {
                 var Export = new Json();
