@@ -215,7 +215,7 @@ internal static class ManageBusinessBegin
 				var TabItem = Item.Items.Add(BeginLanguage.LanguageName, ComponentType.tab);
 				TabItem.Title = new AdvObjectPart(BeginLanguage.LanguageTitle);
 				TabItem.Image = User.CreateIcon(RunOption, "/langs/" + BeginLanguage.LanguageName + ".png");
-				TabItem.Action = User.CreateUrl(RunOption, BaseUrl, "/Begin/show/?BusinessId=" + BusinessId.ToString() + "&language=" + BeginLanguage.LanguageName);
+				TabItem.Action = User.CreateUrl(RunOption, BaseUrl, "/show/?BusinessId=" + BusinessId.ToString() + "&language=" + BeginLanguage.LanguageName);
 
 				if (string.Equals(BeginLanguage.LanguageName, Language, StringComparison.OrdinalIgnoreCase))
 				{
