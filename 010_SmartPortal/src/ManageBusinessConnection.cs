@@ -274,6 +274,8 @@ public static class ManageBusinessConnection
 
     private static ActionResult Export(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId, int BusinessConnectionId)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Edit))
+        { return UltraPage.ShowNote(User, RunOption, ResultType.Permission, User.Title(Titles.NoEnough), User.Message(Messages.NoEnough)); }
         using (BusinessConnection Connection = BusinessConnectionHandler.Open(User, RunOption, BusinessConnectionId))
         {
             using (Json WebJson = BusinessConnectionHandler.SaveToJson(User, RunOption, Connection, out ActionMessage Messages))
