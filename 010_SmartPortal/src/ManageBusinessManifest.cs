@@ -421,9 +421,9 @@ static class ManageBusinessManifest
 
                     AdvObjectItem EditLink = Page.Items.Add("Edit", ComponentType.Button, HtmlButtonType.Button);
                     EditLink.Title = new AdvObjectPart(User.Title(Titles.Edit));
-                    // These links carry only businessId, not BusinessManifestId, so they fall into
-                    // the Data404 branch of Draw unless the id reaches it another way.
-                    EditLink.Action = User.CreateUrl(RunOption,BaseUrl, "/Edit/?businessId=" + BusinessId.ToString());
+                    // These links carry businessId and BusinessManifestId, so Draw can pass its id
+                    // check and reach the record-level action.
+                    EditLink.Action = User.CreateUrl(RunOption,BaseUrl, "/Edit/?businessId=" + BusinessId.ToString() + "&BusinessManifestId=" + BusinessManifestId.ToString());
                     EditLink.AddAttribute(ItemAttribute.Type
                          , Ultra_Type.Link.ToString());
                     // Edit here requires Update and Delete requires Delete access, unlike the grid
@@ -432,7 +432,7 @@ static class ManageBusinessManifest
 
                     AdvObjectItem DeleteLink = Page.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Button);
                     DeleteLink.Title = new AdvObjectPart(User.Title(Titles.Delete));
-                    DeleteLink.Action = User.CreateUrl(RunOption,BaseUrl, "/Delete/?businessId=" + BusinessId.ToString());
+                    DeleteLink.Action = User.CreateUrl(RunOption,BaseUrl, "/Delete/?businessId=" + BusinessId.ToString() + "&BusinessManifestId=" + BusinessManifestId.ToString());
                     DeleteLink.AddAttribute(ItemAttribute.Type
                          , Ultra_Type.Link.ToString());
                     DeleteLink.SetAccess(User, RunOption, AccessRole.Delete);
