@@ -199,7 +199,7 @@ public static class ManageBusinessProgramConnection
             // The hidden keys carry the ids back with the post, because the save actions read
             // BusinessProgramId from the posted parameters.
             AdvObjectItem ioInput = form.Items.Add("BusinessId", ComponentType.HiddenKey);
-            if (Data["BusinessId"] != null) ioInput.Value = new ActionResult(Data["BusinessId"].ToString());
+            ioInput.Value = new ActionResult(BusinessId.ToString());
             ioInput = form.Items.Add("BusinessProgramId", ComponentType.HiddenKey);
             if (Data["BusinessProgramId"] != null) ioInput.Value = new ActionResult(Data["BusinessProgramId"].ToString());
 
@@ -299,8 +299,6 @@ public static class ManageBusinessProgramConnection
 
             ioInput = wizardForm.Items.Add("Password", ComponentType.Input, HtmlTextType.Password);
             ioInput.Title = new AdvObjectPart(User.Title(Titles.Password));
-            // The minimum length set here is 50 characters.
-            ioInput.AddAttribute(ItemAttribute.ItemMinLength, "50");
 
             ioInput = wizardForm.Items.Add("MaxPoolSize", ComponentType.Input);
             ioInput.Title = new AdvObjectPart(User.Title(Titles.MaximumConnections));
