@@ -310,7 +310,7 @@ public static class ManageBusinessRewriting
 
   private static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId, int BusinessRewritingId)
   {
-    if (RunOption.CheckAccess(User, AccessRole.Update) == false)
+    if (RunOption.CheckAccess(User, AccessRole.Delete) == false)
     {
       return UltraPage.ShowAccess(User, RunOption, PlatformObject.Rewriting, Titles.Update, Messages.DeleteAccessDeny, BaseUrl, BaseUrl + "/delete/", BaseDetail);
     }
