@@ -4,6 +4,8 @@
 public class BusinessStart : BaseStart
 {
     #region Span Properties"
+        public int ApplicationClassId { get; set; }
+
         [Equal]
         public string StartQuickMenu { get; set; }
 

@@ -233,6 +233,7 @@ public class ManageBusinessStart
             // Form ApplicationClassId
             AdvObjectItem ApplicationClassId = Form.Items.Add("ApplicationClassId", ComponentType.DropDown);
             ApplicationClassId.Title = new AdvObjectPart(User.Title(Titles.ApplicationClass));
+            ApplicationClassId.Value = new ActionResult(Start.ApplicationClassId.ToString());
             ApplicationClassId.Data = Application.ApplicationInfo.Classes.ToData(User, RunOption);
             ApplicationClassId.AddAttribute(ItemAttribute.DataText, "ClassName");
             ApplicationClassId.AddAttribute(ItemAttribute.DataValue, "ApplicationClassId");
