@@ -496,7 +496,7 @@ public static class ManageMedia
                         byte[] Result = BaseSystem.ReadBytes(User, RunOption, User.GetIcon(RunOption, "/images/waiting.png"));
                         BaseSystem.Upload(User, RunOption, Result, out Address, BaseDetail.GetList());
                         BusinessFileHandler.Insert(User,RunOption, BaseSystem, Address, BaseDetail["LinkCode"].ToString());
-                        return JavaScript.ShowScript("UltraCode.setValue(null,'" + BaseDetail["Result"].ToString() + "','" + Address + "');").Append(JavaScript.ShowScript("CloseDialog(-1);"));
+                        return JavaScript.ShowScript("UltraCode.setValue(null,'" + System.Web.HttpUtility.JavaScriptStringEncode(BaseDetail["Result"].ToString()) + "','" + Address + "');").Append(JavaScript.ShowScript("CloseDialog(-1);"));
                     }
                     else
                     return new ActionResult(ResultType.OperationFailed, Address+":"+Message);
@@ -639,7 +639,7 @@ public static class ManageMedia
                         AdvObjectItem ClipboardArea = TabClipboard.Items.Add("Clipboard", ComponentType.Layout);
                         ClipboardArea.AddAttribute(ItemAttribute.Item, "clipboard");
                         ClipboardArea.Value = new ActionResult("Please Select and Enter CTRL+V");
-                        AdvObjectItem SaveFile = TabClipboard.Items.Add("Save", ComponentType.Button,
+                        AdvObjectItem SaveFile = FormClipboard.Items.Add("Save", ComponentType.Button,
                             HtmlButtonType.Submit);
                         SaveFile.Title = new AdvObjectPart(User.Title(Titles.Download));
                         SaveFile.Action = new ActionResult("/save/");
@@ -647,7 +647,7 @@ public static class ManageMedia
                         SaveFile.Class.Append(PlatformClass.Secondary);
                         SaveFile.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Ajax);
                         SaveFile.AddAttribute(ItemAttribute.BusinessName, "divClipboardMessage");
-                        FormInternet.Items.Add("divClipboardMessage", ComponentType.Layout);
+                        FormClipboard.Items.Add("divClipboardMessage", ComponentType.Layout);
 
                         if (!BaseDetail.IsNullOrEmpty("Result"))
                             {
