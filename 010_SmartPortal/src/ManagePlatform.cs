@@ -466,9 +466,9 @@ static class ManagePlatform
                  vTrueButton.Class.Append(PlatformClass.BlockText);
                  vTrueButton.Class.Append("sp-btn-visible");
                  vTrueButton.Title = new AdvObjectPart(User.Title(Titles.Visible));
-                 // Both buttons post to the save sub-action, passing the row's ObjectName and a
-                 // Type of Hidden.
-                 vTrueButton.Action = User.CreateUrl(RunOption, "/admin/platform/object/save/?Type=Hidden&ObjectName=[ObjectName]");
+                 // Both buttons post to the save sub-action, passing the row's ObjectName. This
+                 // one passes a Type of Visible and the other a Type of Hidden.
+                 vTrueButton.Action = User.CreateUrl(RunOption, "/admin/platform/object/save/?Type=Visible&ObjectName=[ObjectName]");
                  vTrueButton.AddAttribute(ItemAttribute.ActionType, Ultra_Type.Normal);
 
                  vSectionF.Footer.Items = new AdvObjectItems();
