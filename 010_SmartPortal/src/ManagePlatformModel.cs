@@ -1085,7 +1085,7 @@ public static class ManagePlatformModel
                 var V_FormView = V_Page.Items.Add("Form", ComponentType.FormView);
                 {
                     V_FormView.Items = new AdvObjectItems();
-                    V_FormView.Action = User.CreateUrl(RunOption, BaseUrl);
+                    V_FormView.Action = User.CreateUrl(RunOption, BaseUrl, "/export/save/");
                     V_FormView.Class.Append(PlatformClass.FormColumn);
 
                     // Hidden fields carry schema and name back with the save post, because
@@ -1135,6 +1135,15 @@ public static class ManagePlatformModel
                         V_TableScript.ItemIsCompiled = false;
                         V_TableScript.Class.Append("sp-html");
                         V_TableScript.Class.Append("sp-hn-10");
+                    }
+
+                    var V_Save = V_FormView.Items.Add("Save", ComponentType.Button,
+                        HtmlButtonType.Submit);
+                    {
+                        V_Save.Title = new AdvObjectPart(User.Title(Titles.Save));
+                        V_Save.Action = User.CreateUrl(RunOption, BaseUrl, "/export/save/");
+                        V_Save.AddAttribute(ItemAttribute.AdvType, Ultra_Type.FormSubmit);
+                        V_Save.Class.Append(PlatformClass.FormButton1);
                     }
 
                     using (var L_PageLinks =
