@@ -81,9 +81,9 @@ public static class ManagePolicy
     /// </summary>
     public static ActionResult PolicySummaryGroup(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        // Loads permissions for the user's own program, not the ProgramId stored in BaseDetail.
-        // Admins who chose another program still see this program's permissions here.
-        using (AdvData data = ProgramPermissionHandler.Loads(User, RunOption, User.Program(RunOption).ProgramId))
+        // Loads permissions for the ProgramId stored in BaseDetail when an admin chose one,
+        // otherwise for the user's own program.
+        using (AdvData data = ProgramPermissionHandler.Loads(User, RunOption, ManagePolicy.SelectedProgramId(User, RunOption, BaseDetail)))
         {
             if (data.Count > 0)
             {
@@ -141,7 +141,7 @@ public static class ManagePolicy
                         item.ItemMode = InputMode.ReadWrite;
                         item.ItemWidth = 35;
                         item.Action = User.CreateUrl(RunOption, ManagePolicy.BaseUrl
-                            , "/Group/Change/?ProgramPermissionId=[ProgramPermissionId]&GroupId=[GroupId]");
+                            , "/Group/Change/?ProgramPermissionId=[ProgramPermissionId]&GroupId=" + group.GroupId.ToString());
                         item.AddAttribute(ItemAttribute.Disable, Ultra_Type.Write);
                     }
                     item = advItem.Items.Add("Save", ComponentType.Button, HtmlButtonType.Link);
@@ -213,7 +213,7 @@ public static class ManagePolicy
             UserInfo userm = UserHandler.Get(User, RunOption, UserId);
             if (userm != null)
             {
-                using (AdvData data = ProgramPermissionHandler.Loads(User, RunOption, User.Program(RunOption).ProgramId))
+                using (AdvData data = ProgramPermissionHandler.Loads(User, RunOption, ManagePolicy.SelectedProgramId(User, RunOption, BaseDetail)))
                 {
                     if (data.Count > 0)
                     {
@@ -275,6 +275,19 @@ public static class ManagePolicy
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.Failed, User.Title(Titles.Permission), User.Message(Messages.InvalidUser), "", "", "");
         }
+    }
+    /// <summary>
+    /// Returns the admin-chosen ProgramId from BaseDetail, or the user's own program otherwise.
+    /// </summary>
+    private static int SelectedProgramId(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        int programId = User.Program(RunOption).ProgramId;
+        int parsed;
+        if (User.IsAdminGroup && BaseDetail["ProgramId"] != null && int.TryParse(BaseDetail["ProgramId"].ToString(), out parsed))
+        {
+            programId = parsed;
+        }
+        return programId;
     }
     /// <summary>
     /// Builds one label per user holding the permission. Names are HTML-encoded because they go
