@@ -751,7 +751,7 @@ internal static class ManageProgram
         }
         else
         {
-            SqlResult sqlResult = ProgramHandler.Delete(User, RunOption, SelectProgram, false);
+            SqlResult sqlResult = ProgramHandler.Delete(User, RunOption, SelectProgram, true);
             if (sqlResult.ResultType == ResultType.Successful)
             {
                 return JavaScript.ShowNotice(LogType.Successful, User.Title(Titles.Save), User.Message(Messages.DeleteSuccessful), "").Append(JavaScript.ShowPage(UltraUrl.Combine(BaseUrl, "/list/"), ""));
