@@ -28,6 +28,8 @@ class ManageProgramAccess
                 return SaveAccess(User, RunOption, BaseDetail, SelectProgram);
             case "quick":
                 return ManageProgramAccessQuick.ShowQuick(User, RunOption, BaseDetail, SelectProgram);
+            case "clear":
+                return ClearAccess(User, RunOption, BaseDetail, SelectProgram.ProgramId);
             default:
                 using (AdvObjectItem PageLinks = new AdvObjectItem(Direction.PageLinks, ComponentType.PageLinks))
                 {
@@ -172,14 +174,14 @@ class ManageProgramAccess
         LabelCan.Value = new ActionResult(User.Title(Titles.CanDeleteTitle));
         CanView_header = Row.Title.Items.Add(Direction.CanDeleteHeader, ComponentType.CheckBox, HtmlCheckBoxType.text);
 
-        // This id and the target below use [_Index] with a capital I, while other ids use
-        // [_index]; the toggle only works if the button's target matches the rules div id at the
+        // This id and the target below use [_index] like the other ids; the toggle only works if
+        // the button's target matches the rules div id at the
         // end of the grid.
-        Row = AccessList.Items.Add("div_[_Index]", ComponentType.Button, HtmlButtonType.Regular);
+        Row = AccessList.Items.Add("div_[_index]", ComponentType.Button, HtmlButtonType.Regular);
         Row.Title = new AdvObjectPart(User.Title(Titles.Rules));
         Row.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/DownArrow.png"));
         Row.AddAttribute(ItemAttribute.Event, "toggle");
-        Row.AddAttribute(ItemAttribute.Target, "divRules_[_Index]");
+        Row.AddAttribute(ItemAttribute.Target, "divRules_[_index]");
         Row.ItemWidth = 35;
 
         Row = AccessList.Items.Add(Direction.Save, ComponentType.Button, HtmlButtonType.Submit);
@@ -188,7 +190,7 @@ class ManageProgramAccess
         // The posted Index must match the row suffix of the checkbox fields, because SaveAccess
         // reads CanView_{Index} and the related fields from it.
         Row.Action = new ActionResult("/save/?Index=[_index]&ObjectId=[ObjectId]&ProgramId=" + SelectProgram.ProgramId + "&ApplicationRoleId=[ApplicationRoleId]");
-        Row.AddAttribute(ItemAttribute.Target, "divSave_[_Index]");
+        Row.AddAttribute(ItemAttribute.Target, "divSave_[_index]");
         Row.AddAttribute(ItemAttribute.Type, Ultra_Type.Submit);
         Row.ItemWidth = 35;
         // The delete button is drawn only for users who hold delete access on this run;
@@ -233,7 +235,7 @@ class ManageProgramAccess
         Row.ItemWidth = 35;
         // The rules panel and the per-row result area start hidden (sp-none). The save, delete,
         // clear and refresh buttons write their responses into divSave_[_index].
-        Row = AccessList.Items.Add("divRules_[_Index]", ComponentType.Div);
+        Row = AccessList.Items.Add("divRules_[_index]", ComponentType.Div);
         Row.Value = new ActionResult("[Rules]");
         Row.Class.Append("sp-none");
         Row = AccessList.Items.Add("divSave_[_index]", ComponentType.Div);
@@ -381,16 +383,16 @@ class ManageProgramAccess
         {
 
             int ObjectId;
-            if (BaseDetail["ObjectId_" + RowCount.ToString()] != null && int.TryParse(BaseDetail["ObjectId_" + RowCount.ToString()].ToString(), out ObjectId))
+            if (int.TryParse(Convert.ToString(!BaseDetail.IsNullOrEmpty("ObjectId") ? BaseDetail["ObjectId"] : BaseDetail["ObjectId_" + RowCount.ToString()]), out ObjectId))
             {
                 using (AdvData ObjectRow = ObjectHandler.GetData(User, RunOption, ObjectId))
                 {
                     if (ObjectRow.Read())
                     {
                         int ApplicationRoleId = 0;
-                        // A missing role field throws here; an unreadable one leaves the role id
-                        // at 0.
-                        int.TryParse(BaseDetail["ApplicationRoleId_" + RowCount.ToString()].ToString(), out ApplicationRoleId);
+                        // The plain role field is read first, then the suffixed one; an unreadable
+                        // or missing one leaves the role id at 0.
+                        int.TryParse(Convert.ToString(!BaseDetail.IsNullOrEmpty("ApplicationRoleId") ? BaseDetail["ApplicationRoleId"] : BaseDetail["ApplicationRoleId_" + RowCount.ToString()]), out ApplicationRoleId);
                         string DeleteProgram = ProgramAccessHandler.GetProgramAccessId(User, RunOption, ObjectId, ApplicationRoleId, SelectProgram).Result.ToString();
                         using (JsonList OrderItems = new JsonArray())
                         {
