@@ -125,15 +125,21 @@ public static class ProgramLogHandler
 
     /// <summary>
     /// Hard-deletes non-deleted logs of the current program, or of all programs when its id is 0;
-    /// Week and Month keep the last 7 or 30 days, any other type deletes them all.
+    /// Week and Month keep the last 7 or 30 days, any other type deletes them all. A LogType of 0
+    /// or more deletes only the logs of that level.
     /// </summary>
-    public static SqlResult Clear(AdvUser User, RunOption RunOption, ClearType ClearType)
+    public static SqlResult Clear(AdvUser User, RunOption RunOption, ClearType ClearType, int LogType = -1)
     {
         StringBuilder pWhere = new StringBuilder("where (Deleted=0)");
 
         if (User.Program(RunOption).ProgramId != 0)
         {
             pWhere.Append("and(ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")");
+        }
+
+        if (LogType >= 0)
+        {
+            pWhere.Append("and(LogType=" + LogType.ToString() + ")");
         }
 
         switch (ClearType)

@@ -366,10 +366,27 @@ internal static class ManageProgramLog
         // warning message, and nothing is deleted.
         if (BaseDetail["Confirm"] != null && BaseDetail["Confirm"].ToString() == "True")
         {
-            // The clear here always uses ClearType.Month. The ClearType value in the request is
-            // not read in this method.
+            // The ClearType value in the request chooses the clear: a number is a log level (the
+            // LogType codes of the type tabs), whose entries are all cleared; a name is a period
+            // (Week, Month, All). ClearType.Month is used when it is missing or not recognised.
             ClearType _ClearType = ClearType.Month;
-            SqlResult Result = ProgramLogHandler.Clear(User, RunOption, _ClearType);
+            int _LogType = -1;
+            if (!BaseDetail.IsNullOrEmpty("ClearType"))
+            {
+                if (!int.TryParse(BaseDetail["ClearType"].ToString(), out _LogType))
+                {
+                    _LogType = -1;
+                    if (System.Enum.TryParse(BaseDetail["ClearType"].ToString(), true, out ClearType _ParsedClearType))
+                    {
+                        _ClearType = _ParsedClearType;
+                    }
+                }
+                else if (_LogType >= 0)
+                {
+                    _ClearType = ClearType.All;
+                }
+            }
+            SqlResult Result = ProgramLogHandler.Clear(User, RunOption, _ClearType, _LogType);
             if (Result.ResultType == ResultType.Success)
             {
                 // The result message is followed by a script that shows BaseUrl again, so the list
@@ -556,7 +573,7 @@ internal static class ManageProgramLog
                             ItemLogTypeName.Value = new ActionResult(Items["ProgramVersion"].ToString());
                         }
                         ItemLogTypeName.AddAttribute(ItemAttribute.ClassSize, 4);
-                        ItemLogTypeName = StatusPage.Items.Add("Date", ComponentType.Lable);
+                        ItemLogTypeName = StatusPage.Items.Add("Date", ComponentType.Label);
                         ItemLogTypeName.FieldType = FieldType.DateTime;
                         ItemLogTypeName.Title = new AdvObjectPart(User.Title(Titles.Version));
                         if (Items["LogDate"] != null)

@@ -109,6 +109,16 @@ public class SettingsThemesLogsSlipsTests
     }
 
     [Fact]
+    public async Task AProgramLogLevelsClearButtonClearsThatLevelOnly()
+    {
+        foreach (int Level in new[] { 0, 2 })
+            Portal.Scalar("insert into logs.ProgramLogs(ProgramId,LogType,LogTitle,LogText,LogDate,Deleted) values(1," + Level + ",'LevelClear','x',getdate(),0)");
+        await Post("/admin/prolog/clear/?ClearType=2&Confirm=True");
+        Assert.Equal(0, Convert.ToInt32(Portal.Scalar("select count(*) from logs.ProgramLogs where LogTitle='LevelClear' and LogType=2")));
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from logs.ProgramLogs where LogTitle='LevelClear' and LogType=0")));
+    }
+
+    [Fact]
     public async Task ATaskIsEditedInPlaceAndDeletedFromItsListLink()
     {
         // Its dates are past, so the task timer never finds it due.
