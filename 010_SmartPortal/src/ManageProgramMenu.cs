@@ -534,7 +534,7 @@ internal static class ManageProgramMenu
     {
         // The menu type is read from the path after "/reset/" and defaults to Quick when it names
         // no member.
-        MenuType MenuType = Code.ToEnum(Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl + "/reset/"), MenuType.Quick);
+        MenuType MenuType = Code.ToEnum(Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl + "reset/"), MenuType.Quick);
         SqlResult Result = ProgramMenuHandler.Reset(User, RunOption, SelectProgram.ProgramId, MenuType, Platform);
         if (Result.ResultType == ResultType.OK)
         {
@@ -573,7 +573,7 @@ internal static class ManageProgramMenu
             Btn.Title = new AdvObjectPart(User.Title(Titles.ProfileMenu));
             Btn = Buttons.Items.Add("QuickView", SystemElementType.LinkButton);
             Btn.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/QuickView.png"));
-            Btn.Action = User.CreateUrl(RunOption, BaseUrl, "/app/" + CreateUrl(SelectProgram.ProgramId, (PlatformType)Item));
+            Btn.Action = User.CreateUrl(RunOption, BaseUrl, "/application/" + CreateUrl(SelectProgram.ProgramId, (PlatformType)Item));
             Btn.Title = new AdvObjectPart(User.Title(Titles.ApplicationMenu));
         }
 
