@@ -18,6 +18,8 @@ public class ManageProgramPolicy
                 return (ActionResult)DeletePolicy(User, RunOption, BaseDetail, SelectProgram);
             case "saverow":
                 return (ActionResult)SaveRowPolicy(User, RunOption, BaseDetail, SelectProgram);
+            case "change":
+                return (ActionResult)ChangePolicy(User, RunOption, BaseDetail, SelectProgram);
             case "save":
                 return (ActionResult)SavePolicy(User, RunOption, BaseDetail, SelectProgram);
             case "exportall":
@@ -89,6 +91,33 @@ public class ManageProgramPolicy
                     }
                 }
             }
+            return (ActionResult)JavaScript.ShowNotice(User, LogType.DONE, Titles.EDIT_ITEM, Messages.SaveSuccess, "", "");
+        }
+        Application.Savelog(User, RunOption, LogType.ERROR, ResultType.SaveFailed, Titles.PARAMETER, Messages.InputValueNotCorrect, RunOption.SaveToJson(User, BaseDetail));
+        return (ActionResult)JavaScript.ShowNotice(User, LogType.WARNING, Titles.DO_POLICY, Messages.IncorrectInformation, "", "");
+    }
+    private static ActionResult ChangePolicy(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramInfo SelectProgram)
+    {
+        int ProgramPermissionId;
+        bool saved = false;
+        if (BaseDetail["ProgramPermissionId"] != null && int.TryParse(BaseDetail["ProgramPermissionId"].ToString(), out ProgramPermissionId))
+        {
+            foreach (ApplicationRole appRole in Application.ApplicationInfo.Roles)
+            {
+                string fieldName = appRole.RoleName + "_" + BaseDetail["ProgramPermissionId"].ToString();
+                if (BaseDetail[fieldName] != null)
+                {
+                    using (ProgramPolicy permission = new ProgramPolicy(appRole.ApplicationRoleId, ProgramPermissionId))
+                    {
+                        permission.CanUse = Code.CheckBoolean(BaseDetail[fieldName].ToString());
+                        ProgramPolicyHandler.Save(User, RunOption, permission);
+                        saved = true;
+                    }
+                }
+            }
+        }
+        if (saved)
+        {
             return (ActionResult)JavaScript.ShowNotice(User, LogType.DONE, Titles.EDIT_ITEM, Messages.SaveSuccess, "", "");
         }
         Application.Savelog(User, RunOption, LogType.ERROR, ResultType.SaveFailed, Titles.PARAMETER, Messages.InputValueNotCorrect, RunOption.SaveToJson(User, BaseDetail));
