@@ -18,8 +18,8 @@ public static class ManageRepository
         itm.ActionCategory = ActionCategory.Platform;
     }
     /// <summary>
-    /// This static field persists for the life of the process. The first business resolved here is
-    /// returned to every later caller, whoever the user is.
+    /// This static field persists for the life of the process. The business resolved here is
+    /// reused only for later callers of the same business.
     /// </summary>
     private static BusinessInfo? Current;
 
@@ -65,8 +65,8 @@ public static class ManageRepository
                         PlatformCode.Value = new ActionResult(Platform.PlatformCode);
                         PlatformCode.Title = new AdvObjectPart(User.Title(Titles.Code));
                         AdvObjectItem PlatformVersion = PlatformPage.Items.Add("PlatformVersion", ComponentType.Meta);
-                        PlatformCode.Value = new ActionResult(Platform.PlatformCode);
-                        PlatformCode.Title = new AdvObjectPart(User.Title(Titles.Code));
+                        PlatformVersion.Value = new ActionResult(Platform.PlatformVersion);
+                        PlatformVersion.Title = new AdvObjectPart(User.Title(Titles.Version));
                         //Add Application page data
                         AdvObjectItem ApplicationHead = PlatformPage.Items.Add("ApplicationTitle", ComponentType.SpanText);
                         ApplicationHead.Value = new ActionResult(User.Title(Titles.Application));
@@ -88,7 +88,7 @@ public static class ManageRepository
                         SourceDivision.Class.Append("sp-c-4");
                         AdvObjectItem SourcePage = SourceDivision.Items.Add("SummaryRightPage", ComponentType.Division);
                         SourcePage.Items = new AdvObjectItems();
-                        // This can return the cached business instead of the user's current one.
+                        // This returns the cached business only when it matches the user's current one.
                         // Message is always set, and on a cache hit it is a Found success.
                         BusinessInfo? Business = GetRepositoryBusiness(User, RunOption, out ActionMessage Message);
                         AdvObjectItem SourceHead = SourcePage.Items.Add("BusinessHeader", ComponentType.SpanText);
@@ -255,26 +255,28 @@ public static class ManageRepository
     }
 
     /// <summary>
-    /// Returns the repository record for the user's business and caches it in Current. Only the
-    /// first call queries RepositoryBusiness.
+    /// Returns the repository record for the user's business and caches it in Current. A call
+    /// queries RepositoryBusiness again when the cached record belongs to another business.
     /// </summary>
     public static BusinessInfo? GetRepositoryBusiness(AdvUser User, RunOption RunOption, out ActionMessage Message)
     {
-        if (Current == null)
+        BusinessInfo? Found = Current;
+        if (Found == null || Found.BusinessCode != User.Business(RunOption)?.BusinessCode)
         {
             // The null-forgiving operator assumes the user always has a business. Draw checks for
             // this first, but other callers get no such check.
             Business Business = User.Business(RunOption)!;
             // Current can stay null when nothing is found. In that case the next call queries
             // again rather than caching the miss.
-            Current = RepositoryBusiness.Get(User, RunOption, Business.BusinessCode, out Message);
-            return Current;
+            Found = RepositoryBusiness.Get(User, RunOption, Business.BusinessCode, out Message);
+            Current = Found;
+            return Found;
         }
         else
         {
             // A cache hit makes no lookup, so it always reports success.
             Message = new(ResultType.Success, Messages.Found);
-            return Current;
+            return Found;
         }
     }
 }
