@@ -760,6 +760,12 @@ static class ManageRepositoryProgram
 			//-------  Local
 			using (AdvObject Local = RepositoryProgram.GetObject(User, RunOption, SelectProgram.ProgramCode, SelectProgram.ProgramVersion.ToString(), ObjectCode))
 			{
+				if (Local == null)
+				{
+					Result.Append(UltraPage.ShowNote(User, RunOption, ResultType.Information, User.Title(Titles.Repository), User.Message(Messages.ObjectIsNull), "", "", ""));
+				}
+				else
+				{
 				//--------@Data
 				ActionMessage ActionMessage;
 				// The repository copy is serialised to JSON and hashed with MD5. Its signature
@@ -778,6 +784,7 @@ static class ManageRepositoryProgram
 					// item links back into SourceObject and DescObject. The trailing '&' lets
 					// ItemCode be appended to the prefix.
 					Result.Append(ComparePage.Draw(User, RunOption, Local, Source, User.CreateUrl(RunOption, BaseUrl, "/object/compare/").ToString(), "ProgramCode=" + SelectProgram.ProgramCode + "&"));
+				}
 				}
 			}
 		}
@@ -828,7 +835,7 @@ static class ManageRepositoryProgram
 				// up by its ItemCode. Every other action falls through to the note.
 				case "items":
 					//-------Search for the desired element
-					AdvObjectItem Item = Model.Items.lookupCode(BaseDetail.Get("ItemCode"));
+					AdvObjectItem Item = Model?.Items.lookupCode(BaseDetail.Get("ItemCode"));
 					
 					//-------!!@Page
 					if (Item != null)
@@ -861,7 +868,7 @@ static class ManageRepositoryProgram
 				// This mirrors SourceObject but draws the item from the live object.
 				case "items":
 					//-------Search for the desired element
-					AdvObjectItem Item = Model.Items.lookupCode(BaseDetail.Get("ItemCode"));
+					AdvObjectItem Item = Model?.Items.lookupCode(BaseDetail.Get("ItemCode"));
 					
 					//-------!!@Page
 					if (Item != null)
