@@ -463,6 +463,12 @@ static public class ManageSetting
 
     static ActionResult Save(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Write) && !RunOption.CheckAccess(User, AccessRole.Edit))
+        {
+            Application.Savelog(User, RunOption, LogType.Access, ResultType.Access, Titles.Error, Messages.AccessDenied, RunOption.SaveToJson(User));
+            return UltraPage.ShowError(User, RunOption, Messages.AccessDenied, User.Message(Messages.AccessDenied), [Suggestions.ContactAdministrator]);
+        }
+
         ActionMessage BaseMessage;
         if (!Application.CheckParam(BaseDetail.GetList(), ["ApplicationSettingId", "LanguageId", "SettingName", "SettingValue"], out BaseMessage))
         {
