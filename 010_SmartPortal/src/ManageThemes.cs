@@ -221,8 +221,12 @@ static class ManageThemes
 
     public static ActionResult SelectThemes(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Update))
+            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, User.Title(Titles.Manage), User.Message(Messages.Update_Access_Denied), "", "", "");
         string Themes = BaseDetail["Themes"].ToString();
         string ThemesType = BaseDetail["ThemesType"].ToString();
+        if (!IsThemeName(Themes))
+            return JavaScript.ShowNotice(LogType.Warnning, User.Title(Titles.Theme_Manager), User.Message(Messages.Themes_Not_Found), "");
         ApplicationSettingHandler.SaveSetting(User, RunOption, ThemesType + "Themes", Themes, true);
         User.Business(RunOption).InitialSetting(User, RunOption);
         return new ActionResult(User.Message(Messages.Successful));
