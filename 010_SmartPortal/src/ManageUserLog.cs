@@ -248,9 +248,7 @@ internal static class ManageUserLog
         // by asc or desc, in any case. "LogDate desc" passes. Anything with commas, brackets or
         // extra words is replaced by the default.
         if (!Regex.IsMatch(OrderBy, @"^\w+(\s+(asc|desc))?$", RegexOptions.IgnoreCase)) OrderBy = "UserLogId desc";
-        // The where clause is built only when at least one filter was added. With no filters the
-        // query text passed to Loads stays empty.
-        if (Query.Length != 0)
+        // The where clause is always built, so deleted entries stay hidden even with no filters.
         {
             Query = new StringBuilder(" where (Deleted=0)" + Query.ToString());
         }
@@ -328,10 +326,10 @@ internal static class ManageUserLog
                         // below to work out the starting row number.
                         Grid.AddAttribute(ItemAttribute.PagingRowCount, Application.MaxRowCount);
 
-                        // Both paging events post back to BaseUrl with the filter string, which is
-                        // where the grid refresh is handled.
-                        Grid.AddEvent(ItemEvent.PagingRowCount, BaseUrl + paging);
-                        Grid.AddEvent(ItemEvent.PagingPageIndex, BaseUrl + paging);
+                        // Both paging events post back to the search action under BaseUrl with the
+                        // filter string, which is where the grid refresh is handled.
+                        Grid.AddEvent(ItemEvent.PagingRowCount, BaseUrl + "search/?" + paging);
+                        Grid.AddEvent(ItemEvent.PagingPageIndex, BaseUrl + "search/?" + paging);
 
                         // Numbering continues across pages. For example, page 3 with MaxRowCount
                         // 20 starts at row 40. Page 1 sets no start, so numbering begins at the
