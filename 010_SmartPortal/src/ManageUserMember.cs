@@ -190,6 +190,10 @@ public static class ManageUserMember
 
     static ActionResult ResetMember(AdvUser User, RunOption RunOption, Parameters BaseDetail, int UserId)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Delete))
+        {
+            return Application.ShowProlog(User, RunOption, LogType.Debug, ResultType.Error, "ResetMember", ResultType.Access.ToString(), User.Message(Messages.UserAccessRightDelete));
+        }
         SqlResult Result = UserGroupHandler.Delete(User, RunOption, UserId);
         if (Result.ResultType == ResultType.Success)
         {
