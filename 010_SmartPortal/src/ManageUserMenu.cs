@@ -403,9 +403,8 @@ public static class ManageUserMenu
 
             Button = Buttons.Items.Add("QuickView", SystemElementType.ModuleBox);
             Button.Image = new(User.GetIcon(RunOption, "/images/QuickView.png"));
-            // The application button links to "/app/". Draw dispatches only on "application", so
-            // this link reaches the default branch of the switch.
-            Button.Action = User.CreateUrl(RunOption, BaseUrl, "/app/" + CreateUrl(ProgramId, UserId, (PlatformType)PlatformValue));
+            // The application button links to "/application/", the segment Draw dispatches on.
+            Button.Action = User.CreateUrl(RunOption, BaseUrl, "/application/" + CreateUrl(ProgramId, UserId, (PlatformType)PlatformValue));
             Button.Title = new(User.Title(Titles.ApplicationMenu));
 
             DashboardBoard = Buttons.Items.Add("Board", ComponentType.Separator);
@@ -506,7 +505,7 @@ public static class ManageUserMenu
 
     /// <summary>
     /// The menu type is read from the segment after /reset/ and defaults to Quick. On success the
-    /// refreshed list is appended under the notice.
+    /// notice is followed by a redirect to the refreshed list.
     /// </summary>
     private static ActionResult ResetUserMenu(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramId, int UserId, PlatformType Platform)
     {
@@ -515,7 +514,7 @@ public static class ManageUserMenu
 
         if (Result.ResultType == ResultType.Successful)
         {
-            return JavaScript.ShowNotice(User, LogType.Information, Titles.Notice, Messages.SuccessfulSave, "", "").Append(ShowUserMenu(User, RunOption, BaseDetail, ProgramId, UserId, Platform));
+            return JavaScript.ShowNotice(User, LogType.Information, Titles.Notice, Messages.SuccessfulSave, "", "").Append(JavaScript.ShowPage(BaseUrl + MenuType.ToString().ToLower() + "/" + CreateUrl(ProgramId, UserId, Platform), ""));
         }
         else
         {
@@ -767,7 +766,7 @@ public static class ManageUserMenu
 
                     AdvObjectItem ClearButton = Form.Items.Add("Clear", ComponentType.Button, HtmlButtonType.Submit);
                     ClearButton.Title = new(User.Title(Titles.ClearAll));
-                    ClearButton.Action = new("/clear/");
+                    ClearButton.Action = new("/delete/");
                     ClearButton.AddAttribute(ItemAttribute.RequiredConfirm, Ultra_Type.One);
                     // The form is compiled first, and its placeholders are then filled from the
                     // stored defaults and the user's group data.
