@@ -235,6 +235,13 @@ public static class ManageUserNotification {
     private static ActionResult SaveNotification(AdvUser User,
                                             RunOption RunOption,
                                             Parameters BaseDetail) {
+        // permission
+        if (!RunOption.CheckAccess(User, AccessRole.Insert)) {
+            return JavaScript.ShowNotice(User,
+                                          LogType.Error,
+                                          Titles.Access,
+                                          Messages.NoAccess);
+        }
         using (AdvNotification Notification = new AdvNotification(BaseDetail.GetList())) {
             // save
             SqlResult objResult = UserNotificationHandler.Save(User, RunOption, Notification);
