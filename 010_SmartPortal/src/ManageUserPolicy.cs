@@ -228,7 +228,7 @@ public static class ManageUserPolicy {
                                                                     HtmlButtonType.Submit);
                     itemDelete.Title = new AdvObjectPart(User.Title(Titles.Delete));
                     itemDelete.Image = new AdvObjectImage(User.GetIcon(RunOption, "/object/delete.png"));
-                    itemDelete.Action = new ActionResult("/DeleteRow/?UserId=" +UserId.ToString()
+                    itemDelete.Action = new ActionResult("/Delete/?UserId=" +UserId.ToString()
                                                 +"&ProgramId=[ProgramId]&ProgramPermissionId=[ProgramPermissionId]");
                     itemDelete.AddAttribute(ItemAttribute.Target, "divSave_[ProgramPermissionId]");
                     itemDelete.AddAttribute(ItemAttribute.UltraType, Ultra_Type.Submit);
@@ -376,7 +376,7 @@ public static class ManageUserPolicy {
                                 User.Message(Messages.NotPermitted),
                                 Suggestions.CheckPermission);
         }
-        if (BaseDetail["ProgramPermissionId"] != null) {
+        if (BaseDetail["ProgramId"] != null) {
             SqlResult result = UserPolicyHandler.Clear(User, RunOption,
                                                         SelectProgram.ProgramId, UserId);
             return JavaScript.ShowNotice(User,
