@@ -411,6 +411,17 @@ internal static class ManageUserRestrict
 				return new ActionResult(User.Message(Messages.NoData));
 			}
 			BaseDetail.Add("GroupId", advData["UserId"].ToString());
+			foreach (string name in new string[13] { "UserId", "ProgramId", "RestrictActive", "RestrictName", "RestrictStatus", "RestrictDevice", "RestrictStartIp", "RestrictEndIp", "RestrictStartDate", "RestrictEndDate", "RestrictStartHour", "RestrictEndHour", "RestrictNote" })
+			{
+				if (advData[name] != null)
+				{
+					BaseDetail.Add(name, advData[name].ToString());
+				}
+			}
+		}
+		if (BaseDetail["UserId"] == null && BaseDetail["GroupId"] != null)
+		{
+			BaseDetail.Add("UserId", BaseDetail["GroupId"].ToString());
 		}
 		using AdvObjectItem advObjectItem = new AdvObjectItem("PageLinks", ComponentType.DataList);
 		advObjectItem.Items = new AdvObjectItems();
