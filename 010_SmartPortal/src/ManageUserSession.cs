@@ -149,9 +149,9 @@ static class ManageUserSession
 	{
 		if (BaseDetail["Confirm"] != null)
 		{
-			// Only the exact string "True" deletes. Any other value, including the "true" the form
-			// below posts, is treated as a cancel.
-			if (BaseDetail["Confirm"].ToString() == "True")
+			// Only the string "true", in any letter case, deletes. Any other value is treated as
+			// a cancel.
+			if (string.Equals(BaseDetail["Confirm"].ToString(), "True", StringComparison.OrdinalIgnoreCase))
 			{
 				// The delete receives the whole request, not the parsed ids. A ResultId of zero or
 				// less counts as failure.
