@@ -124,7 +124,7 @@ public static class ManageUserStart
 
     /// <summary>
     /// Builds the grid of saved start rows; each column name must match a field name in the rows
-    /// returned by UserStartHandler.Loads so the grid can bind its values.
+    /// returned by UserStartHandler.Load so the grid can bind its values.
     /// </summary>
     static ActionResult Search(AdvUser User, RunOption RunOption, Parameters BaseDetail, Int32 UserId)
     {
@@ -139,7 +139,7 @@ public static class ManageUserStart
             Grid.Items = new AdvObjectItems();
 
             // Eval               
-            Grid.Data = UserStartHandler.Loads(User, RunOption);
+            Grid.Data = UserStartHandler.Load(User, RunOption, UserId);
             Grid.AddAttribute(ItemAttribute.Url, BaseUrl);
 
             // Row          
