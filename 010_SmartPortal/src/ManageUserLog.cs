@@ -235,7 +235,7 @@ internal static class ManageUserLog
         {
             DateTime MyFromDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), FromDate, out ActionMessage NoteFromDate);
             DateTime MyToDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), ToDate, out ActionMessage NoteToDate);
-            Query.Append("and(LogDate between " + Code.Quote(MyFromDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), "'") + " and " + Code.Quote(MyToDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), "'") + ")");
+            Query.Append("and(LogDate >= " + Code.Quote(MyFromDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), "'") + " and LogDate < " + Code.Quote(MyToDate.AddDays(1).ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), "'") + ")");
             // The raw request strings are passed on for paging, not the parsed dates, so the next
             // page parses them again in the same calendar.
             paging.Append("&FromDate=" + FromDate + "&ToDate=" + ToDate);

@@ -151,7 +151,7 @@ internal static class ManageWebApiLog
             // written to ActionMessage and then not checked.
             var FromDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), strFromDate, out ActionMessage);
             var ToDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), strToDate, out ActionMessage);
-            Query.Append("and(LogDate between '" + FromDate.ToShortDateString() + "' and '" + ToDate.ToShortDateString() + "')");
+            Query.Append("and(LogDate >= '" + FromDate.ToShortDateString() + "' and LogDate < '" + ToDate.AddDays(1).ToShortDateString() + "')");
             if (UrlValues.IsNullOrEmpty()) { UrlValues.Append("?"); } else { UrlValues.Append("&"); }
             UrlValues.Append("FromDate=" + strFromDate + "&ToDate=" + strToDate);
         }
