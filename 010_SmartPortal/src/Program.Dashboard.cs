@@ -323,6 +323,10 @@ public static class ManageProgramDashboard
     public static ActionResult SaveBoard(AdvUser User, RunOption RunOption
                                             , ProgramInfo SelectProgram, JsonList BaseDetail)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Insert))
+        {
+            return JavaScript.ShowNotice(LogType.Failed, User.Title(Titles.Failed), User.Message(Messages.AccessDenied), "");
+        }
         using (ProgramDashboard _Board = new ProgramDashboard(BaseDetail))
         {
 
@@ -616,6 +620,10 @@ public static class ManageProgramDashboard
     
     public static ActionResult SaveOption(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramDashboard Board)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Update))
+        {
+            return JavaScript.ShowNotice(LogType.Failed, User.Title(Titles.Failed), User.Message(Messages.AccessDenied), "");
+        }
         int _Int;
         if (BaseDetail["ApplicationClassId"] != null 
             && int.TryParse(BaseDetail["ApplicationClassId"].ToString(), out  _Int))
