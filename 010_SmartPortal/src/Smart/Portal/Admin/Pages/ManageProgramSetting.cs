@@ -45,6 +45,16 @@ namespace Smart.Portal.Admin.Pages
                         return ShowCategory(User, RunOption, BaseDetail, ActionType);
                     }
                     //---------------------
+                    if (BaseDetail.IsNull("ApplicationSettingId") == false)
+                    {
+                        switch (ActionType)
+                        {
+                            case "edit":
+                                return EditSetting(User, RunOption, BaseDetail);
+                            case "delete":
+                                return DeleteSetting(User, RunOption, BaseDetail);
+                        }
+                    }
                     if (BaseDetail.IsNull("ProgramSettingId") == false && int.TryParse(BaseDetail["ProgramSettingId"].ToString(), out int ProgramSettingId))
                     {
                         switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
@@ -551,6 +561,11 @@ namespace Smart.Portal.Admin.Pages
             }
             else
             {
+                if (RunOption.CheckAccess(User, AccessRole.Delete) == false)
+                {
+                    return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.NoAccess, "DeleteSetting", User.Message(Messages.NoAccess),
+                        User.Message(Messages.NoAccess));
+                }
                 SqlResult TempResult = ApplicationSettingHandler.DeleteSetting(User, RunOption, ApplicationSettingId);
                 if (TempResult.ResultType == ResultType.Ok)
                 {
@@ -948,7 +963,10 @@ namespace Smart.Portal.Admin.Pages
                     User.Message(Messages.NoAccess));
             }
             int ProgramId = ((ProgramInfo)User.Program(RunOption)).ProgramId;
-            int.TryParse(BaseDetail["ProgramId"].ToString(), out ProgramId);
+            if (int.TryParse(BaseDetail["ProgramId"].ToString(), out int ParsedProgramId))
+            {
+                ProgramId = ParsedProgramId;
+            }
             SqlResults SqlResults = new();
             foreach (JsonItem Item in BaseDetail)
             {
