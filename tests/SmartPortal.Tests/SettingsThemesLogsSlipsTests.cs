@@ -119,6 +119,14 @@ public class SettingsThemesLogsSlipsTests
     }
 
     [Fact]
+    public async Task TheObjectLogsDeleteYearKeepsThisYearsRows()
+    {
+        Portal.Scalar("insert into logs.ObjectLogs(UserId,ProgramId,ObjectId,LogDate,LogAction,LogText,Deleted) values(2,1,0,getdate(),1,'SlipYear',0)");
+        await Post("/admin/ObjLog/clear/?ClearType=Year&Confirm=True");
+        Assert.NotNull(Portal.Scalar("select ObjectLogId from logs.ObjectLogs where LogText='SlipYear'"));
+    }
+
+    [Fact]
     public async Task ATaskIsEditedInPlaceAndDeletedFromItsListLink()
     {
         // Its dates are past, so the task timer never finds it due.

@@ -145,8 +145,8 @@ namespace SmartForms.Web.UltraApp
                 // narrowed by user.
                 subitem.Value = new ActionResult(ResultType.Success);
                 subitem.AddAttribute(ItemAttribute.Width, "6");
-                subitem.AddAttribute(ItemAttribute.ValueKey, "LastName");
-                subitem.AddAttribute(ItemAttribute.TitleKey, "UserId");
+                subitem.AddAttribute(ItemAttribute.DataValueField, "UserId");
+                subitem.AddAttribute(ItemAttribute.DataTextField, "LastName");
                 subitem = Search.Items.Add("Search", ComponentType.Button, HtmlButtonType.Submit);
                 subitem.Title = new AdvObjectPart(User.Title(Titles.Show));
                 subitem.Action = new ActionResult("/search/");
@@ -217,8 +217,7 @@ namespace SmartForms.Web.UltraApp
                 }
                 where.Append("and(LogDate between " + Code.Quote(AdvDate.ToString(User.Zone, CalendarType.MiladyMongmery, FromDate, !BaseDetail.IsNullOrEmpty("FromTime")), "'") + " and " + Code.Quote(AdvDate.ToString(User.Zone, CalendarType.MiladyMongmery, ToDate, !BaseDetail.IsNullOrEmpty("ToTime")), "'") + ")");
             }
-            if (where.Length != 0)
-                where = new StringBuilder(" where (Deleted=0)" + where.ToString());
+            where = new StringBuilder(" where (Deleted=0)" + where.ToString());
 
             using AdvObjectItem item = new AdvObjectItem("Grid", ComponentType.DataGrid);
             using AdvData Data = item.Data = ObjectLogHandler.Loads(User, RunOption, where, BaseDetail.GetList());
@@ -313,7 +312,8 @@ namespace SmartForms.Web.UltraApp
                 if (User.Program(RunOption).ProgramId != 0)
                     where.Append("and(ProgramId=" + User.Program(RunOption).ProgramId.ToString() + ")");
                 // Age is measured on the database clock (getdate()), not on the web server clock.
-                // Week means older than 7 days and Month means older than 30 days.
+                // Week means older than 7 days, Month means older than 30 days and Year means
+                // older than one year.
                 switch (BaseDetail["ClearType"]?.ToString())
                 {
                     case "Week":
@@ -321,6 +321,9 @@ namespace SmartForms.Web.UltraApp
                         break;
                     case "Month":
                         where.Append("and(logDate<DATEADD(day,-30,getdate()))");
+                        break;
+                    case "Year":
+                        where.Append("and(logDate<DATEADD(year,-1,getdate()))");
                         break;
                     default:
                         break;
@@ -447,8 +450,8 @@ namespace SmartForms.Web.UltraApp
                         RowItem.ItemIsCompiled = false;
                     }
                 }
-                // Compilation starts from MainItem rather than Page.
-                return ElementCompiler.Compile(User, RunOption, MainItem, RunOption.DrawOption, null, BaseDetail.GetList());
+                // Compilation starts from Page, so both tabs are rendered.
+                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail.GetList());
             }
             else
                 return new ActionResult(User.Message(Messages.NoRecord));
@@ -481,7 +484,7 @@ namespace SmartForms.Web.UltraApp
             subitem.ItemClass.Append(PlatformClass.BSubmit);
             subitem.AddAttribute(ItemAttribute.Width, "6");
             subitem = LoggingSetting.Add("DeleteYear", Titles.DeleteYear, ComponentType.Button);
-            subitem.AddData("ultra-action", "/admin/ObjLog/clear/?ClearType=year&Confirm=True");
+            subitem.AddData("ultra-action", "/admin/ObjLog/clear/?ClearType=Year&Confirm=True");
             subitem.AddData("ultra-type", "run");
             subitem.ItemClass.Append(PlatformClass.FLeft);
             subitem.ItemClass.Append(PlatformClass.BSubmit);
