@@ -173,7 +173,8 @@ namespace SmartPlatform.Objects.UltraApp {
 		/// "Items", so nesting depth follows the JSON.
 		/// </summary>
 		public AdvObjectItem ToObjectItem(AdvUser User,RunOption RunOption,JsonList DataDetail) {
-			using(AdvObjectItem DataField = new AdvObjectItem(DataDetail["Name"].ToString(),ComponentType.Field)) {
+			AdvObjectItem DataField = new AdvObjectItem(DataDetail["Name"].ToString(),ComponentType.Field);
+			{
 				DataField.Title	        =new AdvObjectPart(DataDetail["Title"].ToString());
 				DataField.FieldName     =DataDetail["Name"].ToString();
 				// Text is the default field type; only "number" changes it below.
@@ -339,7 +340,8 @@ namespace SmartPlatform.Objects.UltraApp {
 					foreach(var item in DataDetail["Items"].Items) {
 						// Each child definition is converted the same way, then wrapped in a new
 						// item before it is added.
-						using(AdvObjectItem Item = new AdvObjectItem(ToObjectItem(User,RunOption,item.Items))) {
+						AdvObjectItem Item = new AdvObjectItem(ToObjectItem(User,RunOption,item.Items));
+						{
 							DataField.Items.Add(Item);
 						}
 					}
