@@ -16,7 +16,7 @@ public static class BusinessRestrictHandler
         {
             return Application.Query.RunSQL(User, RunOption, SqlOption,
                 "Update BusinessRestricts Set Deleted = 1 " +
-                " where RestrictId=" + RestrictRowId.ToString());
+                " where BusinessRestrictId=" + RestrictRowId.ToString());
         }
     }
 

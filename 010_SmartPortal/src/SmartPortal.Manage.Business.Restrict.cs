@@ -157,8 +157,8 @@ public static class ManageBusinessRestrict
                 Column = Grid.Items.Add("Edit", ComponentType.HyperLink, HtmlButtonType.Button);
                 Column.ItemWidth = 35;
                 // "[RestrictId]" is replaced per row, so each link carries that row's id under the
-                // name RestrictId.
-                Column.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?RestrictId=[RestrictId]");
+                // name BusinessRestrictId.
+                Column.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?BusinessRestrictId=[RestrictId]");
                 Column.Title = new AdvObjectPart(User.Title(Titles.Edit));
                 Column.Image = User.CreateIcon(RunOption, "/object/Edit.png");
                 // Only the edit link is limited to users with update access; the delete link has
@@ -168,7 +168,7 @@ public static class ManageBusinessRestrict
 
                 Column = Grid.Items.Add("Delete", ComponentType.HyperLink, HtmlButtonType.Button);
                 Column.ItemWidth = 35;
-                Column.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?RestrictId=[RestrictId]");
+                Column.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?BusinessRestrictId=[RestrictId]");
                 Column.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 Column.Image = User.CreateIcon(RunOption, "/object/Delete.png");
                 Column.AddAttribute(ItemAttribute.AdminLinks, Ultra_Type.Delete);
@@ -239,9 +239,8 @@ public static class ManageBusinessRestrict
     }
     private static ActionResult Edit(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId, int BusinessRestrictId)
     {
-        // Loads by the RestrictId request value, not by the BusinessRestrictId the dispatcher
-        // parsed; a request without RestrictId throws here.
-        using (AdvData Data = BusinessRestrictHandler.Load(User, RunOption, BaseDetail["RestrictId"]!.ToString()!))
+        // Loads by the BusinessRestrictId the dispatcher parsed.
+        using (AdvData Data = BusinessRestrictHandler.Load(User, RunOption, BusinessRestrictId.ToString()))
         {
             // Only the first row is read; when no row exists the user gets "record does not
             // exist".
@@ -271,9 +270,8 @@ public static class ManageBusinessRestrict
             // An empty Confirm deletes nothing and answers "nothing to delete".
             if (BaseDetail["Confirm"]!.ToString() != "")
             {
-                // Deletes by the RestrictId request value, while the confirm form below posts
-                // BusinessRestrictId and not RestrictId.
-                SqlResult Result = BusinessRestrictHandler.Delete(User, RunOption, BaseDetail["RestrictId"]!.ToString()!);
+                // Deletes by the BusinessRestrictId that the confirm form below posts.
+                SqlResult Result = BusinessRestrictHandler.Delete(User, RunOption, BusinessRestrictId.ToString());
                 if (Result.ResultType == ResultType.Success)
                 {
                    // The success text is followed by the script that reloads the restriction list.

@@ -173,4 +173,14 @@ public class BusinessProgramObjectJobsTests
         Assert.Equal("the action", Portal.Scalar("select DetailAction from ObjectDetails where DetailName='OrganismJob' and Deleted=0"));
         Assert.Equal("the value", Portal.Scalar("select DetailValue from ObjectDetails where DetailName='OrganismJob' and Deleted=0"));
     }
+
+    [Fact]
+    public async Task BusinessRestrictionIsDeletedByItsConfirmForm()
+    {
+        Assert.Contains("Data_Saved", await Post("/admin/business/restrict/save/", ("BusinessId", "1"), ("RestrictIPAddress", "10.9.8.7")));
+        object Id = Portal.Scalar("select BusinessRestrictId from BusinessRestricts where RestrictIPAddress='10.9.8.7' and Deleted=0");
+        // The confirm form posts Confirm, BusinessId and BusinessRestrictId.
+        Assert.Contains("Data_Deleted", await Post("/admin/business/restrict/delete/", ("Confirm", "true"), ("BusinessId", "1"), ("BusinessRestrictId", Id.ToString())));
+        Assert.Equal(true, Portal.Scalar("select Deleted from BusinessRestricts where BusinessRestrictId=" + Id));
+    }
 }
