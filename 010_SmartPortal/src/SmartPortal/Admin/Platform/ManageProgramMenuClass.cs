@@ -663,6 +663,10 @@ namespace SmartPortal.Admin.Platform
                     Temp.Value = new ActionResult("true");
                     Temp = Form.Items.Add("ProgramId", ComponentType.Hidden);
                     Temp.Value = new ActionResult(SelectProgram.ProgramId.ToString());
+                    Temp = Form.Items.Add("Platform", ComponentType.Hidden);
+                    Temp.Value = new ActionResult(((int)Platform).ToString());
+                    Temp = Form.Items.Add("ApplicationClassId", ComponentType.Hidden);
+                    Temp.Value = new ActionResult(MenuClass.ApplicationClassId.ToString());
 
                     Temp = Form.Items.Add("ProgramMenuClassId", ComponentType.Hidden);
                     Temp.Value = new ActionResult(ProgramMenuClassId.ToString());
@@ -766,7 +770,7 @@ namespace SmartPortal.Admin.Platform
 
                     Button = Buttons.Items.Add("QuickView", SystemElementType.Link);
                     Button.Image = new AdvObjectImage(User.GetIcon(RunOption, "/images/QuickView.png"));
-                    Button.Action = User.CreateUrl(RunOption, BaseUrl, "/app/" + CreateUrl(SelectProgram.ProgramId, (PlatformType)ThisPlatform, MenuClass));
+                    Button.Action = User.CreateUrl(RunOption, BaseUrl, "/application/" + CreateUrl(SelectProgram.ProgramId, (PlatformType)ThisPlatform, MenuClass));
                     Button.Title = new AdvObjectPart(User.Title(Titles.ApplicationMenu));
                 }
 
