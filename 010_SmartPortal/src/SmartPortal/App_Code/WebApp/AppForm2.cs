@@ -34,7 +34,7 @@ namespace SmartPortal.App_Code.WebApp
             }
             using (SmartPlatform.Ultra Ultra = new SmartPlatform.Ultra(Result.ToString(), null))
             {
-                using (AdvData AdvData = JsonCompiler.ToData(User, RunOption, BaseDetail["Items"].Items, BaseDetail["Items"].Items.Count))
+                using (AdvData AdvData = JsonCompiler.ToData(User, RunOption, BaseDetail["Items"].Items, BaseDetail["Items"].Items?.Count ?? 0))
                 {
                     return Ultra.Compile(User, RunOption, AdvData, null, BaseDetail.GetList());
                 }
