@@ -229,8 +229,8 @@ namespace SmartPortal.Businesses
                     {
                         if (business.IsInitial && business.Groups != null)
                         {
-                            // The group lookup is keyed by item.UserId.
-                            var group = business.Groups[item.UserId];
+                            // The group lookup is keyed by the group id.
+                            var group = business.Groups[(int)Group.GroupId];
                             if (group != null)
                             {
                                 ActionMessage outMessage;
@@ -260,8 +260,8 @@ namespace SmartPortal.Businesses
                 {
                     if (business.IsInitial && business.Groups != null)
                     {
-                        // The group lookup is keyed by the deleted UserRoleId.
-                        var group = business.Groups[UserRoleId];
+                        // The group lookup is keyed by the group id.
+                        var group = business.Groups[(int)Group.GroupId];
                         if (group != null)
                         {
                             ActionMessage outMessage;
