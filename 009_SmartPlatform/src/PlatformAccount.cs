@@ -190,7 +190,7 @@ internal static class PlatformAccount {
         string LogoutRedirectUrl;
         if (BaseDetail != null && BaseDetail["redirect"] != null) {
             LogoutRedirectUrl = BaseDetail["redirect"].ToString();
-            if (!LogoutRedirectUrl.StartsWith('/')) {
+            if (!LogoutRedirectUrl.StartsWith('/') || LogoutRedirectUrl.StartsWith("//") || LogoutRedirectUrl.StartsWith("/\\")) {
                 LogoutRedirectUrl = Application.DefaultPlatformUrl + LogoutRedirectUrl;
             }
         } else

@@ -270,7 +270,7 @@ namespace SmartPortal
       if (BaseDetail != null && BaseDetail["redirect"] != null)
       {
         template = BaseDetail["redirect"].ToString();
-        if (!template.StartsWith('/'))
+        if (!template.StartsWith('/') || template.StartsWith("//") || template.StartsWith("/\\"))
           template = Application.DefaultPlatformUrl + template;
       }
       else
@@ -626,7 +626,7 @@ namespace SmartPortal
       if (BaseDetail != null && BaseDetail["redirect"] != null)
       {
         template = BaseDetail["redirect"].ToString();
-        if (!template.StartsWith('/'))
+        if (!template.StartsWith('/') || template.StartsWith("//") || template.StartsWith("/\\"))
           template = Application.DefaultPlatformUrl + template;
       }
       else
