@@ -54,7 +54,7 @@ public static class UltraBackup
         int ConnectionEndPosition = ConnectionString.IndexOf(";", ConnectionPosition);
         if (ConnectionEndPosition < 0) ConnectionEndPosition = ConnectionString.Length;
         DatabaseName = ConnectionString.Substring(9 + ConnectionPosition, ConnectionEndPosition - ConnectionPosition - 9);
-        string BackupName = "Data" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-mm-dd");
+        string BackupName = "Data" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-MM-dd");
         BackupFolder = @"\Files\Backup\";
         string BackupPath = BackupFolder + DatabaseName + "_" + BackupName + ".bak";
         try
@@ -90,7 +90,7 @@ public static class UltraBackup
     }
     public static ActionResult CreateFile(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        string FileName = "File" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-mm-dd") + ".zip";
+        string FileName = "File" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-MM-dd") + ".zip";
         string FilePath = @"\Files\Backup\";
         try
         {

@@ -174,7 +174,7 @@ public static class UltraPlatformBackup
     {
         //File2016 - 01 - 22.zip خط زیر نام گذاری می کند و
         //در آدرس زیر ذخیره می کند
-        string filename = "File" + AdvDate.ToString(User, RunOption, CalendarType.Gregorian, DateTime.Now, "yyyy-mm-dd") + ".zip";
+        string filename = "File" + AdvDate.ToString(User, RunOption, CalendarType.Gregorian, DateTime.Now, "yyyy-MM-dd") + ".zip";
 
         //در اینجا تعیین می شود که فایل زیپ در کدام دایرکتوری ذخیره شود
         string BackupPath = @"\files\backup\";

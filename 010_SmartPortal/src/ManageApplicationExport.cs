@@ -110,7 +110,7 @@ public static class ManageApplicationExport
             // The date text comes from AdvDate with calendar type 3 and the given pattern. Exports
             // that produce the same text on one day use the same name, and the file written later
             // lands on the earlier one's path.
-            string xfile = "Application" + AdvDate.ToString(User, RunOption, (CalendarType)3, DateTime.Now, "yyyy-mm-dd") + ".json";
+            string xfile = "Application" + AdvDate.ToString(User, RunOption, (CalendarType)3, DateTime.Now, "yyyy-MM-dd") + ".json";
             string xpath = "/Files/Backup/";
 
             // The save result is not checked. The link is shown even if writing the file failed.

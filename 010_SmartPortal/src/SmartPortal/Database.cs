@@ -284,10 +284,10 @@ namespace SmartPortal
             // branch is never reached.
             if (Json != null)
             {
-                // The date pattern uses "mm", which in .NET custom formats is minutes, not month;
+                // The date pattern is year-month-day;
                 // the name is the program name followed directly by the formatted solar date, with
                 // no separator, then ".json".
-                string filename = SelectProgram.ProgramName + AdvDate.ToString(User, RunOption, CalendarType.Solar, DateTime.Now, "yyyy-mm-dd") + ".json";
+                string filename = SelectProgram.ProgramName + AdvDate.ToString(User, RunOption, CalendarType.Solar, DateTime.Now, "yyyy-MM-dd") + ".json";
                 string Path = "/Files/Backup/";
 
                 // The save result is not checked; the download link below is returned whether or
