@@ -417,9 +417,11 @@ namespace SmartPortal.Manage
             {
                 return UltraPage.ShowAccess(User, RunOption, PlatformObject.UserMessage, Titles.Message, Messages.AccessDeniedForInsert, BaseUrl, BaseUrl + "/insert/", BaseDetail);
             }
-            // The outcome of the save is not inspected. The success message is returned
-            // regardless.
+            // The outcome of the save decides whether the success or the failure message is
+            // returned.
             SqlResult ResultSql = UserMessageHandler.SaveMessage(User, RunOption, BaseDetail);
+            if (ResultSql.ResultType != ResultType.Successful)
+                return new ActionResult(User.Message(Messages.CanNotSabt));
             return new ActionResult(User.Message(Messages.IsSabt));
         }
         private static ActionResult DeleteMessage(in AdvUser User, in RunOption RunOption, in Parameters BaseDetail)
@@ -502,18 +504,20 @@ namespace SmartPortal.Manage
             // BaseDetail is cleared and reused to collect one entry per feed item, keyed by title
             // with the link as value. This discards the original request parameters.
             BaseDetail.Clear();
-            while (reader.Read())
+            bool Consumed = false;
+            while (Consumed || reader.Read())
             {
+                Consumed = false;
                 if (reader.NodeType == System.Xml.XmlNodeType.Element)
                 {
                     // In_Rss limits field capture to inside <item>, so the channel's own title and
                     // link are not taken as an item.
                     if (reader.Name == "item") { Rss = new RssItem(); In_Rss = true; }
-                    else if (reader.Name == "title" & In_Rss) Rss.title = reader.ReadElementContentAsString();
-                    else if (reader.Name == "link" & In_Rss) Rss.link = reader.ReadElementContentAsString();
-                    else if (reader.Name == "description" & In_Rss) Rss.description = reader.ReadElementContentAsString();
-                    else if (reader.Name == "pubDate" & In_Rss) Rss.pubDate = reader.ReadElementContentAsString();
-                    else if (reader.Name == "author" & In_Rss) Rss.author = reader.ReadElementContentAsString();
+                    else if (reader.Name == "title" & In_Rss) { Rss.title = reader.ReadElementContentAsString(); Consumed = true; }
+                    else if (reader.Name == "link" & In_Rss) { Rss.link = reader.ReadElementContentAsString(); Consumed = true; }
+                    else if (reader.Name == "description" & In_Rss) { Rss.description = reader.ReadElementContentAsString(); Consumed = true; }
+                    else if (reader.Name == "pubDate" & In_Rss) { Rss.pubDate = reader.ReadElementContentAsString(); Consumed = true; }
+                    else if (reader.Name == "author" & In_Rss) { Rss.author = reader.ReadElementContentAsString(); Consumed = true; }
                 }
                 else if (reader.NodeType == System.Xml.XmlNodeType.EndElement)
                 {
