@@ -501,7 +501,8 @@ public static class ManageApplication
     {
         using (Parameters Detail = new Parameters())
         {
-            Detail.Add("IsOption", "True");
+            Detail.Add("IsProgram", "True");
+            Detail.Add("IsSetting", "True");
             Detail.Add("IsDefault", "True");
             Detail.Add("IsCache", "True");
             Detail.Add("IsObject", "True");
