@@ -316,6 +316,7 @@ namespace SmartPortal
                 }
                 using (var page = new AdvObjectItem("PageLinks", ComponentType.Links))
                 {
+                    page.Items = new AdvObjectItems();
                     // Back
                     var links = page.Items.Add("Back", ComponentType.HtmlButton, HtmlButtonType.Button);
                     links.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl) + "?BusinessId=" + BusinessId);
@@ -338,7 +339,7 @@ namespace SmartPortal
                 var result = BusinessParameterHandler.Save(User, RunOption, data);
                 if (result.ResultType == ResultType.Successfully)
                 {
-                    return JavaScript.CloseDialog("-1").Append(JavaScript.ShowPage(BaseUrl)?.ToString() + "?BusinessId=" + BusinessId);
+                    return JavaScript.CloseDialog("-1").Append(JavaScript.ShowPage(BaseUrl + "?BusinessId=" + BusinessId)?.ToString());
                 }
                 return JavaScript.ShowNotice(User, RunOption, LogType.Error, Titles.Error, result);
             }
