@@ -365,6 +365,7 @@ namespace SmartPortal
                 using (AdvObjectItem aoForm = new AdvObjectItem("Form", ComponentType.Form))
                 {
                     aoForm.Items = new AdvObjectItems();
+                    aoForm.Action = User.CreateUrl(RunOption, BaseUrl, "/enterTotal/?Confirm=True");
 
                     aoForm.Class.Append(PlatformClass.Register);
 
