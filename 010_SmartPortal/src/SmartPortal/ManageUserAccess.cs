@@ -146,9 +146,8 @@ namespace SmartPortal
                      
                     if(sqlResult.ResultType==ResultType.Successful)
                     {
-                        // sqlResult is overwritten on each rule save, so only the last rule's
-                        // outcome decides the reply below. A rule save that fails before a later
-                        // one succeeds is reported as success.
+                        // Every rule is saved, and the first failed rule save is kept in
+                        // sqlResult so it decides the reply below.
                         for(int i=0;i<BaseDetail.Count;i++)
                         {
                             if(BaseDetail[i].Name.StartsWith("Rule"))
@@ -158,7 +157,9 @@ namespace SmartPortal
                                 // StartsWith test is looser than that prefix, so any field
                                 // beginning with "Rule" reaches SaveRules, and a name for another
                                 // user id keeps its prefix intact.
-                                sqlResult=UserAccessHandler.SaveRules(User,RunOption,UserId,BaseDetail[i].Name.Replace("Rule_"+UserId.ToString()+"_",""),BaseDetail[i].ToString(),BaseDetail.GetList());
+                                SqlResult ruleResult=UserAccessHandler.SaveRules(User,RunOption,UserId,BaseDetail[i].Name.Replace("Rule_"+UserId.ToString()+"_",""),BaseDetail[i].ToString(),BaseDetail.GetList());
+                                if(sqlResult.ResultType==ResultType.Successful)
+                                    sqlResult=ruleResult;
                             
                             }
                         }
