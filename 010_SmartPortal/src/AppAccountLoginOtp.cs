@@ -355,7 +355,7 @@ public class AppAccountLoginOtp
             // Login Link
             AdvObjectItem logout = oForm.Items.Add("Logout", ComponentType.LABEL, HtmlLabelType.BUTTON);
             logout.Value = new ActionResult(User.Title(Titles.MODULE_USER_RESTART));
-            logout.Action = User.CreateUrl(RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/logout/?security=" + Request.RequestCode));
+            logout.Action = User.CreateUrl(RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/logout/?security=" + Request.RequestValue));
             logout.AddAttribute(ItemAttribute.HTMLTYPE, Ultra_Type.USER.ToString());
             AdvObjectItem divResult = oForm.Items.Add("divLoginResult", ComponentType.DIVISION, HtmlDivisionType.ROW);
 

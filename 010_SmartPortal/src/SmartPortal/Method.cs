@@ -630,13 +630,13 @@ namespace SmartPortal
 
                         AdvObjectItem More = ItemForm.Items.Add("selection", ComponentType.Label, HtmlLabelType.Button);
                         More.Value = new ActionResult(User.Title(Titles.Selection));
-                        // The selection and logout links carry RequestCode, not RequestValue.
-                        More.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl), "/selection/" + "?security=" + Request.RequestCode);
+                        // The selection and logout links carry RequestValue, the same value as the hidden Security field.
+                        More.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl), "/selection/" + "?security=" + Request.RequestValue);
                         More.AddAttribute(ItemAttribute.DataType, HtmlDataTypeType.Link.ToString());
 
                         AdvObjectItem Logout = ItemForm.Items.Add("Logout", ComponentType.Label, HtmlLabelType.Button);
                         Logout.Value = new ActionResult(User.Title(Titles.Exit));
-                        Logout.Action = User.CreateUrl(RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/logout/" + "?security=" + Request.RequestCode));
+                        Logout.Action = User.CreateUrl(RunOption, UltraUrl.Combine(Application.DefaultUserUrl, "/logout/" + "?security=" + Request.RequestValue));
                         Logout.AddAttribute(ItemAttribute.DataType, HtmlDataTypeType.Link.ToString());
 
                         AdvObjectItem Result = ItemForm.Items.Add("divLoginResult", ComponentType.Division, HtmlDivisionType.Inline);
