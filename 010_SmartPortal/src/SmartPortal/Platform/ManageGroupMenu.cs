@@ -141,6 +141,28 @@ namespace SmartPortal.Platform
             return "?ProgramId=" + ProgramId + "&GroupId=" + GroupId + "&Platform=" + ((int)Platform).ToString();
         }
 
+        private static MenuType ToMenuType(string Action)
+        {
+            switch (Action.ToLower())
+            {
+                case "main": return MenuType.MainMenu;
+                case "profile": return MenuType.ProfileMenu;
+                case "application": return MenuType.ApplicationMenu;
+                default: return MenuType.QuickMenu;
+            }
+        }
+
+        private static string MenuPath(MenuType Menu)
+        {
+            switch (Menu)
+            {
+                case MenuType.MainMenu: return "main";
+                case MenuType.ProfileMenu: return "profile";
+                case MenuType.ApplicationMenu: return "application";
+                default: return "quick";
+            }
+        }
+
         private static ActionResult Show(AdvUser User, RunOption RunOption, Parameters BaseDetail, UserGroup Group, int ProgramId, PlatformType Platform)
         {
             using (AdvObjectItem BackLinks = new AdvObjectItem("PageLinks", ComponentType.members))
@@ -148,7 +170,7 @@ namespace SmartPortal.Platform
                 // The action name is lower-cased before the enum lookup. If the lookup fails, the
                 // menu type falls back to QuickMenu, so an unknown name shows the quick menu
                 // rather than an error.
-                MenuType Menu = Code.ToEnum(Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl).ToLower(), MenuType.QuickMenu);
+                MenuType Menu = ToMenuType(Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl));
 
                 // Group.GroupId is passed together with a literal 0. The menu is loaded by group
                 // for the chosen program, platform and menu type.
@@ -442,8 +464,8 @@ namespace SmartPortal.Platform
                             {
                                 // After a successful delete, the browser is sent back to the list
                                 // for that menu type. For example, the path might be BaseUrl +
-                                // "MainMenu/?ProgramId=…&MenuType=…".
-                                return JavaScript.ShowNotice(LogType.GOOD, User.Title(Titles.SuccessTitle), User.Message(Messages.DeleteSuccess), "").Append(JavaScript.ShowPage(BaseUrl + Menu.MenuType.ToString() + "/" + MenuUrl, ""));
+                                // "main/?ProgramId=…&MenuType=…".
+                                return JavaScript.ShowNotice(LogType.GOOD, User.Title(Titles.SuccessTitle), User.Message(Messages.DeleteSuccess), "").Append(JavaScript.ShowPage(BaseUrl + MenuPath(Menu.MenuType) + "/" + MenuUrl, ""));
                             }
                             else
                             {
