@@ -489,7 +489,7 @@ public class Startup
                     Buffer.Append(ex.StackTrace);
                 }
                 Application.ApplicationLog.Append(LogType.System, Application.Title(Titles.System), Buffer.ToString());
-                await ResponseWriteAsync(context, System.Net.WebUtility.HtmlEncode(Buffer.ToString()));
+                await ResponseWriteAsync(context, Application.Message(Messages.SystemFailed, null));
             }
         });
     }
