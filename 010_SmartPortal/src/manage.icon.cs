@@ -143,7 +143,10 @@ static internal class ManageApplicationIcon
     /// fields, and on success the page is sent back to the list at BaseUrl.
     /// </summary>
     static private ActionResult Save(AdvUser User, RunOption RunOption, Parameters BaseDetail)
-    {   using(ApplicationIcon ApplicationIcon=new ApplicationIcon(BaseDetail.GetList()))
+    {   int SaveIconId;
+        if((BaseDetail.IsNullOrEmpty("ApplicationIconId")==true || int.TryParse(BaseDetail["ApplicationIconId"].ToString(), out SaveIconId)==false || SaveIconId<=0) && RunOption.CheckAccess(User, AccessRole.Insert)==false)
+            return JavaScript.ShowNotice(User, LogType.Warning, Titles.Insert_Deny, Messages.Insert_Deny);
+        using(ApplicationIcon ApplicationIcon=new ApplicationIcon(BaseDetail.GetList()))
         {   using(SqlResult objResult=ApplicationIconHandler.Save(User, RunOption, ApplicationIcon))
             {   if(objResult.ResultType==ResultType.Successful)
                     return JavaScript.ShowNotice(User, LogType.Creation, Titles.Successful, Messages.Updated).Append(JavaScript.ShowPage(BaseUrl, ""));
@@ -162,9 +165,12 @@ static internal class ManageApplicationIcon
             objForm.Action=User.CreateUrl(RunOption, BaseUrl);
             objForm.Class.Append(PlatformClass.Row_Align_Item_Stretch);
 
-            // The hidden key is given no value here, so any id it carries must come from the
-            // compile step. Insert and edit share this form.
+            // The hidden key carries the icon's own id, so Save can tell an edit from an insert.
+            // Insert and edit share this form.
             AdvObjectItem objApplicationIconId=objForm.Items.Add("ApplicationIconId", ComponentType.Hidden);
+            objApplicationIconId.Value=new ActionResult(Icon.ApplicationIconId.ToString());
+            AdvObjectItem objIconCode=objForm.Items.Add("IconCode", ComponentType.Hidden);
+            objIconCode.Value=new ActionResult(Icon.IconCode);
 
             AdvObjectItem objIconSource=objForm.Items.Add("IconSource", ComponentType.TextBox);
             objIconSource.Title=new AdvObjectPart(User.Title(Titles.Source));
@@ -325,13 +331,17 @@ static internal class ManageApplicationIcon
 
     /// <summary>
     /// Exports one icon wrapped in an "Icons" array, so a single export has the same shape as
-    /// ExportAll. Unlike ExportAll, a null json from SaveToJson is not checked here.
+    /// ExportAll. As in ExportAll, a null json from SaveToJson shows its message.
     /// </summary>
     static private ActionResult Export(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ApplicationIconId)
     {   using(ApplicationIcon ApplicationIcon = ApplicationIconHandler.Open(User, RunOption, ApplicationIconId))
-        {   ActionMessage ActionMessage;
+        {   if(ApplicationIcon == null)
+                return UltraPage.ShowNote(User, RunOption, ResultType.Fail, Titles.NotExist, Messages.Non_Existed, Suggestions.Guide, "", "");
+            ActionMessage ActionMessage;
             using(Json json = ApplicationIconHandler.SaveToJson(User, RunOption, ApplicationIcon, out ActionMessage))
-            {   Json objJson = new Json();
+            {   if(json == null)
+                    return UltraPage.ShowError(User, RunOption, ActionMessage);
+                Json objJson = new Json();
                 JsonItem Items = objJson.Add("Icons", "");
                 Items.Type = DataType.Array;
                 Items.Items = new JsonArray();
