@@ -71,8 +71,8 @@ static public class ManageApplicationLogs
             SMS.AddAttribute(ItemAttribute.AdvSuggestMinimum, 3);
 
             AdvObjectItem TaskLog=Section.Items.Add("TaskLogs", ComponentType.Span);
-            // TaskLogs reads UserLogHandler.Count, the same source as UserLogs.
-            TaskLog.Value=new ActionResult(UserLogHandler.Count(User, RunOption).ToString());
+            // TaskLogs reads TaskLogHandler.CountOfTaskLogs.
+            TaskLog.Value=new ActionResult(TaskLogHandler.CountOfTaskLogs(User, RunOption).ToString());
             TaskLog.Title=new AdvObjectPart(User.Title(Titles.Work));
             TaskLog.AddAttribute(ItemAttribute.AdvSuggestMinimum, 3);
 
