@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
+using System.Runtime.CompilerServices;
 
 public class PrintUrl : AdvForm
 {
@@ -39,6 +40,7 @@ public class PrintUrl : AdvForm
 
     }
 
+    [MethodImpl(MethodImplOptions.Synchronized)]
     public static ActionResult _Print(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
         string Url = "";
@@ -49,7 +51,6 @@ public class PrintUrl : AdvForm
             Url = BaseDetail["PrintUrl"].ToString();
 
         if (Url == HistoryUrl) return new ActionResult(User.Message((Messages)230), ResultType.Code200);
-        HistoryUrl = Url;
 
         string PrintType = "0";
         if (BaseDetail["PrintType"] != null)
@@ -90,6 +91,7 @@ public class PrintUrl : AdvForm
                     if (BaseDetail["PrintName"] != null)
                         pd.PrinterSettings.PrinterName = BaseDetail["PrintName"].ToString();
                     pd.Print();
+                    HistoryUrl = Url;
 
                     return new ActionResult("Print Ok", ResultType.Code200);
                 }
@@ -130,10 +132,13 @@ public class PrintUrl : AdvForm
 
                 if (httpResponse.StatusCode == System.Net.HttpStatusCode.OK)
                 {                    
+                    System.IO.MemoryStream ms = new System.IO.MemoryStream();
                     using (System.IO.StreamReader sr = new System.IO.StreamReader(httpResponse.GetResponseStream()))
                     {
-                        BaseImage = Image.FromStream(sr.BaseStream, true, false);
+                        sr.BaseStream.CopyTo(ms);
                     }
+                    ms.Position = 0;
+                    BaseImage = Image.FromStream(ms, true, false);
                     Application.Savelog(User, RunOption, LogType.Trace, ResultType.Technical, "Print", "download:" + URL, "");
                     if (BaseImage != null)
                         Application.Savelog(User, RunOption, LogType.Trace, ResultType.Technical, "Print", "Image Size:" + BaseImage.Size.Width.ToString()+"*"+ BaseImage.Size.Height.ToString(), "");

@@ -23,8 +23,8 @@ public class PrintPluginTests
     {
         string Image = Portal.Url + "/platform/barcode2d/?d=print-" + System.Guid.NewGuid().ToString("N");
         Assert.Equal("Error Print", await PluginTests.Post(Portal, "/platform/print/", ("PrintUrl", Image), ("PrintName", "NoSuchPrinter"), ("PrintWidth", "300"), ("PrintHeight", "300")));
-        // The second request for the same address is answered without fetching or printing.
-        Assert.DoesNotContain("Print", await PluginTests.Post(Portal, "/platform/print/", ("PrintUrl", Image), ("PrintName", "NoSuchPrinter")));
+        // A print that failed is tried again for the same address.
+        Assert.Equal("Error Print", await PluginTests.Post(Portal, "/platform/print/", ("PrintUrl", Image), ("PrintName", "NoSuchPrinter")));
         // An address that does not answer stops before the printer.
         string Nothing = "http://127.0.0.1:" + PluginTests.FreePort(IPAddress.Loopback) + "/label.png";
         Assert.Equal("Error Print in Download", await PluginTests.Post(Portal, "/platform/print/", ("PrintUrl", Nothing), ("PrintName", "NoSuchPrinter")));
