@@ -264,12 +264,13 @@ public static class RfidUHF
     {
         using (DetailList Detail = new DetailList())
         {
-            // When the flag is unset, Status and Message are added here and the code still carries
-            // on. It then tries to connect and adds its own result afterwards.
+            // When the flag is unset, Status and Message are added here and the result is
+            // returned at once.
             if (!DemoPublic.Enabel_flg)
             {
                 Detail.Add("Status", "Error");
                 Detail.Add("Message", User.Message(RfidMessages.ErrorFindDevice));
+                return new ActionResult(Detail.SaveToJson());
             }
 
             if (!PublicFunction.GetConnectStatus())
