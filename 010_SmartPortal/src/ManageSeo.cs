@@ -324,7 +324,7 @@ private static string BaseUrl = "/admin/seo/";
               string Url = BaseDetail["AnalyzeUrl"].ToString();
 
               string Prefix = "";
-              if (RunOption.Page.Context.Request.Host.Port == 80 || RunOption.Page.Context.Request.Host.Port == 443)
+              if (!RunOption.Page.Context.Request.Host.Port.HasValue || RunOption.Page.Context.Request.Host.Port == 80 || RunOption.Page.Context.Request.Host.Port == 443)
                   Prefix = RunOption.Page.Context.Request.Scheme + "://" + RunOption.Page.Context.Request.Host.Host;
               else
                   Prefix = RunOption.Page.Context.Request.Scheme + "://" + RunOption.Page.Context.Request.Host.Value + ":" + RunOption.Page.Context.Request.Host.Port.Value.ToString();
