@@ -49,10 +49,12 @@ public static class UltraBackup
         string BackupFolder = "";
         string DatabaseName = "";
         string ConnectionString = Application.GetDecryptConnection(User.Business(RunOption).ConnectionString);
-        int ConnectionPosition = ConnectionString.IndexOf("database");
+        int ConnectionPosition = ConnectionString.IndexOf("database", StringComparison.OrdinalIgnoreCase);
+        if (ConnectionPosition < 0) return new ActionResult(ResultType.Error, User.Message(Messages.ErrorInBackup));
         int ConnectionEndPosition = ConnectionString.IndexOf(";", ConnectionPosition);
+        if (ConnectionEndPosition < 0) ConnectionEndPosition = ConnectionString.Length;
         DatabaseName = ConnectionString.Substring(9 + ConnectionPosition, ConnectionEndPosition - ConnectionPosition - 9);
-        string BackupName = "Data" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-mm-dd");
+        string BackupName = "Data" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-MM-dd");
         BackupFolder = @"\Files\Backup\";
         string BackupPath = BackupFolder + DatabaseName + "_" + BackupName + ".bak";
         try
@@ -88,7 +90,7 @@ public static class UltraBackup
     }
     public static ActionResult CreateFile(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        string FileName = "File" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-mm-dd") + ".zip";
+        string FileName = "File" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-MM-dd") + ".zip";
         string FilePath = @"\Files\Backup\";
         try
         {

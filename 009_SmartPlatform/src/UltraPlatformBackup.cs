@@ -94,10 +94,10 @@ public static class UltraPlatformBackup
             //جدا سازی رشته اتصال و مشخص سازی آدرس مسیر و نام پایگاه داده
             string DataBaseConnection = Connection.Connection;
 
-            // The search for "database" is case-sensitive and takes the 9 characters after its
+            // The search for "database" ignores case and takes the 9 characters after its
             // start as "database=". For example "database=Shop;" gives "Shop". Without a following
             // ';' the name and address stay null.
-            int idbname = DataBaseConnection.IndexOf("database");
+            int idbname = DataBaseConnection.IndexOf("database", StringComparison.OrdinalIgnoreCase);
 
             if (idbname > -1)
             {
@@ -174,7 +174,7 @@ public static class UltraPlatformBackup
     {
         //File2016 - 01 - 22.zip خط زیر نام گذاری می کند و
         //در آدرس زیر ذخیره می کند
-        string filename = "File" + AdvDate.ToString(User, RunOption, CalendarType.Gregorian, DateTime.Now, "yyyy-mm-dd") + ".zip";
+        string filename = "File" + AdvDate.ToString(User, RunOption, CalendarType.Gregorian, DateTime.Now, "yyyy-MM-dd") + ".zip";
 
         //در اینجا تعیین می شود که فایل زیپ در کدام دایرکتوری ذخیره شود
         string BackupPath = @"\files\backup\";

@@ -81,14 +81,14 @@ public static class ManageApplicationExport
 
     internal static ActionResult All(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        // xJson is used at Add before its null check further down. The check further down only
+        // xJson is checked before Add and again further down. The check further down only
         // guards the file write.
         Json? xJson = Application.ApplicationInfo.ToJson();
         // The four true flags are passed straight through to ObjectHandler.Loads. If no objects
         // load, the export is written without an "Objects" entry and no error is shown.
         AdvObjects? xObjects = ObjectHandler.Loads(User, RunOption, Application.ApplicationProgram, true, true, true, true);
 
-        if (xObjects.IsNotNull())
+        if (xObjects.IsNotNull() && xJson.IsNotNull())
         {
             JsonItem _ji_item = xJson.Add("Objects", "");
             // The entry is created with an empty value. Its type is then set and its items filled
@@ -110,7 +110,7 @@ public static class ManageApplicationExport
             // The date text comes from AdvDate with calendar type 3 and the given pattern. Exports
             // that produce the same text on one day use the same name, and the file written later
             // lands on the earlier one's path.
-            string xfile = "Application" + AdvDate.ToString(User, RunOption, (CalendarType)3, DateTime.Now, "yyyy-mm-dd") + ".json";
+            string xfile = "Application" + AdvDate.ToString(User, RunOption, (CalendarType)3, DateTime.Now, "yyyy-MM-dd") + ".json";
             string xpath = "/Files/Backup/";
 
             // The save result is not checked. The link is shown even if writing the file failed.

@@ -221,8 +221,12 @@ static class ManageThemes
 
     public static ActionResult SelectThemes(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Update))
+            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, User.Title(Titles.Manage), User.Message(Messages.Update_Access_Denied), "", "", "");
         string Themes = BaseDetail["Themes"].ToString();
         string ThemesType = BaseDetail["ThemesType"].ToString();
+        if (!IsThemeName(Themes))
+            return JavaScript.ShowNotice(LogType.Warnning, User.Title(Titles.Theme_Manager), User.Message(Messages.Themes_Not_Found), "");
         ApplicationSettingHandler.SaveSetting(User, RunOption, ThemesType + "Themes", Themes, true);
         User.Business(RunOption).InitialSetting(User, RunOption);
         return new ActionResult(User.Message(Messages.Successful));
@@ -607,6 +611,8 @@ static class ManageThemes
                 return JavaScript.ShowNotice(User, LogType.Error, Titles.Unsuccessful, Messages.NotSuccessful, Result.Note);
             return JavaScript.ShowNotice(User, LogType.Error, Titles.Unsuccessful, Messages.NotSuccessful);
         }
+        if (!RunOption.CheckAccess(User, AccessRole.Update))
+            return UltraPage.ShowNote(User, RunOption, ResultType.NotFound, User.Title(Titles.Manage), User.Message(Messages.Update_Access_Denied), "", "", "");
         string TPath = UltraUrl.Combine(Application.DefaultThemesUrl, Themes, "/default.htm");
         AdvResult ResultHistory = Application.Files.SaveHistory(User, RunOption, TPath);
         if (ResultHistory.ResultType != ResultType.Successfully)

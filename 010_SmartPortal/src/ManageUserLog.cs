@@ -229,13 +229,13 @@ internal static class ManageUserLog
         string FromDate = BaseDetail["FromDate"] == null ? "" : BaseDetail["FromDate"].ToString();
         string ToDate = BaseDetail["ToDate"] == null ? "" : BaseDetail["ToDate"].ToString();
         // The date filter applies only when both ends are given. A single FromDate or ToDate is
-        // ignored. Both are parsed with the user's calendar, then written as short date strings
+        // ignored. Both are parsed with the user's calendar, then written as yyyyMMdd strings
         // between quotes.
         if (FromDate != "" && ToDate != "")
         {
             DateTime MyFromDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), FromDate, out ActionMessage NoteFromDate);
             DateTime MyToDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), ToDate, out ActionMessage NoteToDate);
-            Query.Append("and(LogDate between " + Code.Quote(MyFromDate.ToShortDateString(), "'") + " and " + Code.Quote(MyToDate.ToShortDateString(), "'") + ")");
+            Query.Append("and(LogDate >= " + Code.Quote(MyFromDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), "'") + " and LogDate < " + Code.Quote(MyToDate.AddDays(1).ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), "'") + ")");
             // The raw request strings are passed on for paging, not the parsed dates, so the next
             // page parses them again in the same calendar.
             paging.Append("&FromDate=" + FromDate + "&ToDate=" + ToDate);
@@ -248,9 +248,7 @@ internal static class ManageUserLog
         // by asc or desc, in any case. "LogDate desc" passes. Anything with commas, brackets or
         // extra words is replaced by the default.
         if (!Regex.IsMatch(OrderBy, @"^\w+(\s+(asc|desc))?$", RegexOptions.IgnoreCase)) OrderBy = "UserLogId desc";
-        // The where clause is built only when at least one filter was added. With no filters the
-        // query text passed to Loads stays empty.
-        if (Query.Length != 0)
+        // The where clause is always built, so deleted entries stay hidden even with no filters.
         {
             Query = new StringBuilder(" where (Deleted=0)" + Query.ToString());
         }
@@ -328,10 +326,10 @@ internal static class ManageUserLog
                         // below to work out the starting row number.
                         Grid.AddAttribute(ItemAttribute.PagingRowCount, Application.MaxRowCount);
 
-                        // Both paging events post back to BaseUrl with the filter string, which is
-                        // where the grid refresh is handled.
-                        Grid.AddEvent(ItemEvent.PagingRowCount, BaseUrl + paging);
-                        Grid.AddEvent(ItemEvent.PagingPageIndex, BaseUrl + paging);
+                        // Both paging events post back to the search action under BaseUrl with the
+                        // filter string, which is where the grid refresh is handled.
+                        Grid.AddEvent(ItemEvent.PagingRowCount, BaseUrl + "search/?" + paging);
+                        Grid.AddEvent(ItemEvent.PagingPageIndex, BaseUrl + "search/?" + paging);
 
                         // Numbering continues across pages. For example, page 3 with MaxRowCount
                         // 20 starts at row 40. Page 1 sets no start, so numbering begins at the

@@ -89,6 +89,16 @@ public class SettingsThemesLogsSlipsTests
     }
 
     [Fact]
+    public async Task DeleteYearKeepsTheVisitsOfTheLastYear()
+    {
+        foreach (string Date in new[] { "getdate()", "dateadd(year,-2,getdate())" })
+            Portal.Scalar("insert into WebLogs(WebLogTypeId,LogDate,UrlHost,UserHostAddress,IsMobileDevice,IsCrawler,BusinessId) values(1," + Date + ",'year-host','127.0.0.1',0,0," + Application.DefaultBusiness.BusinessId + ")");
+        await Post("/admin/weblog/clear/?ClearType=year&Confirm=True");
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from WebLogs where UrlHost='year-host'")));
+        Portal.Scalar("delete from WebLogs where UrlHost='year-host'");
+    }
+
+    [Fact]
     public async Task AUserLogRowHasItsDate()
     {
         await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", "1"), ("UserName", "sliplog"), ("FirstName", "Slip"), ("LastName", "Log"), ("UserEmail", "sliplog@example.com"), ("UserMobile", "09120000077"));
@@ -96,6 +106,24 @@ public class SettingsThemesLogsSlipsTests
         Assert.NotEqual(0, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Id)));
         Assert.Equal(0, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Id + " and LogDate is null")));
         await Post("/admin/user/delete/?UserId=" + Id, ("Confirm", "true"));
+    }
+
+    [Fact]
+    public async Task AProgramLogLevelsClearButtonClearsThatLevelOnly()
+    {
+        foreach (int Level in new[] { 0, 2 })
+            Portal.Scalar("insert into logs.ProgramLogs(ProgramId,LogType,LogTitle,LogText,LogDate,Deleted) values(1," + Level + ",'LevelClear','x',getdate(),0)");
+        await Post("/admin/prolog/clear/?ClearType=2&Confirm=True");
+        Assert.Equal(0, Convert.ToInt32(Portal.Scalar("select count(*) from logs.ProgramLogs where LogTitle='LevelClear' and LogType=2")));
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(*) from logs.ProgramLogs where LogTitle='LevelClear' and LogType=0")));
+    }
+
+    [Fact]
+    public async Task TheObjectLogsDeleteYearKeepsThisYearsRows()
+    {
+        Portal.Scalar("insert into logs.ObjectLogs(UserId,ProgramId,ObjectId,LogDate,LogAction,LogText,Deleted) values(2,1,0,getdate(),1,'SlipYear',0)");
+        await Post("/admin/ObjLog/clear/?ClearType=Year&Confirm=True");
+        Assert.NotNull(Portal.Scalar("select ObjectLogId from logs.ObjectLogs where LogText='SlipYear'"));
     }
 
     [Fact]
