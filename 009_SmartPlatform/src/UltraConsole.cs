@@ -21,18 +21,12 @@ internal class UltraConsole
         ActionResult ActionResult = new ActionResult("console.log(`\n");
         foreach (DetailItem Item in BaseDetail)
         {
-            ActionResult.Append(EscapeTemplateText(Item.DetailName) + ":" + EscapeTemplateText(Item.DetailValue) + "\n");
+            ActionResult.Append(UltraPlatformConsole.EscapeTemplateText(Convert.ToString(Item.DetailName)) + ":" + UltraPlatformConsole.EscapeTemplateText(Convert.ToString(Item.DetailValue)) + "\n");
         }
         ActionResult.Append("`");
 
         return JavaScript.ShowScript(ActionResult.ToString() + ")");
     }      
-
-    private static string EscapeTemplateText(object Value)
-    {
-        string Text = Value == null ? "" : Value.ToString();
-        return Text.Replace("\\", "\\\\").Replace("`", "\\`").Replace("$", "\\$");
-    }
 
     public static ActionResult ConsoleSave(AdvUser User, RunOption RunOption, string UltraCode, AdvDataRow DataRow, DetailList BaseDetail)
     {

@@ -38,7 +38,7 @@ class UltraPlatformConsole
     }
 
 
-    private static string EscapeTemplateText(string Text)
+    internal static string EscapeTemplateText(string Text)
     {
         return (Text ?? "").Replace("\\", "\\\\").Replace("`", "\\`").Replace("$", "\\$");
     }
