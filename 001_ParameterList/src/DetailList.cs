@@ -142,8 +142,7 @@ public class DetailList : Disposable
             else if (Items != null && Items.Count > 0)
             {
                 // First match wins and case is ignored, so "Name" and "name" are the same item.
-                DetailItem temp = Items.Find(x => x != null && x.DetailName != null && string.Equals(x.DetailName, name, StringComparison.OrdinalIgnoreCase));
-                return temp;
+                return Items.Find(x => x != null && x.DetailName != null && string.Equals(x.DetailName, name, StringComparison.OrdinalIgnoreCase));
             }
             else return null;
         }
