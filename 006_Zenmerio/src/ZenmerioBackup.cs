@@ -292,9 +292,7 @@ public static partial class ZenmerioBackup
                 fs.Read(fileChunk, 0, fileChunk.Length);
             }
 
-            var result = new ActionResult(User.Message(Messages.Successful));
-
-            return result;
+            return new ActionResult(User.Message(Messages.Successful));
         }
         catch (Exception e)
         {
