@@ -117,7 +117,7 @@ public class ApplicationSettings : BaseSettings, ICompare<ApplicationSettings>
                 {
                     // The name is lower-cased for lookup, which matches the stored lower-case
                     // names; the first match wins.
-                    return (ApplicationSetting)Items.Find(x => x != null && x.SettingName == SettingName.ToLower());
+                    return Items.Find(x => x != null && x.SettingName == SettingName.ToLower());
                 }
             }
 
