@@ -938,7 +938,7 @@ public class AdvDataTable : Disposable
 			}
 			if (num >= 0 && num < Count)
 			{
-				return (AdvDataRow)_Rows![num];
+				return _Rows![num];
 			}
 			return null;
 		}
