@@ -24,7 +24,7 @@ namespace BusinessRoot.taxCollector
                 using (JsonObject jsonObject = new JsonObject())
                 {
                     if (FileName.SelectBusiness)
-                        jsonObject.Add("BusinessId", ((BusinessInfo)(User.Business(RunOption))).BusinessId, FieldType.Number);
+                        jsonObject.Add("BusinessId", User.Business(RunOption).BusinessId, FieldType.Number);
                     jsonObject.Add("InvoiceId", InvoiceId, FieldType.Number);
                     using (AdvData data = User.Program(RunOption).Query(User, RunOption).ExecPro(User, RunOption, sqlOption, FileName.ProgramSchema + "Sp_SelectInvoice", jsonObject))
                     {
@@ -248,7 +248,7 @@ namespace BusinessRoot.taxCollector
                 using (JsonObject jsonObject = new JsonObject())
                 {
                     if (FileName.SelectBusiness)
-                        jsonObject.Add("BusinessId", ((BusinessInfo)(User.Business(RunOption))).BusinessId, FieldType.Number);
+                        jsonObject.Add("BusinessId", User.Business(RunOption).BusinessId, FieldType.Number);
                     jsonObject.Add("InvoiceId", InvoiceId, FieldType.Number);
                     using (AdvData data = User.Program(RunOption).Query(User, RunOption).ExecPro(User, RunOption, sqlOption, FileName.ProgramSchema + "Sp_SelectInvoiceItem", jsonObject))
                     {
@@ -419,7 +419,7 @@ namespace BusinessRoot.taxCollector
                 using (JsonObject jsonObject = new JsonObject())
                 {
                     if (FileName.SelectBusiness)
-                        jsonObject.Add("BusinessId", ((BusinessInfo)(User.Business(RunOption))).BusinessId, FieldType.Number);
+                        jsonObject.Add("BusinessId", User.Business(RunOption).BusinessId, FieldType.Number);
                     jsonObject.Add("InvoiceId", InvoiceId, FieldType.Number);
                     using (AdvData data = User.Program(RunOption).Query(User, RunOption).ExecPro(User, RunOption, sqlOption, FileName.ProgramSchema + "Sp_SelectInvoicePayment", jsonObject))
                     {
@@ -465,7 +465,7 @@ namespace BusinessRoot.taxCollector
                     // within the same 100 ns tick would get the same code.
                     InvoiceCode = DateTime.Now.ToFileTime().ToString();
                     if (FileName.SelectBusiness)
-                        jsonObject.Add("BusinessId", ((BusinessInfo)(User.Business(RunOption))).BusinessId, FieldType.Number);
+                        jsonObject.Add("BusinessId", User.Business(RunOption).BusinessId, FieldType.Number);
                     jsonObject.Add("InvoiceId", InvoiceId, FieldType.Number);
                     jsonObject.Add("InvoiceCode", InvoiceCode, FieldType.nVarChar);
                     // The send time is stored as a Jalali date string in the user's zone, not as a
@@ -487,7 +487,7 @@ namespace BusinessRoot.taxCollector
                 {
                     jsonObject.Add("InvoiceLogId", InvoiceLogId, FieldType.String);
                     if (FileName.SelectBusiness)
-                        jsonObject.Add("BusinessId", ((BusinessInfo)(User.Business(RunOption))).BusinessId, FieldType.Number);
+                        jsonObject.Add("BusinessId", User.Business(RunOption).BusinessId, FieldType.Number);
                     jsonObject.Add("InvoiceStatus", (int)TaxCollectorInvoiceEnumModel.InvoicStatus.موفق, FieldType.Number);
                     jsonObject.Add("InvoiceReference", InvoiceReference, FieldType.nVarChar);
                     jsonObject.Add("InvoiceSend", AdvDate.ToString(User.Zone, CalendarType.Jalali, DateTime.Now));
@@ -509,7 +509,7 @@ namespace BusinessRoot.taxCollector
                 {
                     jsonObject.Add("InvoiceLogId", InvoiceLogId, FieldType.String);
                     if (FileName.SelectBusiness)
-                        jsonObject.Add("BusinessId", ((BusinessInfo)(User.Business(RunOption))).BusinessId, FieldType.Number);
+                        jsonObject.Add("BusinessId", User.Business(RunOption).BusinessId, FieldType.Number);
                     jsonObject.Add("InvoiceStatus", (int)TaxCollectorInvoiceEnumModel.InvoicStatus.در_حال_خطا, FieldType.Number);
                     jsonObject.Add("InvoiceMessage", Message, FieldType.nVarChar);
                     jsonObject.Add("InvoiceSend", AdvDate.ToString(User.Zone, CalendarType.Jalali, DateTime.Now));
@@ -531,7 +531,7 @@ namespace BusinessRoot.taxCollector
                 {
                     jsonObject.Add("InvoiceLogId", InvoiceLogId).FieldType = FieldType.String;
                     if (FileName.SelectBusiness)
-                        jsonObject.Add("BusinessId", ((BusinessInfo)(User.Business(RunOption))).BusinessId).FieldType = FieldType.Number;
+                        jsonObject.Add("BusinessId", User.Business(RunOption).BusinessId).FieldType = FieldType.Number;
                     jsonObject.Add("InvoiceMessage", DetailCompiler.SaveToJson(Message, DataType.Text)).FieldType = FieldType.nVarChar;
                     jsonObject.Add("InvoiceError", DetailCompiler.SaveToJson(Error, DataType.Text)).FieldType = FieldType.nVarChar;
                     jsonObject.Add("InvoiceWarning", DetailCompiler.SaveToJson(Warning, DataType.Text)).FieldType = FieldType.nVarChar;
