@@ -59,7 +59,7 @@ public class BarCode : Plugin
 
                             ActionResult ResultAction = ElementCompiler.Compile(User, RunOption, PageElement, NewDraw , BaseDetail.GetList());
 
-                            return UltraPage.ShowPage(User, RunOption, Application.DefaultAdminUrl + "barcode/", ((UserBase)User).Language.GetString("BarCode"), ResultAction, "BarCode", "/admin/barcode/", "", DrawInfo, new Parameters(BaseDetail));
+                            return UltraPage.ShowPage(User, RunOption, Application.DefaultAdminUrl + "barcode/", User.Language.GetString("BarCode"), ResultAction, "BarCode", "/admin/barcode/", "", DrawInfo, new Parameters(BaseDetail));
                         }
                     }
 
@@ -102,7 +102,7 @@ public class BarCode : Plugin
 
                 ActionResult ResultAction = ElementCompiler.Compile(User, RunOption, PageElement, RunOption.DrawOption, BaseDetail.GetList());
 
-                return UltraPage.ShowPage(User, RunOption, Application.DefaultAdminUrl + "barcode/", ((UserBase)User).Language.GetString("BarCode"), ResultAction, "BarCode", "/admin/barcode/help/", "", DrawInfo, new Parameters(BaseDetail));
+                return UltraPage.ShowPage(User, RunOption, Application.DefaultAdminUrl + "barcode/", User.Language.GetString("BarCode"), ResultAction, "BarCode", "/admin/barcode/help/", "", DrawInfo, new Parameters(BaseDetail));
             }
 
 
