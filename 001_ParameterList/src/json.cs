@@ -411,7 +411,7 @@ public class JsonItem : Disposable
             }
 
             if (Base.Attributes != null)
-                Attributes = new JsonObject((JsonList)Base.Attributes);
+                Attributes = new JsonObject(Base.Attributes);
         }
     }
     public JsonItem(string name, object value)
@@ -660,7 +660,7 @@ public abstract class JsonList : Disposable, System.Collections.IEnumerable
                 }
 
                 if (Base.Attributes != null)
-                    M.Attributes = new JsonObject((JsonList)Base.Attributes);
+                    M.Attributes = new JsonObject(Base.Attributes);
 
                 M.SourceType = Base.SourceType;
                 M.Type = Base.Type;
