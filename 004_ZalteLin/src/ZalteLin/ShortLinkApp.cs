@@ -43,7 +43,7 @@ public static class ShortLinkApp
         if(ShortLinkFind != null)
         {
           BaseDetail.Add("LINKCODE", ShortLinkFind.LinkCode);
-          if(RunOption.DebugMode != 0) return new FunctionResult("OK");
+          if(RunOption.DebugMode != DebugMode.None) return new FunctionResult("OK");
           return new FunctionResult(ResultType.Successful);
         }
       }
@@ -84,7 +84,7 @@ public static class ShortLinkApp
         if(Result.ResultType == ResultType.Successful)
         {
           BaseDetail.Add("LINKCODE", ShortLink.LinkCode);
-          if(RunOption.DebugMode != 0) return new FunctionResult("OK");
+          if(RunOption.DebugMode != DebugMode.None) return new FunctionResult("OK");
           return new FunctionResult(ResultType.Successful);
         }
         else
