@@ -878,20 +878,20 @@ public class AdvDataTable : Disposable
 				}
 				if (Datum.Type == DataType.Array)
 				{
-					AdvDataRow advDataRow = new AdvDataRow();
+					AdvDataRow arrayRow = new AdvDataRow();
 					if (Datum.Attributes != null)
 					{
-						advDataRow.Attributes = new JsonObject(Datum.Attributes);
+						arrayRow.Attributes = new JsonObject(Datum.Attributes);
 					}
 					if (!string.IsNullOrEmpty(Datum.Name))
 					{
-						advDataRow.Add(Datum.Name, new AdvDataTable(Datum.Items, Datum.Items.Count));
+						arrayRow.Add(Datum.Name, new AdvDataTable(Datum.Items, Datum.Items.Count));
 					}
 					else
 					{
-						advDataRow.Add(Datum.Index.ToString(), new AdvDataTable(Datum.Items, Datum.Items.Count));
+						arrayRow.Add(Datum.Index.ToString(), new AdvDataTable(Datum.Items, Datum.Items.Count));
 					}
-					Add(advDataRow);
+					Add(arrayRow);
 				}
 				else if (Datum.Type == DataType.Object || Datum.Items != null)
 				{
@@ -906,13 +906,13 @@ public class AdvDataTable : Disposable
 				}
 				else
 				{
-					AdvDataRow advDataRow2 = new AdvDataRow();
+					AdvDataRow valueRow = new AdvDataRow();
 					if (Datum.Attributes != null)
 					{
-						advDataRow2.Attributes = new JsonObject(Datum.Attributes);
+						valueRow.Attributes = new JsonObject(Datum.Attributes);
 					}
-					advDataRow2.Add(Datum.Name, Datum.Value);
-					Add(advDataRow2);
+					valueRow.Add(Datum.Name, Datum.Value);
+					Add(valueRow);
 				}
 			}
 			return;
@@ -1101,9 +1101,9 @@ public class AdvDataTable : Disposable
 			int num = 0;
 			if (_Rows != null && _Rows.Count > 0)
 			{
-				foreach (AdvDataRow? row2 in _Rows)
+				foreach (AdvDataRow? listedRow in _Rows)
 				{
-                    row2.Index = num;
+                    listedRow.Index = num;
 					num++;
 				}
 			}
@@ -1186,10 +1186,10 @@ public class AdvDataTable : Disposable
 			}
 			if (row.Detail != null)
 			{
-				AdvDataRow row2 = row.Detail.Lookup(fieldName, parentValue);
-				if (row2 != null)
+				AdvDataRow detailRow = row.Detail.Lookup(fieldName, parentValue);
+				if (detailRow != null)
 				{
-					return row2;
+					return detailRow;
 				}
 			}
 		}
