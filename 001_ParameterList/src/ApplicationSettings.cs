@@ -339,16 +339,16 @@ public class ApplicationSettings : BaseSettings, ICompare<ApplicationSettings>
     public AdvCompare Equals(ApplicationSettings Other)
     {
         AdvCompare Compare = new AdvCompare();
-        foreach (ApplicationSetting Setting1 in Items)
+        foreach (ApplicationSetting Setting in Items)
         {
-            ApplicationSetting Setting2 = Other[Setting1.SettingName];
-            if (Setting2 != null)
+            ApplicationSetting OtherSetting = Other[Setting.SettingName];
+            if (OtherSetting != null)
             {
-                Compare.Append(new AdvCompare(Setting1, Setting2));
+                Compare.Append(new AdvCompare(Setting, OtherSetting));
             }
             else
             {
-                Compare.Extra(new AdvCompareItem(Setting1.SettingName, Setting1, null));
+                Compare.Extra(new AdvCompareItem(Setting.SettingName, Setting, null));
             }
         }
 
