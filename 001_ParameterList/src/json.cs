@@ -186,8 +186,8 @@ public class JsonArray : JsonList
         if (Items == null)
             Items = new DisposableList<JsonItem>();
 
-        foreach (var M1 in Base)
-            Items.Add(new JsonItem(M1));
+        foreach (var Item in Base)
+            Items.Add(new JsonItem(Item));
     }
     /// <summary>
     /// Depth-first search by name, ignoring case: each item is checked first, then its children, so
@@ -1004,8 +1004,8 @@ public class JsonObject : JsonList
         if (Items == null)
             Items = new DisposableDictionary<string, JsonItem>(StringComparer.OrdinalIgnoreCase);
 
-        foreach (var M1 in Base)
-            Add(new JsonItem(M1));
+        foreach (var Item in Base)
+            Add(new JsonItem(Item));
     }
     public override JsonItem Lookup(string Name)
     {
@@ -1389,17 +1389,17 @@ public class AdvFiles : Disposable
     /// </summary>
     public override Json ToJson()
     {
-        Json Es = new Json();
-        Es.Type = DataType.Array;
+        Json Result = new Json();
+        Result.Type = DataType.Array;
         foreach (var el in this)
         {
             JsonItem M = new JsonItem();
             M.Type = DataType.Object;
             M.Items = el.ToJson().ToArray();
-            Es.Add(M);
+            Result.Add(M);
         }
 
-        return Es;
+        return Result;
     }
 
     protected override void Dispose(bool disposing)
