@@ -195,9 +195,9 @@ public class DetailList : Disposable
                             return Item;
                         else if (Item.Detail != null)
                         {
-                            DetailItem rIntItem = Item.Detail.lookup(name);
-                            if (rIntItem != null)
-                                return rIntItem;
+                            DetailItem NestedItem = Item.Detail.lookup(name);
+                            if (NestedItem != null)
+                                return NestedItem;
                         }
                     }
                 }
