@@ -557,13 +557,13 @@ public class IranTax : Plugin
                 ActionResult Result = new ActionResult(ResultType.OK);
                 while (InvoiceTab.Read())
                 {
-                    using (Parameters InvoiceDetail1 = new Parameters())
+                    using (Parameters InvoiceParameters = new Parameters())
                     {
                         // A fresh Parameters holding only InvoiceId is passed for each invoice.
                         // SendTax and its token refresh therefore see none of the caller's other
                         // parameters.
-                        InvoiceDetail1.Add("InvoiceId", InvoiceTab["InvoiceId"].ToString());
-                        Result.Append(SendTax(User, RunOption, InvoiceDetail1));
+                        InvoiceParameters.Add("InvoiceId", InvoiceTab["InvoiceId"].ToString());
+                        Result.Append(SendTax(User, RunOption, InvoiceParameters));
                     }
                 }
                 return ShowResult(User, RunOption, Result, BaseDetail);
@@ -986,15 +986,15 @@ public class IranTax : Plugin
 
                         // The raw service response is shown on a separate last tab after all
                         // per-result tabs.
-                        AdvObjectItem Div1 = Tablist.Items.Add("divResponse", ComponentType.Page);
-                        Div1.Items = new AdvObjectItems();
-                        Div1.Title = new AdvObjectPart(User.Title(Titles.Output));
+                        AdvObjectItem ResponsePage = Tablist.Items.Add("divResponse", ComponentType.Page);
+                        ResponsePage.Items = new AdvObjectItems();
+                        ResponsePage.Title = new AdvObjectPart(User.Title(Titles.Output));
 
-                        AdvObjectItem ResponseText = Div1.Items.Add("Response", ComponentType.Label);
+                        AdvObjectItem ResponseText = ResponsePage.Items.Add("Response", ComponentType.Label);
                         ResponseText.Title = new AdvObjectPart("Response");
                         ResponseText.Value = new ActionResult(CheckTask.Result.Response);
 
-                        AdvObjectItem Close = Div1.Items.Add("close", ComponentType.Button);
+                        AdvObjectItem Close = ResponsePage.Items.Add("close", ComponentType.Button);
                         Close.Title = new AdvObjectPart(User.Title(Titles.Close));
                         Close.Ultra = new HtmlUltra("click(close(all));");
 
