@@ -32,21 +32,21 @@ public class BarCode : Plugin
 
                     PageElement.Items = new AdvObjectItems();
 
-                    AdvObjectItem btn1 = PageElement.Items.Add("BarCode", ComponentType.Button);
-                    btn1.Title = new AdvObjectPart("BarCode");
-                    btn1.Action = new ActionResult("/platform/barcode/?d=123456789");
-                    btn1.AddAttribute(ItemAttribute.Cat, HtmlButtonType.Success);
+                    AdvObjectItem BarCodeButton = PageElement.Items.Add("BarCode", ComponentType.Button);
+                    BarCodeButton.Title = new AdvObjectPart("BarCode");
+                    BarCodeButton.Action = new ActionResult("/platform/barcode/?d=123456789");
+                    BarCodeButton.AddAttribute(ItemAttribute.Cat, HtmlButtonType.Success);
 
 
-                    AdvObjectItem btn2 = PageElement.Items.Add("BarCode2D", ComponentType.Button);
-                    btn2.Title = new AdvObjectPart("BarCode2D");
-                    btn2.Action = new ActionResult("/platform/barcode2d/?d=123456789");
-                    btn2.AddAttribute(ItemAttribute.Cat, HtmlButtonType.Success);
+                    AdvObjectItem BarCode2DButton = PageElement.Items.Add("BarCode2D", ComponentType.Button);
+                    BarCode2DButton.Title = new AdvObjectPart("BarCode2D");
+                    BarCode2DButton.Action = new ActionResult("/platform/barcode2d/?d=123456789");
+                    BarCode2DButton.AddAttribute(ItemAttribute.Cat, HtmlButtonType.Success);
 
-                    AdvObjectItem btn3 = PageElement.Items.Add("Help", ComponentType.Button);
-                    btn3.Title = new AdvObjectPart("Help");
-                    btn3.Action = new ActionResult("/admin/barcode/help/");
-                    btn3.AddAttribute(ItemAttribute.Cat, "ultra");
+                    AdvObjectItem HelpButton = PageElement.Items.Add("Help", ComponentType.Button);
+                    HelpButton.Title = new AdvObjectPart("Help");
+                    HelpButton.Action = new ActionResult("/admin/barcode/help/");
+                    HelpButton.AddAttribute(ItemAttribute.Cat, "ultra");
 
                     using (DrawOption NewDraw = new DrawOption(DrawType.Default))
                     {
@@ -81,16 +81,16 @@ public class BarCode : Plugin
             AdvObjectItem buttons = PageElement.Items.Add("Buttons", ComponentType.Popup);
             buttons.Items = new AdvObjectItems();
 
-            AdvObjectItem btn1 = buttons.Items.Add("Barcode", ComponentType.Button);
-            btn1.Title = new AdvObjectPart("BarCode");
-            btn1.Action = new ActionResult("/platform/barcode/help/");
-            btn1.AddAttribute(ItemAttribute.Cat, HtmlButtonType.Success);
+            AdvObjectItem BarCodeButton = buttons.Items.Add("Barcode", ComponentType.Button);
+            BarCodeButton.Title = new AdvObjectPart("BarCode");
+            BarCodeButton.Action = new ActionResult("/platform/barcode/help/");
+            BarCodeButton.AddAttribute(ItemAttribute.Cat, HtmlButtonType.Success);
 
 
-            AdvObjectItem btn2 = buttons.Items.Add("Barcode2D", ComponentType.Button);
-            btn2.Title = new AdvObjectPart("BarCode2D");
-            btn2.Action = new ActionResult("/platform/barcode2d/help/");
-            btn2.AddAttribute(ItemAttribute.Cat, HtmlButtonType.Success);
+            AdvObjectItem BarCode2DButton = buttons.Items.Add("Barcode2D", ComponentType.Button);
+            BarCode2DButton.Title = new AdvObjectPart("BarCode2D");
+            BarCode2DButton.Action = new ActionResult("/platform/barcode2d/help/");
+            BarCode2DButton.AddAttribute(ItemAttribute.Cat, HtmlButtonType.Success);
 
 
             using (AdvObjectItem DrawInfo = new AdvObjectItem("PageLinks", ComponentType.PageMenu))
