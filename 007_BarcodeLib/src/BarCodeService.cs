@@ -216,43 +216,43 @@ public class BarCodeService
         using (AdvObjectItem ShowElement = new AdvObjectItem("Page", ComponentType.List))
         {
             ShowElement.Items = new AdvObjectItems();
-            AdvObjectItem Form1 = ShowElement.Items.Add("Form", ComponentType.FormBuilder);
-            Form1.Items = new AdvObjectItems();
-            Form1.Action = new ActionResult(BaseUrl);
+            AdvObjectItem HelpForm = ShowElement.Items.Add("Form", ComponentType.FormBuilder);
+            HelpForm.Items = new AdvObjectItems();
+            HelpForm.Action = new ActionResult(BaseUrl);
 
-            AdvObjectItem ItemA = Form1.Items.Add("d", ComponentType.TextBox);
-            ItemA.Title = new AdvObjectPart("Data");
-            ItemA.FieldName = "d";
+            AdvObjectItem DataBox = HelpForm.Items.Add("d", ComponentType.TextBox);
+            DataBox.Title = new AdvObjectPart("Data");
+            DataBox.FieldName = "d";
 
-            AdvObjectItem ItemF = Form1.Items.Add("h", ComponentType.TextBox);
-            ItemF.Title = new AdvObjectPart("Height");
-            ItemF.FieldName = "h";
+            AdvObjectItem HeightBox = HelpForm.Items.Add("h", ComponentType.TextBox);
+            HeightBox.Title = new AdvObjectPart("Height");
+            HeightBox.FieldName = "h";
 
-            AdvObjectItem ItemE = Form1.Items.Add("w", ComponentType.TextBox);
-            ItemE.Title = new AdvObjectPart("Width");
-            ItemE.FieldName = "w";
+            AdvObjectItem WidthBox = HelpForm.Items.Add("w", ComponentType.TextBox);
+            WidthBox.Title = new AdvObjectPart("Width");
+            WidthBox.FieldName = "w";
 
-            AdvObjectItem ItemB = Form1.Items.Add("fc", ComponentType.TextBox);
-            ItemB.Title = new AdvObjectPart("Forecolor");
-            ItemB.FieldName = "fc";
+            AdvObjectItem ForeColorBox = HelpForm.Items.Add("fc", ComponentType.TextBox);
+            ForeColorBox.Title = new AdvObjectPart("Forecolor");
+            ForeColorBox.FieldName = "fc";
 
-            AdvObjectItem ItemC = Form1.Items.Add("bc", ComponentType.TextBox);
-            ItemC.Title = new AdvObjectPart("Backcolor");
-            ItemC.FieldName = "bc";
+            AdvObjectItem BackColorBox = HelpForm.Items.Add("bc", ComponentType.TextBox);
+            BackColorBox.Title = new AdvObjectPart("Backcolor");
+            BackColorBox.FieldName = "bc";
 
-            AdvObjectItem ItemH = Form1.Items.Add("il", ComponentType.CheckBox);
-            ItemH.Title = new AdvObjectPart("Include Label");
-            ItemH.FieldName = "il";
+            AdvObjectItem IncludeLabelBox = HelpForm.Items.Add("il", ComponentType.CheckBox);
+            IncludeLabelBox.Title = new AdvObjectPart("Include Label");
+            IncludeLabelBox.FieldName = "il";
 
-            AdvObjectItem ItemD = Form1.Items.Add("if", ComponentType.DropDown);
-            ItemD.Title = new AdvObjectPart("Image Format");
-            ItemD.FieldName = "if";
+            AdvObjectItem ImageFormatList = HelpForm.Items.Add("if", ComponentType.DropDown);
+            ImageFormatList.Title = new AdvObjectPart("Image Format");
+            ImageFormatList.FieldName = "if";
 
-            AdvObjectItem ItemG = Form1.Items.Add("align", ComponentType.DropDown);
-            ItemG.Title = new AdvObjectPart("Alignment");
-            ItemG.FieldName = "align";
+            AdvObjectItem AlignmentList = HelpForm.Items.Add("align", ComponentType.DropDown);
+            AlignmentList.Title = new AdvObjectPart("Alignment");
+            AlignmentList.FieldName = "align";
 
-            AdvObjectItem AddButton = Form1.Items.Add("Draw", ComponentType.Button);
+            AdvObjectItem AddButton = HelpForm.Items.Add("Draw", ComponentType.Button);
             AddButton.Title = new AdvObjectPart("Draw");
             AddButton.Action = new ActionResult("/");
             AddButton.AddAttribute(ItemAttribute.Type, HtmlButtonType.Submit);
@@ -334,26 +334,26 @@ public class BarCodeService2
                             }
                             else //*** Non-Canvas Mode
                             {
-                                Bitmap b1 = qrCode.GetGraphic(Pixel, System.Drawing.Color.Black, System.Drawing.Color.White, null, 32, 6, true);
+                                Bitmap QrImage = qrCode.GetGraphic(Pixel, System.Drawing.Color.Black, System.Drawing.Color.White, null, 32, 6, true);
 
                                 using (MemoryStream ms = new MemoryStream())
                                 {
                                     switch (Format)
                                     {
                                         case "gif":
-                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Gif);
+                                            QrImage.Save(ms, System.Drawing.Imaging.ImageFormat.Gif);
                                             break;
                                         case "jpeg":
-                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                            QrImage.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
                                             break;
                                         case "png":
-                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                                            QrImage.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                                             break;
                                         case "bmp":
-                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
+                                            QrImage.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
                                             break;
                                         case "tiff":
-                                            b1.Save(ms, System.Drawing.Imaging.ImageFormat.Tiff);
+                                            QrImage.Save(ms, System.Drawing.Imaging.ImageFormat.Tiff);
                                             break;
                                     }
 
@@ -375,22 +375,22 @@ public class BarCodeService2
         using (AdvObjectItem ShowElement = new AdvObjectItem("Page", ComponentType.Action))
         {
             ShowElement.Items = new AdvObjectItems();
-            AdvObjectItem Form1 = ShowElement.Items.Add("Form", ComponentType.FormBuilder);
-            Form1.Items = new AdvObjectItems();
+            AdvObjectItem HelpForm = ShowElement.Items.Add("Form", ComponentType.FormBuilder);
+            HelpForm.Items = new AdvObjectItems();
 
-            AdvObjectItem ItemA = Form1.Items.Add("Level", ComponentType.TextBox);
-            ItemA.Title = new AdvObjectPart("Level");
+            AdvObjectItem LevelBox = HelpForm.Items.Add("Level", ComponentType.TextBox);
+            LevelBox.Title = new AdvObjectPart("Level");
 
-            AdvObjectItem ItemB = Form1.Items.Add("Text", ComponentType.TextBox);
-            ItemB.Title = new AdvObjectPart("Text");
+            AdvObjectItem QrTextBox = HelpForm.Items.Add("Text", ComponentType.TextBox);
+            QrTextBox.Title = new AdvObjectPart("Text");
 
-            AdvObjectItem ItemC = Form1.Items.Add("Pixel", ComponentType.TextBox);
-            ItemC.Title = new AdvObjectPart("Pixel");
-            ItemC.Value = new ActionResult("10");
+            AdvObjectItem PixelBox = HelpForm.Items.Add("Pixel", ComponentType.TextBox);
+            PixelBox.Title = new AdvObjectPart("Pixel");
+            PixelBox.Value = new ActionResult("10");
 
-            AdvObjectItem ItemD = Form1.Items.Add("Format", ComponentType.TextBox);
-            ItemD.Title = new AdvObjectPart("Format");
-            ItemD.Value = new ActionResult("png");
+            AdvObjectItem FormatBox = HelpForm.Items.Add("Format", ComponentType.TextBox);
+            FormatBox.Title = new AdvObjectPart("Format");
+            FormatBox.Value = new ActionResult("png");
 
             string[] Imgformat = new string[] { "gif", "jpeg", "png", "bmp", "tiff" };
 
