@@ -32,25 +32,25 @@ public static class ZenmerioManage
                 {
                     main.Items = new AdvObjectItems();
                     #region Page Header
-                    AdvObjectItem h = main.Items.Add("Split", LayoutElementType.Split);
-                    h.Items = new AdvObjectItems();
-                    AdvObjectItem title = h.Items.Add("Title", ComponentType.Title);
+                    AdvObjectItem header = main.Items.Add("Split", LayoutElementType.Split);
+                    header.Items = new AdvObjectItems();
+                    AdvObjectItem title = header.Items.Add("Title", ComponentType.Title);
                     title.Title = new AdvObjectPart(User.Title(Titles.ApplicationController));
                     title.Value = new ActionResult("Security Application Control");
-                    AdvObjectItem hf = h.Items.Add("Buttons", ComponentType.ButtonList);
+                    AdvObjectItem headerButtons = header.Items.Add("Buttons", ComponentType.ButtonList);
                     // For right-to-left languages the button list gets the sp-rtl class so the
                     // links sit on the mirrored side.
-                    if (User.Language.IsRightToLeft) hf.Class.Append("sp-rtl");
-                    hf.Items = new AdvObjectItems();
-                    AdvObjectItem link = hf.Items.Add("Backup", SystemElementType.Link);
+                    if (User.Language.IsRightToLeft) headerButtons.Class.Append("sp-rtl");
+                    headerButtons.Items = new AdvObjectItems();
+                    AdvObjectItem link = headerButtons.Items.Add("Backup", SystemElementType.Link);
                     link.Title = new AdvObjectPart(User.Title(Titles.Backup));
                     // Each link is built from BaseUrl plus a section path, so the targets match
                     // the backup, desk and files cases the switch dispatches on.
                     link.Action = User.CreateUrl(RunOption, BaseUrl, "/Backup/");
-                    link = hf.Items.Add("Desk", SystemElementType.Link);
+                    link = headerButtons.Items.Add("Desk", SystemElementType.Link);
                     link.Title = new AdvObjectPart(User.Title(Titles.Desk));
                     link.Action = User.CreateUrl(RunOption, BaseUrl, "/Desk/");
-                    link = hf.Items.Add("Files", SystemElementType.Link);
+                    link = headerButtons.Items.Add("Files", SystemElementType.Link);
                     link.Title = new AdvObjectPart(User.Title(Titles.Files));
                     link.Action = User.CreateUrl(RunOption, BaseUrl, "/Files/");
                     #endregion
