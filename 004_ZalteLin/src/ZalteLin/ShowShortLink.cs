@@ -36,17 +36,17 @@ static class ShowShortLink
           }
           else
           {
-            using(ActionMessage Message2 = new ActionMessage(ResultType.Unknown, Messages.PageReDirected))
+            using(ActionMessage Message = new ActionMessage(ResultType.Unknown, Messages.PageReDirected))
             {
-              return UltraPage.ShowWarning(User, RunOption, Message2);
+              return UltraPage.ShowWarning(User, RunOption, Message);
             }
           }
         }
         else
         {
-          using(ActionMessage Message2 = new ActionMessage(ResultType.Unknown, Messages.PageReDirected))
+          using(ActionMessage Message = new ActionMessage(ResultType.Unknown, Messages.PageReDirected))
           {
-            return UltraPage.ShowWarning(User, RunOption, Message2);
+            return UltraPage.ShowWarning(User, RunOption, Message);
           }
         }
       }
