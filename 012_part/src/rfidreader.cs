@@ -50,8 +50,8 @@ public class RfidReader : Plugin
         using (AdvObjectItem PageLink = new AdvObjectItem("PageLinks", ComponentType.PageLink))
         {
             PageLink.Items = new AdvObjectItems();
-            AdvObjectItem Link1 = PageLink.Items.Add("object", "/admin/application/", User.Title(Titles.AdminPage));
-            Link1.Image = new AdvObjectImage("back.png");
+            AdvObjectItem BackLink = PageLink.Items.Add("object", "/admin/application/", User.Title(Titles.AdminPage));
+            BackLink.Image = new AdvObjectImage("back.png");
 
             // The back link on the settings page returns to the application admin page.
             return UltraPage.ShowPage(User, RunOption, "/admin/rfid/Setting/", User.Title(Titles.Setting), Result, "", "", "", PageLink, BaseDetail);
