@@ -92,17 +92,17 @@ public static class RfidUHF
         // an empty string.
         try
         {
-            // The array size is fixed at 32 slots. If hidrs were larger than 32, the loop would
+            // The array size is fixed at 32 slots. If HidCount were larger than 32, the loop would
             // index past the end, and that exception also ends in the empty result.
             string[] HidStrList = new string[32];
-            int hidrs = PublicFunction.SearchHids(ref HidStrList);
+            int HidCount = PublicFunction.SearchHids(ref HidStrList);
 
-            if (hidrs != 0)
+            if (HidCount != 0)
             {
                 StringBuilder sb = new StringBuilder();
                 // Every found HID string is joined with no separator. For example, two devices "A"
                 // and "B" become "AB", and that value is passed to ConnectRLM.
-                for (int i = 0; i < hidrs; i++)
+                for (int i = 0; i < HidCount; i++)
                     sb.Append(HidStrList[i]);
 
                 return sb.ToString();
