@@ -166,21 +166,21 @@ public static partial class ZenmerioBackup
                 fs.Seek(uploadedBytes, SeekOrigin.Begin);
                 byte[] buffer = new byte[chunkSize];
                 int read;
-                string r = null;
+                string fileAddress = null;
                 long first = uploadedBytes;
 
                 while ((read = fs.Read(buffer, 0, buffer.Length)) > 0)
                 {
                     // The first piece makes the file; each next piece is written after it in that file.
-                    if (r != null)
+                    if (fileAddress != null)
                     {
-                        using var piece = User.Business(RunOption).Files.Open(User, RunOption, r, FileMode.Open);
+                        using var piece = User.Business(RunOption).Files.Open(User, RunOption, fileAddress, FileMode.Open);
                         piece.Seek(uploadedBytes - first, SeekOrigin.Begin);
                         piece.Write(buffer, 0, read);
                     }
                     else
                     {
-                        var res = User.Business(RunOption).Files.Upload(User, RunOption, buffer.Take(read).ToArray(), out r, BaseDetail.GetList());
+                        var res = User.Business(RunOption).Files.Upload(User, RunOption, buffer.Take(read).ToArray(), out fileAddress, BaseDetail.GetList());
 
                         if (res.ResultType != ResultType.OK || !res.Contains("\"success\""))
                         {
