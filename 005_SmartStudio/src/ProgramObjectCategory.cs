@@ -79,19 +79,19 @@ class ProgramObjectCategory
             // unchanged from the form.
             AdvObjectItem Input = Form.Items.Add("ObjectCategoryId", ComponentType.TextHidden);
             if (BaseDetail["ObjectCategoryId"] != null)
-                Input.Value = new ActionResult((string)BaseDetail["ObjectCategoryId"].ToString());
+                Input.Value = new ActionResult(BaseDetail["ObjectCategoryId"].ToString());
             AdvObjectItem ParentId = Form.Items.Add("ParentId", ComponentType.TextHidden);
             ParentId.Title = new AdvObjectPart(User.Title(Titles.ParentId));
             if (BaseDetail["ParentId"] != null)
-                ParentId.Value = new ActionResult((string)BaseDetail["ParentId"].ToString());
+                ParentId.Value = new ActionResult(BaseDetail["ParentId"].ToString());
             AdvObjectItem ProgramIds = Form.Items.Add("ProgramId", ComponentType.TextHidden);
             // ProgramId always comes from the argument, never from BaseDetail, so the category is
             // saved under the program chosen in Draw.
-            ProgramIds.Value = new ActionResult((string)ProgramId.ToString());
+            ProgramIds.Value = new ActionResult(ProgramId.ToString());
             AdvObjectItem CategoryName = Form.Items.Add("CategoryName", ComponentType.TextBox);
             CategoryName.Title = new AdvObjectPart(User.Title(Titles.Name));
             if (BaseDetail["CategoryName"] != null)
-                CategoryName.Value = new ActionResult((string)BaseDetail["CategoryName"].ToString());
+                CategoryName.Value = new ActionResult(BaseDetail["CategoryName"].ToString());
             CategoryName.AddAttribute(ItemAttribute.SizeCapacity, 6);
             // Name and title are shown raw instead of being run through the element compiler, so
             // bracketed text in them stays as typed.
@@ -101,7 +101,7 @@ class ProgramObjectCategory
             AdvObjectItem CategoryTitle = Form.Items.Add("CategoryTitle", ComponentType.TextBox);
             CategoryTitle.Title = new AdvObjectPart(User.Title(Titles.Title));
             if (BaseDetail["CategoryTitle"] != null)
-                CategoryTitle.Value = new ActionResult((string)BaseDetail["CategoryTitle"].ToString());
+                CategoryTitle.Value = new ActionResult(BaseDetail["CategoryTitle"].ToString());
             CategoryTitle.AddAttribute(ItemAttribute.SizeCapacity, 6);
             CategoryTitle.ItemIsCompiled=false;
             CategoryTitle.Items = new AdvObjectItems();
@@ -116,7 +116,7 @@ class ProgramObjectCategory
             AdvObjectItem CategoryCode = Form.Items.Add("CategoryCode", ComponentType.TextBox);
             CategoryCode.Title = new AdvObjectPart(User.Title(Titles.Code));
             if (BaseDetail["CategoryCode"] != null)
-                CategoryCode.Value = new ActionResult((string)BaseDetail["CategoryCode"].ToString());
+                CategoryCode.Value = new ActionResult(BaseDetail["CategoryCode"].ToString());
             CategoryCode.AddAttribute(ItemAttribute.SizeCapacity, 6);
             CategoryCode.Items = new AdvObjectItems();
             AdvObjectItem CodeGen = CategoryCode.Items.Add("CodeGen", ComponentType.Link, HtmlButtonType.Navigate);
@@ -128,7 +128,7 @@ class ProgramObjectCategory
             AdvObjectItem CategoryOrder = Form.Items.Add("CategoryOrder", ComponentType.TextBox);
             CategoryOrder.Title = new AdvObjectPart(User.Title(Titles.Order));
             if (BaseDetail["CategoryOrder"] != null)
-                CategoryOrder.Value = new ActionResult((string)BaseDetail["CategoryOrder"].ToString());
+                CategoryOrder.Value = new ActionResult(BaseDetail["CategoryOrder"].ToString());
             CategoryOrder.AddAttribute(ItemAttribute.SizeCapacity, 6);
             AdvObjectItem Save = Form.Items.Add("Save", ComponentType.Link, HtmlButtonType.Submit);
             Save.Title = new AdvObjectPart(User.Title(Titles.Save));
@@ -381,7 +381,7 @@ class ProgramObjectCategory
                     // This is a soft delete: the row stays with Deleted = 1, which the sort step
                     // filters on.
                     Application.Query.RunSQL(User, RunOption, tSqlOption, "Update ObjectCategories Set Deleted = 1 where ObjectCategoryId=" + ObjectCategoryId.ToString());
-                    return new ActionResult(User.Message(Messages.DeletedSuccessfull) + ((object)JavaScript.ShowPage(BaseUrl + "/Category/Show/", "divObjectCategory"))?.ToString());
+                    return new ActionResult(User.Message(Messages.DeletedSuccessfull) + JavaScript.ShowPage(BaseUrl + "/Category/Show/", "divObjectCategory")?.ToString());
                 }
                 else
                     return new ActionResult(User.Message(Messages.OperationCancelled));
@@ -401,10 +401,10 @@ class ProgramObjectCategory
                     Confirm.Value = new ActionResult("True");
 
                     AdvObjectItem ProgramIds = Form.Items.Add("ProgramId", ComponentType.TextHidden);
-                    ProgramIds.Value = new ActionResult((string)ProgramId.ToString());
+                    ProgramIds.Value = new ActionResult(ProgramId.ToString());
 
                     AdvObjectItem ObjectCategoryIds = Form.Items.Add("ObjectCategoryId", ComponentType.TextHidden);
-                    ObjectCategoryIds.Value = new ActionResult((string)ObjectCategoryId.ToString());
+                    ObjectCategoryIds.Value = new ActionResult(ObjectCategoryId.ToString());
 
                     AdvObjectItem Delete = Form.Items.Add("Delete", ComponentType.Link, HtmlButtonType.Submit);
                     Delete.Title = new AdvObjectPart(User.Title(Titles.Delete));
