@@ -67,7 +67,7 @@ using System.Linq;
 					using (JsonList Objects = Application.Query.ExecSQL(User, RunOption, qro2, "Select top 1 * from ObjectOptions where (ObjectOptionId=" + ObjectOptionId.ToString() + ")and(Deleted=0)").ToDetailByRead())
 					{
 						if (Objects.Count > 0)
-							valTemplateHTML.Value = new ActionResult(((object)Objects["OptionValue"]).ToString());
+							valTemplateHTML.Value = new ActionResult(Objects["OptionValue"].ToString());
 						else
 							return JavaScript.ShowNotice(LogType.Warning, User.Message(Messages.NoRowMatch),User.Message(Messages.NoRowToShow),"");
 
