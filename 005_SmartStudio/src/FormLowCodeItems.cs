@@ -36,9 +36,9 @@ static class FormLowCodeItems
 
             Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
 
@@ -167,9 +167,9 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.9);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.7);
 
             tmp__22 = Grid.Items.Add("transfer", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -183,9 +183,9 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.9);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.7);
 
             tmp__22 = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -199,9 +199,9 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.9);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.7);
 
             tmp__22 = Grid.Items.Add("Event", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -215,9 +215,9 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.9);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.9);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.7);
 
             tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -230,7 +230,7 @@ static class FormLowCodeItems
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.6  );
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.6  );
 
             tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.6);
 

@@ -48,9 +48,9 @@ class FormLowCodeOptions
             // neighbours.
             Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
 
@@ -114,9 +114,9 @@ class FormLowCodeOptions
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -130,9 +130,9 @@ class FormLowCodeOptions
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             // The compiled result is returned from inside the using block, so the page is still
             // alive while it is drawn.

@@ -37,9 +37,9 @@ class FormLowCodeParameters
 
             Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
 
@@ -91,9 +91,9 @@ class FormLowCodeParameters
             // are 0.8 by 0.8.
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.7);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.7);
 
             tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -107,9 +107,9 @@ class FormLowCodeParameters
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             // Compile runs before the page tree is disposed at the end of the using block.
             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);

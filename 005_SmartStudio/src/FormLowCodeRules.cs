@@ -37,9 +37,9 @@ class FormLowCodeRules
 
             Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
 
@@ -79,9 +79,9 @@ class FormLowCodeRules
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -95,9 +95,9 @@ class FormLowCodeRules
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             // Compile must run inside the using block, while the page tree still exists.
             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);

@@ -36,9 +36,9 @@ static class FormLowCodeSettings
 
             Insert.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            Insert.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            Insert.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             AdvObjectItem Grid = Page.Items.Add("Grid", ComponentType.AdvGrid, HtmlGridType.FormDetail);
 
@@ -78,9 +78,9 @@ static class FormLowCodeSettings
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -94,9 +94,9 @@ static class FormLowCodeSettings
 
             tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, (double)0.8);
+            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             // The page is compiled before it is disposed.
             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);

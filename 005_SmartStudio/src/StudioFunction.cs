@@ -64,8 +64,8 @@ public static class StudioFunction
             Row.Title = new AdvObjectPart(User.Title(Titles.Delete));
             Row.Image = User.CreateIcon(RunOption, "/object/Delete.png");
             Row.AddAttribute(ItemAttribute.Type, Ultra_Type.Submit);
-            Row.AddAttribute(ItemAttribute.Opacity, (double)0.6);
-            Row.AddAttribute(ItemAttribute.HoverOpacity, (double)0.6);
+            Row.AddAttribute(ItemAttribute.Opacity, 0.6);
+            Row.AddAttribute(ItemAttribute.HoverOpacity, 0.6);
             return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
         }
     }
