@@ -23,13 +23,13 @@ class FormLowCodeOptions
 
             // The header section is created with an empty child list and nothing added to it. The
             // button and grid are added to Page after it, so they render below it.
-            AdvObjectItem tmp__2 = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
+            AdvObjectItem PageHeader = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
 
-            tmp__2.Items = new AdvObjectItems();
+            PageHeader.Items = new AdvObjectItems();
 
-            tmp__2.Class.Append(PlatformClass.ColumnNext);
+            PageHeader.Class.Append(PlatformClass.ColumnNext);
 
-            tmp__2.Class.Append(PlatformClass.PaddingLeft);
+            PageHeader.Class.Append(PlatformClass.PaddingLeft);
 
             AdvObjectItem Insert = Page.Items.Add("Insert", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -60,79 +60,79 @@ class FormLowCodeOptions
             // no options becomes the grid's data as it is.
             Grid.Data = ObjectOptionHandler.Loads(User, RunOption, ObjectId);
 
-            AdvObjectItem tmp__22 = Grid.Items.Add("Row", ComponentType.AdvGridColumn);
+            AdvObjectItem Column = Grid.Items.Add("Row", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Title(Titles.Serial));
+            Column.Title = new AdvObjectPart(User.Title(Titles.Serial));
 
             // The serial column has no data field and shows a running row number. This file spells
             // the token _Index, while the other pages use _index.
-            tmp__22.Value = new ActionResult("[inc(_Index)]");
+            Column.Value = new ActionResult("[inc(_Index)]");
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            (tmp__22.Class).Append("sp-center");
+            (Column.Class).Append("sp-center");
 
-            tmp__22 = Grid.Items.Add("OptionType", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("OptionType", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Type"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Type"));
 
-            (tmp__22.ItemWidth) = (decimal)(100);
+            (Column.ItemWidth) = (decimal)(100);
 
-            tmp__22 = Grid.Items.Add("OptionName", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("OptionName", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Name"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Name"));
 
-            (tmp__22.ItemWidth) = (decimal)(150);
+            (Column.ItemWidth) = (decimal)(150);
 
-            tmp__22 = Grid.Items.Add("OptionDebug", ComponentType.AdvCheckBoxColumn, HtmlCheckBoxType.Readonly);
+            Column = Grid.Items.Add("OptionDebug", ComponentType.AdvCheckBoxColumn, HtmlCheckBoxType.Readonly);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Debug"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Debug"));
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            tmp__22 = Grid.Items.Add("OptionSecure", ComponentType.AdvCheckBoxColumn, HtmlCheckBoxType.Readonly);
+            Column = Grid.Items.Add("OptionSecure", ComponentType.AdvCheckBoxColumn, HtmlCheckBoxType.Readonly);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Secure"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Secure"));
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            tmp__22 = Grid.Items.Add("OptionNote", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("OptionNote", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Note"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Note"));
 
-            (tmp__22.ItemWidth) = (decimal)(150);
+            (Column.ItemWidth) = (decimal)(150);
 
-            tmp__22 = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
+            Column = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            (tmp__22.Action) = (User.CreateUrl(RunOption, BaseUrl, "/edit/?ObjectId=" + ObjectId.ToString() + "&ObjectOptionId=[ObjectOptionId]&StudioType=LowCode"));
+            (Column.Action) = (User.CreateUrl(RunOption, BaseUrl, "/edit/?ObjectId=" + ObjectId.ToString() + "&ObjectOptionId=[ObjectOptionId]&StudioType=LowCode"));
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Edit"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Edit"));
 
-            (tmp__22.Image) = (new AdvObjectImage(User.GetIcon(RunOption, "/object/edit.png")));
+            (Column.Image) = (new AdvObjectImage(User.GetIcon(RunOption, "/object/edit.png")));
 
-            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+            Column.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
-            tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
+            Column = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            (tmp__22.Action) = (User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectId=" + ObjectId.ToString() + "&ObjectOptionId=[ObjectOptionId]&StudioType=LowCode"));
+            (Column.Action) = (User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectId=" + ObjectId.ToString() + "&ObjectOptionId=[ObjectOptionId]&StudioType=LowCode"));
 
-            tmp__22.Title = new AdvObjectPart(User.Title(Titles.Delete));
+            Column.Title = new AdvObjectPart(User.Title(Titles.Delete));
 
-            (tmp__22.Image) = (new AdvObjectImage(User.GetIcon(RunOption, "/object/Delete.png")));
+            (Column.Image) = (new AdvObjectImage(User.GetIcon(RunOption, "/object/Delete.png")));
 
-            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+            Column.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             // The compiled result is returned from inside the using block, so the page is still
             // alive while it is drawn.

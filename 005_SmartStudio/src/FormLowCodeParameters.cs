@@ -15,13 +15,13 @@ class FormLowCodeParameters
         {
             Page.Items = new AdvObjectItems();
 
-            AdvObjectItem tmp__2 = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
+            AdvObjectItem PageHeader = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
 
-            tmp__2.Items = new AdvObjectItems();
+            PageHeader.Items = new AdvObjectItems();
 
-            tmp__2.Class.Append(PlatformClass.ColumnNext);
+            PageHeader.Class.Append(PlatformClass.ColumnNext);
 
-            tmp__2.Class.Append(PlatformClass.PaddingLeft);
+            PageHeader.Class.Append(PlatformClass.PaddingLeft);
 
             AdvObjectItem Insert = Page.Items.Add("Insert", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -49,67 +49,67 @@ class FormLowCodeParameters
             // ObjectParameterId field.
             Grid.Data = ObjectParameterHandler.Loads(User, RunOption, ObjectId);
 
-            AdvObjectItem tmp__22 = Grid.Items.Add("Row", ComponentType.AdvGridColumn);
+            AdvObjectItem Column = Grid.Items.Add("Row", ComponentType.AdvGridColumn);
 
             // The row-number column has no title and is padded rather than centred, unlike the
             // other grids.
-            tmp__22.Value = new ActionResult("[inc(_index)]");
+            Column.Value = new ActionResult("[inc(_index)]");
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            tmp__22.Class.Append(PlatformClass.PaddingLeft);
+            Column.Class.Append(PlatformClass.PaddingLeft);
 
-            tmp__22 = Grid.Items.Add("ParameterName", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("ParameterName", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Title(Titles.ParameterName));
+            Column.Title = new AdvObjectPart(User.Title(Titles.ParameterName));
 
-            (tmp__22.ItemWidth) = (decimal)(100);
+            (Column.ItemWidth) = (decimal)(100);
 
-            tmp__22 = Grid.Items.Add("ParameterValue", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("ParameterValue", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Title(Titles.ParameterValue));
+            Column.Title = new AdvObjectPart(User.Title(Titles.ParameterValue));
 
-            (tmp__22.ItemWidth) = (decimal)(100);
+            (Column.ItemWidth) = (decimal)(100);
 
-            tmp__22 = Grid.Items.Add("ParameterType", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("ParameterType", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Title(Titles.ParameterType));
+            Column.Title = new AdvObjectPart(User.Title(Titles.ParameterType));
 
-            (tmp__22.ItemWidth) = (decimal)(50);
+            (Column.ItemWidth) = (decimal)(50);
 
-            tmp__22 = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
+            Column = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            (tmp__22.Action) = (User.CreateUrl(RunOption, BaseUrl, "/edit/?ObjectId=" + ObjectId.ToString() + "&ObjectParameterId=[ObjectParameterId]&StudioType=LowCode"));
+            (Column.Action) = (User.CreateUrl(RunOption, BaseUrl, "/edit/?ObjectId=" + ObjectId.ToString() + "&ObjectParameterId=[ObjectParameterId]&StudioType=LowCode"));
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Edit"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Edit"));
 
-            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/edit.png");
+            (Column.Image) = User.CreateIcon(RunOption, "/object/edit.png");
 
             // The edit dialog is 0.8 of the screen wide and 0.7 high. The add and delete dialogs
             // are 0.8 by 0.8.
-            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+            Column.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.7);
+            Column.AddAttribute(ItemAttribute.ScreenHeightSize, 0.7);
 
-            tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
+            Column = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            (tmp__22.Action) = (User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectId=" + ObjectId.ToString() + "&ObjectParameterId=[ObjectParameterId]&StudioType=LowCode"));
+            (Column.Action) = (User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectId=" + ObjectId.ToString() + "&ObjectParameterId=[ObjectParameterId]&StudioType=LowCode"));
 
-            tmp__22.Title = new AdvObjectPart(User.Title(Titles.Delete));
+            Column.Title = new AdvObjectPart(User.Title(Titles.Delete));
 
-            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/Delete.png");
+            (Column.Image) = User.CreateIcon(RunOption, "/object/Delete.png");
 
-            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+            Column.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             // Compile runs before the page tree is disposed at the end of the using block.
             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);

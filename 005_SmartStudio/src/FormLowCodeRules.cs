@@ -15,13 +15,13 @@ class FormLowCodeRules
         {
             Page.Items = new AdvObjectItems();
 
-            AdvObjectItem tmp__2 = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
+            AdvObjectItem PageHeader = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
 
-            tmp__2.Items = new AdvObjectItems();
+            PageHeader.Items = new AdvObjectItems();
 
-            tmp__2.Class.Append(PlatformClass.ColumnNext);
+            PageHeader.Class.Append(PlatformClass.ColumnNext);
 
-            tmp__2.Class.Append(PlatformClass.PaddingLeft);
+            PageHeader.Class.Append(PlatformClass.PaddingLeft);
 
             AdvObjectItem Insert = Page.Items.Add("Insert", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -49,55 +49,55 @@ class FormLowCodeRules
             Grid.Data = ObjectRuleHandler.Loads(User, RunOption, ObjectId.ToString());
 
             // This grid has no row-number column, so the name is its first column.
-            AdvObjectItem tmp__22 = Grid.Items.Add("RuleName", ComponentType.AdvGridColumn);
+            AdvObjectItem Column = Grid.Items.Add("RuleName", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Name"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Name"));
 
-            (tmp__22.ItemWidth) = (decimal)(120);
+            (Column.ItemWidth) = (decimal)(120);
 
-            tmp__22 = Grid.Items.Add("RuleTitle", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("RuleTitle", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("title"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("title"));
 
-            (tmp__22.ItemWidth) = (decimal)(120);
+            (Column.ItemWidth) = (decimal)(120);
 
-            tmp__22 = Grid.Items.Add("RuleNote", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("RuleNote", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Note"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Note"));
 
-            (tmp__22.ItemWidth) = (decimal)(240);
+            (Column.ItemWidth) = (decimal)(240);
 
-            tmp__22 = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
+            Column = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            (tmp__22.Action) = (User.CreateUrl(RunOption, BaseUrl, "/edit/?ObjectId=[ObjectId]&ObjectRuleId=[ObjectRuleId]&StudioType=LowCode"));
+            (Column.Action) = (User.CreateUrl(RunOption, BaseUrl, "/edit/?ObjectId=[ObjectId]&ObjectRuleId=[ObjectRuleId]&StudioType=LowCode"));
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Edit"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Edit"));
 
-            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/edit.png");
+            (Column.Image) = User.CreateIcon(RunOption, "/object/edit.png");
 
-            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+            Column.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
-            tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
+            Column = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            (tmp__22.Action) = User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectId=[ObjectId]&ObjectRuleId=[ObjectRuleId]&StudioType=LowCode");
+            (Column.Action) = User.CreateUrl(RunOption, BaseUrl, "/delete/?ObjectId=[ObjectId]&ObjectRuleId=[ObjectRuleId]&StudioType=LowCode");
 
-            tmp__22.Title = new AdvObjectPart(User.Title(Titles.Delete));
+            Column.Title = new AdvObjectPart(User.Title(Titles.Delete));
 
-            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/Delete.png");
+            (Column.Image) = User.CreateIcon(RunOption, "/object/Delete.png");
 
-            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+            Column.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             // Compile must run inside the using block, while the page tree still exists.
             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);

@@ -15,12 +15,12 @@ static class FormLowCodeSettings
         {
             Page.Items = new AdvObjectItems();
 
-            AdvObjectItem tmp__2 = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
+            AdvObjectItem PageHeader = Page.Items.Add("PageHeader", ComponentType.AdvPage, HtmlDivisionType.SectionHeader);
 
-            tmp__2.Items = new AdvObjectItems();
+            PageHeader.Items = new AdvObjectItems();
 
-            tmp__2.Class.Append(PlatformClass.ColumnNext);
-            tmp__2.Class.Append(PlatformClass.PaddingLeft);
+            PageHeader.Class.Append(PlatformClass.ColumnNext);
+            PageHeader.Class.Append(PlatformClass.PaddingLeft);
 
             AdvObjectItem Insert = Page.Items.Add("Insert", ComponentType.AdvButton, HtmlButtonType.Form);
 
@@ -48,55 +48,55 @@ static class FormLowCodeSettings
             // to have an ObjectSettingId field.
             Grid.Data = ObjectSettingHandler.Loads(User, RunOption, ObjectId);
 
-            AdvObjectItem tmp__22 = Grid.Items.Add("SettingName", ComponentType.AdvGridColumn);
+            AdvObjectItem Column = Grid.Items.Add("SettingName", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Name"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Name"));
 
-            (tmp__22.ItemWidth) = (decimal)(120);
+            (Column.ItemWidth) = (decimal)(120);
 
-            tmp__22 = Grid.Items.Add("SettingTitle", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("SettingTitle", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("title"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("title"));
 
-            (tmp__22.ItemWidth) = (decimal)(120);
+            (Column.ItemWidth) = (decimal)(120);
 
-            tmp__22 = Grid.Items.Add("SettingNote", ComponentType.AdvGridColumn);
+            Column = Grid.Items.Add("SettingNote", ComponentType.AdvGridColumn);
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Note"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Note"));
 
-            (tmp__22.ItemWidth) = (decimal)(240);
+            (Column.ItemWidth) = (decimal)(240);
 
-            tmp__22 = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
+            Column = Grid.Items.Add("Edit", ComponentType.AdvButton, HtmlButtonType.Form);
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            (tmp__22.Action) = (User.CreateUrl(RunOption, "/admin/object/setting/edit/?ObjectId=" + ObjectId.ToString() + "&ObjectSettingId=[ObjectSettingId]&StudioType=LowCode"));
+            (Column.Action) = (User.CreateUrl(RunOption, "/admin/object/setting/edit/?ObjectId=" + ObjectId.ToString() + "&ObjectSettingId=[ObjectSettingId]&StudioType=LowCode"));
 
-            tmp__22.Title = new AdvObjectPart(User.Language.GetString("Edit"));
+            Column.Title = new AdvObjectPart(User.Language.GetString("Edit"));
 
-            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/Edit.png");
+            (Column.Image) = User.CreateIcon(RunOption, "/object/Edit.png");
 
-            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+            Column.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
-            tmp__22 = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
+            Column = Grid.Items.Add("Delete", ComponentType.AdvButton, HtmlButtonType.Form);
 
-            (tmp__22.ItemWidth) = (decimal)(35);
+            (Column.ItemWidth) = (decimal)(35);
 
-            (tmp__22.Action) = (User.CreateUrl(RunOption, "/admin/object/setting/delete/?ObjectId=" + ObjectId.ToString() + "&ObjectSettingId=[ObjectSettingId]&StudioType=LowCode"));
+            (Column.Action) = (User.CreateUrl(RunOption, "/admin/object/setting/delete/?ObjectId=" + ObjectId.ToString() + "&ObjectSettingId=[ObjectSettingId]&StudioType=LowCode"));
 
-            tmp__22.Title = new AdvObjectPart(User.Title(Titles.Delete));
+            Column.Title = new AdvObjectPart(User.Title(Titles.Delete));
 
-            (tmp__22.Image) = User.CreateIcon(RunOption, "/object/Delete.png");
+            (Column.Image) = User.CreateIcon(RunOption, "/object/Delete.png");
 
-            tmp__22.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
+            Column.AddAttribute(ItemAttribute.Display, Ultra_Type.Mobile);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenSize, 0.8);
 
-            tmp__22.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
+            Column.AddAttribute(ItemAttribute.ScreenHeightSize, 0.8);
 
             // The page is compiled before it is disposed.
             return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail);
