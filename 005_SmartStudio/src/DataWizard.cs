@@ -355,7 +355,7 @@ internal static class DataWizard
         {
             // 200 is the only result treated as success; every other result type is reported as a
             // warning with its message and note.
-            if ((int)Result.ResultType == 200)
+            if (Result.ResultType == ResultType.Success)
                 return JavaScript.ShowNotice(LogType.Note,
                     User.Title(Titles.AddModel),
                     User.Message(Messages.AddModelSuccessfully), "");

@@ -257,7 +257,7 @@ internal static class StudioDataModel {
         // A result type of 200 is treated as a successful save and gets a background notice. Any
         // other result becomes a warning whose title comes from the result type and whose text is
         // the query's note.
-        if ((int)Backs.ResultType == 200) {
+        if (Backs.ResultType == ResultType.Success) {
           return JavaScript.ShowNotice(LogType.Background, User.Title(Titles.Message), User.Message(Messages.PostSave), "");
         }
         else {

@@ -253,7 +253,7 @@ internal static class StudioShortcut
                     {
                         MyList.Add("ProgramShortcutId", BaseDetail["ProgramShortcutId"].ToString(), FieldType.Integer);
                         SqlResult Result1 = Application.Query.ProDelete(User, RunOption, SQLOption, "SettingPages", MyList, "ProgramShortcutId");
-                        if ((int)Result1.ResultType == 200)
+                        if (Result1.ResultType == ResultType.Success)
                             return JavaScript.ShowNotice(LogType.OK, User.Title(Titles.SavedTilte), User.Message(Messages.DeletedMessage), "");
                         else
                             return JavaScript.ShowNotice(LogType.Warning, User.Message(Messages.Message), User.Message(Messages.DeletingError), "");
@@ -299,7 +299,7 @@ internal static class StudioShortcut
         using (ProgramSettingPage BLL = new ProgramSettingPage(BaseDetail.GetList()))
         {
             SqlResult Result = ProgramSettingPageHandler.Save(User, RunOption, BLL);
-            if ((int)Result.ResultType != 200)
+            if (Result.ResultType != ResultType.Success)
                 return JavaScript.ShowNotice(LogType.Error, User.Message(Messages.InsertingError), Result.Note, "").Append(Result.Note);
 
             if (Result.ResultId <= 0)
@@ -525,7 +525,7 @@ internal static class StudioShortcut
                     using (SqlOption SQLOption = new SqlOption(SqlSource.DataBase))
                     {
                         SqlResult Result1 = Application.Query.ProDelete(User, RunOption, SQLOption, "SettingPageItems", MyList, "SettingPageItemId");
-                        if ((int)Result1.ResultType == 200)
+                        if (Result1.ResultType == ResultType.Success)
                             return JavaScript.ShowNotice(LogType.OK, User.Title(Titles.SavedTilte), User.Message(Messages.DeletedMessage), "").Append(JavaScript.ShowPage(BaseUrl + "/?ProgramId=" + ProgramId.ToString(), "")).Append(JavaScript.CloseDialog("-1"));
                         else
                             return JavaScript.ShowNotice(LogType.Warning, User.Message(Messages.Message), User.Message(Messages.DeletingError), "");
@@ -568,7 +568,7 @@ internal static class StudioShortcut
         using (ProgramSettingPageItem BLL = new ProgramSettingPageItem(BaseDetail.GetList()))
         {
             SqlResult Result = ProgramSettingPageItemHandler.Save(User, RunOption, BLL);
-            if ((int)Result.ResultType != 200)
+            if (Result.ResultType != ResultType.Success)
                 return JavaScript.ShowNotice(LogType.Error, User.Message(Messages.InsertingError), Result.Note, "").Append(Result.Note);
 
             if (Result.ResultId <= 0)
