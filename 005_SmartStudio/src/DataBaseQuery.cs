@@ -359,10 +359,10 @@ internal static class DataBaseQuery
             {
                 for (int i = 0; i < Queries.Count; i++)
                 {
-                    using SqlOption RunOption0 = new();
+                    using SqlOption QueryOption = new();
                     if (Timeout > 120)
-                        RunOption0.TimeOut = Timeout;
-                    SqlResult SqlResult = Application.Query.Run(User, RunOption, PlatformConnection, RunOption0, Queries[i]);
+                        QueryOption.TimeOut = Timeout;
+                    SqlResult SqlResult = Application.Query.Run(User, RunOption, PlatformConnection, QueryOption, Queries[i]);
                     if (SqlResult.ResultType == ResultType.OK)
                     {
                         // Statement numbers shown to the user start at 0.
@@ -395,10 +395,10 @@ internal static class DataBaseQuery
             {
                 for (int i = 0; i < Queries.Count; i++)
                 {
-                    using SqlOption RunOption2 = new();
+                    using SqlOption QueryOption = new();
                     if (Timeout > 120)
-                        RunOption2.TimeOut = Timeout;
-                    SqlResult SqlResult2 = StudyQuery.Run(User, RunOption, StudyConnection, RunOption2, Queries[i]);
+                        QueryOption.TimeOut = Timeout;
+                    SqlResult SqlResult2 = StudyQuery.Run(User, RunOption, StudyConnection, QueryOption, Queries[i]);
                     if (SqlResult2.ResultType == ResultType.OK)
                     {
                         Result.Append("<label class=\"sp-green\">Query" + i.ToString() + ":OK</label>");
