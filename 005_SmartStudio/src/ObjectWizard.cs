@@ -98,9 +98,9 @@ public static class ObjectWizard
 
 		using (SqlOption mSqlOption = new SqlOption())
 		{
-			string mExistCount = ((SqlResult)Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
+			string mExistCount = Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
 				, "Select Count(*) as ACount from Objects " +
-				" where (Deleted = 0)and(" + Condition + ")" + "and(ProgramId=" + ((ProgramInfo)User.Program(RunOption)).ProgramId.ToString() + ")", "ACount")).Result.ToString();
+				" where (Deleted = 0)and(" + Condition + ")" + "and(ProgramId=" + ((ProgramInfo)User.Program(RunOption)).ProgramId.ToString() + ")", "ACount").Result.ToString();
 			if (mExistCount == "0" || string.IsNullOrEmpty(mExistCount))
 				return "false";
 			else
@@ -128,9 +128,9 @@ public static class ObjectWizard
 			default:
 				using (SqlOption mSqlOption = new SqlOption())
 				{
-					string ObjecUrl = ((SqlResult)Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
+					string ObjecUrl = Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
 						, "Select top 1 * from Objects where (ObjectId=" + ObjectId.ToString() + ")and(Deleted=0)"
-						, "ObjectUrl")).Result.ToString();
+						, "ObjectUrl").Result.ToString();
 					BaseDetail.Add("ObjectUrl", ObjecUrl);
 					if (ObjecUrl.EndsWith("/"))
 						ObjecUrl = ObjecUrl.Substring(0, ObjecUrl.Length - 1);
@@ -383,15 +383,15 @@ public static class ObjectWizard
 				var aSql = "Select TableId from Tables where (TableName=" + Code.Quote(TableName.Trim(), "'")
 					+ ")and(ProgramId=" + ((ProgramInfo)User.Program(RunOption)).ProgramId.ToString() + ")";
 				var aSql2 = aSql;
-				string TableId = ((SqlResult)Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
-					, aSql2, "TableId")).Result.ToString();
+				string TableId = Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
+					, aSql2, "TableId").Result.ToString();
 
 				if (!string.IsNullOrEmpty(TableId))
 				{
-					string FieldTitle = ((SqlResult)Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
+					string FieldTitle = Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
 						, "Select FieldTitle from ProgramModelItems "
 						+ " where (TableId=" + TableId + ")and(FieldName=" + Code.Quote(FieldName.Trim(), "'") + ")"
-						, "FieldTitle")).Result.ToString();
+						, "FieldTitle").Result.ToString();
 					if (!string.IsNullOrEmpty(FieldTitle))
 						return FieldTitle;
 				}
@@ -622,8 +622,8 @@ public static class ObjectWizard
     {
         using (SqlOption mSqlOption = new SqlOption())
         {
-            var aTypeId = ((SqlResult)Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
-    , "Select ObjectTypeId from ObjectTypes where ObjectTypeName='" + (ObjectType ?? "").Replace("'", "''") + "'", "ObjectTypeId")).Result.ToString();
+            var aTypeId = Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
+    , "Select ObjectTypeId from ObjectTypes where ObjectTypeName='" + (ObjectType ?? "").Replace("'", "''") + "'", "ObjectTypeId").Result.ToString();
             if (int.TryParse(aTypeId, out int IntObjectTypeId))
                 return IntObjectTypeId;
             else
