@@ -382,9 +382,8 @@ public static class ObjectWizard
 			{
 				var aSql = "Select TableId from Tables where (TableName=" + Code.Quote(TableName.Trim(), "'")
 					+ ")and(ProgramId=" + ((ProgramInfo)User.Program(RunOption)).ProgramId.ToString() + ")";
-				var aSql2 = aSql;
 				string TableId = Application.Query.ExecSQLScaler(User, RunOption, mSqlOption
-					, aSql2, "TableId").Result.ToString();
+					, aSql, "TableId").Result.ToString();
 
 				if (!string.IsNullOrEmpty(TableId))
 				{
