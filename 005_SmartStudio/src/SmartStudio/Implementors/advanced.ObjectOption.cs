@@ -63,8 +63,8 @@ using System.Linq;
 
 				if (ObjectOptionId != -1)
 				{
-					using (SqlOption qro2 = new SqlOption(SqlSource.BaseSQL))
-					using (JsonList Objects = Application.Query.ExecSQL(User, RunOption, qro2, "Select top 1 * from ObjectOptions where (ObjectOptionId=" + ObjectOptionId.ToString() + ")and(Deleted=0)").ToDetailByRead())
+					using (SqlOption Option = new SqlOption(SqlSource.BaseSQL))
+					using (JsonList Objects = Application.Query.ExecSQL(User, RunOption, Option, "Select top 1 * from ObjectOptions where (ObjectOptionId=" + ObjectOptionId.ToString() + ")and(Deleted=0)").ToDetailByRead())
 					{
 						if (Objects.Count > 0)
 							valTemplateHTML.Value = new ActionResult(Objects["OptionValue"].ToString());
