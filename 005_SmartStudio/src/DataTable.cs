@@ -143,68 +143,68 @@ static class DataTable
             int.TryParse(BaseDetail["ProgramId"].ToString(), out ProgramId);
         int parentId = 0;
         
-        using (AdvObjectItem objF = new AdvObjectItem("Grid", ComponentType.Grid))
+        using (AdvObjectItem Grid = new AdvObjectItem("Grid", ComponentType.Grid))
         {
-            objF.AddAttribute(ItemAttribute.Rows, Application.MaxRowCount);
-            objF.AddEvent(ItemEvent.Insert, BaseUrl);
+            Grid.AddAttribute(ItemAttribute.Rows, Application.MaxRowCount);
+            Grid.AddEvent(ItemEvent.Insert, BaseUrl);
             // Bracketed names are placeholders that the grid fills from each row's fields.
-            objF.AddEvent(ItemEvent.Edit, BaseUrl + "/?ProgramModelId=[ProgramModelId]&ProgramId=[ProgramId]");
-            objF.Items = new AdvObjectItems();
+            Grid.AddEvent(ItemEvent.Edit, BaseUrl + "/?ProgramModelId=[ProgramModelId]&ProgramId=[ProgramId]");
+            Grid.Items = new AdvObjectItems();
 
             int rows;
             ProgramModels Models = ProgramModelHandler.Load(User, RunOption, ProgramId, parentId, out rows);
             // With no models loaded the grid gets no data and shows only its columns.
             if (Models != null)
-                objF.Data = Models.ToData(User, RunOption);
+                Grid.Data = Models.ToData(User, RunOption);
             
-            AdvObjectItem iRow = objF.Items.Add("Row", ComponentType.Auto);
-            iRow.ItemWidth = 35;
-            iRow.Title = new AdvObjectPart("Row");
+            AdvObjectItem Column = Grid.Items.Add("Row", ComponentType.Auto);
+            Column.ItemWidth = 35;
+            Column.Title = new AdvObjectPart("Row");
             // "[inc(_Index)]" gives the row number shown in the first column.
-            iRow.Value = new ActionResult("[inc(_Index)]");
+            Column.Value = new ActionResult("[inc(_Index)]");
             
-            iRow = objF.Items.Add("ModelName", ComponentType.Auto);
-            iRow.ItemWidth = 150;
-            iRow.Title = new AdvObjectPart("Name");
+            Column = Grid.Items.Add("ModelName", ComponentType.Auto);
+            Column.ItemWidth = 150;
+            Column.Title = new AdvObjectPart("Name");
             
-            iRow = objF.Items.Add("ModelTitle", ComponentType.Auto);
-            iRow.ItemWidth = 120;
-            iRow.Title = new AdvObjectPart("Title");
+            Column = Grid.Items.Add("ModelTitle", ComponentType.Auto);
+            Column.ItemWidth = 120;
+            Column.Title = new AdvObjectPart("Title");
             
-            iRow = objF.Items.Add("field", ComponentType.Button, HtmlButtonType.Ajax);
-            iRow.ItemWidth = 35;
+            Column = Grid.Items.Add("field", ComponentType.Button, HtmlButtonType.Ajax);
+            Column.ItemWidth = 35;
             // ProgramModelId stays a per-row placeholder, while ProgramId is fixed to the program
             // this grid lists.
-            iRow.Action = User.CreateUrl(RunOption, BaseUrl, "/field/?ProgramModelId=[ProgramModelId]&ProgramId=" + ProgramId.ToString());
-            iRow.Title = new AdvObjectPart(User.Language.GetString("Field"));
-            iRow.Image = User.CreateIcon(RunOption, "/object/Field.png");
+            Column.Action = User.CreateUrl(RunOption, BaseUrl, "/field/?ProgramModelId=[ProgramModelId]&ProgramId=" + ProgramId.ToString());
+            Column.Title = new AdvObjectPart(User.Language.GetString("Field"));
+            Column.Image = User.CreateIcon(RunOption, "/object/Field.png");
 
-            iRow = objF.Items.Add("Show", ComponentType.Button, HtmlButtonType.Ajax);
-            iRow.ItemWidth = 35;
-            iRow.Action = User.CreateUrl(RunOption, BaseUrl, "/Show/?ProgramModelId=[ProgramModelId]&ProgramId=" + ProgramId.ToString());
-            iRow.Title = new AdvObjectPart(User.Language.GetString("Show"));
-            iRow.Image = User.CreateIcon(RunOption, "/object/Show.png");
-            iRow.AddAttribute(ItemAttribute.Type, Ultra_Type.PopupSection);
+            Column = Grid.Items.Add("Show", ComponentType.Button, HtmlButtonType.Ajax);
+            Column.ItemWidth = 35;
+            Column.Action = User.CreateUrl(RunOption, BaseUrl, "/Show/?ProgramModelId=[ProgramModelId]&ProgramId=" + ProgramId.ToString());
+            Column.Title = new AdvObjectPart(User.Language.GetString("Show"));
+            Column.Image = User.CreateIcon(RunOption, "/object/Show.png");
+            Column.AddAttribute(ItemAttribute.Type, Ultra_Type.PopupSection);
             // Width and height here are fractions of the screen, so the popup takes 80% of each.
-            iRow.AddAttribute(ItemAttribute.Width, 0.8);
-            iRow.AddAttribute(ItemAttribute.Height, 0.8);
+            Column.AddAttribute(ItemAttribute.Width, 0.8);
+            Column.AddAttribute(ItemAttribute.Height, 0.8);
 
-            iRow = objF.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ajax);
-            iRow.ItemWidth = 35;
-            iRow.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramModelId=[ProgramModelId]&ProgramId=" + ProgramId.ToString());
-            iRow.Title = new AdvObjectPart(User.Title(Titles.Delete));
-            iRow.Image = User.CreateIcon(RunOption, "/object/Delete.png");
-            iRow.AddAttribute(ItemAttribute.Type, Ultra_Type.PopupSection);
-            iRow.AddAttribute(ItemAttribute.Width, 0.6);
-            iRow.AddAttribute(ItemAttribute.Height, 0.6);
+            Column = Grid.Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ajax);
+            Column.ItemWidth = 35;
+            Column.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?ProgramModelId=[ProgramModelId]&ProgramId=" + ProgramId.ToString());
+            Column.Title = new AdvObjectPart(User.Title(Titles.Delete));
+            Column.Image = User.CreateIcon(RunOption, "/object/Delete.png");
+            Column.AddAttribute(ItemAttribute.Type, Ultra_Type.PopupSection);
+            Column.AddAttribute(ItemAttribute.Width, 0.6);
+            Column.AddAttribute(ItemAttribute.Height, 0.6);
 
-            iRow = objF.Items.Add("Update", ComponentType.Button, HtmlButtonType.Ajax);
-            iRow.ItemWidth = 35;
-            iRow.Action = User.CreateUrl(RunOption, BaseUrl, "/update/?ProgramModelId=[ProgramModelId]&ProgramId=" + ProgramId.ToString());
-            iRow.Title = new AdvObjectPart(User.Language.GetString("update"));
-            iRow.Image = User.CreateIcon(RunOption, "/object/update.png");
+            Column = Grid.Items.Add("Update", ComponentType.Button, HtmlButtonType.Ajax);
+            Column.ItemWidth = 35;
+            Column.Action = User.CreateUrl(RunOption, BaseUrl, "/update/?ProgramModelId=[ProgramModelId]&ProgramId=" + ProgramId.ToString());
+            Column.Title = new AdvObjectPart(User.Language.GetString("update"));
+            Column.Image = User.CreateIcon(RunOption, "/object/update.png");
 
-            return ElementCompiler.Compile(User, RunOption, objF, RunOption.DrawOption, BaseDetail.GetList());
+            return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList());
         }
     }
     /// <summary>
