@@ -26,31 +26,31 @@ public static class ObjectWizard
 				mResult = WizardDatabase(User, RunOption, BaseDetail);
 				break;
 			case "object":
-				mResult = WizardObject((AdvUser)User, RunOption, BaseDetail);
+				mResult = WizardObject(User, RunOption, BaseDetail);
 				break;
 			case "detail":
-				mResult = ObjectWizardItem.WizardDetail((AdvUser)User, RunOption, BaseDetail);
+				mResult = ObjectWizardItem.WizardDetail(User, RunOption, BaseDetail);
 				break;
 			case "option":
-				mResult = WizardOption((AdvUser)User, RunOption, BaseDetail, ProgramId);
+				mResult = WizardOption(User, RunOption, BaseDetail, ProgramId);
 				break;
 			case "fieldname":
-				mResult = FieldName((AdvUser)User, RunOption, BaseDetail, ProgramId);
+				mResult = FieldName(User, RunOption, BaseDetail, ProgramId);
 				break;
 			case "table":
-				mResult = TablesToJson((AdvUser)User, RunOption, BaseDetail);
+				mResult = TablesToJson(User, RunOption, BaseDetail);
 				break;
 			case "tables":
-				mResult = TablesToHtml((AdvUser)User, RunOption, BaseDetail);
+				mResult = TablesToHtml(User, RunOption, BaseDetail);
 				break;
 			case "field":
-				mResult = FieldsToJson((AdvUser)User, RunOption, BaseDetail, ProgramId);
+				mResult = FieldsToJson(User, RunOption, BaseDetail, ProgramId);
 				break;
 			case "fields":
-				mResult = FieldsToHtml((AdvUser)User, RunOption, BaseDetail, ProgramId);
+				mResult = FieldsToHtml(User, RunOption, BaseDetail, ProgramId);
 				break;
 			case "actions":
-				mResult = ShowActions((AdvUser)User, RunOption, BaseDetail);
+				mResult = ShowActions(User, RunOption, BaseDetail);
 				break;
 			default:
 				using (AdvObjectItem mObjectItem = new AdvObjectItem("Buttons", ComponentType.Buttons))
