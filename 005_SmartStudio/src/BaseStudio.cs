@@ -156,8 +156,7 @@ public class BaseStudio : Disposable
 
         // The page tree is compiled with the request's draw option, and the JSON detail is passed
         // on as parameters.
-        ActionResult _Result = UltraPage.ShowPage(User, RunOption, BaseUrl, Title, ElementCompiler.Compile(User, RunOption, _Page, RunOption.DrawOption, BaseDetail), "ManageObject", "", "", _PageLinks , new Parameters(BaseDetail));
-        return _Result;
+        return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, ElementCompiler.Compile(User, RunOption, _Page, RunOption.DrawOption, BaseDetail), "ManageObject", "", "", _PageLinks , new Parameters(BaseDetail));
     }
 
 

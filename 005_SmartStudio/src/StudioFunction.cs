@@ -220,8 +220,7 @@ public static class StudioFunction
 
     private static ActionResult RunFunction(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        ActionResult Result = new ActionResult("");
-        return Result;
+        return new ActionResult("");
     }
 
     private static ActionResult SaveFunction(AdvUser User, RunOption RunOption, Parameters BaseDetail)

@@ -7,8 +7,7 @@ internal static class ServicePageWizard
 {
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        ActionResult Result = new ActionResult(ResultType.OK);
-        return Result;
+        return new ActionResult(ResultType.OK);
     }
 }
 /// <summary>
@@ -18,7 +17,6 @@ internal static class WizardObjectFilter
 {
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        ActionResult Result = new ActionResult(ResultType.OK);
-        return Result;
+        return new ActionResult(ResultType.OK);
     }
 }
