@@ -844,12 +844,12 @@ public static partial class DesignAppObject
         result.Append($"<div data-order='{item.ItemTabIndex}' class='sp-r sp-develop-panel sp-object-selection'  data-name='{item.ItemName.Trim()}' style='width:330px;'>");
         switch (item.ElementId)
         {
-            case 27:
-            case 28:
-            case 30:
-            case 31:
-            case 33:
-            case 39:
+            case (int)ComponentType.Chart:
+            case (int)ComponentType.Gauge:
+            case (int)ComponentType.Buttons:
+            case (int)ComponentType.Portlet:
+            case (int)ComponentType.Card:
+            case (int)ComponentType.Menu:
             case (int)ComponentType.Choice:
             case (int)ComponentType.PictureBox:
                 break;
