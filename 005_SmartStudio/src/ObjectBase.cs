@@ -589,7 +589,7 @@ static class ObjectBase
                         _AdvObjectItem.Value = new ActionResult(Param);
                         _AdvObjectItem.Class.Append("sp-html");
 
-                        if (_Element.Id == 86)//ObjectId
+                        if (_Element.Id == (int)ComponentType.WebFrame)//ObjectId
                         {
                             using (SqlOption _SqlOption = new SqlOption(SqlSource.Business))
                             {
