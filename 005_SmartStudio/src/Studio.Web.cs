@@ -250,26 +250,26 @@ public static class DesignWebObject
 
             switch (BaseDetail["ObjectItemType"].ToString().Trim())
             {
-                case "Panel": Item.ElementId = 10; break;
-                case "TextBox": Item.ElementId = 1; break;
-                case "CheckBox": Item.ElementId = 3; break;
-                case "Select": Item.ElementId = 2; break;
-                case "Radio": Item.ElementId = 4; break;
-                case "TextArea": Item.ElementId = 5; break;
-                case "Barcode": Item.ElementId = 16; break;
-                case "Button": Item.ElementId = 7; break;
-                case "DateBox": Item.ElementId = 8; break;
-                case "TimeBox": Item.ElementId = 9; break;
+                case "Panel": Item.ElementId = (int)ComponentType.Division; break;
+                case "TextBox": Item.ElementId = (int)ComponentType.TextBox; break;
+                case "CheckBox": Item.ElementId = (int)ComponentType.CheckBox; break;
+                case "Select": Item.ElementId = (int)ComponentType.Select; break;
+                case "Radio": Item.ElementId = (int)ComponentType.Radio; break;
+                case "TextArea": Item.ElementId = (int)ComponentType.TextArea; break;
+                case "Barcode": Item.ElementId = (int)ComponentType.Barcode; break;
+                case "Button": Item.ElementId = (int)ComponentType.Button; break;
+                case "DateBox": Item.ElementId = (int)ComponentType.DatePicker; break;
+                case "TimeBox": Item.ElementId = (int)ComponentType.TimePicker; break;
                 case "CheckGroup": Item.ElementId = 76; break;
-                case "Captcha": Item.ElementId = 11; break;
-                case "Image": Item.ElementId = 12; break;
-                case "File": Item.ElementId = 14; break;
-                case "Editor": Item.ElementId = 13; break;
-                case "SecurityCode": Item.ElementId = 23; break;
-                case "Choice": Item.ElementId = 17; break;
-                case "Location": Item.ElementId = 18; break;
-                case "Auto": Item.ElementId = 19; break;
-                case "Custom": Item.ElementId = 20; break;
+                case "Captcha": Item.ElementId = (int)ComponentType.Captcha; break;
+                case "Image": Item.ElementId = (int)ComponentType.Image; break;
+                case "File": Item.ElementId = (int)ComponentType.File; break;
+                case "Editor": Item.ElementId = (int)ComponentType.Editor; break;
+                case "SecurityCode": Item.ElementId = (int)ComponentType.SecurityCode; break;
+                case "Choice": Item.ElementId = (int)ComponentType.ListBox; break;
+                case "Location": Item.ElementId = (int)ComponentType.Location; break;
+                case "Auto": Item.ElementId = (int)ComponentType.Suggest; break;
+                case "Custom": Item.ElementId = (int)ComponentType.Custom; break;
             }
 
             ObjectItemHandler.SaveObjectItem(User, RunOption, Item, "Detail", "ObjectDetails", "ObjectDetailId", "ObjectId");
