@@ -465,7 +465,7 @@ internal static class DataBaseQuery
                     {
                         case "Boolean":
                             Column.FieldType = FieldType.Checkbox;
-                            Column.ElementId = 3;
+                            Column.ElementId = (int)ComponentType.CheckBox;
                             Column.ItemWidth = 50.0m;
                             break;
                         case "Int16":

@@ -491,7 +491,7 @@ public static partial class DesignAppObject
                     objectItem.Value = new ActionResult(Application.DefaultPluginUrl+"/SmartStudio/Files/Images/object/Image.png");
                     break;
                 case "Label":
-                    objectItem.ElementId = 0;
+                    objectItem.ElementId = (int)ComponentType.Label;
                     break;
                 case "Button":
                     objectItem.ElementId = (int)ComponentType.Button;

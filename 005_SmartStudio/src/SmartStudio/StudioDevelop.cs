@@ -647,7 +647,7 @@ public static class StudioDevelop
 
                         Item = Items.Add("HistoryDate", ComponentType.Text);
                         Item.Title = new AdvObjectPart(User.Language.GetString("Date"));
-                        Item.ElementId = 8;
+                        Item.ElementId = (int)ComponentType.DatePicker;
 
                         Item = Items.Add("HistoryName", ComponentType.Text);
                         Item.Title = new AdvObjectPart(User.Language.GetString("Name"));
