@@ -224,14 +224,14 @@ internal class StudioSettingPageItem
         translate.ItemIsCompiled = false;
         translate.Items = new();
 
-        var translate2 = translate.Items.Add("SelectLanguage", ComponentType.Button, HtmlButtonType.Link);
-        translate2.Title = new("Lang");
+        var selectLanguage = translate.Items.Add("SelectLanguage", ComponentType.Button, HtmlButtonType.Link);
+        selectLanguage.Title = new("Lang");
         // Result=ItemTitle names the field that the language wizard writes its chosen value back
         // into.
-        translate2.Action = User.CreateUrl(RunOption, "/admin/studio/design/wizard/Language/?Result=ItemTitle");
-        translate2.AddAttribute(ItemAttribute.HTML_STYLE, Ultra_Type.DispalyFlex);
-        translate2.AddAttribute(ItemAttribute.HTML_JUSTIFY_CONTENT, 0.8);
-        translate2.AddAttribute(ItemAttribute.HTML_ALIGN_ITEMS, 0.8);
+        selectLanguage.Action = User.CreateUrl(RunOption, "/admin/studio/design/wizard/Language/?Result=ItemTitle");
+        selectLanguage.AddAttribute(ItemAttribute.HTML_STYLE, Ultra_Type.DispalyFlex);
+        selectLanguage.AddAttribute(ItemAttribute.HTML_JUSTIFY_CONTENT, 0.8);
+        selectLanguage.AddAttribute(ItemAttribute.HTML_ALIGN_ITEMS, 0.8);
 
         item = page.Items.Add("ItemDefault", ComponentType.Input);
         item.Title = new(User.Title(Titles.Default));
