@@ -1041,7 +1041,7 @@ public static class Database
 
     private static ActionResult ViewEditor(AdvUser User, RunOption RunOption, AdvData Data, bool Show)
     {
-        ActionResult stl = new ActionResult("<form id=\"FrmSaveData\"><input type=\"hidden\" id=\"type\" value=\"insert\" />");
+        ActionResult FormHtml = new ActionResult("<form id=\"FrmSaveData\"><input type=\"hidden\" id=\"type\" value=\"insert\" />");
         int layoutWidth = 0;
         if (Data != null && Data.Columns != null)
         {
@@ -1060,7 +1060,7 @@ public static class Database
                 layoutWidth += cellWidth;
             }
             layoutWidth += 75; //for save
-            stl.Append("<section class=\"sp-grid\"><div class=\"sp-grid-header\">");
+            FormHtml.Append("<section class=\"sp-grid\"><div class=\"sp-grid-header\">");
             for (int i = 0; i < Data.Columns.Count; i++)
             {
                 int cellWidth = 150;
@@ -1073,14 +1073,14 @@ public static class Database
                     case "DateTime": cellWidth = 75; break;
 
                 }
-                stl.Append("<div class=\"sp-grid-cell\" style=\"width:" + Math.Round((double)(cellWidth * 99) / layoutWidth, 2).ToString(User.NumberFormat(RunOption).Format) + "%\">");
-                stl.Append(Data.Columns[i]);
-                stl.Append("</div>");
+                FormHtml.Append("<div class=\"sp-grid-cell\" style=\"width:" + Math.Round((double)(cellWidth * 99) / layoutWidth, 2).ToString(User.NumberFormat(RunOption).Format) + "%\">");
+                FormHtml.Append(Data.Columns[i]);
+                FormHtml.Append("</div>");
             }
             var SaveWidth = Math.Round((double)(75 * 99) / layoutWidth, 2).ToString(User.NumberFormat(RunOption).Format);
-            stl.Append("<div class=\"sp-grid-cell\" style=\"width:" + SaveWidth + "%\">Save</div>");
-            stl.Append("</div>");
-            stl.Append("<div class=\"sp-grid-row\" style=\"height:50px;\">");
+            FormHtml.Append("<div class=\"sp-grid-cell\" style=\"width:" + SaveWidth + "%\">Save</div>");
+            FormHtml.Append("</div>");
+            FormHtml.Append("<div class=\"sp-grid-row\" style=\"height:50px;\">");
             for (int i = 0; i < Data.Columns.Count; i++)
             {
                 int cellWidth = 150;
@@ -1102,17 +1102,17 @@ public static class Database
                         cellWidth = 150;
                         break;
                 }
-                stl.Append("<div class='sp-g-cell' style='width:" + Math.Round((double)(cellWidth * 99) / layoutWidth, 2).ToString(User.NumberFormat(RunOption).Format) + "%'>");
+                FormHtml.Append("<div class='sp-g-cell' style='width:" + Math.Round((double)(cellWidth * 99) / layoutWidth, 2).ToString(User.NumberFormat(RunOption).Format) + "%'>");
                 if (i == 0)
-                    stl.Append("*<input type=\"hidden\" id='" + Data.Columns[i] + "' />");
+                    FormHtml.Append("*<input type=\"hidden\" id='" + Data.Columns[i] + "' />");
                 else
-                    stl.Append("<input type=\"text\" id=\"" + Data.Columns[i] + "\" style=\"max-width:100%\"/>");
-                stl.Append("</div>");
+                    FormHtml.Append("<input type=\"text\" id=\"" + Data.Columns[i] + "\" style=\"max-width:100%\"/>");
+                FormHtml.Append("</div>");
             }
-            stl.Append("<div class='sp-g-cell' style='width:" + SaveWidth + "%'><input type='button' value='save' onclick='SaveData();'/></div>");
-            stl.Append("</div></section>");
+            FormHtml.Append("<div class='sp-g-cell' style='width:" + SaveWidth + "%'><input type='button' value='save' onclick='SaveData();'/></div>");
+            FormHtml.Append("</div></section>");
         }
-        return stl;
+        return FormHtml;
     }
 
     private static ActionResult ShowTable(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramBase SelectProgram)
