@@ -64,8 +64,8 @@ public static class StudioFunction
             Row.Title = new AdvObjectPart(User.Title(Titles.Delete));
             Row.Image = User.CreateIcon(RunOption, "/object/Delete.png");
             Row.AddAttribute(ItemAttribute.Type, Ultra_Type.Submit);
-            Row.AddAttribute(ItemAttribute.Opacity, (double)0.6);
-            Row.AddAttribute(ItemAttribute.HoverOpacity, (double)0.6);
+            Row.AddAttribute(ItemAttribute.Opacity, 0.6);
+            Row.AddAttribute(ItemAttribute.HoverOpacity, 0.6);
             return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
         }
     }
@@ -220,8 +220,7 @@ public static class StudioFunction
 
     private static ActionResult RunFunction(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        ActionResult Result = new ActionResult("");
-        return Result;
+        return new ActionResult("");
     }
 
     private static ActionResult SaveFunction(AdvUser User, RunOption RunOption, Parameters BaseDetail)
