@@ -11,7 +11,7 @@ public class HtmlPage : ComponentElement
 {
     public HtmlPage()
     {
-        _Id = 75;
+        _Id = (int)ComponentType.Page;
         _Name = ComponentType.Page.ToString();
         _Category = ComponentCategory.Global;
         _Icon = Application.DefaultThemesBaseUrl + "/components/Page.png";
@@ -115,7 +115,7 @@ public class HtmlPager : ComponentElement
 {
     public HtmlPager()
     {
-        _Id = 69;
+        _Id = (int)ComponentType.Pager;
         _Name = ComponentType.Pager.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/pager.png";
@@ -475,7 +475,7 @@ public class HtmlPicture : ComponentElement
 {
     public HtmlPicture()
     {
-        _Id = 41;
+        _Id = (int)ComponentType.Picture;
         _Name = ComponentType.Picture.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Picture.png";

@@ -5,7 +5,7 @@ public class HtmlAccordion : ComponentElement
 {
     public HtmlAccordion()
     {
-        _Id = 53;
+        _Id = (int)ComponentType.Accordion;
         _Name = ComponentType.Accordion.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/accordion.png";

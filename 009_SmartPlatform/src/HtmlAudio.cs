@@ -9,7 +9,7 @@ internal class HtmlAudio:ComponentElement
 {
   public HtmlAudio()
   {
-    _Id = 74;
+    _Id = (int)ComponentType.Audio;
     _Name = ComponentType.Audio.ToString();     //组件名称
     _Category = ComponentCategory.Page; //本组件分类
     _Icon = "/themes/base/images/elements/Audio.png"; //本组件显示图标

@@ -6,7 +6,7 @@ public class HtmlBanner : ComponentElement
 {
     public HtmlBanner()
     {
-        _Id = 36;
+        _Id = (int)ComponentType.Banner;
         _Name = ComponentType.Banner.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/banner.png";

@@ -5,7 +5,7 @@ public class HtmlBarcode : ComponentElement
 {
     public HtmlBarcode()
     {
-        _Id = 16;
+        _Id = (int)ComponentType.Barcode;
         _Name = ComponentType.Barcode.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/Barcode.png";

@@ -8,7 +8,7 @@ public class HtmlBlank : ComponentElement
 {
     public HtmlBlank()
     {
-        _Id = 37;
+        _Id = (int)ComponentType.Blank;
         _Name = ComponentType.Blank.ToString();
         _Category = ComponentCategory.Page;
         _Model = ComponentModel.Input;

@@ -5,7 +5,7 @@ public class HtmlBoard : ComponentElement
 {
     public HtmlBoard()
     {
-        _Id = 29;
+        _Id = (int)ComponentType.Board;
         _Name = ComponentType.Board.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Board.png";

@@ -16,7 +16,7 @@ public class HtmlButtons : ComponentElement
     {
         // Component id 30 identifies this element type. Keep it unchanged, because stored items
         // refer to the component by it.
-        _Id = 30;
+        _Id = (int)ComponentType.Buttons;
         _Name = ComponentType.Buttons.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/buttons.png";

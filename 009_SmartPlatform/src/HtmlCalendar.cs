@@ -12,7 +12,7 @@ public class HtmlCalendar:ComponentElement
 {
   public HtmlCalendar()
   {
-    _Id = 67;
+    _Id = (int)ComponentType.Calendar;
     _Name = ComponentType.Calendar.ToString();     //组件名称
     _Category = ComponentCategory.Global; //本组件分类
     _Icon="/themes/base/images/elements/Calendar.png"; //本组件显示图标

@@ -14,7 +14,7 @@ public class HtmlCard : ComponentElement
     public HtmlCard()
     {
         // Component id 33 identifies this element type and must stay stable for stored items.
-        _Id = 33;
+        _Id = (int)ComponentType.Card;
         _Name = ComponentType.Card.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Card.png";

@@ -15,7 +15,7 @@ public class HtmlClock : ComponentElement
 		/// </summary>
 		public HtmlClock()
 		{
-				_Id = 66;
+				_Id = (int)ComponentType.Clock;
 				_Name = ComponentType.Clock.ToString();
 
 				_Category = ComponentCategory.Global;//Serveside --> Client Controler

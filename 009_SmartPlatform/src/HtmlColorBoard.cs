@@ -5,7 +5,7 @@ using EllaRio;
 public class HtmlColorBoard : ComponentElement {
 
 	public HtmlColorBoard() {
-		_Id = 50;
+		_Id = (int)ComponentType.ColorBoard;
 		_Name = ComponentType.ColorBoard.ToString();
 		_Category = ComponentCategory.Form;
 		_Icon = "/themes/base/images/elements/ColorBoard.png";

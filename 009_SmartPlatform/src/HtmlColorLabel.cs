@@ -5,7 +5,7 @@ using EllaRio;
 internal class HtmlColorLabel : ComponentElement {
 
 	public HtmlColorLabel() {
-		_Id = 82;
+		_Id = (int)ComponentType.ColorLabel;
 		_Name = ComponentType.ColorLabel.ToString();
 		_Category = ComponentCategory.Form;
 		_Icon = "/themes/base/images/elements/ColorLabel.png";

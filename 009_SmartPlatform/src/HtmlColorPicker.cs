@@ -6,7 +6,7 @@ using EllaRio;
 internal class HtmlColorPicker : ComponentElement {
 
 	public HtmlColorPicker() {
-		_Id = 51;
+		_Id = (int)ComponentType.ColorPicker;
 		_Name = ComponentType.ColorPicker.ToString();
 		_Category = ComponentCategory.Form;
 		_Icon = "/themes/base/images/elements/ColorPicker.png";

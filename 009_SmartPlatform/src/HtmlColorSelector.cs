@@ -7,7 +7,7 @@ using EllaRio;
 internal class HtmlColorSelector : ComponentElement {
 
 	public HtmlColorSelector() {
-		_Id = 52;
+		_Id = (int)ComponentType.ColorSelector;
 		_Name = ComponentType.ColorSelector.ToString();
 		_Category = ComponentCategory.Form;
 		_Icon = "/themes/base/images/elements/ColorSelector.png";

@@ -12,7 +12,7 @@ public class HtmlDataset : HtmlSelectBase
     {
         // Element id 87 with the DataSet name registers this component; the icon is shared with
         // the select element it derives from.
-        _Id = 87;
+        _Id = (int)ComponentType.DataSet;
         _Name = ComponentType.DataSet.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/Select.png";

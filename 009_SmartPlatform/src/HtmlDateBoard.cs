@@ -8,7 +8,7 @@ using System.Data;
 /// </summary>
 internal class HtmlDateBoard : HtmlDateBase {
     public HtmlDateBoard() {
-        _Id = 73;
+        _Id = (int)ComponentType.DateBoard;
         _Name = ComponentType.DateBoard.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/dateBoard.png";

@@ -6,7 +6,7 @@ using System.Data;
 /// </summary>
 public class HtmlDateLabel : HtmlDateBase {
     public HtmlDateLabel() {
-        _Id = 80;
+        _Id = (int)ComponentType.DateLabel;
         _Name = ComponentType.DateLabel.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/DateLabel.png";

@@ -10,7 +10,7 @@ public class HtmlDatePicker : HtmlDateBase
 {
     public HtmlDatePicker()
     {
-        _Id = 8;
+        _Id = (int)ComponentType.DatePicker;
         _Name = ComponentType.DatePicker.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/DatePicker.png";

@@ -9,7 +9,7 @@ public partial class HtmlDivision : ComponentElement
     public HtmlDivision()
     {
         // Element id 10 registers the division as a global container usable in any category.
-        _Id = 10;
+        _Id = (int)ComponentType.Division;
         _Name = ComponentType.Division.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/division.png";

@@ -5,7 +5,7 @@ public class HtmlDoubleList : ComponentElement
     //-------------------------------------------------
     public HtmlDoubleList()
     {
-        _Id = 57;
+        _Id = (int)ComponentType.DoubleList;
         _Name = ComponentType.DoubleList.ToString();
         _Category = ComponentCategory.Page;
         _Types = new string[] { HtmlDoubleListType.Normal.ToString() };

@@ -10,7 +10,7 @@ public class HtmlFieldset : ComponentElement
 {
     public HtmlFieldset()
     {
-        _Id = 42;
+        _Id = (int)ComponentType.Fieldset;
         _Name = ComponentType.Fieldset.ToString();
         _Category = ComponentCategory.Global;
         _Icon = Application.DefaultThemesBaseUrl + "/components/Fieldset.png";

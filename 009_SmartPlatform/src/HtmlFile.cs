@@ -4,7 +4,7 @@ public class HtmlFile : ComponentElement
     {
         // Fixed component id and metadata for the designer palette. The Types listed here are the
         // values Draw matches on, compared case-insensitively.
-        _Id = 14;
+        _Id = (int)ComponentType.File;
         _Name = ComponentType.File.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/File.png";

@@ -11,7 +11,7 @@ public class HtmlForm : ComponentElement
 {
     public HtmlForm()
     {
-        _Id = 06;
+        _Id = (int)ComponentType.Form;
         _Name = ComponentType.Form.ToString();
         _Category = ComponentCategory.Form;
         // Type names offered in the designer; each maps to a tag in Draw.

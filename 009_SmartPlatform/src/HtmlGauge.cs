@@ -13,7 +13,7 @@ public class HtmlGauge : ComponentElement
 		/// </summary>
 		public HtmlGauge()
 		{
-				_Id = 28;
+				_Id = (int)ComponentType.Gauge;
 				_Name = ComponentType.Gauge.ToString();
 
 				_Category = ComponentCategory.Page;//Serveside --> Client Controler

@@ -13,7 +13,7 @@ internal class HtmlGraph : ComponentElement
 		/// </summary>
 		public HtmlGraph()
 		{
-				_Id = 72;
+				_Id = (int)ComponentType.Graph;
 				_Name = ComponentType.Graph.ToString();
 
 				_Category = ComponentCategory.Page;//Serveside --> Client Controler

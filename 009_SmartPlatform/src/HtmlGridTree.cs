@@ -374,7 +374,7 @@ internal class HtmlDayGrid : ComponentElement
 {
     public HtmlDayGrid()
     {
-        _Id = 140;
+        _Id = (int)ComponentType.DayGrid;
         _Name = ComponentType.DayGrid.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Grid.png";

@@ -12,7 +12,7 @@ public class HtmlGroup : ComponentElement
     /// </summary>
     public HtmlGroup()
     {
-        _Id = 45;
+        _Id = (int)ComponentType.Group;
         _Name = ComponentType.Group.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/group.png";

@@ -7,7 +7,7 @@ public class HtmlHidden : ComponentElement
 {
     public HtmlHidden()
     {
-        _Id = 34;
+        _Id = (int)ComponentType.Hidden;
         _Name = ComponentType.Hidden.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/Hidden.png";

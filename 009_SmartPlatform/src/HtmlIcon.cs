@@ -43,7 +43,7 @@ public class HtmlIcon : ComponentElement
     {
         // The id, name, category and attribute list describe this component to the builder. The
         // component is chosen by _Id, so changing it would detach items that are already saved.
-        _Id = 68;
+        _Id = (int)ComponentType.Icon;
         _Name = ComponentType.Icon.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Icon.png";

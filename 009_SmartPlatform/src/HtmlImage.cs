@@ -9,7 +9,7 @@ public class HtmlImage : ComponentElement
 {
     public HtmlImage()
     {
-        _Id = 12;
+        _Id = (int)ComponentType.Image;
         _Name = ComponentType.Image.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/Image.png";

@@ -7,7 +7,7 @@ public class HtmlImages : ComponentElement
 {
     public HtmlImages()
     {
-        _Id = 44;
+        _Id = (int)ComponentType.Images;
         _Name = ComponentType.Images.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/Images.png";

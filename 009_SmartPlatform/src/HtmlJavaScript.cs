@@ -5,7 +5,7 @@ public class HtmlJavaScript : ComponentElement
 {
     public HtmlJavaScript()
     {
-        _Id = 22;
+        _Id = (int)ComponentType.JavaScript;
         _Name = ComponentType.JavaScript.ToString();
         _Category = ComponentCategory.Script;
         _Icon = "/themes/base/images/elements/JavaScript.png";

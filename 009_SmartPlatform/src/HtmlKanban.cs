@@ -6,7 +6,7 @@ public class HtmlKanban : SystemElement
 {
     public HtmlKanban()
     {
-        _Id = 118;
+        _Id = (int)SystemElementType.Kanban;
         _Name = SystemElementType.Kanban.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/NotePage.png";

@@ -8,7 +8,7 @@ public class HtmlKanbanColumn : SystemElement
 {
     public HtmlKanbanColumn()
     {
-        _Id = 119;
+        _Id = (int)SystemElementType.KanbanColumn;
         _Name = SystemElementType.KanbanColumn.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/NotePage.png";

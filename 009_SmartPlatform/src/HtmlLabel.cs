@@ -9,7 +9,7 @@ public class HtmlLabel : ComponentElement
 {
     public HtmlLabel()
     {
-        _Id = 0;
+        _Id = (int)ComponentType.Label;
         _Name = ComponentType.Label.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Label.png";

@@ -6,7 +6,7 @@ internal class HtmlLabelError : SystemElement
 {
     public HtmlLabelError()
     {
-        _Id = 112;
+        _Id = (int)SystemElementType.LabelError;
         _Name = SystemElementType.LabelError.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/LabelError.png";

@@ -40,7 +40,7 @@ class HtmlLabelValue : ComponentElement
 {
     public HtmlLabelValue()
     {
-        _Id = 77;
+        _Id = (int)ComponentType.LabelValue;
         _Name = ComponentType.LabelValue.ToString();
         _Category = ComponentCategory.Global;
         _Types = new string[] { HtmlLabelValueType.Horizontal.ToString(), HtmlLabelValueType.Vertical.ToString() };

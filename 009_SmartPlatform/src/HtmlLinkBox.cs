@@ -13,7 +13,7 @@ class HtmlLinkBox : ComponentElement
     {
         // Component id that identifies this control; HtmlTextField sets ElementId 1 to reuse
         // HtmlTextBox, so each id must stay unique among elements.
-        _Id = 79;
+        _Id = (int)ComponentType.LinkBox;
         _Name = ComponentType.LinkBox.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/LinkBox.png";

@@ -6,7 +6,7 @@ internal class HtmlLinkIcon : SystemElement
 {
     public HtmlLinkIcon()
     {
-        _Id = 110;
+        _Id = (int)SystemElementType.LinkIcon;
         _Name = SystemElementType.LinkIcon.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/LinkIcon.png";

@@ -40,7 +40,7 @@ class HtmlLinkLabel : ComponentElement
 {
     public HtmlLinkLabel()
     {
-        _Id = 35;
+        _Id = (int)ComponentType.Link;
         _Name = ComponentType.Link.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Link.png";

@@ -11,7 +11,7 @@ public class HtmlListBox : HtmlSelectBase
     {
         // These fields describe the component to the builder. The type names listed here are the
         // ones that DrawWeb maps to the renderers below.
-        _Id = 17;
+        _Id = (int)ComponentType.ListBox;
         _Name = ComponentType.ListBox.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/ListBox.png";

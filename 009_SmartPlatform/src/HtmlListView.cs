@@ -42,7 +42,7 @@ public class HtmlListView : ComponentElement
 {
     public HtmlListView()
     {
-        _Id = 40;
+        _Id = (int)ComponentType.ListView;
         _Name = ComponentType.ListView.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/listView.png";

@@ -12,7 +12,7 @@ public class HtmlMenu : ComponentElement
     /// </summary>
     public HtmlMenu()
     {
-        _Id = 39;
+        _Id = (int)ComponentType.Menu;
         _Name = ComponentType.Menu.ToString();
         _Category = ComponentCategory.Page;
         _Model = ComponentModel.Collection;

@@ -9,7 +9,7 @@ public class HtmlObjectForm : OrganismElement
 {
     public HtmlObjectForm()
     {
-        _Id = 88;
+        _Id = (int)OrganismType.ObjectForm;
         _Name = OrganismType.ObjectForm.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Custom.png";

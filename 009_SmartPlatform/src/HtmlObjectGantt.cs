@@ -5,7 +5,7 @@ public class HtmlObjectGantt : OrganismElement
 {
     public HtmlObjectGantt()
     {
-        _Id = 93;
+        _Id = (int)OrganismType.ObjectGantt;
         _Name = OrganismType.ObjectGantt.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Grid.png";

@@ -8,7 +8,7 @@ public class HtmlObjectKanban : OrganismElement
 {
     public HtmlObjectKanban()
     {
-        _Id = 92;
+        _Id = (int)OrganismType.ObjectKanban;
         _Name = OrganismType.ObjectKanban.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Custom.png";

@@ -6,7 +6,7 @@ public class HtmlObjectLink : OrganismElement
 {
     public HtmlObjectLink()
     {
-        _Id = 99;
+        _Id = (int)OrganismType.ObjectLink;
         _Name = OrganismType.ObjectLink.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Custom.png";

@@ -5,7 +5,7 @@ public class HtmlObjectPivot : OrganismElement
 {
     public HtmlObjectPivot()
     {
-        _Id = 90;
+        _Id = (int)OrganismType.ObjectPivot;
         _Name = OrganismType.ObjectPivot.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Custom.png";

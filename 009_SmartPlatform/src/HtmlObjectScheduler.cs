@@ -8,7 +8,7 @@ public class HtmlObjectScheduler : OrganismElement
 {
     public HtmlObjectScheduler()
     {
-        _Id = 96;
+        _Id = (int)OrganismType.ObjectScheduler;
         _Name = OrganismType.ObjectScheduler.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Custom.png";

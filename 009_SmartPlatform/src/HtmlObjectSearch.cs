@@ -5,7 +5,7 @@ public class HtmlObjectSearch : OrganismElement
 {
     public HtmlObjectSearch()
     {
-        _Id = 97;
+        _Id = (int)OrganismType.ObjectSearch;
         _Name = OrganismType.ObjectSearch.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Custom.png";

@@ -42,7 +42,7 @@ public class HtmlObjectSheet : OrganismElement
 
     public HtmlObjectSheet()
     {
-        _Id = 95;
+        _Id = (int)OrganismType.ObjectSheet;
         _Name = OrganismType.ObjectSheet.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Grid.png";

@@ -8,7 +8,7 @@ public class HtmlObjectTransfer : OrganismElement
 {
     public HtmlObjectTransfer()
     {
-        _Id = 89;
+        _Id = (int)OrganismType.ObjectTransfer;
         _Name = OrganismType.ObjectTransfer.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Grid.png";

@@ -6,7 +6,7 @@ public class HtmlPortlet : ComponentElement
 {
     public HtmlPortlet()
     {
-        _Id = 31;
+        _Id = (int)ComponentType.Portlet;
         _Name = ComponentType.Portlet.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Portlet.png";

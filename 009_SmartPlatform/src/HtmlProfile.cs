@@ -6,7 +6,7 @@ internal class HtmlProfile : SystemElement
 {
     public HtmlProfile()
     {
-        _Id = 106;
+        _Id = (int)SystemElementType.Profile;
         _Name = SystemElementType.Profile.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Profile.png";

@@ -6,7 +6,7 @@ public class HtmlPropertySheet : SystemElement
 {
     public HtmlPropertySheet()
     {
-        _Id = 105;
+        _Id = (int)SystemElementType.PropertySheet;
         _Name = SystemElementType.PropertySheet.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Property.png";

@@ -14,7 +14,7 @@ public class HtmlRadio : ComponentElement
     /// </summary>
     public HtmlRadio()
     {
-        _Id = 4;
+        _Id = (int)ComponentType.Radio;
         _Name = ComponentType.Radio.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/Radio.png";

@@ -7,7 +7,7 @@ internal class HtmlResource : SystemElement
 {
     public HtmlResource()
     {
-        _Id = 113;
+        _Id = (int)SystemElementType.Resource;
         _Name = SystemElementType.Resource.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Resource.png";

@@ -8,7 +8,7 @@ public class HtmlSearchBox : ComponentElement
     public HtmlSearchBox()
         : base()
     {
-        _Id = 38;
+        _Id = (int)ComponentType.SearchBox;
         _Name = ComponentType.SearchBox.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Search.png";

@@ -7,7 +7,7 @@ public class HtmlSection : ComponentElement
 {
     public HtmlSection()
     {
-        _Id = 32;
+        _Id = (int)ComponentType.Section;
         _Name = ComponentType.Section.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Section.png";

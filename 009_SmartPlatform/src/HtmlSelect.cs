@@ -20,7 +20,7 @@ public class HtmlSelect : HtmlSelectBase
     public HtmlSelect()
         : base()
     {
-        _Id = 2;
+        _Id = (int)ComponentType.Select;
         _Name = ComponentType.Select.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/Select.png";

@@ -10,7 +10,7 @@ public class HtmlSelectLabel : ComponentElement
 {
     public HtmlSelectLabel ()
     {
-        _Id = 84;
+        _Id = (int)ComponentType.SelectLabel;
         _Name = ComponentType.SelectLabel.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/SelectLabel.png";

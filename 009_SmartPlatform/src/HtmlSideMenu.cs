@@ -5,7 +5,7 @@ public class HtmlSideMenu : SystemElement
 {
     public HtmlSideMenu()
     {
-        _Id = 104;
+        _Id = (int)SystemElementType.SideMenu;
         _Name = SystemElementType.SideMenu.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/SideMenu.png";

@@ -5,7 +5,7 @@ public class HtmlSidebar : SystemElement
 {
     public HtmlSidebar()
     {
-        _Id = 103;
+        _Id = (int)SystemElementType.Sidebar;
         _Name = SystemElementType.Sidebar.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Sidebar.png";

@@ -7,7 +7,7 @@ public class HtmlSignature : ComponentElement
     public HtmlSignature()
         : base()
     {
-        _Id = 70;
+        _Id = (int)ComponentType.Signature;
         _Name = ComponentType.Signature.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Signature.png";

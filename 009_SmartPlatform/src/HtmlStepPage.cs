@@ -13,7 +13,7 @@ public class HtmlStepPage : SystemElement
         /// </summary>
         public HtmlStepPage()
         {
-            _Id = 116;
+            _Id = (int)SystemElementType.StepPage;
             _Name = SystemElementType.StepPage.ToString();
 			_Category=ComponentCategory.Global;
             _Icon = "/themes/base/images/elements/NotePage.png";

@@ -4,7 +4,7 @@
 /// </summary>
 public class HtmlDataSuggest:HtmlSelectBase {
     public HtmlDataSuggest() {
-        _Id = 58;
+        _Id = (int)ComponentType.DataSuggest;
         _Name = ComponentType.DataSuggest.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/DataSuggest.png";
@@ -142,7 +142,7 @@ public class HtmlDataSuggest:HtmlSelectBase {
 /// </summary>
 public class HtmlGridSuggest:HtmlSelectBase {
     public HtmlGridSuggest() {
-        _Id = 59;
+        _Id = (int)ComponentType.GridSuggest;
         _Name = ComponentType.GridSuggest.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/GridSuggest.png";
@@ -267,7 +267,7 @@ public class HtmlGridSuggest:HtmlSelectBase {
 public class HtmlMultiSuggest:HtmlSelectBase
 {
     public HtmlMultiSuggest() {
-        _Id = 71;
+        _Id = (int)ComponentType.MultiSuggest;
         _Name = ComponentType.MultiSuggest.ToString();
         _Category = ComponentCategory.Form;
         _Model = ComponentModel.Input;

@@ -9,7 +9,7 @@ public class HtmlTextArea : ComponentElement
     /// </summary>
     public HtmlTextArea()
     {
-        _Id = 5;
+        _Id = (int)ComponentType.TextArea;
         _Name = ComponentType.TextArea.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/TextArea.png";

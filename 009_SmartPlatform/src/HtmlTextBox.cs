@@ -10,7 +10,7 @@ public class HtmlTextBox : ComponentElement
     /// </summary>
     public HtmlTextBox()
     {
-        _Id = 1;
+        _Id = (int)ComponentType.TextBox;
         _Name = ComponentType.TextBox.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/TextBox.png";

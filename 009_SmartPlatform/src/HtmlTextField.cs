@@ -9,7 +9,7 @@ class HtmlTextField : SystemElement
     /// </summary>
     public HtmlTextField()
     {
-        _Id = 78;
+        _Id = (int)ComponentType.TextField;
         _Name = ComponentType.TextField.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/TextField.png";

@@ -12,7 +12,7 @@ class HtmlTextSuggest : HtmlSelectBase
 {
     public HtmlTextSuggest() : base()
     {
-        _Id = 81;
+        _Id = (int)ComponentType.TextSuggest;
         _Name = ComponentType.TextSuggest.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/TextSuggest.png";

@@ -9,7 +9,7 @@ public class HtmlTimeBoard : ComponentElement
 {
     public HtmlTimeBoard()
     {
-        _Id = 56;
+        _Id = (int)ComponentType.TimeBoard;
         _Name = ComponentType.TimeBoard.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/TimeBoard.png";

@@ -7,7 +7,7 @@ public class HtmlTimePicker : ComponentElement
 {
     public HtmlTimePicker()
     {
-        _Id = 9;
+        _Id = (int)ComponentType.TimePicker;
         _Name = ComponentType.TimePicker.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/TimePicker.png";

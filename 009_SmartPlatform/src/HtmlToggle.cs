@@ -6,7 +6,7 @@ public class HtmlToggle : SystemElement
 {
     public HtmlToggle()
     {
-        _Id = 102;
+        _Id = (int)SystemElementType.Toggle;
         _Name = SystemElementType.Toggle.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/Toggle.png";

@@ -12,7 +12,7 @@ internal class HtmlWarningPage : SystemElement
         /// </summary>
         public HtmlWarningPage()
         {
-            _Id = 108;
+            _Id = (int)SystemElementType.WarningPage;
             _Name = SystemElementType.WarningPage.ToString();
 			_Category=ComponentCategory.Global;
             _Icon = "/themes/base/images/elements/WarningPage.png";

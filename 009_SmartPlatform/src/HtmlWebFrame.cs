@@ -6,7 +6,7 @@ public class HtmlWebFrame : ComponentElement
 {
     public HtmlWebFrame()
     {
-        _Id = 86;
+        _Id = (int)ComponentType.WebFrame;
         _Name = ComponentType.WebFrame.ToString();
         _Category = ComponentCategory.Global;
         _Icon = Application.DefaultThemesBaseUrl + "/components/Frame.png";
