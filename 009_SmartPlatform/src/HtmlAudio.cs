@@ -91,8 +91,7 @@ internal class HtmlAudio:ComponentElement
   }
   public override JsonList Options()
   {
-    JsonArray Json = new JsonArray();
-    return Json;
+    return new JsonArray();
   }
   protected override void Dispose(bool disposing)
   {

@@ -456,8 +456,7 @@ public class HtmlCalendar:ComponentElement
   }
   public override JsonList Options()
   {
-    JsonArray Json = new JsonArray();
-    return Json;
+    return new JsonArray();
   }
   protected override void Dispose(bool disposing)
   {

@@ -176,8 +176,7 @@ public class HtmlFieldset : ComponentElement
     /// </summary>
     public override JsonList Options()
     {
-        JsonList LattributeId = new JsonArray();
-        return LattributeId;
+        return new JsonArray();
     }
 
     #region Dispose

@@ -444,7 +444,6 @@ internal class HtmlDayGrid : ComponentElement
     /// </summary>
     public override JsonList Options()
     {
-        JsonList blnResults = new JsonObject();
-        return blnResults;
+        return new JsonObject();
     }    
 }

@@ -62,8 +62,7 @@ public class HtmlHidden : ComponentElement
 
     public override JsonList Options()
     {
-        JsonList LattributeId = new JsonArray();
-        return LattributeId;
+        return new JsonArray();
     }
 
     #region Dispose

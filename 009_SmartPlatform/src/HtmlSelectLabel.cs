@@ -133,8 +133,7 @@ public class HtmlSelectLabel : ComponentElement
     }
 
     public override JsonList Options() {
-        JsonList BaseParams = ObjectHandler.BaseOptions();
-        return BaseParams;
+        return ObjectHandler.BaseOptions();
     }
 
     protected override void Dispose(bool disposing) {
