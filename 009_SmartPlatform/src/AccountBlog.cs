@@ -6,8 +6,7 @@ static class AccountBlog
         // The detail action is handled by ShowDetail, which returns an empty success.
         if (Code.GetActionType(User, RunOption, BaseDetail.GetList(), Application.DefaultUserUrl + "/blog/") == "detail")
         {
-            ActionResult Resulterf = AccountBlog.ShowDetail(User, RunOption, BaseDetail);
-            return Resulterf;
+            return AccountBlog.ShowDetail(User, RunOption, BaseDetail);
         }
 
 

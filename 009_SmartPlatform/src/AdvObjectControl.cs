@@ -276,9 +276,7 @@ public static class AdvObjectControl
 
     public static SqlResult DeleteObjectEvent(AdvUser User, RunOption RunOption, AdvObjectEvent ObjectEvent)
     {
-        var Result = new SqlResult();
-
-        return Result;
+        return new SqlResult();
     }
 
     /// <summary>
@@ -2448,8 +2446,7 @@ public static class AdvObjectControl
 
     public static SqlResult DeleteObjectTest(AdvUser User, RunOption RunOption, AdvObjectTest ObjectTest)
     {
-        var Result = new SqlResult();
-        return Result;
+        return new SqlResult();
     }
 
 }

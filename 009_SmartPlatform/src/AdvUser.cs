@@ -1982,8 +1982,7 @@ public class AdvUser : UserInfo
             }
         }
 
-        bool Result = (_BusinessList.Count > 0);
-        return Result;
+        return _BusinessList.Count > 0;
     }
 
     public Businesses SetBusinessList(Businesses businesses)

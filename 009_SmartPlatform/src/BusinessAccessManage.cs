@@ -47,11 +47,10 @@ class BusinessAccessManage {
                     // Ultra_Type.Dialog is passed as a string, unlike Ultra_Type.Run above.
                     Back.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Dialog.ToString());
 
-                    ActionResult Result = UltraPage.ShowPage(User, RunOption,
+                    return UltraPage.ShowPage(User, RunOption,
                                             UltraUrl.Combine(BaseUrl, "/?businessId=" + BusinessId.ToString()),
                                             User.Title(Titles.ManageContent), ShowAccess(User, RunOption, BaseDetail, BusinessId),
                                                                                     "", "", "", ToolbarObject, BaseDetail);
-                    return Result;
                 } // end of Toolbar using
         } // end of switch
     } // end of Draw

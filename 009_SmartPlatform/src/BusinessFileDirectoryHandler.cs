@@ -27,8 +27,7 @@ public static class BusinessFileDirectoryHandler
             fieldsAndData.Add("DirectoryName", directoryName, FieldType.String);
             fieldsAndData.Add("ParentDirectoryId", parentDirectoryId.ToString(), FieldType.Int);
             using SqlOption Option = new SqlOption(SqlSource.Platform);
-            SqlResult result = Application.Query.ProInsert(user, runOption, Option, "BusinessFileDirectory", fieldsAndData, "DirectoryId");
-            return result;
+            return Application.Query.ProInsert(user, runOption, Option, "BusinessFileDirectory", fieldsAndData, "DirectoryId");
         }
     }
     /// <summary>
@@ -43,8 +42,7 @@ public static class BusinessFileDirectoryHandler
             fieldsAndData.Add("DirectoryName", directoryName, FieldType.String);
             fieldsAndData.Add("ParentDirectoryId", parentDirectoryId.ToString(), FieldType.Int);
             using SqlOption Option = new SqlOption(SqlSource.Platform);
-            SqlResult result = Application.Query.ProInsert(user, runOption, Option, "BusinessFileDirectory", fieldsAndData, "DirectoryId");
-            return result;
+            return Application.Query.ProInsert(user, runOption, Option, "BusinessFileDirectory", fieldsAndData, "DirectoryId");
         }
     }
     /// <summary>
@@ -68,8 +66,7 @@ public static class BusinessFileDirectoryHandler
                     fieldsAndData.Add("DirectoryName", directoryName, FieldType.String);
                     fieldsAndData.Add("ParentDirectoryId", parentDirectoryId.ToString(), FieldType.Int);
                     using SqlOption Option = new SqlOption(SqlSource.Platform);
-                    SqlResult result = Application.Query.ProInsert(user, runOption, Option, "BusinessFileDirectory", fieldsAndData, "DirectoryId");
-                    return result;
+                    return Application.Query.ProInsert(user, runOption, Option, "BusinessFileDirectory", fieldsAndData, "DirectoryId");
                 }
             }
             catch (Exception exception)

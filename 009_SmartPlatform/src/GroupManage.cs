@@ -158,8 +158,7 @@ internal static class GroupManage
                             item.Title = new AdvObjectPart(User.Title(Titles.Insert));
                             item.Image = new AdvObjectImage("Insert.png");
                         }
-                        ActionResult A = UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.UserGroup), Result, "User", "/admin/group/default/", "", "", pageLinks, BaseDetail);
-                        return A;
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.UserGroup), Result, "User", "/admin/group/default/", "", "", pageLinks, BaseDetail);
                     }
                 }
             }
