@@ -799,7 +799,7 @@ public class AdvQuerySQL : AdvQueryBase
                                 {
                                     Application.SaveConsole(User, RunOption, Console, ResultType.OKNoData, RunOption.SaveToJson(User), "Object is Null" + SqlNote);
                                 }
-                                return new SqlResult(ResultType.OKNoData, (object)"", "Object is Null" + SqlNote);
+                                return new SqlResult(ResultType.OKNoData, "", "Object is Null" + SqlNote);
                             }
                         }
                         else

@@ -40,67 +40,67 @@ internal static class GroupManage
             item = Items.Add("Row", ComponentType.Label);
             item.Title = new AdvObjectPart(User.Title(Titles.Row));
             item.Value = new ActionResult("[inc(_Index)]");
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
 
             item = Items.Add("GroupActive", ComponentType.CheckBox);
             item.Title = new AdvObjectPart(User.Title(Titles.Active));
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
 
             item = Items.Add("Summary", ComponentType.Button, HtmlButtonType.Ultra);
             item.ItemMinWidth = 35;
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, BaseUrl + "summary/?groupId=[groupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Summary));
             item.Image = new AdvObjectImage("Summary.png");
 
             item = Items.Add("GroupTitle", ComponentType.Label);
             item.Title = new AdvObjectPart(User.Title(Titles.Title));
-            item.ItemWidth = (decimal)200;
+            item.ItemWidth = 200;
 
             item = Items.Add("GroupName", ComponentType.Label);
             item.Title = new AdvObjectPart(User.Title(Titles.Name));
-            item.ItemWidth = (decimal)200;
+            item.ItemWidth = 200;
 
             item = Items.Add("Detail", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/group/?ParentId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Detail));
             item.Image = new AdvObjectImage("Detail.png");
 
             item = Items.Add("Access", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/access/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Access));
             item.Image = new AdvObjectImage("Access.png");
 
             item = Items.Add("Restrict", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/user/Restrict/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Restrict));
             item.Image = new AdvObjectImage("Restrict.png");
 
             item = Items.Add("Rule", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/User/Rule/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Rule));
             item.Image = new AdvObjectImage("Rule.png");
 
 
             item = Items.Add("menu", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/user/menu/?UserId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Menu));
             item.Image = new AdvObjectImage("menu.png");
 
             item = Items.Add("dashboard", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/dashboard/?UserId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Dashboard));
             item.Image = new AdvObjectImage("dashboard.png");
 
 
             item = Items.Add("Member", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/group/member/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Member));
             item.Image = new AdvObjectImage("Member.png");
@@ -108,7 +108,7 @@ internal static class GroupManage
             if (RunOption.Access.CanDelete == true)
             {
                 item = Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-                item.ItemWidth = (decimal)35;
+                item.ItemWidth = 35;
                 item.Action = User.CreateUrl(RunOption, "/admin/group/delete/?groupId=[GroupId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 item.Image = new AdvObjectImage("delete.png");
@@ -117,7 +117,7 @@ internal static class GroupManage
             if (RunOption.Access.CanEdit == true)
             {
                 item = Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-                item.ItemWidth = (decimal)35;
+                item.ItemWidth = 35;
                 item.Action = User.CreateUrl(RunOption, "/admin/group/edit/?groupId=[GroupId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Edit));
                 item.Image = new AdvObjectImage("edit.png");

@@ -48,7 +48,7 @@ internal static class GroupSummary
             {
                 // ParentId stays 0 when the column is empty or not numeric, and 0 is passed on to
                 // every tab builder.
-                long.TryParse((string)Data["ParentId"].ToString(), out ParentId);
+                long.TryParse(Data["ParentId"].ToString(), out ParentId);
 
                 // PageName is the part of the path after "/admin/group/summary/". Each named case
                 // returns only that tab's markup, which the tab links below request.

@@ -149,7 +149,7 @@ public class Html5 : Disposable
                     foreach (string att in attributeList)
                     {
                         // Attributes with empty values are left out of the output.
-                        if (!string.IsNullOrEmpty((string)i.Attributes[att].ToString()))
+                        if (!string.IsNullOrEmpty(i.Attributes[att].ToString()))
                         {
                             attr.Append(" " + att + "=\"" + i.Attributes[att].ToString().Trim() + "\"");
                         }

@@ -155,7 +155,7 @@ public class HtmlButtons : ComponentElement
         if (DrawOption.IsContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail))
         {
             HtmlTag div;
-            div = new HtmlTag(((int)Item.Id).ToString(), "app-buttons", "");
+            div = new HtmlTag(Item.Id.ToString(), "app-buttons", "");
             try
             {
                 // The "div" prefix keeps the wrapper id distinct from the inner buttons div. The

@@ -147,7 +147,7 @@ public class HtmlCard : ComponentElement
                 image.Class.Append("sp-card-image");
                 // A source containing both '[' and ']' is treated as holding short codes and is
                 // compiled against the current row before validation.
-                string pSource = ((object)Item.Image).ToString();
+                string pSource = Item.Image.ToString();
 
                 if (pSource.ToString().Contains('[') && pSource.ToString().Contains(']'))
                 {
@@ -326,7 +326,7 @@ public class HtmlCard : ComponentElement
         if (DrawOption.IsContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail))
         {
             HtmlTag div;
-            div = new HtmlTag(((int)Item.Id).ToString(), "app-card", "");
+            div = new HtmlTag(Item.Id.ToString(), "app-card", "");
             try
             {
                 div.Id = "div" + Item.GetName(User, RunOption, DataRow, BaseDetail);
@@ -414,7 +414,7 @@ public class HtmlCard : ComponentElement
         if (DrawOption.IsContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail))
         {
             HtmlTag div;
-            div = new HtmlTag(((int)Item.Id).ToString(), "app-card", "");
+            div = new HtmlTag(Item.Id.ToString(), "app-card", "");
             try
             {
                 div.Id = "div" + Item.GetName(User, RunOption, DataRow, BaseDetail);
@@ -453,7 +453,7 @@ public class HtmlCard : ComponentElement
         if (string.IsNullOrEmpty(Item.ItemVisible) || Item.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
         {
             HtmlTag div;
-            div = new HtmlTag(((int)Item.Id).ToString(), "card", "");
+            div = new HtmlTag(Item.Id.ToString(), "card", "");
             try
             {
                 div.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
@@ -523,7 +523,7 @@ public class HtmlCard : ComponentElement
                 pCard.Add("Title", Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
                 // The Value key is omitted entirely when the item has no value. It is not emitted
                 // as an empty string.
-                if (Item.Value != null) pCard.Add("Value", ((object)Item.Value).ToString());
+                if (Item.Value != null) pCard.Add("Value", Item.Value.ToString());
                 pCard.Add("Color", "008080");
                 pCard.Add("Action", Item.GetAction(User, RunOption, DrawOption, DataRow, BaseDetail));
                 pCard.Add("Width", "100", FieldType.fNumber);

@@ -89,7 +89,7 @@ public class HtmlClock : ComponentElement
 				{
 						htmlTag.Class.Append(ShortCodes.Compile(User, RunOption, Item.GetAttribute(ItemAttribute.ClassContainer), DataRow, BaseDetail));
 				}
-				if ((bool)Item.HasUltra())
+				if (Item.HasUltra())
 				{
 						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
 						// Here the ultra markup is set on the wrapper tag, and it is built in
@@ -150,7 +150,7 @@ public class HtmlClock : ComponentElement
 				divDate.Class.Append("sp-digital-date");
 				divDate.InnerHtml.Append(AdvDate.ToString(User.Zone, User.CalendarType(RunOption), DateTime.Now, false));
 
-				if ((bool)Item.HasUltra())
+				if (Item.HasUltra())
 				{
 						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
 						html.Ultra = htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);

@@ -120,7 +120,7 @@ public class HtmlGauge : ComponentElement
 				titletext.Class.Append("sp-center");
 				titletext.InnerHtml.Append(Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
 
-				if ((bool)Item.HasUltra())
+				if (Item.HasUltra())
 				{
 						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
 						html.Ultra = htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);

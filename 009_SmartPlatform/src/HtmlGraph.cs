@@ -124,7 +124,7 @@ internal class HtmlGraph : ComponentElement
 
 				html.AddText("[/GRAPH]");
 
-				if ((bool)Item.HasUltra())
+				if (Item.HasUltra())
 				{
 						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
 						html.Ultra = htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);
