@@ -655,9 +655,9 @@ public static class Code
             foreach (AdvObjectItem Item in Items)
             {
                 var Name = Item.GetName(User, RunOption, DataRow, BaseDetail);
-                // Only items with element id 8 or 73 have their variables rewritten; the child
+                // Only DatePicker and DateBoard items have their variables rewritten; the child
                 // items of every item are visited in any case.
-                if (Item.ElementId == 8 || Item.ElementId == 73)
+                if (Item.ElementId == (int)ComponentType.DatePicker || Item.ElementId == (int)ComponentType.DateBoard)
                 {
                     Code.UpdateVariable(User, RunOption, Item, Name, DataRow, BaseDetail);
                 }

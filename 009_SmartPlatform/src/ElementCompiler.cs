@@ -191,10 +191,10 @@ public static class ElementCompiler
 		{
 			foreach(ObjectItem ObjectItem in Items)
 			{
-				// Items with element id 34 are drawn by DrawFromHidden, and those with id 22 by
+				// Hidden items are drawn by DrawFromHidden, and JavaScript items by
 				// DrawFromScript. Both are skipped here so they are not drawn twice and do not
 				// take grid columns.
-				if((ObjectItem.ElementId != 34 && ObjectItem.ElementId != 22) && ObjectItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
+				if((ObjectItem.ElementId != (int)ComponentType.Hidden && ObjectItem.ElementId != (int)ComponentType.JavaScript) && ObjectItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
 				{
 					Result.Append(DrawFromGroup(User, RunOption, ObjectItem, Compile(User, RunOption, ObjectItem, DrawOption, DataRow, BaseDetail), DataRow, BaseDetail, ref SumCol));
 				}
@@ -343,7 +343,7 @@ public static class ElementCompiler
 		{
 			foreach(ObjectItem ObjectItem in Item.GetItems())
 			{
-				if(ObjectItem.ElementId == 22 && ObjectItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
+				if(ObjectItem.ElementId == (int)ComponentType.JavaScript && ObjectItem.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
 				{
 					HtmlJavaScriptType Item_Type = HtmlJavaScriptType.Header;
 					// The type is read from the child's Type attribute, but only when the parent
@@ -839,7 +839,7 @@ public static class ElementCompiler
 				{
 					check = ConditionCompiler.Parser(User, RunOption, Code.Trim(Item.ItemShow), DataRow, BaseDetail);
 				}
-				if (check && !Item.ItemIsHidden && (Item.ElementId != 34 && Item.ElementId != 43))
+				if (check && !Item.ItemIsHidden && (Item.ElementId != (int)ComponentType.Hidden && Item.ElementId != (int)ComponentType.GridRow))
 				{
                     if(Item.ItemWidth == 0)
                     {
@@ -891,7 +891,7 @@ public static class ElementCompiler
 					check = ConditionCompiler.Parser(User, RunOption, Code.Trim(Item.ItemShow), DataRow, BaseDetail);
 				}
 
-				if(check && !Item.ItemIsHidden && (Item.ElementId != 34 && Item.ElementId != 43))
+				if(check && !Item.ItemIsHidden && (Item.ElementId != (int)ComponentType.Hidden && Item.ElementId != (int)ComponentType.GridRow))
 				{
 					if (tempCalcItem == null)
 					{

@@ -277,9 +277,9 @@ public class HtmlCard : ComponentElement
 
             if (Item.GetItems() != null && Item.GetItems().Count > 0)
             {
-                // Only the first matching element 39 child is looked up. Without it no menu
+                // Only the first Menu child is looked up. Without it no menu
                 // section is drawn.
-                var tMenuItem = Item.GetItems().GetByElementId(39);
+                var tMenuItem = Item.GetItems().GetByElementId((int)ComponentType.Menu);
                 if (tMenuItem != null)
                 {
                     // The menu type defaults to PopDownButton. Only HoverMenu changes the CSS

@@ -153,7 +153,7 @@ public class HtmlForm : ComponentElement
                 {
                     // In edit mode, a submitted value for the field replaces the resolved one.
                     if (ValueDetail[FieldName] != null) { Item.Value = new ActionResult(ValueDetail[FieldName].ToString()); }
-                    if (Item.ElementId == 20) { Item.Value = ShortCodes.Compile(User, RunOption, Item.Value, DataRow, ValueDetail.GetList()); }
+                    if (Item.ElementId == (int)ComponentType.Custom) { Item.Value = ShortCodes.Compile(User, RunOption, Item.Value, DataRow, ValueDetail.GetList()); }
                 }
             }
         }

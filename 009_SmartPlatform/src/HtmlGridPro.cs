@@ -492,7 +492,7 @@ internal class HtmlGridPro
             {
                 foreach (ObjectItem Item in Items)
                 {
-                    if (!Item.ItemIsHidden && Item.ElementId != 34)
+                    if (!Item.ItemIsHidden && Item.ElementId != (int)ComponentType.Hidden)
                     {
                         using (DrawOption ItemDrawOption = new DrawOption(DrawType.Web))
                         {

@@ -261,15 +261,15 @@ internal static class HtmlGridTree
         int ii = 0;
         foreach (ObjectItem rItem in Items)
         {
-            // Hidden items and items with element id 34 get no cell.
-            if (!rItem.ItemIsHidden && rItem.ElementId != 34)
+            // Hidden items and Hidden elements get no cell.
+            if (!rItem.ItemIsHidden && rItem.ElementId != (int)ComponentType.Hidden)
             {
                 HtmlClass CellClasses = new HtmlClass(HtmlGridTree.CellClass);
                 if (!rItem.Class.IsNullOrEmpty())
                 {
                     CellClasses.Append(ShortCodes.Compile(User, RunOption, rItem.Class.ToString(), DataRow, BaseDetail));
                 }
-                else if (rItem.ElementId == (int)HtmlElementType.CheckBox || rItem.ElementId == (int)HtmlElementType.RadioButton || rItem.ElementId == 41)
+                else if (rItem.ElementId == (int)HtmlElementType.CheckBox || rItem.ElementId == (int)HtmlElementType.RadioButton || rItem.ElementId == (int)ComponentType.Picture)
                 {
                     CellClasses.Append("sp-center");
                 }

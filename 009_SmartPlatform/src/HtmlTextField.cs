@@ -39,7 +39,7 @@ class HtmlTextField : SystemElement
             using (AdvObjectItem item = new AdvObjectItem(Item))
             {
                 //使用TextBox样式
-                item.ElementId = 1;
+                item.ElementId = (int)ComponentType.TextBox;
                 htmltext.InnerHtml.Append(ElementCompiler.ParserObject(User, RunOption, item, DrawOption, DataRow, BaseDetail));
             }
             // DrawAppend is not applied here, unlike the other controls.
