@@ -389,7 +389,7 @@ public static class DataModelControl
             using (var ModelDetail = new DetailList())
             {
                 ModelDetail.Add("ProgramId", Selectprogram.ProgramId, FieldType.Integer);
-                ModelDetail.Add("ModelTypeId", 1, FieldType.Integer);   // 1:テーブル 2:ビュー
+                ModelDetail.Add("ModelTypeId", (int)DataModelType.Table, FieldType.Integer);   // 1:テーブル 2:ビュー
                 ModelDetail.Add("ModelSchema", Table.TableSchema, FieldType.nvarchar);
                 ModelDetail.Add("ModelName", Table.TableName, FieldType.nvarchar);
                 ModelDetail.Add("ModelTitle", Table.TableName, FieldType.nvarchar);
@@ -492,7 +492,7 @@ public static class DataModelControl
             using (var ModelDetail = new DetailList())
             {
                 ModelDetail.Add("ProgramId", Selectprogram.ProgramId, FieldType.Integer);
-                ModelDetail.Add("ModelTypeId", 2, FieldType.Integer);   // 1:テーブル 2:ビュー
+                ModelDetail.Add("ModelTypeId", (int)DataModelType.View, FieldType.Integer);   // 1:テーブル 2:ビュー
                 ModelDetail.Add("ModelSchema", View.TableSchema, FieldType.nvarchar);
                 ModelDetail.Add("ModelName", View.TableName, FieldType.nvarchar);
                 ModelDetail.Add("ModelTitle", View.TableName, FieldType.nvarchar);
