@@ -78,13 +78,13 @@ public class HtmlCalendar:ComponentElement
     // carried across navigation.
     if(_mode != CalendarMode.Picker)
         _param.Append("&Mode=" + _mode.ToString());
-    string _ximport = _name;
+    string _uniqueName = _name;
     if(BaseDetail["Result"] != null)
     {
         _param.Append("&Result=" + BaseDetail["Result"].ToString());
         // The Result target is appended to the element name, so pickers bound to different fields
         // get distinct ids and URLs.
-        _ximport += BaseDetail["Result"].ToString();
+        _uniqueName += BaseDetail["Result"].ToString();
     }
     string _type1 = Code.GetActionType(User, RunOption, BaseDetail, Application.DefaultPlatformUrl + "date/picker/");
     // An explicit Type setting overrides the action type worked out from the request.
@@ -92,21 +92,21 @@ public class HtmlCalendar:ComponentElement
         _type1 = BaseDetail["Type"].ToString();
     string _url = Application.DefaultPlatformUrl + "date/picker/";
     if(RunOption.Object != null)
-        _url = UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption, false), Application.DefaultPlatformUrl, "/" + _ximport + "/");
+        _url = UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption, false), Application.DefaultPlatformUrl, "/" + _uniqueName + "/");
     ActionResult oResult = new ActionResult();
     // Any type other than "months" or "year", including "day" and unknown values, renders the day
     // grid.
     switch(_type1.ToLower())
     {
         case "months":
-            oResult = Months(User,RunOption,Item, DrawOption,_type, _mode,_date, _seleted,_ximport,_url,_param.ToString(), DataRow, BaseDetail);
+            oResult = Months(User,RunOption,Item, DrawOption,_type, _mode,_date, _seleted,_uniqueName,_url,_param.ToString(), DataRow, BaseDetail);
             break;
         case "year":
-            oResult = Year(User,RunOption,Item, DrawOption,_type, _mode,_date, _seleted,_ximport,_url,_param.ToString(), DataRow, BaseDetail);
+            oResult = Year(User,RunOption,Item, DrawOption,_type, _mode,_date, _seleted,_uniqueName,_url,_param.ToString(), DataRow, BaseDetail);
             break;
         case "day":
         default:
-            oResult = Month(User,RunOption,Item, DrawOption,_type, _mode,_date, _seleted,_ximport,_url,_param.ToString(), DataRow, BaseDetail);
+            oResult = Month(User,RunOption,Item, DrawOption,_type, _mode,_date, _seleted,_uniqueName,_url,_param.ToString(), DataRow, BaseDetail);
             break;
     }
     // When a type is present the bare view is returned, for an in-place refresh of the inner
@@ -118,7 +118,7 @@ public class HtmlCalendar:ComponentElement
     {
         // The wrapper id "div" plus the name must match the calendar-target attribute written by
         // every link.
-        Tag.Id = "div" + _ximport;
+        Tag.Id = "div" + _uniqueName;
         Tag.Class.Append("sp-calendar");
         if(!Item.Class.IsNullOrEmpty())
             Tag.Class.Append(ShortCodes.Compile(User, RunOption, Item.Class.ToString(), DataRow, BaseDetail));

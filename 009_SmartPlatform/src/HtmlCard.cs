@@ -510,11 +510,11 @@ public class HtmlCard : ComponentElement
         int tWidth = 100;
         int tHeight = -1;
 
-        JsonObject joTel = new JsonObject();
-        joTel.Add("Title", Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
-        joTel.Add("Type", "OneCard");
-        joTel.Add("Width", tWidth.ToString(), FieldType.fNumber);
-        joTel.Add("Height", tHeight.ToString(), FieldType.fNumber);
+        JsonObject pWrapper = new JsonObject();
+        pWrapper.Add("Title", Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
+        pWrapper.Add("Type", "OneCard");
+        pWrapper.Add("Width", tWidth.ToString(), FieldType.fNumber);
+        pWrapper.Add("Height", tHeight.ToString(), FieldType.fNumber);
 
         using (JsonList pData = new JsonArray())
         {
@@ -532,10 +532,10 @@ public class HtmlCard : ComponentElement
                 // consumer reads.
                 pData.Append("", "").Items = new JsonArray(pCard);
             }
-            joTel.Add("Data", "").Items = new JsonArray(pData);
+            pWrapper.Add("Data", "").Items = new JsonArray(pData);
         }
 
-        return joTel;
+        return pWrapper;
     }
 
     /// <summary>

@@ -120,15 +120,15 @@ public class HtmlRadio : ComponentElement
                 }
             }
 
-            ActionResult kesult = new ActionResult(div.Draw(User, RunOption, DrawOption, DataRow, BaseDetail));
+            ActionResult Result = new ActionResult(div.Draw(User, RunOption, DrawOption, DataRow, BaseDetail));
             // With EmptyOption on and a blank value, a script puts the radio into the
             // indeterminate state so it reads as neither checked nor unchecked.
             if (Item.CheckAttribute(ItemAttribute.EmptyOption) == true && string.IsNullOrWhiteSpace(textvalue))
             {
-                kesult.Append(JavaScript.ShowScript("_(\"" + textname + "\").indeterminate=true;"));
+                Result.Append(JavaScript.ShowScript("_(\"" + textname + "\").indeterminate=true;"));
             }
             
-            return kesult;
+            return Result;
         }
     }
     public override ActionResult DrawForm(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
