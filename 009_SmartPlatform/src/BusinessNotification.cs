@@ -18,14 +18,11 @@ public class BusinessNotification : BaseNotification
 
     #region Span Constructor"
 
-    /// <summary>
-    /// The JsonObject is cast to JsonList, so any other runtime type throws here.
-    /// </summary>
     public BusinessNotification(JsonObject Base)
     {
         if (Base != null)
         {
-            Load((JsonList)Base);
+            Load(Base);
         }
     }
 

@@ -349,7 +349,7 @@ public static class ComparePage
                 foreach (AdvCompareItem Item in Source.Equals(Desc)?.Modifies ?? new AdvCompareItems())
                 {
                     AdvObjectItem Compare = CompareTab.Items.Add("", ComponentType.Division);
-                    Compare.Value = (ActionResult)(String)Item.FieldName;
+                    Compare.Value = (ActionResult)Item.FieldName;
                 }
                 AdvObjectItem ObjectTab = CompareTablist.Items.Add("ObjectTab", ComponentType.Tab);
                 ObjectTab.Title = User.Title(Titles.Object);
