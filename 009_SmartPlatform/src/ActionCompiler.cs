@@ -43,7 +43,7 @@ public static class ActionCompiler
                 }
             }
         } catch (Exception e) {
-            Application.Savelog(User,RunOption,global::LogType.Error,(ResultType)5010,"ToList","Error in Get Detail",e.Message);
+            Application.Savelog(User,RunOption,global::LogType.Error,ResultType.UnKnown,"ToList","Error in Get Detail",e.Message);
         }
         return ActReturn;
     }

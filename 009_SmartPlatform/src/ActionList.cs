@@ -315,7 +315,7 @@ public class ActionList : Disposable
             }
 
         } catch (Exception e) {
-            Application.Savelog(User,RunOption,global::LogType.Error,(ResultType)5010,Titles.Actions,Messages.ErrorInGetData,e.Message);
+            Application.Savelog(User,RunOption,global::LogType.Error,ResultType.UnKnown,Titles.Actions,Messages.ErrorInGetData,e.Message);
         }
         return ActReturn;
     }
@@ -331,7 +331,7 @@ public class ActionList : Disposable
             }
             Data.SqlResult.ResultType = ResultType.Success;
         } catch (Exception e) {
-            Application.Savelog(User,RunOption,global::LogType.Error,(ResultType)5010,Titles.Actions,Messages.ErrorInGetData,e.Message);
+            Application.Savelog(User,RunOption,global::LogType.Error,ResultType.UnKnown,Titles.Actions,Messages.ErrorInGetData,e.Message);
             Data.SqlResult.ResultType = ResultType.Error;
         }
         return Data;
@@ -356,7 +356,7 @@ public class ActionList : Disposable
             }
             Data.SqlResult.ResultType = ResultType.Success;
         } catch (Exception e) {
-            Application.Savelog(User,RunOption,global::LogType.Error,(ResultType)5010,Titles.Actions,Messages.ErrorInGetData,e.Message);
+            Application.Savelog(User,RunOption,global::LogType.Error,ResultType.UnKnown,Titles.Actions,Messages.ErrorInGetData,e.Message);
             Data.SqlResult.ResultType = ResultType.Error;
         }
         return Data;
