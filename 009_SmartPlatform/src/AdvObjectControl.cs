@@ -692,13 +692,13 @@ public static class AdvObjectControl
                     // WebServices, 2 is WebApps, 3 is WebFrames, and anything else is Actions.
                     switch (PlatForm)
                     {
-                        case 1:
+                        case (int)ObjectPlatform.WebService:
                             Application.WebServices.Renew(ProgramId, Data["ObjectName"].ToString());
                             break;
-                        case 2:
+                        case (int)ObjectPlatform.WebApp:
                             Application.WebApps.Renew(ProgramId, Data["ObjectName"].ToString());
                             break;
-                        case 3:
+                        case (int)ObjectPlatform.WebFrame:
                             Application.WebFrames.Renew(ProgramId, Data["ObjectName"].ToString());
                             break;
                         default:
