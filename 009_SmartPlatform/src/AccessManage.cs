@@ -726,13 +726,13 @@ public static class AccessManage
                                 {
                                     if (UserGroups != null && UserGroups.Count > 0)
                                     {
-                                        int ObAccessId;
+                                        int ObjectProgramId;
                                         // The object's own ProgramId, when numeric, replaces the
                                         // caller's, so the rights are read for the program that
                                         // owns the object.
-                                        if(Data["ProgramId"]!=null && Int32.TryParse(Data["ProgramId"].ToString(),out ObAccessId))
+                                        if(Data["ProgramId"]!=null && Int32.TryParse(Data["ProgramId"].ToString(),out ObjectProgramId))
                                         {
-                                            ProgramId = ObAccessId;
+                                            ProgramId = ObjectProgramId;
                                         }
                                         
                                         foreach (AdvDataRow UserGroup in UserGroups)
