@@ -391,7 +391,7 @@ public class AdvAccess : AdvBase
                     finally
                     {
                         // Always disposes the reader, even if a row throws while being read.
-                        if (SqlData != null) ((IDisposable)SqlData).Dispose();
+                        if (SqlData != null) SqlData.Dispose();
                     }
                 }
             }

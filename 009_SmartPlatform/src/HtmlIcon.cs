@@ -142,7 +142,7 @@ public class HtmlIcon : ComponentElement
                     }
                     if (Item.Attributes != null)
                     {
-                        foreach (JsonItem attr in (JsonList)Item.Attributes)
+                        foreach (JsonItem attr in Item.Attributes)
                         {
                             // ClassContainer is a layout option, so it is not copied onto the link
                             // as an HTML attribute. Every other item attribute is copied.
@@ -241,7 +241,7 @@ public class HtmlIcon : ComponentElement
                     }
                     if (Item.Attributes != null)
                     {
-                        foreach (JsonItem attr in (JsonList)Item.Attributes)
+                        foreach (JsonItem attr in Item.Attributes)
                         {
                             // Unlike Picture, attribute values here are never compiled, even when
                             // ItemIsCompiled is set.
@@ -292,7 +292,7 @@ public class HtmlIcon : ComponentElement
                     }
                     if (Item.Attributes != null)
                     {
-                        foreach (JsonItem attr in (JsonList)Item.Attributes)
+                        foreach (JsonItem attr in Item.Attributes)
                         {
                             if (!string.Equals(attr.Name, ItemAttribute.ClassContainer.ToString(), StringComparison.OrdinalIgnoreCase))
                             {

@@ -109,7 +109,7 @@ class HtmlLinkLabel : ComponentElement
                 }
                 if (Item.Attributes != null)
                 {
-                    foreach (JsonItem attr in (JsonList)Item.Attributes)
+                    foreach (JsonItem attr in Item.Attributes)
                     {
                         if (!string.Equals(attr.Name, ItemAttribute.ClassContainer.ToString(), StringComparison.OrdinalIgnoreCase))
                         {

@@ -669,7 +669,7 @@ public class HtmlTag : Disposable
         // overwritten.
         if (Item.Attributes != null)
         {
-            foreach (JsonItem ItemObjectItemAttribute in (JsonList)Item.Attributes)
+            foreach (JsonItem ItemObjectItemAttribute in Item.Attributes)
             {
                 if (!string.Equals(ItemObjectItemAttribute.Name, ItemAttribute.ClassContainer.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
