@@ -455,13 +455,13 @@ public static class AccessManage
                 }
 
             
-                using (SqlOption CmdText = new SqlOption())
+                using (SqlOption Option = new SqlOption())
                 {
                     using (SqlPaging SqlPaging = new SqlPaging(Code.GetPageIndex(BaseDetail), Application.MaxRowCount))
                     {
                         // The where clause ends without a trailing space, so the appended
                         // "and(Deleted=0)" relies on the closing parenthesis before it.
-                        using (AdvData Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, CmdText, SqlPaging, "select ObjectId,ObjectName,ObjectTitle from Objects where " + SqlWhere.ToString() + "and(Deleted=0) Order by ObjectTitle"))
+                        using (AdvData Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, SqlPaging, "select ObjectId,ObjectName,ObjectTitle from Objects where " + SqlWhere.ToString() + "and(Deleted=0) Order by ObjectTitle"))
                         {
                             foreach (AdvDataRow ObjectRow in Data)
                             {
@@ -534,10 +534,10 @@ public static class AccessManage
             {
                 return new AdvDataRow();
             }
-            using (SqlOption CmdText = new SqlOption())
+            using (SqlOption Option = new SqlOption())
             {
                 // At most one live row is read per object, group and program.
-                using(AdvData Data= User.Business(RunOption).Query().ExecSQL(User,RunOption,CmdText,"Select top 1 CanView,CanInsert,CanEdit,CanDelete from UserAccess where (ObjectId="+Object["ObjectId"].ToString()+")and(UserId=" + GroupId + ")and(ProgramId=" + ProgramId.ToString() + ")and(Deleted=0)"))
+                using(AdvData Data= User.Business(RunOption).Query().ExecSQL(User,RunOption,Option,"Select top 1 CanView,CanInsert,CanEdit,CanDelete from UserAccess where (ObjectId="+Object["ObjectId"].ToString()+")and(UserId=" + GroupId + ")and(ProgramId=" + ProgramId.ToString() + ")and(Deleted=0)"))
                 {
                     if(Data.Read())
                     {
@@ -619,10 +619,10 @@ public static class AccessManage
         /// </summary>
         public static ActionResult ShowRules(AdvUser User, RunOption RunOption, DetailList BaseDetail, int ProgramId, string ObjectId, string GroupId)
         {
-            using (SqlOption CmdText = new SqlOption())
+            using (SqlOption Option = new SqlOption())
             {
            
-                using (AdvData ObjectRules= User.Business(RunOption).Query().ExecSQL(User,RunOption,CmdText,"Select ObjectRuleId,RuleTitle from ObjectRules where (ObjectId="+ObjectId+")and(Deleted=0)"))
+                using (AdvData ObjectRules= User.Business(RunOption).Query().ExecSQL(User,RunOption,Option,"Select ObjectRuleId,RuleTitle from ObjectRules where (ObjectId="+ObjectId+")and(Deleted=0)"))
                 {
                     ActionResult Result = UltraPage.PageHeader(User, RunOption, BaseDetail);
                     if (ObjectRules.Count > 0)
@@ -633,7 +633,7 @@ public static class AccessManage
                     
                             // No row is not an error (EmptyData keeps ""). Any other failed lookup
                             // marks the rule "Error".
-                            SqlResult CanUse = User.Business(RunOption).Query().ExecSQLScaler(User,RunOption,CmdText,"Select CanUse From UserRules where (ObjectRuleId=" + ObjectRuleId + ")and(UserId="+GroupId+")and(ProgramId=" + ProgramId.ToString() + ")", "CanUse");
+                            SqlResult CanUse = User.Business(RunOption).Query().ExecSQLScaler(User,RunOption,Option,"Select CanUse From UserRules where (ObjectRuleId=" + ObjectRuleId + ")and(UserId="+GroupId+")and(ProgramId=" + ProgramId.ToString() + ")", "CanUse");
                             string _CanUse = "";
                             if (CanUse.ResultType == ResultType.Success)
                             {
@@ -716,7 +716,7 @@ public static class AccessManage
                 case "delete": return DeleteQuickAccess(User, RunOption, BaseDetail, ProgramId);
                 case "clear": return ClearQuickAccess(User, RunOption, BaseDetail, ProgramId);
                 default:
-                    using (SqlOption CmdText =new SqlOption())
+                    using (SqlOption Option =new SqlOption())
                     {
                         using (AdvData Data = ObjectControl.GetData(User,RunOption,BaseDetail))
                         {
@@ -907,7 +907,7 @@ public static class AccessManage
                     string _ObjectId = !BaseDetail.IsNullOrEmpty("ObjectId") ? BaseDetail["ObjectId"].ToString(FieldType.Integer) : BaseDetail["ObjectId_" + Index.ToString()]?.ToString(FieldType.Integer);
                     if (_ObjectId != null && Int32.TryParse(_ObjectId, out ObjectId))
                     {
-                        using (SqlOption CmdText = new SqlOption())
+                        using (SqlOption Option = new SqlOption())
                         {
                             // The object must still exist. Otherwise the delete is reported as
                             // failed.
@@ -920,11 +920,11 @@ public static class AccessManage
 
                                     // Looks up the row id by object, group and program, then
                                     // deletes it by that id.
-                                    string UserAccessRow = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, CmdText, "Select UserAccessId from UserAccess where (ObjectId=" + ObjectId.ToString() + ")and(UserId=" + UserAccessId.ToString() + ")and(ProgramId=" + ProgramId.ToString() + ")", "UserAccessId").Result.ToString();
+                                    string UserAccessRow = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select UserAccessId from UserAccess where (ObjectId=" + ObjectId.ToString() + ")and(UserId=" + UserAccessId.ToString() + ")and(ProgramId=" + ProgramId.ToString() + ")", "UserAccessId").Result.ToString();
                                     using (DetailList UserAccess = new DetailList())
                                     {
                                         UserAccess.Add("UserAccessId", UserAccessRow, FieldType.AutoInc);
-                                        User.Business(RunOption).Query().ProDelete(User, RunOption, CmdText, "UserAccess", UserAccess, "UserAccessId");
+                                        User.Business(RunOption).Query().ProDelete(User, RunOption, Option, "UserAccess", UserAccess, "UserAccessId");
 
                                     }
 
@@ -974,14 +974,14 @@ public static class AccessManage
                 return JavaScript.ShowNotice(User, LogType.Warning, Titles.Warning, Messages.ErrorNotEnoughParam, "", "");
             }
 
-            using (SqlOption CmdText = new SqlOption())
+            using (SqlOption Option = new SqlOption())
             {
 
 
-                SqlResult Result = User.Business(RunOption).Query().RunSQL(User, RunOption, CmdText, "update UserAccess set Deleted = 1 where (ObjectId=" + ObjectIdValue.ToString() + ")and(deleted=0)");
+                SqlResult Result = User.Business(RunOption).Query().RunSQL(User, RunOption, Option, "update UserAccess set Deleted = 1 where (ObjectId=" + ObjectIdValue.ToString() + ")and(deleted=0)");
                 if(Result.ResultType==ResultType.Success)
                 {
-                    Result = User.Business(RunOption).Query().RunSQL(User, RunOption, CmdText, "update UserRules set Deleted = 1 where (ObjectRuleId in (select ObjectRuleId from ObjectRules where ObjectId=" + ObjectIdValue.ToString() + "))and(deleted=0)");
+                    Result = User.Business(RunOption).Query().RunSQL(User, RunOption, Option, "update UserRules set Deleted = 1 where (ObjectRuleId in (select ObjectRuleId from ObjectRules where ObjectId=" + ObjectIdValue.ToString() + "))and(deleted=0)");
                 }
 
                 if (Result.ResultType == ResultType.Success)
@@ -1130,20 +1130,20 @@ public static class AccessManage
                 // text.
                 Int64.TryParse(ObjectId, out ObjectIdValue);
 
-                using (SqlOption CmdText = new SqlOption())
+                using (SqlOption Option = new SqlOption())
                 {
                     // The lookup ignores Deleted, so a cleared row is reused instead of
                     // duplicated.
-                    UserAccessId = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, CmdText, "Select UserAccessId from UserAccess where (ObjectId=" + ObjectIdValue.ToString() + ")and(UserId=" + GroupId.ToString() + ")and(ProgramId=" + ProgramId.ToString() + ")", "UserAccessId").Result.ToString();
+                    UserAccessId = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select UserAccessId from UserAccess where (ObjectId=" + ObjectIdValue.ToString() + ")and(UserId=" + GroupId.ToString() + ")and(ProgramId=" + ProgramId.ToString() + ")", "UserAccessId").Result.ToString();
                     if (string.IsNullOrEmpty(UserAccessId))
                     {
-                        return User.Business(RunOption).Query().ProInsert(User, RunOption, CmdText, "UserAccess", BaseDetail, "UserAccessId");
+                        return User.Business(RunOption).Query().ProInsert(User, RunOption, Option, "UserAccess", BaseDetail, "UserAccessId");
                     }
                     else
                     {
                         BaseDetail.Add("UserAccessId", UserAccessId, FieldType.AutoInc);
 
-                        return User.Business(RunOption).Query().ProUpdate(User, RunOption, CmdText, "UserAccess", BaseDetail, "UserAccessId");
+                        return User.Business(RunOption).Query().ProUpdate(User, RunOption, Option, "UserAccess", BaseDetail, "UserAccessId");
 
                     }
                 }
@@ -1181,18 +1181,18 @@ public static class AccessManage
                 long ObjectRuleIdValue;
                 Int64.TryParse(ObjectRuleId, out ObjectRuleIdValue);
                 SqlResult _result;
-                using (SqlOption CmdText = new SqlOption())
+                using (SqlOption Option = new SqlOption())
                 {
-                    UserRuleId = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, CmdText, "Select UserRuleId from UserRules where (UserId=" + UserId.ToString() + ")and(ProgramId=" + ProgramIdValue.ToString() + ")and ObjectRuleId="+ ObjectRuleIdValue.ToString() , "UserRuleId").Result.ToString();
+                    UserRuleId = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select UserRuleId from UserRules where (UserId=" + UserId.ToString() + ")and(ProgramId=" + ProgramIdValue.ToString() + ")and ObjectRuleId="+ ObjectRuleIdValue.ToString() , "UserRuleId").Result.ToString();
                     if (string.IsNullOrEmpty(UserRuleId))
                     {
                         // The insert passes no identity column name, unlike the UserAccess insert.
-                        _result = User.Business(RunOption).Query().ProInsert(User, RunOption, CmdText, "UserRules", BaseDetail1, "");
+                        _result = User.Business(RunOption).Query().ProInsert(User, RunOption, Option, "UserRules", BaseDetail1, "");
                     }
                     else
                     {
                         BaseDetail1.Add("UserRuleId", UserRuleId, FieldType.AutoInc);
-                        _result = User.Business(RunOption).Query().ProUpdate(User, RunOption, CmdText, "UserRules", BaseDetail1, "UserRuleId");
+                        _result = User.Business(RunOption).Query().ProUpdate(User, RunOption, Option, "UserRules", BaseDetail1, "UserRuleId");
                     }
                 }
                 return _result;
@@ -1205,7 +1205,7 @@ public static class AccessManage
         public static ActionResult AnalyzeAccess(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
 
-            using (SqlOption CmdText = new SqlOption())
+            using (SqlOption Option = new SqlOption())
             {
                
                 using (AdvObjectItem TableData = new AdvObjectItem("Grid", ComponentType.Grid))
@@ -1255,7 +1255,7 @@ public static class AccessManage
                     Row.AddAttribute(ItemAttribute.Ultra_Width, 0.8);
                     Row.AddAttribute(ItemAttribute.Ultra_Height, 0.6);
 
-                    TableData.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, CmdText ,"Select top 50 * from ProgramLogsInfo where(Deleted = 0)and(LogTitle in ('NotAccess', 'NotFindAccess'))");
+                    TableData.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option ,"Select top 50 * from ProgramLogsInfo where(Deleted = 0)and(LogTitle in ('NotAccess', 'NotFindAccess'))");
                     foreach (AdvDataRow LogRow in TableData.Data)
                     {
                         string LogText1 = LogRow["LogText"].ToString().Trim();
@@ -1306,9 +1306,9 @@ public static class AccessManage
                     return UltraPage.ShowNote(User, RunOption, ResultType.NotValid, User.Title(Titles.Access), User.Message(Messages.ErrorNotEnoughParam), "", "", "");
                 }
 
-                using (SqlOption CmdText = new SqlOption())
+                using (SqlOption Option = new SqlOption())
                 {
-                    using (AdvData DataTable = User.Business(RunOption).Query().ExecSQL(User, RunOption, CmdText, "Select * from UserAccess where (ObjectId = " + ObjectIdValue.ToString() + ")and(deleted=0)"))
+                    using (AdvData DataTable = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, "Select * from UserAccess where (ObjectId = " + ObjectIdValue.ToString() + ")and(deleted=0)"))
                     {
                         AdvObjectItem TableData = new AdvObjectItem("Grid", ComponentType.Grid);
                         TableData.Items = new AdvObjectItems();
@@ -1385,12 +1385,12 @@ public static class AccessManage
                 return JavaScript.ShowNotice(User,LogType.Warning, Titles.Access, Messages.ErrorNotEnoughParam, "", "");
             }
 
-            using (SqlOption CmdText = new SqlOption())
+            using (SqlOption Option = new SqlOption())
             {
                 using (DetailList UserAccess = new DetailList())
                 {
                     UserAccess.Add("UserAccessId", BaseDetail["UserAccessId"].ToString(), FieldType.AutoInc);
-                    SqlResult Result = User.Business(RunOption).Query().ProDelete(User, RunOption,CmdText, "UserAccess", UserAccess, "UserAccessId");
+                    SqlResult Result = User.Business(RunOption).Query().ProDelete(User, RunOption,Option, "UserAccess", UserAccess, "UserAccessId");
                     if (Result.ResultType == ResultType.Success)
                     {
                         return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Result), User.Message(Messages.SuccessDelete), "");
@@ -1458,14 +1458,14 @@ public static class AccessManage
         public static ActionResult DeleteNotUse(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
             ActionResult Result = new ActionResult(ResultType.Success);
-            using (SqlOption CmdText = new SqlOption())
+            using (SqlOption Option = new SqlOption())
             {
-                SqlResult Result1= User.Business(RunOption).Query().RunSQL(User, RunOption, CmdText, "delete from UserAccess where objectid not in(select objectid from objects)");
+                SqlResult Result1= User.Business(RunOption).Query().RunSQL(User, RunOption, Option, "delete from UserAccess where objectid not in(select objectid from objects)");
                 if(Result1.ResultType == ResultType.Success)
                 {
                     Result.Append("Not Object"+Result1.ToString());
                 }
-                Result1 = User.Business(RunOption).Query().RunSQL(User, RunOption, CmdText, "delete from UserAccess where UserId not in(select UserId from Users)");
+                Result1 = User.Business(RunOption).Query().RunSQL(User, RunOption, Option, "delete from UserAccess where UserId not in(select UserId from Users)");
                 if (Result1.ResultType == ResultType.Success)
                 {
                     Result.Append("Not User" + Result1.ToString());

@@ -314,18 +314,18 @@ internal static class GroupManage
         StringBuilder sBusinessCondition = new StringBuilder("and(BusinessId=" + User.BusinessId + " or BusinessId = 0)");
 
         string GroupId = BaseDetail["GroupId"].ToString(FieldType.Integer);
-        using (SqlOption Are = new SqlOption())
+        using (SqlOption Option = new SqlOption())
         {
 
             int intAccessCount;
-            int.TryParse(User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Are, "Select Count(*) as ACount from Users where (ParentId=" + GroupId + ")" + sBusinessCondition + "and(Deleted=0)", "ACount").Result.ToString(), out intAccessCount);
+            int.TryParse(User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select Count(*) as ACount from Users where (ParentId=" + GroupId + ")" + sBusinessCondition + "and(Deleted=0)", "ACount").Result.ToString(), out intAccessCount);
             if (intAccessCount > 0)
             {
 
                 return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorExistUser), "");
             }
             //check exist User
-            int.TryParse(User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Are, "Select Count(*) as ACount from UserGroups where (GroupId=" + GroupId + ")" + sBusinessCondition + "and(Deleted=0)", "ACount").Result.ToString(), out intAccessCount);
+            int.TryParse(User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select Count(*) as ACount from UserGroups where (GroupId=" + GroupId + ")" + sBusinessCondition + "and(Deleted=0)", "ACount").Result.ToString(), out intAccessCount);
             if (intAccessCount > 0)
             {
 
@@ -336,7 +336,7 @@ internal static class GroupManage
             {
                 if (BaseDetail["Confirm"].ToString() == "True")
                 {
-                    User.Business(RunOption).Query().RunSQL(User, RunOption, Are, "Update top(1) Users Set Deleted = 1 where (UserId=" + GroupId + ")" + sBusinessCondition + "and(UserModel=0)");
+                    User.Business(RunOption).Query().RunSQL(User, RunOption, Option, "Update top(1) Users Set Deleted = 1 where (UserId=" + GroupId + ")" + sBusinessCondition + "and(UserModel=0)");
                     User.Business(RunOption).InitialGroups(User, RunOption);
                     return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Result), User.Message(Messages.SuccessDelete), "").Append(JavaScript.ShowPage("/admin/group/", ""));
                 }
@@ -345,7 +345,7 @@ internal static class GroupManage
                     return new ActionResult(User.Title(Titles.Cancel) + JavaScript.ShowPage("/admin/group/", "")?.ToString());
                 }
             }
-            using (DetailList AR = User.Business(RunOption).Query().ExecSQL(User, RunOption, Are, "Select top 1 * from Users where (UserId=" + GroupId + ")" + sBusinessCondition + "and(UserModel=0)and(Deleted=0)").ToRowDetail())
+            using (DetailList AR = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, "Select top 1 * from Users where (UserId=" + GroupId + ")" + sBusinessCondition + "and(UserModel=0)and(Deleted=0)").ToRowDetail())
             {
                 ActionResult Content = new ActionResult(ResultType.Success);
                 if (AR.Count > 0)
@@ -425,7 +425,7 @@ internal static class GroupManage
         }
         StringBuilder sBusinessCondition = new StringBuilder("and(BusinessId=" + User.BusinessId + " or BusinessId = 0)");
 
-        using (SqlOption Are = new SqlOption())
+        using (SqlOption Option = new SqlOption())
         {
 
             using (DetailList Container = new DetailList())
@@ -438,7 +438,7 @@ internal static class GroupManage
                 if (BaseDetail["GroupId"].ToString() == "")
                 {
                     //Check Repeted
-                    string Rec = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Are, "Select UserId from Users where (UserName=" + Code.Quote(BaseDetail["UserName"].ToString(), "'") + ")" + sBusinessCondition + "and(Deleted=0)and(UserModel=0)", "UserId").Result.ToString();
+                    string Rec = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select UserId from Users where (UserName=" + Code.Quote(BaseDetail["UserName"].ToString(), "'") + ")" + sBusinessCondition + "and(Deleted=0)and(UserModel=0)", "UserId").Result.ToString();
                     if (!string.IsNullOrEmpty(Rec))
                     {
                         return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorExistGroup), "");
@@ -461,11 +461,11 @@ internal static class GroupManage
                 if (!BaseDetail.IsNullOrEmpty("GroupId"))
                 {
                     Container.Add("UserId", BaseDetail["GroupId"].ToString(), FieldType.AutoInc);
-                    SR = User.Business(RunOption).Query().ProUpdate(User, RunOption, Are, "Users", Container, "UserId");
+                    SR = User.Business(RunOption).Query().ProUpdate(User, RunOption, Option, "Users", Container, "UserId");
                 }
                 else
                 {
-                    SR = User.Business(RunOption).Query().ProInsert(User, RunOption, Are, "Users", Container, "UserId");
+                    SR = User.Business(RunOption).Query().ProInsert(User, RunOption, Option, "Users", Container, "UserId");
 
                 }
                 User.Business(RunOption).InitialGroups(User, RunOption);
@@ -494,7 +494,7 @@ internal static class GroupManage
             ActionResult Result = new ActionResult(ResultType.Success);
             if (G != null)
             {
-                using (SqlOption Are = new SqlOption())
+                using (SqlOption Option = new SqlOption())
                 {
                     using (AdvObjectItem divContent = new AdvObjectItem("page", ComponentType.Division))
 
@@ -509,7 +509,7 @@ internal static class GroupManage
                         portlet.Items = new AdvObjectItems();
                         portlet.Title = new AdvObjectPart(User.Title(Titles.Base));
                         AdvObjectItem Section = portlet.Items.AddByDivision("Section", ComponentType.Section, "sp-r");
-                        Section.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Are, "Select * from Users where (ParentId=" + BaseDetail["GroupId"].ToString() + ")and(Deleted=0)");
+                        Section.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, "Select * from Users where (ParentId=" + BaseDetail["GroupId"].ToString() + ")and(Deleted=0)");
                         Section.Items = new AdvObjectItems();
                         AdvObjectItem UserDetail = Section.Items.Add("UserDetail", ComponentType.Division);
                         UserDetail.Class.Append("sp-c-1");
@@ -523,7 +523,7 @@ internal static class GroupManage
                         portlet.Items = new AdvObjectItems();
                         portlet.Title = new AdvObjectPart(User.Title(Titles.Member));
                         Section = portlet.Items.AddByDivision("Section", ComponentType.Section, "sp-r");
-                        Section.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Are, "Select * from UserGroupsInfo where (GroupId=" + BaseDetail["GroupId"].ToString() + ")and(Deleted=0)");
+                        Section.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, "Select * from UserGroupsInfo where (GroupId=" + BaseDetail["GroupId"].ToString() + ")and(Deleted=0)");
                         Section.Items = new AdvObjectItems();
                         AdvObjectItem MemberDetail = Section.Items.Add("MemberDetail", ComponentType.Division);
                         MemberDetail.Class.Append("sp-c-1");
