@@ -276,9 +276,7 @@ public static class AdvObjectControl
 
     public static SqlResult DeleteObjectEvent(AdvUser User, RunOption RunOption, AdvObjectEvent ObjectEvent)
     {
-        var Result = new SqlResult();
-
-        return Result;
+        return new SqlResult();
     }
 
     /// <summary>
@@ -694,13 +692,13 @@ public static class AdvObjectControl
                     // WebServices, 2 is WebApps, 3 is WebFrames, and anything else is Actions.
                     switch (PlatForm)
                     {
-                        case 1:
+                        case (int)ObjectPlatform.WebService:
                             Application.WebServices.Renew(ProgramId, Data["ObjectName"].ToString());
                             break;
-                        case 2:
+                        case (int)ObjectPlatform.WebApp:
                             Application.WebApps.Renew(ProgramId, Data["ObjectName"].ToString());
                             break;
-                        case 3:
+                        case (int)ObjectPlatform.WebFrame:
                             Application.WebFrames.Renew(ProgramId, Data["ObjectName"].ToString());
                             break;
                         default:
@@ -2448,8 +2446,7 @@ public static class AdvObjectControl
 
     public static SqlResult DeleteObjectTest(AdvUser User, RunOption RunOption, AdvObjectTest ObjectTest)
     {
-        var Result = new SqlResult();
-        return Result;
+        return new SqlResult();
     }
 
 }

@@ -40,67 +40,67 @@ internal static class GroupManage
             item = Items.Add("Row", ComponentType.Label);
             item.Title = new AdvObjectPart(User.Title(Titles.Row));
             item.Value = new ActionResult("[inc(_Index)]");
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
 
             item = Items.Add("GroupActive", ComponentType.CheckBox);
             item.Title = new AdvObjectPart(User.Title(Titles.Active));
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
 
             item = Items.Add("Summary", ComponentType.Button, HtmlButtonType.Ultra);
             item.ItemMinWidth = 35;
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, BaseUrl + "summary/?groupId=[groupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Summary));
             item.Image = new AdvObjectImage("Summary.png");
 
             item = Items.Add("GroupTitle", ComponentType.Label);
             item.Title = new AdvObjectPart(User.Title(Titles.Title));
-            item.ItemWidth = (decimal)200;
+            item.ItemWidth = 200;
 
             item = Items.Add("GroupName", ComponentType.Label);
             item.Title = new AdvObjectPart(User.Title(Titles.Name));
-            item.ItemWidth = (decimal)200;
+            item.ItemWidth = 200;
 
             item = Items.Add("Detail", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/group/?ParentId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Detail));
             item.Image = new AdvObjectImage("Detail.png");
 
             item = Items.Add("Access", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/access/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Access));
             item.Image = new AdvObjectImage("Access.png");
 
             item = Items.Add("Restrict", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/user/Restrict/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Restrict));
             item.Image = new AdvObjectImage("Restrict.png");
 
             item = Items.Add("Rule", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/User/Rule/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Rule));
             item.Image = new AdvObjectImage("Rule.png");
 
 
             item = Items.Add("menu", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/user/menu/?UserId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Menu));
             item.Image = new AdvObjectImage("menu.png");
 
             item = Items.Add("dashboard", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/dashboard/?UserId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Dashboard));
             item.Image = new AdvObjectImage("dashboard.png");
 
 
             item = Items.Add("Member", ComponentType.Button, HtmlButtonType.Ultra);
-            item.ItemWidth = (decimal)35;
+            item.ItemWidth = 35;
             item.Action = User.CreateUrl(RunOption, "/admin/group/member/?groupId=[GroupId]");
             item.Title = new AdvObjectPart(User.Title(Titles.Member));
             item.Image = new AdvObjectImage("Member.png");
@@ -108,7 +108,7 @@ internal static class GroupManage
             if (RunOption.Access.CanDelete == true)
             {
                 item = Items.Add("Delete", ComponentType.Button, HtmlButtonType.Ultra);
-                item.ItemWidth = (decimal)35;
+                item.ItemWidth = 35;
                 item.Action = User.CreateUrl(RunOption, "/admin/group/delete/?groupId=[GroupId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 item.Image = new AdvObjectImage("delete.png");
@@ -117,7 +117,7 @@ internal static class GroupManage
             if (RunOption.Access.CanEdit == true)
             {
                 item = Items.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
-                item.ItemWidth = (decimal)35;
+                item.ItemWidth = 35;
                 item.Action = User.CreateUrl(RunOption, "/admin/group/edit/?groupId=[GroupId]");
                 item.Title = new AdvObjectPart(User.Title(Titles.Edit));
                 item.Image = new AdvObjectImage("edit.png");
@@ -158,8 +158,7 @@ internal static class GroupManage
                             item.Title = new AdvObjectPart(User.Title(Titles.Insert));
                             item.Image = new AdvObjectImage("Insert.png");
                         }
-                        ActionResult A = UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.UserGroup), Result, "User", "/admin/group/default/", "", "", pageLinks, BaseDetail);
-                        return A;
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.UserGroup), Result, "User", "/admin/group/default/", "", "", pageLinks, BaseDetail);
                     }
                 }
             }
@@ -315,18 +314,18 @@ internal static class GroupManage
         StringBuilder sBusinessCondition = new StringBuilder("and(BusinessId=" + User.BusinessId + " or BusinessId = 0)");
 
         string GroupId = BaseDetail["GroupId"].ToString(FieldType.Integer);
-        using (SqlOption Are = new SqlOption())
+        using (SqlOption Option = new SqlOption())
         {
 
             int intAccessCount;
-            int.TryParse(User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Are, "Select Count(*) as ACount from Users where (ParentId=" + GroupId + ")" + sBusinessCondition + "and(Deleted=0)", "ACount").Result.ToString(), out intAccessCount);
+            int.TryParse(User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select Count(*) as ACount from Users where (ParentId=" + GroupId + ")" + sBusinessCondition + "and(Deleted=0)", "ACount").Result.ToString(), out intAccessCount);
             if (intAccessCount > 0)
             {
 
                 return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorExistUser), "");
             }
             //check exist User
-            int.TryParse(User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Are, "Select Count(*) as ACount from UserGroups where (GroupId=" + GroupId + ")" + sBusinessCondition + "and(Deleted=0)", "ACount").Result.ToString(), out intAccessCount);
+            int.TryParse(User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select Count(*) as ACount from UserGroups where (GroupId=" + GroupId + ")" + sBusinessCondition + "and(Deleted=0)", "ACount").Result.ToString(), out intAccessCount);
             if (intAccessCount > 0)
             {
 
@@ -337,7 +336,7 @@ internal static class GroupManage
             {
                 if (BaseDetail["Confirm"].ToString() == "True")
                 {
-                    User.Business(RunOption).Query().RunSQL(User, RunOption, Are, "Update top(1) Users Set Deleted = 1 where (UserId=" + GroupId + ")" + sBusinessCondition + "and(UserModel=0)");
+                    User.Business(RunOption).Query().RunSQL(User, RunOption, Option, "Update top(1) Users Set Deleted = 1 where (UserId=" + GroupId + ")" + sBusinessCondition + "and(UserModel=0)");
                     User.Business(RunOption).InitialGroups(User, RunOption);
                     return JavaScript.ShowNotice(LogType.Success, User.Title(Titles.Result), User.Message(Messages.SuccessDelete), "").Append(JavaScript.ShowPage("/admin/group/", ""));
                 }
@@ -346,7 +345,7 @@ internal static class GroupManage
                     return new ActionResult(User.Title(Titles.Cancel) + JavaScript.ShowPage("/admin/group/", "")?.ToString());
                 }
             }
-            using (DetailList AR = User.Business(RunOption).Query().ExecSQL(User, RunOption, Are, "Select top 1 * from Users where (UserId=" + GroupId + ")" + sBusinessCondition + "and(UserModel=0)and(Deleted=0)").ToRowDetail())
+            using (DetailList AR = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, "Select top 1 * from Users where (UserId=" + GroupId + ")" + sBusinessCondition + "and(UserModel=0)and(Deleted=0)").ToRowDetail())
             {
                 ActionResult Content = new ActionResult(ResultType.Success);
                 if (AR.Count > 0)
@@ -426,7 +425,7 @@ internal static class GroupManage
         }
         StringBuilder sBusinessCondition = new StringBuilder("and(BusinessId=" + User.BusinessId + " or BusinessId = 0)");
 
-        using (SqlOption Are = new SqlOption())
+        using (SqlOption Option = new SqlOption())
         {
 
             using (DetailList Container = new DetailList())
@@ -439,7 +438,7 @@ internal static class GroupManage
                 if (BaseDetail["GroupId"].ToString() == "")
                 {
                     //Check Repeted
-                    string Rec = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Are, "Select UserId from Users where (UserName=" + Code.Quote(BaseDetail["UserName"].ToString(), "'") + ")" + sBusinessCondition + "and(Deleted=0)and(UserModel=0)", "UserId").Result.ToString();
+                    string Rec = User.Business(RunOption).Query().ExecSQLScaler(User, RunOption, Option, "Select UserId from Users where (UserName=" + Code.Quote(BaseDetail["UserName"].ToString(), "'") + ")" + sBusinessCondition + "and(Deleted=0)and(UserModel=0)", "UserId").Result.ToString();
                     if (!string.IsNullOrEmpty(Rec))
                     {
                         return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorExistGroup), "");
@@ -462,11 +461,11 @@ internal static class GroupManage
                 if (!BaseDetail.IsNullOrEmpty("GroupId"))
                 {
                     Container.Add("UserId", BaseDetail["GroupId"].ToString(), FieldType.AutoInc);
-                    SR = User.Business(RunOption).Query().ProUpdate(User, RunOption, Are, "Users", Container, "UserId");
+                    SR = User.Business(RunOption).Query().ProUpdate(User, RunOption, Option, "Users", Container, "UserId");
                 }
                 else
                 {
-                    SR = User.Business(RunOption).Query().ProInsert(User, RunOption, Are, "Users", Container, "UserId");
+                    SR = User.Business(RunOption).Query().ProInsert(User, RunOption, Option, "Users", Container, "UserId");
 
                 }
                 User.Business(RunOption).InitialGroups(User, RunOption);
@@ -495,7 +494,7 @@ internal static class GroupManage
             ActionResult Result = new ActionResult(ResultType.Success);
             if (G != null)
             {
-                using (SqlOption Are = new SqlOption())
+                using (SqlOption Option = new SqlOption())
                 {
                     using (AdvObjectItem divContent = new AdvObjectItem("page", ComponentType.Division))
 
@@ -510,7 +509,7 @@ internal static class GroupManage
                         portlet.Items = new AdvObjectItems();
                         portlet.Title = new AdvObjectPart(User.Title(Titles.Base));
                         AdvObjectItem Section = portlet.Items.AddByDivision("Section", ComponentType.Section, "sp-r");
-                        Section.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Are, "Select * from Users where (ParentId=" + BaseDetail["GroupId"].ToString() + ")and(Deleted=0)");
+                        Section.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, "Select * from Users where (ParentId=" + BaseDetail["GroupId"].ToString() + ")and(Deleted=0)");
                         Section.Items = new AdvObjectItems();
                         AdvObjectItem UserDetail = Section.Items.Add("UserDetail", ComponentType.Division);
                         UserDetail.Class.Append("sp-c-1");
@@ -524,7 +523,7 @@ internal static class GroupManage
                         portlet.Items = new AdvObjectItems();
                         portlet.Title = new AdvObjectPart(User.Title(Titles.Member));
                         Section = portlet.Items.AddByDivision("Section", ComponentType.Section, "sp-r");
-                        Section.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Are, "Select * from UserGroupsInfo where (GroupId=" + BaseDetail["GroupId"].ToString() + ")and(Deleted=0)");
+                        Section.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, "Select * from UserGroupsInfo where (GroupId=" + BaseDetail["GroupId"].ToString() + ")and(Deleted=0)");
                         Section.Items = new AdvObjectItems();
                         AdvObjectItem MemberDetail = Section.Items.Add("MemberDetail", ComponentType.Division);
                         MemberDetail.Class.Append("sp-c-1");

@@ -16,7 +16,7 @@ public class HtmlButtons : ComponentElement
     {
         // Component id 30 identifies this element type. Keep it unchanged, because stored items
         // refer to the component by it.
-        _Id = 30;
+        _Id = (int)ComponentType.Buttons;
         _Name = ComponentType.Buttons.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/buttons.png";
@@ -155,7 +155,7 @@ public class HtmlButtons : ComponentElement
         if (DrawOption.IsContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail))
         {
             HtmlTag div;
-            div = new HtmlTag(((int)Item.Id).ToString(), "app-buttons", "");
+            div = new HtmlTag(Item.Id.ToString(), "app-buttons", "");
             try
             {
                 // The "div" prefix keeps the wrapper id distinct from the inner buttons div. The

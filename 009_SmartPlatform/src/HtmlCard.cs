@@ -14,7 +14,7 @@ public class HtmlCard : ComponentElement
     public HtmlCard()
     {
         // Component id 33 identifies this element type and must stay stable for stored items.
-        _Id = 33;
+        _Id = (int)ComponentType.Card;
         _Name = ComponentType.Card.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Card.png";
@@ -147,7 +147,7 @@ public class HtmlCard : ComponentElement
                 image.Class.Append("sp-card-image");
                 // A source containing both '[' and ']' is treated as holding short codes and is
                 // compiled against the current row before validation.
-                string pSource = ((object)Item.Image).ToString();
+                string pSource = Item.Image.ToString();
 
                 if (pSource.ToString().Contains('[') && pSource.ToString().Contains(']'))
                 {
@@ -277,9 +277,9 @@ public class HtmlCard : ComponentElement
 
             if (Item.GetItems() != null && Item.GetItems().Count > 0)
             {
-                // Only the first matching element 39 child is looked up. Without it no menu
+                // Only the first Menu child is looked up. Without it no menu
                 // section is drawn.
-                var tMenuItem = Item.GetItems().GetByElementId(39);
+                var tMenuItem = Item.GetItems().GetByElementId((int)ComponentType.Menu);
                 if (tMenuItem != null)
                 {
                     // The menu type defaults to PopDownButton. Only HoverMenu changes the CSS
@@ -326,7 +326,7 @@ public class HtmlCard : ComponentElement
         if (DrawOption.IsContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail))
         {
             HtmlTag div;
-            div = new HtmlTag(((int)Item.Id).ToString(), "app-card", "");
+            div = new HtmlTag(Item.Id.ToString(), "app-card", "");
             try
             {
                 div.Id = "div" + Item.GetName(User, RunOption, DataRow, BaseDetail);
@@ -414,7 +414,7 @@ public class HtmlCard : ComponentElement
         if (DrawOption.IsContainer(User, RunOption, Item, DrawOption, DataRow, BaseDetail))
         {
             HtmlTag div;
-            div = new HtmlTag(((int)Item.Id).ToString(), "app-card", "");
+            div = new HtmlTag(Item.Id.ToString(), "app-card", "");
             try
             {
                 div.Id = "div" + Item.GetName(User, RunOption, DataRow, BaseDetail);
@@ -453,7 +453,7 @@ public class HtmlCard : ComponentElement
         if (string.IsNullOrEmpty(Item.ItemVisible) || Item.CheckVisible(User, RunOption, DrawOption, DataRow, BaseDetail))
         {
             HtmlTag div;
-            div = new HtmlTag(((int)Item.Id).ToString(), "card", "");
+            div = new HtmlTag(Item.Id.ToString(), "card", "");
             try
             {
                 div.Id = Item.GetName(User, RunOption, DataRow, BaseDetail);
@@ -510,11 +510,11 @@ public class HtmlCard : ComponentElement
         int tWidth = 100;
         int tHeight = -1;
 
-        JsonObject joTel = new JsonObject();
-        joTel.Add("Title", Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
-        joTel.Add("Type", "OneCard");
-        joTel.Add("Width", tWidth.ToString(), FieldType.fNumber);
-        joTel.Add("Height", tHeight.ToString(), FieldType.fNumber);
+        JsonObject pWrapper = new JsonObject();
+        pWrapper.Add("Title", Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
+        pWrapper.Add("Type", "OneCard");
+        pWrapper.Add("Width", tWidth.ToString(), FieldType.fNumber);
+        pWrapper.Add("Height", tHeight.ToString(), FieldType.fNumber);
 
         using (JsonList pData = new JsonArray())
         {
@@ -523,7 +523,7 @@ public class HtmlCard : ComponentElement
                 pCard.Add("Title", Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
                 // The Value key is omitted entirely when the item has no value. It is not emitted
                 // as an empty string.
-                if (Item.Value != null) pCard.Add("Value", ((object)Item.Value).ToString());
+                if (Item.Value != null) pCard.Add("Value", Item.Value.ToString());
                 pCard.Add("Color", "008080");
                 pCard.Add("Action", Item.GetAction(User, RunOption, DrawOption, DataRow, BaseDetail));
                 pCard.Add("Width", "100", FieldType.fNumber);
@@ -532,10 +532,10 @@ public class HtmlCard : ComponentElement
                 // consumer reads.
                 pData.Append("", "").Items = new JsonArray(pCard);
             }
-            joTel.Add("Data", "").Items = new JsonArray(pData);
+            pWrapper.Add("Data", "").Items = new JsonArray(pData);
         }
 
-        return joTel;
+        return pWrapper;
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ public class HtmlFieldset : ComponentElement
 {
     public HtmlFieldset()
     {
-        _Id = 42;
+        _Id = (int)ComponentType.Fieldset;
         _Name = ComponentType.Fieldset.ToString();
         _Category = ComponentCategory.Global;
         _Icon = Application.DefaultThemesBaseUrl + "/components/Fieldset.png";
@@ -176,8 +176,7 @@ public class HtmlFieldset : ComponentElement
     /// </summary>
     public override JsonList Options()
     {
-        JsonList LattributeId = new JsonArray();
-        return LattributeId;
+        return new JsonArray();
     }
 
     #region Dispose

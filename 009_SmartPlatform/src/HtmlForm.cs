@@ -11,7 +11,7 @@ public class HtmlForm : ComponentElement
 {
     public HtmlForm()
     {
-        _Id = 06;
+        _Id = (int)ComponentType.Form;
         _Name = ComponentType.Form.ToString();
         _Category = ComponentCategory.Form;
         // Type names offered in the designer; each maps to a tag in Draw.
@@ -153,7 +153,7 @@ public class HtmlForm : ComponentElement
                 {
                     // In edit mode, a submitted value for the field replaces the resolved one.
                     if (ValueDetail[FieldName] != null) { Item.Value = new ActionResult(ValueDetail[FieldName].ToString()); }
-                    if (Item.ElementId == 20) { Item.Value = ShortCodes.Compile(User, RunOption, Item.Value, DataRow, ValueDetail.GetList()); }
+                    if (Item.ElementId == (int)ComponentType.Custom) { Item.Value = ShortCodes.Compile(User, RunOption, Item.Value, DataRow, ValueDetail.GetList()); }
                 }
             }
         }

@@ -13,7 +13,7 @@ public class HtmlGauge : ComponentElement
 		/// </summary>
 		public HtmlGauge()
 		{
-				_Id = 28;
+				_Id = (int)ComponentType.Gauge;
 				_Name = ComponentType.Gauge.ToString();
 
 				_Category = ComponentCategory.Page;//Serveside --> Client Controler
@@ -120,7 +120,7 @@ public class HtmlGauge : ComponentElement
 				titletext.Class.Append("sp-center");
 				titletext.InnerHtml.Append(Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
 
-				if ((bool)Item.HasUltra())
+				if (Item.HasUltra())
 				{
 						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
 						html.Ultra = htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);

@@ -13,7 +13,7 @@ internal class HtmlGraph : ComponentElement
 		/// </summary>
 		public HtmlGraph()
 		{
-				_Id = 72;
+				_Id = (int)ComponentType.Graph;
 				_Name = ComponentType.Graph.ToString();
 
 				_Category = ComponentCategory.Page;//Serveside --> Client Controler
@@ -124,7 +124,7 @@ internal class HtmlGraph : ComponentElement
 
 				html.AddText("[/GRAPH]");
 
-				if ((bool)Item.HasUltra())
+				if (Item.HasUltra())
 				{
 						using HtmlUltra htmlUltra = new HtmlUltra(RunOption, Item, string.Empty);
 						html.Ultra = htmlUltra.Create(User, RunOption, DrawOption, DataRow, BaseDetail, true);

@@ -261,15 +261,15 @@ internal static class HtmlGridTree
         int ii = 0;
         foreach (ObjectItem rItem in Items)
         {
-            // Hidden items and items with element id 34 get no cell.
-            if (!rItem.ItemIsHidden && rItem.ElementId != 34)
+            // Hidden items and Hidden elements get no cell.
+            if (!rItem.ItemIsHidden && rItem.ElementId != (int)ComponentType.Hidden)
             {
                 HtmlClass CellClasses = new HtmlClass(HtmlGridTree.CellClass);
                 if (!rItem.Class.IsNullOrEmpty())
                 {
                     CellClasses.Append(ShortCodes.Compile(User, RunOption, rItem.Class.ToString(), DataRow, BaseDetail));
                 }
-                else if (rItem.ElementId == (int)HtmlElementType.CheckBox || rItem.ElementId == (int)HtmlElementType.RadioButton || rItem.ElementId == 41)
+                else if (rItem.ElementId == (int)HtmlElementType.CheckBox || rItem.ElementId == (int)HtmlElementType.RadioButton || rItem.ElementId == (int)ComponentType.Picture)
                 {
                     CellClasses.Append("sp-center");
                 }
@@ -374,7 +374,7 @@ internal class HtmlDayGrid : ComponentElement
 {
     public HtmlDayGrid()
     {
-        _Id = 140;
+        _Id = (int)ComponentType.DayGrid;
         _Name = ComponentType.DayGrid.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Grid.png";
@@ -444,7 +444,6 @@ internal class HtmlDayGrid : ComponentElement
     /// </summary>
     public override JsonList Options()
     {
-        JsonList blnResults = new JsonObject();
-        return blnResults;
+        return new JsonObject();
     }    
 }

@@ -40,7 +40,7 @@ class HtmlLinkLabel : ComponentElement
 {
     public HtmlLinkLabel()
     {
-        _Id = 35;
+        _Id = (int)ComponentType.Link;
         _Name = ComponentType.Link.ToString();
         _Category = ComponentCategory.Page;
         _Icon = "/themes/base/images/elements/Link.png";
@@ -109,7 +109,7 @@ class HtmlLinkLabel : ComponentElement
                 }
                 if (Item.Attributes != null)
                 {
-                    foreach (JsonItem attr in (JsonList)Item.Attributes)
+                    foreach (JsonItem attr in Item.Attributes)
                     {
                         if (!string.Equals(attr.Name, ItemAttribute.ClassContainer.ToString(), StringComparison.OrdinalIgnoreCase))
                         {

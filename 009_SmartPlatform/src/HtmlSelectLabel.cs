@@ -10,7 +10,7 @@ public class HtmlSelectLabel : ComponentElement
 {
     public HtmlSelectLabel ()
     {
-        _Id = 84;
+        _Id = (int)ComponentType.SelectLabel;
         _Name = ComponentType.SelectLabel.ToString();
         _Category = ComponentCategory.Form;
         _Icon = "/themes/base/images/elements/SelectLabel.png";
@@ -133,8 +133,7 @@ public class HtmlSelectLabel : ComponentElement
     }
 
     public override JsonList Options() {
-        JsonList BaseParams = ObjectHandler.BaseOptions();
-        return BaseParams;
+        return ObjectHandler.BaseOptions();
     }
 
     protected override void Dispose(bool disposing) {

@@ -9,7 +9,7 @@ class HtmlTextField : SystemElement
     /// </summary>
     public HtmlTextField()
     {
-        _Id = 78;
+        _Id = (int)ComponentType.TextField;
         _Name = ComponentType.TextField.ToString();
         _Category = ComponentCategory.Global;
         _Icon = "/themes/base/images/elements/TextField.png";
@@ -39,7 +39,7 @@ class HtmlTextField : SystemElement
             using (AdvObjectItem item = new AdvObjectItem(Item))
             {
                 //使用TextBox样式
-                item.ElementId = 1;
+                item.ElementId = (int)ComponentType.TextBox;
                 htmltext.InnerHtml.Append(ElementCompiler.ParserObject(User, RunOption, item, DrawOption, DataRow, BaseDetail));
             }
             // DrawAppend is not applied here, unlike the other controls.
