@@ -74,11 +74,11 @@ namespace SmartPlatform
                                 Menus.Add("PageName", RunOption.Object.ObjectName);
                                 Menus.Add("PageStyle", "");
                                 Menus.Add("PageResult", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/save/"));
-                                if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != HelpType.None) {
+                                if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != HelpType.None) {
                                     Menus.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                                 }
 
-                                if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != BoardingType.None) {
+                                if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != BoardingType.None) {
                                     Menus.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                                 }
 

@@ -20,7 +20,7 @@ public static class ServiceHtml
         CacheItem itemCache;
         // A non-zero ActionCache lets a stored result short-circuit the whole build; the same flag
         // is checked again before storing the fresh result.
-        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
+        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
         {
             itemCache = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
             if (itemCache != null && !itemCache.IsNullOrEmpty())
@@ -34,7 +34,7 @@ public static class ServiceHtml
         AdvObject ObjectValue = RunOption.Object = new AdvObject(User, RunOption, BaseDetail.GetList());
         try
         {
-            if ((object)RunOption.Object == null)
+            if (RunOption.Object == null)
             {
                 return UltraPage.ShowNote(User, RunOption, ResultType.Incomplete, Titles.Object, Messages.ErrorEmptyData, [Suggestions.PleaseControlData]);
             }
@@ -77,16 +77,16 @@ public static class ServiceHtml
 
                         // ActionItem is checked for null here as above, so this path also works
                         // without an action item.
-                        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
+                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
                         {
                             JsonObject.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                         }
-                        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
+                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
                         {
                             JsonObject.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                         }
                         ActionResult PageResult = new ActionResult(DetailCompiler.SaveToJson(JsonObject, DataType.Json, '\"'));
-                        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
+                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
                         {
                             // The cache is written after OnExit so that any output that hook appends
                             // to ResultData is cached too.
@@ -99,7 +99,7 @@ public static class ServiceHtml
         }
         finally
         {
-            if ((object)ObjectValue != null)
+            if (ObjectValue != null)
             {
                 ((IDisposable)ObjectValue).Dispose();
             }

@@ -20,7 +20,7 @@ public static class ServiceList
         AdvObject ObjectValue = RunOption.Object = new AdvObject(User, RunOption, BaseDetail.GetList());
         try
         {
-            if ((object)RunOption.Object == null)
+            if (RunOption.Object == null)
             {
                 return UltraPage.ShowNote(User, RunOption, ResultType.Incomplete, Titles.Object, Messages.ErrorEmptyData, [Suggestions.PleaseControlData]);
             }
@@ -43,7 +43,7 @@ public static class ServiceList
                 {
                     using (JsonList JsonDetail = new JsonArray())
                     {
-                        if ((object)RunOption.Object.Items != null
+                        if (RunOption.Object.Items != null
                             && RunOption.Object.Items.Count > 0)
                         {
                             foreach (AdvObjectItem Item in RunOption.Object.Items)
@@ -81,11 +81,11 @@ public static class ServiceList
                 {
                     using (JsonList Buttons = new JsonArray())
                     {
-                        if ((object)item.Title != null)
+                        if (item.Title != null)
                             Buttons.Add("Title", item.Title.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
-                        if ((object)item.Image != null)
+                        if (item.Image != null)
                             Buttons.Add("Image", item.Image.ToString());
-                        if ((object)item.Action != null)
+                        if (item.Action != null)
                             Buttons.Add("Action", item.Action.ToString());
                         Buttons.Add("Color", "008080");
 
@@ -101,11 +101,11 @@ public static class ServiceList
                 PageParameters.Add("PageType", "ServiceList");
                 PageParameters.Add("PageTitle", PageTitle);
                 PageParameters.Add("PageFilter", "");
-                if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
+                if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
                 {
                     PageParameters.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                 }
-                if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
+                if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
                 {
                     PageParameters.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                 }
@@ -121,7 +121,7 @@ public static class ServiceList
         }
         finally
         {
-            if ((object)ObjectValue != null)
+            if (ObjectValue != null)
             {
                 ((IDisposable)ObjectValue).Dispose();
             }

@@ -62,18 +62,18 @@ public static class ServiceMaster
                     JsonObject.Add("PageType", "ServiceMaster");
                     JsonObject.Add("PageTitle", RunOption.Object.ObjectTitle.ToString(User, RunOption, Draws, null, BaseDetail.GetList()));
                     JsonObject.Add("PageResult", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/save/"));
-                    if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
+                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
                     {
                         JsonObject.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                     }
-                    if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
+                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
                     {
                         JsonObject.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                     }
                     JsonItem ItemTabs = JsonObject.Add("Items", "");
                     ItemTabs.Type = DataType.Array;
                     ItemTabs.Items = ElementCompiler.ParserJsons(User, RunOption, RunOption.Object.Items, Draws, null, BaseDetail.GetList());
-                    if ((object)RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
+                    if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
                     {
                         foreach (AdvObjectItem Item in RunOption.Object.Items)
                         {
@@ -93,7 +93,7 @@ public static class ServiceMaster
         }
         finally
         {
-            if ((object)ObjectValue != null)
+            if (ObjectValue != null)
             {
                 ((IDisposable)ObjectValue).Dispose();
             }
@@ -120,7 +120,7 @@ public static class ServiceMaster
         serviceInput.ServiceData(User, RunOption, BaseDetail.GetList());
         using (Validate Validate = new Validate())
         {
-            if ((object)RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
+            if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
             {
                 foreach (var Item in ObjectItemHandler.ToFlat(RunOption.Object.Items))
                 {
@@ -212,7 +212,7 @@ public static class ServiceMaster
                 }
 
                 // Setting Hidden With Request
-                if ((object)RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
+                if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
                 {
                     foreach (var Item in RunOption.Object.Items)
                     {
@@ -232,7 +232,7 @@ public static class ServiceMaster
                     BaseDetail.AddReplace(ValidateValue.FieldName, ValidateValue.Value, FieldType.String).FieldType = ValidateValue.FieldType;
                 }
                 // Check Result
-                if ((object)BaseDetail["Output"] != null)
+                if (BaseDetail["Output"] != null)
                 {
                     return new ActionResult(DataResult.ToString());
                 }

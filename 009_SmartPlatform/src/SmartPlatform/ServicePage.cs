@@ -20,7 +20,7 @@ public static class ServicePage
         AdvObject ObjectValue = RunOption.Object = new AdvObject(User, RunOption, BaseDetail.GetList());
         try
         {
-            if ((object)RunOption.Object == null)
+            if (RunOption.Object == null)
             {
                 return UltraPage.ShowNote(User, RunOption, ResultType.Incomplete, Titles.Object, Messages.ErrorEmptyData, [Suggestions.PleaseControlData]);
             }
@@ -73,17 +73,17 @@ public static class ServicePage
                 // simply omit that key.
                 using (AdvObjectItem ItemMenu = ObjectHandler.CreateObjectMenu(User, RunOption, BaseDetail.GetList(), [1, 2]))
                 {
-                    if ((object)ItemMenu.Items != null && ItemMenu.Items.Count > 0)
+                    if (ItemMenu.Items != null && ItemMenu.Items.Count > 0)
                     {
                         foreach (AdvObjectItem item in ItemMenu.Items)
                         {
                             using (JsonList Buttons = new JsonArray())
                             {
-                                if ((object)item.Title != null)
+                                if (item.Title != null)
                                     Buttons.Add("Title", item.Title.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
-                                if ((object)item.Image != null)
+                                if (item.Image != null)
                                     Buttons.Add("Image", item.Image.ToString());
-                                if ((object)item.Action != null)
+                                if (item.Action != null)
                                     Buttons.Add("Action", item.Action.ToString());
                                 Buttons.Add("Color", "008080");
                                 JsonButtons.Append("", "").Items = new JsonArray(Buttons);
@@ -98,11 +98,11 @@ public static class ServicePage
                     PageParameters.Add("PageTitle", RunOption.Object.ObjectTitle.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
 
                     PageParameters.Add("PageFilter", "");
-                    if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
+                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
                     {
                         PageParameters.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                     }
-                    if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
+                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
                     {
                         PageParameters.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                     }
@@ -119,7 +119,7 @@ public static class ServicePage
         }
         finally
         {
-            if ((object)ObjectValue != null)
+            if (ObjectValue != null)
             {
                 ((IDisposable)ObjectValue).Dispose();
             }

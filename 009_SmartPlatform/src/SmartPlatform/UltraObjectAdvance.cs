@@ -35,7 +35,7 @@ public class UltraObjectAdvance : UltraObject
     public override ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         CacheItem itemCache;
-        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
+        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
         {
             itemCache = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
             if (itemCache != null && !itemCache.IsNullOrEmpty())
@@ -51,7 +51,7 @@ public class UltraObjectAdvance : UltraObject
         AdvObject ObjectValue = RunOption.Object = new AdvObject(User, RunOption, BaseDetail.GetList());
         try
         {
-            if ((object)RunOption.Object == null)
+            if (RunOption.Object == null)
             {
                 return UltraPage.ShowNote(User, RunOption, ResultType.Incomplete, Titles.Object, Messages.ErrorEmptyData, [Suggestions.PleaseControlData]);
             }
@@ -68,37 +68,37 @@ public class UltraObjectAdvance : UltraObject
                 switch ((RunOption.Object.ObjectStructure ?? "").ToLower())
                 {
                     case "diagram":
-                        if ((object)ObjectDiagram == null)
+                        if (ObjectDiagram == null)
                         {
                             ObjectDiagram = new HtmlObjectDiagram();
                         }
                         return ObjectDiagram.Draw(User, RunOption, Item, RunOption.DrawOption, null, BaseDetail.GetList());
                     case "gantt":
-                        if ((object)ObjectGantt == null)
+                        if (ObjectGantt == null)
                         {
                             ObjectGantt = new HtmlObjectGantt();
                         }
                         return ObjectGantt.Draw(User, RunOption, Item, RunOption.DrawOption, null, BaseDetail.GetList());
                     case "kanban":
-                        if ((object)ObjectKanban == null)
+                        if (ObjectKanban == null)
                         {
                             ObjectKanban = new HtmlObjectKanban();
                         }
                         return ObjectKanban.Draw(User, RunOption, Item, RunOption.DrawOption, null, BaseDetail.GetList());
                     case "pivot":
-                        if ((object)ObjectPivot == null)
+                        if (ObjectPivot == null)
                         {
                             ObjectPivot = new HtmlObjectPivot();
                         }
                         return ObjectPivot.Draw(User, RunOption, Item, RunOption.DrawOption, null, BaseDetail.GetList());
                     case "scheduler":
-                        if ((object)ObjectScheduler == null)
+                        if (ObjectScheduler == null)
                         {
                             ObjectScheduler = new HtmlObjectScheduler();
                         }
                         return ObjectScheduler.Draw(User, RunOption, Item, RunOption.DrawOption, null, BaseDetail.GetList());
                     case "sheet":
-                        if ((object)ObjectSheet == null)
+                        if (ObjectSheet == null)
                         {
                             ObjectSheet = new HtmlObjectSheet();
                         }
@@ -111,7 +111,7 @@ public class UltraObjectAdvance : UltraObject
         }
         finally
         {
-            if ((object)ObjectValue != null)
+            if (ObjectValue != null)
             {
                 ((IDisposable)ObjectValue).Dispose();
             }
@@ -121,7 +121,7 @@ public class UltraObjectAdvance : UltraObject
     {
         // A non-null result from LoadAndAction replaces the page completely.
         ActionResult BlockAction = UltraObjectHandler.LoadAndAction(User, RunOption, this, BaseDetail.GetList(), out string HtmlData);
-        if ((object)BlockAction != null)
+        if (BlockAction != null)
         {
             return BlockAction;
         }
@@ -129,7 +129,7 @@ public class UltraObjectAdvance : UltraObject
         {
             // Element items take priority; the query and template are used only when the object
             // has no items.
-            if ((object)RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
+            if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0)
             {
                 ResultData.Append(ElementCompiler.Compiles(User, RunOption, RunOption.Object.Items, RunOption.DrawOption, BaseDetail.GetList()));
             }
@@ -162,37 +162,37 @@ public class UltraObjectAdvance : UltraObject
             switch (RunOption.Object.ObjectStructure.ToLower())
             {
                 case "diagram":
-                    if ((object)ObjectDiagram == null)
+                    if (ObjectDiagram == null)
                     {
                         ObjectDiagram = new HtmlObjectDiagram();
                     }
                     return ObjectDiagram.Setting(User, RunOption, this, BaseDetail);
                 case "gantt":
-                    if ((object)ObjectGantt == null)
+                    if (ObjectGantt == null)
                     {
                         ObjectGantt = new HtmlObjectGantt();
                     }
                     return ObjectGantt.Setting(User, RunOption, this, BaseDetail);
                 case "kanban":
-                    if ((object)ObjectKanban == null)
+                    if (ObjectKanban == null)
                     {
                         ObjectKanban = new HtmlObjectKanban();
                     }
                     return ObjectKanban.Setting(User, RunOption, this, BaseDetail);
                 case "pivot":
-                    if ((object)ObjectPivot == null)
+                    if (ObjectPivot == null)
                     {
                         ObjectPivot = new HtmlObjectPivot();
                     }
                     return ObjectPivot.Setting(User, RunOption, this, BaseDetail);
                 case "scheduler":
-                    if ((object)ObjectScheduler == null)
+                    if (ObjectScheduler == null)
                     {
                         ObjectScheduler = new HtmlObjectScheduler();
                     }
                     return ObjectScheduler.Setting(User, RunOption, this, BaseDetail);
                 case "sheet":
-                    if ((object)ObjectSheet == null)
+                    if (ObjectSheet == null)
                     {
                         ObjectSheet = new HtmlObjectSheet();
                     }
@@ -200,7 +200,7 @@ public class UltraObjectAdvance : UltraObject
                 // Unknown structures in Setting fall back to the sheet settings rather than to the
                 // plain page settings.
                 default:
-                    if ((object)ObjectSheet == null)
+                    if (ObjectSheet == null)
                     {
                         ObjectSheet = new HtmlObjectSheet();
                     }
