@@ -20,7 +20,7 @@ public static class ServiceHtml
         CacheItem itemCache;
         // A non-zero ActionCache lets a stored result short-circuit the whole build; the same flag
         // is checked again before storing the fresh result.
-        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
+        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
         {
             itemCache = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
             if (itemCache != null && !itemCache.IsNullOrEmpty())
@@ -77,16 +77,16 @@ public static class ServiceHtml
 
                         // ActionItem is checked for null here as above, so this path also works
                         // without an action item.
-                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
+                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != HelpType.None)
                         {
                             JsonObject.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                         }
-                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
+                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != BoardingType.None)
                         {
                             JsonObject.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                         }
                         ActionResult PageResult = new ActionResult(DetailCompiler.SaveToJson(JsonObject, DataType.Json, '\"'));
-                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
+                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
                         {
                             // The cache is written after OnExit so that any output that hook appends
                             // to ResultData is cached too.

@@ -62,11 +62,11 @@ public static class ServiceMaster
                     JsonObject.Add("PageType", "ServiceMaster");
                     JsonObject.Add("PageTitle", RunOption.Object.ObjectTitle.ToString(User, RunOption, Draws, null, BaseDetail.GetList()));
                     JsonObject.Add("PageResult", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/save/"));
-                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
+                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != HelpType.None)
                     {
                         JsonObject.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                     }
-                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
+                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != BoardingType.None)
                     {
                         JsonObject.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                     }

@@ -98,11 +98,11 @@ public static class ServicePage
                     PageParameters.Add("PageTitle", RunOption.Object.ObjectTitle.ToString(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
 
                     PageParameters.Add("PageFilter", "");
-                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != 0)
+                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != HelpType.None)
                     {
                         PageParameters.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/help/"));
                     }
-                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != 0)
+                    if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != BoardingType.None)
                     {
                         PageParameters.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption), "/boarding/"));
                     }

@@ -35,7 +35,7 @@ public class UltraObjectAdvance : UltraObject
     public override ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         CacheItem itemCache;
-        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != 0)
+        if (RunOption.ActionItem != null && RunOption.ActionItem.ActionCache != ActionCache.None)
         {
             itemCache = ObjectHandler.GetActionCache(User, RunOption, BaseDetail);
             if (itemCache != null && !itemCache.IsNullOrEmpty())
