@@ -59,7 +59,7 @@ public static class ServiceHtml
                         RunOption.Object.ObjectQuery,
                         RunOption.Object.ObjectValue));
 
-                    ShortCodes.Compile(User, RunOption, (string)RunOption.Object.ObjectNote, null, BaseDetail.GetList());
+                    ShortCodes.Compile(User, RunOption, RunOption.Object.ObjectNote, null, BaseDetail.GetList());
 
                     if (ObjectCompiler.CheckOption(RunOption, ObjectEvent.OnExit))
                     {

@@ -56,7 +56,7 @@ public static class ServiceList
             }
             // Short codes are expanded into the query text before execution, so request values
             // reach the SQL through this compile step.
-            string SqlQuery = ShortCodes.Compile(User, RunOption, (string)RunOption.Object.ObjectQuery, null, BaseDetail.GetList());
+            string SqlQuery = ShortCodes.Compile(User, RunOption, RunOption.Object.ObjectQuery, null, BaseDetail.GetList());
             using (SqlOption Sql = new SqlOption(SqlSource.Program))
             {
                 using (AdvData Data = User.Query(RunOption).ExecSQL(User, RunOption, Sql, SqlQuery))
