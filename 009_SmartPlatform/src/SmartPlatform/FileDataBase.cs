@@ -108,7 +108,7 @@ namespace SmartPlatform
 
             // The stored name is generated, not the uploaded one, e.g. "photo.png" is saved as
             // File-yyyyMMdd-<32 hex>.png; the extension is passed without its dot.
-            if ((int)BusinessFileHandler.InsertInDb(user, runOption, FileCode, DirectoryId, FileNameGeneratorInDb(FileExtension(filename)), FileExtension(filename), directory, bytes).ResultType == 200)
+            if (BusinessFileHandler.InsertInDb(user, runOption, FileCode, DirectoryId, FileNameGeneratorInDb(FileExtension(filename)), FileExtension(filename), directory, bytes).ResultType == ResultType.Success)
             {
                 using (var jsonList = new JsonArray())
                 {
@@ -199,11 +199,11 @@ namespace SmartPlatform
 
                 // The note is "true" for files and "false" for folders; folder deletes also remove
                 // everything inside.
-                if ((int)IsFileResult.ResultType == 200 && bool.Parse(IsFileResult.Note.ToString()))
+                if (IsFileResult.ResultType == ResultType.Success && bool.Parse(IsFileResult.Note.ToString()))
                 {
                     return BusinessFileHandler.DeleteFromDb(user, runOption, path);
                 }
-                else if ((int)IsFileResult.ResultType == 200 && !bool.Parse(IsFileResult.Note.ToString()))
+                else if (IsFileResult.ResultType == ResultType.Success && !bool.Parse(IsFileResult.Note.ToString()))
                 {
                     return BusinessFileDirectoryHandler.DeleteDirectoryWithContents(user, runOption, path);
                 }
@@ -321,7 +321,7 @@ namespace SmartPlatform
                     // Moving a folder copies it first and deletes the source only when the copy
                     // returned 200, so a failed copy leaves the original in place.
                     resultFileMove = BusinessFileDirectoryHandler.MoveDirectory(User, RunOption, OldPath, NewPath);
-                    if ((int)resultFileMove.ResultType == 200)
+                    if (resultFileMove.ResultType == ResultType.Success)
                     {
                         resultFileMove = BusinessFileDirectoryHandler.DeleteDirectoryWithContents(User, RunOption, OldPath);
                     }
@@ -609,7 +609,7 @@ namespace SmartPlatform
                 }
                 AdvResult ResultWriteFile = Write(User, RunOption, FileAddress, bytes, Append);
 
-                if ((int)ResultWriteFile.ResultType != 200)
+                if (ResultWriteFile.ResultType != ResultType.Success)
                 {
                     return ResultWriteFile;
                 }
