@@ -53,33 +53,33 @@ public class AdvWeb : WebBase
 			{
 				return new WebResult(Message.ResultType, "", Message.Note.ToString());
 			}
-			string text = string.Empty;
+			string securityProtocol = string.Empty;
 			// This is an optional override for the HTTPS protocol. It reaches ConfigHttps through
 			// CreateRequest only for https targets.
 			if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
 			{
-				text = BaseDetail["SecurityProtocol"].ToString();
+				securityProtocol = BaseDetail["SecurityProtocol"].ToString();
 			}
 			using HttpClient httpClient = CreateClient(timeout);
 			using HttpResponseMessage httpResponseMessage = SendFollowingRedirects(Target =>
 			{
-				HttpRequestMessage httpRequestMessage = CreateRequest(User, RunOption, Target, text);
+				HttpRequestMessage httpRequestMessage = CreateRequest(User, RunOption, Target, securityProtocol);
 				if (!string.IsNullOrEmpty(Parameter))
 				{
 					// Only the media type is kept, such as "application/x-www-form-urlencoded"
 					// from "...; charset=utf-8". StringContent adds the charset itself from
 					// Encoding.
-					string text2 = ContentType.ToLower();
-					if (text2.Contains(";"))
+					string mediaType = ContentType.ToLower();
+					if (mediaType.Contains(";"))
 					{
-						text2 = text2.Substring(0, text2.IndexOf(";"));
+						mediaType = mediaType.Substring(0, mediaType.IndexOf(";"));
 					}
-					if (text2.Contains("charset=utf-8", StringComparison.OrdinalIgnoreCase))
+					if (mediaType.Contains("charset=utf-8", StringComparison.OrdinalIgnoreCase))
 					{
-						text2 = text2.Replace("charset=utf-8", string.Empty, StringComparison.OrdinalIgnoreCase);
+						mediaType = mediaType.Replace("charset=utf-8", string.Empty, StringComparison.OrdinalIgnoreCase);
 					}
 					httpRequestMessage.Method = HttpMethod.Post;
-					httpRequestMessage.Content = new StringContent(Parameter, Encoding, text2);
+					httpRequestMessage.Content = new StringContent(Parameter, Encoding, mediaType);
 				}
 				// This blocks on the async send, so the whole call is synchronous.
 				return httpClient.SendAsync(httpRequestMessage).Result;
@@ -127,12 +127,12 @@ public class AdvWeb : WebBase
 				using WebResponse webResponse = ex.Response;
 				using Stream resp2 = Decompression(webResponse.Headers[HttpRequestHeader.ContentEncoding].ToString(), webResponse.GetResponseStream());
 				using StreamReader streamReader2 = new StreamReader(resp2);
-				string text3 = streamReader2.ReadToEnd();
-				jsonList.Add("Result", text3);
+				string responseBody = streamReader2.ReadToEnd();
+				jsonList.Add("Result", responseBody);
 				using HttpWebResponse httpWebResponse = (HttpWebResponse)webResponse;
 				jsonList.Add("StatusCode", httpWebResponse.StatusCode.ToString());
 				Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.LoadWeb), Application.Message(Messages.ErrorInLoadWeb), DetailCompiler.SaveToJson(jsonList));
-				WebResult webResult2 = new WebResult(ResultType.Exception, text3, "");
+				WebResult webResult2 = new WebResult(ResultType.Exception, responseBody, "");
 				webResult2.StatusCode = httpWebResponse.StatusCode;
 				for (int i = 0; i < httpWebResponse.Headers.Count; i++)
 				{
@@ -163,12 +163,12 @@ public class AdvWeb : WebBase
 	/// </summary>
 	public WebResult DownloadAndSaveFromDb(AdvUser User, RunOption RunOption, FileSystem FileSystem, string DescPath, byte[] fileData)
 	{
-		string text = DescPath;
+		string filePath = DescPath;
 		// The root is prefixed only when the path does not already contain it, so a path that is
 		// already rooted is not doubled.
-		if (!string.IsNullOrEmpty(FileSystem.RootDirectory) && !text.Contains(FileSystem.RootDirectory))
+		if (!string.IsNullOrEmpty(FileSystem.RootDirectory) && !filePath.Contains(FileSystem.RootDirectory))
 		{
-			text = FileSystem.RootDirectory + text;
+			filePath = FileSystem.RootDirectory + filePath;
 		}
 		try
 		{
@@ -179,13 +179,13 @@ public class AdvWeb : WebBase
 			}
 			// Takes the folder part of the path up to the last '/'. A path without '/' makes
 			// Substring throw, which ends in the catch.
-			string path = text.Substring(0, text.LastIndexOf('/'));
+			string path = filePath.Substring(0, filePath.LastIndexOf('/'));
 			if (!Directory.Exists(FileSystem.MapPath(User, path)))
 			{
 				Directory.CreateDirectory(FileSystem.MapPath(User, path));
 			}
-			File.WriteAllBytes(FileSystem.MapPath(User, text), fileData);
-			return new WebResult(ResultType.Successful, text, "");
+			File.WriteAllBytes(FileSystem.MapPath(User, filePath), fileData);
+			return new WebResult(ResultType.Successful, filePath, "");
 		}
 		catch (Exception ex)
 		{
@@ -200,23 +200,23 @@ public class AdvWeb : WebBase
 	/// </summary>
 	public WebResult DownloadAndSave(AdvUser User, RunOption RunOption, string SourceUrl, FileSystem FileSystem, string DescPath)
 	{
-		string text = SourceUrl;
-		string text2 = DescPath;
-		if (!string.IsNullOrEmpty(FileSystem.RootDirectory) && !text2.Contains(FileSystem.RootDirectory))
+		string requestUrl = SourceUrl;
+		string filePath = DescPath;
+		if (!string.IsNullOrEmpty(FileSystem.RootDirectory) && !filePath.Contains(FileSystem.RootDirectory))
 		{
-			text2 = FileSystem.RootDirectory + text2;
+			filePath = FileSystem.RootDirectory + filePath;
 		}
-		if (FileSystem.Exists(User, RunOption, text2))
+		if (FileSystem.Exists(User, RunOption, filePath))
 		{
-			Application.Savelog(User, RunOption, LogType.Error, ResultType.None, Application.Title(Titles.Download), Application.Message(Messages.ErrorExistFile) + Application.Title(Titles.FileName) + ":" + text2, Application.Title(Titles.Url) + ":" + SourceUrl);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.None, Application.Title(Titles.Download), Application.Message(Messages.ErrorExistFile) + Application.Title(Titles.FileName) + ":" + filePath, Application.Title(Titles.Url) + ":" + SourceUrl);
 			return new WebResult(ResultType.Exists, "", Application.Message(Messages.ErrorExistFile));
 		}
 		// Appends a time-based _rndval query value so caches return fresh content. "?" or "&" is
 		// chosen by whether a query already exists.
-		text = ((!text.Contains("?")) ? UltraUrl.Combine(text, "?_rndval=" + DateTime.Now.ToFileTime()) : UltraUrl.Combine(text, "&_rndval=" + DateTime.Now.ToFileTime()));
+		requestUrl = ((!requestUrl.Contains("?")) ? UltraUrl.Combine(requestUrl, "?_rndval=" + DateTime.Now.ToFileTime()) : UltraUrl.Combine(requestUrl, "&_rndval=" + DateTime.Now.ToFileTime()));
 		// The check runs after the query is added, so the URL that is checked is exactly the one
 		// sent.
-		if (!AntiSsrf.Check(text, out var fulluri, out var Message))
+		if (!AntiSsrf.Check(requestUrl, out var fulluri, out var Message))
 		{
 			return new WebResult(Message.ResultType, "", Message.Note.ToString());
 		}
@@ -234,29 +234,29 @@ public class AdvWeb : WebBase
 			if (!httpResponseMessage.IsSuccessStatusCode)
 			{
 				using StreamReader streamReader = new StreamReader(stream);
-				string text3 = streamReader.ReadToEnd();
-				Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.Download) + ":" + Application.Message(Messages.ErrorInDownload), Application.Title(Titles.Url) + ":" + text, text3);
-				return new WebResult(ResultType.Exception, text3, Application.Message(Messages.ErrorInDownload));
+				string responseBody = streamReader.ReadToEnd();
+				Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.Download) + ":" + Application.Message(Messages.ErrorInDownload), Application.Title(Titles.Url) + ":" + requestUrl, responseBody);
+				return new WebResult(ResultType.Exception, responseBody, Application.Message(Messages.ErrorInDownload));
 			}
 			// The buffer is sized from stream.Length and filled with a single Read. An empty body
 			// counts as a failed download.
-			byte[] array = new byte[stream.Length];
-			if (stream.Read(array, 0, (int)stream.Length) > 0)
+			byte[] buffer = new byte[stream.Length];
+			if (stream.Read(buffer, 0, (int)stream.Length) > 0)
 			{
-				string path = text2.Substring(0, text2.LastIndexOf('/'));
+				string path = filePath.Substring(0, filePath.LastIndexOf('/'));
 				if (!Directory.Exists(FileSystem.MapPath(User, path)))
 				{
 					Directory.CreateDirectory(FileSystem.MapPath(User, path));
 				}
-				using Stream stream2 = File.OpenWrite(FileSystem.MapPath(User, text2));
-				stream2.Write(array, 0, (int)stream.Length);
-				return new WebResult(ResultType.Successful, text2, "");
+				using Stream fileStream = File.OpenWrite(FileSystem.MapPath(User, filePath));
+				fileStream.Write(buffer, 0, (int)stream.Length);
+				return new WebResult(ResultType.Successful, filePath, "");
 			}
 			return new WebResult(ResultType.Exception, "", Application.Message(Messages.ErrorInDownload));
 		}
 		catch (Exception ex)
 		{
-			Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.Download) + ":" + Application.Message(Messages.ErrorInDownload), Application.Title(Titles.Url) + ":" + text, ex.Message);
+			Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.Download) + ":" + Application.Message(Messages.ErrorInDownload), Application.Title(Titles.Url) + ":" + requestUrl, ex.Message);
 			return new WebResult(ResultType.Exception, "", Application.Message(Messages.ErrorInDownload));
 		}
 	}
@@ -337,10 +337,10 @@ public class AdvWeb : WebBase
 			{
 				return new WebResult(ResultType.Exception, "", Application.Message(Messages.ErrorInDownload));
 			}
-			byte[] array = new byte[stream.Length];
-			if (stream.Read(array, 0, (int)stream.Length) > 0)
+			byte[] buffer = new byte[stream.Length];
+			if (stream.Read(buffer, 0, (int)stream.Length) > 0)
 			{
-				return new WebResult(ResultType.Successful, array);
+				return new WebResult(ResultType.Successful, buffer);
 			}
 			return new WebResult(ResultType.Exception, "", Application.Message(Messages.ErrorInDownload));
 		}
