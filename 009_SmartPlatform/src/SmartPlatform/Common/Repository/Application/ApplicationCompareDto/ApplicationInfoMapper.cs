@@ -22,7 +22,7 @@ public static class ApplicationInfoMapper
         {
             // Each element is cast to ApplicationBegin to read its id. An element of another type
             // throws InvalidCastException.
-            var tmp = new ApplicationBeginDto
+            var beginDto = new ApplicationBeginDto
             {
                 IsViewPortTag = x.IsViewPortTag,
                 IsShortLinkTag = x.IsShortLinkTag,
@@ -57,7 +57,7 @@ public static class ApplicationInfoMapper
                 Language = x.Language.LanguageName,
                 ApplicationBeginId = ((ApplicationBegin)x).ApplicationBeginId
             };
-            list.Add(tmp);
+            list.Add(beginDto);
         }
 
         return list;
@@ -70,26 +70,26 @@ public static class ApplicationInfoMapper
 
         foreach (var x in functionList)
         {
-            var tmp = new FunctionDto();
-            var item = new List<FunctionParamDto>();
-            tmp.FunctionCode = x.FunctionCode;
-            tmp.FunctionName = x.FunctionName;
-            tmp.FunctionNote = x.FunctionNote;
-            tmp.FunctionSource = x.FunctionSource;
-            tmp.FunctionTitle = x.FunctionTitle;
-            tmp.FunctionType = x.FunctionType;
-            tmp.FunctionValue = x.FunctionValue;
-            tmp.ApplicationFunctionId = x.ApplicationFunctionId;
+            var functionDto = new FunctionDto();
+            var paramDtos = new List<FunctionParamDto>();
+            functionDto.FunctionCode = x.FunctionCode;
+            functionDto.FunctionName = x.FunctionName;
+            functionDto.FunctionNote = x.FunctionNote;
+            functionDto.FunctionSource = x.FunctionSource;
+            functionDto.FunctionTitle = x.FunctionTitle;
+            functionDto.FunctionType = x.FunctionType;
+            functionDto.FunctionValue = x.FunctionValue;
+            functionDto.ApplicationFunctionId = x.ApplicationFunctionId;
             // Params must be non-null on every function, or the loop throws.
-            foreach (var item1 in x.Params)
-                item.Add(new FunctionParamDto
+            foreach (var parameter in x.Params)
+                paramDtos.Add(new FunctionParamDto
                 {
-                    Hint = item1.Hint,
-                    Name = item1.Name,
-                    Type = item1.Type
+                    Hint = parameter.Hint,
+                    Name = parameter.Name,
+                    Type = parameter.Type
                 });
-            tmp.Params = item;
-            list.Add(tmp);
+            functionDto.Params = paramDtos;
+            list.Add(functionDto);
         }
 
         return list;
