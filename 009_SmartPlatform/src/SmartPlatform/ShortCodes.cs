@@ -1447,12 +1447,12 @@ public static class ShortCodes
         {
             if (ShortCode.Contains('.'))
             {
-                string ss = ShortCode.Substring(0, ShortCode.IndexOf('.'));
-                if (list.ContainsKey(ss))
+                string prefix = ShortCode.Substring(0, ShortCode.IndexOf('.'));
+                if (list.ContainsKey(prefix))
                 {
                     // Dispatch goes to the handler registered for the prefix. An unknown prefix
                     // returns an Error result whose text is the token without brackets.
-                    return list[ss].Action(User, RunOption, ShortCode, DataRow, BaseDetail);
+                    return list[prefix].Action(User, RunOption, ShortCode, DataRow, BaseDetail);
                 }
                 return new FunctionResult(ResultType.Error, ShortCode);
             }

@@ -156,11 +156,11 @@ namespace SmartPlatform.DraWord
                     // adds no division.
                     if (Code.CheckBoolean(RunOption.GetAttribute(ObjectAttribute._IsGroupData)))
                     {
-                        var str = ObjectHandler.CreateTagView(User, RunOption, FilterType.MainFilter, BaseDetail.GetList());
-                        if (!str.IsNullOrEmpty())
+                        var tagView = ObjectHandler.CreateTagView(User, RunOption, FilterType.MainFilter, BaseDetail.GetList());
+                        if (!tagView.IsNullOrEmpty())
                         {
                             var toItem = to.Items.Add(RunOption.Object.ObjectName + "Group", ComponentType.Division);
-                            toItem.Value = str;
+                            toItem.Value = tagView;
                             toItem.Class.Append("sp-c-12");
                             if (RunOption.CheckAttribute(ObjectAttribute.ClassGroup))
                             {

@@ -186,11 +186,11 @@ namespace SmartPlatform.DraWord
                     // The group view is added only when it produces output.
                     if (Code.CheckBoolean(RunOption.GetAttribute(ObjectAttribute._IsGroupData)))
                     {
-                        var str = ObjectHandler.CreateTagView(User, RunOption, FilterType.MainFilter, BaseDetail);
-                        if (!str.IsNullOrEmpty())
+                        var tagView = ObjectHandler.CreateTagView(User, RunOption, FilterType.MainFilter, BaseDetail);
+                        if (!tagView.IsNullOrEmpty())
                         {
                             var toItem = to.Items.Add(RunOption.Object.ObjectName + "Group", ComponentType.Division);
-                            toItem.Value = str;
+                            toItem.Value = tagView;
                             toItem.Class.Append("sp-c-12");
                             if (RunOption.CheckAttribute(ObjectAttribute.ClassGroup))
                             {
