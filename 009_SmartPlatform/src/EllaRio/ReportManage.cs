@@ -70,8 +70,7 @@ namespace EllaRio
         /// </summary>
         public static ActionResult Insert(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
-            ActionResult Result = new ActionResult(ResultType.Success);
-            return Result;
+            return new ActionResult(ResultType.Success);
         }
 
         /// <summary>
@@ -79,9 +78,7 @@ namespace EllaRio
         /// </summary>
         public static ActionResult Refresh(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
-            ActionResult Result = new ActionResult(ResultType.Success);
-
-            return Result;
+            return new ActionResult(ResultType.Success);
         }
 
         /// <summary>
@@ -105,8 +102,7 @@ namespace EllaRio
                 Item.AddAttribute(ItemAttribute.Ultra_Target, "divDeleteBusiness");
 
                 AdvObjectItem Deleting = Page.Items.Add("divDeleteBusiness", ComponentType.Division);
-                ActionResult Result = new ActionResult(ResultType.Success);
-                return Result;
+                return new ActionResult(ResultType.Success);
             }
         }
 
@@ -115,8 +111,7 @@ namespace EllaRio
         /// </summary>
         public static ActionResult Save(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
-            ActionResult Result = new ActionResult(ResultType.Success);
-            return Result;
+            return new ActionResult(ResultType.Success);
         }
     }
 }

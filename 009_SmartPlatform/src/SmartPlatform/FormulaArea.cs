@@ -16,9 +16,7 @@ namespace SmartPlatform
         /// </summary>
         public static FunctionResult Run(AdvUser User, RunOption RunOption, string Formula, string Number, JsonList BaseDetail)
         {
-            var Result = new FunctionResult();
-
-            return Result;
+            return new FunctionResult();
         }
     }
 }

@@ -362,8 +362,7 @@ namespace SmartPlatform
 
             string LableValue = Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail);
 
-            AdvObjectCondition AC = new AdvObjectCondition(Item, Where, Name + "=" + Value, LableValue + " " + Code.ConditionTitle(User, "=") + " " + User.Title(Title), Value);
-            return AC;
+            return new AdvObjectCondition(Item, Where, Name + "=" + Value, LableValue + " " + Code.ConditionTitle(User, "=") + " " + User.Title(Title), Value);
 
         }
 

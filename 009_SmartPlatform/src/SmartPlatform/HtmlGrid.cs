@@ -522,8 +522,7 @@ namespace SmartPlatform
         /// </summary>
         public ActionResult NoContainer(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            var VData = new ActionResult();
-            return VData;
+            return new ActionResult();
         }
 
         /// <summary>
@@ -531,8 +530,7 @@ namespace SmartPlatform
         /// </summary>
         public ActionResult DrawGroup(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
         {
-            var VData = new ActionResult();
-            return VData;
+            return new ActionResult();
         }
 
         #endregion "Action"

@@ -316,13 +316,12 @@ namespace SmartPlatform
         /// <returns></returns>
         private static ActionResult CreateSearch(AdvUser User, RunOption RunOption, DetailList BaseDetail) {
             String _AppHost = Application.AppHost.ToLower();
-            ActionResult Result = new ActionResult("<OpenSearchDescription xmlns =\"http://a9.com/-/spec/opensearch/1.1/\" >\n" +
+            return new ActionResult("<OpenSearchDescription xmlns =\"http://a9.com/-/spec/opensearch/1.1/\" >\n" +
                 "<ShortName>" + _AppHost + "</ShortName>\n" +
                 "<Description></Description>\n" +
                 "<Image height=\"16\" width=\"16\" type=\"image/x-icon\">http://" + _AppHost + "/favicons.ico</Image>\n" +
                 "<Url type = \"text/html\" method=\"get\" template=\"http://" + _AppHost + "/Cms/search/?keyword={searchTerms}\"/>\n" +
                 "</OpenSearchDescription>\n");
-            return Result;
         }
         /// <summary>
         /// ایمپورت
@@ -440,8 +439,7 @@ namespace SmartPlatform
         /// <param name="BaseDetail"></param>
         /// <returns></returns>
         private static ActionResult CreateWellKnown(AdvUser User, RunOption RunOption, DetailList BaseDetail) {
-            ActionResult Result = new ActionResult("");
-            return Result;
+            return new ActionResult("");
         }
     }
 }

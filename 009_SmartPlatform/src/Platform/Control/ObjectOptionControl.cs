@@ -402,8 +402,7 @@ using System.Web;
         /// <returns></returns>
         public static SqlResult SaveObjectOptionFunction(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
-            SqlResult result = new SqlResult();
-            return result;
+            return new SqlResult();
         }
 
         /// <summary>

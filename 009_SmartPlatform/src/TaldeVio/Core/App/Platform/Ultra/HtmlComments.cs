@@ -97,8 +97,7 @@ internal class HtmlComments : ComponentElement
 
     public override JsonList Options()
     {
-        var vReturn = new JsonArray();
-        return vReturn;
+        return new JsonArray();
     }
 
     protected override void Dispose(bool disposing)
