@@ -97,8 +97,7 @@ namespace SmartPlatform
                             button.Image = new AdvObjectImage("Back.png");
                             // Compile runs here, before either using block disposes the items it
                             // reads.
-                            ActionResult Result = UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, panel, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
-                            return Result;
+                            return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, panel, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
                         }
                     }
             }
@@ -169,8 +168,7 @@ namespace SmartPlatform
                         item.Image = new AdvObjectImage("Back.png");
                         // The first argument is the URL this page reports for itself, and the
                         // second is its title key.
-                        ActionResult Result = UltraPage.ShowPage(User, RunOption, BaseUrl + "/Business/", "default", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
-                        return Result;
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Business/", "default", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
                     }
                 }
             }
@@ -262,8 +260,7 @@ namespace SmartPlatform
                         item.Action = new ActionResult(BaseUrl);
                         item.Title = new AdvObjectPart(User.Title(Titles.Back));
                         item.Image = new AdvObjectImage("Back.png");
-                        ActionResult Result = UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
-                        return Result;
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
                     }
                 }
             }
@@ -330,8 +327,7 @@ namespace SmartPlatform
                         item.Title = new AdvObjectPart(User.Title(Titles.Back));
                         item.Image = new AdvObjectImage("Back.png");
                         // The title key passed here is "Manifest", not "default".
-                        ActionResult Result = UltraPage.ShowPage(User, RunOption, BaseUrl + "/Manifest/", "Manifest", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
-                        return Result;
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Manifest/", "Manifest", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
                     }
                 }
             }
@@ -378,8 +374,7 @@ namespace SmartPlatform
                         item.Action = new ActionResult(BaseUrl);
                         item.Title = new AdvObjectPart(User.Title(Titles.Back));
                         item.Image = new AdvObjectImage("Back.png");
-                        ActionResult Result = UltraPage.ShowPage(User, RunOption, BaseUrl + "/Program/", "Programs", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
-                        return Result;
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Program/", "Programs", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
                     }
                 }
             }
@@ -412,8 +407,7 @@ namespace SmartPlatform
                         item.Action = new ActionResult(BaseUrl);
                         item.Title = new AdvObjectPart(User.Title(Titles.Back));
                         item.Image = new AdvObjectImage("Back.png");
-                        ActionResult Result = UltraPage.ShowPage(User, RunOption, BaseUrl + "/Rules/", "Rules", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
-                        return Result;
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Rules/", "Rules", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
                     }
                 }
             }
@@ -452,8 +446,7 @@ namespace SmartPlatform
                         item.Title = new AdvObjectPart(User.Title(Titles.Back));
                         item.Image = new AdvObjectImage("Back.png");
                         // The page URL and title passed here are the same ones RuleList uses.
-                        ActionResult Result = UltraPage.ShowPage(User, RunOption, BaseUrl + "/Rules/", "Rules", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
-                        return Result;
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Rules/", "Rules", ElementCompiler.Compile(User, RunOption, contents, RunOption.DrawOption, BaseDetail), "default", "", "", pageLinks, BaseDetail);
                     }
                 }
             }
