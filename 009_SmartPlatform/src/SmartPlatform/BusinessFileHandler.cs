@@ -477,8 +477,7 @@ public static class BusinessFileHandler
 
     public static string GetLastPartOfPath(string fullPath)
     {
-        string lastPart = Path.GetFileName(fullPath);
-        return lastPart;
+        return Path.GetFileName(fullPath);
     }
 
     public static int GetFileIdByFileName(AdvUser user, RunOption runOption, string fileName)

@@ -23,8 +23,7 @@ namespace SmartPlatform
 
                 // Undeletes at most one link by its id. Restoring an already active link leaves it
                 // active.
-                SqlResult SqlResult = Application.Query.RunSQL(User, RunOption, SqlOption, $"update top(1) UserBusinesses set Deleted = 0 where (UserBusinessId={SqlNumber(UserBusinessId)})");
-                return SqlResult;
+                return Application.Query.RunSQL(User, RunOption, SqlOption, $"update top(1) UserBusinesses set Deleted = 0 where (UserBusinessId={SqlNumber(UserBusinessId)})");
             }
         }
 
@@ -51,13 +50,11 @@ namespace SmartPlatform
                         // The key is added only on the update path, so ProUpdate knows which row
                         // to write.
                         NewUserBusiness.Add("UserBusinessId", CheckSqlResult.ResultId, FieldType.Numeric);
-                        SqlResult SqlResult = Application.Query.ProUpdate(User, RunOption, SqlOption, "UserBusinesses", NewUserBusiness, "UserBusinessId");
-                        return SqlResult;
+                        return Application.Query.ProUpdate(User, RunOption, SqlOption, "UserBusinesses", NewUserBusiness, "UserBusinessId");
                     }
                     else
                     {
-                        SqlResult SqlResult = Application.Query.ProInsert(User, RunOption, SqlOption, "UserBusinesses", NewUserBusiness, "UserBusinessId");
-                        return SqlResult;
+                        return Application.Query.ProInsert(User, RunOption, SqlOption, "UserBusinesses", NewUserBusiness, "UserBusinessId");
                     }
                 }
             }
@@ -69,8 +66,7 @@ namespace SmartPlatform
             {
 
                 // Soft delete: the row stays and only its Deleted flag is set.
-                SqlResult SqlResult = Application.Query.RunSQL(User, RunOption, SqlOption, $"update top(1) UserBusinesses set Deleted = 1 where (UserBusinessId={SqlNumber(UserBusinessId)})");
-                return SqlResult;
+                return Application.Query.RunSQL(User, RunOption, SqlOption, $"update top(1) UserBusinesses set Deleted = 1 where (UserBusinessId={SqlNumber(UserBusinessId)})");
             }
         }
 
@@ -79,8 +75,7 @@ namespace SmartPlatform
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
             {
                 // Flags at most one row for the pair, even if several rows exist for it.
-                SqlResult SqlResult = Application.Query.RunSQL(User, RunOption, SqlOption, $"update top(1) UserBusinesses set Deleted = 1 where (UserId={SqlNumber(UserId)})and(BusinessId={SqlNumber(BusinessId)})");
-                return SqlResult;
+                return Application.Query.RunSQL(User, RunOption, SqlOption, $"update top(1) UserBusinesses set Deleted = 1 where (UserId={SqlNumber(UserId)})and(BusinessId={SqlNumber(BusinessId)})");
             }
         }
 
@@ -145,8 +140,7 @@ namespace SmartPlatform
         {
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
             {
-                AdvData ReturnDate = Application.Query.ExecSQL(User, RunOption, SqlOption, $"Select UserBusinessId,Deleted from UserBusinesses where (UserId={SqlNumber(UserId)})and(BusinessId ={SqlNumber(BusinessId)})");
-                return ReturnDate;
+                return Application.Query.ExecSQL(User, RunOption, SqlOption, $"Select UserBusinessId,Deleted from UserBusinesses where (UserId={SqlNumber(UserId)})and(BusinessId ={SqlNumber(BusinessId)})");
             }
         }
 
@@ -156,8 +150,7 @@ namespace SmartPlatform
             {
                 // Soft-deletes every link of the user with no row limit. Save or Active must run
                 // afterwards to restore the wanted ones.
-                SqlResult SqlResult = Application.Query.RunSQL(User, RunOption, SqlOption, $"Update UserBusinesses set Deleted=1 where UserId={SqlNumber(UserId)}");
-                return SqlResult;
+                return Application.Query.RunSQL(User, RunOption, SqlOption, $"Update UserBusinesses set Deleted=1 where UserId={SqlNumber(UserId)}");
             }
         }
 
@@ -176,8 +169,7 @@ namespace SmartPlatform
                     NewUserBusiness.Add("BusinessOrder", Select.BusinessOrder, FieldType.Numeric);
                     NewUserBusiness.Add("Deleted", "false", FieldType.Boolean);
 
-                    SqlResult SqlResult = Application.Query.ProInsert(User, RunOption, SqlOption, "UserBusinesses", NewUserBusiness, "UserBusinessId");
-                    return SqlResult;
+                    return Application.Query.ProInsert(User, RunOption, SqlOption, "UserBusinesses", NewUserBusiness, "UserBusinessId");
                 }
             }
         }

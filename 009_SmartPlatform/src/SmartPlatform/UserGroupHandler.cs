@@ -20,8 +20,7 @@ namespace SmartPlatform
             {
                 // Reads UserGroupsInfo from the platform database. The caller owns the returned
                 // data.
-                AdvData ReturnDate = Application.Query.ExecSQL(User, RunOption, SqlOption, $"Select * from UserGroupsInfo where (Deleted=0)and(UserId={SqlNumber(UserId)})");
-                return ReturnDate;
+                return Application.Query.ExecSQL(User, RunOption, SqlOption, $"Select * from UserGroupsInfo where (Deleted=0)and(UserId={SqlNumber(UserId)})");
             }
         }
 
@@ -42,8 +41,7 @@ namespace SmartPlatform
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
             {
                 // Runs through the current business's query object instead of Application.Query.
-                var ReturnData = User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, $"Select GroupId from UserGroupsInfo where (deleted=0)and(UserId={UserId.ToString()})");
-                return ReturnData;
+                return User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, $"Select GroupId from UserGroupsInfo where (deleted=0)and(UserId={UserId.ToString()})");
             }
         }
 
@@ -51,8 +49,7 @@ namespace SmartPlatform
         {
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
             {
-                var ReturnData = User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, $"Select UserGroupId from UserGroups where (UserId={UserId.ToString()})and(GroupId ={GroupId.ToString()})and(Deleted = 0)");
-                return ReturnData;
+                return User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, $"Select UserGroupId from UserGroups where (UserId={UserId.ToString()})and(GroupId ={GroupId.ToString()})and(Deleted = 0)");
             }
         }
 
@@ -76,8 +73,7 @@ namespace SmartPlatform
             using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
             {
                 // Soft-deletes all group memberships of the user with no row limit.
-                SqlResult SqlResult = User.Business(RunOption).Query().RunSQL(User, RunOption, SqlOption, $"Update UserGroups set Deleted=1 where UserId={UserId.ToString()}");
-                return SqlResult;
+                return User.Business(RunOption).Query().RunSQL(User, RunOption, SqlOption, $"Update UserGroups set Deleted=1 where UserId={UserId.ToString()}");
             }
         }
 
@@ -93,8 +89,7 @@ namespace SmartPlatform
                 Up.Add("Deleted", "0", FieldType.Boolean);
                 using (SqlOption SqlOption = new SqlOption(SqlSource.Platform))
                 {
-                    SqlResult SqlResult = Application.Query.ProInsert(User, RunOption, SqlOption, "UserGroups", Up, "UserGroupId");
-                    return SqlResult;
+                    return Application.Query.ProInsert(User, RunOption, SqlOption, "UserGroups", Up, "UserGroupId");
                 }
 
             }

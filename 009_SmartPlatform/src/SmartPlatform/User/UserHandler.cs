@@ -251,8 +251,7 @@ namespace SmartPlatform.User
                 SqlUser.Append("UserName", UserName, FieldType.NVarChar, "=");
                 SqlUser.Append("UserModel", "1", FieldType.VarChar, "=");
                 SqlUser.Append("Deleted", false, FieldType.TrueFalse);
-                var aResult = Application.Query.ExecSQLScaler(User, RunOption, SqlUser.SqlOption, SqlUser.Create(), "UserId");
-                return aResult;
+                return Application.Query.ExecSQLScaler(User, RunOption, SqlUser.SqlOption, SqlUser.Create(), "UserId");
             }
         }
         public static SqlResult CheckUserPhone(AdvUser User, RunOption RunOption, string UserPhone)
@@ -263,8 +262,7 @@ namespace SmartPlatform.User
                 SqlUser.Append("UserMobile", UserPhone, FieldType.NVarChar, "=");
                 SqlUser.Append("UserModel", "1", FieldType.VarChar, "=");
                 SqlUser.Append("Deleted", false, FieldType.TrueFalse);
-                var aResult = Application.Query.ExecSQLScaler(User, RunOption, SqlUser.SqlOption, SqlUser.Create(), "UserId");
-                return aResult;
+                return Application.Query.ExecSQLScaler(User, RunOption, SqlUser.SqlOption, SqlUser.Create(), "UserId");
             }
         }
         public static UserGroups GetGroups(AdvUser User, RunOption RunOption)
@@ -2867,8 +2865,7 @@ namespace SmartPlatform.User
         {
             using (var Sql = new SqlOption(SqlSource.Platform))
             {
-                var aResult = user.Business(runOption).Query().ExecSQLScaler(user, runOption, Sql, "Select Count(*) as ACount from Users where (ParentId="+ToSqlId(groupId)+")" + query?.ToString() + "and(Deleted=0)", "ACount");
-                return aResult;
+                return user.Business(runOption).Query().ExecSQLScaler(user, runOption, Sql, "Select Count(*) as ACount from Users where (ParentId="+ToSqlId(groupId)+")" + query?.ToString() + "and(Deleted=0)", "ACount");
             }
         }
 

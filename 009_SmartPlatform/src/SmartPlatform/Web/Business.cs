@@ -478,8 +478,7 @@ namespace SmartPlatform.Web
 
         public override AdvDataRow ToData(int Index)
         {
-            var Result = base.ToData(Index);
-            return Result;
+            return base.ToData(Index);
         }
 
         public AdvCompare Equals(BusinessInfo other)
