@@ -101,7 +101,7 @@ public static class ServiceHtml
         {
             if (ObjectValue != null)
             {
-                ((IDisposable)ObjectValue).Dispose();
+                ObjectValue.Dispose();
             }
         }
     }

@@ -123,7 +123,7 @@ public static class ServiceList
         {
             if (ObjectValue != null)
             {
-                ((IDisposable)ObjectValue).Dispose();
+                ObjectValue.Dispose();
             }
         }
     }

@@ -95,7 +95,7 @@ public static class ServiceMaster
         {
             if (ObjectValue != null)
             {
-                ((IDisposable)ObjectValue).Dispose();
+                ObjectValue.Dispose();
             }
         }
     }

@@ -121,7 +121,7 @@ public static class ServicePage
         {
             if (ObjectValue != null)
             {
-                ((IDisposable)ObjectValue).Dispose();
+                ObjectValue.Dispose();
             }
         }
     }

@@ -113,7 +113,7 @@ public class UltraObjectAdvance : UltraObject
         {
             if (ObjectValue != null)
             {
-                ((IDisposable)ObjectValue).Dispose();
+                ObjectValue.Dispose();
             }
         }
     }
