@@ -308,14 +308,14 @@ namespace SmartPlatform
             {
                 Result.Items = new AdvObjectItems();
 
-                var TableItem = (AdvObjectItem)Result.Items.Add("Grid", ComponentType.Grid, HtmlGridType.Tree);
+                var TableItem = Result.Items.Add("Grid", ComponentType.Grid, HtmlGridType.Tree);
                 TableItem.Items = new AdvObjectItems();
                 TableItem.Data = ObjectCompiler.ToData(User, RunOption, RunOption.Object.Items);
                 TableItem.AddAttribute(ItemAttribute.Value, "ItemId");
                 TableItem.AddAttribute(ItemAttribute.Title, "ItemTitle");
                 TableItem.AddAttribute(ItemAttribute.ParentId, "ParentId");
 
-                var LabelItem = (AdvObjectItem)TableItem.Items.Add("Row", ComponentType.Label);
+                var LabelItem = TableItem.Items.Add("Row", ComponentType.Label);
                 LabelItem.Title = new AdvObjectPart(User.Title(Titles.Row));
                 // "[inc(_Index)]" is a template expression expanded when the grid is compiled.
                 LabelItem.Value = new ActionResult("[inc(_Index)]");
@@ -553,14 +553,14 @@ namespace SmartPlatform
             {
                 Result.Items = new AdvObjectItems();
 
-                var TableItem = (AdvObjectItem)Result.Items.Add("Grid", ComponentType.Grid, HtmlGridType.Tree);
+                var TableItem = Result.Items.Add("Grid", ComponentType.Grid, HtmlGridType.Tree);
                 TableItem.Items = new AdvObjectItems();
                 TableItem.Data = ObjectCompiler.ToData(User, RunOption, RunOption.Object.Items);
                 TableItem.AddAttribute(ItemAttribute.Value, "ItemId");
                 TableItem.AddAttribute(ItemAttribute.Title, "ItemTitle");
                 TableItem.AddAttribute(ItemAttribute.ParentId, "ParentId");
 
-                var LabelItem = (AdvObjectItem)TableItem.Items.Add("Row", ComponentType.Label);
+                var LabelItem = TableItem.Items.Add("Row", ComponentType.Label);
                 LabelItem.Title = new AdvObjectPart(User.Title(Titles.Row));
                 LabelItem.Value = new ActionResult("[inc(_Index)]");
                 LabelItem.ItemWidth = 35;
