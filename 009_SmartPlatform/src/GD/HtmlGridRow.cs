@@ -194,7 +194,7 @@ namespace GD {
                         int Col = 0;
                         if (Item.ItemMode != InputMode.None) {
                             foreach (ObjectItem SubItem in Item.GetItems()) {
-                                if (SubItem.ElementId == 34) {
+                                if (SubItem.ElementId == (int)ComponentType.Hidden) {
                                     Row.AddText(ElementCompiler.ParserWebList(User, RunOption, SubItem, ChildDrawOption, DataRow, BaseDetail));
                                 }
                             }
@@ -207,7 +207,7 @@ namespace GD {
                         // cells match by data-col.
                         foreach (ObjectItem SubItem in Item.GetItems()) {
                             if (!SubItem.ItemIsHidden) {
-                                if (SubItem.ElementId != 34) {
+                                if (SubItem.ElementId != (int)ComponentType.Hidden) {
                                     // This local shadows the CellClass field, so the field is
                                     // reached through this.CellClass.
                                     HtmlClass CellClass = new HtmlClass(this.CellClass);
@@ -218,7 +218,7 @@ namespace GD {
                                         CellClass.Append(SubItem.GetAttribute(User, RunOption, ItemAttribute.ClassBody, DataRow, BaseDetail));
                                     }
                                     // ElementId 46 cells get the extra "sp-d-frame" class.
-                                    if (SubItem.ElementId == 46) {
+                                    if (SubItem.ElementId == (int)ComponentType.Frame) {
                                         CellClass.Append("sp-d-frame");
                                     }
 
@@ -232,7 +232,7 @@ namespace GD {
 
                                     HtmlTag Cell = Row.Add(Item.Id.ToString(), CellTag);
                                     // ElementId 20 cells carry no data-name.
-                                    if (SubItem.ElementId != 20) {
+                                    if (SubItem.ElementId != (int)ComponentType.Custom) {
                                         Cell.AddAttribute("data-name", SubItem.GetName(User, RunOption, DataRow, BaseDetail));
                                     }
                                     Cell.Class.Append(CellClass.ToString());
@@ -290,7 +290,7 @@ namespace GD {
                             int Col = 0;
                             foreach (ObjectItem SubItem in Item.GetItems()) {
                                 if (!SubItem.ItemIsHidden) {
-                                    if (SubItem.ElementId != 34) {
+                                    if (SubItem.ElementId != (int)ComponentType.Hidden) {
                                         HtmlTag Cell = Tag.Add(SubItem.Id.ToString(), CellTag);
                                         Cell.Class.Append(CellClass);
                                         if (!SubItem.Class.IsNullOrEmpty()) {
@@ -320,7 +320,7 @@ namespace GD {
                                         string MinWidth = SubItem.ItemMinWidth == 0 ? "" : "min-width:" + SubItem.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
                                         string MaxWidth = SubItem.RealWidth == 0 ? "" : "max-width:" + SubItem.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;";
 
-                                        if (SubItem.ElementId != 20) {
+                                        if (SubItem.ElementId != (int)ComponentType.Custom) {
                                             Cell.AddAttribute("data-name", SubItem.GetName(User, RunOption, DataRow, BaseDetail));
                                         }
 
@@ -387,11 +387,11 @@ namespace GD {
                                             if (SubItem.GetAttribute(ItemAttribute.Location).Contains("filter", StringComparison.OrdinalIgnoreCase)) {
                                                 if (!SubItem.CheckEvent(ObjectEvent.OnFilter)) {
                                                     using (HtmlUltra Ultra = new HtmlUltra(RunOption, SubItem, Paging.PagingUrl)) {
-                                                        // Element types 2 and 3 trigger on "change". Every
+                                                        // Select and CheckBox elements trigger on "change". Every
                                                         // other type triggers on "search". Param carries the
                                                         // column name so the paging URL knows which field is
                                                         // being filtered.
-                                                        if (SubItem.ElementId == 2 || SubItem.ElementId == 3) {
+                                                        if (SubItem.ElementId == (int)ComponentType.Select || SubItem.ElementId == (int)ComponentType.CheckBox) {
                                                             Ultra.BaseAction = "change";
                                                         } else {
                                                             Ultra.BaseAction = "search";
@@ -471,7 +471,7 @@ namespace GD {
                             int Col = 0;
                             foreach (ObjectItem SubItem in Item.GetItems()) {
                                 if (!SubItem.ItemIsHidden) {
-                                    if (SubItem.ElementId != 34) {
+                                    if (SubItem.ElementId != (int)ComponentType.Hidden) {
                                         string MinWidth = SubItem.ItemMinWidth == 0 ? "" : "min-width:" + SubItem.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
                                         string MaxWidth = SubItem.RealWidth == 0 ? "" : "max-width:" + SubItem.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;";
 
@@ -486,7 +486,7 @@ namespace GD {
                                         }
 
                                         HtmlTag Cell = Form.Add(SubItem.Id.ToString(), CellTag);
-                                        if (SubItem.ElementId != 20) {
+                                        if (SubItem.ElementId != (int)ComponentType.Custom) {
                                             Cell.AddAttribute("data-name", SubItem.GetName(User, RunOption, DataRow, BaseDetail));
                                         }
                                         Cell.AddAttribute("data-parent", SubItem.ParentId.ToString());
@@ -550,7 +550,7 @@ namespace GD {
                         if (Item.GetItems() != null && Item.GetItems().Count > 0) {
                             foreach (ObjectItem SubItem in Item.GetItems()) {
                                 if (!SubItem.ItemIsHidden) {
-                                    if (SubItem.ElementId != 34) {
+                                    if (SubItem.ElementId != (int)ComponentType.Hidden) {
                                         using (DrawOption Footer = new DrawOption(DrawType.Html)) {
                                             Footer.Position = DrawPosition.Footer;
                                             HtmlTag Cell = Tag.Add(Item.Id.ToString(), CellTag);
@@ -646,7 +646,7 @@ namespace GD {
                                     // here, so skeleton drawing needs the item to have children.
                                     foreach (ObjectItem SubItem in Item.GetItems()) {
                                         if (!SubItem.ItemIsHidden) {
-                                            if (SubItem.ElementId != 34) {
+                                            if (SubItem.ElementId != (int)ComponentType.Hidden) {
                                                 HtmlTag Cell = Tag.Add(SubItem.Id.ToString(), CellTag);
                                                 string MinWidth = SubItem.ItemMinWidth == 0 ? "" : "min-width:" + SubItem.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
                                                 string MaxWidth = SubItem.RealWidth == 0 ? "" : "max-width:" + SubItem.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;";
@@ -675,7 +675,7 @@ namespace GD {
                                     Tag.Class.Append(GridClass + "-footer");
                                     foreach (ObjectItem SubItem in Item.GetItems()) {
                                         if (!SubItem.ItemIsHidden) {
-                                            if (SubItem.ElementId != 34) {
+                                            if (SubItem.ElementId != (int)ComponentType.Hidden) {
                                                 HtmlTag Cell = Tag.Add(SubItem.Id.ToString(), CellTag);
                                                 string MinWidth = SubItem.ItemMinWidth == 0 ? "" : "min-width:" + SubItem.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
                                                 string MaxWidth = SubItem.RealWidth == 0 ? "" : "max-width:" + SubItem.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;";
@@ -720,7 +720,7 @@ namespace GD {
                                     if (SkeletonType == SkeletonType.Cell) {
                                         foreach (ObjectItem SubItem in Item.GetItems()) {
                                             if (!SubItem.ItemIsHidden) {
-                                                if (SubItem.ElementId != 34) {
+                                                if (SubItem.ElementId != (int)ComponentType.Hidden) {
                                                     HtmlTag Cell = Row.Add(SubItem.Id.ToString(), CellTag);
                                                     string MinWidth = SubItem.ItemMinWidth == 0 ? "" : "min-width:" + SubItem.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
                                                     string MaxWidth = SubItem.RealWidth == 0 ? "" : "max-width:" + SubItem.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;";

@@ -357,24 +357,24 @@ namespace Smartstore
                     int index = 0;
                     if (BaseItem.ItemMode != InputMode.None)
                     {
-                        // In form mode, ElementId 34 items are written directly into the row
+                        // In form mode, Hidden items are written directly into the row
                         // before the cells. They are never drawn as cells in either mode.
                         foreach (ObjectItem item in Items)
                         {
-                            if (item.ElementId == 34)
+                            if (item.ElementId == (int)ComponentType.Hidden)
                                 RowTr.AddText(ElementCompiler.ParserWebList(User, RunOption, item, OtherDrawOption, DataRow, BaseDetail));
                         }
                     }
                     foreach (ObjectItem Item in Items)
                     {
-                        if (!Item.ItemIsHidden && Item.ElementId != 34)
+                        if (!Item.ItemIsHidden && Item.ElementId != (int)ComponentType.Hidden)
                         {
                             HtmlClass SpanClass = new HtmlClass(CellClass);
                             if (!Item.Class.IsNullOrEmpty())
                             {
                                 SpanClass.Append(ShortCodes.Compile(User, RunOption, Item.Class.ToString(), DataRow, BaseDetail));
                             }
-                            else if (Item.ElementId == 7 || Item.ElementId == 12 || Item.ElementId == 41)
+                            else if (Item.ElementId == (int)ComponentType.Button || Item.ElementId == (int)ComponentType.Image || Item.ElementId == (int)ComponentType.Picture)
                             {
                                 SpanClass.Append("sp-center");
                             }
@@ -382,7 +382,7 @@ namespace Smartstore
                             {
                                 SpanClass.Append(Item.GetAttribute(ItemAttribute.ClassBody));
                             }
-                            if (Item.ElementId == 46)
+                            if (Item.ElementId == (int)ComponentType.Frame)
                                 SpanClass.Append("sp-d-frame");
                             // A zero ItemMinWidth or RealWidth omits that constraint. Widths are
                             // formatted with the user's number format, and width and max-width
@@ -390,7 +390,7 @@ namespace Smartstore
                             string minW = Item.ItemMinWidth == 0 ? "" : "min-width:" + Item.ItemMinWidth.ToString(User.NumberFormat(RunOption).Format) + "px;";
                             string maxW = Item.RealWidth == 0 ? "" : "max-width:" + Item.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;";
                             var ItemDiv = RowTr.Add(BaseItem.Id.ToString(), CellTag);
-                            if (Item.ElementId != 20)
+                            if (Item.ElementId != (int)ComponentType.Custom)
                             {
                                 ItemDiv.AddAttribute("data-name", Item.GetName(User, RunOption, DataRow, BaseDetail));
                             }
@@ -401,9 +401,9 @@ namespace Smartstore
                             if (!Item.Style.IsNullOrEmpty())
                                 ItemDiv.Style.Append(Item.Style + ";");
                             ItemDiv.Style.Append("width:" + Item.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%;" + minW + maxW);
-                            // Items with ElementId 7, 30 or 35 get no click handler. The others
+                            // Button, Buttons and Link items get no click handler. The others
                             // take their own OnClick, or else the row-level handler.
-                            if (Item.ElementId != 7 && Item.ElementId != 30 && Item.ElementId != 35)
+                            if (Item.ElementId != (int)ComponentType.Button && Item.ElementId != (int)ComponentType.Buttons && Item.ElementId != (int)ComponentType.Link)
                             {
                                 if (Item.CheckEvent(ObjectEvent.OnClick))
                                 {

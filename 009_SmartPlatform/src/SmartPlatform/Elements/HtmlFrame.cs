@@ -302,7 +302,7 @@ namespace SmartPlatform {
 							// Visibility here goes through CheckVisible, while the group-total
 							// branches test ItemShow and ItemIsHidden directly and exclude only
 							// element id 34.
-							if(Object.ElementId != 34 && Object.ElementId != 22 && Object.CheckVisible(User,RunOption,DrawOption,DataRow,BaseDetail)){
+							if(Object.ElementId != (int)ComponentType.Hidden && Object.ElementId != (int)ComponentType.JavaScript && Object.CheckVisible(User,RunOption,DrawOption,DataRow,BaseDetail)){
 								HtmlTag cell = nested.Add(Item.Id.ToString(), CellTag );
 								cell.Class.Append("sp-g-cell");										
 								if(Item.Class.IsNullOrEmpty()==false){
@@ -314,7 +314,7 @@ namespace SmartPlatform {
 								cell.Style.Append("width:" + Object.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%" );
 								// Element id 20 cells get no data-name attribute; every other
 								// visible child is tagged with its resolved name.
-								if(Object.ElementId != 20 ){
+								if(Object.ElementId != (int)ComponentType.Custom ){
 									cell.AddAttribute("data-name", Object.GetName(User,RunOption,DataRow,BaseDetail));
 								}
 								cell.AddAttribute("data-parent", Object.ParentId.ToString());
@@ -330,7 +330,7 @@ namespace SmartPlatform {
 								if(!String.IsNullOrEmpty(Object.ItemShow)) {
 									Visible = ConditionCompiler.Parser(User,RunOption,Object.ItemShow.Trim(),DataRow,BaseDetail);
 								}
-								if(Visible==true && Object.ItemIsHidden==false && Object.ElementId != 34){
+								if(Visible==true && Object.ItemIsHidden==false && Object.ElementId != (int)ComponentType.Hidden){
 									HtmlTag cell = nested.Add( Item.Id.ToString(), CellTag );
 									cell.Class.Append("sp-g-cell");
 									if(Item.Class.IsNullOrEmpty()==false){
@@ -338,7 +338,7 @@ namespace SmartPlatform {
 									}
 									cell.Style.Append(Object.Style);											
 									cell.Style.Append("width:" + Object.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%" );
-									if(Object.ElementId != 20){
+									if(Object.ElementId != (int)ComponentType.Custom){
 										cell.AddAttribute("data-name", Object.GetName(User,RunOption,DataRow,BaseDetail));
 									}
 									cell.AddAttribute("data-parent", Object.ParentId.ToString());
@@ -367,7 +367,7 @@ namespace SmartPlatform {
 										if(!String.IsNullOrEmpty(Object.ItemShow)) {
 											Visible = ConditionCompiler.Parser(User,RunOption,Object.ItemShow.Trim(),DataRow,BaseDetail);
 										}
-										if(Visible==true && Object.ItemIsHidden==false && Object.ElementId != 34){
+										if(Visible==true && Object.ItemIsHidden==false && Object.ElementId != (int)ComponentType.Hidden){
 											HtmlTag cell = nestedData.Add( Item.Id.ToString(), CellTag );
 											cell.Class.Append("sp-g-cell");
 											if(Item.Class.IsNullOrEmpty()==false){
@@ -375,7 +375,7 @@ namespace SmartPlatform {
 											}
 											cell.Style.Append(Object.Style);
 											cell.Style.Append("width:" + Object.RealWidth.ToString(User.NumberFormat(RunOption).Format) + "%" );
-											if(Object.ElementId != 20){
+											if(Object.ElementId != (int)ComponentType.Custom){
 												cell.AddAttribute("data-name", Object.GetName(User,RunOption,DataRow,BaseDetail));
 											}
 											cell.AddAttribute("data-parent", Object.ParentId.ToString());
