@@ -77,9 +77,9 @@ public static class ServiceMaster
                     {
                         foreach (AdvObjectItem Item in RunOption.Object.Items)
                         {
-                            // Only items with ElementId -1 or 46 contribute Details arrays, each
+                            // Only SubDetail and Frame items contribute Details arrays, each
                             // added under the same "Details" key, one per matching item.
-                            if (Item.ElementId == -1 || Item.ElementId == 46)
+                            if (Item.ElementId == (int)ComponentType.SubDetail || Item.ElementId == (int)ComponentType.Frame)
                             {
                                 JsonItem ItemDetail = JsonObject.Add("Details", "");
                                 ItemDetail.Type = DataType.Array;

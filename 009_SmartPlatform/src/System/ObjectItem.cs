@@ -849,14 +849,14 @@ namespace System
         }
 
         /// <summary>
-        /// Walks up the parent chain and returns the first ancestor whose ElementId is 6 or in the
+        /// Walks up the parent chain and returns the first ancestor whose ElementId is Form or in the
         /// range 90 to 100, or null when no ancestor qualifies. The item itself is never returned.
         /// </summary>
         public ObjectItem GetForm()
         {
             if (this.Parent != null)
             {
-                if (this.Parent.ElementId == 6)
+                if (this.Parent.ElementId == (int)ComponentType.Form)
                     return this.Parent;
 
                 if (this.Parent.ElementId >= 90 && this.Parent.ElementId <= 100)

@@ -16,7 +16,7 @@ namespace SmartPlatform.UltraDesign
             {
                 using (AdvObjectItem Menu = ObjectHandler.CreateObjectMenu(User, RunOption, BaseDetail.GetList(), new int[] { 3, 4 }))
                 {
-                    Menu.ElementId = 30;
+                    Menu.ElementId = (int)ComponentType.Buttons;
                     if (User.Language.IsRightToLeft)
                     {
                         Menu.Class.Append("sp-rtl");
@@ -25,7 +25,7 @@ namespace SmartPlatform.UltraDesign
                     {
                         foreach (ObjectItem Item in Menu.Items)
                         {
-                            ((AdvObjectItem)Item).ElementId = 110;
+                            ((AdvObjectItem)Item).ElementId = (int)SystemElementType.LinkIcon;
                         }
 
                         Out.Append(ElementCompiler.Compile(User, RunOption, Menu, RunOption.DrawOption, BaseDetail.GetList()));

@@ -199,7 +199,7 @@ namespace SmartPlatform.Ultras
             SecurityItem = "";
             foreach (AdvObjectItem item in RunOption.Object.Items)
             {
-                if (item.ElementId == 23)
+                if (item.ElementId == (int)ComponentType.SecurityCode)
                 {
                     SecurityItem = item.FieldName;
                 }
@@ -301,7 +301,7 @@ namespace SmartPlatform.Ultras
                                             }
                                         }
                                     }
-                                    if (item.ElementId == 34)
+                                    if (item.ElementId == (int)ComponentType.Hidden)
                                     {
                                         if (item.ItemName != FieldName)
                                         {

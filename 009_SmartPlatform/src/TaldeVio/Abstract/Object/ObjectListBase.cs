@@ -223,7 +223,7 @@ public abstract class ObjectListBase : Disposable
                 {
                     foreach (var item in FilterItems)
                     {
-                        if (item.ElementId == 34)
+                        if (item.ElementId == (int)ComponentType.Hidden)
                         {
                             advanceFilterSearchItems.Add(item);
                         }
