@@ -101,7 +101,7 @@ namespace SmartPlatform.DataControl.User
                              return Application.Query.ProUpdate(User, RunOption, SqlPalOption, "UserTokens", Params, "UserTokenId");
                          }
                          else
-                             return new SqlResult((ResultType)5001, "Couldn't find token");
+                             return new SqlResult(ResultType.Error, "Couldn't find token");
                      }
                  }
              }
