@@ -16,10 +16,10 @@ namespace SmartPlatform.Models;
             ModelName = "WebCountry";
             // The identity id is the only field that is not nullable; CountryTag holds at most 2
             // characters.
-            Add("WebCountryId", (FieldType)1,  false).ItemIdentity = 1;
-            Add("CountryName",  (FieldType)9,  50, true);
-            Add("CountryTag",   (FieldType)9,  2, true);
-            Add("Deleted",        (FieldType)3,  true);
+            Add("WebCountryId", FieldType.Integer,  false).ItemIdentity = 1;
+            Add("CountryName",  FieldType.nvarchar,  50, true);
+            Add("CountryTag",   FieldType.nvarchar,  2, true);
+            Add("Deleted",        FieldType.Boolean,  true);
         }
     }
 #endregion

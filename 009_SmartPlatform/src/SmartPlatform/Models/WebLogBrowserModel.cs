@@ -15,9 +15,9 @@ namespace SmartPlatform.Models;
             ModelSchema = "dbo";
             ModelName = "WebLogBrowsers";
             // Name and version are each limited to 25 characters.
-            Add("WebLogBrowserId",	(FieldType)1,		false).ItemIdentity = 1;
-            Add("BrowserName",		(FieldType)9,	    25,    true);
-            Add("BrowserVersion",	(FieldType)9,	    25,   true);
+            Add("WebLogBrowserId",	FieldType.Integer,		false).ItemIdentity = 1;
+            Add("BrowserName",		FieldType.nvarchar,	    25,    true);
+            Add("BrowserVersion",	FieldType.nvarchar,	    25,   true);
         }
     }
 	#endregion

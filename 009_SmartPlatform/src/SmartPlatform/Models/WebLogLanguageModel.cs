@@ -15,8 +15,8 @@ namespace SmartPlatform.Models;
             ModelSchema = "dbo";
             ModelName = "WebLogLanguages";
             // The identity id is referenced by WebLogs.WebLogLanguageId.
-            Add("WebLogLanguageId",	        (FieldType)1,	false).ItemIdentity = 1;
-            Add("LanguageName",		        (FieldType)9,	25, true);
+            Add("WebLogLanguageId",	        FieldType.Integer,	false).ItemIdentity = 1;
+            Add("LanguageName",		        FieldType.nvarchar,	25, true);
         }
     }
     #endregion

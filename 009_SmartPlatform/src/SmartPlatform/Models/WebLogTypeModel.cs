@@ -12,8 +12,8 @@ namespace SmartPlatform.Models;
             ModelSchema = "dbo";
             ModelName = "WebLogTypes";
             // LogTypeName feeds WebLogsInfo through its left join.
-            Add("WebLogTypeId",	        (FieldType)1,		false).ItemIdentity = 1;
-            Add("LogTypeName",		    (FieldType)9,	    50, true);
+            Add("WebLogTypeId",	        FieldType.Integer,		false).ItemIdentity = 1;
+            Add("LogTypeName",		    FieldType.nvarchar,	    50, true);
         }
     }
 #endregion

@@ -15,8 +15,8 @@ namespace SmartPlatform.Models;
             ModelSchema = "dbo";
             ModelName = "WebLogVersions";
             // VersionName is what WebLogsInfo shows for WebLogs.WebLogVersionId.
-            Add("WebLogVersionId",	        (FieldType)1,	false).ItemIdentity = 1;
-            Add("VersionName",		        (FieldType)9,	25, true);
+            Add("WebLogVersionId",	        FieldType.Integer,	false).ItemIdentity = 1;
+            Add("VersionName",		        FieldType.nvarchar,	25, true);
         }
     }
 	#endregion

@@ -14,12 +14,12 @@ namespace SmartPlatform.Models;
             ModelType = DataModelType.Table;
             ModelSchema = "dbo";
             ModelName = "WebRanges";
-            Add("WebRangeId",	    (FieldType)1,		false).ItemIdentity = 1;
-            Add("CountryId",		(FieldType)1,	    true);
+            Add("WebRangeId",	    FieldType.Integer,		false).ItemIdentity = 1;
+            Add("CountryId",		FieldType.Integer,	    true);
             // Both ends of the range use FieldType 18, and each range belongs to a CountryId.
-            Add("StartRange",	    (FieldType)18,	    true);
-            Add("EndRange",		    (FieldType)18,	    true);
-            Add("Deleted",			(FieldType)3,		true);
+            Add("StartRange",	    FieldType.BigInt,	    true);
+            Add("EndRange",		    FieldType.BigInt,	    true);
+            Add("Deleted",			FieldType.Boolean,		true);
         }
     }
 #endregion

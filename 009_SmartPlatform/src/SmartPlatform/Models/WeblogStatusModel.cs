@@ -15,16 +15,16 @@ namespace SmartPlatform.Models;
             ModelSchema = "dbo";
             ModelName = "WeblogStatus";
             // Each row holds counters for one LogDate; all counters are nullable.
-            Add("WeblogStatusId",	(FieldType)1,		false).ItemIdentity = 1;
-            Add("LogDate",			(FieldType)7,		true);
-            Add("LogCount",			(FieldType)1,		true);
-            Add("UserCount",	    (FieldType)1,		true);
-            Add("RefferCount",	    (FieldType)1,		true);
-            Add("GoogleCount",		(FieldType)1,		true);
-            Add("YahooCount",	    (FieldType)1,		true);
-            Add("BingCount",	    (FieldType)1,		true);
-            Add("SocialCount",		(FieldType)1,		true);
-            Add("Deleted",			(FieldType)3,		true);
+            Add("WeblogStatusId",	FieldType.Integer,		false).ItemIdentity = 1;
+            Add("LogDate",			FieldType.DateTime,		true);
+            Add("LogCount",			FieldType.Integer,		true);
+            Add("UserCount",	    FieldType.Integer,		true);
+            Add("RefferCount",	    FieldType.Integer,		true);
+            Add("GoogleCount",		FieldType.Integer,		true);
+            Add("YahooCount",	    FieldType.Integer,		true);
+            Add("BingCount",	    FieldType.Integer,		true);
+            Add("SocialCount",		FieldType.Integer,		true);
+            Add("Deleted",			FieldType.Boolean,		true);
         }
     }
 #endregion
