@@ -51,7 +51,7 @@ namespace SmartPlatform.Object
             using (RunOption.Object = new AdvObject(User, RunOption, BaseDetail.GetList()))
             {
                 /*
-                 * I SPlanStep (Import)
+                 * Import actions handled by this object
                  */
                 BaseActions.Add("sample", true);
                 BaseActions.Add("open", true);
@@ -65,7 +65,7 @@ namespace SmartPlatform.Object
                 ActionResult _Result = UltraObjectHandler.LoadAndAction(User, RunOption, this, BaseDetail.GetList(), out string _UltraAction);
                 if (_Result != null) return _Result;
                 /*
-                 * II SPlanStep (Import)
+                 * Dispatch on the requested import action
                  */
                 switch (_UltraAction)
                 {
@@ -903,7 +903,7 @@ namespace SmartPlatform.Object
             using (RunOption.Object = new AdvObject(User, RunOption, BaseDetail.GetList()))
             {
                 /*
-                 * II SPlanStep (Export)
+                 * Load the requested export action, then build the export data
                  */
                 ActionResult _Result = UltraObjectHandler.LoadAndAction(User, RunOption, this, BaseDetail.GetList(), out string _UltraAction);
                 if (_Result != null) return _Result;
