@@ -147,10 +147,10 @@ public class AdvWeb : WebBase
 			Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.LoadWeb), Application.Message(Messages.ErrorInLoadWeb), DetailCompiler.SaveToJson(jsonList));
 			return new WebResult(ResultType.Exception, "", ex.Message);
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
-			Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.LoadWeb), Application.Message(Messages.ErrorInLoadWeb), "Url:" + URL?.ToString() + " \nError:" + ex2.Message);
-			return new WebResult(ResultType.Exception, "", ex2.Message)
+			Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.LoadWeb), Application.Message(Messages.ErrorInLoadWeb), "Url:" + URL?.ToString() + " \nError:" + ex.Message);
+			return new WebResult(ResultType.Exception, "", ex.Message)
 			{
 				StatusCode = HttpStatusCode.InternalServerError
 			};
