@@ -125,24 +125,24 @@ public class AdvWeb : WebBase
 			if (ex.Response != null)
 			{
 				using WebResponse webResponse = ex.Response;
-				using Stream resp2 = Decompression(webResponse.Headers[HttpRequestHeader.ContentEncoding].ToString(), webResponse.GetResponseStream());
-				using StreamReader streamReader2 = new StreamReader(resp2);
-				string responseBody = streamReader2.ReadToEnd();
+				using Stream resp = Decompression(webResponse.Headers[HttpRequestHeader.ContentEncoding].ToString(), webResponse.GetResponseStream());
+				using StreamReader streamReader = new StreamReader(resp);
+				string responseBody = streamReader.ReadToEnd();
 				jsonList.Add("Result", responseBody);
 				using HttpWebResponse httpWebResponse = (HttpWebResponse)webResponse;
 				jsonList.Add("StatusCode", httpWebResponse.StatusCode.ToString());
 				Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.LoadWeb), Application.Message(Messages.ErrorInLoadWeb), DetailCompiler.SaveToJson(jsonList));
-				WebResult webResult2 = new WebResult(ResultType.Exception, responseBody, "");
-				webResult2.StatusCode = httpWebResponse.StatusCode;
+				WebResult webResult = new WebResult(ResultType.Exception, responseBody, "");
+				webResult.StatusCode = httpWebResponse.StatusCode;
 				for (int i = 0; i < httpWebResponse.Headers.Count; i++)
 				{
-					if (webResult2.Headers == null)
+					if (webResult.Headers == null)
 					{
-						webResult2.Headers = new JsonObject();
+						webResult.Headers = new JsonObject();
 					}
-					webResult2.Headers.Add(httpWebResponse.Headers.Keys[i], httpWebResponse.Headers[i]);
+					webResult.Headers.Add(httpWebResponse.Headers.Keys[i], httpWebResponse.Headers[i]);
 				}
-				return webResult2;
+				return webResult;
 			}
 			Application.Savelog(User, RunOption, LogType.Exception, ResultType.Error, Application.Title(Titles.LoadWeb), Application.Message(Messages.ErrorInLoadWeb), DetailCompiler.SaveToJson(jsonList));
 			return new WebResult(ResultType.Exception, "", ex.Message);
