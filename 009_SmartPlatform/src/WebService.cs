@@ -138,7 +138,7 @@ public class WebService : WebBase
 		if (RunOption.IsDebugMode())
 		{
 			WebServiceType webServiceType = this.Type;
-			advConsoleItem = Application.CreateConsole(User, RunOption, (DebugType)3, "Run" + webServiceType.ToString(), RunOption.SaveToJson(User, BaseDetail), " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
+			advConsoleItem = Application.CreateConsole(User, RunOption, DebugType.Function, "Run" + webServiceType.ToString(), RunOption.SaveToJson(User, BaseDetail), " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
 		}
 		Uri URL;
 		ActionMessage Message;
@@ -184,7 +184,7 @@ public class WebService : WebBase
 			}
 			if (advConsoleItem != null)
 			{
-				Application.SaveConsole(User, RunOption, advConsoleItem, (ResultType)200, RunOption.SaveToJson(User, BaseDetail), webServiceResult.Note);
+				Application.SaveConsole(User, RunOption, advConsoleItem, ResultType.Success, RunOption.SaveToJson(User, BaseDetail), webServiceResult.Note);
 			}
 			return webServiceResult;
 		}
@@ -193,16 +193,16 @@ public class WebService : WebBase
 			Exception ex2 = ex;
 			AdvUser User2 = User;
 			RunOption RunOption2 = RunOption;
-			LogType LogType = (LogType)1;
-			ResultType resultType = (ResultType)5010;
+			LogType LogType = LogType.Error;
+			ResultType resultType = ResultType.UnKnown;
 			string LogTitle = "Error ";
 			WebServiceType webServiceType = this.Type;
 			Application.Savelog(User2, RunOption2, LogType, resultType, LogTitle + webServiceType.ToString(), "Error->" + ex2.Message, " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
 			if (advConsoleItem != null)
 			{
-				Application.SaveConsole(User, RunOption, advConsoleItem, (ResultType)5001, RunOption.SaveToJson(User, BaseDetail), ex2.Message);
+				Application.SaveConsole(User, RunOption, advConsoleItem, ResultType.Error, RunOption.SaveToJson(User, BaseDetail), ex2.Message);
 			}
-			ResultType resultType2 = (ResultType)5001;
+			ResultType resultType2 = ResultType.Error;
 			string text = "ERROR:Web Service ";
 			webServiceType = this.Type;
 			return new WebServiceResult(resultType2, null as JsonList, text + webServiceType);
@@ -230,36 +230,36 @@ public class WebService : WebBase
 						// not an error.
 						if (jsonItem.Items != null)
 						{
-							webServiceResult = new WebServiceResult((ResultType)200, jsonItem.Items);
+							webServiceResult = new WebServiceResult(ResultType.Success, jsonItem.Items);
 							webServiceResult.DetailType = jsonItem.Type;
 						}
 						else
 						{
-							Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
-							webServiceResult = new WebServiceResult((ResultType)4041, null as JsonList, "WARNING:" + User.Message(Messages.ErrorEmptyData));
+							Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
+							webServiceResult = new WebServiceResult(ResultType.NotExist, null as JsonList, "WARNING:" + User.Message(Messages.ErrorEmptyData));
 						}
 					}
 					else
 					{
-						Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
-						webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:FINDRESULT:" + this.ResultTag);
+						Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
+						webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:FINDRESULT:" + this.ResultTag);
 					}
 				}
 				else
 				{
-					webServiceResult = new WebServiceResult((ResultType)200, jsonList);
+					webServiceResult = new WebServiceResult(ResultType.Success, jsonList);
 				}
 			}
 			else
 			{
-				Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
-				webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:PARSER:" + this.Type.ToString().ToUpper());
+				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
+				webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:PARSER:" + this.Type.ToString().ToUpper());
 			}
 		}
 		else
 		{
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Error PARSER JSON", "Result Is empty");
-			webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:EMPTY:" + this.Type.ToString().ToUpper());
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Error PARSER JSON", "Result Is empty");
+			webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:EMPTY:" + this.Type.ToString().ToUpper());
 		}
 		// Content and headers are copied on every path, so callers can inspect the raw reply even
 		// when parsing failed.
@@ -281,7 +281,7 @@ public class WebService : WebBase
 			advWeb.Header = base.Header;
 			advWeb.Method = Method;
 			WebResult webResult = advWeb.Load(User, RunOption, URL, Data, TimeSpan.FromMilliseconds(TimeOut), BaseDetail);
-			Application.Savelog(User, RunOption, (LogType)3, (ResultType)0, "", "RunJson", webResult.ToString());
+			Application.Savelog(User, RunOption, LogType.Information, ResultType.None, "", "RunJson", webResult.ToString());
 			if (this.OutPut == WebServiceOutput.JSON)
 			{
 				return ParserJson(User, RunOption, webResult, BaseDetail);
@@ -291,7 +291,7 @@ public class WebService : WebBase
 				return ParserSoap(User, RunOption, webResult, BaseDetail);
 			}
 			// Any other output type returns the raw content with status 200 and an empty Note.
-			return new WebServiceResult((ResultType)200, null as JsonList, string.Empty)
+			return new WebServiceResult(ResultType.Success, null as JsonList, string.Empty)
 			{
 				Content = webResult.Content,
 				Headers = new JsonObject((JsonList)webResult.Headers)
@@ -326,13 +326,13 @@ public class WebService : WebBase
 			{
 				using Stream stream = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
 				using StreamReader streamReader = new StreamReader(Decompression(httpResponseMessage.Content.Headers.ContentEncoding.ToString(), stream));
-				webResult = new WebResult((ResultType)200, streamReader.ReadToEnd(), "");
+				webResult = new WebResult(ResultType.Success, streamReader.ReadToEnd(), "");
 				webResult.StatusCode = httpResponseMessage.StatusCode;
 			}
 			else
 			{
 				WebServiceType webServiceType = Type;
-				Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite);
+				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite);
 				webServiceType = Type;
 				return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + webServiceType);
 			}
@@ -346,10 +346,10 @@ public class WebService : WebBase
 				WebResponse response = ex2.Response;
 				using Stream stream2 = response.GetResponseStream();
 				StreamReader streamReader2 = new StreamReader(stream2);
-				webResult = new WebResult((ResultType)5001, streamReader2.ReadToEnd(), response.Headers);
+				webResult = new WebResult(ResultType.Error, streamReader2.ReadToEnd(), response.Headers);
 			}
 			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), message);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), message);
 		}
 		if (OutPut == WebServiceOutput.JSON)
 		{
@@ -359,7 +359,7 @@ public class WebService : WebBase
 		{
 			return ParserSoap(User, RunOption, webResult, BaseDetail);
 		}
-		return new WebServiceResult((ResultType)200, null as JsonList, string.Empty)
+		return new WebServiceResult(ResultType.Success, null as JsonList, string.Empty)
 		{
 			Content = webResult.Content,
 			Headers = new JsonObject((JsonList)webResult.Headers)
@@ -392,36 +392,36 @@ public class WebService : WebBase
 					{
 						if (jsonItem2.Items != null)
 						{
-							webServiceResult = new WebServiceResult((ResultType)200, jsonItem2.Items);
+							webServiceResult = new WebServiceResult(ResultType.Success, jsonItem2.Items);
 							webServiceResult.DetailType = jsonItem2.Type;
 						}
 						else
 						{
-							Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
-							webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "WARNING:EmptyResult");
+							Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
+							webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "WARNING:EmptyResult");
 						}
 					}
 					else
 					{
-						Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString() + "Error " + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
-						webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
+						Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString() + "Error " + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
+						webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
 					}
 				}
 				else
 				{
-					webServiceResult = new WebServiceResult((ResultType)200, jsonItem.Items);
+					webServiceResult = new WebServiceResult(ResultType.Success, jsonItem.Items);
 				}
 			}
 			else
 			{
-				Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
-				webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
+				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
+				webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
 			}
 		}
 		else
 		{
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
-			webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:EMPTY " + this.Type.ToString().ToUpper());
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
+			webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:EMPTY " + this.Type.ToString().ToUpper());
 		}
 		webServiceResult.Content = ResultData.Content;
 		webServiceResult.Headers = new JsonObject((JsonList)ResultData.Headers);
@@ -460,11 +460,11 @@ public class WebService : WebBase
 			{
 				using Stream stream = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
 				using StreamReader streamReader = new StreamReader(Decompression(httpResponseMessage.Content.Headers.ContentEncoding.ToString(), stream));
-				using WebResult ResultData = new WebResult((ResultType)200, streamReader.ReadToEnd(), httpResponseMessage.Headers);
+				using WebResult ResultData = new WebResult(ResultType.Success, streamReader.ReadToEnd(), httpResponseMessage.Headers);
 				return ParserSoap(User, RunOption, ResultData, BaseDetail);
 			}
 			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpResponseMessage.StatusCode);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpResponseMessage.StatusCode);
 			webServiceType = Type;
 			return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + webServiceType);
 		}
@@ -478,9 +478,9 @@ public class WebService : WebBase
 				text = new StreamReader(stream2).ReadToEnd();
 			}
 			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), text);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), text);
 			webServiceType = Type;
-			return new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
+			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
 		}
 	}
 
@@ -506,14 +506,14 @@ public class WebService : WebBase
 			if (httpWebResponse.StatusCode == HttpStatusCode.OK)
 			{
 				using StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
-				using WebResult ResultData = new WebResult((ResultType)200, streamReader.ReadToEnd(), httpWebResponse.Headers);
+				using WebResult ResultData = new WebResult(ResultType.Success, streamReader.ReadToEnd(), httpWebResponse.Headers);
 				ResultData.StatusCode = httpWebResponse.StatusCode;
 				return ParserSoap(User, RunOption, ResultData, BaseDetail);
 			}
 			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpWebResponse.StatusCode);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpWebResponse.StatusCode);
 			webServiceType = Type;
-			return new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:Web Service " + webServiceType);
+			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + webServiceType);
 		}
 		catch (WebException ex)
 		{
@@ -525,9 +525,9 @@ public class WebService : WebBase
 				text = new StreamReader(stream2).ReadToEnd();
 			}
 			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), text);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), text);
 			webServiceType = Type;
-			return new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
+			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
 		}
 	}
 
@@ -548,7 +548,7 @@ public class WebService : WebBase
 		advWeb.Header = base.Header;
 		advWeb.Method = Method;
 		WebResult webResult = advWeb.Load(User, RunOption, URL, Data, TimeSpan.FromMilliseconds(TimeOut), BaseDetail);
-		Application.Savelog(User, RunOption, (LogType)3, (ResultType)0, "", "RunJson", webResult.ToString());
+		Application.Savelog(User, RunOption, LogType.Information, ResultType.None, "", "RunJson", webResult.ToString());
 		if (OutPut == WebServiceOutput.JSON)
 		{
 			return ParserJson(User, RunOption, webResult, BaseDetail);
@@ -557,7 +557,7 @@ public class WebService : WebBase
 		{
 			return ParserSoap(User, RunOption, webResult, BaseDetail);
 		}
-		return new WebServiceResult((ResultType)200, null as JsonList, string.Empty)
+		return new WebServiceResult(ResultType.Success, null as JsonList, string.Empty)
 		{
 			Content = webResult.Content,
 			Headers = new JsonObject((JsonList)webResult.Headers)

@@ -24,12 +24,12 @@ public class WebServiceResult : WebResult
 		}
 		if (Data is JsonArray)
 		{
-			this.DetailType = (DataType)2;
+			this.DetailType = DataType.Array;
 			this.Result = new JsonArray(Data);
 		}
 		else if (Data is JsonObject)
 		{
-			this.DetailType = (DataType)1;
+			this.DetailType = DataType.Object;
 			this.Result = new JsonObject(Data);
 		}
 	}
@@ -41,12 +41,12 @@ public class WebServiceResult : WebResult
 		{
 			if (Data is JsonArray)
 			{
-				this.DetailType = (DataType)2;
+				this.DetailType = DataType.Array;
 				this.Result = new JsonArray(Data);
 			}
 			else
 			{
-				this.DetailType = (DataType)1;
+				this.DetailType = DataType.Object;
 				this.Result = new JsonObject(Data);
 			}
 		}
