@@ -74,9 +74,9 @@ public class WebService : WebBase
 		}
 		httpRequestMessage.Headers.Add("Accept-Encoding", "gzip,deflate");
 		// Every entry in Header is added here.
-		for (int i = 0; i < ((JsonList)base.Header).Count; i++)
+		for (int i = 0; i < base.Header.Count; i++)
 		{
-			httpRequestMessage.Headers.Add(((JsonList)base.Header)[i].Name, ((object)((JsonList)base.Header)[i]).ToString());
+			httpRequestMessage.Headers.Add(base.Header[i].Name, base.Header[i].ToString());
 		}
 		// Sets the process-wide ServicePointManager settings, so every later request in the
 		// process is affected.
@@ -115,9 +115,9 @@ public class WebService : WebBase
 			httpWebRequest.Headers.Add("SOAPAction", Action);
 		}
 		httpWebRequest.Headers.Add("Accept-Encoding", "gzip,deflate");
-		for (int i = 0; i < ((JsonList)base.Header).Count; i++)
+		for (int i = 0; i < base.Header.Count; i++)
 		{
-			httpWebRequest.Headers.Add(((JsonList)base.Header)[i].Name, ((object)((JsonList)base.Header)[i]).ToString());
+			httpWebRequest.Headers.Add(base.Header[i].Name, base.Header[i].ToString());
 		}
 		// The reply is decompressed here because the gzip and deflate encodings are requested
 		// above.
@@ -311,7 +311,7 @@ public class WebService : WebBase
 			string SecurityProtocol = string.Empty;
 			if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
 			{
-				SecurityProtocol = ((object)BaseDetail["SecurityProtocol"]).ToString();
+				SecurityProtocol = BaseDetail["SecurityProtocol"].ToString();
 			}
 			byte[] bytes = Encoding.UTF8.GetBytes(Data);
 			using HttpClient httpClient = CreateClient(TimeSpan.FromSeconds(120.0));
@@ -448,7 +448,7 @@ public class WebService : WebBase
 			string SecurityProtocol = string.Empty;
 			if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
 			{
-				SecurityProtocol = ((object)BaseDetail["SecurityProtocol"]).ToString();
+				SecurityProtocol = BaseDetail["SecurityProtocol"].ToString();
 			}
 			using HttpClient httpClient = CreateClient(TimeSpan.FromSeconds(120.0));
 			using HttpRequestMessage httpRequestMessage = CreateWebRequest(URL, Action, ContentType, SecurityProtocol);
@@ -540,7 +540,7 @@ public class WebService : WebBase
 		string SecurityProtocol = string.Empty;
 		if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
 		{
-			SecurityProtocol = ((object)BaseDetail["SecurityProtocol"]).ToString();
+			SecurityProtocol = BaseDetail["SecurityProtocol"].ToString();
 		}
 		using AdvWeb advWeb = new AdvWeb();
 		advWeb.ContentType = ContentType;
@@ -572,7 +572,7 @@ public class WebService : WebBase
 	{
 		if (!base.disposed && disposing && base.Header is not null)
 		{
-			((JsonList)base.Header).Clear();
+			base.Header.Clear();
 			base.Header = null;
 		}
 		base.disposed = true;
