@@ -137,8 +137,7 @@ public class WebService : WebBase
 		AdvConsoleItem advConsoleItem = null;
 		if (RunOption.IsDebugMode())
 		{
-			WebServiceType webServiceType = this.Type;
-			advConsoleItem = Application.CreateConsole(User, RunOption, DebugType.Function, "Run" + webServiceType.ToString(), RunOption.SaveToJson(User, BaseDetail), " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
+			advConsoleItem = Application.CreateConsole(User, RunOption, DebugType.Function, "Run" + this.Type.ToString(), RunOption.SaveToJson(User, BaseDetail), " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
 		}
 		Uri URL;
 		ActionMessage Message;
@@ -158,8 +157,7 @@ public class WebService : WebBase
 				Data = ShortCodes.Compile(User, RunOption, Data, null, BaseDetail);
 			}
 			WebServiceResult webServiceResult;
-			WebServiceType webServiceType = this.Type;
-			switch (webServiceType)
+			switch (this.Type)
 			{
 			case WebServiceType.XML:
 				webServiceResult = RunXml(User, RunOption, URL, BaseDetail);
@@ -190,22 +188,12 @@ public class WebService : WebBase
 		}
 		catch (Exception ex)
 		{
-			Exception ex2 = ex;
-			AdvUser User2 = User;
-			RunOption RunOption2 = RunOption;
-			LogType LogType = LogType.Error;
-			ResultType resultType = ResultType.UnKnown;
-			string LogTitle = "Error ";
-			WebServiceType webServiceType = this.Type;
-			Application.Savelog(User2, RunOption2, LogType, resultType, LogTitle + webServiceType.ToString(), "Error->" + ex2.Message, " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Error " + this.Type.ToString(), "Error->" + ex.Message, " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
 			if (advConsoleItem != null)
 			{
-				Application.SaveConsole(User, RunOption, advConsoleItem, ResultType.Error, RunOption.SaveToJson(User, BaseDetail), ex2.Message);
+				Application.SaveConsole(User, RunOption, advConsoleItem, ResultType.Error, RunOption.SaveToJson(User, BaseDetail), ex.Message);
 			}
-			ResultType resultType2 = ResultType.Error;
-			string text = "ERROR:Web Service ";
-			webServiceType = this.Type;
-			return new WebServiceResult(resultType2, null as JsonList, text + webServiceType);
+			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + this.Type);
 		}
 	}
 
@@ -331,25 +319,21 @@ public class WebService : WebBase
 			}
 			else
 			{
-				WebServiceType webServiceType = Type;
-				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite);
-				webServiceType = Type;
-				return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + webServiceType);
+				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), "Cannot Open Web site " + WebSite);
+				return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + Type);
 			}
 		}
 		catch (WebException ex)
 		{
-			WebException ex2 = ex;
-			string message = ex2.Message;
-			if (ex2.Response != null)
+			string message = ex.Message;
+			if (ex.Response != null)
 			{
-				WebResponse response = ex2.Response;
+				WebResponse response = ex.Response;
 				using Stream stream2 = response.GetResponseStream();
 				StreamReader streamReader2 = new StreamReader(stream2);
 				webResult = new WebResult(ResultType.Error, streamReader2.ReadToEnd(), response.Headers);
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), message);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), message);
 		}
 		if (OutPut == WebServiceOutput.JSON)
 		{
@@ -463,24 +447,19 @@ public class WebService : WebBase
 				using WebResult ResultData = new WebResult(ResultType.Success, streamReader.ReadToEnd(), httpResponseMessage.Headers);
 				return ParserSoap(User, RunOption, ResultData, BaseDetail);
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpResponseMessage.StatusCode);
-			webServiceType = Type;
-			return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + webServiceType);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpResponseMessage.StatusCode);
+			return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + Type);
 		}
 		catch (WebException ex)
 		{
-			WebException ex2 = ex;
-			string text = ex2.Message;
-			if (ex2.Response != null)
+			string text = ex.Message;
+			if (ex.Response != null)
 			{
-				using Stream stream2 = ex2.Response.GetResponseStream();
+				using Stream stream2 = ex.Response.GetResponseStream();
 				text = new StreamReader(stream2).ReadToEnd();
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), text);
-			webServiceType = Type;
-			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), text);
+			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + Type + ":" + text);
 		}
 	}
 
@@ -510,24 +489,19 @@ public class WebService : WebBase
 				ResultData.StatusCode = httpWebResponse.StatusCode;
 				return ParserSoap(User, RunOption, ResultData, BaseDetail);
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpWebResponse.StatusCode);
-			webServiceType = Type;
-			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + webServiceType);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpWebResponse.StatusCode);
+			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + Type);
 		}
 		catch (WebException ex)
 		{
-			WebException ex2 = ex;
-			string text = ex2.Message;
-			if (ex2.Response != null)
+			string text = ex.Message;
+			if (ex.Response != null)
 			{
-				using Stream stream2 = ex2.Response.GetResponseStream();
+				using Stream stream2 = ex.Response.GetResponseStream();
 				text = new StreamReader(stream2).ReadToEnd();
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + webServiceType.ToString(), text);
-			webServiceType = Type;
-			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), text);
+			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + Type + ":" + text);
 		}
 	}
 
