@@ -70,10 +70,10 @@ public static class ProgramMenuHandler
       {
         using (JsonList Parameters = new JsonArray())
         {
-          Parameters.Add("ParentId", (object) ParentId.ToString(), FieldType.Int);
-          Parameters.Add("ProgramId", (object) ProgramId.ToString(), FieldType.Int);
-          Parameters.Add("MenuPlatform", (object) ((int) MenuPlatform).ToString(), FieldType.Int);
-          Parameters.Add("MenuType", (object) ((int) MenuType).ToString(), FieldType.Int);
+          Parameters.Add("ParentId", ParentId.ToString(), FieldType.Int);
+          Parameters.Add("ProgramId", ProgramId.ToString(), FieldType.Int);
+          Parameters.Add("MenuPlatform", ((int) MenuPlatform).ToString(), FieldType.Int);
+          Parameters.Add("MenuType", ((int) MenuType).ToString(), FieldType.Int);
           using (SqlOption sqlOption = new SqlOption(SqlSource.Platform))
           {
             AdvData advData = Application.Query.ExecPro(User, RunOption, sqlOption, "SpSelectProgramMenu", Parameters);
@@ -147,21 +147,21 @@ public static class ProgramMenuHandler
         // key for each result.
         if (string.IsNullOrEmpty(MenuItem.MenuCode))
           MenuItem.MenuCode = Code.GetGuid();
-        Parameters.Add("ProgramId", (object) MenuItem.ProgramId, FieldType.Int);
-        Parameters.Add("ParentId", (object) MenuItem.ParentId, FieldType.Int);
-        Parameters.Add("MenuCode", (object) MenuItem.MenuCode, FieldType.String);
-        Parameters.Add("MenuPlatform", (object) (int) MenuItem.MenuPlatform, FieldType.Int);
-        Parameters.Add("MenuType", (object) (int) MenuItem.MenuType, FieldType.Int);
-        Parameters.Add("MenuTitle", (object) MenuItem.MenuTitle, FieldType.String);
-        Parameters.Add("MenuIcon", (object) MenuItem.MenuIcon, FieldType.String);
-        Parameters.Add("MenuImg", (object) MenuItem.MenuImg, FieldType.String);
-        Parameters.Add("MenuValue", (object) MenuItem.MenuValue, FieldType.String);
-        Parameters.Add("MenuOption", (object) MenuItem.MenuOption, FieldType.String);
-        Parameters.Add("MenuVisible", (object) MenuItem.MenuVisible, FieldType.String);
-        Parameters.Add("MenuOrder", (object) MenuItem.MenuOrder, FieldType.Int);
+        Parameters.Add("ProgramId", MenuItem.ProgramId, FieldType.Int);
+        Parameters.Add("ParentId", MenuItem.ParentId, FieldType.Int);
+        Parameters.Add("MenuCode", MenuItem.MenuCode, FieldType.String);
+        Parameters.Add("MenuPlatform", (int) MenuItem.MenuPlatform, FieldType.Int);
+        Parameters.Add("MenuType", (int) MenuItem.MenuType, FieldType.Int);
+        Parameters.Add("MenuTitle", MenuItem.MenuTitle, FieldType.String);
+        Parameters.Add("MenuIcon", MenuItem.MenuIcon, FieldType.String);
+        Parameters.Add("MenuImg", MenuItem.MenuImg, FieldType.String);
+        Parameters.Add("MenuValue", MenuItem.MenuValue, FieldType.String);
+        Parameters.Add("MenuOption", MenuItem.MenuOption, FieldType.String);
+        Parameters.Add("MenuVisible", MenuItem.MenuVisible, FieldType.String);
+        Parameters.Add("MenuOrder", MenuItem.MenuOrder, FieldType.Int);
         // Every save writes Deleted as false, so saving an item that was soft-deleted brings it
         // back.
-        Parameters.Add("Deleted", (object) "false", FieldType.BoolForSQLite);
+        Parameters.Add("Deleted", "false", FieldType.BoolForSQLite);
         using (SqlOption sqlOption = new SqlOption(SqlSource.Platform))
         {
           SqlResult sqlResult;
@@ -169,7 +169,7 @@ public static class ProgramMenuHandler
           // on ProgramMenuId.
           if (MenuItem.ProgramMenuId > 0)
           {
-            Parameters.Add("ProgramMenuId", (object) MenuItem.ProgramMenuId.ToString(), FieldType.Int);
+            Parameters.Add("ProgramMenuId", MenuItem.ProgramMenuId.ToString(), FieldType.Int);
             sqlResult = Application.Query.ProUpdate(User, RunOption, sqlOption, "ProgramMenus", Parameters, "ProgramMenuId");
           }
           else
@@ -188,7 +188,7 @@ public static class ProgramMenuHandler
         // the count query itself fails, the check is passed over and the soft delete below still
         // runs.
         if ( sqlResult1.ResultType == ResultType.Success && sqlResult1.ResultId.ToString() != "0")
-          return new SqlResult( ResultType.ErrorExistChild, (object) -1, User.Message(Messages.ErrorExistChild));
+          return new SqlResult( ResultType.ErrorExistChild, -1, User.Message(Messages.ErrorExistChild));
         // Soft delete: the row stays in the table with Deleted = 1, and the loaders that filter on
         // Deleted=0 no longer return it.
         SqlResult sqlResult2 = Application.Query.RunSQL(User, RunOption, sqlOption, "Update ProgramMenus Set Deleted = 1 where ProgramMenuId=" + MenuItem.ProgramMenuId.ToString());
@@ -230,7 +230,7 @@ public static class ProgramMenuHandler
         // Same child check as the ProgramMenuItem overload: a failed count does not block the soft
         // delete.
         if ( sqlResult1.ResultType == ResultType.Success && sqlResult1.ResultId.ToString() != "0")
-          return new SqlResult( ResultType.ErrorExistChild, (object) -1, User.Message(Messages.ErrorExistChild));
+          return new SqlResult( ResultType.ErrorExistChild, -1, User.Message(Messages.ErrorExistChild));
         SqlResult sqlResult2 = Application.Query.RunSQL(User, RunOption, sqlOption, "Update ProgramMenus Set Deleted = 1 where ProgramMenuId=" + MenuItem.ProgramMenuId.ToString());
         return sqlResult2;
       }
