@@ -191,8 +191,7 @@ public static class ProgramMenuHandler
           return new SqlResult( ResultType.ErrorExistChild, -1, User.Message(Messages.ErrorExistChild));
         // Soft delete: the row stays in the table with Deleted = 1, and the loaders that filter on
         // Deleted=0 no longer return it.
-        SqlResult sqlResult2 = Application.Query.RunSQL(User, RunOption, sqlOption, "Update ProgramMenus Set Deleted = 1 where ProgramMenuId=" + MenuItem.ProgramMenuId.ToString());
-        return sqlResult2;
+        return Application.Query.RunSQL(User, RunOption, sqlOption, "Update ProgramMenus Set Deleted = 1 where ProgramMenuId=" + MenuItem.ProgramMenuId.ToString());
       }
     }
 
@@ -211,8 +210,7 @@ public static class ProgramMenuHandler
         // Only rows with UserId=0 are soft-deleted, and the conditions built above narrow this to
         // one program, menu type and platform; with a ProgramId of 5 the tail reads
         // and(ProgramId=5)and(MenuType=..)and(MenuPlatform=..).
-        SqlResult sqlResult = Application.Query.RunSQL(User, RunOption, sqlOption, "Update ProgramMenus set Deleted=1 where (UserId=0)" + stringBuilder.ToString());
-        return sqlResult;
+        return Application.Query.RunSQL(User, RunOption, sqlOption, "Update ProgramMenus set Deleted=1 where (UserId=0)" + stringBuilder.ToString());
       }
     }
 
@@ -231,8 +229,7 @@ public static class ProgramMenuHandler
         // delete.
         if ( sqlResult1.ResultType == ResultType.Success && sqlResult1.ResultId.ToString() != "0")
           return new SqlResult( ResultType.ErrorExistChild, -1, User.Message(Messages.ErrorExistChild));
-        SqlResult sqlResult2 = Application.Query.RunSQL(User, RunOption, sqlOption, "Update ProgramMenus Set Deleted = 1 where ProgramMenuId=" + MenuItem.ProgramMenuId.ToString());
-        return sqlResult2;
+        return Application.Query.RunSQL(User, RunOption, sqlOption, "Update ProgramMenus Set Deleted = 1 where ProgramMenuId=" + MenuItem.ProgramMenuId.ToString());
       }
     }
 
