@@ -751,8 +751,7 @@ public static class ObjectHandler
         {
             using (SqlOption Option = new SqlOption(SqlSource.Platform))
             {
-                bool _Return= Code.CheckBoolean(Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 ObjectLock from Objects where (ObjectId=" + ObjectId.ToString() + ")and(Deleted=0)", "ObjectLock").Result.ToString());
-                return _Return;
+                return Code.CheckBoolean(Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 ObjectLock from Objects where (ObjectId=" + ObjectId.ToString() + ")and(Deleted=0)", "ObjectLock").Result.ToString());
             }
         }
         else
@@ -767,8 +766,7 @@ public static class ObjectHandler
         {
             using (SqlOption Option = new SqlOption(SqlSource.Platform))
             {
-                int _Return= (int)Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 ProgramId from Objects where (ObjectId=" + ObjectId.ToString() + ")and(Deleted=0)", "ProgramId").ResultId;
-                return _Return;
+                return (int)Application.Query.ExecSQLScaler(User, RunOption, Option, "Select top 1 ProgramId from Objects where (ObjectId=" + ObjectId.ToString() + ")and(Deleted=0)", "ProgramId").ResultId;
             }
         }
         else
@@ -804,8 +802,7 @@ public static class ObjectHandler
         
             using (SqlOption Option = new SqlOption(SqlSource.Platform))
             {
-                string _Return= Application.Query.ExecSQLScaler(User, RunOption, Option, "select ObjectTypeName from ObjectTypes where (ObjectTypeId="+ObjectTypeId+")and(deleted=0)", "ObjectTypeName").Result.ToString();
-                return _Return;
+                return Application.Query.ExecSQLScaler(User, RunOption, Option, "select ObjectTypeName from ObjectTypes where (ObjectTypeId="+ObjectTypeId+")and(deleted=0)", "ObjectTypeName").Result.ToString();
             }
         
     }
