@@ -23,24 +23,21 @@ internal static class PageOption
                     {
                         Application.ShowProlog(User, RunOption, LogType.Error, ResultType.NotAccess, Titles.Warning, Messages.ErrorNotFindAccess, User.Title(Titles.Url) + ":" + RunOption.Page.Path(RunOption));
                         RunOption.Page.PageStatus = ResultType.NotAccess;
-                        ActionResult result = new ActionResult(ResultType.Success);
-                        return result;
+                        return new ActionResult(ResultType.Success);
                     }
                     //code 404
                     if (Action1[1] == "404")
                     {
                         Application.ShowProlog(User, RunOption, LogType.Error, ResultType.NotFindPage, Titles.Warning, Messages.ErrorFindPage, User.Title(Titles.Url) + ":" + RunOption.Page.Path(RunOption));
                         RunOption.Page.PageStatus = ResultType.NotFindPage;
-                        ActionResult result = new ActionResult(ResultType.Success);
-                        return result;
+                        return new ActionResult(ResultType.Success);
                     }
                     //code 405
                     if (Action1[1] == "405")
                     {
                         Application.ShowProlog(User, RunOption, LogType.Error, ResultType.NotAccess, Titles.Warning, Messages.ErrorNotFindAccess, User.Title(Titles.Url) + ":" + RunOption.Page.Path(RunOption));
                         RunOption.Page.PageStatus = ResultType.MethodNotAllowed;
-                        ActionResult result = new ActionResult(ResultType.Success);
-                        return result;
+                        return new ActionResult(ResultType.Success);
                     }
                     //code 200
                     if (Action1[1] == "200")
