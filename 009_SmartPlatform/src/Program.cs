@@ -369,8 +369,7 @@ public class HtmlSelectData : HtmlSelectBase
   /// </summary>
   public override JsonList Options()
   {
-    JsonList result = new JsonArray();
-    return result;
+    return new JsonArray();
   }
 
   protected override void Dispose(bool disposing)
@@ -615,8 +614,7 @@ public class AdvComponent : Disposable, ICompare<AdvComponent>
 
   public AdvDataRow ToData()
   {
-    AdvDataRow Data = new AdvDataRow();
-    return Data;
+    return new AdvDataRow();
   }
 
   internal Json ToJson(AdvUser User, RunOption RunOption)
@@ -666,8 +664,7 @@ public class AdvComponent : Disposable, ICompare<AdvComponent>
 
   public AdvCompare Equals(AdvComponent other)
   {
-    AdvCompare test = new AdvCompare(this, other);
-    return test;
+    return new AdvCompare(this, other);
   }
 }
 
