@@ -211,8 +211,7 @@ public static class ObjectOptionHandler
     } 
     public static SqlResult SaveObjectOptionFunction(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        SqlResult Result = new SqlResult();
-        return Result;
+        return new SqlResult();
     }    
     public static SqlResult Delete(AdvUser User, RunOption RunOption, int ObjectOptionId)
     {

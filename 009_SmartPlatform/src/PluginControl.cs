@@ -72,7 +72,6 @@ public static class PluginControl
     }
     public static SqlResult Install(AdvUser User, RunOption RunOption, string InstallAddress)
     {
-        SqlResult Result = new SqlResult();
-        return Result;
+        return new SqlResult();
     }
 }
