@@ -64,11 +64,10 @@ public static class Rewriting
                         buNew.Title = new AdvObjectPart(User.Title(Titles.Refresh));
                         buNew.Image = new AdvObjectImage("Refresh.png");
 
-                        ActionResult w = UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.ManageRewriting),
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.ManageRewriting),
                         ElementCompiler.Compile(User, RunOption, DrawItem, RunOption.DrawOption, BaseDetail),
                         "Rewriting", "", "",
                         Page_Link: ToolItem, BaseDetail: BaseDetail);
-                        return w;
                     }
 
                 }
