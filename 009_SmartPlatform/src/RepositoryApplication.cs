@@ -541,8 +541,7 @@ public static class RepositoryApplication
                 model.ModelHash = Code.Md5(Tablejson.ToString());
             }
 
-            DataModelSyncs Result =  DataModelChecker.Check(User, RunOption, serverModels, clientModels);
-            return Result;
+            return DataModelChecker.Check(User, RunOption, serverModels, clientModels);
         }
     }
     /// <summary>

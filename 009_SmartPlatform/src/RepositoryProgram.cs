@@ -581,8 +581,7 @@ public static class RepositoryProgram
                     Model.ModelHash = Code.Md5(Json.ToString());
                 }
 
-                var Result = DataModelChecker.Check(User, RunOption, CurrentDataModels, ProgramModels);
-                return Result;
+                return DataModelChecker.Check(User, RunOption, CurrentDataModels, ProgramModels);
             }
         }
     }

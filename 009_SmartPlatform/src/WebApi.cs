@@ -233,8 +233,7 @@ internal static class WebApi
 
                 using (var Run = new RunOption(RunOption, Program, SourceApi, ActType.Action, RunOption.Variable))
                 {
-                    var Result = Application.OnWebService.Invoke(User, Run, WebServiceDetail);
-                    return Result;
+                    return Application.OnWebService.Invoke(User, Run, WebServiceDetail);
                 }
             }
         }
