@@ -683,7 +683,7 @@ public static class ListFunction
                         // row, next to the column fields.
                         if (DataRow[index] != null && DataRow[index] is AdvDataRow)
                         {
-                            AdvDataRow c = (AdvDataRow)(object)DataRow[index];
+                            AdvDataRow c = (AdvDataRow)DataRow[index];
                             foreach (string Key in c.Columns)
                             {
                                 ColumnRow.Add(Key, c[Key]);
@@ -707,7 +707,7 @@ public static class ListFunction
                         ColumnRow.Add("ColumnTitle", DataRow[index]);
                         if (DataRow[index] != null && DataRow[index] is AdvDataRow)
                         {
-                            AdvDataRow c = (AdvDataRow)(object)DataRow[index];
+                            AdvDataRow c = (AdvDataRow)DataRow[index];
                             foreach (string Key in c.Columns)
                             {
                                 ColumnRow.Add(Key, c[Key]);

@@ -523,7 +523,7 @@ internal static class PlatformAccount {
         string action = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(Application.DefaultUserUrl, "/run/"));
         using (AdvData query = UserHandler.Note(User, RunOption, UserNoteType.Unknown, action)) {
             if (query.Read()) {
-                string Url = ((object)query["NoteText"]).ToString();
+                string Url = query["NoteText"].ToString();
                 using (JsonList param = new JsonArray(BaseDetail.GetList())) {
                     try {
                         Url = Code.ParserUrl(Url, out JsonList urlParameters).Replace("//", "/");

@@ -101,11 +101,11 @@ internal static class ServiceDashboard
                     {
                         CurrentJson.Add("PageType", "ServicePage");
                         CurrentJson.Add("PageTitle", sData["BoardTitle"].ToString());
-                        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != HelpType.None)
+                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActHelpType != HelpType.None)
                         {
                             CurrentJson.Add("PageHelp", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption, false), "/help/"));
                         }
-                        if ((object)RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != BoardingType.None)
+                        if (RunOption.ActionItem != null && RunOption.ActionItem.ActBoardingType != BoardingType.None)
                         {
                             CurrentJson.Add("PageBoarding", UltraUrl.Combine(RunOption.Object.GetObjectUrl(RunOption, false), "/boarding/"));
                         }

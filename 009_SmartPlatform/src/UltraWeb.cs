@@ -53,11 +53,11 @@ public static class UltraWeb
             {
                 string _ObjectName = "";
                 // ObjectName wins over act when both are present.
-                if ((object)BaseDetail["ObjectName"] != null)
+                if (BaseDetail["ObjectName"] != null)
                 {
                     _ObjectName = BaseDetail["ObjectName"].ToString();
                 }
-                else if ((object)BaseDetail["act"] != null)
+                else if (BaseDetail["act"] != null)
                 {
                     _ObjectName = BaseDetail["act"].ToString();
                 }
