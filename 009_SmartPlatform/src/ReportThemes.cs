@@ -68,9 +68,9 @@ public class ReportThemes : Disposable
             if (RunOption.CheckAttribute(ItemAttribute._ReportTheme))
                 Theme = RunOption.GetAttribute(ItemAttribute._ReportTheme);
 
-            // Object theme mode 4 with a named theme takes its report templates from the shared
-            // theme folder, not the user's admin themes.
-            if ((int)RunOption.Object.ObjectThemes == 4 && !string.IsNullOrEmpty(RunOption.Object.ObjectTheme))
+            // Object theme mode CustomThemes with a named theme takes its report templates from
+            // the shared theme folder, not the user's admin themes.
+            if (RunOption.Object.ObjectThemes == (int)ThemesType.CustomThemes && !string.IsNullOrEmpty(RunOption.Object.ObjectTheme))
                 ReportThemes = Application.DefaultThemesUrl + RunOption.Object.ObjectTheme + "/";
         }
 
