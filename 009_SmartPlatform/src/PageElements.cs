@@ -252,7 +252,7 @@ public class HtmlTable : ComponentElement
     public override JsonList ToJson(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
         JsonList _Cell = new JsonArray();
-        _Cell.Add("Type", ((int)Item.ElementId).ToString());
+        _Cell.Add("Type", Item.ElementId.ToString());
         _Cell.Add("Title", Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
         _Cell.Add("Width", Item.ItemWidth.ToString());
         _Cell.Add("Style", Item.Style.ToString());
@@ -293,7 +293,7 @@ public class HtmlTable : ComponentElement
                         _Item.Class.Append("sp-icon-small");
                         break;
                 }
-                using (ComponentElement _ItemControl = (ComponentElement)Elements.getById((int)_Item.ElementId))
+                using (ComponentElement _ItemControl = (ComponentElement)Elements.getById(_Item.ElementId))
                 {
                     if (_ItemControl != null)
                     {
