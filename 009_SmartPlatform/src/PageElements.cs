@@ -263,32 +263,32 @@ public class HtmlTable : ComponentElement
             {
                 // Column element ids are rewritten on the child items themselves, not on copies,
                 // so anything reading these items after the export sees the new ids and values.
-                // Ids 1, 2, 5, 8 and 9 become 0; columns are skipped whenever no element is
-                // registered for the resulting id.
+                // Text box, select, text area, date picker and time picker columns become labels;
+                // columns are skipped whenever no element is registered for the resulting id.
                 switch (_Item.ElementId)
                 {
-                    case 1:
-                    case 2:
-                    case 5:
-                    case 8:
-                    case 9:
-                        _Item.ElementId = 0;
+                    case (int)ComponentType.TextBox:
+                    case (int)ComponentType.Select:
+                    case (int)ComponentType.TextArea:
+                    case (int)ComponentType.DatePicker:
+                    case (int)ComponentType.TimePicker:
+                        _Item.ElementId = (int)ComponentType.Label;
                         break;
-                    // Ids 3 and 4 are exported as an image column. Its value is a short code that
-                    // picks the Checked or unChecked icon from the column's field.
-                    case 3:
-                        _Item.ElementId = 12;
+                    // Check box and radio columns are exported as an image column. Its value is a
+                    // short code that picks the Checked or unChecked icon from the column's field.
+                    case (int)ComponentType.CheckBox:
+                        _Item.ElementId = (int)ComponentType.Image;
                         _Item.Value = new ActionResult("/themes/base/images/[if(" + _Item.ItemName + ",Checked,unChecked)].png");
                         _Item.Class.Append("sp-icon-small");
                         break;
-                    case 4:
-                        _Item.ElementId = 12;
+                    case (int)ComponentType.Radio:
+                        _Item.ElementId = (int)ComponentType.Image;
                         _Item.Value = new ActionResult("/themes/base/images/[if(" + _Item.ItemName + ",Checked,unChecked)].png");
                         _Item.Class.Append("sp-icon-small");
                         break;
                     // Image columns keep their id but take a short code that renders the field as
                     // an image.
-                    case 12:
+                    case (int)ComponentType.Image:
                         _Item.Value = new ActionResult("[image(" + _Item.ItemName + ")]");
                         _Item.Class.Append("sp-icon-small");
                         break;
