@@ -149,7 +149,7 @@ public static class ObjectControl {
 							sTitle=User.Language.GetString(sTitle);
 						}
 						AdvObjectItem oItem1=oItems.Items.Add(oItem.ObjectMenuId,oItem.MenuName);
-						oItem1.ElementId=39;
+						oItem1.ElementId=(int)ComponentType.Menu;
 						oItem1.Title=new AdvObjectPart(sTitle);
 						oItem1.Image=new AdvObjectImage(sImage);
 						oItem1.AddAttribute(ItemAttribute.Type,HtmlMenuType.PopDownButton);

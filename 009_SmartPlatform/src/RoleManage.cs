@@ -47,19 +47,18 @@ public static class RoleManage
         using (AdvObjectItem TabList = new AdvObjectItem("TabList", ComponentType.TabList))
         {
             TabList.Class.Append("sp-section");
-            // 24 and 26 are framework element ids used as given.
-            TabList.ElementId = 24;
+            TabList.ElementId = (int)ComponentType.TabList;
             TabList.Items = new AdvObjectItems();
             AdvObjectItem Tab = TabList.Items.Add("Objects", ComponentType.Label);
             Tab.Title = new AdvObjectPart(User.Title(Titles.Objects));
-            Tab.ElementId = 26;
+            Tab.ElementId = (int)ComponentType.Tab;
             Tab.Action = User.CreateUrl(RunOption, "/admin/Permission/objects/");
             // The Objects tab content comes from SummaryRole, which currently returns an empty
             // success result.
             Tab.Value = new ActionResult(SummaryRole(User, RunOption, BaseDetail).ToString());
             Tab = TabList.Items.Add("Users", ComponentType.Label);
             Tab.Title = new AdvObjectPart(User.Title(Titles.Users));
-            Tab.ElementId = 26;
+            Tab.ElementId = (int)ComponentType.Tab;
             Tab.Action = User.CreateUrl(RunOption, "/admin/Permission/users/");
             using (AdvObjectItem toolbar = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
             {
