@@ -121,7 +121,7 @@ static class ObjectDetailCompiler
             {
                 string CurrentBaseItemName = MyItem.FieldName;
                 //زمانی که آبجکت آیتم ، یک کپچا می باشد باید ابتدا بلافاصله اعتبار آن بررسی شود
-                if (MyItem.ElementId == 11)
+                if (MyItem.ElementId == (int)ComponentType.Captcha)
                 {
                     ActionMessage Resultt;
                     // On a failed captcha the message is returned twice, as plain text and as a
@@ -136,9 +136,9 @@ static class ObjectDetailCompiler
                         return new ActionResult(Resultt.ToString() + JavaScript.ShowNotice(LogType.Warn, User.Title(Titles.Warning), Resultt.ToString(), ""));
                     }
                 }
-                else if (MyItem.ElementId == 20)
+                else if (MyItem.ElementId == (int)ComponentType.Custom)
                 {
-                    // Element 20 is filled server-side by compiling its value against BaseDetail.
+                    // A Custom element is filled server-side by compiling its value against BaseDetail.
                     // It is stored back under its field name so that validation and any later
                     // short code see the computed value.
                     string BaseValue = ShortCodes.Compile(User, RunOption, MyItem.Value, null, BaseDetail).ToString();
@@ -158,11 +158,11 @@ static class ObjectDetailCompiler
         {
             if (Items != null && Items.Count > 0)
             {
-                // Items are flattened so nested items are validated too. Only value items with a
-                // non-zero element id contribute fields to the save.
+                // Items are flattened so nested items are validated too. Only value items that are
+                // not labels contribute fields to the save.
                 foreach (AdvObjectItem MyItem in ObjectItemHandler.ToFlat(Items))
                 {
-                    if (MyItem.ItemMatter == (int)InputMatter.Data && MyItem.ElementId != 0)
+                    if (MyItem.ItemMatter == (int)InputMatter.Data && MyItem.ElementId != (int)ComponentType.Label)
                     {
                         Validate.Add(ElementCompiler.Validate(User, RunOption, MyItem, RunOption.DrawOption, null, BaseDetail));
                     }

@@ -26,7 +26,7 @@ public class ServiceInput : Disposable
         }
 
         String MyValue = "";
-        if (ObjectItem.ItemIsHidden && ObjectItem.ElementId == 1)
+        if (ObjectItem.ItemIsHidden && ObjectItem.ElementId == (int)ComponentType.TextBox)
         {
             MyValue = ObjectItem.Value.ToString().Trim();
         }
@@ -57,7 +57,7 @@ public class ServiceInput : Disposable
             {
                 BaseData = ValueDetail[ObjectItem.FieldName].ToString();
             }
-            if (ObjectItem.ElementId == 20)
+            if (ObjectItem.ElementId == (int)ComponentType.Custom)
             {
                 BaseData = ShortCodes.Compile(User, RunOption, ObjectItem.Value, null, ValueDetail).ToString();
             }

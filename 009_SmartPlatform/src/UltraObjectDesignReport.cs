@@ -384,13 +384,13 @@ internal static class UltraObjectDesignReport
                         DivTag.Style = new HtmlStyle(Style);
                         if (ObjectItem != null)
                         {
-                            if (ObjectItem.ElementId == 0)
+                            if (ObjectItem.ElementId == (int)ComponentType.Label)
                             {
                                 HtmlTag BodyTag = DivTag.Add("body", "print-body");
                                 BodyTag.Class.Append("sp-print-body");
                                 BodyTag.InnerHtml.Append(ObjectItem.ItemDefault);
                             }
-                            else if (ObjectItem.ElementId == 12)
+                            else if (ObjectItem.ElementId == (int)ComponentType.Image)
                             {
                                 HtmlTag BodyTag = DivTag.Add("img", "img");
                                 BodyTag.Class.Append("sp-print-body");

@@ -346,8 +346,8 @@ public static class UltraPage
                 AdvDataRow Row = new AdvDataRow();
                 Row.Add("LinkId", Item.Id);
                 Row.Add("LinkName", Item.ItemName);
-                // Element id 20 is labelled "custom"; every other element id is labelled "button".
-                if (Item.ElementId == 20)
+                // A Custom element is labelled "custom"; every other element is labelled "button".
+                if (Item.ElementId == (int)ComponentType.Custom)
                 {
                     Row.Add("LinkKind", "custom");
                 }
