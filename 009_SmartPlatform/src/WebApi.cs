@@ -62,30 +62,30 @@ internal static class WebApi
                     Item.Title = new AdvObjectPart(User.Title(Titles.Preview));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/preview/" + User.Program(RunOption).ProgramName + "/");
                     Item.Image = new AdvObjectImage("WebApp.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Log));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Logs/");
                     Item.Image = new AdvObjectImage("Logs.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Import));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Import/");
                     Item.Image = new AdvObjectImage("Import.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Objects));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Objects/");
                     Item.Image = new AdvObjectImage("Object.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("", User.Program(RunOption).ProgramName + "/", User.Title(Titles.Setting));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/setting/");
                     Item.Image = new AdvObjectImage("Setting.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Result.Append(ElementCompiler.Compile(User, RunOption, PageItem, RunOption.DrawOption, null, BaseDetail));
                 }
@@ -104,19 +104,19 @@ internal static class WebApi
                     Item.Title = new AdvObjectPart(User.Title(Titles.Upgrade));
                     Item.Image = new AdvObjectImage("Upgrade.png");
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Upgrade/");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("Run", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Run));
                     Item.Image = new AdvObjectImage("execute.png");
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/run/");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("ReRun", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Run));
                     Item.Image = new AdvObjectImage("execute.png");
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/ReRun/");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Result.Append(ElementCompiler.Compile(User, RunOption, PageItem, RunOption.DrawOption, null, BaseDetail));
                 }
