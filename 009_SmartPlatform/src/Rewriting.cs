@@ -330,7 +330,7 @@ public static class Rewriting
                 Messages.ErrorNotDeleteAccess, BaseUrl,
                 BaseUrl + "/delete/", BaseDetail);
         }
-        ActionResult ppp;
+        ActionResult Result;
         if (BaseDetail["Confirm"] != null)
         {
             if (BaseDetail["Confirm"].ToString() != "")
@@ -343,7 +343,7 @@ public static class Rewriting
                 {
                     User.Business(RunOption).Query().RunSQL(User, RunOption, option, "Update Rewritings Set Deleted = 1 " +
                                  " where RewritingId=" + RewritingId.ToString());
-                    ppp = new ActionResult(User.Message(Messages.SuccessDelete)+ JavaScript.ShowScript("ShowRewriting('divRewriting');")?.ToString());
+                    Result = new ActionResult(User.Message(Messages.SuccessDelete)+ JavaScript.ShowScript("ShowRewriting('divRewriting');")?.ToString());
                 }
             }
             else
@@ -356,7 +356,7 @@ public static class Rewriting
             return JavaScript.ShowConfirm("/admin/Rewriting/Delete/?Confirm=True&RewritingId=" + BaseDetail["RewritingId"].ToString());
         }
 
-        return ppp;
+        return Result;
     }
 
     private static ActionResult Refresh(AdvUser User, RunOption RunOption, DetailList BaseDetail)
