@@ -171,19 +171,19 @@ public class UltraObjects : Disposable
 						{
 							// Each visible object becomes an entry holding its name and the title
 							// translated for the user's language.
-							JsonItem aa = List.Add(Item.ObjectName, Item.ObjectName);
-							aa.Items = new JsonArray();
-							aa.Items.Add("ObjectName", Item.ObjectName);
-							aa.Items.Add("ObjectTitle", User.Language.GetString(Item.ObjectName));
+							JsonItem Entry = List.Add(Item.ObjectName, Item.ObjectName);
+							Entry.Items = new JsonArray();
+							Entry.Items.Add("ObjectName", Item.ObjectName);
+							Entry.Items.Add("ObjectTitle", User.Language.GetString(Item.ObjectName));
 						}
 					}
 				}
 				else
 				{
-					JsonItem aa = List.Add(Item.ObjectName, Item.ObjectName);
-					aa.Items = new JsonArray();
-					aa.Items.Add("ObjectName", Item.ObjectName);
-					aa.Items.Add("ObjectTitle", User.Language.GetString(Item.ObjectName));
+					JsonItem Entry = List.Add(Item.ObjectName, Item.ObjectName);
+					Entry.Items = new JsonArray();
+					Entry.Items.Add("ObjectName", Item.ObjectName);
+					Entry.Items.Add("ObjectTitle", User.Language.GetString(Item.ObjectName));
 				}
 			}
 		}
