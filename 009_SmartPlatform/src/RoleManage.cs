@@ -63,10 +63,10 @@ public static class RoleManage
             using (AdvObjectItem toolbar = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
             {
                 toolbar.Items = new AdvObjectItems();
-                AdvObjectItem ii = toolbar.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-                ii.Action = User.CreateUrl(RunOption, "/admin/user/");
-                ii.Title = new AdvObjectPart(User.Title(Titles.Back));
-                ii.Image = new AdvObjectImage("Back.png");
+                AdvObjectItem BackButton = toolbar.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
+                BackButton.Action = User.CreateUrl(RunOption, "/admin/user/");
+                BackButton.Title = new AdvObjectPart(User.Title(Titles.Back));
+                BackButton.Image = new AdvObjectImage("Back.png");
                 return UltraPage.ShowPage(User, RunOption, "/admin/Permission/", User.Title(Titles.Permission), ElementCompiler.Compile(User, RunOption, TabList, RunOption.DrawOption, BaseDetail), "Permission", "/admin/Permission/setting/", "", toolbar, BaseDetail);
             }
         }
