@@ -28,87 +28,87 @@ public static class ImageController
 		{
 			business.RequestCount.SpecialImageRequest++;
 		}
-		string text = RunOption.Page.Path(RunOption);
-		string text2 = text.Substring(User.GetUrl(RunOption, Application.DefaultImageUrl).Length);
-		string filename = text2;
+		string RequestPath = RunOption.Page.Path(RunOption);
+		string ImagePath = RequestPath.Substring(User.GetUrl(RunOption, Application.DefaultImageUrl).Length);
+		string filename = ImagePath;
 
-		if (text2.LastIndexOf('/') != -1)
+		if (ImagePath.LastIndexOf('/') != -1)
 		{
-			filename = text2.Substring(text2.LastIndexOf('/') + 1);
-			text2 = text2.Substring(0, text2.LastIndexOf('/'));
+			filename = ImagePath.Substring(ImagePath.LastIndexOf('/') + 1);
+			ImagePath = ImagePath.Substring(0, ImagePath.LastIndexOf('/'));
 		}
 
-		string text3;
-		if (text2.Contains("/"))
+		string SizeFolder;
+		if (ImagePath.Contains("/"))
 		{
-			text3 = text2.Substring(text2.LastIndexOf('/') + 1).ToLower();
-			text2 = text2.Substring(0, text2.LastIndexOf('/'));
+			SizeFolder = ImagePath.Substring(ImagePath.LastIndexOf('/') + 1).ToLower();
+			ImagePath = ImagePath.Substring(0, ImagePath.LastIndexOf('/'));
 		}
 		else
 		{
-			text3 = text2.ToLower();
-			text2 = "";
+			SizeFolder = ImagePath.ToLower();
+			ImagePath = "";
 		}
 		string defaultFilesUrl = Application.DefaultFilesUrl;
 		int Width = 0;
 		int Height = 0;
-		if (!string.IsNullOrEmpty(text3))
+		if (!string.IsNullOrEmpty(SizeFolder))
 		{
-			if (text3.StartsWith("t-"))
+			if (SizeFolder.StartsWith("t-"))
 			{
 				defaultFilesUrl = Application.DefaultThemesUrl;
-				text3 = Code.ReplaceFirst(text3, "t-", string.Empty);
+				SizeFolder = Code.ReplaceFirst(SizeFolder, "t-", string.Empty);
 			}
-			else if (text3.StartsWith("s-"))
+			else if (SizeFolder.StartsWith("s-"))
 			{
 				defaultFilesUrl = Application.DefaultSecureUrl;
-				text3 = Code.ReplaceFirst(text3, "s-", string.Empty);
+				SizeFolder = Code.ReplaceFirst(SizeFolder, "s-", string.Empty);
 			}
-			if (text3.Contains("-"))
+			if (SizeFolder.Contains("-"))
 			{
-				int.TryParse(text3.Substring(0, text3.IndexOf("-")), out Width);
-				int.TryParse(text3.Substring(text3.IndexOf("-") + 1), out Height);
+				int.TryParse(SizeFolder.Substring(0, SizeFolder.IndexOf("-")), out Width);
+				int.TryParse(SizeFolder.Substring(SizeFolder.IndexOf("-") + 1), out Height);
 			}
 			else
 			{
-				int.TryParse(text3, out Width);
+				int.TryParse(SizeFolder, out Width);
 			}
 		}
 		try
 		{
 			if (Width == 0)
 			{
-				text2 = (defaultFilesUrl + text2 + "/" + text3 + "/" + filename).Replace("//", "/");
+				ImagePath = (defaultFilesUrl + ImagePath + "/" + SizeFolder + "/" + filename).Replace("//", "/");
 
-				if (business != null && !business.Files.Exists(User, RunOption, text2))
+				if (business != null && !business.Files.Exists(User, RunOption, ImagePath))
 				{
-					text2 = Application.NoImageAddress;
+					ImagePath = Application.NoImageAddress;
 				}
 			}
 			else
 			{
-				text2 = (defaultFilesUrl + text2 + "/" + filename).Replace("//", "/");
-				if (business != null && !business.Files.Exists(User, RunOption, text2))
+				ImagePath = (defaultFilesUrl + ImagePath + "/" + filename).Replace("//", "/");
+				if (business != null && !business.Files.Exists(User, RunOption, ImagePath))
 				{
-					text2 = Application.NoImageAddress;
+					ImagePath = Application.NoImageAddress;
 				}
 			}
 			DateTime lastWriteTime = default(DateTime);
 			System.Drawing.Image image = null;
 			try
 			{
-				if (business != null && business.Files.Exists(User, RunOption, text2))
+				if (business != null && business.Files.Exists(User, RunOption, ImagePath))
 				{
-					FileInfo fileInfo = new FileInfo(business.Files.MapPath(User, text2));
+					FileInfo fileInfo = new FileInfo(business.Files.MapPath(User, ImagePath));
 					if (fileInfo != null)
 					{
 						lastWriteTime = fileInfo.LastWriteTime;
 					}
-					image = AdvImage.OpenFile(User, RunOption, business.Files, text2);
+					image = AdvImage.OpenFile(User, RunOption, business.Files, ImagePath);
 				}
 				if (image == null)
 				{
-					text2 = Application.NoImageAddress;
+					ImagePath = Application.NoImageAddress;
 					image = AdvImage.OpenFile(User, RunOption, business.Files, Application.NoImageAddress);
 				}
 				if (image != null)
@@ -144,7 +144,7 @@ public static class ImageController
 					}
 					ImageFormat imageFormat = ImageFormat.Jpeg;
 					string contentType = "image/jpeg";
-					string extension = Code.GetExtension(text2);
+					string extension = Code.GetExtension(ImagePath);
 					switch (extension)
 					{
 						case ".gif":
@@ -173,7 +173,7 @@ public static class ImageController
 							using (WebP web = new WebP())
 							{
 								var ms = new ActionResult(ResultType.Success, web.EncodeLossy((Bitmap)image2, 75));
-								if (text2 != Application.NoImageAddress)
+								if (ImagePath != Application.NoImageAddress)
 								{
 									Application.CachePage(RunOption.Page.Context, CacheType.Day, ms, lastWriteTime, 720);
 								}
@@ -187,7 +187,7 @@ public static class ImageController
 								image2.Save(memoryStream, imageFormat);
 
 								var ms = new ActionResult(ResultType.Success, memoryStream.ToArray());
-								if (text2 != Application.NoImageAddress)
+								if (ImagePath != Application.NoImageAddress)
 								{
 									Application.CachePage(RunOption.Page.Context, CacheType.Day, ms, lastWriteTime, 720);
 								}
@@ -214,7 +214,7 @@ public static class ImageController
 						advCanvas.Color = System.Drawing.Color.Red;
 						advCanvas.DrawText(User, Width / 3, Height / 3, "IMAGE NOT FOUND");
 
-						string extension = Code.GetExtension(text2);
+						string extension = Code.GetExtension(ImagePath);
 						switch (extension)
 						{
 							case ".bmp":
@@ -253,7 +253,7 @@ public static class ImageController
 		}
 		catch (Exception ex)
 		{
-			Application.Savelog(User, RunOption, LogType.Error, ResultType.ErrorUnkonow, Titles.ImageController, Messages.ErrorInParser, text2 + ":" + text + ex.Message);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.ErrorUnkonow, Titles.ImageController, Messages.ErrorInParser, ImagePath + ":" + RequestPath + ex.Message);
 			return new ActionResult(ResultType.InternalServerError, "error in image");
 		}
 	}
