@@ -219,11 +219,11 @@ internal static class UltraObjectRegister
         {
             return _ResultLoadAndAction;
         }
-        ActionMessage message0;
+        ActionMessage CheckMessage;
         switch (_LoadAction)
         {
             case "check":
-                if (CheckProfile(User, RunOption, BaseDetail, _LoginType, out message0))
+                if (CheckProfile(User, RunOption, BaseDetail, _LoginType, out CheckMessage))
                 {
                     return new ActionResult("OK");
                 }
@@ -289,7 +289,7 @@ internal static class UltraObjectRegister
                     return UltraPage.Show(User, RunOption, Object, _PageValue, BaseDetail);
                 }
         }
-        return new ActionResult(message0.ResultType, message0.Note.ToString());
+        return new ActionResult(CheckMessage.ResultType, CheckMessage.Note.ToString());
     }
     public static ActionResult FormProfile(AdvUser User, RunOption RunOption, Parameters BaseDetail, string _LoginType)
     {
