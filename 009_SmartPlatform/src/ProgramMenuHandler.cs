@@ -88,9 +88,9 @@ public static class ProgramMenuHandler
                 // items.
                 if (int.TryParse(advDataRow[ "ProgramMenuId"].ToString(), out result))
                 {
-                  AdvData advData1 = ProgramMenuHandler.LoadByParent(User, RunOption, result.ToString());
-                  if (advData1 != null)
-                    advDataRow.Detail = advData1.Table;
+                  AdvData Children = ProgramMenuHandler.LoadByParent(User, RunOption, result.ToString());
+                  if (Children != null)
+                    advDataRow.Detail = Children.Table;
                 }
               }
             }
@@ -183,11 +183,11 @@ public static class ProgramMenuHandler
     {
       using (SqlOption sqlOption = new SqlOption(SqlSource.Platform))
       {
-        SqlResult sqlResult1 = Application.Query.ExecSQLScaler(User, RunOption, sqlOption, "Select count(1)as ACount From ProgramMenus where (ParentId=" +  MenuItem.ProgramMenuId.ToString() + ")and(Deleted=0)", "ACount");
+        SqlResult ChildCount = Application.Query.ExecSQLScaler(User, RunOption, sqlOption, "Select count(1)as ACount From ProgramMenus where (ParentId=" +  MenuItem.ProgramMenuId.ToString() + ")and(Deleted=0)", "ACount");
         // Deletion is refused while any non-deleted row still names this item as its parent; if
         // the count query itself fails, the check is passed over and the soft delete below still
         // runs.
-        if ( sqlResult1.ResultType == ResultType.Success && sqlResult1.ResultId.ToString() != "0")
+        if ( ChildCount.ResultType == ResultType.Success && ChildCount.ResultId.ToString() != "0")
           return new SqlResult( ResultType.ErrorExistChild, -1, User.Message(Messages.ErrorExistChild));
         // Soft delete: the row stays in the table with Deleted = 1, and the loaders that filter on
         // Deleted=0 no longer return it.
@@ -224,10 +224,10 @@ public static class ProgramMenuHandler
     {
       using (SqlOption sqlOption = new SqlOption(SqlSource.Platform))
       {
-        SqlResult sqlResult1 = Application.Query.ExecSQLScaler(User, RunOption, sqlOption, "Select count(1)as ACount From ProgramMenus where (ParentId=" + MenuItem.ProgramMenuId.ToString() + ")and(Deleted=0)", "ACount");
+        SqlResult ChildCount = Application.Query.ExecSQLScaler(User, RunOption, sqlOption, "Select count(1)as ACount From ProgramMenus where (ParentId=" + MenuItem.ProgramMenuId.ToString() + ")and(Deleted=0)", "ACount");
         // Same child check as the ProgramMenuItem overload: a failed count does not block the soft
         // delete.
-        if ( sqlResult1.ResultType == ResultType.Success && sqlResult1.ResultId.ToString() != "0")
+        if ( ChildCount.ResultType == ResultType.Success && ChildCount.ResultId.ToString() != "0")
           return new SqlResult( ResultType.ErrorExistChild, -1, User.Message(Messages.ErrorExistChild));
         return Application.Query.RunSQL(User, RunOption, sqlOption, "Update ProgramMenus Set Deleted = 1 where ProgramMenuId=" + MenuItem.ProgramMenuId.ToString());
       }
