@@ -502,25 +502,25 @@ internal static class PlatformManage
                 // labelled "Hidden".
                 DefaultView.Action = new("not(bool(Hidden))");
                 DefaultView.Title.Items = new();
-                AdvObjectItem A1 = DefaultView.Title.Items.Add("TrueIcon", ComponentType.Icon);
-                A1.Image = new("[BoolImage(true,20)]");
-                AdvObjectItem A2 = DefaultView.Title.Items.Add("TrueIcon", ComponentType.Button, HtmlButtonType.Ultra);
-                A2.Class.Append("sp-btn-visible");
-                A2.Title = new(User.Title(Titles.Visible));
+                AdvObjectItem VisibleIcon = DefaultView.Title.Items.Add("TrueIcon", ComponentType.Icon);
+                VisibleIcon.Image = new("[BoolImage(true,20)]");
+                AdvObjectItem VisibleButton = DefaultView.Title.Items.Add("TrueIcon", ComponentType.Button, HtmlButtonType.Ultra);
+                VisibleButton.Class.Append("sp-btn-visible");
+                VisibleButton.Title = new(User.Title(Titles.Visible));
                 // Both buttons send Type=Hidden, and SaveObjectSettings writes "false" for every
                 // Type other than "visible".
-                A2.Action = User.CreateUrl(RunOption, BaseUrl + "object/save/?Type=Hidden&ObjectName=[ObjectName]");
+                VisibleButton.Action = User.CreateUrl(RunOption, BaseUrl + "object/save/?Type=Hidden&ObjectName=[ObjectName]");
                 // The Run type runs the save request and shows the returned notice without leaving
                 // the page.
-                A2.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
+                VisibleButton.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                 DefaultView.Footer.Items = new();
-                AdvObjectItem A3 = DefaultView.Footer.Items.Add("FalseIcon", ComponentType.Icon);
-                A3.Image = new("[BoolImage(false,20)]");
-                AdvObjectItem A4 = DefaultView.Footer.Items.Add("FalseButton", ComponentType.Button, HtmlButtonType.Ultra);
-                A4.Class.Append("sp-btn-hidden");
-                A4.Title = new(User.Title(Titles.Hidden));
-                A4.Action = new("\"" + BaseUrl + "object/save/?Type=Hidden&ObjectName=[ObjectName]");
-                A4.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
+                AdvObjectItem HiddenIcon = DefaultView.Footer.Items.Add("FalseIcon", ComponentType.Icon);
+                HiddenIcon.Image = new("[BoolImage(false,20)]");
+                AdvObjectItem HiddenButton = DefaultView.Footer.Items.Add("FalseButton", ComponentType.Button, HtmlButtonType.Ultra);
+                HiddenButton.Class.Append("sp-btn-hidden");
+                HiddenButton.Title = new(User.Title(Titles.Hidden));
+                HiddenButton.Action = new("\"" + BaseUrl + "object/save/?Type=Hidden&ObjectName=[ObjectName]");
+                HiddenButton.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
                 JavaResult.Append(ElementCompiler.Compile(User, RunOption, Board, RunOption.DrawOption, BaseDetail));
             }
             #endregion
