@@ -582,8 +582,8 @@ internal static class PlatformManage
             // such as RegKey, SecurityType, Languages and ProgramName do not pass this check.
             if (BaseDetail[i].DetailName.StartsWith("app", StringComparison.OrdinalIgnoreCase))
             {
-                SqlResult A = SettingControl.SaveSetting(User, RunOption, BaseDetail[i].DetailName, BaseDetail[i].ToString(), true);
-                if (A.ResultType == ResultType.Success)
+                SqlResult SaveResult = SettingControl.SaveSetting(User, RunOption, BaseDetail[i].DetailName, BaseDetail[i].ToString(), true);
+                if (SaveResult.ResultType == ResultType.Success)
                     SaveCount++;
                 else
                     ErrorCount++;
