@@ -53,8 +53,8 @@ public static class PermissionManage
         // Writes the resolved id back so later handlers read the same program, replacing any value
         // sent by the client.
         BaseDetail.AddReplace("ProgramId", ProgramId.ToString(), FieldType.nvarchar);
-        string A = Code.GetActionType(User, RunOption, BaseDetail, PermissionManage.BaseUrl);
-        switch (A)
+        string ActionName = Code.GetActionType(User, RunOption, BaseDetail, PermissionManage.BaseUrl);
+        switch (ActionName)
         {
             // An empty, "show" or "group" action falls through to the full page below. Any
             // unlisted action also falls through.

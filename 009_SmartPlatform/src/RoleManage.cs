@@ -35,8 +35,8 @@ public static class RoleManage
         BaseDetail.AddReplace("ProgramId", ProgramId.ToString(), FieldType.nvarchar);
         // Sub-actions are parsed against the permission base URL, not /admin/Role/. The switch
         // below acts on none of them, so every request shows the same tab page.
-        string A = Code.GetActionType(User, RunOption, BaseDetail, "/admin/Permission/");
-        switch (A)
+        string ActionName = Code.GetActionType(User, RunOption, BaseDetail, "/admin/Permission/");
+        switch (ActionName)
         {
             case "":
             case "show":
