@@ -90,17 +90,17 @@ public static class ShowApplication
       Text.AddAttribute(ItemAttribute.Ultra_Action, "/admin/platform/advance/");
       Text.Title = new AdvObjectPart(Platform.PlatformVersion);
 
-      AdvObjectItem d = Text.Items.Add("ApplicationTitle", ComponentType.Label);
-      d.AddAttribute(ItemAttribute.Type, HtmlLabelType.Span.ToString());
-      d.Class.Append("sp-font-bold");
-      d.Class.Append("sp-font-exxlarge");
+      AdvObjectItem TitleLabel = Text.Items.Add("ApplicationTitle", ComponentType.Label);
+      TitleLabel.AddAttribute(ItemAttribute.Type, HtmlLabelType.Span.ToString());
+      TitleLabel.Class.Append("sp-font-bold");
+      TitleLabel.Class.Append("sp-font-exxlarge");
       if (!string.IsNullOrEmpty(Application.ApplicationTitle))
       {
-        d.Value = new ActionResult(Application.ApplicationTitle);
+        TitleLabel.Value = new ActionResult(Application.ApplicationTitle);
       }
       else
       {
-        d.Value = new ActionResult(User.Title(Titles.Application));
+        TitleLabel.Value = new ActionResult(User.Title(Titles.Application));
       }
 
       AdvObjectItem slogon = Logo.Items.Add("slogon", ComponentType.Division);
@@ -254,18 +254,18 @@ public static class ShowApplication
       using (AdvObjectItem Tab = new AdvObjectItem("TabList", ComponentType.TabList))
       {
         Tab.Items = new AdvObjectItems();
-        AdvObjectItem c = Tab.Items.Add("Summary", ComponentType.Tab);
-        c.Title = new AdvObjectPart(User.Title(Titles.Summary));
-        c.Value = Summary(User, RunOption, BaseDetail);
-        AdvObjectItem d = Tab.Items.Add("InitialLog", ComponentType.Tab);
-        d.Title = new AdvObjectPart(User.Title(Titles.Initial));
-        d.Value = ClientLog.ShowLog(User, RunOption, Application.InitialLog.ToData(User, RunOption), BaseDetail);
-        AdvObjectItem e = Tab.Items.Add("Tasks", ComponentType.Tab);
-        e.Title = new AdvObjectPart(User.Title(Titles.Tasks));
-        e.Value = ClientLog.ShowLog(User, RunOption, Application.TaskLog.ToData(User, RunOption), BaseDetail);
-        AdvObjectItem f = Tab.Items.Add("Log", ComponentType.Tab);
-        f.Title = new AdvObjectPart(User.Title(Titles.Log));
-        f.Value = ClientLog.ShowLog(User, RunOption, Application.ApplicationLog.ToData(User, RunOption), BaseDetail);
+        AdvObjectItem SummaryTab = Tab.Items.Add("Summary", ComponentType.Tab);
+        SummaryTab.Title = new AdvObjectPart(User.Title(Titles.Summary));
+        SummaryTab.Value = Summary(User, RunOption, BaseDetail);
+        AdvObjectItem InitialLogTab = Tab.Items.Add("InitialLog", ComponentType.Tab);
+        InitialLogTab.Title = new AdvObjectPart(User.Title(Titles.Initial));
+        InitialLogTab.Value = ClientLog.ShowLog(User, RunOption, Application.InitialLog.ToData(User, RunOption), BaseDetail);
+        AdvObjectItem TasksTab = Tab.Items.Add("Tasks", ComponentType.Tab);
+        TasksTab.Title = new AdvObjectPart(User.Title(Titles.Tasks));
+        TasksTab.Value = ClientLog.ShowLog(User, RunOption, Application.TaskLog.ToData(User, RunOption), BaseDetail);
+        AdvObjectItem LogTab = Tab.Items.Add("Log", ComponentType.Tab);
+        LogTab.Title = new AdvObjectPart(User.Title(Titles.Log));
+        LogTab.Value = ClientLog.ShowLog(User, RunOption, Application.ApplicationLog.ToData(User, RunOption), BaseDetail);
 
         using (new AdvData())
         {
@@ -530,22 +530,22 @@ public static class ShowApplication
   {
     using SqlOption SqlOption = new SqlOption();
     using AdvData Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, SqlOption, "Select ObjectTitle,ObjectName,ObjectImg from Objects where (ObjectType>0)and(Deleted=0)and(ObjectHidden=0)and(ObjectId in (Select ObjectId From UserAccessInfo where (UserId=" + User.ParentId.ToString() + ")and(canview=1))) order by ObjectOrder");
-    using AdvObjectItem a = new AdvObjectItem("Division", ComponentType.Buttons);
+    using AdvObjectItem ButtonBar = new AdvObjectItem("Division", ComponentType.Buttons);
     if (User.Language.IsRightToLeft)
     {
-      a.Class.Append("sp-rtl");
+      ButtonBar.Class.Append("sp-rtl");
     }
-    a.Items = new AdvObjectItems();
+    ButtonBar.Items = new AdvObjectItems();
     while (Data.Read())
     {
-      AdvObjectItem b = a.Items.Add(Data["ObjectName"].ToString(), SystemElementType.LinkIcon);
+      AdvObjectItem ObjectButton = ButtonBar.Items.Add(Data["ObjectName"].ToString(), SystemElementType.LinkIcon);
 
-      b.Title = new AdvObjectPart(Data["ObjectTitle"].ToString());
-      b.Action = new ActionResult(Data["ObjectName"].ToString());
+      ObjectButton.Title = new AdvObjectPart(Data["ObjectTitle"].ToString());
+      ObjectButton.Action = new ActionResult(Data["ObjectName"].ToString());
 
-      b.Image = new AdvObjectImage(Data["ObjectImg"].ToString());
+      ObjectButton.Image = new AdvObjectImage(Data["ObjectImg"].ToString());
     }
-    return ElementCompiler.Compile(User, RunOption, a, RunOption.DrawOption, BaseDetail);
+    return ElementCompiler.Compile(User, RunOption, ButtonBar, RunOption.DrawOption, BaseDetail);
   }
 
   /// <summary>
