@@ -16,17 +16,17 @@ public static class ObjectOptionEventHandler
     /// </summary>
     public static SqlResult Delete(AdvUser User, RunOption RunOption, int ObjectOptionEventId)
     {
-        SqlResult sz = new SqlResult();
+        SqlResult Result = new SqlResult();
         using (SqlOption sOption = new SqlOption(SqlSource.Platform))
         {
             using (JsonList jPrams = new JsonArray())
             {
                 jPrams.Add("ObjectOptionEventId", ObjectOptionEventId, FieldType.Identity);
-                sz = Application.Query.ProDelete(User, RunOption, sOption, "ObjectOptionEvents", jPrams, "ObjectOptionEventId");
+                Result = Application.Query.ProDelete(User, RunOption, sOption, "ObjectOptionEvents", jPrams, "ObjectOptionEventId");
             }
         }
 
-        return sz;
+        return Result;
     }
     public static AdvData Load(AdvUser User, RunOption RunOption, int ObjectOptionEventId)
     {
@@ -49,28 +49,28 @@ public static class ObjectOptionEventHandler
     /// </summary>
     public static SqlResult Save(AdvUser User, RunOption RunOption, AdvObjectOptionEvent ObjectEvent)
     {
-        SqlResult sz = new SqlResult();
+        SqlResult Result = new SqlResult();
 
         #region ==== Check Valid ===
         if (string.IsNullOrEmpty(ObjectEvent.EventName))
         {
-            sz.ResultType = ResultType.Warning;
-            sz.Note = User.Message(Messages.ErrorNameIsEmpty);
-            return sz;
+            Result.ResultType = ResultType.Warning;
+            Result.Note = User.Message(Messages.ErrorNameIsEmpty);
+            return Result;
         }
         if (!Code.CheckName(ObjectEvent.EventName))
         {
-            sz.ResultType = ResultType.InvalidData;
-            sz.Note = User.Message(Messages.ErrorNameIsNotValid);
-            return sz;
+            Result.ResultType = ResultType.InvalidData;
+            Result.Note = User.Message(Messages.ErrorNameIsNotValid);
+            return Result;
         }
         // The reserved words are compared lower-cased, so "Platform" and "EVENT" are refused as
         // well.
         if (Array.IndexOf(new[] { "platform", "setting", "event", "object" }, ObjectEvent.EventName.ToLower()) != -1)
         {
-            sz.ResultType = ResultType.Warning;
-            sz.Note = User.Message(Messages.ErrorOptionIsBase);
-            return sz;
+            Result.ResultType = ResultType.Warning;
+            Result.Note = User.Message(Messages.ErrorOptionIsBase);
+            return Result;
         }
         using (SqlOption sOption = new SqlOption(SqlSource.Platform))
         {
@@ -86,9 +86,9 @@ public static class ObjectOptionEventHandler
             // Names need only be unique within the same option and option item among live rows.
             if (!string.IsNullOrEmpty(Application.Query.ExecSQLScaler(User, RunOption, sOption, "Select ObjectOptionEventId from ObjectOptionEvents where (ObjectOptionId=" + ObjectEvent.ObjectOptionId.ToString() + ")and(ObjectOptionItemId=" + ObjectEvent.ObjectOptionItemId.ToString() + ")and(Deleted=0)" + wh.ToString(), "ObjectOptionEventId").Result.ToString()))
             {
-                sz.ResultType = ResultType.ExistInDatabase;
-                sz.Note = User.Message(Messages.ErrorExistData);
-                return sz;
+                Result.ResultType = ResultType.ExistInDatabase;
+                Result.Note = User.Message(Messages.ErrorExistData);
+                return Result;
             }
         }
 
@@ -99,9 +99,9 @@ public static class ObjectOptionEventHandler
             ActionMessage aMessage;
             if (!gCode.CheckExist(User, RunOption, "ObjectOptionEventId", ObjectEvent.ObjectOptionEventId, "EventCode", out aMessage))
             {
-                sz.ResultType = aMessage.ResultType;
-                sz.Note = User.Message(aMessage.Message);
-                return sz;
+                Result.ResultType = aMessage.ResultType;
+                Result.Note = User.Message(aMessage.Message);
+                return Result;
             }
         }
         // History is written for existing events before the save and before the empty-value check,
@@ -116,9 +116,9 @@ public static class ObjectOptionEventHandler
         // String events need a value unless their name starts with an underscore.
         if (ObjectEvent.EventStructure == ObjectOptionStructure.Value && !ObjectEvent.EventName.StartsWith("_") && string.IsNullOrEmpty(ObjectEvent.ToString()))
         {
-            sz.ResultType = ResultType.ExistInDatabase;
-            sz.Note = User.Message(Messages.ErrorValueIsEmpty);
-            return sz;
+            Result.ResultType = ResultType.ExistInDatabase;
+            Result.Note = User.Message(Messages.ErrorValueIsEmpty);
+            return Result;
         }
         #endregion
 
@@ -155,21 +155,21 @@ public static class ObjectOptionEventHandler
                 if (ObjectEvent.ObjectOptionEventId != 0)
                 {
                     jPara.Add("ObjectOptionEventId", ObjectEvent.ObjectOptionEventId, FieldType.Identity);
-                    sz = Application.Query.ProUpdate(User, RunOption, sOption, "ObjectOptionEvents", jPara, "ObjectOptionEventId");
+                    Result = Application.Query.ProUpdate(User, RunOption, sOption, "ObjectOptionEvents", jPara, "ObjectOptionEventId");
                 }
                 else
                 {
-                    sz = Application.Query.ProInsert(User, RunOption, sOption, "ObjectOptionEvents", jPara, "ObjectOptionEventId");
-                    if (sz.ResultType == ResultType.Successful)
+                    Result = Application.Query.ProInsert(User, RunOption, sOption, "ObjectOptionEvents", jPara, "ObjectOptionEventId");
+                    if (Result.ResultType == ResultType.Successful)
                     {
                         // After a successful insert the new identity is copied back, so a second
                         // Save of the same object updates instead of inserting again.
-                        ObjectEvent.ObjectOptionEventId = (int)sz.ResultId;
+                        ObjectEvent.ObjectOptionEventId = (int)Result.ResultId;
                     }
                 }
             }
 
-            return sz;
+            return Result;
         }
         #endregion
     }

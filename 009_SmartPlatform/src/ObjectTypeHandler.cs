@@ -22,10 +22,10 @@ public static class ObjectTypeHandler
         {
             using (SqlOption sOption = new SqlOption(SqlSource.Platform))
             {
-                SqlResult sz = Application.Query.ExecSQLScaler(User, RunOption, sOption, "Select ObjectTypeName from ObjectsInfo where (ObjectId=" + iId.ToString() + ")and(Deleted=0)", "ObjectTypeName");
-                if (sz.ResultType == ResultType.Successful)
+                SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, sOption, "Select ObjectTypeName from ObjectsInfo where (ObjectId=" + iId.ToString() + ")and(Deleted=0)", "ObjectTypeName");
+                if (Result.ResultType == ResultType.Successful)
                 {
-                    return sz.Result.ToString();
+                    return Result.Result.ToString();
                 }
                 return string.Empty;
             }
@@ -123,10 +123,10 @@ public static class ObjectTypeHandler
                 sql.Output = "ObjectTypeId";
                 sql.Append("ObjectTypeName", uItem.ObjectName, FieldType.Text, "=");
                 sql.Append("Deleted", false, FieldType.Boolean);
-                SqlResult sz = Application.Query.ExecSQLScaler(User, RunOption, sql.SqlOption, sql.Create(), sql.Output);
-                if (sz.ResultType == ResultType.Successful)
+                SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, sql.SqlOption, sql.Create(), sql.Output);
+                if (Result.ResultType == ResultType.Successful)
                 {
-                    return (int)sz.ResultId;
+                    return (int)Result.ResultId;
                 }
                 return 0;
             }
@@ -147,10 +147,10 @@ public static class ObjectTypeHandler
             sql.Output = "ObjectTypeName";
             sql.Append("ObjectTypeId", objectType, FieldType.Text, "=");
             sql.Append("Deleted", false, FieldType.Boolean);
-            SqlResult sz = Application.Query.ExecSQLScaler(User, RunOption, sql.SqlOption, sql.Create(), sql.Output);
-            if (sz.ResultType == ResultType.Successful)
+            SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, sql.SqlOption, sql.Create(), sql.Output);
+            if (Result.ResultType == ResultType.Successful)
             {
-                return sz.Result.ToString();
+                return Result.Result.ToString();
             }
             return "";
         }
@@ -168,10 +168,10 @@ public static class ObjectTypeHandler
             sql.Output = " top 1 ObjectTypeName";
             sql.Append("ObjectTypeId", ObjectTypeId, FieldType.Integer, "=");
             sql.Append("Deleted", false, FieldType.Boolean);
-            SqlResult sz = Application.Query.ExecSQLScaler(User, RunOption, sql.SqlOption, sql.Create(), "ObjectTypeName");
-            if (sz.ResultType == ResultType.Successful)
+            SqlResult Result = Application.Query.ExecSQLScaler(User, RunOption, sql.SqlOption, sql.Create(), "ObjectTypeName");
+            if (Result.ResultType == ResultType.Successful)
             {
-                string ObjectName = sz.ToString();
+                string ObjectName = Result.ToString();
 
                 UltraObjectItem uItem = Application.Objects[ObjectName];
                 if (uItem != null) { return uItem.ObjectCode; }
@@ -225,7 +225,7 @@ public static class ObjectTypeHandler
                         // when the object name itself is lower case.
                         jIDs.Add(rData["ObjectTypeName"].ToString().ToLower(), rData["ObjectTypeId"].ToString().ToLower());
                     }
-                    SqlResults sz = new SqlResults();
+                    SqlResults Result = new SqlResults();
                     // One counter runs across all four lists, so ObjectTypeOrder is continuous:
                     // three web objects take 0 to 2 and the first service object takes 3.
                     int i = 0;
@@ -245,7 +245,7 @@ public static class ObjectTypeHandler
                             objType.ObjectTypeOption = "";
                             objType.ObjectTypeOrder = i++;
 
-                            sz.Add(uItem.ObjectName, Save(User, RunOption, objType));
+                            Result.Add(uItem.ObjectName, Save(User, RunOption, objType));
                         }
                     }
                     foreach (var uItem in Application.ServiceObjects)
@@ -263,7 +263,7 @@ public static class ObjectTypeHandler
 
                             objType.ObjectTypeOption = "";
                             objType.ObjectTypeOrder = i++;
-                            sz.Add(uItem.ObjectName, Save(User, RunOption, objType));
+                            Result.Add(uItem.ObjectName, Save(User, RunOption, objType));
                         }
                     }
                     foreach (var uItem in Application.AppObjects)
@@ -281,7 +281,7 @@ public static class ObjectTypeHandler
 
                             objType.ObjectTypeOption = "";
                             objType.ObjectTypeOrder = i++;
-                            sz.Add(uItem.ObjectName, Save(User, RunOption, objType));
+                            Result.Add(uItem.ObjectName, Save(User, RunOption, objType));
                         }
                     }
                     foreach (var uItem in Application.FrameObjects)
@@ -299,12 +299,12 @@ public static class ObjectTypeHandler
 
                             objType.ObjectTypeOption = "";
                             objType.ObjectTypeOrder = i++;
-                            sz.Add(uItem.ObjectName, Save(User, RunOption, objType));
+                            Result.Add(uItem.ObjectName, Save(User, RunOption, objType));
                         }
                     }
                     // Individual save outcomes are gathered per object name and reported as one
                     // combined result; a failing save does not stop the others.
-                    return new SqlResult(sz.ResultType, sz.Note);
+                    return new SqlResult(Result.ResultType, Result.Note);
                 }
             }
         }
