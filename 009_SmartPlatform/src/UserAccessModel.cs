@@ -14,7 +14,7 @@ class UserAccessModel : PlatformModel
 
         // UserAccessId is the identity key and is not nullable. ObjectId below is the only other
         // required column.
-        Add("UserAccessId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserAccessId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("AccessCode", FieldType.UniqueIdentifier, true);
         Add("UserId", FieldType.Integer, true);
         Add("ProgramId", FieldType.Integer, true);

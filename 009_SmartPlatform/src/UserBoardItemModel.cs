@@ -9,7 +9,7 @@ class UserBoardItemModel : PlatformModel
         ModelName = "UserBoardItems";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add("UserBoardItemId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserBoardItemId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         // UserBoardId, ParentId and ItemCode are required, so every item must name its board and a
         // parent value.
         Add("UserBoardId", FieldType.Integer, false);

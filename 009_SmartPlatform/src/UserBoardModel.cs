@@ -9,7 +9,7 @@ class UserBoardModel : PlatformModel
         ModelName = "UserBoards";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add("UserBoardId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserBoardId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         Add("UserId", FieldType.Integer, true);
         Add("BoardCode", FieldType.UniqueIdentifier, true);

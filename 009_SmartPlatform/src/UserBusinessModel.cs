@@ -12,7 +12,7 @@ class UserBusinessModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserBusinesses";
 
-        Add("UserBusinessId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserBusinessId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("BusinessId", FieldType.Integer, true);
         Add("BusinessOrder", FieldType.Integer, true);

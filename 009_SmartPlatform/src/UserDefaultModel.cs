@@ -12,7 +12,7 @@ class UserDefaultModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserDefaults";
 
-        Add("UserDefaultId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserDefaultId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("BusinessId", FieldType.Integer, true);
         Add("DefaultCode", FieldType.String, 150, true);

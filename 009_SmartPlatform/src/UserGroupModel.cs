@@ -12,7 +12,7 @@ class UserGroupModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserGroups";
 
-        Add("UserGroupId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserGroupId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("GroupId", FieldType.Integer, true);
         Add("Version", FieldType.Timestamp, true);

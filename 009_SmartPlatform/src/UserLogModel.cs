@@ -11,7 +11,7 @@ class UserLogModel : PlatformModel
         ModelSchema = "logs";
         ModelName = "UserLogs";
 
-        Add("UserLogId", FieldType.BigInt, false).ItemIdentity = 1;
+        Add("UserLogId", FieldType.BigInt, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("BusinessId", FieldType.Integer, true);
         Add("ProgramId", FieldType.Integer, true);

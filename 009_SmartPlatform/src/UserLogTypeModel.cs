@@ -11,7 +11,7 @@ public class UserLogTypeModel : PlatformModel
         ModelSchema = "logs";
         ModelName = "UserLogTypes";
 
-        Add("UserLogTypeId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserLogTypeId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("LogTypeName", FieldType.String, 50, true);
         Add("Deleted", FieldType.Bool, true);
     }

@@ -11,7 +11,7 @@ class UserMenuModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserMenus";
 
-        Add("UserMenuId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserMenuId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("BusinessId", FieldType.Integer, true);
         Add("ProgramId", FieldType.Integer, true);

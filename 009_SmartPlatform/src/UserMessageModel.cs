@@ -12,7 +12,7 @@ class UserMessageModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserMessages";
 
-        Add("UserMessageId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserMessageId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("SenderId", FieldType.Integer, true);
         Add("MessageType", FieldType.Integer, true);

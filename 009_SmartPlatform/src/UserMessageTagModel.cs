@@ -11,7 +11,7 @@ class UserMessageTagModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserMessageTags";
 
-        Add("UserMessageTagId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserMessageTagId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("TagName", FieldType.String, 50, true);
         Add("TagOrder", FieldType.Integer, true);

@@ -11,7 +11,7 @@ public class UserModel : PlatformModel
         ModelType = DataModelType.Table;
         ModelSchema = "dbo";
         ModelName = "Users";
-        Add("UserId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ParentId", FieldType.Integer, true);
         Add("BusinessId", FieldType.Integer, true);
         Add("UserModel", FieldType.Integer, true);

@@ -11,7 +11,7 @@ class UserNoteModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserNotes";
 
-        Add("UserNoteId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserNoteId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("NoteType", FieldType.String, 15, true);
         Add("NoteName", FieldType.String, 50, true);

@@ -11,7 +11,7 @@ class UserNoteTagModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserNoteTags";
 
-        Add("UserNoteTagId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserNoteTagId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("TagName", FieldType.String, 50, true);
         Add("TagOrder", FieldType.Integer, true);

@@ -9,7 +9,7 @@ class UserPolicyBaseModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserPolicyBases";
 
-        Add("UserPolicyBaseId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserPolicyBaseId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ApplicationPermissionId", FieldType.Integer, true);
         Add("UserId", FieldType.Integer, true);
         Add("CanUse", FieldType.Bool, true);

@@ -9,7 +9,7 @@ class UserPolicyModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserPolicies";
 
-        Add("UserPolicyId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserPolicyId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ProgramPermissionId", FieldType.Integer, true);
         Add("UserId", FieldType.Integer, true);
         Add("CanUse", FieldType.Bool, true);

@@ -9,7 +9,7 @@ class UserProgramModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserPrograms";
 
-        Add("UserProgramId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserProgramId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("BusinessId", FieldType.Integer, true);
         Add("ProgramId", FieldType.Integer, true);

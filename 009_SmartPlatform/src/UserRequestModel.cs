@@ -10,7 +10,7 @@ class UserRequestModel : PlatformModel
         ModelName = "UserRequests";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add("UserRequestId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserRequestId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("RequestPhone", FieldType.String, 15, true);
         Add("RequestEmail", FieldType.String, 150, true);

@@ -11,7 +11,7 @@ class UserRestrictModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserRestricts";
 
-        Add("UserRestrictId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserRestrictId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.Integer, true);
         Add("ProgramId", FieldType.Integer, true);
         Add("UserId", FieldType.Integer, true);

@@ -8,7 +8,7 @@ class UserRoleModel : PlatformModel
         ModelName = "UserRoles";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add("UserRoleId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserRoleId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("ApplicationRoleId", FieldType.Integer, true);
         Add("Deleted", FieldType.Bool, true);

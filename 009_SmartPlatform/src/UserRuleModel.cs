@@ -10,7 +10,7 @@ class UserRuleModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserRules";
 
-        Add("UserRuleId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserRuleId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("ProgramId", FieldType.Integer, true);
         Add("ObjectRuleId", FieldType.Integer, true);

@@ -12,7 +12,7 @@ class UserSessionModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserSessions";
 
-        Add("UserSessionId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserSessionId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("SessionBase", FieldType.String, 64, true);
         // SessionCode is a uniqueidentifier, while SpUpdateSession takes the code as nvarchar(50).

@@ -12,7 +12,7 @@ class UserSettingModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "UserSettings";
 
-        Add("UserSettingId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserSettingId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ProgramId", FieldType.Integer, true);
         Add("UserId", FieldType.Integer, true);
         Add("ObjectId", FieldType.Integer, true);

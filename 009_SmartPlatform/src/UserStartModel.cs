@@ -10,7 +10,7 @@ class UserStartModel : PlatformModel
         ModelName = "UserStarts";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add("UserStartId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserStartId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("StartAction", FieldType.String, 150, true);
         Add("StartLogin", FieldType.String, 150, true);

@@ -9,7 +9,7 @@ class UserTaskItemModel : PlatformModel
         ModelName = "UserTaskItems";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add("UserTaskItemId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserTaskItemId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserTaskId", FieldType.Integer, true);
         Add("ItemName", FieldType.String, 50, true);
         Add("ItemAction", FieldType.String, -1, true);

@@ -9,7 +9,7 @@ class UserTaskLogModel : PlatformModel
         ModelName = "UserTaskLogs";
         ModelSchema = "logs";
         ModelType = DataModelType.Table;
-        Add("UserTaskLogId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserTaskLogId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserTaskId", FieldType.Integer, true);
         Add("LogState", FieldType.Integer, true);
         Add("LogDate", FieldType.DateTime, true);

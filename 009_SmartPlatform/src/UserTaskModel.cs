@@ -9,7 +9,7 @@ class UserTaskModel : PlatformModel
         ModelName = "UserTasks";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add("UserTaskId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserTaskId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("TaskName", FieldType.String, 50, true);
         Add("TaskCode", FieldType.UniqueIdentifier, true);

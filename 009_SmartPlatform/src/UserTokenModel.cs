@@ -9,7 +9,7 @@ class UserTokenModel : PlatformModel
         ModelName = "UserTokens";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add("UserTokenId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("UserTokenId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("UserId", FieldType.Integer, true);
         Add("TokenProvider", FieldType.String, 450, true);
         Add("TokenValue", FieldType.String, 450, true);
