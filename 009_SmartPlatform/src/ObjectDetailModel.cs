@@ -11,7 +11,7 @@ internal class ObjectDetailModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "ObjectDetails";
 
-        Add("ObjectDetailId", FieldType.Int, false).ItemIdentity = 1;
+        Add("ObjectDetailId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ObjectId", FieldType.Int, false);
         Add("ParentId", FieldType.Int, true);
         Add("FieldName", FieldType.String, 50, true);

@@ -13,7 +13,7 @@ internal class ObjectElementEventModel : PlatformModel
         ModelName = "ObjectElementEvents";
 
         // Identity column seeded at 1; callers never supply this value on insert.
-        Add("ObjectElementEventId", FieldType.Int, false).ItemIdentity = 1;
+        Add("ObjectElementEventId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ObjectElementItemId", FieldType.Int, true);
         Add("ObjectElementId", FieldType.Int, false);
         Add("EventCode", FieldType.Code, false);

@@ -13,7 +13,7 @@ internal class ObjectElementItemModel : PlatformModel
         ModelName = "ObjectElementItems";
 
         // Identity column seeded at 1.
-        Add("ObjectElementItemId", FieldType.Int, false).ItemIdentity = 1;
+        Add("ObjectElementItemId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ObjectElementId", FieldType.Int, true);
         Add("ParentId", FieldType.Int, true);
         Add("ItemCode", FieldType.Code, true);

@@ -11,7 +11,7 @@ internal class ObjectElementModel : PlatformModel
         ModelSchema = "dbo";
         ModelName = "ObjectElements";
 
-        Add("ObjectElementId", FieldType.Int, false).ItemIdentity = 1;
+        Add("ObjectElementId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ProgramId", FieldType.Int, true);
         Add("ElementCode", FieldType.Code, false);
         Add("ElementCategory", FieldType.Int, true);

@@ -11,7 +11,7 @@ internal class ObjectItemEventModel : PlatformModel
         ModelName = "ObjectItemEvents";
 
         // Identity column seeded at 1.
-        Add("ObjectItemEventId", FieldType.Int, false).ItemIdentity = 1;
+        Add("ObjectItemEventId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ObjectItemId", FieldType.Int, false);
         Add("EventCode", FieldType.Code, false);
         Add("EventType", FieldType.String, 20, true);

@@ -12,7 +12,7 @@ internal class ObjectOptionEventModel : PlatformModel
         ModelName = "ObjectOptionEvents";
 
         // Identity column seeded at 1.
-        Add("ObjectOptionEventId", FieldType.Int, false).ItemIdentity = 1;
+        Add("ObjectOptionEventId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ObjectOptionItemId", FieldType.Int, true);
         Add("ObjectOptionId", FieldType.Int, false);
         Add("EventCode", FieldType.Code, false);

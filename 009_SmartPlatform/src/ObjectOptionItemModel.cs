@@ -13,7 +13,7 @@ internal class ObjectOptionItemModel : PlatformModel
         ModelName = "ObjectOptionItems";
 
         // Identity column seeded at 1.
-        Add("ObjectOptionItemId", FieldType.Int, false).ItemIdentity = 1;
+        Add("ObjectOptionItemId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ObjectOptionId", FieldType.Int, true);
         Add("ParentId", FieldType.Int, true);
         Add("ItemName", FieldType.String, 25, true);

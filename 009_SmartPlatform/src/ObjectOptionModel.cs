@@ -11,7 +11,7 @@ internal class ObjectOptionModel : PlatformModel
         ModelName = "ObjectOptions";
 
         // Identity column seeded at 1.
-        Add("ObjectOptionId", FieldType.Int, false).ItemIdentity = 1;
+        Add("ObjectOptionId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId;
         Add("ObjectId", FieldType.Int, false);
         Add("OptionCode", FieldType.Code, false);
         Add("OptionType", FieldType.String, 20, true);
