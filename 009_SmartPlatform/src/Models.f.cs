@@ -88,7 +88,7 @@ internal class ProgramAccessModel : PlatformModel
         ModelName = "ProgramAccess";
 
         // -------------------------------------------
-        Add("ProgramAccessId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramAccessId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ApplicationRoleId", FieldType.Int, true);
         Add("ProgramId", FieldType.Int, true);
         Add("ObjectId", FieldType.Int, false);
@@ -120,7 +120,7 @@ public class ProgramBoardModel : PlatformModel
         ModelName = "ProgramBoards";
 
         // -------------------------------------------
-        Add("ProgramBoardId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramBoardId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ApplicationClassId", FieldType.Int, true); //Foreignkey
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("BoardCode", FieldType.VarChar, true);
@@ -157,7 +157,7 @@ public class ProgramBoardItemModel : PlatformModel
         ModelName = "ProgramBoardItems";
 
         // -------------------------------------------
-        Add("ProgramBoardItemId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramBoardItemId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramBoardId", FieldType.Int, true); //Foreignkey
         Add("ParentId", FieldType.Int, true); //Foreignkey
         Add("ItemCode", FieldType.VarChar, true);
@@ -195,7 +195,7 @@ public class ProgramContentModel : PlatformModel
         ModelName = "ProgramContents";
 
         // -------------------------------------------
-        Add("ProgramContentId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramContentId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("ContentType", FieldType.Int, true);
         Add("ContentName", FieldType.NVarChar, 150, true);
@@ -223,7 +223,7 @@ internal class ProgramDefaultModel : PlatformModel
         ModelName = "ProgramDefaults";
 
         // -------------------------------------------
-        Add("ProgramDefaultId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramDefaultId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("ApplicationClassId", FieldType.Int, true); //Foreignkey
         Add("DefaultCode", FieldType.NVarChar, 100, true);
@@ -271,7 +271,7 @@ internal class ProgramDocumentModel : PlatformModel
         ModelName = "ProgramDocuments";
 
         // -------------------------------------------
-        Add("ProgramDocumentId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramDocumentId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("DocumentType", FieldType.Int, true);
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("ObjectId", FieldType.Int, true); //Foreignkey
@@ -303,7 +303,7 @@ internal class ProgramInitialModel : PlatformModel
         ModelName = "ProgramInitials";
 
         // -------------------------------------------
-        Add("ProgramInitialId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramInitialId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramId", FieldType.Int, true); //foreignKey
         Add("InitialTitle", FieldType.NVarChar, 150, true);
         Add("InitialAction", FieldType.NVarChar, 150, true);
@@ -329,7 +329,7 @@ internal class ProgramLogModel : PlatformModel
         ModelName = "ProgramLogs";
 
         // -------------------------------------------
-        Add("ProgramLogId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramLogId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("UserId", FieldType.Int, true); //Foreignkey
         Add("ObjectId", FieldType.Int, true); //Foreignkey
         Add("WebLogId", FieldType.Int, true); // Web Session Log id
@@ -356,7 +356,7 @@ internal class ProgramLogTypeModel : PlatformModel
         ModelName = "ProgramLogTypes";
 
         // -------------------------------------------
-        Add("LogTypeId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("LogTypeId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("LogTypeName", FieldType.NVarChar, 50, true);
         Add("Deleted", FieldType.Bit, true);
     }
@@ -372,7 +372,7 @@ internal class ProgramParameterModel : PlatformModel
         ModelName = "ProgramParameters";
 
         // -------------------------------------------
-        Add("ProgramParameterId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramParameterId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("ParameterCode", FieldType.VarChar, true);
         Add("ParameterType", FieldType.Int, true);
@@ -400,7 +400,7 @@ internal class ProgramSettingPageItemModel : PlatformModel
         ModelType = DataModelType.Table;
 
         // -------------------------------------------
-        Add("ProgramSettingPageItemId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramSettingPageItemId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramSettingPageId", FieldType.Int, true); //Foreignkey
         Add("ItemTypeId", FieldType.Int, true);
         Add("ItemCode", FieldType.VarChar, true);
@@ -431,7 +431,7 @@ internal class ProgramSettingPageModel : PlatformModel
         ModelType = DataModelType.Table;
 
         // -------------------------------------------
-        Add("ProgramSettingPageId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramSettingPageId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("SettingType", FieldType.Int, true);
         Add("SettingCategory", FieldType.Int, true);
@@ -460,7 +460,7 @@ public class ProgramSettingsModel : PlatformModel
         ModelName = "ProgramSettings";
 
         // -------------------------------------------
-        Add("ProgramSettingId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("ProgramSettingId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("SettingName", FieldType.NVarChar, 50, true);
         Add("SettingValue", FieldType.NVarChar, 500, true);
@@ -487,7 +487,7 @@ public class ProgramStateModel : PlatformModel
         ModelType = DataModelType.Table;
 
         // -------------------------------------------
-        Add("ProgramStateId", FieldType.Int, false).ItemIdentity = 1; // First field
+        Add("ProgramStateId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First field
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("StateCode", FieldType.VarChar, false);
         Add("StateName", FieldType.NVarChar, 100, false);
@@ -515,7 +515,7 @@ public class ProgramTableModel : PlatformModel
         ModelName = "Programs";
 
         // -------------------------------------------
-        Add("ProgramId", FieldType.Int, false).ItemIdentity = 1; // หมายเลขรายการ
+        Add("ProgramId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // หมายเลขรายการ
         Add("ParentId", FieldType.Int, true); // ระบบไหนซัพพอร์ต
         Add("ProgramName", FieldType.NVarChar, 50, true); // ชื่อภาษาอังกฤษ
         Add("ProgramTitle", FieldType.NVarChar, 50, true); // ชื่อภาษาไทย
@@ -550,7 +550,7 @@ internal class ProgramTaskModel : PlatformModel
         ModelName = "Tasks";
 
         // -------------------------------------------
-        Add("TaskId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("TaskId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramId", FieldType.Int, true); //Foreignkey
         Add("TaskName", FieldType.NVarChar, 50, true);
         Add("TaskAction", FieldType.NVarChar, 50, true);
@@ -738,7 +738,7 @@ internal class UserNotificationModel : PlatformModel
         ModelType = DataModelType.Table;
 
         // -------------------------------------------
-        Add("UserNotificationId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("UserNotificationId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("ProgramId", FieldType.Int, true);
         Add("UserId", FieldType.Int, true); // Validation
         Add("BusinessId", FieldType.Int, true);
@@ -766,7 +766,7 @@ internal class NotificationLogModel : PlatformModel
         ModelType = DataModelType.Table;
 
         // -------------------------------------------
-        Add("UserNotificationLogId", FieldType.Int, false).ItemIdentity = 1; // First Field
+        Add("UserNotificationLogId", FieldType.Int, false).ItemIdentity = (int)IdentityType.TableId; // First Field
         Add("UserNotificationId", FieldType.Int, true);
         Add("UserId", FieldType.Int, true);
         Add("LogDate", FieldType.DateTime, true);
