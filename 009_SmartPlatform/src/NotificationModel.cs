@@ -7,7 +7,7 @@ internal class NotificationModel : DataModel
     {
         ModelName = "Notifications";
         // NotificationId is the only column added with false and the only one given ItemIdentity.
-        DataModelItem T = Add("NotificationId", FieldType.Integer, false); T.ItemIdentity = 1;
+        DataModelItem T = Add("NotificationId", FieldType.Integer, false); T.ItemIdentity = (int)IdentityType.TableId;
         Add("ProgramId", FieldType.Integer, true);
         Add("UserId", FieldType.Integer, true);
         Add("NotificationType", FieldType.Integer, true);

@@ -8,7 +8,7 @@ internal class BusinessStatusModel : PlatformModel
 
         // The integer key is the identity column, seeded through ItemIdentity; the false argument
         // keeps it non-nullable.
-        Add("BusinessStatusId", FieldType.ftInteger, false).ItemIdentity = 1;
+        Add("BusinessStatusId", FieldType.ftInteger, false).ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.ftInteger, true);
         Add("BusinessGuid", FieldType.ftString, 64, true);
         Add("BusinessStatusType", FieldType.ftInteger, true);
@@ -41,7 +41,7 @@ internal class BusinessTaskModel : PlatformModel
         ModelType = DataModelType.Table;
         ModelSchema = "dbo";
         ModelName = "BusinessTasks";
-        Add("BusinessTaskId", FieldType.ftInteger, false).ItemIdentity = 1;
+        Add("BusinessTaskId", FieldType.ftInteger, false).ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.ftInteger, true);
         Add("TaskCode", FieldType.ftGuid, true);
         Add("TaskName", FieldType.ftString, 50, true);
@@ -65,7 +65,7 @@ internal class BusinessObjectModel : PlatformModel
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
 
-        Add("BusinessObjectId", FieldType.ftInteger, false).ItemIdentity = 1;
+        Add("BusinessObjectId", FieldType.ftInteger, false).ItemIdentity = (int)IdentityType.TableId;
         Add("BusinessId", FieldType.ftInteger, true);
         Add("ObjectCode", FieldType.ftString, 100, true);
         Add("ObjectName", FieldType.ftString, 200, true);
@@ -88,7 +88,7 @@ internal class BusinessObjectItemModel : PlatformModel
         ModelName = "BusinessObjectItems";
         ModelSchema = "dbo";
         ModelType = DataModelType.Table;
-        Add("BusinessObjectItemId", FieldType.ftInteger, false).ItemIdentity = 1;
+        Add("BusinessObjectItemId", FieldType.ftInteger, false).ItemIdentity = (int)IdentityType.TableId;
 
         Add("BusinessObjectId", FieldType.ftInteger, true);
         Add("ItemCode", FieldType.ftString, 100, true);

@@ -15,7 +15,7 @@ class ObjectEventModel : ProgramModel
     BaseModelItem p;
     // The key column is the only non-nullable field and is marked as an identity column.
     p = Add("ObjectEventId", FieldType.Integer, false);
-    p.ItemIdentity = 1;
+    p.ItemIdentity = (int)IdentityType.TableId;
     Add("ObjectId", FieldType.Integer, true);
     Add("ObjectOptionId", FieldType.Integer, true);
     Add("EventGroup", FieldType.nvarchar, 50, true);
@@ -260,7 +260,7 @@ public class Program2Model : ProgramModel
     BaseModelItem p;
     // The key column is the only non-nullable field and is marked as an identity column.
     p = Add("ProgramId", FieldType.Integer, false);
-    p.ItemIdentity = 1;
+    p.ItemIdentity = (int)IdentityType.TableId;
     Add("ParentId", FieldType.Integer, true);
     Add("ProgramName", FieldType.nvarchar, 50, true);
     Add("ProgramTitle", FieldType.nvarchar, 50, true);

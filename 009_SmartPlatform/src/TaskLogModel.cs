@@ -13,7 +13,7 @@ internal class TaskLogModel : PlatformModel
         ModelSchema = "logs";
         ModelType = DataModelType.Table;
         // TaskLogId is the only column added with false and the only one given ItemIdentity.
-        Add("TaskLogId", FieldType.Integer, false).ItemIdentity = 1;
+        Add("TaskLogId", FieldType.Integer, false).ItemIdentity = (int)IdentityType.TableId;
         Add("TaskId", FieldType.Integer, true);
         Add("LogState", FieldType.Integer, true);
         Add("LogDate", FieldType.DateTime, true);

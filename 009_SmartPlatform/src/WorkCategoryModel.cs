@@ -9,7 +9,7 @@ public class WorkCategoryModel : DataModel
     public WorkCategoryModel()
     {
         ModelName = "WorkCategories";
-        DataModelItem T = Add("WorkCategoryId", FieldType.Integer, false); T.ItemIdentity = 1;
+        DataModelItem T = Add("WorkCategoryId", FieldType.Integer, false); T.ItemIdentity = (int)IdentityType.TableId;
         Add("CategoryName", FieldType.nvarchar, 50, true);
         Add("CategoryTitle", FieldType.nvarchar, 50, true);
         Add("CategoryOrder", FieldType.Integer, true);

@@ -9,7 +9,7 @@ public class WorkFlowItemModel : DataModel
     public WorkFlowItemModel()
     {
         ModelName = "WorkFlowItems";
-        DataModelItem T = Add("WorkFlowItemId", FieldType.Integer, false); T.ItemIdentity = 1;
+        DataModelItem T = Add("WorkFlowItemId", FieldType.Integer, false); T.ItemIdentity = (int)IdentityType.TableId;
         Add("WorkFlowId", FieldType.Integer, true);
         Add("WorkTypeId", FieldType.Integer, true);
         // Type, action and title are each limited to 100 characters.

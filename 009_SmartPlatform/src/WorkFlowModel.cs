@@ -9,7 +9,7 @@ public class WorkFlowModel : DataModel
     public WorkFlowModel()
     {
         ModelName = "WorkFlows";
-        DataModelItem T = Add("WorkFlowId", FieldType.Integer, false); T.ItemIdentity = 1;
+        DataModelItem T = Add("WorkFlowId", FieldType.Integer, false); T.ItemIdentity = (int)IdentityType.TableId;
         Add("ProgramId", FieldType.Integer, true);
         Add("WorkFlowName", FieldType.nvarchar, 50, true);
         Add("WorkFlowTitle", FieldType.nvarchar, 50, true);

@@ -10,7 +10,7 @@ public class WorkModel : DataModel
     {
         ModelName = "Works";
         // WorkId is the only column added with false and the only one given ItemIdentity.
-        DataModelItem T = Add("WorkId", FieldType.Integer, false); T.ItemIdentity = 1;
+        DataModelItem T = Add("WorkId", FieldType.Integer, false); T.ItemIdentity = (int)IdentityType.TableId;
         Add("ProgramId", FieldType.Integer, true);
         Add("WorkCategoryId", FieldType.Integer, true);
         Add("WorkFlowItemId", FieldType.Integer, true);
