@@ -145,7 +145,7 @@ public class WebService : WebBase
 		// result and is not logged as a service error.
 		if (!AntiSsrf.Check(WebSite, out URL, out Message))
 		{
-			return new WebServiceResult(Message.ResultType, null as JsonList, Message.Note.ToString());
+			return new WebServiceResult(Message.ResultType, null, Message.Note.ToString());
 		}
 		try
 		{
@@ -193,7 +193,7 @@ public class WebService : WebBase
 			{
 				Application.SaveConsole(User, RunOption, advConsoleItem, ResultType.Error, RunOption.SaveToJson(User, BaseDetail), ex.Message);
 			}
-			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + this.Type);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + this.Type);
 		}
 	}
 
@@ -224,13 +224,13 @@ public class WebService : WebBase
 						else
 						{
 							Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
-							webServiceResult = new WebServiceResult(ResultType.NotExist, null as JsonList, "WARNING:" + User.Message(Messages.ErrorEmptyData));
+							webServiceResult = new WebServiceResult(ResultType.NotExist, null, "WARNING:" + User.Message(Messages.ErrorEmptyData));
 						}
 					}
 					else
 					{
 						Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
-						webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:FINDRESULT:" + this.ResultTag);
+						webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:FINDRESULT:" + this.ResultTag);
 					}
 				}
 				else
@@ -241,18 +241,18 @@ public class WebService : WebBase
 			else
 			{
 				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
-				webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:PARSER:" + this.Type.ToString().ToUpper());
+				webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:PARSER:" + this.Type.ToString().ToUpper());
 			}
 		}
 		else
 		{
 			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Error PARSER JSON", "Result Is empty");
-			webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:EMPTY:" + this.Type.ToString().ToUpper());
+			webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:EMPTY:" + this.Type.ToString().ToUpper());
 		}
 		// Content and headers are copied on every path, so callers can inspect the raw reply even
 		// when parsing failed.
 		webServiceResult.Content = ResultData.Content;
-		webServiceResult.Headers = new JsonObject((JsonList)ResultData.Headers);
+		webServiceResult.Headers = new JsonObject(ResultData.Headers);
 		return webServiceResult;
 	}
 
@@ -279,10 +279,10 @@ public class WebService : WebBase
 				return ParserSoap(User, RunOption, webResult, BaseDetail);
 			}
 			// Any other output type returns the raw content with status 200 and an empty Note.
-			return new WebServiceResult(ResultType.Success, null as JsonList, string.Empty)
+			return new WebServiceResult(ResultType.Success, null, string.Empty)
 			{
 				Content = webResult.Content,
-				Headers = new JsonObject((JsonList)webResult.Headers)
+				Headers = new JsonObject(webResult.Headers)
 			};
 		}
 	}
@@ -320,7 +320,7 @@ public class WebService : WebBase
 			else
 			{
 				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), "Cannot Open Web site " + WebSite);
-				return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + Type);
+				return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null, "ERROR:Web Service " + Type);
 			}
 		}
 		catch (WebException ex)
@@ -343,10 +343,10 @@ public class WebService : WebBase
 		{
 			return ParserSoap(User, RunOption, webResult, BaseDetail);
 		}
-		return new WebServiceResult(ResultType.Success, null as JsonList, string.Empty)
+		return new WebServiceResult(ResultType.Success, null, string.Empty)
 		{
 			Content = webResult.Content,
-			Headers = new JsonObject((JsonList)webResult.Headers)
+			Headers = new JsonObject(webResult.Headers)
 		};
 	}
 
@@ -382,13 +382,13 @@ public class WebService : WebBase
 						else
 						{
 							Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
-							webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "WARNING:EmptyResult");
+							webServiceResult = new WebServiceResult(ResultType.Error, null, "WARNING:EmptyResult");
 						}
 					}
 					else
 					{
 						Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString() + "Error " + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
-						webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
+						webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:" + this.Type.ToString().ToUpper());
 					}
 				}
 				else
@@ -399,16 +399,16 @@ public class WebService : WebBase
 			else
 			{
 				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
-				webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
+				webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:" + this.Type.ToString().ToUpper());
 			}
 		}
 		else
 		{
 			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
-			webServiceResult = new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:EMPTY " + this.Type.ToString().ToUpper());
+			webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:EMPTY " + this.Type.ToString().ToUpper());
 		}
 		webServiceResult.Content = ResultData.Content;
-		webServiceResult.Headers = new JsonObject((JsonList)ResultData.Headers);
+		webServiceResult.Headers = new JsonObject(ResultData.Headers);
 		return webServiceResult;
 	}
 
@@ -448,7 +448,7 @@ public class WebService : WebBase
 				return ParserSoap(User, RunOption, ResultData, BaseDetail);
 			}
 			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpResponseMessage.StatusCode);
-			return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + Type);
+			return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null, "ERROR:Web Service " + Type);
 		}
 		catch (WebException ex)
 		{
@@ -459,7 +459,7 @@ public class WebService : WebBase
 				text = new StreamReader(stream2).ReadToEnd();
 			}
 			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), text);
-			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + Type + ":" + text);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type + ":" + text);
 		}
 	}
 
@@ -490,7 +490,7 @@ public class WebService : WebBase
 				return ParserSoap(User, RunOption, ResultData, BaseDetail);
 			}
 			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpWebResponse.StatusCode);
-			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + Type);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type);
 		}
 		catch (WebException ex)
 		{
@@ -501,7 +501,7 @@ public class WebService : WebBase
 				text = new StreamReader(stream2).ReadToEnd();
 			}
 			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), text);
-			return new WebServiceResult(ResultType.Error, null as JsonList, "ERROR:Web Service " + Type + ":" + text);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type + ":" + text);
 		}
 	}
 
@@ -531,10 +531,10 @@ public class WebService : WebBase
 		{
 			return ParserSoap(User, RunOption, webResult, BaseDetail);
 		}
-		return new WebServiceResult(ResultType.Success, null as JsonList, string.Empty)
+		return new WebServiceResult(ResultType.Success, null, string.Empty)
 		{
 			Content = webResult.Content,
-			Headers = new JsonObject((JsonList)webResult.Headers)
+			Headers = new JsonObject(webResult.Headers)
 		};
 	}
 
