@@ -151,7 +151,7 @@ static class ManageExtension
         Items.Title = new() { Value = User.Title(Titles.Edit) };
         Items.Image = new("Edit.png");
         Items.SetAccess(User, RunOption, AccessRole.CanEdit);
-        return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Show), ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
+        return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Show), ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, BaseDetail.GetList()), "", "", "", Links, BaseDetail);
 
     }
     private static ActionResult EditImageFile(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -171,7 +171,7 @@ static class ManageExtension
                 Items.Image = new(FileName);
                 using AdvObjectItem Links = new("PageLinks", ComponentType.Toolbar);
                 Links.Items = GetEditMenu(User, RunOption, FileName);
-                return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Edit) + " " + FileName, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Edit) + " " + FileName, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, BaseDetail.GetList()), "", "", "", Links, BaseDetail);
             }
             else
             {
@@ -777,7 +777,7 @@ static class ManageExtension
             using AdvObjectItem Links = new("PageLinks", ComponentType.Toolbar);
             Links.Items = GetEditMenu(User, RunOption, FileName);
             var Title = User.Title(Titles.Show) + " " + FileName;
-            return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, BaseDetail.GetList()), "", "", "", Links, BaseDetail);
         }
         else
         {
@@ -858,7 +858,7 @@ static class ManageExtension
             using AdvObjectItem Links = new("PageLinks", ComponentType.Toolbar);
             Links.Items = GetEditMenu(User, RunOption, FileName);
             var Title = User.Title(Titles.Show) + " " + FileName;
-            return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, BaseDetail.GetList()), "", "", "", Links, BaseDetail);
         }
         else
         {
@@ -936,7 +936,7 @@ static class ManageExtension
                 }
             }
             Object.Data = BaseData;
-            Result.Append(ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+            Result.Append(ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, BaseDetail.GetList()));
         }
         else
             Result.Append(UltraPage.ShowNote(User, RunOption, BaseData.SqlResult.ResultType, User.Title(Titles.OpenFile), BaseData.SqlResult.Note));
@@ -986,7 +986,7 @@ static class ManageExtension
                 }
             }
             Object.Data = Data;
-            Result.Append(ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+            Result.Append(ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, BaseDetail.GetList()));
         }
         else
             Result.Append(UltraPage.ShowNote(User, RunOption, Data.SqlResult.ResultType, User.Title(Titles.OpenFile), Data.SqlResult.Note));
@@ -1030,7 +1030,7 @@ static class ManageExtension
         using AdvObjectItem Links = new("PageLinks", ComponentType.Toolbar);
         Links.Items = GetEditMenu(User, RunOption, FileName);
         var Title = User.Title(Titles.Show) + " " + FileName;
-        return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
+        return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, BaseDetail.GetList()), "", "", "", Links, BaseDetail);
     }
     private static ActionResult ShowUnknown(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
@@ -1102,7 +1102,7 @@ static class ManageExtension
             Image.Title = new() { Value = User.Title(Titles.Download) };
             var Label = Object.Items.Add("Label", ComponentType.Label);
             Label.Value = new(User.Title(Titles.Download));
-            return ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+            return ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, BaseDetail.GetList());
 
         }
         else
@@ -1133,7 +1133,7 @@ static class ManageExtension
         Items.Items.Add("divSaveMessage", ComponentType.Division, HtmlDivisionType.NoContainer);
         using AdvObjectItem Links = new("PageLinks", ComponentType.Toolbar);
         Links.Items = GetEditMenu(User, RunOption, FileName);
-        return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Show), ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
+        return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Show), ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, BaseDetail.GetList()), "", "", "", Links, BaseDetail);
 
     }
     private static ActionResult ShowMusic(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -1151,7 +1151,7 @@ static class ManageExtension
         using AdvObjectItem Links = new("PageLinks", ComponentType.Toolbar);
         Links.Items = GetEditMenu(User, RunOption, FileName);
         var Title = User.Title(Titles.Show) + " " + FileName;
-        return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
+        return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, BaseDetail.GetList()), "", "", "", Links, BaseDetail);
     }
     private static ActionResult ParserMusic(AdvUser User, RunOption RunOption, FileSystem BaseSystem, string Path, JsonList BaseDetail)
     {
@@ -1202,7 +1202,7 @@ static class ManageExtension
         using AdvObjectItem Links = new("PageLinks", ComponentType.Toolbar);
         Links.Items = GetEditMenu(User, RunOption, FileName);
         var Title = User.Title(Titles.Show) + " " + FileName;
-        return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
+        return UltraPage.ShowPage(User, RunOption, "/admin/media/", Title, ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, BaseDetail.GetList()), "", "", "", Links, BaseDetail);
     }
     private static ActionResult ParserVideo(AdvUser User, RunOption RunOption, FileSystem BaseSystem, string Path, JsonList BaseDetail)
     {
@@ -1317,7 +1317,7 @@ static class ManageExtension
         Items.Items.Add("divSubmitMessage", ComponentType.Division, HtmlDivisionType.NoContainer);
         using AdvObjectItem Links = new("PageLinks", ComponentType.Toolbar);
         Links.Items = GetEditMenu(User, RunOption, FileName);
-        return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Show), ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "", "", "", Links, BaseDetail);
+        return UltraPage.ShowPage(User, RunOption, "/admin/media/", User.Title(Titles.Show), ElementCompiler.Compile(User, RunOption, Object, RunOption.DrawOption, null, BaseDetail.GetList()), "", "", "", Links, BaseDetail);
     }
     private static ActionResult ParserPage(AdvUser User, RunOption RunOption, FileSystem BaseSystem, string Path, JsonList BaseDetail)
     {

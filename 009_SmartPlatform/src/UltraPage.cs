@@ -223,10 +223,10 @@ public static class UltraPage
             {
                 if (RunOption.CheckAttribute(ItemAttribute.ClassContainer))
                 {
-                    RunOption.Page.Header.ContainerClass = ShortCodes.Compile(User, RunOption, RunOption.GetAttribute(ItemAttribute.ClassContainer), null, (JsonList)BaseDetail.GetList());
+                    RunOption.Page.Header.ContainerClass = ShortCodes.Compile(User, RunOption, RunOption.GetAttribute(ItemAttribute.ClassContainer), null, BaseDetail.GetList());
                 }
                 RunOption.Page.Header.Alert = ObjectCompiler.ShowAlert(User, RunOption, BaseDetail.GetList()).ToString();
-                RunOption.Page.Header.Append = ShortCodes.Compile(User, RunOption, RunOption.Object.ObjectNote, null, (JsonList)BaseDetail.GetList());
+                RunOption.Page.Header.Append = ShortCodes.Compile(User, RunOption, RunOption.Object.ObjectNote, null, BaseDetail.GetList());
             }
             // Pages with no action item, or whose action is NoCache, are rendered directly. All
             // others pass the finished themed page through SetPageCache.
@@ -535,7 +535,7 @@ public static class UltraPage
                 }
             }
             LocalParams.Add("Page_Name", ContainerName);
-            string _Container = ShortCodes.Compile(User, RunOption, RunOption.Page.Header.Container, null, (JsonList)BaseDetail.GetList());
+            string _Container = ShortCodes.Compile(User, RunOption, RunOption.Page.Header.Container, null, BaseDetail.GetList());
             if (string.IsNullOrEmpty(_Container))
             {
                 // When the container compiles to empty, the id defaults to "div" plus the object
@@ -552,7 +552,7 @@ public static class UltraPage
                 // readers see the final text.
                 if (_Page_Title.Contains('[') && _Page_Title.Contains(']'))
                 {
-                    _Page_Title = ShortCodes.Compile(User, RunOption, _Page_Title, null, (JsonList)BaseDetail.GetList());
+                    _Page_Title = ShortCodes.Compile(User, RunOption, _Page_Title, null, BaseDetail.GetList());
                 }
                 else if (Code.IsLanguageTitle(_Page_Title))
                 {
@@ -680,7 +680,7 @@ public static class UltraPage
                         PageDown.Title = new AdvObjectPart(User.Title(Titles.Append));
                         PageDown.AddAttribute(ItemAttribute.ClassContainer, "sp-toolbar-small");
                     }
-                    LocalParams.Add("Page_Quick", ElementCompiler.Compile(User, RunOption, Quick, RunOption.DrawOption, (JsonList)BaseDetail.GetList()).ToString());
+                    LocalParams.Add("Page_Quick", ElementCompiler.Compile(User, RunOption, Quick, RunOption.DrawOption, BaseDetail.GetList()).ToString());
                 }
             }
             else
