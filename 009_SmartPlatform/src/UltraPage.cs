@@ -195,7 +195,7 @@ public static class UltraPage
                 Result.Append("AC:" + User.ActionCount);
                 Result.Append("-DC:" + User.DataCount);
                 Result.Append("-ST:" + User.Duration);
-                Result.Append("-DU:" + ((TimeSpan)(DateTime.Now - User.Duration)).ToString());
+                Result.Append("-DU:" + (DateTime.Now - User.Duration).ToString());
             }
             Result.Append("-->");
             return Result;
