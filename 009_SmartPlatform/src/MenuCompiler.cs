@@ -174,7 +174,7 @@ public static class MenuCompiler
                     VMenuItem.MenuValue = User.GetUrl(RunOption, VMenuItem.MenuValue);
                     if (Code.CheckShortCode(VMenuItem.MenuValue) == true)
                     {
-                        VMenuItem.MenuValue = ShortCodes.Compile(User, RunOption, VMenuItem.MenuValue, null as AdvDataRow, BaseDetail);
+                        VMenuItem.MenuValue = ShortCodes.Compile(User, RunOption, VMenuItem.MenuValue, null, BaseDetail);
                     }
                     // The path is lowercased and compared ignoring case, so an item is active on
                     // its own page and on any deeper page. For example, "/admin/application/edit/"

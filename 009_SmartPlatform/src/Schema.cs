@@ -106,7 +106,7 @@ internal static class Schema
 				pDescription.Title = new AdvObjectPart(User.Title(Titles.DefaultThemes));
 				pDescription.ItemWidth = 70;
 				pDescription.ItemMode = InputMode.Editable;
-				return ElementCompiler.Compile(User, RunOption, Portlet, RunOption.DrawOption, (AdvDataRow)null, BaseDetail);
+				return ElementCompiler.Compile(User, RunOption, Portlet, RunOption.DrawOption, null, BaseDetail);
 			}
 		}
 	}

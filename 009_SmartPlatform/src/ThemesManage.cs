@@ -399,7 +399,7 @@ internal static class ThemesManage
                 Child.AddAttribute(ItemAttribute.Ultra_Target, "divSaveMessage");
                 Child = Page.Items.Add("divSaveMessage", ComponentType.Division);
 
-                return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(BaseUrl, "/delete/"), User.Title(Titles.ManageThemes), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail), "ManageThemes", "", "", "", (AdvObjectItem)null, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(BaseUrl, "/delete/"), User.Title(Titles.ManageThemes), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail), "ManageThemes", "", "", "", null, BaseDetail);
             }
         }
 

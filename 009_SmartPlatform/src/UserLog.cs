@@ -355,7 +355,7 @@ static class UserLog
                         { Item.Value = new ActionResult(Detail["LogNote"].ToString()); }
                         Item.ItemIsCompiled = false;
 
-                        return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, (AdvDataRow)null, BaseDetail);
+                        return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
                     }
                 }
             }
@@ -400,7 +400,7 @@ static class UserLog
                 Item.Title = new AdvObjectPart(User.Title(Titles.Back));
                 Item.Image = new AdvObjectImage("Back.png");
 
-                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.ManageUserLog), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, (AdvDataRow)null, BaseDetail), "ManageUserLog", BaseUrl + "/setting/", "", Actions, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.ManageUserLog), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail), "ManageUserLog", BaseUrl + "/setting/", "", Actions, BaseDetail);
             }
         }
     }
