@@ -145,7 +145,7 @@ public static class MenuCompiler
                 {
                     // Items are copied into a new menu, so the source menu keeps its untranslated
                     // titles and raw URLs.
-                    BaseMenuItem VMenuItem = (BaseMenuItem)VMenu.Add(new UserMenuItem(Menu));
+                    BaseMenuItem VMenuItem = VMenu.Add(new UserMenuItem(Menu));
                     if (VMenuItem.MenuTitle != null)
                     {
                         String VShortText = VMenuItem.MenuTitle;

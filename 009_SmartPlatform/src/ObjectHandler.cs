@@ -351,7 +351,7 @@ public static class ObjectHandler
                 int _ProgramId=Code.UserProgram;
             if(User.Program(RunOption)!=null) { _ProgramId=User.Program(RunOption).ProgramId;}
             string _PowerShell=RunOption.GetAttribute(ObjectAttribute._Filter);
-            using (RunOption _Option=new RunOption(RunOption,_ProgramId,_PowerShell,ActType.Initial,(JsonList)RunOption.Variable))
+            using (RunOption _Option=new RunOption(RunOption,_ProgramId,_PowerShell,ActType.Initial,RunOption.Variable))
             {
                 return Application.Run(User,_Option,_PowerShell,new Parameters(BaseDetail));
             }

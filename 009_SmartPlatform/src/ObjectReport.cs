@@ -113,7 +113,7 @@ public class ObjectReport : ObjectListBase
                     // present and does not read as true.
                     if (!RunOption.CheckAttribute(ItemAttribute._IsReportWaterMark) || Code.CheckBoolean(RunOption.GetAttribute(ItemAttribute._IsReportWaterMark)) == true)
                         if (Application.WaterMarks != null)
-                            Report.WaterMarks = new ReportWaterMarks((BaseWaterMarks)Application.WaterMarks);
+                            Report.WaterMarks = new ReportWaterMarks(Application.WaterMarks);
 
                     // The page index equals the count of pages before it is appended, so this
                     // first page gets index 0.

@@ -56,7 +56,7 @@ public static class ObjectSyncHandler
         // comparison ignores case, so upper- and lower-case hex are equal.
         foreach (ObjectSync AppObject in Application.ObjectSyncs)
         {
-            ObjectSync TObject = (ObjectSync)TempObject.GetByCode(AppObject.ObjectCode);
+            ObjectSync TObject = TempObject.GetByCode(AppObject.ObjectCode);
             if (TObject != null && !string.Equals(AppObject.ObjectHash, TObject.ObjectHash, StringComparison.OrdinalIgnoreCase))
                 TempObjects.Add(AppObject).SyncType = SyncType.Change;
         }

@@ -622,7 +622,7 @@ public class HtmlTab : ComponentElement
             }
             // ultra-parent is always written, and it is empty when the tab has no parent.
             string _Parent = "";
-            if (Item.Parent != null) _Parent = ((ObjectItem)Item.Parent).ItemName;
+            if (Item.Parent != null) _Parent = Item.Parent.ItemName;
             _MainTag.AddAttribute("ultra-parent", _Parent);
 
             bool _Active = Code.CheckBoolean(Item.GetAttribute(ItemAttribute._Active));

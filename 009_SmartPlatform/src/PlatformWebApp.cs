@@ -36,7 +36,7 @@ public static class PlatformWebApp {
 
             ActionResult Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Base.html", ActionCache.Full_Memory, out ActionMessage ActionMessage);
             Result = ShortCodes.Compile(User, RunOption, Result, null, BaseDetail.GetList());
-            ((BaseResult)Result).Replace("[Page_Content]", App.ShowWebApp(User, RunOption, BaseDetail).ToString());
+            Result.Replace("[Page_Content]", App.ShowWebApp(User, RunOption, BaseDetail).ToString());
             RunOption.Page.ShowThemes = true;
 
             using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Toolbar)) {

@@ -6,13 +6,13 @@ using System.Runtime.CompilerServices;
 internal static class ShowCalendar {
     public static void Initial()
     {
-        ActionItem actionItem = Application.Add("platform.Calendar", "Calendar", (BaseRun)new BaseRun(ShowCalendar.Calendar), new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Widget }, SecurityType.High, ThemesType.UserThemes, "/platform/Calendar/", "");
+        ActionItem actionItem = Application.Add("platform.Calendar", "Calendar", new BaseRun(ShowCalendar.Calendar), new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Widget }, SecurityType.High, ThemesType.UserThemes, "/platform/Calendar/", "");
         actionItem.ActTitle = new AdvObjectPart("language.Calendar");
-        actionItem = Application.Add("platform.Date", "Date", (BaseRun)new BaseRun(ShowCalendar.ShowDate), new ActionType[] { ActionType.Systemic, ActionType.Base }, SecurityType.High, ThemesType.UserThemes, "/platform/date/", "");
+        actionItem = Application.Add("platform.Date", "Date", new BaseRun(ShowCalendar.ShowDate), new ActionType[] { ActionType.Systemic, ActionType.Base }, SecurityType.High, ThemesType.UserThemes, "/platform/date/", "");
         actionItem.ActTitle = new AdvObjectPart("language.Date");
-        actionItem = Application.Add("platform.Time", "Time", (BaseRun)new BaseRun(ShowCalendar.ShowTime), new ActionType[] { ActionType.Systemic, ActionType.Base }, SecurityType.High, ThemesType.UserThemes, "/platform/Time/", "");
+        actionItem = Application.Add("platform.Time", "Time", new BaseRun(ShowCalendar.ShowTime), new ActionType[] { ActionType.Systemic, ActionType.Base }, SecurityType.High, ThemesType.UserThemes, "/platform/Time/", "");
         actionItem.ActTitle = new AdvObjectPart("language.Time");
-        actionItem = Application.Add("platform.Guid", "Guid", (BaseRun)new BaseRun(ShowCalendar.ShowGuid), new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Widget }, SecurityType.High, ThemesType.UserThemes, "/platform/Guid/", "");
+        actionItem = Application.Add("platform.Guid", "Guid", new BaseRun(ShowCalendar.ShowGuid), new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Widget }, SecurityType.High, ThemesType.UserThemes, "/platform/Guid/", "");
         actionItem.ActTitle = new AdvObjectPart("language.Guid");
     }
 
