@@ -262,7 +262,7 @@ public class TableList : Disposable
     /// <returns></returns>
     public int IndexOf(TableItem Item)
     {
-        return TableLists.FindIndex(x => x != null && (Object)x == (Object)(Item));
+        return TableLists.FindIndex(x => x != null && x == Item);
     }
 
     /// <summary>
@@ -274,7 +274,7 @@ public class TableList : Disposable
     {
         // The item is matched by reference. An item that is not found returns true only when the
         // list is empty.
-        return TableLists.Count - 1 == TableLists.FindIndex(x => x != null && (Object)x == (Object)(Item));
+        return TableLists.Count - 1 == TableLists.FindIndex(x => x != null && x == Item);
     }
 
     /// <summary>

@@ -234,7 +234,7 @@ public class TriggerList : Disposable
     {
         // The item is matched by reference. An item that is not found returns true only when the
         // list is empty.
-        return Items.Count - 1 == Items.FindIndex(x => x != null && (Object)x == (Object)(Item));
+        return Items.Count - 1 == Items.FindIndex(x => x != null && x == Item);
     }
 
     /// <summary>
