@@ -627,9 +627,7 @@ public static class RepositoryProgram
     {
         using (var Objects = GetObjects(User, RunOption, SelectProgram.ProgramCode, SelectProgram.ProgramVersion.ToString(), 0))
         {
-            // The cast requires SelectProgram to be a ProgramInfo; any other ProgramBase throws
-            // InvalidCastException.
-            using (var ProgramObjects = ObjectHandler.Loads(User, RunOption, (ProgramInfo)SelectProgram, false, false, false, false))
+            using (var ProgramObjects = ObjectHandler.Loads(User, RunOption, SelectProgram, false, false, false, false))
             {
                 foreach (var Object in ProgramObjects)
                 {
