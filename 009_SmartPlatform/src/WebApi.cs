@@ -601,19 +601,19 @@ internal static class WebApi
                 FormItem.Items = new AdvObjectItems();
 
                 var TextItem = FormItem.Items.Add("LogAction", "", "Action");
-                TextItem.ElementId = 1;
+                TextItem.ElementId = (int)ComponentType.TextBox;
                 TextItem.Class.Append("sp-html");
 
                 TextItem = FormItem.Items.Add("LogCount", "", "Count");
-                TextItem.ElementId = 1;
+                TextItem.ElementId = (int)ComponentType.TextBox;
                 TextItem.ItemDefault = "100";
 
                 TextItem = FormItem.Items.Add("UserKey", "", "UserKey");
-                TextItem.ElementId = 1;
+                TextItem.ElementId = (int)ComponentType.TextBox;
                 TextItem.Class.Append("sp-html");
 
                 var ButtonItem = FormItem.Items.Add("Save", "", "Save");
-                ButtonItem.ElementId = 7;
+                ButtonItem.ElementId = (int)ComponentType.Button;
                 ButtonItem.Action = new ActionResult("/confirm/");
                 ButtonItem.Class.Append("sp-btn-save");
                 ButtonItem.AddAttribute(ItemAttribute.Type, HtmlButtonType.Form);
