@@ -222,7 +222,7 @@ public class ObjectElementItems : ObjectItems
                         {
                             NewItems.Add(Item);
                         }
-                        else if (Item.GetAttribute(ItemAttribute.Location).Contains(position.ToString(), StringComparison.OrdinalIgnoreCase) && Item.ItemMatter == 1)
+                        else if (Item.GetAttribute(ItemAttribute.Location).Contains(position.ToString(), StringComparison.OrdinalIgnoreCase) && Item.ItemMatter == (int)InputMatter.Data)
                         {
                             NewItems.Add(Item);
                         }
