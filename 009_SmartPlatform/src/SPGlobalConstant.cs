@@ -583,12 +583,11 @@ public static class UltraCodeMath {
             if (OperationIndex == -1) {
                 return decimal.MinusOne;
             }
-            var All = Operation;
             var PF = "(" + PCon + ")";
             var PN = Compile(User, RunOption, PCon, DataRow, DeepLevel++, BaseDetail);
             // Every copy of the same bracketed text is replaced at once, so "(1+1)*(1+1)" gives
             // "2*2" after one pass.
-            Operation = All.Replace(PF, PN.ToString("R", User.NumberFormat(RunOption).Format));
+            Operation = Operation.Replace(PF, PN.ToString("R", User.NumberFormat(RunOption).Format));
         }
         // The operator is chosen by a fixed search order: "*", then "/", "+", "-" and "%". The
         // first occurrence of the first operator found splits the text. Both halves go back
