@@ -42,7 +42,7 @@ public class SocketClient : Disposable
 
 	private byte[] _buffer = new byte[1024];
 
-	private string text = "";
+	private string receivedText = "";
 
 	public SocketClient(SocketClientList _Parent, Socket _Client)
 	{
@@ -104,12 +104,12 @@ public class SocketClient : Disposable
 			using RunOption RunOption = new RunOption("Socket", ActType.none);
 			try
 			{
-				int num = socket.EndReceive(ar);
-				if (num > 0)
+				int bytesRead = socket.EndReceive(ar);
+				if (bytesRead > 0)
 				{
-					byte[] array = new byte[num];
-					Array.Copy(_buffer, array, num);
-					text += Encoding.ASCII.GetString(array);
+					byte[] received = new byte[bytesRead];
+					Array.Copy(_buffer, received, bytesRead);
+					receivedText += Encoding.ASCII.GetString(received);
 				}
 				else
 				{
@@ -127,18 +127,18 @@ public class SocketClient : Disposable
 				Receive(buser, RunOption);
 				return;
 			}
-			if (OnParser != null && !string.IsNullOrEmpty(text))
+			if (OnParser != null && !string.IsNullOrEmpty(receivedText))
 			{
 				try
 				{
-					Application.Savelog(buser, RunOption, LogType.Debug, ResultType.ErrorUnkonow, "Socket", "Receive Data", "Receive Length:" + text.Length);
-					OnParser(this, text);
+					Application.Savelog(buser, RunOption, LogType.Debug, ResultType.ErrorUnkonow, "Socket", "Receive Data", "Receive Length:" + receivedText.Length);
+					OnParser(this, receivedText);
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					Application.Savelog(buser, RunOption, LogType.Error, ResultType.ErrorUnkonow, "Socket", "Receive Parsder:", ex2.Message);
+					Application.Savelog(buser, RunOption, LogType.Error, ResultType.ErrorUnkonow, "Socket", "Receive Parsder:", ex.Message);
 				}
-				text = string.Empty;
+				receivedText = string.Empty;
 			}
 			Thread.Sleep(100);
 			socket.BeginReceive(_buffer, 0, _buffer.Length, SocketFlags.None, new AsyncCallback(ReceiveCallback), socket);
