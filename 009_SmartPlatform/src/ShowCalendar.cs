@@ -69,14 +69,14 @@ internal static class ShowCalendar {
         }
         // DatePart takes precedence over format; with neither present, the zone-aware default
         // rendering is used.
-        string text = !BaseDetail.IsNullOrEmpty("DatePart") ? BaseDetail["DatePart"].ToString() : "";
-        if (string.IsNullOrEmpty(text) && !BaseDetail.IsNullOrEmpty("format"))
+        string dateFormat = !BaseDetail.IsNullOrEmpty("DatePart") ? BaseDetail["DatePart"].ToString() : "";
+        if (string.IsNullOrEmpty(dateFormat) && !BaseDetail.IsNullOrEmpty("format"))
         {
-            text = BaseDetail["format"].ToString();
+            dateFormat = BaseDetail["format"].ToString();
         }
-        if ((!string.IsNullOrEmpty(text)))
+        if ((!string.IsNullOrEmpty(dateFormat)))
         {
-            return new ActionResult(AdvDate.ToString(User, RunOption, calendarType, date, text));
+            return new ActionResult(AdvDate.ToString(User, RunOption, calendarType, date, dateFormat));
         }
         return new ActionResult(AdvDate.ToString(User.Zone, calendarType, date, false));
     }
@@ -106,14 +106,14 @@ internal static class ShowCalendar {
                 // falling back.
                 now = Convert.ToDateTime(BaseDetail["Date"].ToString());
             }
-            string text = !BaseDetail.IsNullOrEmpty("TimePart") ? BaseDetail["TimePart"].ToString() : "";
-            if (string.IsNullOrEmpty(text) && !BaseDetail.IsNullOrEmpty("format"))
+            string timeFormat = !BaseDetail.IsNullOrEmpty("TimePart") ? BaseDetail["TimePart"].ToString() : "";
+            if (string.IsNullOrEmpty(timeFormat) && !BaseDetail.IsNullOrEmpty("format"))
             {
-                text = BaseDetail["format"].ToString();
+                timeFormat = BaseDetail["format"].ToString();
             }
-            if ((!string.IsNullOrEmpty(text)))
+            if ((!string.IsNullOrEmpty(timeFormat)))
             {
-                return new ActionResult(AdvDate.TimeToString(User.Zone, User.CalendarType(RunOption), now, text));
+                return new ActionResult(AdvDate.TimeToString(User.Zone, User.CalendarType(RunOption), now, timeFormat));
             }
             return new ActionResult(AdvDate.TimeToString(User.Zone, User.CalendarType(RunOption), now, "HH:mm:ss"));
         }
@@ -212,14 +212,14 @@ internal static class ShowCalendar {
     {
         // Output is bare text with no theme wrapper so callers can consume the value directly.
         RunOption.ThemesType = ThemesType.NoneThemes;
-        int num = 0;
-        // A missing Count leaves num at 0, while a present but non-numeric Count becomes 32; a
+        int size = 0;
+        // A missing Count leaves size at 0, while a present but non-numeric Count becomes 32; a
         // numeric Count is used as parsed.
-        if ((BaseDetail["Count"] != null && !int.TryParse(BaseDetail["Count"].ToString(), out num)))
+        if ((BaseDetail["Count"] != null && !int.TryParse(BaseDetail["Count"].ToString(), out size)))
         {
-            num = 32;
+            size = 32;
         }
-        return new ActionResult(Code.GetGuid(num, "-"));
+        return new ActionResult(Code.GetGuid(size, "-"));
     }
 
     /// <summary>
@@ -237,8 +237,8 @@ internal static class ShowCalendar {
         // still be picked more than once in the five attempts.
         Random random = new Random(DateTime.Now.Millisecond);
         DateTime dummyDate = ShowCalendar.GetDummyDate();
-        string text = string.Empty;
-        string[] array = new string[]
+        string serverReply = string.Empty;
+        string[] timeServers = new string[]
         {
             "nist1-ny.ustiming.org",
             "time-a.nist.gov",
@@ -253,22 +253,22 @@ internal static class ShowCalendar {
             {
                 // Port 13 is the daytime protocol, which sends one text line and closes, so
                 // ReadToEnd returns once the server hangs up.
-                StreamReader streamReader = new StreamReader(new TcpClient(array[random.Next(0, array.Length)], 13).GetStream());
-                text = streamReader.ReadToEnd();
+                StreamReader streamReader = new StreamReader(new TcpClient(timeServers[random.Next(0, timeServers.Length)], 13).GetStream());
+                serverReply = streamReader.ReadToEnd();
                 streamReader.Close();
                 // Only accepts replies long enough to hold the "UTC(NIST)" marker at offset 38;
                 // shorter or different replies fall through to the next attempt.
-                if (text.Length > 47 && text.Substring(38, 9).Equals("UTC(NIST)"))
+                if (serverReply.Length > 47 && serverReply.Substring(38, 9).Equals("UTC(NIST)"))
                 {
                     // Fields sit at fixed offsets in the reply: a five-digit Modified Julian Day,
                     // then a two-digit year, month, day, hour, minute and second.
-                    int julianDay = int.Parse(text.Substring(1, 5));
-                    int year = int.Parse(text.Substring(7, 2));
-                    int month = int.Parse(text.Substring(10, 2));
-                    int day = int.Parse(text.Substring(13, 2));
-                    int hour = int.Parse(text.Substring(16, 2));
-                    int minute = int.Parse(text.Substring(19, 2));
-                    int second = int.Parse(text.Substring(22, 2));
+                    int julianDay = int.Parse(serverReply.Substring(1, 5));
+                    int year = int.Parse(serverReply.Substring(7, 2));
+                    int month = int.Parse(serverReply.Substring(10, 2));
+                    int day = int.Parse(serverReply.Substring(13, 2));
+                    int hour = int.Parse(serverReply.Substring(16, 2));
+                    int minute = int.Parse(serverReply.Substring(19, 2));
+                    int second = int.Parse(serverReply.Substring(22, 2));
                     // The two-digit year is widened using the MJD. MJD 51544 is 1 January 2000, so
                     // a later day adds 2000 (e.g. "24" becomes 2024) and earlier ones add 1999.
                     if (julianDay > 51544)
