@@ -452,14 +452,14 @@ public class WebService : WebBase
 		}
 		catch (WebException ex)
 		{
-			string text = ex.Message;
+			string errorText = ex.Message;
 			if (ex.Response != null)
 			{
 				using Stream stream2 = ex.Response.GetResponseStream();
-				text = new StreamReader(stream2).ReadToEnd();
+				errorText = new StreamReader(stream2).ReadToEnd();
 			}
-			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), text);
-			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type + ":" + text);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), errorText);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type + ":" + errorText);
 		}
 	}
 
@@ -494,14 +494,14 @@ public class WebService : WebBase
 		}
 		catch (WebException ex)
 		{
-			string text = ex.Message;
+			string errorText = ex.Message;
 			if (ex.Response != null)
 			{
 				using Stream stream2 = ex.Response.GetResponseStream();
-				text = new StreamReader(stream2).ReadToEnd();
+				errorText = new StreamReader(stream2).ReadToEnd();
 			}
-			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), text);
-			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type + ":" + text);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), errorText);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type + ":" + errorText);
 		}
 	}
 
