@@ -201,24 +201,24 @@ public static class ObjectCompiler
 
                         // The script runs on a child RunOption and on a copy of the detail, so
                         // that its changes are merged back only after it finishes.
-                        using (RunOption obj = new RunOption(RunOption, ActType.Event))
+                        using (RunOption ChildOption = new RunOption(RunOption, ActType.Event))
                         {
                             using (JsonList detail = new JsonArray(BaseDetail))
                             {
                                 if (ObjectOption.OptionDebug)
                                 {
-                                    obj.DebugMode = DebugMode.Debug;
+                                    ChildOption.DebugMode = DebugMode.Debug;
                                 }
 
-                                obj.ObjectAction = ActionType;
-                                obj.RunType = RunType.RunSystem;
+                                ChildOption.ObjectAction = ActionType;
+                                ChildOption.RunType = RunType.RunSystem;
 
                                 AdvConsoleItem? system = null;
                                 // Debug mode on the parent RunOption decides whether a console
                                 // entry is created. OptionDebug only sets debug mode on the child.
                                 if (RunOption.IsDebugMode())
                                 {
-                                    system = Application.CreateConsole(User, obj, DebugType.Function, ActionType, RunOption.SaveToJson(User), ObjectOption.OptionValue.ToString());
+                                    system = Application.CreateConsole(User, ChildOption, DebugType.Function, ActionType, RunOption.SaveToJson(User), ObjectOption.OptionValue.ToString());
                                 }
 
                                 // The parsed script is cached on the option, so later calls reuse
@@ -226,14 +226,14 @@ public static class ObjectCompiler
                                 // cleared.
                                 if (ObjectOption.UltraItems == null)
                                 {
-                                    ObjectOption.UltraItems = UltraCompiler.ParserFunction(User, obj, ObjectOption.OptionValue.ToString());
+                                    ObjectOption.UltraItems = UltraCompiler.ParserFunction(User, ChildOption, ObjectOption.OptionValue.ToString());
                                 }
 
-                                ActionResult result = UltraCompiler.CompileFunction(User, obj, null, null, ObjectOption.UltraItems, DataRow, detail);
+                                ActionResult result = UltraCompiler.CompileFunction(User, ChildOption, null, null, ObjectOption.UltraItems, DataRow, detail);
                                 
                                 if (system != null)
                                 {
-                                    Application.SaveConsole(User, obj, system, result.ResultType, RunOption.SaveToJson(User), DetailCompiler.SaveToJson(detail, DataType.FormatSql, '"'));
+                                    Application.SaveConsole(User, ChildOption, system, result.ResultType, RunOption.SaveToJson(User), DetailCompiler.SaveToJson(detail, DataType.FormatSql, '"'));
                                 }
 
                                 // Detail items produced by the script are added to, or replace,
@@ -249,7 +249,7 @@ public static class ObjectCompiler
 
                                 // Child state is pushed back to the parent before RunStatus is
                                 // set, so the status set below is not overwritten by that update.
-                                RunOption.Update(obj, ReplaceDetail);
+                                RunOption.Update(ChildOption, ReplaceDetail);
 
                                 // ErrorHappend marks the run as Error; any other result that is
                                 // not success marks it as Warning.
@@ -360,35 +360,35 @@ public static class ObjectCompiler
                     ActionType = ActionType.Substring(ActionType.IndexOf(',') + 1);
                 }
 
-                using (RunOption obj = new RunOption(RunOption, ActType.Event))
+                using (RunOption ChildOption = new RunOption(RunOption, ActType.Event))
                 {
                     using (JsonList detail = new JsonArray(BaseDetail))
                     {
                         if (ObjectEvent.EventDebug)
                         {
-                            obj.DebugMode = DebugMode.Debug;
+                            ChildOption.DebugMode = DebugMode.Debug;
                         }
 
-                        obj.ObjectAction = ActionType;
-                        obj.RunType = RunType.RunSystem;
+                        ChildOption.ObjectAction = ActionType;
+                        ChildOption.RunType = RunType.RunSystem;
 
                         AdvConsoleItem? system = null;
                         if (RunOption.IsDebugMode())
                         {
-                            system = Application.CreateConsole(User, obj, DebugType.Function, ActionType, RunOption.SaveToJson(User), ObjectEvent.EventValue.ToString());
+                            system = Application.CreateConsole(User, ChildOption, DebugType.Function, ActionType, RunOption.SaveToJson(User), ObjectEvent.EventValue.ToString());
                         }
 
                         // As with options, the parsed script is cached on the event and reused
                         // until UltraItems is cleared.
                         if (ObjectEvent.UltraItems == null)
                         {
-                            ObjectEvent.UltraItems = UltraCompiler.ParserFunction(User, obj, ObjectEvent.EventValue.ToString());
+                            ObjectEvent.UltraItems = UltraCompiler.ParserFunction(User, ChildOption, ObjectEvent.EventValue.ToString());
                         }
 
-                        ActionResult result = UltraCompiler.CompileFunction(User, obj, null, null, ObjectEvent.UltraItems, DataRow, detail);
+                        ActionResult result = UltraCompiler.CompileFunction(User, ChildOption, null, null, ObjectEvent.UltraItems, DataRow, detail);
                         if (system != null)
                         {
-                            Application.SaveConsole(User, obj, system, result.ResultType, RunOption.SaveToJson(User), DetailCompiler.SaveToJson(detail, DataType.FormatSql, '"'));
+                            Application.SaveConsole(User, ChildOption, system, result.ResultType, RunOption.SaveToJson(User), DetailCompiler.SaveToJson(detail, DataType.FormatSql, '"'));
                         }
 
                         if (BaseDetail != null && detail != null && detail.Count > 0)
@@ -399,7 +399,7 @@ public static class ObjectCompiler
                             }
                         }
 
-                        RunOption.Update(obj, ReplaceDetail);
+                        RunOption.Update(ChildOption, ReplaceDetail);
 
                         if (result.ResultType != ResultType.Successfuly)
                         {
