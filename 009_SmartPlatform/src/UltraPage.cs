@@ -314,8 +314,8 @@ public static class UltraPage
                         using (GZipStream Stream = new GZipStream(Memory, CompressionMode.Compress))
                         {
                             // UTF-8
-                            byte[] array = Encoding.UTF8.GetBytes(Result.ToString());
-                            Stream.Write(array, 0, array.Length);
+                            byte[] Bytes = Encoding.UTF8.GetBytes(Result.ToString());
+                            Stream.Write(Bytes, 0, Bytes.Length);
                         }
                         // The compressed bytes are written straight to the response.
                         Application.WriteBody(User, RunOption, Memory.ToArray());
