@@ -4,7 +4,7 @@ public static class Send
 {
     static string SummerySmsSend(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        ActionResult T = new ActionResult(ResultType.Success);
+        ActionResult Result = new ActionResult(ResultType.Success);
         using (SqlOption Option = new SqlOption())
         {
             using (AdvData AData = User.Business(RunOption).Query().ExecSQL(User, RunOption, Option, "Select cast(SendDate as date) as SmsDate,Count(*) as SmsCount from SendSmses where cast(SendDate as date)>cast(dateadd(day,-30,getdate()) as date) Group by cast(SendDate as date) order by SmsDate"))
@@ -22,14 +22,14 @@ public static class Send
                                 count++;
                             }
                             Chart.Data = JsonCompiler.ToData(User, RunOption, Serie, Serie.Count);
-                            T.Append(ElementCompiler.Compile(User, RunOption, Chart, RunOption.DrawOption, BaseDetail));
+                            Result.Append(ElementCompiler.Compile(User, RunOption, Chart, RunOption.DrawOption, BaseDetail));
                         }
                     }
                     AData.First();
                 }
             }
         }
-        return T.ToString();
+        return Result.ToString();
     }
     //1398.03.18
     public static ActionResult SendData(AdvUser User, RunOption RunOption, DetailList BaseDetail)
