@@ -255,7 +255,7 @@ public partial class ObjectItemHandler {
         if (ParentId != 0)
         {
             scPosition = "and(DetailLocation in (0,3,4,5,6) or DetailLocation is null)";
-            if ((int)Position != 0) {
+            if (Position != DrawPosition.Content) {
                 scPosition = "and(DetailLocation=" + ((int)Position).ToString() + ")";
             }
         }
