@@ -252,7 +252,7 @@ public class HtmlTable : ComponentElement
     public override JsonList ToJson(AdvUser User, RunOption RunOption, ObjectItem Item, DrawOption DrawOption, AdvDataRow DataRow, JsonList BaseDetail)
     {
         JsonList _Cell = new JsonArray();
-        _Cell.Add("Type", ((int)Item.ElementId).ToString());
+        _Cell.Add("Type", Item.ElementId.ToString());
         _Cell.Add("Title", Item.GetTitle(User, RunOption, DrawOption, DataRow, BaseDetail));
         _Cell.Add("Width", Item.ItemWidth.ToString());
         _Cell.Add("Style", Item.Style.ToString());
@@ -263,37 +263,37 @@ public class HtmlTable : ComponentElement
             {
                 // Column element ids are rewritten on the child items themselves, not on copies,
                 // so anything reading these items after the export sees the new ids and values.
-                // Ids 1, 2, 5, 8 and 9 become 0; columns are skipped whenever no element is
-                // registered for the resulting id.
+                // Text box, select, text area, date picker and time picker columns become labels;
+                // columns are skipped whenever no element is registered for the resulting id.
                 switch (_Item.ElementId)
                 {
-                    case 1:
-                    case 2:
-                    case 5:
-                    case 8:
-                    case 9:
-                        _Item.ElementId = 0;
+                    case (int)ComponentType.TextBox:
+                    case (int)ComponentType.Select:
+                    case (int)ComponentType.TextArea:
+                    case (int)ComponentType.DatePicker:
+                    case (int)ComponentType.TimePicker:
+                        _Item.ElementId = (int)ComponentType.Label;
                         break;
-                    // Ids 3 and 4 are exported as an image column. Its value is a short code that
-                    // picks the Checked or unChecked icon from the column's field.
-                    case 3:
-                        _Item.ElementId = 12;
+                    // Check box and radio columns are exported as an image column. Its value is a
+                    // short code that picks the Checked or unChecked icon from the column's field.
+                    case (int)ComponentType.CheckBox:
+                        _Item.ElementId = (int)ComponentType.Image;
                         _Item.Value = new ActionResult("/themes/base/images/[if(" + _Item.ItemName + ",Checked,unChecked)].png");
                         _Item.Class.Append("sp-icon-small");
                         break;
-                    case 4:
-                        _Item.ElementId = 12;
+                    case (int)ComponentType.Radio:
+                        _Item.ElementId = (int)ComponentType.Image;
                         _Item.Value = new ActionResult("/themes/base/images/[if(" + _Item.ItemName + ",Checked,unChecked)].png");
                         _Item.Class.Append("sp-icon-small");
                         break;
                     // Image columns keep their id but take a short code that renders the field as
                     // an image.
-                    case 12:
+                    case (int)ComponentType.Image:
                         _Item.Value = new ActionResult("[image(" + _Item.ItemName + ")]");
                         _Item.Class.Append("sp-icon-small");
                         break;
                 }
-                using (ComponentElement _ItemControl = (ComponentElement)Elements.getById((int)_Item.ElementId))
+                using (ComponentElement _ItemControl = (ComponentElement)Elements.getById(_Item.ElementId))
                 {
                     if (_ItemControl != null)
                     {
@@ -622,7 +622,7 @@ public class HtmlTab : ComponentElement
             }
             // ultra-parent is always written, and it is empty when the tab has no parent.
             string _Parent = "";
-            if (Item.Parent != null) _Parent = ((ObjectItem)Item.Parent).ItemName;
+            if (Item.Parent != null) _Parent = Item.Parent.ItemName;
             _MainTag.AddAttribute("ultra-parent", _Parent);
 
             bool _Active = Code.CheckBoolean(Item.GetAttribute(ItemAttribute._Active));

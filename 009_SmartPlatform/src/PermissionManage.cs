@@ -53,8 +53,8 @@ public static class PermissionManage
         // Writes the resolved id back so later handlers read the same program, replacing any value
         // sent by the client.
         BaseDetail.AddReplace("ProgramId", ProgramId.ToString(), FieldType.nvarchar);
-        string A = Code.GetActionType(User, RunOption, BaseDetail, PermissionManage.BaseUrl);
-        switch (A)
+        string ActionName = Code.GetActionType(User, RunOption, BaseDetail, PermissionManage.BaseUrl);
+        switch (ActionName)
         {
             // An empty, "show" or "group" action falls through to the full page below. Any
             // unlisted action also falls through.
@@ -77,10 +77,10 @@ public static class PermissionManage
         using (AdvObjectItem toolbar = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
         {
             toolbar.Items = new AdvObjectItems();
-            AdvObjectItem ii = toolbar.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-            ii.Action = User.CreateUrl(RunOption, "/admin/user/");
-            ii.Title = new AdvObjectPart(User.Title(Titles.Back));
-            ii.Image = new AdvObjectImage("Back.png");
+            AdvObjectItem BackButton = toolbar.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
+            BackButton.Action = User.CreateUrl(RunOption, "/admin/user/");
+            BackButton.Title = new AdvObjectPart(User.Title(Titles.Back));
+            BackButton.Image = new AdvObjectImage("Back.png");
             return UltraPage.ShowPage(User, RunOption, PermissionManage.BaseUrl, User.Title(Titles.Permission), PermissionManage.PermissionSummaryGroup(User, RunOption, BaseDetail), "Permission", "/admin/Permission/setting/", "", toolbar, BaseDetail);
         }
     }

@@ -64,11 +64,10 @@ public static class Rewriting
                         buNew.Title = new AdvObjectPart(User.Title(Titles.Refresh));
                         buNew.Image = new AdvObjectImage("Refresh.png");
 
-                        ActionResult w = UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.ManageRewriting),
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.ManageRewriting),
                         ElementCompiler.Compile(User, RunOption, DrawItem, RunOption.DrawOption, BaseDetail),
                         "Rewriting", "", "",
                         Page_Link: ToolItem, BaseDetail: BaseDetail);
-                        return w;
                     }
 
                 }
@@ -331,7 +330,7 @@ public static class Rewriting
                 Messages.ErrorNotDeleteAccess, BaseUrl,
                 BaseUrl + "/delete/", BaseDetail);
         }
-        ActionResult ppp;
+        ActionResult Result;
         if (BaseDetail["Confirm"] != null)
         {
             if (BaseDetail["Confirm"].ToString() != "")
@@ -344,7 +343,7 @@ public static class Rewriting
                 {
                     User.Business(RunOption).Query().RunSQL(User, RunOption, option, "Update Rewritings Set Deleted = 1 " +
                                  " where RewritingId=" + RewritingId.ToString());
-                    ppp = new ActionResult(User.Message(Messages.SuccessDelete)+ JavaScript.ShowScript("ShowRewriting('divRewriting');")?.ToString());
+                    Result = new ActionResult(User.Message(Messages.SuccessDelete)+ JavaScript.ShowScript("ShowRewriting('divRewriting');")?.ToString());
                 }
             }
             else
@@ -357,7 +356,7 @@ public static class Rewriting
             return JavaScript.ShowConfirm("/admin/Rewriting/Delete/?Confirm=True&RewritingId=" + BaseDetail["RewritingId"].ToString());
         }
 
-        return ppp;
+        return Result;
     }
 
     private static ActionResult Refresh(AdvUser User, RunOption RunOption, DetailList BaseDetail)

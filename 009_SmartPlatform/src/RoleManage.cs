@@ -35,8 +35,8 @@ public static class RoleManage
         BaseDetail.AddReplace("ProgramId", ProgramId.ToString(), FieldType.nvarchar);
         // Sub-actions are parsed against the permission base URL, not /admin/Role/. The switch
         // below acts on none of them, so every request shows the same tab page.
-        string A = Code.GetActionType(User, RunOption, BaseDetail, "/admin/Permission/");
-        switch (A)
+        string ActionName = Code.GetActionType(User, RunOption, BaseDetail, "/admin/Permission/");
+        switch (ActionName)
         {
             case "":
             case "show":
@@ -47,27 +47,26 @@ public static class RoleManage
         using (AdvObjectItem TabList = new AdvObjectItem("TabList", ComponentType.TabList))
         {
             TabList.Class.Append("sp-section");
-            // 24 and 26 are framework element ids used as given.
-            TabList.ElementId = 24;
+            TabList.ElementId = (int)ComponentType.TabList;
             TabList.Items = new AdvObjectItems();
             AdvObjectItem Tab = TabList.Items.Add("Objects", ComponentType.Label);
             Tab.Title = new AdvObjectPart(User.Title(Titles.Objects));
-            Tab.ElementId = 26;
+            Tab.ElementId = (int)ComponentType.Tab;
             Tab.Action = User.CreateUrl(RunOption, "/admin/Permission/objects/");
             // The Objects tab content comes from SummaryRole, which currently returns an empty
             // success result.
             Tab.Value = new ActionResult(SummaryRole(User, RunOption, BaseDetail).ToString());
             Tab = TabList.Items.Add("Users", ComponentType.Label);
             Tab.Title = new AdvObjectPart(User.Title(Titles.Users));
-            Tab.ElementId = 26;
+            Tab.ElementId = (int)ComponentType.Tab;
             Tab.Action = User.CreateUrl(RunOption, "/admin/Permission/users/");
             using (AdvObjectItem toolbar = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
             {
                 toolbar.Items = new AdvObjectItems();
-                AdvObjectItem ii = toolbar.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-                ii.Action = User.CreateUrl(RunOption, "/admin/user/");
-                ii.Title = new AdvObjectPart(User.Title(Titles.Back));
-                ii.Image = new AdvObjectImage("Back.png");
+                AdvObjectItem BackButton = toolbar.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
+                BackButton.Action = User.CreateUrl(RunOption, "/admin/user/");
+                BackButton.Title = new AdvObjectPart(User.Title(Titles.Back));
+                BackButton.Image = new AdvObjectImage("Back.png");
                 return UltraPage.ShowPage(User, RunOption, "/admin/Permission/", User.Title(Titles.Permission), ElementCompiler.Compile(User, RunOption, TabList, RunOption.DrawOption, BaseDetail), "Permission", "/admin/Permission/setting/", "", toolbar, BaseDetail);
             }
         }

@@ -62,30 +62,30 @@ internal static class WebApi
                     Item.Title = new AdvObjectPart(User.Title(Titles.Preview));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/preview/" + User.Program(RunOption).ProgramName + "/");
                     Item.Image = new AdvObjectImage("WebApp.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Log));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Logs/");
                     Item.Image = new AdvObjectImage("Logs.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Import));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Import/");
                     Item.Image = new AdvObjectImage("Import.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Objects));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Objects/");
                     Item.Image = new AdvObjectImage("Object.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("", User.Program(RunOption).ProgramName + "/", User.Title(Titles.Setting));
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/setting/");
                     Item.Image = new AdvObjectImage("Setting.png");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Result.Append(ElementCompiler.Compile(User, RunOption, PageItem, RunOption.DrawOption, null, BaseDetail));
                 }
@@ -104,19 +104,19 @@ internal static class WebApi
                     Item.Title = new AdvObjectPart(User.Title(Titles.Upgrade));
                     Item.Image = new AdvObjectImage("Upgrade.png");
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/Upgrade/");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("Run", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Run));
                     Item.Image = new AdvObjectImage("execute.png");
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/run/");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Item = Buttons.Items.Add("ReRun", ComponentType.Label);
                     Item.Title = new AdvObjectPart(User.Title(Titles.Run));
                     Item.Image = new AdvObjectImage("execute.png");
                     Item.Action = User.CreateUrl(RunOption, BaseUrl, "/ReRun/");
-                    Item.ElementId = 110;
+                    Item.ElementId = (int)SystemElementType.LinkIcon;
 
                     Result.Append(ElementCompiler.Compile(User, RunOption, PageItem, RunOption.DrawOption, null, BaseDetail));
                 }
@@ -233,8 +233,7 @@ internal static class WebApi
 
                 using (var Run = new RunOption(RunOption, Program, SourceApi, ActType.Action, RunOption.Variable))
                 {
-                    var Result = Application.OnWebService.Invoke(User, Run, WebServiceDetail);
-                    return Result;
+                    return Application.OnWebService.Invoke(User, Run, WebServiceDetail);
                 }
             }
         }
@@ -602,19 +601,19 @@ internal static class WebApi
                 FormItem.Items = new AdvObjectItems();
 
                 var TextItem = FormItem.Items.Add("LogAction", "", "Action");
-                TextItem.ElementId = 1;
+                TextItem.ElementId = (int)ComponentType.TextBox;
                 TextItem.Class.Append("sp-html");
 
                 TextItem = FormItem.Items.Add("LogCount", "", "Count");
-                TextItem.ElementId = 1;
+                TextItem.ElementId = (int)ComponentType.TextBox;
                 TextItem.ItemDefault = "100";
 
                 TextItem = FormItem.Items.Add("UserKey", "", "UserKey");
-                TextItem.ElementId = 1;
+                TextItem.ElementId = (int)ComponentType.TextBox;
                 TextItem.Class.Append("sp-html");
 
                 var ButtonItem = FormItem.Items.Add("Save", "", "Save");
-                ButtonItem.ElementId = 7;
+                ButtonItem.ElementId = (int)ComponentType.Button;
                 ButtonItem.Action = new ActionResult("/confirm/");
                 ButtonItem.Class.Append("sp-btn-save");
                 ButtonItem.AddAttribute(ItemAttribute.Type, HtmlButtonType.Form);

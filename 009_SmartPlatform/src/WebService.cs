@@ -74,9 +74,9 @@ public class WebService : WebBase
 		}
 		httpRequestMessage.Headers.Add("Accept-Encoding", "gzip,deflate");
 		// Every entry in Header is added here.
-		for (int i = 0; i < ((JsonList)base.Header).Count; i++)
+		for (int i = 0; i < base.Header.Count; i++)
 		{
-			httpRequestMessage.Headers.Add(((JsonList)base.Header)[i].Name, ((object)((JsonList)base.Header)[i]).ToString());
+			httpRequestMessage.Headers.Add(base.Header[i].Name, base.Header[i].ToString());
 		}
 		// Sets the process-wide ServicePointManager settings, so every later request in the
 		// process is affected.
@@ -115,9 +115,9 @@ public class WebService : WebBase
 			httpWebRequest.Headers.Add("SOAPAction", Action);
 		}
 		httpWebRequest.Headers.Add("Accept-Encoding", "gzip,deflate");
-		for (int i = 0; i < ((JsonList)base.Header).Count; i++)
+		for (int i = 0; i < base.Header.Count; i++)
 		{
-			httpWebRequest.Headers.Add(((JsonList)base.Header)[i].Name, ((object)((JsonList)base.Header)[i]).ToString());
+			httpWebRequest.Headers.Add(base.Header[i].Name, base.Header[i].ToString());
 		}
 		// The reply is decompressed here because the gzip and deflate encodings are requested
 		// above.
@@ -137,8 +137,7 @@ public class WebService : WebBase
 		AdvConsoleItem advConsoleItem = null;
 		if (RunOption.IsDebugMode())
 		{
-			WebServiceType webServiceType = this.Type;
-			advConsoleItem = Application.CreateConsole(User, RunOption, (DebugType)3, "Run" + webServiceType.ToString(), RunOption.SaveToJson(User, BaseDetail), " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
+			advConsoleItem = Application.CreateConsole(User, RunOption, DebugType.Function, "Run" + this.Type.ToString(), RunOption.SaveToJson(User, BaseDetail), " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
 		}
 		Uri URL;
 		ActionMessage Message;
@@ -146,7 +145,7 @@ public class WebService : WebBase
 		// result and is not logged as a service error.
 		if (!AntiSsrf.Check(WebSite, out URL, out Message))
 		{
-			return new WebServiceResult(Message.ResultType, null as JsonList, Message.Note.ToString());
+			return new WebServiceResult(Message.ResultType, null, Message.Note.ToString());
 		}
 		try
 		{
@@ -158,8 +157,7 @@ public class WebService : WebBase
 				Data = ShortCodes.Compile(User, RunOption, Data, null, BaseDetail);
 			}
 			WebServiceResult webServiceResult;
-			WebServiceType webServiceType = this.Type;
-			switch (webServiceType)
+			switch (this.Type)
 			{
 			case WebServiceType.XML:
 				webServiceResult = RunXml(User, RunOption, URL, BaseDetail);
@@ -184,28 +182,18 @@ public class WebService : WebBase
 			}
 			if (advConsoleItem != null)
 			{
-				Application.SaveConsole(User, RunOption, advConsoleItem, (ResultType)200, RunOption.SaveToJson(User, BaseDetail), webServiceResult.Note);
+				Application.SaveConsole(User, RunOption, advConsoleItem, ResultType.Success, RunOption.SaveToJson(User, BaseDetail), webServiceResult.Note);
 			}
 			return webServiceResult;
 		}
 		catch (Exception ex)
 		{
-			Exception ex2 = ex;
-			AdvUser User2 = User;
-			RunOption RunOption2 = RunOption;
-			LogType LogType = (LogType)1;
-			ResultType resultType = (ResultType)5010;
-			string LogTitle = "Error ";
-			WebServiceType webServiceType = this.Type;
-			Application.Savelog(User2, RunOption2, LogType, resultType, LogTitle + webServiceType.ToString(), "Error->" + ex2.Message, " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Error " + this.Type.ToString(), "Error->" + ex.Message, " Content_Type->" + this.ContentType + " WebSite->" + WebSite + " Action->" + Action + " Data->" + Data);
 			if (advConsoleItem != null)
 			{
-				Application.SaveConsole(User, RunOption, advConsoleItem, (ResultType)5001, RunOption.SaveToJson(User, BaseDetail), ex2.Message);
+				Application.SaveConsole(User, RunOption, advConsoleItem, ResultType.Error, RunOption.SaveToJson(User, BaseDetail), ex.Message);
 			}
-			ResultType resultType2 = (ResultType)5001;
-			string text = "ERROR:Web Service ";
-			webServiceType = this.Type;
-			return new WebServiceResult(resultType2, null as JsonList, text + webServiceType);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + this.Type);
 		}
 	}
 
@@ -230,41 +218,41 @@ public class WebService : WebBase
 						// not an error.
 						if (jsonItem.Items != null)
 						{
-							webServiceResult = new WebServiceResult((ResultType)200, jsonItem.Items);
+							webServiceResult = new WebServiceResult(ResultType.Success, jsonItem.Items);
 							webServiceResult.DetailType = jsonItem.Type;
 						}
 						else
 						{
-							Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
-							webServiceResult = new WebServiceResult((ResultType)4041, null as JsonList, "WARNING:" + User.Message(Messages.ErrorEmptyData));
+							Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
+							webServiceResult = new WebServiceResult(ResultType.NotExist, null, "WARNING:" + User.Message(Messages.ErrorEmptyData));
 						}
 					}
 					else
 					{
-						Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
-						webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:FINDRESULT:" + this.ResultTag);
+						Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
+						webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:FINDRESULT:" + this.ResultTag);
 					}
 				}
 				else
 				{
-					webServiceResult = new WebServiceResult((ResultType)200, jsonList);
+					webServiceResult = new WebServiceResult(ResultType.Success, jsonList);
 				}
 			}
 			else
 			{
-				Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
-				webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:PARSER:" + this.Type.ToString().ToUpper());
+				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
+				webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:PARSER:" + this.Type.ToString().ToUpper());
 			}
 		}
 		else
 		{
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Error PARSER JSON", "Result Is empty");
-			webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:EMPTY:" + this.Type.ToString().ToUpper());
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Error PARSER JSON", "Result Is empty");
+			webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:EMPTY:" + this.Type.ToString().ToUpper());
 		}
 		// Content and headers are copied on every path, so callers can inspect the raw reply even
 		// when parsing failed.
 		webServiceResult.Content = ResultData.Content;
-		webServiceResult.Headers = new JsonObject((JsonList)ResultData.Headers);
+		webServiceResult.Headers = new JsonObject(ResultData.Headers);
 		return webServiceResult;
 	}
 
@@ -281,7 +269,7 @@ public class WebService : WebBase
 			advWeb.Header = base.Header;
 			advWeb.Method = Method;
 			WebResult webResult = advWeb.Load(User, RunOption, URL, Data, TimeSpan.FromMilliseconds(TimeOut), BaseDetail);
-			Application.Savelog(User, RunOption, (LogType)3, (ResultType)0, "", "RunJson", webResult.ToString());
+			Application.Savelog(User, RunOption, LogType.Information, ResultType.None, "", "RunJson", webResult.ToString());
 			if (this.OutPut == WebServiceOutput.JSON)
 			{
 				return ParserJson(User, RunOption, webResult, BaseDetail);
@@ -291,10 +279,10 @@ public class WebService : WebBase
 				return ParserSoap(User, RunOption, webResult, BaseDetail);
 			}
 			// Any other output type returns the raw content with status 200 and an empty Note.
-			return new WebServiceResult((ResultType)200, null as JsonList, string.Empty)
+			return new WebServiceResult(ResultType.Success, null, string.Empty)
 			{
 				Content = webResult.Content,
-				Headers = new JsonObject((JsonList)webResult.Headers)
+				Headers = new JsonObject(webResult.Headers)
 			};
 		}
 	}
@@ -311,7 +299,7 @@ public class WebService : WebBase
 			string SecurityProtocol = string.Empty;
 			if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
 			{
-				SecurityProtocol = ((object)BaseDetail["SecurityProtocol"]).ToString();
+				SecurityProtocol = BaseDetail["SecurityProtocol"].ToString();
 			}
 			byte[] bytes = Encoding.UTF8.GetBytes(Data);
 			using HttpClient httpClient = CreateClient(TimeSpan.FromSeconds(120.0));
@@ -326,30 +314,26 @@ public class WebService : WebBase
 			{
 				using Stream stream = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
 				using StreamReader streamReader = new StreamReader(Decompression(httpResponseMessage.Content.Headers.ContentEncoding.ToString(), stream));
-				webResult = new WebResult((ResultType)200, streamReader.ReadToEnd(), "");
+				webResult = new WebResult(ResultType.Success, streamReader.ReadToEnd(), "");
 				webResult.StatusCode = httpResponseMessage.StatusCode;
 			}
 			else
 			{
-				WebServiceType webServiceType = Type;
-				Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite);
-				webServiceType = Type;
-				return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + webServiceType);
+				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), "Cannot Open Web site " + WebSite);
+				return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null, "ERROR:Web Service " + Type);
 			}
 		}
 		catch (WebException ex)
 		{
-			WebException ex2 = ex;
-			string message = ex2.Message;
-			if (ex2.Response != null)
+			string message = ex.Message;
+			if (ex.Response != null)
 			{
-				WebResponse response = ex2.Response;
+				WebResponse response = ex.Response;
 				using Stream stream2 = response.GetResponseStream();
 				StreamReader streamReader2 = new StreamReader(stream2);
-				webResult = new WebResult((ResultType)5001, streamReader2.ReadToEnd(), response.Headers);
+				webResult = new WebResult(ResultType.Error, streamReader2.ReadToEnd(), response.Headers);
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), message);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), message);
 		}
 		if (OutPut == WebServiceOutput.JSON)
 		{
@@ -359,10 +343,10 @@ public class WebService : WebBase
 		{
 			return ParserSoap(User, RunOption, webResult, BaseDetail);
 		}
-		return new WebServiceResult((ResultType)200, null as JsonList, string.Empty)
+		return new WebServiceResult(ResultType.Success, null, string.Empty)
 		{
 			Content = webResult.Content,
-			Headers = new JsonObject((JsonList)webResult.Headers)
+			Headers = new JsonObject(webResult.Headers)
 		};
 	}
 
@@ -392,39 +376,39 @@ public class WebService : WebBase
 					{
 						if (jsonItem2.Items != null)
 						{
-							webServiceResult = new WebServiceResult((ResultType)200, jsonItem2.Items);
+							webServiceResult = new WebServiceResult(ResultType.Success, jsonItem2.Items);
 							webServiceResult.DetailType = jsonItem2.Type;
 						}
 						else
 						{
-							Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
-							webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "WARNING:EmptyResult");
+							Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "EmptyResult", ResultData.ToString());
+							webServiceResult = new WebServiceResult(ResultType.Error, null, "WARNING:EmptyResult");
 						}
 					}
 					else
 					{
-						Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString() + "Error " + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
-						webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
+						Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString() + "Error " + this.Type.ToString(), "Cannot find Result Tag", ResultData.ToString());
+						webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:" + this.Type.ToString().ToUpper());
 					}
 				}
 				else
 				{
-					webServiceResult = new WebServiceResult((ResultType)200, jsonItem.Items);
+					webServiceResult = new WebServiceResult(ResultType.Success, jsonItem.Items);
 				}
 			}
 			else
 			{
-				Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
-				webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:" + this.Type.ToString().ToUpper());
+				Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
+				webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:" + this.Type.ToString().ToUpper());
 			}
 		}
 		else
 		{
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
-			webServiceResult = new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:EMPTY " + this.Type.ToString().ToUpper());
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Parser" + this.Type.ToString(), "Parser result has Error", ResultData.ToString());
+			webServiceResult = new WebServiceResult(ResultType.Error, null, "ERROR:EMPTY " + this.Type.ToString().ToUpper());
 		}
 		webServiceResult.Content = ResultData.Content;
-		webServiceResult.Headers = new JsonObject((JsonList)ResultData.Headers);
+		webServiceResult.Headers = new JsonObject(ResultData.Headers);
 		return webServiceResult;
 	}
 
@@ -448,7 +432,7 @@ public class WebService : WebBase
 			string SecurityProtocol = string.Empty;
 			if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
 			{
-				SecurityProtocol = ((object)BaseDetail["SecurityProtocol"]).ToString();
+				SecurityProtocol = BaseDetail["SecurityProtocol"].ToString();
 			}
 			using HttpClient httpClient = CreateClient(TimeSpan.FromSeconds(120.0));
 			using HttpRequestMessage httpRequestMessage = CreateWebRequest(URL, Action, ContentType, SecurityProtocol);
@@ -460,27 +444,22 @@ public class WebService : WebBase
 			{
 				using Stream stream = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
 				using StreamReader streamReader = new StreamReader(Decompression(httpResponseMessage.Content.Headers.ContentEncoding.ToString(), stream));
-				using WebResult ResultData = new WebResult((ResultType)200, streamReader.ReadToEnd(), httpResponseMessage.Headers);
+				using WebResult ResultData = new WebResult(ResultType.Success, streamReader.ReadToEnd(), httpResponseMessage.Headers);
 				return ParserSoap(User, RunOption, ResultData, BaseDetail);
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpResponseMessage.StatusCode);
-			webServiceType = Type;
-			return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null as JsonList, "ERROR:Web Service " + webServiceType);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpResponseMessage.StatusCode);
+			return new WebServiceResult(Code.GetResultType(httpResponseMessage.StatusCode), null, "ERROR:Web Service " + Type);
 		}
 		catch (WebException ex)
 		{
-			WebException ex2 = ex;
-			string text = ex2.Message;
-			if (ex2.Response != null)
+			string errorText = ex.Message;
+			if (ex.Response != null)
 			{
-				using Stream stream2 = ex2.Response.GetResponseStream();
-				text = new StreamReader(stream2).ReadToEnd();
+				using Stream stream2 = ex.Response.GetResponseStream();
+				errorText = new StreamReader(stream2).ReadToEnd();
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), text);
-			webServiceType = Type;
-			return new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), errorText);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type + ":" + errorText);
 		}
 	}
 
@@ -506,28 +485,23 @@ public class WebService : WebBase
 			if (httpWebResponse.StatusCode == HttpStatusCode.OK)
 			{
 				using StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
-				using WebResult ResultData = new WebResult((ResultType)200, streamReader.ReadToEnd(), httpWebResponse.Headers);
+				using WebResult ResultData = new WebResult(ResultType.Success, streamReader.ReadToEnd(), httpWebResponse.Headers);
 				ResultData.StatusCode = httpWebResponse.StatusCode;
 				return ParserSoap(User, RunOption, ResultData, BaseDetail);
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpWebResponse.StatusCode);
-			webServiceType = Type;
-			return new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:Web Service " + webServiceType);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), "Cannot Open Web site " + WebSite + "StatusCode:" + httpWebResponse.StatusCode);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type);
 		}
 		catch (WebException ex)
 		{
-			WebException ex2 = ex;
-			string text = ex2.Message;
-			if (ex2.Response != null)
+			string errorText = ex.Message;
+			if (ex.Response != null)
 			{
-				using Stream stream2 = ex2.Response.GetResponseStream();
-				text = new StreamReader(stream2).ReadToEnd();
+				using Stream stream2 = ex.Response.GetResponseStream();
+				errorText = new StreamReader(stream2).ReadToEnd();
 			}
-			WebServiceType webServiceType = Type;
-			Application.Savelog(User, RunOption, (LogType)1, (ResultType)5010, "Run Service", "Error " + webServiceType.ToString(), text);
-			webServiceType = Type;
-			return new WebServiceResult((ResultType)5001, null as JsonList, "ERROR:Web Service " + webServiceType + ":" + text);
+			Application.Savelog(User, RunOption, LogType.Error, ResultType.UnKnown, "Run Service", "Error " + Type.ToString(), errorText);
+			return new WebServiceResult(ResultType.Error, null, "ERROR:Web Service " + Type + ":" + errorText);
 		}
 	}
 
@@ -540,7 +514,7 @@ public class WebService : WebBase
 		string SecurityProtocol = string.Empty;
 		if (!BaseDetail.IsNullOrEmpty("SecurityProtocol"))
 		{
-			SecurityProtocol = ((object)BaseDetail["SecurityProtocol"]).ToString();
+			SecurityProtocol = BaseDetail["SecurityProtocol"].ToString();
 		}
 		using AdvWeb advWeb = new AdvWeb();
 		advWeb.ContentType = ContentType;
@@ -548,7 +522,7 @@ public class WebService : WebBase
 		advWeb.Header = base.Header;
 		advWeb.Method = Method;
 		WebResult webResult = advWeb.Load(User, RunOption, URL, Data, TimeSpan.FromMilliseconds(TimeOut), BaseDetail);
-		Application.Savelog(User, RunOption, (LogType)3, (ResultType)0, "", "RunJson", webResult.ToString());
+		Application.Savelog(User, RunOption, LogType.Information, ResultType.None, "", "RunJson", webResult.ToString());
 		if (OutPut == WebServiceOutput.JSON)
 		{
 			return ParserJson(User, RunOption, webResult, BaseDetail);
@@ -557,10 +531,10 @@ public class WebService : WebBase
 		{
 			return ParserSoap(User, RunOption, webResult, BaseDetail);
 		}
-		return new WebServiceResult((ResultType)200, null as JsonList, string.Empty)
+		return new WebServiceResult(ResultType.Success, null, string.Empty)
 		{
 			Content = webResult.Content,
-			Headers = new JsonObject((JsonList)webResult.Headers)
+			Headers = new JsonObject(webResult.Headers)
 		};
 	}
 
@@ -572,7 +546,7 @@ public class WebService : WebBase
 	{
 		if (!base.disposed && disposing && base.Header is not null)
 		{
-			((JsonList)base.Header).Clear();
+			base.Header.Clear();
 			base.Header = null;
 		}
 		base.disposed = true;
