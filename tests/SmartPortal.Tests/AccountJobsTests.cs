@@ -18,7 +18,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The account, users, groups and access jobs (jobs.md rows 4-15) on the running portal of the
+/// The account, users, groups and access jobs on the running portal of the
 /// "Portal" collection: each posts what the page's form sends, as the administrator (Portal.Client)
 /// or as a visitor with a session of his own, and reads what the page or the database shows. Codes
 /// sent by SMS go to the SMS gateway stand-in started here.

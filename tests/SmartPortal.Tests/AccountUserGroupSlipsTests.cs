@@ -16,7 +16,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The account, users, groups and access jobs of issue 22 through their pages on the running portal
+/// The account, users, groups and access jobs through their pages on the running portal
 /// of the "Portal" collection: one-time code links, captcha, OAuth providers, register, two-factor,
 /// the user's own pages, users' base, import and rules, groups and the security setting pages.
 /// </summary>

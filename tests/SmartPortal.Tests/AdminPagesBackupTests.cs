@@ -6,7 +6,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 38, items 1 and 3: the portal's admin pages opened by their address come in the admin
+/// The portal's admin pages opened by their address come in the admin
 /// template (parts when the page's script loads them), and the backup page's New backup posts to
 /// the backup's create.
 /// </summary>

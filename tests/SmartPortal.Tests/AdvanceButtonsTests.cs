@@ -5,7 +5,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 41, item 2: the Advance page's buttons are drawn where their pages are registered, and
+/// The Advance page's buttons are drawn where their pages are registered, and
 /// each leads to a page that answers.
 /// </summary>
 [Collection("Portal")]

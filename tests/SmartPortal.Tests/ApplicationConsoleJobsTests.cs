@@ -9,7 +9,7 @@ namespace SmartPortal.Tests;
 
 /// <summary>
 /// The application definition, the platform console and the plugins page as the administrator
-/// runs them through the program's pages (jobs 20-22), and the rules they rest on. The restart
+/// runs them through the program's pages, and the rules they rest on. The restart
 /// page stops the host and is not called here.
 /// </summary>
 [Collection("Portal")]

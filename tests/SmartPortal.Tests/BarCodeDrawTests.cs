@@ -8,7 +8,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 44, item 2: the BarCode help's Draw sends its fields under the names the service reads
+/// The BarCode help's Draw sends its fields under the names the service reads
 /// and its answer, the image, goes to the help's ResultImage.
 /// </summary>
 [Collection("Portal")]

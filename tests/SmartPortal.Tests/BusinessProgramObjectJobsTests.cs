@@ -8,7 +8,7 @@ namespace SmartPortal.Tests;
 
 /// <summary>
 /// Businesses, programs, designed objects, reports and data lists as the administrator runs them
-/// through the program's pages (jobs 16-26), and the rules they rest on.
+/// through the program's pages, and the rules they rest on.
 /// </summary>
 [Collection("Portal")]
 public class BusinessProgramObjectJobsTests

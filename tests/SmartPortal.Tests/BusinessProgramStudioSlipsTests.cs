@@ -10,8 +10,8 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Businesses, programs, the platform console, reports, the studio, web app objects and dashboards
-/// (jobs 16-25, 43-45, 58-60) where a slip stopped the job: each through the page that runs it, as
+/// Businesses, programs, the platform console, reports, the studio, web app objects and dashboards:
+/// each through the page that runs it, as
 /// the administrator (Portal.Client) or a visitor with a client of his own.
 /// </summary>
 [Collection("Portal")]

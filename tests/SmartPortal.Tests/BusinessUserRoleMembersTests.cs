@@ -7,7 +7,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The pages whose members the first commit left empty (issue 26, items 1, 3, 4, 5, 7), run as the
+/// The members behind these pages, run as the
 /// administrator's browser script runs them (_ActType=Inline): business defaults, a user's roles
 /// and defaults, the roles page's tabs, the security options and the application's programs.
 /// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Dashboards as the administrator makes and sees them (jobs 44, 45): a program dashboard made,
+/// Dashboards as the administrator makes and sees them: a program dashboard made,
 /// designed and made the default on its pages, then seen on the user's dashboard; a business's
 /// board made and designed from the business's page; the dashboard
 /// services once web services are turned on.

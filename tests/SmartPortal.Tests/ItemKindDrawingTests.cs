@@ -8,7 +8,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Page item kinds as the pages that use them draw them (issue 21, items 1-8): text given as an
+/// Page item kinds as the pages that use them draw them: text given as an
 /// item's Value, Page and Section items with a Value, Auto fields, tabs of titled Page and Section
 /// items, a button's target, a grid with no data, and containers bound to data.
 /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Item kinds drawn as the pages mean them (issue 21, items 9-16): lists of items, the media
+/// Item kinds drawn as the pages mean them: lists of items, the media
 /// manager's rows and file properties, an HTML box, list options named by the pages' columns, a tab
 /// that loads its page's own address, placeholders of rows that are not there, date columns' heads.
 /// </summary>

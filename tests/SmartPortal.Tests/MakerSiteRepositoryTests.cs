@@ -7,7 +7,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 45: the repository pages' business, platform, application and plugin calls answered by the
+/// The repository pages' business, platform, application and plugin calls answered by the
 /// maker's site stand-in (stubs/MakerSite), started at the address the program reads (WebSiteApp),
 /// and the application repository's own calls (release, database, objects) that now go out.
 /// </summary>

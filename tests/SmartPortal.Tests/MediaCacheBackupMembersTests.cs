@@ -9,7 +9,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The members that issue 26 (items 8-14) wrote behind their pages, run through those pages: the
+/// The members behind these pages, run through those pages: the
 /// media manager's paste and archive, the cache's setting and refresh, the backups' schedule, log
 /// and delete, the user activity report and the log service, Zenmerio's backup status and files,
 /// and the studio's publish page.

@@ -6,7 +6,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 38, items 5 and 7, through the pages: a folder's Move and Open, an opened file's Back, and
+/// Through the pages: a folder's Move and Open, an opened file's Back, and
 /// the themes page's Program links to the theme folders under wwwroot.
 /// </summary>
 [Collection("Portal")]

@@ -4,7 +4,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 35, items 6 and 7, through the pages: a folder's Properties and its paste, the Upload
+/// Through the pages: a folder's Properties and its paste, the Upload
 /// form's Send, and the trash's cards.
 /// </summary>
 [Collection("Portal")]

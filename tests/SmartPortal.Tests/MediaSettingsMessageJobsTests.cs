@@ -15,7 +15,7 @@ namespace SmartPortal.Tests;
 
 /// <summary>
 /// Media, languages, settings, themes, SEO, tasks, trash, messages, pickers and the template
-/// engine as the administrator runs them through the program's pages (jobs 27-42, 50-52), and the
+/// engine as the administrator runs them through the program's pages, and the
 /// rules they rest on.
 /// </summary>
 [Collection("Portal")]

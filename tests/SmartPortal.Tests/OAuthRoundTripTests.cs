@@ -10,7 +10,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 46: log-in with google and yahoo, their addresses set to the OAuth provider stand-in
+/// Log-in with google and yahoo, their addresses set to the OAuth provider stand-in
 /// (OAuth&lt;Provider&gt;AuthUrl, TokenUrl, InfoUrl), the providers saved on the business's admin
 /// page. A visitor follows the log-in page's link, gives the stand-in's page his e-mail and names
 /// and comes back to /user/oauth/&lt;provider&gt;/, as a browser does.

@@ -6,7 +6,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 34: a designed object's import (its published file's update, the export page's Save), an
+/// A designed object's import (its published file's update, the export page's Save), an
 /// attribute value's &amp;, and the user import's sample, through the administrator's pages.
 /// </summary>
 [Collection("Portal")]

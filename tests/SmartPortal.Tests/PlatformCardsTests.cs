@@ -4,7 +4,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 41, item 1: the platform page's cards and its logotype lead to their pages, as the admin
+/// The platform page's cards and its logotype lead to their pages, as the admin
 /// home's do.
 /// </summary>
 [Collection("Portal")]

@@ -5,7 +5,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 41, item 3: the platform config page, when the program's config file is not there,
+/// The platform config page, when the program's config file is not there,
 /// answers its own warning, not a stack trace.
 /// </summary>
 [Collection("Portal")]

@@ -5,7 +5,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 35 items 8-9 as the administrator's browser sends them (_ActType=Inline): the program
+/// The requests as the administrator's browser sends them (_ActType=Inline): the program
 /// lists of the themes page and the task form, and a backup task run from the task list.
 /// </summary>
 [Collection("Portal")]

@@ -7,8 +7,8 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// A new program's configuration pages (job 19) as the administrator runs them from its detail
-/// page, with the browser script's requests (_ActType=Inline), and the repository pages (job 46),
+/// A new program's configuration pages as the administrator runs them from its detail
+/// page, with the browser script's requests (_ActType=Inline), and the repository pages,
 /// whose maker's site does not answer here.
 /// </summary>
 [Collection("Portal")]

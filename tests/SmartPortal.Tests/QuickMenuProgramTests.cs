@@ -7,7 +7,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 38, item 2: the admin page shows the quick menu, whose SelectProgram is a link; a program
+/// The admin page shows the quick menu, whose SelectProgram is a link; a program
 /// picked there fills the object lists.
 /// </summary>
 [Collection("Portal")]

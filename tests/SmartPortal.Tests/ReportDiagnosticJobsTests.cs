@@ -9,7 +9,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Reports and the diagnostic pages as the administrator opens them (jobs 23, 25), and the log
+/// Reports and the diagnostic pages as the administrator opens them, and the log
 /// switch they rest on.
 /// </summary>
 [Collection("Portal")]
@@ -62,7 +62,7 @@ public class ReportDiagnosticJobsTests
             Page.ObjectValue = new ActionResult("<b>ExportJobBody</b>");
             Assert.Equal(ResultType.Successful, ObjectHandler.SaveObject(User, RunOption, Page, true).ResultType);
         }
-        // The export is the workbook with the report's body (#69), not the page header alone.
+        // The export is the workbook with the report's body, not the page header alone.
         string Export = await Get("/exportjobreport/export/");
         Assert.Contains("urn:schemas-microsoft-com:office:excel", Export);
         Assert.Contains("ExportJobBody", Export);

@@ -5,7 +5,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 38, items 4 and 6: the object form's SaveAndBack on a new object goes back to the list,
+/// The object form's SaveAndBack on a new object goes back to the list,
 /// and the admin password page asks for the password in a password box.
 /// </summary>
 [Collection("Portal")]

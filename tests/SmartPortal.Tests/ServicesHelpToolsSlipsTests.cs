@@ -9,7 +9,7 @@ namespace SmartPortal.Tests;
 
 /// <summary>
 /// The JSON services, the web-API admin, the pickers, help and the IranTax console's check button
-/// (jobs.md rows 47-54) on the running portal of the "Portal" collection. The administrator turns
+/// on the running portal of the "Portal" collection. The administrator turns
 /// on AppWebServiceActive at the settings page's save address; the start then registers the
 /// services and the web-API admin (BaseWebService, WebApi). A services client signs in at
 /// /services/login/ with a session of his own.

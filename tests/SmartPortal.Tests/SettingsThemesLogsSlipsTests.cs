@@ -12,7 +12,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The slips of issue 24 on the running portal of the "Portal" collection, through the pages that
+/// Settings, themes and logs on the running portal of the "Portal" collection, through the pages that
 /// the administrator or a visitor opens: a new setting and its edit and delete forms, the theme
 /// editor, preview and a visitor's theme, the web log's visits and reports, the user log's date, a
 /// task's edit and delete, the backups and Zenmerio's send and verification, the message widget,

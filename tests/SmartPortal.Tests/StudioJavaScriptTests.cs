@@ -7,7 +7,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 44, item 1, through the pages: the studio's JavaScript page lists, takes (upload) and
+/// Through the pages: the studio's JavaScript page lists, takes (upload) and
 /// removes (delete) the scripts of /javascript/, the folder the browser gets them from (wwwroot).
 /// </summary>
 [Collection("Portal")]

@@ -7,7 +7,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The studio's object form (issue 34, items 2 and 3): its hidden ids, its save buttons and icons,
+/// The studio's object form: its hidden ids, its save buttons and icons,
 /// its helper buttons and the wizard they open, as the form draws them and its save answers.
 /// </summary>
 [Collection("Portal")]

@@ -7,7 +7,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 41, item 4, through the pages: media in theme folders (under wwwroot), its upload, a
+/// Through the pages: media in theme folders (under wwwroot), its upload, a
 /// theme folder's menu and an opened theme file's Back.
 /// </summary>
 [Collection("Portal")]

@@ -6,7 +6,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 30 items 6-10 as the administrator's browser sends them (_ActType=Inline): a user's
+/// The requests as the administrator's browser sends them (_ActType=Inline): a user's
 /// settings, a group's roles and members, the user's notes and a task's form.
 /// </summary>
 [Collection("Portal")]

@@ -6,7 +6,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 35 items 1-5 as the administrator's browser sends them (_ActType=Inline): a user's
+/// The requests as the administrator's browser sends them (_ActType=Inline): a user's
 /// overview, an OAuth provider's delete, the user log types, a note's date, the group role form.
 /// </summary>
 [Collection("Portal")]

@@ -9,7 +9,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The mobile web app under /app/ (jobs.md row 43) on the running portal of the "Portal"
+/// The mobile web app under /app/ on the running portal of the "Portal"
 /// collection. The administrator turns on AppWebAppActive and AppWebServiceActive at the settings
 /// page's save address; the start then registers the web services and the web app, as the steps
 /// of the next start do (BaseWebService, PlatformWebApp, WebAppManage). A visitor has a session of
