@@ -21,11 +21,11 @@ namespace SmartPortal.Tests;
 /// the user's own pages, users' base, import and rules, groups and the security setting pages.
 /// </summary>
 [Collection("Portal")]
-public class AccountUserGroupSlipsTests
+public class AccountUserGroupTests
 {
     private readonly PortalHost Portal;
 
-    public AccountUserGroupSlipsTests(PortalHost Portal)
+    public AccountUserGroupTests(PortalHost Portal)
     {
         this.Portal = Portal;
     }

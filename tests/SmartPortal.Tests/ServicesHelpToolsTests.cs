@@ -15,12 +15,12 @@ namespace SmartPortal.Tests;
 /// /services/login/ with a session of his own.
 /// </summary>
 [Collection("Portal")]
-public class ServicesHelpToolsSlipsTests
+public class ServicesHelpToolsTests
 {
     private static bool Started;
     private readonly PortalHost Portal;
 
-    public ServicesHelpToolsSlipsTests(PortalHost Portal)
+    public ServicesHelpToolsTests(PortalHost Portal)
     {
         this.Portal = Portal;
         if (Started) return;

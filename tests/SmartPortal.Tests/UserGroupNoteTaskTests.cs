@@ -10,11 +10,11 @@ namespace SmartPortal.Tests;
 /// settings, a group's roles and members, the user's notes and a task's form.
 /// </summary>
 [Collection("Portal")]
-public class UserGroupNoteTaskSlipsTests
+public class UserGroupNoteTaskTests
 {
     private readonly PortalHost Portal;
 
-    public UserGroupNoteTaskSlipsTests(PortalHost Portal)
+    public UserGroupNoteTaskTests(PortalHost Portal)
     {
         this.Portal = Portal;
     }

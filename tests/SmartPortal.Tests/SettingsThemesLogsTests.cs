@@ -19,11 +19,11 @@ namespace SmartPortal.Tests;
 /// and the images and page files that the pages name.
 /// </summary>
 [Collection("Portal")]
-public class SettingsThemesLogsSlipsTests
+public class SettingsThemesLogsTests
 {
     private readonly PortalHost Portal;
 
-    public SettingsThemesLogsSlipsTests(PortalHost Portal)
+    public SettingsThemesLogsTests(PortalHost Portal)
     {
         this.Portal = Portal;
     }

@@ -15,11 +15,11 @@ namespace SmartPortal.Tests;
 /// the administrator (Portal.Client) or a visitor with a client of his own.
 /// </summary>
 [Collection("Portal")]
-public class BusinessProgramStudioSlipsTests
+public class BusinessProgramStudioTests
 {
     private readonly PortalHost Portal;
 
-    public BusinessProgramStudioSlipsTests(PortalHost Portal)
+    public BusinessProgramStudioTests(PortalHost Portal)
     {
         this.Portal = Portal;
     }
