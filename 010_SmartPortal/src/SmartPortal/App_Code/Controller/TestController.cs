@@ -44,56 +44,56 @@ public class TestController : Microsoft.AspNetCore.Mvc.Controller
                             FileDataBase vFileDataBase = new FileDataBase(@"C:\\Users\\DevUser\\Desktop\\Fe\\Portal\\wwwroot\\
 }", "\"/files/\"");
                             List<string> vFiles = new List<string>();
-                            System.Text.StringBuilder tdist = new System.Text.StringBuilder();
+                            System.Text.StringBuilder results = new System.Text.StringBuilder();
 
                             // Each case has its own line in the form "Call(input) > result", so
                             // outputs for paths with and without a file name can be compared.
                             string fileext = FileDataBase.FileExtension("a.txt");
-                            tdist.Append($"FileExtension(\"a.txt\") > {fileext}");
-                            tdist.Append("\n");
+                            results.Append($"FileExtension(\"a.txt\") > {fileext}");
+                            results.Append("\n");
 
                             string fileext2 = FileDataBase.FileExtension("files/folder/a.txt");
-                            tdist.Append($"FileExtension(\"files/folder/a.txt\") > {fileext2}");
-                            tdist.Append("\n");
+                            results.Append($"FileExtension(\"files/folder/a.txt\") > {fileext2}");
+                            results.Append("\n");
 
                             // Trailing-slash inputs test how each helper handles a path that has
                             // no file name.
                             string fileext3 = FileDataBase.FileExtension("files/folder/");
-                            tdist.Append($"FileExtension(\"files/folder/\") > {fileext3}");
-                            tdist.Append("\n");
+                            results.Append($"FileExtension(\"files/folder/\") > {fileext3}");
+                            results.Append("\n");
 
-                            string fa = FileDataBase.GetFileNameFormPath("files/folder/a.txt");
-                            tdist.Append($" GetFileNameFormPath(\"files/folder/a.txt\") > {fa}");
-                            tdist.Append("\n");
+                            string fileName = FileDataBase.GetFileNameFormPath("files/folder/a.txt");
+                            results.Append($" GetFileNameFormPath(\"files/folder/a.txt\") > {fileName}");
+                            results.Append("\n");
 
-                            string fa2 = FileDataBase.GetFileNameFormPath("files/folder/");
-                            tdist.Append($" GetFileNameFormPath(\"files/folder/\") > {fa2}");
-                            tdist.Append("\n");
+                            string fileName2 = FileDataBase.GetFileNameFormPath("files/folder/");
+                            results.Append($" GetFileNameFormPath(\"files/folder/\") > {fileName2}");
+                            results.Append("\n");
 
-                            string x = FileDataBase.GetDirectoryNameFromPath("files/folder/");
-                            tdist.Append($" GetDirectoryNameFromPath(\"files/folder/\") > {x}");
-                            tdist.Append("\n");
+                            string directoryName = FileDataBase.GetDirectoryNameFromPath("files/folder/");
+                            results.Append($" GetDirectoryNameFromPath(\"files/folder/\") > {directoryName}");
+                            results.Append("\n");
 
-                            string x2 = FileDataBase.GetDirectoryNameFromPath("files/folder/a.txt");
-                            tdist.Append($" GetDirectoryNameFromPath(\"files/folder/a.txt\") > {x2}");
-                            tdist.Append("\n");
+                            string directoryName2 = FileDataBase.GetDirectoryNameFromPath("files/folder/a.txt");
+                            results.Append($" GetDirectoryNameFromPath(\"files/folder/a.txt\") > {directoryName2}");
+                            results.Append("\n");
 
 
-                            string fs = FileDataBase.GetDirectoryPathFormFilePath("files/folder/a.txt");
-                            tdist.Append($" GetDirectoryPathFormFilePath(\"files/folder/a.txt\") > {fs}");
-                            tdist.Append("\n");
+                            string directoryPath = FileDataBase.GetDirectoryPathFormFilePath("files/folder/a.txt");
+                            results.Append($" GetDirectoryPathFormFilePath(\"files/folder/a.txt\") > {directoryPath}");
+                            results.Append("\n");
 
-                            string fs2 = FileDataBase.GetDirectoryPathFormFilePath("files/folder/");
-                            tdist.Append($" GetDirectoryPathFormFilePath(\"files/folder/\") > {fs2}");
-                            tdist.Append("\n");
+                            string directoryPath2 = FileDataBase.GetDirectoryPathFormFilePath("files/folder/");
+                            results.Append($" GetDirectoryPathFormFilePath(\"files/folder/\") > {directoryPath2}");
+                            results.Append("\n");
 
                             // This repeats the call above with the same input, so both results
                             // should print the same.
-                            string fs3 = FileDataBase.GetDirectoryPathFormFilePath("files/folder/a.txt");
-                            tdist.Append($" GetDirectoryPathFormFilePath(\"files/folder/a.txt\") > {fs3}");
-                            tdist.Append("\n");
+                            string directoryPath3 = FileDataBase.GetDirectoryPathFormFilePath("files/folder/a.txt");
+                            results.Append($" GetDirectoryPathFormFilePath(\"files/folder/a.txt\") > {directoryPath3}");
+                            results.Append("\n");
 
-                            return Ok(tdist.ToString());
+                            return Ok(results.ToString());
                         }
                     }
                 }
