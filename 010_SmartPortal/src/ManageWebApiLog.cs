@@ -169,8 +169,8 @@ internal static class ManageWebApiLog
         }
         // A missing or unparsable page number leaves this at 0, and 0 and 1 both show the first
         // page.
-        int iic = 0;
-        if (BaseDetail["Page"] != null) { int.TryParse(BaseDetail["Page"].ToString(), out iic); }
+        int PageNumber = 0;
+        if (BaseDetail["Page"] != null) { int.TryParse(BaseDetail["Page"].ToString(), out PageNumber); }
         string strOrder = BaseDetail["OrderBy"] == null ? "ServiceLogId desc" : BaseDetail["OrderBy"].ToString();
         // Only a single column name, optionally followed by asc or desc, is accepted as the sort
         // order. Anything else falls back to newest id first.
@@ -184,9 +184,9 @@ internal static class ManageWebApiLog
             Grid.AddEvent(ItemEvent.OnClick, "/admin/webapi/logs/view/?ServiceLogId=[ServiceLogId]");
             // Skips the rows of the earlier pages. For example, with a max row count of 50, page 3
             // starts at row 100.
-            if (iic > 1) { Grid.AddAttribute(ItemAttribute.PageFirst, Application.MaxRowCount * (iic - 1)); }
+            if (PageNumber > 1) { Grid.AddAttribute(ItemAttribute.PageFirst, Application.MaxRowCount * (PageNumber - 1)); }
             Grid.Items = new AdvObjectItems();
-            Grid.Data = ServiceLogHandler.Loads(User, RunOption, Query.ToString(), strOrder, iic);
+            Grid.Data = ServiceLogHandler.Loads(User, RunOption, Query.ToString(), strOrder, PageNumber);
 
             var Item = Grid.Items.Add("Row", ComponentType.Label);
             Item.Title = new AdvObjectPart(User.Title(Titles.No));
