@@ -74,21 +74,21 @@ public static class ManageTrash
                             }
 
                             dt.OrderBy = "table_name";
-                            using (var ads = TrashHandler.Loads(User, RunOption, dt))
+                            using (var Tables = TrashHandler.Loads(User, RunOption, dt))
                             {
                                 using (var Data = new JsonArray())
                                 {
-                                    while (ads.Read())
+                                    while (Tables.Read())
                                     {
-                                        var it = Data.Append(ads["TABLE_NAME"].ToString(), null);
+                                        var it = Data.Append(Tables["TABLE_NAME"].ToString(), null);
                                         it.Items = new JsonArray();
                                         var Id = "";
-                                        it.Items.Add("TableName", ads["TABLE_NAME"].ToString());
-                                        it.Items.Add("TableTitle", ProgramModelHandler.GetTableTitle(User, RunOption, false, ads["TABLE_NAME"].ToString(), out Id).ToString());
+                                        it.Items.Add("TableName", Tables["TABLE_NAME"].ToString());
+                                        it.Items.Add("TableTitle", ProgramModelHandler.GetTableTitle(User, RunOption, false, Tables["TABLE_NAME"].ToString(), out Id).ToString());
                                         it.Items.Add("TableId", Id);
                                         try
                                         {
-                                            using (var query = new AdvSql(SqlSource.SqlServer, ads["TABLE_NAME"].ToString()))
+                                            using (var query = new AdvSql(SqlSource.SqlServer, Tables["TABLE_NAME"].ToString()))
                                             {
                                                 query.Output = "Count(*) as ACount";
                                                 query.Append("Deleted", true, FieldType.Boolean);
@@ -275,14 +275,14 @@ public static class ManageTrash
             using (var PageLinks = new AdvObjectItem("PageLinks", ComponentType.Navigation))
             {
                 PageLinks.Items = new AdvObjectItems();
-                var itm1 = PageLinks.Items.Add("Back", ComponentType.Button);
-                itm1.Action = User.CreateUrl(RunOption, "/admin/trash/");
-                itm1.Title = new AdvObjectPart(User.Title(Titles.Back));
-                itm1.Image = User.CreateIcon(RunOption, "/object/back.png");
-                itm1 = PageLinks.Items.Add("Trash", ComponentType.Button);
-                itm1.Action = new ActionResult("/admin/trash/show/?table=" + TableName);
-                itm1.Title = new AdvObjectPart(TableName);
-                itm1.Image = new AdvObjectImage("Trash.png");
+                var PageLink = PageLinks.Items.Add("Back", ComponentType.Button);
+                PageLink.Action = User.CreateUrl(RunOption, "/admin/trash/");
+                PageLink.Title = new AdvObjectPart(User.Title(Titles.Back));
+                PageLink.Image = User.CreateIcon(RunOption, "/object/back.png");
+                PageLink = PageLinks.Items.Add("Trash", ComponentType.Button);
+                PageLink.Action = new ActionResult("/admin/trash/show/?table=" + TableName);
+                PageLink.Title = new AdvObjectPart(TableName);
+                PageLink.Image = new AdvObjectImage("Trash.png");
                 return UltraPage.ShowPage(User, RunOption, "/admin/trash/", User.Title(Titles.Trash), ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()), "", "Trash", "", PageLinks, BaseDetail);
 
             }
