@@ -64,9 +64,9 @@ static class ManageApplicationTools
 						// Every category action link gets the _Source=platform query appended to
 						// its ActUrl.
 						Button2.Action = new ActionResult (a.ActUrl + "?_Source=platform");
-						// ActTitle is boxed and turned into a string so it can serve as the
+						// ActTitle is turned into a string so it can serve as the
 						// language lookup key.
-						Button2.Title = new AdvObjectPart (User.Language.GetString (((object)a.ActTitle).ToString ()));
+						Button2.Title = new AdvObjectPart (User.Language.GetString (a.ActTitle.ToString ()));
 						Button2.Image = new AdvObjectImage (a.ActIcon);
 						// Each category button is tagged in String7 with the Ultra model name.
 						Button2.AddAttribute (ItemAttribute.String7, Ultra_Model.Ultra.ToString ());
