@@ -15,30 +15,30 @@ static class ManageApplicationTools
     using (var Form = new AdvObjectItem ("Page", ComponentType.AdvForm))
       {
 	    Form.Items = new AdvObjectItems ();
-	    var i1 = Form.Items.Add ("ActionLayout", LayoutElementType.NormalLayout);
-	    i1.Items = new AdvObjectItems ();
-	    var t1 = i1.Items.Add ("Title", ComponentType.AdvLabel);
-	    t1.Title = new AdvObjectPart (User.Title (Titles.Controller));
-        t1.Value = new ActionResult ("Application Control");
-        var b1 = i1.Items.Add ("Buttons", ComponentType.AdvButton);
-		b1.Items = new AdvObjectItems ();
+	    var ActionLayout = Form.Items.Add ("ActionLayout", LayoutElementType.NormalLayout);
+	    ActionLayout.Items = new AdvObjectItems ();
+	    var ActionTitle = ActionLayout.Items.Add ("Title", ComponentType.AdvLabel);
+	    ActionTitle.Title = new AdvObjectPart (User.Title (Titles.Controller));
+        ActionTitle.Value = new ActionResult ("Application Control");
+        var ActionButtons = ActionLayout.Items.Add ("Buttons", ComponentType.AdvButton);
+		ActionButtons.Items = new AdvObjectItems ();
 		// application
-		var Button1 =  b1.Items.Add ("Restart", SystemElementType.HtmlButton);
-		Button1.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Application/Restart/");
-		Button1.Title = new AdvObjectPart (User.Title (Titles.Restart));
-		Button1.Image = User.CreateIcon (RunOption, "/object/Restart.png");
-		Button1 =  b1.Items.Add ("Media", SystemElementType.HtmlButton);
-		Button1.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Media/");
-		Button1.Title = new AdvObjectPart (User.Title (Titles.Media));
-		Button1.Image = User.CreateIcon (RunOption, "/object/Media.png");
-		Button1 =  b1.Items.Add ("Worker", SystemElementType.HtmlButton);
-		Button1.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Worker/");
-		Button1.Title = new AdvObjectPart (User.Title (Titles.Worker));
-		Button1.Image = User.CreateIcon (RunOption, "/object/Worker.png");
-		Button1 =  b1.Items.Add ("Report", SystemElementType.HtmlButton);
-		Button1.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Report/");
-		Button1.Title = new AdvObjectPart (User.Title (Titles.Report));
-		Button1.Image = User.CreateIcon (RunOption, "/object/Report.png");
+		var ActionButton =  ActionButtons.Items.Add ("Restart", SystemElementType.HtmlButton);
+		ActionButton.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Application/Restart/");
+		ActionButton.Title = new AdvObjectPart (User.Title (Titles.Restart));
+		ActionButton.Image = User.CreateIcon (RunOption, "/object/Restart.png");
+		ActionButton =  ActionButtons.Items.Add ("Media", SystemElementType.HtmlButton);
+		ActionButton.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Media/");
+		ActionButton.Title = new AdvObjectPart (User.Title (Titles.Media));
+		ActionButton.Image = User.CreateIcon (RunOption, "/object/Media.png");
+		ActionButton =  ActionButtons.Items.Add ("Worker", SystemElementType.HtmlButton);
+		ActionButton.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Worker/");
+		ActionButton.Title = new AdvObjectPart (User.Title (Titles.Worker));
+		ActionButton.Image = User.CreateIcon (RunOption, "/object/Worker.png");
+		ActionButton =  ActionButtons.Items.Add ("Report", SystemElementType.HtmlButton);
+		ActionButton.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Report/");
+		ActionButton.Title = new AdvObjectPart (User.Title (Titles.Report));
+		ActionButton.Image = User.CreateIcon (RunOption, "/object/Report.png");
 
 		// category
 		foreach (ActionCategory Category in System.Enum.GetValues (typeof (ActionCategory))) 
@@ -51,25 +51,25 @@ static class ManageApplicationTools
 			      {
 	                // The layout is named after the category, so distinct enum names keep the item
 	                // names unique.
-	                var il = Form.Items.Add (Category.ToString (), LayoutElementType.NormalLayout);
-	                il.Items = new AdvObjectItems ();
-			        var L1 = il.Items.Add ("Title", ComponentType.AdvLabel);
-			        L1.Title = new AdvObjectPart (User.Language.GetString (Category.ToString ()));
-			        L1.Value = new ActionResult (Category.ToString ());
-				    var b2 = il.Items.Add ("Buttons", ComponentType.AdvButton);
-				    b2.Items = new AdvObjectItems ();
+	                var CategoryLayout = Form.Items.Add (Category.ToString (), LayoutElementType.NormalLayout);
+	                CategoryLayout.Items = new AdvObjectItems ();
+			        var CategoryTitle = CategoryLayout.Items.Add ("Title", ComponentType.AdvLabel);
+			        CategoryTitle.Title = new AdvObjectPart (User.Language.GetString (Category.ToString ()));
+			        CategoryTitle.Value = new ActionResult (Category.ToString ());
+				    var CategoryButtons = CategoryLayout.Items.Add ("Buttons", ComponentType.AdvButton);
+				    CategoryButtons.Items = new AdvObjectItems ();
 				    foreach (var a in Action) 
 				      {
-						var Button2 =  b2.Items.Add (a.ActName, SystemElementType.HtmlButton);
+						var CategoryButton =  CategoryButtons.Items.Add (a.ActName, SystemElementType.HtmlButton);
 						// Every category action link gets the _Source=platform query appended to
 						// its ActUrl.
-						Button2.Action = new ActionResult (a.ActUrl + "?_Source=platform");
+						CategoryButton.Action = new ActionResult (a.ActUrl + "?_Source=platform");
 						// ActTitle is turned into a string so it can serve as the
 						// language lookup key.
-						Button2.Title = new AdvObjectPart (User.Language.GetString (a.ActTitle.ToString ()));
-						Button2.Image = new AdvObjectImage (a.ActIcon);
+						CategoryButton.Title = new AdvObjectPart (User.Language.GetString (a.ActTitle.ToString ()));
+						CategoryButton.Image = new AdvObjectImage (a.ActIcon);
 						// Each category button is tagged in String7 with the Ultra model name.
-						Button2.AddAttribute (ItemAttribute.String7, Ultra_Model.Ultra.ToString ());
+						CategoryButton.AddAttribute (ItemAttribute.String7, Ultra_Model.Ultra.ToString ());
 				      }
 				  }
 			  }
@@ -78,33 +78,33 @@ static class ManageApplicationTools
 		// develop
 		if (Application.ApplicationMode == ApplicationMode.Develop)
           {
-		    var layout1 = Form.Items.Add ("DevelopLayout", LayoutElementType.NormalLayout);
-		    layout1.Items = new AdvObjectItems ();
-		    var Title2 = layout1.Items.Add ("Title", ComponentType.AdvLabel);
-		    Title2.Title = new AdvObjectPart (User.Title (Titles.Develop));
-		    Title2.Value = new ActionResult ("Application Develop");
-		    var button2 = layout1.Items.Add ("Buttons", ComponentType.AdvButton);
-		    button2.Items = new AdvObjectItems ();
-		    var Button3 =  button2.Items.Add ("Studio", SystemElementType.HtmlButton);
-		    Button3.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Studio/");
-		    Button3.Title = new AdvObjectPart (User.Title (Titles.Studio));
-		    Button3.Image = User.CreateIcon (RunOption, "/object/Studio.png");
+		    var DevelopLayout = Form.Items.Add ("DevelopLayout", LayoutElementType.NormalLayout);
+		    DevelopLayout.Items = new AdvObjectItems ();
+		    var DevelopTitle = DevelopLayout.Items.Add ("Title", ComponentType.AdvLabel);
+		    DevelopTitle.Title = new AdvObjectPart (User.Title (Titles.Develop));
+		    DevelopTitle.Value = new ActionResult ("Application Develop");
+		    var DevelopButtons = DevelopLayout.Items.Add ("Buttons", ComponentType.AdvButton);
+		    DevelopButtons.Items = new AdvObjectItems ();
+		    var StudioButton =  DevelopButtons.Items.Add ("Studio", SystemElementType.HtmlButton);
+		    StudioButton.Action = User.CreateUrl (RunOption, Application.DefaultAdminUrl, "/Studio/");
+		    StudioButton.Title = new AdvObjectPart (User.Title (Titles.Studio));
+		    StudioButton.Image = User.CreateIcon (RunOption, "/object/Studio.png");
 		  }
 
-		var i2 = Form.Items.Add ("ObjectLayout", LayoutElementType.NormalLayout);
-	    i2.Items = new AdvObjectItems ();
-	    var t2 = i2.Items.Add ("Title", ComponentType.AdvLabel);
-	    t2.Title = new AdvObjectPart (User.Title (Titles.Object));
-        t2.Value = new ActionResult ("Reports");
-        var b21 = i2.Items.Add ("Buttons", ComponentType.AdvButton);
-		b21.Items = new AdvObjectItems ();
+		var ObjectLayout = Form.Items.Add ("ObjectLayout", LayoutElementType.NormalLayout);
+	    ObjectLayout.Items = new AdvObjectItems ();
+	    var ObjectTitle = ObjectLayout.Items.Add ("Title", ComponentType.AdvLabel);
+	    ObjectTitle.Title = new AdvObjectPart (User.Title (Titles.Object));
+        ObjectTitle.Value = new ActionResult ("Reports");
+        var ObjectButtons = ObjectLayout.Items.Add ("Buttons", ComponentType.AdvButton);
+		ObjectButtons.Items = new AdvObjectItems ();
 		// status
-		var ButtonX =  b21.Items.Add ("status", SystemElementType.HtmlButton);
+		var StatusButton =  ObjectButtons.Items.Add ("status", SystemElementType.HtmlButton);
 		// The status link is resolved from the parent of BaseUrl, not from DefaultAdminUrl like
 		// the other fixed buttons.
-		ButtonX.Action = User.CreateUrl (RunOption, UltraUrl.ParentUrl (BaseUrl), "/status/");
-		ButtonX.Title = new AdvObjectPart (User.Title (Titles.Status));
-		ButtonX.Image = User.CreateIcon (RunOption, "/object/status.png");
+		StatusButton.Action = User.CreateUrl (RunOption, UltraUrl.ParentUrl (BaseUrl), "/status/");
+		StatusButton.Title = new AdvObjectPart (User.Title (Titles.Status));
+		StatusButton.Image = User.CreateIcon (RunOption, "/object/status.png");
 			
 	    using (var Link = new AdvObjectItem ("PageLinks", ComponentType.AdvPageLinks)) 
 	      {
