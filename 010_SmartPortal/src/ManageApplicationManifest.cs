@@ -588,7 +588,7 @@ internal static class ManageApplicationManifest
 		JsonItem jsonItem2 = jsonItem.Items.Add("", "");
 		jsonItem2.Type = DataType.Object;
 		jsonItem2.Items = items.ToArray();
-		return PortalPage.ShowJson(User, RunOption, ((object)json).ToString(), Titles.ManifestList, BaseUrl, BaseUrl, BaseDetail);
+		return PortalPage.ShowJson(User, RunOption, json.ToString(), Titles.ManifestList, BaseUrl, BaseUrl, BaseDetail);
 	}
 
 	private static ActionResult ExportAll(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -614,6 +614,6 @@ internal static class ManageApplicationManifest
 			}
 			return UltraPage.ShowError(User, RunOption, message);
 		}
-		return PortalPage.ShowJson(User, RunOption, ((object)json).ToString(), Titles.ManifestList, BaseUrl, BaseUrl, BaseDetail);
+		return PortalPage.ShowJson(User, RunOption, json.ToString(), Titles.ManifestList, BaseUrl, BaseUrl, BaseDetail);
 	}
 }
