@@ -32,7 +32,7 @@ public static class ManageBusinessTask
         // Every action not matched above needs a numeric BusinessTaskId; a missing or non-integer
         // value stops here with a note, before any action-specific code runs.
         if (BaseDetail.IsNull("BusinessTaskId") || !int.TryParse(BaseDetail["BusinessTaskId"].ToString() , out result))
-          return UltraPage.ShowNote(User, RunOption, (ResultType)4001, (Titles)19, (Enum)(Messages)267, new Enum[] { (Enum)(Suggestions)10 }, "", "");
+          return UltraPage.ShowNote(User, RunOption, ResultType.NotValid, Titles.Setting, (Enum)Messages.ErrorEnoughColumn, new Enum[] { (Enum)Suggestions.PleaseControlData }, "", "");
         // The action type is read a second time so that further id-based actions can be added
         // beside "export" after the single id check.
         switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
@@ -44,7 +44,7 @@ public static class ManageBusinessTask
     }
     // Reached only by an id-based action that is not "export", since every matched case returns
     // earlier.
-    return new ActionResult(User.Message((Messages)65));
+    return new ActionResult(User.Message(Messages.ErrorNotFindAction));
   }
 
   private static ActionResult Show(
@@ -53,27 +53,27 @@ public static class ManageBusinessTask
     Parameters BaseDetail,
     int BusinessId)
   {
-    using (AdvObjectItem advObjectItem1 = new AdvObjectItem("PageLinks", (ComponentType)63))
+    using (AdvObjectItem advObjectItem1 = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
     {
       advObjectItem1.Items = new AdvObjectItems();
-      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Back", (ComponentType)7, (Enum)(HtmlButtonType)0);
+      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Back", ComponentType.Button, (Enum)HtmlButtonType.Ultra);
       // The Back link returns to the business detail page only when _Source is "detail", compared
       // without regard to case; any other value, or none, goes to the parent page.
       advObjectItem2.Action = !string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase) ? User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "?BusinessId=" + BusinessId.ToString()) : User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "/detail/?BusinessId=" + BusinessId.ToString());
       advObjectItem2.Title = new AdvObjectPart(User.Language.GetString("Back"));
       advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
-      AdvObjectItem advObjectItem3 = advObjectItem1.Items.Add("Insert", (ComponentType)7, (Enum)(HtmlButtonType)0);
+      AdvObjectItem advObjectItem3 = advObjectItem1.Items.Add("Insert", ComponentType.Button, (Enum)HtmlButtonType.Ultra);
       advObjectItem3.Action = User.CreateUrl(RunOption, ManageBusinessTask.BaseUrl, "/insert/?BusinessId=" + BusinessId.ToString());
       advObjectItem3.Title = new AdvObjectPart(User.Language.GetString("Insert"));
       advObjectItem3.Image = User.CreateIcon(RunOption, "/object/Insert.png");
       // These attributes open the insert target in a window sized by the two fractions, 0.8 and
       // 0.6.
-      advObjectItem3.AddAttribute((ItemAttribute)29, ((Enum)((Ultra_Type)6)).ToString());
-      advObjectItem3.AddAttribute((ItemAttribute)31, "0.8");
-      advObjectItem3.AddAttribute((ItemAttribute)32, "0.6");
+      advObjectItem3.AddAttribute(ItemAttribute.Ultra_Type, ((Enum)(Ultra_Type.Quick)).ToString());
+      advObjectItem3.AddAttribute(ItemAttribute.Ultra_Width, "0.8");
+      advObjectItem3.AddAttribute(ItemAttribute.Ultra_Height, "0.6");
       // The Insert link is kept or hidden according to the user's access for this role.
-      advObjectItem3.SetAccess(User, RunOption, (AccessRole)1);
-      string title = User.Title((Enum)(Titles)17) + ":" + Code.GetBusinessTitle(BusinessId);
+      advObjectItem3.SetAccess(User, RunOption, AccessRole.CanInsert);
+      string title = User.Title((Enum)Titles.Task) + ":" + Code.GetBusinessTitle(BusinessId);
       return UltraPage.ShowPage(User, RunOption, ManageBusinessTask.BaseUrl, title, ManageBusinessTask.Search(User, RunOption, BaseDetail, BusinessId), "Start", "", "", advObjectItem1, BaseDetail);
     }
   }
@@ -84,22 +84,22 @@ public static class ManageBusinessTask
     Parameters BaseDetail,
     int BusinessId)
   {
-    using (AdvObjectItem advObjectItem1 = new AdvObjectItem("Grid", (ComponentType)25))
+    using (AdvObjectItem advObjectItem1 = new AdvObjectItem("Grid", ComponentType.Grid))
     {
       advObjectItem1.Items = new AdvObjectItems();
       // Rows are loaded for the given BusinessId only, so the grid never lists another business's
       // tasks.
       advObjectItem1.Data = BusinessTaskHandler.Loads(User, RunOption, BusinessId);
-      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Row", (ComponentType)0);
-      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)(Titles)29));
+      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Row", ComponentType.Label);
+      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)Titles.Row));
       // Each row shows its running index rather than a stored value.
       advObjectItem2.Value = (ActionResult) new ActionResult("[inc(_index)]");
       advObjectItem2.Class.Append("sp-center");
       advObjectItem2.ItemWidth = new Decimal(35);
-      advObjectItem2 = advObjectItem1.Items.Add("BusinessId", (ComponentType)0);
-      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)(Titles)226));
-      advObjectItem2 = advObjectItem1.Items.Add("LanguageId", (ComponentType)0);
-      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)(Titles)215));
+      advObjectItem2 = advObjectItem1.Items.Add("BusinessId", ComponentType.Label);
+      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)Titles.Business));
+      advObjectItem2 = advObjectItem1.Items.Add("LanguageId", ComponentType.Label);
+      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)Titles.Language));
       return ElementCompiler.Compile(User, RunOption, (ObjectItem) advObjectItem1, RunOption.DrawOption, (JsonList) BaseDetail.GetList());
     }
   }
@@ -122,12 +122,12 @@ public static class ManageBusinessTask
           // The result has the shape {"businessTask": [ {...task fields...} ]}: an array holding
           // one object, which keeps the same shape if more tasks are exported together.
           JsonItem jsonItem1 = ((JsonList) json).Add("businessTask", (object) "");
-          jsonItem1.Type = (DataType)2;
+          jsonItem1.Type = DataType.Array;
           jsonItem1.Items = (JsonList) new JsonArray();
           JsonItem jsonItem2 = jsonItem1.Items.Add("", (object) "");
-          jsonItem2.Type = (DataType)1;
+          jsonItem2.Type = DataType.Object;
           jsonItem2.Items = jsontask.ToArray();
-          return PortalPage.ShowJson(User, RunOption, json.ToString(), (Titles)226, ManageBusinessTask.BaseUrl, ManageBusinessTask.BaseUrl, BaseDetail);
+          return PortalPage.ShowJson(User, RunOption, json.ToString(), Titles.Business, ManageBusinessTask.BaseUrl, ManageBusinessTask.BaseUrl, BaseDetail);
         }
       }
     }
@@ -138,6 +138,6 @@ public static class ManageBusinessTask
     RunOption RunOption,
     Parameters BaseDetail)
   {
-    return new ActionResult(User.Message((Messages)245));
+    return new ActionResult(User.Message(Messages.ComingSoon));
   }
 }
