@@ -68,7 +68,7 @@ public static class ManageBusinessTask
       advObjectItem3.Image = User.CreateIcon(RunOption, "/object/Insert.png");
       // These attributes open the insert target in a window sized by the two fractions, 0.8 and
       // 0.6.
-      advObjectItem3.AddAttribute(ItemAttribute.Ultra_Type, ((Enum)(Ultra_Type.Quick)).ToString());
+      advObjectItem3.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Quick.ToString());
       advObjectItem3.AddAttribute(ItemAttribute.Ultra_Width, "0.8");
       advObjectItem3.AddAttribute(ItemAttribute.Ultra_Height, "0.6");
       // The Insert link is kept or hidden according to the user's access for this role.
@@ -93,14 +93,14 @@ public static class ManageBusinessTask
       AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Row", ComponentType.Label);
       advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)Titles.Row));
       // Each row shows its running index rather than a stored value.
-      advObjectItem2.Value = (ActionResult) new ActionResult("[inc(_index)]");
+      advObjectItem2.Value = new ActionResult("[inc(_index)]");
       advObjectItem2.Class.Append("sp-center");
       advObjectItem2.ItemWidth = new Decimal(35);
       advObjectItem2 = advObjectItem1.Items.Add("BusinessId", ComponentType.Label);
       advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)Titles.Business));
       advObjectItem2 = advObjectItem1.Items.Add("LanguageId", ComponentType.Label);
       advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)Titles.Language));
-      return ElementCompiler.Compile(User, RunOption, (ObjectItem) advObjectItem1, RunOption.DrawOption, (JsonList) BaseDetail.GetList());
+      return ElementCompiler.Compile(User, RunOption, advObjectItem1, RunOption.DrawOption, BaseDetail.GetList());
     }
   }
 
@@ -123,7 +123,7 @@ public static class ManageBusinessTask
           // one object, which keeps the same shape if more tasks are exported together.
           JsonItem jsonItem1 = ((JsonList) json).Add("businessTask", (object) "");
           jsonItem1.Type = DataType.Array;
-          jsonItem1.Items = (JsonList) new JsonArray();
+          jsonItem1.Items = new JsonArray();
           JsonItem jsonItem2 = jsonItem1.Items.Add("", (object) "");
           jsonItem2.Type = DataType.Object;
           jsonItem2.Items = jsontask.ToArray();
