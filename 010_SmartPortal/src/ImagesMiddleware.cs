@@ -18,7 +18,7 @@ public class ImagesMiddleware
         if (context.Request.Path.StartsWithSegments("/images"))
         {
             // Starting status handed by reference to Request_Initial, which may change it.
-            Status Rst = (Status)31;
+            Status Rst = Status.Start;
             // All five objects are disposed when this block ends, after the response is written.
             using (AdvUser currentUser = new AdvUser())
             using (AdvPage advPage = new AdvPage(context))
