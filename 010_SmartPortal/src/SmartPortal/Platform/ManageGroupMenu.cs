@@ -239,9 +239,7 @@ namespace SmartPortal.Platform
             string MenuUrl = CreateUrl(ProgramId, GroupId, PlatformId) + "&MenuType=" + ((int)MenuType.QuickMenu).ToString();
             string DeleteQuery = "&UserMenuId=[UserMenuId]";
 
-            ActionResult Result = MenuCompiler.DrawOneLayer(User, RunOption, BaseUrl, MenuUrl, DeleteQuery, Data, BaseDetail.GetList());
-
-            return Result;
+            return MenuCompiler.DrawOneLayer(User, RunOption, BaseUrl, MenuUrl, DeleteQuery, Data, BaseDetail.GetList());
         }
 
         /// <summary>
@@ -253,9 +251,7 @@ namespace SmartPortal.Platform
             string MenuUrl = CreateUrl(ProgramId, GroupId, PlatformId) + "&MenuType=" + ((int)MenuType.MainMenu).ToString();
             string DeleteQuery = "&UserMenuId=[UserMenuId]";
 
-            ActionResult Result = MenuCompiler.DrawMultiLayer(User, RunOption, BaseUrl, MenuUrl, DeleteQuery, Data, "UserMenuId", BaseDetail.GetList());
-
-            return Result;
+            return MenuCompiler.DrawMultiLayer(User, RunOption, BaseUrl, MenuUrl, DeleteQuery, Data, "UserMenuId", BaseDetail.GetList());
         }
 
         private static ActionResult ProfileMenu(AdvUser User, RunOption RunOption, PlatformType PlatformId, int ProgramId, long GroupId, AdvData Data, Parameters BaseDetail)
@@ -263,9 +259,7 @@ namespace SmartPortal.Platform
             string MenuUrl = CreateUrl(ProgramId, GroupId, PlatformId) + "&MenuType=" + ((int)MenuType.ProfileMenu).ToString();
             string DeleteQuery = "&UserMenuId=[UserMenuId]";
 
-            ActionResult Result = MenuCompiler.DrawOneLayer(User, RunOption, BaseUrl, MenuUrl, DeleteQuery, Data, BaseDetail.GetList());
-
-            return Result;
+            return MenuCompiler.DrawOneLayer(User, RunOption, BaseUrl, MenuUrl, DeleteQuery, Data, BaseDetail.GetList());
         }
 
         /// <summary>
@@ -276,9 +270,7 @@ namespace SmartPortal.Platform
             string MenuUrl = CreateUrl(ProgramId, GroupId, PlatformId) + "&MenuType=" + ((int)MenuType.ApplicationMenu).ToString();
             string DeleteQuery = "&UserMenuId=[UserMenuId]";
 
-            ActionResult Result = MenuCompiler.DrawTwoLayer(User, RunOption, BaseUrl, MenuUrl, DeleteQuery, Data, BaseDetail.GetList());
-
-            return Result;
+            return MenuCompiler.DrawTwoLayer(User, RunOption, BaseUrl, MenuUrl, DeleteQuery, Data, BaseDetail.GetList());
         }
 
         /// <summary>
