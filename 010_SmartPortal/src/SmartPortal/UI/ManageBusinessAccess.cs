@@ -92,8 +92,7 @@ namespace SmartPortal.UI {
         /// <returns></returns>
         public static ActionResult ShowAccess(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId) {
             // Always returns a plain Ok result, whatever the business id or parameters.
-            ActionResult Result = new ActionResult(ResultType.Ok);
-            return Result;
+            return new ActionResult(ResultType.Ok);
         }
 
         /// <summary>
@@ -105,16 +104,14 @@ namespace SmartPortal.UI {
         /// <param name="BusinessId"></param>
         /// <returns></returns>
         public static ActionResult InsertAccess(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId) {
-            ActionResult Result = new ActionResult(ResultType.Ok);
-            return Result;
+            return new ActionResult(ResultType.Ok);
         }
 
         /// <summary>
         /// Always returns a plain Ok result, whatever the business id or parameters.
         /// </summary>
         public static ActionResult UpdateAccess(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId) {
-            ActionResult Result = new ActionResult(ResultType.Ok);
-            return Result;
+            return new ActionResult(ResultType.Ok);
         }
 
         /// <summary>
@@ -126,8 +123,7 @@ namespace SmartPortal.UI {
         /// <param name="BusinessId"></param>
         /// <returns></returns>
         public static ActionResult DeleteAccess(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId) {
-            ActionResult Result = new ActionResult(ResultType.Ok);
-            return Result;
+            return new ActionResult(ResultType.Ok);
         }
 
         /// <summary>
@@ -139,8 +135,7 @@ namespace SmartPortal.UI {
         /// <param name="BusinessId"></param>
         /// <returns></returns>
         public static ActionResult SaveAccess(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessId) {
-            ActionResult Result = new ActionResult(ResultType.Ok);
-            return Result;
+            return new ActionResult(ResultType.Ok);
         }
 
     }
