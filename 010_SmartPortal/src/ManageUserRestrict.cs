@@ -28,9 +28,7 @@ internal static class ManageUserRestrict
 				advObjectItem2.Action = User.CreateUrl(RunOption, "/admin/business/");
 				advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Back));
 				advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
-				ActionResult result = UltraPage.ShowWarning(User, RunOption, "/admin/business/", "Back.png", Titles.Refuse, Messages.NoManagentAccess, new Enum[1] { Suggestions.LogonAsAdmin }, "", "", advObjectItem, BaseDetail);
-
-                return result;
+                return UltraPage.ShowWarning(User, RunOption, "/admin/business/", "Back.png", Titles.Refuse, Messages.NoManagentAccess, new Enum[1] { Suggestions.LogonAsAdmin }, "", "", advObjectItem, BaseDetail);
 			}
 		}
 		// Any action type not in the list gets an invalid-action message, not the list page.
@@ -180,9 +178,7 @@ internal static class ManageUserRestrict
 						advObjectItem6.Title = new AdvObjectPart(User.Title(Titles.Insert));
 						advObjectItem6.Image = new AdvObjectImage("Insert.png");
 					}
-					ActionResult result = UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Restrictions), actionResult, "Restrict", "", "", "", advObjectItem5, BaseDetail);
-
-					return result;
+					return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Restrictions), actionResult, "Restrict", "", "", "", advObjectItem5, BaseDetail);
 				}
 			}
 		}
@@ -390,9 +386,7 @@ internal static class ManageUserRestrict
 				advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Back));
 				advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
 			}
-			ActionResult result = UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/detail/"), User.Title(Titles.UserManagent), RestictDetail(User, RunOption, BaseDetail), "Restrict", "", "", "", advObjectItem, BaseDetail);
-
-			return result;
+			return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/detail/"), User.Title(Titles.UserManagent), RestictDetail(User, RunOption, BaseDetail), "Restrict", "", "", "", advObjectItem, BaseDetail);
 		}
 	}
 
@@ -437,9 +431,7 @@ internal static class ManageUserRestrict
 			advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Back));
 			advObjectItem2.Image = new AdvObjectImage(User.GetIcon(RunOption, "Back.png"));
 		}
-		ActionResult result = UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/detail/"), User.Title(Titles.UserManagent), RestictDetail(User, RunOption, BaseDetail), "Restrict", "", "", "", advObjectItem, BaseDetail);
-
-		return result;
+		return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/detail/"), User.Title(Titles.UserManagent), RestictDetail(User, RunOption, BaseDetail), "Restrict", "", "", "", advObjectItem, BaseDetail);
 	}
 
 	/// <summary>
@@ -468,9 +460,7 @@ internal static class ManageUserRestrict
 					advObjectItem2.Action = User.CreateUrl(RunOption, BaseUrl, "/?groupid=" + jsonList["UserId"].ToString());
 					advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Back));
 					advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
-					ActionResult result = UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/delete/"), "DeleteRestrict", RestictDelete(User, RunOption, new Parameters(jsonList)), "", "", "", "", advObjectItem, BaseDetail);
-
-					return result;
+					return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/delete/"), "DeleteRestrict", RestictDelete(User, RunOption, new Parameters(jsonList)), "", "", "", "", advObjectItem, BaseDetail);
 				}
 			}
 			// A failed delete is logged without the run-option details and reported as a warning;
