@@ -65,8 +65,6 @@ public static class ManageWorker
     /// </summary>
     public static ActionResult log(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        var Result = new ActionResult(ResultType.Successful);
-
-        return Result;
+        return new ActionResult(ResultType.Successful);
     }
 }
