@@ -339,8 +339,7 @@ public static class ManageApplication
             {
                 using (SmartPlatform.Ultra HtmlObject = new SmartPlatform.Ultra(BasePage.ToString()))
                 {
-                    ActionResult Result = HtmlObject.Compile(User, RunOption, ApplicationList, null, BaseDetail.GetList());
-                    return Result;
+                    return HtmlObject.Compile(User, RunOption, ApplicationList, null, BaseDetail.GetList());
                 }
             }
         }
