@@ -390,9 +390,7 @@ public static class ManageAdvance
     private static ActionResult DetailObject(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {// در این شی فعالیت است Advance شی  
 
-        ActionResult Actres = new ActionResult(ResultType.Success);
-
-        return Actres;
+        return new ActionResult(ResultType.Success);
     }
 
 
