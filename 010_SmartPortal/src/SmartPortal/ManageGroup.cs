@@ -36,7 +36,7 @@ static class ManageGroup
             case "initial":
                 return ManageGroup.InitialGroup(User, RunOption, BaseDetail);
             default:
-                if (BaseDetail["GroupId"] == null || !int.TryParse(((object)BaseDetail["GroupId"]).ToString(), out int GroupId))
+                if (BaseDetail["GroupId"] == null || !int.TryParse(BaseDetail["GroupId"].ToString(), out int GroupId))
                 {
                     Application.ShowProlog(User, RunOption, LogType.ERROR, ResultType.InvalidParameter, Titles.USER_GROUP, Messages.INVALID_USER_ID, "UserId");
                     return new ActionResult(User.Message(Messages.INVALID_USER_ID));
@@ -76,7 +76,7 @@ static class ManageGroup
     {
         int GroupParentID = 0;
         if (!BaseDetail.IsNullOrEmpty("ParentId"))
-            int.TryParse(((object)BaseDetail["ParentId"]).ToString(), out GroupParentID);
+            int.TryParse(BaseDetail["ParentId"].ToString(), out GroupParentID);
 
         using (AdvObjectItem AdvObject = new AdvObjectItem("Grid", ComponentType.Grid))
         {
@@ -195,9 +195,9 @@ static class ManageGroup
                 AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.DELETE_));
                 AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/Delete.png");
                 AdvObjectItem.SetAccess(User, RunOption, AccessRole.ADMIN);
-                AdvObjectItem.AddAttribute(ItemAttribute.HelpType, (object)Ultra_Type.Page);
-                AdvObjectItem.AddAttribute(ItemAttribute.ColumnsCount, (object)0.5);
-                AdvObjectItem.AddAttribute(ItemAttribute.SectionsCount, (object)0.5);
+                AdvObjectItem.AddAttribute(ItemAttribute.HelpType, Ultra_Type.Page);
+                AdvObjectItem.AddAttribute(ItemAttribute.ColumnsCount, 0.5);
+                AdvObjectItem.AddAttribute(ItemAttribute.SectionsCount, 0.5);
 
                 using (AdvObjectItem _AdvObject = new AdvObjectItem("PageLinks", ComponentType.AdvToolBar))
                 {
@@ -288,7 +288,7 @@ static class ManageGroup
             AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.SAVE));
             AdvObjectItem.Class.Append(PlatformClass.SPButton);
             AdvObjectItem.Class.Append(PlatformClass.SPBtMD);
-            AdvObjectItem.AddAttribute(ItemAttribute.HelpType, (object)Ultra_Type.Edit);
+            AdvObjectItem.AddAttribute(ItemAttribute.HelpType, Ultra_Type.Edit);
             AdvObjectItem.AddAttribute(ItemAttribute.DivMessage, "divMessage");
             AdvObjectItem = AdvObjectItem1.Items.Add("divMessage", ComponentType.Page);
             AdvObjectItem.AddAttribute(ItemAttribute.DivisionType, HtmlDivisionType.Message.ToString());
@@ -321,14 +321,14 @@ static class ManageGroup
         if (BaseDetail.IsNullOrEmpty("GroupId"))
             return UltraPage.ShowNote(User, RunOption, ResultType.PageNotFound, Titles.USER_GROUP, Messages.INVALID_USER_ID, new System.Enum[] { Suggestions.LOGIN }, "", "");
         int GroupId;
-        if (!int.TryParse(((object)BaseDetail["GroupId"]).ToString(), out GroupId))
+        if (!int.TryParse(BaseDetail["GroupId"].ToString(), out GroupId))
             return UltraPage.ShowNote(User, RunOption, ResultType.PageNotFound, Titles.USER_GROUP, Messages.INVALID_USER_ID, new System.Enum[] { Suggestions.LOGIN }, "", "");
         using (AdvData RecordData = GroupHandler.GetData(User, RunOption, (long)GroupId))
         {
             if (RecordData.Read())
                 ActionResult = ManageGroup.GroupForm(User, RunOption, new UserGroup(RecordData.RowToDetail()));
             else
-                ActionResult = Application.ShowProlog(User, RunOption, LogType.ERROR, ResultType.InvalidParameter, "EditGroup", User.Message(Messages.GROUP_NOT_FOUND), "GroupId" + ((object)BaseDetail["GroupId"]).ToString());
+                ActionResult = Application.ShowProlog(User, RunOption, LogType.ERROR, ResultType.InvalidParameter, "EditGroup", User.Message(Messages.GROUP_NOT_FOUND), "GroupId" + BaseDetail["GroupId"].ToString());
         }
         using (AdvObjectItem _AdvObject = new AdvObjectItem("PageLinks", ComponentType.AdvToolBar))
         {
@@ -346,15 +346,15 @@ static class ManageGroup
             return UltraPage.ShowNote(User, RunOption, ResultType.AccessDenied, User.Title(Titles.NO_ACCESS), User.Message(Messages.NO_ACCESS), "", "", "");
 
         System.Text.StringBuilder sb = new System.Text.StringBuilder("and(BusinessId=" + ((UserBase)User).BusinessId.ToString() + " or BusinessId = 0)");
-        string groupId = ((object)BaseDetail["GroupId"]).ToString();
+        string groupId = BaseDetail["GroupId"].ToString();
         int count;
         // Check Users
-        int.TryParse(((object)UserHandler.GetUserCountFromUsers(User, RunOption, groupId, sb).Result).ToString(), out count);
+        int.TryParse(UserHandler.GetUserCountFromUsers(User, RunOption, groupId, sb).Result.ToString(), out count);
         if (count > 0)
             return JavaScript.ShowNotice(LogType.ERROR, User.Title(Titles.DELETE), User.Message(Messages.EXIST_RELATED), "");
 
         // Check UserGroups
-        int.TryParse(((object)GroupHandler.GetUserCountFromUserGroups(User, RunOption, groupId, null).Result).ToString(), out count);
+        int.TryParse(GroupHandler.GetUserCountFromUserGroups(User, RunOption, groupId, null).Result.ToString(), out count);
         if (count > 0)
         {
             Application.Savelog(User, RunOption, LogType.WARN, ResultType.InvalidParameter, "DeleteGroup", "Exist Related User", "Exist Related User");
@@ -363,14 +363,14 @@ static class ManageGroup
 
         if (BaseDetail["Confirm"] != null)
         {
-            if (((object)BaseDetail["Confirm"]).ToString() == "True")
+            if (BaseDetail["Confirm"].ToString() == "True")
             {
                 UserHandler.Delete(User, RunOption, sb, groupId);
                 User.Business(RunOption).InitialGroups(User, RunOption);
                 return JavaScript.ShowNotice(LogType.INFO, User.Title(Titles.INFORMATION), User.Message(Messages.SUCCESSFUL_DELETE), "").Append(JavaScript.ShowPage(ManageGroup.BaseUrl, ""));
             }
             else
-                return new ActionResult(User.Title(Titles.TASK_CANCELLED) + ((object)JavaScript.ShowPage(ManageGroup.BaseUrl, ""))?.ToString());
+                return new ActionResult(User.Title(Titles.TASK_CANCELLED) + JavaScript.ShowPage(ManageGroup.BaseUrl, "")?.ToString());
         }
         using (UserGroup Detail = UserHandler.Load(User, RunOption, sb, groupId))
         {
@@ -450,7 +450,7 @@ static class ManageGroup
                     AdvObjectItemR.Title = new AdvObjectPart(User.Title(Titles.USERS));
 
                     AdvObjectItem AdvObjectItemS = AdvObjectItemR.Items.AddByDivision("Section", ComponentType.Section, "sp-r");
-                    AdvObjectItemS.Data = UserHandler.LoadByParent(User, RunOption, ((object)BaseDetail["GroupId"]).ToString());
+                    AdvObjectItemS.Data = UserHandler.LoadByParent(User, RunOption, BaseDetail["GroupId"].ToString());
                     AdvObjectItemS.Items = new AdvObjectItems();
 
                     AdvObjectItem AdvObjectItemRow = AdvObjectItemS.Items.Add("UserDetail", ComponentType.Page);
@@ -469,7 +469,7 @@ static class ManageGroup
                     AdvObjectItemR1.Title = new AdvObjectPart(User.Title(Titles.MEMBER));
 
                     AdvObjectItem AdvObjectItemS1 = AdvObjectItemR1.Items.AddByDivision("Section", ComponentType.Section, "sp-r");
-                    AdvObjectItemS1.Data = UserGroupHandler.LoadsByGroup(User, RunOption, ((object)BaseDetail["GroupId"]).ToString());
+                    AdvObjectItemS1.Data = UserGroupHandler.LoadsByGroup(User, RunOption, BaseDetail["GroupId"].ToString());
                     AdvObjectItemS1.Items = new AdvObjectItems();
 
                     AdvObjectItem AdvObjectItemRow1 = AdvObjectItemS1.Items.Add("MemberDetail", ComponentType.Page);
