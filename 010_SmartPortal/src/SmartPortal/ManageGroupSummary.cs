@@ -117,7 +117,7 @@ namespace SmartPortal
         {
             // Assumes ParentData always contains "UserId". A missing or null entry fails here,
             // before any section name is checked.
-            string UserId = ((object)ParentData["UserId"]).ToString();
+            string UserId = ParentData["UserId"].ToString();
             // The SqlOption is created for every section name, although only the "group" branch
             // uses it. It is disposed on each return path.
             using(SqlOption SqlOption = new SqlOption(SqlSource.MainData))
