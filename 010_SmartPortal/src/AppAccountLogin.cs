@@ -160,7 +160,7 @@ public static class AppAccountLogin
             AdvObjectItem oLogin = oPage.Items.Add("login", ComponentType.BUTTON, HtmlButtonType.SIMPLE);
             oLogin.Title = new AdvObjectPart(User.Title(Titles.MODULE_USER_LOGIN));
             oLogin.Action = new ActionResult("/?security=" + security);
-            oLogin.AddAttribute(ItemAttribute.METHOD_TYPE, (object)Ultra_Type.POST);
+            oLogin.AddAttribute(ItemAttribute.METHOD_TYPE, Ultra_Type.POST);
             oLogin.AddAttribute(ItemAttribute.REPLACE_CONTENT, "divMobile");
 
             AdvObjectItem oSubmit = oPage.Items.AddByDivision("submit", ComponentType.BUTTON, "sp-none");

@@ -245,7 +245,7 @@ public class AppAccountLoginOtp
             AdvObjectItem login = oForm.Items.Add("login", ComponentType.BUTTON, HtmlButtonType.SIMPLE);
             login.Title = new AdvObjectPart(User.Title(Titles.GENERAL_CONFIRM));
             login.Action = new ActionResult("/send/?security=" + security);
-            login.AddAttribute(ItemAttribute.METHOD_TYPE, (object)Ultra_Type.POST);
+            login.AddAttribute(ItemAttribute.METHOD_TYPE, Ultra_Type.POST);
             login.AddAttribute(ItemAttribute.REPLACE_CONTENT, JavaScript.SectionMain);
             login.ItemTabIndex = TabIndex;
             login.ItemDataIndex = TabIndex++;
@@ -342,7 +342,7 @@ public class AppAccountLoginOtp
             AdvObjectItem login = oForm.Items.Add("login", ComponentType.BUTTON, HtmlButtonType.SIMPLE);
             login.Title = new AdvObjectPart(User.Title(Titles.MODULE_USER_LOGIN));
             login.Action = new ActionResult("/confirm/");
-            login.AddAttribute(ItemAttribute.METHOD_TYPE, (object)Ultra_Type.POST);
+            login.AddAttribute(ItemAttribute.METHOD_TYPE, Ultra_Type.POST);
             login.AddAttribute(ItemAttribute.REPLACE_CONTENT, "divLoginResult");
             login.ItemDataIndex = TabIndex;
             login.ItemTabIndex = TabIndex++;
