@@ -13,29 +13,29 @@ public class ManageProgramPolicy
         switch (action)
         {
             case "":
-                return (ActionResult)Show(User, RunOption, BaseDetail, SelectProgram);
+                return Show(User, RunOption, BaseDetail, SelectProgram);
             case "delete":
-                return (ActionResult)DeletePolicy(User, RunOption, BaseDetail, SelectProgram);
+                return DeletePolicy(User, RunOption, BaseDetail, SelectProgram);
             case "saverow":
-                return (ActionResult)SaveRowPolicy(User, RunOption, BaseDetail, SelectProgram);
+                return SaveRowPolicy(User, RunOption, BaseDetail, SelectProgram);
             case "change":
-                return (ActionResult)ChangePolicy(User, RunOption, BaseDetail, SelectProgram);
+                return ChangePolicy(User, RunOption, BaseDetail, SelectProgram);
             case "save":
-                return (ActionResult)SavePolicy(User, RunOption, BaseDetail, SelectProgram);
+                return SavePolicy(User, RunOption, BaseDetail, SelectProgram);
             case "exportall":
-                return (ActionResult)ExportAll(User, RunOption, BaseDetail);
+                return ExportAll(User, RunOption, BaseDetail);
             default:
                 if (!BaseDetail.IsNull("ProgramPermissionId") && int.TryParse(BaseDetail["ProgramPermissionId"].ToString(), out ProgramPermissionId))
                 {
                     string processType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
                     if (processType == "export")
                     {
-                        return (ActionResult)Export(User, RunOption, BaseDetail, ProgramPermissionId);
+                        return Export(User, RunOption, BaseDetail, ProgramPermissionId);
                     }
                 }
                 else
                 {
-                    return (ActionResult)JavaScript.ShowNotice(LogType.WARNING, User.Title(Titles.EDIT_ITEM), User.Message(Messages.CANT_FIND_ITEM_BY_INFORMATION), "");
+                    return JavaScript.ShowNotice(LogType.WARNING, User.Title(Titles.EDIT_ITEM), User.Message(Messages.CANT_FIND_ITEM_BY_INFORMATION), "");
                 }
                 break;
         }
@@ -59,7 +59,7 @@ public class ManageProgramPolicy
             Back.Title = new AdvObjectPart(User.Title(Titles.BACK_PAGE));
             Back.Image = User.CreateIcon(RunOption, "/object/back.png");
             String programPolicyTitle = User.Title(Titles.PROGRAM_POLICY) + ":" + Code.GetProgramTitle(User, SelectProgram);
-            return (ActionResult)UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(BaseUrl, "/?ProgramId=" + SelectProgram.ProgramId.ToString()), programPolicyTitle, ShowPolicy(User, RunOption, BaseDetail, SelectProgram), "", "", "", PageLinks, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(BaseUrl, "/?ProgramId=" + SelectProgram.ProgramId.ToString()), programPolicyTitle, ShowPolicy(User, RunOption, BaseDetail, SelectProgram), "", "", "", PageLinks, BaseDetail);
         }
     }
     public static ActionResult DeletePolicy(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramInfo SelectProgram)
@@ -67,7 +67,7 @@ public class ManageProgramPolicy
         if (!RunOption.CheckAccess(User, AccessRole.Developer))
         {
             Application.Savelog(User, RunOption, LogType.ERROR, ResultType.AccessDenied, Titles.DO_POLICY, Messages.AccessDenied, User.Message(Messages.AccessDenied));
-            return (ActionResult)UltraPage.ShowError(User, RunOption, Messages.AccessDenied, User.Message(Messages.AccessDenied), Suggestions.PleaseNotifyProcessAdmin);
+            return UltraPage.ShowError(User, RunOption, Messages.AccessDenied, User.Message(Messages.AccessDenied), Suggestions.PleaseNotifyProcessAdmin);
         }
         return new ActionResult(ResultType.Success);
     }
@@ -91,10 +91,10 @@ public class ManageProgramPolicy
                     }
                 }
             }
-            return (ActionResult)JavaScript.ShowNotice(User, LogType.DONE, Titles.EDIT_ITEM, Messages.SaveSuccess, "", "");
+            return JavaScript.ShowNotice(User, LogType.DONE, Titles.EDIT_ITEM, Messages.SaveSuccess, "", "");
         }
         Application.Savelog(User, RunOption, LogType.ERROR, ResultType.SaveFailed, Titles.PARAMETER, Messages.InputValueNotCorrect, RunOption.SaveToJson(User, BaseDetail));
-        return (ActionResult)JavaScript.ShowNotice(User, LogType.WARNING, Titles.DO_POLICY, Messages.IncorrectInformation, "", "");
+        return JavaScript.ShowNotice(User, LogType.WARNING, Titles.DO_POLICY, Messages.IncorrectInformation, "", "");
     }
     private static ActionResult ChangePolicy(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramInfo SelectProgram)
     {
@@ -118,10 +118,10 @@ public class ManageProgramPolicy
         }
         if (saved)
         {
-            return (ActionResult)JavaScript.ShowNotice(User, LogType.DONE, Titles.EDIT_ITEM, Messages.SaveSuccess, "", "");
+            return JavaScript.ShowNotice(User, LogType.DONE, Titles.EDIT_ITEM, Messages.SaveSuccess, "", "");
         }
         Application.Savelog(User, RunOption, LogType.ERROR, ResultType.SaveFailed, Titles.PARAMETER, Messages.InputValueNotCorrect, RunOption.SaveToJson(User, BaseDetail));
-        return (ActionResult)JavaScript.ShowNotice(User, LogType.WARNING, Titles.DO_POLICY, Messages.IncorrectInformation, "", "");
+        return JavaScript.ShowNotice(User, LogType.WARNING, Titles.DO_POLICY, Messages.IncorrectInformation, "", "");
     }
     public static ActionResult SavePolicy(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramInfo SelectProgram)
     {
@@ -146,7 +146,7 @@ public class ManageProgramPolicy
                     }
                 }
             }
-            return (ActionResult)JavaScript.ShowNotice(User, LogType.DONE, Titles.EDIT_ITEM, Messages.SaveSuccess, "", "");
+            return JavaScript.ShowNotice(User, LogType.DONE, Titles.EDIT_ITEM, Messages.SaveSuccess, "", "");
         }
     }
     public static ActionResult ShowPolicy(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramInfo SelectProgram)
@@ -234,10 +234,10 @@ public class ManageProgramPolicy
                     Delete.AddAttribute(ItemAttribute.ElementId, "divMessage");
                     AdvObjectItem Message = FormDetail.Items.Add("Message", ComponentType.Page);
 
-                    return (ActionResult)ElementCompiler.Compile(User, RunOption, page, RunOption.DrawOption, BaseDetail.GetList());
+                    return ElementCompiler.Compile(User, RunOption, page, RunOption.DrawOption, BaseDetail.GetList());
                 }
             }
-            return (ActionResult)UltraPage.ShowNote(User, RunOption, ResultType.EmptyOfData, User.Title(Titles.PARAMETER), User.Message(Messages.SearchResultIsEmpty), "", "", "");
+            return UltraPage.ShowNote(User, RunOption, ResultType.EmptyOfData, User.Title(Titles.PARAMETER), User.Message(Messages.SearchResultIsEmpty), "", "", "");
         }
     }
     private static ActionResult Export(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramPermissionId)
@@ -255,7 +255,7 @@ public class ManageProgramPolicy
                     JsonItem TableNode = RootNode.Items.Add("", "");
                     TableNode.Type = DataType.Table;
                     TableNode.Items = PermissionNode.ToArray();
-                    return (ActionResult)PortalPage.ShowJson(User, RunOption, ContainerNode.ToString(), Titles.EXPORT_ITEM, BaseUrl, BaseUrl, BaseDetail);
+                    return PortalPage.ShowJson(User, RunOption, ContainerNode.ToString(), Titles.EXPORT_ITEM, BaseUrl, BaseUrl, BaseDetail);
                 }
             }
         }
