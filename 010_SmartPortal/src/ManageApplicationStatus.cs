@@ -33,28 +33,28 @@ public static class ManageApplicationStatus
                 // Each panel's value is a compiled result produced ahead of time, so a failure
                 // inside Summary shows up as text in its own panel.
                 AdvObjectItem _SummaryStatus = _TabList.Items.Add("SummaryStatus", ComponentType.JQueryUITabPanel);
-                ((ObjectItem)_SummaryStatus).Title = new AdvObjectPart(User.Title(Titles.Summary));
-                ((ObjectItem)_SummaryStatus).Value = Summary(User, RunOption, BaseDetail);
+                _SummaryStatus.Title = new AdvObjectPart(User.Title(Titles.Summary));
+                _SummaryStatus.Value = Summary(User, RunOption, BaseDetail);
 
                 AdvObjectItem _BusinessStatus = _TabList.Items.Add("BusinessStatus", ComponentType.JQueryUITabPanel);
-                ((ObjectItem)_BusinessStatus).Title = new AdvObjectPart(User.Title(Titles.Business));
-                ((ObjectItem)_BusinessStatus).Value = SummaryBusiness(User, RunOption, BaseDetail);
+                _BusinessStatus.Title = new AdvObjectPart(User.Title(Titles.Business));
+                _BusinessStatus.Value = SummaryBusiness(User, RunOption, BaseDetail);
 
                 AdvObjectItem _ProgramStatus = _TabList.Items.Add("ProgramStatus", ComponentType.JQueryUITabPanel);
-                ((ObjectItem)_ProgramStatus).Title = new AdvObjectPart(User.Title(Titles.Program));
-                ((ObjectItem)_ProgramStatus).Value = SummaryProgram(User, RunOption, BaseDetail);
+                _ProgramStatus.Title = new AdvObjectPart(User.Title(Titles.Program));
+                _ProgramStatus.Value = SummaryProgram(User, RunOption, BaseDetail);
 
                 AdvObjectItem _InitialStatus = _TabList.Items.Add("InitialStatus", ComponentType.JQueryUITabPanel);
-                ((ObjectItem)_InitialStatus).Title = new AdvObjectPart(User.Title(Titles.Initial));
-                ((ObjectItem)_InitialStatus).Value = ClientLog.ShowLog(User, RunOption, Application.InitialLog.ToData(User, RunOption), BaseDetail.GetList());
+                _InitialStatus.Title = new AdvObjectPart(User.Title(Titles.Initial));
+                _InitialStatus.Value = ClientLog.ShowLog(User, RunOption, Application.InitialLog.ToData(User, RunOption), BaseDetail.GetList());
 
                 AdvObjectItem _TasksStatus = _TabList.Items.Add("TasksStatus", ComponentType.JQueryUITabPanel);
-                ((ObjectItem)_TasksStatus).Title = new AdvObjectPart(User.Title(Titles.Tasks));
-                ((ObjectItem)_TasksStatus).Value = ClientLog.ShowLog(User, RunOption, Application.TaskLog.ToData(User, RunOption), BaseDetail.GetList());
+                _TasksStatus.Title = new AdvObjectPart(User.Title(Titles.Tasks));
+                _TasksStatus.Value = ClientLog.ShowLog(User, RunOption, Application.TaskLog.ToData(User, RunOption), BaseDetail.GetList());
 
                 AdvObjectItem _LogStatus = _TabList.Items.Add("LogStatus", ComponentType.JQueryUITabPanel);
-                ((ObjectItem)_LogStatus).Title = new AdvObjectPart(User.Title(Titles.Log));
-                ((ObjectItem)_LogStatus).Value = ClientLog.ShowLog(User, RunOption, Application.ApplicationLog.ToData(User, RunOption), BaseDetail.GetList());
+                _LogStatus.Title = new AdvObjectPart(User.Title(Titles.Log));
+                _LogStatus.Value = ClientLog.ShowLog(User, RunOption, Application.ApplicationLog.ToData(User, RunOption), BaseDetail.GetList());
 
                 //组织活动块
                 using (AdvData _Data = new AdvData())
@@ -93,14 +93,14 @@ public static class ManageApplicationStatus
 
                         // Returns the user to the application administration index.
                         AdvObjectItem _Link = _PageLinks.Items.Add("Back", ComponentType.HtmlButton, HtmlButtonType.AnchorLink);
-                        ((ObjectItem)_Link).Action = User.CreateUrl(RunOption, "/admin/application/");
-                        ((ObjectItem)_Link).Title = new AdvObjectPart(User.Title(Titles.Back));
-                        ((ObjectItem)_Link).Image = User.CreateIcon(RunOption, "/object/back.png");
+                        _Link.Action = User.CreateUrl(RunOption, "/admin/application/");
+                        _Link.Title = new AdvObjectPart(User.Title(Titles.Back));
+                        _Link.Image = User.CreateIcon(RunOption, "/object/back.png");
 
                         _Link = _PageLinks.Items.Add("Back", ComponentType.HtmlButton, HtmlButtonType.AnchorLink);
-                        ((ObjectItem)_Link).Action = User.CreateUrl(RunOption, BaseUrl, "/clear/");
-                        ((ObjectItem)_Link).Title = new AdvObjectPart(User.Title(Titles.Clear));
-                        ((ObjectItem)_Link).Image = User.CreateIcon(RunOption, "/object/Clear.png");
+                        _Link.Action = User.CreateUrl(RunOption, BaseUrl, "/clear/");
+                        _Link.Title = new AdvObjectPart(User.Title(Titles.Clear));
+                        _Link.Image = User.CreateIcon(RunOption, "/object/Clear.png");
 
                         // This return sits inside four using blocks, so _PageLinks, _Data,
                         // _TabList and _Log are disposed only after the tab list has been compiled
@@ -137,191 +137,191 @@ public static class ManageApplicationStatus
                 // Each fieldset gets its own child collection, and then a tagged Div that holds
                 // the labels.
                 _Platform.Items = new AdvObjectItems();
-                ((ObjectItem)_Platform).Title = new AdvObjectPart(User.Title(Titles.OpenPlatform));
+                _Platform.Title = new AdvObjectPart(User.Title(Titles.OpenPlatform));
                 // The labels sit inside this Div, not directly inside the fieldset.
                 AdvObjectItem _PlatformContainer = _Platform.Items.Add("PlatformContainer", ComponentType.Div, HtmlDivisionType.Tag);
                 _PlatformContainer.Items = new AdvObjectItems();
 
                 AdvObjectItem _PlatformVersion = _PlatformContainer.Items.Add("PlatformVersion", ComponentType.TagLabel);
-                ((ObjectItem)_PlatformVersion).Title = new AdvObjectPart(User.Language.GetString("PlatformVersion"));
-                ((ObjectItem)_PlatformVersion).Value = new ActionResult(Platform.PlatformVersion);
-                ((ObjectItem)_PlatformVersion).AddAttribute(ItemAttribute.XSlat, 6);
+                _PlatformVersion.Title = new AdvObjectPart(User.Language.GetString("PlatformVersion"));
+                _PlatformVersion.Value = new ActionResult(Platform.PlatformVersion);
+                _PlatformVersion.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _DataBaseVersion = _PlatformContainer.Items.Add("DataBaseVersion", ComponentType.TagLabel);
-                ((ObjectItem)_DataBaseVersion).Title = new AdvObjectPart(User.Language.GetString("DataBaseVersion"));
-                ((ObjectItem)_DataBaseVersion).Value = new ActionResult(Application.DataBaseVersion.ToString());
-                ((ObjectItem)_DataBaseVersion).AddAttribute(ItemAttribute.XSlat, 6);
+                _DataBaseVersion.Title = new AdvObjectPart(User.Language.GetString("DataBaseVersion"));
+                _DataBaseVersion.Value = new ActionResult(Application.DataBaseVersion.ToString());
+                _DataBaseVersion.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _ApplicationMode = _PlatformContainer.Items.Add("ApplicationMode", ComponentType.TagLabel);
-                ((ObjectItem)_ApplicationMode).Title = new AdvObjectPart(User.Language.GetString("ApplicationMode"));
-                ((ObjectItem)_ApplicationMode).Value = new ActionResult(Application.ApplicationMode.ToString());
-                ((ObjectItem)_ApplicationMode).AddAttribute(ItemAttribute.XSlat, 6);
+                _ApplicationMode.Title = new AdvObjectPart(User.Language.GetString("ApplicationMode"));
+                _ApplicationMode.Value = new ActionResult(Application.ApplicationMode.ToString());
+                _ApplicationMode.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _ApplicationStatus = _PlatformContainer.Items.Add("ApplicationStatus", ComponentType.TagLabel);
-                ((ObjectItem)_ApplicationStatus).Title = new AdvObjectPart(User.Language.GetString("ApplicationStatus"));
-                ((ObjectItem)_ApplicationStatus).Value = new ActionResult(Application.ApplicationState.ToString());
-                ((ObjectItem)_ApplicationStatus).AddAttribute(ItemAttribute.XSlat, 6);
+                _ApplicationStatus.Title = new AdvObjectPart(User.Language.GetString("ApplicationStatus"));
+                _ApplicationStatus.Value = new ActionResult(Application.ApplicationState.ToString());
+                _ApplicationStatus.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _Domain = _PlatformContainer.Items.Add("Domain", ComponentType.TagLabel);
-                ((ObjectItem)_Domain).Title = new AdvObjectPart(User.Language.GetString("Domain"));
-                ((ObjectItem)_Domain).Value = new ActionResult(Application.Active.ToString());
-                ((ObjectItem)_Domain).AddAttribute(ItemAttribute.XSlat, 6);
+                _Domain.Title = new AdvObjectPart(User.Language.GetString("Domain"));
+                _Domain.Value = new ActionResult(Application.Active.ToString());
+                _Domain.AddAttribute(ItemAttribute.XSlat, 6);
 
                 //网站
                 AdvObjectItem _WebSite = _Page.Items.Add("WebSite", ComponentType.Fieldset);
                 _WebSite.Items = new AdvObjectItems();
-                ((ObjectItem)_WebSite).Title = new AdvObjectPart(User.Title(Titles.WebSite));
+                _WebSite.Title = new AdvObjectPart(User.Title(Titles.WebSite));
                 AdvObjectItem _WebSiteContainer = _WebSite.Items.Add("WebSiteContainer", ComponentType.Div, HtmlDivisionType.Tag);
                 _WebSiteContainer.Items = new AdvObjectItems();
 
                 AdvObjectItem _Host = _WebSiteContainer.Items.Add("host", ComponentType.TagLabel);
-                ((ObjectItem)_Host).Title = new AdvObjectPart(User.Language.GetString("host"));
-                ((ObjectItem)_Host).Value = new ActionResult(Application.AppHost.ToString());
-                ((ObjectItem)_Host).AddAttribute(ItemAttribute.XSlat, 6);
+                _Host.Title = new AdvObjectPart(User.Language.GetString("host"));
+                _Host.Value = new ActionResult(Application.AppHost.ToString());
+                _Host.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _ApplicationType = _WebSiteContainer.Items.Add("ApplicationType", ComponentType.TagLabel);
-                ((ObjectItem)_ApplicationType).Title = new AdvObjectPart(User.Language.GetString("ApplicationType"));
-                ((ObjectItem)_ApplicationType).Value = new ActionResult(Application.ApplicationType.ToString());
-                ((ObjectItem)_ApplicationType).AddAttribute(ItemAttribute.XSlat, 6);
+                _ApplicationType.Title = new AdvObjectPart(User.Language.GetString("ApplicationType"));
+                _ApplicationType.Value = new ActionResult(Application.ApplicationType.ToString());
+                _ApplicationType.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _UserActive = _WebSiteContainer.Items.Add("UserActive", ComponentType.TagLabel);
-                ((ObjectItem)_UserActive).Title = new AdvObjectPart(User.Language.GetString("PlatformDate"));
-                ((ObjectItem)_UserActive).Value = new ActionResult(Application.UserActive.ToString());
-                ((ObjectItem)_UserActive).AddAttribute(ItemAttribute.XSlat, 6);
+                _UserActive.Title = new AdvObjectPart(User.Language.GetString("PlatformDate"));
+                _UserActive.Value = new ActionResult(Application.UserActive.ToString());
+                _UserActive.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _OnBrowse = _WebSiteContainer.Items.Add("OnBrowse", ComponentType.TagLabel);
-                ((ObjectItem)_OnBrowse).Title = new AdvObjectPart(User.Language.GetString("OnBrowse"));
-                ((ObjectItem)_OnBrowse).Value = new ActionResult(Application.OnBrowse.ToString());
-                ((ObjectItem)_OnBrowse).AddAttribute(ItemAttribute.XSlat, 6);
+                _OnBrowse.Title = new AdvObjectPart(User.Language.GetString("OnBrowse"));
+                _OnBrowse.Value = new ActionResult(Application.OnBrowse.ToString());
+                _OnBrowse.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _SecurityConnection = _WebSiteContainer.Items.Add("SecurityConnection", ComponentType.TagLabel);
-                ((ObjectItem)_SecurityConnection).Title = new AdvObjectPart(User.Language.GetString("SecurityConnection"));
-                ((ObjectItem)_SecurityConnection).Value = new ActionResult(Application.SecurityConnection.ToString());
-                ((ObjectItem)_SecurityConnection).AddAttribute(ItemAttribute.XSlat, 6);
+                _SecurityConnection.Title = new AdvObjectPart(User.Language.GetString("SecurityConnection"));
+                _SecurityConnection.Value = new ActionResult(Application.SecurityConnection.ToString());
+                _SecurityConnection.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _CompressData = _WebSiteContainer.Items.Add("CompressData", ComponentType.TagLabel);
-                ((ObjectItem)_CompressData).Title = new AdvObjectPart(User.Language.GetString("CompressData"));
-                ((ObjectItem)_CompressData).Value = new ActionResult(Application.ResponseCompress.ToString());
-                ((ObjectItem)_CompressData).AddAttribute(ItemAttribute.XSlat, 6);
+                _CompressData.Title = new AdvObjectPart(User.Language.GetString("CompressData"));
+                _CompressData.Value = new ActionResult(Application.ResponseCompress.ToString());
+                _CompressData.AddAttribute(ItemAttribute.XSlat, 6);
 
                 //程序项
                 AdvObjectItem _Program = _Page.Items.Add("Program", ComponentType.Fieldset);
                 _Program.Items = new AdvObjectItems();
-                ((ObjectItem)_Program).Title = new AdvObjectPart(User.Title(Titles.Program));
+                _Program.Title = new AdvObjectPart(User.Title(Titles.Program));
                 AdvObjectItem _ProgramContainer = _Program.Items.Add("ProgramContainer", ComponentType.Div, HtmlDivisionType.Tag);
                 _ProgramContainer.Items = new AdvObjectItems();
 
                 AdvObjectItem _ProgramTitle = _ProgramContainer.Items.Add("ProgramTitle", ComponentType.TagLabel);
-                ((ObjectItem)_ProgramTitle).Title = new AdvObjectPart(User.Language.GetString("ProgramTitle"));
-                ((ObjectItem)_ProgramTitle).Value = new ActionResult(User.Language.GetString(User.Business(RunOption).Program(User, RunOption).ProgramTitle));
-                ((ObjectItem)_ProgramTitle).AddAttribute(ItemAttribute.XSlat, 6);
+                _ProgramTitle.Title = new AdvObjectPart(User.Language.GetString("ProgramTitle"));
+                _ProgramTitle.Value = new ActionResult(User.Language.GetString(User.Business(RunOption).Program(User, RunOption).ProgramTitle));
+                _ProgramTitle.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _Plugins = _ProgramContainer.Items.Add("plugins", ComponentType.TagLabel);
-                ((ObjectItem)_Plugins).Action = User.CreateUrl(RunOption, "/admin/setting/plugin/");
-                ((ObjectItem)_Plugins).Title = new AdvObjectPart(User.Language.GetString("plugins"));
-                ((ObjectItem)_Plugins).Value = new ActionResult(Application.Plugins.ToString());
+                _Plugins.Action = User.CreateUrl(RunOption, "/admin/setting/plugin/");
+                _Plugins.Title = new AdvObjectPart(User.Language.GetString("plugins"));
+                _Plugins.Value = new ActionResult(Application.Plugins.ToString());
 
                 AdvObjectItem _Languages = _ProgramContainer.Items.Add("Languages", ComponentType.TagLabel);
-                ((ObjectItem)_Languages).Action = User.CreateUrl(RunOption, "/admin/language/setting/");
-                ((ObjectItem)_Languages).Title = new AdvObjectPart(User.Language.GetString("Languages"));
-                ((ObjectItem)_Languages).Value = new ActionResult(Application.Languages.ToString());
-                ((ObjectItem)_Languages).AddAttribute(ItemAttribute.XSlat, 6);
+                _Languages.Action = User.CreateUrl(RunOption, "/admin/language/setting/");
+                _Languages.Title = new AdvObjectPart(User.Language.GetString("Languages"));
+                _Languages.Value = new ActionResult(Application.Languages.ToString());
+                _Languages.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _SettingCount = _ProgramContainer.Items.Add("SettingCount", ComponentType.TagLabel);
-                ((ObjectItem)_SettingCount).Action = new ActionResult("");
-                ((ObjectItem)_SettingCount).Title = new AdvObjectPart(User.Language.GetString("SettingCount"));
-                ((ObjectItem)_SettingCount).Value = new ActionResult(Application.Settings.Count.ToString());
-                ((ObjectItem)_SettingCount).AddAttribute(ItemAttribute.XSlat, 6);
+                _SettingCount.Action = new ActionResult("");
+                _SettingCount.Title = new AdvObjectPart(User.Language.GetString("SettingCount"));
+                _SettingCount.Value = new ActionResult(Application.Settings.Count.ToString());
+                _SettingCount.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _ActionCount = _ProgramContainer.Items.Add("ActionCount", ComponentType.TagLabel);
-                ((ObjectItem)_ActionCount).Title = new AdvObjectPart(User.Language.GetString("ActionCount"));
-                ((ObjectItem)_ActionCount).Value = new ActionResult(Application.Actions.Count.ToString());
-                ((ObjectItem)_ActionCount).AddAttribute(ItemAttribute.XSlat, 6);
+                _ActionCount.Title = new AdvObjectPart(User.Language.GetString("ActionCount"));
+                _ActionCount.Value = new ActionResult(Application.Actions.Count.ToString());
+                _ActionCount.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _ServiceCount = _ProgramContainer.Items.Add("ServiceCount", ComponentType.TagLabel);
-                ((ObjectItem)_ServiceCount).Title = new AdvObjectPart(User.Language.GetString("ServiceCount"));
-                ((ObjectItem)_ServiceCount).Value = new ActionResult(Application.WebServices.Count.ToString());
-                ((ObjectItem)_ServiceCount).AddAttribute(ItemAttribute.XSlat, 6);
+                _ServiceCount.Title = new AdvObjectPart(User.Language.GetString("ServiceCount"));
+                _ServiceCount.Value = new ActionResult(Application.WebServices.Count.ToString());
+                _ServiceCount.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _LoginType = _ProgramContainer.Items.Add("LoginType", ComponentType.TagLabel);
-                ((ObjectItem)_LoginType).Title = new AdvObjectPart(User.Language.GetString("LoginType"));
-                ((ObjectItem)_LoginType).Value = new ActionResult(Application.LoginType.ToString());
-                ((ObjectItem)_LoginType).AddAttribute(ItemAttribute.XSlat, 6);
+                _LoginType.Title = new AdvObjectPart(User.Language.GetString("LoginType"));
+                _LoginType.Value = new ActionResult(Application.LoginType.ToString());
+                _LoginType.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _Zone = _ProgramContainer.Items.Add("Zone", ComponentType.TagLabel);
-                ((ObjectItem)_Zone).Title = new AdvObjectPart(User.Language.GetString("Zone"));
-                ((ObjectItem)_Zone).Value = new ActionResult(Application.Zone.DisplayName);
-                ((ObjectItem)_Zone).AddAttribute(ItemAttribute.XSlat, 6);
+                _Zone.Title = new AdvObjectPart(User.Language.GetString("Zone"));
+                _Zone.Value = new ActionResult(Application.Zone.DisplayName);
+                _Zone.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _Country = _ProgramContainer.Items.Add("Country", ComponentType.TagLabel);
-                ((ObjectItem)_Country).Title = new AdvObjectPart(User.Language.GetString("Country"));
-                ((ObjectItem)_Country).Value = new ActionResult(Application.Country.DisplayName);
-                ((ObjectItem)_Country).AddAttribute(ItemAttribute.XSlat, 6);
+                _Country.Title = new AdvObjectPart(User.Language.GetString("Country"));
+                _Country.Value = new ActionResult(Application.Country.DisplayName);
+                _Country.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _Currency = _ProgramContainer.Items.Add("Currency", ComponentType.TagLabel);
-                ((ObjectItem)_Currency).Title = new AdvObjectPart(User.Language.GetString("Currency"));
-                ((ObjectItem)_Currency).Value = new ActionResult(Application.Currency.DisplayName);
-                ((ObjectItem)_Currency).AddAttribute(ItemAttribute.XSlat, 6);
+                _Currency.Title = new AdvObjectPart(User.Language.GetString("Currency"));
+                _Currency.Value = new ActionResult(Application.Currency.DisplayName);
+                _Currency.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _CalendarType = _ProgramContainer.Items.Add("CalendarType", ComponentType.TagLabel);
-                ((ObjectItem)_CalendarType).Title = new AdvObjectPart(User.Language.GetString("CalendarType"));
-                ((ObjectItem)_CalendarType).Value = new ActionResult(Application.CalendarType.ToString());
-                ((ObjectItem)_CalendarType).AddAttribute(ItemAttribute.XSlat, 6);
+                _CalendarType.Title = new AdvObjectPart(User.Language.GetString("CalendarType"));
+                _CalendarType.Value = new ActionResult(Application.CalendarType.ToString());
+                _CalendarType.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _SessionCount = _ProgramContainer.Items.Add("SessionCount", ComponentType.TagLabel);
-                ((ObjectItem)_SessionCount).Title = new AdvObjectPart(User.Language.GetString("SessionCount"));
-                ((ObjectItem)_SessionCount).Value = new ActionResult(Application.SessionCount.ToString());
-                ((ObjectItem)_SessionCount).AddAttribute(ItemAttribute.XSlat, 6);
+                _SessionCount.Title = new AdvObjectPart(User.Language.GetString("SessionCount"));
+                _SessionCount.Value = new ActionResult(Application.SessionCount.ToString());
+                _SessionCount.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _Language = _ProgramContainer.Items.Add("Language", ComponentType.TagLabel);
-                ((ObjectItem)_Language).Title = new AdvObjectPart(User.Language.GetString("Language"));
-                ((ObjectItem)_Language).Value = new ActionResult(Application.Language.LanguageTitle);
-                ((ObjectItem)_Language).AddAttribute(ItemAttribute.XSlat, 6);
+                _Language.Title = new AdvObjectPart(User.Language.GetString("Language"));
+                _Language.Value = new ActionResult(Application.Language.LanguageTitle);
+                _Language.AddAttribute(ItemAttribute.XSlat, 6);
 
                 //服务器端
                 AdvObjectItem _Server = _Page.Items.Add("Program", ComponentType.Fieldset);
                 _Server.Items = new AdvObjectItems();
-                ((ObjectItem)_Server).Title = new AdvObjectPart(User.Title(Titles.Server));
+                _Server.Title = new AdvObjectPart(User.Title(Titles.Server));
                 AdvObjectItem ServerContainer = _Server.Items.Add("ServerContainer", ComponentType.Div, HtmlDivisionType.Tag);
                 ServerContainer.Items = new AdvObjectItems();
 
                 // Uses the server's local clock at render time, not the user's zone or the
                 // application's Zone setting.
                 AdvObjectItem _getDate = ServerContainer.Items.Add("getDate", ComponentType.TagLabel);
-                ((ObjectItem)_getDate).Title = new AdvObjectPart(User.Language.GetString("ServerDate"));
-                ((ObjectItem)_getDate).Value = new ActionResult(DateTime.Now.ToString());
-                ((ObjectItem)_getDate).AddAttribute(ItemAttribute.XSlat, 6);
+                _getDate.Title = new AdvObjectPart(User.Language.GetString("ServerDate"));
+                _getDate.Value = new ActionResult(DateTime.Now.ToString());
+                _getDate.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _netVersion = ServerContainer.Items.Add("netVersion", ComponentType.TagLabel);
-                ((ObjectItem)_netVersion).Title = new AdvObjectPart(User.Language.GetString("netVersion"));
-                ((ObjectItem)_netVersion).Value = new ActionResult(Platform.PlatformVersion);
-                ((ObjectItem)_netVersion).AddAttribute(ItemAttribute.XSlat, 6);
+                _netVersion.Title = new AdvObjectPart(User.Language.GetString("netVersion"));
+                _netVersion.Value = new ActionResult(Platform.PlatformVersion);
+                _netVersion.AddAttribute(ItemAttribute.XSlat, 6);
 
                 //用户项
                 AdvObjectItem _Users = _Page.Items.Add("Users", ComponentType.Fieldset);
                 _Users.Items = new AdvObjectItems();
-                ((ObjectItem)_Users).Title = new AdvObjectPart(User.Title(Titles.User));
+                _Users.Title = new AdvObjectPart(User.Title(Titles.User));
                 AdvObjectItem _UsersContainer = _Users.Items.Add("UsersContainer", ComponentType.Div, HtmlDivisionType.Tag);
                 _UsersContainer.Items = new AdvObjectItems();
 
                 AdvObjectItem _UsersLabel = _UsersContainer.Items.Add("Users", ComponentType.TagLabel);
-                ((ObjectItem)_UsersLabel).Title = new AdvObjectPart(User.Language.GetString("Users"));
-                ((ObjectItem)_UsersLabel).Value = new ActionResult("");
-                ((ObjectItem)_UsersLabel).AddAttribute(ItemAttribute.XSlat, 6);
+                _UsersLabel.Title = new AdvObjectPart(User.Language.GetString("Users"));
+                _UsersLabel.Value = new ActionResult("");
+                _UsersLabel.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _WebLogId = _UsersContainer.Items.Add("WebLogId", ComponentType.TagLabel);
-                ((ObjectItem)_WebLogId).Title = new AdvObjectPart(User.Language.GetString("WebLogId"));
-                ((ObjectItem)_WebLogId).Value = new ActionResult(User.WebLogId.ToString());
-                ((ObjectItem)_WebLogId).AddAttribute(ItemAttribute.XSlat, 6);
+                _WebLogId.Title = new AdvObjectPart(User.Language.GetString("WebLogId"));
+                _WebLogId.Value = new ActionResult(User.WebLogId.ToString());
+                _WebLogId.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _UserKey = _UsersContainer.Items.Add("UserKey", ComponentType.TagLabel);
-                ((ObjectItem)_UserKey).Title = new AdvObjectPart(User.Language.GetString("UserKey"));
-                ((ObjectItem)_UserKey).Value = new ActionResult(UserHandler.UserKey(User, RunOption));
-                ((ObjectItem)_UserKey).AddAttribute(ItemAttribute.XSlat, 6);
+                _UserKey.Title = new AdvObjectPart(User.Language.GetString("UserKey"));
+                _UserKey.Value = new ActionResult(UserHandler.UserKey(User, RunOption));
+                _UserKey.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _GroupNames = _UsersContainer.Items.Add("ActiveGroup", ComponentType.TagLabel);
-                ((ObjectItem)_GroupNames).Title = new AdvObjectPart(User.Language.GetString("ActiveGroup"));
-                ((ObjectItem)_GroupNames).Value = new ActionResult(ResultType.OK);
+                _GroupNames.Title = new AdvObjectPart(User.Language.GetString("ActiveGroup"));
+                _GroupNames.Value = new ActionResult(ResultType.OK);
                 // The group collection comes from UserHandler and is disposed when the loop ends.
                 using (UserGroups _Groups = UserHandler.GetGroups(User, RunOption))
                 {
@@ -329,25 +329,25 @@ public static class ManageApplicationStatus
                     // give "Admin,Editors,". With no groups the value stays an empty OK result.
                     foreach (UserGroup _Group in _Groups)
                     {
-                        ((ObjectItem)_GroupNames).Value.Append(_Group.GroupTitle + ",");
+                        _GroupNames.Value.Append(_Group.GroupTitle + ",");
                     }
                 }
-                ((ObjectItem)_GroupNames).AddAttribute(ItemAttribute.XSlat, 6);
+                _GroupNames.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _UserId = _UsersContainer.Items.Add("UserId", ComponentType.TagLabel);
-                ((ObjectItem)_UserId).Title = new AdvObjectPart(User.Language.GetString("UserId"));
-                ((ObjectItem)_UserId).Value = new ActionResult(User.UserId.ToString());
-                ((ObjectItem)_UserId).AddAttribute(ItemAttribute.XSlat, 6);
+                _UserId.Title = new AdvObjectPart(User.Language.GetString("UserId"));
+                _UserId.Value = new ActionResult(User.UserId.ToString());
+                _UserId.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _LoginName = _UsersContainer.Items.Add("ParentName", ComponentType.TagLabel);
-                ((ObjectItem)_LoginName).Title = new AdvObjectPart(User.Language.GetString("ParentName"));
-                ((ObjectItem)_LoginName).Value = new ActionResult(User.ParentName.ToString());
-                ((ObjectItem)_LoginName).AddAttribute(ItemAttribute.XSlat, 6);
+                _LoginName.Title = new AdvObjectPart(User.Language.GetString("ParentName"));
+                _LoginName.Value = new ActionResult(User.ParentName.ToString());
+                _LoginName.AddAttribute(ItemAttribute.XSlat, 6);
 
                 AdvObjectItem _Themes = _UsersContainer.Items.Add("Themes", ComponentType.TagLabel);
-                ((ObjectItem)_Themes).Title = new AdvObjectPart(User.Language.GetString("Themes"));
-                ((ObjectItem)_Themes).Value = new ActionResult(User.Themes(RunOption, ThemesType.NoStyle));
-                ((ObjectItem)_Themes).AddAttribute(ItemAttribute.XSlat, 6);
+                _Themes.Title = new AdvObjectPart(User.Language.GetString("Themes"));
+                _Themes.Value = new ActionResult(User.Themes(RunOption, ThemesType.NoStyle));
+                _Themes.AddAttribute(ItemAttribute.XSlat, 6);
             }
             catch (Exception ex)
             {
@@ -375,71 +375,71 @@ public static class ManageApplicationStatus
             Business _Business = User.Business(RunOption);
             AdvObjectItem _Status = _Page.Items.Add("Status", ComponentType.Fieldset);
             _Status.Items = new AdvObjectItems();
-            ((ObjectItem)_Status).Title = new AdvObjectPart(User.Title(Titles.Business));
+            _Status.Title = new AdvObjectPart(User.Title(Titles.Business));
             AdvObjectItem _StatusContainer = _Status.Items.Add("StatusContainer", ComponentType.Container, HtmlDivisionType.Tag);
             _StatusContainer.Items = new AdvObjectItems();
-            ((ObjectItem)_StatusContainer).Class.Append("sp-p-flat");
+            _StatusContainer.Class.Append("sp-p-flat");
 
             AdvObjectItem _InitialLanguage = _StatusContainer.Items.Add("InitialLanguage", ComponentType.TagLabel);
-            ((ObjectItem)_InitialLanguage).Title = new AdvObjectPart(User.Language.GetString("InitialLanguage"));
-            ((ObjectItem)_InitialLanguage).Value = new ActionResult(_Business.IsInitialLanguage.ToString());
-            ((ObjectItem)_InitialLanguage).AddAttribute(ItemAttribute.XSlat, 6);
+            _InitialLanguage.Title = new AdvObjectPart(User.Language.GetString("InitialLanguage"));
+            _InitialLanguage.Value = new ActionResult(_Business.IsInitialLanguage.ToString());
+            _InitialLanguage.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialGroups = _StatusContainer.Items.Add("IsInitialGroups", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialGroups).Title = new AdvObjectPart(User.Language.GetString("IsInitialGroups"));
-            ((ObjectItem)_IsInitialGroups).Value = new ActionResult(_Business.IsInitialGroups.ToString());
-            ((ObjectItem)_IsInitialGroups).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialGroups.Title = new AdvObjectPart(User.Language.GetString("IsInitialGroups"));
+            _IsInitialGroups.Value = new ActionResult(_Business.IsInitialGroups.ToString());
+            _IsInitialGroups.AddAttribute(ItemAttribute.XSlat, 6);
 
             // The value shown under this title comes from IsInitialBegin.
             AdvObjectItem _IsInitialDefault = _StatusContainer.Items.Add("IsInitialDefault", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialDefault).Title = new AdvObjectPart(User.Language.GetString("IsInitialDefault"));
-            ((ObjectItem)_IsInitialDefault).Value = new ActionResult(_Business.IsInitialBegin.ToString());
-            ((ObjectItem)_IsInitialDefault).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialDefault.Title = new AdvObjectPart(User.Language.GetString("IsInitialDefault"));
+            _IsInitialDefault.Value = new ActionResult(_Business.IsInitialBegin.ToString());
+            _IsInitialDefault.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialSetting = _StatusContainer.Items.Add("IsInitialSetting", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialSetting).Title = new AdvObjectPart(User.Language.GetString("IsInitialSetting"));
-            ((ObjectItem)_IsInitialSetting).Value = new ActionResult(_Business.IsInitialSetting.ToString());
-            ((ObjectItem)_IsInitialSetting).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialSetting.Title = new AdvObjectPart(User.Language.GetString("IsInitialSetting"));
+            _IsInitialSetting.Value = new ActionResult(_Business.IsInitialSetting.ToString());
+            _IsInitialSetting.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialRewriting = _StatusContainer.Items.Add("IsInitialRewriting", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialRewriting).Title = new AdvObjectPart(User.Language.GetString("IsInitialRewriting"));
-            ((ObjectItem)_IsInitialRewriting).Value = new ActionResult(_Business.IsInitialRewriting.ToString());
-            ((ObjectItem)_IsInitialRewriting).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialRewriting.Title = new AdvObjectPart(User.Language.GetString("IsInitialRewriting"));
+            _IsInitialRewriting.Value = new ActionResult(_Business.IsInitialRewriting.ToString());
+            _IsInitialRewriting.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialRestrict = _StatusContainer.Items.Add("IsInitialRestrict", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialRestrict).Title = new AdvObjectPart(User.Language.GetString("IsInitialRestrict"));
-            ((ObjectItem)_IsInitialRestrict).Value = new ActionResult(_Business.IsInitialRestrict.ToString());
-            ((ObjectItem)_IsInitialRestrict).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialRestrict.Title = new AdvObjectPart(User.Language.GetString("IsInitialRestrict"));
+            _IsInitialRestrict.Value = new ActionResult(_Business.IsInitialRestrict.ToString());
+            _IsInitialRestrict.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialTask = _StatusContainer.Items.Add("IsInitialTask", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialTask).Title = new AdvObjectPart(User.Language.GetString("IsInitialTask"));
-            ((ObjectItem)_IsInitialTask).Value = new ActionResult(_Business.IsInitialTask.ToString());
-            ((ObjectItem)_IsInitialTask).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialTask.Title = new AdvObjectPart(User.Language.GetString("IsInitialTask"));
+            _IsInitialTask.Value = new ActionResult(_Business.IsInitialTask.ToString());
+            _IsInitialTask.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialManifest = _StatusContainer.Items.Add("IsInitialManifest", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialManifest).Title = new AdvObjectPart(User.Language.GetString("IsInitialManifest"));
-            ((ObjectItem)_IsInitialManifest).Value = new ActionResult(_Business.IsInitialManifest.ToString());
-            ((ObjectItem)_IsInitialManifest).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialManifest.Title = new AdvObjectPart(User.Language.GetString("IsInitialManifest"));
+            _IsInitialManifest.Value = new ActionResult(_Business.IsInitialManifest.ToString());
+            _IsInitialManifest.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialIcon = _StatusContainer.Items.Add("IsInitialIcon", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialIcon).Title = new AdvObjectPart(User.Language.GetString("IsInitialIcon"));
-            ((ObjectItem)_IsInitialIcon).Value = new ActionResult(_Business.IsInitialIcon.ToString());
-            ((ObjectItem)_IsInitialIcon).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialIcon.Title = new AdvObjectPart(User.Language.GetString("IsInitialIcon"));
+            _IsInitialIcon.Value = new ActionResult(_Business.IsInitialIcon.ToString());
+            _IsInitialIcon.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialRule = _StatusContainer.Items.Add("IsInitialRule", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialRule).Title = new AdvObjectPart(User.Language.GetString("IsInitialRule"));
-            ((ObjectItem)_IsInitialRule).Value = new ActionResult(_Business.IsInitialRule.ToString());
-            ((ObjectItem)_IsInitialRule).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialRule.Title = new AdvObjectPart(User.Language.GetString("IsInitialRule"));
+            _IsInitialRule.Value = new ActionResult(_Business.IsInitialRule.ToString());
+            _IsInitialRule.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialParameter = _StatusContainer.Items.Add("IsInitialParameter", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialParameter).Title = new AdvObjectPart(User.Language.GetString("IsInitialParameter"));
-            ((ObjectItem)_IsInitialParameter).Value = new ActionResult(_Business.IsInitialParameter.ToString());
-            ((ObjectItem)_IsInitialParameter).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialParameter.Title = new AdvObjectPart(User.Language.GetString("IsInitialParameter"));
+            _IsInitialParameter.Value = new ActionResult(_Business.IsInitialParameter.ToString());
+            _IsInitialParameter.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialNeed = _StatusContainer.Items.Add("IsInitialNeed", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialNeed).Title = new AdvObjectPart(User.Language.GetString("IsInitialNeed"));
-            ((ObjectItem)_IsInitialNeed).Value = new ActionResult(_Business.IsInitialNeed.ToString());
-            ((ObjectItem)_IsInitialNeed).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialNeed.Title = new AdvObjectPart(User.Language.GetString("IsInitialNeed"));
+            _IsInitialNeed.Value = new ActionResult(_Business.IsInitialNeed.ToString());
+            _IsInitialNeed.AddAttribute(ItemAttribute.XSlat, 6);
 
             // The business flags are compiled with the same options as the summary tab.
             return ElementCompiler.Compile(User, RunOption, _Page, RunOption.DrawOption, null, BaseDetail.GetList());
@@ -460,44 +460,44 @@ public static class ManageApplicationStatus
             ProgramBase _Program = User.Program(RunOption);
             AdvObjectItem _Status = _Page.Items.Add("Status", ComponentType.Fieldset);
             _Status.Items = new AdvObjectItems();
-            ((ObjectItem)_Status).Title = new AdvObjectPart(User.Title(Titles.Program));
+            _Status.Title = new AdvObjectPart(User.Title(Titles.Program));
             AdvObjectItem _StatusContainer = _Status.Items.Add("StatusContainer", ComponentType.Div, HtmlDivisionType.Tag);
             _StatusContainer.Items = new AdvObjectItems();
 
             AdvObjectItem _IsInitialDefault = _StatusContainer.Items.Add("IsInitialDefault", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialDefault).Title = new AdvObjectPart(User.Language.GetString("IsInitialDefault"));
-            ((ObjectItem)_IsInitialDefault).Value = new ActionResult(_Program.IsInitialDefault.ToString());
-            ((ObjectItem)_IsInitialDefault).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialDefault.Title = new AdvObjectPart(User.Language.GetString("IsInitialDefault"));
+            _IsInitialDefault.Value = new ActionResult(_Program.IsInitialDefault.ToString());
+            _IsInitialDefault.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialElement = _StatusContainer.Items.Add("IsInitialElement", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialElement).Title = new AdvObjectPart(User.Language.GetString("IsInitialElement"));
-            ((ObjectItem)_IsInitialElement).Value = new ActionResult(_Program.IsInitialElement.ToString());
-            ((ObjectItem)_IsInitialElement).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialElement.Title = new AdvObjectPart(User.Language.GetString("IsInitialElement"));
+            _IsInitialElement.Value = new ActionResult(_Program.IsInitialElement.ToString());
+            _IsInitialElement.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialSetting = _StatusContainer.Items.Add("IsInitialSetting", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialSetting).Title = new AdvObjectPart(User.Language.GetString("IsInitialSetting"));
-            ((ObjectItem)_IsInitialSetting).Value = new ActionResult(_Program.IsInitialSetting.ToString());
-            ((ObjectItem)_IsInitialSetting).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialSetting.Title = new AdvObjectPart(User.Language.GetString("IsInitialSetting"));
+            _IsInitialSetting.Value = new ActionResult(_Program.IsInitialSetting.ToString());
+            _IsInitialSetting.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialSettingPage = _StatusContainer.Items.Add("IsInitialSettingPage", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialSettingPage).Title = new AdvObjectPart(User.Language.GetString("IsInitialSettingPage"));
-            ((ObjectItem)_IsInitialSettingPage).Value = new ActionResult(_Program.IsInitialSettingPage.ToString());
-            ((ObjectItem)_IsInitialSettingPage).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialSettingPage.Title = new AdvObjectPart(User.Language.GetString("IsInitialSettingPage"));
+            _IsInitialSettingPage.Value = new ActionResult(_Program.IsInitialSettingPage.ToString());
+            _IsInitialSettingPage.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialPermission = _StatusContainer.Items.Add("IsInitialPermission", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialPermission).Title = new AdvObjectPart(User.Language.GetString("IsInitialPermission"));
-            ((ObjectItem)_IsInitialPermission).Value = new ActionResult(_Program.IsInitialPermission.ToString());
-            ((ObjectItem)_IsInitialPermission).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialPermission.Title = new AdvObjectPart(User.Language.GetString("IsInitialPermission"));
+            _IsInitialPermission.Value = new ActionResult(_Program.IsInitialPermission.ToString());
+            _IsInitialPermission.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialParameter = _StatusContainer.Items.Add("IsInitialParameter", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialParameter).Title = new AdvObjectPart(User.Language.GetString("IsInitialParameter"));
-            ((ObjectItem)_IsInitialParameter).Value = new ActionResult(_Program.IsInitialParameter.ToString());
-            ((ObjectItem)_IsInitialParameter).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialParameter.Title = new AdvObjectPart(User.Language.GetString("IsInitialParameter"));
+            _IsInitialParameter.Value = new ActionResult(_Program.IsInitialParameter.ToString());
+            _IsInitialParameter.AddAttribute(ItemAttribute.XSlat, 6);
 
             AdvObjectItem _IsInitialBoard = _StatusContainer.Items.Add("IsInitialBoard", ComponentType.TagLabel);
-            ((ObjectItem)_IsInitialBoard).Title = new AdvObjectPart(User.Language.GetString("IsInitialBoard"));
-            ((ObjectItem)_IsInitialBoard).Value = new ActionResult(_Program.IsInitialBoard.ToString());
-            ((ObjectItem)_IsInitialBoard).AddAttribute(ItemAttribute.XSlat, 6);
+            _IsInitialBoard.Title = new AdvObjectPart(User.Language.GetString("IsInitialBoard"));
+            _IsInitialBoard.Value = new ActionResult(_Program.IsInitialBoard.ToString());
+            _IsInitialBoard.AddAttribute(ItemAttribute.XSlat, 6);
 
             // The program flags are compiled here, and _Page is disposed on return.
             return ElementCompiler.Compile(User, RunOption, _Page, RunOption.DrawOption, null, BaseDetail.GetList());
