@@ -20,7 +20,7 @@ internal static class ManageBusinessBegin
 	/// </summary>
 	public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, Int32 BusinessId)
 	{
-		var ActionType = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl);
+		var ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
 
 		switch (ActionType)
 		{
@@ -53,7 +53,7 @@ internal static class ManageBusinessBegin
 					// The action type is computed a second time from the same arguments; these
 					// inner cases are reached only when the outer switch matched none of its named
 					// cases.
-					switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
+					switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
 					{
 
 						case "edit":
@@ -188,7 +188,7 @@ internal static class ManageBusinessBegin
 				// "Beginning:Shop" for a business titled Shop.
 				var Title = User.Title(Titles.beginning) + ":" + Code.GetBusinessTitle(BusinessId);
 
-				return UltraPage.ShowPage(User, RunOption,BaseUrl, Title, ElementCompiler.Compile(User, RunOption, (ObjectItem)Item, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "Begin", "", "", SubitemLinks, BaseDetail);
+				return UltraPage.ShowPage(User, RunOption,BaseUrl, Title, ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, BaseDetail.GetList()), "Begin", "", "", SubitemLinks, BaseDetail);
 			}
 		}
 	}
@@ -227,7 +227,7 @@ internal static class ManageBusinessBegin
 				TabItem.ItemIsCompiled = false;
 			}
 
-			return ElementCompiler.Compile(User, RunOption, (ObjectItem)Item, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+			return ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, BaseDetail.GetList());
 		}
 	}
 
@@ -495,7 +495,7 @@ internal static class ManageBusinessBegin
 			BaseItem = Item.Items.Add("divMessageSave", ComponentType.div);
 			BaseItem.AddAttribute(ItemAttribute.sizecolumn, 12);
 
-			return ElementCompiler.Compile(User, RunOption, (ObjectItem)Item, RunOption.DrawOption, BaseDetail);
+			return ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, BaseDetail);
 		}
 	}
 

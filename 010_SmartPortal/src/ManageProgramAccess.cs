@@ -19,7 +19,7 @@ class ManageProgramAccess
     /// </summary>
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramInfo SelectProgram)
     {
-        string ActionType = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl);
+        string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
         switch (ActionType)
         {
             case "delete":
@@ -258,7 +258,7 @@ class ManageProgramAccess
                     Page.Items.Add(ManageProgramAccess.AccessGrid(User, RunOption, SelectProgram, Paging, AccessRow, false));
                 }
             }
-            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
         }
     }
 

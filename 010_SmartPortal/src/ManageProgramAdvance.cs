@@ -16,7 +16,7 @@ public class ManageProgramAdvance
         // The returned text must equal one of the case labels below character for character.
         // Renaming a label without changing what GetActionType returns sends that request to the
         // menu instead.
-        string ActionType = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl);
+        string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
         switch (ActionType)
         {
             case "default": return DefaultList(User, RunOption, BaseDetail);
@@ -91,7 +91,7 @@ public class ManageProgramAdvance
                         // ShowPage is called inside both using blocks, so compiling and rendering
                         // finish before ObjectLinks and ObjectItem are disposed. Moving this
                         // return outside either block would make it use disposed items.
-                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
                     }
                 }
         }
@@ -114,7 +114,7 @@ public class ManageProgramAdvance
                 PageLinkIcon.Action = User.CreateUrl(RunOption, BaseUrl);
                 PageLinkIcon.Title = new AdvObjectPart(User.Title(Titles.PublicUp));
                 PageLinkIcon.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
             }
         }
     }
@@ -133,7 +133,7 @@ public class ManageProgramAdvance
                 PageLinkIcon.Action = User.CreateUrl(RunOption, BaseUrl);
                 PageLinkIcon.Title = new AdvObjectPart(User.Title(Titles.PublicUp));
                 PageLinkIcon.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
             }
         }
     }
@@ -153,7 +153,7 @@ public class ManageProgramAdvance
                 PageLinkIcon.Action = User.CreateUrl(RunOption, BaseUrl);
                 PageLinkIcon.Title = new AdvObjectPart(User.Title(Titles.PublicUp));
                 PageLinkIcon.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
             }
         }
     }
@@ -173,7 +173,7 @@ public class ManageProgramAdvance
                 PageLinkIcon.Action = User.CreateUrl(RunOption, BaseUrl);
                 PageLinkIcon.Title = new AdvObjectPart(User.Title(Titles.PublicUp));
                 PageLinkIcon.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
             }
         }
     }
@@ -264,7 +264,7 @@ public class ManageProgramAdvance
                 IconRows.Image = User.CreateIcon(RunOption, "/object/back.png");
                 // Compile and ShowPage run inside both using blocks, so the grid and links are
                 // still live while rendering.
-                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/default/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
             }
         }
     }
@@ -303,7 +303,7 @@ public class ManageProgramAdvance
                 IconRows.Image = User.CreateIcon(RunOption, "/object/back.png");
                 // This page builds its path with UltraUrl.Combine and names itself Content. The
                 // other grids pass their own fixed names to ShowPage.
-                return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(BaseUrl, "/Content/"), "Content", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "Content", "", "", ObjectLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, UltraUrl.Combine(BaseUrl, "/Content/"), "Content", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList()), "Content", "", "", ObjectLinks, BaseDetail);
             }
         }
     }
@@ -341,7 +341,7 @@ public class ManageProgramAdvance
                 IconRows.Action = User.CreateUrl(RunOption, BaseUrl);
                 IconRows.Title = new AdvObjectPart(User.Title(Titles.PublicUp));
                 IconRows.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Initial/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Initial/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
             }
         }
     }
@@ -375,7 +375,7 @@ public class ManageProgramAdvance
                 IconRows.Action = User.CreateUrl(RunOption, BaseUrl);
                 IconRows.Title = new AdvObjectPart(User.Title(Titles.PublicUp));
                 IconRows.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Initial/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl + "/Initial/", "default", ElementCompiler.Compile(User, RunOption, ObjectItem, RunOption.DrawOption, BaseDetail.GetList()), "default", "", "", ObjectLinks, BaseDetail);
             }
         }
     }

@@ -19,7 +19,7 @@ internal static class ManageProgramDefault
         int ProgramDefaultId;
         // Actions that need no record id are dispatched first. Any other action falls through to
         // the record-id check below.
-        switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
         {
             case "":
                     return Show(User, RunOption, BaseDetail, SelectProgram);
@@ -40,7 +40,7 @@ internal static class ManageProgramDefault
         {
             // The action type is read again here because only id-bound actions are meant to match
             // at this point.
-            switch(Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
+            switch(Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
             {
                 case "edit":
                         return EditDefault(User, RunOption, BaseDetail, SelectProgram, ProgramDefaultId);
@@ -254,7 +254,7 @@ internal static class ManageProgramDefault
                 }
                 // The compiler works on the whole Result tree, so every item has to be added
                 // before this call.
-                return ElementCompiler.Compile(User, RunOption, Result, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+                return ElementCompiler.Compile(User, RunOption, Result, RunOption.DrawOption, BaseDetail.GetList());
             }
         }
     }
@@ -361,7 +361,7 @@ internal static class ManageProgramDefault
                             // Columns are attached only when there are rows. An empty result shows
                             // a note instead of an empty grid.
                             Grid.Items = Columns;
-                            Result.Append(ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+                            Result.Append(ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()));
                         }
                         else
                         {
@@ -439,7 +439,7 @@ internal static class ManageProgramDefault
             // The response to the delete button is written into the Message element below.
             Delete.AddAttribute(ItemAttribute.Body, "Message");
             AdvObjectItem Message = Result.Items.Add("Message", ComponentType.Content);
-            return ElementCompiler.Compile(User, RunOption, Result, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+            return ElementCompiler.Compile(User, RunOption, Result, RunOption.DrawOption, BaseDetail.GetList());
         } 
     }
     /// <summary>
@@ -731,7 +731,7 @@ internal static class ManageProgramDefault
                 Back.Image = User.CreateIcon(RunOption, "/object/initial.png");
                 // The form is compiled before it is placed in the page, with a null fourth
                 // argument, as the grid is in TotalDefault.
-                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Default), ElementCompiler.Compile(User, RunOption, Result, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "Default", "", "", "", PageLinks, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Default), ElementCompiler.Compile(User, RunOption, Result, RunOption.DrawOption, null, BaseDetail.GetList()), "Default", "", "", "", PageLinks, BaseDetail);
             }
         }
     }
@@ -907,7 +907,7 @@ internal static class ManageProgramDefault
                         Back.Title = new AdvObjectPart(User.Title(Titles.Initial));
                         Back.Image = User.CreateIcon(RunOption, "/object/initial.png");
 
-                        return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Default), ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()), "Default", "", "", "", PageLinks, BaseDetail);
+                        return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Default), ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, null, BaseDetail.GetList()), "Default", "", "", "", PageLinks, BaseDetail);
                     }
                 }
             }

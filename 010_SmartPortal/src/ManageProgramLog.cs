@@ -20,7 +20,7 @@ internal static class ManageProgramLog
         // The action name comes from the request path under BaseUrl, and the switch below
         // dispatches on it. An empty name means the bare "/admin/prolog/" address, which builds
         // the full page.
-        string ActionName = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl);
+        string ActionName = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
         switch (ActionName)
         {
             case "show":
@@ -102,7 +102,7 @@ internal static class ManageProgramLog
             AdvObjectItem.AddAttribute(ItemAttribute.ClassSize, "6");
             AdvObjectItem.AddAttribute(ItemAttribute.ItemType, Ultra_Type.Search.ToString());
             AdvObjectItem.AddAttribute(ItemAttribute.Target, "divTabList");
-            Result.Append(ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+            Result.Append(ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList()));
         }
 
 
@@ -171,7 +171,7 @@ internal static class ManageProgramLog
             // The page number is read from the request list, so paging requests back to
             // "/admin/prolog/show/" keep the same filters only if those filters are sent with
             // them.
-            int PageIndex = Code.GetPageIndex((JsonList)BaseDetail.GetList());
+            int PageIndex = Code.GetPageIndex(BaseDetail.GetList());
             using (AdvData Items = ProgramLogHandler.Loads(User, RunOption, PageIndex, InputType, InputText, InputTitle, OrderBy))
             {
                 AdvObjectItem ItemGrid = Page.Items.Add("Grid", ComponentType.DataGrid);
@@ -273,7 +273,7 @@ internal static class ManageProgramLog
                 }
 
 
-                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
             }
 
         }
@@ -336,7 +336,7 @@ internal static class ManageProgramLog
             Item.AddAttribute(ItemAttribute.Type, HtmlTabType.Default);
             Item.AddAttribute(ItemAttribute.ItemType, Ultra_Type.Command);
             Item.AddAttribute(ItemAttribute.Target, TargetId);
-            return ElementCompiler.Compile(User, RunOption, TabList, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+            return ElementCompiler.Compile(User, RunOption, TabList, RunOption.DrawOption, BaseDetail.GetList());
 
         }
     }
@@ -641,7 +641,7 @@ internal static class ManageProgramLog
                         }
 
 
-                        Result.Append(ElementCompiler.Compile(User, RunOption, TabList, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+                        Result.Append(ElementCompiler.Compile(User, RunOption, TabList, RunOption.DrawOption, BaseDetail.GetList()));
                     }
                 }
                 else
@@ -714,7 +714,7 @@ internal static class ManageProgramLog
             AdvObjectItemButton.Class.Append(PlatformClass.Active);
             AdvObjectItemButton.Class.Append("sp-btn-close");
 
-            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+            return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
         }
     }
     /// <summary>
@@ -775,7 +775,7 @@ internal static class ManageProgramLog
                 AdvObjectItem.Action = User.CreateUrl(RunOption, "/admin/program/");
                 AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.Back));
                 AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, "/admin/program/delete/", User.Title(Titles.Delete), ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "Program", "", "", Links, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, "/admin/program/delete/", User.Title(Titles.Delete), ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList()), "Program", "", "", Links, BaseDetail);
             }
         }
 
@@ -887,7 +887,7 @@ internal static class ManageProgramLog
                 AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/back.png");
                 // The page address is built with GetUrl from BaseUrl plus "/setting/", and it is
                 // shown under the ConfigurationSetting title.
-                return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/setting/"), User.Title(Titles.ConfigurationSetting), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "Option", "", "", Links, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/setting/"), User.Title(Titles.ConfigurationSetting), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "Option", "", "", Links, BaseDetail);
             }
         }
     }
