@@ -10,7 +10,7 @@ static class ManageRepositoryProgram
         //-------Semantics
         //-------Action
 		//-------@!---------Object
-		string ActionType = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl);
+		string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
 		// An empty action type means the bare program list is requested, so the program lookup
 		// below runs only for sub-pages that need one selected program.
 		if (!string.IsNullOrEmpty(ActionType))
@@ -187,7 +187,7 @@ static class ManageRepositoryProgram
 						RunOption,
 						"/admin/repository/programs/",
 						User.Title(Titles.Repositories),
-						ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()),
+						ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, BaseDetail.GetList()),
                         "",
                         "Repository",
 						"",
@@ -292,7 +292,7 @@ static class ManageRepositoryProgram
 					EditObject.AddAttribute(ItemAttribute.AreaTarget, Ultra_Type.Ajax);
 					
 					//--------@Page
-					Result.Append(ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()));
+					Result.Append(ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, BaseDetail.GetList()));
 				}
 			}
 		}
@@ -397,7 +397,7 @@ static class ManageRepositoryProgram
 						RunOption,
 						BaseUrl,
 						User.Title(Titles.Releases),
-						ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()),
+						ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, BaseDetail.GetList()),
 						"Program",
 						"",
 						"",
@@ -441,7 +441,7 @@ static class ManageRepositoryProgram
 						RunOption,
 						BaseUrl,
 						User.Title(Titles.Releases),
-						ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()),
+						ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, BaseDetail.GetList()),
 						"Program",
 						"",
 						"",
@@ -457,7 +457,7 @@ static class ManageRepositoryProgram
 	static ActionResult AnalyzeDataBase(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramBase SelectProgram)
 	{
 		//--------@Action
-		string BaseAction = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/database/"));
+		string BaseAction = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/database/"));
 		switch (BaseAction)
 		{
 			case "compare":
@@ -523,7 +523,7 @@ static class ManageRepositoryProgram
 			ReceiveItem.AddAttribute(ItemAttribute.Top, 0.9);
 			
 			//--------@Page
-            Result.Append(ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+            Result.Append(ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, BaseDetail.GetList()));
 		}
 		
 		//--------@Back
@@ -621,7 +621,7 @@ static class ManageRepositoryProgram
 	static ActionResult AnalyzeObject(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramBase SelectProgram)
 	{
 		//--------@Action
-		string BaseAction = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/"));
+		string BaseAction = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/"));
 		switch (BaseAction)
 		{
 			//-------Object
@@ -720,7 +720,7 @@ static class ManageRepositoryProgram
 					RunOption,
 					"/admin/repository/program/database/",
 					User.Title(Titles.Repositories),
-					ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, (JsonList)BaseDetail.GetList()),
+					ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, BaseDetail.GetList()),
 					"",
 					"Repository",
 					"",
@@ -735,7 +735,7 @@ static class ManageRepositoryProgram
 	static ActionResult CompareObject(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramBase SelectProgram)
 	{
 		//--------@Action
-		string BaseAction = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/"));
+		string BaseAction = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/"));
 		switch (BaseAction)
 		{
 			//-------Object
@@ -828,7 +828,7 @@ static class ManageRepositoryProgram
 		using (AdvObject Model = RepositoryProgram.GetObject(User, RunOption, SelectProgram.ProgramCode, SelectProgram.ProgramVersion.ToString(), ObjectCode))
 		{
 			//-------@ModelItem
-			string BaseAction = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/source/"));
+			string BaseAction = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/source/"));
 			switch(BaseAction)
 			{
 				// Only the "items" action renders something: a single item of the object, looked
@@ -862,7 +862,7 @@ static class ManageRepositoryProgram
 		using (AdvObject Model = ObjectHandler.Open(User, RunOption, ObjectCode, false, false, false))
 		{
 			//-------@ModelItem
-			string BaseAction = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/desc/"));
+			string BaseAction = Code.GetActionType(User, RunOption, BaseDetail.GetList(), UltraUrl.Combine(BaseUrl, "/object/compare/desc/"));
 			switch(BaseAction)
 			{
 				// This mirrors SourceObject but draws the item from the live object.
@@ -1076,7 +1076,7 @@ static class ManageRepositoryProgram
 						Item.Image = new AdvObjectImage("Object.png");
 
 						//--------Content
-						Result = ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList());
+						Result = ElementCompiler.Compile(User, RunOption, ScreenTable, RunOption.DrawOption, null, BaseDetail.GetList());
 					}
 				}
 	        }

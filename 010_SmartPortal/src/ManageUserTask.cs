@@ -16,7 +16,7 @@ public static class ManageUserTask
   { 
     // The operation is resolved from the user, run options and the request's parameter list
     // against BaseUrl, so BaseUrl must match this page's route.
-    string Operation = Code.GetActionType(User, RunOption,(JsonList)BaseDetail.GetList(),BaseUrl);
+    string Operation = Code.GetActionType(User, RunOption,BaseDetail.GetList(),BaseUrl);
 
     if (Operation == "show"){
         return ShowModel(User,RunOption,BaseDetail);

@@ -16,7 +16,7 @@ public static class ManageUserTaskItem
   { 
     // The item page resolves its operation against its own BaseUrl, which sits one level below the
     // task list's prefix.
-    string Operation = Code.GetActionType(User, RunOption,(JsonList)BaseDetail.GetList(),BaseUrl);
+    string Operation = Code.GetActionType(User, RunOption,BaseDetail.GetList(),BaseUrl);
 
     // The comparison is exact and case-sensitive; any other value falls through to the plain
     // success result.

@@ -5,7 +5,7 @@ namespace Smart.Portal.Admin.Pages
         private static string BaseUrl = UltraUrl.Combine(Application.DefaultAdminUrl, "/Program/setting/");
         public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramInfo SelectProgram)
         {
-            string ActionType = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl);
+            string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             switch (ActionType)
             {
                 case "":
@@ -57,7 +57,7 @@ namespace Smart.Portal.Admin.Pages
                     }
                     if (BaseDetail.IsNull("ProgramSettingId") == false && int.TryParse(BaseDetail["ProgramSettingId"].ToString(), out int ProgramSettingId))
                     {
-                        switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
+                        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
                         {
                             case "edit":
                                 return EditSetting(User, RunOption, BaseDetail);
@@ -75,7 +75,7 @@ namespace Smart.Portal.Admin.Pages
         }
         private static ActionResult Show(AdvUser User, RunOption RunOption, Parameters BaseDetail, ProgramInfo SelectProgram)
         {
-            string ActionType = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl);
+            string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             ActionResult TempResult;
             if (string.IsNullOrEmpty(ActionType))
             {
@@ -127,7 +127,7 @@ namespace Smart.Portal.Admin.Pages
                 Division = Page.Items.AddByDivision("Platform", ComponentType.Label, "sp-center");
                 Division.Value = new ActionResult(Platform.PlatformVersion);
                 //---------------------
-                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList());
             }
         }
         //-----------------Settings--------------------------
@@ -194,7 +194,7 @@ namespace Smart.Portal.Admin.Pages
                     AdvObjectItem ResultPart = Toggle.Items.Add("divSetting", ComponentType.Part);
                     ResultPart.Value = Result;
                     //============
-                    return ElementCompiler.Compile(User, RunOption, Toggle, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+                    return ElementCompiler.Compile(User, RunOption, Toggle, RunOption.DrawOption, BaseDetail.GetList());
                 }
             }
         }
@@ -329,7 +329,7 @@ namespace Smart.Portal.Admin.Pages
                     PageIcon.Image = User.CreateIcon(RunOption, "/object/back.png");
                     //------------------
                     return UltraPage.ShowPage(User, RunOption, "/admin/setting/advance/", User.Title(Titles.Advance)
-                        , ElementCompiler.Compile(User, RunOption, PageIcons, RunOption.DrawOption, (JsonList)BaseDetail.GetList())
+                        , ElementCompiler.Compile(User, RunOption, PageIcons, RunOption.DrawOption, BaseDetail.GetList())
                         , "", "Advance", "", PageLinks, BaseDetail);
                 }
             }
@@ -450,7 +450,7 @@ namespace Smart.Portal.Admin.Pages
                         }
                         Item.ItemIsCompiled = false;
                         //--------------
-                        return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList());
+                        return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail.GetList());
                     }               
                 }
                 return UltraPage.ShowWarning(User, RunOption, "", "", Titles.User, Messages.NoData, [Suggestions.TryAgain], "", "", null, BaseDetail);
@@ -555,7 +555,7 @@ namespace Smart.Portal.Admin.Pages
                         Item.AddAttribute(ItemAttribute.AttachToId, "divSaveSetting");
                         //---------------------------
                         AdvObjectItem Part = Form.Items.Add("divSaveSetting", ComponentType.Part);
-                        return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+                        return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList());
                     }
                 }
             }
@@ -692,7 +692,7 @@ namespace Smart.Portal.Admin.Pages
                     Sql.OrderBy = "SettingName";
                     PageGrid.Data = UserProgramHandler.Loads(User, RunOption, Sql);
                 }
-                TempResult.Append(ElementCompiler.Compile(User, RunOption, PageExplore, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+                TempResult.Append(ElementCompiler.Compile(User, RunOption, PageExplore, RunOption.DrawOption, BaseDetail.GetList()));
             }
             using (AdvObjectItem PageLinks = new("PageLinks", ComponentType.PageLinks))
             {
@@ -776,7 +776,7 @@ namespace Smart.Portal.Admin.Pages
                     PageSection.ItemName = "Objects";
                     PageSection.Items = Columns;
                     PageSection.Data = ApplicationSettingHandler.ToData(User, RunOption, Application.Settings);
-                    TempResult.Append(ElementCompiler.Compile(User, RunOption, PageSection, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+                    TempResult.Append(ElementCompiler.Compile(User, RunOption, PageSection, RunOption.DrawOption, BaseDetail.GetList()));
                 }
             }
             using (AdvObjectItem PageLinks = new("PageLinks", ComponentType.PageLinks))
@@ -861,7 +861,7 @@ namespace Smart.Portal.Admin.Pages
                         PageSection.Data = User.Settings.ToData(User, RunOption);
                     }
                     //------------------
-                    TempResult.Append(ElementCompiler.Compile(User, RunOption, PageSection, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+                    TempResult.Append(ElementCompiler.Compile(User, RunOption, PageSection, RunOption.DrawOption, BaseDetail.GetList()));
                 }
             }
             using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
@@ -883,7 +883,7 @@ namespace Smart.Portal.Admin.Pages
                 return new ActionResult("Please Change To Development Mode");
             }
             ActionResult TempResult;
-            string ActionType = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), "/admin/Setting/append/");
+            string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), "/admin/Setting/append/");
             switch (ActionType)
             {
                 case "save":
@@ -938,7 +938,7 @@ namespace Smart.Portal.Admin.Pages
                         Item.AddAttribute(ItemAttribute.AttachToId, "divSaveSetting");
                         //--------------
                         AdvObjectItem Part = Form.Items.Add("divSaveSetting", ComponentType.Part);
-                        TempResult.Append(ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+                        TempResult.Append(ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList()));
                     }
                     break;
             }
