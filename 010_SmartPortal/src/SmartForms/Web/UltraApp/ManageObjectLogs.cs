@@ -38,7 +38,7 @@ namespace SmartForms.Web.UltraApp
 
         public static ActionResult ManageObjLog(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
-            string ActionType = Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl);
+            string ActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl);
             // The show and search actions carry no ActType on their first arrival from the menu.
             // This blanks the action in that case, so the full page with the search form is built
             // instead of a bare grid fragment.

@@ -69,7 +69,7 @@ namespace SmartPlatform.Objects.UltraApp {
 				Page.Items = new AdvObjectItems();
 				AdvObjectItem Section = Page.Items.Add("Section",ComponentType.Section);
 				Section.Items = new AdvObjectItems();
-				((ObjectItem)Section).Data = Data;
+				Section.Data = Data;
 
 
 				ActionResult ActionResult;
@@ -79,7 +79,7 @@ namespace SmartPlatform.Objects.UltraApp {
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
 				// The returned markup comes from compiling the Page tree; the template result from
 				// the previous steps is not passed into this call.
-				return ElementCompiler.Compile(User,RunOption,(ObjectItem)Page,RunOption.DrawOption,null, BaseDetail);
+				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
 			}
 		}
 		/// <summary>
@@ -90,14 +90,14 @@ namespace SmartPlatform.Objects.UltraApp {
 				Page.Items = new AdvObjectItems();
 				AdvObjectItem Section = Page.Items.Add("Section",ComponentType.Section);
 				Section.Items = new AdvObjectItems();
-				((ObjectItem)Section).Data = Data;
+				Section.Data = Data;
 
 
 				ActionResult ActionResult;
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/BarChart.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,(ObjectItem)Page,RunOption.DrawOption,null, BaseDetail);
+				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
 			}
 		}
 
@@ -109,12 +109,12 @@ namespace SmartPlatform.Objects.UltraApp {
 				Page.Items = new AdvObjectItems();
 				AdvObjectItem Section = Page.Items.Add("Section",ComponentType.Section);
 				Section.Items = new AdvObjectItems();
-				((ObjectItem)Section).Data = Data;
+				Section.Data = Data;
 				ActionResult ActionResult;
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Image.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,(ObjectItem)Page,RunOption.DrawOption,null, BaseDetail);
+				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
 			}
 		}
 		/// <summary>
@@ -125,12 +125,12 @@ namespace SmartPlatform.Objects.UltraApp {
 				Page.Items = new AdvObjectItems();
 				AdvObjectItem Section = Page.Items.Add("Section",ComponentType.Section);
 				Section.Items = new AdvObjectItems();
-				((ObjectItem)Section).Data = Data;
+				Section.Data = Data;
 				ActionResult ActionResult;
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Text.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,(ObjectItem)Page,RunOption.DrawOption,null, BaseDetail);
+				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
 			}
 		}
 
@@ -142,12 +142,12 @@ namespace SmartPlatform.Objects.UltraApp {
 				Page.Items = new AdvObjectItems();
 				AdvObjectItem Section = Page.Items.Add("Section",ComponentType.Section);
 				Section.Items = new AdvObjectItems();
-				((ObjectItem)Section).Data = Data;
+				Section.Data = Data;
 				ActionResult ActionResult;
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Grid.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,(ObjectItem)Page,RunOption.DrawOption,null, BaseDetail);
+				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
 			}
 		}
 		/// <summary>
@@ -158,12 +158,12 @@ namespace SmartPlatform.Objects.UltraApp {
 				Page.Items = new AdvObjectItems();
 				AdvObjectItem Section = Page.Items.Add("Section",ComponentType.Section);
 				Section.Items = new AdvObjectItems();
-				((ObjectItem)Section).Data = Data;
+				Section.Data = Data;
 				ActionResult ActionResult;
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Menu.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,(ObjectItem)Page,RunOption.DrawOption,null, BaseDetail);
+				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
 			}
 		}
 		
