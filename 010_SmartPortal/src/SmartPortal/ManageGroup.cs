@@ -21,7 +21,7 @@ static class ManageGroup
     }
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
+        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
         {
             case "":
                 return ManageGroup.ShowGroup(User, RunOption, BaseDetail);
@@ -46,7 +46,7 @@ static class ManageGroup
                 {
                     if (UserGroup != null)
                     {
-                        switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), ManageGroup.BaseUrl))
+                        switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), ManageGroup.BaseUrl))
                         {
                             case "member":
                                 return ManageGroup.ShowGroupMember(User, RunOption, GroupId, BaseDetail);
@@ -227,7 +227,7 @@ static class ManageGroup
                         AdvObjectItem.Title = new AdvObjectPart(User.Title(Titles.INSERT_));
                         AdvObjectItem.Image = User.CreateIcon(RunOption, "/object/Insert.png");
                     }
-                    return UltraPage.ShowPage(User, RunOption, ManageGroup.BaseUrl, User.Title(Titles.USER_GRID_TEXT), ElementCompiler.Compile(User, RunOption, (ObjectItem)AdvObject, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "User", "", "", "", _AdvObject, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, ManageGroup.BaseUrl, User.Title(Titles.USER_GRID_TEXT), ElementCompiler.Compile(User, RunOption, AdvObject, RunOption.DrawOption, BaseDetail.GetList()), "User", "", "", "", _AdvObject, BaseDetail);
                 }
             }
             finally
@@ -292,7 +292,7 @@ static class ManageGroup
             AdvObjectItem.AddAttribute(ItemAttribute.DivMessage, "divMessage");
             AdvObjectItem = AdvObjectItem1.Items.Add("divMessage", ComponentType.Page);
             AdvObjectItem.AddAttribute(ItemAttribute.DivisionType, HtmlDivisionType.Message.ToString());
-            return ElementCompiler.Compile(User, RunOption, (ObjectItem)AdvObject, RunOption.DrawOption, (JsonList)new JsonObject());
+            return ElementCompiler.Compile(User, RunOption, AdvObject, RunOption.DrawOption, (JsonList)new JsonObject());
         }
     }
     private static ActionResult InsertGroup(AdvUser User, RunOption RunOption, Parameters BaseDetail)
@@ -380,7 +380,7 @@ static class ManageGroup
                 using (AdvObjectItem _AdvObject = new AdvObjectItem("Page", ComponentType.ColumnBreakP))
                 {
                     _AdvObject.Items = new AdvObjectItems();
-                    ((ObjectItem)_AdvObject).Class.Append("sp-p-flat");
+                    _AdvObject.Class.Append("sp-p-flat");
                     AdvObjectItem AdvObjectItem = _AdvObject.Items.Add("ParentName", ComponentType.None);
                     AdvObjectItem.Value = new ActionResult(((UserBase)Detail).ParentName);
                     AdvObjectItem = _AdvObject.Items.Add("UserName", ComponentType.None);
@@ -398,7 +398,7 @@ static class ManageGroup
                     AdvObjectItem1.Action = User.CreateUrl(RunOption, ManageGroup.BaseUrl, "/delete/?Confirm=True&GroupId=" + Detail.GroupId.ToString());
                     AdvObjectItem1.AddAttribute(ItemAttribute.DivMessage, "divMessage");
                     AdvObjectItem1 = _AdvObject.Items.Add("DivMessage", ComponentType.Page);
-                    ActionResult.Append(ElementCompiler.Compile(User, RunOption, (ObjectItem)_AdvObject, RunOption.DrawOption, (AdvDataRow)null, (JsonList)BaseDetail.GetList()));
+                    ActionResult.Append(ElementCompiler.Compile(User, RunOption, _AdvObject, RunOption.DrawOption, (AdvDataRow)null, BaseDetail.GetList()));
                 }
             }
             else
@@ -483,7 +483,7 @@ static class ManageGroup
                     AdvObjectItem AdvObjectItem1 = AdvObjectItemRow1.Items.Add("MemberName", ComponentType.Page);
                     AdvObjectItem1.Value = new ActionResult("[FirstName] [LastName]");
 
-                    ActionResult.Append(ElementCompiler.Compile(User, RunOption, (ObjectItem)AdvObject, RunOption.DrawOption, (AdvDataRow)null, (JsonList)BaseDetail.GetList()));
+                    ActionResult.Append(ElementCompiler.Compile(User, RunOption, AdvObject, RunOption.DrawOption, (AdvDataRow)null, BaseDetail.GetList()));
                 }
             }
             else

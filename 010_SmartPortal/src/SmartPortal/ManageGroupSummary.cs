@@ -23,7 +23,7 @@ namespace SmartPortal
             // GetActionType produces from BaseUrl. The tab addresses below use mixed case
             // ("/Setting/", "/Program/"), so they only reach their case if GetActionType
             // normalises case.
-            switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
+            switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
             {
                 case "overview":
                     return SummaryOverview(User, RunOption, Group, BaseDetail.GetList());
@@ -103,7 +103,7 @@ namespace SmartPortal
                             Back.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(BaseUrl));
                             Back.Title = new AdvObjectPart(User.Title(Titles.Back));
                             Back.Image = User.CreateIcon(RunOption, @"/object/back.png");
-                            return UltraPage.ShowPage(User, RunOption, BaseUrl, Group.GroupName + " " + Group.GroupTitle, ElementCompiler.Compile(User, RunOption, Control, RunOption.DrawOption, (JsonList)BaseDetail.GetList()), "ManageUser", "", "", "", PageLinks, BaseDetail);
+                            return UltraPage.ShowPage(User, RunOption, BaseUrl, Group.GroupName + " " + Group.GroupTitle, ElementCompiler.Compile(User, RunOption, Control, RunOption.DrawOption, BaseDetail.GetList()), "ManageUser", "", "", "", PageLinks, BaseDetail);
                         }
                     }
             }

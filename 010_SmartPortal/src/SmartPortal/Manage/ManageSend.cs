@@ -41,7 +41,7 @@ namespace SmartPortal.Manage
                             }
 
                             Item.Data = JsonCompiler.ToData(User, RunOption, Items, Items.Count);
-                            Result.Append(ElementCompiler.Compile(User, RunOption, (ObjectItem)Item, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+                            Result.Append(ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, BaseDetail.GetList()));
                         }
                     }
                     // Rewinds the data after the graph has consumed it.

@@ -17,7 +17,7 @@ namespace SmartPortal.Manage
             // Routes by the action segment resolved from the request. An empty action falls out of
             // the switch and renders the message grid below, and any unrecognised action is
             // refused with an access-denied message.
-            switch (Code.GetActionType(User, RunOption, (JsonList)BaseDetail.GetList(), BaseUrl))
+            switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
             {
                 case "show":
                 case "showmessage":
@@ -144,7 +144,7 @@ namespace SmartPortal.Manage
                     // inside it.
                     using (Table.Data = UserMessageHandler.Loads(User, RunOption, State))
                     {
-                        Result.Append(ElementCompiler.Compile(User, RunOption, (ObjectItem)Table, RunOption.DrawOption, (JsonList)BaseDetail.GetList()));
+                        Result.Append(ElementCompiler.Compile(User, RunOption, Table, RunOption.DrawOption, BaseDetail.GetList()));
                     }
                 }
             }
@@ -227,7 +227,7 @@ namespace SmartPortal.Manage
                         Item.Class.Append("sp-p-flat");
                         AdvObjectItem newItem = Item.Items.Add("Div", ComponentType.Div);
                         newItem.Value = Result;
-                        return ElementCompiler.Compile(User, RunOption, (ObjectItem)Item, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList());
+                        return ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, null, BaseDetail.GetList());
                     }
                 }
                 else
@@ -280,7 +280,7 @@ namespace SmartPortal.Manage
                 }
 
 
-                return ElementCompiler.Compile(User, RunOption, (ObjectItem)Item, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList());
+                return ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, null, BaseDetail.GetList());
             }
         }
 
@@ -403,7 +403,7 @@ namespace SmartPortal.Manage
 
                     return UltraPage.ShowPage(User, RunOption, "/admin/message/insert/",
                         User.Title(Titles.InsertNew),
-                        ElementCompiler.Compile(User, RunOption, (ObjectItem)Page, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList()),
+                        ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail.GetList()),
                         "Message", "", "",
                         Item,
                         BaseDetail);
@@ -474,7 +474,7 @@ namespace SmartPortal.Manage
                     newItem.AddAttribute(ItemAttribute.DialogTarget, "divDeleteMessage");
 
                     AdvObjectItem Div = Item.Items.Add("divDeleteMessage", ComponentType.Div);
-                    return ElementCompiler.Compile(User, RunOption, (ObjectItem)Item, RunOption.DrawOption, null, (JsonList)BaseDetail.GetList());
+                    return ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, null, BaseDetail.GetList());
                 }
             }
         }
@@ -553,7 +553,7 @@ namespace SmartPortal.Manage
                 Column.Action = new ActionResult("[link]");
                 Item.Items.Add("pubDate", ComponentType.Label).Title = new AdvObjectPart(User.Title(Titles.Date));
                 Item.Items.Add("author", ComponentType.Label).Title = new AdvObjectPart(User.Title(Titles.Author));
-                return ElementCompiler.Compile(User, RunOption, (ObjectItem)Item, RunOption.DrawOption, (JsonList)BaseDetail.GetList());
+                return ElementCompiler.Compile(User, RunOption, Item, RunOption.DrawOption, BaseDetail.GetList());
             }
         }
     }
