@@ -86,7 +86,7 @@ namespace SmartPortal.Model
                     string ObjectTitle = User.Title(Titles.Model) + ":" + Code.GetProgramTitle(User, SelectProgram);
 
                     // Finally return page.
-                    return UltraPage.ShowPage((AdvUser)User, RunOption, BaseUrl, ObjectTitle, Search(User, 
+                    return UltraPage.ShowPage(User, RunOption, BaseUrl, ObjectTitle, Search(User, 
                         RunOption, BaseDetail, SelectProgram), "User", "", "", PageLinks, BaseDetail);
                 }
             }

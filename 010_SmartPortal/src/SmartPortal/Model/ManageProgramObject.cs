@@ -128,7 +128,7 @@ namespace SmartPortal.Model
                             string ObjectTitle = User.Title(Titles.Objects) + ":" + Code.GetProgramTitle(User, SelectProgram);
 
                             // Finally return page.
-                            return UltraPage.ShowPage((AdvUser)User, RunOption, BaseUrl, ObjectTitle, Search(User, RunOption, BaseDetail, SelectProgram), "User", "", "", PageLinks, BaseDetail);
+                            return UltraPage.ShowPage(User, RunOption, BaseUrl, ObjectTitle, Search(User, RunOption, BaseDetail, SelectProgram), "User", "", "", PageLinks, BaseDetail);
                         }
                     }
                 }
