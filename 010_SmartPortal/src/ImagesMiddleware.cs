@@ -36,7 +36,7 @@ public class ImagesMiddleware
                     // match.
                     if (s_requestEtag == result.etag)
                     {
-                        context.Response.StatusCode = 304; // Not Modified
+                        context.Response.StatusCode = StatusCodes.Status304NotModified;
                         await context.Response.WriteAsync("");
                         return;
                     }
