@@ -20,34 +20,34 @@ public static class ManagePlatformVerification
         using (AdvObjectItem BaseForm = new AdvObjectItem("Page", ComponentType.ActionBox))
         {
             BaseForm.Items = new AdvObjectItems();
-            AdvObjectItem AOI = BaseForm.Items.Add("Update", LayoutElementType.Block);
+            AdvObjectItem Block = BaseForm.Items.Add("Update", LayoutElementType.Block);
 
-            AOI.Items = new AdvObjectItems();
+            Block.Items = new AdvObjectItems();
 
-            AdvObjectItem AOI1 = AOI.Items.Add("Title", ComponentType.Label);
-            AOI1.Title = new AdvObjectPart(User.Language.GetString("PlatformVerification"));
-            AOI1.Value = new ActionResult("PlatformVerification");
+            AdvObjectItem BlockTitle = Block.Items.Add("Title", ComponentType.Label);
+            BlockTitle.Title = new AdvObjectPart(User.Language.GetString("PlatformVerification"));
+            BlockTitle.Value = new ActionResult("PlatformVerification");
 
-            AdvObjectItem AOI2 = AOI.Items.Add("Buttons", ComponentType.ButtonGroup);
-            AOI2.Items = new AdvObjectItems();
+            AdvObjectItem Buttons = Block.Items.Add("Buttons", ComponentType.ButtonGroup);
+            Buttons.Items = new AdvObjectItems();
 
-            AdvObjectItem AOI3 = AOI2.Items.Add("Verify", SystemElementType.Button);
-            AOI3.Action = User.CreateUrl(RunOption, BaseUrl, "/verify/");
-            AOI3.Title = new AdvObjectPart(User.Language.GetString("VerifyPlatform"));
-            AOI3.Image = User.CreateIcon(RunOption, "/object/Verify.png");
-            AOI3.AddAttribute(ItemAttribute.Display, Ultra_Model.Module.ToString());
+            AdvObjectItem VerifyButton = Buttons.Items.Add("Verify", SystemElementType.Button);
+            VerifyButton.Action = User.CreateUrl(RunOption, BaseUrl, "/verify/");
+            VerifyButton.Title = new AdvObjectPart(User.Language.GetString("VerifyPlatform"));
+            VerifyButton.Image = User.CreateIcon(RunOption, "/object/Verify.png");
+            VerifyButton.AddAttribute(ItemAttribute.Display, Ultra_Model.Module.ToString());
 
-            using (AdvObjectItem TP1 = new AdvObjectItem("PageLinks", ComponentType.PageLinkBox))
+            using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinkBox))
             {
-                TP1.Items = new AdvObjectItems();
+                PageLinks.Items = new AdvObjectItems();
 
-                AdvObjectItem TP1I = TP1.Items.Add("Back", ComponentType.Button, HtmlButtonType.Provide);
-                TP1I.Action = new ActionResult(Application.DefaultAdminUrl + "/platform/");
-                TP1I.Title = new AdvObjectPart(User.Title(Titles.BACK));
-                TP1I.Image = User.CreateIcon(RunOption, "/object/back.png");
+                AdvObjectItem BackButton = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Provide);
+                BackButton.Action = new ActionResult(Application.DefaultAdminUrl + "/platform/");
+                BackButton.Title = new AdvObjectPart(User.Title(Titles.BACK));
+                BackButton.Image = User.CreateIcon(RunOption, "/object/back.png");
 
                 // The page title reuses NAME_TOOLS.
-                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.NAME_TOOLS), ElementCompiler.Compile(User, RunOption, BaseForm, RunOption.DrawOption, null, BaseDetail.GetList()), "Platform.png", BaseUrl, "", TP1, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.NAME_TOOLS), ElementCompiler.Compile(User, RunOption, BaseForm, RunOption.DrawOption, null, BaseDetail.GetList()), "Platform.png", BaseUrl, "", PageLinks, BaseDetail);
             }
         }
     }
