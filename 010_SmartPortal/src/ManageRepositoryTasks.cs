@@ -54,17 +54,17 @@ static class ManageRepositoryTasks
                     Header.Class.Append("sp-header");
                     Header.Class.Append("sp-center");
 
-                    AdvObjectItem a0 = Header.Items.Add("RunAll", ComponentType.PLATFORM_BUTTON, HtmlButtonType.IMAGE_CIRCLE);
-                    a0.Title = new AdvObjectPart("RunAll");
+                    AdvObjectItem RunAllButton = Header.Items.Add("RunAll", ComponentType.PLATFORM_BUTTON, HtmlButtonType.IMAGE_CIRCLE);
+                    RunAllButton.Title = new AdvObjectPart("RunAll");
                     // The run-all result is loaded into the "RunResult" container below (see
                     // ButtonTarget), so the task list page stays in place behind it.
-                    a0.Action = User.CreateUrl(RunOption, BaseUrl, "/runAll/");
-                    a0.Class.Append(PlatformClass.SYSTEM_BASE_64_RUN_BUILD);
-                    a0.Class.Append("sp-btn-run");
-                    a0.AddAttribute(ItemAttribute.ButtonType, Ultra_Type.ButtonUltraCall);
+                    RunAllButton.Action = User.CreateUrl(RunOption, BaseUrl, "/runAll/");
+                    RunAllButton.Class.Append(PlatformClass.SYSTEM_BASE_64_RUN_BUILD);
+                    RunAllButton.Class.Append("sp-btn-run");
+                    RunAllButton.AddAttribute(ItemAttribute.ButtonType, Ultra_Type.ButtonUltraCall);
                     // This target must match the name of the RunResult item added below. Renaming
                     // either one breaks where the run-all output is shown.
-                    a0.AddAttribute(ItemAttribute.ButtonTarget, "RunResult");
+                    RunAllButton.AddAttribute(ItemAttribute.ButtonTarget, "RunResult");
 
                     AdvObjectItem RunResult = Page.Items.Add("RunResult", ComponentType.PLATFORM_PAGE);
                     RunResult.Items = new AdvObjectItems();
@@ -76,62 +76,62 @@ static class ManageRepositoryTasks
                     // UserTasks.ToData.
                     Grid.Data = UserTasks.ToData(User, RunOption);
 
-                    AdvObjectItem d0 = Grid.Items.Add("Row", ComponentType.PLATFORM_LABEL);
-                    d0.Title = new AdvObjectPart(User.Title(Titles.NO));
+                    AdvObjectItem RowColumn = Grid.Items.Add("Row", ComponentType.PLATFORM_LABEL);
+                    RowColumn.Title = new AdvObjectPart(User.Title(Titles.NO));
                     // "[inc(_index)]" is a template evaluated per row to give a running row
                     // number, not a data field.
-                    d0.Value = new ActionResult("[inc(_index)]");
-                    d0.Class.Append("sp-center");
-                    d0.ItemWidth = 35;
+                    RowColumn.Value = new ActionResult("[inc(_index)]");
+                    RowColumn.Class.Append("sp-center");
+                    RowColumn.ItemWidth = 35;
 
-                    AdvObjectItem d1 = Grid.Items.Add("TaskCode", ComponentType.PLATFORM_LABEL);
-                    d1.Title = new AdvObjectPart(User.Title(Titles.TASK_CODE));
-                    d1.ItemWidth = 120;
+                    AdvObjectItem TaskCodeColumn = Grid.Items.Add("TaskCode", ComponentType.PLATFORM_LABEL);
+                    TaskCodeColumn.Title = new AdvObjectPart(User.Title(Titles.TASK_CODE));
+                    TaskCodeColumn.ItemWidth = 120;
                     // Task values are shown as stored, without passing through the element
                     // compiler.
-                    d1.ItemIsCompiled = false;
+                    TaskCodeColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d2 = Grid.Items.Add("TaskTitle", ComponentType.PLATFORM_LABEL);
-                    d2.Title = new AdvObjectPart(User.Title(Titles.TASK_TITLE));
-                    d2.ItemWidth = 150;
-                    d2.ItemIsCompiled = false;
+                    AdvObjectItem TaskTitleColumn = Grid.Items.Add("TaskTitle", ComponentType.PLATFORM_LABEL);
+                    TaskTitleColumn.Title = new AdvObjectPart(User.Title(Titles.TASK_TITLE));
+                    TaskTitleColumn.ItemWidth = 150;
+                    TaskTitleColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d3 = Grid.Items.Add("TaskType", ComponentType.PLATFORM_LABEL);
-                    d3.Title = new AdvObjectPart(User.Title(Titles.TASK_TYPE));
-                    d3.ItemWidth = 70;
-                    d3.ItemIsCompiled = false;
+                    AdvObjectItem TaskTypeColumn = Grid.Items.Add("TaskType", ComponentType.PLATFORM_LABEL);
+                    TaskTypeColumn.Title = new AdvObjectPart(User.Title(Titles.TASK_TYPE));
+                    TaskTypeColumn.ItemWidth = 70;
+                    TaskTypeColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d4 = Grid.Items.Add("TaskProgram", ComponentType.PLATFORM_LABEL);
-                    d4.Title = new AdvObjectPart(User.Title(Titles.PROGRAM));
-                    d4.ItemWidth = 70;
-                    d4.ItemIsCompiled = false;
+                    AdvObjectItem TaskProgramColumn = Grid.Items.Add("TaskProgram", ComponentType.PLATFORM_LABEL);
+                    TaskProgramColumn.Title = new AdvObjectPart(User.Title(Titles.PROGRAM));
+                    TaskProgramColumn.ItemWidth = 70;
+                    TaskProgramColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d5 = Grid.Items.Add("TaskOption", ComponentType.PLATFORM_LABEL);
-                    d5.Title = new AdvObjectPart(User.Title(Titles.OPTION));
-                    d5.ItemWidth = 70;
-                    d5.ItemIsCompiled = false;
+                    AdvObjectItem TaskOptionColumn = Grid.Items.Add("TaskOption", ComponentType.PLATFORM_LABEL);
+                    TaskOptionColumn.Title = new AdvObjectPart(User.Title(Titles.OPTION));
+                    TaskOptionColumn.ItemWidth = 70;
+                    TaskOptionColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d6 = Grid.Items.Add("TaskAction", ComponentType.PLATFORM_LABEL);
-                    d6.Title = new AdvObjectPart(User.Title(Titles.ACTION));
-                    d6.ItemWidth = 150;
-                    d6.ItemIsCompiled = false;
+                    AdvObjectItem TaskActionColumn = Grid.Items.Add("TaskAction", ComponentType.PLATFORM_LABEL);
+                    TaskActionColumn.Title = new AdvObjectPart(User.Title(Titles.ACTION));
+                    TaskActionColumn.ItemWidth = 150;
+                    TaskActionColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d7 = Grid.Items.Add("TaskUrl", ComponentType.PLATFORM_LABEL);
-                    d7.Title = new AdvObjectPart(User.Title(Titles.URL));
-                    d7.ItemWidth = 150;
-                    d7.ItemIsCompiled = false;
+                    AdvObjectItem TaskUrlColumn = Grid.Items.Add("TaskUrl", ComponentType.PLATFORM_LABEL);
+                    TaskUrlColumn.Title = new AdvObjectPart(User.Title(Titles.URL));
+                    TaskUrlColumn.ItemWidth = 150;
+                    TaskUrlColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d8 = Grid.Items.Add("Run", ComponentType.PLATFORM_BUTTON);
-                    d8.Title = new AdvObjectPart(User.Title(Titles.RUN));
+                    AdvObjectItem RunButton = Grid.Items.Add("Run", ComponentType.PLATFORM_BUTTON);
+                    RunButton.Title = new AdvObjectPart(User.Title(Titles.RUN));
                     // [TaskCode] is filled from each grid row, so every button runs its own task
                     // by code.
-                    d8.Action = User.CreateUrl(RunOption, BaseUrl, "/run/?TaskCode=[TaskCode]");
-                    d8.ItemWidth = 35;
-                    d8.AddAttribute(ItemAttribute.ButtonType, Ultra_Type.ButtonUltraNotification);
+                    RunButton.Action = User.CreateUrl(RunOption, BaseUrl, "/run/?TaskCode=[TaskCode]");
+                    RunButton.ItemWidth = 35;
+                    RunButton.AddAttribute(ItemAttribute.ButtonType, Ultra_Type.ButtonUltraNotification);
                     // Show and hide durations, in seconds, of the notification that displays the
                     // single-task result.
-                    d8.AddAttribute(ItemAttribute.ButtonUltraShowDuration, 0.8);
-                    d8.AddAttribute(ItemAttribute.ButtonUltraHideDuration, 0.8);
+                    RunButton.AddAttribute(ItemAttribute.ButtonUltraShowDuration, 0.8);
+                    RunButton.AddAttribute(ItemAttribute.ButtonUltraHideDuration, 0.8);
 
                     using (AdvObjectItem PageLinks = new("PageLinks", ComponentType.PLATFORM_PAGE_LINKS))
                     {
@@ -268,31 +268,31 @@ static class ManageRepositoryTasks
                     Grid.Items = new AdvObjectItems();
                     Grid.Data = Data;
 
-                    AdvObjectItem d0 = Grid.Items.Add("Row", ComponentType.PLATFORM_LABEL);
-                    d0.Title = new AdvObjectPart(User.Title(Titles.NO));
-                    d0.Value = new ActionResult("[inc(_index)]");
-                    d0.Class.Append("sp-center");
-                    d0.ItemWidth = 35;
+                    AdvObjectItem RowColumn = Grid.Items.Add("Row", ComponentType.PLATFORM_LABEL);
+                    RowColumn.Title = new AdvObjectPart(User.Title(Titles.NO));
+                    RowColumn.Value = new ActionResult("[inc(_index)]");
+                    RowColumn.Class.Append("sp-center");
+                    RowColumn.ItemWidth = 35;
 
-                    AdvObjectItem d1 = Grid.Items.Add("TaskCode", ComponentType.PLATFORM_LABEL);
-                    d1.Title = new AdvObjectPart(User.Title(Titles.TASK_CODE));
-                    d1.ItemWidth = 120;
-                    d1.ItemIsCompiled = false;
+                    AdvObjectItem TaskCodeColumn = Grid.Items.Add("TaskCode", ComponentType.PLATFORM_LABEL);
+                    TaskCodeColumn.Title = new AdvObjectPart(User.Title(Titles.TASK_CODE));
+                    TaskCodeColumn.ItemWidth = 120;
+                    TaskCodeColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d2 = Grid.Items.Add("TaskTitle", ComponentType.PLATFORM_LABEL);
-                    d2.Title = new AdvObjectPart(User.Title(Titles.TASK_TITLE));
-                    d2.ItemWidth = 150;
-                    d2.ItemIsCompiled = false;
+                    AdvObjectItem TaskTitleColumn = Grid.Items.Add("TaskTitle", ComponentType.PLATFORM_LABEL);
+                    TaskTitleColumn.Title = new AdvObjectPart(User.Title(Titles.TASK_TITLE));
+                    TaskTitleColumn.ItemWidth = 150;
+                    TaskTitleColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d3 = Grid.Items.Add("TaskStatus", ComponentType.PLATFORM_LABEL);
-                    d3.Title = new AdvObjectPart(User.Title(Titles.STATUS));
-                    d3.ItemWidth = 150;
-                    d3.ItemIsCompiled = false;
+                    AdvObjectItem TaskStatusColumn = Grid.Items.Add("TaskStatus", ComponentType.PLATFORM_LABEL);
+                    TaskStatusColumn.Title = new AdvObjectPart(User.Title(Titles.STATUS));
+                    TaskStatusColumn.ItemWidth = 150;
+                    TaskStatusColumn.ItemIsCompiled = false;
 
-                    AdvObjectItem d4 = Grid.Items.Add("TaskMessage", ComponentType.PLATFORM_LABEL);
-                    d4.Title = new AdvObjectPart(User.Title(Titles.MESSAGE));
-                    d4.ItemWidth = 250;
-                    d4.ItemIsCompiled = false;
+                    AdvObjectItem TaskMessageColumn = Grid.Items.Add("TaskMessage", ComponentType.PLATFORM_LABEL);
+                    TaskMessageColumn.Title = new AdvObjectPart(User.Title(Titles.MESSAGE));
+                    TaskMessageColumn.ItemWidth = 250;
+                    TaskMessageColumn.ItemIsCompiled = false;
 
                     using (AdvObjectItem PageLinks = new("PageLinks", ComponentType.PLATFORM_PAGE_LINKS))
                     {
