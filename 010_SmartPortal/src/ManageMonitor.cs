@@ -87,28 +87,28 @@ public class ManageMonitor
                     head.Value = new ActionResult(User.Title(Titles.Summary));
                     head.Class.Append("sp-header");
 
-                    var head1 = PageSummary.Items.Add("Header", ComponentType.Division, HtmlDivisionType.Row);
-                    head1.Items = new AdvObjectItems();
-                    head1.Class.Append("sp-row");
+                    var SummaryRow = PageSummary.Items.Add("Header", ComponentType.Division, HtmlDivisionType.Row);
+                    SummaryRow.Items = new AdvObjectItems();
+                    SummaryRow.Class.Append("sp-row");
 
 
-                    var bdy = PageTab.Items.Add("BodySection", ComponentType.ResponsiveSection);
-                    bdy.Items = new AdvObjectItems();
-                    bdy.Data = Business.RequestCount.ToData(User, RunOption);
-                    bdy.Class.Append("sp-r");
+                    var Body = PageTab.Items.Add("BodySection", ComponentType.ResponsiveSection);
+                    Body.Items = new AdvObjectItems();
+                    Body.Data = Business.RequestCount.ToData(User, RunOption);
+                    Body.Class.Append("sp-r");
 
-                    var fcl = bdy.Items.Add("Row", ComponentType.Division, HtmlDivisionType.Row);
-                    fcl.Class.Append("sp-c-3");
-                    fcl.Items = new AdvObjectItems();
-                    var r1 = fcl.Items.Add("Row", ComponentType.Division, HtmlDivisionType.Row);
-                    r1.Class.Append("sp-row");
-                    r1.Items = new AdvObjectItems();
-                    var t1 = r1.Items.Add("Title", ComponentType.Division, HtmlDivisionType.Row);
-                    t1.Class.Append("sp-title");
-                    t1.Value = new ActionResult("[Title]");
-                    var v1 = r1.Items.Add("value", ComponentType.Division, HtmlDivisionType.Row);
-                    v1.Class.Append("sp-value");
-                    v1.Value = new ActionResult("[value]");
+                    var Column = Body.Items.Add("Row", ComponentType.Division, HtmlDivisionType.Row);
+                    Column.Class.Append("sp-c-3");
+                    Column.Items = new AdvObjectItems();
+                    var Row = Column.Items.Add("Row", ComponentType.Division, HtmlDivisionType.Row);
+                    Row.Class.Append("sp-row");
+                    Row.Items = new AdvObjectItems();
+                    var RowTitle = Row.Items.Add("Title", ComponentType.Division, HtmlDivisionType.Row);
+                    RowTitle.Class.Append("sp-title");
+                    RowTitle.Value = new ActionResult("[Title]");
+                    var RowValue = Row.Items.Add("value", ComponentType.Division, HtmlDivisionType.Row);
+                    RowValue.Class.Append("sp-value");
+                    RowValue.Value = new ActionResult("[value]");
 
                     return ElementCompiler.Compile(User, RunOption, board, RunOption.DrawOption, new JsonObject());
                 }
