@@ -92,25 +92,25 @@ namespace BriveFen.Hosting.Admin
                 {
                     fl.Items = new AdvObjectItems();
                     fl.Title = new AdvObjectPart(User.Title(Titles.General));
-                    var in1 = fl.Items.Add("Grid", ComponentType.Grid);
-                    in1.Items = new AdvObjectItems();
-                    in1.Data = da;
-                    in1.AddAttribute(ItemAttribute.Href, "/admin/user/setting/");
-                    in1.ItemMode = InputMode.Read;
-                    var ro = in1.Items.Add("Row", ComponentType.Text);
-                    ro.Title = new AdvObjectPart(User.Title(Titles.Row));
+                    var Grid = fl.Items.Add("Grid", ComponentType.Grid);
+                    Grid.Items = new AdvObjectItems();
+                    Grid.Data = da;
+                    Grid.AddAttribute(ItemAttribute.Href, "/admin/user/setting/");
+                    Grid.ItemMode = InputMode.Read;
+                    var RowColumn = Grid.Items.Add("Row", ComponentType.Text);
+                    RowColumn.Title = new AdvObjectPart(User.Title(Titles.Row));
                     // "[inc(_Index)]" produces a running row number, not a stored column.
-                    ro.Value = new ActionResult("[inc(_Index)]");
-                    ro.ItemWidth = 35;
-                    var in0 = in1.Items.Add("UserId", ComponentType.Number);
-                    var nam = in1.Items.Add("Name", ComponentType.Text);
-                    nam.Title = new AdvObjectPart(User.Title(Titles.Name));
-                    nam.ItemWidth = 70;
-                    var clr = in1.Items.Add("Color", ComponentType.Color);
-                    clr.Title = new AdvObjectPart(User.Title(Titles.Color));
-                    clr.ItemWidth = 70;
-                    clr.ItemMode = InputMode.Read;
-                    // The grid is compiled with no data row, so its rows come from in1.Data.
+                    RowColumn.Value = new ActionResult("[inc(_Index)]");
+                    RowColumn.ItemWidth = 35;
+                    var UserIdColumn = Grid.Items.Add("UserId", ComponentType.Number);
+                    var NameColumn = Grid.Items.Add("Name", ComponentType.Text);
+                    NameColumn.Title = new AdvObjectPart(User.Title(Titles.Name));
+                    NameColumn.ItemWidth = 70;
+                    var ColorColumn = Grid.Items.Add("Color", ComponentType.Color);
+                    ColorColumn.Title = new AdvObjectPart(User.Title(Titles.Color));
+                    ColorColumn.ItemWidth = 70;
+                    ColorColumn.ItemMode = InputMode.Read;
+                    // The grid is compiled with no data row, so its rows come from Grid.Data.
                     return ElementCompiler.Compile(User, RunOption, fl, RunOption.DrawOption, (AdvDataRow)null, BaseDetail.GetList());
                 }
             }
