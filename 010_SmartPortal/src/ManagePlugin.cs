@@ -57,7 +57,7 @@ internal static class ManagePlugin
                     Obj1 = ObjLayout.Items.Add("Buttons", ComponentType.Group);
                     Obj1.Items = new AdvObjectItems();
 
-                    AdvObjectItem Button = (AdvObjectItem)Obj1.Items.Add("Installed", SystemElementType.Button);
+                    AdvObjectItem Button = Obj1.Items.Add("Installed", SystemElementType.Button);
                     Button.Action = User.CreateUrl(RunOption, BaseUrl + "/Installed/");
                     Button.Title = new AdvObjectPart(User.Language.GetString("Installed"));
                     Button.AddAttribute(ItemAttribute.Layout, "ultra");
@@ -73,7 +73,7 @@ internal static class ManagePlugin
                     Obj1 = ObjLayoutAdd.Items.Add("Buttons", ComponentType.Group);
                     Obj1.Items = new AdvObjectItems();
 
-                    Button = (AdvObjectItem)Obj1.Items.Add("List", SystemElementType.Button);
+                    Button = Obj1.Items.Add("List", SystemElementType.Button);
                     Button.Action = User.CreateUrl(RunOption, BaseUrl + "/List/");
                     Button.Title = new AdvObjectPart(User.Language.GetString("List"));
                     Button.AddAttribute(ItemAttribute.Layout, Ultra_Model.ultra.ToString());
@@ -91,12 +91,12 @@ internal static class ManagePlugin
                     Obj1.Items = new AdvObjectItems();
 
 
-                    Button = (AdvObjectItem)Obj1.Items.Add("online", SystemElementType.Button);
+                    Button = Obj1.Items.Add("online", SystemElementType.Button);
                     Button.Action = User.CreateUrl(RunOption, BaseUrl + "/online/");
                     Button.Title = new AdvObjectPart(User.Language.GetString("Online"));
                     Button.AddAttribute(ItemAttribute.Layout, "ultra");
 
-                    Button = (AdvObjectItem)Obj1.Items.Add("Offline", SystemElementType.Button);
+                    Button = Obj1.Items.Add("Offline", SystemElementType.Button);
                     Button.Action = User.CreateUrl(RunOption, BaseUrl + "/Install/");
                     Button.Title = new AdvObjectPart(User.Language.GetString("Offline"));
                     Button.AddAttribute(ItemAttribute.Layout, "ultra");
@@ -105,7 +105,7 @@ internal static class ManagePlugin
                     using (AdvObjectItem ObjLinks = new AdvObjectItem("PageLinks", ComponentType.Horizontal))
                     {
                         ObjLinks.Items = new AdvObjectItems();
-                        Button = (AdvObjectItem)ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
+                        Button = ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
                         Button.Action = User.CreateUrl(RunOption, "/admin/platform/");
                         Button.Title = new AdvObjectPart(User.Title(Titles.Back));
                         Button.Image = User.CreateIcon( RunOption , "/object/back.png");
@@ -238,7 +238,7 @@ internal static class ManagePlugin
                     using (AdvObjectItem ObjLinks = new AdvObjectItem("PageLinks", ComponentType.Horizontal))
                     {
                         ObjLinks.Items = new AdvObjectItems();
-                        ObjButton = (AdvObjectItem)ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
+                        ObjButton = ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
                         ObjButton.Action = new ActionResult(Application.DefaultAdminUrl + "plugin/");
                         ObjButton.Title = new AdvObjectPart(User.Title(Titles.Back));
                         ObjButton.Image = User.CreateIcon( RunOption , "/object/back.png");
@@ -302,7 +302,7 @@ internal static class ManagePlugin
         using (AdvObjectItem ObjLinks = new AdvObjectItem("PageLinks", ComponentType.Horizontal))
         {
             ObjLinks.Items = new AdvObjectItems();
-            AdvObjectItem ObjButtonLeft = (AdvObjectItem)ObjLinks.Items.Add("back", ComponentType.Button, HtmlButtonType.Reset);
+            AdvObjectItem ObjButtonLeft = ObjLinks.Items.Add("back", ComponentType.Button, HtmlButtonType.Reset);
             ObjButtonLeft.Action = new ActionResult(Application.DefaultAdminUrl + "plugin/");
             ObjButtonLeft.Title = new AdvObjectPart(User.Title(Titles.Back));
             ObjButtonLeft.Image = User.CreateIcon(RunOption, "/object/back.png");
@@ -416,7 +416,7 @@ internal static class ManagePlugin
         using (AdvObjectItem ObjLinks = new AdvObjectItem("PageLinks", ComponentType.Horizontal))
         {
             ObjLinks.Items = new AdvObjectItems();
-            AdvObjectItem ObjButtonLeft = (AdvObjectItem)ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
+            AdvObjectItem ObjButtonLeft = ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
             ObjButtonLeft.Action = new ActionResult(Application.DefaultAdminUrl+"plugin/");
             ObjButtonLeft.Title = new AdvObjectPart(User.Title(Titles.Back));
             ObjButtonLeft.Image = User.CreateIcon( RunOption , "/object/back.png");
@@ -517,7 +517,7 @@ internal static class ManagePlugin
         using (AdvObjectItem ObjLinks = new AdvObjectItem("PageLinks", ComponentType.Horizontal))
         {
             ObjLinks.Items = new AdvObjectItems();
-            AdvObjectItem ObjButtonLeft = (AdvObjectItem)ObjLinks.Items.Add("back", ComponentType.Button, HtmlButtonType.Reset);
+            AdvObjectItem ObjButtonLeft = ObjLinks.Items.Add("back", ComponentType.Button, HtmlButtonType.Reset);
             ObjButtonLeft.Action = new ActionResult(Application.DefaultAdminUrl + "plugin/");
             ObjButtonLeft.Title = new AdvObjectPart(User.Title(Titles.Back));
             ObjButtonLeft.Image = User.CreateIcon(RunOption, "/object/back.png");
@@ -613,7 +613,7 @@ internal static class ManagePlugin
         using (AdvObjectItem ObjLinks = new AdvObjectItem("PageLinks", ComponentType.Horizontal))
         {
             ObjLinks.Items = new AdvObjectItems();
-            AdvObjectItem ObjButtonLeft = (AdvObjectItem)ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
+            AdvObjectItem ObjButtonLeft = ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
             ObjButtonLeft.Action = new ActionResult(Application.DefaultAdminUrl + "plugin/");
             ObjButtonLeft.Title = new AdvObjectPart(User.Title(Titles.Back));
             ObjButtonLeft.Image = User.CreateIcon(RunOption, "/object/back.png");
@@ -634,7 +634,7 @@ internal static class ManagePlugin
         using (AdvObjectItem ObjLinks = new AdvObjectItem("PageLinks", ComponentType.Horizontal))
         {
             ObjLinks.Items = new AdvObjectItems();
-            AdvObjectItem ObjButtonLeft = (AdvObjectItem)ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
+            AdvObjectItem ObjButtonLeft = ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
             ObjButtonLeft.Action = new ActionResult(Application.DefaultAdminUrl + "plugin/");
             ObjButtonLeft.Title = new AdvObjectPart(User.Title(Titles.Back));
             ObjButtonLeft.Image = User.CreateIcon(RunOption, "/object/back.png");
@@ -655,7 +655,7 @@ internal static class ManagePlugin
         using (AdvObjectItem ObjLinks = new AdvObjectItem("PageLinks", ComponentType.Horizontal))
         {
             ObjLinks.Items = new AdvObjectItems();
-            AdvObjectItem ObjButtonLeft = (AdvObjectItem)ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
+            AdvObjectItem ObjButtonLeft = ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
             ObjButtonLeft.Action = new ActionResult(Application.DefaultAdminUrl + "plugin/");
             ObjButtonLeft.Title = new AdvObjectPart(User.Title(Titles.Back));
             ObjButtonLeft.Image = User.CreateIcon(RunOption, "/object/back.png");
@@ -676,7 +676,7 @@ internal static class ManagePlugin
         using (AdvObjectItem ObjLinks = new AdvObjectItem("PageLinks", ComponentType.Horizontal))
         {
             ObjLinks.Items = new AdvObjectItems();
-            AdvObjectItem ObjButtonLeft = (AdvObjectItem)ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
+            AdvObjectItem ObjButtonLeft = ObjLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Reset);
             ObjButtonLeft.Action = new ActionResult(Application.DefaultAdminUrl + "plugin/");
             ObjButtonLeft.Title = new AdvObjectPart(User.Title(Titles.Back));
             ObjButtonLeft.Image = User.CreateIcon(RunOption, "/object/back.png");
