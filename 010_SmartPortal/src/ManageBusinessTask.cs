@@ -32,7 +32,7 @@ public static class ManageBusinessTask
         // Every action not matched above needs a numeric BusinessTaskId; a missing or non-integer
         // value stops here with a note, before any action-specific code runs.
         if (BaseDetail.IsNull("BusinessTaskId") || !int.TryParse(BaseDetail["BusinessTaskId"].ToString() , out result))
-          return UltraPage.ShowNote(User, RunOption, ResultType.NotValid, Titles.Setting, (Enum)Messages.ErrorEnoughColumn, new Enum[] { (Enum)Suggestions.PleaseControlData }, "", "");
+          return UltraPage.ShowNote(User, RunOption, ResultType.NotValid, Titles.Setting, Messages.ErrorEnoughColumn, new Enum[] { Suggestions.PleaseControlData }, "", "");
         // The action type is read a second time so that further id-based actions can be added
         // beside "export" after the single id check.
         switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
@@ -56,13 +56,13 @@ public static class ManageBusinessTask
     using (AdvObjectItem advObjectItem1 = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
     {
       advObjectItem1.Items = new AdvObjectItems();
-      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Back", ComponentType.Button, (Enum)HtmlButtonType.Ultra);
+      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
       // The Back link returns to the business detail page only when _Source is "detail", compared
       // without regard to case; any other value, or none, goes to the parent page.
       advObjectItem2.Action = !string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase) ? User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "?BusinessId=" + BusinessId.ToString()) : User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "/detail/?BusinessId=" + BusinessId.ToString());
       advObjectItem2.Title = new AdvObjectPart(User.Language.GetString("Back"));
       advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
-      AdvObjectItem advObjectItem3 = advObjectItem1.Items.Add("Insert", ComponentType.Button, (Enum)HtmlButtonType.Ultra);
+      AdvObjectItem advObjectItem3 = advObjectItem1.Items.Add("Insert", ComponentType.Button, HtmlButtonType.Ultra);
       advObjectItem3.Action = User.CreateUrl(RunOption, ManageBusinessTask.BaseUrl, "/insert/?BusinessId=" + BusinessId.ToString());
       advObjectItem3.Title = new AdvObjectPart(User.Language.GetString("Insert"));
       advObjectItem3.Image = User.CreateIcon(RunOption, "/object/Insert.png");
