@@ -28,17 +28,17 @@ public static class ManageBusinessTask
       case "import":
         return ManageBusinessTask.Import(User, RunOption, BaseDetail);
       default:
-        int result;
+        int BusinessTaskId;
         // Every action not matched above needs a numeric BusinessTaskId; a missing or non-integer
         // value stops here with a note, before any action-specific code runs.
-        if (BaseDetail.IsNull("BusinessTaskId") || !int.TryParse(BaseDetail["BusinessTaskId"].ToString() , out result))
+        if (BaseDetail.IsNull("BusinessTaskId") || !int.TryParse(BaseDetail["BusinessTaskId"].ToString() , out BusinessTaskId))
           return UltraPage.ShowNote(User, RunOption, ResultType.NotValid, Titles.Setting, Messages.ErrorEnoughColumn, new Enum[] { Suggestions.PleaseControlData }, "", "");
         // The action type is read a second time so that further id-based actions can be added
         // beside "export" after the single id check.
         switch (Code.GetActionType(User, RunOption, BaseDetail.GetList(), BaseUrl))
         {
           case "export":
-            return ManageBusinessTask.Export(User, RunOption, BaseDetail, result);
+            return ManageBusinessTask.Export(User, RunOption, BaseDetail, BusinessTaskId);
         }
         break;
     }
@@ -53,28 +53,28 @@ public static class ManageBusinessTask
     Parameters BaseDetail,
     int BusinessId)
   {
-    using (AdvObjectItem advObjectItem1 = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
+    using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Toolbar))
     {
-      advObjectItem1.Items = new AdvObjectItems();
-      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
+      PageLinks.Items = new AdvObjectItems();
+      AdvObjectItem BackLink = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
       // The Back link returns to the business detail page only when _Source is "detail", compared
       // without regard to case; any other value, or none, goes to the parent page.
-      advObjectItem2.Action = !string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase) ? User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "?BusinessId=" + BusinessId.ToString()) : User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "/detail/?BusinessId=" + BusinessId.ToString());
-      advObjectItem2.Title = new AdvObjectPart(User.Language.GetString("Back"));
-      advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
-      AdvObjectItem advObjectItem3 = advObjectItem1.Items.Add("Insert", ComponentType.Button, HtmlButtonType.Ultra);
-      advObjectItem3.Action = User.CreateUrl(RunOption, ManageBusinessTask.BaseUrl, "/insert/?BusinessId=" + BusinessId.ToString());
-      advObjectItem3.Title = new AdvObjectPart(User.Language.GetString("Insert"));
-      advObjectItem3.Image = User.CreateIcon(RunOption, "/object/Insert.png");
+      BackLink.Action = !string.Equals(BaseDetail.Get("_Source"), "detail", StringComparison.OrdinalIgnoreCase) ? User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "?BusinessId=" + BusinessId.ToString()) : User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageBusinessTask.BaseUrl).ToString() + "/detail/?BusinessId=" + BusinessId.ToString());
+      BackLink.Title = new AdvObjectPart(User.Language.GetString("Back"));
+      BackLink.Image = User.CreateIcon(RunOption, "/object/back.png");
+      AdvObjectItem InsertLink = PageLinks.Items.Add("Insert", ComponentType.Button, HtmlButtonType.Ultra);
+      InsertLink.Action = User.CreateUrl(RunOption, ManageBusinessTask.BaseUrl, "/insert/?BusinessId=" + BusinessId.ToString());
+      InsertLink.Title = new AdvObjectPart(User.Language.GetString("Insert"));
+      InsertLink.Image = User.CreateIcon(RunOption, "/object/Insert.png");
       // These attributes open the insert target in a window sized by the two fractions, 0.8 and
       // 0.6.
-      advObjectItem3.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Quick.ToString());
-      advObjectItem3.AddAttribute(ItemAttribute.Ultra_Width, "0.8");
-      advObjectItem3.AddAttribute(ItemAttribute.Ultra_Height, "0.6");
+      InsertLink.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Quick.ToString());
+      InsertLink.AddAttribute(ItemAttribute.Ultra_Width, "0.8");
+      InsertLink.AddAttribute(ItemAttribute.Ultra_Height, "0.6");
       // The Insert link is kept or hidden according to the user's access for this role.
-      advObjectItem3.SetAccess(User, RunOption, AccessRole.CanInsert);
+      InsertLink.SetAccess(User, RunOption, AccessRole.CanInsert);
       string title = User.Title((Enum)Titles.Task) + ":" + Code.GetBusinessTitle(BusinessId);
-      return UltraPage.ShowPage(User, RunOption, ManageBusinessTask.BaseUrl, title, ManageBusinessTask.Search(User, RunOption, BaseDetail, BusinessId), "Start", "", "", advObjectItem1, BaseDetail);
+      return UltraPage.ShowPage(User, RunOption, ManageBusinessTask.BaseUrl, title, ManageBusinessTask.Search(User, RunOption, BaseDetail, BusinessId), "Start", "", "", PageLinks, BaseDetail);
     }
   }
 
@@ -84,23 +84,23 @@ public static class ManageBusinessTask
     Parameters BaseDetail,
     int BusinessId)
   {
-    using (AdvObjectItem advObjectItem1 = new AdvObjectItem("Grid", ComponentType.Grid))
+    using (AdvObjectItem Grid = new AdvObjectItem("Grid", ComponentType.Grid))
     {
-      advObjectItem1.Items = new AdvObjectItems();
+      Grid.Items = new AdvObjectItems();
       // Rows are loaded for the given BusinessId only, so the grid never lists another business's
       // tasks.
-      advObjectItem1.Data = BusinessTaskHandler.Loads(User, RunOption, BusinessId);
-      AdvObjectItem advObjectItem2 = advObjectItem1.Items.Add("Row", ComponentType.Label);
-      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)Titles.Row));
+      Grid.Data = BusinessTaskHandler.Loads(User, RunOption, BusinessId);
+      AdvObjectItem Column = Grid.Items.Add("Row", ComponentType.Label);
+      Column.Title = new AdvObjectPart(User.Title((Enum)Titles.Row));
       // Each row shows its running index rather than a stored value.
-      advObjectItem2.Value = new ActionResult("[inc(_index)]");
-      advObjectItem2.Class.Append("sp-center");
-      advObjectItem2.ItemWidth = new Decimal(35);
-      advObjectItem2 = advObjectItem1.Items.Add("BusinessId", ComponentType.Label);
-      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)Titles.Business));
-      advObjectItem2 = advObjectItem1.Items.Add("LanguageId", ComponentType.Label);
-      advObjectItem2.Title = new AdvObjectPart(User.Title((Enum)Titles.Language));
-      return ElementCompiler.Compile(User, RunOption, advObjectItem1, RunOption.DrawOption, BaseDetail.GetList());
+      Column.Value = new ActionResult("[inc(_index)]");
+      Column.Class.Append("sp-center");
+      Column.ItemWidth = new Decimal(35);
+      Column = Grid.Items.Add("BusinessId", ComponentType.Label);
+      Column.Title = new AdvObjectPart(User.Title((Enum)Titles.Business));
+      Column = Grid.Items.Add("LanguageId", ComponentType.Label);
+      Column.Title = new AdvObjectPart(User.Title((Enum)Titles.Language));
+      return ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList());
     }
   }
 
@@ -121,12 +121,12 @@ public static class ManageBusinessTask
         {
           // The result has the shape {"businessTask": [ {...task fields...} ]}: an array holding
           // one object, which keeps the same shape if more tasks are exported together.
-          JsonItem jsonItem1 = ((JsonList) json).Add("businessTask", (object) "");
-          jsonItem1.Type = DataType.Array;
-          jsonItem1.Items = new JsonArray();
-          JsonItem jsonItem2 = jsonItem1.Items.Add("", (object) "");
-          jsonItem2.Type = DataType.Object;
-          jsonItem2.Items = jsontask.ToArray();
+          JsonItem TasksItem = ((JsonList) json).Add("businessTask", (object) "");
+          TasksItem.Type = DataType.Array;
+          TasksItem.Items = new JsonArray();
+          JsonItem TaskItem = TasksItem.Items.Add("", (object) "");
+          TaskItem.Type = DataType.Object;
+          TaskItem.Items = jsontask.ToArray();
           return PortalPage.ShowJson(User, RunOption, json.ToString(), Titles.Business, ManageBusinessTask.BaseUrl, ManageBusinessTask.BaseUrl, BaseDetail);
         }
       }
