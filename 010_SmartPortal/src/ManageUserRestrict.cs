@@ -21,14 +21,14 @@ internal static class ManageUserRestrict
 			// The refusal is logged as a request warning together with the serialized run options,
 			// then a warning page with a single link back to the business admin area is shown.
 			Application.Savelog(User, RunOption, LogType.RequestWarning, ResultType.ProgramError, Titles.UserManagent, Messages.NoManagentAccess, RunOption.SaveToJson(User));
-			using (AdvObjectItem advObjectItem = new AdvObjectItem("PageLinks", ComponentType.DataList))
+			using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.DataList))
 			{
-				advObjectItem.Items = new AdvObjectItems();
-				AdvObjectItem advObjectItem2 = advObjectItem.Items.Add("Back", ComponentType.LinkButton);
-				advObjectItem2.Action = User.CreateUrl(RunOption, "/admin/business/");
-				advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Back));
-				advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowWarning(User, RunOption, "/admin/business/", "Back.png", Titles.Refuse, Messages.NoManagentAccess, new Enum[1] { Suggestions.LogonAsAdmin }, "", "", advObjectItem, BaseDetail);
+				PageLinks.Items = new AdvObjectItems();
+				AdvObjectItem BackLink = PageLinks.Items.Add("Back", ComponentType.LinkButton);
+				BackLink.Action = User.CreateUrl(RunOption, "/admin/business/");
+				BackLink.Title = new AdvObjectPart(User.Title(Titles.Back));
+				BackLink.Image = User.CreateIcon(RunOption, "/object/back.png");
+                return UltraPage.ShowWarning(User, RunOption, "/admin/business/", "Back.png", Titles.Refuse, Messages.NoManagentAccess, new Enum[1] { Suggestions.LogonAsAdmin }, "", "", PageLinks, BaseDetail);
 			}
 		}
 		// Any action type not in the list gets an invalid-action message, not the list page.
@@ -55,86 +55,86 @@ internal static class ManageUserRestrict
 				}
 				else
 				{
-					using AdvObjectItems advObjectItems = new AdvObjectItems();
-					AdvObjectItem advObjectItem3 = advObjectItems.Add("Row", ComponentType.TableCell);
-					advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.No));
+					using AdvObjectItems Columns = new AdvObjectItems();
+					AdvObjectItem Column = Columns.Add("Row", ComponentType.TableCell);
+					Column.Title = new AdvObjectPart(User.Title(Titles.No));
 					// The row number comes from a template counter, not from a data column.
-					advObjectItem3.Value = new ActionResult("[inc(_Index)]");
-					advObjectItem3.ItemWidth = 35.0m;
-					advObjectItem3 = advObjectItems.Add("RestrictActive", ComponentType.Boolean);
-					advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.Active));
-					advObjectItem3.ItemMinWidth = 35;
-					advObjectItem3.ItemWidth = 35.0m;
-					advObjectItem3 = advObjectItems.Add("RestrictStatus", ComponentType.Boolean);
-					advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.Status));
-					advObjectItem3.ItemMinWidth = 35;
-					advObjectItem3.ItemWidth = 35.0m;
-					advObjectItem3 = advObjectItems.Add("RestrictName", ComponentType.TableCell);
-					advObjectItem3.ItemMinWidth = 100;
-					advObjectItem3.ItemWidth = 150.0m;
+					Column.Value = new ActionResult("[inc(_Index)]");
+					Column.ItemWidth = 35.0m;
+					Column = Columns.Add("RestrictActive", ComponentType.Boolean);
+					Column.Title = new AdvObjectPart(User.Title(Titles.Active));
+					Column.ItemMinWidth = 35;
+					Column.ItemWidth = 35.0m;
+					Column = Columns.Add("RestrictStatus", ComponentType.Boolean);
+					Column.Title = new AdvObjectPart(User.Title(Titles.Status));
+					Column.ItemMinWidth = 35;
+					Column.ItemWidth = 35.0m;
+					Column = Columns.Add("RestrictName", ComponentType.TableCell);
+					Column.ItemMinWidth = 100;
+					Column.ItemWidth = 150.0m;
 					// Placeholders in square brackets, such as [UserRestrictId], are filled per
 					// row from the data when the grid is compiled.
-					advObjectItem3.Action = User.CreateUrl(RunOption, BaseUrl, "/detail/?UserRestrictId=[UserRestrictId]");
-					advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.Restrict));
-					advObjectItem3.Value = new ActionResult("[RestrictName]");
-					advObjectItem3.AddAttribute(ItemAttribute.AllowEdit, Ultra_Type.t1);
-					advObjectItem3 = advObjectItems.Add("RestrictDevice", ComponentType.TableCell);
-					advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.Device));
-					advObjectItem3.ItemMinWidth = 100;
-					advObjectItem3.ItemWidth = 150.0m;
+					Column.Action = User.CreateUrl(RunOption, BaseUrl, "/detail/?UserRestrictId=[UserRestrictId]");
+					Column.Title = new AdvObjectPart(User.Title(Titles.Restrict));
+					Column.Value = new ActionResult("[RestrictName]");
+					Column.AddAttribute(ItemAttribute.AllowEdit, Ultra_Type.t1);
+					Column = Columns.Add("RestrictDevice", ComponentType.TableCell);
+					Column.Title = new AdvObjectPart(User.Title(Titles.Device));
+					Column.ItemMinWidth = 100;
+					Column.ItemWidth = 150.0m;
 					// Range columns use a combined template as the item name, so each cell shows
 					// start and end joined by " - ".
-					advObjectItem3 = advObjectItems.Add("[RestrictStartIp] - [RestrictEndIp]", ComponentType.TableCell);
-					advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.IP));
-					advObjectItem3.ItemMinWidth = 100;
-					advObjectItem3.ItemWidth = 150.0m;
-					advObjectItem3 = advObjectItems.Add("[RestrictStartDate] - [RestrictEndDate]", ComponentType.TableCell);
-					advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.Date));
-					advObjectItem3.ItemMinWidth = 100;
-					advObjectItem3.ItemWidth = 150.0m;
-					advObjectItem3 = advObjectItems.Add("[RestrictStartHour] - [RestrictEndHour]", ComponentType.TableCell);
-					advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.Hour));
-					advObjectItem3.ItemMinWidth = 100;
-					advObjectItem3.ItemWidth = 150.0m;
+					Column = Columns.Add("[RestrictStartIp] - [RestrictEndIp]", ComponentType.TableCell);
+					Column.Title = new AdvObjectPart(User.Title(Titles.IP));
+					Column.ItemMinWidth = 100;
+					Column.ItemWidth = 150.0m;
+					Column = Columns.Add("[RestrictStartDate] - [RestrictEndDate]", ComponentType.TableCell);
+					Column.Title = new AdvObjectPart(User.Title(Titles.Date));
+					Column.ItemMinWidth = 100;
+					Column.ItemWidth = 150.0m;
+					Column = Columns.Add("[RestrictStartHour] - [RestrictEndHour]", ComponentType.TableCell);
+					Column.Title = new AdvObjectPart(User.Title(Titles.Hour));
+					Column.ItemMinWidth = 100;
+					Column.ItemWidth = 150.0m;
 					// This check always passes here, because Draw has already refused users
 					// without manage rights; the Edit and Delete buttons are therefore always
 					// added.
 					if (RunOption.CheckAccess(User, AccessRole.Manage))
 					{
-						advObjectItem3 = advObjectItems.Add("Edit", ComponentType.LinkButton);
-						advObjectItem3.ItemMinWidth = 35;
-						advObjectItem3.ItemWidth = 35.0m;
-						advObjectItem3.Action = User.CreateUrl(RunOption, BaseUrl, "/detail/?UserRestrictId=[UserRestrictId]");
-						advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.Edit));
-						advObjectItem3.Image = new AdvObjectImage("Edit.png");
-						advObjectItem3 = advObjectItems.Add("Delete", ComponentType.LinkButton);
-						advObjectItem3.ItemMinWidth = 35;
-						advObjectItem3.ItemWidth = 35.0m;
-						advObjectItem3.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?UserRestrictId=[UserRestrictId]");
-						advObjectItem3.Title = new AdvObjectPart(User.Title(Titles.Delete));
-						advObjectItem3.Image = User.CreateIcon(RunOption, "/object/Delete.png");
-						advObjectItem3.AddAttribute(ItemAttribute.AllowEdit, Ultra_Type.t1);
+						Column = Columns.Add("Edit", ComponentType.LinkButton);
+						Column.ItemMinWidth = 35;
+						Column.ItemWidth = 35.0m;
+						Column.Action = User.CreateUrl(RunOption, BaseUrl, "/detail/?UserRestrictId=[UserRestrictId]");
+						Column.Title = new AdvObjectPart(User.Title(Titles.Edit));
+						Column.Image = new AdvObjectImage("Edit.png");
+						Column = Columns.Add("Delete", ComponentType.LinkButton);
+						Column.ItemMinWidth = 35;
+						Column.ItemWidth = 35.0m;
+						Column.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?UserRestrictId=[UserRestrictId]");
+						Column.Title = new AdvObjectPart(User.Title(Titles.Delete));
+						Column.Image = User.CreateIcon(RunOption, "/object/Delete.png");
+						Column.AddAttribute(ItemAttribute.AllowEdit, Ultra_Type.t1);
 					}
 					// When no ProgramId is given, "0" is passed to the loader and later also
 					// chooses the select-program note over the plain no-data note.
-					string text = "0";
+					string ProgramId = "0";
 					if (BaseDetail["ProgramId"] != null)
 					{
-						text = BaseDetail["ProgramId"].ToString();
+						ProgramId = BaseDetail["ProgramId"].ToString();
 					}
 					// GroupId is known to be non-null in this branch, so the ToString call on it
 					// cannot fail here.
-					using (AdvData advData = UserRestrictHandler.Loads(User, RunOption, text, BaseDetail["GroupId"].ToString()))
+					using (AdvData advData = UserRestrictHandler.Loads(User, RunOption, ProgramId, BaseDetail["GroupId"].ToString()))
 					{
 						if (!advData.Empty())
 						{
-							using AdvObjectItem advObjectItem4 = new AdvObjectItem("Grid", ComponentType.HtmlTable);
-							advObjectItem4.AddAttribute(ItemAttribute.Sort, true);
-							advObjectItem4.Items = advObjectItems;
-							advObjectItem4.Data = advData;
-							actionResult.Append(ElementCompiler.Compile(User, RunOption, advObjectItem4, RunOption.DrawOption, BaseDetail.GetList()));
+							using AdvObjectItem Grid = new AdvObjectItem("Grid", ComponentType.HtmlTable);
+							Grid.AddAttribute(ItemAttribute.Sort, true);
+							Grid.Items = Columns;
+							Grid.Data = advData;
+							actionResult.Append(ElementCompiler.Compile(User, RunOption, Grid, RunOption.DrawOption, BaseDetail.GetList()));
 						}
-						else if (text == "0")
+						else if (ProgramId == "0")
 						{
 							actionResult.Append(UltraPage.ShowNote(User, RunOption, ResultType.NoData, User.Title(Titles.UserManagent), User.Message(Messages.SelectProgram), ""));
 						}
@@ -144,24 +144,24 @@ internal static class ManageUserRestrict
 						}
 					}
 				}
-				using (AdvObjectItem advObjectItem5 = new AdvObjectItem("PageLinks", ComponentType.DataList))
+				using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.DataList))
 				{
-					advObjectItem5.Items = new AdvObjectItems();
+					PageLinks.Items = new AdvObjectItems();
 					// The Back link returns to the program admin page when a ProgramId is present,
 					// and to the user admin page otherwise.
 					if (BaseDetail["ProgramId"] != null)
 					{
-						AdvObjectItem advObjectItem6 = advObjectItem5.Items.Add("Back", ComponentType.LinkButton);
-						advObjectItem6.Action = User.CreateUrl(RunOption, "/admin/Program/");
-						advObjectItem6.Title = new AdvObjectPart(User.Title(Titles.Back));
-						advObjectItem6.Image = User.CreateIcon(RunOption, "/object/back.png");
+						AdvObjectItem Link = PageLinks.Items.Add("Back", ComponentType.LinkButton);
+						Link.Action = User.CreateUrl(RunOption, "/admin/Program/");
+						Link.Title = new AdvObjectPart(User.Title(Titles.Back));
+						Link.Image = User.CreateIcon(RunOption, "/object/back.png");
 					}
 					else
 					{
-						AdvObjectItem advObjectItem6 = advObjectItem5.Items.Add("Back", ComponentType.LinkButton);
-						advObjectItem6.Action = User.CreateUrl(RunOption, "/admin/User/");
-						advObjectItem6.Title = new AdvObjectPart(User.Title(Titles.Back));
-						advObjectItem6.Image = User.CreateIcon(RunOption, "/object/back.png");
+						AdvObjectItem Link = PageLinks.Items.Add("Back", ComponentType.LinkButton);
+						Link.Action = User.CreateUrl(RunOption, "/admin/User/");
+						Link.Title = new AdvObjectPart(User.Title(Titles.Back));
+						Link.Image = User.CreateIcon(RunOption, "/object/back.png");
 					}
 					// The Insert link carries GroupId, and ProgramId when present; for example
 					// GroupId 7 and ProgramId 3 give "/detail/?GroupId=7&ProgramId=3". It reuses
@@ -173,12 +173,12 @@ internal static class ManageUserRestrict
 						{
 							stringBuilder.Append("&ProgramId=" + BaseDetail["ProgramId"].ToString());
 						}
-						AdvObjectItem advObjectItem6 = advObjectItem5.Items.Add("Back", ComponentType.LinkButton);
-						advObjectItem6.Action = User.CreateUrl(RunOption, BaseUrl, "/detail/" + stringBuilder.ToString());
-						advObjectItem6.Title = new AdvObjectPart(User.Title(Titles.Insert));
-						advObjectItem6.Image = new AdvObjectImage("Insert.png");
+						AdvObjectItem Link = PageLinks.Items.Add("Back", ComponentType.LinkButton);
+						Link.Action = User.CreateUrl(RunOption, BaseUrl, "/detail/" + stringBuilder.ToString());
+						Link.Title = new AdvObjectPart(User.Title(Titles.Insert));
+						Link.Image = new AdvObjectImage("Insert.png");
 					}
-					return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Restrictions), actionResult, "Restrict", "", "", "", advObjectItem5, BaseDetail);
+					return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Restrictions), actionResult, "Restrict", "", "", "", PageLinks, BaseDetail);
 				}
 			}
 		}
@@ -209,107 +209,107 @@ internal static class ManageUserRestrict
 	/// </summary>
 	private static ActionResult RestictDetail(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
-		using AdvObjectItem advObjectItem = new AdvObjectItem("Form", ComponentType.Table);
-		advObjectItem.Items = new AdvObjectItems();
-		advObjectItem.Action = User.CreateUrl(RunOption, BaseUrl);
-		advObjectItem.Class.Append(PlatformClass.PageContent);
+		using AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.Table);
+		Form.Items = new AdvObjectItems();
+		Form.Action = User.CreateUrl(RunOption, BaseUrl);
+		Form.Class.Append(PlatformClass.PageContent);
 		// The identifying hidden fields are posted back on save. SaveRestrict reads UserId from
 		// them to build its redirect, so UserId has to reach this form.
-		AdvObjectItem advObjectItem2 = advObjectItem.Items.Add("UserRestrictId", ComponentType.HiddenField);
+		AdvObjectItem Field = Form.Items.Add("UserRestrictId", ComponentType.HiddenField);
 		if (BaseDetail["UserRestrictId"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["UserRestrictId"].ToString());
+			Field.Value = new ActionResult(BaseDetail["UserRestrictId"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("ProgramId", ComponentType.HiddenField);
+		Field = Form.Items.Add("ProgramId", ComponentType.HiddenField);
 		if (BaseDetail["ProgramId"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["ProgramId"].ToString());
+			Field.Value = new ActionResult(BaseDetail["ProgramId"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("UserId", ComponentType.HiddenField);
+		Field = Form.Items.Add("UserId", ComponentType.HiddenField);
 		if (BaseDetail["UserId"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["UserId"].ToString());
+			Field.Value = new ActionResult(BaseDetail["UserId"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("GroupId", ComponentType.HiddenField);
+		Field = Form.Items.Add("GroupId", ComponentType.HiddenField);
 		if (BaseDetail["GroupId"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["GroupId"].ToString());
+			Field.Value = new ActionResult(BaseDetail["GroupId"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictActive", ComponentType.Boolean);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Active));
+		Field = Form.Items.Add("RestrictActive", ComponentType.Boolean);
+		Field.Title = new AdvObjectPart(User.Title(Titles.Active));
 		if (BaseDetail["RestrictActive"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictActive"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictActive"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictName", ComponentType.TextBox);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Restrict));
+		Field = Form.Items.Add("RestrictName", ComponentType.TextBox);
+		Field.Title = new AdvObjectPart(User.Title(Titles.Restrict));
 		if (BaseDetail["RestrictName"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictName"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictName"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictStatus", ComponentType.DropDownList);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Status));
+		Field = Form.Items.Add("RestrictStatus", ComponentType.DropDownList);
+		Field.Title = new AdvObjectPart(User.Title(Titles.Status));
 		if (BaseDetail["RestrictStatus"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictStatus"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictStatus"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictDevice", ComponentType.DropDownList);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Device));
+		Field = Form.Items.Add("RestrictDevice", ComponentType.DropDownList);
+		Field.Title = new AdvObjectPart(User.Title(Titles.Device));
 		if (BaseDetail["RestrictDevice"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictDevice"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictDevice"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictStartIp", ComponentType.TextBox);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.FirstIpAddress));
+		Field = Form.Items.Add("RestrictStartIp", ComponentType.TextBox);
+		Field.Title = new AdvObjectPart(User.Title(Titles.FirstIpAddress));
 		if (BaseDetail["RestrictStartIp"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictStartIp"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictStartIp"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictEndIp", ComponentType.TextBox);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.LastIpAddress));
+		Field = Form.Items.Add("RestrictEndIp", ComponentType.TextBox);
+		Field.Title = new AdvObjectPart(User.Title(Titles.LastIpAddress));
 		if (BaseDetail["RestrictEndIp"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictEndIp"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictEndIp"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictStartDate", ComponentType.CalendarDate);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.FirstDate));
+		Field = Form.Items.Add("RestrictStartDate", ComponentType.CalendarDate);
+		Field.Title = new AdvObjectPart(User.Title(Titles.FirstDate));
 		if (BaseDetail["RestrictStartDate"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictStartDate"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictStartDate"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictEndDate", ComponentType.CalendarDate);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.LastDate));
+		Field = Form.Items.Add("RestrictEndDate", ComponentType.CalendarDate);
+		Field.Title = new AdvObjectPart(User.Title(Titles.LastDate));
 		if (BaseDetail["RestrictEndDate"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictEndDate"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictEndDate"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictStartHour", ComponentType.Time);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.FirstHour));
+		Field = Form.Items.Add("RestrictStartHour", ComponentType.Time);
+		Field.Title = new AdvObjectPart(User.Title(Titles.FirstHour));
 		if (BaseDetail["RestrictStartHour"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictStartHour"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictStartHour"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictEndHour", ComponentType.Time);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.LastHour));
+		Field = Form.Items.Add("RestrictEndHour", ComponentType.Time);
+		Field.Title = new AdvObjectPart(User.Title(Titles.LastHour));
 		if (BaseDetail["RestrictEndHour"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictEndHour"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictEndHour"].ToString());
 		}
-		advObjectItem2 = advObjectItem.Items.Add("RestrictNote", ComponentType.DataEditor);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Description));
+		Field = Form.Items.Add("RestrictNote", ComponentType.DataEditor);
+		Field.Title = new AdvObjectPart(User.Title(Titles.Description));
 		if (BaseDetail["RestrictNote"] != null)
 		{
-			advObjectItem2.Value = new ActionResult(BaseDetail["RestrictNote"].ToString());
+			Field.Value = new ActionResult(BaseDetail["RestrictNote"].ToString());
 		}
 		// The Save button posts to "/save/" and shows its answer in the divUserMessage element
 		// added just below it.
-		advObjectItem2 = advObjectItem.Items.Add("Save", ComponentType.LinkButton, HtmlButtonType.Submit);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Save));
-		advObjectItem2.Action = new ActionResult("/save/");
-		advObjectItem2.AddAttribute(ItemAttribute.AllowEdit, Ultra_Type.t1);
-		advObjectItem2.AddAttribute(ItemAttribute.Update, "divUserMessage");
-		advObjectItem2 = advObjectItem.Items.Add("divUserMessage", ComponentType.Div);
-		return ElementCompiler.Compile(User, RunOption, advObjectItem, RunOption.DrawOption, BaseDetail.GetList());
+		Field = Form.Items.Add("Save", ComponentType.LinkButton, HtmlButtonType.Submit);
+		Field.Title = new AdvObjectPart(User.Title(Titles.Save));
+		Field.Action = new ActionResult("/save/");
+		Field.AddAttribute(ItemAttribute.AllowEdit, Ultra_Type.t1);
+		Field.AddAttribute(ItemAttribute.Update, "divUserMessage");
+		Field = Form.Items.Add("divUserMessage", ComponentType.Div);
+		return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList());
 	}
 
 	/// <summary>
@@ -318,28 +318,28 @@ internal static class ManageUserRestrict
 	/// </summary>
 	private static ActionResult RestictDelete(AdvUser User, RunOption RunOption, Parameters BaseDetail)
 	{
-		using AdvObjectItem advObjectItem = new AdvObjectItem("Form", ComponentType.Table);
-		advObjectItem.Items = new AdvObjectItems();
-		advObjectItem.Action = User.CreateUrl(RunOption, BaseUrl);
-		advObjectItem.Class.Append(PlatformClass.PageContent);
-		AdvObjectItem advObjectItem2 = advObjectItem.Items.Add("UserRestrictId", ComponentType.HiddenField);
-		advObjectItem2 = advObjectItem.Items.Add("ProgramId", ComponentType.HiddenField);
-		advObjectItem2 = advObjectItem.Items.Add("UserId", ComponentType.HiddenField);
-		advObjectItem2 = advObjectItem.Items.Add("GroupId", ComponentType.HiddenField);
-		advObjectItem2 = advObjectItem.Items.Add("RestrictActive", ComponentType.Boolean);
-		advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Active));
-		advObjectItem2 = advObjectItem.Items.Add("RestrictName", ComponentType.HiddenField);
-		advObjectItem2 = advObjectItem.Items.Add("RestrictStatus", ComponentType.DropDownList);
-		advObjectItem2 = advObjectItem.Items.Add("UserRestrictId", ComponentType.DropDownList);
-		advObjectItem2 = advObjectItem.Items.Add("RestrictStartIp", ComponentType.TextBox);
-		advObjectItem2 = advObjectItem.Items.Add("RestrictEndIp", ComponentType.TextBox);
-		advObjectItem2 = advObjectItem.Items.Add("RestrictStartDate", ComponentType.CalendarDate);
-		advObjectItem2 = advObjectItem.Items.Add("RestrictEndDate", ComponentType.CalendarDate);
-		advObjectItem2 = advObjectItem.Items.Add("RestrictStartHour", ComponentType.Time);
-		advObjectItem2 = advObjectItem.Items.Add("RestrictEndHour", ComponentType.Time);
-		advObjectItem2 = advObjectItem.Items.Add("RestrictNote", ComponentType.DataEditor);
+		using AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.Table);
+		Form.Items = new AdvObjectItems();
+		Form.Action = User.CreateUrl(RunOption, BaseUrl);
+		Form.Class.Append(PlatformClass.PageContent);
+		AdvObjectItem Field = Form.Items.Add("UserRestrictId", ComponentType.HiddenField);
+		Field = Form.Items.Add("ProgramId", ComponentType.HiddenField);
+		Field = Form.Items.Add("UserId", ComponentType.HiddenField);
+		Field = Form.Items.Add("GroupId", ComponentType.HiddenField);
+		Field = Form.Items.Add("RestrictActive", ComponentType.Boolean);
+		Field.Title = new AdvObjectPart(User.Title(Titles.Active));
+		Field = Form.Items.Add("RestrictName", ComponentType.HiddenField);
+		Field = Form.Items.Add("RestrictStatus", ComponentType.DropDownList);
+		Field = Form.Items.Add("UserRestrictId", ComponentType.DropDownList);
+		Field = Form.Items.Add("RestrictStartIp", ComponentType.TextBox);
+		Field = Form.Items.Add("RestrictEndIp", ComponentType.TextBox);
+		Field = Form.Items.Add("RestrictStartDate", ComponentType.CalendarDate);
+		Field = Form.Items.Add("RestrictEndDate", ComponentType.CalendarDate);
+		Field = Form.Items.Add("RestrictStartHour", ComponentType.Time);
+		Field = Form.Items.Add("RestrictEndHour", ComponentType.Time);
+		Field = Form.Items.Add("RestrictNote", ComponentType.DataEditor);
 
-		return ElementCompiler.Compile(User, RunOption, advObjectItem, RunOption.DrawOption, BaseDetail.GetList());
+		return ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList());
 	}
 
 	/// <summary>
@@ -371,9 +371,9 @@ internal static class ManageUserRestrict
 				return UltraPage.ShowError(User, RunOption, actionMessage);
 			}
 		}
-		using (AdvObjectItem advObjectItem = new AdvObjectItem("PageLinks", ComponentType.DataList))
+		using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.DataList))
 		{
-			advObjectItem.Items = new AdvObjectItems();
+			PageLinks.Items = new AdvObjectItems();
 			if (BaseDetail["GroupId"] != null)
 			{
 				StringBuilder stringBuilder = new StringBuilder("?GroupId=" + BaseDetail["GroupId"].ToString());
@@ -381,12 +381,12 @@ internal static class ManageUserRestrict
 				{
 					stringBuilder.Append("&ProgramId=" + BaseDetail["ProgramId"].ToString());
 				}
-				AdvObjectItem advObjectItem2 = advObjectItem.Items.Add("Back", ComponentType.LinkButton);
-				advObjectItem2.Action = User.CreateUrl(RunOption, BaseUrl, "/" + stringBuilder.ToString());
-				advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Back));
-				advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
+				AdvObjectItem BackLink = PageLinks.Items.Add("Back", ComponentType.LinkButton);
+				BackLink.Action = User.CreateUrl(RunOption, BaseUrl, "/" + stringBuilder.ToString());
+				BackLink.Title = new AdvObjectPart(User.Title(Titles.Back));
+				BackLink.Image = User.CreateIcon(RunOption, "/object/back.png");
 			}
-			return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/detail/"), User.Title(Titles.UserManagent), RestictDetail(User, RunOption, BaseDetail), "Restrict", "", "", "", advObjectItem, BaseDetail);
+			return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/detail/"), User.Title(Titles.UserManagent), RestictDetail(User, RunOption, BaseDetail), "Restrict", "", "", "", PageLinks, BaseDetail);
 		}
 	}
 
@@ -417,8 +417,8 @@ internal static class ManageUserRestrict
 		{
 			BaseDetail.Add("UserId", BaseDetail["GroupId"].ToString());
 		}
-		using AdvObjectItem advObjectItem = new AdvObjectItem("PageLinks", ComponentType.DataList);
-		advObjectItem.Items = new AdvObjectItems();
+		using AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.DataList);
+		PageLinks.Items = new AdvObjectItems();
 		if (BaseDetail["GroupId"] != null)
 		{
 			StringBuilder stringBuilder = new StringBuilder("?GroupId=" + BaseDetail["GroupId"].ToString());
@@ -426,12 +426,12 @@ internal static class ManageUserRestrict
 			{
 				stringBuilder.Append("&ProgramId=" + BaseDetail["ProgramId"].ToString());
 			}
-			AdvObjectItem advObjectItem2 = advObjectItem.Items.Add("Back", ComponentType.LinkButton);
-			advObjectItem2.Action = User.CreateUrl(RunOption, BaseUrl, "/" + stringBuilder.ToString());
-			advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Back));
-			advObjectItem2.Image = new AdvObjectImage(User.GetIcon(RunOption, "Back.png"));
+			AdvObjectItem BackLink = PageLinks.Items.Add("Back", ComponentType.LinkButton);
+			BackLink.Action = User.CreateUrl(RunOption, BaseUrl, "/" + stringBuilder.ToString());
+			BackLink.Title = new AdvObjectPart(User.Title(Titles.Back));
+			BackLink.Image = new AdvObjectImage(User.GetIcon(RunOption, "Back.png"));
 		}
-		return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/detail/"), User.Title(Titles.UserManagent), RestictDetail(User, RunOption, BaseDetail), "Restrict", "", "", "", advObjectItem, BaseDetail);
+		return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/detail/"), User.Title(Titles.UserManagent), RestictDetail(User, RunOption, BaseDetail), "Restrict", "", "", "", PageLinks, BaseDetail);
 	}
 
 	/// <summary>
@@ -451,16 +451,16 @@ internal static class ManageUserRestrict
 			}
 			if (Code.GetActionType(User, RunOption, BaseDetail.GetList(), User.GetUrl(RunOption, BaseUrl, "/delete/")) != "confirm")
 			{
-				using (AdvObjectItem advObjectItem = new AdvObjectItem("PageLinks", ComponentType.DataList))
+				using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.DataList))
 				{
-					advObjectItem.Items = new AdvObjectItems();
-					AdvObjectItem advObjectItem2 = advObjectItem.Items.Add("Back", ComponentType.LinkButton);
+					PageLinks.Items = new AdvObjectItems();
+					AdvObjectItem BackLink = PageLinks.Items.Add("Back", ComponentType.LinkButton);
 					// The redirect after the delete uses the UserId of the loaded record, which is
 					// the owning group, not any value from the request.
-					advObjectItem2.Action = User.CreateUrl(RunOption, BaseUrl, "/?groupid=" + jsonList["UserId"].ToString());
-					advObjectItem2.Title = new AdvObjectPart(User.Title(Titles.Back));
-					advObjectItem2.Image = User.CreateIcon(RunOption, "/object/back.png");
-					return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/delete/"), "DeleteRestrict", RestictDelete(User, RunOption, new Parameters(jsonList)), "", "", "", "", advObjectItem, BaseDetail);
+					BackLink.Action = User.CreateUrl(RunOption, BaseUrl, "/?groupid=" + jsonList["UserId"].ToString());
+					BackLink.Title = new AdvObjectPart(User.Title(Titles.Back));
+					BackLink.Image = User.CreateIcon(RunOption, "/object/back.png");
+					return UltraPage.ShowPage(User, RunOption, User.GetUrl(RunOption, BaseUrl, "/delete/"), "DeleteRestrict", RestictDelete(User, RunOption, new Parameters(jsonList)), "", "", "", "", PageLinks, BaseDetail);
 				}
 			}
 			// A failed delete is logged without the run-option details and reported as a warning;
