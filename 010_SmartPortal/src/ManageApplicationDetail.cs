@@ -15,7 +15,7 @@ public static class ManageApplicationDetail
     /// </summary>
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        ActionResult _ar_ar_val;
+        ActionResult Header;
 
         string xActionType = Code.GetActionType(User, RunOption, BaseDetail.GetList(), ManageApplicationDetail.BaseUrl);
         // The "" case follows default in the source. C# still matches it by value, so reordering
@@ -31,202 +31,202 @@ public static class ManageApplicationDetail
             case "":
                 // The header result is assigned here but never returned. This branch always
                 // returns the page built by ShowPage below.
-                _ar_ar_val = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
+                Header = UltraPage.PageHeader(User, RunOption, BaseDetail.GetList());
 
                 // The page tree is disposed when the using block ends. ShowPage is called inside
                 // the block, so the tree is compiled before disposal.
-                using (AdvObjectItem _ao_item = new AdvObjectItem("Page", ComponentType.HtmlDivision))
+                using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.HtmlDivision))
                 {
-                    _ao_item.Items = new AdvObjectItems();
+                    Page.Items = new AdvObjectItems();
 
                     // Summary Main.
-                    AdvObjectItem _ao_child_child = _ao_item.Items.Add("Summary", ComponentType.Card   , HtmlCardType.Custom);
+                    AdvObjectItem SummaryCard = Page.Items.Add("Summary", ComponentType.Card   , HtmlCardType.Custom);
                     // Every container needs its Items collection assigned before children are
                     // added, because Add is called on that collection.
-                    _ao_child_child.Items = new AdvObjectItems();
-                    _ao_child_child.Class.Append("sp-mx-2");
-                    _ao_child_child.Class.Append("sp-rp-2");
+                    SummaryCard.Items = new AdvObjectItems();
+                    SummaryCard.Class.Append("sp-mx-2");
+                    SummaryCard.Class.Append("sp-rp-2");
 
                     // Card Sub items.
-                    AdvObjectItem _ao_child_main    = _ao_child_child.Items.Add("SummaryWrapper", ComponentType.HtmlDivision, HtmlDivisionType.Layout);
-                    _ao_child_main.Items            = new AdvObjectItems();
+                    AdvObjectItem SummaryWrapper    = SummaryCard.Items.Add("SummaryWrapper", ComponentType.HtmlDivision, HtmlDivisionType.Layout);
+                    SummaryWrapper.Items            = new AdvObjectItems();
 
                     // The left column holds the four read-only summary fields. The right column is
                     // created empty, so new content can be added to it without changing the left
                     // side.
-                    AdvObjectItem _ao_child1_page   = _ao_child_main.Items.Add("SummaryLeft", ComponentType.HtmlDivision, HtmlDivisionType.Layout);
-                    _ao_child1_page.Items           = new AdvObjectItems();
-                    _ao_child1_page.Class.Append("sp-c-6");
+                    AdvObjectItem SummaryLeft   = SummaryWrapper.Items.Add("SummaryLeft", ComponentType.HtmlDivision, HtmlDivisionType.Layout);
+                    SummaryLeft.Items           = new AdvObjectItems();
+                    SummaryLeft.Class.Append("sp-c-6");
 
-                    AdvObjectItem _ao_child2_page   = _ao_child1_page.Items.Add("SummaryPage", ComponentType.Page);
-                    _ao_child2_page.Items           = new AdvObjectItems();
-                    _ao_child2_page.Class.Append("sp-p-flat");
+                    AdvObjectItem SummaryPage   = SummaryLeft.Items.Add("SummaryPage", ComponentType.Page);
+                    SummaryPage.Items           = new AdvObjectItems();
+                    SummaryPage.Class.Append("sp-p-flat");
 
                     // These read from Application.ApplicationInfo, but the edit form reads from
                     // Application directly. A change to how either one is populated can make the
                     // summary and the form disagree.
-                    AdvObjectItem _ao_child3_child  = _ao_child2_page.Items.Add("ApplicationTitle");
-                    _ao_child3_child.Title          = User.Title(Titles.Title);
-                    _ao_child3_child.Value          = Application.ApplicationInfo.ApplicationTitle.Const();
+                    AdvObjectItem TitleField  = SummaryPage.Items.Add("ApplicationTitle");
+                    TitleField.Title          = User.Title(Titles.Title);
+                    TitleField.Value          = Application.ApplicationInfo.ApplicationTitle.Const();
                     // The same ObjectClass value 6 is used on each field, both here and in the
                     // edit form, so the fields render alike. Change it everywhere or nowhere.
-                    _ao_child3_child.AddAttribute(ItemAttribute.ObjectClass, 6);
+                    TitleField.AddAttribute(ItemAttribute.ObjectClass, 6);
 
-                    AdvObjectItem _ao_child4_child  = _ao_child2_page.Items.Add("ApplicationCode");
-                    _ao_child4_child.Title          = User.Title(Titles.Code);
-                    _ao_child4_child.Value          = Application.ApplicationInfo.ApplicationCode.Const();
-                    _ao_child4_child.AddAttribute(ItemAttribute.ObjectClass, 6);
+                    AdvObjectItem CodeField  = SummaryPage.Items.Add("ApplicationCode");
+                    CodeField.Title          = User.Title(Titles.Code);
+                    CodeField.Value          = Application.ApplicationInfo.ApplicationCode.Const();
+                    CodeField.AddAttribute(ItemAttribute.ObjectClass, 6);
 
-                    AdvObjectItem _ao_child5_child  = _ao_child2_page.Items.Add("ApplicationName");
-                    _ao_child5_child.Title          = User.Title(Titles.Name);
-                    _ao_child5_child.Value          = Application.ApplicationInfo.ApplicationName.Const();
-                    _ao_child5_child.AddAttribute(ItemAttribute.ObjectClass, 6);
+                    AdvObjectItem NameField  = SummaryPage.Items.Add("ApplicationName");
+                    NameField.Title          = User.Title(Titles.Name);
+                    NameField.Value          = Application.ApplicationInfo.ApplicationName.Const();
+                    NameField.AddAttribute(ItemAttribute.ObjectClass, 6);
 
-                    AdvObjectItem _ao_child6_child  = _ao_child2_page.Items.Add("ApplicationSlogon");
-                    _ao_child6_child.Title          = User.Title(Titles.Slogan);
-                    _ao_child6_child.Value          = Application.ApplicationInfo.ApplicationSlogon.Const();
-                    _ao_child6_child.AddAttribute(ItemAttribute.ObjectClass, 6);
+                    AdvObjectItem SloganField  = SummaryPage.Items.Add("ApplicationSlogon");
+                    SloganField.Title          = User.Title(Titles.Slogan);
+                    SloganField.Value          = Application.ApplicationInfo.ApplicationSlogon.Const();
+                    SloganField.AddAttribute(ItemAttribute.ObjectClass, 6);
 
-                    AdvObjectItem _ao_child7_page   = _ao_child_main.Items.Add("SummaryRight", ComponentType.HtmlDivision, HtmlDivisionType.Layout);
-                    _ao_child7_page.Items           = new AdvObjectItems();
-                    _ao_child7_page.Class.Append("sp-c-8");
+                    AdvObjectItem SummaryRight   = SummaryWrapper.Items.Add("SummaryRight", ComponentType.HtmlDivision, HtmlDivisionType.Layout);
+                    SummaryRight.Items           = new AdvObjectItems();
+                    SummaryRight.Class.Append("sp-c-8");
 
                     // Each LayoutElementType.NoteLayout block pairs a Title item with a Buttons
                     // container, and the order of the blocks is the order on the page.
-                    AdvObjectItem _ao_child8_items  = _ao_item.Items.Add("ActionLayout", LayoutElementType.NoteLayout);
-                    _ao_child8_items.Items          = new AdvObjectItems();
-                    AdvObjectItem _ao_child9_title  = _ao_child8_items.Items.Add("ActionTitle");
-                    _ao_child9_title.Title          = User.Title(Titles.Action);
-                    _ao_child9_title.Value          = "Application Control".Const();
-                    AdvObjectItem _ao_child10_child = _ao_child8_items.Items.Add("Buttons", ComponentType.Buttons   );
-                    _ao_child10_child.Items         = new AdvObjectItems();
-                    AdvObjectItem _as_child11 = _ao_child10_child.Items.Add("Edit", SystemElementType.LinkIcon);
+                    AdvObjectItem ActionLayout  = Page.Items.Add("ActionLayout", LayoutElementType.NoteLayout);
+                    ActionLayout.Items          = new AdvObjectItems();
+                    AdvObjectItem ActionTitle  = ActionLayout.Items.Add("ActionTitle");
+                    ActionTitle.Title          = User.Title(Titles.Action);
+                    ActionTitle.Value          = "Application Control".Const();
+                    AdvObjectItem ActionButtons = ActionLayout.Items.Add("Buttons", ComponentType.Buttons   );
+                    ActionButtons.Items         = new AdvObjectItems();
+                    AdvObjectItem EditButton = ActionButtons.Items.Add("Edit", SystemElementType.LinkIcon);
                     // This produces BaseUrl + "/edit/", which Code.GetActionType maps back to the
                     // "edit" case above.
-                    _as_child11.Action  = User.CreateUrl(RunOption, ManageApplicationDetail.BaseUrl, "/edit/");
-                    _as_child11.Title   = User.Title(Titles.Edit);
-                    _as_child11.Image   = User.CreateIcon(RunOption, "/object/Edit.png");
+                    EditButton.Action  = User.CreateUrl(RunOption, ManageApplicationDetail.BaseUrl, "/edit/");
+                    EditButton.Title   = User.Title(Titles.Edit);
+                    EditButton.Image   = User.CreateIcon(RunOption, "/object/Edit.png");
                     // Only the Edit button is gated by the Edit access role. The other link
                     // buttons in this tree get no SetAccess call.
-                    _as_child11.SetAccess(User, RunOption, AccessRole.Edit);
+                    EditButton.SetAccess(User, RunOption, AccessRole.Edit);
 
-                    AdvObjectItem _ao_child12_items = _ao_item.Items.Add("BeginLayout", LayoutElementType.NoteLayout);
-                    _ao_child12_items.Items         = new AdvObjectItems();
-                    AdvObjectItem _ao_child13_title = _ao_child12_items.Items.Add("Title");
-                    _ao_child13_title.Title         = User.Title(Titles.DefaultBegin);
-                    _ao_child13_title.Value         = "Application Control".Const();
-                    AdvObjectItem _ao_child14_child = _ao_child12_items.Items.Add("Buttons", ComponentType.Buttons   );
-                    _ao_child14_child.Items         = new AdvObjectItems();
-                    AdvObjectItem _as_child15 = _ao_child14_child.Items.Add("Parameter", SystemElementType.LinkIcon  );
+                    AdvObjectItem BeginLayout = Page.Items.Add("BeginLayout", LayoutElementType.NoteLayout);
+                    BeginLayout.Items         = new AdvObjectItems();
+                    AdvObjectItem BeginTitle = BeginLayout.Items.Add("Title");
+                    BeginTitle.Title         = User.Title(Titles.DefaultBegin);
+                    BeginTitle.Value         = "Application Control".Const();
+                    AdvObjectItem BeginButtons = BeginLayout.Items.Add("Buttons", ComponentType.Buttons   );
+                    BeginButtons.Items         = new AdvObjectItems();
+                    AdvObjectItem ParameterButton = BeginButtons.Items.Add("Parameter", SystemElementType.LinkIcon  );
                     // The settings links are built on Application.DefaultAdminUrl. The later links
                     // use the parent of BaseUrl, so they resolve to siblings such as
                     // "/admin/application/Begin/".
-                    _as_child15.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Parameter/?_source=detail");
-                    _as_child15.Title  = User.Title(Titles.Parameter);
-                    _as_child15.Image  = User.CreateIcon(RunOption, "/object/Parameter.png");
+                    ParameterButton.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Parameter/?_source=detail");
+                    ParameterButton.Title  = User.Title(Titles.Parameter);
+                    ParameterButton.Image  = User.CreateIcon(RunOption, "/object/Parameter.png");
 
-                    AdvObjectItem _as_child16 = _ao_child14_child.Items.Add("Class", SystemElementType.LinkIcon  );
-                    _as_child16.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Class/?_source=detail");
-                    _as_child16.Title  = User.Title(Titles.Class);
-                    _as_child16.Image  = User.CreateIcon(RunOption, "/object/Class.png");
+                    AdvObjectItem ClassButton = BeginButtons.Items.Add("Class", SystemElementType.LinkIcon  );
+                    ClassButton.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Class/?_source=detail");
+                    ClassButton.Title  = User.Title(Titles.Class);
+                    ClassButton.Image  = User.CreateIcon(RunOption, "/object/Class.png");
 
-                    AdvObjectItem _as_child17 = _ao_child14_child.Items.Add("Role", SystemElementType.LinkIcon  );
-                    _as_child17.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Role/?_source=detail");
-                    _as_child17.Title  = User.Title(Titles.Role);
-                    _as_child17.Image  = User.CreateIcon(RunOption, "/object/Role.png");
+                    AdvObjectItem RoleButton = BeginButtons.Items.Add("Role", SystemElementType.LinkIcon  );
+                    RoleButton.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Role/?_source=detail");
+                    RoleButton.Title  = User.Title(Titles.Role);
+                    RoleButton.Image  = User.CreateIcon(RunOption, "/object/Role.png");
 
-                    AdvObjectItem _as_child18 = _ao_child14_child.Items.Add("Permission", SystemElementType.LinkIcon  );
-                    _as_child18.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Permission/?_source=detail");
-                    _as_child18.Title  = User.Title(Titles.Permission);
-                    _as_child18.Image  = User.CreateIcon(RunOption, "/object/Permission.png");
+                    AdvObjectItem PermissionButton = BeginButtons.Items.Add("Permission", SystemElementType.LinkIcon  );
+                    PermissionButton.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Permission/?_source=detail");
+                    PermissionButton.Title  = User.Title(Titles.Permission);
+                    PermissionButton.Image  = User.CreateIcon(RunOption, "/object/Permission.png");
 
-                    AdvObjectItem _as_child19 = _ao_child14_child.Items.Add("Policy", SystemElementType.LinkIcon  );
-                    _as_child19.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Policy/?_source=detail");
-                    _as_child19.Title  = User.Title(Titles.Policy);
-                    _as_child19.Image  = User.CreateIcon(RunOption, "/object/Policy.png");
+                    AdvObjectItem PolicyButton = BeginButtons.Items.Add("Policy", SystemElementType.LinkIcon  );
+                    PolicyButton.Action = User.CreateUrl(RunOption, Application.DefaultAdminUrl, "/Application/Policy/?_source=detail");
+                    PolicyButton.Title  = User.Title(Titles.Policy);
+                    PolicyButton.Image  = User.CreateIcon(RunOption, "/object/Policy.png");
 
-                    AdvObjectItem _ao_child20_items = _ao_item.Items.Add("BaseLayout", LayoutElementType.NoteLayout);
-                    _ao_child20_items.Items         = new AdvObjectItems();
-                    AdvObjectItem _ao_child21_title = _ao_child20_items.Items.Add("Title");
-                    _ao_child21_title.Title         = User.Title(Titles.Base);
-                    _ao_child21_title.Value         = "Base Application".Const();
-                    AdvObjectItem _ao_child22_child = _ao_child20_items.Items.Add("Buttons", ComponentType.Buttons   );
-                    _ao_child22_child.Items         = new AdvObjectItems();
-                    AdvObjectItem _as_child23 = _ao_child22_child.Items.Add("Begin", SystemElementType.LinkIcon  );
+                    AdvObjectItem BaseLayout = Page.Items.Add("BaseLayout", LayoutElementType.NoteLayout);
+                    BaseLayout.Items         = new AdvObjectItems();
+                    AdvObjectItem BaseTitle = BaseLayout.Items.Add("Title");
+                    BaseTitle.Title         = User.Title(Titles.Base);
+                    BaseTitle.Value         = "Base Application".Const();
+                    AdvObjectItem BaseButtons = BaseLayout.Items.Add("Buttons", ComponentType.Buttons   );
+                    BaseButtons.Items         = new AdvObjectItems();
+                    AdvObjectItem BeginButton = BaseButtons.Items.Add("Begin", SystemElementType.LinkIcon  );
                     // The "?_source=detail" query string is added to every link in these groups,
                     // telling the target page where it was opened from.
-                    _as_child23.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Begin/?_source=detail");
-                    _as_child23.Title  = User.Title(Titles.Begin);
-                    _as_child23.Image  = User.CreateIcon(RunOption, "/object/Begin.png");
+                    BeginButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Begin/?_source=detail");
+                    BeginButton.Title  = User.Title(Titles.Begin);
+                    BeginButton.Image  = User.CreateIcon(RunOption, "/object/Begin.png");
 
-                    AdvObjectItem _as_child24 = _ao_child22_child.Items.Add("Start", SystemElementType.LinkIcon  );
-                    _as_child24.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Start/?_source=detail");
-                    _as_child24.Title  = User.Title(Titles.Start);
-                    _as_child24.Image  = User.CreateIcon(RunOption, "/object/Start.png");
+                    AdvObjectItem StartButton = BaseButtons.Items.Add("Start", SystemElementType.LinkIcon  );
+                    StartButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Start/?_source=detail");
+                    StartButton.Title  = User.Title(Titles.Start);
+                    StartButton.Image  = User.CreateIcon(RunOption, "/object/Start.png");
 
-                    AdvObjectItem _as_child25 = _ao_child22_child.Items.Add("Initial", SystemElementType.LinkIcon  );
-                    _as_child25.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Initial/?_source=detail");
-                    _as_child25.Title  = User.Title(Titles.Initial);
-                    _as_child25.Image  = User.CreateIcon(RunOption, "/object/Initial.png");
+                    AdvObjectItem InitialButton = BaseButtons.Items.Add("Initial", SystemElementType.LinkIcon  );
+                    InitialButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Initial/?_source=detail");
+                    InitialButton.Title  = User.Title(Titles.Initial);
+                    InitialButton.Image  = User.CreateIcon(RunOption, "/object/Initial.png");
 
-                    AdvObjectItem _as_child26 = _ao_child22_child.Items.Add("manifest", SystemElementType.LinkIcon  );
-                    _as_child26.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/manifest/?_source=detail");
-                    _as_child26.Title  = User.Title(Titles.Manifest);
-                    _as_child26.Image  = User.CreateIcon(RunOption, "/object/manifest.png");
+                    AdvObjectItem ManifestButton = BaseButtons.Items.Add("manifest", SystemElementType.LinkIcon  );
+                    ManifestButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/manifest/?_source=detail");
+                    ManifestButton.Title  = User.Title(Titles.Manifest);
+                    ManifestButton.Image  = User.CreateIcon(RunOption, "/object/manifest.png");
 
-                    AdvObjectItem _as_child27 = _ao_child22_child.Items.Add("Icon", SystemElementType.LinkIcon  );
-                    _as_child27.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Icon/?_source=detail");
-                    _as_child27.Title  = User.Title(Titles.Icon);
-                    _as_child27.Image  = User.CreateIcon(RunOption, "/object/favicon.png");
+                    AdvObjectItem IconButton = BaseButtons.Items.Add("Icon", SystemElementType.LinkIcon  );
+                    IconButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Icon/?_source=detail");
+                    IconButton.Title  = User.Title(Titles.Icon);
+                    IconButton.Image  = User.CreateIcon(RunOption, "/object/favicon.png");
 
-                    AdvObjectItem _ao_child28_items = _ao_item.Items.Add("ObjectLayout", LayoutElementType.NoteLayout);
-                    _ao_child28_items.Items         = new AdvObjectItems();
-                    AdvObjectItem _ao_child29_title = _ao_child28_items.Items.Add("Title");
-                    _ao_child29_title.Title         = User.Title(Titles.Reports);
-                    _ao_child29_title.Value         = "Reports".Const();
-                    AdvObjectItem _ao_child30_child = _ao_child28_items.Items.Add("Buttons", ComponentType.Buttons   );
-                    _ao_child30_child.Items         = new AdvObjectItems();
-                    AdvObjectItem _as_child31 = _ao_child30_child.Items.Add("object", SystemElementType.LinkIcon  );
-                    _as_child31.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/object/?_source=detail");
-                    _as_child31.Title  = User.Title(Titles.Object);
-                    _as_child31.Image  = User.CreateIcon(RunOption, "/object/object.png");
+                    AdvObjectItem ObjectLayout = Page.Items.Add("ObjectLayout", LayoutElementType.NoteLayout);
+                    ObjectLayout.Items         = new AdvObjectItems();
+                    AdvObjectItem ObjectTitle = ObjectLayout.Items.Add("Title");
+                    ObjectTitle.Title         = User.Title(Titles.Reports);
+                    ObjectTitle.Value         = "Reports".Const();
+                    AdvObjectItem ObjectButtons = ObjectLayout.Items.Add("Buttons", ComponentType.Buttons   );
+                    ObjectButtons.Items         = new AdvObjectItems();
+                    AdvObjectItem ObjectButton = ObjectButtons.Items.Add("object", SystemElementType.LinkIcon  );
+                    ObjectButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/object/?_source=detail");
+                    ObjectButton.Title  = User.Title(Titles.Object);
+                    ObjectButton.Image  = User.CreateIcon(RunOption, "/object/object.png");
 
-                    AdvObjectItem _as_child32 = _ao_child30_child.Items.Add("setting", SystemElementType.LinkIcon  );
-                    _as_child32.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/setting/?_source=detail");
-                    _as_child32.Title  = User.Title(Titles.Setting);
-                    _as_child32.Image  = User.CreateIcon(RunOption, "/object/setting.png");
+                    AdvObjectItem SettingButton = ObjectButtons.Items.Add("setting", SystemElementType.LinkIcon  );
+                    SettingButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/setting/?_source=detail");
+                    SettingButton.Title  = User.Title(Titles.Setting);
+                    SettingButton.Image  = User.CreateIcon(RunOption, "/object/setting.png");
 
-                    AdvObjectItem _as_child33 = _ao_child30_child.Items.Add("Logs", SystemElementType.LinkIcon  );
-                    _as_child33.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Logs/?_source=detail");
-                    _as_child33.Title  = User.Title(Titles.Logs);
-                    _as_child33.Image  = User.CreateIcon(RunOption, "/object/Logs.png");
+                    AdvObjectItem LogsButton = ObjectButtons.Items.Add("Logs", SystemElementType.LinkIcon  );
+                    LogsButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/Logs/?_source=detail");
+                    LogsButton.Title  = User.Title(Titles.Logs);
+                    LogsButton.Image  = User.CreateIcon(RunOption, "/object/Logs.png");
 
                     // The name "ObjectLayout" is used for two groups here. If lookups by name are
                     // ever needed, give them distinct names first.
-                    AdvObjectItem _ao_child34_items = _ao_item.Items.Add("ObjectLayout", LayoutElementType.NoteLayout);
-                    _ao_child34_items.Items         = new AdvObjectItems();
-                    AdvObjectItem _ao_child35_title = _ao_child34_items.Items.Add("Title");
-                    _ao_child35_title.Title         = User.Title(Titles.Export);
-                    _ao_child35_title.Value         = "Export".Const();
-                    AdvObjectItem _ao_child36_child = _ao_child34_items.Items.Add("Buttons", ComponentType.Buttons   );
-                    _ao_child36_child.Items         = new AdvObjectItems();
-                    AdvObjectItem _as_child37 = _ao_child36_child.Items.Add("export", SystemElementType.LinkIcon  );
-                    _as_child37.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/export/?_source=detail");
-                    _as_child37.Title  = User.Title(Titles.Export);
-                    _as_child37.Image  = User.CreateIcon(RunOption, "/object/export.png");
+                    AdvObjectItem ExportLayout = Page.Items.Add("ObjectLayout", LayoutElementType.NoteLayout);
+                    ExportLayout.Items         = new AdvObjectItems();
+                    AdvObjectItem ExportTitle = ExportLayout.Items.Add("Title");
+                    ExportTitle.Title         = User.Title(Titles.Export);
+                    ExportTitle.Value         = "Export".Const();
+                    AdvObjectItem ExportButtons = ExportLayout.Items.Add("Buttons", ComponentType.Buttons   );
+                    ExportButtons.Items         = new AdvObjectItems();
+                    AdvObjectItem ExportButton = ExportButtons.Items.Add("export", SystemElementType.LinkIcon  );
+                    ExportButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl), "/export/?_source=detail");
+                    ExportButton.Title  = User.Title(Titles.Export);
+                    ExportButton.Image  = User.CreateIcon(RunOption, "/object/export.png");
 
                     // The Back link points to the parent of BaseUrl, so it leaves the detail area
                     // and does not reload this page.
-                    using (AdvObjectItem _ao_page_links = new AdvObjectItem("PageLinks", ComponentType.Toolbar   ))
+                    using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Toolbar   ))
                     {
-                        _ao_page_links.Items        = new AdvObjectItems();
-                        AdvObjectItem _ao_child38_child = _ao_page_links.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
-                        _ao_child38_child.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl));
-                        _ao_child38_child.Title  = User.Title(Titles.Back);
-                        _ao_child38_child.Image  = User.CreateIcon(RunOption, "/object/back.png");
+                        PageLinks.Items        = new AdvObjectItems();
+                        AdvObjectItem BackButton = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
+                        BackButton.Action = User.CreateUrl(RunOption, UltraUrl.ParentUrl(ManageApplicationDetail.BaseUrl));
+                        BackButton.Title  = User.Title(Titles.Back);
+                        BackButton.Image  = User.CreateIcon(RunOption, "/object/back.png");
                         // Compile runs while both using blocks are still open. Moving this return
                         // below either block would compile items that are already disposed.
-                        return UltraPage.ShowPage(User, RunOption, ManageApplicationDetail.BaseUrl, User.Title(Titles.Detail, Titles.Application), ElementCompiler.Compile(User, RunOption, _ao_item, RunOption.DrawOption, BaseDetail.GetList()), "Program", "", "", _ao_page_links, BaseDetail);
+                        return UltraPage.ShowPage(User, RunOption, ManageApplicationDetail.BaseUrl, User.Title(Titles.Detail, Titles.Application), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "Program", "", "", PageLinks, BaseDetail);
                     }
                 }
         }
@@ -243,42 +243,42 @@ public static class ManageApplicationDetail
     /// </summary>
     private static ActionResult Edit(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        using (AdvObjectItem _ao_form = new AdvObjectItem("Form", ComponentType.Form   ))
+        using (AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.Form   ))
         {
-            _ao_form.Items       = new AdvObjectItems();
-            _ao_form.Action      = User.CreateUrl(RunOption, BaseUrl);
-            _ao_form.Class.Append(PlatformClass.Ajax);
-            AdvObjectItem _ao_child  = _ao_form.Items.Add("ApplicationId"      , ComponentType.Hidden           );
-            _ao_child.Value = new ActionResult(Application.ApplicationInfo.ApplicationId.ToString());
+            Form.Items       = new AdvObjectItems();
+            Form.Action      = User.CreateUrl(RunOption, BaseUrl);
+            Form.Class.Append(PlatformClass.Ajax);
+            AdvObjectItem IdField  = Form.Items.Add("ApplicationId"      , ComponentType.Hidden           );
+            IdField.Value = new ActionResult(Application.ApplicationInfo.ApplicationId.ToString());
             // Code, name and title are prefilled here, and Save requires all three together with
             // ApplicationId. If one is dropped from this form, the save is always rejected.
-            AdvObjectItem _ao_child1 = _ao_form.Items.Add("ApplicationCode"   , ComponentType.TextBox); _ao_child1.Title = User.Title(Titles.Code); _ao_child1.Value = Application.ApplicationCode.Const(); _ao_child1.AddAttribute(ItemAttribute.ObjectClass, 6);
-            AdvObjectItem _ao_child2 = _ao_form.Items.Add("ApplicationName"   , ComponentType.TextBox); _ao_child2.Title = User.Title(Titles.Name); _ao_child2.Value = Application.ApplicationName.Const(); _ao_child2.AddAttribute(ItemAttribute.ObjectClass, 6);
-            AdvObjectItem _ao_child3 = _ao_form.Items.Add("ApplicationTitle"  , ComponentType.TextBox); _ao_child3.Title = User.Title(Titles.Title); _ao_child3.Value = Application.ApplicationTitle.Const(); _ao_child3.AddAttribute(ItemAttribute.ObjectClass, 6);
-            AdvObjectItem _ao_child4 = _ao_form.Items.Add("ApplicationVersion", ComponentType.TextBox); _ao_child4.Title = User.Title(Titles.Version ); _ao_child4.Value = Application.ApplicationVersion.Const(); _ao_child4.AddAttribute(ItemAttribute.ObjectClass, 6);
+            AdvObjectItem CodeField = Form.Items.Add("ApplicationCode"   , ComponentType.TextBox); CodeField.Title = User.Title(Titles.Code); CodeField.Value = Application.ApplicationCode.Const(); CodeField.AddAttribute(ItemAttribute.ObjectClass, 6);
+            AdvObjectItem NameField = Form.Items.Add("ApplicationName"   , ComponentType.TextBox); NameField.Title = User.Title(Titles.Name); NameField.Value = Application.ApplicationName.Const(); NameField.AddAttribute(ItemAttribute.ObjectClass, 6);
+            AdvObjectItem TitleField = Form.Items.Add("ApplicationTitle"  , ComponentType.TextBox); TitleField.Title = User.Title(Titles.Title); TitleField.Value = Application.ApplicationTitle.Const(); TitleField.AddAttribute(ItemAttribute.ObjectClass, 6);
+            AdvObjectItem VersionField = Form.Items.Add("ApplicationVersion", ComponentType.TextBox); VersionField.Title = User.Title(Titles.Version ); VersionField.Value = Application.ApplicationVersion.Const(); VersionField.AddAttribute(ItemAttribute.ObjectClass, 6);
             // The version and slogan fields are posted but not checked by Save, so either can come
             // back empty.
-            AdvObjectItem _ao_child5 = _ao_form.Items.Add("ApplicationSlogon" , ComponentType.TextBox); _ao_child5.Title = User.Title(Titles.Slogan); _ao_child5.Value = Application.ApplicationSlogon.Const();
-            AdvObjectItem _ao_child6 = _ao_form.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form   );
-            _ao_child6.Action = "/save/".Const();
-            _ao_child6.Title  = User.Title(Titles.Submit);
-            _ao_child6.Class.Append(PlatformClass.Primary);
-            _ao_child6.Class.Append(PlatformClass.PullRight);
+            AdvObjectItem SloganField = Form.Items.Add("ApplicationSlogon" , ComponentType.TextBox); SloganField.Title = User.Title(Titles.Slogan); SloganField.Value = Application.ApplicationSlogon.Const();
+            AdvObjectItem Item = Form.Items.Add("Save", ComponentType.Button, HtmlButtonType.Form   );
+            Item.Action = "/save/".Const();
+            Item.Title  = User.Title(Titles.Submit);
+            Item.Class.Append(PlatformClass.Primary);
+            Item.Class.Append(PlatformClass.PullRight);
             // The prompt attribute and the ObjectArray "divMessage" link the button to the
             // divMessage element added next. The Ajax reply is shown there, so both names must
             // match.
-            _ao_child6.AddAttribute(ItemAttribute.ObjectPrompt, Ultra_Type.Run);
-            _ao_child6.AddAttribute(ItemAttribute.ObjectArray, "divMessage");
-            _ao_child6 = _ao_form.Items.Add("divMessage", ComponentType.Division);
-            using (AdvObjectItem _ao_page_link = new AdvObjectItem("PageLinks", ComponentType.Toolbar   ))
+            Item.AddAttribute(ItemAttribute.ObjectPrompt, Ultra_Type.Run);
+            Item.AddAttribute(ItemAttribute.ObjectArray, "divMessage");
+            Item = Form.Items.Add("divMessage", ComponentType.Division);
+            using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks", ComponentType.Toolbar   ))
             {
-                _ao_page_link.Items = new AdvObjectItems();
-                _ao_child6          = _ao_page_link.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
+                PageLinks.Items = new AdvObjectItems();
+                Item          = PageLinks.Items.Add("Back", ComponentType.Button, HtmlButtonType.Ultra);
                 // On this page Back returns to the summary at BaseUrl, not to the parent URL.
-                _ao_child6.Action   = User.CreateUrl(RunOption, BaseUrl);
-                _ao_child6.Title    = User.Title(Titles.Back);
-                _ao_child6.Image    = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Edit, Titles.Application), ElementCompiler.Compile(User, RunOption, _ao_form, RunOption.DrawOption, BaseDetail.GetList()), "Application", "", "", _ao_page_link, BaseDetail);
+                Item.Action   = User.CreateUrl(RunOption, BaseUrl);
+                Item.Title    = User.Title(Titles.Back);
+                Item.Image    = User.CreateIcon(RunOption, "/object/back.png");
+                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Edit, Titles.Application), ElementCompiler.Compile(User, RunOption, Form, RunOption.DrawOption, BaseDetail.GetList()), "Application", "", "", PageLinks, BaseDetail);
             }
         }
     }
@@ -291,16 +291,16 @@ public static class ManageApplicationDetail
     {
         // A missing required field stops here before anything is written. The warning adds the
         // checker's note to the message text.
-        if (!Application.CheckParam(BaseDetail.GetList(), new string[] { "ApplicationId", "ApplicationCode", "ApplicationName", "ApplicationTitle" }, out ActionMessage _am_error))
-            return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorNotEnoughParam) + _am_error.Note.ToString(), "");
+        if (!Application.CheckParam(BaseDetail.GetList(), new string[] { "ApplicationId", "ApplicationCode", "ApplicationName", "ApplicationTitle" }, out ActionMessage CheckMessage))
+            return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorNotEnoughParam) + CheckMessage.Note.ToString(), "");
 
-        SqlResult _sr_result = ApplicationHandler.Save(User, RunOption, new ApplicationInfo(BaseDetail.GetList()));
+        SqlResult SaveResult = ApplicationHandler.Save(User, RunOption, new ApplicationInfo(BaseDetail.GetList()));
 
         // Only ResultType.Successful counts as success. Any other result is sent to the error notice
         // together with the SQL result.
-        if (_sr_result.ResultType == ResultType.Successful)
+        if (SaveResult.ResultType == ResultType.Successful)
             return JavaScript.ShowNotice(User, LogType.Normal, Titles.Result, Messages.SuccessSave, "", "");
 
-        return JavaScript.ShowNotice(User, RunOption, LogType.Error, Titles.Error, _sr_result);
+        return JavaScript.ShowNotice(User, RunOption, LogType.Error, Titles.Error, SaveResult);
     }
 }
