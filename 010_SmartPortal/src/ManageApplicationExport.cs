@@ -29,40 +29,40 @@ public static class ManageApplicationExport
 
     internal static ActionResult Show(AdvUser  User, RunOption RunOption, Parameters BaseDetail)
     {
-        using (AdvObjectItem _ao_item = new AdvObjectItem("Page", ComponentType.Division))
+        using (AdvObjectItem Page = new AdvObjectItem("Page", ComponentType.Division))
         {
-            _ao_item.Items = new AdvObjectItems();
+            Page.Items = new AdvObjectItems();
 
-            AdvObjectItem _ao_child        = _ao_item.Items.Add("Form"       , ComponentType.Form);
-            _ao_child.Items                = new AdvObjectItems();
-            _ao_child.Action               = User.CreateUrl(RunOption, BaseUrl);
-            _ao_child.Class.Append(PlatformClass.Ajax);
-            AdvObjectItem _ao_child1       = _ao_child.Items.Add("Application", ComponentType.Button, HtmlButtonType.Form);
-            _ao_child1.Title               = User.Title(Titles.Application);
-            _ao_child1.Action              = "/Application/".Const();
-            _ao_child1.Class.Append(PlatformClass.PullRight);
+            AdvObjectItem Item        = Page.Items.Add("Form"       , ComponentType.Form);
+            Item.Items                = new AdvObjectItems();
+            Item.Action               = User.CreateUrl(RunOption, BaseUrl);
+            Item.Class.Append(PlatformClass.Ajax);
+            AdvObjectItem ApplicationButton       = Item.Items.Add("Application", ComponentType.Button, HtmlButtonType.Form);
+            ApplicationButton.Title               = User.Title(Titles.Application);
+            ApplicationButton.Action              = "/Application/".Const();
+            ApplicationButton.Class.Append(PlatformClass.PullRight);
             // Both buttons write their reply into the "Message" element added below. That name
             // must stay the same in all three places.
-            _ao_child1.AddAttribute(ItemAttribute.ObjectPrompt , Ultra_Type.InPage  );
-            _ao_child1.AddAttribute(ItemAttribute.ObjectArray  , "Message"      );
+            ApplicationButton.AddAttribute(ItemAttribute.ObjectPrompt , Ultra_Type.InPage  );
+            ApplicationButton.AddAttribute(ItemAttribute.ObjectArray  , "Message"      );
 
-            AdvObjectItem _ao_child2       = _ao_child.Items.Add("All"          , ComponentType.Button, HtmlButtonType.Form);
-            _ao_child2.Title               = User.Title(Titles.All);
-            _ao_child2.Action              = "/All/".Const();
-            _ao_child2.Class.Append(PlatformClass.PullRight);
-            _ao_child2.AddAttribute(ItemAttribute.ObjectPrompt , Ultra_Type.InPage  );
-            _ao_child2.AddAttribute(ItemAttribute.ObjectArray  , "Message"      );
+            AdvObjectItem AllButton       = Item.Items.Add("All"          , ComponentType.Button, HtmlButtonType.Form);
+            AllButton.Title               = User.Title(Titles.All);
+            AllButton.Action              = "/All/".Const();
+            AllButton.Class.Append(PlatformClass.PullRight);
+            AllButton.AddAttribute(ItemAttribute.ObjectPrompt , Ultra_Type.InPage  );
+            AllButton.AddAttribute(ItemAttribute.ObjectArray  , "Message"      );
 
-            _ao_child = _ao_child.Items.Add("Message"      , ComponentType.Division);
+            Item = Item.Items.Add("Message"      , ComponentType.Division);
 
-            using (AdvObjectItem _ao_page_links = new AdvObjectItem("PageLinks" , ComponentType.Toolbar))
+            using (AdvObjectItem PageLinks = new AdvObjectItem("PageLinks" , ComponentType.Toolbar))
             {
-                _ao_page_links.Items = new AdvObjectItems();
-                _ao_child            = _ao_page_links.Items.Add("Back"        , ComponentType.Button        );
-                _ao_child.Action     = User.CreateUrl(RunOption, ManageApplicationExport.BaseUrl);
-                _ao_child.Title      = User.Title(Titles.Back);
-                _ao_child.Image      = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Begin), ElementCompiler.Compile(User, RunOption, _ao_item, RunOption.DrawOption, BaseDetail.GetList()), "Backup", "", "", _ao_page_links, BaseDetail);
+                PageLinks.Items = new AdvObjectItems();
+                Item            = PageLinks.Items.Add("Back"        , ComponentType.Button        );
+                Item.Action     = User.CreateUrl(RunOption, ManageApplicationExport.BaseUrl);
+                Item.Title      = User.Title(Titles.Back);
+                Item.Image      = User.CreateIcon(RunOption, "/object/back.png");
+                return UltraPage.ShowPage(User, RunOption, BaseUrl, User.Title(Titles.Begin), ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, BaseDetail.GetList()), "Backup", "", "", PageLinks, BaseDetail);
             }
         }
     }
@@ -90,31 +90,31 @@ public static class ManageApplicationExport
 
         if (xObjects.IsNotNull() && xJson.IsNotNull())
         {
-            JsonItem _ji_item = xJson.Add("Objects", "");
+            JsonItem ObjectsItem = xJson.Add("Objects", "");
             // The entry is created with an empty value. Its type is then set and its items filled
             // from the object JSON array.
-            _ji_item.Type    = DataType.Array;
+            ObjectsItem.Type    = DataType.Array;
 
-            Json? xJsonObjects = xObjects.ToJson(User, RunOption, out ActionMessage _am_error);
+            Json? xJsonObjects = xObjects.ToJson(User, RunOption, out ActionMessage ObjectsMessage);
 
             if (xJsonObjects.IsNotNull())
             {
-                _ji_item.Items = xJsonObjects.ToArray();
+                ObjectsItem.Items = xJsonObjects.ToArray();
             }
             else
-                return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.Unknown, "ExportProgramMenu", _am_error.Note.ToString(), "");
+                return Application.ShowProlog(User, RunOption, LogType.Warning, ResultType.Unknown, "ExportProgramMenu", ObjectsMessage.Note.ToString(), "");
         }
 
         if (xJson.IsNotNull())
         {
-            // The date text comes from AdvDate with calendar type 3 and the given pattern. Exports
+            // The date text comes from AdvDate with the Persian calendar and the given pattern. Exports
             // that produce the same text on one day use the same name, and the file written later
             // lands on the earlier one's path.
             string xfile = "Application" + AdvDate.ToString(User, RunOption, CalendarType.Persian, DateTime.Now, "yyyy-MM-dd") + ".json";
             string xpath = "/Files/Backup/";
 
             // The save result is not checked. The link is shown even if writing the file failed.
-            AdvResult _ar_result = Application.Files.SaveFile(User, RunOption, new ActionResult(xJson!.ToString()), xpath + xfile, true, false, true, false);
+            AdvResult SaveResult = Application.Files.SaveFile(User, RunOption, new ActionResult(xJson!.ToString()), xpath + xfile, true, false, true, false);
 
             return PortalPage.ShowLink(User, RunOption, xpath + xfile, Titles.Business, ManageApplicationExport.BaseUrl, ManageApplicationExport.BaseUrl, BaseDetail);
         }
