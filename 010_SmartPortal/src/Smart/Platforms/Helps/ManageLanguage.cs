@@ -99,10 +99,10 @@ namespace Smart.Platforms.Helps
                 _Message.AddAttribute(ItemAttribute.CommandType, Ultra_Type.DoCommand);
 
 
-                using (var _Obj2 = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
+                using (var _OLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
                 {
-                    _Obj2.Items = new AdvObjectItems();
-                    var _OBack = _Obj2.Items.Add("Back", ComponentType.LinkButton);
+                    _OLinks.Items = new AdvObjectItems();
+                    var _OBack = _OLinks.Items.Add("Back", ComponentType.LinkButton);
                     _OBack.Title = new AdvObjectPart(User.Title(Titles.Back));
                     if (string.Equals(BaseDetail.Get("_Source"), "platform", System.StringComparison.OrdinalIgnoreCase))
                     {
@@ -115,7 +115,7 @@ namespace Smart.Platforms.Helps
                     _OBack.Image = User.CreateIcon(RunOption, "/object/back.png");
                     return UltraPage.ShowPage(User, RunOption, BaseUrl
                         , User.Title(Titles.Language), ElementCompiler.Compile(User, RunOption, _Obj, RunOption.DrawOption, null, BaseDetail.GetList())
-                        , "Language", "", "", _Obj2, BaseDetail);
+                        , "Language", "", "", _OLinks, BaseDetail);
                 }
             }
         }
@@ -144,14 +144,14 @@ namespace Smart.Platforms.Helps
                 var _OMessage = _Obj.Items.Add("DivMessage", ComponentType.Page);
                 _OMessage.AddAttribute(ItemAttribute.Type, HtmlDivisionType.Message.ToString());
 
-                using (var _Obj2 = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
+                using (var _OLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
                 {
-                    _Obj2.Items = new AdvObjectItems();
-                    var _OBack = _Obj2.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Button);
+                    _OLinks.Items = new AdvObjectItems();
+                    var _OBack = _OLinks.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Button);
                     _OBack.Action = User.CreateUrl(RunOption, BaseUrl);
                     _OBack.Title = new AdvObjectPart(User.Title(Titles.Back));
                     _OBack.Image = User.CreateIcon(RunOption, "/object/back.png");
-                    return UltraPage.ShowPage(User, RunOption, "/admin/language/insert/", User.Title(Titles.NewLanguage), ElementCompiler.Compile(User, RunOption, _Obj, RunOption.DrawOption, BaseDetail.GetList()), "Language", "", "", _Obj2, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, "/admin/language/insert/", User.Title(Titles.NewLanguage), ElementCompiler.Compile(User, RunOption, _Obj, RunOption.DrawOption, BaseDetail.GetList()), "Language", "", "", _OLinks, BaseDetail);
                 }
             }
         }
@@ -179,15 +179,15 @@ namespace Smart.Platforms.Helps
                 _OSave.AddAttribute(ItemAttribute.MessageBoard, "DivMessage");
                 var _OMessage = _Obj.Items.Add("DivMessage", ComponentType.Page);
 
-                using (var _Obj2 = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
+                using (var _OLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
                 {
-                    _Obj2.Items = new AdvObjectItems();
-                    var _OBack = _Obj2.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Button);
+                    _OLinks.Items = new AdvObjectItems();
+                    var _OBack = _OLinks.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Button);
                     _OBack.Action = User.CreateUrl(RunOption, BaseUrl);
                     _OBack.Title = new AdvObjectPart(User.Title(Titles.Back));
                     _OBack.Image = User.CreateIcon(RunOption, "/object/back.png");
 
-                    return UltraPage.ShowPage(User, RunOption, "/admin/language/delete/", User.Title(Titles.NewLanguage), ElementCompiler.Compile(User, RunOption, _Obj, RunOption.DrawOption, BaseDetail.GetList()), "Language", "", "", _Obj2, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, "/admin/language/delete/", User.Title(Titles.NewLanguage), ElementCompiler.Compile(User, RunOption, _Obj, RunOption.DrawOption, BaseDetail.GetList()), "Language", "", "", _OLinks, BaseDetail);
                 }
             }
         }

@@ -52,14 +52,14 @@ namespace Smart.Platforms.Helps
             {
                 _Obj.Items = new AdvObjectItems();
 
-                using (var _Obj2 = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
+                using (var _OLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
                 {
-                    _Obj2.Items = new AdvObjectItems();
-                    var _OBack = _Obj2.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Button);
+                    _OLinks.Items = new AdvObjectItems();
+                    var _OBack = _OLinks.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Button);
                     _OBack.Action = User.CreateUrl(RunOption, "/admin/application/");
                     _OBack.Title = new AdvObjectPart(User.Title(Titles.Back));
                     _OBack.Image = User.CreateIcon(RunOption, "/object/back.png");
-                    return UltraPage.ShowPage(User, RunOption, "/admin/help/", User.Title(Titles.Help), ElementCompiler.Compile(User, RunOption, _Obj, RunOption.DrawOption, BaseDetail.GetList()), "ShowHelp", "", "", _Obj2, BaseDetail);
+                    return UltraPage.ShowPage(User, RunOption, "/admin/help/", User.Title(Titles.Help), ElementCompiler.Compile(User, RunOption, _Obj, RunOption.DrawOption, BaseDetail.GetList()), "ShowHelp", "", "", _OLinks, BaseDetail);
                 }
             }
             #endregion
@@ -95,20 +95,20 @@ namespace Smart.Platforms.Helps
 
                             while (_Data.Read())
                             {
-                                var _O1 = _Div.Add(_Obj.Id.ToString(), "div");
-                                _O1.Class.Append("sp-help-title");
-                                var _O1_1 = _O1.Add(_Obj.Id.ToString(), "h2");
-                                _O1_1.InnerHtml.Append(_Data["HelpTitle"].ToString());
-                                var _O1_2 = _Div.Add(_Obj.Id.ToString(), "div");
-                                _O1_2.Class.Append("sp-help-text");
-                                _O1_2.InnerHtml.Append(_Data["HelpNote"].ToString());
+                                var _OTitle = _Div.Add(_Obj.Id.ToString(), "div");
+                                _OTitle.Class.Append("sp-help-title");
+                                var _OHeading = _OTitle.Add(_Obj.Id.ToString(), "h2");
+                                _OHeading.InnerHtml.Append(_Data["HelpTitle"].ToString());
+                                var _OText = _Div.Add(_Obj.Id.ToString(), "div");
+                                _OText.Class.Append("sp-help-text");
+                                _OText.InnerHtml.Append(_Data["HelpNote"].ToString());
                             }
 
-                            using (var _Obj2 = new AdvObjectItem("Page", ComponentType.Division))
+                            using (var _OPage = new AdvObjectItem("Page", ComponentType.Division))
                             {
-                                _Obj2.Items = new AdvObjectItems();
-                                _Obj2.Value = new ActionResult(_Div.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
-                                return ElementCompiler.Compile(User, RunOption, _Obj2, RunOption.DrawOption, BaseDetail.GetList());
+                                _OPage.Items = new AdvObjectItems();
+                                _OPage.Value = new ActionResult(_Div.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
+                                return ElementCompiler.Compile(User, RunOption, _OPage, RunOption.DrawOption, BaseDetail.GetList());
                             }
                         }
                     }
@@ -148,20 +148,20 @@ namespace Smart.Platforms.Helps
 
                             while (_Data.Read())
                             {
-                                var _O1 = _Div.Add(_Obj.Id.ToString(), "div");
-                                _O1.Class.Append("sp-boarding-title");
-                                var _O1_1 = _O1.Add(_Obj.Id.ToString(), "h2");
-                                _O1_1.InnerHtml.Append(_Data["HelpTitle"].ToString());
-                                var _O1_2 = _Div.Add(_Obj.Id.ToString(), "div");
-                                _O1_2.Class.Append("sp-boarding-text");
-                                _O1_2.InnerHtml.Append(_Data["HelpNote"].ToString());
+                                var _OTitle = _Div.Add(_Obj.Id.ToString(), "div");
+                                _OTitle.Class.Append("sp-boarding-title");
+                                var _OHeading = _OTitle.Add(_Obj.Id.ToString(), "h2");
+                                _OHeading.InnerHtml.Append(_Data["HelpTitle"].ToString());
+                                var _OText = _Div.Add(_Obj.Id.ToString(), "div");
+                                _OText.Class.Append("sp-boarding-text");
+                                _OText.InnerHtml.Append(_Data["HelpNote"].ToString());
                             }
 
-                            using (var _Obj2 = new AdvObjectItem("Page", ComponentType.Division))
+                            using (var _OPage = new AdvObjectItem("Page", ComponentType.Division))
                             {
-                                _Obj2.Items = new AdvObjectItems();
-                                _Obj2.Value = new ActionResult(_Div.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
-                                return ElementCompiler.Compile(User, RunOption, _Obj2, RunOption.DrawOption, BaseDetail.GetList());
+                                _OPage.Items = new AdvObjectItems();
+                                _OPage.Value = new ActionResult(_Div.Draw(User, RunOption, RunOption.DrawOption, null, BaseDetail.GetList()));
+                                return ElementCompiler.Compile(User, RunOption, _OPage, RunOption.DrawOption, BaseDetail.GetList());
                             }
                         }
                     }
@@ -183,20 +183,20 @@ namespace Smart.Platforms.Helps
                         {
                             var _Item = _Obj.Items.Add("div", ComponentType.Page);
                             _Item.Items = new AdvObjectItems();
-                            var _Item0 = _Item.Items.Add("h3", ComponentType.TextBox);
-                            _Item0.Value = new ActionResult(_Data["ObjectTitle"]?.ToString() + "--" + _Data["HelpTitle"]?.ToString());
-                            var _Item1 = _Item.Items.Add("h3", ComponentType.TextBox);
-                            _Item1.Value = new ActionResult(_Data["HelpNote"].ToString());
+                            var _ItemTitle = _Item.Items.Add("h3", ComponentType.TextBox);
+                            _ItemTitle.Value = new ActionResult(_Data["ObjectTitle"]?.ToString() + "--" + _Data["HelpTitle"]?.ToString());
+                            var _ItemNote = _Item.Items.Add("h3", ComponentType.TextBox);
+                            _ItemNote.Value = new ActionResult(_Data["HelpNote"].ToString());
                         }
                     }
                     else
                     {
                         var _Item = _Obj.Items.Add("div", ComponentType.Page);
                         _Item.Items = new AdvObjectItems();
-                        var _Item0 = _Item.Items.Add("h3", ComponentType.TextBox);
-                        _Item0.Value = new ActionResult(User.Title(Titles.NotFound));
-                        var _Item1 = _Item.Items.Add("h3", ComponentType.TextBox);
-                        _Item1.Value = new ActionResult(User.Message(Messages.NoItemFond));
+                        var _ItemTitle = _Item.Items.Add("h3", ComponentType.TextBox);
+                        _ItemTitle.Value = new ActionResult(User.Title(Titles.NotFound));
+                        var _ItemNote = _Item.Items.Add("h3", ComponentType.TextBox);
+                        _ItemNote.Value = new ActionResult(User.Message(Messages.NoItemFond));
                     }
 
                     return ElementCompiler.Compile(User, RunOption, _Obj, RunOption.DrawOption, BaseDetail.GetList());
@@ -216,14 +216,14 @@ namespace Smart.Platforms.Helps
                 _Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/tips" + BaseDetail["TipName"].ToString(), ActionCache.NoCache, out var _);
             }
             _Result = ShortCodes.Compile(User, RunOption, _Result, null, BaseDetail.GetList(), 0, false);
-            using (var _Obj2 = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
+            using (var _OLinks = new AdvObjectItem("PageLinks", ComponentType.PageLinks))
             {
-                _Obj2.Items = new AdvObjectItems();
-                var _OBack = _Obj2.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Button);
+                _OLinks.Items = new AdvObjectItems();
+                var _OBack = _OLinks.Items.Add("Back", ComponentType.LinkButton, HtmlButtonType.Button);
                 _OBack.Action = User.CreateUrl(RunOption, "/admin/application/");
                 _OBack.Title = new AdvObjectPart(User.Title(Titles.Back));
                 _OBack.Image = User.CreateIcon(RunOption, "/object/back.png");
-                return UltraPage.ShowPage(User, RunOption, Application.DefaultPlatformUrl + "/tips/", User.Title(Titles.Tip), _Result, "tips", "", "", _Obj2, BaseDetail);
+                return UltraPage.ShowPage(User, RunOption, Application.DefaultPlatformUrl + "/tips/", User.Title(Titles.Tip), _Result, "tips", "", "", _OLinks, BaseDetail);
             }
         }
         private static ActionResult Boarding(AdvUser User, RunOption RunOption, Parameters BaseDetail)
