@@ -104,7 +104,7 @@ public class BusinessProgramStudioTests
     [Fact]
     public async Task TheStudioSavesTheTypesOffersAnAppTypesStructuresAndAnAppObjectOpens()
     {
-        // The web services and the web app are on (as their jobs' tests turn them on, once).
+        // The web services and the web app are on (as WebAppJobsTests turns them on, once).
         _ = new WebAppJobsTests(Portal);
         Assert.Contains("SavedSuccessful", await Post("/admin/studio/setting/type/wizard/"));
         string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='AppPage' and Deleted=0").ToString();
