@@ -10,16 +10,16 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Businesses, programs, the platform console, reports, the studio, web app objects and dashboards
-/// (jobs 16-25, 43-45, 58-60) where a slip stopped the job: each through the page that runs it, as
+/// Businesses, programs, the platform console, reports, the studio, web app objects and dashboards:
+/// each through the page that runs it, as
 /// the administrator (Portal.Client) or a visitor with a client of his own.
 /// </summary>
 [Collection("Portal")]
-public class BusinessProgramStudioSlipsTests
+public class BusinessProgramStudioTests
 {
     private readonly PortalHost Portal;
 
-    public BusinessProgramStudioSlipsTests(PortalHost Portal)
+    public BusinessProgramStudioTests(PortalHost Portal)
     {
         this.Portal = Portal;
     }
@@ -104,7 +104,7 @@ public class BusinessProgramStudioSlipsTests
     [Fact]
     public async Task TheStudioSavesTheTypesOffersAnAppTypesStructuresAndAnAppObjectOpens()
     {
-        // The web services and the web app are on (as their jobs' tests turn them on, once).
+        // The web services and the web app are on (as WebAppJobsTests turns them on, once).
         _ = new WebAppJobsTests(Portal);
         Assert.Contains("SavedSuccessful", await Post("/admin/studio/setting/type/wizard/"));
         string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='AppPage' and Deleted=0").ToString();

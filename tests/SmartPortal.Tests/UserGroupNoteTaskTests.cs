@@ -6,15 +6,15 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// Issue 30 items 6-10 as the administrator's browser sends them (_ActType=Inline): a user's
+/// The requests as the administrator's browser sends them (_ActType=Inline): a user's
 /// settings, a group's roles and members, the user's notes and a task's form.
 /// </summary>
 [Collection("Portal")]
-public class UserGroupNoteTaskSlipsTests
+public class UserGroupNoteTaskTests
 {
     private readonly PortalHost Portal;
 
-    public UserGroupNoteTaskSlipsTests(PortalHost Portal)
+    public UserGroupNoteTaskTests(PortalHost Portal)
     {
         this.Portal = Portal;
     }
