@@ -45,9 +45,9 @@ public class ProgramChoiceBackupTaskTests
         {
             // A start in Develop mode prepares the business's task user (the system user).
             Running.Initial(new AdvUser(), new RunOption("Test", ActType.None));
-            await Post("/admin/task/save/", ("TaskName", "Slip35Backup"), ("TaskType", "1"), ("OccurDay", "*"), ("OccurTime", "01:00"),
+            await Post("/admin/task/save/", ("TaskName", "NightlyBackup"), ("TaskType", "1"), ("OccurDay", "*"), ("OccurTime", "01:00"),
                 ("StartDate", "2000/01/01"), ("EndDate", "2999/12/31"), ("ProgramId", "1"), ("TaskAction", "/admin/backup/create/"));
-            string Id = Portal.Scalar("select TaskId from Tasks where TaskName='Slip35Backup' and Deleted=0").ToString();
+            string Id = Portal.Scalar("select TaskId from Tasks where TaskName='NightlyBackup' and Deleted=0").ToString();
             Assert.Contains("BackupSuccess", await Post("/admin/task/run/", ("TaskId", Id)));
             Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select LogState from logs.TaskLogs where TaskId=" + Id)));
         }

@@ -25,8 +25,8 @@ public class UserGroupNoteTaskTests
     public async Task AUsersSettingIsSavedFromItsFormAndDeletedFromItsGrid()
     {
         Assert.Contains("data-name=\"Save\" type=\"submit\" action=\"/save/\"", await Post("/admin/user/property/?UserId=2"));
-        await Post("/admin/user/property/save/", ("UserId", "2"), ("UserSettingId", ""), ("ProgramId", "0"), ("ObjectId", "0"), ("SettingPlatform", "0"), ("SettingName", "Slip30"), ("SettingValue", "dark"));
-        string Id = Portal.Scalar("select UserSettingId from UserSettings where SettingName='Slip30' and Deleted=0").ToString();
+        await Post("/admin/user/property/save/", ("UserId", "2"), ("UserSettingId", ""), ("ProgramId", "0"), ("ObjectId", "0"), ("SettingPlatform", "0"), ("SettingName", "UserTheme"), ("SettingValue", "dark"));
+        string Id = Portal.Scalar("select UserSettingId from UserSettings where SettingName='UserTheme' and Deleted=0").ToString();
         // The grid's link sends the page's fields too, the form's empty UserSettingId among them.
         Assert.Contains("data-name=\"UserSettingId\" value=\"" + Id + "\"", await Post("/admin/user/property/delete/?UserSettingId=" + Id, ("UserId", "2"), ("UserSettingId", "")));
         Assert.Contains("SuccessDelete", await Post("/admin/user/property/delete/", ("Confirm", "true"), ("UserId", "2"), ("UserSettingId", Id)));
@@ -59,8 +59,8 @@ public class UserGroupNoteTaskTests
     public async Task ANoteIsWrittenAndDeletedOnTheNotePage()
     {
         Assert.Contains("data-name=\"NoteName\"", await Post("/user/note/"));
-        Assert.Contains("SuccessSave", await Post("/user/note/save/", ("NoteName", "slip30"), ("NoteText", "milk")));
-        string Id = Portal.Scalar("select UserNoteId from UserNotes where NoteName='slip30' and Deleted=0").ToString();
+        Assert.Contains("SuccessSave", await Post("/user/note/save/", ("NoteName", "groceries"), ("NoteText", "milk")));
+        string Id = Portal.Scalar("select UserNoteId from UserNotes where NoteName='groceries' and Deleted=0").ToString();
         Assert.Contains("/user/note/delete/?UserNoteId=" + Id, await Post("/user/note/"));
         Assert.Contains("SuccessDelete", await Post("/user/note/delete/?UserNoteId=" + Id));
         Assert.Equal(true, Portal.Scalar("select Deleted from UserNotes where UserNoteId=" + Id));
@@ -70,10 +70,10 @@ public class UserGroupNoteTaskTests
     public async Task ATaskKeepsItsTypeAndDatesFromItsForm()
     {
         Assert.Contains("value=\"1\">Action", await Post("/admin/task/insert/"));
-        (string, string)[] Task(string Id, string StartDate, string EndDate) => new[] { ("TaskId", Id), ("TaskName", "Slip30Task"), ("TaskType", "1"), ("OccurDay", "*"),
+        (string, string)[] Task(string Id, string StartDate, string EndDate) => new[] { ("TaskId", Id), ("TaskName", "DatedTask"), ("TaskType", "1"), ("OccurDay", "*"),
             ("OccurTime", "01:00"), ("StartDate", StartDate), ("EndDate", EndDate), ("ProgramId", "0"), ("TaskAction", "/admin/cache/") };
         Assert.Contains("RecordUpdated", await Post("/admin/task/save/", Task("", "2000/03/05", "2000/12/31")));
-        string Id = Portal.Scalar("select TaskId from Tasks where TaskName='Slip30Task' and Deleted=0").ToString();
+        string Id = Portal.Scalar("select TaskId from Tasks where TaskName='DatedTask' and Deleted=0").ToString();
         // The edit form's dates, sent back as they are shown, stay the dates saved.
         string Edit = await Post("/admin/task/edit/?TaskId=" + Id);
         string Value(string Name) => Regex.Match(Edit, "data-name=\"" + Name + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
