@@ -34,7 +34,7 @@ namespace ARM
 
         /// <summary>
         /// Reads one data item from the key. No key is attached: there is no reply.
-        /// IWhichData is declared with SmartLock (008_SmartLock/src/ARM/IWhichData.cs).
+        /// IWhichData is declared with SmartLock (SmartLock/src/ARM/IWhichData.cs).
         /// </summary>
         public object GetARMData(IWhichData Which, UInt32 Rnd)
         {

@@ -39,7 +39,7 @@ namespace ARM
 
         /// <summary>
         /// Decodes a data item read from the key. No key is attached: there is no data.
-        /// IWhichData is declared with SmartLock (008_SmartLock/src/ARM/IWhichData.cs).
+        /// IWhichData is declared with SmartLock (SmartLock/src/ARM/IWhichData.cs).
         /// </summary>
         public string DecodData(object Data, IWhichData Which, UInt32 Rnd)
         {

@@ -7,7 +7,7 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// AdvHttpBase.SendData (001 AdvHttpBase.cs, used by the TCP server AdvHttp): the header text goes
+/// AdvHttpBase.SendData (ParameterList AdvHttpBase.cs, used by the TCP server AdvHttp): the header text goes
 /// out first, then the page's stream when a content type is set, else the data text.
 /// </summary>
 public class AdvHttpSendDataTests

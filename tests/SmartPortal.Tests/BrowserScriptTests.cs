@@ -29,7 +29,7 @@ public class BrowserScriptTests
     public async Task ServedPlatformScriptDefinesEveryFunctionTheServerWrites()
     {
         // The answers' calls: JavaScript.cs writes each through Call("Name", ...).
-        List<string> Answers = Regex.Matches(Source("009_SmartPlatform/src/JavaScript.cs"), "Call\\(\"(\\w+)\"").Select(M => M.Groups[1].Value).Distinct().ToList();
+        List<string> Answers = Regex.Matches(Source("SmartPlatform/src/JavaScript.cs"), "Call\\(\"(\\w+)\"").Select(M => M.Groups[1].Value).Distinct().ToList();
         Assert.Contains("ShowNotice", Answers);
 
         // The ultra attributes: what HtmlUltra writes for each model and each type that it names.
@@ -37,7 +37,7 @@ public class BrowserScriptTests
         using (AdvUser User = new AdvUser())
         using (RunOption RunOption = new RunOption("StartUp", ActType.Content))
         {
-            foreach (string Type in Regex.Matches(Source("009_SmartPlatform/src/SmartPlatform/HtmlUltra.cs"), "Ultra_Type\\.(\\w+)").Select(M => M.Groups[1].Value).Distinct())
+            foreach (string Type in Regex.Matches(Source("SmartPlatform/src/SmartPlatform/HtmlUltra.cs"), "Ultra_Type\\.(\\w+)").Select(M => M.Groups[1].Value).Distinct())
                 foreach (Ultra_Model Model in new[] { Ultra_Model.Ultra, Ultra_Model.Form, Ultra_Model.Send })
                     foreach (string Close in new[] { "all", "true" })
                     {

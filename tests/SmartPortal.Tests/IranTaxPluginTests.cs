@@ -15,7 +15,7 @@ namespace SmartPortal.Tests;
 
 /// <summary>
 /// The IranTax plugin as the program loads it, on invoice rows of the stand-in database
-/// (002_taxCollector/sql/IranTax.sql), against the tax server stand-in started here.
+/// (IranTax/sql/IranTax.sql), against the tax server stand-in started here.
 /// </summary>
 [Collection("Portal")]
 public class IranTaxPluginTests
@@ -37,7 +37,7 @@ public class IranTaxPluginTests
             Application.AppSettings.AddReplace("IranTaxServer", Server.Address + "req/");
             using RSA Key = RSA.Create(2048);
             File.WriteAllText(Path.Combine(ServerFolder, "clients", "A11T1Z.pem"), Key.ExportSubjectPublicKeyInfoPem());
-            PluginTests.RunScript(Portal.ConnectionString, "002_taxCollector/sql/IranTax.sql");
+            PluginTests.RunScript(Portal.ConnectionString, "IranTax/sql/IranTax.sql");
             PluginTests.Sql(Portal.ConnectionString, "INSERT INTO BusinessTaxes VALUES (1, 'A11T1Z', @Key);"
                 + "INSERT INTO Invoices (BusinessId, InvoiceIndatim, InvoiceInno, InvoiceInty, InvoiceInp, InvoiceIns, InvoiceTins, InvoiceTob, InvoiceTinb, InvoiceTprdis, InvoiceTdis, InvoiceTadis, InvoiceTvam, InvoiceTbill, InvoiceSetm)"
                 + " VALUES (1, '2026-12-01 10:00', 17, 1, 1, 1, '14003778990', 2, '10101010101', 1000, 0, 1000, 90, 1090, 1), (1, '2026-12-02 11:00', 18, 1, 1, 1, '14003778990', 2, '10101010101', 500, 0, 500, 45, 9999, 1);"

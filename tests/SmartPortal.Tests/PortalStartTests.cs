@@ -96,7 +96,7 @@ public class PortalHost : IAsyncLifetime
             string Built = Path.Combine(System.AppContext.BaseDirectory, Folder);
             if (!Directory.Exists(Built))
             {
-                Built = Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../010_SmartPortal", Folder));
+                Built = Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../SmartPortal", Folder));
             }
             if (Directory.Exists(Built))
             {

@@ -189,7 +189,7 @@ public class SettingsThemesLogsTests
     [Fact]
     public async Task TheImagesAndPageFilesThatThePagesNameAreThere()
     {
-        string Source = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../010_SmartPortal"));
+        string Source = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../SmartPortal"));
         foreach (string File in new[] { "platform/Pages/Calendar/ShowCalendar.htm", "platform/Pages/seo/Analyze.htm", "platform/Pages/WebApi/Setting",
             "platform/Pages/WebApi/SettingLogs", "platform/Pages/Logs/ClearUserLog.html", "platform/Pages/Object/AdvanceSearch.htm", "platform/Pages/Object/DeleteData.htm",
             "platform/Pages/webApp/Program.html", "platform/Pages/webApp/Setting.html", "wwwroot/themes/admin/Pages/FooterMenu.htm",

@@ -6,8 +6,8 @@ using Xunit;
 namespace SmartPortal.Tests;
 
 /// <summary>
-/// The licence check of 008 SmartLock refuses when no hardware key answers. The program's project
-/// compiles 008's source with ../stubs/ARM/*.cs (the stand-in of the key's driver, which never
+/// The licence check of SmartLock refuses when no hardware key answers. The program's project
+/// compiles SmartLock's source with ../stubs/ARM/*.cs (the stand-in of the key's driver, which never
 /// finds a key).
 /// The check makes three attempts 500 ms apart (about 1.5 s).
 /// </summary>

@@ -8,7 +8,7 @@ namespace SmartPortal.Tests;
 
 /// <summary>
 /// The Zenmerio plugin: its symbols' rules, its control panel as the program loads it, and its
-/// symbol functions in a template on the symbols of 006_Zenmerio/sql/Zenmerio.sql.
+/// symbol functions in a template on the symbols of Zenmerio/sql/Zenmerio.sql.
 /// </summary>
 [Collection("Portal")]
 public class ZenmerioPluginTests
@@ -63,7 +63,7 @@ public class ZenmerioPluginTests
         Assert.Contains("/admin/zenmerio/Desk/", await PluginTests.Post(Portal, "/admin/zenmerio/"));
         Assert.Contains("Used Space", await PluginTests.Post(Portal, "/admin/zenmerio/desk/status/"));
 
-        PluginTests.RunScript(Portal.ConnectionString, "006_Zenmerio/sql/Zenmerio.sql");
+        PluginTests.RunScript(Portal.ConnectionString, "Zenmerio/sql/Zenmerio.sql");
         PluginTests.Sql(Portal.ConnectionString, "INSERT INTO Common.Symbols (SymbolId, SymbolTitle, DecimalNumber, SymbolTypeId) VALUES (1, N'Gold', 2, 1), (2, N'Coin', 0, 2), (3, N'Silver', 3, 1)");
         string Page = await PluginTests.Post(Portal, "/admin/studio/develop/shortcode/", ("Code", "R:[SymbolRound(1,12.345)] U:[SymbolRound(9,1.23455)] L:[FOR]Symbols(1)[DO][SymbolTitle]/[DecimalNumber];[/FOR]"));
         // Two decimals for symbol 1, four for an unknown one; type 1 lists Gold and Silver.
