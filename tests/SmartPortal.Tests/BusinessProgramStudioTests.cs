@@ -40,16 +40,16 @@ public class BusinessProgramStudioTests
         Assert.Contains("/admin/business/Detail/?businessId=1", await Get("/admin/business/list/"));
         Assert.Contains("location.href", await Portal.SignIn(NewClient(), PortalHost.AdminName, PortalHost.AdminPassword));
 
-        Assert.Contains("AddOperationWasSuccessful", await Post("/admin/business/save/", ("BusinessName", "SlipShop"), ("BusinessTitle", "Slip shop"), ("LanguageId", "9")));
-        string Id = Portal.Scalar("select BusinessId from Businesses where BusinessName='SlipShop' and Deleted=0").ToString();
-        Assert.Contains("Slip shop", await Get("/admin/business/detail/?BusinessId=" + Id));
+        Assert.Contains("AddOperationWasSuccessful", await Post("/admin/business/save/", ("BusinessName", "DemoShop"), ("BusinessTitle", "Demo shop"), ("LanguageId", "9")));
+        string Id = Portal.Scalar("select BusinessId from Businesses where BusinessName='DemoShop' and Deleted=0").ToString();
+        Assert.Contains("Demo shop", await Get("/admin/business/detail/?BusinessId=" + Id));
         // The monitor lists the running businesses (while ShowLogs is set): a deleted one leaves them.
         Assert.Contains("SaveSetting:1", await Post("/admin/setting/save/", ("AppShowLogs", "true")));
         try
         {
-            Assert.Contains("/admin/monitor/SlipShop/", await Get("/admin/monitor/"));
+            Assert.Contains("/admin/monitor/DemoShop/", await Get("/admin/monitor/"));
             Assert.Contains("AddOperationWasSuccessful", await Get("/admin/business/delete/?Confirm=True&BusinessId=" + Id));
-            Assert.DoesNotContain("/admin/monitor/SlipShop/", await Get("/admin/monitor/"));
+            Assert.DoesNotContain("/admin/monitor/DemoShop/", await Get("/admin/monitor/"));
         }
         finally
         {
@@ -67,11 +67,11 @@ public class BusinessProgramStudioTests
     [Fact]
     public async Task AProgramKeepsItsOrderAndAnswersTheEmptyVersion()
     {
-        Assert.Contains("SaveSuccessful", await Post("/admin/program/save/", ("ProgramId", "0"), ("ProgramName", "SlipProgram"),
-            ("ProgramCode", Guid.NewGuid().ToString()), ("ProgramTitle", "Slip program"), ("ProgramActive", "true"),
+        Assert.Contains("SaveSuccessful", await Post("/admin/program/save/", ("ProgramId", "0"), ("ProgramName", "DemoProgram"),
+            ("ProgramCode", Guid.NewGuid().ToString()), ("ProgramTitle", "Demo program"), ("ProgramActive", "true"),
             ("ProgramVisible", "true"), ("ProgramOrder", "5"), ("ProgramSchema", "Blue")));
-        Assert.Equal(5, Convert.ToInt32(Portal.Scalar("select ProgramOrder from Programs where ProgramName='SlipProgram'")));
-        string Id = Portal.Scalar("select ProgramId from Programs where ProgramName='SlipProgram'").ToString();
+        Assert.Equal(5, Convert.ToInt32(Portal.Scalar("select ProgramOrder from Programs where ProgramName='DemoProgram'")));
+        string Id = Portal.Scalar("select ProgramId from Programs where ProgramName='DemoProgram'").ToString();
         Assert.Equal("00.00.00", await Get("/admin/program/version/?_ActType=Inline&ProgramId=" + Id));
     }
 
@@ -109,25 +109,25 @@ public class BusinessProgramStudioTests
         Assert.Contains("SavedSuccessful", await Post("/admin/studio/setting/type/wizard/"));
         string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='AppPage' and Deleted=0").ToString();
         Assert.Contains("value=\"Html\"", await Post("/admin/object/structure/", ("ObjectType", Type)));
-        Assert.Contains("SaveCompleted", await Post("/admin/object/save/", ("ProgramId", "1"), ("ObjectName", "SlipApp"), ("ObjectCode", Guid.NewGuid().ToString()),
-            ("ObjectTitle", "Slip app"), ("ObjectUrl", "/app/slipapp/"), ("ObjectType", Type), ("ObjectPlatform", "2"), ("ObjectStructure", "Html"),
+        Assert.Contains("SaveCompleted", await Post("/admin/object/save/", ("ProgramId", "1"), ("ObjectName", "DemoApp"), ("ObjectCode", Guid.NewGuid().ToString()),
+            ("ObjectTitle", "Demo app"), ("ObjectUrl", "/app/demoapp/"), ("ObjectType", Type), ("ObjectPlatform", "2"), ("ObjectStructure", "Html"),
             ("ObjectValue", "<b>Hello from the app object</b>"), ("ObjectActive", "true")));
-        Assert.Contains("Hello from the app object", await Get("/app/slipapp/", NewClient()));
+        Assert.Contains("Hello from the app object", await Get("/app/demoapp/", NewClient()));
     }
 
     [Fact]
     public async Task ASettingPageExportsItsFieldsAndItsItemOnceAloneAndWithItsProgramsPages()
     {
         string Code = Guid.NewGuid().ToString();
-        Assert.Contains("SuccessSave", await Post("/admin/studio/settingpage/save/", ("ProgramSettingPageId", "0"), ("ProgramId", "1"), ("SettingCode", Code), ("SettingName", "SlipPage"),
-            ("SettingTitle", "Slip Page"), ("SettingSection", "Main"), ("SettingUrl", "/slippage/"), ("SettingCategory", "1"), ("SettingType", "1")));
+        Assert.Contains("SuccessSave", await Post("/admin/studio/settingpage/save/", ("ProgramSettingPageId", "0"), ("ProgramId", "1"), ("SettingCode", Code), ("SettingName", "DemoPage"),
+            ("SettingTitle", "Demo Page"), ("SettingSection", "Main"), ("SettingUrl", "/demopage/"), ("SettingCategory", "1"), ("SettingType", "1")));
         string Id = Portal.Scalar("select ProgramSettingPageId from ProgramSettingPages where SettingCode='" + Code + "'").ToString();
-        await Post("/admin/studio/settingpage/item/save/?ProgramSettingPageId=" + Id, ("ProgramSettingPageId", Id), ("ItemName", "SlipColor"), ("ItemTitle", "Colour"), ("ItemTypeId", "1"), ("ItemData", "red"));
+        await Post("/admin/studio/settingpage/item/save/?ProgramSettingPageId=" + Id, ("ProgramSettingPageId", Id), ("ItemName", "DemoColor"), ("ItemTitle", "Colour"), ("ItemTypeId", "1"), ("ItemData", "red"));
         foreach (string Export in new[] { "export/?ProgramSettingPageId=" + Id, "exportall/?ProgramId=1" })
         {
             string Json = WebUtility.HtmlDecode(await Post("/admin/studio/settingpage/" + Export));
-            Assert.Single(Regex.Matches(Json, "\"SettingName\":\"SlipPage\",[^\\[]*\"SettingUrl\":\"/slippage/\",[^\\[]*\"Items\":\\[\\{[^\\]]*\"ItemName\":\"SlipColor\""));
-            Assert.Single(Regex.Matches(Json, "\"ItemName\":\"SlipColor\""));
+            Assert.Single(Regex.Matches(Json, "\"SettingName\":\"DemoPage\",[^\\[]*\"SettingUrl\":\"/demopage/\",[^\\[]*\"Items\":\\[\\{[^\\]]*\"ItemName\":\"DemoColor\""));
+            Assert.Single(Regex.Matches(Json, "\"ItemName\":\"DemoColor\""));
         }
         // The insert form sends the program (a ClientSource item is a hidden field).
         Assert.Matches("<input type=\"hidden\" id=\"ProgramId\"[^>]*value=\"1\"", await Post("/admin/studio/settingpage/insert/?ProgramId=1"));
@@ -147,14 +147,14 @@ public class BusinessProgramStudioTests
     public async Task AComponentExportsItsFieldsAndItsItemOnceAloneAndWithItsProgramsComponentsAndItsListLinksItsName()
     {
         string Code = Guid.NewGuid().ToString();
-        Assert.Contains("Saved", await Post("/admin/studio/Component/save/", ("ObjectElementId", "0"), ("ProgramId", "1"), ("ElementCategory", "1"), ("ElementCode", Code), ("ElementName", "SlipComp")));
+        Assert.Contains("Saved", await Post("/admin/studio/Component/save/", ("ObjectElementId", "0"), ("ProgramId", "1"), ("ElementCategory", "1"), ("ElementCode", Code), ("ElementName", "DemoComp")));
         string Id = Portal.Scalar("select ObjectElementId from ObjectElements where ElementCode='" + Code + "'").ToString();
-        Assert.Contains("SaveSuccessful", await Post("/admin/studio/Component/item/save/?ObjectElementId=" + Id, ("ItemType", "1"), ("ItemName", "SlipField"), ("ItemTitle", "Field")));
+        Assert.Contains("SaveSuccessful", await Post("/admin/studio/Component/item/save/?ObjectElementId=" + Id, ("ItemType", "1"), ("ItemName", "DemoField"), ("ItemTitle", "Field")));
         foreach (string Export in new[] { "export/?ObjectElementId=" + Id, "exportall/?ProgramId=1" })
         {
             string Json = WebUtility.HtmlDecode(await Post("/admin/studio/Component/" + Export));
-            Assert.Single(Regex.Matches(Json, "\"ElementName\":\"SlipComp\",[^\\[]*\"Items\":\\[\\{[^\\]]*\"ItemName\":\"SlipField\""));
-            Assert.Single(Regex.Matches(Json, "\"ItemName\":\"SlipField\""));
+            Assert.Single(Regex.Matches(Json, "\"ElementName\":\"DemoComp\",[^\\[]*\"Items\":\\[\\{[^\\]]*\"ItemName\":\"DemoField\""));
+            Assert.Single(Regex.Matches(Json, "\"ItemName\":\"DemoField\""));
         }
         // The program's component list offers the export as its button (an Html item of HtmlButtonType),
         // and shows the component's name as the link to its edit form.
@@ -163,7 +163,7 @@ public class BusinessProgramStudioTests
         await Get("/user/program/Portal/", Admin);
         string List = await Portal.Post("/admin/studio/Component/", true, Admin, new (string, string)[0]);
         Assert.Contains("href=\"/admin/studio/Component/Export/?ObjectElementId=" + Id + "\"", List);
-        Assert.Matches("href=\"/admin/studio/Component/Edit/\\?ObjectElementId=" + Id + "\"[^>]*>(<[^>]*>)*SlipComp<", List);
+        Assert.Matches("href=\"/admin/studio/Component/Edit/\\?ObjectElementId=" + Id + "\"[^>]*>(<[^>]*>)*DemoComp<", List);
     }
 
     [Fact]
@@ -179,8 +179,8 @@ public class BusinessProgramStudioTests
     public async Task TheFunctionFormsCodeButtonFillsCodeAndOnlyItsSaveAndBackGoesBack()
     {
         Assert.Contains("submit('page','/platform/guid/?result=FunctionCode','FunctionCode','')", await Get("/admin/studio/function/insert/"));
-        Assert.Contains("ShowPage('/admin/studio/function/'", await Post("/admin/studio/function/save/?Back=true", ("FunctionName", "SlipBack"), ("FunctionValue", "1")));
-        Assert.DoesNotContain("ShowPage", await Post("/admin/studio/function/save/", ("FunctionName", "SlipStay"), ("FunctionValue", "1")));
+        Assert.Contains("ShowPage('/admin/studio/function/'", await Post("/admin/studio/function/save/?Back=true", ("FunctionName", "DemoBack"), ("FunctionValue", "1")));
+        Assert.DoesNotContain("ShowPage", await Post("/admin/studio/function/save/", ("FunctionName", "DemoStay"), ("FunctionValue", "1")));
     }
 
     [Fact]
@@ -199,7 +199,7 @@ public class BusinessProgramStudioTests
     [Fact]
     public async Task TheQueryPageRunsStatementsThatCountNoRows()
     {
-        string Ran = await Post("/admin/studio/database/query/run/", ("ProgramId", "0"), ("Query", "CREATE TABLE SlipProbes (ProbeId int)\nGO\nSELECT ProbeId FROM SlipProbes"));
+        string Ran = await Post("/admin/studio/database/query/run/", ("ProgramId", "0"), ("Query", "CREATE TABLE DemoProbes (ProbeId int)\nGO\nSELECT ProbeId FROM DemoProbes"));
         Assert.Contains("Query0:OK", Ran);
         Assert.Contains("Query1:OK", Ran);
     }
@@ -208,7 +208,7 @@ public class BusinessProgramStudioTests
     public async Task TheDashboardServicesAndACardsAddressReadTheBoardsOfTheUsersPrograms()
     {
         _ = new WebAppJobsTests(Portal);
-        int App = await SaveBoard(2, "Slip app board"), Web = await SaveBoard(0, "Slip web board");
+        int App = await SaveBoard(2, "Demo app board"), Web = await SaveBoard(0, "Demo web board");
         // The administrator's program is the application's own (0); the boards are program 1's.
         Assert.Contains("/services/dashboard/?dashboardId=" + App, await Post("/services/dashboards/"));
         string Design = "/admin/program/dashboard/design/", Board = "ProgramId=1&ProgramBoardId=" + Web;
@@ -216,15 +216,15 @@ public class BusinessProgramStudioTests
         await Post(Design + "list/?" + Board);
         ProgramDashboardItem Cell = Application.Programs[1].Dashboards.GetById(Web).Items[0].Items[0];
         await Post(Design + "save/?" + Board, ("ProgramBoardItemId", Cell.BoardItemId.ToString()), ("ParentId", Cell.ParentId.ToString()),
-            ("ItemType", "0"), ("ItemEvent", "3"), ("ItemValue", "Slip card"), ("ItemLoading", "1"), ("ItemClass", "sp-c-12"));
-        Assert.Contains("Slip card", await Get("/user/dashboard/platform/?BoardId=" + Web + "&BoardItemId=" + Cell.BoardItemId + "&_ActType=Inline"));
+            ("ItemType", "0"), ("ItemEvent", "3"), ("ItemValue", "Demo card"), ("ItemLoading", "1"), ("ItemClass", "sp-c-12"));
+        Assert.Contains("Demo card", await Get("/user/dashboard/platform/?BoardId=" + Web + "&BoardItemId=" + Cell.BoardItemId + "&_ActType=Inline"));
     }
 
     [Fact]
     public async Task APermissionSetsNameIsRefusedTwiceInItsProgramAndTheSetItselfSavesAgain()
     {
         string Name = "set" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        (string, string)[] Set(string Id) => new[] { ("ProgramPermissionSetId", Id), ("SetName", Name), ("SetTitle", "Slip set"), ("ProgramId", "1"), ("ParentId", "0"), ("SetActive", "true"), ("SetOrder", "1") };
+        (string, string)[] Set(string Id) => new[] { ("ProgramPermissionSetId", Id), ("SetName", Name), ("SetTitle", "Demo set"), ("ProgramId", "1"), ("ParentId", "0"), ("SetActive", "true"), ("SetOrder", "1") };
         Assert.Contains("SuccessSave", await Post("/admin/studio/permission/program/set/save/", Set("0")));
         Assert.Contains("DuplicateName", await Post("/admin/studio/permission/program/set/save/", Set("0")));
         string Id = Portal.Scalar("select ProgramPermissionSetId from ProgramPermissionSets where SetName='" + Name + "'").ToString();

@@ -37,10 +37,10 @@ public class SettingsThemesLogsTests
         // The form's Save ("/save/") goes to the address that saves, with the id of a new row.
         Assert.Contains("form-action=\"/admin/setting/savesetting/\"", Form);
         Assert.Contains("data-name=\"ApplicationSettingId\" value=\"0\"", Form);
-        Assert.Contains("DataSaved", await Post("/admin/setting/savesetting/save/", ("ApplicationSettingId", "0"), ("LanguageId", "false"), ("SettingName", "SlipSetting"), ("SettingValue", "first")));
-        string Id = Portal.Scalar("select ApplicationSettingId from ApplicationSettings where SettingName='SlipSetting' and Deleted=0").ToString();
+        Assert.Contains("DataSaved", await Post("/admin/setting/savesetting/save/", ("ApplicationSettingId", "0"), ("LanguageId", "false"), ("SettingName", "DemoSetting"), ("SettingValue", "first")));
+        string Id = Portal.Scalar("select ApplicationSettingId from ApplicationSettings where SettingName='DemoSetting' and Deleted=0").ToString();
         Assert.Contains("data-name=\"SettingValue\" value=\"first\"", await Post("/admin/setting/edit/?ApplicationSettingId=" + Id));
-        Assert.Contains("data-name=\"SettingName\">SlipSetting<", await Post("/admin/setting/delete/?ApplicationSettingId=" + Id));
+        Assert.Contains("data-name=\"SettingName\">DemoSetting<", await Post("/admin/setting/delete/?ApplicationSettingId=" + Id));
         await Post("/admin/setting/delete/", ("Confirm", "True"), ("ApplicationSettingId", Id));
         Assert.True((bool)Portal.Scalar("select Deleted from ApplicationSettings where ApplicationSettingId=" + Id));
     }
@@ -48,29 +48,29 @@ public class SettingsThemesLogsTests
     [Fact]
     public async Task TheThemeEditorLoadsItsPageThePreviewOpensApartAndAVisitorKeepsHisTheme()
     {
-        await Post("/admin/themes/save/", ("Themes", "slips"), ("Type", "insert"), ("ThemesValue", "<html><body>SLIPS [Page_Content]</body></html>"));
+        await Post("/admin/themes/save/", ("Themes", "demos"), ("Type", "insert"), ("ThemesValue", "<html><body>DEMOS [Page_Content]</body></html>"));
         try
         {
-            Assert.Contains("SLIPS [Page_Content]", await Post("/admin/themes/edit/?Themes=slips"));
-            Assert.Contains("load('/admin/themes/preview/?Themes=slips','','','_Blank')", await Post("/admin/themes/"));
-            Assert.StartsWith("<html><body>SLIPS", await Portal.Get("/admin/themes/preview/?Themes=slips"));
+            Assert.Contains("DEMOS [Page_Content]", await Post("/admin/themes/edit/?Themes=demos"));
+            Assert.Contains("load('/admin/themes/preview/?Themes=demos','','','_Blank')", await Post("/admin/themes/"));
+            Assert.StartsWith("<html><body>DEMOS", await Portal.Get("/admin/themes/preview/?Themes=demos"));
             // The change keeps the choice in the cookie that a visitor's next request reads, a
             // language cookie beside it.
             using (HttpClient Visitor = new HttpClient())
-            using (HttpResponseMessage Change = await Visitor.GetAsync(Portal.Url + "/platform/themes/change/?Themes=slips"))
-                Assert.Contains(Change.Headers.GetValues("Set-Cookie"), C => C.StartsWith("Cookie.Themes=slips;"));
+            using (HttpResponseMessage Change = await Visitor.GetAsync(Portal.Url + "/platform/themes/change/?Themes=demos"))
+                Assert.Contains(Change.Headers.GetValues("Set-Cookie"), C => C.StartsWith("Cookie.Themes=demos;"));
             using (HttpClient Plain = new HttpClient(new HttpClientHandler { UseCookies = false }))
             using (var Request = new HttpRequestMessage(HttpMethod.Get, Portal.Url + "/user/register/?_n=" + Guid.NewGuid().ToString("N")))
             {
-                Request.Headers.Add("Cookie", "Cookie.language=English; Cookie.Themes=slips");
-                Assert.StartsWith("<html><body>SLIPS", await (await Plain.SendAsync(Request)).Content.ReadAsStringAsync());
+                Request.Headers.Add("Cookie", "Cookie.language=English; Cookie.Themes=demos");
+                Assert.StartsWith("<html><body>DEMOS", await (await Plain.SendAsync(Request)).Content.ReadAsStringAsync());
             }
         }
         finally
         {
-            await Post("/admin/themes/delete/?Confirm=true&Themes=slips");
+            await Post("/admin/themes/delete/?Confirm=true&Themes=demos");
         }
-        Assert.False(Directory.Exists(Path.Combine(Portal.Root, "wwwroot", "themes", "slips")));
+        Assert.False(Directory.Exists(Path.Combine(Portal.Root, "wwwroot", "themes", "demos")));
     }
 
     [Fact]
@@ -78,10 +78,10 @@ public class SettingsThemesLogsTests
     {
         using (HttpClient Visitor = new HttpClient())
         {
-            Visitor.DefaultRequestHeaders.Referrer = new Uri("https://www.google.com/search?q=slips");
+            Visitor.DefaultRequestHeaders.Referrer = new Uri("https://www.google.com/search?q=demos");
             await Visitor.GetStringAsync(Portal.Url + "/platform/splash/?_n=" + Guid.NewGuid().ToString("N"));
         }
-        Assert.NotNull(Portal.Scalar("select max(LogDate) from WebLogs where UrlReferrer like '%q=slips%'"));
+        Assert.NotNull(Portal.Scalar("select max(LogDate) from WebLogs where UrlReferrer like '%q=demos%'"));
         Assert.Contains("www.google.com", await Post("/admin/weblog/detail/"));
         string Tomorrow = DateTime.Now.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
         Assert.Contains("sp-chart-row", await Post("/admin/weblog/hourreport/?ToDate=" + Tomorrow));
@@ -101,8 +101,8 @@ public class SettingsThemesLogsTests
     [Fact]
     public async Task AUserLogRowHasItsDate()
     {
-        await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", "1"), ("UserName", "sliplog"), ("FirstName", "Slip"), ("LastName", "Log"), ("UserEmail", "sliplog@example.com"), ("UserMobile", "09120000077"));
-        string Id = Portal.Scalar("select UserId from Users where UserName='sliplog' and Deleted=0").ToString();
+        await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", "1"), ("UserName", "demolog"), ("FirstName", "Demo"), ("LastName", "Log"), ("UserEmail", "demolog@example.com"), ("UserMobile", "09120000077"));
+        string Id = Portal.Scalar("select UserId from Users where UserName='demolog' and Deleted=0").ToString();
         Assert.NotEqual(0, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Id)));
         Assert.Equal(0, Convert.ToInt32(Portal.Scalar("select count(*) from logs.UserLogs where UserId=" + Id + " and LogDate is null")));
         await Post("/admin/user/delete/?UserId=" + Id, ("Confirm", "true"));
@@ -121,9 +121,9 @@ public class SettingsThemesLogsTests
     [Fact]
     public async Task TheObjectLogsDeleteYearKeepsThisYearsRows()
     {
-        Portal.Scalar("insert into logs.ObjectLogs(UserId,ProgramId,ObjectId,LogDate,LogAction,LogText,Deleted) values(2,1,0,getdate(),1,'SlipYear',0)");
+        Portal.Scalar("insert into logs.ObjectLogs(UserId,ProgramId,ObjectId,LogDate,LogAction,LogText,Deleted) values(2,1,0,getdate(),1,'DemoYear',0)");
         await Post("/admin/ObjLog/clear/?ClearType=Year&Confirm=True");
-        Assert.NotNull(Portal.Scalar("select ObjectLogId from logs.ObjectLogs where LogText='SlipYear'"));
+        Assert.NotNull(Portal.Scalar("select ObjectLogId from logs.ObjectLogs where LogText='DemoYear'"));
     }
 
     [Fact]
@@ -131,12 +131,12 @@ public class SettingsThemesLogsTests
     {
         // Its dates are past, so the task timer never finds it due.
         (string, string)[] Task(string Id, string Name) => new[] { ("TaskId", Id), ("TaskName", Name), ("TaskType", "1"), ("OccurDay", "*"), ("OccurTime", "01:00"), ("StartDate", "2000/01/01"), ("EndDate", "2000/12/31"), ("ProgramId", "0"), ("TaskAction", "/admin/cache/") };
-        await Post("/admin/task/save/", Task("", "SlipTask"));
-        string Id = Portal.Scalar("select TaskId from Tasks where TaskName='SlipTask' and Deleted=0").ToString();
-        Assert.Contains("data-name=\"TaskName\" value=\"SlipTask\"", await Post("/admin/task/edit/?TaskId=" + Id));
-        await Post("/admin/task/save/", Task(Id, "SlipTask2"));
-        Assert.Equal("SlipTask2", Portal.Scalar("select TaskName from Tasks where TaskId=" + Id));
-        Assert.Null(Portal.Scalar("select TaskId from Tasks where TaskName='SlipTask'"));
+        await Post("/admin/task/save/", Task("", "DemoTask"));
+        string Id = Portal.Scalar("select TaskId from Tasks where TaskName='DemoTask' and Deleted=0").ToString();
+        Assert.Contains("data-name=\"TaskName\" value=\"DemoTask\"", await Post("/admin/task/edit/?TaskId=" + Id));
+        await Post("/admin/task/save/", Task(Id, "DemoTask2"));
+        Assert.Equal("DemoTask2", Portal.Scalar("select TaskName from Tasks where TaskId=" + Id));
+        Assert.Null(Portal.Scalar("select TaskId from Tasks where TaskName='DemoTask'"));
         // The list's link names TaskId, and so does its confirmation.
         Assert.Contains("data-name=\"TaskId\" value=\"" + Id + "\"", await Post("/admin/Task/Delete/?TaskId=" + Id));
         await Post("/admin/task/delete/", ("Confirm", "true"), ("TaskId", Id));
@@ -148,26 +148,26 @@ public class SettingsThemesLogsTests
     {
         string Backups = Path.Combine(Portal.Root, "files", "backup"), Sent = Path.Combine(Portal.Root, "backup");
         Directory.CreateDirectory(Backups);
-        File.WriteAllText(Path.Combine(Backups, "slips.bak"), "slip backup");
-        File.WriteAllText(Path.Combine(Backups, "slips.exe"), "not a backup");
+        File.WriteAllText(Path.Combine(Backups, "demos.bak"), "demo backup");
+        File.WriteAllText(Path.Combine(Backups, "demos.exe"), "not a backup");
         try
         {
-            Assert.Contains("slips.bak", await Post("/admin/backup/list/"));
+            Assert.Contains("demos.bak", await Post("/admin/backup/list/"));
             // The backup page's menu entries are links to its own cases.
             string Menu = await Post("/admin/backup/");
             Assert.Contains("load('/admin/backup/schedule/list/','divMain','')", Menu);
             Assert.DoesNotContain("ErrorInProcess", Menu);
             int Before = Directory.Exists(Sent) ? Directory.GetFiles(Sent).Length : 0;
-            Assert.Contains("Successful", await Post("/admin/zenmerio/backup/send/?FilePath=/files/backup/slips.bak"));
-            Assert.Contains(Directory.GetFiles(Sent), F => File.ReadAllText(F) == "slip backup");
+            Assert.Contains("Successful", await Post("/admin/zenmerio/backup/send/?FilePath=/files/backup/demos.bak"));
+            Assert.Contains(Directory.GetFiles(Sent), F => File.ReadAllText(F) == "demo backup");
             Assert.Equal(Before + 1, Directory.GetFiles(Sent).Length);
             // The upload's refusal (an extension it does not take) is reported, not Successful.
-            Assert.Contains("CommunicationError", await Post("/admin/zenmerio/backup/send/?FilePath=/files/backup/slips.exe"));
+            Assert.Contains("CommunicationError", await Post("/admin/zenmerio/backup/send/?FilePath=/files/backup/demos.exe"));
         }
         finally
         {
-            File.Delete(Path.Combine(Backups, "slips.bak"));
-            File.Delete(Path.Combine(Backups, "slips.exe"));
+            File.Delete(Path.Combine(Backups, "demos.bak"));
+            File.Delete(Path.Combine(Backups, "demos.exe"));
         }
         // The verification stores the panel's object and its access once.
         Assert.Contains("completed successfully", await Post("/admin/platform/verification/verify/"));
@@ -182,7 +182,7 @@ public class SettingsThemesLogsTests
     {
         static int Count(string Widget) => int.Parse(Regex.Match(Widget, "\"Count\":\"(\\d+)\"").Groups[1].Value);
         int Before = Count(await Post("/platform/Notification/Message/"));
-        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Slip"), ("MessageText", "Unread")));
+        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Demo"), ("MessageText", "Unread")));
         Assert.Equal(Before + 1, Count(await Post("/platform/Notification/Message/")));
     }
 
@@ -227,12 +227,12 @@ public class SettingsThemesLogsTests
     [Fact]
     public async Task AListsAdvancedSearchShowsItsSearchItemsByTitle()
     {
-        string Id = await SaveObject("AdvSearchSlip", "List", "/advsearchslip/", "0", "select UserId, UserName from Users", "UserName", "User name", "4", "Location:=search");
+        string Id = await SaveObject("AdvSearchDemo", "List", "/advsearchdemo/", "0", "select UserId, UserName from Users", "UserName", "User name", "4", "Location:=search");
         // The list's search type (the studio's SearchType, saved as the option _SearchType).
         Portal.Scalar("insert into ObjectOptions(ObjectId,OptionCode,OptionType,OptionName,OptionValue,OptionRule,Deleted) values(" + Id + ",'" + Guid.NewGuid() + "',1,'_SearchType','Advance',0,0)");
-        Assert.Contains("<label>User name <input type=\"text\" name=\"UserName\"", await Post("/advsearchslip/"));
+        Assert.Contains("<label>User name <input type=\"text\" name=\"UserName\"", await Post("/advsearchdemo/"));
         // Its form posts to /search/, which answers with the rows that the posted value narrows.
-        string Rows = await Post("/advsearchslip/search/", ("UserName", "administrators"));
+        string Rows = await Post("/advsearchdemo/search/", ("UserName", "administrators"));
         Assert.Contains(">administrators</grid-cell>", Rows);
         Assert.DoesNotContain(">administrator</grid-cell>", Rows);
     }
@@ -242,10 +242,10 @@ public class SettingsThemesLogsTests
     {
         Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebServiceActive", "true")));
         typeof(Application).Assembly.GetType("BaseWebService").GetMethod("Initial").Invoke(null, null);
-        string Id = await SaveObject("EnterSlip", "ServiceEnter", "/services/enterslip/", "1", "UserMessages", "MessageTitle", "Title", "0", "");
-        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Enter slip"), ("MessageText", "To delete")));
-        string Page = await Post("/services/enterslip/delete/?MessageTitle=Enter%20slip");
-        Assert.Contains("Title:Enter slip</div>", Page);
+        string Id = await SaveObject("EnterDemo", "ServiceEnter", "/services/enterdemo/", "1", "UserMessages", "MessageTitle", "Title", "0", "");
+        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Enter demo"), ("MessageText", "To delete")));
+        string Page = await Post("/services/enterdemo/delete/?MessageTitle=Enter%20demo");
+        Assert.Contains("Title:Enter demo</div>", Page);
         Assert.Contains("<input type=\"hidden\" name=\"ObjectId\" value=\"" + Id + "\" />", Page);
     }
 
