@@ -905,13 +905,13 @@ public static partial class DesignAppObject
 			if (BaseDetail["ObjectId"] != null)
 				ObjectStr = "ObjectId=" + BaseDetail["ObjectId"].ToString() + ";";
 			if (BaseDetail["ObjectTitle"] != null)
-				objectNameSrt = "_('objectName').innerText='" + BaseDetail["ObjectTitle"].ToString() + "';";
+				objectNameSrt = "_('objectName').innerText=" + JavaScript.Quote(BaseDetail["ObjectTitle"].ToString()) + ";";
 			if (BaseDetail["ObjectItemName"] != null)
-				objectDataSavedInSession = "ObjectItemName='" + BaseDetail["ObjectItemName"].ToString() + "';";
+				objectDataSavedInSession = "ObjectItemName=" + JavaScript.Quote(BaseDetail["ObjectItemName"].ToString()) + ";";
 			if (BaseDetail["ObjectType"] != null)
-				objectTypeNameStr = "ObjectType='" + BaseDetail["ObjectType"].ToString() + "';";
+				objectTypeNameStr = "ObjectType=" + JavaScript.Quote(BaseDetail["ObjectType"].ToString()) + ";";
 			if (BaseDetail["ParentId"] != null)
-				parentIdStr = "_ParentId='" + BaseDetail["ParentId"].ToString() + "';";
+				parentIdStr = "_ParentId=" + JavaScript.Quote(BaseDetail["ParentId"].ToString()) + ";";
 			var datalist = "";
 			datalist = Fields(User, RunOption, BaseDetail, BaseDetail["ObjectItemName"].ToString(), int.Parse(BaseDetail["ObjectId"].ToString())).ToString();
 			outResult.Replace("[datalist]", datalist);

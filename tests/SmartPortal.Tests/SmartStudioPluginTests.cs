@@ -30,6 +30,21 @@ public class SmartStudioPluginTests
         Assert.Contains("Multi:42", await PluginTests.Post(Portal, "/admin/studio/develop/shortcode/", ("Code", "Multi:[Multi(6,7)]")));
     }
 
+    private static ActionResult DesignPage(AdvUser User, RunOption RunOption, Parameters BaseDetail)
+    {
+        return DesignAppObject.PageRoute(User, RunOption, StudioType.Classic, BaseDetail);
+    }
+
+    [Fact]
+    public async Task TheServicePagesFieldListNamesItsObjectAsText()
+    {
+        // The design route reads its own action type from the field the page's reads, so the page is opened by an address of its own.
+        Application.Add("Studio.Design.Page", "StudioDesignPage", DesignPage, new ActionType[] { ActionType.Base }, SecurityType.High, ThemesType.NoneThemes, "/studiodesignpage/");
+        Portal.Scalar("insert into ObjectDetails (ObjectId,ParentId,DetailCode,DetailName,DetailAction,Deleted) values (1,0,NEWID(),'VcListDetail','select 1 as VcColumn',0)");
+        string List = await PluginTests.Post(Portal, "/studiodesignpage/", ("ActionType", "templatelist"), ("ObjectId", "1"), ("ObjectItemName", "VcListDetail"), ("ObjectTitle", "Tom's شرکت"));
+        Assert.Contains("_('objectName').innerText='Tom\\u0027s شرکت';", List);
+    }
+
     [Fact]
     public async Task TheQueryEditorsHintsListEveryTableInOneJsonObject()
     {
