@@ -432,8 +432,7 @@ public static class ObjectCompiler
     }
 
     /// <summary>
-    /// Builds an HTML select from a platform query. Values and titles are concatenated as they are,
-    /// with no HTML encoding.
+    /// Builds an HTML select from a platform query. Values and titles are HTML-encoded.
     /// </summary>
     public static string CreateSelectInput(AdvUser User, RunOption RunOption, string Sql, string ValueName, string TitleName, string SelName, string SelValue, bool EmptyOption)
     {
@@ -456,11 +455,11 @@ public static class ObjectCompiler
                         // guard, unlike the lines below it.
                         if (V[ValueName].ToString() == SelValue)
                         {
-                            result.Append("<option value=\"" + V[ValueName]?.ToString() + "\" selected=\"True\">" + V[TitleName]?.ToString() + "</option>");
+                            result.Append("<option value=\"" + System.Net.WebUtility.HtmlEncode(V[ValueName]?.ToString()) + "\" selected=\"True\">" + System.Net.WebUtility.HtmlEncode(V[TitleName]?.ToString()) + "</option>");
                         }
                         else
                         {
-                            result.Append("<option value=\"" + V[ValueName]?.ToString() + "\">" + V[TitleName]?.ToString() + "</option>");
+                            result.Append("<option value=\"" + System.Net.WebUtility.HtmlEncode(V[ValueName]?.ToString()) + "\">" + System.Net.WebUtility.HtmlEncode(V[TitleName]?.ToString()) + "</option>");
                         }
                     }
                 }

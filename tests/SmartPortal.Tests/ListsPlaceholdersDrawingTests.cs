@@ -66,6 +66,16 @@ public class ListsPlaceholdersDrawingTests
     }
 
     [Fact]
+    public void ASelectsOptionsShowTheirStoredTitlesAsText()
+    {
+        // A title with a quote and a tag is shown as written; Persian letters stay as they are.
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+            Assert.Contains("<option value=\"1\">Tom&#39;s &lt;b&gt;شرکت&lt;/b&gt;</option>",
+                ObjectCompiler.CreateSelectInput(User, RunOption, "select N'1' as V, N'Tom''s <b>شرکت</b>' as T", "V", "T", "Choice", "", false));
+    }
+
+    [Fact]
     public async Task AttributeValuesAndIconButtonsDrawWhole()
     {
         // An attribute value keeps its quotes; a theme with quotes and lines is in its editor's
