@@ -196,7 +196,7 @@ public class AdvHttp : AdvHttpBase
                                                 }
                                                 catch(Exception E)
                                                 {
-                                                    ar.Append("<!-- Act =" + ActName + " Error:" + E.Message + "-->");
+                                                    ar.Append("<!-- Act =" + WebUtility.HtmlEncode(ActName) + " Error:" + WebUtility.HtmlEncode(E.Message) + "-->");
                                                 }
                                             }
                                             else
