@@ -780,10 +780,13 @@ public class HtmlPicture : ComponentElement
                 if (Code.CheckShortCode(Field))
                 {
                     Field = ShortCodes.Compile(User, RunOption, Field, DataRow, BaseDetail);
+                    // The row's data in the compiled text is percent-encoded (quotes, commas, parentheses,
+                    // brackets, <, > and =), so in the quotes below it is one literal argument, not code.
+                    Field = Code.UltraUrl(Field).Replace("[", "%5B").Replace("]", "%5D").Replace("<", "%3C").Replace(">", "%3E").Replace("=", "%3D");
                 }
 
                 // The field text is placed inside single quotes in the condition and the image
-                // shortcodes, so a quote inside the field changes those expressions.
+                // shortcodes, so a quote in a literal Value or Image changes those expressions.
                 using (UltraCondition UC = new UltraCondition("check('" + Field + "',image)"))
                 {
                     using (HtmlTagImg TrueValue = new HtmlTagImg(Item.Id.ToString()))

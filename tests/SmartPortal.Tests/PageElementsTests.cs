@@ -35,6 +35,25 @@ public class PageElementsTests
     }
 
     [Fact]
+    public void ReadOnlyImageItemsInAListTakeTheRowsTextAsOneName()
+    {
+        // A read-only picture, icon and image in a list whose value is the row's Photo: a Photo of
+        // "<b>.png" is one name for the image check, like any other, and is not written as it is.
+        foreach (ComponentType Type in new[] { ComponentType.Picture, ComponentType.Icon, ComponentType.Image })
+        {
+            using var User = new AdvUser();
+            using var RunOption = new RunOption("Test", ActType.Run);
+            using var Item = new AdvObjectItem("Photo", Type);
+            Item.Value = new("[Photo]");
+            AdvDataRow Row = new AdvDataRow();
+            Row.Add("Photo", "<b>.png");
+            string Drawn = ElementCompiler.ParserWebList(User, RunOption, Item, new DrawOption(new DrawOption(DrawType.Web), DrawPosition.Web), Row, new JsonObject()).ToString();
+            Assert.StartsWith("<img ", Drawn);
+            Assert.DoesNotContain("<b>", Drawn);
+        }
+    }
+
+    [Fact]
     public async Task ProgramMenuFormDrawsAFormOfTextBoxesAndASubmitButton()
     {
         string Menu = await Post("/admin/program/menu/Insert/", ("ProgramId", "1"), ("Platform", "0"), ("MenuType", "2"));
