@@ -8,7 +8,8 @@
 // request. The licence check always refuses.
 //
 // It listens on 127.0.0.2 (a loopback address too): the program's web service call refuses the
-// names 127.0.0.1 and localhost (AntiSsrf).
+// names 127.0.0.1 and localhost, and other addresses of this machine unless a setting (here
+// WebSiteApp) names them (AntiSsrf).
 // Start: dotnet run --project stubs/MakerSite -- --port 5130
 // and set WebSiteApp to http://127.0.0.2:5130/
 using System.Collections.Specialized;

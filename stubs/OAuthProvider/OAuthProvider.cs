@@ -13,7 +13,8 @@
 // It signs nobody in anywhere else; the people are those given on its page, kept while it runs.
 //
 // It listens on 127.0.0.2 (a loopback address too): the program's web call refuses the names
-// 127.0.0.1 and localhost (AntiSsrf).
+// 127.0.0.1 and localhost, and other addresses of this machine unless a setting (here
+// OAuth<Provider>TokenUrl, InfoUrl) names them (AntiSsrf).
 // Start: dotnet run --project stubs/OAuthProvider -- --port 5123 --client-id portal-client --client-secret portal-secret
 // and set OAuthGoogleAuthUrl to http://127.0.0.2:5123/auth (TokenUrl .../token, InfoUrl .../userinfo).
 using System.Collections.Concurrent;

@@ -5,7 +5,8 @@
 // SmsResult "Error" with a Message. It sends nothing to any phone.
 //
 // It listens on 127.0.0.2 (a loopback address too): the program's web service call refuses the
-// names 127.0.0.1 and localhost (AntiSsrf).
+// names 127.0.0.1 and localhost, and other addresses of this machine unless a setting (here
+// SmsZenmerioUrl) names them (AntiSsrf).
 // Start: dotnet run --project stubs/SmsGateway -- --port 5122 --folder /tmp/sms
 // and set SmsZenmerioUrl to http://127.0.0.2:5122/Services/sms/send/
 using System.Globalization;

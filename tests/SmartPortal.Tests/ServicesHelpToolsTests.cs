@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -84,6 +85,20 @@ public class ServicesHelpToolsTests
         Assert.Contains("value=\"12.0.1\"", await Post(null, "/admin/webapi/upgrade/"));
         // The program's own 127.0.0.1 is refused by the outbound check, which the page names.
         Assert.Contains("Error StatusCode0:Anti SSRF", await Post(null, "/admin/webapi/run/", ("LogTitle", "/services/start/"), ("LogText", "{}")));
+    }
+
+    [Fact]
+    public async Task TheWebApiRunUnderAnotherAddressOfThisMachineIsRefusedToo()
+    {
+        // The page opened under 127.0.0.2 (the address the browser names), which the service call
+        // then posts to.
+        using var Request = new HttpRequestMessage(HttpMethod.Post, Portal.Url + "/admin/webapi/run/")
+        {
+            Content = new FormUrlEncodedContent(new[] { new KeyValuePair<string, string>("_ActType", "Inline"), new("LogTitle", "/services/start/"), new("LogText", "{}") })
+        };
+        Request.Headers.Host = "127.0.0.2:" + new System.Uri(Portal.Url).Port;
+        using HttpResponseMessage Answer = await Portal.Client.SendAsync(Request);
+        Assert.Contains("Error StatusCode0:Anti SSRF", await Answer.Content.ReadAsStringAsync());
     }
 
     [Fact]
