@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 public class PrintUrl : AdvForm
@@ -114,6 +115,15 @@ public class PrintUrl : AdvForm
         {
             try
             {
+            // Only the portal's own pages are fetched: the address must lead to the address and
+            // port that this request came in on.
+            var Connection = RunOption.Page.Context.Connection;
+            Uri Target = new Uri(URL);
+            if (Target.Port != Connection.LocalPort || !System.Net.Dns.GetHostAddresses(Target.DnsSafeHost).Any(Address => Address.MapToIPv6().Equals(Connection.LocalIpAddress.MapToIPv6())))
+            {
+                Application.Savelog(User, RunOption, LogType.Error, ResultType.Technical, "Error Print Download:", "Url:" + URL, "Not the portal's address");
+                return false;
+            }
             System.Net.HttpWebRequest httpRequest = System.Net.WebRequest.Create(URL) as System.Net.HttpWebRequest;
 
             httpRequest.Timeout = 40000; // or even higher if you need

@@ -29,4 +29,23 @@ public class PrintPluginTests
         string Nothing = "http://127.0.0.1:" + PluginTests.FreePort(IPAddress.Loopback) + "/label.png";
         Assert.Equal("Error Print in Download", await PluginTests.Post(Portal, "/platform/print/", ("PrintUrl", Nothing), ("PrintName", "NoSuchPrinter")));
     }
+
+    [Fact]
+    public async Task AnImageOnAnotherServerThanThePortalIsNotFetched()
+    {
+        // The portal's own barcode image, served by another server of this machine.
+        byte[] Png = await Portal.Client.GetByteArrayAsync(Portal.Url + "/platform/barcode2d/?d=elsewhere");
+        int Port = PluginTests.FreePort(IPAddress.Loopback);
+        using HttpListener Other = new HttpListener();
+        Other.Prefixes.Add("http://127.0.0.1:" + Port + "/");
+        Other.Start();
+        _ = Task.Run(async () =>
+        {
+            HttpListenerContext Context = await Other.GetContextAsync();
+            Context.Response.ContentType = "image/png";
+            await Context.Response.OutputStream.WriteAsync(Png);
+            Context.Response.Close();
+        });
+        Assert.Equal("Error Print in Download", await PluginTests.Post(Portal, "/platform/print/", ("PrintUrl", "http://127.0.0.1:" + Port + "/label.png"), ("PrintName", "NoSuchPrinter"), ("PrintWidth", "300"), ("PrintHeight", "300")));
+    }
 }
