@@ -617,7 +617,7 @@ internal static class BusinessManage
                 {
                     if (Businesses.Read())
                     {
-                        if (Businesses["BusinessId"] != null && int.TryParse(Businesses["BusinessId"].ToString(), out BusinessId))
+                        if (Businesses["BusinessId"] != null && int.TryParse(Businesses["BusinessId"].ToString(), out BusinessId) && User.Businesses(RunOption)?[BusinessId] != null)
                         {
                             Message = new ActionMessage(ResultType.Success, Messages.None, string.Empty);
                             return BusinessId;

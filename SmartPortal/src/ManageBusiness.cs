@@ -552,7 +552,7 @@ internal static class ManageBusiness
                 {
                     if (Data.Read())
                     {
-                        if (Data["BusinessId"] != null && int.TryParse(Data["BusinessId"].ToString(), out BusinessId))
+                        if (Data["BusinessId"] != null && int.TryParse(Data["BusinessId"].ToString(), out BusinessId) && User.Businesses(RunOption)?[BusinessId] != null)
                         {
                             Message = new ActionMessage(ResultType.Successful, Messages.None, string.Empty);
                             return BusinessId;

@@ -65,6 +65,39 @@ public class BusinessProgramStudioTests
     }
 
     [Fact]
+    public async Task AUserIsRefusedAnotherBusinessByTheIdOfItsProgram()
+    {
+        Assert.Contains("AddOperationWasSuccessful", await Post("/admin/business/save/", ("BusinessName", "TedShop"), ("BusinessTitle", "Ted shop"), ("LanguageId", "1")));
+        string Other = Portal.Scalar("select BusinessId from Businesses where BusinessName='TedShop' and Deleted=0").ToString();
+        await Post("/admin/business/program/save/?ProgramId=1&BusinessId=" + Other);
+        string Program = Portal.Scalar("select BusinessProgramId from BusinessPrograms where BusinessId=" + Other).ToString();
+        // The administrator opens it by its program's id.
+        Assert.Contains("Ted shop", await Post("/admin/business/detail/?BusinessProgramId=" + Program));
+        await Post("/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", "tellers"), ("GroupTitle", "tellers"));
+        await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Portal.Scalar("select UserId from Users where UserName='tellers' and Deleted=0").ToString()),
+            ("UserName", "ted"), ("FirstName", "ted"), ("LastName", "Test"), ("UserEmail", "ted@example.com"), ("UserMobile", "09120000052"));
+        await Post("/admin/user/password/?confirm=true", ("UserId", Portal.Scalar("select UserId from Users where UserName='ted' and Deleted=0").ToString()), ("UserPass", "Pass-ted1"));
+        HttpClient Ted = NewClient();
+        Assert.Contains("location.href", await Portal.SignIn(Ted, "ted", "Pass-ted1"));
+        // With CheckBusiness a user's businesses are those of his host: here the running one alone.
+        global::Business Running = Application.Businesses[Application.DefaultBusiness.BusinessId];
+        string Domain = Running.BusinessDomain;
+        Application.IsCheckBusiness = true;
+        Running.BusinessDomain = "127.0.0.1";
+        try
+        {
+            string Page = await Portal.Post("/admin/business/detail/?BusinessProgramId=" + Program, true, Ted, new (string, string)[0]);
+            Assert.DoesNotContain("Ted shop", Page);
+            Assert.Contains("InvalidUrl", Page);
+        }
+        finally
+        {
+            Application.IsCheckBusiness = false;
+            Running.BusinessDomain = Domain;
+        }
+    }
+
+    [Fact]
     public async Task AProgramKeepsItsOrderAndAnswersTheEmptyVersion()
     {
         Assert.Contains("SaveSuccessful", await Post("/admin/program/save/", ("ProgramId", "0"), ("ProgramName", "DemoProgram"),
