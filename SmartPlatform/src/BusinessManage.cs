@@ -1043,12 +1043,13 @@ internal static class BusinessManage
     }
 
     /// <summary>
-    /// Handles both insert and edit. Either permission is enough, and whether the call inserts or
-    /// updates is decided inside BusinessControl.Save from the posted fields.
+    /// Handles both insert and edit. A new business (no positive BusinessId) needs the insert
+    /// permission and an existing one the edit permission; BusinessControl.Save inserts or updates
+    /// from the posted fields.
     /// </summary>
     public static ActionResult Save(AdvUser User, RunOption RunOption, DetailList BaseDetail)
     {
-        if (!RunOption.Access.CanInsert && !RunOption.Access.CanEdit)
+        if ((int.TryParse(BaseDetail["BusinessId"]?.ToString(), out int SavedBusinessId) && SavedBusinessId > 0) ? !RunOption.Access.CanEdit : !RunOption.Access.CanInsert)
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.InsertBusiness), User.Message(Messages.ErrorNotInsertAccess), "", "", "");
         }
