@@ -311,6 +311,18 @@ public class AccountUserGroupTests
         Assert.DoesNotContain("<form", await Portal.Get("/admin/security/"));
     }
 
+    [Fact]
+    public async Task AUserWithoutTheGroupsRightsSavesNoGroup()
+    {
+        await NewUser("nadia", "09120000051", await NewGroup("staff"));
+        HttpClient Client = NewClient();
+        Assert.Contains("location.href", await Portal.SignIn(Client, "nadia", "Pass-nadia1"));
+        // The save asks the rights that the insert and edit pages ask.
+        await Portal.Post("/admin/group/save/", true, Client, new[] { ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"),
+            ("GroupName", "outsiders"), ("GroupTitle", "outsiders") });
+        Assert.Null(Portal.Scalar("select UserId from Users where UserName='outsiders' and Deleted=0"));
+    }
+
     private static HttpClient NewClient()
     {
         return new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
