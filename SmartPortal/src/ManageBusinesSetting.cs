@@ -503,6 +503,10 @@ public static class ManageBusinesSetting
     }
     private static ActionResult DeleteSetting(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessSettingId)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.Delete))
+        {
+            return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.AccessError, "DeleteSetting", User.Message(Messages.DataAccessError), User.Message(Messages.DataAccessError));
+        }
         string KeyValue= BaseDetail["BusinessSettingId"].ToString();
         if (BaseDetail["Confirm"] == null)
         {

@@ -98,6 +98,28 @@ public class BusinessProgramObjectJobsTests
     }
 
     [Fact]
+    public async Task ABusinessSettingIsDeletedOnlyWithTheRights()
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        using (var Setting = new BusinessSetting("JobGuarded", "1") { BusinessId = 1 })
+            Assert.Equal(ResultType.Success, BusinessSettingHandler.Save(User, RunOption, null, Setting).ResultType);
+        string Id = Portal.Scalar("select BusinessSettingId from BusinessSettings where SettingName='JobGuarded' and Deleted=0").ToString();
+        string Delete = "/admin/business/setting/delete/?BusinessId=1&Confirm=True&BusinessSettingId=" + Id;
+        await Post("/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", "readers"), ("GroupTitle", "readers"));
+        await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Portal.Scalar("select UserId from Users where UserName='readers' and Deleted=0").ToString()),
+            ("UserName", "rita"), ("FirstName", "rita"), ("LastName", "Test"), ("UserEmail", "rita@example.com"), ("UserMobile", "09120000053"));
+        await Post("/admin/user/password/?confirm=true", ("UserId", Portal.Scalar("select UserId from Users where UserName='rita' and Deleted=0").ToString()), ("UserPass", "Pass-rita1"));
+        HttpClient Rita = new HttpClient(new HttpClientHandler { CookieContainer = new System.Net.CookieContainer() });
+        Assert.Contains("location.href", await Portal.SignIn(Rita, "rita", "Pass-rita1"));
+        // A user without the delete rights leaves the setting; the administrator deletes it.
+        await Portal.Post(Delete, true, Rita, new (string, string)[0]);
+        Assert.NotNull(Portal.Scalar("select BusinessSettingId from BusinessSettings where BusinessSettingId=" + Id + " and Deleted=0"));
+        await Post(Delete);
+        Assert.Null(Portal.Scalar("select BusinessSettingId from BusinessSettings where BusinessSettingId=" + Id + " and Deleted=0"));
+    }
+
+    [Fact]
     public async Task ProgramIsCreatedFromItsFormAndOpensInRunMode()
     {
         string Form = await Get("/admin/program/insert/");
