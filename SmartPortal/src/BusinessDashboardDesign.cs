@@ -238,6 +238,10 @@ internal static class BusinessDashboardDesign
     {
         using (BusinessDashboardItem Item = new BusinessDashboardItem(BaseDetail.GetList()))
         {
+            if (RunOption.CheckAccess(User, Item.BusinessBoardItemId == 0 ? AccessRole.Insert : AccessRole.Update) == false)
+            {
+                return UltraPage.ShowAccess(User, RunOption, PlatformObject.Dashboard, Titles.Dashboards, Messages.AccessToThisMethodIsDenied, BaseUrl, BaseUrl + "/save/", BaseDetail);
+            }
             var UpdateResult = BusinessDashboardItemHandler.SaveItem(User, RunOption, Board, Item);
             if (UpdateResult.ResultType != ResultType.Successful)
             {

@@ -175,6 +175,11 @@ internal static class ProgramDashboardDesign
     {
         using (var BoardItem = new ProgramDashboardItem(BaseDetail.GetList()))
         {
+            if (!RunOption.CheckAccess(User, BoardItem.ProgramBoardItemId == 0 ? AccessRole.Insert : AccessRole.Update))
+            {
+                return UltraPage.ShowAccess(User, RunOption, PlatformObject.DashboardLayout, Titles.Save,
+              Messages.SaveFailure, BaseUrl, BaseUrl + "/save/", BaseDetail);
+            }
             var sqlResult = ProgramDashboardItemHandler.SaveItem(User, RunOption, Board, BoardItem);
             if (sqlResult.ResultType != ResultType.Successfull)
             {

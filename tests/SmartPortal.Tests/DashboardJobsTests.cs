@@ -95,6 +95,28 @@ public class DashboardJobsTests
     }
 
     [Fact]
+    public async Task AUserWithoutTheRightsSavesNoItemOnTheDesigners()
+    {
+        int Id = await SaveBoard(1, 0, "Guarded board");
+        string Saved = await Post("/admin/business/board/save/?_ActType=Inline", ("BusinessId", "1"), ("BusinessBoardId", ""),
+            ("ApplicationClassId", "1"), ("BoardType", "0"), ("BoardTitle", "Guarded business board"));
+        string BusinessBoard = Regex.Match(Saved, @"_\('BusinessBoardId'\)\.value='(\d+)'").Groups[1].Value;
+        await Post("/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", "viewers"), ("GroupTitle", "viewers"));
+        await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Portal.Scalar("select UserId from Users where UserName='viewers' and Deleted=0").ToString()),
+            ("UserName", "dave"), ("FirstName", "dave"), ("LastName", "Test"), ("UserEmail", "dave@example.com"), ("UserMobile", "09120000054"));
+        await Post("/admin/user/password/?confirm=true", ("UserId", Portal.Scalar("select UserId from Users where UserName='dave' and Deleted=0").ToString()), ("UserPass", "Pass-dave1"));
+        HttpClient Dave = new HttpClient(new HttpClientHandler { CookieContainer = new System.Net.CookieContainer() });
+        Assert.Contains("location.href", await Portal.SignIn(Dave, "dave", "Pass-dave1"));
+        // The designers' save asks the rights that their insert asks.
+        await Portal.Post("/admin/program/dashboard/design/save/?ProgramId=1&ProgramBoardId=" + Id + "&_ActType=Inline", false, Dave, new[] { ("ProgramBoardItemId", "0"),
+            ("ParentId", "0"), ("ItemType", "0"), ("ItemEvent", "3"), ("ItemValue", "Dave cell"), ("ItemLoading", "0"), ("ItemClass", "sp-c-12") });
+        await Portal.Post("/admin/business/board/design/save/?BusinessId=1&BusinessBoardId=" + BusinessBoard + "&_ActType=Inline", false, Dave, new[] { ("BusinessBoardItemId", "0"),
+            ("ParentId", "0"), ("ItemType", "0"), ("ItemEvent", "3"), ("ItemValue", "Dave cell"), ("ItemLoading", "0"), ("ItemClass", "sp-c-12") });
+        Assert.Null(Portal.Scalar("select ProgramBoardItemId from ProgramBoardItems where ItemValue='Dave cell'"));
+        Assert.Null(Portal.Scalar("select BusinessBoardItemId from BusinessBoardItems where ItemValue='Dave cell'"));
+    }
+
+    [Fact]
     public async Task DashboardServicesListAndDrawTheWebAppBoardsOfTheUsersProgram()
     {
         Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebServiceActive", "true")));
