@@ -491,7 +491,7 @@ static class ManageProgramPermissionSet
     {
         // The delete access role is checked again on the server, because the Delete button being
         // hidden does not stop a direct request.
-        if (!(RunOption.CheckAccess(User, AccessRole.Delete)))
+        if (!(RunOption.CheckAccess(User, AccessRole.CanDelete)))
             return UltraPage.ShowNote(User, RunOption, ResultType.Warning, User.Title(Titles.Permission_program_ToFile),
                 User.Message(Messages.AccessDenied), "", "", "");
 
