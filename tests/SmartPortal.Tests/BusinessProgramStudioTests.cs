@@ -231,6 +231,21 @@ public class BusinessProgramStudioTests
         Assert.Contains("SuccessSave", await Post("/admin/studio/permission/program/set/save/", Set(Id)));
     }
 
+    [Fact]
+    public async Task APlainUsersPermissionSetIsRefused()
+    {
+        await Post("/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", "setclerks"), ("GroupTitle", "setclerks"));
+        string Group = Portal.Scalar("select top 1 UserId from Users where UserName='setclerks' and ParentId=0 and Deleted=0").ToString();
+        await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Group), ("UserName", "setpam"), ("FirstName", "Pam"), ("LastName", "Test"), ("UserMobile", "09120000061"));
+        await Post("/admin/user/password/?confirm=true", ("UserId", Portal.Scalar("select UserId from Users where UserName='setpam' and Deleted=0").ToString()), ("UserPass", "Pass-setpam1"));
+        HttpClient Pam = NewClient();
+        Assert.Contains("location.href", await Portal.SignIn(Pam, "setpam", "Pass-setpam1"));
+        string Name = "set" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        Assert.Contains("AccessDenied", await Portal.Post("/admin/studio/permission/program/set/save/", true, Pam, new[] { ("ProgramPermissionSetId", ""), ("SetName", Name),
+            ("SetTitle", "Demo set"), ("ProgramId", "1"), ("ParentId", "0"), ("SetActive", "true"), ("SetOrder", "1") }));
+        Assert.Null(Portal.Scalar("select ProgramPermissionSetId from ProgramPermissionSets where SetName='" + Name + "'"));
+    }
+
     // A board of program 1 for the administrator's class; its save answers the new id.
     private async Task<int> SaveBoard(int BoardType, string Title)
     {
