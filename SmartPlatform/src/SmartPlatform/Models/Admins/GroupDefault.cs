@@ -755,6 +755,10 @@ namespace SmartPlatform.Models.Admins
         /// </summary>
         public static ActionResult SaveSetting(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
+            if (!RunOption.CheckAccess(User, AccessRole.CanEdit))
+            {
+                return JavaScript.ShowNotice(LogType.Warning, User.Title(Titles.Warning), User.Message(Messages.ErrorNotEditAccess), "");
+            }
             int GroupId = 0;
             if ((!BaseDetail.IsNull("GroupId")) && (int.TryParse(BaseDetail["GroupId"].ToString(), out int intGroupId)))
             {
@@ -810,6 +814,10 @@ namespace SmartPlatform.Models.Admins
         /// </summary>
         public static ActionResult DeleteSetting(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
+            if (!RunOption.CheckAccess(User, AccessRole.CanDelete))
+            {
+                return UltraPage.ShowNote(User, RunOption, ResultType.Error, User.Title(Titles.Delete), User.Message(Messages.ErrorNotDeleteAccess), "", "", "");
+            }
             if ((!BaseDetail.IsNullOrEmpty("UserDefaultId")) && (int.TryParse(BaseDetail["UserDefaultId"].ToString(), out int UserDefaultId)))
             {
                 // The action word is now taken relative to BaseUrl + "/delete/", so
