@@ -121,7 +121,7 @@ internal static class UltraObjectOneTime
                 return new ActionResult("ERROR");
 
             string url = RunOption.Object.GetObjectUrl(RunOption, false);
-            url = UltraUrl.Combine(url, "/verify/");
+            url = UltraUrl.Combine(url, "/verify/?Mobile=" + Uri.EscapeDataString(Mobile));
 
             return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, Messages.PleaseWait, url, BaseDetail);
         }
@@ -129,9 +129,10 @@ internal static class UltraObjectOneTime
         SqlResult SqlResult = UserHandler.SendCode(User, RunOption, BaseDetail["Mobile"].ToString());
         if (SqlResult.ResultType != ResultType.Success)
             return new ActionResult(SqlResult.Note);
+        RunOption.Page.Context.Session.SetString("OneTimeCode", Mobile + ":" + SqlResult.Result);
 
         string url2 = RunOption.Object.GetObjectUrl(RunOption, false);
-        url2 = UltraUrl.Combine(url2, "/verify/");
+        url2 = UltraUrl.Combine(url2, "/verify/?Mobile=" + Uri.EscapeDataString(Mobile));
 
         return UltraPage.ShowRedirect(User, RunOption, Titles.Redirect, Messages.PleaseWait, url2, BaseDetail);
     }
@@ -179,7 +180,7 @@ internal static class UltraObjectOneTime
         if (UserHandler.CheckUserName(User, RunOption, Mobile).ResultType == ResultType.Success)
             return User.Login(RunOption, Mobile, Code, "", BaseDetail.GetList());
 
-        if (!string.Equals(Code, "2000", StringComparison.OrdinalIgnoreCase))
+        if (!string.Equals(Mobile + ":" + Code, RunOption.Page.Context.Session.GetString("OneTimeCode"), StringComparison.OrdinalIgnoreCase))
             return new ActionResult("Error");
 
         if (ObjectCompiler.CheckOption(RunOption, ObjectEvent.OnSave))

@@ -153,6 +153,35 @@ public class AccountJobsTests
     }
 
     [Fact]
+    public async Task AOneTimePasswordProfileRegistersWithTheCodeSentToTheNumber()
+    {
+        string Folder = Path.Combine(Path.GetTempPath(), "sp-sms-" + Path.GetRandomFileName());
+        int Group = await NewGroup("onetime");
+        Assert.Contains("SavedSuccessful", await Post(Portal.Client, "/admin/studio/setting/type/wizard/"));
+        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Profile' and Deleted=0").ToString();
+        Assert.Contains("SaveCompleted", await Post(Portal.Client, "/admin/object/save/", ("ProgramId", "1"), ("ObjectName", "OneTimeDemo"), ("ObjectCode", Guid.NewGuid().ToString()),
+            ("ObjectTitle", "OneTimeDemo"), ("ObjectUrl", "/onetimedemo/"), ("ObjectType", Type), ("ObjectPlatform", "0"), ("ObjectStructure", "OneTimePassword")));
+        string Id = Portal.Scalar("select ObjectId from Objects where ObjectName='OneTimeDemo' and Deleted=0").ToString();
+        await Post(Portal.Client, "/admin/object/detail/save/", ("ObjectDetailId", ""), ("ObjectId", Id), ("ParentId", "0"), ("DetailLocation", "0"), ("DetailCode", Guid.NewGuid().ToString()),
+            ("DetailName", "Mobile"), ("DetailTitle", "Mobile"), ("FieldName", "Mobile"), ("DetailType", "1"), ("DetailOption", ""));
+        // The profile's log-in options (its new users join Group) and a save step that answers plain text.
+        foreach (var (Name, Value) in new[] { ("_LoginType", "mobile"), ("_LoginGroup", Group.ToString()), ("_LoginField", "Mobile"), ("OnSave", "ok") })
+            Portal.Scalar("insert into ObjectOptions(ObjectId,OptionCode,OptionType,OptionName,OptionValue,OptionRule,OptionStructure,Deleted) values(" + Id + ",'" + Guid.NewGuid() + "',1,'" + Name + "','" + Value + "',0,0,0)");
+        using (SmsGateway Gateway = SmsGateway.Start("127.0.0.2", FreePort(), Folder))
+        {
+            Application.AppSettings.AddReplace("SmsZenmerioUrl", Gateway.Address);
+            const string Phone = "09125550003";
+            HttpClient Visitor = NewClient();
+            Assert.Contains("/onetimedemo/verify/?Mobile=" + Phone, await Post(Visitor, "/onetimedemo/send/", ("Mobile", Phone)));
+            Assert.DoesNotContain("location.href", await Post(Visitor, "/onetimedemo/confirm/", ("Mobile", Phone), ("Code", "2000")));
+            Assert.Null(Portal.Scalar("select UserId from Users where UserName='" + Phone + "'"));
+            Assert.Contains("location.href", await Post(Visitor, "/onetimedemo/confirm/", ("Mobile", Phone), ("Code", LastCode(Folder))));
+            Assert.Equal(Group, Convert.ToInt32(Portal.Scalar("select ParentId from Users where UserName='" + Phone + "'")));
+        }
+        Directory.Delete(Folder, true);
+    }
+
+    [Fact]
     public async Task TheNightModeSwitchesOnAndBackOff()
     {
         int Hal = await NewUser("hal", "09120000025", await NewGroup("staff"));
