@@ -1,6 +1,7 @@
 using Microsoft.IdentityModel.Tokens;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using Microsoft.AspNetCore.Http;
 
 /// <summary>
 /// 業者認證
@@ -74,6 +75,13 @@ public class BusinessAuthorization : BaseAuthorization
         // column is returned.
         if (!BaseDetail.IsNullOrEmpty("Code"))
         {
+            // The code counts only with the state that this session's sign-in link carried
+            // (BusinessAuthorizations.ToData); a code from another browser's sign-in is refused.
+            if (BaseDetail.IsNullOrEmpty("state") || BaseDetail.Get("state") != RunOption.Page.Context.Session.GetString("OAuthState"))
+            {
+                message = new ActionMessage(ResultType.Alert, Messages.ErrorNotEqualKey, "state");
+                return null;
+            }
             // The code is exchanged for an access token first. An empty token ends the flow with
             // null, and the message comes from the provider.
             string AccessToken = Provider.GetAccessToken(User, RunOption, this, BaseDetail.Get("Code"), out message);

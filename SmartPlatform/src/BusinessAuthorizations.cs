@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.AspNetCore.Http;
 
 /// <summary>
 /// 業者認證集合
@@ -53,6 +54,14 @@ public class BusinessAuthorizations : Disposable
         AdvData advData = new AdvData();
         try
         {
+            // Each link carries the state of this session (a random value kept in the session),
+            // which BusinessAuthorization.GetUserInfo asks back with the provider's code.
+            string State = RunOption.Page.Context.Session.GetString("OAuthState");
+            if (string.IsNullOrEmpty(State))
+            {
+                State = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(16));
+                RunOption.Page.Context.Session.SetString("OAuthState", State);
+            }
             // Rows are sorted by provider name so the display order does not depend on insertion
             // order.
             foreach (BusinessAuthorization query in Items.Values.ToList().OrderBy(i => i.AuthorizationProvider).ToList())
@@ -61,7 +70,7 @@ public class BusinessAuthorizations : Disposable
                 advDataRow.Add("Provider", query.AuthorizationProvider);
                 // GetRequestURL runs before the null check on Provider. One entry without a
                 // provider sends the whole call to the Alert result.
-                advDataRow.Add("RequestURL", query.GetRequestURL());
+                advDataRow.Add("RequestURL", query.GetRequestURL() + "&state=" + State);
                 if (query.Provider != null)
                 {
                     // Icon is added only when a provider exists. It is resolved through the user's

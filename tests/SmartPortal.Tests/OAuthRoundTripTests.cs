@@ -59,6 +59,22 @@ public class OAuthRoundTripTests
         });
     }
 
+    [Fact]
+    public async Task ACodeThatAnotherBrowserWasSentBackWithSignsNobodyIn()
+    {
+        await Run(async Group =>
+        {
+            // Eve's browser is not taken back: the stand-in's answer names the address with her code.
+            string Back = await RoundTrip(new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }), "google", "eve46@example.com", "Eve", "Ray");
+            HttpClient Fay = NewClient();
+            await Portal.Get("/user/login/", Fay);
+            using HttpResponseMessage Answer = await Fay.GetAsync(Back);
+            Assert.DoesNotContain("location.href", await Answer.Content.ReadAsStringAsync());
+            Assert.DoesNotContain("OldPass", await Portal.Get("/user/password/", Fay));
+            Assert.Null(Portal.Scalar("select UserId from Users where UserEmail='eve46@example.com'"));
+        });
+    }
+
     /// <summary>
     /// The stand-in started, the addresses set, google and yahoo saved for the business (new users
     /// under a group of their own) and offered on the log-in page while Job runs.
