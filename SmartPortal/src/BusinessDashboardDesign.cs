@@ -238,7 +238,7 @@ internal static class BusinessDashboardDesign
     {
         using (BusinessDashboardItem Item = new BusinessDashboardItem(BaseDetail.GetList()))
         {
-            if (RunOption.CheckAccess(User, Item.BusinessBoardItemId == 0 ? AccessRole.Insert : AccessRole.Update) == false)
+            if (RunOption.CheckAccess(User, Item.BusinessBoardItemId == 0 ? AccessRole.CanInsert : AccessRole.CanEdit) == false)
             {
                 return UltraPage.ShowAccess(User, RunOption, PlatformObject.Dashboard, Titles.Dashboards, Messages.AccessToThisMethodIsDenied, BaseUrl, BaseUrl + "/save/", BaseDetail);
             }

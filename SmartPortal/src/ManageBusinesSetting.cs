@@ -503,7 +503,7 @@ public static class ManageBusinesSetting
     }
     private static ActionResult DeleteSetting(AdvUser User, RunOption RunOption, Parameters BaseDetail, int BusinessSettingId)
     {
-        if (!RunOption.CheckAccess(User, AccessRole.Delete))
+        if (!RunOption.CheckAccess(User, AccessRole.CanDelete))
         {
             return Application.ShowProlog(User, RunOption, LogType.Error, ResultType.AccessError, "DeleteSetting", User.Message(Messages.DataAccessError), User.Message(Messages.DataAccessError));
         }

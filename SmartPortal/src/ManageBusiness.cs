@@ -977,7 +977,7 @@ internal static class ManageBusiness
 
     public static ActionResult Save(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        if (!RunOption.CheckAccess(User, (int.TryParse(BaseDetail.Get("BusinessId"), out int SavedBusinessId) && SavedBusinessId > 0) ? AccessRole.Edit : AccessRole.Add))
+        if (!RunOption.CheckAccess(User, (int.TryParse(BaseDetail.Get("BusinessId"), out int SavedBusinessId) && SavedBusinessId > 0) ? AccessRole.CanEdit : AccessRole.CanInsert))
             return UltraPage.ShowNote(User, RunOption, ResultType.AccessDeny, User.Title(Titles.Insert), User.Message(Messages.OperationAccessDenied), "", "", "");
 
         ActionMessage Message;

@@ -175,7 +175,7 @@ internal static class ProgramDashboardDesign
     {
         using (var BoardItem = new ProgramDashboardItem(BaseDetail.GetList()))
         {
-            if (!RunOption.CheckAccess(User, BoardItem.ProgramBoardItemId == 0 ? AccessRole.Insert : AccessRole.Update))
+            if (!RunOption.CheckAccess(User, BoardItem.ProgramBoardItemId == 0 ? AccessRole.CanInsert : AccessRole.CanEdit))
             {
                 return UltraPage.ShowAccess(User, RunOption, PlatformObject.DashboardLayout, Titles.Save,
               Messages.SaveFailure, BaseUrl, BaseUrl + "/save/", BaseDetail);

@@ -421,7 +421,7 @@ static class ManageGroup
     {
         using (UserGroup detail = new UserGroup((JsonList)BaseDetail.GetList()))
         {
-            if (!RunOption.CheckAccess(User, detail.GroupId <= 0 ? AccessRole.READ : AccessRole.WRITE))
+            if (!RunOption.CheckAccess(User, detail.GroupId <= 0 ? AccessRole.CanInsert : AccessRole.CanEdit))
                 return UltraPage.ShowAccess(User, RunOption, PlatformObject.ModelManageGroup, Titles.MANAGING_GROUP, detail.GroupId <= 0 ? Messages.ERROR2 : Messages.ERROR15, ManageGroup.BaseUrl, global::UltraUrl.Combine(ManageGroup.BaseUrl, "/save/"), BaseDetail);
             SqlResult sqlResult = GroupHandler.Save(User, RunOption, detail);
             if (((AdvResult)sqlResult).ResultType == ResultType.OK)
