@@ -538,6 +538,20 @@ public static class Code
         return Text;
     }
 
+    /// <summary>
+    /// Compiled data percent-encoded as UltraUrl does, and also its brackets, &lt;, &gt; and =, so that
+    /// inside a quoted condition or short-code argument it is one literal value, not code.
+    /// </summary>
+    public static string UltraLiteral(string Text)
+    {
+        if (!string.IsNullOrEmpty(Text))
+        {
+            return new System.Text.StringBuilder(UltraUrl(Text)).Replace("[", "%5B").Replace("]", "%5D").Replace("<", "%3C").Replace(">", "%3E").Replace("=", "%3D").ToString();
+        }
+
+        return Text;
+    }
+
     public static string Xml(string Text)
     {
         if (!string.IsNullOrEmpty(Text))

@@ -780,9 +780,8 @@ public class HtmlPicture : ComponentElement
                 if (Code.CheckShortCode(Field))
                 {
                     Field = ShortCodes.Compile(User, RunOption, Field, DataRow, BaseDetail);
-                    // The row's data in the compiled text is percent-encoded (quotes, commas, parentheses,
-                    // brackets, <, > and =), so in the quotes below it is one literal argument, not code.
-                    Field = Code.UltraUrl(Field).Replace("[", "%5B").Replace("]", "%5D").Replace("<", "%3C").Replace(">", "%3E").Replace("=", "%3D");
+                    // The row's data stays one literal argument in the quotes below.
+                    Field = Code.UltraLiteral(Field);
                 }
 
                 // The field text is placed inside single quotes in the condition and the image

@@ -349,9 +349,8 @@ public class HtmlIcon : ComponentElement
                     if (Code.CheckShortCode(src))
                     {
                         src = ShortCodes.Compile(User, RunOption, src, DataRow, BaseDetail);
-                        // The row's data in the compiled text is percent-encoded (quotes, commas, parentheses,
-                        // brackets, <, > and =), so in the quotes below it is one literal argument, not code.
-                        src = Code.UltraUrl(src).Replace("[", "%5B").Replace("]", "%5D").Replace("<", "%3C").Replace(">", "%3E").Replace("=", "%3D");
+                        // The row's data stays one literal argument in the quotes below.
+                        src = Code.UltraLiteral(src);
                     }
                     // The source is placed inside quotes in the condition text. The condition is
                     // drawn as a template and compiled at the end, so the true/false choice is

@@ -444,9 +444,8 @@ public class HtmlImage : ComponentElement
             if (Code.CheckShortCode(FN))
             {
                 FN = ShortCodes.Compile(User, RunOption, FN, DataRow, BaseDetail);
-                // The row's data in the compiled text is percent-encoded (quotes, commas, parentheses,
-                // brackets, <, > and =), so in the quotes below it is one literal argument, not code.
-                FN = Code.UltraUrl(FN).Replace("[", "%5B").Replace("]", "%5D").Replace("<", "%3C").Replace(">", "%3E").Replace("=", "%3D");
+                // The row's data stays one literal argument in the quotes below.
+                FN = Code.UltraLiteral(FN);
             }
 
             // The condition picks at render time between a 64-pixel thumbnail whose value holds
