@@ -37,11 +37,29 @@ internal static class AccountVerifyAuth
                 Container.Items = new AdvObjectItems();
                 Container.Action = User.CreateUrl(RunOption, BaseUrl);
                 // A fresh GUID is generated on every render and appended to the submit URL.
-                Container.AddAttribute(ItemAttribute.Ultra_Submit, "/?security=" + Security);
+                Container.AddAttribute(ItemAttribute.Ultra_Submit, "/confirm/?security=" + Security);
                 if (User.Language.IsRightToLeft)
                 {
                     Container.Class.Append("sp-f-rtl");
                 }
+
+                // The authenticator's code, posted to "/confirm/" with the button below, whose answer
+                // is drawn into divLoginResult.
+                AdvObjectItem UserCode = Container.Items.Add("UserCode", ComponentType.TextBox);
+                UserCode.Title = new AdvObjectPart(User.Title(Titles.Confirm));
+                UserCode.ItemDataIndex = 0;
+                UserCode.ItemTabIndex = 0;
+                UserCode.ItemIsRequired = true;
+
+                AdvObjectItem Login = Container.Items.Add("login", ComponentType.Button, HtmlButtonType.Form);
+                Login.Title = new AdvObjectPart(User.Title(Titles.Login));
+                Login.Action = new ActionResult("/confirm/?security=" + Security);
+                Login.AddAttribute(ItemAttribute.Ultra_Type, Ultra_Type.Run);
+                Login.AddAttribute(ItemAttribute.Ultra_Target, "divLoginResult");
+                Login.ItemDataIndex = 1;
+                Login.ItemTabIndex = 1;
+
+                Container.Items.Add("divLoginResult", ComponentType.Division, HtmlDivisionType.NoContainer);
 
                 return PlatformAccount.LoginContainer(User, RunOption, Titles.Verify
                     , User.Message(Messages.AuthenticatorNote), ElementCompiler.Compile(User, RunOption,Container , RunOption.DrawOption, BaseDetail.GetList()), BaseDetail.GetList());
