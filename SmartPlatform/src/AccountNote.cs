@@ -76,9 +76,9 @@ public static class AccountNote
                         {
                             var withBlock5 = withBlock.Add("Edit", ComponentType.Button, HtmlButtonType.Ultra);
                             withBlock5.Title = new AdvObjectPart(User.Title(Titles.Edit));
-                            // "[UserId]" is filled from each grid row, so every row's button
-                            // carries its own id.
-                            withBlock5.Action = new ActionResult("/user/note/edit/?UserId=[UserId]");
+                            // "[UserNoteId]" is filled from each grid row, so every row's button
+                            // carries its own note's id.
+                            withBlock5.Action = new ActionResult("/user/note/edit/?UserNoteId=[UserNoteId]");
                             withBlock5.Image = User.CreateIcon(RunOption, "/object/Edit.png");
                             withBlock5.Title = new AdvObjectPart(User.Title(Titles.Edit));
                             // Opens in a dialog sized by the two fractions that follow, half the

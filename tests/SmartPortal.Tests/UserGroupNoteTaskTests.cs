@@ -61,7 +61,10 @@ public class UserGroupNoteTaskTests
         Assert.Contains("data-name=\"NoteName\"", await Post("/user/note/"));
         Assert.Contains("SuccessSave", await Post("/user/note/save/", ("NoteName", "groceries"), ("NoteText", "milk")));
         string Id = Portal.Scalar("select UserNoteId from UserNotes where NoteName='groceries' and Deleted=0").ToString();
-        Assert.Contains("/user/note/delete/?UserNoteId=" + Id, await Post("/user/note/"));
+        string Grid = await Post("/user/note/");
+        Assert.Contains("/user/note/delete/?UserNoteId=" + Id, Grid);
+        // The row's edit button names the same note.
+        Assert.Contains("/user/note/edit/?UserNoteId=" + Id, Grid);
         Assert.Contains("SuccessDelete", await Post("/user/note/delete/?UserNoteId=" + Id));
         Assert.Equal(true, Portal.Scalar("select Deleted from UserNotes where UserNoteId=" + Id));
     }
