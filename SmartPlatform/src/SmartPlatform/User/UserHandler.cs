@@ -746,7 +746,7 @@ namespace SmartPlatform.User
         {
             using (JsonList BaseDetail = new JsonObject())
             {
-                string Parameters = "Username=" + UserName + "&UserPass=" + UserPass;
+                string Parameters = "Username=" + Uri.EscapeDataString(UserName ?? string.Empty) + "&UserPass=" + Uri.EscapeDataString(UserPass ?? string.Empty);
                 var aWebService = new WebService(WebServiceType.JSON, Application.AppSourceDomain + "/Services/Login/", "", Parameters);
                 aWebService.ResultTag = "result";
                 var aResult = aWebService.Run(User, RunOption, BaseDetail);
