@@ -215,6 +215,48 @@ public class AccountJobsTests
     }
 
     [Fact]
+    public async Task AWebServiceLogInSendsThePasswordAsItIsTyped()
+    {
+        await NewUser("ivy", "09120000028", await NewGroup("staff"));
+        // The log-in service of the source site, reading its form body as a form is read.
+        using var Service = new HttpListener();
+        string Address = "http://127.0.0.2:" + FreePort();
+        Service.Prefixes.Add(Address + "/");
+        Service.Start();
+        _ = Task.Run(async () =>
+        {
+            while (Service.IsListening)
+            {
+                HttpListenerContext Context;
+                try { Context = await Service.GetContextAsync(); } catch { return; }
+                string Body = new StreamReader(Context.Request.InputStream).ReadToEnd();
+                var Form = Microsoft.AspNetCore.WebUtilities.QueryHelpers.ParseQuery(Body);
+                bool Right = Form["Username"] == "ivy" && Form["UserPass"] == "Salt&Pepper [1]";
+                byte[] Answer = Encoding.UTF8.GetBytes("{\"result\":{\"MessageType\":\"" + (Right ? "1" : "0") + "\",\"Message\":\"no\"}}");
+                Context.Response.ContentType = "application/json";
+                await Context.Response.OutputStream.WriteAsync(Answer);
+                Context.Response.Close();
+            }
+        });
+        LoginType Saved = Application.LoginType;
+        string Source = Application.AppSourceDomain;
+        try
+        {
+            Application.LoginType = LoginType.WebService;
+            Application.AppSettings.AddReplace("AppSourceDomain", Address);
+            Application.AppSourceDomain = Address;
+            Assert.DoesNotContain("location.href", await Portal.SignIn(NewClient(), "ivy", "Salt&Pepper"));
+            Assert.Contains("location.href", await Portal.SignIn(NewClient(), "ivy", "Salt&Pepper [1]"));
+        }
+        finally
+        {
+            Application.LoginType = Saved;
+            Application.AppSourceDomain = Source;
+            Service.Stop();
+        }
+    }
+
+    [Fact]
     public async Task TheSessionTokenIsReadOnlyWithThePortalsSignatureAndOutlivesItsTwentyMinutes()
     {
         await NewUser("hank", "09120000026", await NewGroup("staff"));
@@ -259,6 +301,10 @@ public class AccountJobsTests
                 }
             HttpClient Client = NewClient();
             Assert.Contains("UserCode", await Portal.SignIn(Client, "dora", "Pass-dora1"));
+            // The authenticator's own page asks the code as well and posts it to its confirm.
+            string AuthPage = await Get(Client, "/user/verify/authkey/");
+            Assert.Contains("data-name=\"UserCode\"", AuthPage);
+            Assert.Contains("submit('run','/confirm/", AuthPage);
             Assert.DoesNotContain("location.href", await Post(Client, "/user/verify/appkey/confirm/", ("UserCode", Authenticator.GetCode(Secret, DateTime.UtcNow.AddSeconds(-90)))));
             Assert.DoesNotContain("OldPass", await Get(Client, "/user/password/"));
             Assert.Contains("location.href", await Post(Client, "/user/verify/appkey/confirm/", ("UserCode", Authenticator.GetCode(Secret, DateTime.UtcNow.AddSeconds(-30)))));
