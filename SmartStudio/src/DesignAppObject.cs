@@ -112,7 +112,7 @@ public static partial class DesignAppObject
 						using JsonList data = Application.Query.FillData(User, RunOption, AccessToDatabase, "Select ObjectUrl,ObjectTitle from Objects where (ObjectId=" + ObjectId.ToString() + ")and(deleted=0)");
 						if (data != null)
 						{
-							formName = JavaScript.ShowScript("ObjectId=" + ObjectId.ToString() + ";ObjectUrl='" + data[0].Items["ObjectUrl"].ToString() + "';_('formName').innerText = '" + data[0].Items["ObjectTitle"].ToString() + "';");
+							formName = JavaScript.ShowScript("ObjectId=" + ObjectId.ToString() + ";ObjectUrl=" + JavaScript.Quote(data[0].Items["ObjectUrl"].ToString()) + ";_('formName').innerText = " + JavaScript.Quote(data[0].Items["ObjectTitle"].ToString()) + ";");
 						}
 					}
 				}
@@ -439,7 +439,7 @@ public static partial class DesignAppObject
                     if (data != null)
                     {
                         var ObjectCount=Application.Query.ExecSQLScaler(User,RunOption,AccessToDatabase, "select (count(1)+1)cnt from ObjectDetails where ObjectId=" + ObjectId.ToString(),"cnt").Result;
-                        formName = JavaScript.ShowScript("ObjectId=" + ObjectId.ToString() + ";ObjectUrl='" + data[0].Items["ObjectUrl"].ToString() + "';_('formName').innerText = '" + data[0].Items["ObjectTitle"].ToString() + "';ObjectCount="+ObjectCount.ToString()+";");
+                        formName = JavaScript.ShowScript("ObjectId=" + ObjectId.ToString() + ";ObjectUrl=" + JavaScript.Quote(data[0].Items["ObjectUrl"].ToString()) + ";_('formName').innerText = " + JavaScript.Quote(data[0].Items["ObjectTitle"].ToString()) + ";ObjectCount="+ObjectCount.ToString()+";");
                     }
                 }
 
@@ -828,20 +828,20 @@ public static partial class DesignAppObject
     static ActionResult DrawWebAppPage(AdvUser User, RunOption RunOption, Parameters BaseDetail, AdvObjectItems ObjItems)
     {
         var result = new ActionResult(ResultType.Success);
-        result.Append($@"<div data-order='{ObjItems[0].ItemTabIndex + 1}' id='_{ObjItems[0].ItemName}_2' class='sp-r panel container sp-center' style='align-items:center;' id='baseContainer'>
+        result.Append($@"<div data-order='{ObjItems[0].ItemTabIndex + 1}' id='_{System.Net.WebUtility.HtmlEncode(ObjItems[0].ItemName)}_2' class='sp-r panel container sp-center' style='align-items:center;' id='baseContainer'>
                                      Drag a field here
                                 </div>");
         foreach (AdvObjectItem element in ObjItems)
         {
             result.Append(DrawWebAppElement(User, RunOption, BaseDetail,element).ToString());
-            result.Append($@"<div data-order='{element.ItemTabIndex + 1}' id='_{element.ItemName}_2' class='sp-r panel container sp-center' style='align-items:center;' id='baseContainer'> Drag a field here</div>");
+            result.Append($@"<div data-order='{element.ItemTabIndex + 1}' id='_{System.Net.WebUtility.HtmlEncode(element.ItemName)}_2' class='sp-r panel container sp-center' style='align-items:center;' id='baseContainer'> Drag a field here</div>");
         }
         return new ActionResult(result.ToString());
     }
     static ActionResult DrawWebAppElement(AdvUser User, RunOption RunOption, Parameters BaseDetail,AdvObjectItem item)
     {
         var result = new ActionResult(ResultType.Success);
-        result.Append($"<div data-order='{item.ItemTabIndex}' class='sp-r sp-develop-panel sp-object-selection'  data-name='{item.ItemName.Trim()}' style='width:330px;'>");
+        result.Append($"<div data-order='{item.ItemTabIndex}' class='sp-r sp-develop-panel sp-object-selection'  data-name='{System.Net.WebUtility.HtmlEncode(item.ItemName.Trim())}' style='width:330px;'>");
         switch (item.ElementId)
         {
             case (int)ComponentType.Chart:
@@ -856,14 +856,14 @@ public static partial class DesignAppObject
             case (int)ComponentType.Grid:
                 result.Append($@"<div id=""divGridContainer"" class=""sp-c-12 sp-develop-panel"" style=""position: relative;"">
                                 <div class=""sp-center sp-develop-hover"" style=""position: absolute;"">
-		                            <a href=""#"" onclick=""objectEditClick('{item.ItemName}')"" title=""Properties"">
+		                            <a href=""#"" onclick=""objectEditClick({System.Net.WebUtility.HtmlEncode(JavaScript.Quote(item.ItemName))})"" title=""Properties"">
 			                            <img src=""/themes/base/object/View.png"" alt=""[language.Properties]"" style=""width: 20px;"">
 		                            </a>
-		                            <a href=""#"" onclick=""templateClick('{item.ObjectId}','{item.ItemName}','{item.Title}','Grid','{item.Id.ToString()}')"" title=""Grid Builder"">
+		                            <a href=""#"" onclick=""templateClick('{item.ObjectId}',{System.Net.WebUtility.HtmlEncode(JavaScript.Quote(item.ItemName))},{System.Net.WebUtility.HtmlEncode(JavaScript.Quote(item.Title.ToString()))},'Grid','{item.Id.ToString()}')"" title=""Grid Builder"">
 			                            <img src=""/themes/base/object/template.png"" alt=""[language.TableBuilder]"" style=""width: 20px;"">
 		                            </a>
 	                            </div>
-                                <div data-name=""{item.ItemName} "" data-order=""{item.ItemTabIndex} "">
+                                <div data-name=""{System.Net.WebUtility.HtmlEncode(item.ItemName)} "" data-order=""{item.ItemTabIndex} "">
                                     <img class=""panel container sp-div-panel sp-object-selection"" src=""/plugins/smartstudio/files/images/object/Table.svg""/>
                                 </div>
                             </div>");

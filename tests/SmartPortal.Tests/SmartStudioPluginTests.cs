@@ -46,6 +46,19 @@ public class SmartStudioPluginTests
     }
 
     [Fact]
+    public async Task ThePageWizardNamesItsObjectAndItsGridItemAsText()
+    {
+        Application.Add("Studio.Design.Page", "StudioDesignPage", DesignPage, new ActionType[] { ActionType.Base }, SecurityType.High, ThemesType.NoneThemes, "/studiodesignpage/");
+        Portal.Scalar("insert into Objects(ProgramId,ObjectParent,ObjectCode,ObjectType,ObjectName,ObjectTitle,ObjectUrl,ObjectQuery,ObjectBase,ObjectPlatform,Deleted) values(0,0,NEWID(),1,'VcPageWizard','Tom''s page','/vc/tom''s/','select 1',0,0,0)");
+        string ObjectId = Portal.Scalar("select ObjectId from Objects where ObjectName='VcPageWizard' and Deleted=0").ToString();
+        Portal.Scalar("insert into ObjectDetails (ObjectId,ParentId,DetailCode,DetailName,DetailTitle,DetailType,DetailOrder,Deleted) values (" + ObjectId + ",0,NEWID(),'Vc''Grid','Tom''s grid',25,1,0)");
+        Assert.Contains("ObjectUrl='/vc/tom\\u0027s/';_('formName').innerText = 'Tom\\u0027s page';", await PluginTests.Post(Portal, "/studiodesignpage/", ("ObjectId", ObjectId)));
+        string Grid = await PluginTests.Post(Portal, "/studiodesignpage/", ("ActionType", "refresh"), ("ObjectId", ObjectId));
+        Assert.Contains("objectEditClick(&#39;Vc\\u0027Grid&#39;)", Grid);
+        Assert.Contains("templateClick('" + ObjectId + "',&#39;Vc\\u0027Grid&#39;,&#39;Tom\\u0027s grid&#39;,'Grid',", Grid);
+    }
+
+    [Fact]
     public async Task TheQueryEditorsHintsListEveryTableInOneJsonObject()
     {
         using var Hints = System.Text.Json.JsonDocument.Parse(await PluginTests.Post(Portal, "/admin/studio/database/query/hint/", ("ProgramId", "0")));
