@@ -318,10 +318,9 @@ internal static class DataWizard
                 // Save
                 Column = RunPage.Items.Add("Save", ComponentType.HtmlButton, HtmlButtonType.Button);
                 Column.ItemWidth = 30;
-                // This row action goes to a separate "Scirpt" route with a ScirptName parameter,
-                // not to the save route used by tables and views; the spelling must match the
-                // route and parameter the receiving side reads.
-                Column.Action = User.CreateUrl(RunOption, @"/admin/studio/datamodel/wizard/Scirpt/?ScirptName=[ModelName]&Schema=[ModelSchema]");
+                // Like the table and view rows, each Save button posts its row's procedure to the
+                // save route.
+                Column.Action = User.CreateUrl(RunOption, @"/admin/studio/datamodel/wizard/Save/?ProgramId=" + User.Program(RunOption).ProgramId + "&ModelName=[ModelName]&ModelSchema=[ModelSchema]");
                 Column.Title = new AdvObjectPart(User.Title(Titles.Save));
                 Column.Image = User.CreateIcon(RunOption, @"/object/Save.png");
                 #endregion

@@ -76,6 +76,15 @@ public class SmartStudioPluginTests
     }
 
     [Fact]
+    public async Task TheDataWizardsProcedureRowsSaveRegistersItsProcedure()
+    {
+        Match Row = Regex.Match(await PluginTests.Post(Portal, "/admin/studio/datamodel/wizard/script/"), "<label id=\"ModelName\"[^>]*>([^<]+)</label>.*?submit\\('page','([^']*)'");
+        Assert.True(Row.Success);
+        Assert.Contains("AddModelSuccessfully", await PluginTests.Post(Portal, Row.Groups[2].Value));
+        Assert.NotNull(Portal.Scalar("select ProgramModelId from ProgramModels where ModelName='" + Row.Groups[1].Value + "' and Deleted=0"));
+    }
+
+    [Fact]
     public async Task TheObjectAnalysisPageDrawsOnTheApplicationAndPlatformPrograms()
     {
         // The Application and Platform programs give their tables no name prefix (BeforeTableName "").
