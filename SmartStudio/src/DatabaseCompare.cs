@@ -338,8 +338,8 @@ internal static class DatabaseCompare
         // turn.
         Result.Append("[IF][not(Exist)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--error);background:var(--error-lighten)[/DATA][/DETAIL][/IF]");
         Result.Append("[IF][not(IsColumns)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
-        Result.Append("[IF][not(IsIndexes)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
-        Result.Append("[IF][not(IsTriggers)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
+        Result.Append("[IF][not(IsIndexs)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
+        Result.Append("[IF][not(IsTrigers)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
 
         return Result;
     }
