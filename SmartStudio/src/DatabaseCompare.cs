@@ -154,13 +154,13 @@ internal static class DatabaseCompare
 
         // When a connection fails the out parameters still hold the built query objects; callers
         // rely only on the false result.
-        if (Source.IsConnected(User, RunOption, false) != ConnectionType.Ok)
+        if (Source.IsConnected(User, RunOption, false) != ConnectionType.Connect)
         {
             Message = UltraPage.ShowNote(User, RunOption, ResultType.ClientError, "Check", User.Message(Messages.InvalidParameter), "Source");
             return false;
         }
 
-        if (Destination.IsConnected(User, RunOption, false) != ConnectionType.Ok)
+        if (Destination.IsConnected(User, RunOption, false) != ConnectionType.Connect)
         {
             Message = UltraPage.ShowNote(User, RunOption, ResultType.ClientError, "Check", User.Message(Messages.InvalidParameter), "Destination");
             return false;

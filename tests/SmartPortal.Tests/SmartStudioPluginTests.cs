@@ -85,6 +85,12 @@ public class SmartStudioPluginTests
     }
 
     [Fact]
+    public async Task TheDatabaseCompareChecksTwoDatabasesItReaches()
+    {
+        Assert.Contains("divHeaderTables", await PluginTests.Post(Portal, "/admin/studio/database/compare/check/", ("Source", Portal.ConnectionString), ("Destination", Portal.ConnectionString)));
+    }
+
+    [Fact]
     public async Task TheObjectAnalysisPageDrawsOnTheApplicationAndPlatformPrograms()
     {
         // The Application and Platform programs give their tables no name prefix (BeforeTableName "").
