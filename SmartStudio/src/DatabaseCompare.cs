@@ -154,13 +154,13 @@ internal static class DatabaseCompare
 
         // When a connection fails the out parameters still hold the built query objects; callers
         // rely only on the false result.
-        if (Source.IsConnected(User, RunOption, false) != ConnectionType.Ok)
+        if (Source.IsConnected(User, RunOption, false) != ConnectionType.Connect)
         {
             Message = UltraPage.ShowNote(User, RunOption, ResultType.ClientError, "Check", User.Message(Messages.InvalidParameter), "Source");
             return false;
         }
 
-        if (Destination.IsConnected(User, RunOption, false) != ConnectionType.Ok)
+        if (Destination.IsConnected(User, RunOption, false) != ConnectionType.Connect)
         {
             Message = UltraPage.ShowNote(User, RunOption, ResultType.ClientError, "Check", User.Message(Messages.InvalidParameter), "Destination");
             return false;
@@ -338,8 +338,8 @@ internal static class DatabaseCompare
         // turn.
         Result.Append("[IF][not(Exist)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--error);background:var(--error-lighten)[/DATA][/DETAIL][/IF]");
         Result.Append("[IF][not(IsColumns)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
-        Result.Append("[IF][not(IsIndexes)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
-        Result.Append("[IF][not(IsTriggers)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
+        Result.Append("[IF][not(IsIndexs)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
+        Result.Append("[IF][not(IsTrigers)][THEN][DETAIL]_Style[DATA]border-bottom:2px solid var(--warning);background:var(--warning-lighten)[/DATA][/DETAIL][/IF]");
 
         return Result;
     }

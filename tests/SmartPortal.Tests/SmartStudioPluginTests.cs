@@ -46,6 +46,19 @@ public class SmartStudioPluginTests
     }
 
     [Fact]
+    public async Task ThePageWizardNamesItsObjectAndItsGridItemAsText()
+    {
+        Application.Add("Studio.Design.Page", "StudioDesignPage", DesignPage, new ActionType[] { ActionType.Base }, SecurityType.High, ThemesType.NoneThemes, "/studiodesignpage/");
+        Portal.Scalar("insert into Objects(ProgramId,ObjectParent,ObjectCode,ObjectType,ObjectName,ObjectTitle,ObjectUrl,ObjectQuery,ObjectBase,ObjectPlatform,Deleted) values(0,0,NEWID(),1,'VcPageWizard','Tom''s page','/vc/tom''s/','select 1',0,0,0)");
+        string ObjectId = Portal.Scalar("select ObjectId from Objects where ObjectName='VcPageWizard' and Deleted=0").ToString();
+        Portal.Scalar("insert into ObjectDetails (ObjectId,ParentId,DetailCode,DetailName,DetailTitle,DetailType,DetailOrder,Deleted) values (" + ObjectId + ",0,NEWID(),'Vc''Grid','Tom''s grid',25,1,0)");
+        Assert.Contains("ObjectUrl='/vc/tom\\u0027s/';_('formName').innerText = 'Tom\\u0027s page';", await PluginTests.Post(Portal, "/studiodesignpage/", ("ObjectId", ObjectId)));
+        string Grid = await PluginTests.Post(Portal, "/studiodesignpage/", ("ActionType", "refresh"), ("ObjectId", ObjectId));
+        Assert.Contains("objectEditClick(&#39;Vc\\u0027Grid&#39;)", Grid);
+        Assert.Contains("templateClick('" + ObjectId + "',&#39;Vc\\u0027Grid&#39;,&#39;Tom\\u0027s grid&#39;,'Grid',", Grid);
+    }
+
+    [Fact]
     public async Task TheQueryEditorsHintsListEveryTableInOneJsonObject()
     {
         using var Hints = System.Text.Json.JsonDocument.Parse(await PluginTests.Post(Portal, "/admin/studio/database/query/hint/", ("ProgramId", "0")));
@@ -60,6 +73,21 @@ public class SmartStudioPluginTests
         Assert.Contains("AddModelSuccessfully", await PluginTests.Post(Portal, Save));
         object Id = Portal.Scalar("select ProgramModelId from ProgramModels where ModelSchema='dbo' and ModelName='Objects' and Deleted=0");
         Assert.Matches(Row + Id + "</label>", await PluginTests.Post(Portal, "/admin/studio/datamodel/wizard/table/"));
+    }
+
+    [Fact]
+    public async Task TheDataWizardsProcedureRowsSaveRegistersItsProcedure()
+    {
+        Match Row = Regex.Match(await PluginTests.Post(Portal, "/admin/studio/datamodel/wizard/script/"), "<label id=\"ModelName\"[^>]*>([^<]+)</label>.*?submit\\('page','([^']*)'");
+        Assert.True(Row.Success);
+        Assert.Contains("AddModelSuccessfully", await PluginTests.Post(Portal, Row.Groups[2].Value));
+        Assert.NotNull(Portal.Scalar("select ProgramModelId from ProgramModels where ModelName='" + Row.Groups[1].Value + "' and Deleted=0"));
+    }
+
+    [Fact]
+    public async Task TheDatabaseCompareChecksTwoDatabasesItReaches()
+    {
+        Assert.Contains("divHeaderTables", await PluginTests.Post(Portal, "/admin/studio/database/compare/check/", ("Source", Portal.ConnectionString), ("Destination", Portal.ConnectionString)));
     }
 
     [Fact]
