@@ -171,7 +171,7 @@ public static class ManageBusinessDashboard
     }
     public static ActionResult InsertBoard(AdvUser User, RunOption RunOption, Business SelectProgram, Parameters BaseDetail)
     {
-        if (!RunOption.CheckAccess(User, AccessRole.Insert)) return UltraPage.ShowAccess(User, RunOption, PlatformObject.Dashboard, Titles.AddingDashboard, Messages.AccessLevelFormRetrieval, BaseUrl, BaseUrl + "/insert/", BaseDetail);
+        if (!RunOption.CheckAccess(User, AccessRole.CanInsert)) return UltraPage.ShowAccess(User, RunOption, PlatformObject.Dashboard, Titles.AddingDashboard, Messages.AccessLevelFormRetrieval, BaseUrl, BaseUrl + "/insert/", BaseDetail);
 
         using (AdvObjectItem Form = new AdvObjectItem("Form", ComponentType.Form))
         {
@@ -232,6 +232,8 @@ public static class ManageBusinessDashboard
     {
         using (BusinessDashboard Dashboard = new BusinessDashboard(BaseDetail))
         {
+            if (!RunOption.CheckAccess(User, Dashboard.BusinessBoardId > 0 ? AccessRole.CanEdit : AccessRole.CanInsert))
+                return JavaScript.ShowNotice(LogType.Failed, User.Title(Titles.Failed), User.Message(Messages.AccessDenied), "");
             var DashboardAction = BusinessDashboardHandler.Save(User, RunOption, Dashboard);
             if (DashboardAction.ResultType == ResultType.Successful)
             {
@@ -254,7 +256,7 @@ public static class ManageBusinessDashboard
     }
     public static ActionResult Delete(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
-        if (!RunOption.CheckAccess(User, AccessRole.Delete))
+        if (!RunOption.CheckAccess(User, AccessRole.CanDelete))
         {
             Application.Savelog(User, RunOption, LogType.Access, ResultType.AccessDenied, Titles.Dashboard, Messages.AccessDelete, RunOption.SaveToJson(User));
             return UltraPage.ShowError(User, RunOption, Messages.AccessDenied, User.Message(Messages.AccessLevelDelete), Suggestions.ContactAdmin);
@@ -425,6 +427,8 @@ public static class ManageBusinessDashboard
     }
     public static ActionResult SaveOption(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
+        if (!RunOption.CheckAccess(User, AccessRole.CanEdit))
+            return JavaScript.ShowNotice(LogType.Failed, User.Title(Titles.Failed), User.Message(Messages.AccessDenied), "");
         int ApplicationClassId;
         if (BaseDetail["ApplicationClassId"] != null)
             if (int.TryParse(BaseDetail["ApplicationClassId"].ToString(), out ApplicationClassId)) Board.ApplicationClass = Application.ApplicationInfo.Classes[ApplicationClassId];
