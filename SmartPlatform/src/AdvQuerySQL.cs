@@ -1396,7 +1396,7 @@ public class AdvQuerySQL : AdvQueryBase
 
     private DatabaseSetting DefaultSetting(AdvUser User, RunOption RunOption, SqlOption SqlOption)
     {
-        if (SqlOption.ProgramId == 0)
+        if (SqlOption.ProgramId != 0)
         {
             DatabaseSetting setting = new DatabaseSetting();
             setting = new DatabaseSetting();
@@ -1407,7 +1407,8 @@ public class AdvQuerySQL : AdvQueryBase
             }
             return setting;
         }
-        return new DatabaseSetting("", "", "", "", "", "");
+        // Program 0 is the platform's own database: the platform program's setting (dbo, no prefixes).
+        return new DatabaseSetting("", "dbo", "", "", "", "");
     }
     public override ProgramModels Views(AdvUser User, RunOption RunOption, SqlOption SqlOption, string Schema, string ViewName)
     {

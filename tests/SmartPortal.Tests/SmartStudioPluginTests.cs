@@ -53,6 +53,16 @@ public class SmartStudioPluginTests
     }
 
     [Fact]
+    public async Task AProgramsQueryHintsListTheTablesOfItsOwnNamePrefix()
+    {
+        // Program 1 keeps the default table prefix FG_ of its database setting.
+        await PluginTests.Post(Portal, "/admin/studio/database/query/run/", ("ProgramId", "1"), ("Query", "CREATE TABLE FG_HintProbes (ProbeId int)"));
+        using var Hints = System.Text.Json.JsonDocument.Parse(await PluginTests.Post(Portal, "/admin/studio/database/query/hint/", ("ProgramId", "1")));
+        Assert.True(Hints.RootElement.GetProperty("tables").TryGetProperty("dbo.FG_HintProbes", out _));
+        Assert.False(Hints.RootElement.GetProperty("tables").TryGetProperty("dbo.Application", out _));
+    }
+
+    [Fact]
     public async Task TheDataWizardListsTheTablesAndARowsSaveRegistersItsTable()
     {
         string Row = "<label id=\"ModelSchema\"[^>]*>dbo</label>.{0,300}<label id=\"ModelName\"[^>]*>Objects</label>.{0,300}<label id=\"ModelId\"[^>]*>";
