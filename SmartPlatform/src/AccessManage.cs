@@ -1026,11 +1026,11 @@ public static class AccessManage
             SqlResult[] _Access = new SqlResult[ObjectCount];
 
             int ProgramId = User.Program(RunOption).ProgramId;
-            // The request's ProgramId is used only when the current program is 0, or when the
-            // value does not format as an integer. In that second case TryParse yields 0.
+            // The request's ProgramId is used only when the current program is 0 and the value
+            // formats as an integer.
             if(!BaseDetail.IsNullOrEmpty("ProgramId"))
             {
-                if (User.Program(RunOption).ProgramId == 0 || BaseDetail["ProgramId"].ToString(FieldType.Integer) == "")
+                if (User.Program(RunOption).ProgramId == 0 && BaseDetail["ProgramId"].ToString(FieldType.Integer) != "")
                 {
                     Int32.TryParse(BaseDetail["ProgramId"].ToString(), out ProgramId);
                 }
