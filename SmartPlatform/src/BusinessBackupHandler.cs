@@ -1,7 +1,7 @@
 public static class BusinessBackupHandler
 {
 	/// <summary>
-	/// BusinessId is not used, so backups for every business are returned.
+	/// The live backups of BusinessId.
 	/// </summary>
 	public static AdvData Loads(
 
@@ -11,7 +11,7 @@ public static class BusinessBackupHandler
 	{
 		using (var container = new SqlOption(SqlSource.Platform))
 		{
-			string sql = @"Select * From BusinessBackups where (Deleted=0)";
+			string sql = @"Select * From BusinessBackups where (Deleted=0)and(BusinessId=" + container.AddParameter(BusinessId) + ")";
 			return Application.Query.ExecSQL(User, RunOption, container, sql);
 		}
 	}
