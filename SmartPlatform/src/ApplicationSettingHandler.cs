@@ -242,7 +242,7 @@ public static class ApplicationSettingHandler
 	}
 	
 	/// <summary>
-	/// This reads the ApplicationManifests table, not ApplicationSettings.
+	/// The live ApplicationSettings row with this code, or null.
 	/// </summary>
 	internal static ApplicationSetting GetByCode(
 			AdvUser User,
