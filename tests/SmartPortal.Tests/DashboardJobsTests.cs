@@ -120,21 +120,21 @@ public class DashboardJobsTests
     public async Task AUserWithoutTheRightsSavesNoBusinessBoardNorItsOptions()
     {
         string Saved = await Post("/admin/business/board/save/?_ActType=Inline", ("BusinessId", "1"), ("BusinessBoardId", ""),
-            ("ApplicationClassId", "1"), ("BoardType", "0"), ("BoardTitle", "Erin's kept board"));
+            ("ApplicationClassId", "1"), ("BoardType", "0"), ("BoardTitle", "Quinn's kept board"));
         string Board = Regex.Match(Saved, @"_\('BusinessBoardId'\)\.value='(\d+)'").Groups[1].Value;
         await Post("/admin/group/save/", ("GroupId", "0"), ("GroupActive", "true"), ("GroupClass", "1"), ("ParentId", "0"), ("GroupName", "boardless"), ("GroupTitle", "boardless"));
         await Post("/admin/user/save/", ("UserId", ""), ("UserActive", "true"), ("UserClass", "1"), ("ParentId", Portal.Scalar("select UserId from Users where UserName='boardless' and Deleted=0").ToString()),
-            ("UserName", "erin"), ("FirstName", "erin"), ("LastName", "Test"), ("UserEmail", "erin@example.com"), ("UserMobile", "09120000061"));
-        await Post("/admin/user/password/?confirm=true", ("UserId", Portal.Scalar("select UserId from Users where UserName='erin' and Deleted=0").ToString()), ("UserPass", "Pass-erin1"));
-        HttpClient Erin = new HttpClient(new HttpClientHandler { CookieContainer = new System.Net.CookieContainer() });
-        Assert.Contains("location.href", await Portal.SignIn(Erin, "erin", "Pass-erin1"));
+            ("UserName", "quinn"), ("FirstName", "quinn"), ("LastName", "Test"), ("UserEmail", "quinn@example.com"), ("UserMobile", "09120000063"));
+        await Post("/admin/user/password/?confirm=true", ("UserId", Portal.Scalar("select UserId from Users where UserName='quinn' and Deleted=0").ToString()), ("UserPass", "Pass-quinn1"));
+        HttpClient Quinn = new HttpClient(new HttpClientHandler { CookieContainer = new System.Net.CookieContainer() });
+        Assert.Contains("location.href", await Portal.SignIn(Quinn, "quinn", "Pass-quinn1"));
         // The board's save and its option form's save ask the rights that the board's insert asks.
-        await Portal.Post("/admin/business/board/save/?_ActType=Inline", false, Erin, new[] { ("BusinessId", "1"), ("BusinessBoardId", ""),
-            ("ApplicationClassId", "1"), ("BoardType", "0"), ("BoardTitle", "Erin's board") });
-        await Portal.Post("/admin/business/board/option/save/?BusinessId=1&BusinessBoardId=" + Board + "&_ActType=Inline", false, Erin, new[] { ("ApplicationClassId", "1"),
-            ("BoardTitle", "Erin's title"), ("BoardThemes", ""), ("BoardShowPage", "false") });
-        Assert.Null(Portal.Scalar("select BusinessBoardId from BusinessBoards where BoardTitle='Erin''s board'"));
-        Assert.Equal("Erin's kept board", Portal.Scalar("select BoardTitle from BusinessBoards where BusinessBoardId=" + Board));
+        await Portal.Post("/admin/business/board/save/?_ActType=Inline", false, Quinn, new[] { ("BusinessId", "1"), ("BusinessBoardId", ""),
+            ("ApplicationClassId", "1"), ("BoardType", "0"), ("BoardTitle", "Quinn's board") });
+        await Portal.Post("/admin/business/board/option/save/?BusinessId=1&BusinessBoardId=" + Board + "&_ActType=Inline", false, Quinn, new[] { ("ApplicationClassId", "1"),
+            ("BoardTitle", "Quinn's title"), ("BoardThemes", ""), ("BoardShowPage", "false") });
+        Assert.Null(Portal.Scalar("select BusinessBoardId from BusinessBoards where BoardTitle='Quinn''s board'"));
+        Assert.Equal("Quinn's kept board", Portal.Scalar("select BoardTitle from BusinessBoards where BusinessBoardId=" + Board));
     }
 
     [Fact]
