@@ -345,8 +345,8 @@ public static class Studio
 
                     AdvObjectItem ReportButtons = Report.Items.Add("Buttons", ComponentType.ListButton);
                     ReportButtons.Items = new AdvObjectItems();
-                    // "setting" and "Sorting" point into the same "/setting/" area used by the
-                    // Settings group, not under "/report/".
+                    // "setting" points into the "/setting/" area used by the Settings group and
+                    // "Sorting" to the object page's sorting, not under "/report/".
                     DatabaseItem = ReportButtons.Items.Add("setting", SystemElementType.Button);
                     DatabaseItem.Action = User.CreateUrl(RunOption, BaseUrl, "/setting/?Back=Studio");
                     DatabaseItem.Title = new AdvObjectPart(User.Language.GetString("setting"));
@@ -354,7 +354,7 @@ public static class Studio
 
                     DatabaseItem = ReportButtons.Items.Add("Sorting", SystemElementType.Button);
                     DatabaseItem.Title = new AdvObjectPart(User.Language.GetString("Sorting"));
-                    DatabaseItem.Action = User.CreateUrl(RunOption, BaseUrl, "/setting/sorting/?Back=Studio");
+                    DatabaseItem.Action = User.CreateUrl(RunOption, "/admin/object/sorting/?Back=Studio");
                     DatabaseItem.Image = User.CreateIcon(RunOption, "/object/Sorting.png");
 
                     DatabaseItem = ReportButtons.Items.Add("research", SystemElementType.Button);

@@ -57,7 +57,7 @@ internal static class StudioSetting
         TypeCategory.Image = User.CreateIcon(RunOption, "/object/Function.png");
         TypeCategory = SynObjectButtons.Items.Add("", SystemElementType.Button);
         TypeCategory.Title = new(User.Language.GetString("Sorting"));
-        TypeCategory.Action = User.CreateUrl(RunOption, BaseUrl, "/sorting/");
+        TypeCategory.Action = User.CreateUrl(RunOption, "/admin/object/sorting/");
         TypeCategory.Image = User.CreateIcon(RunOption, "/object/Sorting.png");
         TypeCategory = SynObjectButtons.Items.Add("", SystemElementType.Button);
         TypeCategory.Title = new(User.Title(Titles.Search));
@@ -65,11 +65,11 @@ internal static class StudioSetting
         TypeCategory.Image = User.CreateIcon(RunOption, "/object/Search.png");
         TypeCategory = SynObjectButtons.Items.Add("", SystemElementType.Button);
         TypeCategory.Title = new(User.Language.GetString("WizardType"));
-        TypeCategory.Action = User.CreateUrl(RunOption, BaseUrl, "/WizardType/");
+        TypeCategory.Action = User.CreateUrl(RunOption, BaseUrl, "/Type/Wizard/");
         TypeCategory.Image = User.CreateIcon(RunOption, "/object/Wizard.png");
         TypeCategory = SynObjectButtons.Items.Add("", SystemElementType.Button);
         TypeCategory.Title = new(User.Language.GetString("WizardRule"));
-        TypeCategory.Action = User.CreateUrl(RunOption, BaseUrl, "/WizardRule/");
+        TypeCategory.Action = User.CreateUrl(RunOption, BaseUrl, "/Rules/Wizard/");
         TypeCategory.Image = User.CreateIcon(RunOption, "/object/Wizard.png");
 
         AdvObjectItem Setting = Page.Items.Add("Control", LayoutElementType.SectionRowButton);
