@@ -526,7 +526,7 @@ internal static class ManageProgramPermissionItem
             Button.Title = new AdvObjectPart(User.Title(Titles.Back));
             Button.Image = User.CreateIcon(RunOption, "/object/Back.png");
 
-            string Note = User.Title(Titles.PermitDelete) + " " + Detail["ItemName"].ToString();
+            string Note = User.Title(Titles.PermitDelete) + " " + Detail["ItemCode"].ToString();
             return UltraPage.ShowPage(User, RunOption, BaseUrl + "/delete/", Note, Form, "Program", "", "", PageLinks, BaseDetail);
         }
 
