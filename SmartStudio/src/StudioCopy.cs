@@ -73,7 +73,7 @@ public static class StudioCopy
         ConnectionText = BaseDetail["ConnectionText"].ToString();
         AdvQuerySQL Query = new(User, RunOption, ConnectionText, "");
         Query.OnError = ConnectError;
-        if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connected)
+        if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connect)
         {
             return JavaScript.ShowScript("btnOpen.click();");
         }
@@ -96,7 +96,7 @@ public static class StudioCopy
         }
         AdvQuerySQL Query = new(User, RunOption, ConnectionText, "");
         Query.OnError = ConnectError;
-        if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connected)
+        if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connect)
         {
             using SqlOption Option = new(SqlSource.Table);
             using AdvObjectItem Page = new AdvObjectItem("Page");
@@ -146,7 +146,7 @@ public static class StudioCopy
     {
         AdvQuerySQL Query = new(User, RunOption, ConnectionText, "");
         Query.OnError = ConnectError;
-        if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connected)
+        if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connect)
         {
             using SqlOption Option = new(SqlSource.Table);
             return Query.ExecSQL(User, RunOption, Option, "Select * from Programs Where (Deleted=0)");
@@ -165,7 +165,7 @@ public static class StudioCopy
         }
         AdvQuerySQL Query = new(User, RunOption, ConnectionText, "");
         Query.OnError = ConnectError;
-        if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connected)
+        if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connect)
         {
 
             ActionResult result = new(ResultType.Successful);
