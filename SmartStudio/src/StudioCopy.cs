@@ -1,6 +1,7 @@
 using Microsoft.Data.SqlClient;
 using System.Net.Mail;
 using System.Collections.Generic;
+using Microsoft.AspNetCore.Http;
 #nullable disable
 public static class StudioCopy
 {
@@ -9,8 +10,6 @@ public static class StudioCopy
         Application.Add("studio.StudioCopy", "StudioCopy", _StudioCopy, new ActionType[] { ActionType.Systemic, ActionType.Base, ActionType.Protected, ActionType.Platform, ActionType.Hidden }, SecurityType.Normal, ThemesType.AdminThemes, BaseUrl, "copy.png");
     }
     private static string BaseUrl = "/admin/studio/Copy/";
-    private static string ConnectionText = null;
-    private static string ConnectType = null;
     private static string ErrorMessage = "";
     private static ActionResult _StudioCopy(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
@@ -33,10 +32,10 @@ public static class StudioCopy
         Form.Action = new(BaseUrl);
         AdvObjectItem ConnectionType1 = Form.Items.Add("ConnectionType", ComponentType.Select);
         ConnectionType1.Title = new(User.Title(Titles.Constant));
-        ConnectionType1.Value = new(ConnectType);
+        ConnectionType1.Value = new(RunOption.Page.Context.Session.GetString("StudioCopy.ConnectionType"));
         AdvObjectItem ConnectionText1 = Form.Items.Add("ConnectionText", ComponentType.Textarea);
         ConnectionText1.Title = new(User.Language.GetString("[language.Connection]/ [language.Url]"));
-        ConnectionText1.Value = new(ConnectionText);
+        ConnectionText1.Value = new(RunOption.Page.Context.Session.GetString("StudioCopy.ConnectionText"));
         AdvObjectItem Connect = Form.Items.Add("Connect", ComponentType.HtmlButton, HtmlButtonType.SendJson);
         Connect.Title = new(User.Title(Titles.Connect));
         Connect.Action = new("/connect/");
@@ -69,9 +68,9 @@ public static class StudioCopy
         {
             return Application.ShowProlog(User, RunOption, LogType.Alert, ResultType.Error, "OpenProgram", User.Message(Messages.NotPermition), "ConnectionType,ConnectionText");
         }
-        ConnectType = BaseDetail["ConnectionType"].ToString();
-        ConnectionText = BaseDetail["ConnectionText"].ToString();
-        AdvQuerySQL Query = new(User, RunOption, ConnectionText, "");
+        RunOption.Page.Context.Session.SetString("StudioCopy.ConnectionType", BaseDetail["ConnectionType"].ToString());
+        RunOption.Page.Context.Session.SetString("StudioCopy.ConnectionText", BaseDetail["ConnectionText"].ToString());
+        AdvQuerySQL Query = new(User, RunOption, BaseDetail["ConnectionText"].ToString(), "");
         Query.OnError = ConnectError;
         if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connect)
         {
@@ -84,13 +83,14 @@ public static class StudioCopy
     {
         if (BaseDetail["ConnectionType"] != null)
         {
-            ConnectType = BaseDetail["ConnectionType"].ToString();
+            RunOption.Page.Context.Session.SetString("StudioCopy.ConnectionType", BaseDetail["ConnectionType"].ToString());
         }
         if (BaseDetail["ConnectionText"] != null)
         {
-            ConnectionText = BaseDetail["ConnectionText"].ToString();
+            RunOption.Page.Context.Session.SetString("StudioCopy.ConnectionText", BaseDetail["ConnectionText"].ToString());
         }
-        if (ConnectType == null || ConnectionText == null)
+        string ConnectionText = RunOption.Page.Context.Session.GetString("StudioCopy.ConnectionText");
+        if (RunOption.Page.Context.Session.GetString("StudioCopy.ConnectionType") == null || ConnectionText == null)
         {
             return Application.ShowProlog(User, RunOption, LogType.Alert, ResultType.Error, "OpenProgram", User.Message(Messages.NotPermition), "ConnectionType,ConnectionText");
         }
@@ -144,7 +144,7 @@ public static class StudioCopy
     }
     public static AdvData Programs(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        AdvQuerySQL Query = new(User, RunOption, ConnectionText, "");
+        AdvQuerySQL Query = new(User, RunOption, RunOption.Page.Context.Session.GetString("StudioCopy.ConnectionText"), "");
         Query.OnError = ConnectError;
         if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connect)
         {
@@ -163,7 +163,7 @@ public static class StudioCopy
         {
             return Application.ShowProlog(User, RunOption, LogType.Alert, ResultType.Error, "SaveProgram", User.Message(Messages.NotPermition), "ObjectList,ProgramId");
         }
-        AdvQuerySQL Query = new(User, RunOption, ConnectionText, "");
+        AdvQuerySQL Query = new(User, RunOption, RunOption.Page.Context.Session.GetString("StudioCopy.ConnectionText"), "");
         Query.OnError = ConnectError;
         if (Query.IsConnected(User, RunOption, true) == ConnectionType.Connect)
         {
