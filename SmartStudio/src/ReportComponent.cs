@@ -12,16 +12,11 @@ class ReportComponent
     /// </summary>
     public static ActionResult Draw(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
-        using (AdvData Tables = new AdvData())
+        using (SqlOption tSqlOption = new SqlOption())
         {
-            // The option and its query are scoped to this block, so both are disposed before the
-            // grid is built.
-            using (SqlOption tSqlOption = new SqlOption())
-            {
-                using (Application.Query.ExecSQL(User, RunOption, tSqlOption, "select ObjectCategory,Count(*)as ACount from ObjectDetails group by ObjectCategory  order by ACount desc"))
-                {
-                }
-            }
+            // The grid is built from the query's rows, so they are disposed only after the page is
+            // rendered.
+            using (AdvData Tables = Application.Query.ExecSQL(User, RunOption, tSqlOption, "select ObjectCategory,Count(*)as ACount from ObjectDetails group by ObjectCategory  order by ACount desc"))
             using (AdvObjectItem Grid = new AdvObjectItem("Grid", ComponentType.Grid))
             {
                 // Caps the grid at the application-wide row limit, so very large category lists
