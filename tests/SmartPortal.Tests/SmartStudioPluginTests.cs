@@ -128,4 +128,36 @@ public class SmartStudioPluginTests
         string Id = Portal.Scalar("select ApplicationPermissionId from ApplicationPermissions where PermissionName='VcPermission'").ToString();
         Assert.Contains("VcPermission", await PluginTests.Post(Portal, "/admin/studio/permission/application/detail/?ApplicationPermissionId=" + Id));
     }
+
+    [Fact]
+    public async Task TheSettingPagesSortingAndWizardButtonsOpenTheirScreens()
+    {
+        string Menu = await PluginTests.Post(Portal, "/admin/studio/setting/");
+        string Open(string Title) => Regex.Match(Menu, "load\\('([^']*)'[^>]*title=\"" + Title + "\"").Groups[1].Value;
+        Assert.Contains("ShowPage('/admin/studio/setting/type/'", await PluginTests.Post(Portal, Open("WizardType")));
+        Assert.Contains("ShowPage('/admin/studio/setting/rules/", await PluginTests.Post(Portal, Open("WizardRule")));
+        Assert.Contains("SaveCompleted", await PluginTests.Post(Portal, Open("Sorting")));
+    }
+
+    [Fact]
+    public async Task AProgramPermissionItemsDeleteAsksItsConfirmationAndThenDeletesIt()
+    {
+        Portal.Scalar("insert into ProgramPermissions(ProgramId,PermissionSetId,PermissionCode,PermissionActive,PermissionName,PermissionTitle,PermissionOrder,Deleted) values(0,0,NEWID(),1,'VcItemPermission','VcItemPermission',1,0)");
+        string PermissionId = Portal.Scalar("select ProgramPermissionId from ProgramPermissions where PermissionName='VcItemPermission'").ToString();
+        Portal.Scalar("insert into ProgramPermissionItems(ProgramPermissionId,ObjectId,ItemCode,CanView,CanInsert,CanEdit,CanDelete,Deleted) values(" + PermissionId + ",0,NEWID(),1,1,1,1,0)");
+        string Id = Portal.Scalar("select ProgramPermissionItemId from ProgramPermissionItems where ProgramPermissionId=" + PermissionId).ToString();
+        Assert.Contains("id=\"Confirm\"", await PluginTests.Post(Portal, "/admin/studio/permission/program/item/delete/?ProgramPermissionItemId=" + Id));
+        await PluginTests.Post(Portal, "/admin/studio/permission/program/item/delete/", ("ProgramPermissionItemId", Id), ("Confirm", "true"));
+        Assert.Equal(true, Portal.Scalar("select Deleted from ProgramPermissionItems where ProgramPermissionItemId=" + Id));
+    }
+
+    [Fact]
+    public async Task TheCopyPageConnectsToItsSourceAndKeepsItForItsOwnSessionOnly()
+    {
+        Assert.Contains("btnOpen.click();", await PluginTests.Post(Portal, "/admin/studio/Copy/connect/", ("ConnectionType", "0"), ("ConnectionText", Portal.ConnectionString)));
+        Assert.Contains(Portal.ConnectionString + "</textarea>", await PluginTests.Post(Portal, "/admin/studio/Copy/"));
+        using HttpClient Other = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+        await Portal.SignIn(Other, PortalHost.AdminName, PortalHost.AdminPassword);
+        Assert.DoesNotContain(Portal.ConnectionString, await Portal.Post("/admin/studio/Copy/", true, Other, new (string, string)[0]));
+    }
 }
