@@ -16,7 +16,7 @@ class ReportComponent
         {
             // The grid is built from the query's rows, so they are disposed only after the page is
             // rendered.
-            using (AdvData Tables = Application.Query.ExecSQL(User, RunOption, tSqlOption, "select ObjectCategory,Count(*)as ACount from ObjectDetails group by ObjectCategory  order by ACount desc"))
+            using (AdvData Tables = Application.Query.ExecSQL(User, RunOption, tSqlOption, "select ObjectCategory,Count(*)as ACount from Objects group by ObjectCategory  order by ACount desc"))
             using (AdvObjectItem Grid = new AdvObjectItem("Grid", ComponentType.Grid))
             {
                 // Caps the grid at the application-wide row limit, so very large category lists

@@ -160,4 +160,11 @@ public class SmartStudioPluginTests
         await Portal.SignIn(Other, PortalHost.AdminName, PortalHost.AdminPassword);
         Assert.DoesNotContain(Portal.ConnectionString, await Portal.Post("/admin/studio/Copy/", true, Other, new (string, string)[0]));
     }
+
+    [Fact]
+    public async Task TheComponentReportCountsTheObjectsOfEachCategory()
+    {
+        int Count = System.Convert.ToInt32(Portal.Scalar("select Count(*) from Objects where ObjectCategory=(select top 1 ObjectCategory from Objects group by ObjectCategory order by Count(*) desc)"));
+        Assert.Matches("data-name=\"ACount\"[^>]*data-row=\"1\">" + Count + "<", await PluginTests.Post(Portal, "/admin/studio/report/component/"));
+    }
 }
