@@ -146,13 +146,12 @@ public class DetailList : Disposable
             }
             else return null;
         }
-        // Only the local variable is reassigned; the stored item is left as it was.
         set
         {
             if (Items != null)
             {
-                DetailItem item = this[name];
-                if (item != null) item = value;
+                DetailItem item = this[name, SaveError];
+                if (item != null) Items[Items.IndexOf(item)] = value;
             }
         }
     }
