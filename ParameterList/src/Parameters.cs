@@ -668,7 +668,8 @@ public class Parameters : Disposable
                     DataRemove.Attributes.Dispose();
                 }
 
-                Items.Remove(DataRemove);
+                // A dotted path's entry is removed from its parent's child list.
+                (NormalData && name.Contains('.') ? this[name.Substring(0, name.LastIndexOf('.'))].Items : Items).Remove(DataRemove);
                 return true;
             }
             else
