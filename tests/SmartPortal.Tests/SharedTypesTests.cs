@@ -86,4 +86,37 @@ public class SharedTypesTests
             Assert.Same(Added, Models["Shops"]);
         }
     }
+
+    [Fact]
+    public void SettingADetailByItsNameReplacesThatDetail()
+    {
+        using (DetailList List = new DetailList())
+        {
+            List.Add("First", "1");
+            List.Add("Second", "2");
+            DetailItem Newer = new DetailItem(List["Second"]) { DetailValue = "3" };
+            List["Second"] = Newer;
+
+            Assert.Equal(2, List.Count);
+            Assert.Same(Newer, List["Second"]);
+            Assert.Equal("3", List["Second"].DetailValue.ToString());
+        }
+    }
+
+    [Fact]
+    public void RemovingAParameterByItsPathTakesItOutOfItsParent()
+    {
+        using (Parameters List = new Parameters())
+        {
+            JsonItem Parent = List.Add("Parent", "");
+            Parent.Items = new JsonArray();
+            Parent.Items.Add("Child", "1");
+            Parent.Items.Add("Other", "2");
+
+            Assert.True(List.Remove("Parent.Child"));
+            Assert.Null(List["Parent.Child"]);
+            Assert.Equal(1, Parent.Items.Count);
+            Assert.NotNull(List["Parent.Other"]);
+        }
+    }
 }
