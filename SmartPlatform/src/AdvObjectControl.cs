@@ -84,7 +84,7 @@ public static class AdvObjectControl
             {
                 Details.Add("ObjectPlatform", ObjectPlatform);
                 Details.Add("ObjectTypeName", ObjectType);
-                return Convert.ToInt32(User.Business(RunOption).Query().ProInsert(User, RunOption, Option, "ObjectTypes", Details, "ObjectTypeId"));
+                return Convert.ToInt32(User.Business(RunOption).Query().ProInsert(User, RunOption, Option, "ObjectTypes", Details, "ObjectTypeId").ResultId);
             }
         }
     }
