@@ -22,9 +22,7 @@ public class AdvObjectMenus : Disposable
             {
                 foreach (var item in Base)
                 {
-                    // The copy shares the same AdvObjectMenu instances with Base. Disposing either
-                    // collection disposes menus the other one still holds.
-                    Items.Add(item);
+                    Items.Add(new AdvObjectMenu(item));
                 }
             }
         }
