@@ -218,9 +218,7 @@ public class AdvPermissions : AdvBase
                 {
                     if (Item != null)
                     {
-                        // A permission whose Title or Name is null throws here; the catch turns
-                        // that into an error result for the whole list.
-                        if (Item.Title.Contains(Text) || Item.Name.Contains(Text))
+                        if (Item.Title?.Contains(Text) == true || Item.Name?.Contains(Text) == true)
                         {
                             Data.Table.Add(Item.ToDataRow(User));
                         }
@@ -265,7 +263,7 @@ public class AdvPermissions : AdvBase
                 {
                     if (Item != null)
                     {
-                        if (Item.Title.Contains(Text) || Item.Name.Contains(Text))
+                        if (Item.Title?.Contains(Text) == true || Item.Name?.Contains(Text) == true)
                         {
                             AdvDataRow DataRow = Item.ToDataRow(User);
                             DataRow.Add("Checked", Item.Checked(User, RunOption, GroupId));
