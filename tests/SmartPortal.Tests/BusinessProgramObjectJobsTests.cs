@@ -184,6 +184,35 @@ public class BusinessProgramObjectJobsTests
     }
 
     [Fact]
+    public void AnObjectTypeNotYetKnownIsMadeAndItsIdReturned()
+    {
+        string Name = "JobType" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        {
+            int Id = AdvObjectControl.GetObjectType(User, RunOption, Name, "1");
+            Assert.True(Id > 0);
+            Assert.Equal(Id.ToString(), Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='" + Name + "'").ToString());
+        }
+    }
+
+    [Fact]
+    public void DisposingACopiedMenuListLeavesTheOriginalsMenusWhole()
+    {
+        using (AdvObjectMenus Menus = new AdvObjectMenus())
+        {
+            AdvObjectMenu Menu = Menus.Add("1", "Save");
+            Menu.Attributes = new JsonObject();
+            Menu.Attributes.Add("Color", "blue");
+            using (AdvObjectMenus Copy = new AdvObjectMenus(Menus))
+                Assert.Equal("Save", Copy[0].MenuName);
+
+            Assert.NotNull(Menu.Attributes);
+            Assert.Equal("blue", Menu.Attributes["Color"].ToString());
+        }
+    }
+
+    [Fact]
     public void AnOrganismDetailKeepsItsActionAndItsValueInTheirOwnColumns()
     {
         // The organism page edits a stored detail: its row is there before the save.

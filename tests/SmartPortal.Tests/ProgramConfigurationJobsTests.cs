@@ -142,4 +142,21 @@ public class ProgramConfigurationJobsTests
             Assert.DoesNotContain("ApplicationError", Answer);
         }
     }
+
+    [Fact]
+    public void PermissionSearchSkipsAPermissionWithNoTitle()
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        using (var Permissions = new AdvPermissions())
+        {
+            Permissions.Add(new AdvPermission(1) { ProgramId = 1, Name = "ViewOrders" });
+            Permissions.Add(new AdvPermission(2) { ProgramId = 1, Name = "EditOrders", Title = "Edit orders" });
+            using (AdvData Data = Permissions.ToData(User, RunOption, "Edit"))
+            {
+                Assert.Equal(ResultType.Success, Data.SqlResult.ResultType);
+                Assert.Equal(1, Data.Table.Count);
+            }
+        }
+    }
 }
