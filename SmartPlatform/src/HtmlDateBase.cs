@@ -14,9 +14,9 @@ public abstract class HtmlDateBase : ComponentElement {
 				if (!string.IsNullOrEmpty(Option.ToString())) {
 					if (Code.IsDateTime(Item.FieldType)) {
 						if (!string.IsNullOrEmpty(Option.Attribute("_CalendarType"))) {
-							DateTime ParseDate = AdvDate.StringToDate(User, RunOption, User.CalendarType(RunOption), Option.ToString(), out ActionMessage Message);
+							DateTime ParseDate = AdvDate.StringToDate(User, RunOption, CalendarType.Gregorian, Option.ToString(), out ActionMessage Message);
 							if (Message.ResultType == ResultType.Successful) {
-								Value = AdvDate.ToString(User.Zone, User.CalendarType(RunOption), ParseDate, Item.FieldType == FieldType.DateTime);
+								Value = AdvDate.ToString(User.Zone, CalendarType.Gregorian, ParseDate, Item.FieldType == FieldType.DateTime);
 							} else {
 								Value = string.Empty;
 							}

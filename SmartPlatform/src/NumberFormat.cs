@@ -74,19 +74,19 @@ public static class NumberFormats
 {
     private readonly static Dictionary<string, NumberFormat> Items = new Dictionary<string, NumberFormat>(StringComparer.OrdinalIgnoreCase);
     /// <summary>
-    /// Every entry passes "," as the decimal mark and "." as the group separator, whatever its name
-    /// and sample show. The sample text is used only for display.
+    /// Each entry passes the decimal mark and the group separator its name and sample show. The
+    /// sample text is used only for display.
     /// </summary>
     public static void Initial()
     {
-        Add("CommaDot", "1,234,567.89", ",", ".");
-        Add("SpaceDot", "1 234 567.89", ",", ".");
-        Add("SpaceComma", "1 234 567,89", ",", ".");
-        Add("CommaMiddleDot", "1,234,567·89", ",", ".");
+        Add("CommaDot", "1,234,567.89", ".", ",");
+        Add("SpaceDot", "1 234 567.89", ".", " ");
+        Add("SpaceComma", "1 234 567,89", ",", " ");
+        Add("CommaMiddleDot", "1,234,567·89", "·", ",");
         Add("DotComma", "1.234.567,89", ",", ".");
-        Add("DotApostrophe", "1.234.567'89", ",", ".");
-        Add("ApostropheDot", "1'234'567.89", ",", ".");
-        Add("ApostropheComma", "1'234'567,89", ",", ".");
+        Add("DotApostrophe", "1.234.567'89", "'", ".");
+        Add("ApostropheDot", "1'234'567.89", ".", "'");
+        Add("ApostropheComma", "1'234'567,89", ",", "'");
     }
     public static void Add(string Name, string Sample, string DecimalMark, string DecimalSeparator)
     {

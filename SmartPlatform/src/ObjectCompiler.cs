@@ -160,9 +160,10 @@ public static class ObjectCompiler
         }
 
         ActionType = ActionType.Trim();
+        string ActionValue = ActionType;
 
-        // Example: " Save,Step2 " is trimmed, then cut to "Save". Because of that cut, the later
-        // comma checks in the Script case never find a comma.
+        // Example: " Save,Step2 " is trimmed, then cut to "Save"; the Script case takes "Step2"
+        // from the uncut ActionValue.
         if (ActionType.Contains(','))
         {
             ActionType = ActionType.Substring(0, ActionType.IndexOf(','));
@@ -194,9 +195,9 @@ public static class ObjectCompiler
                 case ObjectOptionStructure.Script:
                     if (!string.IsNullOrEmpty($"{ObjectOption}"))
                     {
-                        if (ActionType.Contains(','))
+                        if (ActionValue.Contains(','))
                         {
-                            ActionType = ActionType.Substring(ActionType.IndexOf(',') + 1);
+                            ActionType = ActionValue.Substring(ActionValue.IndexOf(',') + 1);
                         }
 
                         // The script runs on a child RunOption and on a copy of the detail, so
@@ -329,6 +330,7 @@ public static class ObjectCompiler
         }
 
         ActionType = ActionType.Trim();
+        string ActionValue = ActionType;
 
         if (ActionType.Contains(','))
         {
@@ -355,9 +357,9 @@ public static class ObjectCompiler
             // Events have no structure switch; every event value is parsed and run as a script.
             if (!string.IsNullOrEmpty($"{ObjectEvent}"))
             {
-                if (ActionType.Contains(','))
+                if (ActionValue.Contains(','))
                 {
-                    ActionType = ActionType.Substring(ActionType.IndexOf(',') + 1);
+                    ActionType = ActionValue.Substring(ActionValue.IndexOf(',') + 1);
                 }
 
                 using (RunOption ChildOption = new RunOption(RunOption, ActType.Event))
