@@ -226,6 +226,34 @@ public class BusinessProgramObjectJobsTests
     }
 
     [Fact]
+    public void ADateFilterReadsAStoredGregorianDateAsGregorianForAPersianUser()
+    {
+        // A detail already written in Gregorian carries the calendar marker. 2024/07/31 is no
+        // Persian date (the seventh Persian month has 30 days), so it is found only as Gregorian.
+        using var User = new AdvUser();
+        User.SetCalendar(CalendarType.Persian);
+        using var RunOption = new RunOption("Test", ActType.Run);
+        using var Item = new AdvObjectItem("LogDate", ComponentType.DatePicker);
+        Item.FieldType = FieldType.Date;
+        JsonList Detail = new JsonObject();
+        Detail.Add("LogDate", "2024/07/31").AddAttribute("_CalendarType", CalendarType.Gregorian.ToString());
+        AdvObjectCondition Condition = new HtmlDatePicker().Condition(User, RunOption, Item, new DrawOption(DrawType.Web), null, Detail);
+        Assert.NotNull(Condition);
+        Assert.Contains("'2024/07/31'", Condition.Query);
+    }
+
+    [Fact]
+    public void AScriptOptionCalledByNameAndArgumentRunsWithTheArgumentAsItsAction()
+    {
+        using var User = new AdvUser();
+        using var RunOption = new RunOption("Test", ActType.Run);
+        RunOption.Object = new AdvObject();
+        using var Options = new SmartFramework.Sys.Common.AdvObject.AdvObjectOptions();
+        Options.Add("Save", "[this(action)]", 0, 0, (int)ObjectOptionStructure.Script);
+        Assert.Equal("Step2", ObjectCompiler.RunObjectAction(User, RunOption, Options, "Save,Step2", null, new JsonObject(), false).ToString());
+    }
+
+    [Fact]
     public async Task BusinessRestrictionIsDeletedByItsConfirmForm()
     {
         Assert.Contains("Data_Saved", await Post("/admin/business/restrict/save/", ("BusinessId", "1"), ("RestrictIPAddress", "10.9.8.7")));
