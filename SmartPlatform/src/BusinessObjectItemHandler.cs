@@ -65,10 +65,11 @@ public static class BusinessObjectItemHandler
             JsonItems.Add("ItemName", SelectItem.ItemName, FieldType.String);
             JsonItems.Add("ItemValue", SelectItem.ItemValue, FieldType.String);
             JsonItems.Add("ItemActive", SelectItem.ItemActive, FieldType.Boolean);
-            // Position and width are stored as floats.
+            // Position, width and height are stored as floats.
             JsonItems.Add("ItemLeft", SelectItem.ItemLeft, FieldType.Float);
             JsonItems.Add("ItemTop", SelectItem.ItemTop, FieldType.Float);
             JsonItems.Add("ItemWidth", SelectItem.ItemWidth, FieldType.Float);
+            JsonItems.Add("ItemHeight", SelectItem.ItemHeight, FieldType.Float);
             JsonItems.Add("Deleted", false, FieldType.Boolean);
             using (var _Option = new SqlOption(SqlSource.Platform))
             {

@@ -33,11 +33,9 @@ public class HtmlObjectItem
                     Label.AddAttribute(ItemAttribute.ColCount, 6);
                 }
                 {
-                    // This label shows Item.Id under the ParentId title, so it always repeats the
-                    // value of the Id label above.
                     AdvObjectItem Label = Tab.Items.Add("ParentId", ComponentType.Label);
                     Label.Title = new AdvObjectPart(User.Title(Titles.ParentId));
-                    Label.Value = new ActionResult(Item.Id.ToString());
+                    Label.Value = new ActionResult(Item.ParentId.ToString());
                     Label.AddAttribute(ItemAttribute.ColCount, 6);
                 }
                 {

@@ -31,12 +31,12 @@ public static class ProgramParameterHandler
         // result is always a fresh SqlResult whatever the per-item outcome.
         foreach(ProgramParameter Item in ProgramParameters)
         {            
-            // When replacing, the id is looked up by the item's ParameterCode passed as the name,
-            // so a match updates that row and no match gives 0, which makes Save insert.
+            // When replacing, the id is looked up by the item's ParameterName, so a match updates
+            // that row and no match gives 0, which makes Save insert.
             if (Option.Replace != ReplaceType.Insert)
 	        {
                 ActionMessage Message;
-                Item.ProgramParameterId = GetByName(User, RunOption, ProgramId, Item.ParameterCode, out Message);
+                Item.ProgramParameterId = GetByName(User, RunOption, ProgramId, Item.ParameterName, out Message);
 	        }
             else
             {
