@@ -168,6 +168,27 @@ public class BusinessProgramObjectJobsTests
     }
 
     [Fact]
+    public async Task AnItemSizedOnTheReportDesignCanvasKeepsItsHeight()
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+            ObjectTypeHandler.Initial(User, RunOption);
+        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Design' and Deleted=0").ToString();
+        Assert.Contains("SaveCompleted", await Post("/admin/object/save/", ("ProgramId", "1"), ("ObjectName", "CanvasJob"), ("ObjectCode", Guid.NewGuid().ToString()),
+            ("ObjectTitle", "Canvas job"), ("ObjectUrl", "/canvasjob/"), ("ObjectType", Type), ("ObjectPlatform", "0"), ("ObjectStructure", "Report")));
+        string Designed = await Post("/canvasjob/submit/", ("ObjectName", "Receipt"));
+        string BusinessObjectId = System.Text.RegularExpressions.Regex.Match(Designed, @"/canvasjob/design/\?BusinessObjectId=(\d+)").Groups[1].Value;
+        Assert.NotEqual("", BusinessObjectId);
+        Assert.Contains("/canvasjob/design/", await Post("/canvasjob/save/?BusinessObjectId=" + BusinessObjectId, ("ItemName", "Total"), ("ItemValue", "x")));
+        string ItemId = Portal.Scalar("select BusinessObjectItemId from BusinessObjectItems where BusinessObjectId=" + BusinessObjectId).ToString();
+        // The canvas sends the item's new place and size as it was dragged and resized.
+        Assert.Contains("/canvasjob/design/", await Post("/canvasjob/change/?BusinessObjectId=" + BusinessObjectId + "&BusinessObjectItemId=" + ItemId,
+            ("Left", "10px"), ("Top", "20px"), ("width", "30px"), ("Height", "40px")));
+        Assert.Equal(30.0, Convert.ToDouble(Portal.Scalar("select ItemWidth from BusinessObjectItems where BusinessObjectItemId=" + ItemId)));
+        Assert.Equal(40.0, Convert.ToDouble(Portal.Scalar("select ItemHeight from BusinessObjectItems where BusinessObjectItemId=" + ItemId)));
+    }
+
+    [Fact]
     public void ReportLayoutsExportsDateTypesAndDataListsAreFilled()
     {
         Assert.Equal(297, PageLayouts.GetLayout("A3").Width);

@@ -92,4 +92,18 @@ public class MakerSiteRepositoryTests
             Assert.Contains("From the maker's site", await Page("/admin/repository/application/object/compare/?ObjectCode=9B8A7C6D-5E4F-4A3B-8C2D-1E0F9A8B7C6D"));
         }
     }
+
+    [Fact]
+    public async Task AnItemOfTheLocalObjectShowsItsParentsId()
+    {
+        string ObjectCode = Guid.NewGuid().ToString(), ParentCode = Guid.NewGuid().ToString(), ChildCode = Guid.NewGuid().ToString();
+        string ObjectId = Portal.Scalar("insert into Objects(ProgramId,ObjectParent,ObjectCode,ObjectType,ObjectName,ObjectTitle,ObjectBase,ObjectPlatform,Deleted) values(0,0,'" + ObjectCode
+            + "',1,'ComparedItems','Compared items',0,0,0); select max(ObjectId) from Objects").ToString();
+        string Parent = Portal.Scalar("insert into ObjectDetails (ObjectId,ParentId,DetailCode,DetailName,Deleted) values (" + ObjectId + ",0,'" + ParentCode
+            + "','ComparedParent',0); select max(ObjectDetailId) from ObjectDetails").ToString();
+        Portal.Scalar("insert into ObjectDetails (ObjectId,ParentId,DetailCode,DetailName,Deleted) values (" + ObjectId + "," + Parent + ",'" + ChildCode + "','ComparedChild',0)");
+        string Item = await Page("/admin/repository/application/object/compare/desc/items/?ObjectCode=" + ObjectCode + "&ItemCode=" + ChildCode);
+        Assert.Contains(">ComparedChild<", Item);
+        Assert.Contains("data-name=\"ParentId\" data-type=\"label\" data-order=\"-1\">" + Parent + "<", Item);
+    }
 }

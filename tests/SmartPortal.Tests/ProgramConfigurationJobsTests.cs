@@ -144,6 +144,28 @@ public class ProgramConfigurationJobsTests
     }
 
     [Fact]
+    public async Task ImportedParametersReplaceTheProgramsParameterOfTheSameName()
+    {
+        string Id = await NewProgram("CfgImport");
+        string ParameterCode = Guid.NewGuid().ToString();
+        Assert.Contains("CloseDialog", await Post("/admin/program/parameter/save/", ("ProgramId", Id), ("ParameterCode", ParameterCode),
+            ("ParameterType", "Char"), ("ParameterName", "ShopRate"), ("ParameterTitle", "Shop rate"), ("ParameterValue", "1")));
+        // The program's own exported parameter, imported again with its new value over the old one.
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+        using (var Imported = new ProgramParameters())
+        using (var Option = new ImportOption { Replace = ReplaceType.Replace })
+        {
+            ProgramParameter Rate = Imported.Add("ShopRate", "2", FieldType.Char);
+            Rate.ParameterCode = ParameterCode;
+            Rate.ParameterTitle = "Shop rate";
+            ProgramParameterHandler.SaveProgramParameters(User, RunOption, Imported, int.Parse(Id), Option);
+        }
+        Assert.Equal("2", Portal.Scalar("select ParameterValue from ProgramParameters where Deleted=0 and ProgramId=" + Id + " and ParameterName='ShopRate'"));
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select count(1) from ProgramParameters where Deleted=0 and ProgramId=" + Id)));
+    }
+
+    [Fact]
     public void PermissionSearchSkipsAPermissionWithNoTitle()
     {
         using (var User = new AdvUser())
