@@ -37,6 +37,7 @@ public  static class ShowInitial
                 using (AdvObjectItem objObject=new AdvObjectItem("Board",ComponentType.Board))
                 {
                     objObject.Items=new AdvObjectItems();
+                    objObject.Data=Data;
 
                     AdvObjectItem item=objObject.Items.AddByDivision("Card",ComponentType.Card,"sp-c-2");
                     item.Name="[UserId]";

@@ -110,9 +110,8 @@ namespace SmartPlatform
         }
         public static ActionResult DeleteFavorite(AdvUser User, RunOption RunOption, Parameters BaseDetail)
         {
-            // The guard tests MenuId but the id is parsed from UserMenuId. Both keys must be
-            // present for a row to change.
-            if (!BaseDetail.IsNullOrEmpty("MenuId"))
+            // The id is read from UserMenuId, the key the list's delete link sends.
+            if (!BaseDetail.IsNullOrEmpty("UserMenuId"))
             {
                 if (long.TryParse(Convert.ToString(BaseDetail["UserMenuId"]), out long UserMenuId))
                 {

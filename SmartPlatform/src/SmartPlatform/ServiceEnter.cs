@@ -60,6 +60,29 @@ namespace SmartPlatform
                     ObjectCompiler.RunAction(User, RunOption, ObjectEvent.OnEdit, null, BaseDetail.GetList(), false);
                 }
 
+                // The record to edit is read by the same query whether the form is built here or from the object's template.
+                if (Code.Equal(ObjectAction, "edit")) {
+                    //  查询数据
+                    if (RunOption.Object.ObjectQuery.IndexOf("select ", StringComparison.OrdinalIgnoreCase) > -1) {
+                        LoadQuery = ShortCodes.Compile(User, RunOption, RunOption.Object.ObjectQuery, null, RunOption.Object.Items.ToDetail());
+                    } else {
+                        String BaseName = RunOption.Object.Items[0].FieldName;
+                        string GroupFiled = "";
+                        if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0) {
+                            foreach (AdvObjectItem OI in RunOption.Object.Items) {
+                                if (OI.ElementId == 23) {
+                                    GroupFiled = OI.FieldName;
+                                }
+                            }
+                        }
+                        StringBuilder Where = new StringBuilder("(" + BaseName + "='" + Convert.ToString(BaseDetail[BaseName]).Replace("'", "''") + "')");
+                        if (!string.IsNullOrEmpty(GroupFiled)) {
+                            Where.Append("and(" + GroupFiled + "=" + Code.Quote(BaseDetail[GroupFiled].ToString(), "'") + ")");
+                        }
+                        LoadQuery = "Select * from " + RunOption.Object.ObjectQuery + " where " + Where;
+                    }
+                }
+
                 if (RunOption.Object.ObjectValue.Length == 0) {
                     try {
                         using (DrawOption option = new DrawOption(DrawType.Object)) {
@@ -91,26 +114,6 @@ namespace SmartPlatform
 
                                 JsonList ItemData = new JsonArray(); ;
                                 if (Code.Equal(ObjectAction, "edit")) {
-                                    //  查询数据
-                                    if (RunOption.Object.ObjectQuery.IndexOf("select ", StringComparison.OrdinalIgnoreCase) > -1) {
-                                        LoadQuery = ShortCodes.Compile(User, RunOption, RunOption.Object.ObjectQuery, null, RunOption.Object.Items.ToDetail());
-                                    } else {
-                                        String BaseName = RunOption.Object.Items[0].FieldName;
-                                        string GroupFiled = "";
-                                        if (RunOption.Object.Items != null && RunOption.Object.Items.Count > 0) {
-                                            foreach (AdvObjectItem OI in RunOption.Object.Items) {
-                                                if (OI.ElementId == 23) {
-                                                    GroupFiled = OI.FieldName;
-                                                }
-                                            }
-                                        }
-                                        StringBuilder Where = new StringBuilder("(" + BaseName + "='" + Convert.ToString(BaseDetail[BaseName]).Replace("'", "''") + "')");
-                                        if (!string.IsNullOrEmpty(GroupFiled)) {
-                                            Where.Append("and(" + GroupFiled + "=" + Code.Quote(BaseDetail[GroupFiled].ToString(), "'") + ")");
-                                        }
-                                        LoadQuery = "Select * from " + RunOption.Object.ObjectQuery + " where " + Where;
-                                    }
-
                                     using (SqlOption option1 = new SqlOption(SqlSource.Program)) {
                                         ItemData = User.Query(RunOption).ExecSQL(User, RunOption, option1, LoadQuery).ToDetail();
                                         if (ItemData.Count == 0) {
@@ -139,7 +142,7 @@ namespace SmartPlatform
 
                 if (!string.IsNullOrEmpty(LoadQuery)) {
                     using (SqlOption option2 = new SqlOption(SqlSource.Program)) {
-                        using (JsonList Items = User.Query(RunOption).ExecSQL(User, RunOption, option2, LoadQuery).ToDetail()) {
+                        using (JsonList Items = User.Query(RunOption).ExecSQL(User, RunOption, option2, LoadQuery).ToDetailByRead()) {
                             foreach (JsonItem item in Items) {
                                 BaseDetail.Append(item);
                             }
