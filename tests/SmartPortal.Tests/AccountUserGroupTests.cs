@@ -236,6 +236,11 @@ public class AccountUserGroupTests
         string Id = Regex.Matches(Listed, "UserMenuId=(\\d+)'").Last().Groups[1].Value;
         string Left = await Portal.Post("/user/favorite/delete/?MenuId=" + Id + "&UserMenuId=" + Id, true, null, None);
         Assert.Equal(Before, Regex.Matches(Left, "href=\"/admin/user/\"").Count);
+        // A delete that names the favourite by its UserMenuId alone deletes it too.
+        Id = Regex.Matches(await Portal.Post("/user/favorite/insert/?Target=ManageUser", true, null, None), "UserMenuId=(\\d+)'").Last().Groups[1].Value;
+        Left = await Portal.Post("/user/favorite/delete/?UserMenuId=" + Id, true, null, None);
+        Assert.Equal(Before, Regex.Matches(Left, "href=\"/admin/user/\"").Count);
+        Assert.Equal(1, Convert.ToInt32(Portal.Scalar("select Deleted from UserMenus where UserMenuId=" + Id)));
     }
 
     [Fact]

@@ -250,6 +250,18 @@ public class SettingsThemesLogsTests
     }
 
     [Fact]
+    public async Task AServiceEntersTemplateEditShowsTheRowsValues()
+    {
+        Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebServiceActive", "true")));
+        typeof(Application).Assembly.GetType("BaseWebService").GetMethod("Initial").Invoke(null, null);
+        string Id = await SaveObject("EnterTemplate", "ServiceEnter", "/services/entertemplate/", "1", "UserMessages", "MessageTitle", "Title", "0", "");
+        // The object's template (its value) draws the form instead of the item list.
+        Portal.Scalar("update Objects set ObjectValue='Text=[MessageText]' where ObjectId=" + Id);
+        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Template demo"), ("MessageText", "Loaded body")));
+        Assert.Contains("Text=Loaded body", await Post("/services/entertemplate/edit/?MessageTitle=Template%20demo"));
+    }
+
+    [Fact]
     public async Task TheWebAppsSettingListsTheUsersPrograms()
     {
         Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebAppActive", "true")));
