@@ -467,7 +467,10 @@ public class FileWindows:FileSystem
             {
                 FileAddress = OnValidateDirectory(User, RunOption, FileAddress);
             }
-            System.IO.File.WriteAllBytes(MapPath(User, FileAddress), Data);
+            if (Append)
+                System.IO.File.AppendAllBytes(MapPath(User, FileAddress), Data);
+            else
+                System.IO.File.WriteAllBytes(MapPath(User, FileAddress), Data);
             return new AdvResult(ResultType.Success);
         }
         catch (Exception ex)
@@ -485,7 +488,7 @@ public class FileWindows:FileSystem
             {
                 FileAddress = OnValidateDirectory(User, RunOption, FileAddress);
             }
-            System.IO.File.WriteAllBytesAsync(MapPath(User, FileAddress), Data);
+            System.IO.File.WriteAllBytesAsync(MapPath(User, FileAddress), Data).GetAwaiter().GetResult();
             return new AdvResult(ResultType.Success);
         }
         catch (Exception ex)

@@ -11,11 +11,6 @@ using System.Net.NetworkInformation;
 /// </summary>
 public class AdvHttp : AdvHttpBase
 {
-    /// <summary>
-    /// One shared buffer per listener instance; concurrent HandleClient calls on the same instance
-    /// read into the same array.
-    /// </summary>
-    private Byte[] bytes = new Byte[40480];
     public BaseOnRun Hook;
     public AdvStackLog Requests = new ();
     public AdvHttp(BaseOnRun Hook)
@@ -46,6 +41,7 @@ public class AdvHttp : AdvHttpBase
 
                         TcpClient Client = (TcpClient)Obj;
                         data = new StringBuilder();
+                        Byte[] bytes = new Byte[40480];
                         int ByteLength;
                         // Reading stops at the first read shorter than the buffer; a request
                         // arriving in smaller pieces is parsed from whatever came first. A

@@ -2152,8 +2152,7 @@ public static partial class ShortFunction
     }
 
     /// <summary>
-    /// OpenFile (and FileSize, registered with the same handler): the file's text; it goes to
-    /// ResultName when one is named.
+    /// OpenFile: the file's text; it goes to ResultName when one is named.
     /// </summary>
     public static FunctionResult FileOpen(AdvUser User, RunOption RunOption, JsonList Detail, AdvDataRow DataRow, JsonList BaseDetail)
     {
@@ -2163,6 +2162,19 @@ public static partial class ShortFunction
         if (string.IsNullOrEmpty(FileName) || !Files.Exists(User, RunOption, FileName))
             return new FunctionResult(ResultType.ErrorNonExistData, User.Message(Messages.ErrorFindFile));
         return SetResult(RunOption, ResultName, Files.ReadText(User, RunOption, FileName));
+    }
+
+    /// <summary>
+    /// FileSize: the file's size in bytes; it goes to ResultName when one is named.
+    /// </summary>
+    public static FunctionResult FileSize(AdvUser User, RunOption RunOption, JsonList Detail, AdvDataRow DataRow, JsonList BaseDetail)
+    {
+        string FileName = FunctionBase.GetValue(User, RunOption, Detail, DataRow, BaseDetail, 0, "");
+        string ResultName = FunctionBase.GetParam(Detail, 1, "");
+        FileSystem Files = UserFiles(User, RunOption);
+        if (string.IsNullOrEmpty(FileName) || !Files.Exists(User, RunOption, FileName))
+            return new FunctionResult(ResultType.ErrorNonExistData, User.Message(Messages.ErrorFindFile));
+        return SetResult(RunOption, ResultName, Files.FileInfo(User, RunOption, FileName).Length.ToString());
     }
 
     /// <summary>

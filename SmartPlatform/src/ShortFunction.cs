@@ -355,7 +355,7 @@ public static partial class ShortFunction {
         Application.Functions.Add(FunctionType.Media, "SaveFile", SaveFile, new string[] { "*FileUrl", "*FieldName", "Append" }, "");
 
         Application.Functions.Add(FunctionType.Media, "OpenFile", FileOpen, new string[] { "*FileName,ResultName" }, "");
-        Application.Functions.Add(FunctionType.Media, "FileSize", FileOpen, new string[] { "*FileName,ResultName" }, "");
+        Application.Functions.Add(FunctionType.Media, "FileSize", FileSize, new string[] { "*FileName,ResultName" }, "");
         // OpenZip and the functions after it are registered as FunctionType.Other even though they
         // sit in the Media region.
         Application.Functions.Add(FunctionType.Other, "OpenZip", OpenZip, new string[] { "*FileZip", "*FileName", "DetailName" }, "");
