@@ -91,6 +91,60 @@ public class AdvHttpSendDataTests
         }
     }
 
+    // Keeps each posted continuation until the test runs it.
+    private sealed class HeldContext : System.Threading.SynchronizationContext
+    {
+        public readonly System.Collections.Concurrent.BlockingCollection<(System.Threading.SendOrPostCallback Callback, object State)> Posted = new();
+        public override void Post(System.Threading.SendOrPostCallback Callback, object State) => Posted.Add((Callback, State));
+    }
+
+    [Fact]
+    public void TwoClientsServedAtOnceEachGetTheAnswerToTheirOwnRequest()
+    {
+        Application.Add("Http.Buffer.Page", "HttpBufferPage", FailingPage, new ActionType[] { ActionType.Base }, SecurityType.High, ThemesType.NoneThemes, "/httpbufferpage/");
+        ApplicationRoot Root = Application.ApplicationRoot;
+        Application.ApplicationRoot = ApplicationRoot.SmartClient;
+        System.Threading.SynchronizationContext Previous = System.Threading.SynchronizationContext.Current;
+        var Listener = new TcpListener(IPAddress.Loopback, 0);
+        Listener.Start();
+        try
+        {
+            int Port = ((IPEndPoint)Listener.LocalEndpoint).Port;
+            using var ClientA = new TcpClient();
+            ClientA.Connect(IPAddress.Loopback, Port);
+            using TcpClient ServerA = Listener.AcceptTcpClient();
+            using var ClientB = new TcpClient();
+            ClientB.Connect(IPAddress.Loopback, Port);
+            using TcpClient ServerB = Listener.AcceptTcpClient();
+            // One server serves both; the first request is read before the second comes, and each
+            // is handled after both have been read.
+            var Http = new AdvHttp();
+            var Held = new HeldContext();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(Held);
+            Http.HandleClient(ServerA);
+            Http.HandleClient(ServerB);
+            System.Threading.SynchronizationContext.SetSynchronizationContext(Previous);
+            ClientA.GetStream().Write(Encoding.UTF8.GetBytes("GET /?act=/httpbufferpage/first HTTP/1.1\r\nHost: localhost\r\n\r\n"));
+            Assert.True(Held.Posted.TryTake(out var ReadA, 30000));
+            ClientB.GetStream().Write(Encoding.UTF8.GetBytes("GET /?act=/httpbufferpage/other HTTP/1.1\r\nHost: localhost\r\n\r\n"));
+            Assert.True(Held.Posted.TryTake(out var ReadB, 30000));
+            ReadA.Callback(ReadA.State);
+            ReadB.Callback(ReadB.State);
+            ClientA.ReceiveTimeout = 30000;
+            ClientB.ReceiveTimeout = 30000;
+            using var ReaderA = new StreamReader(ClientA.GetStream(), Encoding.UTF8);
+            Assert.Contains("Act =/httpbufferpage/first ", ReaderA.ReadToEnd());
+            using var ReaderB = new StreamReader(ClientB.GetStream(), Encoding.UTF8);
+            Assert.Contains("Act =/httpbufferpage/other ", ReaderB.ReadToEnd());
+        }
+        finally
+        {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(Previous);
+            Listener.Stop();
+            Application.ApplicationRoot = Root;
+        }
+    }
+
     [Fact]
     public void ContentLengthCountsTheBytesOfTheText()
     {

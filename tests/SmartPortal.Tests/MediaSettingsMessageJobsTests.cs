@@ -53,6 +53,11 @@ public class MediaSettingsMessageJobsTests
         Assert.Contains("\"Status\":\"success\"", Uploaded);
         string FileUrl = Uploaded.Split("\"FileUrl\":\"")[1].Split('"')[0];
         Assert.Equal("media body", File.ReadAllText(Path.Combine(Portal.Root, FileUrl.TrimStart('/'))));
+        // A file is registered once its bytes are written: its row holds their size.
+        string Large = (await Upload("large.txt", "/files/jobdocs/", new byte[4 << 20])).Split("\"FileUrl\":\"")[1].Split('"')[0];
+        Assert.Equal(4 << 20, Convert.ToInt32(Portal.Scalar("select FileSize from BusinessFiles where FileAddress='" + Large + "'")));
+        // A write that fails (a name longer than the disk takes) is not answered as a success.
+        Assert.DoesNotContain("\"Status\":\"success\"", await Upload(new string('a', 300) + ".txt", "/files/jobdocs/&Naming=original", Encoding.UTF8.GetBytes("media body")));
         // A text file opens by its extension.
         Assert.Contains("media body", await Get("/admin/media/open/?FileName=" + FileUrl));
 
@@ -289,17 +294,20 @@ public class MediaSettingsMessageJobsTests
     public async Task ShortCodesAndFunctionsFillAPageTemplate()
     {
         // The calculator page compiles its template with the request's parameters; two [IF]
-        // blocks side by side are both evaluated.
+        // blocks side by side are both evaluated; FileSize gives a file's size in bytes, and SaveFile
+        // with Append adds to what the file holds.
         string Template = Path.Combine(Portal.Root, "platform", "Pages", "Calendar", "ShowCalendar.htm");
         string Shipped = File.ReadAllText(Template);
-        File.WriteAllText(Template, "<i>[User.UserName]|[Added(2,3)]|[Detail.Name]|[Upper([Detail.Name])]|[Len(hello)]|[IF]true[THEN]a[/IF][IF]true[THEN]b[/IF]</i>");
+        string Text = "<i>[User.UserName]|[Added(2,3)]|[Detail.Name]|[Upper([Detail.Name])]|[Len(hello)]|[IF]true[THEN]a[/IF][IF]true[THEN]b[/IF]|[FileSize(/platform/Pages/Calendar/ShowCalendar.htm)]|[SaveFile(/files/template.txt,one)][SaveFile(/files/template.txt,two,true)][OpenFile(/files/template.txt)]</i>";
+        File.WriteAllText(Template, Text);
         try
         {
-            Assert.Contains("<i>administrator|5|world|WORLD|5|ab</i>", await Get("/platform/calculator/?Name=world"));
+            Assert.Contains("<i>administrator|5|world|WORLD|5|ab|" + Encoding.UTF8.GetByteCount(Text) + "|onetwo</i>", await Get("/platform/calculator/?Name=world"));
         }
         finally
         {
             File.WriteAllText(Template, Shipped);
+            File.Delete(Path.Combine(Portal.Root, "files", "template.txt"));
         }
     }
 }
