@@ -468,9 +468,13 @@ public class FileWindows:FileSystem
                 FileAddress = OnValidateDirectory(User, RunOption, FileAddress);
             }
             if (Append)
+            {
                 System.IO.File.AppendAllBytes(MapPath(User, FileAddress), Data);
+            }
             else
+            {
                 System.IO.File.WriteAllBytes(MapPath(User, FileAddress), Data);
+            }
             return new AdvResult(ResultType.Success);
         }
         catch (Exception ex)
