@@ -1654,22 +1654,22 @@ public static class RepositoryApplication
                             }
 
                             jsonObject.AddReplace("ManifestCode", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestPrefer", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestDescription", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestDisplay", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestOrientation", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestIdentity", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestTheme", item.ManifestCode);
+                            jsonObject.AddReplace("ManifestPrefer", item.ManifestPrefer);
+                            jsonObject.AddReplace("ManifestDescription", item.ManifestDescription);
+                            jsonObject.AddReplace("ManifestDisplay", item.ManifestDisplay);
+                            jsonObject.AddReplace("ManifestOrientation", item.ManifestOrientation);
+                            jsonObject.AddReplace("ManifestIdentity", item.ManifestIdentity);
+                            jsonObject.AddReplace("ManifestTheme", Colors.ToHtml(item.ManifestTheme ?? Color.Empty));
                             jsonObject.AddReplace("screenshots", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestDevice", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestDirectory", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestScope", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestShort", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestName", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestBackground", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestRelated", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestUrl", item.ManifestCode);
-                            jsonObject.AddReplace("ManifestLanguage", item.ManifestCode);
+                            jsonObject.AddReplace("ManifestDevice", item.ManifestDevice);
+                            jsonObject.AddReplace("ManifestDirectory", item.ManifestDirectory);
+                            jsonObject.AddReplace("ManifestScope", item.ManifestScope);
+                            jsonObject.AddReplace("ManifestShort", item.ManifestShort);
+                            jsonObject.AddReplace("ManifestName", item.ManifestName);
+                            jsonObject.AddReplace("ManifestBackground", Colors.ToHtml(item.ManifestBackground ?? Color.Empty));
+                            jsonObject.AddReplace("ManifestRelated", item.ManifestRelated);
+                            jsonObject.AddReplace("ManifestUrl", item.ManifestUrl);
+                            jsonObject.AddReplace("ManifestLanguage", item.ManifestLanguage);
                             jsonObject.AddReplace("shortcuts", item.ManifestCode);
 
 

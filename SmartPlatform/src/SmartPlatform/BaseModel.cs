@@ -503,7 +503,7 @@ namespace SmartPlatform
                                         if (Sync.SyncType == SyncType.Equal)
                                             Sync.SyncType = SyncType.Change;
                                     }
-                                    else
+                                    else if (Sync.SyncStatus == SyncStatus.Equal)
                                     {
                                         Sync.SyncStatus = SyncStatus.Equal;
                                         Sync.SyncType = SyncType.Equal;

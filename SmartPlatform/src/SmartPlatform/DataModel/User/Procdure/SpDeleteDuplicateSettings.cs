@@ -95,6 +95,7 @@ namespace SmartPlatform
             SB.AppendLine("        RAISERROR (N'خطا در اجرای پروسیجر: %s، خط: %d', 16, 1, @ErrorMessage, @ErrorLine);");
             SB.AppendLine("    END CATCH");
             SB.AppendLine("END;");
+            ModelScript = SB.ToString();
         }
     }
 }
