@@ -84,6 +84,25 @@ public class MakerSiteRepositoryTests
     }
 
     [Fact]
+    public void ATableWhoseFirstColumnDiffersStaysChangedWhenALaterColumnMatches()
+    {
+        // The site's table and the local one differ in the key's type only; their text column is the same.
+        using (var Site = new PlatformModel { ModelSchema = "dbo", ModelName = "StandInNotes", ModelType = DataModelType.Table })
+        using (var Local = new PlatformModel { ModelSchema = "dbo", ModelName = "StandInNotes", ModelType = DataModelType.Table })
+        {
+            Site.Add("NoteId", FieldType.Int, false);
+            Site.Add("NoteText", FieldType.String, 200, true);
+            Local.Add("NoteId", FieldType.BigInt, false);
+            Local.Add("NoteText", FieldType.String, 200, true);
+            using (DataModelSync Sync = DataModelChecker.checkTables(null, null, Local, Site))
+            {
+                Assert.Equal(SyncStatus.NotEqual, Sync.SyncStatus);
+                Assert.Equal(SyncType.Change, Sync.SyncType);
+            }
+        }
+    }
+
+    [Fact]
     public async Task TheApplicationsObjectsListAndCompareTheSitesObject()
     {
         using (StartSite())
