@@ -106,6 +106,7 @@ static class ManageUserMessage
         // Rows are read from offset 0 up to Application.MaxRowCount, and the grid's SearchMax
         // below uses the same limit, so both values must stay equal.
         using (var Paging = new SqlPaging(0, Application.MaxRowCount))
+        using (var Sql = new AdvSql(SqlSource.Platform, "UserMessages"))
         {
             using (var Page = new AdvObjectItem(@"Page", ComponentType.Modul))
             {
@@ -129,10 +130,13 @@ static class ManageUserMessage
                 AdvObjectItem Body = Page.Items.Add(@"Body", ComponentType.Modul);
                 Body.Items = new AdvObjectItems();
 
-                // UserHandler.Messages is called with UserMessageType.Null and without UserId, so
-                // the filter fields above and the selected account do not limit these rows in the
-                // code shown.
-                using (AdvData Data = UserHandler.Messages(User, RunOption, Paging, UserMessageType.Null))
+                // The rows are the selected account's, narrowed by the MessageType filter when it
+                // holds a number; UserMessages has no MessageName column to filter on.
+                Sql.Append("UserId", UserId, FieldType.Number, "=");
+                if (!BaseDetail.IsNullOrEmpty(@"MessageType") && int.TryParse(BaseDetail[@"MessageType"].ToString(), out int Type)) Sql.Append("MessageType", Type, FieldType.Number, "=");
+                Sql.Append("deleted", false, FieldType.TrueFalse);
+                Sql.OrderBy = "MessageDate desc";
+                using (AdvData Data = Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Paging, Sql.Create()))
                 {
                     if (!Data.Empty())
                     {
@@ -228,7 +232,12 @@ static class ManageUserMessage
         // correction.
         if (!BaseDetail.IsNullOrEmpty(@"UserMessageId") && int.TryParse(BaseDetail[@"UserMessageId"].ToString(), out UserMessageId))
         {
-            using (AdvData Data = UserHandler.Message(User, RunOption, UserMessageId))
+            using var Sql = new AdvSql(SqlSource.Platform, "UserMessages");
+            Sql.Output = "top 1 *";
+            Sql.Append("UserId", UserId, FieldType.Number, "=");
+            Sql.Append("UserMessageId", UserMessageId, FieldType.Number, "=");
+            Sql.Append("deleted", false, FieldType.TrueFalse);
+            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create()))
             {
                 // Only the first row is read; if none is found the message is reported as not
                 // found.

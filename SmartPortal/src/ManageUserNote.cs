@@ -97,6 +97,7 @@ static class ManageUserNote
         // Offset 0 and Application.MaxRowCount cap the rows read; the grid's SearchMax uses the
         // same limit and must match it.
         using (var Paging = new SqlPaging(0, Application.MaxRowCount))
+        using (var Sql = new AdvSql(SqlSource.Platform, "UserNotes"))
         {
             using (var Page = new AdvObjectItem(@"Page", ComponentType.Modul))
             {
@@ -120,10 +121,14 @@ static class ManageUserNote
 
 
 
-                // Notes are requested with UserNoteType.Null and an empty string, and without
-                // UserId, so the filter fields and the chosen account do not limit these rows in
-                // the code shown.
-                using (AdvData Data = UserHandler.Notes(User, RunOption, Paging, UserNoteType.Null, ""))
+                // The rows are the chosen account's, narrowed by the NoteType and NoteName filters
+                // when they are filled in.
+                Sql.Append("UserId", UserId, FieldType.Number, "=");
+                if (!BaseDetail.IsNullOrEmpty(@"NoteType")) Sql.Append("NoteType", BaseDetail[@"NoteType"].ToString(), FieldType.NVarChar, "=");
+                if (!BaseDetail.IsNullOrEmpty(@"NoteName")) Sql.Append("NoteName", "%" + BaseDetail[@"NoteName"].ToString() + "%", FieldType.NVarChar, "like");
+                Sql.Append("deleted", false, FieldType.TrueFalse);
+                Sql.OrderBy = "UserNoteId desc";
+                using (AdvData Data = Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Paging, Sql.Create()))
                 {
                     if (!Data.Empty())
                     {
@@ -216,7 +221,12 @@ static class ManageUserNote
         // correction.
         if (!BaseDetail.IsNullOrEmpty(@"UserNoteId") && int.TryParse(BaseDetail[@"UserNoteId"].ToString(), out UserNoteId))
         {
-            using (AdvData Data = UserHandler.Note(User, RunOption, UserNoteId))
+            using var Sql = new AdvSql(SqlSource.Platform, "UserNotes");
+            Sql.Output = "top 1 *";
+            Sql.Append("UserId", UserId, FieldType.Number, "=");
+            Sql.Append("UserNoteId", UserNoteId, FieldType.Number, "=");
+            Sql.Append("deleted", false, FieldType.TrueFalse);
+            using (AdvData Data = Application.Query.ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create()))
             {
                 // Only the first row is shown; with no row the note is reported as not found.
                 if (Data.Read())

@@ -70,6 +70,33 @@ public class UserGroupNoteTaskTests
     }
 
     [Fact]
+    public async Task AnAccountsMessagesAndNotesAreItsOwnAndKeepToTheFilter()
+    {
+        Portal.Scalar("insert into UserMessages(UserId,SenderId,MessageType,MessageText,MessageDate,Deleted) values(907,907,1,'m',getdate(),0),(907,907,2,'m',getdate(),0),(2,2,2,'m',getdate(),0)");
+        Portal.Scalar("insert into UserNotes(UserId,NoteType,NoteName,NoteText,NoteDate,Deleted) values(907,'3','Shopping','milk',getdate(),0),(907,'3','Garden','n',getdate(),0),(2,'3','Shopping','n',getdate(),0)");
+        try
+        {
+            string Link(string Name, string Where) => Name + "=" + Portal.Scalar("select max(" + Name + ") from " + Where) + "\"";
+            // The account's own message of the type asked for, not the administrator's nor another type.
+            string Messages = await Post("/admin/user/message/?UserId=907", ("MessageType", "2"), ("MessageName", ""));
+            Assert.Contains(Link("UserMessageId", "UserMessages where UserId=907 and MessageType=2"), Messages);
+            Assert.DoesNotContain(Link("UserMessageId", "UserMessages where UserId=907 and MessageType=1"), Messages);
+            Assert.DoesNotContain(Link("UserMessageId", "UserMessages where UserId=2 and MessageText='m'"), Messages);
+            // The account's own note of the name asked for, which its Display shows.
+            string Notes = await Post("/admin/user/note/?UserId=907", ("NoteType", ""), ("NoteName", "Shop"));
+            Assert.Contains(Link("UserNoteId", "UserNotes where UserId=907 and NoteName='Shopping'"), Notes);
+            Assert.DoesNotContain(Link("UserNoteId", "UserNotes where UserId=907 and NoteName='Garden'"), Notes);
+            Assert.DoesNotContain(Link("UserNoteId", "UserNotes where UserId=2 and NoteName='Shopping'"), Notes);
+            Assert.Contains("milk", await Post("/admin/user/note/view/?UserId=907&UserNoteId=" + Portal.Scalar("select UserNoteId from UserNotes where UserId=907 and NoteName='Shopping'")));
+        }
+        finally
+        {
+            Portal.Scalar("delete from UserMessages where MessageText='m'");
+            Portal.Scalar("delete from UserNotes where NoteName in ('Shopping','Garden')");
+        }
+    }
+
+    [Fact]
     public async Task ATaskKeepsItsTypeAndDatesFromItsForm()
     {
         Assert.Contains("value=\"1\">Action", await Post("/admin/task/insert/"));

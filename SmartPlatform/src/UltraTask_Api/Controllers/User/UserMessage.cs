@@ -83,14 +83,16 @@ namespace UltraTask_Api.Controllers.User
 		private static string BaseUrl = "/admin/user/message/";
 
 		/// <summary>
-		/// Builds the filter and the grid of one user's messages. Always starts at row 0 with a
-		/// page size of Application.MaxRowCount; the UserId argument is not used in the data call.
+		/// Builds the filter and the grid of one user's messages, at the page named by "Page" with a
+		/// page size of Application.MaxRowCount.
 		/// </summary>
 		public static ActionResult ListMessage(AdvUser User, RunOption RunOption, DetailList BaseDetail, int UserId)
 		{
 			// Paging is disposed when the method returns, so the grid data must be read while this
 			// block is still open.
-			using(SqlPaging Paging = new SqlPaging(Skip: 0, Page_Row: Application.MaxRowCount))
+			int.TryParse(BaseDetail.GetItem("Page"), out int Page);
+			using(SqlPaging Paging = new SqlPaging(Skip: Page, Page_Row: Application.MaxRowCount))
+			using(AdvSql Sql = new AdvSql("UserMessages"))
 			{
 				using (AdvObjectItem Page_Body = new AdvObjectItem("Page", ComponentType.Division))
 				{
@@ -112,9 +114,13 @@ namespace UltraTask_Api.Controllers.User
 
 					AdvObjectItem Grid = Body.Items.Add("Grid", ComponentType.Grid);
 					Grid.Items = new AdvObjectItems();
-					// UserMessageType.Unknown is passed as the message type argument, and the same
-					// Paging sets the rows fetched.
-					Grid.Data = UserControl.Messages(User, RunOption, Paging, UserMessageType.Unknown);
+					// The rows are the selected user's, narrowed by the MessageType filter when it
+					// holds a number, and the same Paging sets the rows fetched.
+					Sql.Append("UserId", UserId, FieldType.Integer, "=");
+					if ((!BaseDetail.IsNullOrEmpty("MessageType")) && (int.TryParse(BaseDetail["MessageType"].ToString(), out int Type))) Sql.Append("MessageType", Type, FieldType.Integer, "=");
+					Sql.Append("deleted", false, FieldType.Boolean);
+					Sql.OrderBy = "MessageDate desc";
+					Grid.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Sql.SqlOption, Paging, Sql.Create());
 					// Because BaseUrl already ends in a slash, this link contains a double slash.
 					// Bracketed names such as [userId] are placeholders filled in later by the
 					// renderer.
@@ -180,7 +186,12 @@ namespace UltraTask_Api.Controllers.User
 			{
 				// The reader is disposed with this block, so all fields are copied into labels
 				// before the page is compiled.
-				using(AdvData UserMessage = UserControl.Message(User, RunOption, UserMessageId))
+				using AdvSql Sql = new AdvSql("UserMessages");
+				Sql.Output = "top 1 *";
+				Sql.Append("UserId", UserId, FieldType.Integer, "=");
+				Sql.Append("UserMessageId", UserMessageId, FieldType.Integer, "=");
+				Sql.Append("deleted", false, FieldType.Boolean);
+				using(AdvData UserMessage = User.Business(RunOption).Query().ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create()))
 				{
 					// Only the first row is used; no row means the message was not found.
 					if (UserMessage.Read())

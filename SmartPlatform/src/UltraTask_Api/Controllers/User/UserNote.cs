@@ -84,14 +84,16 @@ namespace UltraTask_Api.Controllers.User
 		private static string BaseUrl = "/admin/user/note/";
 
 		/// <summary>
-		/// Builds the filter and the grid of notes, starting at row 0 with Application.MaxRowCount
-		/// rows per page.
+		/// Builds the filter and the grid of one user's notes, at the page named by "Page" with
+		/// Application.MaxRowCount rows per page.
 		/// </summary>
 		public static ActionResult ListNote(AdvUser User, RunOption RunOption, DetailList BaseDetail, int UserId)
 		{
 			// Paging lives only inside this block, so the grid data is fetched while it is still
 			// open.
-			using(SqlPaging Paging = new SqlPaging(Skip: 0, Page_Row: Application.MaxRowCount))
+			int.TryParse(BaseDetail.GetItem("Page"), out int Page);
+			using(SqlPaging Paging = new SqlPaging(Skip: Page, Page_Row: Application.MaxRowCount))
+			using(AdvSql Sql = new AdvSql("UserNotes"))
 			{
 				using (AdvObjectItem Page_Body = new AdvObjectItem("Page", ComponentType.Division))
 				{
@@ -112,9 +114,14 @@ namespace UltraTask_Api.Controllers.User
 
 					AdvObjectItem Grid = Body.Items.Add("Grid", ComponentType.Grid);
 					Grid.Items = new AdvObjectItems();
-					// UserNoteType.Unknown and an empty string are passed as the last two
-					// arguments of UserControl.Notes; the UserId argument is not passed.
-					Grid.Data = UserControl.Notes(User, RunOption, Paging, UserNoteType.Unknown, "");
+					// The rows are the selected user's, narrowed by the NoteType and NoteName
+					// filters when they are filled in.
+					Sql.Append("UserId", UserId, FieldType.Integer, "=");
+					if (!BaseDetail.IsNullOrEmpty("NoteType")) Sql.Append("NoteType", BaseDetail["NoteType"].ToString(), FieldType.nvarchar, "=");
+					if (!BaseDetail.IsNullOrEmpty("NoteName")) Sql.Append("NoteName", "%" + BaseDetail["NoteName"].ToString() + "%", FieldType.nvarchar, "like");
+					Sql.Append("deleted", false, FieldType.Boolean);
+					Sql.OrderBy = "UserNoteId desc";
+					Grid.Data = User.Business(RunOption).Query().ExecSQL(User, RunOption, Sql.SqlOption, Paging, Sql.Create());
 					// BaseUrl already ends in a slash, so this paging link contains a double
 					// slash.
 					Grid.AddEvent(ItemEvent.OnPaging, BaseUrl + "/search/?userId=[userId]");
@@ -179,7 +186,12 @@ namespace UltraTask_Api.Controllers.User
 			{
 				// Every field is read into the labels before the reader is disposed at the end of
 				// this block.
-				using(AdvData UserNote = UserControl.Note(User, RunOption, UserNoteId))
+				using AdvSql Sql = new AdvSql("UserNotes");
+				Sql.Output = "top 1 *";
+				Sql.Append("UserId", UserId, FieldType.Integer, "=");
+				Sql.Append("UserNoteId", UserNoteId, FieldType.Integer, "=");
+				Sql.Append("deleted", false, FieldType.Boolean);
+				using(AdvData UserNote = User.Business(RunOption).Query().ExecSQL(User, RunOption, Sql.SqlOption, Sql.Create()))
 				{
 					// Only the first row is shown; no row means the note was not found.
 					if (UserNote.Read())
