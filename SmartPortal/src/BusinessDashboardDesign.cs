@@ -85,7 +85,7 @@ internal static class BusinessDashboardDesign
     /// </summary>
     public static ActionResult Insert(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
-        if (RunOption.CheckAccess(User, AccessRole.Insert) == false)
+        if (RunOption.CheckAccess(User, AccessRole.CanInsert) == false)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.Dashboard, Titles.Dashboards, Messages.AccessToInsert, BaseUrl, BaseUrl + "/insert/", BaseDetail);
         }
@@ -314,7 +314,7 @@ internal static class BusinessDashboardDesign
     public static ActionResult DeleteItem(AdvUser User, RunOption RunOption, Parameters BaseDetail, BusinessDashboard Board)
     {
         // The denial is logged before the error page is returned.
-        if (RunOption.CheckAccess(User, AccessRole.Delete) == false)
+        if (RunOption.CheckAccess(User, AccessRole.CanDelete) == false)
         {
             Application.Savelog(User, RunOption, LogType.InvalidParameter, ResultType.Unknown, Titles.Dashboard, Messages.AccessToDelete, ResultType.AccessDenied.ToString());
             return UltraPage.ShowError(User, RunOption, Messages.AccessDenied, User.Message(Messages.AccessDeniedToDelete), Suggestions.ContactToSite);

@@ -240,7 +240,7 @@ public static class ManageTask
 
         if (string.IsNullOrEmpty(TaskName) == false)
         {
-            SearchData.Append("and(TaskName=" + TaskName + ")");
+            SearchData.Append("and(TaskName=N'" + TaskName.Replace("'", "''") + "')");
             OrderData.Append("&TaskName=" + TaskName);
         }
 
@@ -542,7 +542,7 @@ public static class ManageTask
 
     public static ActionResult DeleteTask(AdvUser User, RunOption RunOption, Parameters BaseDetail, int ProgramTaskId)
     {
-        if (RunOption.CheckAccess(User, AccessRole.Delete) == false)
+        if (RunOption.CheckAccess(User, AccessRole.CanDelete) == false)
         {
             return UltraPage.ShowAccess(User, RunOption, PlatformObject.TaskInsert, Titles.Task, Messages.UserAccessDelete, BaseUrl, BaseUrl + "/delete/", BaseDetail);
         }

@@ -327,7 +327,7 @@ public static class ManageTrash
     private static ActionResult DeleteTrash(AdvUser User, RunOption RunOption, Parameters BaseDetail)
     {
         ActionResult backValue;
-        if (RunOption.CheckAccess(User, AccessRole.Delete) == false)
+        if (RunOption.CheckAccess(User, AccessRole.CanDelete) == false)
         {
             return UltraPage.ShowNote(User, RunOption, ResultType.Failed, User.Title(Titles.Delete), User.Message(Messages.Note_NoPermission));
         }

@@ -138,6 +138,30 @@ public class DashboardJobsTests
     }
 
     [Fact]
+    public async Task AUserWithTheViewRightAloneAddsNoItemToABusinessBoardNorDeletesOne()
+    {
+        string Design = "/admin/business/board/design/";
+        string Saved = await Post("/admin/business/board/save/?_ActType=Inline", ("BusinessId", "1"), ("BusinessBoardId", ""),
+            ("ApplicationClassId", "1"), ("BoardType", "0"), ("BoardTitle", "Viewed business board"));
+        string Board = Regex.Match(Saved, @"_\('BusinessBoardId'\)\.value='(\d+)'").Groups[1].Value;
+        Assert.Contains("Successful", await Post(Design + "Insert/?BusinessId=1&BusinessBoardId=" + Board + "&_ActType=Inline", ("Drag", "_layout01")));
+        string Count = "select count(*) from BusinessBoardItems where BusinessBoardId=" + Board;
+        object Items = Portal.Scalar(Count);
+        string Root = Portal.Scalar("select min(BusinessBoardItemId) from BusinessBoardItems where BusinessBoardId=" + Board).ToString();
+        // The designer's insert and delete ask the insert and delete rights, not the view right.
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Inline) { Page = new AdvPage(null), Access = new ProgramAccess { CanView = true } })
+        {
+            RunOption.BasePath = Design + "insert/";
+            ManageBusinessDashboard.Draw(User, RunOption, new Parameters(new[] { "BusinessBoardId=" + Board, "Drag=_layout01" }, "="), 1);
+            RunOption.BasePath = Design + "delete/";
+            ManageBusinessDashboard.Draw(User, RunOption, new Parameters(new[] { "BusinessBoardId=" + Board, "BusinessBoardItemId=" + Root, "Confirm=true" }, "="), 1);
+        }
+        Assert.Equal(Items, Portal.Scalar(Count));
+        Assert.False((bool)Portal.Scalar("select Deleted from BusinessBoardItems where BusinessBoardItemId=" + Root));
+    }
+
+    [Fact]
     public async Task DashboardServicesListAndDrawTheWebAppBoardsOfTheUsersProgram()
     {
         Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebServiceActive", "true")));

@@ -209,6 +209,35 @@ public class MediaSettingsMessageJobsTests
     }
 
     [Fact]
+    public async Task TheTaskListsSearchFindsATaskByItsName()
+    {
+        Assert.Contains("RecordUpdated", await Post("/admin/task/save/", ("TaskName", "Searched job"), ("TaskAction", "/admin/cache/"),
+            ("OccurTime", "00:00"), ("StartDate", "2000/01/01"), ("EndDate", "2999/12/31")));
+        Assert.Contains("Searched job", await Post("/admin/task/search/", ("TaskName", "Searched job")));
+    }
+
+    [Fact]
+    public async Task AUserWithTheViewRightAloneDeletesNoTaskNorTrashRow()
+    {
+        Assert.Contains("RecordUpdated", await Post("/admin/task/save/", ("TaskName", "KeptJob"), ("TaskAction", "/admin/cache/"),
+            ("OccurTime", "00:00"), ("StartDate", "2000/01/01"), ("EndDate", "2999/12/31")));
+        string Task = Portal.Scalar("select TaskId from Tasks where TaskName='KeptJob' and Deleted=0").ToString();
+        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Kept in trash"), ("MessageText", "Kept")));
+        string Message = Portal.Scalar("select UserMessageId from UserMessages where MessageTitle='Kept in trash'").ToString();
+        Portal.Scalar("update UserMessages set Deleted=1 where UserMessageId=" + Message);
+        // The task's and the trash's delete ask the delete right, not the view right.
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Inline) { Access = new ProgramAccess { CanView = true } })
+        {
+            ManageTask.DeleteTask(User, RunOption, new Parameters(new[] { "TaskId=" + Task, "Confirm=true" }, "="), int.Parse(Task));
+            Application.Actions[0, "/admin/trash/"].ActRun(User, RunOption, new Parameters(new[] { "ActionType=delete", "Table=UserMessages",
+                "BaseField=UserMessageId", "UserMessageId=" + Message }, "="));
+        }
+        Assert.NotNull(Portal.Scalar("select TaskId from Tasks where Deleted=0 and TaskId=" + Task));
+        Assert.NotNull(Portal.Scalar("select UserMessageId from UserMessages where UserMessageId=" + Message));
+    }
+
+    [Fact]
     public async Task MessagesAreListedDeletedAndTheTrashRestoresOnlyTheNamedRow()
     {
         Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Job one"), ("MessageText", "First")));
