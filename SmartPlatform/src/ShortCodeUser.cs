@@ -162,16 +162,15 @@ public static class ShortCodeUser
       case "calendartype": return new FunctionResult(User.CalendarType(RunOption).ToString());
       case "lastlogin": return new FunctionResult(UserHandler.GetLastLogin(User, RunOption, BaseDetail));
 
-      // The value comes from "zone" if present, otherwise from the first list entry. When "zone"
-      // is absent and the list is not empty, the first entry overwrites a value read from
-      // "ZoneId".
+      // The value comes from "zone" if present, then from "ZoneId", otherwise from the first list
+      // entry.
       case "setzone":
         string sZone = "";
         if (ActionDetail["ZoneId"] != null)
           sZone = ActionDetail["ZoneId"].ToString();
         if (ActionDetail["zone"] != null)
           sZone = ActionDetail["zone"].ToString();
-        else if (ActionDetail.Count > 0)
+        else if (ActionDetail["ZoneId"] == null && ActionDetail.Count > 0)
           sZone = ActionDetail[0].ToString();
         // A value holding both brackets is itself a short code, for example "[zoneid]", and is
         // compiled before parsing.
@@ -184,14 +183,15 @@ public static class ShortCodeUser
         else
           return new FunctionResult(ResultType.BadParam, User.Message(Messages.ErrorNotEnoughParam));
 
-      // Keys are read the same way as setzone: "country" wins, otherwise the first list entry.
+      // Keys are read the same way as setzone: "country" wins, then "CountryId", otherwise the
+      // first list entry.
       case "setcountry":
         string sCountry = "";
         if (ActionDetail["CountryId"] != null)
           sCountry = ActionDetail["CountryId"].ToString();
         if (ActionDetail["country"] != null)
           sCountry = ActionDetail["country"].ToString();
-        else if (ActionDetail.Count > 0)
+        else if (ActionDetail["CountryId"] == null && ActionDetail.Count > 0)
           sCountry = ActionDetail[0].ToString();
         if (sCountry.Contains('[') && sCountry.Contains(']'))
           sCountry = ShortCodes.Compile(User, RunOption, sCountry, DataRow, BaseDetail);
@@ -200,14 +200,15 @@ public static class ShortCodeUser
         else
           return new FunctionResult(ResultType.BadParam, User.Message(Messages.ErrorNotEnoughParam));
 
-      // Keys are read the same way as setzone: "currency" wins, otherwise the first list entry.
+      // Keys are read the same way as setzone: "currency" wins, then "CurrencyId", otherwise the
+      // first list entry.
       case "setcurrency":
         string sCurrency = "";
         if (ActionDetail["CurrencyId"] != null)
           sCurrency = ActionDetail["CurrencyId"].ToString();
         if (ActionDetail["currency"] != null)
           sCurrency = ActionDetail["currency"].ToString();
-        else if (ActionDetail.Count > 0)
+        else if (ActionDetail["CurrencyId"] == null && ActionDetail.Count > 0)
           sCurrency = ActionDetail[0].ToString();
         if (sCurrency.Contains('[') && sCurrency.Contains(']'))
           sCurrency = ShortCodes.Compile(User, RunOption, sCurrency, DataRow, BaseDetail);
@@ -217,14 +218,14 @@ public static class ShortCodeUser
           return new FunctionResult(ResultType.BadParam, User.Message(Messages.ErrorNotEnoughParam));
 
       // The order here is the reverse of the other setters: "languageId" wins over "language",
-      // otherwise the first list entry.
+      // and the first list entry is used when both are absent.
       case "setlanguage":
         string sLanguage = "";
         if (ActionDetail["language"] != null)
           sLanguage = ActionDetail["language"].ToString();
         if (ActionDetail["languageId"] != null)
           sLanguage = ActionDetail["languageId"].ToString();
-        else if (ActionDetail.Count > 0)
+        else if (ActionDetail["language"] == null && ActionDetail.Count > 0)
           sLanguage = ActionDetail[0].ToString();
         if (sLanguage.Contains('[') && sLanguage.Contains(']'))
           sLanguage = ShortCodes.Compile(User, RunOption, sLanguage, DataRow, BaseDetail);

@@ -88,10 +88,10 @@ static class UserOption
             case "setzone":
                 string ZoneString = string.Empty;
                 if (ActionDetail["ZoneId"] != null) ZoneString = ActionDetail["ZoneId"].ToString();
-                // A named "zone" entry overrides "ZoneId". When "zone" is absent and the list is
-                // not empty, the first entry is taken, so a later step can replace an earlier one.
+                // A named "zone" entry overrides "ZoneId". When both are absent and the list is
+                // not empty, the first entry is taken.
                 if (ActionDetail["zone"] != null) ZoneString = ActionDetail["zone"].ToString();
-                else if (ActionDetail.Count > 0) ZoneString = ActionDetail[0].ToString();
+                else if (ActionDetail["ZoneId"] == null && ActionDetail.Count > 0) ZoneString = ActionDetail[0].ToString();
 
                 // Shortcodes are compiled only when both brackets appear. A value like "[x" is
                 // passed through as typed. If compiling yields an empty string, the error branch
@@ -135,7 +135,7 @@ static class UserOption
                 // Same precedence as setzone: "country" wins over "CountryId", and the first entry
                 // is the fallback.
                 if (ActionDetail["country"] != null) CountryString = ActionDetail["country"].ToString();
-                else if (ActionDetail.Count > 0) CountryString = ActionDetail[0].ToString();
+                else if (ActionDetail["CountryId"] == null && ActionDetail.Count > 0) CountryString = ActionDetail[0].ToString();
 
                 if (CountryString.Contains('[') && CountryString.Contains(']')) CountryString = ShortCodes.Compile(User, RunOption, CountryString, DataRow, BaseDetail);
                 if (!string.IsNullOrEmpty(CountryString)) return new ActionResult(User.SetCountry(RunOption, CountryString).ToString());
@@ -155,7 +155,7 @@ static class UserOption
                 if (ActionDetail["CurrencyId"] != null) CurrencyString = ActionDetail["CurrencyId"].ToString();
                 // Same precedence as setzone: "currency" wins over "CurrencyId".
                 if (ActionDetail["currency"] != null) CurrencyString = ActionDetail["currency"].ToString();
-                else if (ActionDetail.Count > 0) CurrencyString = ActionDetail[0].ToString();
+                else if (ActionDetail["CurrencyId"] == null && ActionDetail.Count > 0) CurrencyString = ActionDetail[0].ToString();
 
                 if (CurrencyString.Contains('[') && CurrencyString.Contains(']')) CurrencyString = ShortCodes.Compile(User, RunOption, CurrencyString, DataRow, BaseDetail);
                 if (!string.IsNullOrEmpty(CurrencyString)) return new ActionResult(User.SetCurrency(RunOption, CurrencyString).ToString());
@@ -166,7 +166,7 @@ static class UserOption
                 // Unlike the other setters, the id key "languageId" wins over the name key
                 // "language" here.
                 if (ActionDetail["languageId"] != null) LanguageString = ActionDetail["languageId"].ToString();
-                else if (ActionDetail.Count > 0) LanguageString = ActionDetail[0].ToString();
+                else if (ActionDetail["language"] == null && ActionDetail.Count > 0) LanguageString = ActionDetail[0].ToString();
 
                 if (LanguageString.Contains('[') && LanguageString.Contains(']')) LanguageString = ShortCodes.Compile(User, RunOption, LanguageString, DataRow, BaseDetail);
                 // SetLanguage takes no RunOption, unlike the zone, country and currency setters.

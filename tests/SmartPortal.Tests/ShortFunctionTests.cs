@@ -141,4 +141,24 @@ public class ShortFunctionTests
         Assert.Equal(1m, UltraCodeMath.Compile(User, Option, "-2+3", null, 0, null));
         Assert.Equal(-4m, UltraCodeMath.Compile(User, Option, "(1-3)*2", null, 0, null));
     }
+
+    [Fact]
+    public void SetCountryTakesTheCountryIdKeyWhereverItStands()
+    {
+        Application.Countries.Add(9901, "XA", "First");
+        Application.Countries.Add(9902, "XB", "Second");
+        using var User = new AdvUser();
+        using var Option = new RunOption("Test", ActType.None);
+        using var Detail = new Parameters();
+        Detail.Add("Name", "9901");
+        Detail.Add("CountryId", "9902");
+        ShortUserOption.GetBaseOption(User, Option, "setcountry", Detail, null, null);
+        Assert.Equal(9902, User.Country.Id);
+        var Short = new JsonArray();
+        Short.Append("Name", "9901");
+        Short.Append("CountryId", "9902");
+        User.SetCountry(Application.Countries.GetById(9901));
+        ShortCodeUser.GetBaseOption(User, Option, User, "setcountry", Short, null, null);
+        Assert.Equal(9902, User.Country.Id);
+    }
 }

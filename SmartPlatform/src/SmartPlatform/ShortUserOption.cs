@@ -76,15 +76,14 @@ namespace SmartPlatform
                 case "ishuman":
                     return new ActionResult(RunOption.Page.Browser.IsHuman.ToString());
                 case "setcountry":
-                    // For the value, a "country" key wins. Without it, the first parameter is
-                    // used, whatever its key, so "CountryId" is used only when it is that first
-                    // parameter.
+                    // For the value, a "country" key wins, then "CountryId". Without either, the
+                    // first parameter is used, whatever its key.
                     tmpStr = string.Empty;
                     if (ActionDetail["CountryId"] != null)
                         tmpStr = ActionDetail["CountryId"].ToString();
                     if (ActionDetail["country"] != null)
                         tmpStr = ActionDetail["country"].ToString();
-                    else if (ActionDetail.Count > 0)
+                    else if (ActionDetail["CountryId"] == null && ActionDetail.Count > 0)
                         tmpStr = ActionDetail[0].ToString();
                     // A value holding both brackets is resolved as a nested placeholder first, so
                     // "[countryid]" passes through the visitor's current id.
@@ -104,14 +103,14 @@ namespace SmartPlatform
                 case "countrycode":
                     return new ActionResult(User.Country.IsoName);
                 case "setzone":
-                    // The value is chosen in the same order as setcountry: "zone" first, otherwise
-                    // the first parameter.
+                    // The value is chosen in the same order as setcountry: "zone", then "ZoneId",
+                    // otherwise the first parameter.
                     tmpStr = string.Empty;
                     if (ActionDetail["ZoneId"] != null)
                         tmpStr = ActionDetail["ZoneId"].ToString();
                     if (ActionDetail["zone"] != null)
                         tmpStr = ActionDetail["zone"].ToString();
-                    else if (ActionDetail.Count > 0)
+                    else if (ActionDetail["ZoneId"] == null && ActionDetail.Count > 0)
                         tmpStr = ActionDetail[0].ToString();
                     if (tmpStr.Contains('[') && tmpStr.Contains(']'))
                         tmpStr = ShortCodes.Compile(User, RunOption, tmpStr, DataRow, BaseDetail);
@@ -121,14 +120,14 @@ namespace SmartPlatform
                             return new ActionResult(User.SetZone(RunOption, tmpInt).ToString());
                     return new ActionResult(ResultType.Error, User.Message(Messages.ErrorNotEnoughParam));
                 case "setcurrency":
-                    // The value is chosen in the same order as setcountry: "currency" first,
-                    // otherwise the first parameter.
+                    // The value is chosen in the same order as setcountry: "currency", then
+                    // "CurrencyId", otherwise the first parameter.
                     tmpStr = string.Empty;
                     if (ActionDetail["CurrencyId"] != null)
                         tmpStr = ActionDetail["CurrencyId"].ToString();
                     if (ActionDetail["currency"] != null)
                         tmpStr = ActionDetail["currency"].ToString();
-                    else if (ActionDetail.Count > 0)
+                    else if (ActionDetail["CurrencyId"] == null && ActionDetail.Count > 0)
                         tmpStr = ActionDetail[0].ToString();
                     if (tmpStr.Contains('[') && tmpStr.Contains(']'))
                         tmpStr = ShortCodes.Compile(User, RunOption, tmpStr, DataRow, BaseDetail);
@@ -196,14 +195,13 @@ namespace SmartPlatform
                         return new ActionResult(string.Empty);
                 case "setlanguage":
                     // Here "languageId" takes precedence over "language", and the first parameter
-                    // is used only when "languageId" is absent. So a lone "language" key is read
-                    // only if it is also the first parameter.
+                    // is used only when both are absent.
                     tmpStr = string.Empty;
                     if (ActionDetail["language"] != null)
                         tmpStr = ActionDetail["language"].ToString();
                     if (ActionDetail["languageId"] != null)
                         tmpStr = ActionDetail["languageId"].ToString();
-                    else if (ActionDetail.Count > 0)
+                    else if (ActionDetail["language"] == null && ActionDetail.Count > 0)
                         tmpStr = ActionDetail[0].ToString();
                     if (tmpStr.Contains('[') && tmpStr.Contains(']'))
                         tmpStr = ShortCodes.Compile(User, RunOption, tmpStr, DataRow, BaseDetail);

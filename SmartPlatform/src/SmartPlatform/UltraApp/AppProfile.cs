@@ -21,6 +21,7 @@ namespace SmartPlatform.UltraApp
                     // When "Items" is absent, the template is used without any drawn items.
                     if (BaseDetail["Items"] != null)
                         Result.Append(Draw(User, RunOption, BaseDetail["Items"].Detail));
+                    Page.Value = Result;
 
                     return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
                 }

@@ -7,8 +7,8 @@ namespace SmartPlatform.Objects.UltraApp
         #region PreviewProfile
 
         /// <summary>
-        /// Loads the page template and appends the drawn items to it, then returns the compiled but
-        /// empty page container.
+        /// Loads the page template and appends the drawn items to it, then returns the page
+        /// container compiled with that markup as its value.
         /// </summary>
         public static ActionResult PreviewProfile(AdvUser User, RunOption RunOption, DetailList BaseDetail)
         {
@@ -23,10 +23,9 @@ namespace SmartPlatform.Objects.UltraApp
                 {
                     if (BaseDetail["Items"] != null)
                     {
-                        // The drawn HTML goes into objPage, which is not part of the returned
-                        // result.
                         objPage.Append(Draw(User, RunOption, BaseDetail["Items"].Detail));
                     }
+                    objPageItems.Value = objPage;
 
                     //Render Container
                     return ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail);
