@@ -262,6 +262,20 @@ public class SettingsThemesLogsTests
     }
 
     [Fact]
+    public async Task AServiceMastersSaveAnswersOkWhenTheRowIsSaved()
+    {
+        Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebServiceActive", "true")));
+        typeof(Application).Assembly.GetType("BaseWebService").GetMethod("Initial").Invoke(null, null);
+        string Id = await SaveObject("MasterDemo", "ServiceMaster", "/services/masterdemo/", "1", "UserMessages", "UserMessageId", "Id", "0", "");
+        Assert.StartsWith("Saved", await Post("/admin/object/detail/save/", ("ObjectDetailId", ""), ("ObjectId", Id), ("ParentId", "0"), ("DetailLocation", "0"),
+            ("DetailCode", Guid.NewGuid().ToString()), ("DetailName", "MessageTitle"), ("DetailTitle", "Title"), ("FieldName", "MessageTitle"), ("DetailType", "1"), ("DetailOrder", "2")));
+        Assert.Contains("IsSabt", await Post("/admin/message/save/", ("MessageTitle", "Master demo"), ("MessageText", "Body")));
+        string Message = Portal.Scalar("select UserMessageId from UserMessages where MessageTitle='Master demo'").ToString();
+        Assert.Equal("{\"Message\":\"Ok\"}", await Post("/services/masterdemo/save/", ("UserMessageId", Message), ("MessageTitle", "Master renamed")));
+        Assert.Equal("Master renamed", Portal.Scalar("select MessageTitle from UserMessages where UserMessageId=" + Message));
+    }
+
+    [Fact]
     public async Task TheWebAppsSettingListsTheUsersPrograms()
     {
         Assert.Contains("DataSaved", await Post("/admin/setting/save/", ("AppWebAppActive", "true")));

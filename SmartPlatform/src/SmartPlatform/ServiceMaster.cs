@@ -236,7 +236,7 @@ public static class ServiceMaster
                 {
                     return new ActionResult(DataResult.ToString());
                 }
-                else if (DataResult.ResultType != ResultType.Result)
+                else if (DataResult.ResultType != ResultType.Success)
                 {
                     if (ObjectCompiler.CheckOption(RunOption, ObjectEvent.OnError))
                     {
