@@ -187,7 +187,7 @@ public static class UltraObjectFormMaster
                 // each detail row is linked to it.
                 if (BaseDetail.IsNullOrEmpty(MasterIdName))
                 {
-                    BaseDetail[MasterIdName].Value = MasterFieldId.ToString();
+                    BaseDetail.AddReplace(MasterIdName, MasterFieldId.ToString());
                 }
 
 
@@ -314,7 +314,7 @@ public static class UltraObjectFormMaster
                                         _SqlResult = User.Query(RunOption).ProInsert(User, RunOption, _SqlOption, DetailTable, _Validate.ToDetail(), DetailIdName);
                                     // The new key is put back into the validator under the detail
                                     // key name.
-                                    if (_SqlResult.ResultType == ResultType.Succeed)
+                                    if (_SqlResult.ResultType == ResultType.Success)
                                         _Validate.Replace(DetailIdName, _SqlResult.ToString(), FieldType.None);
                                 }
                             }
@@ -333,7 +333,7 @@ public static class UltraObjectFormMaster
 
         if (RunOption.Object != null)
         {
-            if (_SqlResult.ResultType != ResultType.Succeed)
+            if (_SqlResult.ResultType != ResultType.Succeed && _SqlResult.ResultType != ResultType.Success)
             {
                 // On failure the error is logged first. Then the object's OnError action runs if
                 // one is configured; otherwise an error notice is returned and the form is

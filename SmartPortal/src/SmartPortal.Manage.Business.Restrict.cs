@@ -18,7 +18,7 @@ public static class ManageBusinessRestrict
             // is the same grid that "show" returns alone.
             case "": return Show(User, RunOption, BaseDetail, BusinessId);
 
-            case "show": return Search(User, RunOption, BaseDetail, BusinessId);
+            case "show": return Search(User, RunOption, BaseDetail);
 
             case "insert": return Insert(User, RunOption, BaseDetail, BusinessId);
 
@@ -88,7 +88,7 @@ public static class ManageBusinessRestrict
             string Title = User.Title(Titles.BusinessRestrict) + ":" + Code.GetBusinessTitle(BusinessId);
             // The grid is built by Search and placed as the page body, so changes to the columns
             // show in both the full page and the "show" reply.
-            return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, Search(User, RunOption, BaseDetail, BusinessId), "Program", "", "", ParentItem, BaseDetail);
+            return UltraPage.ShowPage(User, RunOption, BaseUrl, Title, Search(User, RunOption, BaseDetail), "Program", "", "", ParentItem, BaseDetail);
         }
     }
 
@@ -156,9 +156,8 @@ public static class ManageBusinessRestrict
 
                 Column = Grid.Items.Add("Edit", ComponentType.HyperLink, HtmlButtonType.Button);
                 Column.ItemWidth = 35;
-                // "[RestrictId]" is replaced per row, so each link carries that row's id under the
-                // name BusinessRestrictId.
-                Column.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?BusinessRestrictId=[RestrictId]");
+                // "[BusinessRestrictId]" is replaced per row, so each link carries that row's id.
+                Column.Action = User.CreateUrl(RunOption, BaseUrl, "/edit/?BusinessRestrictId=[BusinessRestrictId]");
                 Column.Title = new AdvObjectPart(User.Title(Titles.Edit));
                 Column.Image = User.CreateIcon(RunOption, "/object/Edit.png");
                 // Only the edit link is limited to users with update access; the delete link has
@@ -168,7 +167,7 @@ public static class ManageBusinessRestrict
 
                 Column = Grid.Items.Add("Delete", ComponentType.HyperLink, HtmlButtonType.Button);
                 Column.ItemWidth = 35;
-                Column.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?BusinessRestrictId=[RestrictId]");
+                Column.Action = User.CreateUrl(RunOption, BaseUrl, "/delete/?BusinessRestrictId=[BusinessRestrictId]");
                 Column.Title = new AdvObjectPart(User.Title(Titles.Delete));
                 Column.Image = User.CreateIcon(RunOption, "/object/Delete.png");
                 Column.AddAttribute(ItemAttribute.AdminLinks, Ultra_Type.Delete);

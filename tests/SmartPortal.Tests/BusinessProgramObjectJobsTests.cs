@@ -275,10 +275,41 @@ public class BusinessProgramObjectJobsTests
     }
 
     [Fact]
+    public async Task AMasterWhoseKeyIsNotSentIsSavedWithItsDetailRowLinkedToIt()
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+            ObjectTypeHandler.Initial(User, RunOption);
+        Portal.Scalar("CREATE TABLE MasterJobs (MasterJobId int IDENTITY(1,1) NOT NULL, MasterName nvarchar(50), Deleted bit)");
+        Portal.Scalar("CREATE TABLE MasterJobLines (LineId int IDENTITY(1,1) NOT NULL, MasterRef int, LineName nvarchar(50), Deleted bit)");
+        string Type = Portal.Scalar("select ObjectTypeId from ObjectTypes where ObjectTypeName='Form' and Deleted=0").ToString();
+        string Master = "0";
+        foreach (var (Name, Structure, Query) in new[] { ("MasterJob", "Master/Detail", "MasterJobs"), ("MasterJobLine", "Detail", "MasterJobLines") })
+        {
+            await Post("/admin/object/save/?Back=false", ("ObjectId", "-1"), ("ObjectParent", Master), ("ProgramId", "1"), ("ObjectName", Name), ("ObjectCode", Guid.NewGuid().ToString()),
+                ("ObjectTitle", Name), ("ObjectUrl", "/" + Name.ToLower() + "/"), ("ObjectType", Type), ("ObjectPlatform", "0"), ("ObjectStructure", Structure), ("ObjectQuery", Query));
+            string Id = Portal.Scalar("select ObjectId from Objects where ObjectName='" + Name + "' and Deleted=0").ToString();
+            // Each form's first field is its key; the detail's second field names its master.
+            string[] Fields = Structure == "Detail" ? new[] { "LineId", "MasterRef", "LineName" } : new[] { "MasterJobId", "MasterName" };
+            for (int Order = 0; Order < Fields.Length; Order++)
+                Portal.Scalar("insert into ObjectDetails (ObjectId,ParentId,FieldName,FieldType,DetailType,DetailCode,DetailName,DetailTitle,DetailMatter,DetailOrder,DetailIsRequired,DetailIsHidden,DetailIsReadOnly,Deleted) values (" +
+                    Id + ",0,'" + Fields[Order] + "','" + (Fields[Order].EndsWith("Name") ? "nvarchar',1" : "Integer',34") + ",'" + Guid.NewGuid() + "','" + Fields[Order] + "','" + Fields[Order] + "',1," + (Order + 1) + ",0,0,0,0)");
+            Master = Id;
+        }
+        // The master form names its key MasterJobId, which the detail rows know as MasterRef.
+        Assert.Contains("SuccessSave", await Post("/masterjob/save/", ("MasterJobId", ""), ("MasterName", "Tools"), ("RowCount", "1"), ("LineName", "Hammer")));
+        Assert.Equal("Hammer", Portal.Scalar("select LineName from MasterJobLines where MasterRef=(select MasterJobId from MasterJobs where MasterName='Tools')"));
+    }
+
+    [Fact]
     public async Task BusinessRestrictionIsDeletedByItsConfirmForm()
     {
         Assert.Contains("Data_Saved", await Post("/admin/business/restrict/save/", ("BusinessId", "1"), ("RestrictIPAddress", "10.9.8.7")));
         object Id = Portal.Scalar("select BusinessRestrictId from BusinessRestricts where RestrictIPAddress='10.9.8.7' and Deleted=0");
+        // The restriction page lists the address with a delete link that carries its id.
+        string Page = await Post("/admin/business/restrict/show/", ("BusinessId", "1"));
+        Assert.Contains(">10.9.8.7<", Page);
+        Assert.Contains("Restrict/delete/?BusinessRestrictId=" + Id + "\"", Page);
         // The confirm form posts Confirm, BusinessId and BusinessRestrictId.
         Assert.Contains("Data_Deleted", await Post("/admin/business/restrict/delete/", ("Confirm", "true"), ("BusinessId", "1"), ("BusinessRestrictId", Id.ToString())));
         Assert.Equal(true, Portal.Scalar("select Deleted from BusinessRestricts where BusinessRestrictId=" + Id));

@@ -78,4 +78,20 @@ public class WebAppJobsTests
         Assert.Contains("<div class=\"sp-webapp\">", Page);
         Assert.DoesNotContain("ErrorFindPage", Page);
     }
+
+    [Fact]
+    public void ACardItemIsDrawnWithItsTemplate()
+    {
+        using var User = new AdvUser();
+        using var RunOption = new RunOption("Test", ActType.Run);
+        JsonList Items = new JsonArray();
+        JsonItem Card = Items.Add("", "");
+        Card.Items = new JsonObject();
+        Card.Items.Add("Type", "OneCard");
+        Card.Items.Add("Title", "Sales");
+        string Template = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Card.htmll", ActionCache.None, out ActionMessage _).ToString();
+        Assert.NotEqual("", Template);
+        string Drawn = (string)typeof(Application).Assembly.GetType("SmartPlatform.Objects.UltraApp.UltraApp").GetMethod("Draw").Invoke(null, new object[] { User, RunOption, Items });
+        Assert.Contains(Template, Drawn);
+    }
 }

@@ -88,7 +88,7 @@ namespace SmartPlatform.UltraApp
                 // data.
                 Result = ShortCodes.Compile(User, RunOption, Result, null, BaseDetail, 0, false);
 
-                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
+                return Result.Append(ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail));
             }
         }
         public static ActionResult DrawChart(
@@ -105,7 +105,7 @@ namespace SmartPlatform.UltraApp
                 Section.Data = Data;
                 ActionResult Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/BarChart.htmll", ActionCache.None, out ActionMessage _);
                 Result = ShortCodes.Compile(User, RunOption, Result, null, BaseDetail, 0, false);
-                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
+                return Result.Append(ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail));
             }
         }
         public static ActionResult DrawImage(
@@ -122,7 +122,7 @@ namespace SmartPlatform.UltraApp
                 Section.Data = Data;
                 ActionResult Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Image.htmll", ActionCache.None, out ActionMessage _);
                 Result = ShortCodes.Compile(User, RunOption, Result, null, BaseDetail, 0, false);
-                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
+                return Result.Append(ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail));
             }
         }
         public static ActionResult DrawText(
@@ -139,7 +139,7 @@ namespace SmartPlatform.UltraApp
                 Section.Data = Data;
                 ActionResult Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Text.htmll", ActionCache.None, out ActionMessage _);
                 Result = ShortCodes.Compile(User, RunOption, Result, null, BaseDetail, 0, false);
-                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
+                return Result.Append(ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail));
             }
         }
         public static ActionResult DrawGrid(
@@ -156,7 +156,7 @@ namespace SmartPlatform.UltraApp
                 Section.Data = Data;
                 ActionResult Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Grid.htmll", ActionCache.None, out ActionMessage _);
                 Result = ShortCodes.Compile(User, RunOption, Result, null, BaseDetail, 0, false);
-                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
+                return Result.Append(ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail));
             }
         }
         public static ActionResult DrawMenu(
@@ -174,7 +174,7 @@ namespace SmartPlatform.UltraApp
                 ActionResult Result = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Menu.htmll", ActionCache.None, out ActionMessage _);
                 Result = ShortCodes.Compile(User, RunOption, Result, null, BaseDetail, 0, false);
 
-                return ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail);
+                return Result.Append(ElementCompiler.Compile(User, RunOption, Page, RunOption.DrawOption, null, BaseDetail));
             }
         }
         /// <summary>

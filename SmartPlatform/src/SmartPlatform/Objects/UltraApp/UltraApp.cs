@@ -67,8 +67,8 @@ namespace SmartPlatform.Objects.UltraApp
         #region DrawCard
 
         /// <summary>
-        /// Loads and expands the card template, then returns the compiled section bound to Data.
-        /// The expanded template is not part of what is returned.
+        /// Loads and expands the card template, then returns it followed by the compiled section
+        /// bound to Data.
         /// </summary>
         public static ActionResult DrawCard(AdvUser User, RunOption RunOption, AdvData Data, DetailList BaseDetail)
         {
@@ -81,11 +81,11 @@ namespace SmartPlatform.Objects.UltraApp
                 objSection.Data = Data;
                 ActionResult objSection1;
                 objSection1 = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Card.htmll", ActionCache.None, out ActionMessage objMessage);
-                // The shortcode result replaces the loaded file in objSection1, but objSection1 is
-                // not used afterwards.
+                // The shortcode result replaces the loaded file in objSection1, which the compiled
+                // section is appended to.
                 objSection1 = ShortCodes.Compile(User, RunOption, objSection1, null, BaseDetail, 0, false);
                 //Render Container
-                return ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail);
+                return objSection1.Append(ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail));
             }
         }
 
@@ -109,7 +109,7 @@ namespace SmartPlatform.Objects.UltraApp
                 objSection1 = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/BarChart.htmll", ActionCache.None, out ActionMessage objMessage);
                 objSection1 = ShortCodes.Compile(User, RunOption, objSection1, null, BaseDetail, 0, false);
                 //Render Container
-                return ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail);
+                return objSection1.Append(ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail));
             }
         }
 
@@ -133,7 +133,7 @@ namespace SmartPlatform.Objects.UltraApp
                 objSection1 = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Image.htmll", ActionCache.None, out ActionMessage objMessage);
                 objSection1 = ShortCodes.Compile(User, RunOption, objSection1, null, BaseDetail, 0, false);
                 //Render Container
-                return ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail);
+                return objSection1.Append(ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail));
             }
         }
 
@@ -157,7 +157,7 @@ namespace SmartPlatform.Objects.UltraApp
                 objSection1 = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Text.htmll", ActionCache.None, out ActionMessage objMessage);
                 objSection1 = ShortCodes.Compile(User, RunOption, objSection1, null, BaseDetail, 0, false);
                 //Render Container
-                return ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail);
+                return objSection1.Append(ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail));
             }
         }
 
@@ -181,7 +181,7 @@ namespace SmartPlatform.Objects.UltraApp
                 objSection1 = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Grid.htmll", ActionCache.None, out ActionMessage objMessage);
                 objSection1 = ShortCodes.Compile(User, RunOption, objSection1, null, BaseDetail, 0, false);
                 //Render Container
-                return ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail);
+                return objSection1.Append(ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail));
             }
         }
         #endregion
@@ -204,7 +204,7 @@ namespace SmartPlatform.Objects.UltraApp
                 objSection1 = Application.Files.OpenFile(User, RunOption, Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Menu.htmll", ActionCache.None, out ActionMessage objMessage);
                 objSection1 = ShortCodes.Compile(User, RunOption, objSection1, null, BaseDetail, 0, false);
                 //Render Container
-                return ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail);
+                return objSection1.Append(ElementCompiler.Compile(User, RunOption, objPageItems, RunOption.DrawOption, null, BaseDetail));
             }
         }
 

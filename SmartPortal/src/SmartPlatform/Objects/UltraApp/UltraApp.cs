@@ -77,9 +77,8 @@ namespace SmartPlatform.Objects.UltraApp {
 				// The template is read with ActionCache.None, so every call loads it again.
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Card.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				// The returned markup comes from compiling the Page tree; the template result from
-				// the previous steps is not passed into this call.
-				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
+				// The returned markup is the expanded template followed by the compiled Page tree.
+				return ActionResult.Append(ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail));
 			}
 		}
 		/// <summary>
@@ -97,7 +96,7 @@ namespace SmartPlatform.Objects.UltraApp {
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/BarChart.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
+				return ActionResult.Append(ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail));
 			}
 		}
 
@@ -114,7 +113,7 @@ namespace SmartPlatform.Objects.UltraApp {
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Image.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
+				return ActionResult.Append(ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail));
 			}
 		}
 		/// <summary>
@@ -130,7 +129,7 @@ namespace SmartPlatform.Objects.UltraApp {
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Text.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
+				return ActionResult.Append(ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail));
 			}
 		}
 
@@ -147,7 +146,7 @@ namespace SmartPlatform.Objects.UltraApp {
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Grid.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
+				return ActionResult.Append(ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail));
 			}
 		}
 		/// <summary>
@@ -163,7 +162,7 @@ namespace SmartPlatform.Objects.UltraApp {
 				ActionMessage ActionMessage;
 				ActionResult =Application.Files.OpenFile(User,RunOption,Application.DefaultPlatformUrl + "/Pages/webApp/Pages/Menu.htmll",ActionCache.None, out ActionMessage);
 				ActionResult = ShortCodes.Compile(User,RunOption,ActionResult,null, BaseDetail);
-				return ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail);
+				return ActionResult.Append(ElementCompiler.Compile(User,RunOption,Page,RunOption.DrawOption,null, BaseDetail));
 			}
 		}
 		
