@@ -33,7 +33,7 @@ internal class SpInsertUserLogsModel : PlatformModel {
         CreateStr.AppendLine("    declare @TableId int");
         CreateStr.AppendLine("    set @TableId=0;");
         CreateStr.AppendLine(" \tif (@TableName is not Null) ");
-        CreateStr.AppendLine("         select @TableId = ProgramModelId from ProgramModels where @TableName=@TableName");
+        CreateStr.AppendLine("         select @TableId = ProgramModelId from ProgramModels where ModelName=@TableName");
         CreateStr.AppendLine("    ");
         CreateStr.AppendLine("");
         // Log type 1 marks a login: it stamps LoginDate and sets the user online. Log type 2 marks

@@ -18,9 +18,9 @@ internal class UltraClipboard
     public static ActionResult SaveClipboard(AdvUser User, RunOption RunOption, string UltraCode, AdvDataRow DataRow, DetailList BaseDetail)
     {
         string text = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]"), DataRow, BaseDetail);
-        string file = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]"), DataRow, BaseDetail);
-        string category = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]"), DataRow, BaseDetail);
-        string tag = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]"), DataRow, BaseDetail);
+        string file = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGELINK]", "[/MESSAGELINK]"), DataRow, BaseDetail);
+        string category = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGECATEGORY]", "[/MESSAGECATEGORY]"), DataRow, BaseDetail);
+        string tag = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGETAG]", "[/MESSAGETAG]"), DataRow, BaseDetail);
 
         SqlResult sqlResult = UserNoteHandler.SaveNote(User, RunOption, UserNoteType.ClipBoard, category, text, file, tag);
         if (sqlResult.ResultType == ResultType.Success)

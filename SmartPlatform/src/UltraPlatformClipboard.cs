@@ -23,8 +23,8 @@ class UltraPlatformClipboard
 
     #region SaveClipboard
     /// <summary>
-    /// Name, link, category and tag are all compiled from the MESSAGENAME tag, so all four hold the
-    /// same value.
+    /// Name, link, category and tag are compiled from their own tags: MESSAGENAME, MESSAGELINK,
+    /// MESSAGECATEGORY and MESSAGETAG.
     /// </summary>
     public static FunctionResult SaveClipboard(AdvUser User, RunOption RunOption, string UltraCode, AdvDataRow DataRow, JsonList BaseDetail)
     {
@@ -33,13 +33,13 @@ class UltraPlatformClipboard
 
 
         // لینک اعلان
-        string Link = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]", 0), DataRow, BaseDetail);
+        string Link = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGELINK]", "[/MESSAGELINK]", 0), DataRow, BaseDetail);
 
         // دسته اعلان
-        string Category = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]", 0), DataRow, BaseDetail);
+        string Category = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGECATEGORY]", "[/MESSAGECATEGORY]", 0), DataRow, BaseDetail);
 
         // تگ اعلان
-        string Tag = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]", 0), DataRow, BaseDetail);
+        string Tag = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGETAG]", "[/MESSAGETAG]", 0), DataRow, BaseDetail);
         // The note type ClipBoard separates these entries from sticky notes and message notes in
         // the same store.
         SqlResult SaveResult = UserNoteHandler.SaveNote(User, RunOption, UserNoteType.ClipBoard, Category, Name, Link, Tag);

@@ -23,7 +23,8 @@ class UltraPlatformMessage
 
     #region SaveMessage
     /// <summary>
-    /// Name, link, category and tag all come from the MESSAGENAME tag, so they share one value.
+    /// Name, link, category and tag come from their own tags: MESSAGENAME, MESSAGELINK,
+    /// MESSAGECATEGORY and MESSAGETAG.
     /// </summary>
     public static FunctionResult SaveMessage(AdvUser User, RunOption RunOption, string UltraCode, AdvDataRow DataRow, JsonList BaseDetail)
     {
@@ -32,13 +33,13 @@ class UltraPlatformMessage
 
 
         // لینک اعلان
-        string Link = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]", 0), DataRow, BaseDetail);
+        string Link = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGELINK]", "[/MESSAGELINK]", 0), DataRow, BaseDetail);
 
         // دسته اعلان
-        string Category = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]", 0), DataRow, BaseDetail);
+        string Category = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGECATEGORY]", "[/MESSAGECATEGORY]", 0), DataRow, BaseDetail);
 
         // تگ اعلان
-        string Tag = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGENAME]", "[/MESSAGENAME]", 0), DataRow, BaseDetail);
+        string Tag = ShortCodes.Compile(User, RunOption, Code.GetTagBetween(UltraCode, "[MESSAGETAG]", "[/MESSAGETAG]", 0), DataRow, BaseDetail);
         // UserNoteType.Unknown keeps these entries apart from clipboard and sticky notes.
         SqlResult SaveResult = UserNoteHandler.SaveNote(User, RunOption, UserNoteType.Unknown, Category, Name, Link, Tag);
         if (SaveResult.ResultType == ResultType.Success)

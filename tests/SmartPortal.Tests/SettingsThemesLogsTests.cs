@@ -109,6 +109,30 @@ public class SettingsThemesLogsTests
     }
 
     [Fact]
+    public void AUserLogOfATableHoldsThatTablesId()
+    {
+        Portal.Scalar("insert into ProgramModels(ProgramId,ModelName,Deleted) values(1,'LogFirst',0); insert into ProgramModels(ProgramId,ModelName,Deleted) values(1,'LogSecond',0)");
+        try
+        {
+            using (var User = new AdvUser())
+            using (var RunOption = new RunOption("Test", ActType.Run))
+            using (JsonList Log = new JsonObject())
+            {
+                Log.Add("UserId", "2");
+                Log.Add("LogTypeId", "5");
+                Log.Add("TableName", "LogFirst");
+                Log.Add("LogNote", "TableLog");
+                UserLogHandler.SaveUserLog(User, RunOption, Log);
+            }
+            Assert.Equal(Portal.Scalar("select ProgramModelId from ProgramModels where ModelName='LogFirst'"), Portal.Scalar("select TableId from logs.UserLogs where LogNote='TableLog'"));
+        }
+        finally
+        {
+            Portal.Scalar("delete from ProgramModels where ModelName in ('LogFirst','LogSecond')");
+        }
+    }
+
+    [Fact]
     public async Task AProgramLogLevelsClearButtonClearsThatLevelOnly()
     {
         foreach (int Level in new[] { 0, 2 })

@@ -72,6 +72,20 @@ public class UserOverviewLogNoteTests
     }
 
     [Fact]
+    public void AClipboardEntryAndAMessageKeepTheirOwnLinkCategoryAndTag()
+    {
+        using (var User = new AdvUser())
+        using (var RunOption = new RunOption("Test", ActType.Run))
+            foreach (string Action in new[] { "Clipboard[/ACTION][ACTIONTYPE]create", "Message[/ACTION][ACTIONTYPE]save" })
+            {
+                string Name = "note" + Action.Substring(0, 4);
+                UltraCompiler.Compile(User, RunOption, "[PLATFORM][ACTION]" + Action + "[/ACTIONTYPE][MESSAGENAME]" + Name + "[/MESSAGENAME][MESSAGELINK]/link/[/MESSAGELINK]"
+                    + "[MESSAGECATEGORY]shop[/MESSAGECATEGORY][MESSAGETAG]3[/MESSAGETAG][/PLATFORM]", null, null);
+                Assert.Equal(1, System.Convert.ToInt32(Portal.Scalar("select count(*) from UserNotes where NoteName='" + Name + "' and NoteText='/link/' and NoteCategory='shop' and NoteTag=3")));
+            }
+    }
+
+    [Fact]
     public async Task TheGroupRoleFormsBackGoesToItsGroupsRoles()
     {
         Assert.Contains("load('/admin/group/role/?GroupId=1'", await Post("/admin/group/role/insert/?GroupId=1"));
